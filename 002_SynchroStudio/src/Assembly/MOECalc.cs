@@ -1,0 +1,11 @@
+namespace SynMOECalcUnit
+{
+    public enum SIM_NodeMOEType
+    {
+        isNormal,
+        isUncoord,
+        isHalf,
+        isOther,
+        isLockedOther
+    }
+}

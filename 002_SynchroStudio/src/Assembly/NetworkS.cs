@@ -1,0 +1,9 @@
+namespace SynNetworkSUnit
+{
+    public enum SIM_NetOptimizationState
+    {
+        ioOff,
+        ioIncr,
+        ioOpt
+    }
+}

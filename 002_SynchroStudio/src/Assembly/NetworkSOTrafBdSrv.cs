@@ -1,0 +1,11 @@
+using System;
+
+namespace SynNetworkSUnit
+{
+    [Flags]
+    public enum eDatOptsEnum
+    {
+        NoMove = 0,
+        LeaveInPlace = 1
+    }
+}

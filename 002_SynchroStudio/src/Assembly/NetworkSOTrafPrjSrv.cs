@@ -1,0 +1,13 @@
+using System;
+
+namespace SynNetworkSUnit
+{
+    [Flags]
+    public enum sSetAllOptsEnum
+    {
+        soEven,
+        soOdd,
+        soLeft,
+        soRight
+    }
+}

@@ -1,0 +1,10 @@
+namespace SynOptCyclesFrm
+{
+    public enum eOptOption
+    {
+        ooCycle,
+        ooAll,
+        ooSome,
+        ooSimulate
+    }
+}

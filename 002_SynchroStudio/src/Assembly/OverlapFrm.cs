@@ -1,0 +1,39 @@
+namespace SynOverlapFrm
+{
+    internal enum SIM_VirtualControllerRowEnum
+    {
+        rowTitle,
+        rowPhaseId,
+        rowMinGreen,
+        rowMinSplit,
+        rowMaxSplit,
+        rowYellow,
+        rowAllRed,
+        rowLagging,
+        rowPhaseWeightDelay,
+        rowMaxExt,
+        rowMinExt,
+        rowTimeBefore,
+        rowTimeTo,
+        rowRecall,
+        rowWalk,
+        rowDontWalk,
+        rowDualEntry,
+        rowInhibitMax,
+        rowPhaseCompatibility,
+        rowPhasesDivider,
+        rowRingPlace,
+        rowRing1Phase,
+        rowRing2Phase,
+        rowRingDivider,
+        rowOverlapId,
+        rowOverlapType,
+        rowIncludedPhases,
+        rowModifierPhases,
+        rowOverlapsDivider,
+        rowChannelId,
+        rowChannelType,
+        rowChannelSource,
+        rowLastEmpty
+    }
+}

@@ -1,0 +1,8 @@
+namespace SynRoutingUnit
+{
+    public struct aLink
+    {
+        public int NodeFrom;
+        public int NodeTo;
+    }
+}

@@ -1,0 +1,4 @@
+namespace SynTIADevelopmentFrm
+{
+  public enum TEditState { esNew, esEdit, esShowList };
+}

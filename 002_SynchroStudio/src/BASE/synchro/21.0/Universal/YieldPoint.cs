@@ -1,0 +1,9 @@
+namespace SynchroStudio.Models.V10
+{
+  public enum eYieldPoint : byte
+  {
+    ypSingle = 0,
+    ypFlexible,
+    ypLate
+  }
+}

@@ -1,0 +1,10 @@
+namespace LinkLaneUnit
+{
+    public struct LaneDetectInfo
+    {
+        public int[] mDetectorExtendPhases;      // single int array for detector Extend phases
+        public int mDetectorSwitchPhase;         // single int for detector switch phase
+        public int mDetectorsNumber;
+        public GrapHelpUnit.DetectInfo[] mDetectors;
+    }
+}

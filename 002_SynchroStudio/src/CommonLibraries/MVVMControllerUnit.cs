@@ -1,0 +1,4 @@
+namespace MVVMControllerUnit
+{
+    public delegate void TUpdateUICallback();
+}

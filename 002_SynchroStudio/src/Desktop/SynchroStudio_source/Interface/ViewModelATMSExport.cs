@@ -1,0 +1,8 @@
+namespace viewModelATMSExport
+{
+    public enum eStep
+    {
+        stepSelectBucket,
+        stepExport
+    }
+}

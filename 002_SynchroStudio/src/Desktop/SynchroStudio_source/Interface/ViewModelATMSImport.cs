@@ -1,0 +1,14 @@
+namespace viewModelATMSImport
+{
+    public enum eStep
+    {
+        stepSelectBucket,
+        stepSelectFile,
+        stepSelectDate,
+        stepSelectIntersection,
+        stepValidate,
+        stepPreview,
+        stepImport,
+        stepClose
+    }
+}

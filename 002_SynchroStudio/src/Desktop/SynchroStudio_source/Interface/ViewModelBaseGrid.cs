@@ -1,0 +1,86 @@
+namespace viewModelBaseGrid
+{
+    public enum TColInputType
+    {
+        itNone,
+        itCombo,
+        itEdit,
+        itCheck
+    }
+
+    public enum TFilterOperator
+    {
+        foEqual,
+        foNotEqual
+    }
+
+    public enum eHCM6thRow
+    {
+        rowLabel,
+        rowLane,
+        rowVolume,
+        rowFutureVol,
+        rowTurnType,
+        rowPhase,
+        rowPermPhase,
+        rowExtendPhase,
+        rowSwitchPhase,
+        rowLeadLag,
+        rowLeadingDetectorSize,
+        rowLeadingDetectorType,
+        rowMaxExt,
+        rowAdjFlowRate,
+        rowAdjLanes,
+        rowRTORVolume,
+        rowIdeal,
+        rowReceivingLanes,
+        rowMinGreen,
+        rowMinSplit,
+        rowMaxSplit,
+        rowYellow,
+        rowAllRed,
+        rowMaxGreen,
+        rowWalk,
+        rowDontWalk,
+        rowWalkPedClear,
+        rowRecall,
+        rowDualEntry,
+        rowHV,
+        rowLaneUtil,
+        rowPHF,
+        rowGrowthRate,
+        rowLostAdjust,
+        rowStartUpLostTime,
+        rowExtensionEffectiveGreenTime,
+        rowHCMPlatoonRatio,
+        rowUpstreamFilteringFactor,
+        rowPed,
+        rowBicycle,
+        rowRightTurnLaneInfluence,
+        rowInitialQueue,
+        rowSpeed,
+        rowWidth,
+        rowBay,
+        rowPark,
+        rowNumPark,
+        rowBus,
+        rowWorkZone,
+        rowTotalApproachLaneWidthWorkZone,
+        rowWorkZoneLanesOpen,
+        rowQueue,
+        rowHCMCapacity,
+        rowVolumeToCapacity,
+        rowHCMUnsigMovementDelay,
+        rowHCM6thUnsigDelayChooseToInclude,
+        rowHCMDelay,
+        rowHCMLOS,
+        rowHCMAppDelay,
+        rowHCMAppLOS,
+        rowQueueLength50,
+        rowQueueLength95,
+        rowChannelized,
+        rowIncUnsigDelay,
+        rowNone,
+        RowIndexer
+    }
+}

@@ -1,0 +1,10 @@
+namespace viewsVerticalGridControl
+{
+    public enum RowType
+    {
+        FillerHeader,
+        Header,
+        Even,
+        Odd
+    }
+}

@@ -1,0 +1,377 @@
+using System;
+using System.CodeDom;
+using System.Runtime.CompilerServices;
+using SynchroStudio.Synchro.Interfaces;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Synchro;
+
+namespace SynchroStudio.Synchro
+{
+	public partial class SynTReportWriter : ISynReportWriter, IDisposable
+	{
+
+		private void DoReportSetupColumns(SynchroStudioCore.Common.SupportClasses.TReportType rpt, SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum> intOpts, SynchroStudioCore.Models.V12.Core.CoreNode node)
+		{
+			int intTmp = 0;
+			int i = 0;
+			int nAppr = 0;
+			int j = 0;
+			SynLaneGroup LaneGrp = null;
+			SynchroStudioCore.Models.V12.Core.CoreTimePlan mTimePlan;
+			SynLaneGroup lg;
+			int intApproach = 0;
+			int intPhaseId = 0;
+			SynchroStudioCore.Common.SupportClasses.DirectionEnum intDirection = 0;
+			bool blnAdd = false;
+			bool[] blnPhases = new bool[33];
+
+			//   Important to clear the columns that are not filled out from a possible previous report that has
+			//   different columns.  We need to call this method because extra columns may have been added to the
+			//    report for various reason.
+			FReportImage.mReportImageColNum = 0;
+
+			mTimePlan = node.GetTimePlan();
+
+			nAppr = 0;
+			for (i = 1; i <= 9; i++)
+			{
+				if (node.GetAdjacentNodeId(i) > 0)
+					nAppr = nAppr + 1;
+			}
+
+			if (intOpts == new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.EditingPermitted))
+			{
+			    for (j = 0; j <= 1; j++)
+			    {
+				    //   Show both upstream and downstream data.
+				    if (j == 1)
+					    node = FReportWriterNet.NetNode(((SynchroStudioCore.Models.V12.Core.CoreIntersection)node).ICUDiamondI);
+				    for (intApproach = 1; intApproach <= 9; intApproach++)
+				    {
+					    intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					    if (node.GetAdjacentNodeId(intTmp) != 0)
+					    {
+						    for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right; intDirection += 1)
+						    {
+							    lg = (SynLaneGroup)node.GetLG(intTmp, intDirection);
+							    if (lg != null)
+							    {
+								    blnAdd = false;
+								    if (lg.mLaneGroupLanesNumber > 0 || lg.laneGroupScenario.mLaneGroupVolume > 0)
+									    blnAdd = true;
+								    if (blnAdd)
+									    FReportImage.AddCol(node.mNodeId, intTmp, intDirection, 0);
+							    }
+						    }
+					    }
+				    }
+			    }
+			}
+			else if (intOpts != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>())
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.GetAdjacentNodeId(intTmp) > 0)
+					{
+						for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Outside; intDirection += 1)
+						{
+							lg = (SynLaneGroup)node.GetLG(intTmp, intDirection);
+
+							blnAdd = false;
+							if ((FPrintContext is TFileContext) && intDirection >= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left && intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right)
+								blnAdd = true;
+
+							if (lg == null)
+							{
+								if (blnAdd)
+									FReportImage.AddCol(node.mNodeId, intTmp, intDirection, 0);
+							}
+							else
+							{
+								//   Right now we don't care about volume counts for LOS calcs
+								//   This is for existing versions of Synchro and not for TSAR.
+								if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSCalc, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSEffGreenTime, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSv_c_Ratio, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSTurnNameAndLetter, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSVolumeCount, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRate, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRateSafety)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>() && lg.laneGroupScenario.mLGTotalVolume > 0)
+									blnAdd = true;
+								//   We only want LOS data showing if we are LOS or FHWA formatting the report.
+								if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.FHWAFormat, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.FHWAVolumes, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.HCMResults, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSString, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSPhase, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSInputAndOutput)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>())
+								{
+									if (nAppr > 4)
+									{
+										//   more than 4 approaches, add all lane groups with lanes.
+										if (lg.mLaneGroupLanesNumber > 0 || lg.laneGroupScenario.mLaneGroupVolume > 0)
+											blnAdd = true;
+									}
+									else
+									{
+										//    4 approaches, special case.
+										if (intDirection >= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left && intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right || (lg.mLaneGroupLanesNumber > 0 || lg.laneGroupScenario.mLaneGroupVolume > 0))
+											blnAdd = true;
+									}
+								}
+								if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSCalc, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRate, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRateSafety, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSInputAndOutput)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>() && intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left && (lg.laneGroupScenario.mLaneGroupVolume > 0 && lg.IsPermMovement()))
+									blnAdd = true;
+								if (blnAdd)
+								{
+									intPhaseId = 0;
+									if (node is SynchroStudioCore.Models.V12.Core.CoreSignal)
+									{
+										if (lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Protected, 0) != 0)
+										{
+											if (lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Protected, 0) > 0 && lg.laneGroupScenario.mControlPhaseIds[0, 1] == 0)
+											{
+												intPhaseId = lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Protected, 0);
+												blnPhases[intPhaseId] = true;
+											}
+										}
+										else
+										{
+											if (lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Permitted, 0) > 0 && lg.laneGroupScenario.mControlPhaseIds[1, 1] == 0) //permitted with no protected overlap
+											{
+												intPhaseId = lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Permitted, 0);
+												blnPhases[lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Permitted, 0)] = true;
+											}
+										}
+									}
+									FReportImage.AddCol(node.mNodeId, intTmp, intDirection, intPhaseId);
+								}
+							}
+						}
+					}
+					else if ((FPrintContext is TFileContext) && intApproach <= 4)
+					{
+						for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right; intDirection += 1)
+						{
+							//   Print empty columns for a partial report so that the ERS file can be correctly read.  This
+							//   routine needs to print 3 columns per approach.
+							FReportImage.AddCol(node.mNodeId, intTmp, intDirection, 0);
+						}
+					}
+				}
+
+				//   If we are adding all of the various phase parameters, we need to add
+				//   the non-protected and non-permitted phases as well.
+
+				if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSCalc, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRate, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRateSafety, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSInputAndOutput)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>() && node is SynchroStudioCore.Models.V12.Core.CoreSignal)
+				{
+					for (i = 1; i <= 32; i++)
+					{
+						if (mTimePlan.timePlanScenario.mTimePlanPhases[i] != null && !blnPhases[i])
+							FReportImage.AddCol(node.mNodeId, 10, 0, i);
+					}
+				}
+
+			}  //   end of LOS Cases.
+
+			if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.Permissive)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.GetAdjacentNodeId(intTmp) > 0)
+					{
+						for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Outside; intDirection += 1)
+						{
+							lg = (SynLaneGroup)node.GetLG(intTmp, intDirection);
+							if (lg != null)
+							{
+								if (lg.laneGroupScenario.mLGTotalVolume != 0 && lg.IsPermMovement())
+								{
+									if (intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left || lg.AssignedLeftVolumeProportion(ref LaneGrp) > 0.0)
+										FReportImage.AddCol(node.mNodeId, intTmp, intDirection, 0);
+								}
+							}
+						}
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.LeftTurnTreatment || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.PhaseCapAdj)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.GetAdjacentNodeId(intTmp) > 0 && node.mApproachs[intTmp].ApproachExitVolume(true) > 0)
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.PhaseSequence)
+			{
+				for (intPhaseId = 1; intPhaseId <= 32; intPhaseId++)
+				{
+					if (mTimePlan.GetCPhaseObject(intPhaseId) != null)
+						FReportImage.AddCol(node.mNodeId, intPhaseId, 0, intPhaseId);
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SignalTimingReport)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						//   We always show Right, Through, and Left
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SignalTimingVolumes || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SignalTimingVolumesAlt)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SignalTimings || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.PhaseSummary)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn) != null)
+						{
+							if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mIsSharedBySettings || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).laneGroupScenario.mLaneGroupVolume > 0 || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mLaneGroupLanesNumber > 0)
+								FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn, 0);
+						}
+						//   We always show thru, right, and left turn 2004 unlike previous versions.
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimThruPhasingData)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.OptimalCycleReport)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.LaneGroupWith4Volumes || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.LaneGrpWith4Volumes)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.LaneGroupWith3Volumes || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.LaneGrpWith3Volumes)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn) != null)
+						{
+							if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mIsSharedBySettings || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).laneGroupScenario.mLaneGroupVolume > 0 || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mLaneGroupLanesNumber > 0)
+								FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn, 0);
+						}
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimVehDetailData)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimMeasureOfEffectiveness)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimMoeApproachData || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimMoeApproachSummary)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimMoeDataReport || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimulationData)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn) != null)
+						{
+							if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mIsSharedBySettings || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).laneGroupScenario.mLaneGroupVolume > 0 || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mLaneGroupLanesNumber > 0)
+								FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn, 0);
+						}
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+					}
+				}
+			}
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimData)
+			{
+				for (intApproach = 1; intApproach <= 9; intApproach++)
+				{
+					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
+					if (node.mApproachs[intTmp] != null)
+					{
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+					}
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace HCM2010PedNodeForm
+{
+    public class HCM2010PedNodeFormUnit {
+        public const int RowPedSpeedIndex = 6;
+    }
+}

@@ -1,0 +1,10 @@
+namespace SimCircleLaneCurveUnit
+{
+    public struct TCirclePathPoint
+    {
+        public int mCurveStation;
+        public int mCircleCurvePointLane;
+        public int radius;
+        public double mArcAngle;
+    }
+}

@@ -1,0 +1,39 @@
+using System;
+
+namespace MappedFields
+{
+    public class TLongIntField : TMappedField
+    {
+        public TLongIntField()
+        {
+        }
+
+        public TLongIntField(string aName, object owner)
+            : base(aName, owner)
+        {
+        }
+
+        public TLongIntField(string aName, string fieldName, object owner)
+            : base(aName, fieldName, owner)
+        {
+        }
+
+        public override bool Accept(TMappedFieldVisitor aMappedFieldVisitor)
+        {
+            return aMappedFieldVisitor.Visit(this);
+        }
+
+        public int PValue
+        {
+            get
+            {
+                return (int)Convert.ChangeType(GetValue(), typeof(int));
+            }
+
+            set
+            {
+                SetValue(value);
+            }
+        }
+    }
+}

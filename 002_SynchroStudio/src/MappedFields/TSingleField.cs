@@ -1,0 +1,51 @@
+using System;
+
+namespace MappedFields
+{
+    public class TSingleField : TMappedField
+    {
+        #region Constructors and destructors
+
+        public TSingleField()
+        {
+        }
+
+        public TSingleField(string aName, object owner)
+            : base(aName, owner)
+        {
+        }
+
+        public TSingleField(string aName, string fieldName, object owner)
+            : base(aName, fieldName, owner)
+        {
+        }
+
+        #endregion
+
+        #region Methods
+
+        public override bool Accept(TMappedFieldVisitor aMappedFieldVisitor)
+        {
+            return aMappedFieldVisitor.Visit(this);
+        }
+
+        #endregion
+
+        #region Properties
+
+        public float PValue
+        {
+            get
+            {
+                return (float)Convert.ChangeType(GetValue(), typeof(float));
+            }
+
+            set
+            {
+                SetValue(value);
+            }
+        }
+
+        #endregion
+    }
+}

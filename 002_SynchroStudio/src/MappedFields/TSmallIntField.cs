@@ -1,0 +1,51 @@
+using System;
+
+namespace MappedFields
+{
+    public class TSmallIntField : TMappedField
+    {
+        #region Constructors and destructors
+
+        public TSmallIntField()
+        {
+        }
+
+        public TSmallIntField(string aName, object owner)
+            : base(aName, owner)
+        {
+        }
+
+        public TSmallIntField(string aName, string fieldName, object owner)
+            : base(aName, fieldName, owner)
+        {
+        }
+
+        #endregion
+
+        #region Methods
+
+        public override bool Accept(TMappedFieldVisitor aMappedFieldVisitor)
+        {
+            return aMappedFieldVisitor.Visit(this);
+        }
+
+        #endregion
+
+        #region Properties
+
+        public Int16 PValue
+        {
+            get
+            {
+                return (Int16)Convert.ChangeType(GetValue(), typeof(Int16));
+            }
+
+            set
+            {
+                SetValue(value);
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+
+namespace MappedFields
+{
+    public class TWordField : TMappedField
+    {
+        #region Constructors and destructors
+
+        public TWordField()
+        {
+        }
+
+        public TWordField(string aName, object owner)
+            : base(aName, owner)
+        {
+        }
+
+        public TWordField(string aName, string fieldName, object owner)
+            : base(aName, fieldName, owner)
+        {
+        }
+
+        #endregion
+
+        #region Methods
+
+        public override bool Accept(TMappedFieldVisitor aMappedFieldVisitor)
+        {
+            return aMappedFieldVisitor.Visit(this);
+        }
+
+        #endregion
+
+        #region Properties
+
+        public UInt16 PValue
+        {
+            get
+            {
+                return (UInt16)Convert.ChangeType(GetValue(), typeof(UInt16));
+            }
+
+            set
+            {
+                SetValue(value);
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+using INetworkVisitorUnit;
+
+namespace INetworkVisitableUnit
+{
+    public interface INetworkVisitable
+    {
+        void Accept(TNetworkVisitorBase netVisitor);
+    }
+}

@@ -1,0 +1,9 @@
+namespace ObserverInterfaces
+{
+    public interface IModelObserver
+    {
+        void NotifyEvent();
+    }
+
+    public delegate void TObserverNotifyEvent();
+}

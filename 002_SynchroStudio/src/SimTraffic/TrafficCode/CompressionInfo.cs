@@ -1,0 +1,25 @@
+using SharpAvi.Codecs;
+using SynchroStudioCore.Common.SupportClasses;
+
+namespace SynchroStudio.SimTraffic.Helpers
+{
+    public class CompressionInfo
+    {
+        public CompressionType CompressionType { get; }
+
+        public CodecInfo CodecInfo { get; }
+
+        public string DisplayName { get; }
+
+        public CompressionInfo(CompressionType compressionType, CodecInfo codecInfo)
+        {
+           
+            CodecInfo = codecInfo;
+            CompressionType = compressionType;
+            if(CompressionType == CompressionType.Codec)
+                DisplayName = codecInfo.Name;
+            else
+                DisplayName = compressionType.ToString();
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace SynSplashFrm;
+
+public class SynSplashFrmUnit
+{
+    public static TfrmSplash frmSplash { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace HCM7thPedNodeForm
+{
+    public class HCM7thPedNodeFormUnit
+    {
+        public const int RowPedSpeedIndex = 6;
+    }
+}

@@ -1,0 +1,21 @@
+namespace HCM7thRoundabout
+{
+    public class HCM7thRoundaboutUnit
+    {
+        public static readonly int HCM7th_RB_NONE_MOVE = 0;
+        public static readonly int HCM7th_RB_L_MOVE = 1;
+        public static readonly int HCM7th_RB_T_MOVE = 2;
+        public static readonly int HCM7th_RB_R_MOVE = 4;
+        public static readonly int HCM7th_RB_BYPASS_MOVE = 8;
+        public static readonly int HCM7th_RB_LT_MOVE = HCM7th_RB_L_MOVE + HCM7th_RB_T_MOVE;
+        public static readonly int HCM7th_RB_TR_MOVE = HCM7th_RB_T_MOVE + HCM7th_RB_R_MOVE;
+        public static readonly int HCM7th_RB_LTR_MOVE = HCM7th_RB_L_MOVE + HCM7th_RB_T_MOVE + HCM7th_RB_R_MOVE;
+        public static readonly double HCM7th_CASE_3_L_PERCENT = 0.47;
+        public static readonly double HCM7th_CASE_4_L_PERCENT = 0.53;
+        public static readonly double HCM7th_CASE_5_L_PERCENT = 0.47;
+        public static readonly double HCM7th_VERY_SMALL_CONTROLLER_DELAY = 0.00001;
+        public static readonly int HCM7th_DEFAULT_ROUNDABOUT_CRITICAL_HEADWAY = 5193;
+        public static readonly int HCM7th_DEFAULT_ROUNDABOUT_FOLLOWUP_HEADWAY = 3186;
+        public static readonly string[] HCM7th_RB_LANE_TYPE_NAME = { "Left", "Right", "Bypass" };
+    }
+}

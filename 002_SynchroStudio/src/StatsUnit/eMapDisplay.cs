@@ -1,0 +1,15 @@
+namespace StatsUnit
+{
+    public enum eMapDisplay
+    {
+        mdNormal,
+        mdDelay,
+        mdStopDelay,
+        mdStops,
+        mdSpeed,
+        mdFuel,
+        mdQueue,
+        mdBackLog,
+        mdQueueLength
+    }
+}

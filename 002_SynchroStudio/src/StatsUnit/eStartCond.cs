@@ -1,0 +1,9 @@
+namespace StatsUnit
+{
+    public enum eStartCond
+    {
+        stContinue,
+        stQuick,
+        stClear
+    }
+}

@@ -1,0 +1,37 @@
+using AdditionalClasses;
+using System.Windows;
+using System.Windows.Input;
+using System.Windows.Media;
+
+namespace SimPropUnit
+{
+    public delegate void TCellEvent(object Sender, int c, int r, MouseButton btn);
+
+    public delegate void TCopyRectEvent(object Sender, Rect rct, DrawingContext canvas, int b);
+
+    public delegate void TDrawCellItemEvent(DrawingContext canv, int c, int r, int itm, RectangleGeometry Rect, SetOf<TOwnerDrawState> State);
+
+    public delegate void TGetStringsEvent(object Sender, int c, int r, TStrings strngs);
+
+    public delegate void TGridEvent(object Sender, int c, int r, int ldata, string data);
+
+    public delegate void TRangeEvent(object Sender, int c, int r, int ldata, ref bool bOK);
+
+    struct TSelection
+    {
+        public int StartPos;
+        public int EndPos;
+    };
+
+    public delegate void TStringEvent(object Sender, ref string Tip);
+
+    public enum eCellStat { csDisabled, csNormal, csOutput, csOverride }
+
+    public enum eInputMode { imNone, imCombo, imEdit, imMulti, imComboEx = 4, imComboDyn = 5 }
+
+    public enum eRowType
+    {
+        riString, riNumber, riDecimal, riCombo, riOutput, riDisabled, riOverride, riOverDec, riComboEx,
+        riPercentOK, riComboEdit, riComboDyn, riStringErr, riButton, riCheck, riLongString, riMemo, riColor
+    };
+}

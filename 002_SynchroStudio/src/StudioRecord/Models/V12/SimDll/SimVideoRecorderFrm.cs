@@ -1,0 +1,4 @@
+namespace SimVideoRecorderFrm
+{
+    public enum CompressionType { MJpeg, Mpeg4, Uncompressed };
+}

@@ -1,0 +1,8 @@
+namespace SimVirtualControllerDataUnit
+{
+    public struct SIM_VirtualControllerChannelRecord
+    {
+        public int mChannelType;
+        public int mChannelSource;
+    }
+}

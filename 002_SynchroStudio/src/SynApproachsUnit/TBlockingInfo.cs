@@ -1,0 +1,14 @@
+namespace SynApproachsUnit
+{
+    public struct TBlockingInfo
+    {
+        public int cap;
+        public int reducedCap;
+        public int reducedCapStarve;
+        public int reducedCapSpill;
+        public int reducedCapStore;
+        public double reducedVC;
+        public double blockingDelay;
+        public bool[] bBlocking;
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace SynApproachsUnit
+{
+    [Flags]
+    public enum sCheckCongEnum
+    {
+        CongSuck,
+        CongBlock,
+        CongStoreLeft,
+        CongStoreRight,
+        CongStoreByLeft,
+        CongStoreByRight
+    };
+}

@@ -1,0 +1,9 @@
+namespace SynBingRegionFrm
+{
+    public enum eMapMode
+    {
+        mmDrag,
+        mmDrawBox,
+        mmDropPin
+    }
+}

@@ -1,0 +1,7 @@
+namespace SynBitmapFrm
+{
+    public enum eMode
+    {
+        mtNone, mtWBase, mtBBase, mtWLength1, mtWLength2, mtBLength1, mtBLength2
+    }
+}

@@ -1,0 +1,12 @@
+namespace SynCombinedFileUnit
+{
+    public enum eCombSection
+    {
+        csNet,
+        csNode,
+        csLink,
+        csLane,
+        csTimePLan,
+        csPhase
+    };
+}

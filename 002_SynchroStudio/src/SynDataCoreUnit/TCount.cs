@@ -1,0 +1,11 @@
+namespace SynDataCoreUnit
+{
+    public struct TCount
+    {
+        public int[,] LGVols;
+        public eCntStat[,] LGStats;
+        public int[,] numValid;
+        public int Sum;
+        public eCntStat Stat;
+    }
+}

@@ -1,0 +1,7 @@
+namespace SynDataCoreUnit
+{
+    public enum TVolumeStyle
+    {
+        vsCSV, vsByDateCSV, vsTMC
+    }
+}

@@ -1,0 +1,7 @@
+namespace SynDataCoreUnit
+{
+    public enum eCntStat
+    {
+        csValid, csQuestion, csBad
+    }
+}

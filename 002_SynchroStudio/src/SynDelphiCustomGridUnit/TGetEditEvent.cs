@@ -1,0 +1,6 @@
+using System;
+
+namespace SynDelphiCustomGridUnit
+{
+    public delegate void TGetEditEvent(Object Sender, int ACol, int ARow, ref string Value);
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace SynDelphiCustomGridUnit
+{
+    public delegate int TGetExtentsFunc(int Index);
+}

@@ -1,0 +1,8 @@
+namespace SynDelphiCustomGridUnit
+{
+    public struct TGridDrawInfo
+    {
+        public TGridAxisDrawInfo Horz;
+        public TGridAxisDrawInfo Vert;
+    }
+}

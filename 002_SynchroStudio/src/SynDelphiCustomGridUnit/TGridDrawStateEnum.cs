@@ -1,0 +1,12 @@
+using System;
+
+namespace SynDelphiCustomGridUnit
+{
+    [Flags]
+    public enum TGridDrawStateEnum
+    {
+        gdSelected,
+        gdFocused,
+        gdFixed //Fixed
+    }
+}

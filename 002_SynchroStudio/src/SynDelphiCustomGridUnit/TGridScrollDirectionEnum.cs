@@ -1,0 +1,10 @@
+using System;
+
+namespace SynDelphiCustomGridUnit
+{
+    [Flags]
+    public enum TGridScrollDirectionEnum
+    {
+        sdLeft, sdRight, sdUp, sdDown
+    }
+}

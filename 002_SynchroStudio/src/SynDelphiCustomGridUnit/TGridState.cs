@@ -1,0 +1,7 @@
+namespace SynDelphiCustomGridUnit
+{
+    public enum TGridState
+    {
+        gsNormal, gsSelecting, gsRowSizing, gsColSizing, gsRowMoving, gsColMoving
+    }
+}

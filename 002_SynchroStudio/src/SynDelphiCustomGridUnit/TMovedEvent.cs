@@ -1,0 +1,6 @@
+using System;
+
+namespace SynDelphiCustomGridUnit
+{
+    public delegate void TMovedEvent(Object Sender, int FromIndex, int ToIndex);
+}

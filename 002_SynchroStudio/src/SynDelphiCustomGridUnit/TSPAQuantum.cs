@@ -1,0 +1,7 @@
+namespace SynDelphiCustomGridUnit
+{
+    enum TSPAQuantum
+    {
+        SPASmall, SPALarge
+    }
+}

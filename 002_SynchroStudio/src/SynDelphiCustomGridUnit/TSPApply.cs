@@ -1,0 +1,6 @@
+using System;
+
+namespace SynDelphiCustomGridUnit
+{
+    delegate int TSPAApply(int TheIndex, Object TheItem);
+}

@@ -1,0 +1,6 @@
+using System;
+
+namespace SynDelphiCustomGridUnit
+{
+    public delegate void TSetEditEvent(Object Sender, int ACol, int ARow, string Value);
+}

@@ -1,0 +1,8 @@
+namespace SynDelphiCustomGridUnit
+{
+    struct TSelection
+    {
+        public int StartPos;
+        public int EndPos;
+    }
+}

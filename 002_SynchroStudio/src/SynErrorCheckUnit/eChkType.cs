@@ -1,0 +1,7 @@
+namespace SynErrorCheckUnit
+{
+    public enum eChkType
+    {
+        chSynchro, chNetsim, chHCS
+    };
+}

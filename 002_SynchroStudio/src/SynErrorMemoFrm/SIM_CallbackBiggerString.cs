@@ -1,0 +1,3 @@
+namespace SynErrorMemoFrm {
+    public delegate bool SIM_CallbackBiggerString(string str1, string str2);
+}

@@ -1,0 +1,11 @@
+using System.Windows.Media;
+
+namespace SynchroStudio.Synchro.Models.Reports.WPF
+{
+    public class WPFReportPage
+    {
+        public Visual PageVisual { get; set; }
+        
+        public DrawingContext PageContext { get; set; }
+    }
+}

@@ -1,0 +1,1437 @@
+using AdditionalClasses;
+using CommonExceptionsUnit;
+using Microsoft.Data.Sqlite;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SynMainDM;
+using SynTIADM;
+using System;
+using System.Data;
+using System.Data.Odbc;
+using System.Text.RegularExpressions;
+using System.Windows;
+using System.Windows.Controls;
+using SynchroTrafSignalDM;
+using DevExpress.Xpf.Grid;
+using Ispirer.SQLAssistant;
+using LowLevel;
+using static Dap.AdvancedSignalEvents;
+
+namespace SynTIATripGenDM
+{
+    /// <summary>
+    /// Interaction logic for SynTIATripGenDM.xaml
+    /// </summary>
+    public partial class TdmTG : AdditionalClasses.TDataModule
+    {
+        public System.Data.DataTable qryGeneral;
+
+        public SqliteCommand qry1 = new SqliteCommand("INSERT INTO [LUGrid] " +
+                             "(  [LandUseID]," +
+                             "  [ITECode]," +
+                             "  [LandUse]," +
+                             "  [Size]," +
+                             "  [Units]," +
+                             "  [Entering]," +
+                             "  [Exiting]," +
+                             "  [Total]," +
+                             "  [DevID]," +
+                             "  [TIA_ID] ) " +
+                           "SELECT DISTINCT " +
+                             "  l.[LandUseID]," +
+                             "  l.[ITECode], ", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryAltICGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						         "(  [LineName]," +
+						         "  [Entering]," +
+						         "  [Exiting]," +
+						         "  [Total]," +
+						         "  [DevID]," +
+								 "  [TIA_ID] ) " +
+						       "SELECT DISTINCT " + 
+							     "  'Internal Capture Trips'," +
+							     "  i.[Entering]," +
+							     "  i.[Exiting]," +
+							     "  i.[Total]," +
+							     "  @pDevID_Ins," +
+								 "  @pTIA_ID_Ins " + 
+						       "FROM TIAData_Alternative a INNER JOIN TIAData_InternalCapture i " +
+							     " ON a.[AlternativeID] = i.[AlternativeID] INNER JOIN [TFAlt] t " +
+							     " ON a.[AlternativeID] = t.[AlternativeID] " +
+							     " AND i.[TimeFrameID] = t.[TimeFrameID] " +
+						       "WHERE " +
+							     "  a.[AlternativeName] = @pAltName " +
+							     " AND t.[TimeFrameName] = @pTFName " +
+							     " AND a.[DevID] = @pDevID " +
+							     " AND a.[TIA_ID] = @pTIA_ID ", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryAltPBGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						         "(  [LineName]," +
+						         "  [Entering]," +
+						         "  [Exiting]," +
+						         "  [Total]," +
+						         "  [DevID]," +
+                                 "  [TIA_ID] ) " +
+						       "SELECT DISTINCT " + 
+							     "  'Pass-By Trips'," +
+							     "  p.[Entering]," +
+							     "  p.[Exiting]," +
+							     "  p.[Total]," +
+							     "  @pDevID_Ins," +
+                                 "  @pTIA_ID_Ins " + 
+						       "FROM TIAData_Alternative a INNER JOIN TIAData_PassBy p " +
+							     " ON a.[AlternativeID] = p.[AlternativeID] INNER JOIN [TFAlt] t " +
+							     " ON a.[AlternativeID] = t.[AlternativeID] " +
+							     " AND p.[TimeFrameID] = t.[TimeFrameID] " +
+						       "WHERE " +
+							     "  a.[AlternativeName] = @pAltName " +
+							     " AND t.[TimeFrameName] = @pTFName " +
+							     " AND a.[DevID] = @pDevID " +
+                                 " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryAltTotGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						          "(  [LineName]," +
+						          "  [Entering]," +
+						          "  [Exiting]," +
+						          "  [Total]," +
+						          "  [DevID]," +
+                                  "  [TIA_ID] ) " +
+						        "SELECT DISTINCT " + 
+							      "  'Volume Added To Adjacent Streets'," +
+							      "  v.[Entering]," +
+							      "  v.[Exiting]," +
+							      "  v.[Total]," +
+							      "  @pDevID_Ins," +
+                                  "  @pTIA_ID_Ins " + 
+						        "FROM TIAData_Alternative a INNER JOIN [TotalVolume] v " +
+							      " ON a.[AlternativeID] = v.[AlternativeID] INNER JOIN [TFAlt] t " +
+							      " ON a.[AlternativeID] = t.[AlternativeID] " +
+							      " AND v.[TimeFrameID] = t.[TimeFrameID] " +
+						        "WHERE " +
+							      "  a.[AlternativeName] = @pAltName " +
+							      " AND t.[TimeFrameName] = @pTFName " +
+							      " AND a.[DevID] = @pDevID " +
+                                  " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryClearLUGrid = new SqliteCommand("DELETE FROM LUGrid WHERE TIA_ID = @pTID " +
+                              "AND DevID = @pDID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryClearTotalGrid = new SqliteCommand("DELETE FROM TotalGrid WHERE TIA_ID = @pTID ", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryGetLUvolume = new SqliteCommand("SELECT Entering," +
+						          " Exiting," +
+						          " Total " +
+						          "FROM LUVolume " +
+						          "WHERE TimeFrameName = @pTFN " +
+						          "AND TripGenDBID = @pID " +
+						          "AND DevID = @pDID " +
+                                  "AND TIA_ID = @pTID ", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryPhsICGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						         "(  [LineName]," +
+						         "  [Entering]," +
+						         "  [Exiting]," +
+						         "  [Total]," +
+						         "  [DevID]," +
+                                 "  [TIA_ID] ) " +
+						       "SELECT DISTINCT " + 
+							     "  'Internal Capture Trips'," +
+							     "  i.[Entering]," +
+							     "  i.[Exiting]," +
+							     "  i.[Total]," +
+							     "  @pDevID_Ins," +
+                                 "  @pTIA_ID_Ins " + 
+						       "FROM TIAData_Alternative a INNER JOIN TIAData_InternalCapture i " +
+							     " ON a.[AlternativeID] = i.[AlternativeID] INNER JOIN [TFPhs] p " +
+							     " ON a.[AlternativeID] = p.[AlternativeID] " +
+							     " AND i.[TimeFrameID] = p.[TimeFrameID] " +
+							     " AND i.[PhaseID] = p.[PhaseID] " +
+						       "WHERE " +
+							     "  a.[AlternativeName] = @pAltName " +
+							     " AND p.[TimeFrameName] = @pTFName " +
+							     " AND i.[PhaseID] = @pPhsID " +
+							     " AND a.[DevID] = @pDevID " +
+                                 " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryPhsPBGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						         "(  [LineName]," +
+						         "  [Entering]," +
+						         "  [Exiting]," +
+						         "  [Total]," +
+						         "  [DevID]," +
+                                 "  [TIA_ID] ) " +
+						       "SELECT DISTINCT " + 
+							     "  'Pass-By Trips'," +
+							     "  p.[Entering]," +
+							     "  p.[Exiting]," +
+							     "  p.[Total]," +
+							     "  @pDevID_Ins," +
+                                 "  @pTIA_ID_Ins " + 
+						       "FROM TIAData_Alternative a INNER JOIN TIAData_PassBy p " +
+							     " ON a.[AlternativeID] = p.[AlternativeID] INNER JOIN [TFPhs] h " +
+							     " ON a.[AlternativeID] = h.[AlternativeID] " +
+							     " AND p.[TimeFrameID] = h.[TimeFrameID] " +
+							     " AND p.[PhaseID] = h.[PhaseID] " +
+						       "WHERE " +
+							     "  a.[AlternativeName] = @pAltName " +
+							     " AND h.[TimeFrameName] = @pTFName " +
+							     " AND p.[PhaseID] = @pPhsID " +
+							     " AND a.[DevID] = @pDevID " +
+                                 " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryPhsTotGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						          "(  [LineName]," +
+						          "  [Entering]," +
+						          "  [Exiting]," +
+						          "  [Total]," +
+						          "  [DevID]," +
+                                  "  [TIA_ID] ) " +
+						        "SELECT DISTINCT " + 
+							      "  'Volume Added To Adjacent Streets'," +
+							      "  v.[Entering]," +
+							      "  v.[Exiting]," +
+							      "  v.[Total]," +
+							      "  @pDevID_Ins," +
+                                  "  @pTIA_ID_Ins " + 
+						        "FROM TIAData_Alternative a INNER JOIN [TotalVolume] v " +
+							      " ON a.[AlternativeID] = v.[AlternativeID] INNER JOIN [TFPhs] p " +
+							      " ON a.[AlternativeID] = p.[AlternativeID] " +
+							      " AND v.[TimeFrameID] = p.[TimeFrameID] " +
+							      " AND v.[PhaseID] = p.[PhaseID] " +
+						        "WHERE " +
+							      "  a.[AlternativeName] = @pAltName " +
+							      " AND p.[TimeFrameName] = @pTFName " +
+							      " AND v.[PhaseID] = @pPhsID " +
+							      " AND a.[DevID] = @pDevID " +
+                                  " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryPhsUnadjGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						          "(  [LineName]," +
+						          "  [Entering]," +
+						          "  [Exiting]," +
+						          "  [Total]," +
+						          "  [DevID]," +
+                                  "  [TIA_ID] ) " +
+						        "SELECT DISTINCT " + 
+							      "  'Unadjusted Volume'," +
+							      "  u.[Entering]," +
+							      "  u.[Exiting]," +
+							      "  u.[Total]," +
+							      "  @pDevID_Ins," +
+                                  "  @pTIA_ID_Ins " + 
+						        "FROM TIAData_Alternative a INNER JOIN [Unadjusted] u " +
+							      " ON a.[AlternativeID] = u.[AlternativeID] INNER JOIN [TFPhs] p " +
+							      " ON a.[AlternativeID] = p.[AlternativeID] " +
+							      " AND u.[TimeFrameID] = p.[TimeFrameID] " +
+							      " AND u.[PhaseID] = p.[PhaseID] " +
+						        "WHERE " +
+							      "  a.[AlternativeName] = @pAltName " +
+							      " AND p.[TimeFrameName] = @pTFName " +
+							      " AND u.[PhaseID] = @pPhsID " +
+							      " AND a.[DevID] = @pDevID " +
+                                  " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryUpToICGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						          "(  [LineName]," +
+						          "  [Entering]," +
+						          "  [Exiting]," +
+						          "  [Total]," +
+						          "  [DevID]," +
+                                  "  [TIA_ID] ) " +
+						        "SELECT DISTINCT " + 
+							      "  'Internal Capture Trips'," +
+							      "  i.[Entering]," +
+							      "  i.[Exiting]," +
+							      "  i.[Total]," +
+							      "  @pDevID_Ins," +
+                                  "  @pTIA_ID_Ins " + 
+						        "FROM TIAData_Alternative a INNER JOIN TIAData_InternalCapture i " +
+							      " ON a.[AlternativeID] = i.[AlternativeID] INNER JOIN [TFUp] p " +
+							      " ON a.[AlternativeID] = p.[AlternativeID] " +
+							      " AND i.[TimeFrameID] = p.[TimeFrameID] " +
+							      " AND i.[PhaseID] = p.[UpToID] " +
+						        "WHERE " +
+							      "  a.[AlternativeName] = @pAltName " +
+							      " AND p.[TimeFrameName] = @pTFName " +
+							      " AND i.[PhaseID] = @pPhsID " +
+							      " AND a.[DevID] = @pDevID " +
+                                  " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryUpToPBGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						          "(  [LineName]," +
+						          "  [Entering]," +
+						          "  [Exiting]," +
+						          "  [Total]," +
+						          "  [DevID]," +
+                                  "  [TIA_ID] ) " +
+						        "SELECT DISTINCT " + 
+							      "  'Pass-By Trips'," +
+							      "  p.[Entering]," +
+							      "  p.[Exiting]," +
+							      "  p.[Total]," +
+							      "  @pDevID_Ins," +
+                                  "  @pTIA_ID_Ins " + 
+						        "FROM TIAData_Alternative a INNER JOIN TIAData_PassBy p " +
+							      " ON a.[AlternativeID] = p.[AlternativeID] INNER JOIN [TFUp] h " +
+							      " ON a.[AlternativeID] = h.[AlternativeID] " +
+							      " AND p.[TimeFrameID] = h.[TimeFrameID] " +
+							      " AND p.[PhaseID] = h.[UpToID] " +
+						        "WHERE " +
+							      "  a.[AlternativeName] = @pAltName " +
+							      " AND h.[TimeFrameName] = @pTFName " +
+							      " AND p.[PhaseID] = @pPhsID " +
+							      " AND a.[DevID] = @pDevID " +
+                                  " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryUpToTotGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						           "(  [LineName]," +
+						           "  [Entering]," +
+						           "  [Exiting]," +
+						           "  [Total]," +
+						           "  [DevID]," +
+                                   "  [TIA_ID] ) " +
+						         "SELECT DISTINCT " + 
+							       "  'Volume Added To Adjacent Streets'," +
+							       "  v.[Entering]," +
+							       "  v.[Exiting]," +
+							       "  v.[Total]," +
+							       "  @pDevID_Ins," +
+                                   "  @pTIA_ID_Ins " + 
+						         "FROM TIAData_Alternative a INNER JOIN [TotalVolume] v " +
+							       " ON a.[AlternativeID] = v.[AlternativeID] INNER JOIN [TFUp] p " +
+							       " ON a.[AlternativeID] = p.[AlternativeID] " +
+							       " AND v.[TimeFrameID] = p.[TimeFrameID] " +
+							       " AND v.[PhaseID] = p.[UpToID] " +
+						         "WHERE " +
+							       "  a.[AlternativeName] = @pAltName " +
+							       " AND p.[TimeFrameName] = @pTFName " +
+							       " AND v.[PhaseID] = @pPhsID " +
+							       " AND a.[DevID] = @pDevID " +
+                                   " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryUpToUnadjGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						            "(  [LineName]," +
+						            "  [Entering]," +
+						            "  [Exiting]," +
+						            "  [Total]," +
+						            "  [DevID]," +
+                                    "  [TIA_ID] ) " +
+						          "SELECT DISTINCT " + 
+							        "  'Unadjusted Volume'," +
+							        "  u.[Entering]," +
+							        "  u.[Exiting]," +
+							        "  u.[Total]," +
+							        "  @pDevID_Ins," +
+                                    "  @pTIA_ID_Ins " + 
+						          "FROM TIAData_Alternative a INNER JOIN [Unadjusted] u " +
+							        " ON a.[AlternativeID] = u.[AlternativeID] INNER JOIN [TFUp] p " +
+							        " ON a.[AlternativeID] = p.[AlternativeID] " +
+							        " AND u.[TimeFrameID] = p.[TimeFrameID] " +
+							        " AND u.[PhaseID] = p.[UpToID] " +
+						          "WHERE " +
+							        "  a.[AlternativeName] = @pAltName " +
+							        " AND p.[TimeFrameName] = @pTFName " +
+							        " AND u.[PhaseID] = @pPhsID " +
+							        " AND a.[DevID] = @pDevID " +
+                                    " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryDelTGImports = new SqliteCommand("DELETE " +
+						       " FROM UpToLU " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM Unadjusted " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM TotalVolume " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM TFUp " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM TFPhs " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM TFAlt " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM TIAData_PassBy " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM TIAData_InternalCapture " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM LUGrid " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM TIAData_LandUse " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM LUVolume " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM TIAData_Phase " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID; " +
+						       "DELETE " +
+						       " FROM TIAData_Alternative " +
+						       "WHERE " +
+							     "  TIA_ID = @TIA_ID " +
+							     "AND DevID = @DEVID;", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsAlt = new SqliteCommand("INSERT INTO TIAData_Alternative ( " +
+						   "AlternativeName, " +
+						   "CompDate, " +
+						   "DevID, " +
+						   "TIA_ID, " +
+						   "TGFileName " +
+						   ") " + 
+						 "VALUES ( " + 
+						   "@AltName, " +
+						   "@CompDate, " +
+						   "@DevID, " +
+						   "@TIA_ID, " +
+						   "@TGFile " +
+						 ")", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryGetAltID = new SqliteCommand("SELECT " +
+						     " AlternativeID AS AltID " +
+						     "FROM TIAData_Alternative " +
+						     "WHERE AlternativeName = @pAltName " +
+						     "AND DevID = @pDevID " +
+                             "AND TIA_ID = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsPB = new SqliteCommand("      INSERT INTO TIAData_PassBy" +
+                                        "      (" +
+                                        "       AlternativeID," +
+                                        "       PhaseID," +
+                                        "       TimeFrameID," +
+                                        "       Entering," +
+                                        "       Exiting," +
+                                        "       Total," +
+                                        "       DevID," +
+                                        "       TIA_ID" +
+                                        "      )" +
+                                        "      VALUES" +
+                                        "      (" +
+                                        "       @AlternativeID," +
+                                        "       @PhaseID," +
+                                        "       @TimeFrameID," +
+                                        "       @Enter," +
+                                        "       @Exit," +
+                                        "       @Total," +
+                                        "       @DevID," +
+                                        "       @TIA_ID" +
+                                        "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryGetPhase = new SqliteCommand("SELECT " +
+						   "PhaseID " +
+						 "FROM " +
+						   "TIAData_Phase " +
+						 "WHERE " +
+						   "TIA_ID = @TIA_ID " +
+						   "AND DevID = @DevID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsPhase = new SqliteCommand("      INSERT INTO TIAData_Phase" +
+                                           "      (" +
+                                           "       AlternativeID," +
+                                           "       PhaseName," +
+                                           "       CompDate," +
+                                           "       DevID," +
+                                           "       TIA_ID" +
+                                           "      )" +
+                                           "      VALUES" +
+                                           "      (" +
+                                           "       @AltID," +
+                                           "       @PhaseName," +
+                                           "       @CompDate," +
+                                           "       @DevID," +
+                                           "       @TIA_ID" +
+                                           "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryGetPhaseID = new SqliteCommand("SELECT " +
+                             " PhaseID AS PID " +
+                             "FROM TIAData_Phase " +
+                             "WHERE AlternativeID = @pAltID " +
+                             " AND PhaseName = @pPhsName " +
+                             " AND DevID = @pDevID " +
+                             " AND TIA_ID = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsLandUse = new SqliteCommand("      INSERT INTO TIAData_LandUse" +
+                                             "      (" +
+                                             "       AlternativeID," +
+                                             "       PhaseID," +
+                                             "       ITECode," +
+                                             "       LandUseName," +
+                                             "       Size," +
+                                             "       Units," +
+                                             "       Entering," +
+                                             "       Exiting," +
+                                             "       Total," +
+                                             "       TripGenDBID," +
+                                             "       DevID," +
+                                             "       TIA_ID" +
+                                             "      )" +
+                                             "      VALUES" +
+                                             "      (" +
+                                             "       @AlternativeID," +
+                                             "       @PhaseID," +
+                                             "       @Code," +
+                                             "       @LandUseName," +
+                                             "       @Size," +
+                                             "       @Unit," +
+                                             "       0," +
+                                             "       0," +
+                                             "       0," +
+                                             "       @TGID," +
+                                             "       @DevID," +
+                                             "       @TIA_ID" +
+                                             "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsAltTimeFrame = new SqliteCommand("      INSERT INTO TFAlt" +
+                                                  "      (" +
+                                                  "       AlternativeID," +
+                                                  "       TimeFrameName," +
+                                                  "       DevID," +
+                                                  "       TIA_ID" +
+                                                  "      )" +
+                                                  "      VALUES" +
+                                                  "      (" +
+                                                  "       @AlternativeID," +
+                                                  "       @TimeFrameName," +
+                                                  "       @DevID," +
+                                                  "       @TIA_ID" +
+                                                  "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryGetAltTF = new SqliteCommand("SELECT" +
+						   "   TimeFrameID AS TID " +
+						   "FROM" +
+						   "   TFAlt " +
+						   "WHERE" +
+						   "   AlternativeID = @AltID" +
+						   "   AND TimeFrameName = @TFName" +
+						   "   AND DevID = @DevID" +
+                           "   AND TIA_ID = @TIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsPhsTimeFrame = new SqliteCommand("      INSERT INTO TFPhs" +
+                                                  "      (" +
+                                                  "       TimeFrameId," +
+                                                  "       AlternativeID," +
+                                                  "       PhaseID," +
+                                                  "       TimeFrameName," +
+                                                  "       DevID," +
+                                                  "       TIA_ID" +
+                                                  "      )" +
+                                                  "      VALUES" +
+                                                  "      (" +
+                                                  "       @TimeFrameId," +
+                                                  "       @AltID," +
+                                                  "       @PhsID," +
+                                                  "       @TimeFrameName," +
+                                                  "       @DevID," +
+                                                  "       @TIA_ID" +
+                                                  "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsUpToTimeFrame = new SqliteCommand("      INSERT INTO TFUp" +
+                                                   "      (" +
+                                                   "       TimeFrameID," +
+                                                   "       AlternativeID," +
+                                                   "       UpToID," +
+                                                   "       TimeFrameName," +
+                                                   "       DevID," +
+                                                   "       TIA_ID" +
+                                                   "      )" +
+                                                   "      VALUES" +
+                                                   "      (" +
+                                                   "       @TimeFrameID," +
+                                                   "       @AltID," +
+                                                   "       @UpToID," +
+                                                   "       @TimeFrameName," +
+                                                   "       @DevID," +
+                                                   "       @TIA_ID" +
+                                                   "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryGetPhsTF = new SqliteCommand("SELECT" +
+						   "   TimeFrameID AS TID " +
+						   "FROM" +
+						   "   TFPhs " +
+						   "WHERE" +
+						   "   AlternativeID = @AltID" +
+						   "   AND PhaseID = @PhsID" +
+						   "   AND TimeFrameName = @TFName" +
+						   "   AND DevID = @DevID" +
+                           "   AND TIA_ID = @TIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryGetUPToTF = new SqliteCommand("SELECT" +
+						    "   TimeFrameID AS TID " +
+						    "FROM" +
+						    "   TFUp " +
+						    "WHERE" +
+						    "   AlternativeID = @AltID" +
+						    "   AND TimeFrameName = @TFName" +
+						    "   AND DevID = @DevID" +
+                            "   AND TIA_ID = @TIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsUpToLU = new SqliteCommand("      INSERT INTO UpToLU" +
+                                            "      (" +
+                                            "       UpToID," +
+                                            "       AlternativeID," +
+                                            "       ITECode," +
+                                            "       LandUseName," +
+                                            "       Size," +
+                                            "       Units," +
+                                            "       Entering," +
+                                            "       Exiting," +
+                                            "       Total," +
+                                            "       DevID," +
+                                            "       TIA_ID" +
+                                            "      )" +
+                                            "      VALUES" +
+                                            "      (" +
+                                            "       @UpToID," +
+                                            "       @AlternativeID," +
+                                            "       @Code," +
+                                            "       @LandUseName," +
+                                            "       @Size," +
+                                            "       @Unit," +
+                                            "       0," +
+                                            "       0," +
+                                            "       0," +
+                                            "       @DevID," +
+                                            "       @TIA_ID" +
+                                            "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsLUVolume = new SqliteCommand("      INSERT INTO LUVolume" +
+                                              "      (" +
+                                              "       AlternativeID," +
+                                              "       TimeFrameName," +
+                                              "       Entering," +
+                                              "       Exiting," +
+                                              "       Total," +
+                                              "       TripGenDBID," +
+                                              "       DevID," +
+                                              "       TIA_ID" +
+                                              "      )" +
+                                              "      VALUES" +
+                                              "      (" +
+                                              "       @AlternativeID," +
+                                              "       @TimeFrameName," +
+                                              "       @Enter," +
+                                              "       @Exit," +
+                                              "       @Total," +
+                                              "       @TGID," +
+                                              "       @DevID," +
+                                              "       @TIA_ID" +
+                                              "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsLUGrid = new SqliteCommand("      INSERT INTO LUGrid" +
+                                            "      (" +
+                                            "       LandUseID," +
+                                            "       ITECode," +
+                                            "       LandUse," +
+                                            "       Size," +
+                                            "       Units," +
+                                            "       Entering," +
+                                            "       Exiting," +
+                                            "       Total," +
+                                            "       DevID," +
+                                            "       TIA_ID" +
+                                            "      )" +
+                                            "      VALUES" +
+                                            "      (" +
+                                            "       @LandUseID," +
+                                            "       @ITECode," +
+                                            "       @LandUse," +
+                                            "       @Size," +
+                                            "       @Units," +
+                                            "       @Entering," +
+                                            "       @Exiting," +
+                                            "       @Total," +
+                                            "       @DevID," +
+                                            "       @TIA_ID" +
+                                            "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsUnadjusted = new SqliteCommand("      INSERT INTO Unadjusted" +
+                                                "      (" +
+                                                "       AlternativeID," +
+                                                "       PhaseID," +
+                                                "       TimeFrameID," +
+                                                "       Entering," +
+                                                "       Exiting," +
+                                                "       Total," +
+                                                "       DevID," +
+                                                "       TIA_ID" +
+                                                "      )" +
+                                                "      VALUES" +
+                                                "      (" +
+                                                "       @AlternativeID," +
+                                                "       @PhaseID," +
+                                                "       @TimeFrameID," +
+                                                "       @Enter," +
+                                                "       @Exit," +
+                                                "       @Total," +
+                                                "       @DevID," +
+                                                "       @TIA_ID" +
+                                                "      )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsInternalCapture = new SqliteCommand("      INSERT INTO TIAData_InternalCapture " +
+                                                     "      (" +
+                                                     "        AlternativeID," +
+                                                     "        PhaseID," +
+                                                     "        TimeFrameID," +
+                                                     "        Entering," +
+                                                     "        Exiting," +
+                                                     "        Total," +
+                                                     "        DevID," +
+                                                     "        TIA_ID" +
+                                                     "       )" +
+                                                     "       VALUES" +
+                                                     "       (" +
+                                                     "        @AlternativeID," +
+                                                     "        @PhaseID," +
+                                                     "        @TimeFrameID," +
+                                                     "        @Enter," +
+                                                     "        @Exit," +
+                                                     "        @Total," +
+                                                     "        @DevID," +
+                                                     "        @TIA_ID" +
+                                                     "       )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryInsTotalVolume = new SqliteCommand("      INSERT INTO TotalVolume " +
+                                                 "      (" +
+                                                 "        AlternativeID," +
+                                                 "        PhaseID," +
+                                                 "        TimeFrameID," +
+                                                 "        Entering," +
+                                                 "        Exiting," +
+                                                 "        Total," +
+                                                 "        DevID," +
+                                                 "        TIA_ID" +
+                                                 "       )" +
+                                                 "       VALUES" +
+                                                 "       (" +
+                                                 "        @AlternativeID," +
+                                                 "        @PhaseID," +
+                                                 "        @TimeFrameID," +
+                                                 "        @Enter," +
+                                                 "        @Exit," +
+                                                 "        @Total," +
+                                                 "        @DevID," +
+                                                 "        @TIA_ID" +
+                                                 "       )", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryAltUnadjGrid = new SqliteCommand("INSERT INTO [TotalGrid] " +
+						           "(  [LineName]," +
+						           "  [Entering]," +
+						           "  [Exiting]," +
+						           "  [Total]," +
+						           "  [DevID]," +
+                                   "  [TIA_ID] ) " +
+						         "SELECT DISTINCT " + 
+							       "  'Unadjusted Volume'," +
+							       "  u.[Entering]," +
+							       "  u.[Exiting]," +
+							       "  u.[Total]," +
+							       "  @pDevID_Ins," +
+                                   "  @pTIA_ID_Ins " + 
+						         "FROM TIAData_Alternative a INNER JOIN [Unadjusted] u " +
+							       " ON a.[AlternativeID] = u.[AlternativeID] INNER JOIN [TFAlt] t " +
+							       " ON a.[AlternativeID] = t.[AlternativeID] " +
+							       " AND u.[TimeFrameID] = t.[TimeFrameID] " +
+						         "WHERE " +
+							       "  a.[AlternativeName] = @pAltName " +
+							       " AND t.[TimeFrameName] = @pTFName " +
+							       " AND a.[DevID] = @pDevID " +
+                                   " AND a.[TIA_ID] = @pTIA_ID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public SqliteCommand qryGetPhaseByAlternativeIDandPhaseID = new SqliteCommand("SELECT * FROM [TFPhs] WHERE [TIA_ID] = @TiaProcessID AND [DevID] = @CurDevID AND [AlternativeID] = @AltID AND [PhaseID] = @PhsID", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+		public SqliteCommand qryLoadTblTotalGrid = new SqliteCommand("SELECT * FROM TotalGrid", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+		public SqliteCommand qryLoadTBLLUGrid = new SqliteCommand("SELECT * FROM LUGrid", SynMainDM.SynMainDMUnit.dmMain.conSqlite);
+
+        public TdmTG()
+        {
+            InitializeComponent();
+        }
+
+        #region getID
+
+        public long GetAltID(string AltName, long DevID, ref long AID)
+        {
+            long retval = 0;
+            retval = -1;
+
+            Microsoft.Data.Sqlite.SqliteDataReader qryAlt = null;
+            try
+            {
+                qryGetAltID.Parameters.Clear();
+                qryGetAltID.Parameters.AddWithValue("@pAltName", AltName);
+                qryGetAltID.Parameters.AddWithValue("@pDevID", DevID);
+				qryGetAltID.Parameters.AddWithValue("@pTIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryAlt = qryGetAltID.ExecuteReader();
+                if (qryAlt.HasRows)
+                {
+                    qryAlt.Read();
+                    AID = Convert.ToInt64(qryAlt["AltID"]);
+                    retval = AID;
+                }
+            }
+            finally
+            {
+                if (qryAlt != null) if (!qryAlt.IsClosed) qryAlt.Close();
+            }
+
+
+            return retval;
+        }
+
+        public long GetAltTF(long AltID, long DevID,
+          string TFName, ref long TFID)
+        {
+            long retval = 0;
+            retval = -1;
+
+            Microsoft.Data.Sqlite.SqliteDataReader qryAltTF = null;
+            try
+            {
+                qryGetAltTF.Parameters.Clear();
+                qryGetAltTF.Parameters.AddWithValue("@AltID", AltID);
+                qryGetAltTF.Parameters.AddWithValue("@TFName", TFName);
+                qryGetAltTF.Parameters.AddWithValue("@DevID", DevID);
+				qryGetAltTF.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryAltTF = qryGetAltTF.ExecuteReader();
+                qryAltTF.Read();
+                TFID = Convert.ToInt64(qryAltTF["TID"]);
+                retval = TFID;
+            }
+            finally
+            {
+                if (qryAltTF != null) if (!qryAltTF.IsClosed) qryAltTF.Close();
+            }
+
+            return retval;
+        }
+
+        public long GetPhsID(long AltID, long DevID,
+          string PhsName, ref long PID)
+        {
+            long retval = 0;
+            retval = -1;
+
+            Microsoft.Data.Sqlite.SqliteDataReader qryPhase = null;
+            try
+            {
+                qryGetPhaseID.Parameters.Clear();
+                qryGetPhaseID.Parameters.AddWithValue("@pAltID", AltID);
+                qryGetPhaseID.Parameters.AddWithValue("@pPhsName", PhsName);
+                qryGetPhaseID.Parameters.AddWithValue("@pDevID", DevID);
+				qryGetPhaseID.Parameters.AddWithValue("@pTIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryPhase = qryGetPhaseID.ExecuteReader();
+                if (qryPhase.HasRows)
+                {
+                    qryPhase.Read();
+                    PID = Convert.ToInt64(qryPhase["PID"]);
+                    retval = PID;
+                }
+            }
+            finally
+            {
+                if (qryPhase != null) if (!qryPhase.IsClosed) qryPhase.Close();
+            }
+
+            return retval;
+        }
+
+        public long GetPhsTF(long AltID, long PhsID, long DevID,
+          string TFName, ref long TFID)
+        {
+            long retval = 0;
+            retval = -1;
+
+            Microsoft.Data.Sqlite.SqliteDataReader qryPhaseTF = null;
+            try
+            {
+
+                qryGetPhsTF.Parameters.Clear();
+                qryGetPhsTF.Parameters.AddWithValue("@AltID", AltID);
+                qryGetPhsTF.Parameters.AddWithValue("@PhsID", PhsID);
+                qryGetPhsTF.Parameters.AddWithValue("@TFName", TFName);
+                qryGetPhsTF.Parameters.AddWithValue("@DevID", DevID);
+				qryGetPhsTF.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryPhaseTF = qryGetPhsTF.ExecuteReader();
+                qryPhaseTF.Read();
+                TFID = Convert.ToInt64(qryPhaseTF["TID"]);
+                retval = TFID;
+            }
+            finally
+            {
+                if (qryPhaseTF != null) if (!qryPhaseTF.IsClosed) qryPhaseTF.Close();
+            }
+
+            return retval;
+        }
+
+        public long GetUpToTF(long AltID, long DevID,
+          string TFName, ref long TFID)
+        {
+            long retval = 0;
+            retval = -1;
+
+            Microsoft.Data.Sqlite.SqliteDataReader qryUpTF = null;
+            try
+            {
+                qryGetUPToTF.Parameters.Clear();
+                qryGetUPToTF.Parameters.AddWithValue("@AltID", AltID);
+                qryGetUPToTF.Parameters.AddWithValue("@TFName", TFName);
+                qryGetUPToTF.Parameters.AddWithValue("@DevID", DevID);
+				qryGetUPToTF.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryUpTF = qryGetUPToTF.ExecuteReader();
+                qryUpTF.Read();
+                TFID = Convert.ToInt64(qryUpTF["TID"]);
+                retval = TFID;
+            }
+            finally
+            {
+                if (qryUpTF != null) if (!qryUpTF.IsClosed) qryUpTF.Close();
+            }
+
+
+            return retval;
+        }
+        #endregion
+
+        #region inserts
+        public int InsAddTot(long AltID, long PhsID, long TFID,
+          long DevID, int Enter, int Exit, int Total, ref long AddID)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                if (PhsID == 0)
+                {
+                    qryGetPhase.Parameters.Clear();
+                    qryGetPhase.Parameters.AddWithValue("@DevID", DevID);
+					qryGetPhase.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                    Microsoft.Data.Sqlite.SqliteDataReader qryPhase = qryGetPhase.ExecuteReader();
+                    if (qryPhase.HasRows)
+                    {
+                        qryPhase.Read();
+                        PhsID = Convert.ToInt64(qryPhase["PhaseID"]);
+                    }
+                    qryPhase.Close();
+                }
+                qryInsTotalVolume.Parameters.Clear();
+                qryInsTotalVolume.Parameters.AddWithValue("@AlternativeID", AltID);
+                qryInsTotalVolume.Parameters.AddWithValue("@PhaseID", PhsID);
+                qryInsTotalVolume.Parameters.AddWithValue("@TimeFrameID", TFID);
+                qryInsTotalVolume.Parameters.AddWithValue("@Enter", Enter);
+                qryInsTotalVolume.Parameters.AddWithValue("@Exit", Exit);
+                qryInsTotalVolume.Parameters.AddWithValue("@Total", Total);
+                qryInsTotalVolume.Parameters.AddWithValue("@DevID", DevID);
+				qryInsTotalVolume.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsTotalVolume.ExecuteNonQuery();
+
+                AddID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                retval = 0;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsAddTot",
+                  TExceptionLevel.elCritical, "Main");
+            }
+
+            return retval;
+        }
+
+        public int InsAlt(string AltName, string CompDt, string TGFile,
+          long DevID, ref long AltID)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                qryInsAlt.Parameters.Clear();
+                qryInsAlt.Parameters.AddWithValue("@DevID", DevID);
+				qryInsAlt.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+                qryInsAlt.Parameters.AddWithValue("@AltName", AltName);
+                qryInsAlt.Parameters.AddWithValue("@CompDate", CompDt);
+                qryInsAlt.Parameters.AddWithValue("@TGFile", TGFile);
+
+
+                qryInsAlt.ExecuteNonQuery();
+
+                AltID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                
+                retval = (int)AltID;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsAlt",
+                  TExceptionLevel.elCritical, "Main");
+            }
+
+            return retval;
+        }
+
+        public int InsAltTF(long AltID, long DevID, string TFName, 
+						  ref long TFID)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                qryInsAltTimeFrame.Parameters.Clear();
+                qryInsAltTimeFrame.Parameters.AddWithValue("@AlternativeID", AltID);
+                qryInsAltTimeFrame.Parameters.AddWithValue("@TimeFrameName", TFName);
+                qryInsAltTimeFrame.Parameters.AddWithValue("@DevID", DevID);
+				qryInsAltTimeFrame.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsAltTimeFrame.ExecuteNonQuery();
+
+                TFID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                
+                retval = 0;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsAltTF",
+                  TExceptionLevel.elCritical, "Main");
+            }
+            return retval;
+        }
+
+        public int InsIC(long AltID, long PhsID, long TFID,
+          long DevID, int Enter, int Exit, int Total, ref long ICID)
+        {
+            int retval = 0;
+            retval = -1;
+            try
+            {
+                if (PhsID == 0)
+                {
+                    qryGetPhase.Parameters.Clear();
+                    qryGetPhase.Parameters.AddWithValue("@DevID", DevID);
+					qryGetPhase.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                    Microsoft.Data.Sqlite.SqliteDataReader qryPhase = qryGetPhase.ExecuteReader();
+                    if (qryPhase.Read())
+                    {
+                        PhsID = Convert.ToInt64(qryPhase["PhaseID"]);
+                    }
+                    qryPhase.Close();
+                }
+
+
+                qryInsInternalCapture.Parameters.Clear();
+                qryInsInternalCapture.Parameters.AddWithValue("@AlternativeID", AltID);
+                qryInsInternalCapture.Parameters.AddWithValue("@PhaseID", PhsID);
+                qryInsInternalCapture.Parameters.AddWithValue("@TimeFrameID", TFID);
+                qryInsInternalCapture.Parameters.AddWithValue("@Enter", Enter);
+                qryInsInternalCapture.Parameters.AddWithValue("@Exit", Exit);
+                qryInsInternalCapture.Parameters.AddWithValue("@Total", Total);
+                qryInsInternalCapture.Parameters.AddWithValue("@DevID", DevID);
+				qryInsInternalCapture.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsInternalCapture.ExecuteNonQuery();
+
+                ICID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                
+
+                retval = 0;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsIC",
+                  TExceptionLevel.elCritical, "Main");
+            }
+
+            return retval;
+        }
+
+        public int InsLU(long AltID, long PhsID, long TFID,
+          long DevID, string LUName, string Units, int ITE,
+          int LID, double Size, ref long LUID)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                qryInsLandUse.Parameters.Clear();
+                qryInsLandUse.Parameters.AddWithValue("@AlternativeID", AltID);
+                qryInsLandUse.Parameters.AddWithValue("@PhaseID", PhsID);
+                qryInsLandUse.Parameters.AddWithValue("@Code", ITE);
+                qryInsLandUse.Parameters.AddWithValue("@LandUseName", LUName);
+                qryInsLandUse.Parameters.AddWithValue("@Size", Size);
+                qryInsLandUse.Parameters.AddWithValue("@Unit", Units);
+                qryInsLandUse.Parameters.AddWithValue("@TGID", LID);
+                qryInsLandUse.Parameters.AddWithValue("@DevID", DevID);
+				qryInsLandUse.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsLandUse.ExecuteNonQuery();
+
+                LUID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                
+
+                retval = 0;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsLU",
+                  TExceptionLevel.elCritical, "Main");
+            }
+
+            return retval;
+        }
+
+        public int InsLUGrid(long LUID, long DevID, int ITE,
+          int Enter, int Exit, int Total, string LandUse,
+          string Units, double Size)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                qryInsLUGrid.Parameters.Clear();
+                qryInsLUGrid.Parameters.AddWithValue("@LandUseID", LUID);
+                qryInsLUGrid.Parameters.AddWithValue("@ITECode", ITE);
+                qryInsLUGrid.Parameters.AddWithValue("@LandUse", LandUse);
+                qryInsLUGrid.Parameters.AddWithValue("@Size", Size);
+                qryInsLUGrid.Parameters.AddWithValue("@Units", Units);
+                qryInsLUGrid.Parameters.AddWithValue("@Entering", Enter);
+                qryInsLUGrid.Parameters.AddWithValue("@Exiting", Exit);
+                qryInsLUGrid.Parameters.AddWithValue("@Total", Total);
+                qryInsLUGrid.Parameters.AddWithValue("@DevID", DevID);
+				qryInsLUGrid.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsLUGrid.ExecuteNonQuery();
+
+                retval = 0;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsLUGrid",
+                  TExceptionLevel.elCritical, "Main");
+            }
+            return retval;
+        }
+
+        public int InsLUVolume(long AltID, long DevID, string TFName,
+          int Enter, int Exit, int Total, int dbID, ref long LUVID)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                qryInsLUVolume.Parameters.Clear();
+                qryInsLUVolume.Parameters.AddWithValue("@AlternativeID", AltID);
+                qryInsLUVolume.Parameters.AddWithValue("@TimeFrameName", TFName);
+                qryInsLUVolume.Parameters.AddWithValue("@Enter", Enter);
+                qryInsLUVolume.Parameters.AddWithValue("@Exit", Exit);
+                qryInsLUVolume.Parameters.AddWithValue("@Total", Total);
+                qryInsLUVolume.Parameters.AddWithValue("@TGID", dbID);
+                qryInsLUVolume.Parameters.AddWithValue("@DevID", DevID);
+				qryInsLUVolume.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsLUVolume.ExecuteNonQuery();
+
+                LUVID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                
+
+                retval = 0;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsLUVolume",
+                  TExceptionLevel.elCritical, "Main");
+            }
+
+            return retval;
+        }
+
+        public int InsPB(long aAltID, long aPhsID, long aTFID, long aDevID,
+          int aEnter, int aExit, int aTotal, ref long aPBID)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                if (aPhsID == 0)
+                {
+                    qryGetPhase.Parameters.Clear();
+                    qryGetPhase.Parameters.AddWithValue("@DevID", aDevID);
+					qryGetPhase.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                    Microsoft.Data.Sqlite.SqliteDataReader qryPhase = qryGetPhase.ExecuteReader();
+                    if (qryPhase.Read())
+                    {
+                        aPhsID = Convert.ToInt32(qryPhase["PhaseID"]);
+                    }
+                    qryPhase.Close();
+                }
+
+                qryInsPB.Parameters.Clear();
+                qryInsPB.Parameters.AddWithValue("@AlternativeID", aAltID);
+                qryInsPB.Parameters.AddWithValue("@PhaseID", aPhsID);
+
+                qryInsPB.Parameters.AddWithValue("@TimeFrameID", aTFID);
+                qryInsPB.Parameters.AddWithValue("@Enter", aEnter);
+                qryInsPB.Parameters.AddWithValue("@Exit", aExit);
+                qryInsPB.Parameters.AddWithValue("@Total", aTotal);
+                qryInsPB.Parameters.AddWithValue("@DevID", aDevID);
+				qryInsPB.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsPB.ExecuteNonQuery();
+
+                aPBID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                
+                retval = 0;
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsPB",
+                  TExceptionLevel.elCritical, "Main");
+            }
+
+            return retval;
+        }
+
+        public int InsPhs(long AltID, long DevID, string PhaseName,
+          DateTime CompDt, ref long PhsID)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                qryInsPhase.Parameters.Clear();
+                qryInsPhase.Parameters.AddWithValue("@AltID", AltID);
+                qryInsPhase.Parameters.AddWithValue("@PhaseName", PhaseName);
+                qryInsPhase.Parameters.AddWithValue("@CompDate", CompDt);
+                qryInsPhase.Parameters.AddWithValue("@DevID", DevID);
+				qryInsPhase.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsPhase.ExecuteNonQuery();
+
+                PhsID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                retval = 0;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsPhs",
+                  TExceptionLevel.elCritical, "Main");
+            }
+            return retval;
+        }
+
+        public int InsPhsTF(long AltID, long PhsID, long DevID,
+          string TFName, long tempTFID, ref long TGID)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                qryInsPhsTimeFrame.Parameters.Clear();
+                qryInsPhsTimeFrame.Parameters.AddWithValue("@TimeFrameId", tempTFID);
+                qryInsPhsTimeFrame.Parameters.AddWithValue("@AltID", AltID);
+                qryInsPhsTimeFrame.Parameters.AddWithValue("@PhsID", PhsID);
+                qryInsPhsTimeFrame.Parameters.AddWithValue("@TimeFrameName", TFName);
+                qryInsPhsTimeFrame.Parameters.AddWithValue("@DevID", DevID);
+				qryInsPhsTimeFrame.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsPhsTimeFrame.ExecuteNonQuery();
+
+                TGID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+
+                retval = (int)TGID;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsPhsTF",
+                  TExceptionLevel.elCritical, "Main");
+            }
+
+            return retval;
+        }
+
+        public int InsUnadj(long AltID, long PhsID, long TFID,
+		  long DevID, int Enter, int Exit, int Total, ref long UnadjID)
+		{
+			int retval = 0;
+			retval = -1;
+
+			try
+			{
+				if (PhsID == 0)
+				{
+					qryGetPhase.Parameters.Clear();
+					qryGetPhase.Parameters.AddWithValue("@DevID", DevID);
+					qryGetPhase.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+					Microsoft.Data.Sqlite.SqliteDataReader qryPhase = qryGetPhase.ExecuteReader();
+                    if (qryPhase.Read())
+                    {
+                        PhsID = Convert.ToInt64(qryPhase["PhaseID"]);
+                    }
+                    qryPhase.Close();
+				}
+
+				qryInsUnadjusted.Parameters.Clear();
+				qryInsUnadjusted.Parameters.AddWithValue("@AlternativeID", AltID);
+				qryInsUnadjusted.Parameters.AddWithValue("@PhaseID", PhsID);
+				qryInsUnadjusted.Parameters.AddWithValue("@TimeFrameID", TFID);
+				qryInsUnadjusted.Parameters.AddWithValue("@Enter", Enter);
+				qryInsUnadjusted.Parameters.AddWithValue("@Exit", Exit);
+				qryInsUnadjusted.Parameters.AddWithValue("@Total", Total);
+				qryInsUnadjusted.Parameters.AddWithValue("@DevID", DevID);
+				qryInsUnadjusted.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+				qryInsUnadjusted.ExecuteNonQuery();
+
+				UnadjID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+
+				retval = 0;
+
+			}
+			catch (Exception ex)
+			{
+				CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsUnadj",
+				  TExceptionLevel.elCritical, "Main");
+			}
+
+			return retval;
+		}
+
+        public int InsUpLU(long AltID, long UpID, long DevID, string LUName, string Units, int ITE, double Size, ref long UID)
+        {
+            int retval = 0;
+            retval = -1;
+            try
+            {
+                qryInsUpToLU.Parameters.Clear();
+                qryInsUpToLU.Parameters.AddWithValue("@AlternativeID", AltID);
+                qryInsUpToLU.Parameters.AddWithValue("@UpToID", UpID);
+                qryInsUpToLU.Parameters.AddWithValue("@Code", ITE);
+                qryInsUpToLU.Parameters.AddWithValue("@LandUseName", LUName);
+                qryInsUpToLU.Parameters.AddWithValue("@Size", Size);
+                qryInsUpToLU.Parameters.AddWithValue("@Unit", Units);
+                qryInsUpToLU.Parameters.AddWithValue("@DevID", DevID);
+				qryInsUpToLU.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsUpToLU.ExecuteNonQuery();
+
+                UID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                
+
+                retval = 0;
+
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message,
+                  "TdmTG.InsUpLU", TExceptionLevel.elCritical, "Main");
+            }
+
+            return retval;
+        }
+
+        public int InsUpTF(long AltID, long UpToID, long DevID,
+          string TFName, long tempTFID, ref long UpID)
+        {
+            int retval = 0;
+            retval = -1;
+
+            try
+            {
+                qryInsUpToTimeFrame.Parameters.Clear();
+                qryInsUpToTimeFrame.Parameters.AddWithValue("@TimeFrameID", tempTFID);
+                qryInsUpToTimeFrame.Parameters.AddWithValue("@AltID", AltID);
+                qryInsUpToTimeFrame.Parameters.AddWithValue("@AltID", AltID);
+                qryInsUpToTimeFrame.Parameters.AddWithValue("@UpToID", UpToID);
+                qryInsUpToTimeFrame.Parameters.AddWithValue("@TimeFrameName", TFName);
+                qryInsUpToTimeFrame.Parameters.AddWithValue("@DevID", DevID);
+				qryInsUpToTimeFrame.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryInsUpToTimeFrame.ExecuteNonQuery();
+
+                UpID = SynMainDM.SynMainDMUnit.dmMain.GetLastID();
+                
+                retval = 0;
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.InsUpTF",
+                  TExceptionLevel.elCritical, "Main");
+            }
+
+            return retval;
+        }
+
+        public void DelTGImports(long aDevID)
+        {
+            try
+            {
+
+                qryDelTGImports.Parameters.Clear();
+                qryDelTGImports.Parameters.AddWithValue("@DEVID", aDevID);
+				qryDelTGImports.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
+
+                qryDelTGImports.ExecuteNonQuery();
+            }
+            catch (Exception ex)
+            {
+                CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TdmTG.DelTGImports",
+                  TExceptionLevel.elCritical, "Main");
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,284 @@
+using HCM6thAWSCNodeEdit;
+using Synchro;
+using SynchroStudio.Synchro;
+using System;
+using static GrapHelpUnit.GrapHelpUnitUnit;
+using static SynchroStudio.Models.V12.Core.CoreConstantsUnit;
+
+namespace HCM6thAWSCLane
+{
+    public class HCM6thAWSCLaneViewModel : PropFormViewModel
+    {
+        #region Lane Intersection information
+
+        public HCM6thInStructPtrAWSC HCMInPtr { get; set; } = null;
+
+        public int IntersectionLaneId { get; set; }
+
+        public string ApproachLanePercLeft
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return Math.Round(HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].proportionOfLeftTurningVehicles * 100, 0, MidpointRounding.AwayFromZero).ToString() + "%";
+                return string.Empty;
+            }
+            set
+            {
+
+            }
+        }
+
+        public string ApproachLanePercThru
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return Math.Round(HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].proportionOfThruVehicles * 100, 0, MidpointRounding.AwayFromZero).ToString() + "%";
+                return string.Empty;
+            }
+            set
+            {
+
+            }
+        }
+
+        public string ApproachLanePercRight
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return Math.Round(HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].proportionOfRightTurningVehicles * 100, 0, MidpointRounding.AwayFromZero).ToString() + "%";
+                return string.Empty;
+            }
+            set
+            {
+
+            }
+        }
+
+        public string SignControl
+        {
+            get
+            {               
+                    return "Stop";               
+            }
+            set
+            {
+
+            }
+        }
+
+        public int VolumeLane
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].volume;
+                return 0;
+            }
+            set
+            {
+            }
+        }
+
+        public int VolumeLaneLeft
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return (int)Math.Round(HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].volume * HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].proportionOfLeftTurningVehicles, 0, MidpointRounding.AwayFromZero);
+                return 0;
+            }
+            set
+            {
+
+            }
+        }
+
+        public int VolumeLaneThru
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return (int)Math.Round(HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].volume * HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].proportionOfThruVehicles, 0, MidpointRounding.AwayFromZero);
+                return 0;
+            }
+            set
+            {
+
+            }
+        }
+
+        public int VolumeLaneRight
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return (int)Math.Round(HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].volume * HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].proportionOfRightTurningVehicles, 0, MidpointRounding.AwayFromZero);
+                return 0;
+            }
+            set
+            {
+
+            }
+        }
+
+        public double LaneFlowRate
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].laneFlowRate;
+                return 0.0;
+            }
+            set
+            {
+
+            }
+        }
+
+        public string GeoGroup
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].GeometryGroupCode.ToString();
+                return string.Empty;
+            }
+            set
+            {
+            }
+        }
+
+        public double DegUtilizationX
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].degreeOfUtilization;
+                return 0.0;
+            }
+            set
+            {
+            }
+        }
+
+        public double DepartureHW
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].initialDepartureHeadway;
+                return 0.0;
+            }
+            set
+            {
+            }
+        }
+
+        public string Convegance
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    if (HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].flagForConvergence)
+                        return "Yes";   
+                    else
+                        return "No";
+                return string.Empty;
+            }
+            set
+            {
+            }
+        }
+
+        public double Capacity
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].capacity;
+                return 0.0;
+            }
+            set
+            {
+            }
+        }
+
+        public double ServiceTime
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].serviceTime;
+                return 0.0;
+            }
+            set
+            {
+            }
+        }
+
+        public double HCMLaneVCRatio
+        {
+            get
+            {
+                if (HCMInPtr != null && Capacity > 0)
+                    return Math.Round(LaneFlowRate, 0, MidpointRounding.AwayFromZero) / Capacity;
+                return 0.0;
+            }
+            set
+            {
+            }
+        }
+
+        public double HCMControlDelay
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].controlDelay;
+                return 0.0;
+            }
+            set
+            {
+            }
+        }
+
+        public string HCMLaneLOS
+        {
+            get
+            {
+                if (HCMInPtr != null && Capacity > 0)
+                    if (HCMLaneVCRatio > 1)
+                       return "F";  
+                    else
+                        return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].levelOfService_lane.ToString();
+                return string.Empty;
+            }
+            set
+            {
+            }
+        }
+
+        public double HCM95thPercQue
+        {
+            get
+            {
+                if (HCMInPtr != null)
+                    return HCMInPtr.Value.IntersectionInformation.approachesAtIntersection[ApproachId].lanesAtIntersection[IntersectionLaneId].queueLength;
+                return 0.0;
+            }
+            set
+            {
+            }
+        }
+
+        public override void UpdateAllDynamicComboValues()
+        {
+            
+        }
+        #endregion
+
+    }
+}

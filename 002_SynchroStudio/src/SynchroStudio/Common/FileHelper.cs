@@ -1,0 +1,11 @@
+#nullable enable
+
+
+namespace SynchroStudio.Common
+{
+    public enum FileAccessMode
+    {
+        famRead,
+        famWrite,
+    }
+}

@@ -1,0 +1,9 @@
+using System.Reflection;
+
+namespace SynchroStudio.Common.MemberDict
+{
+    internal interface IMemberDict
+    {
+        MemberInfo? GetSingleMember(string fieldName);
+    }
+}

@@ -1,0 +1,8 @@
+namespace SynchroStudio.Common.UI.Controls
+{
+    public enum FloatFormat
+    {
+        Fixed,
+        Exponential
+    }
+}

@@ -1,0 +1,9 @@
+namespace SynchroStudio.Common.UI.Controls
+{
+    public enum RoundType
+    {
+        None = 0,
+        Rounded = 1,
+        RoundedFormatted = 2
+    }
+}

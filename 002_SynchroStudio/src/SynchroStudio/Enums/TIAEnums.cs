@@ -1,0 +1,11 @@
+namespace SynchroStudio.Enums
+{
+    public static class TIAEnums
+    {
+        public enum TripGenerationViewState
+        {
+            MainView,
+            ITEView
+        }
+    }
+}

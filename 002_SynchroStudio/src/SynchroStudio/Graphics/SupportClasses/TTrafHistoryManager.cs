@@ -1,0 +1,86 @@
+using SharpDX;
+using System;
+using SynchroStudio.Graphics;
+using SynchroStudio.Network;
+using SynchroStudio.Network.SimNetwork;
+using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.ErrorHandling;
+using SynchroStudioCore.Models.V12.Core;
+using static SynchroStudio.Graphics.NetManagerHelper;
+using static SynchroStudioCore.Common.Constants.SimConstants;
+using Point = SharpDX.Point;
+
+namespace SynchroStudio.Common.SupportClasses
+{
+  public class TTrafHistoryManager : THistoryManager
+  {
+    public TTrafHistoryManager() : base() { }
+    public TTrafHistoryManager(CoreProject a_project) : base(a_project)
+    {
+    }
+
+    public void AddRecord(byte[] rawData, SIM_HistoryRecordType tag)
+    {
+      AddRecord0(rawData, SimConstants.SIM_HIST_RECORD_SIZES[(byte)tag]);
+    }
+    public void EndSlice()
+    {
+      AddRecord0(new byte[] { (byte)SIM_HistoryRecordType.SIM_HSTREC_ENDSLICE }, 1);
+    }
+    public int? NextRecordPointer(ref SIM_HistoryRecordType tag, ref int id, out byte[] buffer)
+    {
+      PointerInBuffer();
+      int? lastReadIx = mCurReadPointer;
+      var tagChar = (char)mCurReadBuffer[mCurReadPointer];
+      if ((byte)tagChar <= 0 || (int)tagChar >= (int)GrapHelpUnitUnit.SIM_HISTORY_RECORD_TYPES_NUMBER)
+      {
+        SynchroDesktopSession.ProjectModel.ErrorLog.AddError(ErrorType.Error, $"Unrecognized History Record {Convert.ToString((byte)tagChar)}({tagChar})");
+        lastReadIx = null;
+      }
+
+      tag = (SIM_HistoryRecordType)tagChar;
+      if (tag != SIM_HistoryRecordType.SIM_HSTREC_ENDSLICE)
+      {
+        id = BitConverter.ToInt16(mReadBuffer, mCurReadPointer + 1);
+      }
+      mCurReadPointer += SimConstants.SIM_HIST_RECORD_SIZES[(byte)tag];
+
+      buffer = mCurReadBuffer;
+
+      return lastReadIx;
+    }
+
+    public override string FileExtension()
+    {
+      return ".hst";
+    }
+    public override void writeExtras(ref THistoryInfo histInfo)
+    {
+      if (!HistoryFileIsOpened())
+        return;
+
+      if (SetOf<sHistStateEnum>.FromInt32((int)histInfo.histState).Contains(sHistStateEnum.hsStats))
+      {
+        Seek(histInfo.StatOffset);
+        NetManagerHelper.gNetManager.WriteStats(mHistoryFileStream);
+        histInfo.LinkInfoOffset = mHistoryFileStream.Position;
+      }
+
+      Seek(histInfo.LinkInfoOffset);
+      NetManagerHelper.gNetManager.WriteLinkInfos(mHistoryFileStream);
+
+    }
+    public override void ReadExtras(ref THistoryInfo histInfo, int run)
+    {
+      if (!HistoryFileIsOpened())
+        return;
+
+      if (SetOf<sHistStateEnum>.FromInt32((int)histInfo.histState).Contains(sHistStateEnum.hsStats))
+      {
+        Seek(histInfo.StatOffset);
+        NetManagerHelper.gNetManager.ReadStats(mHistoryFileStream, run);
+      }
+    }
+  }
+}

@@ -1,0 +1,13 @@
+namespace SynchroStudio.Models.V10
+{
+  public enum SIM_RecallTypeEnum : byte
+  {
+    NO_RECALL,
+    MIN_RECALL,
+    PED_RECALL,
+    MAX_RECALL,
+    COORD_RECALL,
+    COORD_MIN_RECALL,
+    VERIED_RECALL
+  }
+}

@@ -1,0 +1,11 @@
+namespace SynchroStudio.Models.V11.Core
+{
+  public enum eCoordinationMode
+
+  {
+    cmFixed,
+    cmFloat,
+    cmCustom,
+    cmNone
+  }
+}

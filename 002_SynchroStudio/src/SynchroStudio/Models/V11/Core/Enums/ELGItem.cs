@@ -1,0 +1,73 @@
+namespace SynchroStudio.Models.V11.Core
+{
+  public enum eLGItem
+  {
+    itVolume = 0,
+    itPhf,
+    itGrowth,
+    itBusStops,
+    itPeds,
+    itBikes,
+    itHCM2010RightTurnInfluence,
+    itIsParking,
+    itNumParking,
+    itHeavyVehicles,
+    IT_LANE_GROUP_LANES,
+    itLaneWidth,
+    IT_SHARED,
+
+    itIdealFlow = 13,
+    itDetectMax,
+    itDetectLast,
+    itAdjVol,
+    itRTOR,
+    itLaneUtil,
+    itPercShared,
+    itProtRT,
+    itProtLT,
+    itPermLT,
+    itPermSat,
+    itProtSat,
+    itRTORSat,
+    itTurnSpeed,
+    itHeadwayFact,
+
+    itLostAdjust,
+    itTC,
+    itTF,
+    itAlignment,
+    itGridlock,
+    itNumDetects,
+    itExtendPhase,
+    itSwitchPhase,
+
+    itDetectTemplate,
+    itDetectPosition,
+    itDetectSize,
+    itDetectFlags,
+
+    itExtend,
+    itDelay,
+    itQueue,
+    itInitialQueue,
+
+    itHCM2010PlatoonRatio,
+    itUpstreamFilteringFactor,
+    itHCM2010RTORVolume,
+    itStartUpLostTime,
+    itIdeal,
+    itHCM2010CriticalHeadway,
+    itHCM2010CriticalHeadwayStage1,
+    itHCM2010CriticalHeadwayStage2,
+    itHCM2010FollowUpHeadway,
+
+    itHCM6thUnSigDelay,
+    itHCM6thRightTurnInfluence,
+    itHCM6thRTORVolume,
+    itHCM6thPlatoonRatio,
+    itHCM6thCriticalHeadway,
+    itHCM6thCriticalHeadwayStage1,
+    itHCM6thCriticalHeadwayStage2,
+    itHCM6thFollowUpHeadway
+  }
+} // namespace SynchroStudio.Models.V11.Core

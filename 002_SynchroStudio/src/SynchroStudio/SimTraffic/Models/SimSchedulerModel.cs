@@ -1,0 +1,31 @@
+using System.Runtime.InteropServices;
+
+using DevExpress.Xpf.Dialogs;
+
+using Microsoft.Win32;
+
+using SynchroStudio.Helpers;
+using SynchroStudio.SimTraffic.DataModels;
+using SynchroStudio.SimTraffic.Helpers;
+
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Common.SupportClasses.Intersections;
+
+namespace SynchroStudio.SimTraffic.Models
+{
+    /// <summary>
+    /// TSimSchedulerModel
+    /// </summary>
+    public class SimSchedulerModel
+    {
+        [DllImport("SharedDLLs\\testbox_ci.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern void testbox_run();
+
+        [DllImport("SharedDLLs\\testbox_ci.dll", CallingConvention = CallingConvention.Cdecl)]
+        public static extern int testbox_ready(int currentSimTime, int simState);
+
+        public static TScheduler gScheduler { get; set; }
+
+        public static ulong gLastPaintTicks { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using SynchroStudio.Synchro;
+
+
+namespace HCM7thBicycleNodeForm
+{
+    public class HCM7thBicycleNodeFormUnit
+    {
+    }
+}

@@ -1,0 +1,134 @@
+using Microsoft.Extensions.DependencyInjection;
+using SynchroStudio.Synchro.ViewModels.RingAndBarrierDesigner;
+using SynchroStudioCore;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Identifiers;
+using SynchroStudioCore.Models.V12;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models;
+using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
+using SynchroStudioPresentation;
+using SynchroStudioPresentation.HCM.HCM6th;
+using System;
+using System.Collections.ObjectModel;
+using System.Windows;
+
+namespace SynchroStudio.Synchro.ViewModels.HCM6th
+{
+    public class HCM6thTWSCNodeViewModel : NodeViewModelBase
+    {
+        new private HCM6thTWSCNodePresenter Presenter => (HCM6thTWSCNodePresenter)_presenter;
+
+        new public HCM6thTWSCNodeEventHandler EventHandler => (HCM6thTWSCNodeEventHandler)_eventHandler;
+
+        public HCM6thTWSCNodeViewModel() :
+            base()
+        {
+            _presenter = new HCM6thTWSCNodePresenter(this as IInvokeNotifyPropertyChanged);
+            _eventHandler = new HCM6thTWSCNodeEventHandler(Presenter);
+        }
+
+        public ref HCM6th_InStructPtrTWSC HCMInPtrTWSC => ref Presenter.HCMInPtrTWSC;
+
+        new public TIntegerValuesList MultipleNodes => Presenter.MultipleNodes;
+
+        new public short NodeId 
+        {
+            get => Presenter.NetworkNodeId;
+            set
+            {
+                if (value <= 0 ||
+                (value >= GrapHelpUnitUnit.MAX_NODE_ID) || (value == NodeId))
+                    return;
+
+                if ((Project.ActiveNetwork.nodes[value] != null) &&
+                    MessageBox.Show("A node with ID " + Convert.ToString(value) + " already exists. Would you like to exchange IDs?",
+                    "Synchro", MessageBoxButton.YesNo, MessageBoxImage.Hand) != MessageBoxResult.Yes)
+                    return;
+
+                Presenter.NetworkNodeId = value;
+                if (value == Presenter.NetworkNodeId)
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.HCM6thNodePropertyForm, value);
+            } 
+        }
+
+        new public string Zone
+        {
+            get => Presenter.Zone;
+            set => Presenter.Zone = value;
+        }
+
+        new public int XCoordinate
+        {
+            get => Presenter.XCoordinate;
+            set => Presenter.XCoordinate = value;
+        }
+
+        new public int YCoordinate
+        {
+            get => Presenter.YCoordinate;
+            set => Presenter.YCoordinate = value;
+        }
+
+        new public int ZCoordinate
+        {
+            get => Presenter.ZCoordinate;
+            set => Presenter.ZCoordinate = value;
+        }
+
+        new public string Description
+        {
+            get => Presenter.Description;
+            set => Presenter.Description = value;
+        }
+
+        new public int Controller
+        {
+            get => Presenter.Controller;
+            set => Presenter.Controller = value;
+        }
+
+        new public ObservableCollection<ComboBoxStringItem> ControllerComboValues => Presenter.ControllerComboValues;
+
+        public string HCMNodeCtrlType 
+        {
+            get => Presenter.HCMNodeCtrlType;
+            set => Presenter.HCMNodeCtrlType = value;
+        }  
+        
+        public double HCMNodeDelay
+        {
+            get => Presenter.HCMNodeDelay;
+            set => Presenter.HCMNodeDelay = value;
+        }
+
+        public string HCMNodeLOS
+        {
+            get => Presenter.HCMNodeLOS;
+            set => Presenter.HCMNodeLOS = value;
+        }
+
+        public double AnalysisPeriod
+        {
+            get => Presenter.AnalysisPeriod;
+            set => Presenter.AnalysisPeriod = value;
+        }
+
+        public double PedWalkingSpd 
+        {
+            get => Presenter.PedWalkingSpd;
+            set => Presenter.PedWalkingSpd = value;
+        }
+
+        public int IncludeUpstreamSignalInAnalysis
+        {
+            get => Presenter.IncludeUpstreamSignalInAnalysis;
+            set => Presenter.IncludeUpstreamSignalInAnalysis = value;
+        }
+
+        new public void UpdateControllerValues()
+        {
+            Presenter.UpdateControllerValues();
+        }
+    }
+}

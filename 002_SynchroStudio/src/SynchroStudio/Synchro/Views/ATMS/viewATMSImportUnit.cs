@@ -1,0 +1,11 @@
+using SynchroStudio.Synchro.Interfaces;
+using SynchroStudio.Synchro.Views.Controllers;
+using SynchroStudioCore.Common.SupportClasses;
+
+namespace SynchroStudio.Synchro.Views.ATMS
+{
+    public class viewATMSImportUnit
+    {
+        public static SynATMSImportFrm viewATMSImportForm { get; set; }
+    }
+}

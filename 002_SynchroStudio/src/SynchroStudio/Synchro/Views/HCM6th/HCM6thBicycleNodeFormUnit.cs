@@ -1,0 +1,41 @@
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using SynchroStudio.Synchro.Models;
+using SynchroStudio.Synchro.Views;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Models.V12.Core.Controls.BridgesAndTunnels;
+using SynchroStudioCore.Models.V12.Core.Controls.Common;
+using SynchroStudioCore.Models.V12.Core.Controls.Converters;
+using SynchroStudioCore.Models.V12.Core.Controls.Manipulators.Keyboard;
+using SynchroStudioCore.Models.V12.Core.Controls.Manipulators.LaneChannelization;
+using SynchroStudioCore.Models.V12.Core.Controls.TextBlockControls;
+using SynchroStudioCore.Models.V12.Core.TIMs;
+using SynchroStudioCore.Models.V12.Core.TIMs.BridgesAndTunnels;
+using SynchroStudioCore.Models.V12.Core.TIMs.Enums;
+using SynchroStudioCore.Synchro;
+using SynchroStudioCore.UserPreferences;
+using SynchroStudioCore.Vistro;
+using static SynchroStudioCore.Common.SupportClasses.KeyTimeTrafSig;
+using static SynchroStudioPresentation.Diagram.Shapes.MarkerShape;
+using DrawingPoint = System.Windows.Point;
+using MarkerShape = SynchroStudioCore.Models.V12.Core.TIMs.MarkerShape;
+using static SynchroStudioCore.Models.V12.Core.GemxDocProps;
+using SynchroStudioCore.Common;
+using static System.Net.Mime.MediaTypeNames;
+using DevExpress.Xpf.Grid;
+
+namespace SynchroStudio.Synchro.Views.HCM6TH
+{
+    public class HCM6thBicycleNodeFormUnit
+    {
+        #region - Constructors -
+
+        public HCM6thBicycleNodeFormUnit()
+        {
+        }
+        #endregion
+    }
+}

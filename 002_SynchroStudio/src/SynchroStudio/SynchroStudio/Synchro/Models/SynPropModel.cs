@@ -1,0 +1,7 @@
+namespace SynchroStudio.Synchro.Models
+{
+    public class SynPropModel
+    {
+        public static bool bInPost { get; set; }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using log4net;
+using DevExpress.Data;
+using SynchroStudio.Models.V12.Core;
+using HCM7thSignalSupport;
+using MappedFields;
+using Newtonsoft.Json.Linq;
+
+namespace HCM7thSignalSupport_ReadLanesAndVolumes
+{
+	public class HCM7th_AdjustLanesAndVolumeCase9 : THCM7th_AdjustLanesAndVolume
+	{
+		override public void execute(int currentApproachIndex, ref int volLeft, ref int lanesLeft, ref  int volThru, ref int lanesThru, ref int volRight, ref int lanesRight, ref string currentMessage)
+		{
+			double _volLeft = 0;
+			double _volThru = 0;
+			double _volRight = 0;
+			double _lanesLeft = 0;
+			double _lanesThru = 0;
+			double _lanesRight = 0;
+			double Svolume = 0;
+			InitializeVolumesAndLanes(ref _volLeft, ref _volThru, ref _volRight, ref _lanesLeft, ref _lanesThru, ref _lanesRight, currentApproachIndex);
+			HCM7thSignalSupport_ReadLanesAndVolumesUnit.WriteOriginalVolumesAndLanesToTextFile(ref currentMessage, _volLeft, _volThru, _volRight, _lanesLeft, _lanesThru, _lanesRight, 8);
+			Svolume = (_volLeft + _volRight) / (_lanesLeft + _lanesRight) - _volLeft;
+			if (Svolume < 0)
+			{
+				Svolume = 0;
+			}
+			if (Svolume * preferenceFactor * adjustmentFactor > _volLeft)
+			{
+				// Shared lane is acting as a defacto Right
+				currentMessage+="Shared lane is acting as a defacto Right."+System.Environment.NewLine;
+				lanesLeft = HCM7thSignalSupport_ReadLanesAndVolumesUnit.HCM7th_DUMMY_LANE;
+				lanesThru = 0;
+				lanesRight = (int)Math.Round(Convert.ToDouble(_lanesRight + 1), MidpointRounding.AwayFromZero);
+				volLeft = 0;
+				volThru = 0;
+				volRight = (int)Math.Round(_volLeft * (equivalentLeftInRightLane) + _volRight, MidpointRounding.AwayFromZero);
+			}
+			else
+			{
+				//Shared lane is acting as a defacto Left
+				currentMessage+="Shared lane is acting as a defacto Left."+System.Environment.NewLine;
+				lanesLeft = 1;
+				lanesThru = 0;
+				lanesRight = (int)Math.Round(_lanesRight, MidpointRounding.AwayFromZero);
+				volLeft = (int)Math.Round(_volLeft + Svolume * (equivalentRightInLeftLane), MidpointRounding.AwayFromZero);
+				volThru = 0;
+				volRight = (int)Math.Round(Convert.ToDouble(_volRight - Svolume), MidpointRounding.AwayFromZero);
+			}
+			currentMessage+="Approach with phase "+GrapHelpUnit.GrapHelpUnitUnit.dStr(currentApproachIndex * 2)+System.Environment.NewLine;
+			currentMessage+="Left: "+GrapHelpUnit.GrapHelpUnitUnit.dStr(volLeft)+"in "+GrapHelpUnit.GrapHelpUnitUnit.dStr(lanesLeft)+" lanes."+System.Environment.NewLine;
+			currentMessage+="Thur: "+GrapHelpUnit.GrapHelpUnitUnit.dStr(volThru)+"in "+GrapHelpUnit.GrapHelpUnitUnit.dStr(lanesThru)+" lanes."+System.Environment.NewLine;
+			currentMessage+="Right: "+GrapHelpUnit.GrapHelpUnitUnit.dStr(volRight)+"in "+GrapHelpUnit.GrapHelpUnitUnit.dStr(lanesRight)+" lanes."+System.Environment.NewLine;
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using SynchroStudio.Commands;
+using SynchroStudio.viewModels.TIA.Content.Statistics.Models;
+using System;
+using System.Windows;
+
+namespace SynchroStudio.viewModels.TIA
+{
+    public class DataStatisticsViewModel
+    {
+        #region Events
+
+        public event EventHandler CloseDialogEvent;
+
+        #endregion Events
+
+        #region Private Methods
+
+        private void CloseDialog()
+        {
+            CloseDialogEvent?.Invoke(this, EventArgs.Empty);
+        }
+
+        public DataStatisticsViewModel()
+        {
+            
+        }
+        #endregion Private Methods
+    }
+}

@@ -1,0 +1,7 @@
+namespace SynchroStudio.Common.SupportClasses
+{
+    public class LiveBackgroundControlUnit
+    {
+        public LiveBackgroundControlUnit() { }
+    }
+}

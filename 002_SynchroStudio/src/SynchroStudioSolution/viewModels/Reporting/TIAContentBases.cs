@@ -1,0 +1,9 @@
+using DevExpress.Mvvm;
+
+namespace SynchroStudio.viewModels.TIA.Content
+{
+    public enum Method
+    {
+        Rate, Equation
+    };
+}

@@ -1,0 +1,7 @@
+namespace SynPrintingFrm
+{
+    public class SynPrintingFrmUnit
+    {
+        public static TPrintingSetup iReportSetup { get; set; }
+    }
+}

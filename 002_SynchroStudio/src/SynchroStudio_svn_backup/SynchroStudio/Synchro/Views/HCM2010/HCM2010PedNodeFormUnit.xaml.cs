@@ -1,0 +1,10 @@
+using System.Windows.Controls;
+
+namespace SynchroStudio.Synchro.Views.HCM2010
+{
+    public class HCM2010PedNodeFormUnit
+    {
+
+        public const int RowPedSpeedIndex = 6;
+    }
+}

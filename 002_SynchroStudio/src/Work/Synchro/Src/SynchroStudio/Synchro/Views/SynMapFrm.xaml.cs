@@ -1,0 +1,270 @@
+using DevExpress.Xpf.Core;
+using DevExpress.Xpf.Grid;
+using log4net;
+using Microsoft.Extensions.DependencyInjection;
+using Synchro.Analytics.Analytics.FrontEnd;
+using Synchro.BingMaps;
+using Synchro.BingMaps.StaticImage;
+using Synchro.Notifications.Notifications;
+using Synchro.Notifications.Notifications.UI;
+using SynchroStudio.Analytics;
+using SynchroStudio.Graphics;
+using SynchroStudio.LicenseInfo;
+using SynchroStudio.Models.V10.SynchroStudio;
+using SynchroStudio.Models.V10.SynchroStudio.FrontEnd;
+using SynchroStudio.Models.V10.SynchroStudio.ViewModels;
+using SynchroStudio.Models.V11.SynchroStudio;
+using SynchroStudio.Models.V11.SynchroStudio.FrontEnd;
+using SynchroStudio.Models.V11.SynchroStudio.ViewModels;
+using SynchroStudio.Models.V12.Core;
+using SynchroStudio.Properties;
+using SynchroStudio.Results;
+using SynchroStudio.Services;
+using SynchroStudio.Synchro.Interfaces;
+using SynchroStudio.Synchro.Utility;
+using SynchroStudio.Synchro.ViewModels;
+using SynchroStudio.Utility;
+using SynchroStudioCore;
+using SynchroStudioCore.Common;
+using SynchroStudioCore.Common.AL;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Core;
+using SynchroStudioCore.Models;
+using SynchroStudioCore.Models.V12.Core;
+using System.Data.SqlTypes;
+using System.Messaging;
+using System.Net.Http;
+using System.Security.Policy;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using DevExpress.Mvvm.Native;
+using SynchroStudio.Common.Save_dialog;
+using SynchroStudioCore.Commands;
+using SynchroStudioCore.Utility;
+using SynchroStudio.Common;
+using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Common.CommandBindings;
+using static SynchroStudio.Synchro.Forms.FileImagePanel;
+using Synchro.ATMSIntegration.ATMSIntegration;
+using SynchroStudio.Synchro.Views.ATMSIntegration;
+using DevExpress.XtraPrinting;
+using System.Windows.Media.Media3D;
+using System.Web.UI;
+using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Editors;
+
+namespace SynchroStudio.Synchro.Views
+{
+    public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
+    {
+        public override void UpdateUI()
+        {
+            PointInfo pntGeoMax = new PointInfo();
+            bool mISupRefresh = false;
+            int inode = 0;
+            CoreNode tnode = null;
+            RectInfo rBnds = new RectInfo();
+
+            bool bNetSizeChanged = false;
+            bool bIsBackgroundInvalid = false;
+            bool bPositionChanged = false;
+            bool bDiagramRedraw = false;
+            if (SynMainFrmModel.frmSynchroMain.IsSupportValid == true && CommonLicensingUnit.NotAllowedForLightMessage(false) == false)
+            {
+                if (((CoreNetwork)GetNet()).project.BackgroundMapType == eBackgroundMapType.Integrated)
+                {
+                    if (MapPanel1.LiveBackgroundEnabled)
+                    {
+                        MapPanel1.LiveBackgroundLabelVisible = !((CoreNetwork)GetNet()).project.LiveBingLabelInvisible;
+                    }
+                    else
+                    {
+                        MapPanel1.EnableLiveBackground(!((CoreNetwork)GetNet()).project.LiveBingLabelInvisible);
+                    }
+                }
+                else
+                {
+                    if (MapPanel1.LiveBackgroundEnabled)
+                    {
+                        MapPanel1.DisableLiveBackground();
+                    }
+                }
+            }
+            else
+            {
+                if (MapPanel1.LiveBackgroundEnabled)
+                {
+                    MapPanel1.DisableLiveBackground();
+                }
+            }
+            bIsBackgroundInvalid = false;
+            bNetSizeChanged = false;
+            bPositionChanged = false;
+            bDiagramRedraw = false;
+            int tEC;
+            SetOf<NetworkChangeEnumsSetEnum> tEmpty;
+            SetOf<ChangeEnumsSetEnum> tNodeEmpty;
+            if (((CoreNetwork)GetNet()).mIsMetric)
+            {
+                tEC = 25000;
+            }
+            else
+            {
+                tEC = 10000;
+            }
+            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.New, NetworkChangeEnumsSetEnum.Loaded, NetworkChangeEnumsSetEnum.CloneScenraio, NetworkChangeEnumsSetEnum.MergeScenarios)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+            {
+                mapSel = eMapSel.NOTHING;
+                SelectedNodeID = 0;
+                imultiSels.Clear();
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.MAP, 0, 0, false, default(TFormView));
+            }
+            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.Loaded, NetworkChangeEnumsSetEnum.LoadedScenarioOnly)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+            {
+                NetManager gNetManager = NetManagerHelper.gNetManager;
+                gNetManager.LoadMapSettingsFromINI(false);
+            }
+            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.Loaded, NetworkChangeEnumsSetEnum.New, NetworkChangeEnumsSetEnum.LoadedScenarioOnly)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+            {
+                InvalidateBackground(true); // (NUDOT) Eliminated True
+                bDiagramRedraw = true;
+                if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.Loaded, NetworkChangeEnumsSetEnum.LoadedScenarioOnly)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+                {
+                    bNetSizeChanged = true;
+                    bDiagramRedraw = false;
+                    mISupRefresh = false;
+                }
+            }
+            else
+            {
+                if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.MergeScenarios, NetworkChangeEnumsSetEnum.CloneScenraio)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+                {
+                    mISupRefresh = true;
+                }
+                if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.UpdatedTablePosition)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+                {
+                    InvalidateBackground(true);
+                }
+                for (inode = 1; inode <= ((CoreNetwork)GetNet()).mMaxNodeId; inode++)
+                {
+                    tnode = ((CoreNetwork)GetNet()).NetNode(inode);
+                    if (!(tnode == null))
+                    {
+                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.DispPointInserted, ChangeEnumsSetEnum.DispPointChanged ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
+                        {
+                            bPositionChanged = false;
+                            if (tnode.mCNodePoint.x < ((CoreNetwork)GetNet()).mNetMinX + tEC)
+                            {
+                                ((CoreNetwork)GetNet()).mNetMinX = tnode.mCNodePoint.x - tEC;
+                                bPositionChanged = true;
+                            }
+                            if (tnode.mCNodePoint.x > ((CoreNetwork)GetNet()).mNetMaxX - tEC)
+                            {
+                                ((CoreNetwork)GetNet()).mNetMaxX = tnode.mCNodePoint.x + tEC;
+                                bPositionChanged = true;
+                            }
+                            if (tnode.mCNodePoint.y < ((CoreNetwork)GetNet()).mNetMinY + tEC)
+                            {
+                                ((CoreNetwork)GetNet()).mNetMinY = tnode.mCNodePoint.y - tEC;
+                                bPositionChanged = true;
+                            }
+                            if (tnode.mCNodePoint.y > ((CoreNetwork)GetNet()).mNetMaxY - tEC)
+                            {
+                                ((CoreNetwork)GetNet()).mNetMaxY = tnode.mCNodePoint.y + tEC;
+                                bPositionChanged = true;
+                            }
+                            if (bPositionChanged)
+                            {
+                                rBnds.L = ((CoreNetwork)GetNet()).mNetMinX;
+                                rBnds.r = ((CoreNetwork)GetNet()).mNetMaxX;
+                                rBnds.t = ((CoreNetwork)GetNet()).mNetMaxY;
+                                rBnds.b = ((CoreNetwork)GetNet()).mNetMinY;
+                                MapPanel1.SetRange(rBnds);
+                            }
+                            InvalidateBackground(true); // (NUDOT) Eliminated True
+                            bDiagramRedraw = true;
+                        }
+                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.Coordinates, ChangeEnumsSetEnum.NetNode, ChangeEnumsSetEnum.NodeNumber ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
+                        {
+                            InvalidateBackground(true); // (NUDOT) Eliminated True
+                            bDiagramRedraw = true;
+                        }
+                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.LGDtoYLD, ChangeEnumsSetEnum.Signal, ChangeEnumsSetEnum.UseDefaultNode, ChangeEnumsSetEnum.CriticalLeftTurnStreet, ChangeEnumsSetEnum.PedStreet ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()) && ((CoreNetwork)GetNet()).mMapDiagramType != eTextType.NONE)
+                        {
+                            InvalidateBackground(true); // (NUDOT) Eliminated True - for displaying shapes
+                        }
+                        if (tnode.nodeScenario.mNodeChangedFlags - new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.EffWidth) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
+                        {
+                            InvalidateBackground(true); // (NUDOT) Eliminated True - for displaying the ints in the diagram
+                        }
+                        if (tnode.nodeScenario.mNodeChangedFlags != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
+                        {
+                            bIsBackgroundInvalid = true;
+                        }
+                    }
+                }
+            }
+            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.MergeScenarios ) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+            {
+                mISupRefresh = true;
+            }
+            if (bNetSizeChanged | mISupRefresh)
+            {
+                InvalidateBackground(true); // (NUDOT) Eliminated True
+                ((CoreNetwork)GetNet()).FindExts();
+                rBnds.L = ((CoreNetwork)GetNet()).mNetMinX;
+                rBnds.r = ((CoreNetwork)GetNet()).mNetMaxX;
+                rBnds.t = ((CoreNetwork)GetNet()).mNetMaxY;
+                rBnds.b = ((CoreNetwork)GetNet()).mNetMinY;
+                SynchroStudioCore.Common.SupportClasses.linecalc6Unit.pt2to3(ref pntGeoMax, ((CoreNetwork)GetNet()).mNetworkScreenPoint);
+                MapPanel1.SetPos(pntGeoMax, ((CoreNetwork)GetNet()).mFeetPer4Points);
+                MapPanel1.SetRange(rBnds);
+            }
+            if (bIsBackgroundInvalid | bDiagramRedraw)
+            {
+                if (bDiagramRedraw && (((CoreNetwork)GetNet()).mMapLinkInfoType == eGridInfo.VOLUME || ((CoreNetwork)GetNet()).mMapLinkInfoType == eGridInfo.CAPACITY))
+                {
+                    SynMainFrmModel.frmSynchroMain.GridInfoBtn(eGridInfo.LINKDETAIL);
+                }
+                else if (!(((CoreNetwork)GetNet()).mMapLinkInfoType == eGridInfo.LINKDETAIL && ((CoreNetwork)GetNet()).mMapNodeInfoType == eGridInfo.NODEDETAIL))
+                {
+                    InvalidateBackground(false); // (NUDOT) Eliminated True
+                }
+            }
+            if (mISupRefresh)
+            {
+                MapPanel1.ZoomAll();
+            }
+            if (mapSel == eMapSel.FORLINK)
+            {
+                if (((CoreNetwork)GetNet()).NetNode(SelectedNodeID) == null)
+                {
+                    mapSel = eMapSel.NOTHING;
+                }
+            }
+            else
+            {
+                if (mapSel == eMapSel.LOW || mapSel == eMapSel.LOWCOLOR || mapSel == eMapSel.LOWPED || mapSel == eMapSel.LOWPEDCOLOR)
+                {
+                    if (((CoreNetwork)GetNet()).NetNode(SelectedNodeID) == null || ((CoreNetwork)GetNet()).NetNode(SelectedNodeID).GetAdjacentNodeId(mSelectedApproachId) == 0)
+                    {
+                        mapSel = eMapSel.NOTHING;
+                    }
+                }
+            }
+            if (MapPanel1.Invalid)
+            {
+                PaintMap();
+            }
+            else
+            {
+                if (_volDiagram.IsDiagramCreated == false)
+                {
+                    PaintMap();
+                }
+            }
+            SynMainFrmModel.frmSynchroMain.SetGridInfoBtns();
+        }
+    }
+}

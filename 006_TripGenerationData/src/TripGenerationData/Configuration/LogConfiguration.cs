@@ -1,0 +1,18 @@
+using System.Configuration;
+
+using Serilog;
+
+namespace Garsato.TripGenerationData.Configuration
+{
+    public static class LogConfiguration
+    {
+        public static readonly ILogger _log;
+
+        static LogConfiguration()
+        {
+            _log = new LoggerConfiguration()
+                            .MinimumLevel.Debug()
+                            .CreateLogger();
+        }
+    }
+}

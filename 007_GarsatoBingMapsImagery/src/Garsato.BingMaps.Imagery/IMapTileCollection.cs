@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace Garsato.BingMaps.Imagery
+{
+    public interface IMapTileCollection
+    {
+        IEnumerable<IMapTile> Tiles { get; }
+        Size Size { get; }
+        Size TileCount { get; }
+    }
+}

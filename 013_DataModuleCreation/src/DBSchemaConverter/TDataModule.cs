@@ -1,0 +1,9 @@
+namespace AdditionalClasses
+{
+    public class TDataModule : TComponent
+    {
+        public TDataModule()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace AdditionalClasses
+{
+    public class TParam
+    {
+        public Object Value { get; internal set; }
+    }
+}

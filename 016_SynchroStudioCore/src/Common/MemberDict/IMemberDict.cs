@@ -1,0 +1,9 @@
+using System.Reflection;
+
+namespace SynchroStudioCore.Common.MemberDict
+{
+    interface IMemberDict
+    {
+        MemberInfo GetSingleMember(string fieldName);
+    }
+}

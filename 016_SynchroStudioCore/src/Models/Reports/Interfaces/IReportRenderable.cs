@@ -1,0 +1,7 @@
+namespace SynchroStudioCore.Models.Reports.Interfaces
+{
+    public interface IReportRenderable
+    {
+        void Accept(IReportRenderer renderer);
+    }
+}

@@ -1,0 +1,6 @@
+namespace SynchroStudioCore.Synchro.DataModels.TIA
+{
+    public class SynTIADMUnit
+    {
+    }
+}

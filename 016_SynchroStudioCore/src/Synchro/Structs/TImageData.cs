@@ -1,0 +1,8 @@
+namespace SynchroStudioCore.Synchro.Structs
+{
+    public struct TImageData
+    {
+        public short objectType;
+        public short size;
+    }
+}

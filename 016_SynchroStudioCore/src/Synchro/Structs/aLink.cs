@@ -1,0 +1,8 @@
+namespace SynchroStudioCore.Synchro.Structs
+{
+    public struct aLink
+    {
+        public int NodeFrom;
+        public int NodeTo;
+    }
+}

@@ -1,0 +1,7 @@
+namespace SynchroStudioCore.Common.Interfaces
+{
+    public interface ICheckSummable
+    {
+        int CheckSum();
+    }
+}

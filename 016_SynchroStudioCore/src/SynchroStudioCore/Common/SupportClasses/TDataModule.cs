@@ -1,0 +1,7 @@
+namespace SynchroStudioCore.Common.SupportClasses
+{
+    public class TDataModule : TComponent
+    {
+        public TDataModule() { }
+    }
+}

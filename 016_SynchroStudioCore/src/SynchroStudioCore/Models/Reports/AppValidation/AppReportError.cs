@@ -1,0 +1,9 @@
+namespace SynchroStudioCore.Common.AppValidation
+{
+    public enum AppErrorType
+    {
+        Warning,
+        Error,
+        Information
+    }
+}

@@ -1,0 +1,10 @@
+namespace SynchroStudioCore.Models.Reports.Enums
+{
+    public enum ReportComponentType
+    {
+        VerticalTable,
+        FooterNotes,
+        ReportDocument,
+        ValidationErrors
+    }
+}

@@ -1,0 +1,16 @@
+namespace SynchroStudioCore.Models.Reports.Enums
+{
+    public enum ReportGroupType
+    {
+        #region items
+
+        SynchroReports,
+        HCMReports,
+        SynchroOther,
+        TrafficImpactAnalysis,
+        Charts,
+        TimeTracker
+
+        #endregion
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using SynchroStudioCore.Models.Reports.Enums;
+using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Models.V12.Core;
+
+namespace SynchroStudioCore.Models.Reports.ReportRows
+{
+    public class LaneReportRow : ReportRowBase
+    {
+        /// <summary>
+        /// This function will take a HashSet and populate it with all ReportFootNotes encountered when running the function
+        /// </summary>
+        public Func<HashSet<ReportFootNoteType>, SynApproach, int, string> ValueGetter;
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using SynchroStudioCore.Common.SupportClasses;
+
+namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
+{
+    public class HCM7th_AdjustLanesAndVolumeCase3 : HCM7th_AdjustLanesAndVolume
+    {
+        // Constructor Methods
+        #region Constructor Methods
+        public HCM7th_AdjustLanesAndVolumeCase3() : base()
+        { }
+        #endregion
+
+        #region Overrides
+        public override void execute(HCM7th_SignalNodeData nodeData, int currentApproachIndex,
+            ref int volLeft, ref int lanesLeft,
+            ref int volThru, ref int lanesThru,
+            ref int volRight, ref int lanesRight,
+            ref string currentMessage)
+        {
+            double leftVol = 0;
+            double thruVol = 0;
+            double rightVol = 0;
+            double leftLane = 0;
+            double thruLane = 0;
+            double rightLane = 0;
+            double sum = 0;
+
+            // Write the values read in the lanes and volumes to the text file.
+            InitializeVolumesAndLanes(nodeData, ref leftVol, ref thruVol, ref rightVol, ref leftLane, ref thruLane, ref rightLane, currentApproachIndex);
+            WriteOriginalVolumesAndLanesToTextFile(ref currentMessage, leftVol, thruVol, rightVol, leftLane, thruLane, rightLane, 3d);
+
+            sum = (leftVol / leftLane) - ((leftVol + thruVol + rightVol) / (leftLane + thruLane + rightLane));
+            if (sum < 0)
+            {
+                sum = 0;
+            }
+
+            if (((sum * adjustmentFactor) * preferenceFactor) > (thruVol + rightVol))
+            {
+                currentMessage = currentMessage + "Shared lane is acting as a defacto Left." + Environment.NewLine;
+                lanesLeft = (int)Math.Round(Convert.ToDouble(leftLane + 1), MidpointRounding.AwayFromZero);
+                lanesThru = HCM_DUMMY_LANE;
+                lanesRight = 0;
+                volLeft = (int)Math.Round(leftVol + (thruVol * equivalentThruInLeftLane) + (rightVol * equivalentRightInLeftLane), MidpointRounding.AwayFromZero);
+                volThru = 0;
+                volRight = 0;
+            }
+            else
+            {
+                currentMessage = currentMessage + "Shared lane is acting as a thru." + Environment.NewLine;
+                lanesLeft = (int)Math.Round(leftLane, MidpointRounding.AwayFromZero);
+                lanesThru = 1;
+                lanesRight = 0;
+                volLeft = (int)Math.Round(Convert.ToDouble(leftVol - sum), MidpointRounding.AwayFromZero);
+                volThru = (int)Math.Round(thruVol + (sum * equivalentLeftInThruLane), MidpointRounding.AwayFromZero);
+                volRight = (int)Math.Round(rightVol, MidpointRounding.AwayFromZero);
+            }
+            currentMessage = currentMessage + "Approach with phase " + GrapHelpUnitUnit.dStr(currentApproachIndex * 2) + Environment.NewLine;
+            currentMessage = currentMessage + "Left: " + GrapHelpUnitUnit.dStr(volLeft) + "in " + GrapHelpUnitUnit.dStr(lanesLeft) + " lanes." + Environment.NewLine;
+            currentMessage = currentMessage + "Thru: " + GrapHelpUnitUnit.dStr(volThru) + "in " + GrapHelpUnitUnit.dStr(lanesThru) + " lanes." + Environment.NewLine;
+            currentMessage = currentMessage + "Right: " + GrapHelpUnitUnit.dStr(volRight) + "in " + GrapHelpUnitUnit.dStr(lanesRight) + " lanes." + Environment.NewLine;
+        }
+
+        public override void GetVolumeDistribution(HCM7th_SignalNodeData nodeData, ref int leftsInSharedLane, ref int leftsInExclusiveLanes, ref int rightsInSharedLane, ref int rightsInExclusiveLanes, int i)
+        {
+            double leftVol = 0;
+            double thruVol = 0;
+            double rightVol = 0;
+            double leftLane = 0;
+            double thruLane = 0;
+            double rightLane = 0;
+            
+            InitializeVolumesAndLanes(nodeData, ref leftVol, ref thruVol, ref rightVol, ref leftLane, ref thruLane, ref rightLane, i);
+
+            double sum = (leftVol / leftLane) - ((leftVol + thruVol + rightVol) / (leftLane + thruLane + rightLane));
+            leftsInSharedLane = (int)Math.Round((0.5 + sum), MidpointRounding.AwayFromZero);
+            if (leftsInSharedLane < 0)
+                leftsInSharedLane = 0;
+            leftsInExclusiveLanes = (int)Math.Round(Convert.ToDouble(leftVol - leftsInSharedLane), MidpointRounding.AwayFromZero);
+            rightsInSharedLane = 0;
+            rightsInExclusiveLanes = (int)Math.Round(rightVol, MidpointRounding.AwayFromZero);
+        }
+
+        #endregion
+    }
+}

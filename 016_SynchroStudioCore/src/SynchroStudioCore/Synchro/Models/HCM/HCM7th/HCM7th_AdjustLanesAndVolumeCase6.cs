@@ -1,0 +1,152 @@
+using System;
+using SynchroStudioCore.Common.SupportClasses;
+
+namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
+{
+    public class HCM7th_AdjustLanesAndVolumeCase6 : HCM7th_AdjustLanesAndVolume
+    {
+        // Constructor Methods
+        #region Constructor Methods
+        public HCM7th_AdjustLanesAndVolumeCase6() : base()
+        { }
+        #endregion
+
+        #region Overrides
+        public override void execute(HCM7th_SignalNodeData nodeData, int currentApproachIndex,
+            ref int volLeft, ref int lanesLeft,
+            ref int volThru, ref int lanesThru,
+            ref int volRight, ref int lanesRight,
+            ref string currentMessage)
+        {
+            double leftVol = 0;
+            double thruVol = 0;
+            double rightVol = 0;
+            double leftLane = 0;
+            double thruLane = 0;
+            double rightLane = 0;
+            double leftVolInSharedLane = 0;
+            double thruVolInSharedLane = 0;
+            double rightVolInSharedLane = 0;
+
+            // Write the values read in the lanes and volumes to the text file.
+            InitializeVolumesAndLanes(nodeData, ref leftVol, ref thruVol, ref rightVol, ref leftLane, ref thruLane, ref rightLane, currentApproachIndex);
+            WriteOriginalVolumesAndLanesToTextFile(ref currentMessage, leftVol, thruVol, rightVol, leftLane, thruLane, rightLane, 6d);
+
+            GetCurrentSharedLaneLeftsThrusAndRights(nodeData, currentApproachIndex, ref leftVolInSharedLane, ref thruVolInSharedLane, ref rightVolInSharedLane);
+
+            if (((rightVolInSharedLane * adjustmentFactor) * preferenceFactor) > (thruVolInSharedLane + leftVolInSharedLane))
+            {
+                // Shared Lane will be right!
+                currentMessage = currentMessage + "Shared lane is acting as a defacto Right." + Environment.NewLine;
+                lanesLeft = (int)Math.Round(leftLane, MidpointRounding.AwayFromZero);
+                lanesThru = (int)Math.Round(Convert.ToDouble(thruLane - 1), MidpointRounding.AwayFromZero);
+                lanesRight = (int)Math.Round(Convert.ToDouble(rightLane + 1), MidpointRounding.AwayFromZero);
+
+                volLeft = (int)Math.Round(Convert.ToDouble(leftVol - leftVolInSharedLane), MidpointRounding.AwayFromZero);
+                volThru = (int)Math.Round(Convert.ToDouble(thruVol - thruVolInSharedLane), MidpointRounding.AwayFromZero);
+                volRight = (int)Math.Round(rightVol + (thruVolInSharedLane * equivalentThruInRightLane) + (leftVolInSharedLane * equivalentLeftInRightLane), MidpointRounding.AwayFromZero);
+            }
+            else
+            {
+                // Shared Lane will be thru!
+                currentMessage = currentMessage + "Shared lane is acting as a Thru." + Environment.NewLine;
+                lanesLeft = (int)Math.Round(leftLane, MidpointRounding.AwayFromZero);
+                lanesThru = (int)Math.Round(thruLane, MidpointRounding.AwayFromZero);
+                lanesRight = (int)Math.Round(rightLane, MidpointRounding.AwayFromZero);
+
+                volLeft = (int)Math.Round(leftVol, MidpointRounding.AwayFromZero);
+                volThru = (int)Math.Round(thruVol + (rightVolInSharedLane * equivalentRightInThruLane), MidpointRounding.AwayFromZero);
+                volRight = (int)Math.Round(Convert.ToDouble(rightVol - rightVolInSharedLane), MidpointRounding.AwayFromZero);
+            }
+
+            if ((lanesRight > 0) && (lanesThru == 0) && (lanesLeft == 0))
+            {
+                lanesThru = HCM_DUMMY_LANE;
+            }
+
+            currentMessage = currentMessage + "Approach with phase " + GrapHelpUnitUnit.dStr(currentApproachIndex * 2) + Environment.NewLine;
+            currentMessage = currentMessage + "Left: " + GrapHelpUnitUnit.dStr(volLeft) + "in " + GrapHelpUnitUnit.dStr(lanesLeft) + " lanes." + Environment.NewLine;
+            currentMessage = currentMessage + "Thru: " + GrapHelpUnitUnit.dStr(volThru) + "in " + GrapHelpUnitUnit.dStr(lanesThru) + " lanes." + Environment.NewLine;
+            currentMessage = currentMessage + "Right: " + GrapHelpUnitUnit.dStr(volRight) + "in " + GrapHelpUnitUnit.dStr(lanesRight) + " lanes." + Environment.NewLine;
+        }
+
+        public void GetCurrentSharedLaneLeftsThrusAndRights(HCM7th_SignalNodeData nodeData, int currentApproachIndex, ref double leftVolInSharedLane, ref double thruVolInSharedLane, ref double rightVolInSharedLane)
+        {
+            double leftVol = 0;
+            double thruVol = 0;
+            double rightVol = 0;
+            double leftLane = 0;
+            double thruLane = 0;
+            double rightLane = 0;
+
+            InitializeVolumesAndLanes(nodeData, ref leftVol, ref thruVol, ref rightVol, ref leftLane, ref thruLane, ref rightLane, currentApproachIndex);
+
+            leftVolInSharedLane = 0;
+            thruVolInSharedLane = 0;
+            rightVolInSharedLane = 0;
+
+            if (IsCurrentLaneGroupSharedWithLeftNeighbor(nodeData.HCM7th_localApproaches[currentApproachIndex], nodeData.HCM7th_localThruLaneGroup[currentApproachIndex]))
+            {
+                if (thruLane == 1)
+                {
+                    // Got to treat this thru lane as the left lane!
+                    leftVolInSharedLane = leftVol;
+                    thruVolInSharedLane = thruVol;
+                    rightVolInSharedLane = ((leftVol + thruVol + rightVol) / (leftLane + thruLane + rightLane)) - (rightVol / rightLane);
+                    if (rightVolInSharedLane < 0)
+                        rightVolInSharedLane = 0;
+                }
+                else
+                {
+                    rightVolInSharedLane = ((leftVol + thruVol + rightVol) / (leftLane + thruLane)) - (rightVol / rightLane);
+                    thruVolInSharedLane = thruVol + (rightVol / thruLane) - rightVolInSharedLane;
+                }
+            }
+            else
+            {
+                // Code is in place to deal with cases where shared lane is not shared with left neighbor
+                if (thruLane == 1)
+                {
+                    rightVolInSharedLane = (rightVol / rightLane) - ((rightVol + thruVol) / (rightLane + thruLane));
+                    thruVolInSharedLane = thruVol;
+                }
+                else
+                {
+                    rightVolInSharedLane = (rightVol / rightLane) - ((rightVol + thruVol) / (rightLane + thruLane));
+                    thruVolInSharedLane = (thruVol / thruLane) - rightVolInSharedLane;
+                }
+            }
+
+            if (leftVolInSharedLane < 0)
+                leftVolInSharedLane = 0;
+            if (thruVolInSharedLane < 0)
+                thruVolInSharedLane = 0;
+            if (rightVolInSharedLane < 0)
+                rightVolInSharedLane = 0;
+        }
+
+        public override void GetVolumeDistribution(HCM7th_SignalNodeData nodeData, ref int leftsInSharedLane, ref int leftsInExclusiveLanes, ref int rightsInSharedLane, ref int rightsInExclusiveLanes, int i)
+        {
+            double leftVol = 0;
+            double thruVol = 0;
+            double rightVol = 0;
+            double leftLane = 0;
+            double thruLane = 0;
+            double rightLane = 0;
+            double leftVolInSharedLane = 0;
+            double thruVolInSharedLane = 0;
+            double rightVolInSharedLane = 0;
+
+            InitializeVolumesAndLanes(nodeData, ref leftVol, ref thruVol, ref rightVol, ref leftLane, ref thruLane, ref rightLane, i);
+            GetCurrentSharedLaneLeftsThrusAndRights(nodeData, i, ref leftVolInSharedLane, ref thruVolInSharedLane, ref rightVolInSharedLane);
+
+            leftsInSharedLane = (int)Math.Round(leftVolInSharedLane, MidpointRounding.AwayFromZero);
+            leftsInExclusiveLanes = (int)Math.Round(Convert.ToDouble(leftVol - leftsInSharedLane), MidpointRounding.AwayFromZero);
+
+            rightsInSharedLane = (int)Math.Round(rightVolInSharedLane, MidpointRounding.AwayFromZero);
+            rightsInExclusiveLanes = (int)Math.Round(Convert.ToDouble(rightVol - rightsInSharedLane), MidpointRounding.AwayFromZero);
+        }
+
+        #endregion
+    }
+}

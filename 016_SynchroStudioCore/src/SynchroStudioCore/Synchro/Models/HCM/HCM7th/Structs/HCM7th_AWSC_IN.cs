@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+
+namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
+
+public struct HCM7th_AWSC_IN
+{
+    public int concernedIntersectionID;
+    public int isIntersectionCompliant;
+    [MarshalAs(UnmanagedType.ByValArray, SizeConst = 100)] public sbyte[] errorMessage;
+    public HCM7th_IntersectionInformation IntersectionInformation;
+}

@@ -1,0 +1,17 @@
+namespace SynchroStudioCore.Synchro.Models
+{
+    public enum NetworkMergeMessageType
+    {
+        IntersectionNotPresentInTargetScenario,
+        ControlTypeChnage_UnsignalizedToSignalized,
+        ControlTypeChnage_SignalizedToUnsignalized,
+        GeometriesDiffer,
+        NetworksDistanceExceedsLimit,
+        CrossedLinksDetected,
+        DataMerged,
+        NotAllowedForLightLicense,
+        UnitsDiffer,
+        NoNodeSelected,
+        MultipleNodesInTemplate,
+    }
+}

@@ -1,0 +1,12 @@
+namespace SynchroStudioCore.Models.Reports.Enums
+{
+    public enum ReportScopeType
+    {
+        EntireNetwork,
+
+        Zones,
+
+        ManualSelection
+    }
+
+}

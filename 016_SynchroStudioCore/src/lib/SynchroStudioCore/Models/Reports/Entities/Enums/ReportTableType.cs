@@ -1,0 +1,12 @@
+namespace SynchroStudioCore.Models.Reports.Enums
+{
+    public enum ReportTableType
+    {
+        LaneGroup,
+
+        IntersectionSummary,
+
+        Lane
+    }
+
+}

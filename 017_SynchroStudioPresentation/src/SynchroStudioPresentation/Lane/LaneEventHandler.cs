@@ -1,0 +1,50 @@
+using SynchroStudioCore.Common;
+using SynchroStudioCore.Common.Interfaces;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.DataAccess;
+using SynchroStudioCore.Main;
+using SynchroStudioCore.Models.V12.Core;
+using System;
+using SynchroStudioCore.Common.Extensions;
+using HoldCore.Collections;
+using SynchroStudioCore.Views.ApproachConnections.Windows;
+using static SynchroStudioCore.Common.SupportClasses.MathHelpReferenceHelper;
+
+namespace SynchroStudioPresentation
+{
+    public class LaneEventHandler : PropFormEventHandler
+    {
+        private LanePresenter       Presenter => (LanePresenter) _presenter;
+
+        public LaneEventHandler(LanePresenter presenter) : base(presenter) { }
+
+        public Boolean DisableIfNoLGAndNotPrimeDirection() => Presenter !=null && Presenter.LaneGroup != null && Presenter.Direction == Presenter.Approach.FindPrimeDirection();
+
+        public Boolean DisableIfZeroStorageLength()
+        {
+            if (Presenter != null && Presenter.LaneGroup != null)
+            {
+                var enStorage = Presenter.Approach.StorageType(Presenter.Direction);
+                if (( enStorage == SIM_StorageType.Left || enStorage== SIM_StorageType.Right ) && Presenter.StorageLength > 0) return true;
+            }
+
+            return false;
+        }
+
+        public Boolean DisableIfNoPossibleTurnOnRed()
+        {
+            if (Presenter != null && Presenter.LaneGroup != null)
+            {
+                if (Presenter.Direction is >= DirectionEnum.Right or <= DirectionEnum.Left)
+                {
+                    return Presenter.LaneGroup.PossibleTurnOnRed();
+                }
+            }
+
+            return false;
+        }
+
+        public Boolean DisableIfNoRightChannel() => Presenter != null && Presenter.LaneGroup != null && Presenter.Approach.FindRightestDirection() == Presenter.Direction &&
+                                                                                                    Presenter.Approach.HasRightChannel();
+    }
+}

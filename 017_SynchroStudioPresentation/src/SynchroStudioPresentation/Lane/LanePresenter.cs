@@ -1,0 +1,436 @@
+using HoldCore.Formulas;
+using SynchroStudioCore.Common;
+using SynchroStudioCore.Common.Interfaces;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.DataAccess;
+using SynchroStudioCore.Models.V12.Core;
+using System;
+using SynchroStudioCore.Common.Extensions;
+using SynchroStudioCore.Main;
+using SynchroStudioCore.Main.TableGeneration;
+using SynchroStudioCore.Synchro.DataModels.TIA;
+using SynchroStudioCore.Views.Graphics.GraphicsUtilities.SignalView;
+using static SynchroStudioCore.Common.SupportClasses.MathHelpReferenceHelper;
+
+namespace SynchroStudioPresentation
+{
+    public class LanePresenter : PropFormPresenter
+    {
+        public LanePresenter(IInvokeNotifyPropertyChanged parent) : base(parent)
+        {
+        }
+
+        #region Properties
+
+        public Int32 ApproachSpeed
+        {
+            get => Approach.approachScenario.mApproachSpeed;
+            set
+            {
+                Approach.SetData(value, eAprItem.ApSpeed);
+
+                NotifyPropertyChanged(string.Empty);
+            }
+        }
+
+        public Overridable TravelTime
+        {
+            get => Approach.approachScenario.FTravelTime;
+            set
+            {
+                Approach.SetData(value.mDataAndFlag, eAprItem.ApTravelTime);
+                NotifyPropertyChanged(string.Empty);
+            }
+        }
+
+        public Overridable InputApproachLinkDistance
+        {
+            get => Approach.mInputApproachLinkDistance;
+            set
+            {
+                Approach.SetData(value.mDataAndFlag, eAprItem.ApLength);
+                NotifyPropertyChanged(string.Empty);
+            }
+        }
+
+        public Int32 Grade
+        {
+            get => Approach.mGrade;
+            set
+            {
+                Approach.SetData(value, eAprItem.ApGrade);
+                NotifyPropertyChanged(string.Empty);
+            }
+        }
+
+        public String Propogate
+        {
+            get => GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[ApproachId - 1];
+            set { }
+        }
+
+        public Int32 FutureVolume
+        {
+            get => LaneGroup == null ? 0 : SynTIAIntegrationDMUnit.GetFutureVolume(LaneGroup);
+            set
+            {
+
+            }
+        }
+
+        public Overridable IdealSatFlow
+        {
+            get
+            {
+                if (LaneGroup != null)
+                {
+                    var val = LaneGroup.laneGroupScenario.mIdealSatFlow;
+                    if (val != ((TCNetwork) Network).networkScenario.mBaseSaturationFlowRate) return GrapHelpUnitUnit.OverrideData(val);
+                    else return new Overridable { mDataAndFlag = val };
+                }
+
+                return new Overridable();
+            }
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt( value ), eLGItem.idealSatflowEnt);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Int32 LaneWidth
+        {
+            get => LaneGroup == null ? 0 : LaneGroup.mLaneWidth;
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(value, eLGItem.mLaneWidth);
+                    NotifyPropertyChanged(string.Empty);
+                }
+            }
+        }
+
+        public Int32 StorageLength
+        {
+            get
+            {
+                if (LaneGroup != null)
+                {
+                    switch (Approach.StorageType(Direction))
+                    {
+                        case SIM_StorageType.Left: return Approach.mStorageLength[0];
+                        case SIM_StorageType.Right: return Approach.mStorageLength[1];
+                    }
+                }
+
+                return 0;
+            }
+            set
+            {
+                if (Direction == DirectionEnum.Right)
+                {
+                    Approach.SetData(value, eAprItem.StoRight);
+                }
+                else
+                {
+                    Approach.SetData(value, eAprItem.StoLeft);
+                }
+
+                NotifyPropertyChanged(String.Empty);
+            }
+        }
+
+        public Overridable StorageLanes
+        {
+            get
+            {
+                if (LaneGroup != null && StorageLength > 0)
+                {
+                    switch (Approach.StorageType(Direction))
+                    {
+                        case SIM_StorageType.Left: return Approach.mFStorageLanes[0];
+                        case SIM_StorageType.Right: return Approach.mFStorageLanes[1];
+                    }
+                }
+
+                return new Overridable();
+            }
+            set
+            {
+                if (Direction == DirectionEnum.Right)
+                {
+                    Approach.SetData(value.mDataAndFlag, eAprItem.StoLaneRight);
+                }
+                else
+                {
+                    Approach.SetData(value.mDataAndFlag, eAprItem.StoLaneLeft);
+                }
+
+                NotifyPropertyChanged(String.Empty);
+            }
+        }
+
+        public Boolean RTOR
+        {
+            get
+            {
+                if (LaneGroup != null)
+                {
+                    if (Direction is >= DirectionEnum.Right or <= DirectionEnum.Left && LaneGroup.PossibleTurnOnRed()) return !LaneGroup.mNoRTOR;
+                }
+
+                return false;
+            }
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(Convert.ToInt32( value ), eLGItem.mNortor);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Overridable LaneUtilFactorOv
+        {
+            get => LaneGroup == null ? new() : LaneGroup.mLaneUtilFactorOv;
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.ffA1Ov);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Overridable RProt
+        {
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.mFfRT1000;
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.ffR);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Overridable LProt
+        {
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.mFfLT1000[0];
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.ffL);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Overridable SatFlowRateProt
+        {
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.laneGroupScenario.FSatFlowRateProt;
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.SatFlowRateProt);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Overridable LPerm
+        {
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.mFfLT1000[1];
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.ffLP);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Int32 RPB
+        {
+            get
+            {
+                return LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0)
+                    ? 0
+                    : (Int32)Math.Round(LaneGroup.FRPB * 1000, MidpointRounding.ToEven);
+            }
+            set { }
+        }
+
+        public Int32 LPB
+        {
+            get
+            {
+                return LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0)
+                                                  ? 0
+                                                  : (Int32)Math.Round(LaneGroup.FLPB * 1000, MidpointRounding.ToEven);
+            }
+            set { }
+        }
+
+        public Overridable SatFlowRatePerm
+        {
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.laneGroupScenario.FSatFlowRatePerm;
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.SatFlowRatePerm);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Overridable SatFlowRateRTOR
+        {
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.mSatFlowRateRTOR;
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.SatFlowRateRTOR);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Boolean Area
+        {
+            get => LaneGroup != null && Approach.FindPrimeDirection() == Direction && Node.bCBD;
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    Node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.bNode_CBD_ID_Set);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Boolean LinkIsHidden
+        {
+            get => LaneGroup != null && Approach.FindPrimeDirection() == Direction && Approach.GetApproachFlag(SIM_ApproachFlagEnum.IsHidden);
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    Approach.SetData(Convert.ToInt32(value), eAprItem.ApIsHidden);
+                    var app = Approach.ReverseApp();
+                    app?.SetData(Convert.ToInt32(value), eAprItem.ApIsHidden);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Boolean HideNameInTitle
+        {
+            get => LaneGroup != null && Approach.FindPrimeDirection() == Direction && Approach.GetApproachFlag(SIM_ApproachFlagEnum.HideInTitle);
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    Approach.SetData(Convert.ToInt32(value), eAprItem.ApHideNameInTitle);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Int32 Channelized
+        {
+            get
+            {
+                if (LaneGroup != null && Approach.FindRightestDirection() == Direction)
+                {
+                    if (Node is TCUnsig && Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.NotControl && Approach.mRightChannelType > Convert.ToByte( GrapHelpUnitUnit.RT_CHANNELIZED_FREE))
+                    {
+                        return GrapHelpUnitUnit.RT_CHANNELIZED_FREE;
+                    }
+                    else
+                    {
+                        return Approach.mRightChannelType;
+                    }
+                }
+
+                return 0;
+            }
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    Approach.SetData(value, eAprItem.ApPortProtType);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Int32 TurnRadius
+        {
+            get => LaneGroup != null && Approach.FindRightestDirection() == Direction && Approach.HasRightChannel() ? Approach.RightRadius : 0;
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    Approach.SetData(value, eAprItem.PortProtRad);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public Int32 AddLanes
+        {
+            get => LaneGroup != null && Approach.FindRightestDirection() == Direction && Approach.HasRightChannel() ? Approach.mRightTurnAddedLanesNumber : 0;
+            set
+            {
+                if (LaneGroup != null)
+                {
+                    Approach.SetData(value, eAprItem.mRAddedLanesNumber);
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        public String StreetName
+        {
+            get => Node.GetApproach(ApproachId).mApproachName;
+            set
+            {
+                if (!NetworkUnitUnit.NotAllowedForLightStatus(((TCNetwork) Network).project.ProjectModel))
+                {
+                    ((TCNetwork) Network).BeginTrans(true);
+                    Node.SaveForUndo();
+                    ((TCNetwork) Network).NetNode(Approach.mAppSourceNodeId).SaveForUndo();
+
+                    Approach.mApproachName = value;
+
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.OldAppNames });
+
+                    var app = Approach.ReverseApp();
+                    if (app != null)
+                    {
+                        app.mApproachName = value;
+                    }
+
+                    ((TCNetwork) Network).NetNode(Approach.mAppSourceNodeId).AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.OldAppNames });
+                    ((TCNetwork) Network).EndTrans();
+                    NotifyPropertyChanged(String.Empty);
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,50 @@
+using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
+
+namespace SynchroStudioPresentation
+{
+    public class PhaseTemplatePresenter : ApproachPresenterBase
+    {
+        public PhaseTemplatePresenter(IInvokeNotifyPropertyChanged parent) : base(parent) { }
+
+        #region Phase
+        public int NSPhase
+        {
+            get
+            {
+                switch (Direction)
+                {
+                    case DirectionEnum.NB:
+                        return Network.mTemplateMovementPhaseIds[0, ApproachId, 0];
+
+                    case DirectionEnum.SB:
+                        return Network.mTemplateMovementPhaseIds[0, ApproachId, 1];
+
+                    default:
+                        return 0;
+                }
+            }
+        }
+
+        public int EWPhase
+        {
+            get
+            {
+                switch (Direction)
+                {
+                    case DirectionEnum.NB:
+                        return Network.mTemplateMovementPhaseIds[1, ApproachId, 0];
+
+                    case DirectionEnum.SB:
+                        return Network.mTemplateMovementPhaseIds[1, ApproachId, 1];
+
+                    default:
+                        return 0;
+                }
+            }
+        } 
+        #endregion
+    }
+}

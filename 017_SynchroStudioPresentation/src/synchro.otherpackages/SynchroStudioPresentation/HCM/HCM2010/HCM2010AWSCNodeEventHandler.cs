@@ -1,0 +1,16 @@
+using SynchroStudioCore.Common;
+using SynchroStudioCore.Common.Constants;
+using SynchroStudioPresentation.Events;
+
+namespace SynchroStudioPresentation.HCM.HCM2010
+{
+    public class HCM2010AWSCNodeEventHandler : NodeEventHandler
+    {
+        private HCM2010AWSCNodePresenter Presenter => (HCM2010AWSCNodePresenter)_presenter;
+
+        public HCM2010AWSCNodeEventHandler(HCM2010AWSCNodePresenter presenter)
+            : base(presenter)
+        {
+        }
+    }
+}

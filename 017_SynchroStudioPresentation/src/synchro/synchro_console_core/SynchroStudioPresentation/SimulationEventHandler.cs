@@ -1,0 +1,44 @@
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioPresentation.Helpers;
+
+namespace SynchroStudioPresentation
+{
+    public class SimulationEventHandler : PropFormEventHandler
+    {
+        private SimulationPresenter Presenter
+        {
+            get { return (SimulationPresenter)_presenter; }
+        }
+
+        public SimulationEventHandler(SimulationPresenter presenter) : base(presenter)
+        {
+        }
+
+        public bool DisableIfZeroStorageLength()
+        {
+            if (Presenter != null && Presenter.LaneGroup != null)
+            {
+                var storage = Presenter.Approach.StorageType(Presenter.Direction);
+                if (storage == SynchroStudioCore.Common.SupportClasses.SIM_StorageType.simStLeftTurnStorage ||
+                    storage == SynchroStudioCore.Common.SupportClasses.SIM_StorageType.simStUOverlapLeftStorage)
+                {
+                    if (Presenter.StorageLength > 0)
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        public bool DisableIfLGroupIsNullOrNotBand()
+        {
+            if (Presenter != null && 
+                (Presenter.LaneGroup != null || Presenter.Node.IsBend()))
+            {
+                return true;
+            }
+            return false;
+        }
+    }
+}

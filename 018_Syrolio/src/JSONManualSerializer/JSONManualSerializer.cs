@@ -1,0 +1,11 @@
+namespace JSONManualSerializer
+{
+    public enum TDataType {
+        jdtInteger,
+        jdtSmallInt,
+        jdtString,
+        jdtDouble,
+        jdtSingle,
+        jdtBoolean
+    }
+}

@@ -1,0 +1,11 @@
+namespace Licensing
+{
+    public enum eAppMode {
+        amDemo,
+        amRegular,
+        amLight,
+        amEducation,
+        amMakeSample,
+        amStudent
+    }
+}

@@ -1,0 +1,7 @@
+using Syrolio.Properties;
+
+namespace LiveBackgroundControl {
+    public delegate void TLoadEvent(object aSender);
+
+    public delegate void TLoadTimedOutEvent(object aSender);
+}
