@@ -1,6 +1,5 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
-using static SynchroStudioCore.Common.SupportClasses.SupportClass;
 using System.Runtime.InteropServices;
 namespace SynchroStudioCore.Common.Structs
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using static SynchroStudioCore.Functions;
-using static SynchroStudioCore.Consts;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {

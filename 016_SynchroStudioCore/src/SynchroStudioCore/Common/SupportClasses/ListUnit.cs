@@ -1,4 +1,3 @@
-using SynchroStudioCore.UnitHelpers;
 
 namespace SynchroStudioCore.Common.SupportClasses;
 
