@@ -1,7 +1,8 @@
 using System;
 using System.Text;
 
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Visitor;
+namespace SynchroStudioCore.Common.MappedFields.Types
 {
     public class TBase64StringField : TMappedField
     {

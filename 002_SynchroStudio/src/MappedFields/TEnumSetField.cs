@@ -1,8 +1,9 @@
-using AdditionalClasses;
+using SynchroStudioCore.Common.SupportClasses;
 using System;
-using static CommonConversions.TConversions;
+using static SynchroStudioCore.Common.SupportClasses.TConversions;
 
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Visitor;
+namespace SynchroStudioCore.Common.MappedFields.Types
 {
     public class TEnumSetField<TEnum> : TStringifiedField where TEnum : Enum
     {

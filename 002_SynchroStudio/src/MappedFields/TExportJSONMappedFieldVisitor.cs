@@ -1,7 +1,8 @@
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Types;
+namespace SynchroStudioCore.Common.MappedFields.Visitor
 {
     public class TExportJSONMappedFieldVisitor : TMappedFieldVisitor
     {

@@ -1,7 +1,8 @@
-using AdditionalClasses;
+using SynchroStudioCore.Common.SupportClasses;
 using System;
 
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Visitor;
+namespace SynchroStudioCore.Common.MappedFields.Types
 {
     public class TGUIDField : TStringifiedField
     {

@@ -2,7 +2,8 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Types;
+namespace SynchroStudioCore.Common.MappedFields.Visitor
 {
     public class TImportJSONMappedFieldVisitor : TMappedFieldVisitor
     {

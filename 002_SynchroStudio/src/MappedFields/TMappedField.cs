@@ -1,9 +1,10 @@
-using SynchroStudio.Common.MemberDict;
+using SynchroStudioCore.Common.MemberDict;
 using System;
 using System.Linq;
 using System.Reflection;
 
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Visitor;
+namespace SynchroStudioCore.Common.MappedFields.Types
 {
     public abstract class TMappedField
     {

@@ -1,4 +1,5 @@
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Types;
+namespace SynchroStudioCore.Common.MappedFields.Visitor
 {
     public class TMappedFieldVisitor
     {

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Visitor;
+namespace SynchroStudioCore.Common.MappedFields.Types
 {
     public abstract class TMultiMappedField : TMappedField
     {

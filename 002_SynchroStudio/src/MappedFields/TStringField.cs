@@ -1,4 +1,5 @@
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Visitor;
+namespace SynchroStudioCore.Common.MappedFields.Types
 {
     public class TStringField : TMappedField
     {

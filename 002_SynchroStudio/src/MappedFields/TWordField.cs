@@ -1,6 +1,7 @@
 using System;
 
-namespace MappedFields
+using SynchroStudioCore.Common.MappedFields.Visitor;
+namespace SynchroStudioCore.Common.MappedFields.Types
 {
     public class TWordField : TMappedField
     {
