@@ -2,7 +2,8 @@ using System;
 using Newtonsoft.Json.Linq;
 
 using SynchroStudio.Models.V12.Core;
-using MappedFields;
+using SynchroStudioCore.Common.MappedFields;
+using SynchroStudioCore.Common.MappedFields.Types;
 using CommonConversions;
 
 using V12JSONConverter;

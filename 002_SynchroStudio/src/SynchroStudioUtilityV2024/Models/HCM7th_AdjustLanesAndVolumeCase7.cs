@@ -3,7 +3,8 @@ using log4net;
 using DevExpress.Data;
 using SynchroStudio.Models.V12.Core;
 using HCM7thSignalSupport;
-using MappedFields;
+using SynchroStudioCore.Common.MappedFields;
+using SynchroStudioCore.Common.MappedFields.Types;
 using Newtonsoft.Json.Linq;
 
 namespace HCM7thSignalSupport_ReadLanesAndVolumes

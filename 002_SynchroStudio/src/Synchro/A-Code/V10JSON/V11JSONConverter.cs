@@ -1,4 +1,5 @@
-using MappedFields;
+using SynchroStudioCore.Common.MappedFields;
+using SynchroStudioCore.Common.MappedFields.Types;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -5,7 +5,8 @@ using static ExceptionTracking.ExceptionTrackingUnit;
 using static HCM6thSignalSupport.HCM6thSignalSupportUnit;
 using static GrapHelpUnit.GrapHelpUnitUnit;
 using SynchroStudio.Models.V12.Core;
-using MappedFields;
+using SynchroStudioCore.Common.MappedFields;
+using SynchroStudioCore.Common.MappedFields.Types;
 using GrapHelpUnit;
 
 namespace HCM6thSignalSupport_ReadLanesAndVolumes
