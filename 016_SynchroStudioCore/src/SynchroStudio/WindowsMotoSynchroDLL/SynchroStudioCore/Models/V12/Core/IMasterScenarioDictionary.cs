@@ -1,5 +1,4 @@
 using System.Linq;
-using SynchroStudioCore.Models.V11.Core;
 
 namespace SynchroStudioCore.Models.V12.Core {
     // Used when we have multiple dictionaries for scenarios vs shared values

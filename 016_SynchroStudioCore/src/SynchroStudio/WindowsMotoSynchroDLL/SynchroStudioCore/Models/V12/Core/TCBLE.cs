@@ -1,6 +1,5 @@
 using SynchroStudioCore.Common.SupportClasses;
 using System.Runtime.InteropServices;
-using SynchroStudioCore.Models.V11.Visitors;
 
 namespace SynchroStudioCore.Models.V12.Core {
     [StructLayout(LayoutKind.Sequential, Pack = 1)]

@@ -1,7 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using SynchroStudioCore.ExtensionMethods;
-using SynchroStudioCore.Models.V11.Visitors;
 using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Models.V12.Core
