@@ -1,0 +1,201 @@
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using Xunit;
+
+namespace SynchroStudio.Tests.Core
+{
+    public class NetworkModelTests
+    {
+        // Two signals 1000 ft apart on an east-west arterial (1 west, 2 east), each with external nodes on
+        // its other three legs, linked both ways with one lane per movement.
+        private static CoreNetwork TwoSignals()
+        {
+            var net = new CoreNetwork(null);
+            Node(net, eObjType.OT_SIGNAL, 1, 0, 0);
+            Node(net, eObjType.OT_SIGNAL, 2, 1000, 0);
+            Node(net, eObjType.OT_NODE, 3, -1000, 0);
+            Node(net, eObjType.OT_NODE, 4, 2000, 0);
+            Node(net, eObjType.OT_NODE, 5, 0, 1000);
+            Node(net, eObjType.OT_NODE, 6, 0, -1000);
+            Node(net, eObjType.OT_NODE, 7, 1000, 1000);
+            Node(net, eObjType.OT_NODE, 8, 1000, -1000);
+            Link(net, 1, 2);
+            Link(net, 1, 3);
+            Link(net, 1, 5);
+            Link(net, 1, 6);
+            Link(net, 2, 4);
+            Link(net, 2, 7);
+            Link(net, 2, 8);
+            return net;
+        }
+
+        private static void Node(CoreNetwork net, eObjType ot, int id, int x, int y)
+        {
+            net.BuildNode(ot, id).mCNodePoint = new PointInfo { x = x, y = y };
+        }
+
+        private static void Link(CoreNetwork net, int a, int b)
+        {
+            net.NetNode(a).AddApproachFromNode(b, 0, true);
+            net.NetNode(b).AddApproachFromNode(a, 0, true);
+        }
+
+        // Phases 2 and 6 (east-west) in barrier 1, 4 and 8 (north-south) in barrier 2, rings 1 and 2.
+        private static CoreTimePlan Plan(CoreSignal sig, short ewSplit, short nsSplit)
+        {
+            CoreTimePlan tp = sig.mSignalTimePlan;
+            int[] ids = { 2, 6, 4, 8 };
+            for (int i = 0; i < ids.Length; i++)
+            {
+                var ph = new CorePhase(tp.timePlanScenario, tp.mTimePlanNet, ids[i]);
+                ph.fmaxSplit = i < 2 ? ewSplit : nsSplit;
+                tp.timePlanScenario.SetPhase(ids[i], ph);
+                tp.timePlanScenario.mTimePlanRings[ids[i]] = i % 2 + 1;
+                tp.timePlanScenario.mTimePlanBarriers[ids[i]] = i / 2 + 1;
+            }
+            tp.UpdRingBarrs();
+            return tp;
+        }
+
+        [Fact]
+        public void LinkedSignalsGetPairedApproachesAndLaneGroups()
+        {
+            CoreNetwork net = TwoSignals();
+            CoreNode west = net.NetNode(1);
+            CoreNode east = net.NetNode(2);
+
+            Assert.Equal(6, west.FindApproachIdFromNode(2));
+            Assert.Equal(4, east.FindApproachIdFromNode(1));
+            Assert.Equal(4, west.GetReverseApproachId(6));
+            Assert.Same(west.GetApproach(6), east.GetApproach(4).ReverseApp());
+            Assert.Equal(1000, east.GetApproach(4).InputApproachLinkDistance());
+
+            CoreApproach eb = east.GetApproach(4);
+            Assert.Equal(3, eb.ApproachLanesNumber());
+            Assert.Equal(6, eb.lngrps[(int)DirectionEnum.LN_THRU].mDestinationApproachId);
+            Assert.Equal(2, eb.lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mDestinationApproachId);
+            Assert.Equal(8, eb.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId);
+            Assert.Equal(4, eb.lngrps[(int)DirectionEnum.LN_THRU].mDestinationNodeId);
+            Assert.Equal(DirectionEnum.LN_THRU, eb.FindMainDirection());
+        }
+
+        [Fact]
+        public void NextIntersectionIsFoundAcrossBendsButNotExternals()
+        {
+            var net = new CoreNetwork(null);
+            Node(net, eObjType.OT_SIGNAL, 1, 0, 0);
+            Node(net, eObjType.OT_BEND, 9, 500, 400);
+            Node(net, eObjType.OT_SIGNAL, 2, 1000, 0);
+            Node(net, eObjType.OT_NODE, 3, -1000, 0);
+            Link(net, 1, 9);
+            Link(net, 9, 2);
+            Link(net, 1, 3);
+
+            CoreNode west = net.NetNode(1);
+            int rev = 0;
+            Assert.Equal(2, west.FindNextIntersection(west.FindApproachIdFromNode(9), ref rev, false));
+            Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), rev);
+            Assert.Equal(0, west.FindNextIntersection(west.FindApproachIdFromNode(3), ref rev, false));
+        }
+
+        [Fact]
+        public void VolumesAddUpAlongTheLink()
+        {
+            CoreNetwork net = TwoSignals();
+            CoreNode west = net.NetNode(1);
+            // Into the arterial towards node 2: through from the west leg, left from the south leg, right from the north leg.
+            west.GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 600;
+            west.GetLG(2, DirectionEnum.LN_RIGHT_TURN).laneGroupScenario.mLaneGroupVolume = 100;
+            west.GetLG(8, DirectionEnum.LN_LEFT_TURN).laneGroupScenario.mLaneGroupVolume = 50;
+            west.GetLG(4, DirectionEnum.LN_LEFT_TURN).laneGroupScenario.mLaneGroupVolume = 80;
+            foreach (DirectionEnum d in new[] { DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_THRU, DirectionEnum.LN_RIGHT_TURN })
+            {
+                west.GetLG(4, d).laneGroupScenario.growthFactor = 100;
+                west.GetLG(2, d).laneGroupScenario.growthFactor = 100;
+                west.GetLG(8, d).laneGroupScenario.growthFactor = 100;
+            }
+            CoreLaneGroup thru = west.GetLG(4, DirectionEnum.LN_THRU);
+            thru.laneGroupScenario.mPeakHourFactor = 80;
+
+            Assert.Equal(750, net.NetNode(2).GetApproach(4).ApproachEntryVolume(false));
+            Assert.Equal(680, west.GetApproach(4).ApproachExitVolume(false));
+            // PHF 0.80 on the through, the default 0.92 on the left.
+            Assert.Equal(750 + 87, west.GetApproach(4).ApproachExitVolume(true));
+        }
+
+        [Fact]
+        public void PhaseStartsMakeTheCycleAndLeadLagSwaps()
+        {
+            CoreNetwork net = TwoSignals();
+            CoreTimePlan tp = Plan((CoreSignal)net.NetNode(1), 300, 200);
+
+            Assert.Equal(500, tp.CalcPhaseStarts());
+            Assert.Equal(0, tp.GetCPhaseObject(6).mPhaseOffset);
+            Assert.Equal(300, tp.GetCPhaseObject(4).mPhaseOffset);
+            Assert.Equal(160, tp.MinimumCycle());
+            Assert.Equal(260, tp.GetCPhaseObject(2).GetGreen());
+            Assert.Equal(2, tp.GetFirstPhase());
+
+            // A left-turn phase 1 ahead of 2 in ring 1 leads; swapping makes it lag.
+            var ph1 = new CorePhase(tp.timePlanScenario, net, 1) { fmaxSplit = 100 };
+            tp.timePlanScenario.SetPhase(1, ph1);
+            tp.timePlanScenario.mTimePlanRings[1] = 1;
+            tp.timePlanScenario.mTimePlanBarriers[1] = 1;
+            tp.timePlanScenario.mTimePlanPhasePosn[2] = 1;
+            tp.UpdRingBarrs();
+            Assert.Equal(2, tp.SwappedPositionPhaseId(1));
+            Assert.False(tp.GetLagging(1));
+            tp.SetLagging(1, true);
+            Assert.True(tp.GetLagging(1));
+            Assert.Equal(600, tp.CalcPhaseStarts());
+            Assert.Equal(300, tp.GetCPhaseObject(1).mPhaseOffset);
+            // Ring 2 is shorter in barrier 1: phase 6 is extended to the barrier.
+            Assert.Equal(400, tp.GetCPhaseObject(6).mExtendedSplit);
+        }
+
+        [Fact]
+        public void PlanOffsetFollowsTheReferencePhase()
+        {
+            CoreNetwork net = TwoSignals();
+            CoreTimePlan tp = Plan((CoreSignal)net.NetNode(1), 300, 200);
+            tp.timePlanScenario.RefPos = eRefPos.refGreen;
+            tp.SetTimePlan(new TimePlanInput { cycle = 500, offset = 150, refPhases = new[] { 0, 4, 8, 0, 0 } });
+
+            Assert.Equal(150, tp.GetTimePlanOffset());
+            Assert.Equal(150, tp.GetCPhaseObject(4).mPhaseOffset);
+            Assert.Equal(350, tp.GetCPhaseObject(2).mPhaseOffset);
+            Assert.False(tp.IsIntCompatCycle(100));
+        }
+
+        [Fact]
+        public void RenumberingANodeUpdatesNeighboursAndPlan()
+        {
+            CoreNetwork net = TwoSignals();
+            net.ChangeNetNodeId(20, 2);
+
+            Assert.Null(net.NetNode(2));
+            Assert.Equal(20, net.NetNode(20).mNodeId);
+            Assert.Equal(20, net.NetNode(1).GetAdjacentNodeId(6));
+            Assert.Equal(20, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).mDestinationNodeId);
+            Assert.True(((CoreSignal)net.NetNode(20)).mSignalTimePlan.iSNodePart(20));
+            Assert.Equal(20, net.mMaxNodeId);
+
+            net.ChangeNetNodeId(1, 20);
+            Assert.NotNull(net.NetNode(20));
+        }
+
+        [Fact]
+        public void DuplicatedNetworkHoldsItsOwnCopies()
+        {
+            CoreNetwork net = TwoSignals();
+            net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
+            CoreNetwork copy = net.Duplicate(null);
+
+            CoreLaneGroup lg = copy.NetNode(1).GetLG(4, DirectionEnum.LN_THRU);
+            Assert.Equal(400, lg.laneGroupScenario.mLaneGroupVolume);
+            lg.laneGroupScenario.mLaneGroupVolume = 10;
+            Assert.Equal(400, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            Assert.Equal(6, copy.NetNode(1).FindApproachIdFromNode(2));
+        }
+    }
+}
