@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Models.V12.Core
     // An approach (leg) of a node. Its id is the keypad position of the leg: 7 8 9 north, 4 west, 6 east,
     // 1 2 3 south (5 is the centre). The link runs from the source node (mAppSourceNodeId, where it is the
     // approach mReverseApproachId) into this node; lngrps holds the lane groups by movement.
-    public class CoreApproach : BaseClass
+    public partial class CoreApproach : BaseClass
     {
         // Legs counterclockwise from south-west.
         public static readonly int[] APPROACH_BY_CIRCLE_ORDER = { 1, 2, 3, 6, 9, 8, 7, 4 };

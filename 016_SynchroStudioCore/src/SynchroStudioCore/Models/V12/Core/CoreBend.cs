@@ -6,7 +6,7 @@ using SynchroStudioCore.Models.V12.Factories;
 namespace SynchroStudioCore.Models.V12.Core
 {
     // A bend: two legs of one link.
-    public class CoreBend : CoreNode
+    public class CoreBend : CoreNode, ICoreBend
     {
         public CoreBend(IBaseClass own, IBaseClass net) : base(own, net)
         {

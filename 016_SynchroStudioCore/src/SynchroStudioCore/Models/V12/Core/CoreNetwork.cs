@@ -28,6 +28,8 @@ namespace SynchroStudioCore.Models.V12.Core
         public bool FTimeTrackerDisabled;
         public short mNetworkSerializeEndMark;
 
+        public int[,,] mTemplateMovementPhaseIds = new int[2, 10, 3];
+
         public CoreNode[] nodes = new CoreNode[MAX_NODE_ID + 1];
         public CoreDetectTemplate[] detectTemplates = new CoreDetectTemplate[MAX_DETECT_TEMPLATES];
         public TNetworkScenario networkScenario;
@@ -78,6 +80,16 @@ namespace SynchroStudioCore.Models.V12.Core
             mMaxNodeId = 0;
             mDetectTemplatesNumber = 0;
             mVehLength = mIsMetric ? 7 : 25;
+            for (int o = 0; o < 2; o++)
+            {
+                for (int d = 1; d <= 9; d++)
+                {
+                    for (int m = 0; m < 3; m++)
+                    {
+                        mTemplateMovementPhaseIds[o, d, m] = CoreNode.NemaPhaseId((SIM_MainStreetOrientationEnum)o, d, (SIM_MovementEnum)m);
+                    }
+                }
+            }
         }
 
         public virtual bool IsSimTraffic()

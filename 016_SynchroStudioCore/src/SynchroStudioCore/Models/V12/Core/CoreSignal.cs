@@ -6,7 +6,7 @@ using SynchroStudioCore.Models.V12.Factories;
 namespace SynchroStudioCore.Models.V12.Core
 {
     // A signalized intersection and its timing plan.
-    public class CoreSignal : CoreIntersection
+    public class CoreSignal : CoreIntersection, ICoreSignal
     {
         public CoreTimePlan mSignalTimePlan;
 

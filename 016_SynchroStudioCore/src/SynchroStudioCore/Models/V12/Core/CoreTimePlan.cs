@@ -735,5 +735,53 @@ namespace SynchroStudioCore.Models.V12.Core
                 }
             }
         }
+
+        // Sets one item of the node's timing data.
+        public void SetNodeData(int dat, SIM_DataTypeEnum itm)
+        {
+            switch (itm)
+            {
+                case SIM_DataTypeEnum.itCycle:
+                    timePlanScenario.mTimePlanCycle = (short)dat;
+                    break;
+                case SIM_DataTypeEnum.itOffset:
+                    int cycle = timePlanScenario.mTimePlanCycle;
+                    int shift = dat - GetTimePlanOffset();
+                    for (int p = 1; p <= MAX_PHASE_ID && cycle > 0; p++)
+                    {
+                        CorePhase ph = GetCPhaseObject(p);
+                        if (ph != null)
+                        {
+                            ph.mPhaseOffset = (short)CorePhase.Modulate(ph.mPhaseOffset + shift, cycle);
+                        }
+                    }
+                    break;
+                case SIM_DataTypeEnum.itRefPhase:
+                    timePlanScenario.mRingsRefPhaseIds[1] = dat;
+                    break;
+                case SIM_DataTypeEnum.itRefPos:
+                    timePlanScenario.RefPos = (eRefPos)dat;
+                    break;
+                case SIM_DataTypeEnum.itControlType:
+                    timePlanScenario.mTimePlanControlType = (ControlTypeEnum)dat;
+                    break;
+                case SIM_DataTypeEnum.itFlashDontWalk:
+                    timePlanScenario.mFlashDontWalk = dat != 0;
+                    break;
+                case SIM_DataTypeEnum.itStopInWalk:
+                    timePlanScenario.mStopInWalk = dat != 0;
+                    break;
+                case SIM_DataTypeEnum.itNoReactionDelayOnYellow:
+                    timePlanScenario.mNoReactionDelayOnYellow = dat != 0;
+                    break;
+                case SIM_DataTypeEnum.itFlashingYellowArrow:
+                    timePlanScenario.mFlashingYellowArrowBits = dat;
+                    break;
+                case SIM_DataTypeEnum.itCoordinationMode:
+                    mCoordinationMode = (eCoordinationMode)dat;
+                    break;
+            }
+            AddToTimePlanChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
+        }
     }
 }

@@ -6,7 +6,7 @@ using SynchroStudioCore.Models.V12.Factories;
 namespace SynchroStudioCore.Models.V12.Core
 {
     // An unsignalized intersection (two-way, all-way stop or roundabout).
-    public class CoreUnsig : CoreIntersection
+    public class CoreUnsig : CoreIntersection, ICoreUnsig
     {
         public eUnsigType UNS_IntType { get; set; }
 
@@ -42,9 +42,14 @@ namespace SynchroStudioCore.Models.V12.Core
             UNS_IntType = ns >= ew ? eUnsigType.u2WayEW : eUnsigType.u2WayNS;
         }
 
-        public void SetNodeData(int dat, SIM_DataTypeEnum itm)
+        public override void SetNodeData(int dat, SIM_DataTypeEnum itm)
         {
-            UNS_IntType = (eUnsigType)dat;
+            if (itm == SIM_DataTypeEnum.itControlType)
+            {
+                UNS_IntType = (eUnsigType)dat;
+                return;
+            }
+            base.SetNodeData(dat, itm);
         }
     }
 }
