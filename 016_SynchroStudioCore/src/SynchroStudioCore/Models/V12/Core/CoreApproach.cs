@@ -117,6 +117,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TByteField(nameof(mCrosswalkVehLanesNumber), this));
             FieldMap.Add(new TWordField(nameof(mBicycleCrossStreetWidth), this));
             FieldMap.Add(new TStringField(nameof(mApproachName), this));
+            BuildLaneFieldMap();
         }
 
         private void AddArray(string name, int count, Func<TArrayField, TMappedField> element)

@@ -1,4 +1,3 @@
-using SynchroStudioCore.Interfaces.Data;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
