@@ -1,62 +1,110 @@
+using System;
 using SynchroStudioCore.Common.MappedFields.Types;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Models.V12.Interfaces;
 using SynchroStudioCore.Models.V12.Factories;
+using SynchroStudioCore.Models.V12.Interfaces;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // A named detector layout the lane groups can take their detectors from.
+    // A named detector layout (up to 5 detectors) the lane groups can take their detectors from.
     public class CoreDetectTemplate : BaseClass, ICoreDetectTemplate
     {
         public const int MAX_DETECTS = 5;
 
-        public string name = string.Empty;
         public int mDetectsNumber;
-        public int[] mDetectPositions = new int[MAX_DETECTS];
-        public int[] mDetectSizes = new int[MAX_DETECTS];
-        public short endMark;
+        public string name = string.Empty;
+        public DetectInfo[] Detects = NewDetects();
+        public int endMark;
 
-        public IBaseClass mTemplateNet;
+        public IBaseClass owner;
 
         public CoreDetectTemplate(IBaseClass own, IBaseClass a_net, int idNum) : base(own, a_net, idNum)
         {
-            mTemplateNet = a_net;
+            owner = a_net ?? own;
             clear();
+        }
+
+        internal static DetectInfo[] NewDetects()
+        {
+            var detects = new DetectInfo[MAX_DETECTS];
+            for (int i = 0; i < MAX_DETECTS; i++)
+            {
+                detects[i] = new DetectInfo();
+            }
+            return detects;
+        }
+
+        // The detectors as records of the field map (shared with the lane groups' detectors).
+        internal static void MapDetects(TObjectField map, object owner, string name, int count)
+        {
+            var array = new TArrayField<DetectInfo>(name, owner, 0);
+            map.Add(array);
+            for (int i = 0; i < count; i++)
+            {
+                var rec = new TRecordField("Value", array);
+                array.Add(rec);
+                rec.Add(new TSmallIntField(nameof(DetectInfo.mDetectorPosition), rec.Value));
+                rec.Add(new TSmallIntField(nameof(DetectInfo.mDetectorSize), rec.Value));
+                var ch = new TArrayField<byte>(nameof(DetectInfo.channels), rec.Value, 0);
+                rec.Add(ch);
+                for (int c = 0; c < 4; c++)
+                {
+                    ch.Add(new TByteField("Value", ch));
+                }
+                rec.Add(new TEnumSetField<sDetcTypeEnum>(nameof(DetectInfo.mDetectorType), rec.Value));
+                rec.Add(new TSmallIntField(nameof(DetectInfo.mDetectorExtendTicks), rec.Value));
+                rec.Add(new TSmallIntField(nameof(DetectInfo.Delay), rec.Value));
+                rec.Add(new TSmallIntField(nameof(DetectInfo.queue), rec.Value));
+            }
         }
 
         protected override void BuildFieldMap()
         {
             base.BuildFieldMap();
-            FieldMap.Add(new TStringField(nameof(name), this));
             FieldMap.Add(new TIntegerField(nameof(mDetectsNumber), this));
-            foreach (string arr in new[] { nameof(mDetectPositions), nameof(mDetectSizes) })
-            {
-                var a = new TArrayField<int>(arr, this, 0);
-                FieldMap.Add(a);
-                for (int i = 0; i < MAX_DETECTS; i++)
-                {
-                    a.Add(new TIntegerField("Value", a));
-                }
-            }
+            FieldMap.Add(new TStringField(nameof(name), this));
+            MapDetects(FieldMap, this, nameof(Detects), MAX_DETECTS);
+        }
+
+        private CoreNetwork Net => owner as CoreNetwork;
+
+        private int MetricCoeff() => Net?.mIsMetric == true ? 3 : 1;
+
+        private static SetOf<sDetcTypeEnum> CallExtend()
+        {
+            var t = new SetOf<sDetcTypeEnum>();
+            t.Include(sDetcTypeEnum.dtCall);
+            t.Include(sDetcTypeEnum.dtExtend);
+            return t;
         }
 
         public override void clear()
         {
             base.clear();
-            name = string.Empty;
             mDetectsNumber = 0;
+            name = string.Empty;
             for (int i = 0; i < MAX_DETECTS; i++)
             {
-                mDetectPositions[i] = 0;
-                mDetectSizes[i] = 0;
+                Detects[i] = new DetectInfo();
+                if (Net?.mIsMetric == true)
+                {
+                    Detects[i].mDetectorSize = 18;
+                    Detects[i].mDetectorPosition = (short)(300 * i);
+                }
+                else
+                {
+                    Detects[i].mDetectorPosition = (short)(100 * i);
+                    Detects[i].mDetectorSize = 6;
+                }
+                Detects[i].mDetectorType = CallExtend();
             }
         }
 
         public CoreDetectTemplate Duplicate(IBaseClass own)
         {
-            var tmp = NetworkObjectFactory.Of(mTemplateNet).CreateDetectTemplate(own, mTemplateNet, 0);
-            tmp.assign(this);
-            return tmp;
+            CoreDetectTemplate result = NetworkObjectFactory.Of(owner).CreateDetectTemplate(own, own, 0);
+            result.assign(this);
+            return result;
         }
 
         public override string EndMarker()
@@ -64,15 +112,37 @@ namespace SynchroStudioCore.Models.V12.Core
             return nameof(endMark);
         }
 
-        // The last detector (0-based) in use, -1 if none.
-        public int GetDetectLast()
+        public override eObjType objectType()
         {
-            return mDetectsNumber - 1;
+            return eObjType.OT_DETECT_TEMPLATE;
         }
 
+        // The nearest start of an extending (non-queue) detector: where the last call extends from.
+        public int GetDetectLast()
+        {
+            int result = 9999;
+            for (int i = 0; i < mDetectsNumber; i++)
+            {
+                if (Detects[i].queue <= 0 && Detects[i].mDetectorType.Contains(sDetcTypeEnum.dtExtend))
+                {
+                    result = Math.Min(result, Detects[i].mDetectorPosition);
+                }
+            }
+            return result == 9999 ? 0 : result;
+        }
+
+        // The farthest end of an extending (non-queue) detector.
         public int GetDetectMax()
         {
-            return MAX_DETECTS;
+            int result = 0;
+            for (int i = 0; i < mDetectsNumber; i++)
+            {
+                if (Detects[i].queue <= 0 && Detects[i].mDetectorType.Contains(sDetcTypeEnum.dtExtend))
+                {
+                    result = Math.Max(result, Detects[i].mDetectorPosition + Detects[i].mDetectorSize);
+                }
+            }
+            return result;
         }
 
         public string GetName()
@@ -80,57 +150,94 @@ namespace SynchroStudioCore.Models.V12.Core
             return name;
         }
 
-        // Appends a number to the name until no other template of the network has it.
+        // Numbers the name on (DT1, DT2...) until no other template of the network has it.
         public void MakeNameUnique()
         {
-            if (!(mTemplateNet is CoreNetwork net))
+            if (name.Length == 0)
+            {
+                name = "DT1";
+            }
+            if (name.Length > 13)
+            {
+                name = name.Substring(0, 13);
+            }
+            if (!NameTaken(name))
             {
                 return;
             }
-            string root = name;
-            int n = 1;
-            while (true)
+            string root = name.TrimEnd('0', '1', '2', '3', '4', '5', '6', '7', '8', '9');
+            int.TryParse(name.Substring(root.Length), out int i);
+            do
             {
-                int i = net.FindTemplate(name);
-                if (i < 0 || net.detectTemplates[i] == this)
-                {
-                    return;
-                }
-                n++;
-                name = root + n;
-            }
+                i++;
+                name = root + i;
+            } while (NameTaken(name));
         }
 
-        public override eObjType objectType()
+        private bool NameTaken(string aName)
         {
-            return eObjType.OT_DETECT_TEMPLATE;
+            if (Net == null)
+            {
+                return false;
+            }
+            foreach (CoreDetectTemplate t in Net.detectTemplates)
+            {
+                if (t != null && t != this && t.name == aName)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
-        // Synchro's default layouts: a stop-bar detector for turns, a stop-bar and an advance one for throughs.
+        // Synchro's default layouts: one 20 ft detector at the stop bar for turns; a 6 ft one at the stop bar
+        // and another at 94 ft for throughs.
         public void SetDefault(DirectionEnum f)
         {
-            clear();
-            if (f == DirectionEnum.LN_THRU)
+            int coeff = MetricCoeff();
+            Detects = NewDetects();
+            switch (f)
             {
-                name = "Thru";
-                SetnumDetects(2);
-                mDetectPositions[0] = 0;
-                mDetectSizes[0] = 6;
-                mDetectPositions[1] = 94;
-                mDetectSizes[1] = 6;
-            }
-            else
-            {
-                name = f <= DirectionEnum.LN_LEFT_TURN ? "Left" : "Right";
-                SetnumDetects(1);
-                mDetectPositions[0] = 0;
-                mDetectSizes[0] = 20;
+                case DirectionEnum.LN_LEFT_TURN:
+                case DirectionEnum.LN_RIGHT_TURN:
+                    mDetectsNumber = 1;
+                    Detects[0].mDetectorPosition = 0;
+                    Detects[0].mDetectorSize = (short)(20 * coeff);
+                    Detects[0].mDetectorType = CallExtend();
+                    break;
+                case DirectionEnum.LN_THRU:
+                    mDetectsNumber = 2;
+                    Detects[0].mDetectorPosition = 0;
+                    Detects[0].mDetectorSize = (short)(6 * coeff);
+                    Detects[0].mDetectorType = CallExtend();
+                    Detects[1].mDetectorPosition = (short)(94 * coeff);
+                    Detects[1].mDetectorSize = (short)(6 * coeff);
+                    Detects[1].mDetectorType = CallExtend();
+                    break;
             }
         }
 
+        // Adding detectors repeats the last one 50 ft further up.
         public void SetnumDetects(int n)
         {
-            mDetectsNumber = n < 0 ? 0 : n > MAX_DETECTS ? MAX_DETECTS : n;
+            n = Math.Max(0, Math.Min(MAX_DETECTS, n));
+            int coeff = MetricCoeff();
+            if (n > mDetectsNumber)
+            {
+                if (mDetectsNumber == 0)
+                {
+                    Detects[0] = new DetectInfo { mDetectorPosition = 0, mDetectorSize = (short)(6 * coeff), mDetectorType = CallExtend() };
+                }
+                for (int v1 = Math.Max(1, mDetectsNumber); v1 < n; v1++)
+                {
+                    Detects[v1] = (DetectInfo)Detects[v1 - 1].Clone();
+                    Detects[v1].mDetectorPosition = (short)(Detects[v1].mDetectorPosition + 50 * coeff);
+                    Detects[v1].mDetectorSize = (short)(6 * coeff);
+                    Detects[v1].Delay = 0;
+                    Detects[v1].queue = 0;
+                }
+            }
+            mDetectsNumber = n;
         }
     }
 }

@@ -8,7 +8,7 @@ namespace SynchroStudioCore.Models.V12.Core
 {
     // A lane group of an approach: the lanes of one movement (LN_U_TURN..LN_RIGHT_TURN_2), the node and
     // approach it leaves for, its lanes and widths. Volumes and phases are in the scenario part.
-    public class CoreLaneGroup : BaseClass
+    public partial class CoreLaneGroup : BaseClass, ICoreLaneGroup
     {
         public int mLaneGroupNodeId;
         public int mLaneGroupApproachId;
@@ -102,6 +102,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TStringField(nameof(DetectTemplate), this));
             FieldMap.Add(new TBooleanField(nameof(mIsFlashingYellowArrow), this));
             FieldMap.Add(new TIntegerField(nameof(mReceivingLanes), this));
+            CoreDetectTemplate.MapDetects(FieldMap, this, nameof(mLaneGroupDetects), CoreDetectTemplate.MAX_DETECTS);
         }
 
         public void Accept(NetworkVisitorBase netVisitor)

@@ -382,7 +382,7 @@ namespace SynchroStudioCore.Models.V12.Core
             tmp.name = str;
             if (lnGrp != null)
             {
-                tmp.mDetectsNumber = lnGrp.mDetectsNumber;
+                lnGrp.SetTemplateDetects(ref tmp);
                 lnGrp.DetectTemplate = str;
             }
             detectTemplates[i] = tmp;
