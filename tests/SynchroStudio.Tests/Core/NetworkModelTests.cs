@@ -188,7 +188,12 @@ namespace SynchroStudio.Tests.Core
         public void DuplicatedNetworkHoldsItsOwnCopies()
         {
             CoreNetwork net = TwoSignals();
-            net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
+            CoreLaneGroup thru = net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU);
+            thru.laneGroupScenario.mLaneGroupVolume = 400;
+            CoreDetectTemplate tmp = net.AddTemplate("Thru", null);
+            tmp.SetDefault(DirectionEnum.LN_THRU);
+            thru.SetDetectsFromTemplate(tmp);
+            thru.mLaneGroupDetects[1].channels[0] = 7;
             CoreNetwork copy = net.Duplicate(null);
 
             CoreLaneGroup lg = copy.NetNode(1).GetLG(4, DirectionEnum.LN_THRU);
@@ -196,6 +201,10 @@ namespace SynchroStudio.Tests.Core
             lg.laneGroupScenario.mLaneGroupVolume = 10;
             Assert.Equal(400, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
             Assert.Equal(6, copy.NetNode(1).FindApproachIdFromNode(2));
+            Assert.Equal(2, lg.mDetectsNumber);
+            Assert.Equal(94, lg.mLaneGroupDetects[1].mDetectorPosition);
+            Assert.Equal(7, lg.mLaneGroupDetects[1].channels[0]);
+            Assert.Equal(100, lg.mLeadingDetectorPositionPlusSize);
         }
     }
 }

@@ -4,11 +4,11 @@ namespace SynchroStudioCore.Common.SupportClasses
 {
     // A detector of a lane group or a detector template: position from the stop bar and length (ft or m),
     // controller channels, detector functions, extend time, delay and queue time (tenths of a second).
-    public class DetectInfo : ICloneable
+    public struct DetectInfo : ICloneable
     {
         public short mDetectorPosition;
         public short mDetectorSize;
-        public byte[] channels = new byte[4];
+        public byte[] channels;
         public SetOf<sDetcTypeEnum> mDetectorType;
         public short mDetectorExtendTicks;
         public short Delay;
@@ -16,8 +16,8 @@ namespace SynchroStudioCore.Common.SupportClasses
 
         public object Clone()
         {
-            var result = (DetectInfo)MemberwiseClone();
-            result.channels = (byte[])channels.Clone();
+            DetectInfo result = this;
+            result.channels = channels == null ? new byte[4] : (byte[])channels.Clone();
             return result;
         }
     }

@@ -29,7 +29,7 @@ namespace SynchroStudioCore.Models.V12.Core
             var detects = new DetectInfo[MAX_DETECTS];
             for (int i = 0; i < MAX_DETECTS; i++)
             {
-                detects[i] = new DetectInfo();
+                detects[i] = new DetectInfo { channels = new byte[4] };
             }
             return detects;
         }
@@ -85,7 +85,7 @@ namespace SynchroStudioCore.Models.V12.Core
             name = string.Empty;
             for (int i = 0; i < MAX_DETECTS; i++)
             {
-                Detects[i] = new DetectInfo();
+                Detects[i] = new DetectInfo { channels = new byte[4] };
                 if (Net?.mIsMetric == true)
                 {
                     Detects[i].mDetectorSize = 18;
@@ -226,7 +226,7 @@ namespace SynchroStudioCore.Models.V12.Core
             {
                 if (mDetectsNumber == 0)
                 {
-                    Detects[0] = new DetectInfo { mDetectorPosition = 0, mDetectorSize = (short)(6 * coeff), mDetectorType = CallExtend() };
+                    Detects[0] = new DetectInfo { channels = new byte[4], mDetectorPosition = 0, mDetectorSize = (short)(6 * coeff), mDetectorType = CallExtend() };
                 }
                 for (int v1 = Math.Max(1, mDetectsNumber); v1 < n; v1++)
                 {

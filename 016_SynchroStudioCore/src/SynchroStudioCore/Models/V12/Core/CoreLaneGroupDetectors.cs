@@ -33,7 +33,7 @@ namespace SynchroStudioCore.Models.V12.Core
             @new = Math.Max(0, Math.Min(CoreDetectTemplate.MAX_DETECTS, @new));
             for (int i = @new; i < CoreDetectTemplate.MAX_DETECTS; i++)
             {
-                mLaneGroupDetects[i] = new DetectInfo();
+                mLaneGroupDetects[i] = new DetectInfo { channels = new byte[4] };
             }
             mDetectsNumber = @new;
             AdjustLeadTrailDetectPositions();
@@ -61,6 +61,7 @@ namespace SynchroStudioCore.Models.V12.Core
             t.Include(sDetcTypeEnum.dtExtend);
             mLaneGroupDetects[0] = new DetectInfo
             {
+                channels = new byte[4],
                 mDetectorPosition = (short)mTrailingDetectorPosition,
                 mDetectorSize = (short)Math.Max(1, mLeadingDetectorPositionPlusSize - mTrailingDetectorPosition),
                 mDetectorType = t,
