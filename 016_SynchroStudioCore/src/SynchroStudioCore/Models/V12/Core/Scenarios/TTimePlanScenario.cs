@@ -20,7 +20,7 @@ namespace SynchroStudioCore.Models.V12.Core
         public int[,,] mTimePlaneBarRingPosPhases = new int[5, 5, 5];
         public bool mTimePlanIsLocked;
         public SIM_MainStreetOrientationEnum mTimePlanMainStreetOrientation;
-        public int[,] mTimePlanPedHoldPhases = new int[2, 33];
+        public int[,] mTimePlanPedHoldPhases = new int[2, 5];
         public int[] mTimePlanPhasePosn = new int[33];
         public int[] mTimePlanRings = new int[33];
         public eRefPos RefPos;
