@@ -1,3 +1,4 @@
+using System;
 namespace HCM7thLib
 {
     public class GlobalConstants

@@ -6,30 +6,8 @@ using System.Runtime.CompilerServices;
 
 namespace HCM7thLib
 {
-    public class HCM : GlobalConstants
+    public partial class HCM : GlobalConstants
     {
-        public float RightTurnEquivalency;
-        public int NbrIntersections;
-        public float[,] IntVolumeN;
-        public string[,] IntRightLaneInfluenceN;
-        public float[,] IntSatFlowN;
-        public float[,] IntLaneUseFactorN;
-        public float[,] IntStartUpLostTimeN;
-        public float[,] IntEndUseN;
-        public int[,] IntLanesN;
-        public int[,] PhaseProtRightN;
-        public int[,,] TimerPhaseAssign;
-        public float[] CycleLength;
-        public int[,] TimerProtPermWithShared;
-        public float[,] IntPortionOnGreenN;
-        public float[,] IntParkBusSatFlowAdjN;
-        public float[,] TimerDuration;
-        public float[,] TimerIntergreen;
-        public float[,] TimerProtRTSatFlow;
-        public float[,] TimerProtRTEffGreen;
-        public float[,] TimerStartTime;
-        public float[,,,,] ODmatrix;
-        public float[,,,] SegOriginVol;
         public void ComputePhaseAndTimerSettings(ref object I, ref object J, ref object N, ref object mLeft, ref object OppThru, ref object OppLeft, ref object AdjThru, ref object LeftTimer, ref object PermTimer, ref object ConcurLeftTimer, ref object ConcurThruTimer, ref object oppVolume, ref object TotalOppVolume)
         {
             if (Conversions.ToDouble(mLeft) > 0d)

@@ -3,7 +3,7 @@ using System.Diagnostics;
 
 namespace Microsoft.VisualBasic.CompilerServices
 {
-    [Embedded, DebuggerNonUserCode, EditorBrowsable(EditorBrowsableState.Never)]
+    [DebuggerNonUserCode, EditorBrowsable(EditorBrowsableState.Never)]
     internal sealed class EmbeddedOperators
     {
         private EmbeddedOperators()
@@ -52,7 +52,7 @@ namespace Microsoft.VisualBasic.CompilerServices
                         if (TextCompare)
                         {
                             System.Globalization.CompareOptions options = System.Globalization.CompareOptions.IgnoreCase | System.Globalization.CompareOptions.IgnoreKanaType | System.Globalization.CompareOptions.IgnoreWidth;
-                            flag6 = Conversions.GetCultureInfo().CompareInfo.Compare(Left, Right, options);
+                            flag6 = System.Globalization.CultureInfo.CurrentCulture.CompareInfo.Compare(Left, Right, options);
                         }
                         else
                         {

@@ -242,7 +242,7 @@ namespace HCM7thLib {
                 }
 
                 float SharedSatFlow;
-                SharedSatFlow = this.ThruSatFlowRate / Effcrit;
+                SharedSatFlow = ThruSatFlowRate / Effcrit;
 
                 float StoreBay;
                 if (this.AcPtLanesH[seg, acPt, left] > 0) {
@@ -445,7 +445,7 @@ namespace HCM7thLib {
                     }
 
                     float followupHdw;
-                    followupHdw = avgDecel + this.RightTurnClearanceTime + this.StoredVehLength / freeFlowSpeed;
+                    followupHdw = avgDecel + RightTurnClearanceTime + this.StoredVehLength / freeFlowSpeed;
 
                     if (followupHdw < this.MinPlatoonHdwy + 0.001d) {
                         followupHdw = (float)(this.MinPlatoonHdwy + 0.001d);
@@ -521,7 +521,7 @@ namespace HCM7thLib {
                         SumVehDelay = 0;
                     }
 
-                    UnSignDelay = UnSignDelay + (float)(this.CalibDelayDueToRights * SumVehDelay * (1 - pArriveOnGreen) / pArriveOnGreen * blockedRightVol / (this.AcPtVolumeH[seg, acPt, thru] + 0.0001d));
+                    UnSignDelay = UnSignDelay + (float)(CalibDelayDueToRights * SumVehDelay * (1 - pArriveOnGreen) / pArriveOnGreen * blockedRightVol / (this.AcPtVolumeH[seg, acPt, thru] + 0.0001d));
                 }
 
                 this.AcPtThruDelayH[seg, acPt, thru] = UnSignDelay;

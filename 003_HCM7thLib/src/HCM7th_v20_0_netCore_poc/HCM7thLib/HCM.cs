@@ -501,10 +501,10 @@ namespace HCM7thLib
 			LargestQue = 0.0;
 			for (var i = checked(StTime + 1); i <= StPhase; ++i)
 			{
-				if ((((V[i] - W[i]) > -0.0001) & ((V[checked(i - 1)] - W[checked(i - 1)]) >= 0.0)))
+				if ((((V[i] - W[i]) > 0.0001) & ((V[checked(i - 1)] - W[checked(i - 1)]) >= 0.0)))
 				{
 					c = Convert.ToSingle(c + (V[i]) - V[checked(i - 1)]);
-					if (!(((V[checked(i + 1)] - W[checked(i + 1)]) > -0.0001) & ((V[i] - W[i]) >= 0.0)))
+					if (!(((V[checked(i + 1)] - W[checked(i + 1)]) > 0.0001) & ((V[i] - W[i]) >= 0.0)))
 					{
 						NbrStops = Operators.AddObject(NbrStops, c);
 						if (Operators.ConditionalCompareObjectGreater(c, LargestQue, false))

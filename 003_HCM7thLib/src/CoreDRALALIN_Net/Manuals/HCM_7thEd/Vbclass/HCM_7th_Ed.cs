@@ -1,4 +1,3 @@
-using HCM_7th_Ed_Class;
 using HCM7thLib;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
