@@ -5,7 +5,7 @@ namespace HCM7thLib
 {
     public partial class HCM : GlobalConstants
     {
-        public void PermittedSatFlow(ref object vo, ref object S_LT)
+        public virtual void PermittedSatFlow(ref object vo, ref object S_LT)
         {
             if (Operators.ConditionalCompareObjectLess(vo, 0.01, false))
             {

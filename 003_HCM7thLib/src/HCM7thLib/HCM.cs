@@ -8,7 +8,7 @@ namespace HCM7thLib
     public partial class HCM : GlobalConstants
     {
 
-        public void ComputeFlowInGdiff(ref object I, ref object J, ref object mLeft, ref object mThru, ref object mRight, ref object S_Thru, ref object P_Lestimate, ref object grn_p, ref object grn_u, ref object grn_f, ref object grn_diff, ref object S_diff, ref object E_L2)
+        public virtual void ComputeFlowInGdiff(ref object I, ref object J, ref object mLeft, ref object mThru, ref object mRight, ref object S_Thru, ref object P_Lestimate, ref object grn_p, ref object grn_u, ref object grn_f, ref object grn_diff, ref object S_diff, ref object E_L2)
         {
 
             int mOpp;
@@ -73,7 +73,7 @@ namespace HCM7thLib
 
 
 
-        public void ComputeBlockTime()
+        public virtual void ComputeBlockTime()
         {
             int maxAccessPoints = 1;
             for (int seg = 1; seg <= NbrSegments; seg++)
@@ -154,7 +154,7 @@ namespace HCM7thLib
         }
 
 
-        public void ComputeConflictFlowRate(ref int segNo, ref int upInt, ref int junctionNo, float [,] ProjectedFlowProfileT)
+        public virtual void ComputeConflictFlowRate(ref int segNo, ref int upInt, ref int junctionNo, float [,] ProjectedFlowProfileT)
         {
 
             int cycLen, j, i, k, nn, mm, kk;

@@ -10,7 +10,7 @@ namespace HCM7thLib
 {
     public partial class HCM : GlobalConstants
     {
-        public void ComputeDischargeProfile(ref int segNo, ref int upInt, ref float[,] DischargeFlowProfileT)
+        public virtual void ComputeDischargeProfile(ref int segNo, ref int upInt, ref float[,] DischargeFlowProfileT)
         {
 
             int i, j, k, s, P, conP, P1, P2, tm;

@@ -3,9 +3,9 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace HCM6thLib
 {
-    public partial class HCM : GlobalConstants
+    public partial class HCM : HCM7thLib.HCM
     {
-        public void ComputeFlowInGdiff(ref object I, ref object J, ref object mLeft, ref object mThru, ref object mRight, ref object S_Thru, ref object P_Lestimate, ref object grn_p, ref object grn_u, ref object grn_f, ref object grn_diff, ref object S_diff, ref object E_L2)
+        public override void ComputeFlowInGdiff(ref object I, ref object J, ref object mLeft, ref object mThru, ref object mRight, ref object S_Thru, ref object P_Lestimate, ref object grn_p, ref object grn_u, ref object grn_f, ref object grn_diff, ref object S_diff, ref object E_L2)
         {
             int opposMvmt;
             int adjacentMvmt;
@@ -46,7 +46,7 @@ namespace HCM6thLib
             }
         } // ComputeFlowInGdiff
 
-        public void ComputeBlockTime()
+        public override void ComputeBlockTime()
         {
             int x, y, z;
             float sat_flow_rate;
@@ -126,7 +126,7 @@ namespace HCM6thLib
                 }
             }
         } // ComputeBlockTime
-        public void ComputeConflictFlowRate(ref int segNo, ref int upInt, ref int junctionNo, float[,] ProjectedFlowProfileT)
+        public override void ComputeConflictFlowRate(ref int segNo, ref int upInt, ref int junctionNo, float[,] ProjectedFlowProfileT)
         {
             int a, b, c, d = default(int), e, f, g, h, i;
             float[,] UpstreamFlowT;
@@ -192,7 +192,7 @@ namespace HCM6thLib
             }
         } // ComputeConflictFlowRate
 
-        public void ComputeDischargeProfile(ref int segNo, ref int upInt, ref float[,] DischargeFlowProfileT)
+        public override void ComputeDischargeProfile(ref int segNo, ref int upInt, ref float[,] DischargeFlowProfileT)
         {
             int i, b, c, e, f, g, k, l, mStart, mEnd, Dur_Q_Srv, Dur_Q_S_Perm, Dur_P_Srv, Dur_P_S_Perm, Dur_Q_S_Perm_End;
             float s_Thru, s_L, s_L_Perm;

@@ -3,9 +3,9 @@ using Microsoft.VisualBasic.CompilerServices;
 
 namespace HCM6thLib
 {
-    public partial class HCM : GlobalConstants
+    public partial class HCM : HCM7thLib.HCM
     {
-        public void PermittedSatFlow(ref object vo, ref object S_LT)
+        public override void PermittedSatFlow(ref object vo, ref object S_LT)
         {
             if (Conversions.ToDouble(vo) < 0.01)
             {

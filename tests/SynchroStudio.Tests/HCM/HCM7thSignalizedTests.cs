@@ -11,7 +11,7 @@ namespace SynchroStudio.Tests.HCM
         // Two-phase pretimed intersection: phase 2 (EB) and phase 6 (WB) in one barrier, 4 (SB) and 8 (NB) in
         // the other; through movements only, 2 lanes each, s = 1800 veh/h/ln, random arrivals (platoon ratio 1).
         // Green 26 s + 4 s intergreen on each phase, l1 = e = 2 s: g = 26 s, C = 60 s.
-        private static HCMParameters TwoPhaseIntersection(float ebVolume, float nbVolume)
+        internal static HCMParameters TwoPhaseIntersection(float ebVolume, float nbVolume)
         {
             var p = new HCMParameters
             {
@@ -71,7 +71,7 @@ namespace SynchroStudio.Tests.HCM
 
         // HCM uniform delay d1 = 0.5 C (1 - g/C)^2 / (1 - min(1, X) g/C), incremental delay
         // d2 = 900 T [(X - 1) + sqrt((X - 1)^2 + 8 k I X / (c T))] with k = 0.5 (recall to max), I = 1.
-        private static (double d1, double d2, double c) HandDelay(double v, double lanes, double s, double g, double C, double T)
+        internal static (double d1, double d2, double c) HandDelay(double v, double lanes, double s, double g, double C, double T)
         {
             double c = s * lanes * g / C;
             double X = v / c;

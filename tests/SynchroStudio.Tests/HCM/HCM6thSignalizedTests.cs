@@ -1,0 +1,33 @@
+using HCM6thLib;
+using HCM7thLib;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace SynchroStudio.Tests.HCM
+{
+    // HCM 6th-edition signalized engine (012 joined to 003) through HCM6thInterface, the call of 016 SignalHCM6thSupport.
+    public class HCM6thSignalizedTests
+    {
+        [Fact]
+        public void PretimedThroughMovements_DelayPerLaneGroup()
+        {
+            string output = new HCM6thInterface().HCM6thEdition_Signalized(JsonConvert.SerializeObject(HCM7thSignalizedTests.TwoPhaseIntersection(600f, 900f)));
+            Assert.DoesNotContain("Error in HCM6th Library", output);
+            HCMParameters r = JsonConvert.DeserializeObject<HCMParameters>(output);
+
+            var nb = HCM7thSignalizedTests.HandDelay(900, 2, 1800, 26, 60, 0.25);
+            Assert.Equal(nb.c, r.TimerGroupCapacity[1, 4, 2], 0);
+            Assert.Equal(nb.d1, r.TimerGroupUniformDelay[1, 4, 2], 1);
+            Assert.Equal(nb.d2, r.TimerGroupIncDelay[1, 4, 2], 1);
+        }
+
+        [Fact]
+        public void InvalidInput_IsReportedAsSixthEditionError()
+        {
+            HCMParameters p = HCM7thSignalizedTests.TwoPhaseIntersection(600f, 900f);
+            p.AnalysisTime = 0f;
+            Assert.Equal("Error in HCM6th Library (HCM6thLib.dll): Analysis period duration must be greater than 0.",
+                new HCM6thInterface().HCM6thEdition_Signalized(JsonConvert.SerializeObject(p)));
+        }
+    }
+}
