@@ -104,7 +104,7 @@ namespace Synchro.ATMS.Integration.API
             try
             {
                 System.Net.ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://nist.time.gov/actualtime.cgi");
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(IntegrationSettings.TimeServerUrl);
                 request.Method = "GET";
                 request.Timeout = 4000;
                 request.Accept = "text/html, application/xhtml+xml, */*";

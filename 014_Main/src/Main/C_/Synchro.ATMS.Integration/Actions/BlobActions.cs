@@ -7,7 +7,7 @@ using Synchro.ATMS.Integration.Model;
 
 namespace Synchro.ATMS.Integration.Actions
 {
-    public class BlobActions
+    public partial class BlobActions
     {
         private readonly string _connectionString = SecureParamsSingleton.Instance.CyveTro["Blob"];
         private static string containerName = "synchroatmsintegration";

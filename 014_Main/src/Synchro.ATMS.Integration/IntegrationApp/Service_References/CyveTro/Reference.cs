@@ -75,6 +75,7 @@ namespace IntegrationAPI.CyveTro {
         public CyveTroSoapClient() {
         }
         
+#if NETFRAMEWORK // endpoint configuration names need app.config, which .NET (Core) WCF clients do not read
         public CyveTroSoapClient(string endpointConfigurationName) : 
                 base(endpointConfigurationName) {
         }
@@ -87,6 +88,7 @@ namespace IntegrationAPI.CyveTro {
                 base(endpointConfigurationName, remoteAddress) {
         }
         
+#endif
         public CyveTroSoapClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
                 base(binding, remoteAddress) {
         }
