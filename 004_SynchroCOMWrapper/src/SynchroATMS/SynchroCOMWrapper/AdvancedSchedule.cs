@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using tw.DataContract.SynchroIntegration;
+using Synchro.ATMS.ControllerModel.SynchroIntegration;
+using Synchro.ATMS.ControllerModel.Enum;
 
-namespace SynchroCOMWrapper.Class
+namespace Synchro.ATMS.COMWrapper.Class
 {
     public class AdvancedSchedule
     {

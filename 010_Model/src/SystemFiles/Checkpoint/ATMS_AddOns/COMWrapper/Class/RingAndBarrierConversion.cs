@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Garsato.ATMS.ControllerModel.GarsatoIntegration;
+using Synchro.ATMS.ControllerModel.SynchroIntegration;
 
-namespace Garsato.ATMS.COMWrapper.Class
+namespace Synchro.ATMS.COMWrapper.Class
 {
     public class RingAndBarrierConversion
     {
@@ -247,7 +247,7 @@ namespace Garsato.ATMS.COMWrapper.Class
             }
         }
         
-        public int[,,] GetGarsatoRingAndBarrier()
+        public int[,,] GetSynchroRingAndBarrier()
         {
             int[,,] result = new int[4, 4, 4];
 
