@@ -41,6 +41,7 @@ namespace MetricLogger
         private void GetConfig()
         {
             sAzureConnectionString = "DefaultEndpointsProtocol=https;AccountName=<account-name>;AccountKey=<account-key>;EndpointSuffix=core.windows.net";
+            sAzureConnectionString = ConfigurationManager.AppSettings["MetricStorageConnectionString"] ?? sAzureConnectionString;
             sAzureTableName = "metrics";
 
             sAppDataSyrolioFolder = ConfigurationManager.AppSettings["AppDataMetricCacheFolder"];
@@ -125,13 +126,13 @@ namespace MetricLogger
         {
             try
             {
-                StreamReader sr = new StreamReader(sFolder + "\\" + aFileName);
+                StreamReader sr = new StreamReader(Path.Combine(sFolder, aFileName));
                 string sFileData = sr.ReadToEnd();
                 sr.Dispose();
 
                 try
                 {
-                    File.Delete(sFolder + "\\" + aFileName);
+                    File.Delete(Path.Combine(sFolder, aFileName));
                 }
                 catch (IOException)
                 {
@@ -170,7 +171,7 @@ namespace MetricLogger
             {
                 try
                 {
-                    string sPath = sFolder + "\\" + afileArray[i];
+                    string sPath = Path.Combine(sFolder, afileArray[i]);
                     MetricEntity mMetric = new MetricEntity();
                     string sXmlMetricString = "";
 
