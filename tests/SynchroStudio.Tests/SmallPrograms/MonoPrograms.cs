@@ -85,5 +85,26 @@ namespace SynchroStudio.Tests.SmallPrograms
             Run("mcs", new[] { "-out:" + exe, cs }, dir, new Dictionary<string, string>());
             return exe;
         }
+
+        // Reads and writes HKCU through Microsoft.Win32.Registry under Mono, the calls ResetRegistry itself makes.
+        const string RegToolSource = @"
+using System;
+using Microsoft.Win32;
+class RegTool
+{
+    static void Main(string[] a)
+    {
+        if (a[0] == ""set"") { Registry.CurrentUser.CreateSubKey(a[1]).SetValue(a[2], a[3]); return; }
+        for (int i = 1; i < a.Length; i++)
+        {
+            RegistryKey key = Registry.CurrentUser.OpenSubKey(a[i]);
+            if (key == null) { Console.WriteLine(a[i] + "" missing""); continue; }
+            foreach (string name in key.GetValueNames()) Console.WriteLine(a[i] + ""|"" + name + ""="" + key.GetValue(name));
+        }
+    }
+}";
+
+        /// <summary>regtool.exe: `mono regtool.exe get KEY...` prints KEY|name=value lines, `set KEY NAME VALUE` writes a string.</summary>
+        public static string RegTool(string dir) => CompileTool(dir, "regtool", RegToolSource);
     }
 }

@@ -6,35 +6,22 @@ using Xunit;
 namespace SynchroStudio.Tests.SmallPrograms
 {
     /// <summary>ResetRegistry (011) run as `mono ResetRegistry.exe` against a fresh Mono registry (a new HOME).</summary>
-    public class ResetRegistryTests
+    public class ResetRegistryTests : System.IDisposable
     {
+        readonly List<string> dirs = new List<string>();
+
+        public void Dispose() => dirs.ForEach(d => Directory.Delete(d, true));
+
         static readonly string[] Keys = { "Position60", "SimTraf60", "Params70", "Preview60" };
 
-        // Reads and writes HKCU through Microsoft.Win32.Registry under Mono, the calls ResetRegistry itself makes.
-        const string RegToolSource = @"
-using System;
-using Microsoft.Win32;
-class RegTool
-{
-    static void Main(string[] a)
-    {
-        if (a[0] == ""set"") { Registry.CurrentUser.CreateSubKey(a[1]).SetValue(a[2], a[3]); return; }
-        for (int i = 1; i < a.Length; i++)
-        {
-            RegistryKey key = Registry.CurrentUser.OpenSubKey(a[i]);
-            if (key == null) { Console.WriteLine(a[i] + "" missing""); continue; }
-            foreach (string name in key.GetValueNames()) Console.WriteLine(a[i] + ""|"" + name + ""="" + key.GetValue(name));
-        }
-    }
-}";
-
-        static (string home, Dictionary<string, string> env, string regTool) FreshRegistry()
+        (string dir, Dictionary<string, string> env, string regTool) FreshRegistry()
         {
             string dir = MonoPrograms.NewTempDir();
+            dirs.Add(dir);
             string home = Path.Combine(dir, "home");
             Directory.CreateDirectory(home);
             var env = new Dictionary<string, string> { ["HOME"] = home };
-            return (dir, env, MonoPrograms.CompileTool(dir, "regtool", RegToolSource));
+            return (dir, env, MonoPrograms.RegTool(dir));
         }
 
         static HashSet<string> Read(string dir, Dictionary<string, string> env, string regTool)

@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Azure.Data.Tables;
 using Xunit;
@@ -22,13 +26,13 @@ namespace SynchroStudio.Tests.SmallPrograms
 
         sealed class RunningHelper : IDisposable
         {
-            public string CacheFolder;
-            public string Log;
+            public string Dir, CacheFolder, Log;
+            public Dictionary<string, string> Env;
             Process process;
 
-            public RunningHelper(Action<string> beforeStart)
+            public RunningHelper(Action<RunningHelper> beforeStart)
             {
-                string dir = MonoPrograms.NewTempDir();
+                string dir = Dir = MonoPrograms.NewTempDir();
                 string app = Path.Combine(dir, "app");
                 Directory.CreateDirectory(app);
                 foreach (string f in Directory.GetFiles(MonoPrograms.OutputDir("015_SynchroHelper")))
@@ -48,10 +52,10 @@ namespace SynchroStudio.Tests.SmallPrograms
 
                 new TableClient(Storage, "metrics").CreateIfNotExists();
                 Directory.CreateDirectory(CacheFolder);
-                beforeStart(CacheFolder);
+                Env = new Dictionary<string, string> { ["HOME"] = home };
+                beforeStart(this);
 
-                process = MonoPrograms.Start("xvfb-run", new[] { "-a", "mono", Path.Combine(app, "SynchroHelper.exe") }, app,
-                    new Dictionary<string, string> { ["HOME"] = home });
+                process = MonoPrograms.Start("xvfb-run", new[] { "-a", "mono", Path.Combine(app, "SynchroHelper.exe") }, app, Env);
                 WaitFor(() => File.Exists(Log) && File.ReadAllText(Log).Contains("Starting Notification Handler"), "the helper's start");
                 Thread.Sleep(500);
                 Assert.False(process.HasExited, "the helper ended: " + File.ReadAllText(Log));
@@ -73,6 +77,7 @@ namespace SynchroStudio.Tests.SmallPrograms
                 if (!process.HasExited) process.Kill(true);
                 process.WaitForExit(10000);
                 process.Dispose();
+                try { Directory.Delete(Dir, true); } catch (IOException) { }
             }
         }
 
@@ -95,7 +100,7 @@ namespace SynchroStudio.Tests.SmallPrograms
         {
             string name = "HelperTest " + Guid.NewGuid().ToString("N");
             string early = null;
-            using var helper = new RunningHelper(folder => early = WriteMetric(folder, name, "cached before start"));
+            using var helper = new RunningHelper(h => early = WriteMetric(h.CacheFolder, name, "cached before start"));
             string late = WriteMetric(helper.CacheFolder, name, "dropped while running");
 
             helper.WaitFor(() => Rows(name).Count == 2, "two rows in metrics for " + name);
@@ -109,7 +114,7 @@ namespace SynchroStudio.Tests.SmallPrograms
         public void Helper_RecordsAFileThatIsNotBase64AsAnInvalidMetricAndDeletesIt()
         {
             string marker = "not base64 " + Guid.NewGuid().ToString("N");
-            using var helper = new RunningHelper(folder => { });
+            using var helper = new RunningHelper(h => { });
             string bad = Path.Combine(helper.CacheFolder, Guid.NewGuid().ToString("B") + ".l");
             File.WriteAllText(bad, marker);
 
@@ -117,6 +122,94 @@ namespace SynchroStudio.Tests.SmallPrograms
             var row = Rows("Invalid Metric").Single(r => r.GetString("MetricData").EndsWith(marker));
             Assert.StartsWith("Error in Base64 Decoding: ", row.GetString("MetricData"));
             Assert.False(File.Exists(bad));
+        }
+
+        /// <summary>
+        /// The two ATMS cloud endpoints that Azurite does not serve, on 127.0.0.1: the CyveTro parameter service (SOAP
+        /// GetParams, answering the storage and bus settings as JSON) and the Service Bus REST interface (subscriptions
+        /// are accepted; each queued message is handed out once to a receive, then receives find none).
+        /// </summary>
+        sealed class FakeAtmsCloud : IDisposable
+        {
+            readonly HttpListener listener = new HttpListener();
+            public readonly string Url;
+            public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
+            public readonly ConcurrentQueue<string> Messages = new ConcurrentQueue<string>();
+
+            public FakeAtmsCloud()
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+                probe.Stop();
+                listener.Prefixes.Add(Url);
+                listener.Start();
+                Task.Run(async () =>
+                {
+                    while (listener.IsListening)
+                    {
+                        HttpListenerContext context;
+                        try { context = await listener.GetContextAsync(); } catch { return; }
+                        _ = Task.Run(() => Answer(context));
+                    }
+                });
+            }
+
+            void Answer(HttpListenerContext context)
+            {
+                string method = context.Request.HttpMethod, path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
+                Requests.Enqueue(method + " " + path);
+                int status = 404;
+                string body = "", type = "text/plain";
+                if (path == "/cyvetro")
+                {
+                    string busEndpoint = "Endpoint=" + Url + ";SharedAccessKeyName=listen;SharedAccessKey=a2V5";
+                    string json = "{\"Blob\":\"" + Storage + "\",\"Table\":\"" + Storage + "\",\"ServiceBus\":\"" + busEndpoint + "\"}";
+                    body = "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><GetParamsResponse xmlns=\"http://online.syrolio.com\">" +
+                        "<GetParamsResult>" + System.Security.SecurityElement.Escape(json) + "</GetParamsResult></GetParamsResponse></s:Body></s:Envelope>";
+                    (status, type) = (200, "text/xml; charset=utf-8");
+                }
+                else if (method == "PUT" && path.Contains("/subscriptions/"))
+                    status = 201;
+                else if (method == "DELETE" && path.EndsWith("/messages/head"))
+                {
+                    if (Messages.TryDequeue(out string message)) (status, body) = (200, message);
+                    else { Thread.Sleep(500); status = 204; }
+                }
+                context.Response.StatusCode = status;
+                context.Response.ContentType = type;
+                byte[] bytes = Encoding.UTF8.GetBytes(body);
+                try { context.Response.OutputStream.Write(bytes, 0, bytes.Length); context.Response.Close(); } catch (HttpListenerException) { }
+            }
+
+            public void Dispose() => listener.Close();
+        }
+
+        [Fact]
+        public void Helper_SubscribesToTheUsersBucketAndMarksTheBucketsChangedOnAMessage()
+        {
+            string bucket = Guid.NewGuid().ToString(), client = Guid.NewGuid().ToString();
+            string key = @"Software\Syrolio\SynchroATMSIntegration";
+            using var cloud = new FakeAtmsCloud();
+            cloud.Messages.Enqueue("FileAdded " + bucket);
+            var buckets = new TableClient(Storage, "SynchroATMSBuckets");
+            buckets.CreateIfNotExists();
+            buckets.AddEntity(new TableEntity("agency " + client, bucket) { ["ATMSAgencyName"] = "Test agency" });
+            string regTool = null;
+
+            using var helper = new RunningHelper(h =>
+            {
+                h.Env["SYNCHRO_ATMS_CYVETRO_URL"] = cloud.Url + "cyvetro";
+                h.Env["SYNCHRO_ATMS_TIME_URL"] = cloud.Url + "time";
+                regTool = MonoPrograms.RegTool(h.Dir);
+                foreach (var (name, value) in new[] { ("ClientGUID", client), ("SynchroSubscribedBuckets", bucket + "_Tester"),
+                    ("NotificationsActive", "True"), ("BucketsChanged", "False") })
+                    MonoPrograms.Run("mono", new[] { regTool, "set", key, name, value }, h.Dir, h.Env);
+            });
+
+            helper.WaitFor(() => cloud.Requests.Contains("PUT /" + bucket + "/subscriptions/" + client), "the subscription to the bucket");
+            helper.WaitFor(() => MonoPrograms.Run("mono", new[] { regTool, "get", key }, helper.Dir, helper.Env).Contains("|BucketsChanged=True"),
+                "BucketsChanged after the message; requests: " + string.Join(", ", cloud.Requests));
         }
     }
 }
