@@ -1,8 +1,8 @@
-using Garsato.BingMaps.Imagery.Model;
-using Garsato.BingMaps.Model;
+using BingMaps.Imagery.Model;
+using BingMaps;
 using System.Drawing;
 
-namespace Garsato.BingMaps.Imagery
+namespace BingMaps.Imagery
 {
     public interface IMapTile
     {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace Garsato.BingMaps.Imagery
+namespace BingMaps.Imagery
 {
     public interface IMapTileCollection
     {

@@ -1,9 +1,9 @@
-using Garsato.BingMaps.Model;
+using BingMaps;
 using System.Collections.Generic;
 using System.Device.Location;
 using System.Drawing;
 
-namespace Garsato.BingMaps.Imagery.Model
+namespace BingMaps.Imagery.Model
 {
     internal class MapSheet
     {

@@ -1,4 +1,4 @@
-namespace SynchroBing
+namespace Synchro.BingMaps.Com
 {
     /// <summary>
     /// [Interface]

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Runtime.InteropServices;
 
-namespace SynchroBing
+namespace Synchro.BingMaps.Com
 {
     /// <summary>
     ///  [Class] SynchroBing is a class who helps you downloads Bing Imagery.
@@ -207,6 +207,6 @@ namespace SynchroBing
         }
 
         // Test Bing Maps connection url
-        private static string TestUrl = "https://dev.virtualearth.net/REST/v1/Imagery/Map/Aerial/39.6746586193304,-105.05156993866/19?ms=50,50&key=YOUR_BING_MAPS_KEY&s=1";
+        private static string TestUrl = BingMapsSettings.RestUrl + "/Imagery/Map/Aerial/39.6746586193304,-105.05156993866/19?ms=50,50&key=YOUR_BING_MAPS_KEY&s=1";
     }
 }
