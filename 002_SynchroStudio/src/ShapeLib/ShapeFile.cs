@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace ShpAPI129
+namespace SynchroStudioCore.Synchro.Structs
 {
     public struct SHPInfo
     {

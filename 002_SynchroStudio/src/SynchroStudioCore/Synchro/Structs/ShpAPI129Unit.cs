@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace SynchroStudioCore.Synchro.Structs
 {
-    public class ShpAPI129Unit
+    public partial class ShpAPI129Unit
     {
         public const string LibName = @"SharedDLLs\ShapeLib.dll";
 
