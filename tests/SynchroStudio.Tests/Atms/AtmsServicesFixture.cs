@@ -10,7 +10,7 @@ using Synchro.ATMS.ControllerModel.SynchroIntegration;
 using Synchro.ATMS.Stubs;
 using Xunit;
 
-namespace SynchroStudio.Tests.Atms
+namespace SynchroStudioTests.Atms
 {
     /// <summary>
     /// The services of the ATMS tests: Azurite (started by .ci/run) and the stand-ins of stubs/AtmsServices on this

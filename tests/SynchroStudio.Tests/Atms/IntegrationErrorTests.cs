@@ -5,7 +5,7 @@ using Synchro.ATMS.Integration.API;
 using Synchro.ATMS.Integration.Model;
 using Xunit;
 
-namespace SynchroStudio.Tests.Atms
+namespace SynchroStudioTests.Atms
 {
     [Collection("ATMS")]
     public class IntegrationErrorTests

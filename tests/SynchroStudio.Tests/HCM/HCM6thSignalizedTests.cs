@@ -3,7 +3,7 @@ using HCM7thLib;
 using Newtonsoft.Json;
 using Xunit;
 
-namespace SynchroStudio.Tests.HCM
+namespace SynchroStudioTests.HCM
 {
     // HCM 6th-edition signalized engine (012 joined to 003) through HCM6thInterface, the call of 016 SignalHCM6thSupport.
     public class HCM6thSignalizedTests

@@ -3,7 +3,7 @@ using HCM7thLib;
 using Newtonsoft.Json;
 using Xunit;
 
-namespace SynchroStudio.Tests.HCM
+namespace SynchroStudioTests.HCM
 {
     // HCM 7th-edition signalized engine (003) run through HCM7thInterface on a small hand-made intersection.
     public class HCM7thSignalizedTests

@@ -3,7 +3,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
 using Xunit;
 
-namespace SynchroStudio.Tests.Maps
+namespace SynchroStudioTests.Maps
 {
     public class MapAnchorTests
     {

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using SynchroStudioCore.Synchro.Structs;
 using Xunit;
 
-namespace SynchroStudio.Tests.Maps
+namespace SynchroStudioTests.Maps
 {
     public class ShapeLibTests
     {

@@ -10,7 +10,7 @@ using BingMapsServer;
 using Synchro.BingMaps.Com;
 using Xunit;
 
-namespace SynchroStudio.Tests.Maps
+namespace SynchroStudioTests.Maps
 {
     /// <summary>
     /// The local stand-in of the Bing REST imagery service, started once for these tests on a free

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-namespace SynchroStudio.Tests.SmallPrograms
+namespace SynchroStudioTests.SmallPrograms
 {
     /// <summary>Finds the net48 programs that the solution builds and runs them under Mono, as the README says.</summary>
     internal static class MonoPrograms

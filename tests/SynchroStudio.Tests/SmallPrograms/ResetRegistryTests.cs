@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-namespace SynchroStudio.Tests.SmallPrograms
+namespace SynchroStudioTests.SmallPrograms
 {
     /// <summary>ResetRegistry (011) run as `mono ResetRegistry.exe` against a fresh Mono registry (a new HOME).</summary>
     public class ResetRegistryTests : System.IDisposable

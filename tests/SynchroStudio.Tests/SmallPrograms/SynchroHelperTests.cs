@@ -13,7 +13,7 @@ using System.Xml.Linq;
 using Azure.Data.Tables;
 using Xunit;
 
-namespace SynchroStudio.Tests.SmallPrograms
+namespace SynchroStudioTests.SmallPrograms
 {
     /// <summary>
     /// SynchroHelper (015) run as `xvfb-run -a mono SynchroHelper.exe`, its metric cache folder set in its .config,
