@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Models.V12.Core
 {
     // A network (one scenario of a project): its nodes by id (1..MAX_NODE_ID), the detector templates and
     // the network-wide settings. Its objects are made by its factory.
-    public class CoreNetwork : BaseClass
+    public partial class CoreNetwork : BaseClass
     {
         public const int MAX_NODE_ID = 9999;
         public const int MAX_DETECT_TEMPLATES = 100;
@@ -60,6 +60,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TIntegerField(nameof(mVehLength), this));
             FieldMap.Add(new TStringField(nameof(mNetworkCurZone), this));
             FieldMap.Add(new TIntegerField(nameof(mDetectTemplatesNumber), this));
+            BuildSettingsFieldMap();
         }
 
         public override eObjType objectType()
