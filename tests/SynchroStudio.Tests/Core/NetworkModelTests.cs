@@ -206,5 +206,49 @@ namespace SynchroStudioTests.Core
             Assert.Equal(7, lg.mLaneGroupDetects[1].channels[0]);
             Assert.Equal(100, lg.mLeadingDetectorPositionPlusSize);
         }
+
+        [Fact]
+        public void MergeCopiesVolumesAndStopsAtDifferentGeometry()
+        {
+            CoreNetwork target = TwoSignals();
+            CoreNetwork source = target.Duplicate(null);
+            source.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 900;
+            source.NetNode(2).RemoveApproachFromNode(7);
+
+            var result = target.MergeNet(source, new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moVolume }, 0, 0);
+
+            Assert.Equal(900, target.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            Assert.False(result.Success);
+            Assert.Contains(result.MergeMessages, m => m.IntersectionId == 2 && m.Message == SynchroStudioCore.Synchro.Models.NetworkMergeMessageType.GeometriesDiffer);
+            Assert.NotNull(target.NetNode(2).GetApproach(8));
+        }
+
+        [Fact]
+        public void TwoWayStopPedestrianDelayFollowsTheGapModel()
+        {
+            CoreNetwork net = TwoSignals();
+            CoreApproach app = net.NetNode(2).GetApproach(4);
+            CoreLaneGroup thru = app.lngrps[(int)DirectionEnum.LN_THRU];
+            thru.laneGroupScenario.mLaneGroupVolume = 600;
+            thru.laneGroupScenario.mPeakHourFactor = 100;
+            thru.laneGroupScenario.growthFactor = 100;
+
+            app.PerformHCM7th_TWSC_PedestrianAnalysis();
+
+            // Six lanes of 12 ft crossed at 3.5 ft/s plus 3 s; 600 veh/h over the two through lanes.
+            var s = app.approachScenario;
+            Assert.Equal(72, app.GetHCM7thTWSCMainCrossWalkLength());
+            Assert.Equal(72 / 3.5 + 3, s.iHCM7thTWSCMainCriticalHeadway, 3);
+            double v = 600 / 3600.0, tc = 72 / 3.5 + 3;
+            double pd = 1 - System.Math.Pow(System.Math.Exp(-tc * v / 2), 2);
+            double dgd = (System.Math.Exp(v * tc) - v * tc - 1) / v;
+            Assert.Equal(pd, s.iHCM7thTWSCMainProbDelayedCrossing, 3);
+            Assert.Equal(pd * dgd, s.iHCM7thTWSCMainAvgPedDelay, 1);
+
+            // Motorists that always yield cut the delay.
+            app.SetHCM7thTWSCMainYieldRate(100);
+            app.PerformHCM7th_TWSC_PedestrianAnalysis();
+            Assert.True(s.iHCM7thTWSCMainAvgPedDelay < pd * dgd / 2);
+        }
     }
 }

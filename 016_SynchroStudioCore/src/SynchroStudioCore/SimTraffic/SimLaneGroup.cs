@@ -1,7 +1,6 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Interfaces;
-using SynchroStudioCore.SimTraffic.Helpers;
 using System;
 
 namespace SynchroStudioCore.SimTraffic

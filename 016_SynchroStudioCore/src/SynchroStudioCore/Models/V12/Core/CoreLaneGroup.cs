@@ -42,6 +42,10 @@ namespace SynchroStudioCore.Models.V12.Core
         public int mReceivingLanes;
         public short endMark;
 
+        // SimTraffic keeps the volume and PHF here while a simulation runs on changed values.
+        public int volumeBackStore;
+        public int phfBackStore;
+
         public IBaseClass mLaneGroupNet;
         public IBaseClass mLaneGroupApproach;
         public TLaneGroupScenario laneGroupScenario;
