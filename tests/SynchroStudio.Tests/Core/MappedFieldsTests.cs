@@ -4,7 +4,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using Xunit;
 
-namespace SynchroStudio.Tests.Core
+namespace SynchroStudioTests.Core
 {
     public class MappedFieldsTests
     {

@@ -1,4 +1,3 @@
-using SynchroStudioEngine.Results.ATR;
 using System;
 using System.Collections.Generic;
 using System.Linq;
