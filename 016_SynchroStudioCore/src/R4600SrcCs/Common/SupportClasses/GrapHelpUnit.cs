@@ -1,11 +1,4 @@
-using HCM6thLib.ChangeClasses;
-using SynchroStudioCore.Common.AnimationClasses;
-using SynchroStudioCore.Common.SimClasses;
-using SynchroStudioCore.Common.SupportClasses.Serialization;
-using SynchroStudioCore.GlobalAssemblyInfo;
-using SynchroStudioCore.HTML;
 using SynchroStudioCore.Models;
-using Synchro.TripGeneration.Data.Models;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
