@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using log4net;
 using SynchroStudioCore.Common.MappedFields;
 using SynchroStudioCore.Common.MappedFields.Types;
@@ -59,6 +60,41 @@ namespace SynchroStudioCore.Models.V12.Core
         protected virtual void BuildFieldMap()
         {
             FFieldMap = new TObjectField(string.Empty, this);
+        }
+
+        // Maps the array member aName (of any rank): one element field per element, made by aElement on the
+        // array field that holds it ("Value"), nested array fields for the further dimensions.
+        protected void AddArrayField<T>(string aName, Func<TArrayField, TMappedField> aElement)
+        {
+            var arrayField = new TArrayField<T>(aName, this, 0);
+            FieldMap.Add(arrayField);
+            Array array = (Array)GetType().GetField(aName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(this);
+            AddArrayElements<T>(arrayField, aName, array, 0, aElement);
+        }
+
+        private void AddArrayElements<T>(TArrayField aField, string aName, Array aArray, int aDimension, Func<TArrayField, TMappedField> aElement)
+        {
+            for (int i = 0; i < aArray.GetLength(aDimension); i++)
+            {
+                if (aDimension + 1 < aArray.Rank)
+                {
+                    var subField = new TArrayField<T>(aName, this, 0);
+                    aField.Add(subField);
+                    AddArrayElements<T>(subField, aName, aArray, aDimension + 1, aElement);
+                }
+                else
+                {
+                    aField.Add(aElement(aField));
+                }
+            }
+        }
+
+        // Maps an Overridable member as the record {"mDataAndFlag": n}.
+        protected void AddOverridableField(string aName)
+        {
+            var recordField = new TRecordField(aName, this);
+            FieldMap.Add(recordField);
+            recordField.Add(new TIntegerField("mDataAndFlag", recordField.Value));
         }
 
         public void ReleaseFieldMap()

@@ -189,9 +189,6 @@ namespace SynchroStudioCore.Models.V12.Core
 
         protected override void BuildFieldMap()
         {
-            TRecordField LRecordField;
-            TArrayField LArrayField;
-
             base.BuildFieldMap();
 
             FieldMap.Add(new TIntegerField("appHeadway", this));
@@ -239,9 +236,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TSingleField("fHCM7thTWSCAdditionalGroupCriticalHeadway", this));
             FieldMap.Add(new TSingleField("fHCM7thTWSCAvgPropDissPeds", this));
             FieldMap.Add(new TSingleField("fHCM7thTWSCMainGroupCriticalHeadway", this));
-            LRecordField = new TRecordField("FTravelTime", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("FTravelTime");
             FieldMap.Add(new TSingleField("iHCM2010TWSCAdditionalAvgPedDelay", this));
             FieldMap.Add(new TSingleField("iHCM2010TWSCAdditionalCriticalHeadway", this));
             FieldMap.Add(new TSmallIntField("iHCM2010TWSCAdditionalCrossWalkLength", this));
@@ -325,18 +320,14 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TBooleanField("mHCM2010CrosswalkWidthChangedByUser", this));
             FieldMap.Add(new TSingleField("mHCM2010CrosswalkWidthInFeet", this));
             FieldMap.Add(new TBooleanField("mHCM2010FlagUserApprovedThruOnSharedLR", this));
-            LRecordField = new TRecordField("mHCM2010NumberOfVehiclesInMedianStorage", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM2010NumberOfVehiclesInMedianStorage");
             FieldMap.Add(new TSmallIntField("mHCM2010RoundaboutCriticalHeadwayLeft", this));
             FieldMap.Add(new TSmallIntField("mHCM2010RoundaboutCriticalHeadwayRight", this));
             FieldMap.Add(new TIntegerField("mHCM2010RoundaboutFollowUpHeadway", this));
             FieldMap.Add(new TBooleanField("mHCM6thCrosswalkWidthChangedByUser", this));
             FieldMap.Add(new TSingleField("mHCM6thCrosswalkWidthInFeet", this));
             FieldMap.Add(new TBooleanField("mHCM6thFlagUserApprovedThruOnSharedLR", this));
-            LRecordField = new TRecordField("mHCM6thNumberOfVehiclesInMedianStorage", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM6thNumberOfVehiclesInMedianStorage");
             FieldMap.Add(new TSmallIntField("mHCM6thROundaboutCriticalHeadwayByPass", this));
             FieldMap.Add(new TSmallIntField("mHCM6thRoundaboutCriticalHeadwayLeft", this));
             FieldMap.Add(new TSmallIntField("mHCM6thRoundaboutCriticalHeadwayRight", this));
@@ -349,9 +340,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TBooleanField("mHCM7thCrosswalkWidthChangedByUser", this));
             FieldMap.Add(new TSingleField("mHCM7thCrosswalkWidthInFeet", this));
             FieldMap.Add(new TBooleanField("mHCM7thFlagUserApprovedThruOnSharedLR", this));
-            LRecordField = new TRecordField("mHCM7thNumberOfVehiclesInMedianStorage", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM7thNumberOfVehiclesInMedianStorage");
             FieldMap.Add(new TSmallIntField("mHCM7thROundaboutCriticalHeadwayByPass", this));
             FieldMap.Add(new TSmallIntField("mHCM7thRoundaboutCriticalHeadwayLeft", this));
             FieldMap.Add(new TSmallIntField("mHCM7thRoundaboutCriticalHeadwayRight", this));
@@ -364,18 +353,8 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TSmallIntField("mPedVolumeCrossingLeg", this));
             FieldMap.Add(new TIntegerField("mStripedParkingWidth", this));
             FieldMap.Add(new TIntegerField("PercMidBlock", this));
-            LArrayField = new TArrayField<int>("SinkFromVol", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < SinkFromVol.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
-            LArrayField = new TArrayField<int>("sinkWtFact", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < sinkWtFact.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
+            AddArrayField<int>("SinkFromVol", a => new TIntegerField("Value", a));
+            AddArrayField<int>("sinkWtFact", a => new TIntegerField("Value", a));
             FieldMap.Add(new TStringField("strHCM2010TWSCPedApproachLOS", this));
             FieldMap.Add(new TStringField("strHCM6thTWSCPedApproachLOS", this));
             FieldMap.Add(new TStringField("strHCM7thTWSCPedApproachLOS", this));

@@ -101,69 +101,26 @@ namespace SynchroStudioCore.Models.V12.Core
 
         protected override void BuildFieldMap()
         {
-            TRecordField LRecordField;
-            TArrayField LArrayField;
-            TArrayField LSubArrayField;
-
             base.BuildFieldMap();
 
-            LRecordField = new TRecordField("FPercShared", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
-            LArrayField = new TArrayField<int>("fromVol", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < fromVol.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
-            LRecordField = new TRecordField("FSatFlowRatePerm", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
-            LRecordField = new TRecordField("FSatFlowRateProt", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
-            LRecordField = new TRecordField("FTC", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
-            LRecordField = new TRecordField("FTF", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("FPercShared");
+            AddArrayField<int>("fromVol", a => new TIntegerField("Value", a));
+            AddOverridableField("FSatFlowRatePerm");
+            AddOverridableField("FSatFlowRateProt");
+            AddOverridableField("FTC");
+            AddOverridableField("FTF");
             FieldMap.Add(new TIntegerField("growthFactor", this));
             FieldMap.Add(new TIntegerField("iTIADevelopmentVolume", this));
             FieldMap.Add(new TIntegerField("lostTime10", this));
-            LArrayField = new TArrayField<int>("mAssignedSharedVolumes", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < mAssignedSharedVolumes.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
+            AddArrayField<int>("mAssignedSharedVolumes", a => new TIntegerField("Value", a));
             FieldMap.Add(new TIntegerField("mBusStops", this));
-            LArrayField = new TArrayField<int>("mControlPhaseIds", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < mControlPhaseIds.GetLength(0); i++)
-            {
-                LSubArrayField = new TArrayField<int>("mControlPhaseIds", this, 0);
-                LArrayField.Add(LSubArrayField);
-                for (int j = 0; j < mControlPhaseIds.GetLength(1); j++)
-                {
-                    LSubArrayField.Add(new TIntegerField("Value", LSubArrayField));
-                }
-            }
-            LArrayField = new TArrayField<int>("mExtendPhaseIdsBlock", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < mExtendPhaseIdsBlock.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
-            LRecordField = new TRecordField("mHCM2010BlockageTimeOrPlatoonRatio", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddArrayField<int>("mControlPhaseIds", a => new TIntegerField("Value", a));
+            AddArrayField<int>("mExtendPhaseIdsBlock", a => new TIntegerField("Value", a));
+            AddOverridableField("mHCM2010BlockageTimeOrPlatoonRatio");
             FieldMap.Add(new TBooleanField("mHCM2010FlagDidUserChangeValue", this));
             FieldMap.Add(new TBooleanField("mHCM2010RightTurnLaneInfluence", this));
             FieldMap.Add(new TBooleanField("mHCM2010RightTurnLaneInfluence_DidUserChange", this));
-            LRecordField = new TRecordField("mHCM2010RTORVolume", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM2010RTORVolume");
             FieldMap.Add(new TDoubleField("mHCM2010TWSC_CriticalHeadway", this));
             FieldMap.Add(new TDoubleField("mHCM2010TWSC_CriticalHeadwayStage1", this));
             FieldMap.Add(new TDoubleField("mHCM2010TWSC_CriticalHeadwayStage2", this));
@@ -172,21 +129,15 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TBooleanField("mHCM2010TWSC_UserChangedCriticalHeadwayStage1", this));
             FieldMap.Add(new TBooleanField("mHCM2010TWSC_UserChangedCriticalHeadwayStage2", this));
             FieldMap.Add(new TBooleanField("mHCM2010TWSC_UserChangedFollowUpHeadway", this));
-            LRecordField = new TRecordField("mHCM6thBlockageTimeOrPlatoonRatio", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM6thBlockageTimeOrPlatoonRatio");
             FieldMap.Add(new TBooleanField("mHCM6thFlagDidUserChangeValue", this));
             FieldMap.Add(new TIntegerField("mHCM6thInitialQueue", this));
             FieldMap.Add(new TIntegerField("mHCM6thIntUnsigDelayN", this));
-            LRecordField = new TRecordField("mHCM6thNumberOfLanesOpenDuringWorkZone", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM6thNumberOfLanesOpenDuringWorkZone");
             FieldMap.Add(new TIntegerField("mHCM6thPlatoonRatioDiff", this));
             FieldMap.Add(new TBooleanField("mHCM6thRightTurnLaneInfluence", this));
             FieldMap.Add(new TBooleanField("mHCM6thRightTurnLaneInfluence_DidUserChange", this));
-            LRecordField = new TRecordField("mHCM6thRTORVolume", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM6thRTORVolume");
             FieldMap.Add(new TIntegerField("mHCM6thStartUpLostTimeDiff", this));
             FieldMap.Add(new TDoubleField("mHCM6thTWSC_CriticalHeadway", this));
             FieldMap.Add(new TDoubleField("mHCM6thTWSC_CriticalHeadwayStage1", this));
@@ -198,21 +149,15 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TBooleanField("mHCM6thTWSC_UserChangedFollowUpHeadway", this));
             FieldMap.Add(new TBooleanField("mHCM6thUnsigDelayChooseToInclude", this));
             FieldMap.Add(new TIntegerField("mHCM6thUpstreamFilteringFactor", this));
-            LRecordField = new TRecordField("mHCM7thBlockageTimeOrPlatoonRatio", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM7thBlockageTimeOrPlatoonRatio");
             FieldMap.Add(new TBooleanField("mHCM7thFlagDidUserChangeValue", this));
             FieldMap.Add(new TIntegerField("mHCM7thInitialQueue", this));
             FieldMap.Add(new TIntegerField("mHCM7thIntUnsigDelayN", this));
-            LRecordField = new TRecordField("mHCM7thNumberOfLanesOpenDuringWorkZone", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM7thNumberOfLanesOpenDuringWorkZone");
             FieldMap.Add(new TIntegerField("mHCM7thPlatoonRatioDiff", this));
             FieldMap.Add(new TBooleanField("mHCM7thRightTurnLaneInfluence", this));
             FieldMap.Add(new TBooleanField("mHCM7thRightTurnLaneInfluence_DidUserChange", this));
-            LRecordField = new TRecordField("mHCM7thRTORVolume", this);
-            FieldMap.Add(LRecordField);
-            LRecordField.Add(new TIntegerField("mDataAndFlag", LRecordField.Value));
+            AddOverridableField("mHCM7thRTORVolume");
             FieldMap.Add(new TIntegerField("mHCM7thStartUpLostTimeDiff", this));
             FieldMap.Add(new TDoubleField("mHCM7thTWSC_CriticalHeadway", this));
             FieldMap.Add(new TDoubleField("mHCM7thTWSC_CriticalHeadwayStage1", this));
@@ -241,12 +186,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TIntegerField("mStartUpLostTimeDiff", this));
             FieldMap.Add(new TIntegerField("mTurnSpeed", this));
             FieldMap.Add(new TIntegerField("mUpstreamFilteringFactor", this));
-            LArrayField = new TArrayField<int>("wtFact", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < wtFact.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
+            AddArrayField<int>("wtFact", a => new TIntegerField("Value", a));
         }
     }
 }

@@ -98,8 +98,6 @@ namespace SynchroStudioCore.Models.V12.Core
 
         protected override void BuildFieldMap()
         {
-            TArrayField LArrayField;
-
             base.BuildFieldMap();
 
             FieldMap.Add(new TSmallIntField("allRedTime", this));
@@ -133,12 +131,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TSmallIntField("DefPeds", this));
             FieldMap.Add(new TSmallIntField("defRefPhase", this));
             FieldMap.Add(new TEnumField<eRefPos>("DefRefTo", this));
-            LArrayField = new TArrayField<short>("defSpeed", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < defSpeed.Length; i++)
-            {
-                LArrayField.Add(new TSmallIntField("Value", LArrayField));
-            }
+            AddArrayField<short>("defSpeed", a => new TSmallIntField("Value", a));
             FieldMap.Add(new TBooleanField("defSwappable", this));
             FieldMap.Add(new TStringField("FileDesc", this));
             FieldMap.Add(new TIntegerField("FTIAFutureYears", this));

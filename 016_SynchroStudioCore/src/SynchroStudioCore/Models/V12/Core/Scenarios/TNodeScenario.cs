@@ -60,7 +60,6 @@ namespace SynchroStudioCore.Models.V12.Core
 
         protected override void BuildFieldMap()
         {
-
             base.BuildFieldMap();
 
             FieldMap.Add(new TBooleanField("bHCM2010TWSCPedClearanceTimeUserChanged", this));

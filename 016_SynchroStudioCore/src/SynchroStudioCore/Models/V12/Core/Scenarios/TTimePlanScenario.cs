@@ -35,71 +35,23 @@ namespace SynchroStudioCore.Models.V12.Core
 
         protected override void BuildFieldMap()
         {
-            TArrayField LArrayField;
-            TArrayField LSubArrayField;
-
             base.BuildFieldMap();
 
             FieldMap.Add(new TBooleanField("mFlashDontWalk", this));
             FieldMap.Add(new TIntegerField("mFlashingYellowArrowBits", this));
             FieldMap.Add(new TSmallIntField("mNaturalCycle", this));
             FieldMap.Add(new TBooleanField("mNoReactionDelayOnYellow", this));
-            LArrayField = new TArrayField<int>("mRingsRefPhaseIds", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < mRingsRefPhaseIds.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
+            AddArrayField<int>("mRingsRefPhaseIds", a => new TIntegerField("Value", a));
             FieldMap.Add(new TBooleanField("mStopInWalk", this));
-            LArrayField = new TArrayField<int>("mTimePlanBarriers", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < mTimePlanBarriers.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
+            AddArrayField<int>("mTimePlanBarriers", a => new TIntegerField("Value", a));
             FieldMap.Add(new TEnumField<ControlTypeEnum>("mTimePlanControlType", this));
             FieldMap.Add(new TSmallIntField("mTimePlanCycle", this));
-            LArrayField = new TArrayField<int>("mTimePlaneBarRingPosPhases", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < mTimePlaneBarRingPosPhases.GetLength(0); i++)
-            {
-                LSubArrayField = new TArrayField<int>("mTimePlaneBarRingPosPhases", this, 0);
-                LArrayField.Add(LSubArrayField);
-                for (int j = 0; j < mTimePlaneBarRingPosPhases.GetLength(1); j++)
-                {
-                    var LInnerArrayField = new TArrayField<int>("mTimePlaneBarRingPosPhases", this, 0);
-                    LSubArrayField.Add(LInnerArrayField);
-                    for (int k = 0; k < mTimePlaneBarRingPosPhases.GetLength(2); k++)
-                    {
-                        LInnerArrayField.Add(new TIntegerField("Value", LInnerArrayField));
-                    }
-                }
-            }
+            AddArrayField<int>("mTimePlaneBarRingPosPhases", a => new TIntegerField("Value", a));
             FieldMap.Add(new TBooleanField("mTimePlanIsLocked", this));
             FieldMap.Add(new TEnumField<SIM_MainStreetOrientationEnum>("mTimePlanMainStreetOrientation", this));
-            LArrayField = new TArrayField<int>("mTimePlanPedHoldPhases", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < mTimePlanPedHoldPhases.GetLength(0); i++)
-            {
-                LSubArrayField = new TArrayField<int>("mTimePlanPedHoldPhases", this, 0);
-                LArrayField.Add(LSubArrayField);
-                for (int j = 0; j < mTimePlanPedHoldPhases.GetLength(1); j++)
-                {
-                    LSubArrayField.Add(new TIntegerField("Value", LSubArrayField));
-                }
-            }
-            LArrayField = new TArrayField<int>("mTimePlanPhasePosn", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < mTimePlanPhasePosn.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
-            LArrayField = new TArrayField<int>("mTimePlanRings", this, 0);
-            FieldMap.Add(LArrayField);
-            for (int i = 0; i < mTimePlanRings.Length; i++)
-            {
-                LArrayField.Add(new TIntegerField("Value", LArrayField));
-            }
+            AddArrayField<int>("mTimePlanPedHoldPhases", a => new TIntegerField("Value", a));
+            AddArrayField<int>("mTimePlanPhasePosn", a => new TIntegerField("Value", a));
+            AddArrayField<int>("mTimePlanRings", a => new TIntegerField("Value", a));
             FieldMap.Add(new TEnumField<eRefPos>("RefPos", this));
             FieldMap.Add(new TEnumSetField<sSequencePlanEnum>("SequencePlan", this));
             FieldMap.Add(new TEnumField<eYieldPoint>("YieldPoint", this));
