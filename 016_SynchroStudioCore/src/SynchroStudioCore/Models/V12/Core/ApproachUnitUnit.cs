@@ -2,7 +2,7 @@ namespace SynchroStudioCore.Models.V12.Core
 {
     // The approach unit's constants and phase-block helpers (the values SimConstants and the legacy
     // approach unit hold).
-    public static class ApproachUnitUnit
+    public static partial class ApproachUnitUnit
     {
         public static readonly int SIM_DOWN_STREAM = 0;
         public static readonly int SIM_UP_STREAM = 1;
