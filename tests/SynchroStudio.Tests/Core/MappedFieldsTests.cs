@@ -1,3 +1,4 @@
+using System;
 using Newtonsoft.Json.Linq;
 using SynchroStudioCore.Common.MappedFields;
 using SynchroStudioCore.Common.SupportClasses;
@@ -51,6 +52,24 @@ namespace SynchroStudioTests.Core
             Assert.Equal("C", copy.strHCM6thTWSCPedApproachLOS);
             Assert.Equal(12.5f, copy.mHCM6thCrosswalkWidthInFeet);
             Assert.Equal(100, copy.sinkWtFact[4]);
+        }
+
+        [Fact]
+        public void ScenarioDictionaryCreatesSelectedAndPassesRemovalToChildren()
+        {
+            Guid selected = Guid.NewGuid();
+            var network = new TScenarioDictionary<TNetworkScenario>(() => new TNetworkScenario(null, null), () => selected);
+            var node = new TScenarioDictionary<TNodeScenario>(() => new TNodeScenario(null, null), () => selected);
+            network.AddChildDictionary(node);
+
+            network.Selected().ScenarioName = "AM peak";
+            node.Lookup(selected).mControllerPatternNumber = 3;
+
+            Assert.Equal("AM peak", network.Lookup(selected).ScenarioName);
+            Assert.Equal(selected, network.Selected().scenarioID);
+            network.Remove(selected);
+            Assert.Empty(network.DictKeys);
+            Assert.Empty(node.DictKeys);
         }
 
         [Fact]
