@@ -9,6 +9,7 @@ using System.Linq;
 using System.Net;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using System.Web;
 
 namespace Synchro.ATMS.Stubs
@@ -18,6 +19,7 @@ namespace Synchro.ATMS.Stubs
         private const string KeyName = "RootManageSharedAccessKey";
         private readonly string key = Convert.ToBase64String(RandomNumberGenerator.GetBytes(32));
         private readonly LoopbackHttpServer server;
+        private volatile bool closing;
         private readonly Dictionary<string, Dictionary<string, BlockingCollection<string>>> topics =
             new Dictionary<string, Dictionary<string, BlockingCollection<string>>>(StringComparer.OrdinalIgnoreCase);
 
@@ -57,6 +59,11 @@ namespace Synchro.ATMS.Stubs
 
         private void Handle(HttpListenerContext context)
         {
+            if (closing)
+            {
+                LoopbackHttpServer.Reply(context, 503, "", "text/plain");
+                return;
+            }
             HttpListenerRequest request = context.Request;
             if (!Authorized(request))
             {
@@ -89,7 +96,7 @@ namespace Synchro.ATMS.Stubs
                 {
                     string message = LoopbackHttpServer.ReadBody(request);
                     foreach (BlockingCollection<string> queue in subscriptions.Values)
-                        queue.Add(message);
+                        queue.TryAdd(message);
                     status = 201;
                 }
                 else if (path.Length == 3 && path[1] == "subscriptions" && method == "PUT")
@@ -115,13 +122,21 @@ namespace Synchro.ATMS.Stubs
             if (waitOn != null)
             {
                 int.TryParse(request.QueryString["timeout"], out int seconds);
-                status = waitOn.TryTake(out body, TimeSpan.FromSeconds(Math.Clamp(seconds, 0, 30))) ? 200 : 204;
+                status = waitOn.TryTake(out body, TimeSpan.FromSeconds(Math.Clamp(seconds, 0, 30))) ? 200 : waitOn.IsAddingCompleted ? 503 : 204;
             }
             LoopbackHttpServer.Reply(context, status, status == 200 ? body : null, "text/plain");
         }
 
         public void Dispose()
         {
+            // end the waiting receives (answered "unavailable", so that receivers pause) before the server closes
+            closing = true;
+            lock (topics)
+            {
+                foreach (BlockingCollection<string> queue in topics.Values.SelectMany(subscriptions => subscriptions.Values))
+                    queue.CompleteAdding();
+            }
+            Thread.Sleep(200);
             server.Dispose();
         }
     }
