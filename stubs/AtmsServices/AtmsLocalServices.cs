@@ -1,4 +1,4 @@
-// STAND-IN set-up: starts the CyveTro, time server and Service Bus stand-ins on this machine, points the integration
+// STAND-IN set-up: starts the CyveTro, time server, Service Bus and SendGrid stand-ins on this machine, points the integration
 // API's settings at them, and prepares the storage account (Azurite by default) as the cloud account had it: the
 // blob container and the tables of the integration API. The storage connection string is the setting
 // SYNCHRO_ATMS_STORAGE (default: Azurite's development account).
@@ -28,24 +28,31 @@ namespace Synchro.ATMS.Stubs
 
             TimeServer = new TimeServer();
             ServiceBus = new ServiceBusServer();
+            SendGrid = new SendGridServer();
             CyveTro = new CyveTroService(new Dictionary<string, string>()
             {
                 { "Blob", storage },
                 { "Table", storage },
-                { "ServiceBus", ServiceBus.ConnectionString }
+                { "ServiceBus", ServiceBus.ConnectionString },
+                { "SendGrid", SendGrid.ApiKey },
+                { "EmailHTMLContent", "<p>{AgencyName} asks you to open bucket <b>{BucketGuid}</b> in Synchro.</p>" },
+                { "EmailPlainTextContent", "{AgencyName} asks you to open bucket {BucketGuid} in Synchro." }
             });
             IntegrationSettings.CyveTroUrl = CyveTro.Url;
             IntegrationSettings.TimeServerUrl = TimeServer.Url;
+            IntegrationSettings.SendGridHost = SendGrid.Host;
         }
 
         public TimeServer TimeServer { get; }
         public ServiceBusServer ServiceBus { get; }
         public CyveTroService CyveTro { get; }
+        public SendGridServer SendGrid { get; }
 
         public void Dispose()
         {
             CyveTro.Dispose();
             ServiceBus.Dispose();
+            SendGrid.Dispose();
             TimeServer.Dispose();
         }
     }

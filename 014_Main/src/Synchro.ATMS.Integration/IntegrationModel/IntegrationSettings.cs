@@ -13,5 +13,8 @@ namespace Synchro.ATMS.Integration.Model
 
         /// <summary>The time server used by the clock check.</summary>
         public static string TimeServerUrl { get; set; } = Environment.GetEnvironmentVariable("SYNCHRO_ATMS_TIME_URL") ?? "https://nist.time.gov/actualtime.cgi";
+
+        /// <summary>The SendGrid mail service; null for SendGrid's own address.</summary>
+        public static string SendGridHost { get; set; } = Environment.GetEnvironmentVariable("SYNCHRO_ATMS_SENDGRID_HOST");
     }
 }

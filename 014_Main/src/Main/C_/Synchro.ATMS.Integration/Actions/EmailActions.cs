@@ -57,7 +57,7 @@ namespace Synchro.ATMS.Integration.Actions
 
         private async Task<bool> SendEmail(string toEmail)
         {
-            var client = new SendGridClient(Api);
+            var client = new SendGridClient(Api, IntegrationSettings.SendGridHost);
             var from = new EmailAddress(FromEmail, User);
             var subject = EmailSubject;
             var to = new EmailAddress(toEmail, User);
