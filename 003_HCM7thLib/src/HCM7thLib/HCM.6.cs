@@ -80,31 +80,32 @@ namespace HCM7thLib
 
             if (hasQueue)
             {
-                // Saturated conditions: every approach carries its saturation flow, turning shares kept
+                // Saturated conditions: the movements of each timer carry its saturation flow, turning shares kept
                 for (i = 1; i <= NbrIntersections; i++)
                 {
+                    bool[] scaled = new bool[19];
                     for (j = 1; j <= 8; j++)
                     {
-                        float approachVolume = 0f, approachSatFlow = 0f;
+                        float timerVolume = 0f, timerSatFlow = 0f;
                         for (k = 1; k <= 3; k++)
                         {
                             m = TimerPhaseAssign[i, j, k];
-                            if (m > 0 && (k != 2 | TimerPhaseAssign[i, j, 1] != m))
+                            if (m > 0 && !scaled[m])
                             {
-                                approachVolume += IntVolumeN[i, m];
-                                approachSatFlow += IntLanesN[i, m] * IntSatFlowN[i, m];
+                                timerVolume += IntVolumeN[i, m];
+                                timerSatFlow += IntLanesN[i, m] * IntSatFlowN[i, m];
                             }
                         }
-                        if (approachSatFlow <= 0f)
-                            approachSatFlow = SatFlowRate;
-                        if (approachVolume > 0f & approachVolume < approachSatFlow)
+                        if (timerSatFlow <= 0f)
+                            timerSatFlow = SatFlowRate;
+                        float factor = timerVolume > 0f && timerVolume < timerSatFlow ? timerSatFlow / timerVolume : 1f;
+                        for (k = 1; k <= 3; k++)
                         {
-                            float factor = approachSatFlow / approachVolume;
-                            for (k = 1; k <= 3; k++)
+                            m = TimerPhaseAssign[i, j, k];
+                            if (m > 0 && !scaled[m])
                             {
-                                m = TimerPhaseAssign[i, j, k];
-                                if (m > 0)
-                                    IntVolumeN[i, m] = IntVolumeN[i, m] * factor;
+                                IntVolumeN[i, m] = IntVolumeN[i, m] * factor;
+                                scaled[m] = true;
                             }
                         }
                     }
@@ -233,16 +234,16 @@ namespace HCM7thLib
                 if (sharedLeft)
                 {
                     // unblocked, blocked (opposing queue) and filtering parts of the permitted green
-                    float lostPerm = laneGreen - protGreen;
+                    float permPart = laneGreen - protGreen;
                     float firstBlk = TimerTimeToFirstBlk[intNo, timer];
-                    if (firstBlk > lostPerm)
-                        firstBlk = lostPerm;
+                    if (firstBlk > permPart)
+                        firstBlk = permPart;
                     float filter = TimerPermServeTime[intNo, timer];
-                    if (filter > lostPerm - firstBlk)
-                        filter = lostPerm - firstBlk;
+                    if (filter > permPart - firstBlk)
+                        filter = permPart - firstBlk;
                     if (filter < 0f)
                         filter = 0f;
-                    float blocked = lostPerm - firstBlk - filter;
+                    float blocked = permPart - firstBlk - filter;
                     float thruRate = IntSatFlowN[intNo, mT] * IntSpillbackFactorN[intNo, mT] * IntMidSegCapFactorN[intNo, mT];
                     float protRate = TimerSharedSatFlowS_in_prot[intNo, timer] > 0f ? TimerSharedSatFlowS_in_prot[intNo, timer] : satFlow;
                     float filterRate = TimerSharedSatFlowS_in[intNo, timer] > 0f ? TimerSharedSatFlowS_in[intNo, timer] : satFlow;
@@ -287,11 +288,21 @@ namespace HCM7thLib
                     TimerGroupAvailCapacity[intNo, timer, grp] = (laneCapacity + (availGreen - laneGreen) * satFlow / cycle) * lanes;
                     TimerGroupCapacity[intNo, timer, grp] = laneCapacity * lanes;
 
-                    float[] sat = new float[dur.Length];
-                    Array.Copy(serve, sat, dur.Length);
+                    float[] adpDur = dur, sat = serve;
                     if (sharedLeft)
-                        sat[dur.Length - 1] += sneakersPerCycle / Math.Max(dur[dur.Length - 1], 0.1f);
-                    AdpRun(intNo, timer, grp, mT, flowRate, redArrival, greenArrival, dur, sat, 0f);
+                    {
+                        // the sneakers leave in the last tenth of a second of the green
+                        int n = dur.Length;
+                        float lastStep = Math.Min(0.1f, dur[n - 1]);
+                        adpDur = new float[n + 1];
+                        sat = new float[n + 1];
+                        Array.Copy(dur, adpDur, n);
+                        Array.Copy(serve, sat, n);
+                        adpDur[n - 1] = dur[n - 1] - lastStep;
+                        adpDur[n] = lastStep;
+                        sat[n] = serve[n - 1] + (lastStep > 0f ? sneakersPerCycle / lastStep : 0f);
+                    }
+                    AdpRun(intNo, timer, grp, mT, flowRate, redArrival, greenArrival, adpDur, sat, 0f);
                 }
             }
         }
@@ -428,6 +439,12 @@ namespace HCM7thLib
             float shared = (thruLeft + (insideFull ? 0f : laneL) + (outsideFull ? 0f : laneR)) / Math.Max(freeLanes, 1);
             float thru1 = insideFull ? 0f : shared - laneL;
             float thru3 = outsideFull ? 0f : shared - laneR;
+            if (freeLanes == 0)
+            {
+                // two lanes, both taken by turns: the through vehicles split between them
+                thru1 = vT / 2f;
+                thru3 = vT / 2f;
+            }
             float v1 = vL + Math.Max(thru1, 0f);
             float v3 = vR + Math.Max(thru3, 0f);
             Vol1 = v1;
