@@ -308,19 +308,24 @@ namespace HCM7thLib
         }
 
         /*"*************************************************************************
-        'Stops and largest queue (ADP) of a protected movement: red from 0 to C - effGrn, then the effective green
-        'discharging at satFlowRate. Results in TimerGroupUniformStops and TimerGroupUniformQueue of group MvmtIndex.
+        'Stops and largest queue (ADP) of a protected movement: red (RTOR/red arrivals, after the protected right-turn
+        'green of a right-turn group), then the effective green discharging at satFlowRate.
+        'Results in TimerGroupUniformStops and TimerGroupUniformQueue of group MvmtIndex.
         '************************************************************************** */
         public void ADP_ProtMvmt(ref object I, ref object J, ref object MvmtIndex, ref object mMvmt, ref object LaneVolume, ref object grnFlowRate, ref object redFlowRate, ref object satFlowRate, ref object effGrn, ref object Que_r)
         {
             int intNo = Conversions.ToInteger(I);
+            int timer = Conversions.ToInteger(J);
+            int grp = Conversions.ToInteger(MvmtIndex);
             float green = Conversions.ToSingle(effGrn);
-            float effRed = CycleLength[intNo] - green;
+            // a right-turn lane group may also be served by a protected right-turn green (ahead of its red)
+            float protGreen = grp == 3 ? TimerProtRTEffGreen[intNo, timer] : 0f;
+            float effRed = CycleLength[intNo] - green - protGreen;
             if (effRed < 0f)
                 effRed = 0f;
-            float[] dur = { effRed, green };
-            float[] sat = { 0f, Conversions.ToSingle(satFlowRate) / 3600f };
-            AdpRun(intNo, Conversions.ToInteger(J), Conversions.ToInteger(MvmtIndex), Conversions.ToInteger(mMvmt), Conversions.ToSingle(LaneVolume), Conversions.ToSingle(redFlowRate), Conversions.ToSingle(grnFlowRate), dur, sat, 0f);
+            float[] dur = { protGreen, effRed, green };
+            float[] sat = { TimerProtRTSatFlow[intNo, timer] / 3600f, 0f, Conversions.ToSingle(satFlowRate) / 3600f };
+            AdpRun(intNo, timer, grp, Conversions.ToInteger(mMvmt), Conversions.ToSingle(LaneVolume), Conversions.ToSingle(redFlowRate), Conversions.ToSingle(grnFlowRate), dur, sat, 0f, true);
         }
 
         /*"*************************************************************************
