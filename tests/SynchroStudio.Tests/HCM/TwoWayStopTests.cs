@@ -1,7 +1,7 @@
 using System;
 using Xunit;
 
-namespace SynchroStudio.Tests.HCM
+namespace SynchroStudioTests.HCM
 {
     // Two-way-stop engine steps of Module1 (019) on a small hand-made intersection, against hand-worked HCM values.
     public unsafe class TwoWayStopTests
