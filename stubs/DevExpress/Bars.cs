@@ -256,11 +256,9 @@ namespace DevExpress.Xpf.Bars
         public BarManager()
         {
             Items = new ObservableCollection<BarItem>();
-            Bars = new ObservableCollection<Bar>();
         }
 
         public ObservableCollection<BarItem> Items { get; }
-        public ObservableCollection<Bar> Bars { get; }
     }
 
     /// <summary>A context menu made of bar items.</summary>
@@ -308,7 +306,6 @@ namespace DevExpress.Xpf.Bars
             Items = new ObservableCollection<GalleryItem>();
         }
 
-        public object Caption { get; set; }
         public ObservableCollection<GalleryItem> Items { get; }
     }
 

@@ -150,12 +150,6 @@ namespace DevExpress.Xpf.Core
         {
             registered[theme.Name] = theme;
         }
-
-        public static Theme FindTheme(string name)
-        {
-            Theme theme;
-            return registered.TryGetValue(name, out theme) ? theme : null;
-        }
     }
 
     public static class ThemeManager

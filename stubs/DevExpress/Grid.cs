@@ -105,18 +105,19 @@ namespace DevExpress.Xpf.Grid
         public object Row { get; }
     }
 
-    /// <summary>A cell: its column and row handle.</summary>
-    public class GridCell
+    /// <summary>A cell's value: its row, the field name (Property) and the value.</summary>
+    public class CellValue
     {
-        public GridCell(int rowHandle, GridColumn column)
+        public CellValue(object row, string property, object value)
         {
-            RowHandle = rowHandle;
-            Column = column;
+            Row = row;
+            Property = property;
+            Value = value;
         }
 
-        public int RowHandle { get; }
-        public GridColumn Column { get; }
-        public DependencyProperty Property { get; set; }
+        public object Row { get; }
+        public string Property { get; }
+        public object Value { get; }
     }
 
     public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs e);
@@ -129,11 +130,11 @@ namespace DevExpress.Xpf.Grid
             Column = column;
             Value = value;
             OldValue = oldValue;
-            Cell = new GridCell(rowHandle, column);
+            Cell = new CellValue(row, column?.FieldName, value);
         }
 
         public GridColumn Column { get; }
-        public GridCell Cell { get; }
+        public CellValue Cell { get; }
         public object Value { get; }
         public object OldValue { get; }
     }
@@ -168,13 +169,13 @@ namespace DevExpress.Xpf.Grid
 
     public class GridCellValidationEventArgs : GridRowValidationEventArgs
     {
-        public GridCellValidationEventArgs(GridCell cell, object value)
-            : base(cell.RowHandle, value)
+        public GridCellValidationEventArgs(int rowHandle, CellValue cell, object value)
+            : base(rowHandle, value)
         {
             Cell = cell;
         }
 
-        public GridCell Cell { get; }
+        public CellValue Cell { get; }
     }
 
     public delegate void InvalidRowExceptionEventHandler(object sender, InvalidRowExceptionEventArgs e);
@@ -537,6 +538,28 @@ namespace DevExpress.Xpf.Grid
         public bool IsGroupRowHandle(int rowHandle)
         {
             return rowHandle < 0 && rowHandle != InvalidRowHandle;
+        }
+
+        /// <summary>The handle of the first row whose column value equals value, or InvalidRowHandle.</summary>
+        public int FindRowByValue(ColumnBase column, object value)
+        {
+            var rows = Rows();
+            for (int i = 0; i < rows.Count; i++)
+                if (Equals(GetCellValue(rows[i], column.FieldName), value))
+                    return i;
+            return InvalidRowHandle;
+        }
+
+        /// <summary>The value of a row's field: a DataRowView column or a property of the row object.</summary>
+        public static object GetCellValue(object row, string fieldName)
+        {
+            if (row == null || string.IsNullOrEmpty(fieldName))
+                return null;
+            var dataRow = row as System.Data.DataRowView;
+            if (dataRow != null)
+                return dataRow.Row.Table.Columns.Contains(fieldName) ? dataRow[fieldName] : null;
+            var property = row.GetType().GetProperty(fieldName);
+            return property?.GetValue(row);
         }
 
         public object GetGroupRowValue(int rowHandle)

@@ -231,11 +231,22 @@ namespace DevExpress.Xpf.Map
     {
     }
 
-    /// <summary>Bing map tiles (Kind) for an image layer.</summary>
+    /// <summary>Bing map tiles (Kind) for an image layer; choosing a kind asks for its imagery (WebRequest).</summary>
     public class BingMapDataProvider : MapDataProviderBase
     {
+        private BingMapKind kind;
+
         public string BingKey { get; set; }
-        public BingMapKind Kind { get; set; }
+
+        public BingMapKind Kind
+        {
+            get { return kind; }
+            set
+            {
+                kind = value;
+                WebRequest?.Invoke(this, new MapWebRequestEventArgs(new Uri("https://dev.virtualearth.net/REST/v1/Imagery/Metadata/" + value)));
+            }
+        }
 
         public event MapWebRequestEventHandler WebRequest;
     }
@@ -325,11 +336,6 @@ namespace DevExpress.Xpf.Map
 
         public event MapWebRequestEventHandler WebRequest;
 
-        public bool IsBusy
-        {
-            get { return busy; }
-        }
-
         /// <summary>Stops the request in progress.</summary>
         public void Cancel()
         {
@@ -364,15 +370,9 @@ namespace DevExpress.Xpf.Map
         }
     }
 
-    /// <summary>Bing geocoding; RequestLocationInformation tells that the service is unavailable here.</summary>
+    /// <summary>Bing geocoding (reverse lookup of a point).</summary>
     public class BingGeocodeDataProvider : InformationDataProviderBase
     {
-        public GeocodeRequestResult RequestLocationInformation(GeoPoint point)
-        {
-            StartRequest(point?.ToString());
-            EndRequest();
-            return new GeocodeRequestResult(RequestResultCode.Unavailable, "No map service is reachable from this stand-in.", new List<LocationInformation>());
-        }
     }
 
     // Map control -----------------------------------------------------------------------------------------

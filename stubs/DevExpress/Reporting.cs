@@ -149,18 +149,12 @@ namespace DevExpress.XtraReports.UI
 
 namespace DevExpress.DataAccess.ObjectBinding
 {
+    /// <summary>A constructor argument: its name, type and value.</summary>
     public class Parameter
     {
-        public Parameter(string name, Type type, object value)
-        {
-            Name = name;
-            Type = type;
-            Value = value;
-        }
-
-        public string Name { get; }
-        public Type Type { get; }
-        public object Value { get; }
+        public string Name { get; set; }
+        public Type Type { get; set; }
+        public object Value { get; set; }
     }
 
     /// <summary>Which constructor of the data source type to call, with its parameters.</summary>

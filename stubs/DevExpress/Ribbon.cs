@@ -106,7 +106,6 @@ namespace DevExpress.Xpf.Ribbon
             Groups = new ObservableCollection<RibbonPageGroup>();
         }
 
-        public object Caption { get; set; }
         public ObservableCollection<RibbonPageGroup> Groups { get; }
     }
 
@@ -117,7 +116,6 @@ namespace DevExpress.Xpf.Ribbon
             Items = new ObservableCollection<BarItem>();
         }
 
-        public object Caption { get; set; }
         public ObservableCollection<BarItem> Items { get; }
     }
 
