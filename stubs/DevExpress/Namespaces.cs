@@ -1,6 +1,7 @@
 // Compile-only stand-in for DevExpress WPF 23.1 (WPF does not run here).
 // DevExpress namespaces that the first commit imports (using lines) but takes no type from: each holds only
-// an internal marker so that the namespace exists and the using lines compile.
+// an internal marker so that the namespace exists and the using lines compile (parents of other
+// namespaces exist without one).
 
 namespace DevExpress.CodeParser { internal static class NamespaceMarker { } }
 namespace DevExpress.Data.Async.Helpers { internal static class NamespaceMarker { } }
@@ -8,32 +9,23 @@ namespace DevExpress.Data.Filtering { internal static class NamespaceMarker { } 
 namespace DevExpress.Data.Helpers { internal static class NamespaceMarker { } }
 namespace DevExpress.Data.Linq.Helpers { internal static class NamespaceMarker { } }
 namespace DevExpress.Data.Mask.Native { internal static class NamespaceMarker { } }
-namespace DevExpress.DataAccess { internal static class NamespaceMarker { } }
 namespace DevExpress.DataAccess.Excel { internal static class NamespaceMarker { } }
-namespace DevExpress.DataAccess.Native { internal static class NamespaceMarker { } }
 namespace DevExpress.DataAccess.Native.Web { internal static class NamespaceMarker { } }
 namespace DevExpress.Diagram.Core.Shapes { internal static class NamespaceMarker { } }
 namespace DevExpress.Export { internal static class NamespaceMarker { } }
-namespace DevExpress.Map { internal static class NamespaceMarker { } }
 namespace DevExpress.Map.Dashboard { internal static class NamespaceMarker { } }
 namespace DevExpress.Map.Native { internal static class NamespaceMarker { } }
 namespace DevExpress.Map.Service.DataLoading { internal static class NamespaceMarker { } }
-namespace DevExpress.Mvvm { internal static class NamespaceMarker { } }
 namespace DevExpress.Mvvm.Native.Implementation { internal static class NamespaceMarker { } }
-namespace DevExpress.Mvvm.UI { internal static class NamespaceMarker { } }
 namespace DevExpress.Mvvm.UI.Interactivity { internal static class NamespaceMarker { } }
 namespace DevExpress.Office.Utils { internal static class NamespaceMarker { } }
 namespace DevExpress.Pdf { internal static class NamespaceMarker { } }
-namespace DevExpress.Printing { internal static class NamespaceMarker { } }
-namespace DevExpress.Printing.Core { internal static class NamespaceMarker { } }
 namespace DevExpress.Printing.Core.Native { internal static class NamespaceMarker { } }
 namespace DevExpress.Printing.Implementation { internal static class NamespaceMarker { } }
 namespace DevExpress.Printing.Native { internal static class NamespaceMarker { } }
 namespace DevExpress.ReportServer.Printing { internal static class NamespaceMarker { } }
-namespace DevExpress.Utils { internal static class NamespaceMarker { } }
 namespace DevExpress.Utils.CommonDialogs { internal static class NamespaceMarker { } }
 namespace DevExpress.Utils.Extensions { internal static class NamespaceMarker { } }
-namespace DevExpress.Xpf { internal static class NamespaceMarker { } }
 namespace DevExpress.Xpf.Charts.Native { internal static class NamespaceMarker { } }
 namespace DevExpress.Xpf.CodeView { internal static class NamespaceMarker { } }
 namespace DevExpress.Xpf.Collections { internal static class NamespaceMarker { } }
@@ -43,7 +35,6 @@ namespace DevExpress.Xpf.Core.Serialization { internal static class NamespaceMar
 namespace DevExpress.Xpf.Data { internal static class NamespaceMarker { } }
 namespace DevExpress.Xpf.Docking.Base { internal static class NamespaceMarker { } }
 namespace DevExpress.Xpf.Docking.VSPersist { internal static class NamespaceMarker { } }
-namespace DevExpress.Xpf.DocumentViewer { internal static class NamespaceMarker { } }
 namespace DevExpress.Xpf.DocumentViewer.Native { internal static class NamespaceMarker { } }
 namespace DevExpress.Xpf.Drawing { internal static class NamespaceMarker { } }
 namespace DevExpress.Xpf.Editors.Helpers { internal static class NamespaceMarker { } }
@@ -62,22 +53,18 @@ namespace DevExpress.Xpf.Reporting.Internal { internal static class NamespaceMar
 namespace DevExpress.Xpf.Utils { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraCharts.Native { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraCharts.Printing { internal static class NamespaceMarker { } }
-namespace DevExpress.XtraEditors { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraEditors.DXErrorProvider { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraGrid.Blending { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraMap { internal static class NamespaceMarker { } }
-namespace DevExpress.XtraPrinting { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraPrinting.BarCode { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraPrinting.DataNodes { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraPrinting.Drawing { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraPrinting.Native { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraPrintingLinks { internal static class NamespaceMarker { } }
-namespace DevExpress.XtraReports { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraReports.Native.BrickTables { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraReports.UI.Translation { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraReports.UserDesigner { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraRichEdit.API.Native { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraRichEdit.Export.Rtf { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraRichEdit.Model { internal static class NamespaceMarker { } }
-namespace DevExpress.XtraSpreadsheet { internal static class NamespaceMarker { } }
 namespace DevExpress.XtraSpreadsheet.Model { internal static class NamespaceMarker { } }
