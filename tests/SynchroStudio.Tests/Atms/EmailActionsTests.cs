@@ -6,7 +6,7 @@ using Synchro.ATMS.Integration.Actions;
 using Synchro.ATMS.Integration.Model;
 using Xunit;
 
-namespace SynchroStudio.Tests.Atms
+namespace SynchroStudioTests.Atms
 {
     [Collection("ATMS")]
     public class EmailActionsTests
