@@ -9,10 +9,10 @@ using System.Xml.Linq;
 using Azure.Data.Tables;
 using Synchro.ATMS.Integration.Actions;
 using Synchro.ATMS.Integration.Model;
-using SynchroStudio.Tests.Atms;
+using SynchroStudioTests.Atms;
 using Xunit;
 
-namespace SynchroStudio.Tests.SmallPrograms
+namespace SynchroStudioTests.SmallPrograms
 {
     /// <summary>
     /// SynchroHelper (015) run as `xvfb-run -a mono SynchroHelper.exe`, its metric cache folder set in its .config,
