@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using SynchroStudioCore.Common.MappedFields.Types;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Interfaces;
 using SynchroStudioCore.Synchro.Models;
 
 namespace SynchroStudioCore.Models.V12.Core
@@ -255,6 +256,38 @@ namespace SynchroStudioCore.Models.V12.Core
             }
             EndTrans(new SetOf<EFlagsEnum>());
             return result;
+        }
+
+        // The street names of the intersections' legs, each once, in order.
+        public void ListArterials(TStrings lst)
+        {
+            var names = new SortedSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 1; i <= mMaxNodeId; i++)
+            {
+                if (!(nodes[i] is CoreIntersection))
+                {
+                    continue;
+                }
+                for (int d = 1; d <= 9; d++)
+                {
+                    string name = nodes[i].GetApproachName(d);
+                    if (name.Length > 0)
+                    {
+                        names.Add(name);
+                    }
+                }
+            }
+            lst.Clear();
+            foreach (string name in names)
+            {
+                lst.Add(name);
+            }
+        }
+
+        public void Assign(IBaseClass src, IBaseClass own)
+        {
+            CopyFrom((CoreNetwork)src);
+            project = own;
         }
     }
 }
