@@ -96,6 +96,10 @@ namespace SynchroStudioTests.Core
             Assert.Equal(2, west.FindNextIntersection(west.FindApproachIdFromNode(9), ref rev, false));
             Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), rev);
             Assert.Equal(0, west.FindNextIntersection(west.FindApproachIdFromNode(3), ref rev, false));
+
+            int leg = net.NetNode(9).FindApproachIdFromNode(2);
+            Assert.Same(net.NetNode(2), net.FindBendFirstIntersection(9, ref leg));
+            Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), leg);
         }
 
         [Fact]

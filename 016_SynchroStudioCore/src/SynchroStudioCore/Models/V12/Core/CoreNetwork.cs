@@ -433,5 +433,34 @@ namespace SynchroStudioCore.Models.V12.Core
                 }
             }
         }
+
+        // From a bend, follows the link out of leg approach_id to the first node that is not a bend; returns
+        // it and sets approach_id to the leg it is entered by.
+        public CoreNode FindBendFirstIntersection(int node_id, ref int approach_id)
+        {
+            CoreNode node = NetNode(node_id);
+            int d = approach_id;
+            for (int guard = 0; node != null && guard < 100; guard++)
+            {
+                CoreApproach app = node.GetApproach(d);
+                if (app == null)
+                {
+                    return null;
+                }
+                CoreNode next = NetNode(app.mAppSourceNodeId);
+                if (next == null)
+                {
+                    return null;
+                }
+                if (!next.IsBend())
+                {
+                    approach_id = app.mReverseApproachId;
+                    return next;
+                }
+                d = next.FindClassicThruApproachId(app.mReverseApproachId);
+                node = next;
+            }
+            return null;
+        }
     }
 }
