@@ -77,6 +77,14 @@ namespace SynchroStudioTests.Core
             Assert.Equal(8, eb.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId);
             Assert.Equal(4, eb.lngrps[(int)DirectionEnum.LN_THRU].mDestinationNodeId);
             Assert.Equal(DirectionEnum.LN_THRU, eb.FindMainDirection());
+
+            // The stem of a T has no through movement: it turns left or right.
+            net.NetNode(2).RemoveApproachFromNode(7);
+            net.NetNode(2).UpdateLaneGroups();
+            CoreApproach stem = net.NetNode(2).GetApproach(2);
+            Assert.Null(stem.lngrps[(int)DirectionEnum.LN_THRU]);
+            Assert.Equal(6, stem.lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mDestinationApproachId);
+            Assert.Equal(4, stem.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId);
         }
 
         [Fact]

@@ -115,24 +115,25 @@ namespace SynchroStudioCore.Models.V12.Core
         // Makes a node of the given kind with the factory and puts it in the network.
         public CoreNode BuildNode(eObjType ot, int id)
         {
-            CoreNode node;
+            CoreNode node = MakeNode(ot, id);
+            setNode(id, node);
+            return node;
+        }
+
+        // Makes a node of the given kind with the factory, outside the network.
+        public CoreNode MakeNode(eObjType ot, int id)
+        {
             switch (ot)
             {
                 case eObjType.OT_SIGNAL:
-                    node = Factory.CreateSignal(this, this, id);
-                    break;
+                    return Factory.CreateSignal(this, this, id);
                 case eObjType.OT_UNSIG:
-                    node = Factory.CreateUnsig(this, this, id);
-                    break;
+                    return Factory.CreateUnsig(this, this, id);
                 case eObjType.OT_BEND:
-                    node = Factory.CreateBendNode(this, this, id);
-                    break;
+                    return Factory.CreateBendNode(this, this, id);
                 default:
-                    node = Factory.CreateNode(this, this, id);
-                    break;
+                    return Factory.CreateNode(this, this, id);
             }
-            setNode(id, node);
-            return node;
         }
 
         public void setNode(int nde, CoreNode node)

@@ -165,15 +165,15 @@ namespace SynchroStudioCore.Models.V12.Core
             return n;
         }
 
-        // The leg a vehicle entering from enter_approach_id goes straight on to: the opposite leg, else the
-        // leg nearest to opposite; at a node of two legs, the other one.
+        // The leg a vehicle entering from enter_approach_id goes straight on to: the opposite leg, else a leg
+        // within 45 degrees of opposite (a leg at 90 degrees is a turn).
         public virtual int FindClassicThruApproachId(int enter_approach_id)
         {
             if (GetApproach(enter_approach_id) == null)
             {
                 return 0;
             }
-            int[] tries = { 4, 3, 5, 2, 6 };
+            int[] tries = { 4, 3, 5 };
             foreach (int step in tries)
             {
                 int d = CoreApproach.CircleStep(enter_approach_id, step);
@@ -549,7 +549,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public virtual CoreNode Duplicate(IBaseClass own)
         {
-            CoreNode n = Net != null ? Net.BuildNode(objectType(), mNodeId) : new CoreNode(own, mNodeNet, mNodeId);
+            CoreNode n = Net != null ? Net.MakeNode(objectType(), mNodeId) : new CoreNode(own, mNodeNet, mNodeId);
             n.Assign(own, this);
             return n;
         }
