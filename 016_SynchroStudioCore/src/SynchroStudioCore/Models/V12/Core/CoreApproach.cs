@@ -349,17 +349,33 @@ namespace SynchroStudioCore.Models.V12.Core
             return d + b;
         }
 
-        // The width of the storage bay lanes on the given side.
+        // The width of the storage bay lanes on the given side: the lanes of the outermost lane groups.
         public int GetStoreWidth(SIM_LeftRightTypeEnum t)
         {
+            int a = 0;
             if (mStorageLength[(int)t] <= 0)
             {
                 return 0;
             }
-            DirectionEnum lg = t == SIM_LeftRightTypeEnum.SIM_LEFT ? DirectionEnum.LN_LEFT_TURN : DirectionEnum.LN_RIGHT_TURN;
-            int width = lngrps[(int)lg]?.mLaneWidth ?? 12;
-            return width * mFStorageLanes[(int)t];
+            int b = mFStorageLanes[(int)t];
+            int first = t == SIM_LeftRightTypeEnum.SIM_LEFT ? (int)DirectionEnum.LN_U_TURN : (int)DirectionEnum.LN_RIGHT_TURN_2;
+            int step = t == SIM_LeftRightTypeEnum.SIM_LEFT ? 1 : -1;
+            for (int k = first; k >= (int)DirectionEnum.LN_U_TURN && k <= (int)DirectionEnum.LN_RIGHT_TURN_2; k += step)
+            {
+                CoreLaneGroup lg = lngrps[k];
+                if (lg != null && lg.mLaneGroupLanesNumber != 0)
+                {
+                    a += lg.mLaneWidth * Math.Min(lg.mLaneGroupLanesNumber, b);
+                    b -= lg.mLaneGroupLanesNumber;
+                    if (b <= 0)
+                    {
+                        break;
+                    }
+                }
+            }
+            return a;
         }
+
 
         // Travel time on the link in tenths of a second (distance in ft or m, speed in mph or km/h).
         public int CalcTravelTime()
@@ -399,11 +415,17 @@ namespace SynchroStudioCore.Models.V12.Core
             assign(src);
             approachScenario.assign(src.approachScenario);
             mApproachNode = own;
+            mApproachName = src.mApproachName;
+            if (own is CoreNode node)
+            {
+                mAppDestinNodeId = node.mNodeId;
+            }
             for (int i = 0; i < lngrps.Length; i++)
             {
                 lngrps[i] = src.lngrps[i]?.Duplicate(this);
             }
         }
+
 
         public void AssignLaneGroup(DirectionEnum lg, CoreLaneGroup lngrp)
         {
@@ -623,26 +645,64 @@ namespace SynchroStudioCore.Models.V12.Core
             return c.mLaneGroupLanesNumber == 0 && c.mIsSharedBySettings && SharedInto(lg_dir) != DirectionEnum.LN_NONE;
         }
 
+        // The movements a lane group may share its lanes with: on the right the next turn out, on the left the
+        // U-turn or second left (Synchro's sharing table), none where a nearer group stands between.
         public void GetShareDirections(DirectionEnum direction, ref DirectionEnum right_share_dir, ref DirectionEnum left_share_dir)
         {
-            right_share_dir = DirectionEnum.LN_NONE;
-            left_share_dir = DirectionEnum.LN_NONE;
-            for (DirectionEnum b = DirectionEnum.LN_U_TURN; b <= DirectionEnum.LN_RIGHT_TURN_2; b++)
+            DirectionEnum[,] leftShare =
             {
-                if (b == direction || lngrps[(byte)b] == null || lngrps[(byte)b].mLaneGroupLanesNumber > 0 || SharedInto(b) != direction)
+                { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE },
+                { DirectionEnum.LN_U_TURN, DirectionEnum.LN_NONE },
+                { DirectionEnum.LN_LEFT_TURN_2, DirectionEnum.LN_U_TURN },
+                { DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_U_TURN },
+                { DirectionEnum.LN_U_TURN, DirectionEnum.LN_NONE },
+                { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE },
+            };
+            DirectionEnum[,] rightShare = new DirectionEnum[6, 2];
+            rightShare[(byte)DirectionEnum.LN_THRU, 0] = DirectionEnum.LN_THRU;
+            rightShare[(byte)DirectionEnum.LN_THRU, 1] = DirectionEnum.LN_LEFT_TURN;
+            DirectionEnum[] c = { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2, DirectionEnum.LN_NONE };
+            DirectionEnum[] d = { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_THRU, DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_NONE };
+            left_share_dir = DirectionEnum.LN_NONE;
+            right_share_dir = DirectionEnum.LN_NONE;
+            if ((byte)direction >= c.Length)
+            {
+                return;
+            }
+            if (c[(byte)direction] != 0 && lngrps[(byte)c[(byte)direction]] != null)
+            {
+                right_share_dir = c[(byte)direction];
+            }
+            if (d[(byte)direction] != 0 && lngrps[(byte)d[(byte)direction]] != null)
+            {
+                right_share_dir = DirectionEnum.LN_NONE;
+            }
+            for (int a = 0; a <= 1; a++)
+            {
+                if (leftShare[(byte)direction, a] == 0)
                 {
-                    continue;
+                    break;
                 }
-                if (b < direction)
+                if (lngrps[(byte)leftShare[(byte)direction, a]] != null)
                 {
-                    left_share_dir = b;
+                    left_share_dir = leftShare[(byte)direction, a];
+                    break;
                 }
-                else if (right_share_dir == DirectionEnum.LN_NONE)
+            }
+            for (int a = 0; a <= 1; a++)
+            {
+                if (rightShare[(byte)direction, a] == 0)
                 {
-                    right_share_dir = b;
+                    break;
+                }
+                if (lngrps[(byte)rightShare[(byte)direction, a]] != null)
+                {
+                    left_share_dir = DirectionEnum.LN_NONE;
+                    break;
                 }
             }
         }
+
 
         // The link volume: the volume leaving the link at the next intersection downstream of bends.
         public int LinkVol()
@@ -723,19 +783,41 @@ namespace SynchroStudioCore.Models.V12.Core
             return Node?.NextCwApproachId(mApproachId) ?? 0;
         }
 
+        // A new leg: no lane groups, the network's travel speed, Synchro's defaults for the rest.
         public override void clear()
         {
             base.clear();
-            mReverseApproachId = 0;
+            mApproachName = string.Empty;
+            Array.Clear(lngrps, 0, lngrps.Length);
             mAppSourceNodeId = 0;
+            mReverseApproachId = 0;
+            mInputApproachLinkDistance = new Overridable();
+            mRoundaboutMaxExitLaneId = 0;
+            short travel = Net?.networkScenario?.mTravelSpeed ?? 0;
+            approachScenario.mApproachSpeed = travel > 0 ? travel : (IsMetric ? 50 : 30);
+            approachScenario.PercMidBlock = 0;
+            approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+            approachScenario.appHeadway = 100;
+            for (int a = 1; a <= 9; a++)
+            {
+                approachScenario.sinkWtFact[a] = 100;
+                approachScenario.SinkFromVol[a] = 0;
+            }
             mGrade = 0;
+            mInputApproachLanesNumberPlus1 = 0;
+            bvolDiagMoved = false;
+            bLinkWeights = false;
+            cMedianType = 0;
+            nMedianStorage = 0;
             mStorageLength[0] = 0;
             mStorageLength[1] = 0;
             mFStorageLanes[0] = 0;
             mFStorageLanes[1] = 0;
+            mRightChannelType = 0;
+            RightRadius = IsMetric ? 150 : 50;
+            mInputLinkOffset = 0;
+            TWLTL = 0;
             mApproachFlags = 0;
-            mApproachName = string.Empty;
-            approachScenario.mApproachSpeed = 30;
         }
 
         public void ChangeLaneGroupsAppId(int[] change_approach_ids)
@@ -751,24 +833,52 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public void ConvertUnits(double fact, double speedFact)
         {
-            mInputApproachLinkDistance.mDataAndFlag = (mInputApproachLinkDistance.mDataAndFlag & ~OVERRIDE_DATA_MASK)
-                | ((int)Math.Round(InputApproachLinkDistance() * fact) & OVERRIDE_DATA_MASK);
-            mStorageLength[0] = (short)Math.Round(mStorageLength[0] * fact);
-            mStorageLength[1] = (short)Math.Round(mStorageLength[1] * fact);
-            approachScenario.mApproachSpeed = (int)Math.Round(approachScenario.mApproachSpeed * speedFact);
             foreach (CoreLaneGroup lg in lngrps)
             {
                 lg?.ConvertUnits(fact, speedFact);
             }
+            mStorageLength[0] = (short)Math.Round(mStorageLength[0] * fact);
+            mStorageLength[1] = (short)Math.Round(mStorageLength[1] * fact);
+            pntVolDiag.x = (int)Math.Round(pntVolDiag.x * fact);
+            pntVolDiag.y = (int)Math.Round(pntVolDiag.y * fact);
+            RightRadius = (int)Math.Round(RightRadius * fact);
+            mBezierPoint1.x = (int)Math.Round(mBezierPoint1.x * fact);
+            mBezierPoint1.y = (int)Math.Round(mBezierPoint1.y * fact);
+            mBezierPoint1.z = (int)Math.Round(mBezierPoint1.z * fact);
+            mBezierPoint2.x = (int)Math.Round(mBezierPoint2.x * fact);
+            mBezierPoint2.y = (int)Math.Round(mBezierPoint2.y * fact);
+            mBezierPoint2.z = (int)Math.Round(mBezierPoint2.z * fact);
+            // A measured link length is measured again between the (converted) nodes; a typed one is scaled.
+            mInputApproachLinkDistance = IsOverridden(mInputApproachLinkDistance)
+                ? OverrideData((int)Math.Round(InputApproachLinkDistance() * fact))
+                : new Overridable { mDataAndFlag = FindLinkDistanceBetweenNodes() };
+            SetData((int)Math.Round(approachScenario.mApproachSpeed * speedFact), eAprItem.itSpeed);
+            for (int a = 0; a < mLaneChangeDists.Length; a++)
+            {
+                if (IsOverridden(mLaneChangeDists[a]))
+                {
+                    mLaneChangeDists[a] = OverrideData((int)Math.Round(OverridableToInt(mLaneChangeDists[a]) * fact));
+                }
+            }
+            if (IsOverridden(FMedianWidth))
+            {
+                FMedianWidth = OverrideData((int)Math.Round(OverridableToInt(FMedianWidth) * fact));
+            }
+            mInputLinkOffset = (int)Math.Round(mInputLinkOffset * fact);
+            CWWidth = (int)Math.Round(CWWidth * fact);
+            mTaper[0] = (int)Math.Round(mTaper[0] * fact);
+            mTaper[1] = (int)Math.Round(mTaper[1] * fact);
         }
+
 
         public void CopyApproachInfo(CoreApproach app)
         {
             approachScenario.mApproachSpeed = app.approachScenario.mApproachSpeed;
-            mInputApproachLinkDistance = app.mInputApproachLinkDistance;
-            mApproachName = app.mApproachName;
             mGrade = app.mGrade;
+            mInputApproachLanesNumberPlus1 = app.mInputApproachLanesNumberPlus1;
+            mApproachName = app.mApproachName;
         }
+
 
         public void SetApproachNodeId(int @new)
         {
@@ -782,52 +892,83 @@ namespace SynchroStudioCore.Models.V12.Core
             }
         }
 
-        // node1: the node this approach belongs to; node2: the upstream node; node3: the node the lane groups lead to.
+        // A node was inserted or removed along the link: ids node2 become node1 and node3 become node2.
         public void UpdateApproachNodes(int node1_id, int node2_id, int node3_id, bool saveForUndo)
         {
-            if (saveForUndo)
+            if (mAppDestinNodeId == node2_id)
             {
-                Net?.SaveForUndo(mAppDestinNodeId);
+                mAppDestinNodeId = node1_id;
             }
-            if (mAppDestinNodeId == node1_id)
+            else if (mAppDestinNodeId == node3_id)
             {
-                mAppSourceNodeId = node2_id;
+                mAppDestinNodeId = node2_id;
+            }
+            if (mAppSourceNodeId == node2_id || mAppSourceNodeId == node3_id)
+            {
+                if (saveForUndo)
+                {
+                    Node?.SaveForUndo();
+                }
+                mAppSourceNodeId = mAppSourceNodeId == node2_id ? node1_id : node2_id;
             }
             UpdateLGsNodes(node1_id, node2_id, node3_id, saveForUndo);
         }
+
 
         public void UpdateLGsNodes(int node1_id, int node2_id, int node3_id, bool saveForUndo)
         {
             foreach (CoreLaneGroup lg in lngrps)
             {
-                if (lg != null && lg.mDestinationNodeId == node1_id)
+                if (lg == null)
                 {
-                    lg.mDestinationNodeId = node3_id;
+                    continue;
+                }
+                if (lg.mLaneGroupNodeId == node2_id)
+                {
+                    lg.mLaneGroupNodeId = node1_id;
+                }
+                else if (lg.mLaneGroupNodeId == node3_id)
+                {
+                    lg.mLaneGroupNodeId = node2_id;
+                }
+                if (lg.mDestinationNodeId == node2_id || lg.mDestinationNodeId == node3_id)
+                {
+                    if (saveForUndo)
+                    {
+                        Node?.SaveForUndo();
+                    }
+                    lg.mDestinationNodeId = lg.mDestinationNodeId == node2_id ? node1_id : node2_id;
                 }
             }
         }
 
-        // The receiving lanes of the upstream node's lane groups heading into this link.
+
+        // The lane groups of the upstream node that head for this node receive the link's main lanes.
         public void UpdateSourceNodeAppReceivingLanes()
         {
-            CoreNode src = Net?.NetNode(mAppSourceNodeId);
-            if (src == null)
+            CoreNode a = Net?.NetNode(mAppSourceNodeId);
+            if (a == null)
             {
                 return;
             }
-            int lanes = ApproachLanesNumberWithoutStorage();
+            int c = Node?.GetLinkMainLanesNumber(mApproachId, false) ?? ApproachLanesNumberWithoutStorage();
             for (int d = 1; d <= 9; d++)
             {
-                for (DirectionEnum a = DirectionEnum.LN_U_TURN; a <= DirectionEnum.LN_RIGHT_TURN_2; a++)
+                CoreApproach b = a.GetApproach(d);
+                if (b == null)
                 {
-                    CoreLaneGroup lg = src.GetLG(d, a);
-                    if (lg != null && lg.mDestinationApproachId == mReverseApproachId)
+                    continue;
+                }
+                foreach (CoreLaneGroup lg in b.lngrps)
+                {
+                    if (lg != null && lg.mDestinationNodeId == mAppDestinNodeId)
                     {
-                        lg.mReceivingLanes = lanes;
+                        lg.mReceivingLanes = c;
                     }
                 }
             }
         }
+
 
         public virtual void SetData(int dat, eAprItem itm)
         {

@@ -44,37 +44,88 @@ namespace SynchroStudioCore.Models.V12.Core
             AddOverridableArray(nameof(mHCM7thBaySegmentLength), mHCM7thBaySegmentLength.Length);
         }
 
-        // A curved link is drawn as a Bezier curve through two control points a third and two thirds of the way.
+        // Curves the link (control points a third and two thirds of the way, mirrored on the reverse link) or
+        // makes it straight again.
         public void AddRemoveCurve()
         {
+            CoreNode a = Net?.NetNode(mAppSourceNodeId);
+            CoreNode c = Node;
+            if (a == null || c == null)
+            {
+                return;
+            }
+            CoreApproach b = a.GetApproach(mReverseApproachId);
+            Net.BeginTrans(true);
+            c.SaveForUndo();
+            a.SaveForUndo();
             if (mApproachIsCurved)
             {
                 mApproachIsCurved = false;
-                return;
+                if (b != null)
+                {
+                    b.mApproachIsCurved = false;
+                }
             }
-            CoreNode src = Net?.NetNode(mAppSourceNodeId);
-            CoreNode dst = Node;
-            if (src == null || dst == null)
+            else
+            {
+                mApproachIsCurved = true;
+                mBezierPoint1 = new PointInfo { x = (2 * c.mCNodePoint.x + a.mCNodePoint.x) / 3, y = (2 * c.mCNodePoint.y + a.mCNodePoint.y) / 3, z = (2 * c.mCNodePoint.z + a.mCNodePoint.z) / 3 };
+                mBezierPoint2 = new PointInfo { x = (c.mCNodePoint.x + 2 * a.mCNodePoint.x) / 3, y = (c.mCNodePoint.y + 2 * a.mCNodePoint.y) / 3, z = (c.mCNodePoint.z + 2 * a.mCNodePoint.z) / 3 };
+                if (b != null)
+                {
+                    b.mApproachIsCurved = true;
+                    b.mBezierPoint2 = mBezierPoint1;
+                    b.mBezierPoint1 = mBezierPoint2;
+                }
+            }
+            var changes = new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane, ChangeEnumsSetEnum.dirSetLGs };
+            c.AddToNodeCurrentChanges(changes);
+            a.AddToNodeCurrentChanges(changes);
+            Net.EndTrans(new SetOf<EFlagsEnum>());
+        }
+
+
+        // Moves one control point of the curve (curving a straight link first); the reverse link follows.
+        public void SetCurvePoint(PointInfo pt, bool bPt2)
+        {
+            CoreNode a = Net?.NetNode(mAppSourceNodeId);
+            CoreNode c = Node;
+            if (a == null || c == null)
             {
                 return;
             }
-            mBezierPoint1 = new PointInfo { x = dst.mCNodePoint.x + (src.mCNodePoint.x - dst.mCNodePoint.x) / 3, y = dst.mCNodePoint.y + (src.mCNodePoint.y - dst.mCNodePoint.y) / 3 };
-            mBezierPoint2 = new PointInfo { x = dst.mCNodePoint.x + 2 * (src.mCNodePoint.x - dst.mCNodePoint.x) / 3, y = dst.mCNodePoint.y + 2 * (src.mCNodePoint.y - dst.mCNodePoint.y) / 3 };
-            mApproachIsCurved = true;
-        }
-
-        public void SetCurvePoint(PointInfo pt, bool bPt2)
-        {
+            CoreApproach b = a.GetApproach(mReverseApproachId);
+            Net.BeginTrans(true);
+            c.SaveForUndo();
+            a.SaveForUndo();
+            if (!mApproachIsCurved)
+            {
+                mApproachIsCurved = true;
+                mBezierPoint1 = new PointInfo { x = (2 * c.mCNodePoint.x + a.mCNodePoint.x) / 3, y = (2 * c.mCNodePoint.y + a.mCNodePoint.y) / 3, z = (2 * c.mCNodePoint.z + a.mCNodePoint.z) / 3 };
+                mBezierPoint2 = new PointInfo { x = (c.mCNodePoint.x + 2 * a.mCNodePoint.x) / 3, y = (c.mCNodePoint.y + 2 * a.mCNodePoint.y) / 3, z = (c.mCNodePoint.z + 2 * a.mCNodePoint.z) / 3 };
+            }
             if (bPt2)
             {
                 mBezierPoint2 = pt;
+                mBezierPoint2.z = (c.mCNodePoint.z + 2 * a.mCNodePoint.z) / 3;
             }
             else
             {
                 mBezierPoint1 = pt;
+                mBezierPoint1.z = (2 * c.mCNodePoint.z + a.mCNodePoint.z) / 3;
             }
-            mApproachIsCurved = true;
+            if (b != null)
+            {
+                b.mApproachIsCurved = true;
+                b.mBezierPoint1 = mBezierPoint2;
+                b.mBezierPoint2 = mBezierPoint1;
+            }
+            var changes = new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane, ChangeEnumsSetEnum.dirSetLGs };
+            c.AddToNodeCurrentChanges(changes);
+            a.AddToNodeCurrentChanges(changes);
+            Net.EndTrans(new SetOf<EFlagsEnum>());
         }
+
 
         // The volume split into cars and heavy vehicles by each lane group's heavy vehicle percentage.
         private static (int, int) ByCarType(CoreLaneGroup lg, int volume)
