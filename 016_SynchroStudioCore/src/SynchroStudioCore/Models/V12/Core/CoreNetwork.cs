@@ -61,6 +61,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TStringField(nameof(mNetworkCurZone), this));
             FieldMap.Add(new TIntegerField(nameof(mDetectTemplatesNumber), this));
             BuildSettingsFieldMap();
+            BuildDisplayFieldMap();
         }
 
         public override eObjType objectType()
