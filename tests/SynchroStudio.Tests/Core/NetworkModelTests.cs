@@ -262,5 +262,33 @@ namespace SynchroStudioTests.Core
             app.PerformHCM7th_TWSC_PedestrianAnalysis();
             Assert.True(s.iHCM7thTWSCMainAvgPedDelay < pd * dgd / 2);
         }
+
+        [Fact]
+        public void UnsignalizedControlFollowsTheSigns()
+        {
+            var net = new CoreNetwork(null);
+            Node(net, eObjType.OT_UNSIG, 1, 0, 0);
+            Node(net, eObjType.OT_NODE, 2, -1000, 0);
+            Node(net, eObjType.OT_NODE, 3, 1000, 0);
+            Node(net, eObjType.OT_NODE, 4, 0, 1000);
+            Node(net, eObjType.OT_NODE, 5, 0, -1000);
+            for (int i = 2; i <= 5; i++)
+            {
+                Link(net, 1, i);
+            }
+            var unsig = (CoreUnsig)net.NetNode(1);
+
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.uAllWay, unsig.UNS_IntType);
+
+            unsig.GetApproach(4).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.GetApproach(6).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.u2WayNS, unsig.UNS_IntType);
+
+            unsig.GetApproach(8).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.uInvalidSign, unsig.UNS_IntType);
+        }
     }
 }

@@ -28,8 +28,9 @@ namespace SynchroStudioCore.Models.V12.Core
             return UNS_IntType == eUnsigType.uCircle ? ControlTypeEnum.CIRCLE_CONTROLLER_TYPE : ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE;
         }
 
-        // Works out the kind of stop control from the legs: a roundabout stays one, four or more legs or
-        // more than two lanes a leg make an all-way stop, else the minor street stops (two-way).
+        // Works out the kind of stop control from the signs of the legs: every leg controlled is an all-way
+        // stop (at most three lanes a leg), the north-south legs or the east-west legs alone a two-way stop,
+        // any other pattern an invalid sign; more than four legs are too many. A roundabout stays one.
         public override void RecalcStage1(int stage)
         {
             base.RecalcStage1(stage);
@@ -37,9 +38,53 @@ namespace SynchroStudioCore.Models.V12.Core
             {
                 return;
             }
-            int ns = (mApproachs[2]?.ApproachLanesNumber() ?? 0) + (mApproachs[8]?.ApproachLanesNumber() ?? 0);
-            int ew = (mApproachs[4]?.ApproachLanesNumber() ?? 0) + (mApproachs[6]?.ApproachLanesNumber() ?? 0);
-            UNS_IntType = ns >= ew ? eUnsigType.u2WayEW : eUnsigType.u2WayNS;
+            int legs = 0, controlled = 0, maxLanes = 0;
+            bool nsControlled = false, ewControlled = false, nsFree = false, ewFree = false;
+            for (int d = 1; d <= 9; d++)
+            {
+                CoreApproach app = mApproachs[d];
+                if (app == null)
+                {
+                    continue;
+                }
+                legs++;
+                maxLanes = Math.Max(maxLanes, app.ApproachLanesNumber());
+                bool ctl = app.approachScenario.mApproachUnsigType != SIM_UnsigAproachType.UNSIGNAL_FREE;
+                bool ew = d == 4 || d == 6;
+                if (ctl)
+                {
+                    controlled++;
+                    if (ew) ewControlled = true; else nsControlled = true;
+                }
+                else if (ew)
+                {
+                    ewFree = true;
+                }
+                else
+                {
+                    nsFree = true;
+                }
+            }
+            if (legs > 4)
+            {
+                UNS_IntType = eUnsigType.uTooMany;
+            }
+            else if (controlled == legs && legs > 0)
+            {
+                UNS_IntType = maxLanes > 3 ? eUnsigType.uTooManyLanes : eUnsigType.uAllWay;
+            }
+            else if (nsControlled && !nsFree && !ewControlled)
+            {
+                UNS_IntType = eUnsigType.u2WayNS;
+            }
+            else if (ewControlled && !ewFree && !nsControlled)
+            {
+                UNS_IntType = eUnsigType.u2WayEW;
+            }
+            else
+            {
+                UNS_IntType = eUnsigType.uInvalidSign;
+            }
         }
 
         public override void SetNodeData(int dat, SIM_DataTypeEnum itm)
