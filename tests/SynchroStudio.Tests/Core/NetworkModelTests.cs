@@ -206,6 +206,7 @@ namespace SynchroStudioTests.Core
             tmp.SetDefault(DirectionEnum.LN_THRU);
             thru.SetDetectsFromTemplate(tmp);
             thru.mLaneGroupDetects[1].channels[0] = 7;
+            Plan((CoreSignal)net.NetNode(1), 300, 200).CalcPhaseStarts();
             CoreNetwork copy = net.Duplicate(null);
 
             CoreLaneGroup lg = copy.NetNode(1).GetLG(4, DirectionEnum.LN_THRU);
@@ -217,6 +218,11 @@ namespace SynchroStudioTests.Core
             Assert.Equal(94, lg.mLaneGroupDetects[1].mDetectorPosition);
             Assert.Equal(7, lg.mLaneGroupDetects[1].channels[0]);
             Assert.Equal(100, lg.mLeadingDetectorPositionPlusSize);
+            CoreTimePlan tp = ((CoreSignal)copy.NetNode(1)).mSignalTimePlan;
+            Assert.NotSame(((CoreSignal)net.NetNode(1)).mSignalTimePlan, tp);
+            Assert.Equal(300, tp.GetCPhaseObject(4).mPhaseOffset);
+            Assert.Equal(4, tp.timePlanScenario.mTimePlaneBarRingPosPhases[2, 1, 1]);
+            Assert.True(tp.iSNodePart(1));
         }
 
         [Fact]

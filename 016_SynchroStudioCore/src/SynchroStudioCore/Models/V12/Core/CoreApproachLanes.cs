@@ -44,6 +44,22 @@ namespace SynchroStudioCore.Models.V12.Core
             AddOverridableArray(nameof(mHCM7thBaySegmentLength), mHCM7thBaySegmentLength.Length);
         }
 
+        // A new curve's control points lie a third and two thirds of the way from this node to the other.
+        private void StartCurve(CoreNode c, CoreNode a)
+        {
+            mApproachIsCurved = true;
+            mBezierPoint1 = new PointInfo { x = (2 * c.mCNodePoint.x + a.mCNodePoint.x) / 3, y = (2 * c.mCNodePoint.y + a.mCNodePoint.y) / 3, z = (2 * c.mCNodePoint.z + a.mCNodePoint.z) / 3 };
+            mBezierPoint2 = new PointInfo { x = (c.mCNodePoint.x + 2 * a.mCNodePoint.x) / 3, y = (c.mCNodePoint.y + 2 * a.mCNodePoint.y) / 3, z = (c.mCNodePoint.z + 2 * a.mCNodePoint.z) / 3 };
+        }
+
+        private void EndCurveChange(CoreNode c, CoreNode a)
+        {
+            var changes = new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane, ChangeEnumsSetEnum.dirSetLGs };
+            c.AddToNodeCurrentChanges(changes);
+            a.AddToNodeCurrentChanges(changes);
+            Net.EndTrans(new SetOf<EFlagsEnum>());
+        }
+
         // Curves the link (control points a third and two thirds of the way, mirrored on the reverse link) or
         // makes it straight again.
         public void AddRemoveCurve()
@@ -68,9 +84,7 @@ namespace SynchroStudioCore.Models.V12.Core
             }
             else
             {
-                mApproachIsCurved = true;
-                mBezierPoint1 = new PointInfo { x = (2 * c.mCNodePoint.x + a.mCNodePoint.x) / 3, y = (2 * c.mCNodePoint.y + a.mCNodePoint.y) / 3, z = (2 * c.mCNodePoint.z + a.mCNodePoint.z) / 3 };
-                mBezierPoint2 = new PointInfo { x = (c.mCNodePoint.x + 2 * a.mCNodePoint.x) / 3, y = (c.mCNodePoint.y + 2 * a.mCNodePoint.y) / 3, z = (c.mCNodePoint.z + 2 * a.mCNodePoint.z) / 3 };
+                StartCurve(c, a);
                 if (b != null)
                 {
                     b.mApproachIsCurved = true;
@@ -78,10 +92,7 @@ namespace SynchroStudioCore.Models.V12.Core
                     b.mBezierPoint1 = mBezierPoint2;
                 }
             }
-            var changes = new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane, ChangeEnumsSetEnum.dirSetLGs };
-            c.AddToNodeCurrentChanges(changes);
-            a.AddToNodeCurrentChanges(changes);
-            Net.EndTrans(new SetOf<EFlagsEnum>());
+            EndCurveChange(c, a);
         }
 
 
@@ -100,9 +111,7 @@ namespace SynchroStudioCore.Models.V12.Core
             a.SaveForUndo();
             if (!mApproachIsCurved)
             {
-                mApproachIsCurved = true;
-                mBezierPoint1 = new PointInfo { x = (2 * c.mCNodePoint.x + a.mCNodePoint.x) / 3, y = (2 * c.mCNodePoint.y + a.mCNodePoint.y) / 3, z = (2 * c.mCNodePoint.z + a.mCNodePoint.z) / 3 };
-                mBezierPoint2 = new PointInfo { x = (c.mCNodePoint.x + 2 * a.mCNodePoint.x) / 3, y = (c.mCNodePoint.y + 2 * a.mCNodePoint.y) / 3, z = (c.mCNodePoint.z + 2 * a.mCNodePoint.z) / 3 };
+                StartCurve(c, a);
             }
             if (bPt2)
             {
@@ -120,10 +129,7 @@ namespace SynchroStudioCore.Models.V12.Core
                 b.mBezierPoint1 = mBezierPoint2;
                 b.mBezierPoint2 = mBezierPoint1;
             }
-            var changes = new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane, ChangeEnumsSetEnum.dirSetLGs };
-            c.AddToNodeCurrentChanges(changes);
-            a.AddToNodeCurrentChanges(changes);
-            Net.EndTrans(new SetOf<EFlagsEnum>());
+            EndCurveChange(c, a);
         }
 
 
