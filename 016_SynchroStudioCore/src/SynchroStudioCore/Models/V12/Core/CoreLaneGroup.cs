@@ -130,11 +130,16 @@ namespace SynchroStudioCore.Models.V12.Core
             mLaneGroupApproach = own;
         }
 
+        // A new lane group takes the network's defaults (lane width, PHF, growth, heavy vehicles, lost time,
+        // ideal saturation flow, no right turn on red, blocking); where the network has none, Synchro's.
         public override void clear()
         {
             base.clear();
+            CoreNetwork net = mLaneGroupNet as CoreNetwork;
+            TNetworkScenario ns = net?.networkScenario;
+            int Pick(int value, int fallback) => value > 0 ? value : fallback;
             mLaneGroupLanesNumber = 0;
-            mLaneWidth = 12;
+            mLaneWidth = Pick(net?.DefWidth ?? 0, 12);
             mIsSharedBySettings = true;
             mFfLT1000[0] = 950;
             mFfLT1000[1] = 950;
@@ -144,9 +149,15 @@ namespace SynchroStudioCore.Models.V12.Core
             FLPB = 1000;
             mFheadwayFact = 1000;
             mLaneUtilFactorOv = 0;
-            mNoRTOR = false;
+            mNoRTOR = net?.defNoRTOR ?? false;
+            mEnterBlockedIntersection = (net?.mDefEnterBlockedIntersection ?? 0) != 0;
             mDetectsNumber = 0;
             mReceivingLanes = 0;
+            laneGroupScenario.mPeakHourFactor = Pick(ns?.mDefaultPeakHourFactor ?? 0, 92);
+            laneGroupScenario.growthFactor = Pick(ns?.Defgrowth ?? 0, 100);
+            laneGroupScenario.mHeavyVehicles = Pick(ns?.DefHV ?? 0, 2);
+            laneGroupScenario.lostTime10 = Pick(ns?.DefLostTime10 ?? 0, 40);
+            laneGroupScenario.mIdealSatFlow = Pick(ns?.mBaseSaturationFlowRate ?? 0, 1900);
         }
 
         public CoreLaneGroup Duplicate(CoreApproach own)
@@ -280,7 +291,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public int GetPeakHourFactor()
         {
-            return laneGroupScenario.mPeakHourFactor > 0 ? laneGroupScenario.mPeakHourFactor : 92;
+            return laneGroupScenario.mPeakHourFactor > 0 ? laneGroupScenario.mPeakHourFactor : 100;
         }
 
         public int GetLostTime10()

@@ -88,27 +88,30 @@ namespace SynchroStudioCore.Models.V12.Core
             mPhaseOwner = own;
         }
 
-        // The defaults Synchro gives a new phase: 4 s minimum green, 3.5 s yellow, 0.5 s all red, 20 s split.
+        // A new phase takes the network's phase defaults; where the network has none, Synchro's: 4 s minimum
+        // green, 3.5 s yellow, 0.5 s all red, 20 s split, 3 s extension and gap, 5 s walk, 11 s don't walk.
         public override void clear()
         {
             base.clear();
-            mPhaseMinGreen = 40;
-            mPhaseYellowTime = 35;
-            mPhaseAllRedtime = 5;
-            fminSplit = 80;
+            TNetworkScenario ns = (mPhaseNet as CoreNetwork)?.networkScenario;
+            short Pick(short value, short fallback) => value > 0 ? value : fallback;
+            mPhaseMinGreen = Pick(ns?.mingreen ?? 0, 40);
+            mPhaseYellowTime = Pick(ns?.yellowTime ?? 0, 35);
+            mPhaseAllRedtime = Pick(ns?.allRedTime ?? 0, 5);
+            fminSplit = Pick(ns?.minSplit ?? 0, 80);
             fmaxSplit = 200;
             mExtendedSplit = fmaxSplit;
             mPhaseOffset = 0;
-            fSwappable = false;
-            mVehicleExtension10 = 30;
-            mMinimumGap10 = 30;
-            mTimeBeforeReduce = 0;
-            mTimeToReduce = 0;
+            fSwappable = ns?.defSwappable ?? false;
+            mVehicleExtension10 = Pick(ns?.DefaultMaxExt10 ?? 0, 30);
+            mMinimumGap10 = Pick(ns?.DefaultMinExt10 ?? 0, 30);
+            mTimeBeforeReduce = ns?.DefaultTimeBefore ?? 0;
+            mTimeToReduce = ns?.DefaultTimeToReduce ?? 0;
             mPhaseRecall = SIM_RecallTypeEnum.NO_RECALL;
-            mWalkTime = 50;
-            mFlashDontWalkTime = 110;
-            nNumPeds = 0;
-            mIsPedestrianPhase = false;
+            mWalkTime = Pick(ns?.DefaultWalk ?? 0, 50);
+            mFlashDontWalkTime = Pick(ns?.DefaultDontWalk ?? 0, 110);
+            nNumPeds = ns?.DefNumPeds ?? 0;
+            mIsPedestrianPhase = ns?.defPedPhases ?? false;
             mPhaseInhibitMax = true;
             mPhaseDualEntry = false;
             maxReduceTr = 0;
