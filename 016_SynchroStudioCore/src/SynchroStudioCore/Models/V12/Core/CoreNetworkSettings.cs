@@ -289,5 +289,57 @@ namespace SynchroStudioCore.Models.V12.Core
             CopyFrom((CoreNetwork)src);
             project = own;
         }
+
+        public float GetHeavyVehEquivalencyFactor() => GetPassengerCarEquivalent();
+
+        // The node drawn at a point: the nearest within the intersection radius, 0 if none.
+        public int NodeInPoint(PointInfo pt)
+        {
+            int radius = mInrtersectionRadius > 0 ? mInrtersectionRadius : (mIsMetric ? 10 : 30);
+            long best = (long)radius * radius;
+            int found = 0;
+            for (int i = 1; i <= mMaxNodeId; i++)
+            {
+                if (nodes[i] == null)
+                {
+                    continue;
+                }
+                long dx = nodes[i].mCNodePoint.x - pt.x;
+                long dy = nodes[i].mCNodePoint.y - pt.y;
+                if (dx * dx + dy * dy <= best)
+                {
+                    best = dx * dx + dy * dy;
+                    found = i;
+                }
+            }
+            return found;
+        }
+
+        // Every node checks its links against its neighbours.
+        public void CheckLinks()
+        {
+            for (int i = 1; i <= mMaxNodeId; i++)
+            {
+                nodes[i]?.CheckLinks();
+            }
+        }
+
+        // The zones of the nodes, each once, in order.
+        public void ListZones(TStrings lst)
+        {
+            var zones = new SortedSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 1; i <= mMaxNodeId; i++)
+            {
+                if (nodes[i] != null && nodes[i].mNodeZone.Length > 0)
+                {
+                    zones.Add(nodes[i].mNodeZone);
+                }
+            }
+            lst.Clear();
+            foreach (string zone in zones)
+            {
+                lst.Add(zone);
+            }
+        }
     }
 }
