@@ -194,6 +194,17 @@ namespace SynchroStudioTests.Core
 
             net.ChangeNetNodeId(1, 20);
             Assert.NotNull(net.NetNode(20));
+
+            // A merge renumbering table moves the link ends and the lane group destinations.
+            var mri = new TMergeRenumInfo();
+            mri.newNde[20] = 120;
+            mri.bReplace[20] = true;
+            CoreApproach app = net.NetNode(1).GetApproach(4);
+            app.updateAdjs(mri);
+            Assert.Equal(3, app.mAppSourceNodeId);
+            net.NetNode(1).GetApproach(6).updateAdjs(mri);
+            Assert.Equal(120, net.NetNode(1).GetApproach(6).mAppSourceNodeId);
+            Assert.Equal(120, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).mDestinationNodeId);
         }
 
         [Fact]

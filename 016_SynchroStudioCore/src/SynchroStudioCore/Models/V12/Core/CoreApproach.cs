@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Models.V12.Core
     // An approach (leg) of a node. Its id is the keypad position of the leg: 7 8 9 north, 4 west, 6 east,
     // 1 2 3 south (5 is the centre). The link runs from the source node (mAppSourceNodeId, where it is the
     // approach mReverseApproachId) into this node; lngrps holds the lane groups by movement.
-    public partial class CoreApproach : BaseClass
+    public partial class CoreApproach : BaseClass, ICoreApproach
     {
         // Legs counterclockwise from south-west.
         public static readonly int[] APPROACH_BY_CIRCLE_ORDER = { 1, 2, 3, 6, 9, 8, 7, 4 };
@@ -888,6 +888,23 @@ namespace SynchroStudioCore.Models.V12.Core
                 if (lg != null)
                 {
                     lg.mLaneGroupNodeId = @new;
+                }
+            }
+        }
+
+        // Renumbers the nodes the link and its lane groups refer to (merge or renumbering of networks).
+        public void updateAdjs(TMergeRenumInfo mri)
+        {
+            if (mAppSourceNodeId < 1)
+            {
+                return;
+            }
+            mAppSourceNodeId = mri.newNde[mAppSourceNodeId];
+            foreach (CoreLaneGroup lg in lngrps)
+            {
+                if (lg != null)
+                {
+                    lg.mDestinationNodeId = mri.newNde[lg.mDestinationNodeId];
                 }
             }
         }

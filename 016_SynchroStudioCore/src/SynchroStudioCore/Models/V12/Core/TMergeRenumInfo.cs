@@ -1,4 +1,4 @@
-using static SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit;
+using static SynchroStudioCore.Models.V12.Core.CoreNetwork;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
