@@ -105,6 +105,11 @@ namespace SynchroStudioTests.Core
             Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), rev);
             Assert.Equal(0, west.FindNextIntersection(west.FindApproachIdFromNode(3), ref rev, false));
 
+            // 640 ft to the bend and 640 ft on, at 30 mph: 14.5 s a link.
+            int dist = 0;
+            Assert.Equal(290, west.GetTimeDistEx(west.FindApproachIdFromNode(9), ref dist, false));
+            Assert.Equal(1280, dist);
+
             int leg = net.NetNode(9).FindApproachIdFromNode(2);
             Assert.Same(net.NetNode(2), net.FindBendFirstIntersection(9, ref leg));
             Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), leg);
