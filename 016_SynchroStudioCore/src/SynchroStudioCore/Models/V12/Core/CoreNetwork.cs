@@ -265,7 +265,11 @@ namespace SynchroStudioCore.Models.V12.Core
                 return;
             }
             mNetworkIsChanged = true;
-            if (!endFlags.Contains(EFlagsEnum.efNoRecalc))
+            if (endFlags.Contains(EFlagsEnum.efRecalc))
+            {
+                RecalculateNetwork(true, !endFlags.Contains(EFlagsEnum.efNoFlows));
+            }
+            else if (!endFlags.Contains(EFlagsEnum.efNoRecalc))
             {
                 foreach (int id in FUndoNodes)
                 {

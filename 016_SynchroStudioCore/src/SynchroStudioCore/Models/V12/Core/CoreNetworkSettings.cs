@@ -341,5 +341,26 @@ namespace SynchroStudioCore.Models.V12.Core
                 lst.Add(zone);
             }
         }
+
+        // Recalculates every node: its links and receiving lanes (stage 1), with bRecalc its lane group factors
+        // (stage 2), with bFlows the network totals.
+        public virtual void RecalculateNetwork(bool bRecalc, bool bFlows)
+        {
+            for (int i = 1; i <= mMaxNodeId; i++)
+            {
+                nodes[i]?.RecalcStage1(1);
+            }
+            if (bRecalc)
+            {
+                for (int i = 1; i <= mMaxNodeId; i++)
+                {
+                    nodes[i]?.RecalcStage2(2);
+                }
+            }
+            if (bFlows)
+            {
+                CalcNetMOEs(0);
+            }
+        }
     }
 }
