@@ -2,7 +2,7 @@ using System.Configuration;
 
 using Serilog;
 
-namespace Garsato.TripGenerationData.Configuration
+namespace Synchro.TripGenerationData.Configuration
 {
     public static class LogConfiguration
     {

@@ -1,4 +1,4 @@
-namespace Garsato.TripGenerationData.Models.Requests
+namespace Synchro.TripGenerationData.Models.Requests
 {
     public class TripRequest
     {

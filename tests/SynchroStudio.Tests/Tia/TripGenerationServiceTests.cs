@@ -1,0 +1,117 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Synchro.TripGenerationData.Models;
+using Synchro.TripGenerationData.Models.Requests;
+using Synchro.TripGenerationData.Services;
+using Synchro.TripGenerationData.Services.Interfaces;
+using TripGenerationServer;
+using Xunit;
+
+namespace SynchroStudioTests.Tia
+{
+    /// <summary>
+    /// The local stand-in of the trip-generation web service, started once for these tests on a free loopback port
+    /// (it stops by itself after two minutes), and the setting that points the program's client at it.
+    /// </summary>
+    public sealed class LocalTripGenerationFixture : IDisposable
+    {
+        public const string User = "analyst";
+        public const string Password = "secret-pass";
+
+        public LocalTripGenerationFixture()
+        {
+            Server = new LocalTripGenerationServer(0, User, Password, TimeSpan.FromMinutes(2));
+            Environment.SetEnvironmentVariable(HttpClientHelper.ServiceUrlSetting, Server.ApiUrl);
+        }
+
+        public LocalTripGenerationServer Server { get; }
+
+        /// <summary>The client as the studio makes it (TripGenerationViewModel): the address comes from the setting.</summary>
+        public ITripGenService NewService() => new TripGenService(new HttpClientHelper());
+
+        public async Task<string> SignIn(ITripGenService service)
+        {
+            TokenModel model = await service.GetToken(new TokenRequest { userName = User, passWord = Password });
+            return model.Login.AccessToken;
+        }
+
+        public void Dispose()
+        {
+            Server.Dispose();
+        }
+    }
+
+    public class TripGenerationServiceTests : IClassFixture<LocalTripGenerationFixture>
+    {
+        private readonly LocalTripGenerationFixture fixture;
+
+        public TripGenerationServiceTests(LocalTripGenerationFixture aFixture)
+        {
+            fixture = aFixture;
+        }
+
+        [Fact]
+        public async Task LandUseTripsComeFromTheServiceThroughTheLists()
+        {
+            ITripGenService service = fixture.NewService();
+            string token = await fixture.SignIn(service);
+
+            Edition edition = (await service.GetEditionData(token)).First();
+            Group residential = (await service.GetGroupData(token, edition.EditionId)).Single(g => g.GroupName == "Residential");
+            LandUses houses = (await service.GetLandUseData(token, edition.EditionId, residential.GroupId))
+                .Single(l => l.LandUseName == "Houses");
+            Landuse detail = await service.GetLandUseDetailData(token, edition.EditionId, houses.LandUseId);
+            Study pm = detail.Studies.Single(s => s.PeriodId == "PM");
+
+            Trip trip = await service.GetTripData(token, new TripRequest
+            {
+                edition_id = edition.EditionId, landuse_id = houses.LandUseId, subcategory_id = pm.SubcategoryId,
+                setting_id = pm.SettingId, iv_id = pm.IvId, period_id = pm.PeriodId, type_id = pm.TypeId, size = "200"
+            });
+
+            // 200 dwelling units at 1.00 trip each, 63 % entering; the fitted curve Ln(T) = 0.95 Ln(X) + 0.25.
+            Assert.Equal("200", trip.AverageTrips);
+            Assert.Equal("126", trip.AverageEntryTrips);
+            Assert.Equal("74", trip.AverageExitTrips);
+            int fitted = (int)Math.Round(Math.Exp(0.95 * Math.Log(200) + 0.25), MidpointRounding.AwayFromZero);
+            Assert.Equal(fitted.ToString(), trip.FittedTrips);
+            Assert.Equal(fitted, int.Parse(trip.FittedEntryTrips) + int.Parse(trip.FittedExitTrips));
+            Assert.Equal("20", pm.DatarangeLow);
+        }
+
+        [Fact]
+        public async Task SignInAndRequestsWithoutAValidTokenAreRefused()
+        {
+            ITripGenService service = fixture.NewService();
+
+            TokenModel refused = await service.GetToken(new TokenRequest { userName = LocalTripGenerationFixture.User, passWord = "wrong" });
+            Assert.Null(refused.Login);
+            Assert.Empty(await service.GetEditionData("not-a-token"));
+            Assert.Null(await service.GetLandUseDetailData(null, "E1", "101"));
+        }
+
+        [Fact]
+        public async Task StudiesWithoutRatesOrEquationAnswerNotAvailable()
+        {
+            ITripGenService service = fixture.NewService();
+            string token = await fixture.SignIn(service);
+            var flats = new TripRequest
+            {
+                edition_id = "E1", landuse_id = "102", subcategory_id = "ALL", setting_id = "GU", iv_id = "DU",
+                period_id = "PM", type_id = "VEH", size = "100"
+            };
+
+            Trip noEquation = await service.GetTripData(token, flats);
+            flats.period_id = "AM";
+            Trip noStudy = await service.GetTripData(token, flats);
+
+            Assert.Equal("50", noEquation.AverageTrips);
+            Assert.Equal("Not Available", noEquation.FittedTrips);
+            Assert.Equal("Not Available", noEquation.FittedType);
+            Assert.Equal("Not Available", noStudy.AverageEntryTrips);
+            Assert.Equal("Not Available", noStudy.AverageRate);
+            Assert.Null(await service.GetLandUseDetailData(token, "E1", "999"));
+        }
+    }
+}
