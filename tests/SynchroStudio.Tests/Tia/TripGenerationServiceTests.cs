@@ -42,7 +42,15 @@ namespace SynchroStudioTests.Tia
         }
     }
 
-    public class TripGenerationServiceTests : IClassFixture<LocalTripGenerationFixture>
+    /// <summary>The tests that use the local service share one server (the setting is one for the process).</summary>
+    [CollectionDefinition(Name)]
+    public class TripGenerationCollection : ICollectionFixture<LocalTripGenerationFixture>
+    {
+        public const string Name = "Local trip-generation service";
+    }
+
+    [Collection(TripGenerationCollection.Name)]
+    public class TripGenerationServiceTests
     {
         private readonly LocalTripGenerationFixture fixture;
 

@@ -1,11 +1,12 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
+using SynchroStudioCore.Common.SupportClasses;
 
-namespace SynchroStudio.viewModels.TIA.DataModels
+namespace SynchroStudioCore.Synchro.DataModels.TIA.ITEModels
 {
     [DataContract(Namespace = "")]
-    public class Alternative : ViewModelBase
+    public class Alternative : ObservableModel
     {
         [DataMember(Name = "AlternativeId")]
         private Guid _alternativeId;
