@@ -1,16 +1,15 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using System.Xml.Linq;
 using Azure.Data.Tables;
+using Synchro.ATMS.Integration.Actions;
+using Synchro.ATMS.Integration.Model;
+using SynchroStudioTests.Atms;
 using Xunit;
 
 namespace SynchroStudioTests.SmallPrograms
@@ -24,7 +23,7 @@ namespace SynchroStudioTests.SmallPrograms
         const string Storage = "UseDevelopmentStorage=true";
         static readonly TimeSpan Wait = TimeSpan.FromSeconds(45);
 
-        sealed class RunningHelper : IDisposable
+        internal sealed class RunningHelper : IDisposable
         {
             public string Dir, CacheFolder, Log;
             public Dictionary<string, string> Env;
@@ -60,6 +59,8 @@ namespace SynchroStudioTests.SmallPrograms
                 Thread.Sleep(500);
                 Assert.False(process.HasExited, "the helper ended: " + File.ReadAllText(Log));
             }
+
+            public string RegTool() => MonoPrograms.RegTool(Dir);
 
             public void WaitFor(Func<bool> done, string what)
             {
@@ -123,93 +124,48 @@ namespace SynchroStudioTests.SmallPrograms
             Assert.StartsWith("Error in Base64 Decoding: ", row.GetString("MetricData"));
             Assert.False(File.Exists(bad));
         }
+    }
 
-        /// <summary>
-        /// The two ATMS cloud endpoints that Azurite does not serve, on 127.0.0.1: the CyveTro parameter service (SOAP
-        /// GetParams, answering the storage and bus settings as JSON) and the Service Bus REST interface (subscriptions
-        /// are accepted; each queued message is handed out once to a receive, then receives find none).
-        /// </summary>
-        sealed class FakeAtmsCloud : IDisposable
+    /// <summary>
+    /// SynchroHelper's notification handler with the ATMS stand-ins of stubs/AtmsServices (CyveTro, time server,
+    /// Service Bus) and Azurite: the user's settings are in the helper's Mono registry, as the studio leaves them.
+    /// </summary>
+    [Collection("ATMS")]
+    public class SynchroHelperNotificationTests
+    {
+        readonly AtmsServicesFixture fixture;
+
+        public SynchroHelperNotificationTests(AtmsServicesFixture fixture)
         {
-            readonly HttpListener listener = new HttpListener();
-            public readonly string Url;
-            public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
-            public readonly ConcurrentQueue<string> Messages = new ConcurrentQueue<string>();
-
-            public FakeAtmsCloud()
-            {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-                probe.Stop();
-                listener.Prefixes.Add(Url);
-                listener.Start();
-                Task.Run(async () =>
-                {
-                    while (listener.IsListening)
-                    {
-                        HttpListenerContext context;
-                        try { context = await listener.GetContextAsync(); } catch { return; }
-                        _ = Task.Run(() => Answer(context));
-                    }
-                });
-            }
-
-            void Answer(HttpListenerContext context)
-            {
-                string method = context.Request.HttpMethod, path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
-                Requests.Enqueue(method + " " + path);
-                int status = 404;
-                string body = "", type = "text/plain";
-                if (path == "/cyvetro")
-                {
-                    string busEndpoint = "Endpoint=" + Url + ";SharedAccessKeyName=listen;SharedAccessKey=a2V5";
-                    string json = "{\"Blob\":\"" + Storage + "\",\"Table\":\"" + Storage + "\",\"ServiceBus\":\"" + busEndpoint + "\"}";
-                    body = "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><GetParamsResponse xmlns=\"http://online.syrolio.com\">" +
-                        "<GetParamsResult>" + System.Security.SecurityElement.Escape(json) + "</GetParamsResult></GetParamsResponse></s:Body></s:Envelope>";
-                    (status, type) = (200, "text/xml; charset=utf-8");
-                }
-                else if (method == "PUT" && path.Contains("/subscriptions/"))
-                    status = 201;
-                else if (method == "DELETE" && path.EndsWith("/messages/head"))
-                {
-                    if (Messages.TryDequeue(out string message)) (status, body) = (200, message);
-                    else { Thread.Sleep(500); status = 204; }
-                }
-                context.Response.StatusCode = status;
-                context.Response.ContentType = type;
-                byte[] bytes = Encoding.UTF8.GetBytes(body);
-                try { context.Response.OutputStream.Write(bytes, 0, bytes.Length); context.Response.Close(); } catch (HttpListenerException) { }
-            }
-
-            public void Dispose() => listener.Close();
+            this.fixture = fixture;
         }
 
         [Fact]
         public void Helper_SubscribesToTheUsersBucketAndMarksTheBucketsChangedOnAMessage()
         {
+            const string key = @"Software\Syrolio\SynchroATMSIntegration";
             string bucket = Guid.NewGuid().ToString(), client = Guid.NewGuid().ToString();
-            string key = @"Software\Syrolio\SynchroATMSIntegration";
-            using var cloud = new FakeAtmsCloud();
-            cloud.Messages.Enqueue("FileAdded " + bucket);
-            var buckets = new TableClient(Storage, "SynchroATMSBuckets");
-            buckets.CreateIfNotExists();
-            buckets.AddEntity(new TableEntity("agency " + client, bucket) { ["ATMSAgencyName"] = "Test agency" });
+            new TableActions().CreateBucket(new IntegrationBucket(bucket) { PartitionKey = "agency " + client, ATMSName = "Test agency" });
+            var agency = new ServiceBusActions(Guid.NewGuid().ToString(), null, false);
+            agency.CreateTopic(bucket);
             string regTool = null;
 
-            using var helper = new RunningHelper(h =>
+            using var helper = new SynchroHelperTests.RunningHelper(h =>
             {
-                h.Env["SYNCHRO_ATMS_CYVETRO_URL"] = cloud.Url + "cyvetro";
-                h.Env["SYNCHRO_ATMS_TIME_URL"] = cloud.Url + "time";
-                regTool = MonoPrograms.RegTool(h.Dir);
+                h.Env["SYNCHRO_ATMS_CYVETRO_URL"] = fixture.Services.CyveTro.Url;
+                h.Env["SYNCHRO_ATMS_TIME_URL"] = fixture.Services.TimeServer.Url;
+                regTool = h.RegTool();
                 foreach (var (name, value) in new[] { ("ClientGUID", client), ("SynchroSubscribedBuckets", bucket + "_Tester"),
                     ("NotificationsActive", "True"), ("BucketsChanged", "False") })
                     MonoPrograms.Run("mono", new[] { regTool, "set", key, name, value }, h.Dir, h.Env);
             });
+            Func<string> registry = () => MonoPrograms.Run("mono", new[] { regTool, "get", key }, helper.Dir, helper.Env);
 
-            helper.WaitFor(() => cloud.Requests.Contains("PUT /" + bucket + "/subscriptions/" + client), "the subscription to the bucket");
-            helper.WaitFor(() => MonoPrograms.Run("mono", new[] { regTool, "get", key }, helper.Dir, helper.Env).Contains("|BucketsChanged=True"),
-                "BucketsChanged after the message; requests: " + string.Join(", ", cloud.Requests));
+            helper.WaitFor(() => fixture.Services.ServiceBus.Topics.TryGetValue(bucket, out string[] names) && names.Contains(client),
+                "the helper's subscription to the bucket");
+            Assert.Contains("|BucketsChanged=False", registry());
+            Assert.True(agency.SendMessage(bucket, "FileAdded"));
+            helper.WaitFor(() => registry().Contains("|BucketsChanged=True"), "BucketsChanged after the message");
         }
     }
 }
