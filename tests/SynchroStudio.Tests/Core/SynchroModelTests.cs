@@ -1,0 +1,188 @@
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Synchro.Models;
+using SynchroStudioCore.Synchro.Structs;
+using Xunit;
+
+namespace SynchroStudioTests.Core
+{
+    public class SynchroModelTests
+    {
+        // One signal (node 1) with external nodes to the west (2), east (3), north (4) and south (5), one lane
+        // per movement, built by SynNetwork's SynchroNetworkFactory. Phases 2 (eastbound) and 6 (westbound)
+        // run in barrier 1, 4 (northbound) and 8 (southbound) in barrier 2; 3.5 s yellow, 0.5 s all red.
+        private sealed class Model
+        {
+            public readonly SynNetwork Net = new SynNetwork(null, false);
+            public readonly SynSignal Sig;
+            public readonly SynTimePlan Plan;
+            public readonly int EB, WB, NB, SB;
+
+            public Model(short ewSplit, short nsSplit)
+            {
+                Sig = (SynSignal)Net.BuildNode(eObjType.OT_SIGNAL, 1);
+                Sig.mCNodePoint = new PointInfo { x = 0, y = 0 };
+                int[,] xy = { { -1000, 0 }, { 1000, 0 }, { 0, 1000 }, { 0, -1000 } };
+                for (int i = 0; i < 4; i++)
+                {
+                    Net.BuildNode(eObjType.OT_NODE, i + 2).mCNodePoint = new PointInfo { x = xy[i, 0], y = xy[i, 1] };
+                    Sig.AddApproachFromNode(i + 2, 0, true);
+                    Net.NetNode(i + 2).AddApproachFromNode(1, 0, true);
+                }
+                EB = Sig.FindApproachIdFromNode(2);
+                WB = Sig.FindApproachIdFromNode(3);
+                SB = Sig.FindApproachIdFromNode(4);
+                NB = Sig.FindApproachIdFromNode(5);
+                for (int d = 1; d <= 9; d++)
+                {
+                    for (DirectionEnum lg = DirectionEnum.LN_U_TURN; lg <= DirectionEnum.LN_RIGHT_TURN_2; lg++)
+                    {
+                        CoreLaneGroup g = Sig.GetLG(d, lg);
+                        if (g != null)
+                        {
+                            g.laneGroupScenario.growthFactor = 100;
+                            g.laneGroupScenario.mPeakHourFactor = 100;
+                        }
+                    }
+                }
+                Plan = (SynTimePlan)Sig.mSignalTimePlan;
+                AddPhase(2, 1, 1, ewSplit, EB);
+                AddPhase(6, 2, 1, ewSplit, WB);
+                AddPhase(4, 1, 2, nsSplit, NB);
+                AddPhase(8, 2, 2, nsSplit, SB);
+                Plan.UpdRingBarrs();
+                Plan.SetCYcle();
+            }
+
+            public void AddPhase(int id, int ring, int barrier, short split, int thruApproach, DirectionEnum served = DirectionEnum.LN_THRU)
+            {
+                var ph = (SynPhase)Net.Factory.CreatePhase(Plan.timePlanScenario, Net, id);
+                ph.fmaxSplit = split;
+                Plan.timePlanScenario.SetPhase(id, ph);
+                Plan.timePlanScenario.mTimePlanRings[id] = ring;
+                Plan.timePlanScenario.mTimePlanBarriers[id] = barrier;
+                LG(thruApproach, served).SetPhases(new[] { id }, new int[0]);
+                if (served == DirectionEnum.LN_THRU)
+                {
+                    LG(thruApproach, DirectionEnum.LN_RIGHT_TURN).SetPhases(new[] { id }, new int[0]);
+                }
+            }
+
+            public SynLaneGroup LG(int app, DirectionEnum d) => Sig.GetSSignalLaneGroup(app, d);
+
+            public void Volumes(int eb, int wb, int nb, int sb)
+            {
+                LG(EB, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = eb;
+                LG(WB, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = wb;
+                LG(NB, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = nb;
+                LG(SB, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = sb;
+            }
+        }
+
+        [Fact]
+        public void FactoryMakesTheSynchroObjects()
+        {
+            var m = new Model(500, 400);
+            Assert.IsType<SynApproach>(m.Sig.GetApproach(m.EB));
+            Assert.IsType<SynLaneGroup>(m.Sig.GetLG(m.EB, DirectionEnum.LN_THRU));
+            Assert.IsType<SynPhase>(m.Plan.GetCPhaseObject(2));
+            Assert.Same(m.Sig.GetApproach(m.EB), m.LG(m.EB, DirectionEnum.LN_THRU).SLaneGroupSApproach());
+            Assert.Equal(900, m.Plan.timePlanScenario.mTimePlanCycle);
+        }
+
+        // s = 1900 vph per lane (12 ft, no heavy vehicles, flat; 0.85 for the exclusive right turn),
+        // g = split - 4 s, c = s g / C, x = v / c; C = 50 + 40 = 90 s.
+        [Fact]
+        public void LaneGroupVCRatiosFollowSaturatedFlowAndGreen()
+        {
+            var m = new Model(500, 400);
+            m.Volumes(760, 570, 380, 190);
+            m.LG(m.EB, DirectionEnum.LN_RIGHT_TURN).laneGroupScenario.mLaneGroupVolume = 170;
+            var di = new DelayInfo();
+
+            m.LG(m.EB, DirectionEnum.LN_THRU).CalcVCRatioAct(ref di);
+            Assert.Equal(460, di.gr10);
+            Assert.Equal(900, di.cyc10);
+            Assert.Equal(971, di.cap);                  // 1900 * 46 / 90 = 971.1
+            Assert.Equal(0.783, di.x, 3);               // 760 / 971
+
+            m.LG(m.EB, DirectionEnum.LN_RIGHT_TURN).CalcVCRatioAct(ref di);
+            Assert.Equal(825, di.cap);                  // 1615 * 46 / 90 = 825.4
+            Assert.Equal(0.206, di.x, 3);               // 170 / 825
+
+            m.LG(m.SB, DirectionEnum.LN_THRU).CalcVCRatioAct(ref di);
+            Assert.Equal(760, di.cap);                  // 1900 * 36 / 90
+            Assert.Equal(0.25, di.x, 3);
+
+            Assert.Equal(0.783, m.Plan.findMaxVC(), 3);
+        }
+
+        // Reference times V / s * 120 + 4: EB 52, WB 40, NB 28, SB 16 (the NB left, 19 vph, is held to its
+        // minimum green plus lost time, 8 s, and does not change the north-south time). ICU = (52 + 28) / 120.
+        [Fact]
+        public void IcuOfTheIntersectionAndItsLevelOfService()
+        {
+            var m = new Model(500, 400);
+            m.Volumes(760, 570, 380, 190);
+            m.LG(m.EB, DirectionEnum.LN_RIGHT_TURN).laneGroupScenario.mLaneGroupVolume = 170;
+            m.LG(m.NB, DirectionEnum.LN_LEFT_TURN).laneGroupScenario.mLaneGroupVolume = 19;
+
+            double icu = SynNodeSModel.PerformICUCalc(m.Sig);
+
+            Assert.Equal(52.0, m.LG(m.EB, DirectionEnum.LN_THRU).ICUProtAdjRef, 3);
+            Assert.Equal(16.632, m.LG(m.EB, DirectionEnum.LN_RIGHT_TURN).ICUProtRefTime, 3);  // 170/1615*120 + 4
+            Assert.Equal(5.263, m.LG(m.NB, DirectionEnum.LN_LEFT_TURN).ICUProtRefTime, 3);     // 19/1805*120 + 4
+            Assert.Equal(8.0, m.LG(m.NB, DirectionEnum.LN_LEFT_TURN).ICUProtAdjRef, 3);
+            Assert.Equal(80.0, m.Sig.ICUCombined, 3);
+            Assert.Equal(0.6667, icu, 4);
+            Assert.Equal(icu, m.Sig.ICUTotal);
+            Assert.Equal("C", SynNodeSModel.ICULos(m.Sig.ICUTotal));
+        }
+
+        [Theory]
+        [InlineData(0.55, "A")]
+        [InlineData(0.56, "B")]
+        [InlineData(1.00, "F")]
+        [InlineData(1.09, "G")]
+        [InlineData(1.10, "H")]
+        public void IcuLevelOfServiceBands(double icu, string los)
+        {
+            Assert.Equal(los, SynNodeSModel.ICULos(icu));
+        }
+
+        // v/s: EB .4 (phase 2), WB .3 (6), WB left 95/1805 = .0526 (5, before 6 in ring 2), NB .2 (4), SB .1 (8).
+        // Barrier 1 = 4 + (90 - 8) * .4 / .6 = 58.7 -> 59 s, barrier 2 = 31 s. Ring 2 of barrier 1:
+        // phase 5 = 4 + (59 - 8) * .0526 / .3526 = 11.6 -> 12 s, phase 6 = 47 s.
+        [Fact]
+        public void SplitsAreOptimizedByCriticalFlowRatios()
+        {
+            var m = new Model(200, 200);
+            m.AddPhase(5, 2, 1, 200, m.WB, DirectionEnum.LN_LEFT_TURN);
+            m.Plan.UpdRingBarrs();
+            m.Volumes(760, 570, 380, 190);
+            m.LG(m.WB, DirectionEnum.LN_LEFT_TURN).laneGroupScenario.mLaneGroupVolume = 95;
+
+            m.Plan.OptimizeSplits(900);
+
+            Assert.Equal(590, m.Plan.GetMaxSplit(2));
+            Assert.Equal(120, m.Plan.GetMaxSplit(5));
+            Assert.Equal(470, m.Plan.GetMaxSplit(6));
+            Assert.Equal(310, m.Plan.GetMaxSplit(4));
+            Assert.Equal(310, m.Plan.GetMaxSplit(8));
+            Assert.Equal(900, m.Plan.timePlanScenario.mTimePlanCycle);
+            Assert.Equal(590, m.Plan.GetPhaseObject(4).mPhaseOffset);
+            Assert.Equal(120, m.Plan.GetPhaseObject(6).mPhaseOffset);
+        }
+
+        [Fact]
+        public void MinimumSplitsHoldWhenFlowIsLow()
+        {
+            var m = new Model(200, 200);
+            m.Volumes(1520, 0, 0, 0);
+            m.Plan.OptimizeSplits(600);
+            Assert.Equal(80, m.Plan.GetMaxSplit(4));  // the 8 s minimum split; barrier 1 takes the rest
+            Assert.Equal(520, m.Plan.GetMaxSplit(2));
+        }
+    }
+}
