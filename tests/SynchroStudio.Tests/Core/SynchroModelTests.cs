@@ -118,6 +118,32 @@ namespace SynchroStudioTests.Core
             Assert.Equal(0.783, m.Plan.findMaxVC(), 3);
         }
 
+        // Eastbound left, 100 vph in its own lane, permitted in phase 2 against 570 vph westbound on 2 lanes
+        // (through and right): C = 90 s, g = go = 46 s, tl = 4 s. vo C per lane = 7.125, qro = 1 - 46/90,
+        // gq = 7.125 qro / (0.5 - 7.125 (1 - qro) / 46) - 4 = 4.277, gu = 41.72, EL1 = 1800 / (1400 - 570),
+        // fLT = fm = (gu / g) / (1 + (EL1 - 1)) = 0.418; s = 1900 * 0.418 = 795, c = 795 * 46 / 90 = 406.
+        [Fact]
+        public void PermittedLeftTurnFactorFollowsTheOpposingFlow()
+        {
+            var m = new Model(500, 400);
+            m.Volumes(760, 570, 380, 190);
+            SynLaneGroup left = m.LG(m.EB, DirectionEnum.LN_LEFT_TURN);
+            left.SetPhases(new int[0], new[] { 2 });
+            left.laneGroupScenario.mLaneGroupVolume = 100;
+
+            double flt = left.CalcLeftFactor(1.0, false, false, out LeftFactorParameters p);
+            Assert.Equal(0.418, flt, 3);
+            Assert.Equal(4.277, p.Gq, 3);
+            Assert.Equal(2.169, p.EL1, 3);
+
+            var di = new DelayInfo();
+            left.CalcVCRatioAct(ref di);
+            Assert.Equal(795, left.HCM_SatFlow[1]);
+            Assert.Equal(406, di.cap);
+            Assert.Equal(0, m.LG(m.WB, DirectionEnum.LN_LEFT_TURN).CalcLeftFactor(0.5, false, false, out p));
+            Assert.Null(p);                             // no permitted phase
+        }
+
         // Reference times V / s * 120 + 4: EB 52, WB 40, NB 28, SB 16 (the NB left, 19 vph, is held to its
         // minimum green plus lost time, 8 s, and does not change the north-south time). ICU = (52 + 28) / 120.
         [Fact]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Interfaces;
+using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Structs;
 
 namespace SynchroStudioCore.Synchro
@@ -202,6 +203,14 @@ namespace SynchroStudioCore.Synchro
             double rt = mFfRT1000 > 0 ? mFfRT1000 / 1000.0 : 0.85;
             HCM_fLT[0] = 1.0 / (1 + pL * (1 / ltProt - 1));
             HCM_fLT[1] = 1.0 / (1 + pL * (1 / ltPerm - 1));
+            if (pL > 0 && PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED) != 0)
+            {
+                double flt = CalcLeftFactor(pL, false, true, out LeftFactorParameters _);
+                if (flt > 0)
+                {
+                    HCM_fLT[1] = flt;
+                }
+            }
             HCM_fRT = 1 - pR * (1 - rt);
             HCM_FLPB = FLPB > 0 ? FLPB / 1000.0 : 1;
             HCM_FRPB = FRPB > 0 ? FRPB / 1000.0 : 1;
@@ -374,6 +383,226 @@ namespace SynchroStudioCore.Synchro
             }
             mPercentileVolumes[0] = 0;
             mPercentileVolumes[6] = n;
+        }
+
+        // The split and effective green (tenths) of a phase, the actuated 50th percentile split when asked.
+        private void PhaseGreen(CoreTimePlan tp, int phaseId, bool actuated, out double green10, out double effective10)
+        {
+            green10 = effective10 = 0;
+            CorePhase ph = tp?.GetCPhaseObject(phaseId);
+            if (ph == null)
+            {
+                return;
+            }
+            int split = actuated && ph is SynPhase sp ? sp.GetActSplit(SIM_ActuatedPercentile.SIM_50_TH_PERCENTILE) : ph.fmaxSplit;
+            green10 = Math.Max(0, split - ph.PhaseYelPlusRedTime());
+            effective10 = EffectiveGreen10(ph, split);
+        }
+
+        // The HCM (2000, appendix C) left-turn adjustment factor of a permitted left turn: the green before
+        // the first left turner arrives (gf, shared lanes), the green the opposing queue takes to clear (gq),
+        // the unsaturated rest (gu) in which left turns filter through the opposing flow with through-car
+        // equivalent EL1 = 1800 / (1400 - vo); fm = gf/g + gu/g / (1 + PL (EL1 - 1)), at least 2 (1 + PL) / g;
+        // for a shared group fLT = (fm + 0.91 (N - 1)) / N. p is null when no permitted left turn is served.
+        public double CalcLeftFactor(double pLT, bool bActuated, bool bStore, out LeftFactorParameters p)
+        {
+            p = null;
+            int permPhase = PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED);
+            CoreTimePlan tp = LaneGroupTimePlan();
+            CoreNode node = LaneGroupNode();
+            int n = mLaneGroupLanesNumber;
+            if (pLT <= 0 || permPhase == 0 || tp == null || node == null || n <= 0)
+            {
+                return 0;
+            }
+            int cycle10 = tp.timePlanScenario.mTimePlanCycle;
+            if (bActuated && tp is SynTimePlan stp && stp.TimePlanControlTypeIsActuated() && stp.actCycles[(int)SIM_ActuatedPercentile.SIM_50_TH_PERCENTILE] > 0)
+            {
+                cycle10 = stp.actCycles[(int)SIM_ActuatedPercentile.SIM_50_TH_PERCENTILE];
+            }
+            if (cycle10 <= 0)
+            {
+                return 0;
+            }
+            PhaseGreen(tp, permPhase, bActuated, out double gAct10, out double gEff10);
+            CorePhase ph = tp.GetCPhaseObject(permPhase);
+            double tl = (ph.PhaseYelPlusRedTime() + laneGroupScenario.mLostTimeAdjust) / 10.0;
+
+            int oppId = SLaneGroupSApproach()?.OncomingFlowAppId() ?? 0;
+            CoreApproach opp = node.GetApproach(oppId);
+            int volOp = 0;
+            int laneOp = 0;
+            double go10 = 0;
+            if (opp != null)
+            {
+                foreach (CoreLaneGroup o in opp.lngrps)
+                {
+                    if (o is SynLaneGroup so && so.mLaneGroupLanesNumber > 0 && so.mLaneGroupDirection >= DirectionEnum.LN_THRU)
+                    {
+                        volOp += so.AdjustedVolume();
+                        laneOp += so.mLaneGroupLanesNumber;
+                        foreach (int q in so.ServingPhases(out _))
+                        {
+                            PhaseGreen(tp, q, bActuated, out _, out double e10);
+                            go10 = Math.Max(go10, e10);
+                        }
+                    }
+                }
+            }
+
+            double c = cycle10 / 10.0;
+            double g = gEff10 / 10.0;
+            double go = go10 / 10.0;
+            double volLT = pLT * AdjustedVolume();
+            double ltc = volLT * c / 3600.0;
+            double voc = laneOp > 0 ? volOp * c / (3600.0 * laneOp) : 0;
+            const int rpo = 1;
+            double qro = Math.Max(1 - rpo * go / c, 0);
+            bool exclusive = mLaneGroupDirection <= DirectionEnum.LN_LEFT_TURN && pLT >= 1;
+            double gf = exclusive ? 0 : Math.Min(g, Math.Max(0, gAct10 / 10.0 * Math.Exp(-0.882 * Math.Pow(ltc, 0.717)) - tl));
+            double gq = 0;
+            if (voc > 0 && go > 0)
+            {
+                double den = 0.5 - voc * (1 - qro) / go;
+                gq = den > 0 ? Math.Max(0, voc * qro / den - tl) : g;
+            }
+            double gu = Math.Max(0, gq >= gf ? g - gq : g - gf);
+            double el1 = 1800.0 / Math.Max(1, 1400 - volOp);
+            double pl = exclusive ? 1 : Math.Min(1, pLT * (1 + (n - 1) * g / (gf + gu / el1 + 4.24)));
+            double fmin = g > 0 ? 2 * (1 + pl) / g : 1;
+            double fm = g > 0 ? gf / g + gu / g * (1 / (1 + pl * (el1 - 1))) : 0;
+            fm = Math.Min(1, Math.Max(fmin, fm));
+            double flt = exclusive ? fm : (fm + 0.91 * (n - 1)) / n;
+
+            p = new LeftFactorParameters
+            {
+                PLT = pLT, Cycle = cycle10, GActual = gAct10, GEffective = gEff10, Go = go10, VolLT = volLT, LTC = ltc,
+                VolOp = volOp, LaneOp = laneOp, LaneOpApp = oppId, VOCycle = voc, Rpo = rpo, QRo = qro,
+                Gf = gf, Gq = gq, Gu = gu, EL1 = el1, PL = pl, FMin = fmin, FM = fm, N = n, PropLeftOp = 0, EL2 = 0, Flt = flt,
+                GDiff = gAct10 - gEff10
+            };
+            if (bStore)
+            {
+                HCM_fLT[1] = flt;
+            }
+            return flt;
+        }
+
+        // A shared lane group has a de facto turn lane when its left (right) turners alone fill a lane: their
+        // flow reaches the group's average flow per lane. Returns 100 times the v/c of that lane (turners on
+        // one lane with the turn factor), else 100 times the group's v/c.
+        public int CheckForDefactoLane(ref bool bDefactoLeft, ref bool bDefactoRight)
+        {
+            bDefactoLeft = bDefactoRight = false;
+            var di = new DelayInfo();
+            CalcVC(ref di, true);
+            int n = mLaneGroupLanesNumber;
+            double v = HCM_Volume;
+            if (n < 2 || v <= 0 || di.cyc10 <= 0)
+            {
+                return (int)Math.Round(100 * di.x);
+            }
+            SynLaneGroup turn = null;
+            double pL = mLaneGroupDirection <= DirectionEnum.LN_LEFT_TURN ? 0 : AssignedLeftVolumeProportion(ref turn);
+            double pR = mLaneGroupDirection >= DirectionEnum.LN_RIGHT_TURN ? 0 : AssignedRightVolumeProportion(ref turn);
+            double perLane = v / n;
+            double laneSat = IdealSatFlow() * mLaneWidthFactor * mHeavyVehFactor * mApproachGradeFactor * mAreaTypeFactor;
+            double gC = di.gr10 / di.cyc10;
+            if (pL * v >= perLane)
+            {
+                bDefactoLeft = true;
+                return (int)Math.Round(100 * pL * v / (laneSat * 0.95 * gC));
+            }
+            if (pR * v >= perLane)
+            {
+                bDefactoRight = true;
+                return (int)Math.Round(100 * pR * v / (laneSat * 0.85 * gC));
+            }
+            return (int)Math.Round(100 * di.x);
+        }
+
+        // HCM progression factor PF = (1 - P) / (1 - g/C), P = Rp g/C, with the platoon ratio Rp kept as a
+        // difference (percent) from random arrivals (Rp = 1).
+        public void CalcHCM_PF()
+        {
+            var di = new DelayInfo();
+            CalcVC(ref di, false);
+            double gC = di.cyc10 > 0 ? Math.Min(1, di.gr10 / di.cyc10) : 1;
+            double rp = 1 + laneGroupScenario.mHCMPlatoonRatioDiff / 100.0;
+            double pArr = Math.Min(1, rp * gC);
+            HCM_PF = gC < 1 ? Math.Max(0, (1 - pArr) / (1 - gC)) : 1;
+        }
+
+        // Capacity lost to blocking: a turn bay shorter than the 95th percentile queue of the through lanes
+        // beside it is blocked for that share of the time, and a through group loses the time the bay's own
+        // queue overflows into it. Returns the reduced capacity and v/c and the added incremental delay.
+        public void BlockingInfo(ref TBlockingInfo info)
+        {
+            var di = new DelayInfo();
+            CalcVC(ref di, false);
+            info.cap = (int)di.cap;
+            info.reducedCapStarve = info.cap;
+            info.reducedCapSpill = info.cap;
+            info.reducedCapStore = info.cap;
+            info.bBlocking = new bool[3];
+            CoreApproach app = LaneGroupApproach();
+            if (app != null && di.cap > 0)
+            {
+                int queueIdx = 1;
+                bool left = mLaneGroupDirection <= DirectionEnum.LN_LEFT_TURN;
+                bool right = mLaneGroupDirection >= DirectionEnum.LN_RIGHT_TURN;
+                if (left || right)
+                {
+                    int storage = app.mStorageLength[left ? (int)SIM_LeftRightTypeEnum.SIM_LEFT : (int)SIM_LeftRightTypeEnum.SIM_RIGHT];
+                    if (app.lngrps[(int)DirectionEnum.LN_THRU] is SynLaneGroup thru && storage > 0)
+                    {
+                        int[] q = new int[2];
+                        bool capped = false;
+                        thru.CalcQueueInfo(ref q, false, false, ref capped);
+                        if (q[queueIdx] > storage)
+                        {
+                            info.reducedCapStore = (int)Math.Round(di.cap * storage / (double)q[queueIdx]);
+                            info.bBlocking[0] = true;
+                        }
+                    }
+                }
+                else
+                {
+                    double blocked = 0;
+                    foreach (DirectionEnum d in new[] { DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_RIGHT_TURN })
+                    {
+                        int storage = app.mStorageLength[d == DirectionEnum.LN_LEFT_TURN ? (int)SIM_LeftRightTypeEnum.SIM_LEFT : (int)SIM_LeftRightTypeEnum.SIM_RIGHT];
+                        if (app.lngrps[(int)d] is SynLaneGroup bay && bay.mLaneGroupLanesNumber > 0 && storage > 0)
+                        {
+                            int[] q = new int[2];
+                            bool capped = false;
+                            bay.CalcQueueInfo(ref q, false, false, ref capped);
+                            if (q[queueIdx] > storage)
+                            {
+                                blocked = Math.Max(blocked, 1 - storage / (double)q[queueIdx]);
+                            }
+                        }
+                    }
+                    if (blocked > 0)
+                    {
+                        info.reducedCapStore = (int)Math.Round(di.cap * (1 - blocked / Math.Max(1, mLaneGroupLanesNumber)));
+                        info.bBlocking[0] = true;
+                    }
+                }
+            }
+            info.reducedCap = Math.Min(info.reducedCapStore, Math.Min(info.reducedCapSpill, info.reducedCapStarve));
+            info.reducedVC = info.reducedCap > 0 ? HCM_Volume / info.reducedCap : 0;
+            info.blockingDelay = 0;
+            if (info.reducedCap > 0 && info.reducedCap < info.cap)
+            {
+                const double T = 0.25;
+                double D2(double cap)
+                {
+                    double x = HCM_Volume / cap;
+                    return 900 * T * ((x - 1) + Math.Sqrt((x - 1) * (x - 1) + 4 * x / (cap * T)));
+                }
+                info.blockingDelay = D2(info.reducedCap) - D2(info.cap);
+            }
         }
 
         // A movement runs permitted when a permitted phase serves it (alone or with a protected one).
