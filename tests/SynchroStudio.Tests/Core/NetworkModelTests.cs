@@ -2,7 +2,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using Xunit;
 
-namespace SynchroStudio.Tests.Core
+namespace SynchroStudioTests.Core
 {
     public class NetworkModelTests
     {
@@ -77,6 +77,14 @@ namespace SynchroStudio.Tests.Core
             Assert.Equal(8, eb.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId);
             Assert.Equal(4, eb.lngrps[(int)DirectionEnum.LN_THRU].mDestinationNodeId);
             Assert.Equal(DirectionEnum.LN_THRU, eb.FindMainDirection());
+
+            // The stem of a T has no through movement: it turns left or right.
+            net.NetNode(2).RemoveApproachFromNode(7);
+            net.NetNode(2).UpdateLaneGroups();
+            CoreApproach stem = net.NetNode(2).GetApproach(2);
+            Assert.Null(stem.lngrps[(int)DirectionEnum.LN_THRU]);
+            Assert.Equal(6, stem.lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mDestinationApproachId);
+            Assert.Equal(4, stem.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId);
         }
 
         [Fact]
@@ -96,6 +104,10 @@ namespace SynchroStudio.Tests.Core
             Assert.Equal(2, west.FindNextIntersection(west.FindApproachIdFromNode(9), ref rev, false));
             Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), rev);
             Assert.Equal(0, west.FindNextIntersection(west.FindApproachIdFromNode(3), ref rev, false));
+
+            int leg = net.NetNode(9).FindApproachIdFromNode(2);
+            Assert.Same(net.NetNode(2), net.FindBendFirstIntersection(9, ref leg));
+            Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), leg);
         }
 
         [Fact]
@@ -188,7 +200,12 @@ namespace SynchroStudio.Tests.Core
         public void DuplicatedNetworkHoldsItsOwnCopies()
         {
             CoreNetwork net = TwoSignals();
-            net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
+            CoreLaneGroup thru = net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU);
+            thru.laneGroupScenario.mLaneGroupVolume = 400;
+            CoreDetectTemplate tmp = net.AddTemplate("Thru", null);
+            tmp.SetDefault(DirectionEnum.LN_THRU);
+            thru.SetDetectsFromTemplate(tmp);
+            thru.mLaneGroupDetects[1].channels[0] = 7;
             CoreNetwork copy = net.Duplicate(null);
 
             CoreLaneGroup lg = copy.NetNode(1).GetLG(4, DirectionEnum.LN_THRU);
@@ -196,6 +213,54 @@ namespace SynchroStudio.Tests.Core
             lg.laneGroupScenario.mLaneGroupVolume = 10;
             Assert.Equal(400, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
             Assert.Equal(6, copy.NetNode(1).FindApproachIdFromNode(2));
+            Assert.Equal(2, lg.mDetectsNumber);
+            Assert.Equal(94, lg.mLaneGroupDetects[1].mDetectorPosition);
+            Assert.Equal(7, lg.mLaneGroupDetects[1].channels[0]);
+            Assert.Equal(100, lg.mLeadingDetectorPositionPlusSize);
+        }
+
+        [Fact]
+        public void MergeCopiesVolumesAndStopsAtDifferentGeometry()
+        {
+            CoreNetwork target = TwoSignals();
+            CoreNetwork source = target.Duplicate(null);
+            source.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 900;
+            source.NetNode(2).RemoveApproachFromNode(7);
+
+            var result = target.MergeNet(source, new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moVolume }, 0, 0);
+
+            Assert.Equal(900, target.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            Assert.False(result.Success);
+            Assert.Contains(result.MergeMessages, m => m.IntersectionId == 2 && m.Message == SynchroStudioCore.Synchro.Models.NetworkMergeMessageType.GeometriesDiffer);
+            Assert.NotNull(target.NetNode(2).GetApproach(8));
+        }
+
+        [Fact]
+        public void TwoWayStopPedestrianDelayFollowsTheGapModel()
+        {
+            CoreNetwork net = TwoSignals();
+            CoreApproach app = net.NetNode(2).GetApproach(4);
+            CoreLaneGroup thru = app.lngrps[(int)DirectionEnum.LN_THRU];
+            thru.laneGroupScenario.mLaneGroupVolume = 600;
+            thru.laneGroupScenario.mPeakHourFactor = 100;
+            thru.laneGroupScenario.growthFactor = 100;
+
+            app.PerformHCM7th_TWSC_PedestrianAnalysis();
+
+            // Six lanes of 12 ft crossed at 3.5 ft/s plus 3 s; 600 veh/h over the two through lanes.
+            var s = app.approachScenario;
+            Assert.Equal(72, app.GetHCM7thTWSCMainCrossWalkLength());
+            Assert.Equal(72 / 3.5 + 3, s.iHCM7thTWSCMainCriticalHeadway, 3);
+            double v = 600 / 3600.0, tc = 72 / 3.5 + 3;
+            double pd = 1 - System.Math.Pow(System.Math.Exp(-tc * v / 2), 2);
+            double dgd = (System.Math.Exp(v * tc) - v * tc - 1) / v;
+            Assert.Equal(pd, s.iHCM7thTWSCMainProbDelayedCrossing, 3);
+            Assert.Equal(pd * dgd, s.iHCM7thTWSCMainAvgPedDelay, 1);
+
+            // Motorists that always yield cut the delay.
+            app.SetHCM7thTWSCMainYieldRate(100);
+            app.PerformHCM7th_TWSC_PedestrianAnalysis();
+            Assert.True(s.iHCM7thTWSCMainAvgPedDelay < pd * dgd / 2);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Models.V12.Core
 {
     // A network (one scenario of a project): its nodes by id (1..MAX_NODE_ID), the detector templates and
     // the network-wide settings. Its objects are made by its factory.
-    public class CoreNetwork : BaseClass
+    public partial class CoreNetwork : BaseClass
     {
         public const int MAX_NODE_ID = 9999;
         public const int MAX_DETECT_TEMPLATES = 100;
@@ -60,6 +60,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TIntegerField(nameof(mVehLength), this));
             FieldMap.Add(new TStringField(nameof(mNetworkCurZone), this));
             FieldMap.Add(new TIntegerField(nameof(mDetectTemplatesNumber), this));
+            BuildSettingsFieldMap();
         }
 
         public override eObjType objectType()
@@ -114,24 +115,25 @@ namespace SynchroStudioCore.Models.V12.Core
         // Makes a node of the given kind with the factory and puts it in the network.
         public CoreNode BuildNode(eObjType ot, int id)
         {
-            CoreNode node;
+            CoreNode node = MakeNode(ot, id);
+            setNode(id, node);
+            return node;
+        }
+
+        // Makes a node of the given kind with the factory, outside the network.
+        public CoreNode MakeNode(eObjType ot, int id)
+        {
             switch (ot)
             {
                 case eObjType.OT_SIGNAL:
-                    node = Factory.CreateSignal(this, this, id);
-                    break;
+                    return Factory.CreateSignal(this, this, id);
                 case eObjType.OT_UNSIG:
-                    node = Factory.CreateUnsig(this, this, id);
-                    break;
+                    return Factory.CreateUnsig(this, this, id);
                 case eObjType.OT_BEND:
-                    node = Factory.CreateBendNode(this, this, id);
-                    break;
+                    return Factory.CreateBendNode(this, this, id);
                 default:
-                    node = Factory.CreateNode(this, this, id);
-                    break;
+                    return Factory.CreateNode(this, this, id);
             }
-            setNode(id, node);
-            return node;
         }
 
         public void setNode(int nde, CoreNode node)
@@ -382,7 +384,7 @@ namespace SynchroStudioCore.Models.V12.Core
             tmp.name = str;
             if (lnGrp != null)
             {
-                tmp.mDetectsNumber = lnGrp.mDetectsNumber;
+                lnGrp.SetTemplateDetects(ref tmp);
                 lnGrp.DetectTemplate = str;
             }
             detectTemplates[i] = tmp;
@@ -431,6 +433,35 @@ namespace SynchroStudioCore.Models.V12.Core
                     nodes[i].Assign(this, src.nodes[i]);
                 }
             }
+        }
+
+        // From a bend, follows the link out of leg approach_id to the first node that is not a bend; returns
+        // it and sets approach_id to the leg it is entered by.
+        public CoreNode FindBendFirstIntersection(int node_id, ref int approach_id)
+        {
+            CoreNode node = NetNode(node_id);
+            int d = approach_id;
+            for (int guard = 0; node != null && guard < 100; guard++)
+            {
+                CoreApproach app = node.GetApproach(d);
+                if (app == null)
+                {
+                    return null;
+                }
+                CoreNode next = NetNode(app.mAppSourceNodeId);
+                if (next == null)
+                {
+                    return null;
+                }
+                if (!next.IsBend())
+                {
+                    approach_id = app.mReverseApproachId;
+                    return next;
+                }
+                d = next.FindClassicThruApproachId(app.mReverseApproachId);
+                node = next;
+            }
+            return null;
         }
     }
 }
