@@ -144,6 +144,36 @@ namespace SynchroStudioTests.Core
             Assert.Null(p);                             // no permitted phase
         }
 
+        // An unsignalized node turned into a signal gets NEMA phasing from the template (main street north-
+        // south: legs 2 and 8 in phases 2 and 6, legs 4 and 6 in 4 and 8; lefts permitted), 20 s splits.
+        [Fact]
+        public void ChangingTheControlTypeSwapsSignalAndUnsignalized()
+        {
+            var net = new SynNetwork(null, false);
+            CoreNode uns = net.BuildNode(eObjType.OT_UNSIG, 1);
+            Assert.IsType<SynUnsig>(uns);
+            int[,] xy = { { -1000, 0 }, { 1000, 0 }, { 0, 1000 }, { 0, -1000 } };
+            for (int i = 0; i < 4; i++)
+            {
+                net.BuildNode(eObjType.OT_NODE, i + 2).mCNodePoint = new PointInfo { x = xy[i, 0], y = xy[i, 1] };
+                uns.AddApproachFromNode(i + 2, 0, true);
+            }
+            int eb = uns.FindApproachIdFromNode(2);
+
+            var sig = (SynSignal)net.ChangeNodeControlType(1, ControlTypeEnum.ACTUATED_CONTROLLER_TYPE, false);
+            Assert.Same(sig, net.NetNode(1));
+            Assert.Equal(4, sig.GetLG(eb, DirectionEnum.LN_THRU).PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED));
+            Assert.Equal(4, sig.GetLG(eb, DirectionEnum.LN_LEFT_TURN).PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED));
+            Assert.Equal(2, sig.GetLG(2, DirectionEnum.LN_THRU).PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED));
+            Assert.Equal(400, sig.mSignalTimePlan.timePlanScenario.mTimePlanCycle);
+            Assert.Equal(ControlTypeEnum.ACTUATED_CONTROLLER_TYPE, sig.GetControlType());
+
+            CoreNode back = net.ChangeNodeControlType(1, ControlTypeEnum.CIRCLE_CONTROLLER_TYPE, false);
+            Assert.IsType<SynUnsig>(back);
+            Assert.Equal(ControlTypeEnum.CIRCLE_CONTROLLER_TYPE, back.GetControlType());
+            Assert.Equal(3, back.GetApproach(eb).ApproachLanesNumber());
+        }
+
         // Reference times V / s * 120 + 4: EB 52, WB 40, NB 28, SB 16 (the NB left, 19 vph, is held to its
         // minimum green plus lost time, 8 s, and does not change the north-south time). ICU = (52 + 28) / 120.
         [Fact]

@@ -52,5 +52,109 @@ namespace SynchroStudioCore.Synchro
                 }
             }
         }
+        private static bool IsSignalControl(ControlTypeEnum ctype)
+        {
+            return ctype == ControlTypeEnum.PRETIMED_CONTROLLER_TYPE || ctype == ControlTypeEnum.ACTUATED_CONTROLLER_TYPE
+                || ctype == ControlTypeEnum.SEMI_CONTROLLER_TYPE || ctype == ControlTypeEnum.ACT_COORDINATED_CONTROLLER_TYPE;
+        }
+
+        // Turns an intersection into a signal or an unsignalized (or roundabout) intersection of the given
+        // control type, keeping its legs, lanes and volumes. A new signal gets the network's phase template
+        // (NEMA: throughs and rights protected in 2, 4, 6, 8, lefts permitted with their through; ring 1
+        // phases 1-4, ring 2 phases 5-8, barrier 1 phases 1, 2, 5, 6).
+        public CoreNode ChangeNodeControlType(int nodeId, ControlTypeEnum ctype, bool bRecordUndo)
+        {
+            CoreNode old = NetNode(nodeId);
+            if (!(old is CoreIntersection))
+            {
+                return old;
+            }
+            if (bRecordUndo)
+            {
+                SaveForUndo(nodeId);
+            }
+            CoreNode node = old;
+            if (IsSignalControl(ctype))
+            {
+                if (!(old is CoreSignal))
+                {
+                    CoreSignal sig = Factory.CreateSignal(this, this, nodeId);
+                    sig.Convert(this, old);
+                    setNode(nodeId, sig);
+                    SetDefaultPhasing(sig);
+                    node = sig;
+                }
+                ((CoreSignal)node).mSignalTimePlan.timePlanScenario.mTimePlanControlType = ctype;
+            }
+            else if (ctype == ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE || ctype == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
+            {
+                if (!(old is CoreUnsig))
+                {
+                    (old as CoreSignal)?.mSignalTimePlan.RemoveRef(nodeId);
+                    CoreUnsig uns = Factory.CreateUnsig(this, this, nodeId);
+                    uns.Convert(this, old);
+                    setNode(nodeId, uns);
+                    node = uns;
+                }
+                var unsig = (CoreUnsig)node;
+                if (ctype == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
+                {
+                    unsig.UNS_IntType = eUnsigType.uCircle;
+                }
+                else if (unsig.UNS_IntType == eUnsigType.uCircle)
+                {
+                    // no longer a roundabout: the stop control is worked out from the legs again
+                    unsig.UNS_IntType = eUnsigType.u2WayNS;
+                    unsig.RecalcStage1(0);
+                }
+            }
+            node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming, ChangeEnumsSetEnum.dirSetLGs });
+            return node;
+        }
+
+        private void SetDefaultPhasing(CoreSignal sig)
+        {
+            CoreTimePlan tp = sig.mSignalTimePlan;
+            SIM_MainStreetOrientationEnum orientation = tp.timePlanScenario.mTimePlanMainStreetOrientation;
+            for (int d = 1; d <= 9; d++)
+            {
+                CoreApproach app = sig.GetApproach(d);
+                if (app == null || d == 5)
+                {
+                    continue;
+                }
+                int thru = sig.GetTemplateMovementPhaseId(orientation, d, SIM_MovementEnum.SIM_THRU_MOVEMENT);
+                if (thru <= 0)
+                {
+                    thru = CoreNode.NemaPhaseId(orientation, d, SIM_MovementEnum.SIM_THRU_MOVEMENT);
+                }
+                if (tp.GetCPhaseObject(thru) == null)
+                {
+                    CorePhase ph = Factory.CreatePhase(tp.timePlanScenario, this, thru);
+                    tp.timePlanScenario.SetPhase(thru, ph);
+                    tp.timePlanScenario.mTimePlanRings[thru] = thru <= 4 ? 1 : 2;
+                    tp.timePlanScenario.mTimePlanBarriers[thru] = thru % 4 == 1 || thru % 4 == 2 ? 1 : 2;
+                }
+                for (DirectionEnum dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
+                {
+                    CoreLaneGroup lg = app.lngrps[(int)dir];
+                    if (lg == null)
+                    {
+                        continue;
+                    }
+                    if (dir <= DirectionEnum.LN_LEFT_TURN)
+                    {
+                        lg.SetPhases(new int[0], new[] { thru });
+                    }
+                    else
+                    {
+                        lg.SetPhases(new[] { thru }, new int[0]);
+                    }
+                }
+            }
+            tp.UpdRingBarrs();
+            tp.CalcPhaseStarts();
+            (tp as SynTimePlan)?.SetCYcle();
+        }
     }
 }
