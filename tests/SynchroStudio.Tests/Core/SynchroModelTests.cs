@@ -174,6 +174,49 @@ namespace SynchroStudioTests.Core
             Assert.Equal(3, back.GetApproach(eb).ApproachLanesNumber());
         }
 
+        // Two-way stop: east-west free (400 + 300 vph), northbound stopped, 100 vph through. vc = 700,
+        // tc = 6.5 s, tf = 4.0 s: c = 700 e^(-700*6.5/3600) / (1 - e^(-700*4/3600)) = 365.9 vph, x = 0.273,
+        // delay = 3600/c + 900 T [(x-1) + sqrt((x-1)^2 + (3600/c) x / (450 T))] + 5 = 18.5 s.
+        [Fact]
+        public void TwoWayStopCapacityAndDelayOfTheMinorStreet()
+        {
+            var net = new SynNetwork(null, false);
+            var uns = (SynUnsig)net.BuildNode(eObjType.OT_UNSIG, 1);
+            int[,] xy = { { -1000, 0 }, { 1000, 0 }, { 0, 1000 }, { 0, -1000 } };
+            for (int i = 0; i < 4; i++)
+            {
+                net.BuildNode(eObjType.OT_NODE, i + 2).mCNodePoint = new PointInfo { x = xy[i, 0], y = xy[i, 1] };
+                uns.AddApproachFromNode(i + 2, 0, true);
+            }
+            int eb = uns.FindApproachIdFromNode(2), wb = uns.FindApproachIdFromNode(3);
+            int sb = uns.FindApproachIdFromNode(4), nb = uns.FindApproachIdFromNode(5);
+            foreach (int d in new[] { eb, wb, sb, nb })
+            {
+                foreach (CoreLaneGroup g in uns.GetApproach(d).lngrps)
+                {
+                    if (g != null)
+                    {
+                        g.laneGroupScenario.growthFactor = 100;
+                        g.laneGroupScenario.mPeakHourFactor = 100;
+                    }
+                }
+            }
+            uns.GetApproach(nb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+            uns.GetApproach(sb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+            uns.GetLG(eb, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
+            uns.GetLG(wb, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 300;
+            uns.GetLG(nb, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 100;
+
+            uns.RecalcStage1(0);
+
+            SynLaneGroup minor = uns.GetSSignalLaneGroup(nb, DirectionEnum.LN_THRU);
+            Assert.Equal(700, minor.UNS_Vc);
+            Assert.Equal(365.9, minor.UNS_cM, 1);
+            Assert.Equal(18.5, minor.UNS_Delay, 1);
+            Assert.Equal(18.5, ((SynApproach)uns.GetApproach(nb)).mUnsigApproachDelay, 1);
+            Assert.Equal(0, ((SynApproach)uns.GetApproach(eb)).mUnsigApproachDelay);
+        }
+
         // Reference times V / s * 120 + 4: EB 52, WB 40, NB 28, SB 16 (the NB left, 19 vph, is held to its
         // minimum green plus lost time, 8 s, and does not change the north-south time). ICU = (52 + 28) / 120.
         [Fact]

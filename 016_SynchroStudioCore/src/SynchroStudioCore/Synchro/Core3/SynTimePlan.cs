@@ -285,6 +285,27 @@ namespace SynchroStudioCore.Synchro
             AddToTimePlanChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
         }
 
+        // The phase at a barrier, ring and position of the sequence, 0 when none.
+        public int DynamicPhaseId(int barrier, int ring, int position)
+        {
+            if (barrier < 1 || barrier > 4 || ring < 1 || ring > 4 || position < 1 || position > 4)
+            {
+                return 0;
+            }
+            return timePlanScenario.mTimePlaneBarRingPosPhases[barrier, ring, position];
+        }
+
+        // Rebuilds the barrier/ring/position sequence from the phases' rings, barriers and positions (after
+        // phasing data were read), and drops the phases the plan no longer has from its lane groups.
+        public void setDynPhases()
+        {
+            UpdRingBarrs();
+            for (int i = 0; i < FNodeCount; i++)
+            {
+                (Net?.NetNode(FNodeIDs[i]) as CoreSignal)?.RemoveInactivePhases();
+            }
+        }
+
         public void SetOffsetForInt(int offset)
         {
             SetNodeData(offset, SIM_DataTypeEnum.itOffset);
