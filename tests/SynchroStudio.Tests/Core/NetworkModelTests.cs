@@ -206,6 +206,7 @@ namespace SynchroStudioTests.Core
             tmp.SetDefault(DirectionEnum.LN_THRU);
             thru.SetDetectsFromTemplate(tmp);
             thru.mLaneGroupDetects[1].channels[0] = 7;
+            Plan((CoreSignal)net.NetNode(1), 300, 200).CalcPhaseStarts();
             CoreNetwork copy = net.Duplicate(null);
 
             CoreLaneGroup lg = copy.NetNode(1).GetLG(4, DirectionEnum.LN_THRU);
@@ -217,6 +218,11 @@ namespace SynchroStudioTests.Core
             Assert.Equal(94, lg.mLaneGroupDetects[1].mDetectorPosition);
             Assert.Equal(7, lg.mLaneGroupDetects[1].channels[0]);
             Assert.Equal(100, lg.mLeadingDetectorPositionPlusSize);
+            CoreTimePlan tp = ((CoreSignal)copy.NetNode(1)).mSignalTimePlan;
+            Assert.NotSame(((CoreSignal)net.NetNode(1)).mSignalTimePlan, tp);
+            Assert.Equal(300, tp.GetCPhaseObject(4).mPhaseOffset);
+            Assert.Equal(4, tp.timePlanScenario.mTimePlaneBarRingPosPhases[2, 1, 1]);
+            Assert.True(tp.iSNodePart(1));
         }
 
         [Fact]
@@ -261,6 +267,34 @@ namespace SynchroStudioTests.Core
             app.SetHCM7thTWSCMainYieldRate(100);
             app.PerformHCM7th_TWSC_PedestrianAnalysis();
             Assert.True(s.iHCM7thTWSCMainAvgPedDelay < pd * dgd / 2);
+        }
+
+        [Fact]
+        public void UnsignalizedControlFollowsTheSigns()
+        {
+            var net = new CoreNetwork(null);
+            Node(net, eObjType.OT_UNSIG, 1, 0, 0);
+            Node(net, eObjType.OT_NODE, 2, -1000, 0);
+            Node(net, eObjType.OT_NODE, 3, 1000, 0);
+            Node(net, eObjType.OT_NODE, 4, 0, 1000);
+            Node(net, eObjType.OT_NODE, 5, 0, -1000);
+            for (int i = 2; i <= 5; i++)
+            {
+                Link(net, 1, i);
+            }
+            var unsig = (CoreUnsig)net.NetNode(1);
+
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.uAllWay, unsig.UNS_IntType);
+
+            unsig.GetApproach(4).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.GetApproach(6).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.u2WayNS, unsig.UNS_IntType);
+
+            unsig.GetApproach(8).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.uInvalidSign, unsig.UNS_IntType);
         }
     }
 }
