@@ -1,4 +1,3 @@
-using SynchroStudioCore.Common.MappedFields.Types;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Interfaces;
@@ -8,29 +7,14 @@ using SynchroStudioCore.Synchro.Models;
 namespace SynchroStudioCore.Synchro
 {
     // The network Synchro works on: its objects are made by SynchroNetworkFactory (SynSignal, SynApproach,
-    // SynLaneGroup, SynTimePlan, SynPhase, SynUnsig), and it holds the Synchro-wide analysis settings.
+    // SynLaneGroup, SynTimePlan, SynPhase, SynUnsig); it recalculates its intersections and changes their control.
     public class SynNetwork : CoreNetwork
     {
+        // The ICU reference cycle length (s) when the network sets none.
         public const int DEFAULT_ICU_REFERENCE_CYCLE = 120;
-        public const int DEFAULT_QUEUE_LENGTH_PERCENTILE = 50;
-
-        // The ICU reference cycle length (s).
-        public int refCycle = DEFAULT_ICU_REFERENCE_CYCLE;
 
         public SynNetwork(IBaseClass project, bool logging) : base(project, logging, new SynchroNetworkFactory())
         {
-        }
-
-        protected override void BuildFieldMap()
-        {
-            base.BuildFieldMap();
-            FieldMap.Add(new TIntegerField(nameof(refCycle), this));
-        }
-
-        // The percentile of the queue lengths the HCM reports give; the scenario keeps it as a difference.
-        public int GetQueueLengthPercentile()
-        {
-            return DEFAULT_QUEUE_LENGTH_PERCENTILE + networkScenario.mQueueLengthPercentileDiff;
         }
 
         // Recalculates the intersections: with bRecalc the actuated greens, HCM delays and critical lane

@@ -241,7 +241,7 @@ namespace SynchroStudioCore.Synchro.Models
                 return 0;
             }
             var net = node.GetNodeNet() as CoreNetwork;
-            double cl = net is SynNetwork snet && snet.refCycle > 0 ? snet.refCycle : SynNetwork.DEFAULT_ICU_REFERENCE_CYCLE;
+            double cl = net != null && net.refCycle > 0 ? net.refCycle : SynNetwork.DEFAULT_ICU_REFERENCE_CYCLE;
             CoreTimePlan tp = node.GetTimePlan();
             for (int d = 1; d <= 9; d++)
             {
