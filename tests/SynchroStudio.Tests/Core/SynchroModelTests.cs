@@ -201,6 +201,8 @@ namespace SynchroStudioTests.Core
                     }
                 }
             }
+            uns.GetApproach(eb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            uns.GetApproach(wb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
             uns.GetApproach(nb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
             uns.GetApproach(sb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
             uns.GetLG(eb, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
