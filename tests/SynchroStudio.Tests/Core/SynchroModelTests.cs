@@ -235,6 +235,7 @@ namespace SynchroStudioTests.Core
             Assert.Equal(16.632, m.LG(m.EB, DirectionEnum.LN_RIGHT_TURN).ICUProtRefTime, 3);  // 170/1615*120 + 4
             Assert.Equal(5.263, m.LG(m.NB, DirectionEnum.LN_LEFT_TURN).ICUProtRefTime, 3);     // 19/1805*120 + 4
             Assert.Equal(8.0, m.LG(m.NB, DirectionEnum.LN_LEFT_TURN).ICUProtAdjRef, 3);
+            Assert.Equal(32.632, m.Sig.ICURightTimeSum[m.EB, (int)DirectionEnum.LN_RIGHT_TURN], 3);  // + SB through 16
             Assert.Equal(80.0, m.Sig.ICUCombined, 3);
             Assert.Equal(0.6667, icu, 4);
             Assert.Equal(icu, m.Sig.ICUTotal);

@@ -232,7 +232,8 @@ namespace SynchroStudioCore.Synchro.Models
 
         // The ICU of an intersection: for each pair of opposing approaches the shortest of the protected
         // left (NEMA: max(LTa + To, LTo + Ta)), permitted (max(Ta, To) with the permitted lefts) and split
-        // (Sa + So) phasing times; the pairs' times summed over the reference cycle length. Returns the ICU
+        // (Sa + So) phasing times; the pairs' times summed (at least the right turn check) over the reference
+        // cycle length. Returns the ICU
         // (a ratio); a signal keeps the intersection results.
         public static double PerformICUCalc(CoreIntersection node)
         {
@@ -308,6 +309,7 @@ namespace SynchroStudioCore.Synchro.Models
                 }
                 combinedTime += best;
             }
+            combinedTime = Math.Max(combinedTime, RightTurnCheck(node, sig));
             double icu = combinedTime / cl;
             if (sig != null)
             {
@@ -317,15 +319,75 @@ namespace SynchroStudioCore.Synchro.Models
             return icu;
         }
 
+        // The movements into one leg take turns: a right turn, the cross street through from its left and the
+        // opposing left turn together need the sum of their reference times. Returns the largest such sum.
+        private static double RightTurnCheck(CoreIntersection node, SynSignal sig)
+        {
+            double max = 0;
+            for (int a = 1; a <= 9; a++)
+            {
+                if (!(node.GetApproach(a) is SynApproach app))
+                {
+                    continue;
+                }
+                for (DirectionEnum dir = DirectionEnum.LN_RIGHT_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
+                {
+                    if (sig != null)
+                    {
+                        sig.ICUCrossThruRef[a, (int)dir] = sig.ICUOnLeftRef[a, (int)dir] = sig.ICURightTimeSum[a, (int)dir] = 0;
+                    }
+                    if (!(app.lngrps[(int)dir] is SynLaneGroup rt) || rt.mLaneGroupLanesNumber == 0 || rt.ICUProtAdjRef <= 0)
+                    {
+                        continue;
+                    }
+                    int exit = rt.mDestinationApproachId;
+                    double crossThru = 0, onLeft = 0;
+                    for (int c = 1; c <= 9; c++)
+                    {
+                        CoreApproach other = node.GetApproach(c);
+                        if (other == null || c == a)
+                        {
+                            continue;
+                        }
+                        foreach (SynLaneGroup lg in Laned(other))
+                        {
+                            if (lg.mDestinationApproachId != exit)
+                            {
+                                continue;
+                            }
+                            if (IsLeft(lg.mLaneGroupDirection))
+                            {
+                                onLeft = Math.Max(onLeft, lg.ICUProtAdjRef);
+                            }
+                            else if (lg.mLaneGroupDirection == DirectionEnum.LN_THRU)
+                            {
+                                crossThru = Math.Max(crossThru, lg.ICUProtAdjRef);
+                            }
+                        }
+                    }
+                    double sum = rt.ICUProtAdjRef + crossThru + onLeft;
+                    if (sig != null)
+                    {
+                        sig.ICUCrossThruRef[a, (int)dir] = crossThru;
+                        sig.ICUOnLeftRef[a, (int)dir] = onLeft;
+                        sig.ICURightTimeSum[a, (int)dir] = sum;
+                    }
+                    max = Math.Max(max, sum);
+                }
+            }
+            return max;
+        }
+
         // HCM two-way stop control for the stopped approaches of an unsignalized intersection: conflicting
         // flow vc (the volumes of the free approaches, all of them for a through or left movement, the
         // approach to the right's through and right volumes for a right turn), critical headway tc and
         // follow-up tf (right 6.2/3.3, through 6.5/4.0, left 7.1/3.5 s, plus 1 s per 100 % heavy vehicles),
         // potential capacity c = vc e^(-vc tc/3600) / (1 - e^(-vc tf/3600)), delay
         // 3600/c + 900 T [(x - 1) + sqrt((x - 1)^2 + (3600/c) x / (450 T))] + 5 and the 95th percentile queue.
+        // All-way stops and roundabouts are left to their HCM methods.
         public static void RecalcUnsigFactors(CoreUnsig node)
         {
-            if (node == null)
+            if (node == null || node.UNS_IntType != eUnsigType.u2WayNS && node.UNS_IntType != eUnsigType.u2WayEW)
             {
                 return;
             }
