@@ -233,8 +233,7 @@ namespace SynchroStudioCore.Synchro.Models
         // The ICU of an intersection: for each pair of opposing approaches the shortest of the protected
         // left (NEMA: max(LTa + To, LTo + Ta)), permitted (max(Ta, To) with the permitted lefts) and split
         // (Sa + So) phasing times; the pairs' times summed (at least the right turn check) over the reference
-        // cycle length. Returns the ICU
-        // (a ratio); a signal keeps the intersection results.
+        // cycle length. Returns the ICU (a ratio); a signal keeps the intersection results.
         public static double PerformICUCalc(CoreIntersection node)
         {
             if (node == null)
