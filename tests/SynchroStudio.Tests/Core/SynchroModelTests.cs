@@ -168,6 +168,9 @@ namespace SynchroStudioTests.Core
             Assert.Equal(400, sig.mSignalTimePlan.timePlanScenario.mTimePlanCycle);
             Assert.Equal(ControlTypeEnum.ACTUATED_CONTROLLER_TYPE, sig.GetControlType());
 
+            sig.SwitchMainStreetOrientation(SIM_MainStreetOrientationEnum.MAIN_EAST_WEST);
+            Assert.Equal(2, sig.GetLG(eb, DirectionEnum.LN_THRU).PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED));
+
             CoreNode back = net.ChangeNodeControlType(1, ControlTypeEnum.CIRCLE_CONTROLLER_TYPE, false);
             Assert.IsType<SynUnsig>(back);
             Assert.Equal(ControlTypeEnum.CIRCLE_CONTROLLER_TYPE, back.GetControlType());

@@ -84,5 +84,70 @@ namespace SynchroStudioCore.Synchro
             HCM_Delay = vol > 0 ? sum / vol : 0;
             return HCM_Delay;
         }
+
+        // Splits each movement's volume by where it came from: the mid-block share (PercMidBlock, kept in
+        // fromVol[5]) and the rest among the upstream node's approaches in proportion to what each sends
+        // down this link times the movement's weight for it (wtFact, percent; all zero counts as equal). The
+        // approach totals by origin go to SinkFromVol. bAdj uses the volumes with growth.
+        public void CalcODVolFlows(bool bAdj)
+        {
+            var adj = bAdj ? new SetOf<sVolAdjustsEnum> { sVolAdjustsEnum.VOL_ADJ_GROWTH } : new SetOf<sVolAdjustsEnum>();
+            var inflow = new double[10];
+            CoreNode up = Net?.NetNode(mAppSourceNodeId);
+            int linkLeg = up?.FindApproachIdFromNode(mAppDestinNodeId) ?? 0;
+            if (up != null && linkLeg > 0)
+            {
+                for (int i = 1; i <= 9; i++)
+                {
+                    CoreApproach src = up.GetApproach(i);
+                    if (src == null)
+                    {
+                        continue;
+                    }
+                    foreach (CoreLaneGroup lg in src.lngrps)
+                    {
+                        if (lg != null && lg.mDestinationApproachId == linkLeg)
+                        {
+                            inflow[i] += lg.GetVolSpec(adj);
+                        }
+                    }
+                }
+            }
+            System.Array.Clear(approachScenario.SinkFromVol, 0, approachScenario.SinkFromVol.Length);
+            foreach (CoreLaneGroup lg in lngrps)
+            {
+                if (lg == null)
+                {
+                    continue;
+                }
+                int[] from = lg.laneGroupScenario.fromVol;
+                int[] wt = lg.laneGroupScenario.wtFact;
+                System.Array.Clear(from, 0, from.Length);
+                double vol = lg.GetVolSpec(adj);
+                bool anyWeight = false;
+                for (int i = 1; i <= 9; i++)
+                {
+                    anyWeight |= wt[i] != 0;
+                }
+                double total = 0;
+                for (int i = 1; i <= 9; i++)
+                {
+                    total += inflow[i] * (anyWeight ? wt[i] : 100);
+                }
+                double midblock = total > 0 ? vol * approachScenario.PercMidBlock / 100.0 : vol;
+                from[5] = (int)Math.Round(midblock);
+                for (int i = 1; i <= 9; i++)
+                {
+                    if (i != 5 && total > 0)
+                    {
+                        from[i] = (int)Math.Round((vol - midblock) * inflow[i] * (anyWeight ? wt[i] : 100) / total);
+                    }
+                }
+                for (int i = 1; i <= 9; i++)
+                {
+                    approachScenario.SinkFromVol[i] += from[i];
+                }
+            }
+        }
     }
 }

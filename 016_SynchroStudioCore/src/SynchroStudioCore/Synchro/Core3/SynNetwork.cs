@@ -43,9 +43,7 @@ namespace SynchroStudioCore.Synchro
         }
 
         // Turns an intersection into a signal or an unsignalized (or roundabout) intersection of the given
-        // control type, keeping its legs, lanes and volumes. A new signal gets the network's phase template
-        // (NEMA: throughs and rights protected in 2, 4, 6, 8, lefts permitted with their through; ring 1
-        // phases 1-4, ring 2 phases 5-8, barrier 1 phases 1, 2, 5, 6).
+        // control type, keeping its legs, lanes and volumes. A new signal gets the network's phase template.
         public CoreNode ChangeNodeControlType(int nodeId, ControlTypeEnum ctype, bool bRecordUndo)
         {
             CoreNode old = NetNode(nodeId);
@@ -65,7 +63,7 @@ namespace SynchroStudioCore.Synchro
                     CoreSignal sig = Factory.CreateSignal(this, this, nodeId);
                     sig.Convert(this, old);
                     setNode(nodeId, sig);
-                    SetDefaultPhasing(sig);
+                    (sig as SynSignal)?.SetTemplatePhases();
                     node = sig;
                 }
                 ((CoreSignal)node).mSignalTimePlan.timePlanScenario.mTimePlanControlType = ctype;
@@ -94,51 +92,6 @@ namespace SynchroStudioCore.Synchro
             }
             node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming, ChangeEnumsSetEnum.dirSetLGs });
             return node;
-        }
-
-        private void SetDefaultPhasing(CoreSignal sig)
-        {
-            CoreTimePlan tp = sig.mSignalTimePlan;
-            SIM_MainStreetOrientationEnum orientation = tp.timePlanScenario.mTimePlanMainStreetOrientation;
-            for (int d = 1; d <= 9; d++)
-            {
-                CoreApproach app = sig.GetApproach(d);
-                if (app == null || d == 5)
-                {
-                    continue;
-                }
-                int thru = sig.GetTemplateMovementPhaseId(orientation, d, SIM_MovementEnum.SIM_THRU_MOVEMENT);
-                if (thru <= 0)
-                {
-                    thru = CoreNode.NemaPhaseId(orientation, d, SIM_MovementEnum.SIM_THRU_MOVEMENT);
-                }
-                if (tp.GetCPhaseObject(thru) == null)
-                {
-                    CorePhase ph = Factory.CreatePhase(tp.timePlanScenario, this, thru);
-                    tp.timePlanScenario.SetPhase(thru, ph);
-                    tp.timePlanScenario.mTimePlanRings[thru] = thru <= 4 ? 1 : 2;
-                    tp.timePlanScenario.mTimePlanBarriers[thru] = thru % 4 == 1 || thru % 4 == 2 ? 1 : 2;
-                }
-                for (DirectionEnum dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
-                {
-                    CoreLaneGroup lg = app.lngrps[(int)dir];
-                    if (lg == null)
-                    {
-                        continue;
-                    }
-                    if (dir <= DirectionEnum.LN_LEFT_TURN)
-                    {
-                        lg.SetPhases(new int[0], new[] { thru });
-                    }
-                    else
-                    {
-                        lg.SetPhases(new[] { thru }, new int[0]);
-                    }
-                }
-            }
-            tp.UpdRingBarrs();
-            tp.CalcPhaseStarts();
-            (tp as SynTimePlan)?.SetCYcle();
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Models.V12.Factories;
 using SynchroStudioCore.Models.V12.Interfaces;
 using SynchroStudioCore.Synchro.Interfaces;
 using SynchroStudioCore.Synchro.Structs;
@@ -171,6 +172,61 @@ namespace SynchroStudioCore.Synchro
                     }
                 }
             }
+        }
+
+        // Phases the movements by the network's phase template (NEMA: throughs and rights protected in 2, 4,
+        // 6, 8, lefts permitted with their through; ring 1 phases 1-4, ring 2 phases 5-8, barrier 1 phases
+        // 1, 2, 5, 6), adding the phases the plan lacks, and lays the plan out again.
+        public void SetTemplatePhases()
+        {
+            CoreTimePlan tp = mSignalTimePlan;
+            var net = mNodeNet as CoreNetwork;
+            SIM_MainStreetOrientationEnum orientation = tp.timePlanScenario.mTimePlanMainStreetOrientation;
+            for (int d = 1; d <= 9; d++)
+            {
+                CoreApproach app = GetApproach(d);
+                if (app == null || d == 5)
+                {
+                    continue;
+                }
+                int thru = GetTemplateMovementPhaseId(orientation, d, SIM_MovementEnum.SIM_THRU_MOVEMENT);
+                if (thru <= 0)
+                {
+                    thru = NemaPhaseId(orientation, d, SIM_MovementEnum.SIM_THRU_MOVEMENT);
+                }
+                if (tp.GetCPhaseObject(thru) == null)
+                {
+                    CorePhase ph = NetworkObjectFactory.Of(mNodeNet).CreatePhase(tp.timePlanScenario, mNodeNet, thru);
+                    tp.timePlanScenario.SetPhase(thru, ph);
+                    tp.timePlanScenario.mTimePlanRings[thru] = thru <= 4 ? 1 : 2;
+                    tp.timePlanScenario.mTimePlanBarriers[thru] = thru % 4 == 1 || thru % 4 == 2 ? 1 : 2;
+                }
+                for (DirectionEnum dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
+                {
+                    CoreLaneGroup lg = app.lngrps[(int)dir];
+                    if (lg == null)
+                    {
+                        continue;
+                    }
+                    if (dir <= DirectionEnum.LN_LEFT_TURN)
+                    {
+                        lg.SetPhases(new int[0], new[] { thru });
+                    }
+                    else
+                    {
+                        lg.SetPhases(new[] { thru }, new int[0]);
+                    }
+                }
+            }
+            tp.UpdRingBarrs();
+            (tp as SynTimePlan)?.SetCYcle();
+        }
+
+        // Makes the other street the main one and phases the movements by the template again.
+        public void SwitchMainStreetOrientation(SIM_MainStreetOrientationEnum orientation)
+        {
+            mSignalTimePlan.timePlanScenario.mTimePlanMainStreetOrientation = orientation;
+            SetTemplatePhases();
         }
 
         // The lane group a movement is carried in (its own when laned, else the one it shares), its phases,
