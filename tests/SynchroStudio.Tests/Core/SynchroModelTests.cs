@@ -118,6 +118,110 @@ namespace SynchroStudioTests.Core
             Assert.Equal(0.783, m.Plan.findMaxVC(), 3);
         }
 
+        // Eastbound left, 100 vph in its own lane, permitted in phase 2 against 570 vph westbound on 2 lanes
+        // (through and right): C = 90 s, g = go = 46 s, tl = 4 s. vo C per lane = 7.125, qro = 1 - 46/90,
+        // gq = 7.125 qro / (0.5 - 7.125 (1 - qro) / 46) - 4 = 4.277, gu = 41.72, EL1 = 1800 / (1400 - 570),
+        // fLT = fm = (gu / g) / (1 + (EL1 - 1)) = 0.418; s = 1900 * 0.418 = 795, c = 795 * 46 / 90 = 406.
+        [Fact]
+        public void PermittedLeftTurnFactorFollowsTheOpposingFlow()
+        {
+            var m = new Model(500, 400);
+            m.Volumes(760, 570, 380, 190);
+            SynLaneGroup left = m.LG(m.EB, DirectionEnum.LN_LEFT_TURN);
+            left.SetPhases(new int[0], new[] { 2 });
+            left.laneGroupScenario.mLaneGroupVolume = 100;
+
+            double flt = left.CalcLeftFactor(1.0, false, false, out LeftFactorParameters p);
+            Assert.Equal(0.418, flt, 3);
+            Assert.Equal(4.277, p.Gq, 3);
+            Assert.Equal(2.169, p.EL1, 3);
+
+            var di = new DelayInfo();
+            left.CalcVCRatioAct(ref di);
+            Assert.Equal(795, left.HCM_SatFlow[1]);
+            Assert.Equal(406, di.cap);
+            Assert.Equal(0, m.LG(m.WB, DirectionEnum.LN_LEFT_TURN).CalcLeftFactor(0.5, false, false, out p));
+            Assert.Null(p);                             // no permitted phase
+        }
+
+        // An unsignalized node turned into a signal gets NEMA phasing from the template (main street north-
+        // south: legs 2 and 8 in phases 2 and 6, legs 4 and 6 in 4 and 8; lefts permitted), 20 s splits.
+        [Fact]
+        public void ChangingTheControlTypeSwapsSignalAndUnsignalized()
+        {
+            var net = new SynNetwork(null, false);
+            CoreNode uns = net.BuildNode(eObjType.OT_UNSIG, 1);
+            Assert.IsType<SynUnsig>(uns);
+            int[,] xy = { { -1000, 0 }, { 1000, 0 }, { 0, 1000 }, { 0, -1000 } };
+            for (int i = 0; i < 4; i++)
+            {
+                net.BuildNode(eObjType.OT_NODE, i + 2).mCNodePoint = new PointInfo { x = xy[i, 0], y = xy[i, 1] };
+                uns.AddApproachFromNode(i + 2, 0, true);
+            }
+            int eb = uns.FindApproachIdFromNode(2);
+
+            var sig = (SynSignal)net.ChangeNodeControlType(1, ControlTypeEnum.ACTUATED_CONTROLLER_TYPE, false);
+            Assert.Same(sig, net.NetNode(1));
+            Assert.Equal(4, sig.GetLG(eb, DirectionEnum.LN_THRU).PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED));
+            Assert.Equal(4, sig.GetLG(eb, DirectionEnum.LN_LEFT_TURN).PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED));
+            Assert.Equal(2, sig.GetLG(2, DirectionEnum.LN_THRU).PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED));
+            Assert.Equal(400, sig.mSignalTimePlan.timePlanScenario.mTimePlanCycle);
+            Assert.Equal(ControlTypeEnum.ACTUATED_CONTROLLER_TYPE, sig.GetControlType());
+
+            sig.SwitchMainStreetOrientation(SIM_MainStreetOrientationEnum.MAIN_EAST_WEST);
+            Assert.Equal(2, sig.GetLG(eb, DirectionEnum.LN_THRU).PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED));
+
+            CoreNode back = net.ChangeNodeControlType(1, ControlTypeEnum.CIRCLE_CONTROLLER_TYPE, false);
+            Assert.IsType<SynUnsig>(back);
+            Assert.Equal(ControlTypeEnum.CIRCLE_CONTROLLER_TYPE, back.GetControlType());
+            Assert.Equal(3, back.GetApproach(eb).ApproachLanesNumber());
+        }
+
+        // Two-way stop: east-west free (400 + 300 vph), northbound stopped, 100 vph through. vc = 700,
+        // tc = 6.5 s, tf = 4.0 s: c = 700 e^(-700*6.5/3600) / (1 - e^(-700*4/3600)) = 365.9 vph, x = 0.273,
+        // delay = 3600/c + 900 T [(x-1) + sqrt((x-1)^2 + (3600/c) x / (450 T))] + 5 = 18.5 s.
+        [Fact]
+        public void TwoWayStopCapacityAndDelayOfTheMinorStreet()
+        {
+            var net = new SynNetwork(null, false);
+            var uns = (SynUnsig)net.BuildNode(eObjType.OT_UNSIG, 1);
+            int[,] xy = { { -1000, 0 }, { 1000, 0 }, { 0, 1000 }, { 0, -1000 } };
+            for (int i = 0; i < 4; i++)
+            {
+                net.BuildNode(eObjType.OT_NODE, i + 2).mCNodePoint = new PointInfo { x = xy[i, 0], y = xy[i, 1] };
+                uns.AddApproachFromNode(i + 2, 0, true);
+            }
+            int eb = uns.FindApproachIdFromNode(2), wb = uns.FindApproachIdFromNode(3);
+            int sb = uns.FindApproachIdFromNode(4), nb = uns.FindApproachIdFromNode(5);
+            foreach (int d in new[] { eb, wb, sb, nb })
+            {
+                foreach (CoreLaneGroup g in uns.GetApproach(d).lngrps)
+                {
+                    if (g != null)
+                    {
+                        g.laneGroupScenario.growthFactor = 100;
+                        g.laneGroupScenario.mPeakHourFactor = 100;
+                    }
+                }
+            }
+            uns.GetApproach(eb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            uns.GetApproach(wb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            uns.GetApproach(nb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+            uns.GetApproach(sb).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+            uns.GetLG(eb, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
+            uns.GetLG(wb, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 300;
+            uns.GetLG(nb, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 100;
+
+            uns.RecalcStage1(0);
+
+            SynLaneGroup minor = uns.GetSSignalLaneGroup(nb, DirectionEnum.LN_THRU);
+            Assert.Equal(700, minor.UNS_Vc);
+            Assert.Equal(365.9, minor.UNS_cM, 1);
+            Assert.Equal(18.5, minor.UNS_Delay, 1);
+            Assert.Equal(18.5, ((SynApproach)uns.GetApproach(nb)).mUnsigApproachDelay, 1);
+            Assert.Equal(0, ((SynApproach)uns.GetApproach(eb)).mUnsigApproachDelay);
+        }
+
         // Reference times V / s * 120 + 4: EB 52, WB 40, NB 28, SB 16 (the NB left, 19 vph, is held to its
         // minimum green plus lost time, 8 s, and does not change the north-south time). ICU = (52 + 28) / 120.
         [Fact]
@@ -134,6 +238,7 @@ namespace SynchroStudioTests.Core
             Assert.Equal(16.632, m.LG(m.EB, DirectionEnum.LN_RIGHT_TURN).ICUProtRefTime, 3);  // 170/1615*120 + 4
             Assert.Equal(5.263, m.LG(m.NB, DirectionEnum.LN_LEFT_TURN).ICUProtRefTime, 3);     // 19/1805*120 + 4
             Assert.Equal(8.0, m.LG(m.NB, DirectionEnum.LN_LEFT_TURN).ICUProtAdjRef, 3);
+            Assert.Equal(32.632, m.Sig.ICURightTimeSum[m.EB, (int)DirectionEnum.LN_RIGHT_TURN], 3);  // + SB through 16
             Assert.Equal(80.0, m.Sig.ICUCombined, 3);
             Assert.Equal(0.6667, icu, 4);
             Assert.Equal(icu, m.Sig.ICUTotal);
