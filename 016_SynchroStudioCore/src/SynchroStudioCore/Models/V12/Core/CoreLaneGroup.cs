@@ -155,7 +155,7 @@ namespace SynchroStudioCore.Models.V12.Core
             mReceivingLanes = 0;
             laneGroupScenario.mPeakHourFactor = Pick(ns?.mDefaultPeakHourFactor ?? 0, 92);
             laneGroupScenario.growthFactor = Pick(ns?.Defgrowth ?? 0, 100);
-            laneGroupScenario.mHeavyVehicles = Pick(ns?.DefHV ?? 0, 2);
+            laneGroupScenario.mHeavyVehicles = ns?.DefHV ?? 0;
             laneGroupScenario.lostTime10 = Pick(ns?.DefLostTime10 ?? 0, 40);
             laneGroupScenario.mIdealSatFlow = Pick(ns?.mBaseSaturationFlowRate ?? 0, 1900);
         }
