@@ -1,0 +1,84 @@
+using System;
+using System.Windows;
+using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.SimTraffic.Helpers;
+using SynchroStudio.SimTraffic.Views;
+using SynchroStudio.Synchro.Views;
+using SynchroStudioCore.Common.AppValidation;
+
+namespace SynchroStudio
+{
+    /// <summary>
+    /// The start of the studio. Arguments: [file] [/SCENARIO:{guid}] opens Synchro's main window (SynMainFrm)
+    /// on the file and scenario; SIMTRAFFIC /SCENARIO:{guid} "file" (what SynMainFrm.actionLoadSimTrafficExecute
+    /// passes when it starts SimTraffic) opens SimTraffic's window (TST7FrameWnd) instead.
+    /// </summary>
+    public partial class App
+    {
+        private const string SimTrafficArgument = "SIMTRAFFIC";
+        private const string ScenarioArgument = "/SCENARIO:";
+
+        [STAThread]
+        public static void Main(string[] args)
+        {
+            App app = new App();
+            bool isSimTraffic = ReadArguments(args);
+
+            SynchroDesktopSession.ProjectModel.ErrorLog = new AppValidationHandler(isSimTraffic ? "SimTraffic" : "Synchro")
+            {
+                ProjectSessionId = SynchroDesktopSession.SessionId.ToString()
+            };
+
+            // The main windows use the splash while they load (FormCreate), so it exists before them.
+            SynSplashFrmUnit.frmSplash = new SynSplashFrm();
+            Window mainWindow;
+            if (isSimTraffic)
+            {
+                SynSplashFrmUnit.frmSplash.SetImage(SynSplashFrmUnit.frmSplash.imgSimTraffic);
+                mainWindow = new TST7FrameWnd();
+            }
+            else
+            {
+                SynSplashFrmUnit.frmSplash.SetImage(SynSplashFrmUnit.frmSplash.imgSynchro);
+                SynMainFrm synchroMain = new SynMainFrm();
+                // FormCreateBackground reads SynMainFrmModel.frmSynchroMain: publish the window before it loads.
+                SynMainFrmModel.frmSynchroMain = synchroMain;
+                app.DispatcherUnhandledException += synchroMain.AppException;
+                mainWindow = synchroMain;
+            }
+            SynSplashFrmUnit.frmSplash.Show();
+
+            app.MainWindow = mainWindow;
+            app.Run(mainWindow);
+        }
+
+        /// <summary>Puts the file and scenario of the command line where the chosen main window reads them; true for SimTraffic.</summary>
+        private static bool ReadArguments(string[] args)
+        {
+            bool isSimTraffic = false;
+            string fileName = string.Empty;
+            string scenario = string.Empty;
+            foreach (string arg in args)
+            {
+                if (string.Equals(arg, SimTrafficArgument, StringComparison.OrdinalIgnoreCase))
+                    isSimTraffic = true;
+                else if (arg.StartsWith(ScenarioArgument, StringComparison.OrdinalIgnoreCase))
+                    scenario = arg.Substring(ScenarioArgument.Length);
+                else
+                    fileName = arg.Trim('"');
+            }
+
+            if (isSimTraffic)
+            {
+                SimMainHelper.sFileFromParameters = fileName;
+                SimMainHelper.sScenarioFromParameters = scenario;
+            }
+            else
+            {
+                SynMainFrmModel.sFileFromParameters = fileName;
+                SynMainFrmModel.sScenarioFromParameters = scenario;
+            }
+            return isSimTraffic;
+        }
+    }
+}
