@@ -1,0 +1,32 @@
+using DevExpress.Xpf.Bars;
+using SynchroStudioCore.Common.AppValidation;
+
+namespace SynchroStudio.Synchro.Views
+{
+    // Members that the main window calls and no first-commit file of the program's version holds.
+    // The ribbon's split buttons (HCM list, link, node, lane/movement, HCM results) show the item chosen in
+    // their popup; SetGridInfoBtns and DoUpdateSplitButton set them through these.
+    public partial class SynMainFrm
+    {
+        /// <summary>The split button shows no chosen item.</summary>
+        private void ResetSplitButton(BarSplitCheckItem aSplitButton, ref BarCheckItem aFSplitButton)
+        {
+            DoClearSplitButton(aSplitButton, ref aFSplitButton);
+        }
+
+        /// <summary>The split button shows aActualButton (when it is checked, or always when aOnlyIfChecked is false); none when there is no such item.</summary>
+        private void AssignSplitButton(BarSplitCheckItem aSplitButton, BarCheckItem aActualButton, ref BarCheckItem aFSplitButton, bool aOnlyIfChecked)
+        {
+            if (aActualButton == null)
+                DoClearSplitButton(aSplitButton, ref aFSplitButton);
+            else
+                DoCopySplitButton(aSplitButton, aActualButton, ref aFSplitButton, aOnlyIfChecked);
+        }
+
+        /// <summary>The item just clicked in the split button's popup becomes its face (or the default face when it was unchecked).</summary>
+        private void SetSplitButtonSelection(BarSplitCheckItem aSplitButton, BarCheckItem aSender, ref BarCheckItem aFSplitButton, bool aOnlyIfChecked)
+        {
+            DoCopySplitButton(aSplitButton, aSender, ref aFSplitButton, aOnlyIfChecked);
+        }
+    }
+}
