@@ -35,7 +35,7 @@ namespace SynchroStudio.Synchro.Views
                                                                         typeof(HCM7thAWSCForm), typeof(HCM7thAWSCTWSCNodeForm),
                                                                         typeof(HCM7thAWSCLaneForm), typeof(HCM7thTWSCForm),
                                                                         typeof(HCM7thTWSCLaneForm), typeof(HCM7thTWSCPedForm),
-                                                                        typeof(TmVirtControllerForm), typeof(TOverlapWnd), typeof(TSimulateWnd), typeof(TDetectorWnd), typeof(SynTimeSpaceFrm),
+                                                                        typeof(SynVirtualControllerFrm), typeof(SynOverlapFrm), typeof(SynSimulateFrm), typeof(TDetectorWnd), typeof(SynTimeSpaceFrm),
                                                                         typeof(NodeEditWnd), typeof(TVolumeBalance)};
 
     }
