@@ -118,6 +118,25 @@ namespace SynchroStudioTests.Core
             Assert.Equal(0.783, m.Plan.findMaxVC(), 3);
         }
 
+        // HCM delay of the eastbound through: d1 = 0.5 * 90 (1 - 46/90)^2 / (1 - 0.783 * 46/90) = 17.93 s,
+        // d2 = 900 * 0.25 [(x - 1) + sqrt((x - 1)^2 + 8 * 0.5 x / (971 * 0.25))] = 6.27 s. The other
+        // throughs: 17.96, 22.59, 18.79 s; weighted by volume the intersection has 21.5 s/veh, LOS C.
+        [Fact]
+        public void SignalDelayAndLevelOfService()
+        {
+            var m = new Model(500, 400);
+            m.Volumes(760, 570, 380, 190);
+            double delay = 0;
+
+            string los = m.Sig.GetIntLOS(ref delay);
+
+            SynLaneGroup eb = m.LG(m.EB, DirectionEnum.LN_THRU);
+            Assert.Equal(17.93, eb.HCM_Delay1, 2);
+            Assert.Equal(6.27, eb.HCM_Delay2, 2);
+            Assert.Equal(21.47, delay, 2);
+            Assert.Equal("C", los);
+        }
+
         // Eastbound left, 100 vph in its own lane, permitted in phase 2 against 570 vph westbound on 2 lanes
         // (through and right): C = 90 s, g = go = 46 s, tl = 4 s. vo C per lane = 7.125, qro = 1 - 46/90,
         // gq = 7.125 qro / (0.5 - 7.125 (1 - qro) / 46) - 4 = 4.277, gu = 41.72, EL1 = 1800 / (1400 - 570),

@@ -83,6 +83,13 @@ namespace SynchroStudioCore.Synchro
             mSignal_HCM_Cycle = mSignalTimePlan.timePlanScenario.mTimePlanCycle / 10.0;
         }
 
+        // The intersection's control delay, whole seconds per vehicle.
+        public int CalcSignalNodeDelay()
+        {
+            CalcHCMDelay();
+            return (int)Math.Round(mSignal_HCM_Delay);
+        }
+
         // HCM level of service of a signal from its control delay (s/veh).
         public static string SignalLOS(double delay)
         {

@@ -182,13 +182,16 @@ namespace SynchroStudioCore.Synchro
         // Optimizes the splits for a cycle: each barrier gets its lost time plus a share of the rest of the
         // cycle in proportion to its critical flow ratio (the largest ring sum of phase v/s), and within the
         // barrier each ring's phases share it the same way; no phase gets less than its minimum split.
-        // Splits are whole seconds; the cycle becomes 'cycle'.
+        // Splits are whole seconds; the cycle becomes 'cycle' (at least the minimum cycle).
         public void OptimizeSplits(int cycle)
         {
             if (cycle <= 0)
             {
                 return;
             }
+            // never shorter than the minimum splits allow, in whole seconds
+            int minCycle = (MinimumCycle() + 9) / 10 * 10;
+            cycle = Math.Max(cycle, minCycle);
             int[,,] seq = timePlanScenario.mTimePlaneBarRingPosPhases;
             var bars = new List<int>();
             for (int bar = 1; bar <= 4; bar++)
