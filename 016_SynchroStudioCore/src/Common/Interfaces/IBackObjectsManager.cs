@@ -1,6 +1,6 @@
-using static SynchroStudioCore.Common.SupportClasses.SupportClass;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Graphics;
+using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Common.Interfaces
 {

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Common.SupportClasses;
-using static SynchroStudioCore.Common.SupportClasses.SupportClass;
 
 namespace SynchroStudioCore.Common.Interfaces
 {

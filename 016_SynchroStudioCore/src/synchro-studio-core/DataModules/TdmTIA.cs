@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlTypes;
 using Microsoft.Data.Sqlite;
 using Synchro.TripGenerationData;
-using SynchroStudioCore.Common.DatabaseStatements;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 

@@ -1,11 +1,9 @@
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Consolidated.Classes;
 using SynchroStudioCore.Graphics;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.Interfaces;
-using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Interfaces;
 using SynchroStudioCore.Synchro.UndoManager;
 using System;

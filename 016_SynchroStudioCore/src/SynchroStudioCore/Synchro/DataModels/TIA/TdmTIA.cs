@@ -1,11 +1,7 @@
 using log4net;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json;
-using Synchro.TripGenerationEngine;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Engines.StaticLib;
-using SynchroStudioCore.FileAccess;
-using SynchroStudioCore.GlobalImplementations;
 using SynchroStudioCore.Models;
 using System;
 using System.ComponentModel;

@@ -1,7 +1,5 @@
-using SynchroProjectModelInterfaces;
 using SynchroStudioCore.Models.V11.Core;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Operations;
 
 namespace SynchroStudioCore.Models.Interfaces {
     // Used where possible to manage access to simulation settings

@@ -1,0 +1,46 @@
+using System;
+using SynchroStudioCore.Models;
+
+namespace SynchroStudioCore.Synchro.Models
+{
+    // Flow patterns of an approach over a cycle (SynApproachsModel's work arrays). Declared nowhere in the source:
+    // written from SynApproachsModel, which creates them for a session; their other members come with their callers.
+
+    public class TFlowPattern
+    {
+        protected readonly SynchroProjectModel synchroProjectModel;
+
+        public TFlowPattern(SynchroProjectModel synchroProjectModel)
+        {
+            this.synchroProjectModel = synchroProjectModel;
+        }
+    }
+
+    public class SynGreenFlowPattern : TFlowPattern
+    {
+        public SynGreenFlowPattern(SynchroProjectModel synchroProjectModel) : base(synchroProjectModel)
+        {
+        }
+    }
+
+    public class TQueueCounter
+    {
+        private readonly SynchroProjectModel _synchroProjectModel;
+
+        public TQueueCounter(SynchroProjectModel synchroProjectModel)
+        {
+            _synchroProjectModel = synchroProjectModel;
+        }
+    }
+
+    public class TInpFlow : IDisposable
+    {
+        public bool Disposed { get; private set; }
+
+        public void Dispose()
+        {
+            Disposed = true;
+            GC.SuppressFinalize(this);
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Graphics;
+using SynchroStudioCore.Models.Interfaces;
+
+namespace SynchroStudioCore.Models.V12.Core
+{
+    /// <summary>
+    /// The background objects (bitmaps, DXF and shape files, Bing tiles) of a project, kept in the
+    /// project's settings file section by section ("BackInfo0", "BackInfo1", ...).
+    /// </summary>
+    public class SimBackObjList
+    {
+        private readonly SynchroProjectModel _synchroProjectModel;
+        private readonly List<TBackObj> _backObjs = new List<TBackObj>();
+
+        public SimBackObjList(SynchroProjectModel synchroProjectModel)
+        {
+            _synchroProjectModel = synchroProjectModel;
+        }
+
+        public int Count => _backObjs.Count;
+
+        public TBackObj GetBackObj(int index) => _backObjs[index];
+
+        public void Add(TBackObj backObj)
+        {
+            backObj.mBackObjID = _backObjs.Count;
+            _backObjs.Add(backObj);
+        }
+
+        public void RemoveAt(int index)
+        {
+            _backObjs[index].Dispose();
+            _backObjs.RemoveAt(index);
+        }
+
+        public void Clear()
+        {
+            foreach (var backObj in _backObjs)
+            {
+                backObj.Dispose();
+            }
+            _backObjs.Clear();
+        }
+
+        public void Assign(SimBackObjList source)
+        {
+            Clear();
+            for (int i = 0; i < source.Count; i++)
+            {
+                Add(source.GetBackObj(i).duplicate());
+            }
+        }
+
+        public bool IsChanged(SimBackObjList source)
+        {
+            if (source.Count != Count) return true;
+            for (int i = 0; i < Count; i++)
+            {
+                if (_backObjs[i].IsChanged(source.GetBackObj(i))) return true;
+            }
+            return false;
+        }
+
+        public void ReadFromSTX(ISimSettings stxFile, string sect)
+        {
+            Clear();
+            int count = stxFile.ReadInteger(sect, "BackCount", 0);
+            for (int i = 0; i < count; i++)
+            {
+                var backObj = new TBackObj(_synchroProjectModel);
+                backObj.ReadFromSTX(stxFile, sect, i);
+                Add(backObj);
+            }
+        }
+
+        public void WriteToSTX(ISimSettings stxFile, string sect)
+        {
+            stxFile.EraseSection(sect);
+            stxFile.WriteInteger(sect, "BackCount", Count);
+            for (int i = 0; i < Count; i++)
+            {
+                _backObjs[i].WriteToSTX(stxFile, sect, i);
+            }
+        }
+    }
+}
