@@ -1,4 +1,3 @@
-using static SynchroStudioCore.Common.SupportClasses.SupportClass;
 using System;
 using SynchroStudioCore.Common.SupportClasses;
 using System.Runtime.InteropServices;

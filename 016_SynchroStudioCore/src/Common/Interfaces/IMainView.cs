@@ -1,5 +1,4 @@
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Models.Core;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using System;

@@ -226,7 +226,7 @@ namespace SynchroStudioCore.Models.V12
                         JObject vJSONApproach = (JObject) vJSONApproachItem;
                         
                         vApproach = (TCApproach) ((TBaseClass)NetworkUnitUnit.classrefs[
-                            (Int32)eObjType.eApproach].GetConstructor(new Type[]{vNode.GetType(),vNetwork.GetType()}).Invoke(new object[]{vNode, vNetwork}));
+                            (byte)eObjType.OT_APP - 2].GetConstructor(new Type[]{vNode.GetType(),vNetwork.GetType()}).Invoke(new object[]{vNode, vNetwork}));
                         
                         MapPersist.JSONToMap(vApproach.FieldMap, vJSONApproach);
                         vApproach.ReleaseFieldMap();
@@ -236,7 +236,7 @@ namespace SynchroStudioCore.Models.V12
                         {
                             JObject vJSONLaneGroup = (JObject) vJSONLaneGroupItem;
                             vLaneGroup = (TCLaneGroup) (TBaseClass)NetworkUnitUnit.
-                                classrefs[(Int32)eObjType.eLaneGroup].GetConstructor(new Type[]{vApproach.GetType(),vNetwork.GetType()}).
+                                classrefs[(byte)eObjType.OT_LG - 2].GetConstructor(new Type[]{vApproach.GetType(),vNetwork.GetType()}).
                                 Invoke(new object[]{vApproach, vNetwork});
                             
                             MapPersist.JSONToMap(vLaneGroup.FieldMap,(JObject) vJSONLaneGroupItem);
@@ -257,7 +257,7 @@ namespace SynchroStudioCore.Models.V12
                     {
                         JObject vJSONTimePLan = (JObject) ((JObject) vJSONNodeItem).GetValue("TimePlan");
                         vTimePlan = (TCTimePlan) (TBaseClass)NetworkUnitUnit.
-                            classrefs[(Int32)eObjType.eTimePlan].GetConstructor(new Type[]{vNetwork.GetType(),vNetwork.GetType()}).
+                            classrefs[(byte)eObjType.OT_TIME_PLAN - 2].GetConstructor(new Type[]{vNetwork.GetType(),vNetwork.GetType()}).
                             Invoke(new object[]{vNetwork, vNetwork});
                     
                         MapPersist.JSONToMap(vTimePlan.FieldMap,vJSONTimePLan);
@@ -275,7 +275,7 @@ namespace SynchroStudioCore.Models.V12
                         foreach (JToken vJSONTTimePlanPhaseItem in (JArray) vJSONTimePLanScenario.GetValue("Phases"))
                         {
                             vTimePlanPhase = (TCPhase) (TBaseClass)NetworkUnitUnit.
-                                classrefs[(Int32)eObjType.ePhase].GetConstructor(new Type[]{vTimePlan.timePlanScenario.GetType(),vNetwork.GetType()}).
+                                classrefs[(byte)eObjType.OT_PHASE - 2].GetConstructor(new Type[]{vTimePlan.timePlanScenario.GetType(),vNetwork.GetType()}).
                                 Invoke(new object[]{vTimePlan.timePlanScenario, vNetwork});
                             
                             MapPersist.JSONToMap(vTimePlanPhase.FieldMap,(JObject) vJSONTTimePlanPhaseItem);
@@ -294,7 +294,7 @@ namespace SynchroStudioCore.Models.V12
                     foreach(JObject vJSONDetectorItem in vJSONDetectorTemplates)
                     {
                         TCDetectTemplate vDetectorTemplate = (TCDetectTemplate) 
-                            NetworkUnitUnit.classrefs[(Int32)eObjType.eDetectTemplate].GetConstructor(new Type[]{vNetwork.GetType(),
+                            NetworkUnitUnit.classrefs[(byte)eObjType.OT_DETECT_TEMPLATE - 2].GetConstructor(new Type[]{vNetwork.GetType(),
                                 vNetwork.GetType(), 0.GetType()}).
                             Invoke(new object[]{vNetwork, vNetwork, 0});
 

@@ -106,6 +106,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
             _synchroProjectModel = synchroProjectModel;
 
             DataModuleCreate(null);
+            DatabaseTIADev = new TdmTIADevelopment(synchroProjectModel);
 
             tblOrigin = new DataTable();
             tblOrigin.RowDeleting += TblOrigin_RowDeleting;

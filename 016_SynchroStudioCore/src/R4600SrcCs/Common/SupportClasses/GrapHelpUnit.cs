@@ -8,7 +8,7 @@ using System.Reflection;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-	public class GrapHelpUnitUnit
+	public partial class GrapHelpUnitUnit
 	{
 		public static readonly string BING_COPYRIGHT_STRING = " ©2014 Microsoft Corporation AND ©2013 Nokia";
 		public static readonly int BING_TEXT_SIZE = 8;

@@ -1,5 +1,6 @@
 #region Imports
 
+using DXFUnit;
 using SynchroStudioCore.Models;
 using System;
 using System.IO;

@@ -201,7 +201,7 @@ namespace SynchroStudioCore.Synchro.Content
             Alternative existingAlternative = CurrentAlternatives.FirstOrDefault(r => r.AlternativeId == alternative.AlternativeId);
             if (existingAlternative == null) return null;
 
-            return existingAlternative.Phases.Select(x => x.LandUses).Aggregate((x, y) => x.Concat(y));
+            return existingAlternative.Phases.Select(x => x.LandUses.AsEnumerable()).Aggregate((x, y) => x.Concat(y));
         }
         /// <summary>
         /// Returns all the <see cref="LandUse"/> s for the current development

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Data.Common;
 using SynchroStudioCore.Synchro.DataModels.TIA.Structs;
-using static SynchroStudioCore.Synchro.DataModels.DatabaseSupport.SqliteOnlyHelper;
 
 namespace SynchroStudioCore.Synchro.DataModels.TIA
 {
@@ -508,5 +507,6 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
 
         private bool _disposedValue;
         public TdmTIADevelopment DatabaseTIADev { get; private set; }
+        public event PropertyChangedEventHandler PropertyChanged;
     }
 }

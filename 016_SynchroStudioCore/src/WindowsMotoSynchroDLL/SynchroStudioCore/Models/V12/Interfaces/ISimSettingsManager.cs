@@ -1,4 +1,3 @@
-using SynchroStudioCore.Models.V11.Core;
 using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Models.Interfaces {
