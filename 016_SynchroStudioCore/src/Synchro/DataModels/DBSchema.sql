@@ -36,7 +36,7 @@ CREATE TABLE TIAVolume ([TIA_ID], [DevID], [RouteID], [NodeID], [ApprID], [UTurn
 CREATE TABLE TIAOrigin ([TIA_ID], [OriginID], [DevID], [NodeID], [OriginDesc], [OriginVol], [RecID] INTEGER PRIMARY KEY AUTOINCREMENT);
 CREATE TABLE TIAPassByDist ([TIA_ID], [DrivewayID], [DevID], [NodeID], [ApprID], [DrivewayDesc], [Direction], [PercInOut], [Omit], [RecID] INTEGER PRIMARY KEY AUTOINCREMENT);
 CREATE TABLE TIAVols ([TIA_ID], [DevID], [NodeID], [ApprID], [UTurnTIA], [L2TIA], [LeftTIA], [ThruTIA], [RightTIA], [R2TIA]);
-CREATE TABLE TIARouting ([OriginID], [DrivewayID], [DevID], [TIA_ID], [Route], [Hide], [Define], [Inbound], [VolNodeID], [Vol], [PBNodeID], [RouteID]);
+CREATE TABLE TIARouting ([RouteID] INTEGER PRIMARY KEY AUTOINCREMENT, [OriginID], [DrivewayID], [DevID], [TIA_ID], [Route], [Hide], [Define], [Inbound], [VolNodeID], [Vol], [PBNodeID]);
 CREATE TABLE TIATripGen ([DevID], [TIA_ID], [InputEnterVol], [InputExitVol], [InputTotalVol], [PassByEnter], [PassByExit], [PassByVol], [TotalEnterVol], [TotalExitVol], [TotalVol]);
 CREATE TABLE TIARoutePaths ([DevID], [TIA_ID], [RouteID], [NodeID], [RtOrder]);
 CREATE TABLE TIALinkOD ([NodeID], [ApprID], [Direction], [FromVol]);
