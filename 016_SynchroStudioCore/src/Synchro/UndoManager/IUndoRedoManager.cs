@@ -1,6 +1,5 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Synchro.Network;
 
 namespace SynchroStudioCore.Synchro.UndoManager
 {

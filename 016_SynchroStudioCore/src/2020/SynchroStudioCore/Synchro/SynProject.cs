@@ -13,7 +13,7 @@ using System.Reflection;
 
 namespace SynchroStudioCore.Synchro
 {
-    public class SynProject : Models.V12.Core.CoreProject
+    public class SynProject : SynchroStudioCore.Models.V12.Core.CoreProject
     {
         public SynchroFileLock FileLock;
         public IUndoRedoManager UndoManager;
@@ -96,7 +96,7 @@ namespace SynchroStudioCore.Synchro
             base.AddNetwork(net);
         }
 
-        public override Models.V12.Core.CoreNetwork AddNewNetwork()
+        public override SynchroStudioCore.Models.V12.Core.CoreNetwork AddNewNetwork()
         {
             var network = new SynNetwork(this, !(log is NullLogger));
             this.AddNetwork(network);
@@ -576,7 +576,7 @@ namespace SynchroStudioCore.Synchro
             }
         }
 
-        public void SaveForUndo(Models.V12.Core.CoreNetwork net)
+        public void SaveForUndo(SynchroStudioCore.Models.V12.Core.CoreNetwork net)
         {
             UndoManager.ChangingNetwork(net.NetworkID, EUndoType.utChanging);
         }
