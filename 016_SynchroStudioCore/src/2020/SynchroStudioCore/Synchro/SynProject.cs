@@ -1,11 +1,9 @@
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Consolidated.Classes;
 using SynchroStudioCore.Graphics;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.Interfaces;
-using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Interfaces;
 using SynchroStudioCore.Synchro.UndoManager;
 using System;
@@ -15,7 +13,7 @@ using System.Reflection;
 
 namespace SynchroStudioCore.Synchro
 {
-    public class SynProject : Models.V12.Core.CoreProject
+    public class SynProject : SynchroStudioCore.Models.V12.Core.CoreProject
     {
         public SynchroFileLock FileLock;
         public IUndoRedoManager UndoManager;
@@ -98,7 +96,7 @@ namespace SynchroStudioCore.Synchro
             base.AddNetwork(net);
         }
 
-        public override Models.V12.Core.CoreNetwork AddNewNetwork()
+        public override SynchroStudioCore.Models.V12.Core.CoreNetwork AddNewNetwork()
         {
             var network = new SynNetwork(this, !(log is NullLogger));
             this.AddNetwork(network);
@@ -578,7 +576,7 @@ namespace SynchroStudioCore.Synchro
             }
         }
 
-        public void SaveForUndo(Models.V12.Core.CoreNetwork net)
+        public void SaveForUndo(SynchroStudioCore.Models.V12.Core.CoreNetwork net)
         {
             UndoManager.ChangingNetwork(net.NetworkID, EUndoType.utChanging);
         }
