@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Windows;
+using SynchroStudio.Automation;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Views;
@@ -12,11 +14,15 @@ namespace SynchroStudio
     /// The start of the studio. Arguments: [file] [/SCENARIO:{guid}] opens Synchro's main window (SynMainFrm)
     /// on the file and scenario; SIMTRAFFIC /SCENARIO:{guid} "file" (what SynMainFrm.actionLoadSimTrafficExecute
     /// passes when it starts SimTraffic) opens SimTraffic's window (TST7FrameWnd) instead.
+    /// /AUTOMATION:"actions.json" runs the file's actions (AutomationBroker) without a window.
     /// </summary>
     public partial class App
     {
         private const string SimTrafficArgument = "SIMTRAFFIC";
         private const string ScenarioArgument = "/SCENARIO:";
+        private const string AutomationArgument = "/AUTOMATION:";
+
+        private static string automationFile;
 
         [STAThread]
         public static void Main(string[] args)
@@ -28,6 +34,14 @@ namespace SynchroStudio
             {
                 ProjectSessionId = SynchroDesktopSession.SessionId.ToString()
             };
+
+            if (automationFile != null)
+            {
+                // The project that SynMainFrm creates as it loads (FormCreateBackground), for the actions to work on.
+                SynchroDesktopSession.ProjectModel.CurrentProject = new SynchroStudioCore.Synchro.SynProject(SynchroDesktopSession.ProjectModel, true, false);
+                new AutomationBroker().Execute(File.ReadAllText(automationFile));
+                return;
+            }
 
             // The main windows use the splash while they load (FormCreate), so it exists before them.
             SynSplashFrmUnit.frmSplash = new SynSplashFrm();
@@ -64,6 +78,8 @@ namespace SynchroStudio
                     isSimTraffic = true;
                 else if (arg.StartsWith(ScenarioArgument, StringComparison.OrdinalIgnoreCase))
                     scenario = arg.Substring(ScenarioArgument.Length);
+                else if (arg.StartsWith(AutomationArgument, StringComparison.OrdinalIgnoreCase))
+                    automationFile = arg.Substring(AutomationArgument.Length).Trim('"');
                 else
                     fileName = arg.Trim('"');
             }
