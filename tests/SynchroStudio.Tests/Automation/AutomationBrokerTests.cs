@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using SynchroStudio.Automation;
+using SynchroStudio.Common.SupportClasses;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
+using Xunit;
+
+namespace SynchroStudioTests.Automation
+{
+    public class AutomationBrokerTests
+    {
+        // Runs the actions as App.Main does for /AUTOMATION: and returns what the broker printed.
+        private static string Run(string actions)
+        {
+            var printed = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(printed);
+            try
+            {
+                new AutomationBroker().Execute(actions);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return printed.ToString();
+        }
+
+        [Fact]
+        public void LoadsASavedProjectExportsItsNetworkAndListsTheActions()
+        {
+            string dir = Directory.CreateTempSubdirectory().FullName;
+            string synFile = Path.Combine(dir, "small.syn");
+            string netFile = Path.Combine(dir, "small.json");
+            string actionsFile = Path.Combine(dir, "actions.txt");
+
+            // A signal (1) between two external nodes, 450 vehicles going through from the west.
+            var saved = new SynProject(SynchroDesktopSession.ProjectModel, false);
+            CoreNetwork net = saved.ActiveNetwork;
+            net.BuildNode(eObjType.OT_SIGNAL, 1).mCNodePoint = new PointInfo { x = 0, y = 0 };
+            net.BuildNode(eObjType.OT_NODE, 2).mCNodePoint = new PointInfo { x = -1000, y = 0 };
+            net.BuildNode(eObjType.OT_NODE, 3).mCNodePoint = new PointInfo { x = 1000, y = 0 };
+            foreach (int other in new[] { 2, 3 })
+            {
+                net.NetNode(1).AddApproachFromNode(other, 0, true);
+                net.NetNode(other).AddApproachFromNode(1, 0, true);
+            }
+            CoreApproach fromWest = net.NetNode(1).GetApproach(net.NetNode(1).FindApproachIdFromNode(2));
+            fromWest.lngrps[(int)DirectionEnum.LN_THRU].laneGroupScenario.mLaneGroupVolume = 450;
+            Assert.True(saved.SaveFile(synFile, synFile, false, (int)FileTypeNames.ftNETx, Guid.Empty, false).Success);
+
+            SynchroDesktopSession.ProjectModel.CurrentProject = new SynProject(SynchroDesktopSession.ProjectModel, true, false);
+            string printed = Run(new JArray(
+                new JObject { ["Name"] = "LoadFile", ["Properties"] = new JObject { ["SynchroFile"] = synFile } },
+                new JObject { ["Name"] = "ExportNetwork", ["Properties"] = new JObject { ["OutFile"] = netFile } },
+                new JObject { ["Name"] = "AvailableActions", ["Properties"] = new JObject { ["OutFile"] = actionsFile } }).ToString());
+
+            Assert.Equal(3, printed.Split("Completed.").Length - 1);
+            JToken network = JObject.Parse(File.ReadAllText(netFile))["Networks"][0];
+            Assert.Equal(new[] { 1, 2, 3 }, network["Nodes"].Select(n => (int)n["mNodeId"]).OrderBy(id => id));
+            int[] volumes = network.SelectTokens("Nodes[*].Approaches[*].LaneGroups[*].Scenario.mLaneGroupVolume")
+                .Select(v => (int)v).Where(v => v != 0).ToArray();
+            Assert.Equal(new[] { 450 }, volumes);
+            string listed = File.ReadAllText(actionsFile);
+            foreach (string name in new[] { "LoadFile", "ExportNetwork", "AvailableActions" })
+                Assert.Contains($"Example: {{Name: {name}", listed);
+        }
+
+        [Fact]
+        public void AnActionWithAnUnknownNameGetsTheBrokersMessage()
+        {
+            Assert.Contains("No automation handler avaiable for action: Fly.", Run("[{Name: 'Fly'}]"));
+        }
+
+        [Fact]
+        public void ActionsThatAreNotAJsonArrayAreRefused()
+        {
+            Assert.Contains("Invalid actions json array.", Run("{Name: 'LoadFile'}"));
+        }
+    }
+}
