@@ -1,18 +1,13 @@
 using log4net;
 using Microsoft.Data.Sqlite;
 using Newtonsoft.Json;
-using Synchro.TripGenerationEngine;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Engines.StaticLib;
-using SynchroStudioCore.FileAccess;
-using SynchroStudioCore.GlobalImplementations;
 using SynchroStudioCore.Models;
 using System;
 using System.ComponentModel;
 using System.Data;
 using System.Data.Common;
 using SynchroStudioCore.Synchro.DataModels.TIA.Structs;
-using static SynchroStudioCore.Synchro.DataModels.DatabaseSupport.SqliteOnlyHelper;
 
 namespace SynchroStudioCore.Synchro.DataModels.TIA
 {
@@ -512,5 +507,6 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
 
         private bool _disposedValue;
         public TdmTIADevelopment DatabaseTIADev { get; private set; }
+        public event PropertyChangedEventHandler PropertyChanged;
     }
 }
