@@ -43,6 +43,7 @@ namespace SynchroStudioTests.Core
                         {
                             g.laneGroupScenario.growthFactor = 100;
                             g.laneGroupScenario.mPeakHourFactor = 100;
+                            g.laneGroupScenario.mHeavyVehicles = 0;
                         }
                     }
                 }
@@ -220,6 +221,7 @@ namespace SynchroStudioTests.Core
                     {
                         g.laneGroupScenario.growthFactor = 100;
                         g.laneGroupScenario.mPeakHourFactor = 100;
+                        g.laneGroupScenario.mHeavyVehicles = 0;
                     }
                 }
             }
