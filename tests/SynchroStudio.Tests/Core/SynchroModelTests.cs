@@ -243,6 +243,34 @@ namespace SynchroStudioTests.Core
             Assert.Equal(0, ((SynApproach)uns.GetApproach(eb)).mUnsigApproachDelay);
         }
 
+        // Rings 1 (1: 12.5 s, 2: 37.5 s) and 2 (5: 12 s, 6: 38 s) in barrier 1, 4 and 8 (40 s) in barrier 2.
+        // Intervals start at 0, 12, 12.5 and 50 s: 0-12 s phases 1+5, green 8 s (phase 5's 4 s clearance);
+        // 12-12.5 s cannot be shown in one ring (-3.5 s of green) and is joined to it; 12.5-50 s phases 2+6,
+        // green 33.5 s; 50-90 s phases 4+8, green 36 s.
+        [Fact]
+        public void SignalIntervalsForSingleRingTiming()
+        {
+            var m = new Model(500, 400);
+            m.AddPhase(1, 1, 1, 125, m.WB, DirectionEnum.LN_LEFT_TURN);
+            m.AddPhase(5, 2, 1, 120, m.EB, DirectionEnum.LN_LEFT_TURN);
+            m.Plan.GetPhaseObject(2).fmaxSplit = 375;
+            m.Plan.GetPhaseObject(6).fmaxSplit = 380;
+            m.Plan.UpdRingBarrs();
+            m.Plan.SetCYcle();
+            var sigs = new TSigIntervals();
+
+            m.Sig.CalcSigIntervals(ref sigs, false);
+            Assert.Equal(4, sigs.mSigIntervalsNumber);
+            Assert.Equal(8, sigs.GetNextSigIntervalGreenSeconds(0));
+            Assert.Equal(36, sigs.GetNextSigIntervalGreenSeconds(3));
+
+            Assert.True(sigs.SquashSigIntervals());
+            Assert.Equal(3, sigs.mSigIntervalsNumber);
+            Assert.Equal(new[] { 1, 5, 6 }, sigs.mSigIntervals[0].mGreenPhases.ToArray());
+            Assert.Equal(335, sigs.mSigIntervals[1].mGreen10);
+            Assert.False(sigs.SquashSigIntervals());
+        }
+
         // Reference times V / s * 120 + 4: EB 52, WB 40, NB 28, SB 16 (the NB left, 19 vph, is held to its
         // minimum green plus lost time, 8 s, and does not change the north-south time). ICU = (52 + 28) / 120.
         [Fact]

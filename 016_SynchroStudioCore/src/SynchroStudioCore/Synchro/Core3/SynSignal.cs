@@ -236,6 +236,63 @@ namespace SynchroStudioCore.Synchro
             SetTemplatePhases();
         }
 
+        // The plan as single-ring intervals: a new interval at every phase start (in either ring); its green
+        // phases are those running then, its clearance that of the phases ending with it. For the HCS the
+        // times are whole seconds.
+        public void CalcSigIntervals(ref TSigIntervals sigs, bool bHCS)
+        {
+            if (sigs == null)
+            {
+                sigs = new TSigIntervals();
+            }
+            sigs.mSigIntervals.Clear();
+            CoreTimePlan tp = mSignalTimePlan;
+            int cycle = tp.timePlanScenario.mTimePlanCycle;
+            if (cycle <= 0)
+            {
+                return;
+            }
+            var phases = new List<CorePhase>();
+            var starts = new SortedSet<int>();
+            for (int p = 1; p <= CoreTimePlan.MAX_PHASE_ID; p++)
+            {
+                CorePhase ph = tp.GetCPhaseObject(p);
+                if (ph != null && ph.fmaxSplit > 0)
+                {
+                    phases.Add(ph);
+                    starts.Add(CorePhase.Modulate(ph.mPhaseOffset, cycle));
+                }
+            }
+            var bounds = new List<int>(starts);
+            for (int k = 0; k < bounds.Count; k++)
+            {
+                int from = bounds[k];
+                int to = k + 1 < bounds.Count ? bounds[k + 1] : bounds[0] + cycle;
+                var running = new List<int>();
+                int clearance = 0;
+                foreach (CorePhase ph in phases)
+                {
+                    int s = CorePhase.Modulate(ph.mPhaseOffset, cycle);
+                    int since = CorePhase.Modulate(from - s, cycle);
+                    if (since < ph.fmaxSplit)
+                    {
+                        running.Add(ph.mPhaseId);
+                        if (CorePhase.Modulate(s + ph.fmaxSplit - to, cycle) == 0)
+                        {
+                            clearance = Math.Max(clearance, ph.PhaseYelPlusRedTime());
+                        }
+                    }
+                }
+                int length = to - from;
+                if (bHCS)
+                {
+                    length = (int)Math.Round(length / 10.0, MidpointRounding.AwayFromZero) * 10;
+                    clearance = (int)Math.Round(clearance / 10.0, MidpointRounding.AwayFromZero) * 10;
+                }
+                sigs.AddSigInterval(from, length - clearance, clearance, running);
+            }
+        }
+
         // The lane group a movement is carried in (its own when laned, else the one it shares), its phases,
         // and whether they are protected. A laneless right turn with no phases of its own runs with the
         // phases of the group it shares (flipped returns true). Returns the prime phase: the first
