@@ -60,6 +60,8 @@ namespace SynchroStudioCore.Models.V12.Core
         protected virtual void BuildFieldMap()
         {
             FFieldMap = new TObjectField(string.Empty, this);
+            // The V12 reader (TJSONConverter.ImportFromJSON) makes each node from the class its "ObjectType" names.
+            FFieldMap.Add(new TEnumField<eObjType>("ObjectType", nameof(FObjectType), this));
         }
 
         // Maps the array member aName (of any rank): one element field per element, made by aElement on the
