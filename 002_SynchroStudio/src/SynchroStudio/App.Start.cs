@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows;
 using SynchroStudio.Automation;
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Models;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Views;
 using SynchroStudio.Synchro.Views;
@@ -34,6 +35,10 @@ namespace SynchroStudio
             {
                 ProjectSessionId = SynchroDesktopSession.SessionId.ToString()
             };
+            // The session's services, which CoreProject/SynProject use to save, load and keep the recovery info.
+            SynchroDesktopSession.ProjectModel.UserSettings = new RegistryUserSettings();
+            SynchroDesktopSession.ProjectModel.SimSettingsManager = new IniSimSettingsManager();
+            SynchroDesktopSession.ProjectModel.DefaultsProjectProvider = new DefaultsProjectProvider();
 
             if (automationFile != null)
             {
