@@ -1,0 +1,97 @@
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
+
+// Written for issue 10 (declared nowhere in the first commit): the HCM 2010 roundabout (chapter 21),
+// the method of HCM_RoundaboutBase with the 2010 capacity model, the user's critical headways of the
+// approach scenario (mHCM2010RoundaboutCriticalHeadwayLeft/Right, ms) and its follow-up headway
+// (mHCM2010RoundaboutFollowUpHeadway, ms more than HCM_DEFAULT_ROUNDABOUT_FOLLOWUP_HEADWAY).
+namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
+{
+    public class HCM2010_Roundabout : HCM_RoundaboutBase
+    {
+        public HCM2010_RoundaboutLeg[] mRoundaboutLegs = new HCM2010_RoundaboutLeg[HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES];
+
+        public HCM2010_Roundabout(CoreNetwork network) : base(network)
+        {
+            StoreLegs();
+        }
+
+        protected override void DefaultCapacityModel(int entryLanes, int circulatingLanes, int lane, out double a, out double b)
+        {
+            // One circulating lane: 1130, 1.0e-3 for every entry lane; two circulating lanes: 1130, 0.7e-3 for a
+            // one-lane entry and the right lane, 1130, 0.75e-3 for the left lane of a two-lane entry.
+            a = 1130;
+            b = circulatingLanes <= 1 ? 1.0e-3 : entryLanes > 1 && lane == RB_LEFT ? 0.75e-3 : 0.7e-3;
+        }
+
+        protected override int UserCriticalHeadway(CoreApproach approach, int lane)
+        {
+            TApproachScenario s = approach.approachScenario;
+            return s == null ? 0 : lane == RB_LEFT ? s.mHCM2010RoundaboutCriticalHeadwayLeft : s.mHCM2010RoundaboutCriticalHeadwayRight;
+        }
+
+        protected override int UserFollowUpHeadway(CoreApproach approach, int lane)
+        {
+            TApproachScenario s = approach.approachScenario;
+            return s == null || s.mHCM2010RoundaboutFollowUpHeadway == 0 ? 0 : HCM_CommonConstantsBase.HCM_DEFAULT_ROUNDABOUT_FOLLOWUP_HEADWAY + s.mHCM2010RoundaboutFollowUpHeadway;
+        }
+
+        public Overridable GetRoundaboutCriticalHeadway(int approachId, HCM2010_RoundaboutLaneType laneType)
+        {
+            return HeadwayOverridable(approachId, (int)laneType, true);
+        }
+
+        // One follow-up headway for the approach (its left or only lane).
+        public Overridable GetRoundaboutFollowUpHeadway(CoreApproach approach)
+        {
+            return HeadwayOverridable(approach.mApproachId, RB_LEFT, false);
+        }
+
+        protected override void StoreLegs()
+        {
+            for (int i = 0; i < mRoundaboutLegs.Length; i++)
+            {
+                RbLeg leg = mLegs[i] ?? new RbLeg();
+                var lanes = new HCM2010_RoundaboutLane[HCM_CommonConstantsBase.HCM_RB_LANES_PER_LEG];
+                for (int j = 0; j < lanes.Length; j++)
+                {
+                    RbLane l = leg.Lanes[j] ?? new RbLane();
+                    lanes[j] = new HCM2010_RoundaboutLane
+                    {
+                        mDesignatedMoves = l.DesignatedMoves,
+                        mAssumedMoves = l.AssumedMoves,
+                        mLaneUtilization = (float)l.Utilization,
+                        mLaneFlowRate = (float)l.FlowPce,
+                        mPasCarFlowRate = (int)System.Math.Round(l.FlowPce, System.MidpointRounding.AwayFromZero),
+                        mVehFlowRate = (float)l.FlowVeh,
+                        mPasCarCapacity = (float)l.CapacityPce,
+                        mVehCapacity = (float)l.CapacityVeh,
+                        mVolumeToCapacity = (float)l.VolumeToCapacity,
+                        mControlDelay = (float)l.ControlDelay,
+                        mLegLaneLOS = l.LOS,
+                        mLane95PercentileQueue = (float)l.Queue95,
+                        mLaneHeavyVehAdjustFactor = (float)l.HeavyVehFactor,
+                    };
+                }
+                mRoundaboutLegs[i] = new HCM2010_RoundaboutLeg
+                {
+                    mRoundaboutLanes = lanes,
+                    mRoundaboutEntryLanes = leg.EntryLanes,
+                    mRoundaboutApproachCase = (HCM2010_RoundaboutApproachCase)leg.ApproachCase,
+                    mLegAdjVehFlowRate = (int)System.Math.Round(leg.AdjVehFlow, System.MidpointRounding.AwayFromZero),
+                    mLegPassCarFlowRate = (int)System.Math.Round(leg.PassCarFlow, System.MidpointRounding.AwayFromZero),
+                    mApproachVehFlowRate = (float)leg.AdjVehFlow,
+                    mCirculatingFlowRate = (int)System.Math.Round(leg.CirculatingFlow, System.MidpointRounding.AwayFromZero),
+                    mExitingFlowRate = (int)System.Math.Round(leg.ExitingFlow, System.MidpointRounding.AwayFromZero),
+                    mPedFlowRate = leg.PedFlow,
+                    mPedCapacityAdjustment = (float)leg.PedCapacityAdjustment,
+                    mApproachDelay = (float)leg.ApproachDelay,
+                    mApproachLOS = leg.ApproachLOS,
+                    mLegHeavyVehAdjustFactor = (float)leg.HeavyVehFactor,
+                    mMaxVolumeToCapacity = (float)leg.MaxVolumeToCapacity,
+                };
+            }
+        }
+    }
+}

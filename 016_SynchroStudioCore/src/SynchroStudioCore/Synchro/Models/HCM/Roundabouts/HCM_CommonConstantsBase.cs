@@ -1,0 +1,29 @@
+// Written for issue 10 (declared nowhere in the first commit): the HCM constants that the roundabout
+// engines and their presenters/report writers read, with the values their callers imply.
+namespace SynchroStudioCore.Synchro.Models.HCM
+{
+    public class HCM_CommonConstantsBase
+    {
+        // Moves of a roundabout entry lane (bit set); a right-turn bypass lane carries the bypass move.
+        public const byte HCM_RB_NONE_MOVE = 0;
+        public const byte HCM_RB_L_MOVE = 1;
+        public const byte HCM_RB_T_MOVE = 2;
+        public const byte HCM_RB_R_MOVE = 4;
+        public const byte HCM_RB_BYPASS_MOVE = 8;
+
+        // Names of the lanes of a roundabout leg, by lane type (left, right, bypass).
+        public static readonly string[] HCM_RB_LANE_TYPE_NAME = { "Left", "Right", "Bypass" };
+
+        // Legs of a node (approach ids 1..9) and lanes of a leg (left, right, bypass).
+        public const int HCM_MAX_LOCAL_APPROACHES = 10;
+        public const int HCM_RB_LANES_PER_LEG = 3;
+
+        // HCM 2010 follow-up headway of a roundabout entry (ms), 3600/1130 s; the approach keeps the user's
+        // follow-up headway as its difference from this.
+        public const int HCM_DEFAULT_ROUNDABOUT_FOLLOWUP_HEADWAY = 3186;
+
+        // A roundabout entry takes at most two lanes and crosses at most two circulating lanes (HCM chapter 22).
+        public const int HCM_RB_MAX_ENTRY_LANES = 2;
+        public const int HCM_RB_MAX_CIRCULATING_LANES = 2;
+    }
+}
