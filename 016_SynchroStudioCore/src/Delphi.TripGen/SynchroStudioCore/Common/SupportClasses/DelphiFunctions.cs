@@ -750,7 +750,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             }
         }
 
-        public static string SbyteArrayToString(sbyte[] arr)
+        public static string SbyteArrayToString(this sbyte[] arr)
         {
             if (arr == null)
             {
