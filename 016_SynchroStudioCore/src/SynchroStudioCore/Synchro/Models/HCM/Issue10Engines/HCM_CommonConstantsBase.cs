@@ -22,6 +22,16 @@ namespace SynchroStudioCore.Synchro.Models.HCM
         // follow-up headway as its difference from this.
         public const int HCM_DEFAULT_ROUNDABOUT_FOLLOWUP_HEADWAY = 3186;
 
+        // A value not defined (an approach id, a slot or an index that does not exist).
+        public const int HCM_NOT_DEFINED = -1;
+
+        // The four local approach slots of the HCM signalized structs, named by the phase of their through
+        // movement, in anticlockwise order from the eastbound approach (EB 2, NB 8, WB 6, SB 4).
+        public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_2 = 1;
+        public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_8 = 2;
+        public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_6 = 3;
+        public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_4 = 4;
+
         // A roundabout entry takes at most two lanes and crosses at most two circulating lanes (HCM chapter 22).
         public const int HCM_RB_MAX_ENTRY_LANES = 2;
         public const int HCM_RB_MAX_CIRCULATING_LANES = 2;
