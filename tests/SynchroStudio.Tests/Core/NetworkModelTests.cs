@@ -77,6 +77,14 @@ namespace SynchroStudioTests.Core
             Assert.Equal(8, eb.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId);
             Assert.Equal(4, eb.lngrps[(int)DirectionEnum.LN_THRU].mDestinationNodeId);
             Assert.Equal(DirectionEnum.LN_THRU, eb.FindMainDirection());
+
+            // The stem of a T has no through movement: it turns left or right.
+            net.NetNode(2).RemoveApproachFromNode(7);
+            net.NetNode(2).UpdateLaneGroups();
+            CoreApproach stem = net.NetNode(2).GetApproach(2);
+            Assert.Null(stem.lngrps[(int)DirectionEnum.LN_THRU]);
+            Assert.Equal(6, stem.lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mDestinationApproachId);
+            Assert.Equal(4, stem.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId);
         }
 
         [Fact]
@@ -96,6 +104,11 @@ namespace SynchroStudioTests.Core
             Assert.Equal(2, west.FindNextIntersection(west.FindApproachIdFromNode(9), ref rev, false));
             Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), rev);
             Assert.Equal(0, west.FindNextIntersection(west.FindApproachIdFromNode(3), ref rev, false));
+
+            // 640 ft to the bend and 640 ft on, at 30 mph: 14.5 s a link.
+            int dist = 0;
+            Assert.Equal(290, west.GetTimeDistEx(west.FindApproachIdFromNode(9), ref dist, false));
+            Assert.Equal(1280, dist);
 
             int leg = net.NetNode(9).FindApproachIdFromNode(2);
             Assert.Same(net.NetNode(2), net.FindBendFirstIntersection(9, ref leg));
@@ -186,6 +199,17 @@ namespace SynchroStudioTests.Core
 
             net.ChangeNetNodeId(1, 20);
             Assert.NotNull(net.NetNode(20));
+
+            // A merge renumbering table moves the link ends and the lane group destinations.
+            var mri = new TMergeRenumInfo();
+            mri.newNde[20] = 120;
+            mri.bReplace[20] = true;
+            CoreApproach app = net.NetNode(1).GetApproach(4);
+            app.updateAdjs(mri);
+            Assert.Equal(3, app.mAppSourceNodeId);
+            net.NetNode(1).GetApproach(6).updateAdjs(mri);
+            Assert.Equal(120, net.NetNode(1).GetApproach(6).mAppSourceNodeId);
+            Assert.Equal(120, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).mDestinationNodeId);
         }
 
         [Fact]
@@ -198,6 +222,7 @@ namespace SynchroStudioTests.Core
             tmp.SetDefault(DirectionEnum.LN_THRU);
             thru.SetDetectsFromTemplate(tmp);
             thru.mLaneGroupDetects[1].channels[0] = 7;
+            Plan((CoreSignal)net.NetNode(1), 300, 200).CalcPhaseStarts();
             CoreNetwork copy = net.Duplicate(null);
 
             CoreLaneGroup lg = copy.NetNode(1).GetLG(4, DirectionEnum.LN_THRU);
@@ -209,6 +234,11 @@ namespace SynchroStudioTests.Core
             Assert.Equal(94, lg.mLaneGroupDetects[1].mDetectorPosition);
             Assert.Equal(7, lg.mLaneGroupDetects[1].channels[0]);
             Assert.Equal(100, lg.mLeadingDetectorPositionPlusSize);
+            CoreTimePlan tp = ((CoreSignal)copy.NetNode(1)).mSignalTimePlan;
+            Assert.NotSame(((CoreSignal)net.NetNode(1)).mSignalTimePlan, tp);
+            Assert.Equal(300, tp.GetCPhaseObject(4).mPhaseOffset);
+            Assert.Equal(4, tp.timePlanScenario.mTimePlaneBarRingPosPhases[2, 1, 1]);
+            Assert.True(tp.iSNodePart(1));
         }
 
         [Fact]
@@ -253,6 +283,34 @@ namespace SynchroStudioTests.Core
             app.SetHCM7thTWSCMainYieldRate(100);
             app.PerformHCM7th_TWSC_PedestrianAnalysis();
             Assert.True(s.iHCM7thTWSCMainAvgPedDelay < pd * dgd / 2);
+        }
+
+        [Fact]
+        public void UnsignalizedControlFollowsTheSigns()
+        {
+            var net = new CoreNetwork(null);
+            Node(net, eObjType.OT_UNSIG, 1, 0, 0);
+            Node(net, eObjType.OT_NODE, 2, -1000, 0);
+            Node(net, eObjType.OT_NODE, 3, 1000, 0);
+            Node(net, eObjType.OT_NODE, 4, 0, 1000);
+            Node(net, eObjType.OT_NODE, 5, 0, -1000);
+            for (int i = 2; i <= 5; i++)
+            {
+                Link(net, 1, i);
+            }
+            var unsig = (CoreUnsig)net.NetNode(1);
+
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.uAllWay, unsig.UNS_IntType);
+
+            unsig.GetApproach(4).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.GetApproach(6).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.u2WayNS, unsig.UNS_IntType);
+
+            unsig.GetApproach(8).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.uInvalidSign, unsig.UNS_IntType);
         }
     }
 }

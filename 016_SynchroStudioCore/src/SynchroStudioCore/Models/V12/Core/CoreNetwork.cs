@@ -61,6 +61,7 @@ namespace SynchroStudioCore.Models.V12.Core
             FieldMap.Add(new TStringField(nameof(mNetworkCurZone), this));
             FieldMap.Add(new TIntegerField(nameof(mDetectTemplatesNumber), this));
             BuildSettingsFieldMap();
+            BuildDisplayFieldMap();
         }
 
         public override eObjType objectType()
@@ -115,24 +116,25 @@ namespace SynchroStudioCore.Models.V12.Core
         // Makes a node of the given kind with the factory and puts it in the network.
         public CoreNode BuildNode(eObjType ot, int id)
         {
-            CoreNode node;
+            CoreNode node = MakeNode(ot, id);
+            setNode(id, node);
+            return node;
+        }
+
+        // Makes a node of the given kind with the factory, outside the network.
+        public CoreNode MakeNode(eObjType ot, int id)
+        {
             switch (ot)
             {
                 case eObjType.OT_SIGNAL:
-                    node = Factory.CreateSignal(this, this, id);
-                    break;
+                    return Factory.CreateSignal(this, this, id);
                 case eObjType.OT_UNSIG:
-                    node = Factory.CreateUnsig(this, this, id);
-                    break;
+                    return Factory.CreateUnsig(this, this, id);
                 case eObjType.OT_BEND:
-                    node = Factory.CreateBendNode(this, this, id);
-                    break;
+                    return Factory.CreateBendNode(this, this, id);
                 default:
-                    node = Factory.CreateNode(this, this, id);
-                    break;
+                    return Factory.CreateNode(this, this, id);
             }
-            setNode(id, node);
-            return node;
         }
 
         public void setNode(int nde, CoreNode node)
@@ -263,7 +265,11 @@ namespace SynchroStudioCore.Models.V12.Core
                 return;
             }
             mNetworkIsChanged = true;
-            if (!endFlags.Contains(EFlagsEnum.efNoRecalc))
+            if (endFlags.Contains(EFlagsEnum.efRecalc))
+            {
+                RecalculateNetwork(true, !endFlags.Contains(EFlagsEnum.efNoFlows));
+            }
+            else if (!endFlags.Contains(EFlagsEnum.efNoRecalc))
             {
                 foreach (int id in FUndoNodes)
                 {
