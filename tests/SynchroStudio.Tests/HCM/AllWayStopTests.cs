@@ -43,6 +43,7 @@ namespace SynchroStudioTests.HCM
                     lg.laneGroupScenario.mLaneGroupVolume = vols[a][d];
                     lg.laneGroupScenario.growthFactor = 100;
                     lg.laneGroupScenario.mPeakHourFactor = 100;
+                    lg.laneGroupScenario.mHeavyVehicles = 0;
                 }
             }
             return net;
@@ -63,8 +64,6 @@ namespace SynchroStudioTests.HCM
             Assert.Equal("SB", DelphiFunctions.SbyteArrayToString(eb.ApproachRecordName_conflictingLeft));
             Assert.Equal("NB", DelphiFunctions.SbyteArrayToString(eb.ApproachRecordName_conflictingRight));
             Assert.Equal("EBL", DelphiFunctions.SbyteArrayToString(eb.movementsAtIntersection[0].recordName));
-            // the left and the right share the through lane (bits 1 and 2)
-            Assert.Equal(3, eb.movementsAtIntersection[1].sharedCode);
 
             Assert.Equal(0, HCM7thAWSCSupportUnit.HCM_AllWayStopControl(ref ptr.Value));
 

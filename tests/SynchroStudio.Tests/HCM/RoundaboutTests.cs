@@ -50,6 +50,7 @@ namespace SynchroStudioTests.HCM
                 lg.laneGroupScenario.mLaneGroupVolume = v[i];
                 lg.laneGroupScenario.growthFactor = 100;
                 lg.laneGroupScenario.mPeakHourFactor = 100;
+                lg.laneGroupScenario.mHeavyVehicles = 0;
             }
         }
 

@@ -136,12 +136,22 @@ namespace SynchroStudioCore.Synchro.Models.HCM
             SetName(approach, nameField, CoreApproach.APPROACH_WORLD_POINT_LABELS[id - 1]);
         }
 
-        // Bit 1: the movement on the left shares this lane group's lanes; bit 2: the one on the right does.
+        // Bit 1: shared with the movement on the left, bit 2: with the one on the right, when the neighbour that
+        // Synchro's sharing table names is shared by the settings (as HCM7th_TWSCSupport.GetSharedCode).
         private static int SharedCode(CoreApproach app, DirectionEnum d)
         {
             DirectionEnum right = DirectionEnum.LN_NONE, left = DirectionEnum.LN_NONE;
             app.GetShareDirections(d, ref right, ref left);
-            return (left != DirectionEnum.LN_NONE ? 1 : 0) + (right != DirectionEnum.LN_NONE ? 2 : 0);
+            int code = 0;
+            if (left != DirectionEnum.LN_NONE && app.lngrps[(int)left] != null && app.lngrps[(int)left].mIsSharedBySettings)
+            {
+                code = 1;
+            }
+            if (right != DirectionEnum.LN_NONE && app.lngrps[(int)right] != null && app.lngrps[(int)right].mIsSharedBySettings)
+            {
+                code += 2;
+            }
+            return code;
         }
 
         private static FieldInfo Field(object box, string name)
