@@ -45,48 +45,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 
         protected override void StoreLegs()
         {
-            for (int i = 0; i < mRoundaboutLegs.Length; i++)
-            {
-                RbLeg leg = mLegs[i] ?? new RbLeg();
-                var lanes = new HCM6th_RoundaboutLane[HCM_CommonConstantsBase.HCM_RB_LANES_PER_LEG];
-                for (int j = 0; j < lanes.Length; j++)
-                {
-                    RbLane l = leg.Lanes[j] ?? new RbLane();
-                    lanes[j] = new HCM6th_RoundaboutLane
-                    {
-                        mDesignatedMoves = l.DesignatedMoves,
-                        mAssumedMoves = l.AssumedMoves,
-                        mLaneUtilization = (float)l.Utilization,
-                        mLaneFlowRate = (float)l.FlowPce,
-                        mPasCarFlowRate = (int)System.Math.Round(l.FlowPce, System.MidpointRounding.AwayFromZero),
-                        mVehFlowRate = (float)l.FlowVeh,
-                        mPasCarCapacity = (float)l.CapacityPce,
-                        mVehCapacity = (float)l.CapacityVeh,
-                        mVolumeToCapacity = (float)l.VolumeToCapacity,
-                        mControlDelay = (float)l.ControlDelay,
-                        mLegLaneLOS = l.LOS,
-                        mLane95PercentileQueue = (float)l.Queue95,
-                        mLaneHeavyVehAdjustFactor = (float)l.HeavyVehFactor,
-                    };
-                }
-                mRoundaboutLegs[i] = new HCM6th_RoundaboutLeg
-                {
-                    mRoundaboutLanes = lanes,
-                    mRoundaboutEntryLanes = leg.EntryLanes,
-                    mRoundaboutApproachCase = (HCM6th_RoundaboutApproachCase)leg.ApproachCase,
-                    mLegAdjVehFlowRate = (int)System.Math.Round(leg.AdjVehFlow, System.MidpointRounding.AwayFromZero),
-                    mLegPassCarFlowRate = (int)System.Math.Round(leg.PassCarFlow, System.MidpointRounding.AwayFromZero),
-                    mApproachVehFlowRate = (float)leg.AdjVehFlow,
-                    mCirculatingFlowRate = (int)System.Math.Round(leg.CirculatingFlow, System.MidpointRounding.AwayFromZero),
-                    mExitingFlowRate = (int)System.Math.Round(leg.ExitingFlow, System.MidpointRounding.AwayFromZero),
-                    mPedFlowRate = leg.PedFlow,
-                    mPedCapacityAdjustment = (float)leg.PedCapacityAdjustment,
-                    mApproachDelay = (float)leg.ApproachDelay,
-                    mApproachLOS = leg.ApproachLOS,
-                    mLegHeavyVehAdjustFactor = (float)leg.HeavyVehFactor,
-                    mMaxVolumeToCapacity = (float)leg.MaxVolumeToCapacity,
-                };
-            }
+            StoreLegs<HCM6th_RoundaboutLeg, HCM6th_RoundaboutLane>(mRoundaboutLegs);
         }
     }
 }

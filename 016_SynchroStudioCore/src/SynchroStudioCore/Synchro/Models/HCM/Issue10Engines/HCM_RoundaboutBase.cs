@@ -89,8 +89,84 @@ namespace SynchroStudioCore.Synchro.Models.HCM
 
         protected abstract int UserFollowUpHeadway(CoreApproach approach, int lane);
 
-        // The edition copies the results into its leg and lane structs.
+        // The edition copies the results into its leg and lane structs (with StoreLegs(target)).
         protected abstract void StoreLegs();
+
+        // Copies the results into an edition's leg structs (and their lane structs), field by field by name:
+        // the editions' structs share the names; the 7th edition's lanes add the headways and A/B coefficients.
+        protected void StoreLegs<TLeg, TLane>(TLeg[] target) where TLeg : struct where TLane : struct
+        {
+            for (int i = 0; i < target.Length; i++)
+            {
+                RbLeg leg = mLegs[i] ?? new RbLeg();
+                var lanes = new TLane[HCM_CommonConstantsBase.HCM_RB_LANES_PER_LEG];
+                for (int j = 0; j < lanes.Length; j++)
+                {
+                    RbLane l = leg.Lanes[j] ?? new RbLane();
+                    object lane = new TLane();
+                    Store(lane, "mDesignatedMoves", l.DesignatedMoves);
+                    Store(lane, "mAssumedMoves", l.AssumedMoves);
+                    Store(lane, "mLaneUtilization", l.Utilization);
+                    Store(lane, "mLaneFlowRate", l.FlowPce);
+                    Store(lane, "mFollowUpHeadway", l.FollowUpHeadway);
+                    Store(lane, "mCriticalHeadway", l.CriticalHeadway);
+                    Store(lane, "mPasCarFlowRate", l.FlowPce);
+                    Store(lane, "mVehFlowRate", l.FlowVeh);
+                    Store(lane, "mPasCarCapacity", l.CapacityPce);
+                    Store(lane, "mVehCapacity", l.CapacityVeh);
+                    Store(lane, "mVolumeToCapacity", l.VolumeToCapacity);
+                    Store(lane, "mControlDelay", l.ControlDelay);
+                    Store(lane, "mLegLaneLOS", l.LOS);
+                    Store(lane, "mLane95PercentileQueue", l.Queue95);
+                    Store(lane, "mLaneHeavyVehAdjustFactor", l.HeavyVehFactor);
+                    Store(lane, "AIntercept", l.A);
+                    Store(lane, "BSlope", l.B);
+                    Store(lane, "AInterceptFac", 1.0);
+                    Store(lane, "BSlopeFac", 1.0);
+                    lanes[j] = (TLane)lane;
+                }
+                object box = new TLeg();
+                Store(box, "mRoundaboutLanes", lanes);
+                Store(box, "mRoundaboutEntryLanes", leg.EntryLanes);
+                Store(box, "mRoundaboutApproachCase", (int)leg.ApproachCase);
+                Store(box, "mLegAdjVehFlowRate", leg.AdjVehFlow);
+                Store(box, "mLegPassCarFlowRate", leg.PassCarFlow);
+                Store(box, "mApproachVehFlowRate", leg.AdjVehFlow);
+                Store(box, "mCirculatingFlowRate", leg.CirculatingFlow);
+                Store(box, "mExitingFlowRate", leg.ExitingFlow);
+                Store(box, "mPedFlowRate", leg.PedFlow);
+                Store(box, "mPedCapacityAdjustment", leg.PedCapacityAdjustment);
+                Store(box, "mApproachDelay", leg.ApproachDelay);
+                Store(box, "mApproachLOS", leg.ApproachLOS);
+                Store(box, "mLegHeavyVehAdjustFactor", leg.HeavyVehFactor);
+                Store(box, "mMaxVolumeToCapacity", leg.MaxVolumeToCapacity);
+                target[i] = (TLeg)box;
+            }
+        }
+
+        // Sets a field of a boxed struct when it has it: counts rounded, numbers to the field's type, enums by value.
+        private static void Store(object box, string name, object value)
+        {
+            System.Reflection.FieldInfo f = box.GetType().GetField(name);
+            if (f == null)
+            {
+                return;
+            }
+            Type t = f.FieldType;
+            if (t.IsEnum)
+            {
+                value = Enum.ToObject(t, value);
+            }
+            else if (t == typeof(int) && value is double d)
+            {
+                value = (int)Math.Round(d, MidpointRounding.AwayFromZero);
+            }
+            else if (t != value.GetType() && value is IConvertible)
+            {
+                value = Convert.ChangeType(value, t);
+            }
+            f.SetValue(box, value);
+        }
 
         public bool SetRoundaboutNode(CoreNetwork network, int nodeId)
         {
