@@ -179,7 +179,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
 
         // Gives every fixed-size array of the struct (and of the structs in it) its marshalled size, as the
         // engine's C layout wants.
-        private static void Allocate(object box)
+        internal static void Allocate(object box)
         {
             foreach (FieldInfo f in box.GetType().GetFields())
             {
