@@ -1,6 +1,7 @@
 using System;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
+using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 using Xunit;
 
@@ -10,40 +11,50 @@ namespace SynchroStudioTests.HCM
     // libTWSC_HCM7th.so, which hands the struct to the engine made of Module1's steps).
     public class TwoWayStopEngineTests
     {
-        // The input that HCM7th_TWSCSupport.InitializeIntersectionData makes: EB and WB free (one through lane each,
-        // turns sharing it), NB and SB stopped (one shared lane); PHF 100 %, growth 100 %, no heavy vehicles,
-        // 15-minute period. EB 50 L, 500 T, 100 R; WB 40/400/60; NB 30/20/100; SB 25/15/50.
-        private static HCM7th_TWSC_IN Input()
+        // The input that HCM*_TWSCSupport.InitializeIntersectionData makes (the editions' structs share the field
+        // names): EB and WB free (one through lane each, turns sharing it), NB and SB stopped (one shared lane);
+        // PHF 100 %, growth 100 %, no heavy vehicles, 15-minute period.
+        // EB 50 L, 500 T, 100 R; WB 40/400/60; NB 30/20/100; SB 25/15/50.
+        private static T Input<T>() where T : struct
         {
-            object box = new HCM7th_TWSC_IN();
+            object box = new T();
             HCM_AWSCSupportBase.Allocate(box);
-            var twsc = (HCM7th_TWSC_IN)box;
-            twsc.IntersectionInformation.lenghtOfAnalysisPeriod = 0.25;
-            twsc.IntersectionInformation.pedSpeed = 3.5;
-            twsc.IntersectionInformation.numberOfApproaches = 4;
+            object ii = Get(box, "IntersectionInformation");
+            Set(ii, "lenghtOfAnalysisPeriod", 0.25);
+            Set(ii, "pedSpeed", 3.5);
+            Set(ii, "numberOfApproaches", 4);
             string[] names = { "NB", "EB", "WB", "SB" };
             int[] stop = { 1, 0, 0, 1 };
             int[][] vols = { new[] { 30, 20, 100 }, new[] { 50, 500, 100 }, new[] { 40, 400, 60 }, new[] { 25, 15, 50 } };
+            var aps = (Array)Get(ii, "approachesAtIntersection");
             for (int a = 0; a < 4; a++)
             {
-                ref HCM7th_ApproachInformationT ap = ref twsc.IntersectionInformation.approachesAtIntersection[a];
-                Name(ap.recordName, names[a]);
-                ap.numberOfLanes = 1;
-                ap.numberOfMovements = 3;
-                ap.signControl = stop[a];
+                object ap = aps.GetValue(a);
+                Name((sbyte[])Get(ap, "recordName"), names[a]);
+                Set(ap, "numberOfLanes", 1);
+                Set(ap, "numberOfMovements", 3);
+                Set(ap, "signControl", stop[a]);
+                var mvs = (Array)Get(ap, "movementsAtIntersection");
                 for (int m = 0; m < 3; m++)
                 {
-                    ref HCM7th_MovementInformationT mv = ref ap.movementsAtIntersection[m];
-                    Name(mv.recordName, names[a] + "LTR"[m]);
-                    mv.numberOfLanes = m == 1 ? 1 : 0;
-                    mv.volume = vols[a][m];
-                    mv.peakHourFactor = 100;
-                    mv.growthFactor = 100;
-                    mv.width = 12;
+                    object mv = mvs.GetValue(m);
+                    Name((sbyte[])Get(mv, "recordName"), names[a] + "LTR"[m]);
+                    Set(mv, "numberOfLanes", m == 1 ? 1 : 0);
+                    Set(mv, "volume", vols[a][m]);
+                    Set(mv, "peakHourFactor", 100.0);
+                    Set(mv, "growthFactor", 100.0);
+                    Set(mv, "width", 12);
+                    mvs.SetValue(mv, m);
                 }
+                aps.SetValue(ap, a);
             }
-            return twsc;
+            Set(box, "IntersectionInformation", ii);
+            return (T)box;
         }
+
+        private static object Get(object box, string name) => box.GetType().GetField(name).GetValue(box);
+
+        private static void Set(object box, string name, object value) => box.GetType().GetField(name).SetValue(box, value);
 
         private static void Name(sbyte[] target, string text)
         {
@@ -61,7 +72,7 @@ namespace SynchroStudioTests.HCM
         [Fact]
         public void MinorApproach_SharedLaneCapacityDelayAndLos()
         {
-            HCM7th_TWSC_IN twsc = Input();
+            HCM7th_TWSC_IN twsc = Input<HCM7th_TWSC_IN>();
 
             Assert.Equal(0, HCM7thTWSCSupportUnit.HCM_TwoWayStopControl(ref twsc));
 
@@ -102,7 +113,7 @@ namespace SynchroStudioTests.HCM
         [Fact]
         public void NodeWithoutMajorStreet_IsRefused()
         {
-            HCM7th_TWSC_IN twsc = Input();
+            HCM7th_TWSC_IN twsc = Input<HCM7th_TWSC_IN>();
             for (int a = 0; a < 4; a++)
             {
                 twsc.IntersectionInformation.approachesAtIntersection[a].signControl = 1;
@@ -110,6 +121,20 @@ namespace SynchroStudioTests.HCM
 
             Assert.Equal(2, HCM7thTWSCSupportUnit.HCM_TwoWayStopControl(ref twsc));
             Assert.Contains("two free", SynchroStudioCore.Common.SupportClasses.DelphiFunctions.SbyteArrayToString(twsc.errorMessage));
+        }
+
+        [Fact]
+        public void Hcm6th_RunsTheSameEngineThroughItsOwnStruct()
+        {
+            HCM6th_TWSC_IN sixth = Input<HCM6th_TWSC_IN>();
+            HCM7th_TWSC_IN seventh = Input<HCM7th_TWSC_IN>();
+
+            Assert.Equal(0, HCM6thTWSCSupportUnit.HCM_TwoWayStopControl(ref sixth));
+            Assert.Equal(0, HCM7thTWSCSupportUnit.HCM_TwoWayStopControl(ref seventh));
+
+            Assert.Equal(seventh.IntersectionInformation.minorApproach1.actualCapacity_Lane[0], sixth.IntersectionInformation.minorApproach1.actualCapacity_Lane[0], 6);
+            Assert.Equal(seventh.IntersectionInformation.minorApproach1.controlDelay_approach, sixth.IntersectionInformation.minorApproach1.controlDelay_approach, 6);
+            Assert.Equal(seventh.IntersectionInformation.minorApproach1.movementLeft._movementCapacity, sixth.IntersectionInformation.minorApproach1.movementLeft._movementCapacity, 6);
         }
     }
 }

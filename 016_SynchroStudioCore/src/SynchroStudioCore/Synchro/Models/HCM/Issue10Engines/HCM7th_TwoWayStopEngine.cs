@@ -3,13 +3,14 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
-// Written for issue 10: the two-way-stop engine that HCM7thTWSCSupportUnit.HCM_TwoWayStopControl calls, made of
-// the engine steps that the first commit holds in Module1 (019): the maker's native TWSC_HCM7th cannot be had.
-// On Linux the stand-in library libTWSC_HCM7th.so (stubs/HcmNativeEngines/twsc_hcm.c) takes the call and hands
-// it to Run, which this assembly registers with it when it is loaded (on Windows the maker's DLL has no such
-// registration and nothing is done).
+// Written for issue 10: the two-way-stop engine that HCM2010/6th/7thTWSCSupportUnit.HCM_TwoWayStopControl call,
+// made of the engine steps that the first commit holds in Module1 (019): the maker's native TWSC_HCM2010/6th/7th
+// cannot be had. On Linux the stand-in libraries libTWSC_HCM*.so (stubs/HcmNativeEngines/twsc_hcm.c) take the
+// call and hand it to this engine, which registers itself with them when this assembly is loaded (on Windows
+// nothing is done).
 // Run reads the approaches and movements that HCM7th_TWSCSupport.InitializeIntersectionData fills, picks the
 // major street (free approaches) and the minor one (stopped), takes Module1's step 3 (conflicting flows), base
 // critical and follow-up headways with the heavy-vehicle adjustments, potential capacity, the impedance of the
@@ -21,29 +22,52 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public static unsafe class HCM7th_TwoWayStopEngine
     {
-        private const string STAND_IN_LIBRARY = "TWSC_HCM7th";
         private const string STAND_IN_REGISTRATION = "HCM_StandIn_SetTwoWayStopEngine";
 
         [ModuleInitializer]
         internal static void RegisterWithStandIn()
         {
-            if (OperatingSystem.IsWindows()
-                || !NativeLibrary.TryLoad(STAND_IN_LIBRARY, typeof(HCM7th_TwoWayStopEngine).Assembly, null, out IntPtr lib)
-                || !NativeLibrary.TryGetExport(lib, STAND_IN_REGISTRATION, out IntPtr register))
+            if (OperatingSystem.IsWindows())
             {
                 return;
             }
-            ((delegate* unmanaged[Cdecl]<delegate* unmanaged[Cdecl]<IntPtr, int>, void>)register)(&RunNative);
+            Register("TWSC_HCM7th", &RunNative7th);
+            Register("TWSC_HCM6th", &RunNative6th);
+            Register("TWSC_HCM2010", &RunNative2010);
+        }
+
+        private static void Register(string library, delegate* unmanaged[Cdecl]<IntPtr, int> engine)
+        {
+            if (NativeLibrary.TryLoad(library, typeof(HCM7th_TwoWayStopEngine).Assembly, null, out IntPtr lib)
+                && NativeLibrary.TryGetExport(lib, STAND_IN_REGISTRATION, out IntPtr register))
+            {
+                ((delegate* unmanaged[Cdecl]<delegate* unmanaged[Cdecl]<IntPtr, int>, void>)register)(engine);
+            }
         }
 
         [UnmanagedCallersOnly(CallConvs = new[] { typeof(CallConvCdecl) })]
-        private static int RunNative(IntPtr input)
+        private static int RunNative7th(IntPtr input) => RunNative<HCM7th_TWSC_IN>(input);
+
+        [UnmanagedCallersOnly(CallConvs = new[] { typeof(CallConvCdecl) })]
+        private static int RunNative6th(IntPtr input) => RunNative<HCM6th_TWSC_IN>(input);
+
+        [UnmanagedCallersOnly(CallConvs = new[] { typeof(CallConvCdecl) })]
+        private static int RunNative2010(IntPtr input) => RunNative<HCM2010.Structs.HCM2010_TWSC_IN>(input);
+
+        // The 2010 and 6th editions' structs carry the 7th's fields under the same names: they are copied into a
+        // 7th-edition struct, run, and copied back.
+        private static int RunNative<T>(IntPtr input) where T : struct
         {
             try
             {
-                var twsc = Marshal.PtrToStructure<HCM7th_TWSC_IN>(input);
+                object edition = Marshal.PtrToStructure<T>(input);
+                object seventh = new HCM7th_TWSC_IN();
+                HCM_AWSCSupportBase.Allocate(seventh);
+                CopyInto(edition, seventh);
+                var twsc = (HCM7th_TWSC_IN)seventh;
                 int result = Run(ref twsc);
-                Marshal.StructureToPtr(twsc, input, false);
+                CopyInto(twsc, edition);
+                Marshal.StructureToPtr(edition, input, false);
                 return result;
             }
             catch (Exception)
@@ -51,6 +75,42 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 return 2;
             }
         }
+
+        // Sets the fields of the boxed target struct from the source's fields of the same name (structs and arrays
+        // of structs field by field, other fields of the same type as they are).
+        private static void CopyInto(object source, object target)
+        {
+            foreach (System.Reflection.FieldInfo tf in target.GetType().GetFields())
+            {
+                System.Reflection.FieldInfo sf = source.GetType().GetField(tf.Name);
+                object value = sf?.GetValue(source);
+                if (value == null)
+                {
+                    continue;
+                }
+                if (sf.FieldType == tf.FieldType && !(value is Array sameArray && IsStruct(sameArray.GetType().GetElementType())))
+                {
+                    tf.SetValue(target, value is Array plain ? plain.Clone() : value);
+                }
+                else if (value is Array from && tf.GetValue(target) is Array to)
+                {
+                    for (int i = 0; i < Math.Min(from.Length, to.Length); i++)
+                    {
+                        object element = to.GetValue(i);
+                        CopyInto(from.GetValue(i), element);
+                        to.SetValue(element, i);
+                    }
+                }
+                else if (IsStruct(tf.FieldType) && IsStruct(sf.FieldType))
+                {
+                    object inner = tf.GetValue(target);
+                    CopyInto(value, inner);
+                    tf.SetValue(target, inner);
+                }
+            }
+        }
+
+        private static bool IsStruct(Type t) => t != null && t.IsValueType && !t.IsPrimitive && !t.IsEnum;
 
         // 0 when done, 2 with the error message when the node is no two-way stop.
         public static int Run(ref HCM7th_TWSC_IN twsc)
