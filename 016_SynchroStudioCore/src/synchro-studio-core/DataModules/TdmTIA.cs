@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlTypes;
 using Microsoft.Data.Sqlite;
 using Synchro.TripGenerationData;
-using SynchroStudioCore.Common.DatabaseStatements;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 
@@ -107,6 +106,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
             _synchroProjectModel = synchroProjectModel;
 
             DataModuleCreate(null);
+            DatabaseTIADev = new TdmTIADevelopment(synchroProjectModel);
 
             tblOrigin = new DataTable();
             tblOrigin.RowDeleting += TblOrigin_RowDeleting;
