@@ -11,7 +11,7 @@ namespace SynchroStudioTests.HCM
     // HCM7thAWSCSupportUnit.HCM_AllWayStopControl runs the engine (on Linux the stand-in libAWSC_HCM7th.so).
     public class AllWayStopTests
     {
-        private const int EB = 4, NB = 2;
+        private const int EB = FourLegNode.EB, NB = FourLegNode.NB;
 
         // Node 1 is an all-way stop with one shared lane a leg: EB 50 L, 200 T, 50 R; WB 50/150/50;
         // NB and SB 25/100/25; PHF 1.00, 15-minute analysis period.
@@ -19,32 +19,14 @@ namespace SynchroStudioTests.HCM
         {
             var net = new CoreNetwork(null);
             net.networkScenario.mAnalysisPeriodMins = 15;
-            var node = (CoreUnsig)net.BuildNode(eObjType.OT_UNSIG, 1);
-            node.mCNodePoint = new PointInfo { x = 0, y = 0 };
-            int[] ids = { 2, 3, 4, 5 };
-            int[] xs = { -1000, 1000, 0, 0 };
-            int[] ys = { 0, 0, -1000, 1000 };
-            for (int i = 0; i < ids.Length; i++)
+            CoreUnsig node = FourLegNode.Build(net);
+            FourLegNode.Volumes(node, EB, 50, 200, 50);
+            FourLegNode.Volumes(node, FourLegNode.WB, 50, 150, 50);
+            FourLegNode.Volumes(node, NB, 25, 100, 25);
+            FourLegNode.Volumes(node, FourLegNode.SB, 25, 100, 25);
+            foreach (int app in new[] { EB, FourLegNode.WB, NB, FourLegNode.SB })
             {
-                net.BuildNode(eObjType.OT_NODE, ids[i]).mCNodePoint = new PointInfo { x = xs[i], y = ys[i] };
-                node.AddApproachFromNode(ids[i], 0, true);
-                net.NetNode(ids[i]).AddApproachFromNode(1, 0, true);
-            }
-            int[][] vols = { new[] { 50, 200, 50 }, new[] { 50, 150, 50 }, new[] { 25, 100, 25 }, new[] { 25, 100, 25 } };
-            int[] apps = { EB, 6, NB, 8 };
-            DirectionEnum[] dirs = { DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_THRU, DirectionEnum.LN_RIGHT_TURN };
-            for (int a = 0; a < apps.Length; a++)
-            {
-                node.GetApproach(apps[a]).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
-                for (int d = 0; d < dirs.Length; d++)
-                {
-                    CoreLaneGroup lg = node.GetLG(apps[a], dirs[d]);
-                    lg.mLaneGroupLanesNumber = dirs[d] == DirectionEnum.LN_THRU ? 1 : 0;
-                    lg.laneGroupScenario.mLaneGroupVolume = vols[a][d];
-                    lg.laneGroupScenario.growthFactor = 100;
-                    lg.laneGroupScenario.mPeakHourFactor = 100;
-                    lg.laneGroupScenario.mHeavyVehicles = 0;
-                }
+                node.GetApproach(app).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
             }
             return net;
         }

@@ -12,46 +12,21 @@ namespace SynchroStudioTests.HCM
     // against hand-worked HCM values (T = 0.25 h, PHF 1.00, no heavy vehicles unless said).
     public class RoundaboutTests
     {
-        private const int EB = 4, WB = 6, NB = 2, SB = 8;
+        private const int EB = FourLegNode.EB, WB = FourLegNode.WB, NB = FourLegNode.NB, SB = FourLegNode.SB;
 
         // Node 1 is the roundabout (one circulating lane); each leg has one entry lane (L, T and R share it).
         // EB 50 L, 300 T, 100 R; WB 200 L, 300 T, 50 R; SB 100 L, 250 T, 50 R; NB 50 L, 250 T, 100 R.
         private static CoreNetwork Roundabout()
         {
             var net = new CoreNetwork(null);
-            var rb = (CoreUnsig)net.BuildNode(eObjType.OT_UNSIG, 1);
-            rb.mCNodePoint = new PointInfo { x = 0, y = 0 };
+            CoreUnsig rb = FourLegNode.Build(net);
             rb.UNS_IntType = eUnsigType.uCircle;
             rb.mCircleLanesNumber = 1;
-            int[] ids = { 2, 3, 4, 5 };
-            int[] xs = { -1000, 1000, 0, 0 };
-            int[] ys = { 0, 0, -1000, 1000 };
-            for (int i = 0; i < ids.Length; i++)
-            {
-                net.BuildNode(eObjType.OT_NODE, ids[i]).mCNodePoint = new PointInfo { x = xs[i], y = ys[i] };
-                rb.AddApproachFromNode(ids[i], 0, true);
-                net.NetNode(ids[i]).AddApproachFromNode(1, 0, true);
-            }
-            Volumes(rb, EB, 50, 300, 100);
-            Volumes(rb, WB, 200, 300, 50);
-            Volumes(rb, SB, 100, 250, 50);
-            Volumes(rb, NB, 50, 250, 100);
+            FourLegNode.Volumes(rb, EB, 50, 300, 100);
+            FourLegNode.Volumes(rb, WB, 200, 300, 50);
+            FourLegNode.Volumes(rb, SB, 100, 250, 50);
+            FourLegNode.Volumes(rb, NB, 50, 250, 100);
             return net;
-        }
-
-        private static void Volumes(CoreNode node, int app, int left, int thru, int right)
-        {
-            int[] v = { left, thru, right };
-            DirectionEnum[] dirs = { DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_THRU, DirectionEnum.LN_RIGHT_TURN };
-            for (int i = 0; i < dirs.Length; i++)
-            {
-                CoreLaneGroup lg = node.GetLG(app, dirs[i]);
-                lg.mLaneGroupLanesNumber = dirs[i] == DirectionEnum.LN_THRU ? 1 : 0;
-                lg.laneGroupScenario.mLaneGroupVolume = v[i];
-                lg.laneGroupScenario.growthFactor = 100;
-                lg.laneGroupScenario.mPeakHourFactor = 100;
-                lg.laneGroupScenario.mHeavyVehicles = 0;
-            }
         }
 
         private static HCM7th_Roundabout Calculate7th(CoreNetwork net)
