@@ -17,6 +17,7 @@ namespace SynchroStudio.Synchro.Views
         public void InitializeComponent()
         {
             BeginInit();
+            AddBlankResources();
 
             // Root canvas with the drawing source images
             RootPanel = new System.Windows.Controls.Canvas();
