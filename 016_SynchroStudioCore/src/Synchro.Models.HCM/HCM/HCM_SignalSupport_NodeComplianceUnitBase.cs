@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Connections.Persistence;
 
 using SynchroStudioCore.Models.V12.Core;
 

@@ -9,7 +9,6 @@ using Newtonsoft.Json.Linq;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Connections.Persistence;
 
 namespace SynchroStudioCore.Synchro.Models.HCM
 {

@@ -2,7 +2,6 @@ using SynchroStudioCore.Common.SupportClasses;
 
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Connections.Persistence;
 
 namespace SynchroStudioCore.Synchro.Models.HCM
 {

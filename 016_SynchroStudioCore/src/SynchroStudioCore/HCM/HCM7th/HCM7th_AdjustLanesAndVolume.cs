@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Connections.Persistence;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {

@@ -1,9 +1,5 @@
 using SynchroStudioCore.Common.SupportClasses;
-using HCM7thLib.Calcs.Intersections.Signals;
-using HCM7thLib.Calcs.Intersections.Signals.Helpers;
-using SynchroStudioCore.Extensions;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th

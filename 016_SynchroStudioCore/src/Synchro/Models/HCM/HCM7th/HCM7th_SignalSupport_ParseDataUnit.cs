@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
-using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {

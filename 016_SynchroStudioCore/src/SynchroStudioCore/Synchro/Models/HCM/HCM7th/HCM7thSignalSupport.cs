@@ -1,8 +1,6 @@
 using System;
-using SynchroStudioCore.HCMAlgorithm.Macros;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Interfaces.Synchro;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 

@@ -1,8 +1,6 @@
 using System;
-using SynchroStudioCore.Common.LineColor;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th

@@ -5,7 +5,6 @@ using Serilog;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
-using SynchroStudioCore.Output;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs
 {
