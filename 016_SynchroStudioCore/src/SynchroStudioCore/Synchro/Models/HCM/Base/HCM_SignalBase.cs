@@ -1,5 +1,6 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Synchro.Structs;
 
 // Written for issue 11 (declared nowhere in the first commit): the base of HCM2010_Signal, HCM6th_Signal and
 // HCM7th_Signal, the results of a signalized HCM analysis kept on a signal (mHCM2010/mHCM6th/mHCM7th) and
@@ -267,7 +268,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
             {
                 if (link_node.mApproachs[i] == null)
                     continue;
-                for (DirectionEnum j = DirectionEnum.LN_U_TURN; j <= DirectionEnum.LN_I; j++)
+                for (DirectionEnum j = DirectionEnum.LN_U_TURN; j <= DirectionEnum.LN_RIGHT_TURN_2; j++)
                 {
                     if (link_node.mApproachs[i].lngrps[(int)j] is TSLaneGroup lngrp && lngrp.mDestinationApproachId == approach_id2)
                     {

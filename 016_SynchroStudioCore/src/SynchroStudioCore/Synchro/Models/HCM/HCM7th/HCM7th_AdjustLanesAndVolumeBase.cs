@@ -2,7 +2,7 @@
 // Case1..Case10 classes override these two steps (see the comment on HCM7th_AdjustLanesAndVolume).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
-    public class HCM7th_AdjustLanesAndVolumeBase
+    public class HCM7th_AdjustLanesAndVolumeBase : HCM_SignalSupport_ReadLanesAndVolumesUnitBase
     {
         // Rewrites the lanes and volumes of one local approach into a lane scheme the HCM engine accepts.
         // The base scheme keeps the lanes and volumes as they are and only notes them.

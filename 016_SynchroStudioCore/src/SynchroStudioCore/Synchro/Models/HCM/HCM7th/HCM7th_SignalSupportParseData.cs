@@ -141,7 +141,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 {
                     howManyApproachesDoesThisPhaseOccurOn = 0;
 
-                    for (dir = DirectionEnum.LN_LEFT_TURN_2; dir <= DirectionEnum.LN_RIGHT_TURN_7; dir++)
+                    for (dir = DirectionEnum.LN_LEFT_TURN_2; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
                     {
                         if (nodeData.HCM7th_localApproaches[i].lngrps[(int)dir] != null)
                         {
@@ -158,7 +158,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                     if (howManyApproachesDoesThisPhaseOccurOn == 3)
                     {
 
-                        for (dir = DirectionEnum.LN_LEFT_TURN_2; dir <= DirectionEnum.LN_RIGHT_TURN_7; dir++)
+                        for (dir = DirectionEnum.LN_LEFT_TURN_2; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
                         {
                             if (nodeData.HCM7th_localApproaches[i].lngrps[(int)dir] != null)
                             {
@@ -200,48 +200,48 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                             }
                         }
 
-                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3] != null)
+                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN] != null)
                         {
-                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3].laneGroupScenario.mLaneGroupVolume > 0 ||
-                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3].mLaneGroupLanesNumber > 0 ||
-                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3].mIsSharedBySettings == true)
+                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].laneGroupScenario.mLaneGroupVolume > 0 ||
+                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mLaneGroupLanesNumber > 0 ||
+                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mIsSharedBySettings == true)
                             {
                                 if (nodeData.HCM7th_localLeftLaneGroup[i] == null)
                                 {
-                                    nodeData.HCM7th_localLeftLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3];
+                                    nodeData.HCM7th_localLeftLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
                                 }
                                 else
                                 {
-                                    nodeData.HCM7th_localThruLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3];
+                                    nodeData.HCM7th_localThruLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
                                 }
                             }
 
                         }
 
 
-                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7] != null)
+                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2] != null)
                         {
-                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7].laneGroupScenario.mLaneGroupVolume > 0 ||
-                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7].mLaneGroupLanesNumber > 0 ||
-                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7].mIsSharedBySettings == true)
+                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].laneGroupScenario.mLaneGroupVolume > 0 ||
+                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].mLaneGroupLanesNumber > 0 ||
+                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].mIsSharedBySettings == true)
                             {
-                                nodeData.HCM7th_localRightLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7];
+                                nodeData.HCM7th_localRightLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2];
                             }
                         }
 
-                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6] != null)
+                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN] != null)
                         {
-                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6].laneGroupScenario.mLaneGroupVolume > 0 ||
-                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6].mLaneGroupLanesNumber > 0 ||
-                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6].mIsSharedBySettings == true)
+                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].laneGroupScenario.mLaneGroupVolume > 0 ||
+                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mLaneGroupLanesNumber > 0 ||
+                                nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mIsSharedBySettings == true)
                             {
                                 if (nodeData.HCM7th_localRightLaneGroup[i] == null)
                                 {
-                                    nodeData.HCM7th_localRightLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6];
+                                    nodeData.HCM7th_localRightLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
                                 }
                                 else
                                 {
-                                    nodeData.HCM7th_localThruLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6];
+                                    nodeData.HCM7th_localThruLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
                                 }
                             }
 
@@ -259,13 +259,13 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                             }
                         }
 
-                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3] != null)
+                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN] != null)
                         {
-                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3].laneGroupScenario.mLaneGroupVolume > 0 ||
-                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3].mLaneGroupLanesNumber > 0 ||
-                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3].mIsSharedBySettings == true)
+                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].laneGroupScenario.mLaneGroupVolume > 0 ||
+                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mLaneGroupLanesNumber > 0 ||
+                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mIsSharedBySettings == true)
                             {
-                                nodeData.HCM7th_localLeftLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_3];
+                                nodeData.HCM7th_localLeftLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
                             }
                         }
 
@@ -279,23 +279,23 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                             }
                         }
 
-                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6] != null)
+                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN] != null)
                         {
-                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6].laneGroupScenario.mLaneGroupVolume > 0 ||
-                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6].mLaneGroupLanesNumber > 0 ||
-                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6].mIsSharedBySettings == true)
+                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].laneGroupScenario.mLaneGroupVolume > 0 ||
+                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mLaneGroupLanesNumber > 0 ||
+                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mIsSharedBySettings == true)
                             {
-                                nodeData.HCM7th_localRightLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_6];
+                                nodeData.HCM7th_localRightLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
                             }
                         }
 
-                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7] != null)
+                        if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2] != null)
                         {
-                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7].laneGroupScenario.mLaneGroupVolume > 0 ||
-                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7].mLaneGroupLanesNumber > 0 ||
-                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7].mIsSharedBySettings == true)
+                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].laneGroupScenario.mLaneGroupVolume > 0 ||
+                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].mLaneGroupLanesNumber > 0 ||
+                               nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].mIsSharedBySettings == true)
                             {
-                                nodeData.HCM7th_localRightLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_7];
+                                nodeData.HCM7th_localRightLaneGroup[i] = nodeData.HCM7th_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2];
                             }
                         }
                     }
@@ -1059,7 +1059,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 return false;
             }
 
-            for (dir = DirectionEnum.LN_LEFT_TURN_2; dir <= DirectionEnum.LN_RIGHT_TURN_7; dir++)
+            for (dir = DirectionEnum.LN_LEFT_TURN_2; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
             {
 
                 if (currentApproach.lngrps[(int)dir] != null)

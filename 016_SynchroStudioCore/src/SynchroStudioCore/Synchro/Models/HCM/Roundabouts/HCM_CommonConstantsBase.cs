@@ -2,7 +2,7 @@
 // engines and their presenters/report writers read, with the values their callers imply.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
-    public class HCM_CommonConstantsBase
+    public partial class HCM_CommonConstantsBase
     {
         // Moves of a roundabout entry lane (bit set); a right-turn bypass lane carries the bypass move.
         public const byte HCM_RB_NONE_MOVE = 0;
