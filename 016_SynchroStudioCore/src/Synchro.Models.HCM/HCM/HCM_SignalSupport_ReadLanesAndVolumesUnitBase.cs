@@ -2,6 +2,7 @@ using System;
 
 
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Models.V12.Factories;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -31,7 +32,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
 
             if (toBeCopiedInto == null)
             {
-                toBeCopiedInto = TCLaneGroup.CreateSimple(beingCopiedFrom.LaneGroupApproach(), beingCopiedFrom.LaneGroupNetwork());
+                toBeCopiedInto = NetworkObjectFactory.Of(beingCopiedFrom.LaneGroupNetwork()).CreateLaneGroup(beingCopiedFrom.LaneGroupApproach(), beingCopiedFrom.LaneGroupNetwork());
             }
 
             jo = MapPersist.MapToJSON(beingCopiedFrom.FieldMap);
@@ -47,9 +48,9 @@ namespace SynchroStudioCore.Synchro.Models.HCM
             toBeCopiedInto.mIsSharedBySettings = false;
 
             toBeCopiedInto.mReceivingLanes = beingCopiedFrom.mReceivingLanes;
-            toBeCopiedInto.mHeavyVehFactor = beingCopiedFrom.mHeavyVehFactor;
-            toBeCopiedInto.mApproachGradeFactor = beingCopiedFrom.mApproachGradeFactor;
-            toBeCopiedInto.mAreaTypeFactor = beingCopiedFrom.mAreaTypeFactor;
+            ((TSLaneGroup)toBeCopiedInto).mHeavyVehFactor = ((TSLaneGroup)beingCopiedFrom).mHeavyVehFactor;
+            ((TSLaneGroup)toBeCopiedInto).mApproachGradeFactor = ((TSLaneGroup)beingCopiedFrom).mApproachGradeFactor;
+            ((TSLaneGroup)toBeCopiedInto).mAreaTypeFactor = ((TSLaneGroup)beingCopiedFrom).mAreaTypeFactor;
         }
     }// End of class HCM_SignalSupport_ReadLanesAndVolumes_UnitBase.
 

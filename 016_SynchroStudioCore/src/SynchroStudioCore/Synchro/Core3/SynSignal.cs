@@ -10,7 +10,7 @@ namespace SynchroStudioCore.Synchro
 {
     // A signalized intersection as Synchro computes it: HCM delay and level of service, critical lane
     // groups, phase conflicts, and the intersection results of the ICU method.
-    public class SynSignal : CoreSignal, ITSIntersection
+    public partial class SynSignal : CoreSignal, ITSIntersection
     {
         // HCM signal results: cycle (s), volume-weighted control delay (s/veh), sum of critical v/s, and the
         // lost time of the critical path (s).
@@ -175,7 +175,7 @@ namespace SynchroStudioCore.Synchro
 
         // The lane group a movement is carried in (its own when laned, else the one it shares), its phases,
         // and whether they are protected. A laneless right turn with no phases of its own runs with the
-        // phases of the group it shares (flipped returns true). Returns the prime phase: the first
+        // phases of the group it shares. flipped returns whether a phase was found. Returns the prime phase: the first
         // protected phase, else the first permitted one.
         public int GetPrimePhaseId(int approach_id, DirectionEnum direction, ref SynLaneGroup lg, ref int[,] phase_ids, ref SIM_ProtPermPhaseType prot_perm, ref bool flipped)
         {
@@ -192,7 +192,6 @@ namespace SynchroStudioCore.Synchro
             {
                 return 0;
             }
-            flipped = carried != direction && carried != DirectionEnum.LN_NONE;
             if (phase_ids == null)
             {
                 phase_ids = new int[2, 4];
@@ -200,7 +199,10 @@ namespace SynchroStudioCore.Synchro
             Array.Copy(lg.laneGroupScenario.mControlPhaseIds, phase_ids, Math.Min(phase_ids.Length, lg.laneGroupScenario.mControlPhaseIds.Length));
             int prot = lg.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED);
             prot_perm = prot != 0 ? SIM_ProtPermPhaseType.SIM_PROTECTED : SIM_ProtPermPhaseType.SIM_PERMITTED;
-            return prot != 0 ? prot : lg.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED);
+            int prime = prot != 0 ? prot : lg.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED);
+            // the HCM phase-settings readers take the last flag as "a phase was found" (phaseFound / flagBit)
+            flipped = prime != 0;
+            return prime;
         }
 
         // The position of a leg on the circle of legs (0..7), -1 for the pedestrian leg or none.

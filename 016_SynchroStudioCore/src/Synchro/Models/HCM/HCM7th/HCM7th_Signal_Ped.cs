@@ -1,6 +1,5 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Geometry;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 using System;

@@ -395,9 +395,10 @@ namespace SynchroStudioCore.Models.V12.Core
             return PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED) == 0 && PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED) == 0;
         }
 
+        // An unsignalized (free) movement at a signal: lanes or volume but no phase (its delay is the HCM "unsignalized delay").
         public bool IsUnsigVolumeApplicable()
         {
-            return mLaneGroupLanesNumber > 0 || laneGroupScenario.mLaneGroupVolume > 0;
+            return IsFree() && (mLaneGroupLanesNumber > 0 || laneGroupScenario.mLaneGroupVolume > 0);
         }
 
         // Drops the phases the timing plan no longer has.

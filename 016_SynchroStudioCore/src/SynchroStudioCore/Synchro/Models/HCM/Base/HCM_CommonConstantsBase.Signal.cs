@@ -17,5 +17,8 @@ namespace SynchroStudioCore.Synchro.Models.HCM
         public const int MaxNumberOfIntersections = 1;
         public const int maxSeg = 1;
         public const int maxAP = 1;
+
+        // HCM bicycle saturation flow rate (bicycles/h), used when the node has none of its own.
+        public const int HCM_DEFAULT_BICYCLE_SATURATION_FLOW_RATE = 2000;
     }
 }

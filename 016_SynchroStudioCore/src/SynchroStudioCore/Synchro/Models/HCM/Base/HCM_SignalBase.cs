@@ -144,6 +144,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM
         public float[,] IntOriginalVolumeN = new float[2, 19];
         public float[,] IntSaturatedCapacityN = new float[2, 19];
 
+        public float[,] caseNo = new float[2, 9];
+        public float[] CycleLength = new float[2];
+        public int[] RefPhase = new int[2];
+
         // Calculating Node Delay as Weighted Average of Approach Delay (Volume); NEMA Input
         public float NodeDelay()
         {

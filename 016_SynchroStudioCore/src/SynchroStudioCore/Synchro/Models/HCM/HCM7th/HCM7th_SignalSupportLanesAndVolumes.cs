@@ -8,7 +8,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public class HCM7th_SignalSupportLanesAndVolumes
     {
-        // Lanes and demand volumes of each movement of the local approaches found by the node compliance check. A movement
+        // Lanes, lane utilization factors and demand volumes of each movement of the local approaches found by the node compliance check. A movement
         // carried in a neighbour's lanes (shared lane) gets its volume and no lanes of its own, as the engine takes it.
         public static string GetLanesAndVolumes(HCM7th_SignalNodeData nodeData, TSSignal currentNode, ref HCM7th_SIGNAL_IN parameters)
         {
@@ -20,6 +20,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 parameters.IntVolumeN[1, localIndex] = 0;
                 parameters.IntOriginalVolumeN[1, localIndex] = 0;
                 parameters.IntLanesN[1, localIndex] = 0;
+                parameters.IntLaneUseFactorN[1, localIndex] = 1;
 
                 if (HCM7th_SignalSupportParseData.LookupLocalApproachIndex(localIndex) == HCM_CommonConstantsBase.HCM_NOT_DEFINED)
                     continue;
@@ -31,6 +32,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 parameters.IntVolumeN[1, localIndex] = GetCurrentVolume(currentLaneGroup);
                 parameters.IntOriginalVolumeN[1, localIndex] = parameters.IntVolumeN[1, localIndex];
                 parameters.IntLanesN[1, localIndex] = currentLaneGroup.mLaneGroupLanesNumber;
+                parameters.IntLaneUseFactorN[1, localIndex] = (float)currentLaneGroup.GetLaneUtilFactor();
             }
 
             return string.Empty;

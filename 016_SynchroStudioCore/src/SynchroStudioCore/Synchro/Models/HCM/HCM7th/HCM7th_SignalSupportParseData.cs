@@ -906,7 +906,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 return false;
             }
 
-            if (currentNode.GetNodeNet().mIsMetric == true)
+            if (((TCNetwork)currentNode.GetNodeNet()).mIsMetric == true)
             {
                 retval = true;
             }

@@ -57,7 +57,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
             }
 
             //check the node is compliant
-            ret = HCM7th_SignalSupportNodeCompliance.CheckNodeCompliant(currentNode.mNodeNet!.project!.ProjectModel!.HCM7thSignalNodeData, ref currentNode);
+            ret = HCM7th_SignalSupportNodeCompliance.CheckNodeCompliant(((TCProject)((TCNetwork)currentNode.mNodeNet!).project!).ProjectModel!.HCM7thSignalNodeData, ref currentNode);
             if (ret != string.Empty)
                 return ret;
 

@@ -17,7 +17,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 			int approachNumber = 0;
 			DelayInfo delayData = new DelayInfo();
 			DirectionEnum mainDirection = DirectionEnum.LN_NONE;
-			var isMetric = approach.mApproachNet.mIsMetric;
+			var isMetric = ((TCNetwork)approach.mApproachNet).mIsMetric;
 
 			if (approach == null)
 			{
@@ -214,7 +214,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 				currentParkingWidth = currentBicycleLane.mStripedParkingWidth / 10f;
 				pavedShoulderWidth = currentBicycleLane.mPavedShoulderWidth / 10f;
 
-				if (node.mNodeNet.mIsMetric)
+				if (((TCNetwork)node.mNodeNet).mIsMetric)
 				{
 					crossStreetWidth = (float)(crossStreetWidth * GrapHelpUnitUnit.DECIMETER_TO_FEET);
 					widthData = (float)(widthData * GrapHelpUnitUnit.DECIMETER_TO_FEET);
@@ -263,7 +263,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 			}
 
 			int approachNumber = 0;
-			var isMetric = approach.mApproachNet.mIsMetric;
+			var isMetric = ((TCNetwork)approach.mApproachNet).mIsMetric;
 
 			approachNumber = approach.mApproachId;
 
@@ -320,7 +320,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 				return false;
 			}
 
-			var isMetric = node.mNodeNet.mIsMetric;
+			var isMetric = ((TCNetwork)node.mNodeNet).mIsMetric;
 
 			ReadBikeNodeParameters(node);
 

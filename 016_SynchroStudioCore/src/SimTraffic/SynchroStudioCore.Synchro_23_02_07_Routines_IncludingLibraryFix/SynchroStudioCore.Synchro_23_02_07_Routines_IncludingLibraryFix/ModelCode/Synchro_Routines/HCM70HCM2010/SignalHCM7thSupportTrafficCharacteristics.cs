@@ -380,7 +380,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 
                 dblSatFlowAdj = Result;
 
-                parameters.CAVProportion = ((TSNetwork)currentNode.GetNodeNet()).mCAVProportion;
+                parameters.CAVProportion = (short)((TSNetwork)currentNode.GetNodeNet()).mCAVProportion;
 
                 if (parameters.CAVProportion == 0.0)
                 {
@@ -429,7 +429,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(((TCNetwork)currentNode.mNodeNet).project.ProjectModel, ex.Message,
+                CommonExceptions.PrepareAndRaiseException(((TCProject)((TCNetwork)currentNode.mNodeNet).project).ProjectModel, ex.Message,
                     "SignalHCM7thSupportTrafficCharacteristics.GetSatFlow", TExceptionLevel.elCritical, "Main");
             }
 
