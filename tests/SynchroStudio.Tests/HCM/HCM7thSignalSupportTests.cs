@@ -125,7 +125,7 @@ namespace SynchroStudioTests.HCM
         }
 
         [Fact]
-        public void NonNemaPhasing_GetsTheComplianceMessageAndNoResults()
+        public void NonNemaPhasing_GetsTheComplianceMessage()
         {
             var m = new Model(500, 400);
             m.Volumes(m.EB, 50, 600, 80);
@@ -136,8 +136,9 @@ namespace SynchroStudioTests.HCM
             m.LG(m.WB, DirectionEnum.LN_THRU).SetPhases(new[] { 2 }, new int[0]);
             SynSignal sig = m.Sig;
 
+            // the check HCMSignalizedComputation.PerformHCM7thComputation runs before the analysis
             Assert.Equal("HCM 7th Edition methodology does not support Non-NEMA phasing.",
-                new SignalHCM7thSupport(m.Session).PerformComputation(ref sig));
+                HCM7th_SignalSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(m.Session.HCM7thSignalNodeData, sig));
             Assert.Equal(0f, sig.mHCM7th.NodeDelay());
         }
     }

@@ -4,15 +4,6 @@ namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public partial class HCM_CommonConstantsBase
     {
-        // No local approach / index found.
-        public const int HCM_NOT_DEFINED = -1;
-
-        // The four local approaches of an HCM intersection, by the through phase they carry (as the 002 units had them).
-        public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_2 = 1;
-        public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_4 = 2;
-        public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_6 = 3;
-        public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_8 = 4;
-
         // One intersection, one segment, one access point per engine run (HCM7thLib.GlobalConstants maxInt/maxSeg/maxAP).
         public const int MaxNumberOfIntersections = 1;
         public const int maxSeg = 1;
