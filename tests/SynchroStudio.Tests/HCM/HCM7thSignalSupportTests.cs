@@ -141,5 +141,30 @@ namespace SynchroStudioTests.HCM
                 HCM7th_SignalSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(m.Session.HCM7thSignalNodeData, sig));
             Assert.Equal(0f, sig.mHCM7th.NodeDelay());
         }
+    
+        // Bicycle lane on the EB approach, 100 bicycles/h, HCM bicycle saturation flow 2000/h: capacity s g / C,
+        // delay 0.5 C (1 - g/C)^2 / (1 - min(1, v/c) g/C) with g the through lane group's effective green.
+        [Fact]
+        public void BicycleLevelOfService_DelayAndCapacityFromTheSignalTiming()
+        {
+            var m = new Model(500, 400);
+            m.Volumes(m.EB, 50, 600, 80);
+            m.Sig.GetApproach(m.EB).approachScenario.mBicycleFlowRate = 100;
+            var bicycle = new HCM7th_Signal_Bicycle();
+
+            Assert.True(bicycle.ReadBikeParameters(m.Sig));
+            Assert.True(bicycle.CalculateHCMBicycle(m.Sig));
+
+            var di = new SynchroStudioCore.Synchro.Structs.DelayInfo();
+            m.LG(m.EB, DirectionEnum.LN_THRU).CalcVCRatioAct(ref di);
+            double g = di.gr10 / 10.0, C = 90;
+            double c = 2000 * g / C;
+            double d = 0.5 * C * (1 - g / C) * (1 - g / C) / (1 - System.Math.Min(100 / c, 1) * g / C);
+            HCM7th_Signal_BicycleLane lane = bicycle.mBicycleLanes[m.EB];
+            Assert.Equal((int)System.Math.Round(c), lane.mBicycleLaneCapacity);
+            Assert.Equal(d, lane.mBicycleDelay, 2);
+            Assert.Equal(d > 30 ? "Poor" : d > 10 ? "Fair" : "Good", lane.mBicycleCompliance);
+            Assert.False(string.IsNullOrEmpty(lane.mBicycleLOS));
+        }
     }
 }
