@@ -1,3 +1,5 @@
+using System;
+
 namespace SynchroStudioCore.Common.SupportClasses
 {
     public static class ArrayRowExtensions
@@ -12,6 +14,16 @@ namespace SynchroStudioCore.Common.SupportClasses
                 result[i] = array[row, i];
             }
             return result;
+        }
+    
+        // Sets one row of a two-dimensional array from the values of a row.
+        public static void SetRow<T>(this T[,] array, int row, T[] values)
+        {
+            int length = Math.Min(array.GetLength(1), values.Length);
+            for (int i = 0; i < length; i++)
+            {
+                array[row, i] = values[i];
+            }
         }
     }
 }

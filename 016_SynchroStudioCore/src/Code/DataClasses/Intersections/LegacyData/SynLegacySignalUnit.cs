@@ -341,8 +341,8 @@ namespace SynchroStudioCore.Models.V10
                 if (!LegacySynApproachUnitUnit.BlankPhases( mainLaneGroup, SIM_ProtPermPhaseType.SIM_PROTECTED)) {
                     SIM_PhaseBlocksCompareEnum phaseCompareValue = LegacySynApproachUnitUnit.ComparePhases( currentLaneGroup, SIM_ProtPermPhaseType.SIM_PROTECTED,
                                                                                         mainLaneGroup, SIM_ProtPermPhaseType.SIM_PROTECTED );
-                    if ((phaseCompareValue == SIM_PhaseBlocksCompareEnum.PHASE_COMP_EQUAL) ||
-                        (phaseCompareValue == SIM_PhaseBlocksCompareEnum.PHASE_1_IN_PHASE_2) ||
+                    if ((phaseCompareValue == SIM_PhaseBlocksCompareEnum.EQUAL_PHASE_VALUES) ||
+                        (phaseCompareValue == SIM_PhaseBlocksCompareEnum.PHASE_2_EXTRA_VALUE) ||
                         (phaseCompareValue == SIM_PhaseBlocksCompareEnum.PHASE_1_EXTRA_VALUE)) {
                             opposingPermitOrProtected = true;
                     }
@@ -368,7 +368,7 @@ namespace SynchroStudioCore.Models.V10
 			        holdLaneGroup = GetLG( opposing_approach_id, opposing_direction);
                 } else {holdLaneGroup=null;}
                 if ((holdLaneGroup != null) && (holdLaneGroup.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0) > 0)) {
-                    if (LegacySynApproachUnitUnit.ComparePhaseIdsBlocks( holdThruIds, holdLaneGroup.mControlPhaseIds.GetRow(0)) <= SIM_PhaseblockCompareEnum.PHASE_BLOCK_1_PARTIAL) {
+                    if (LegacySynApproachUnitUnit.ComparePhaseIdsBlocks( holdThruIds, holdLaneGroup.mControlPhaseIds.GetRow(0)) <= SIM_PhaseBlocksCompareEnum.EQUAL_PHASE_VALUES) {
 				        main_opposingPermitOrProtected = true;
                     } else {
                         if (holdThruIds[0] > 0) {
@@ -452,12 +452,12 @@ namespace SynchroStudioCore.Models.V10
                 if (holdInt < 1) {
                     holdInt = 1;
                 }
-                barrierPhasePosA = mSignalTimePlan.mTimePlaneBarRingPosPhases[
+                barrierPhasePosA = (int)mSignalTimePlan.mTimePlaneBarRingPosPhases[
                                                     mSignalTimePlan.mTimePlanBarriers[approachPhaseA - 1] - 1, holdInt - 1, 0];
                 if ((barrierPhasePosA > 0) && (barrierPhasePosA != currentThruPhase)) {
                     return barrierPhasePosA;
                 }
-                barrierPhasePosA = mSignalTimePlan.mTimePlaneBarRingPosPhases[
+                barrierPhasePosA = (int)mSignalTimePlan.mTimePlaneBarRingPosPhases[
                                                     mSignalTimePlan.mTimePlanBarriers[approachPhaseA - 1] - 1, holdInt - 1, 1];
                 if ((barrierPhasePosA > 0) && (barrierPhasePosA != currentThruPhase)) {
                     return barrierPhasePosA;
@@ -498,10 +498,10 @@ namespace SynchroStudioCore.Models.V10
                 for (barrierIndex = 1; barrierIndex <= 4; barrierIndex++) {
                     for (ringIndex = 1; ringIndex <= 4; ringIndex++) {
                         for (posIndex = 1; posIndex <= 4; posIndex++) {
-                            if (mSignalTimePlan.mTimePlaneBarRingPosPhases[barrierIndex - 1, ringIndex - 1, posIndex - 1] == A) {
+                            if ((int)mSignalTimePlan.mTimePlaneBarRingPosPhases[barrierIndex - 1, ringIndex - 1, posIndex - 1] == A) {
                                 aIsInBarrier = true;
                             }
-                            if (mSignalTimePlan.mTimePlaneBarRingPosPhases[barrierIndex - 1, ringIndex - 1, posIndex - 1] == B) {
+                            if ((int)mSignalTimePlan.mTimePlaneBarRingPosPhases[barrierIndex - 1, ringIndex - 1, posIndex - 1] == B) {
                                 bIsInBarrier = true;
                             }
                         }

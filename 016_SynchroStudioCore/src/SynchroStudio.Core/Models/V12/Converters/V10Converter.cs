@@ -278,19 +278,19 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyApproach.bOldNoRTOR = to.bOldNoRTOR;
             legacyApproach.pntVolDiag = to.pntVolDiag;
             legacyApproach.bvolDiagMoved = to.bvolDiagMoved;
-            legacyApproach.mForcedApproachId = to.mForcedApproachId;
+            legacyApproach.mForcedApproachId = (byte)to.mForcedApproachId;
             legacyApproach.appHeadway = to.approachScenario.appHeadway;
             for (int index = 1; index <= 9; index++)
-                legacyApproach.sinkWtFact[index - 1] = to.approachScenario.sinkWtFact[index];
+                legacyApproach.sinkWtFact[index - 1] = (short)to.approachScenario.sinkWtFact[index];
             for (int index = 1; index <= 9; index++)
-                legacyApproach.SinkFromVol[index - 1] = to.approachScenario.SinkFromVol[index];
+                legacyApproach.SinkFromVol[index - 1] = (short)to.approachScenario.SinkFromVol[index];
             legacyApproach.bLinkWeights = to.bLinkWeights;
             legacyApproach.cMedianType = to.cMedianType;
             legacyApproach.nMedianStorage = to.nMedianStorage;
             for (lRSideType = SIM_LeftRightTypeEnum.SIM_LEFT; lRSideType <= SIM_LeftRightTypeEnum.SIM_RIGHT; lRSideType++)
                 legacyApproach.mStorageLength[(int)lRSideType] = to.mStorageLength[(int)lRSideType];
             for (lRSideType = SIM_LeftRightTypeEnum.SIM_LEFT; lRSideType <= SIM_LeftRightTypeEnum.SIM_RIGHT; lRSideType++)
-                legacyApproach.mFStorageLanes[(int)lRSideType] = to.mFStorageLanes[(int)lRSideType];
+                legacyApproach.mFStorageLanes[(int)lRSideType] = new Overridable { mDataAndFlag = to.mFStorageLanes[(int)lRSideType] };
             legacyApproach.FTravelTime = to.approachScenario.FTravelTime;
             legacyApproach.mRoundaboutMaxExitLaneId = to.mRoundaboutMaxExitLaneId;
             legacyApproach.mRightChannelType = to.mRightChannelType;
@@ -299,7 +299,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyApproach.mBezierPoint1 = to.mBezierPoint1;
             legacyApproach.mBezierPoint2 = to.mBezierPoint2;
             legacyApproach.mRightTurnAddedLanesNumber = to.mRightTurnAddedLanesNumber;
-            for (lDistType = SIM_ChangeLaneDistanceType.CHANGE_LANE_MAND_DIST; lDistType <= SIM_ChangeLaneDistanceType.CHANGE_LANE_UP_DIST; lDistType++)
+            for (lDistType = SIM_ChangeLaneDistanceType.CHANGE_LANE_MAND_DIST; lDistType <= SIM_ChangeLaneDistanceType.CHANGE_LANE_TRY_DIST_2; lDistType++)
                 legacyApproach.mLaneChangeDists[(int)lDistType] = to.mLaneChangeDists[(int)lDistType];
             legacyApproach.FMedianWidth = to.FMedianWidth;
             legacyApproach.mInputLinkOffset = to.mInputLinkOffset;
@@ -317,11 +317,11 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyApproach.mHCM2010RoundaboutCriticalHeadwayLeft = to.approachScenario.mHCM2010RoundaboutCriticalHeadwayLeft;
             legacyApproach.mHCM2010RoundaboutCriticalHeadwayRight = to.approachScenario.mHCM2010RoundaboutCriticalHeadwayRight;
             legacyApproach.mHCM2010RoundaboutFollowUpHeadway = to.approachScenario.mHCM2010RoundaboutFollowUpHeadway;
-            legacyApproach.mCrosswalkWidth = to.approachScenario.mCrosswalkWidth;
+            legacyApproach.mCrosswalkWidth = (ushort)to.approachScenario.mCrosswalkWidth;
             legacyApproach.mCrosswalkVehLanesNumber = to.mCrosswalkVehLanesNumber;
             legacyApproach.mCrosswalkRTIslandsNumber = to.approachScenario.mCrosswalkRTIslandsNumber;
-            legacyApproach.mCrosswalkControlType = to.approachScenario.mCrosswalkControlType;
-            legacyApproach.mCrosswalkPhase = to.approachScenario.mCrosswalkPhase;
+            legacyApproach.mCrosswalkControlType = (byte)to.approachScenario.mCrosswalkControlType;
+            legacyApproach.mCrosswalkPhase = (ushort)to.approachScenario.mCrosswalkPhase;
             legacyApproach.mCrosswalkExitPermLTurnVehFlow = to.approachScenario.mCrosswalkExitPermLTurnVehFlow;
             legacyApproach.mCrosswalkExitPermRTurnVehFlow = to.approachScenario.mCrosswalkExitPermRTurnVehFlow;
             legacyApproach.mCrosswalkEnterRTORVehFlow = to.approachScenario.mCrosswalkEnterRTORVehFlow;
@@ -333,19 +333,19 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyApproach.mCrosswalkRightCornerLeavingPedFlow = to.approachScenario.mCrosswalkRightCornerLeavingPedFlow;
             legacyApproach.mCrosswalkRightCornerSidewalkPedFlow = to.approachScenario.mCrosswalkRightCornerSidewalkPedFlow;
             legacyApproach.m85thPercentileSpeed = to.approachScenario.m85thPercentileSpeed;
-            legacyApproach.mBicycleFlowRate = to.approachScenario.mBicycleFlowRate;
+            legacyApproach.mBicycleFlowRate = (ushort)to.approachScenario.mBicycleFlowRate;
             legacyApproach.mBicycleCrossStreetWidth = to.mBicycleCrossStreetWidth;
-            legacyApproach.mBicycleLaneWidth = to.approachScenario.mBicycleLaneWidth;
+            legacyApproach.mBicycleLaneWidth = (ushort)to.approachScenario.mBicycleLaneWidth;
             legacyApproach.mBicyclePavedShoulderWidth = to.approachScenario.mBicyclePavedShoulderWidth;
-            for (lLGType = SIM_StorageType.STORAGE_LEFT; lLGType <= SIM_StorageType.STORAGE_RT_LEFT; lLGType++)
+            for (lLGType = SIM_StorageType.STORAGE_LEFT; lLGType <= SIM_StorageType.STORAGE_RIGHT; lLGType++)
                 legacyApproach.mHCM2010BaySegmentLength[(int)lLGType - 1] = to.mHCM2010BaySegmentLength[(int)lLGType];
             legacyApproach.mHCM2010FlagUserApprovedThruOnSharedLR = to.approachScenario.mHCM2010FlagUserApprovedThruOnSharedLR;
             legacyApproach.mHCM2010NumberOfVehiclesInMedianStorage = to.approachScenario.mHCM2010NumberOfVehiclesInMedianStorage;
-            for (lLGType = SIM_StorageType.STORAGE_LEFT; lLGType <= SIM_StorageType.STORAGE_RT_LEFT; lLGType++)
+            for (lLGType = SIM_StorageType.STORAGE_LEFT; lLGType <= SIM_StorageType.STORAGE_RIGHT; lLGType++)
                 legacyApproach.mHCM6thBaySegmentLength[(int)lLGType - 1] = to.mHCM6thBaySegmentLength[(int)lLGType];
             legacyApproach.mHCM6thFlagUserApprovedThruOnSharedLR = to.approachScenario.mHCM6thFlagUserApprovedThruOnSharedLR;
             legacyApproach.mHCM6thNumberOfVehiclesInMedianStorage = to.approachScenario.mHCM6thNumberOfVehiclesInMedianStorage;
-            legacyApproach.mStripedParkingWidth = to.approachScenario.mStripedParkingWidth;
+            legacyApproach.mStripedParkingWidth = (ushort)to.approachScenario.mStripedParkingWidth;
             legacyApproach.mHCM6thWorkZonePresentOnIntersectionApproach = to.approachScenario.mHCM6thWorkZonePresentOnIntersectionApproach;
             legacyApproach.mHCM6thWorkZoneTotalApproachWidthInFeet = to.approachScenario.mHCM6thWorkZoneTotalApproachWidthInFeet;
             legacyApproach.mHCM6thRoundaboutCriticalHeadwayLeft = to.approachScenario.mHCM6thRoundaboutCriticalHeadwayLeft;
@@ -403,7 +403,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyApproach.bHCM6thTWSCAdditionalPedestrianPlatooningUserChanged = to.approachScenario.bHCM6thTWSCAdditionalPedestrianPlatooningUserChanged;
             legacyApproach.mApproachName = to.mApproachName;
             legacyApproach.mAppDestinNodeId = ((TCNode)to.mApproachNode).mNodeId;
-            for (lNodeGroupIndex = DirectionEnum.LN_U_TURN; lNodeGroupIndex <= DirectionEnum.LN_PHASE_6; lNodeGroupIndex++)
+            for (lNodeGroupIndex = DirectionEnum.LN_U_TURN; lNodeGroupIndex <= DirectionEnum.LN_RIGHT_TURN_2; lNodeGroupIndex++)
             {
                 DelphiFunctions.FreeAndNil(ref legacyApproach.lngrps[(int)lNodeGroupIndex]);
                 if (to.lngrps[(int)lNodeGroupIndex] != null)
@@ -424,9 +424,9 @@ namespace SynchroStudioCore.Models.V12.Converters
             var newApproach = (TCApproach)NetworkUnitUnit.classrefs[(byte)GetObjectType(from.objectType()) - 2]
                 .GetConstructor(new Type[] { newApproachNode.GetType(), net.GetType() }).Invoke(new object[] { newApproachNode, net });
             newApproach.mAppDestinNodeId = from.mAppDestinNodeId;
-            newApproach.mApproachId = (DirectionEnum)from.mApproachId;
+            newApproach.mApproachId = (int)from.mApproachId;
             newApproach.mAppSourceNodeId = from.mAppSourceNodeId;
-            newApproach.mReverseApproachId = (DirectionEnum)from.mReverseApproachId;
+            newApproach.mReverseApproachId = (int)from.mReverseApproachId;
             newApproach.mInputApproachLinkDistance = from.mInputApproachLinkDistance;
             newApproach.approachScenario.mApproachSpeed = from.mApproachSpeed;
             newApproach.approachScenario.PercMidBlock = from.PercMidBlock;
@@ -437,7 +437,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             newApproach.bOldNoRTOR = from.bOldNoRTOR;
             newApproach.pntVolDiag = from.pntVolDiag;
             newApproach.bvolDiagMoved = from.bvolDiagMoved;
-            newApproach.mForcedApproachId = (DirectionEnum)from.mForcedApproachId;
+            newApproach.mForcedApproachId = (int)from.mForcedApproachId;
             newApproach.approachScenario.appHeadway = from.appHeadway;
             for (int index = 1; index <= 9; index++)
                 newApproach.approachScenario.sinkWtFact[index] = from.sinkWtFact[index - 1];
@@ -449,16 +449,16 @@ namespace SynchroStudioCore.Models.V12.Converters
             for (lRSideType = SIM_LeftRightTypeEnum.SIM_LEFT; lRSideType <= SIM_LeftRightTypeEnum.SIM_RIGHT; lRSideType++)
                 newApproach.mStorageLength[(int)lRSideType] = from.mStorageLength[(int)lRSideType];
             for (lRSideType = SIM_LeftRightTypeEnum.SIM_LEFT; lRSideType <= SIM_LeftRightTypeEnum.SIM_RIGHT; lRSideType++)
-                newApproach.mFStorageLanes[(int)lRSideType] = (SIM_StorageFlagType)from.mFStorageLanes[(int)lRSideType];
+                newApproach.mFStorageLanes[(int)lRSideType] = from.mFStorageLanes[(int)lRSideType].mDataAndFlag;
             newApproach.approachScenario.FTravelTime = from.FTravelTime;
             newApproach.mRoundaboutMaxExitLaneId = from.mRoundaboutMaxExitLaneId;
-            newApproach.mRightChannelType = (SIM_RightChannelType)from.mRightChannelType;
+            newApproach.mRightChannelType = (byte)from.mRightChannelType;
             newApproach.RightRadius = from.RightRadius;
             newApproach.mApproachIsCurved = from.mApproachIsCurved;
             newApproach.mBezierPoint1 = from.mBezierPoint1;
             newApproach.mBezierPoint2 = from.mBezierPoint2;
             newApproach.mRightTurnAddedLanesNumber = from.mRightTurnAddedLanesNumber;
-            for (lDistType = SIM_ChangeLaneDistanceType.CHANGE_LANE_MAND_DIST; lDistType <= SIM_ChangeLaneDistanceType.CHANGE_LANE_UP_DIST; lDistType++)
+            for (lDistType = SIM_ChangeLaneDistanceType.CHANGE_LANE_MAND_DIST; lDistType <= SIM_ChangeLaneDistanceType.CHANGE_LANE_TRY_DIST_2; lDistType++)
                 newApproach.mLaneChangeDists[(int)lDistType] = from.mLaneChangeDists[(int)lDistType];
             newApproach.FMedianWidth = from.FMedianWidth;
             newApproach.mInputLinkOffset = from.mInputLinkOffset;
@@ -479,28 +479,28 @@ namespace SynchroStudioCore.Models.V12.Converters
             newApproach.approachScenario.mCrosswalkWidth = from.mCrosswalkWidth;
             newApproach.mCrosswalkVehLanesNumber = from.mCrosswalkVehLanesNumber;
             newApproach.approachScenario.mCrosswalkRTIslandsNumber = from.mCrosswalkRTIslandsNumber;
-            newApproach.approachScenario.mCrosswalkControlType = (GPSControlEnum)from.mCrosswalkControlType;
+            newApproach.approachScenario.mCrosswalkControlType = (int)from.mCrosswalkControlType;
             newApproach.approachScenario.mCrosswalkPhase = from.mCrosswalkPhase;
-            newApproach.approachScenario.mCrosswalkExitPermLTurnVehFlow = (GPSCrosswalkExitLT_PermEnum)from.mCrosswalkExitPermLTurnVehFlow;
-            newApproach.approachScenario.mCrosswalkExitPermRTurnVehFlow = (GPSCrosswalkExitRT_PermEnum)from.mCrosswalkExitPermRTurnVehFlow;
-            newApproach.approachScenario.mCrosswalkEnterRTORVehFlow = (GPSCrosswalkEnterRTORVehFlowEnum)from.mCrosswalkEnterRTORVehFlow;
-            newApproach.approachScenario.mCrosswalkLeftCornerLeavingPedFlow = (GPSEnterLeftPedFlowEnum)from.mCrosswalkLeftCornerLeavingPedFlow;
+            newApproach.approachScenario.mCrosswalkExitPermLTurnVehFlow = (ushort)from.mCrosswalkExitPermLTurnVehFlow;
+            newApproach.approachScenario.mCrosswalkExitPermRTurnVehFlow = (ushort)from.mCrosswalkExitPermRTurnVehFlow;
+            newApproach.approachScenario.mCrosswalkEnterRTORVehFlow = (ushort)from.mCrosswalkEnterRTORVehFlow;
+            newApproach.approachScenario.mCrosswalkLeftCornerLeavingPedFlow = (ushort)from.mCrosswalkLeftCornerLeavingPedFlow;
             newApproach.approachScenario.mCrosswalkRightCornerSizeA = from.mCrosswalkRightCornerSizeA;
             newApproach.approachScenario.mCrosswalkRightCornerSizeB = from.mCrosswalkRightCornerSizeB;
             newApproach.approachScenario.mCrosswalkRightCornerRadius = from.mCrosswalkRightCornerRadius;
             newApproach.approachScenario.mCrosswalkRightCornerArea = from.mCrosswalkRightCornerArea;
-            newApproach.approachScenario.mCrosswalkRightCornerLeavingPedFlow = (GPSEnterRightPedFlowEnum)from.mCrosswalkRightCornerLeavingPedFlow;
-            newApproach.approachScenario.mCrosswalkRightCornerSidewalkPedFlow = (GPSEnterRightPedFlowEnum)from.mCrosswalkRightCornerSidewalkPedFlow;
+            newApproach.approachScenario.mCrosswalkRightCornerLeavingPedFlow = (ushort)from.mCrosswalkRightCornerLeavingPedFlow;
+            newApproach.approachScenario.mCrosswalkRightCornerSidewalkPedFlow = (ushort)from.mCrosswalkRightCornerSidewalkPedFlow;
             newApproach.approachScenario.m85thPercentileSpeed = from.m85thPercentileSpeed;
             newApproach.approachScenario.mBicycleFlowRate = from.mBicycleFlowRate;
             newApproach.mBicycleCrossStreetWidth = from.mBicycleCrossStreetWidth;
             newApproach.approachScenario.mBicycleLaneWidth = from.mBicycleLaneWidth;
             newApproach.approachScenario.mBicyclePavedShoulderWidth = from.mBicyclePavedShoulderWidth;
-            for (lLGType = SIM_StorageType.STORAGE_LEFT; lLGType <= SIM_StorageType.STORAGE_RT_LEFT; lLGType++)
+            for (lLGType = SIM_StorageType.STORAGE_LEFT; lLGType <= SIM_StorageType.STORAGE_RIGHT; lLGType++)
                 newApproach.mHCM2010BaySegmentLength[(int)lLGType] = from.mHCM2010BaySegmentLength[(int)lLGType - 1];
             newApproach.approachScenario.mHCM2010FlagUserApprovedThruOnSharedLR = from.mHCM2010FlagUserApprovedThruOnSharedLR;
             newApproach.approachScenario.mHCM2010NumberOfVehiclesInMedianStorage = from.mHCM2010NumberOfVehiclesInMedianStorage;
-            for (lLGType = SIM_StorageType.STORAGE_LEFT; lLGType <= SIM_StorageType.STORAGE_RT_LEFT; lLGType++)
+            for (lLGType = SIM_StorageType.STORAGE_LEFT; lLGType <= SIM_StorageType.STORAGE_RIGHT; lLGType++)
                 newApproach.mHCM6thBaySegmentLength[(int)lLGType] = from.mHCM6thBaySegmentLength[(int)lLGType - 1];
             newApproach.approachScenario.mHCM6thFlagUserApprovedThruOnSharedLR = from.mHCM6thFlagUserApprovedThruOnSharedLR;
             newApproach.approachScenario.mHCM6thNumberOfVehiclesInMedianStorage = from.mHCM6thNumberOfVehiclesInMedianStorage;
@@ -565,7 +565,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             InitHCM7thApproach(newApproach.approachScenario, from);
             newApproach.mAppDestinNodeId = ((V10.TCNode)from.mApproachNode).mNodeId;
 
-            for (lNodeGroupIndex = DirectionEnum.LN_U_TURN; lNodeGroupIndex <= DirectionEnum.LN_PHASE_6; lNodeGroupIndex++)
+            for (lNodeGroupIndex = DirectionEnum.LN_U_TURN; lNodeGroupIndex <= DirectionEnum.LN_RIGHT_TURN_2; lNodeGroupIndex++)
             {
                 DelphiFunctions.FreeAndNil(ref newApproach.lngrps[(int)lNodeGroupIndex]);
                 if (from.lngrps[(int)lNodeGroupIndex] != null)
@@ -597,7 +597,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyLG.mHeavyVehicles = to.laneGroupScenario.mHeavyVehicles;
             legacyLG.mPHFAdjustedVol = to.laneGroupScenario.mPHFAdjustedVol;
             legacyLG.mLGConflictingBicycles = to.laneGroupScenario.mLGConflictingBicycles;
-            for (firstUsedDirection = DirectionEnum.LN_U_TURN; firstUsedDirection <= DirectionEnum.LN_PHASE_6; firstUsedDirection++)
+            for (firstUsedDirection = DirectionEnum.LN_U_TURN; firstUsedDirection <= DirectionEnum.LN_RIGHT_TURN_2; firstUsedDirection++)
                 legacyLG.mAssignedSharedVolumes[(byte)firstUsedDirection - 1] = to.laneGroupScenario.mAssignedSharedVolumes[(int)firstUsedDirection];
             legacyLG.mLaneGroupLanesNumber = to.mLaneGroupLanesNumber;
             legacyLG.mLaneWidth = to.mLaneWidth;
@@ -700,10 +700,10 @@ namespace SynchroStudioCore.Models.V12.Converters
                 .GetConstructor(new Type[] { newLGApproach.GetType(), net.GetType() }).Invoke(new object[] { newLGApproach, net });
 
             newLG.mLaneGroupNodeId = from.mLaneGroupNodeId;
-            newLG.mLaneGroupApproachId = (DirectionEnum)from.mLaneGroupApproachId;
+            newLG.mLaneGroupApproachId = (int)from.mLaneGroupApproachId;
             newLG.mLaneGroupDirection = (DirectionEnum)Convert.ToInt32(from.mLaneGroupDirection);
             newLG.mDestinationNodeId = from.mDestinationNodeId;
-            newLG.mDestinationApproachId = (DirectionEnum)from.mDestinationApproachId;
+            newLG.mDestinationApproachId = (int)from.mDestinationApproachId;
             newLG.laneGroupScenario.mLaneGroupVolume = from.mLaneGroupVolume;
             newLG.laneGroupScenario.mBusStops = from.mBusStops;
             newLG.laneGroupScenario.mLaneGroupConflictPeds = from.mLaneGroupConflictPeds;
@@ -712,7 +712,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             newLG.laneGroupScenario.mHeavyVehicles = from.mHeavyVehicles;
             newLG.laneGroupScenario.mPHFAdjustedVol = from.mPHFAdjustedVol;
             newLG.laneGroupScenario.mLGConflictingBicycles = from.mLGConflictingBicycles;
-            for (firstUsedDirection = DirectionEnum.LN_U_TURN; firstUsedDirection <= DirectionEnum.LN_PHASE_6; firstUsedDirection++)
+            for (firstUsedDirection = DirectionEnum.LN_U_TURN; firstUsedDirection <= DirectionEnum.LN_RIGHT_TURN_2; firstUsedDirection++)
                 newLG.laneGroupScenario.mAssignedSharedVolumes[(int)firstUsedDirection] = from.mAssignedSharedVolumes[(byte)firstUsedDirection - 1];
             newLG.mLaneGroupLanesNumber = from.mLaneGroupLanesNumber;
             newLG.mLaneWidth = from.mLaneWidth;
@@ -736,7 +736,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             for (tarvInd = 1; tarvInd <= 9; tarvInd++)
                 newLG.laneGroupScenario.fromVol[tarvInd] = from.fromVol[tarvInd - 1];
             newLG.laneGroupScenario.mExtendPhaseIdsBlock = (int[])from.mExtendPhaseIdsBlock.Clone();
-            newLG.laneGroupScenario.mLGSwitchPhase = (DirectionEnum)from.mLGSwitchPhase;
+            newLG.laneGroupScenario.mLGSwitchPhase = (int)from.mLGSwitchPhase;
             newLG.mLaneUtilFactorOv = from.mLaneUtilFactorOv;
             newLG.mFfRT1000 = from.mFfRT1000;
             newLG.FFRT1000Perm = from.FFRT1000Perm;
@@ -836,7 +836,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyPlan.RefPos = plan.timePlanScenario.RefPos;
             legacyPlan.mTimePlanIsLocked = plan.timePlanScenario.mTimePlanIsLocked;
             legacyPlan.mFirstNodeIsMaster = plan.mFirstNodeIsMaster;
-            for (phaseIndex = SIM_PedHoldEnum.PED_PHASE; phaseIndex <= SIM_PedHoldEnum.MAX_PED_HOLD; phaseIndex++)
+            for (phaseIndex = SIM_PedHoldEnum.PED_PHASE; phaseIndex <= SIM_PedHoldEnum.HOLD_PHASE; phaseIndex++)
                 legacyPlan.mTimePlanPedHoldPhases.SetRow((int)phaseIndex, plan.timePlanScenario.mTimePlanPedHoldPhases.GetRow((int)phaseIndex));
             legacyPlan.mTimePlanMainStreetOrientation = (SIM_MainStreetOrientationEnum)plan.timePlanScenario.mTimePlanMainStreetOrientation;
             legacyPlan.SequencePlan = TConversions.StringToSet<sSequencePlanEnum>(TConversions.SetToString<sSequencePlanEnum>(plan.timePlanScenario.SequencePlan)).ToByte();
@@ -876,7 +876,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             for (var indexZZZ = 1; indexZZZ < 5; indexZZZ++)
                 for (var indexXXX = 1; indexXXX < 5; indexXXX++)
                     for (var indexYYY = 1; indexYYY < 5; indexYYY++)
-                        plan.timePlanScenario.mTimePlaneBarRingPosPhases[indexZZZ, indexXXX, indexYYY] = (DirectionEnum)from.mTimePlaneBarRingPosPhases[indexZZZ - 1, indexXXX - 1, indexYYY - 1];
+                        plan.timePlanScenario.mTimePlaneBarRingPosPhases[indexZZZ, indexXXX, indexYYY] = (int)from.mTimePlaneBarRingPosPhases[indexZZZ - 1, indexXXX - 1, indexYYY - 1];
             for (circleSourceLaneIndex = 1; circleSourceLaneIndex <= 32; circleSourceLaneIndex++)
                 plan.timePlanScenario.mTimePlanRings[circleSourceLaneIndex] = from.mTimePlanRings[circleSourceLaneIndex - 1];
             for (circleSourceLaneIndex = 1; circleSourceLaneIndex <= 32; circleSourceLaneIndex++)
@@ -884,12 +884,12 @@ namespace SynchroStudioCore.Models.V12.Converters
             for (circleSourceLaneIndex = 1; circleSourceLaneIndex <= 32; circleSourceLaneIndex++)
                 plan.timePlanScenario.mTimePlanPhasePosn[circleSourceLaneIndex] = from.mTimePlanPhasePosn[circleSourceLaneIndex - 1];
             for (circleSourceLaneIndex = 1; circleSourceLaneIndex <= 4; circleSourceLaneIndex++)
-                plan.timePlanScenario.mRingsRefPhaseIds[circleSourceLaneIndex] = (DirectionEnum)from.mRingsRefPhaseIds[circleSourceLaneIndex - 1];
+                plan.timePlanScenario.mRingsRefPhaseIds[circleSourceLaneIndex] = (int)from.mRingsRefPhaseIds[circleSourceLaneIndex - 1];
             plan.timePlanScenario.mTimePlanCycle = from.mTimePlanCycle;
             plan.timePlanScenario.RefPos = from.RefPos;
             plan.timePlanScenario.mTimePlanIsLocked = from.mTimePlanIsLocked;
             plan.mFirstNodeIsMaster = from.mFirstNodeIsMaster;
-            for (phaseIndex = SIM_PedHoldEnum.PED_PHASE; phaseIndex <= SIM_PedHoldEnum.MAX_PED_HOLD; phaseIndex++)
+            for (phaseIndex = SIM_PedHoldEnum.PED_PHASE; phaseIndex <= SIM_PedHoldEnum.HOLD_PHASE; phaseIndex++)
                 plan.timePlanScenario.mTimePlanPedHoldPhases.SetRow((int)phaseIndex, from.mTimePlanPedHoldPhases.GetRow((int)phaseIndex));
             plan.timePlanScenario.mTimePlanMainStreetOrientation = (SIM_MainStreetOrientationEnum)from.mTimePlanMainStreetOrientation;
             plan.timePlanScenario.SequencePlan = TConversions.StringToSet<sSequencePlanEnum>(TConversions.SetToString<sSequencePlanEnum>(SetOf<sSequencePlanEnum>.FromInt32(from.SequencePlan)));
@@ -949,7 +949,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             var from = (V10.TCPhase)legacyPhase;
             var newPhase = (TCPhase)NetworkUnitUnit.classrefs[(byte)GetObjectType(from.objectType()) - 2]
                 .GetConstructor(new Type[] { ((TCTimePlan)newPhaseTimePlan).timePlanScenario.GetType(), net.GetType() }).Invoke(new object[] { ((TCTimePlan)newPhaseTimePlan).timePlanScenario, net });
-            newPhase.mPhaseId = (DirectionEnum)from.mPhaseId;
+            newPhase.mPhaseId = (int)from.mPhaseId;
             newPhase.mPhaseMinGreen = from.mPhaseMinGreen;
             newPhase.fminSplit = from.minSplit;
             newPhase.fmaxSplit = from.maxSplit;
@@ -1067,7 +1067,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyNetwork.mNetMinY = from.mNetMinY;
             legacyNetwork.mNetMaxY = from.mNetMaxY;
             legacyNetwork.mNetworkScreenPoint = from.mNetworkScreenPoint;
-            legacyNetwork.mSampleFileFlag = from.project.mSampleFileFlag;
+            legacyNetwork.mSampleFileFlag = ((TCProject)from.project).mSampleFileFlag;
             legacyNetwork.dataCurPage = from.dataCurPage;
             legacyNetwork.dataTime = (short)from.networkScenario.dataTime;
             legacyNetwork.dataTimeFrom = from.networkScenario.dataTimeFrom;
@@ -1154,9 +1154,9 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyNetwork.mUseBaseSatFlowRate = from.networkScenario.mUseBaseSatFlowRate;
             legacyNetwork.bDefaultCBD = from.bDefaultCBD;
             legacyNetwork.bDefaultAdjParking = from.bDefaultAdjParking;
-            legacyNetwork.BingRegions = from.project.BingRegions;
-            legacyNetwork.saveBingAnchorLatLon = from.project.saveBingAnchorLatLon;
-            legacyNetwork.saveBingAnchorPoint = (TPoint)from.project.saveBingAnchorPoint;
+            legacyNetwork.BingRegions = ((TCProject)from.project).BingRegions;
+            legacyNetwork.saveBingAnchorLatLon = ((TCProject)from.project).saveBingAnchorLatLon;
+            legacyNetwork.saveBingAnchorPoint = (TPoint)((TCProject)from.project).saveBingAnchorPoint;
             legacyNetwork.bDistReport = from.bDistReport;
             legacyNetwork.bImpacted = from.bImpacted;
             legacyNetwork.bScenarioInclude = from.bScenarioInclude;
@@ -1284,7 +1284,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             to.mNetMinY = legacyNetwork.mNetMinY;
             to.mNetMaxY = legacyNetwork.mNetMaxY;
             to.mNetworkScreenPoint = legacyNetwork.mNetworkScreenPoint;
-            to.project.mSampleFileFlag = legacyNetwork.mSampleFileFlag;
+            ((TCProject)to.project).mSampleFileFlag = legacyNetwork.mSampleFileFlag;
             to.dataCurPage = legacyNetwork.dataCurPage;
             to.networkScenario.dataTime = legacyNetwork.dataTime;
             to.networkScenario.dataTimeFrom = legacyNetwork.dataTimeFrom;
@@ -1317,7 +1317,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             for (mainStreetIndex = SIM_MainStreetOrientationEnum.MAIN_NORTH_SOUTH; mainStreetIndex <= SIM_MainStreetOrientationEnum.MAIN_EAST_WEST; mainStreetIndex++)
                 for (nnn = 1; nnn <= 9; nnn++)
                     for (moveType = SIM_MovementEnum.SIM_LEFT_MOVEMENT; moveType <= SIM_MovementEnum.SIM_RIGHT_MOVEMENT; moveType++)
-                        to.mTemplateMovementPhaseIds[(int)mainStreetIndex, nnn, (int)moveType] = (DirectionEnum)legacyNetwork.mTemplateMovementPhaseIds[(int)mainStreetIndex, nnn - 1, (int)moveType];
+                        to.mTemplateMovementPhaseIds[(int)mainStreetIndex, nnn, (int)moveType] = (int)legacyNetwork.mTemplateMovementPhaseIds[(int)mainStreetIndex, nnn - 1, (int)moveType];
             to.aclDiagOld = SynchroColor.FromIntBGR(legacyNetwork.aclDiagOld);
             to.htDiagNames = legacyNetwork.htDiagNames;
             to.lenArrows = legacyNetwork.lenArrows;
@@ -1386,17 +1386,17 @@ namespace SynchroStudioCore.Models.V12.Converters
             to.networkScenario.mUseBaseSatFlowRate = legacyNetwork.mUseBaseSatFlowRate;
             to.bDefaultCBD = legacyNetwork.bDefaultCBD;
             to.bDefaultAdjParking = legacyNetwork.bDefaultAdjParking;
-            to.project.BackgroundMapType = eBackgroundMapType.bmtLive;
-            to.project.LiveBingLabelInvisible = false;
-            to.project.BingRegions = legacyNetwork.BingRegions;
-            to.project.saveBingAnchorLatLon = legacyNetwork.saveBingAnchorLatLon;
-            to.project.saveBingAnchorPoint = (SynchroPoint)legacyNetwork.saveBingAnchorPoint;
+            ((TCProject)to.project).BackgroundMapType = eBackgroundMapType.bmtLive;
+            ((TCProject)to.project).LiveBingLabelInvisible = false;
+            ((TCProject)to.project).BingRegions = legacyNetwork.BingRegions;
+            ((TCProject)to.project).saveBingAnchorLatLon = legacyNetwork.saveBingAnchorLatLon;
+            ((TCProject)to.project).saveBingAnchorPoint = (SynchroPoint)legacyNetwork.saveBingAnchorPoint;
             if (legacyNetwork.IsBingAnchorValid())
             {
-                to.project.LiveBingAnchorLatLon = legacyNetwork.saveBingAnchorLatLon;
-                to.project.LiveBingAnchorPoint = (SynchroPoint)legacyNetwork.saveBingAnchorPoint;
+                ((TCProject)to.project).LiveBingAnchorLatLon = legacyNetwork.saveBingAnchorLatLon;
+                ((TCProject)to.project).LiveBingAnchorPoint = (SynchroPoint)legacyNetwork.saveBingAnchorPoint;
             }
-            to.project.mNetBackObjList.Assign(legacyNetwork.mNetBackObjList);
+            ((TCProject)to.project).mNetBackObjList.Assign(legacyNetwork.mNetBackObjList);
             to.bDistReport = legacyNetwork.bDistReport;
             to.bImpacted = legacyNetwork.bImpacted;
             to.bScenarioInclude = legacyNetwork.bScenarioInclude;

@@ -24,6 +24,11 @@ namespace SynchroStudioCore.Models.V12.Core
             clear();
         }
 
+        public static CoreDetectTemplate CreateB(IBaseClass own, IBaseClass a_net, int idNum)
+        {
+            return new CoreDetectTemplate(own, a_net, idNum);
+        }
+
         internal static DetectInfo[] NewDetects()
         {
             var detects = new DetectInfo[MAX_DETECTS];

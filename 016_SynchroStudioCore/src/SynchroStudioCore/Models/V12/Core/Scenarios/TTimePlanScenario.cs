@@ -27,6 +27,19 @@ namespace SynchroStudioCore.Models.V12.Core
         public SetOf<sSequencePlanEnum> SequencePlan = new SetOf<sSequencePlanEnum>();
         public eYieldPoint YieldPoint;
 
+        // The transit priority strategies of the plan (1..4), as the legacy and V11 files carry them.
+        public TTransitPriorityStrategy[] tpsReport = NewTransitPriorityStrategies();
+
+        private static TTransitPriorityStrategy[] NewTransitPriorityStrategies()
+        {
+            var strategies = new TTransitPriorityStrategy[5];
+            for (int i = 0; i < strategies.Length; i++)
+            {
+                strategies[i] = new TTransitPriorityStrategy();
+            }
+            return strategies;
+        }
+
         public TTimePlanScenario(IBaseClass own, IBaseClass net) : base(own, net)
         {
         }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Models.V10
 {
