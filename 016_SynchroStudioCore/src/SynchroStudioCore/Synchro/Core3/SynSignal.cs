@@ -83,6 +83,13 @@ namespace SynchroStudioCore.Synchro
             mSignal_HCM_Cycle = mSignalTimePlan.timePlanScenario.mTimePlanCycle / 10.0;
         }
 
+        // The intersection's control delay, whole seconds per vehicle.
+        public int CalcSignalNodeDelay()
+        {
+            CalcHCMDelay();
+            return (int)Math.Round(mSignal_HCM_Delay);
+        }
+
         // HCM level of service of a signal from its control delay (s/veh).
         public static string SignalLOS(double delay)
         {
@@ -227,6 +234,63 @@ namespace SynchroStudioCore.Synchro
         {
             mSignalTimePlan.timePlanScenario.mTimePlanMainStreetOrientation = orientation;
             SetTemplatePhases();
+        }
+
+        // The plan as single-ring intervals: a new interval at every phase start (in either ring); its green
+        // phases are those running then, its clearance that of the phases ending with it. For the HCS the
+        // times are whole seconds.
+        public void CalcSigIntervals(ref TSigIntervals sigs, bool bHCS)
+        {
+            if (sigs == null)
+            {
+                sigs = new TSigIntervals();
+            }
+            sigs.mSigIntervals.Clear();
+            CoreTimePlan tp = mSignalTimePlan;
+            int cycle = tp.timePlanScenario.mTimePlanCycle;
+            if (cycle <= 0)
+            {
+                return;
+            }
+            var phases = new List<CorePhase>();
+            var starts = new SortedSet<int>();
+            for (int p = 1; p <= CoreTimePlan.MAX_PHASE_ID; p++)
+            {
+                CorePhase ph = tp.GetCPhaseObject(p);
+                if (ph != null && ph.fmaxSplit > 0)
+                {
+                    phases.Add(ph);
+                    starts.Add(CorePhase.Modulate(ph.mPhaseOffset, cycle));
+                }
+            }
+            var bounds = new List<int>(starts);
+            for (int k = 0; k < bounds.Count; k++)
+            {
+                int from = bounds[k];
+                int to = k + 1 < bounds.Count ? bounds[k + 1] : bounds[0] + cycle;
+                var running = new List<int>();
+                int clearance = 0;
+                foreach (CorePhase ph in phases)
+                {
+                    int s = CorePhase.Modulate(ph.mPhaseOffset, cycle);
+                    int since = CorePhase.Modulate(from - s, cycle);
+                    if (since < ph.fmaxSplit)
+                    {
+                        running.Add(ph.mPhaseId);
+                        if (CorePhase.Modulate(s + ph.fmaxSplit - to, cycle) == 0)
+                        {
+                            clearance = Math.Max(clearance, ph.PhaseYelPlusRedTime());
+                        }
+                    }
+                }
+                int length = to - from;
+                if (bHCS)
+                {
+                    length = (int)Math.Round(length / 10.0, MidpointRounding.AwayFromZero) * 10;
+                    clearance = (int)Math.Round(clearance / 10.0, MidpointRounding.AwayFromZero) * 10;
+                }
+                sigs.AddSigInterval(from, length - clearance, clearance, running);
+            }
         }
 
         // The lane group a movement is carried in (its own when laned, else the one it shares), its phases,
