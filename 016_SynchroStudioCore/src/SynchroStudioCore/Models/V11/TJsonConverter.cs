@@ -7,6 +7,14 @@ using Newtonsoft.Json.Linq;
 
 namespace SynchroStudioCore.Models.V11
 {
+    using TCNetwork = Core.TCNetwork;
+    using TCNode = Core.TCNode;
+    using TCSignal = Core.TCSignal;
+    using TCApproach = Core.TCApproach;
+    using TCLaneGroup = Core.TCLaneGroup;
+    using TCTimePlan = Core.TCTimePlan;
+    using TCPhase = Core.TCPhase;
+    using TCDetectTemplate = Core.TCDetectTemplate;
     public class TJSONConverter
     {
         internal TCNetwork network;

@@ -259,7 +259,7 @@ namespace SynchroStudioCore.Models.V12.Converters
 
             for (int i = 1; i <= GrapHelpUnitUnit.MAX_NODE_ID; i++)
             {
-                if (aNet.nodes[i] != null && aNet.nodes[i] is Core.TCSignal)
+                if (aNet.nodes[i] != null && aNet.nodes[i] is TCSignal)
                 {
                     TCTimePlan tp10 = aNet.nodes[i].GetTimePlan();
                     V11.Core.TCTimePlan tpCurr;
@@ -443,7 +443,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                                 DelphiFunctions.FreeAndNil<TCPhase>(ref tpCurr.timePlanScenario.mTimePlanPhases[j]);
                                 if (tp10.scenarios.Selected().mTimePlanPhases[j] != null)
                                 {
-                                    V12.Core.TCPhase aPhase = (TCPhase)NetworkUnitUnit.classrefs[(byte)Getv12ObjectType(tp10.scenarios.Selected().mTimePlanPhases[j].objectType()) - 2]
+                                    TCPhase aPhase = (TCPhase)NetworkUnitUnit.classrefs[(byte)Getv12ObjectType(tp10.scenarios.Selected().mTimePlanPhases[j].objectType()) - 2]
                                         .GetConstructor(new Type[]
                                         {
                                             tpCurr.GetType(),
@@ -484,7 +484,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                             tpCurr = aNet.nodes[tp10.FNodeIDs[0]].GetTimePlan();
                         }
 
-                        ((Core.TCSignal)aNet.nodes[i]).mSignalTimePlan = tpCurr;
+                        ((TCSignal)aNet.nodes[i]).mSignalTimePlan = tpCurr;
                     }
                 }
 
