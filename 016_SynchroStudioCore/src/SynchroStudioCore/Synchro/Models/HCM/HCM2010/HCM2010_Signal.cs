@@ -1,9 +1,5 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Calculations;
-using SynchroStudioCore.Synchro.Common.SupportClasses;
-using SynchroStudioCore.Synchro.Enums;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
