@@ -1,4 +1,5 @@
-using GrapHelpUnit;
+using SynchroStudioCore.Common.Structs;
+using SynchroStudioCore.Common.SupportClasses;
 using System;
 using System.Runtime.InteropServices;
 
