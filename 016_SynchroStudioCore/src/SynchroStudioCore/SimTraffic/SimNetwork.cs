@@ -161,7 +161,7 @@ namespace SynchroStudioCore.SimTraffic
                         continue;
                     }
 
-                    for (var k = DirectionEnum.LN_U_TURN; (byte) k <= (byte)DirectionEnum.LN_RIGHT; k = (DirectionEnum) (byte) ((byte) k + 1))
+                    for (var k = DirectionEnum.LN_U_TURN; (byte) k <= (byte)DirectionEnum.LN_RIGHT_TURN; k = (DirectionEnum) (byte) ((byte) k + 1))
                     {
                         var lng = app.lngrps[(int) k];
                         if (lng == null) continue;

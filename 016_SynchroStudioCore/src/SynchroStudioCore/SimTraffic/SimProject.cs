@@ -1,8 +1,6 @@
 using SynchroStudioCore.Automation;
 using SynchroStudioCore.Common.Interfaces;
-using SynchroStudioCore.Common.Properties;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.DiskFileHandlers;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Factories;

@@ -20,7 +20,7 @@ namespace SynchroStudioCore.SimTraffic
 
         internal int[] mSavedExtendedSplit = new int[33];
 
-        internal short[,,] phaseSeqBackStore = new short[5, 5, 5];
+        internal int[,,] phaseSeqBackStore = new int[5, 5, 5];
 
         internal int[] phPosnBackStore = new int[33];
 

@@ -1,3 +1,4 @@
+using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Factories;
 using SynchroStudioCore.Models.V12.Interfaces;
 
@@ -5,42 +6,42 @@ namespace SynchroStudioCore.SimTraffic.Factories
 {
     public class SimTrafficNetworkFactory: NetworkObjectFactory
     {
-        public override ICoreLaneGroup CreateLaneGroup(IBaseClass owner, IBaseClass net)
+        public override CoreLaneGroup CreateLaneGroup(IBaseClass owner, IBaseClass net)
         {
             return new SimLaneGroup(owner, net);
         }
 
-        public override ICoreNetwork CreateNetwork(ICoreProject project, bool logging = false)
+        public virtual CoreNetwork CreateNetwork(ICoreProject project, bool logging = false)
         {
             return new SimNetwork(project);
         }
 
-        public override ICorePhase CreatePhase(IBaseClass owner, IBaseClass net, int idNum)
+        public override CorePhase CreatePhase(IBaseClass owner, IBaseClass net, int idNum)
         {
             return new SimPhase(owner, net, idNum);
         }
 
-        public override ICorePhase CreatePhase(IBaseClass owner, IBaseClass net)
+        public override CorePhase CreatePhase(IBaseClass owner, IBaseClass net)
         {
             return new SimPhase(owner, net);
         }
 
-        public override ICoreSignal CreateSignal(IBaseClass owner, IBaseClass net, int nodeId)
+        public override CoreSignal CreateSignal(IBaseClass owner, IBaseClass net, int nodeId)
         {
             return new SimSignal(owner, net, nodeId);
         }
 
-        public override ICoreSignal CreateSignal(IBaseClass owner, IBaseClass net)
+        public override CoreSignal CreateSignal(IBaseClass owner, IBaseClass net)
         {
             return new SimSignal(owner, net);
         }
 
-        public override ICoreTimePlan CreateTimePlan(IBaseClass owner, IBaseClass net, int idNum)
+        public override CoreTimePlan CreateTimePlan(IBaseClass owner, IBaseClass net, int idNum)
         {
             return new SimTimePlan(owner, net, idNum);
         }
 
-        public override ICoreTimePlan CreateTimePlan(IBaseClass owner, IBaseClass net)
+        public override CoreTimePlan CreateTimePlan(IBaseClass owner, IBaseClass net)
         {
             return new SimTimePlan(owner, net);
         }

@@ -27,7 +27,7 @@ namespace SynchroStudioCore.SimTraffic.Helpers
                 Approach = nde.mApproachs[a];
                 if (Approach != null)
                 {
-                    for (lg = DirectionEnum.LN_U_TURN; (byte) lg <= (byte) DirectionEnum.LN_RIGHT; lg = (DirectionEnum)(byte)((byte)lg + 1))
+                    for (lg = DirectionEnum.LN_U_TURN; (byte) lg <= (byte) DirectionEnum.LN_RIGHT_TURN; lg = (DirectionEnum)(byte)((byte)lg + 1))
                     {
                         LaneGroup = Approach.lngrps[(Int32)lg];
                         if (LaneGroup != null)
@@ -66,7 +66,7 @@ namespace SynchroStudioCore.SimTraffic.Helpers
 
                 if (Approach != null)
                 {
-                    for (lg = DirectionEnum.LN_U_TURN; (byte) lg <= (byte) DirectionEnum.LN_RIGHT; lg = (DirectionEnum)(byte)((byte)lg + 1))
+                    for (lg = DirectionEnum.LN_U_TURN; (byte) lg <= (byte) DirectionEnum.LN_RIGHT_TURN; lg = (DirectionEnum)(byte)((byte)lg + 1))
                     {
                         LaneGroup = Approach.lngrps[(Int32)lg];
                         if (LaneGroup != null)
