@@ -1,8 +1,6 @@
 using System;
-using SynchroStudioCore.Common.LineColor;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
@@ -382,7 +380,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 
                 dblSatFlowAdj = Result;
 
-                parameters.CAVProportion = ((TSNetwork)currentNode.GetNodeNet()).mCAVProportion;
+                parameters.CAVProportion = (short)((TSNetwork)currentNode.GetNodeNet()).mCAVProportion;
 
                 if (parameters.CAVProportion == 0.0)
                 {
@@ -431,7 +429,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(((TCNetwork)currentNode.mNodeNet).project.ProjectModel, ex.Message,
+                CommonExceptions.PrepareAndRaiseException(((TCProject)((TCNetwork)currentNode.mNodeNet).project).ProjectModel, ex.Message,
                     "SignalHCM7thSupportTrafficCharacteristics.GetSatFlow", TExceptionLevel.elCritical, "Main");
             }
 
