@@ -363,7 +363,8 @@ namespace SynchroStudioCore.Common.SupportClasses
                 Type elType = array.GetType().GetElementType();
                 for (int i = startIndex; i < curDimLen + startIndex; i++)
                 {
-                    array.SetValue(GetValueFromByteData(byteData, byteArrayPointer, elType, curDimSz), indices.Append(i).ToArray());
+                    object value = GetValueFromByteData(byteData, byteArrayPointer, elType, curDimSz);
+                    array.SetValue(elType.IsEnum ? Enum.ToObject(elType, value) : value, indices.Append(i).ToArray());
                     byteArrayPointer += curDimSz;
                 }
             }

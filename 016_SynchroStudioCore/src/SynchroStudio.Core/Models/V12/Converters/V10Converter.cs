@@ -644,7 +644,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyLG.DetectTemplate = to.DetectTemplate;
 
             for (var i = 0; i <= 4; i++)
-                legacyLG.mLaneGroupDetects[i] = (LegacyDetectInfo)to.mLaneGroupDetects[i].Clone();
+                legacyLG.mLaneGroupDetects[i] = (LegacyDetectInfo)(DetectInfo)to.mLaneGroupDetects[i].Clone();
 
             legacyLG.mLostTimeAdjust = to.laneGroupScenario.mLostTimeAdjust;
             legacyLG.mIsFlashingYellowArrow = to.mIsFlashingYellowArrow;
@@ -759,7 +759,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             newLG.DetectTemplate = from.DetectTemplate;
 
             for (var i = 0; i <= 4; i++)
-                newLG.mLaneGroupDetects[i] = (DetectInfo)from.mLaneGroupDetects[i].Clone();
+                newLG.mLaneGroupDetects[i] = (DetectInfo)(LegacyDetectInfo)from.mLaneGroupDetects[i].Clone();
 
             newLG.laneGroupScenario.mLostTimeAdjust = from.mLostTimeAdjust;
             newLG.mIsFlashingYellowArrow = from.mIsFlashingYellowArrow;

@@ -14,7 +14,7 @@ namespace SynchroStudioCore.Models.V10
     [StructLayout(LayoutKind.Sequential, Pack = 2)]
     public class TCNetwork : TBaseClass
     {
-        public const int MAX_DETECT_TEMPLATES = 50;
+        public const int MAX_DETECT_TEMPLATES = CoreNetwork.MAX_DETECT_TEMPLATES;
 
         // The classes of the object types, indexed by (object type - 2), as the file stores them.
         public static readonly Type[] classrefs =
@@ -103,7 +103,7 @@ namespace SynchroStudioCore.Models.V10
         [MarshalAs(UnmanagedType.I1)] public bool defSwappable;
         [MarshalAs(UnmanagedType.I1)] public bool bLoadRecalcNeeded40;
         public SIM_MainStreetOrientationEnum mDefaultMainStreetOrientation;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 54)] public DirectionEnum[,,] mTemplateMovementPhaseIds = new DirectionEnum[2, 9, 3];
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 54, ArraySubType = UnmanagedType.U1)] public DirectionEnum[,,] mTemplateMovementPhaseIds = new DirectionEnum[2, 9, 3];
         public int aclDiagOld;
         public int htDiagNames;
         public int lenArrows;

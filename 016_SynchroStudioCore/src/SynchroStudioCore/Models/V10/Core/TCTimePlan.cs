@@ -11,11 +11,11 @@ namespace SynchroStudioCore.Models.V10
         public int FNodeCount;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)] public int[] FNodeIDs = new int[8];
         public SIM_PlanControlTypeEnum mTimePlanControlType;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)] public DirectionEnum[,,] mTimePlaneBarRingPosPhases = new DirectionEnum[4, 4, 4];
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64, ArraySubType = UnmanagedType.U1)] public DirectionEnum[,,] mTimePlaneBarRingPosPhases = new DirectionEnum[4, 4, 4];
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)] public int[] mTimePlanRings = new int[32];
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)] public int[] mTimePlanBarriers = new int[32];
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)] public int[] mTimePlanPhasePosn = new int[32];
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)] public DirectionEnum[] mRingsRefPhaseIds = new DirectionEnum[4];
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4, ArraySubType = UnmanagedType.U1)] public DirectionEnum[] mRingsRefPhaseIds = new DirectionEnum[4];
         public short mTimePlanCycle;
         public eRefPos RefPos;
         [MarshalAs(UnmanagedType.I1)] public bool mTimePlanIsLocked;

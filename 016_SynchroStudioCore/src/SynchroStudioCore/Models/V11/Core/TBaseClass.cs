@@ -17,31 +17,27 @@ using SynchroStudioCore.Common.MappedFields.Types;
 namespace SynchroStudioCore.Models.V11.Core
 {
     // The base of the V11 network objects. A V11 object keeps its data in a record of the program's matching class
-    // (V11 files hold the same fields under the same names): its field map is the record's field map, plus the
-    // "ObjectType" that a V11 file names each object's class by.
+    // (V11 files hold the same fields under the same names): its field map is the record's field map, with its own
+    // "ObjectType" (the V11 class).
     public class TBaseClass : BaseClass
     {
-        public string ObjectType;
-
         protected readonly BaseClass FRecord;
 
         public TBaseClass(IBaseClass own, IBaseClass net, BaseClass aRecord) : base(own, net)
         {
             FRecord = aRecord;
-            ObjectType = objectType().ToString();
         }
 
         protected override void BuildFieldMap()
         {
             base.BuildFieldMap();
-            FieldMap.Add(new TStringField(nameof(ObjectType), this));
             if (FRecord != null)
             {
                 // The record's map is built afresh: its record and array fields hold copies of the values.
                 FRecord.ReleaseFieldMap();
                 foreach (var field in FRecord.FieldMap.ChildFields)
                 {
-                    if (!OwnsField(field.Name))
+                    if (field.Name != nameof(ObjectType) && !OwnsField(field.Name))
                     {
                         FieldMap.Add(field);
                     }

@@ -57,9 +57,14 @@ namespace SynchroStudioCore.Models.V12.Core
             }
         }
 
+        // The name of the object's type, as the files name each object's class ("OT_SIGNAL"...).
+        public string ObjectType;
+
         protected virtual void BuildFieldMap()
         {
             FFieldMap = new TObjectField(string.Empty, this);
+            ObjectType = objectType().ToString();
+            FFieldMap.Add(new TStringField(nameof(ObjectType), this));
         }
 
         // Maps the array member aName (of any rank): one element field per element, made by aElement on the
