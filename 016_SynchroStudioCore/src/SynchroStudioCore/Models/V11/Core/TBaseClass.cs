@@ -37,7 +37,7 @@ namespace SynchroStudioCore.Models.V11.Core
                 FRecord.ReleaseFieldMap();
                 foreach (var field in FRecord.FieldMap.ChildFields)
                 {
-                    if (field.Name != nameof(ObjectType) && !OwnsField(field.Name))
+                    if (field.Name != "ObjectType" && !OwnsField(field.Name))
                     {
                         FieldMap.Add(field);
                     }
