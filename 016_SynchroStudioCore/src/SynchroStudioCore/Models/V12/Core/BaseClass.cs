@@ -57,14 +57,11 @@ namespace SynchroStudioCore.Models.V12.Core
             }
         }
 
-        // The name of the object's type, as the files name each object's class ("OT_SIGNAL"...).
-        public string ObjectType;
-
         protected virtual void BuildFieldMap()
         {
             FFieldMap = new TObjectField(string.Empty, this);
-            ObjectType = objectType().ToString();
-            FFieldMap.Add(new TStringField(nameof(ObjectType), this));
+            // The V12 reader (TJSONConverter.ImportFromJSON) makes each node from the class its "ObjectType" names.
+            FFieldMap.Add(new TEnumField<eObjType>("ObjectType", nameof(FObjectType), this));
         }
 
         // Maps the array member aName (of any rank): one element field per element, made by aElement on the
