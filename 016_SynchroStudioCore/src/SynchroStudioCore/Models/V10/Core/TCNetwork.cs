@@ -400,7 +400,7 @@ namespace SynchroStudioCore.Models.V10
                 mNetworkFileVersion = version;
                 return Result.Ok(version);
             }
-            catch (Exception e) when (e is EFileOpenError || e is IOException || e is System.Reflection.TargetInvocationException)
+            catch (Exception)
             {
                 return Result.Fail<int>("File Read Error.");
             }

@@ -182,7 +182,7 @@ namespace SynchroStudioCore.Models.V11.Core
                 new TJSONConverter(this).ImportFromJSON(Encoding.UTF8.GetString(json.ToArray()));
                 return Result.Ok(110);
             }
-            catch (Exception e) when (e is IOException || e is Newtonsoft.Json.JsonException || e is InvalidCastException)
+            catch (Exception)
             {
                 return Result.Fail<int>("File Read Error.");
             }
