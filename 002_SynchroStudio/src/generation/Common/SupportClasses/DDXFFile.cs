@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
-using Synchro.Utilities;
 using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses

@@ -9,19 +9,19 @@ public class DVariant
     public string szBuffer = string.Empty;
     public void SetString()
     {
-        mVariantType = SynchroStudioCore.Common.SupportClasses.eType.STRING;
+        mVariantType = SynchroStudioCore.Common.SupportClasses.eType.VarString;
     }
 
     public void SetInt(int a_nInt)
     {
         nInt = a_nInt;
-        mVariantType = SynchroStudioCore.Common.SupportClasses.eType.INT;
+        mVariantType = SynchroStudioCore.Common.SupportClasses.eType.VarInt;
     }
 
     public void SetDouble(double a_dFloat)
     {
         dFloat = a_dFloat;
-        mVariantType = SynchroStudioCore.Common.SupportClasses.eType.DOUBLE;
+        mVariantType = SynchroStudioCore.Common.SupportClasses.eType.VarFloat;
     }
 
     public int GetInt()
@@ -30,13 +30,13 @@ public class DVariant
         GetInt = 0;
         switch (mVariantType)
         {
-            case SynchroStudioCore.Common.SupportClasses.eType.STRING:
+            case SynchroStudioCore.Common.SupportClasses.eType.VarString:
                 GetInt = SynchroStudioCore.Common.SupportClasses.linecalc6Unit.dVal(szBuffer);
                 break;
-            case SynchroStudioCore.Common.SupportClasses.eType.INT:
+            case SynchroStudioCore.Common.SupportClasses.eType.VarInt:
                 GetInt = nInt;
                 break;
-            case SynchroStudioCore.Common.SupportClasses.eType.DOUBLE:
+            case SynchroStudioCore.Common.SupportClasses.eType.VarFloat:
                 GetInt = (int)Math.Round(dFloat, MidpointRounding.ToEven);
                 break;
         }
@@ -49,16 +49,16 @@ public class DVariant
         GetIntWithPrecision = 0;
         switch (mVariantType)
         {
-            case SynchroStudioCore.Common.SupportClasses.eType.STRING:
+            case SynchroStudioCore.Common.SupportClasses.eType.VarString:
                 StringToFixed(nPrec);
                 GetIntWithPrecision = nInt;
                 break;
-            case SynchroStudioCore.Common.SupportClasses.eType.INT:
+            case SynchroStudioCore.Common.SupportClasses.eType.VarInt:
                 GetIntWithPrecision = nInt;
                 break;
-            case SynchroStudioCore.Common.SupportClasses.eType.DOUBLE:
+            case SynchroStudioCore.Common.SupportClasses.eType.VarFloat:
                 if (nPrec > 0)
-                    GetIntWithPrecision = (int)Math.Round(Convert.ToDouble(SynchroStudioCore.Common.SupportClasses.DXFUnitUnit.s_Power10[nPrec] * dFloat), MidpointRounding.ToEven);
+                    GetIntWithPrecision = (int)Math.Round(Convert.ToDouble(DXFUnit.DXFUnitUnit.s_Power10[nPrec] * dFloat), MidpointRounding.ToEven);
                 else
                     GetIntWithPrecision = (int)Math.Round(dFloat, MidpointRounding.ToEven);
                 break;
@@ -73,15 +73,15 @@ public class DVariant
         GetDouble = 0;
         switch (mVariantType)
         {
-            case SynchroStudioCore.Common.SupportClasses.eType.STRING:
+            case SynchroStudioCore.Common.SupportClasses.eType.VarString:
                 if (!double.TryParse(szBuffer, out bFloat))
                     bFloat = 0;
                 GetDouble = bFloat;
                 break;
-            case SynchroStudioCore.Common.SupportClasses.eType.INT:
+            case SynchroStudioCore.Common.SupportClasses.eType.VarInt:
                 GetDouble = nInt;
                 break;
-            case SynchroStudioCore.Common.SupportClasses.eType.DOUBLE:
+            case SynchroStudioCore.Common.SupportClasses.eType.VarFloat:
                 GetDouble = dFloat;
                 break;
         }
