@@ -1,4 +1,3 @@
-using static SynchroStudioCore.Common.SupportClasses.SupportClass;
 using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Common.Interfaces

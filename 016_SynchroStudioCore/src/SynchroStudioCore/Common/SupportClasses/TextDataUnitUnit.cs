@@ -4,7 +4,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     using System.Text;
     using System.IO;
     using System.Globalization;
-    using static BasicHighwayMappingFolder.MainUnitUnit;
+
 
     public class TextDataUnitUnit
     {
@@ -614,7 +614,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 
             eyymmddStr = Path.GetFileName(fileName);
             eyymmddStr = eyymmddStr.SafeSubstring(1, 6);
-            eyymmdd = eyymmddStr.dVal();
+            eyymmdd = GrapHelpUnitUnit.dVal(eyymmddStr);
 
             if (eyymmdd == 0)
             {
@@ -653,7 +653,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             fileInt = ns.IndexOf(".") + 1;
             fileStr = ns.SafeSubstring(3, fileInt - 4);
 
-            return fileStr.dVal();
+            return GrapHelpUnitUnit.dVal(fileStr);
         }
 
         //FILE FIELD CONVERSIONS
@@ -736,7 +736,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             else
             {
                 // cbd-specific
-                if (GrapHelpUnitUnit.ApproachIdPedHoldEnum(d) == TApproachPosEnum.apCBD_Ped)
+                if (GrapHelpUnitUnit.ApproachIdPedHoldEnum(d) == SIM_PedHoldEnum.PED_PHASE)
                 {
                     result = SIM_FieldEnum.faPedMovement;
                 }
