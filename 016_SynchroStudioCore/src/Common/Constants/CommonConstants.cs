@@ -1,4 +1,3 @@
-using SynchroStudio.Common.Constants;
 using System;
 
 namespace SynchroStudioCore.Common.Constants
