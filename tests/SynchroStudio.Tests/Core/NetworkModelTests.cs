@@ -77,6 +77,14 @@ namespace SynchroStudioTests.Core
             Assert.Equal(8, eb.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId);
             Assert.Equal(4, eb.lngrps[(int)DirectionEnum.LN_THRU].mDestinationNodeId);
             Assert.Equal(DirectionEnum.LN_THRU, eb.FindMainDirection());
+
+            // The stem of a T has no through movement: it turns left or right.
+            net.NetNode(2).RemoveApproachFromNode(7);
+            net.NetNode(2).UpdateLaneGroups();
+            CoreApproach stem = net.NetNode(2).GetApproach(2);
+            Assert.Null(stem.lngrps[(int)DirectionEnum.LN_THRU]);
+            Assert.Equal(6, stem.lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mDestinationApproachId);
+            Assert.Equal(4, stem.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId);
         }
 
         [Fact]
@@ -96,6 +104,15 @@ namespace SynchroStudioTests.Core
             Assert.Equal(2, west.FindNextIntersection(west.FindApproachIdFromNode(9), ref rev, false));
             Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), rev);
             Assert.Equal(0, west.FindNextIntersection(west.FindApproachIdFromNode(3), ref rev, false));
+
+            // 640 ft to the bend and 640 ft on, at 30 mph: 14.5 s a link.
+            int dist = 0;
+            Assert.Equal(290, west.GetTimeDistEx(west.FindApproachIdFromNode(9), ref dist, false));
+            Assert.Equal(1280, dist);
+
+            int leg = net.NetNode(9).FindApproachIdFromNode(2);
+            Assert.Same(net.NetNode(2), net.FindBendFirstIntersection(9, ref leg));
+            Assert.Equal(net.NetNode(2).FindApproachIdFromNode(9), leg);
         }
 
         [Fact]
@@ -182,6 +199,17 @@ namespace SynchroStudioTests.Core
 
             net.ChangeNetNodeId(1, 20);
             Assert.NotNull(net.NetNode(20));
+
+            // A merge renumbering table moves the link ends and the lane group destinations.
+            var mri = new TMergeRenumInfo();
+            mri.newNde[20] = 120;
+            mri.bReplace[20] = true;
+            CoreApproach app = net.NetNode(1).GetApproach(4);
+            app.updateAdjs(mri);
+            Assert.Equal(3, app.mAppSourceNodeId);
+            net.NetNode(1).GetApproach(6).updateAdjs(mri);
+            Assert.Equal(120, net.NetNode(1).GetApproach(6).mAppSourceNodeId);
+            Assert.Equal(120, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).mDestinationNodeId);
         }
 
         [Fact]
@@ -194,6 +222,7 @@ namespace SynchroStudioTests.Core
             tmp.SetDefault(DirectionEnum.LN_THRU);
             thru.SetDetectsFromTemplate(tmp);
             thru.mLaneGroupDetects[1].channels[0] = 7;
+            Plan((CoreSignal)net.NetNode(1), 300, 200).CalcPhaseStarts();
             CoreNetwork copy = net.Duplicate(null);
 
             CoreLaneGroup lg = copy.NetNode(1).GetLG(4, DirectionEnum.LN_THRU);
@@ -205,6 +234,83 @@ namespace SynchroStudioTests.Core
             Assert.Equal(94, lg.mLaneGroupDetects[1].mDetectorPosition);
             Assert.Equal(7, lg.mLaneGroupDetects[1].channels[0]);
             Assert.Equal(100, lg.mLeadingDetectorPositionPlusSize);
+            CoreTimePlan tp = ((CoreSignal)copy.NetNode(1)).mSignalTimePlan;
+            Assert.NotSame(((CoreSignal)net.NetNode(1)).mSignalTimePlan, tp);
+            Assert.Equal(300, tp.GetCPhaseObject(4).mPhaseOffset);
+            Assert.Equal(4, tp.timePlanScenario.mTimePlaneBarRingPosPhases[2, 1, 1]);
+            Assert.True(tp.iSNodePart(1));
+        }
+
+        [Fact]
+        public void MergeCopiesVolumesAndStopsAtDifferentGeometry()
+        {
+            CoreNetwork target = TwoSignals();
+            CoreNetwork source = target.Duplicate(null);
+            source.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 900;
+            source.NetNode(2).RemoveApproachFromNode(7);
+
+            var result = target.MergeNet(source, new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moVolume }, 0, 0);
+
+            Assert.Equal(900, target.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            Assert.False(result.Success);
+            Assert.Contains(result.MergeMessages, m => m.IntersectionId == 2 && m.Message == SynchroStudioCore.Synchro.Models.NetworkMergeMessageType.GeometriesDiffer);
+            Assert.NotNull(target.NetNode(2).GetApproach(8));
+        }
+
+        [Fact]
+        public void TwoWayStopPedestrianDelayFollowsTheGapModel()
+        {
+            CoreNetwork net = TwoSignals();
+            CoreApproach app = net.NetNode(2).GetApproach(4);
+            CoreLaneGroup thru = app.lngrps[(int)DirectionEnum.LN_THRU];
+            thru.laneGroupScenario.mLaneGroupVolume = 600;
+            thru.laneGroupScenario.mPeakHourFactor = 100;
+            thru.laneGroupScenario.growthFactor = 100;
+
+            app.PerformHCM7th_TWSC_PedestrianAnalysis();
+
+            // Six lanes of 12 ft crossed at 3.5 ft/s plus 3 s; 600 veh/h over the two through lanes.
+            var s = app.approachScenario;
+            Assert.Equal(72, app.GetHCM7thTWSCMainCrossWalkLength());
+            Assert.Equal(72 / 3.5 + 3, s.iHCM7thTWSCMainCriticalHeadway, 3);
+            double v = 600 / 3600.0, tc = 72 / 3.5 + 3;
+            double pd = 1 - System.Math.Pow(System.Math.Exp(-tc * v / 2), 2);
+            double dgd = (System.Math.Exp(v * tc) - v * tc - 1) / v;
+            Assert.Equal(pd, s.iHCM7thTWSCMainProbDelayedCrossing, 3);
+            Assert.Equal(pd * dgd, s.iHCM7thTWSCMainAvgPedDelay, 1);
+
+            // Motorists that always yield cut the delay.
+            app.SetHCM7thTWSCMainYieldRate(100);
+            app.PerformHCM7th_TWSC_PedestrianAnalysis();
+            Assert.True(s.iHCM7thTWSCMainAvgPedDelay < pd * dgd / 2);
+        }
+
+        [Fact]
+        public void UnsignalizedControlFollowsTheSigns()
+        {
+            var net = new CoreNetwork(null);
+            Node(net, eObjType.OT_UNSIG, 1, 0, 0);
+            Node(net, eObjType.OT_NODE, 2, -1000, 0);
+            Node(net, eObjType.OT_NODE, 3, 1000, 0);
+            Node(net, eObjType.OT_NODE, 4, 0, 1000);
+            Node(net, eObjType.OT_NODE, 5, 0, -1000);
+            for (int i = 2; i <= 5; i++)
+            {
+                Link(net, 1, i);
+            }
+            var unsig = (CoreUnsig)net.NetNode(1);
+
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.uAllWay, unsig.UNS_IntType);
+
+            unsig.GetApproach(4).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.GetApproach(6).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.u2WayNS, unsig.UNS_IntType);
+
+            unsig.GetApproach(8).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            unsig.RecalcStage1(1);
+            Assert.Equal(eUnsigType.uInvalidSign, unsig.UNS_IntType);
         }
     }
 }
