@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.HCS;
 using Xunit;
 
@@ -47,11 +48,17 @@ namespace SynchroStudioTests.Utdf
             Assert.Equal(210, IntAt(two, NAMES + 48 + 4 * SBT));
         }
 
-        // An unsignalized intersection goes to a .HCU file ending with the volumes of the 12 movements.
+        // A two-way stop (east-west free, north-south stopped) goes to a .HCU file ending with the volumes of the 12 movements.
         [Fact]
         public void UnsignalizedIntersectionIsWrittenToAnHcuFile()
         {
             var n = new TwoSignalsNetwork(false);
+            CoreNode unsig = n.Net.NetNode(2);
+            foreach (int from in new[] { 1, 4, 7, 8 })
+            {
+                unsig.GetApproach(unsig.FindApproachIdFromNode(from)).approachScenario.mApproachUnsigType =
+                    from >= 7 ? SIM_UnsigAproachType.UNSIGNAL_STOP : SIM_UnsigAproachType.UNSIGNAL_FREE;
+            }
             n.LG(2, 7, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 90;
             n.LG(2, 1, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
             var hcs = new THCS(n.Net) { HCSPath = dir };
@@ -63,6 +70,30 @@ namespace SynchroStudioTests.Utdf
             Assert.Equal(400, IntAt(b, volumes + 4 * EBT));
             Assert.Equal(90, IntAt(b, volumes + 4 * SBT));
             Assert.False(File.Exists(Path.Combine(dir, "Synchro 1.HCS")));
+        }
+
+        // All four approaches stopped: an all-way stop, the .HCU record followed by one TAllWay (left, through
+        // and right volumes, PHF, flow rate, % heavy vehicles; 36 bytes) per approach.
+        [Fact]
+        public void AllWayStopAddsTheApproachRecords()
+        {
+            var n = new TwoSignalsNetwork(false);
+            CoreNode unsig = n.Net.NetNode(2);
+            foreach (int from in new[] { 1, 4, 7, 8 })
+            {
+                unsig.GetApproach(unsig.FindApproachIdFromNode(from)).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+            }
+            n.LG(2, 7, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 90;
+            n.LG(2, 1, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
+            var hcs = new THCS(n.Net) { HCSPath = dir };
+
+            hcs.DoHCS(null, 2, unsig, null);
+
+            byte[] b = File.ReadAllBytes(Path.Combine(dir, "Synchro 2.HCU"));
+            int approaches = b.Length - 4 * 36;
+            Assert.Equal(400, IntAt(b, approaches + 4));          // eastbound through
+            Assert.Equal(90, IntAt(b, approaches + 3 * 36 + 4));  // southbound through
+            Assert.Equal(400, IntAt(b, approaches - 48 + 4 * EBT));
         }
     }
 }
