@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
@@ -89,6 +90,69 @@ namespace SynchroStudioTests.Utdf
 
             Assert.Equal(0, laneIn.recsDone);
             Assert.Equal(55, b.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+        }
+            // A .TXT file holds the table in fixed columns instead of comma separated values.
+        [Fact]
+        public void TimingInFixedColumnsIsReadBack()
+        {
+            var a = new TwoSignalsNetwork();
+            a.Phase(2, 6).fmaxSplit = 350;
+            TTextFilter filt = default;
+            TextDataUnitUnit.clearFilter(ref filt);
+            filt.planID = "AM";
+            var timing = new TTimingFile(a.Net, null);
+            timing.SetFilter(filt);
+            timing.WriteData(PathOf("TIMING.TXT"));
+
+            var b = new TwoSignalsNetwork();
+            var timingIn = new TTimingFile(b.Net, null);
+            timingIn.SetFilter(filt);
+            timingIn.ReadData(PathOf("TIMING.TXT"));
+
+            Assert.DoesNotContain(",", File.ReadAllText(PathOf("TIMING.TXT")));
+            Assert.Equal(2, timingIn.recsDone);
+            Assert.Equal(350, b.Phase(2, 6).fmaxSplit);
+        }
+            // The data dialog scans a timing file for its plans (IDataAccView.AddComment), a part per call.
+        [Fact]
+        public void ScanningListsThePlansOfATimingFile()
+        {
+            File.WriteAllLines(PathOf("TIMING.CSV"), new[]
+            {
+                "Timing Plans",
+                "PLANID,INTID,S2,S4,S6,S8,CL,OFF,LD,REF,CLR",
+                "AM,1,30,30,30,30,60,0,,2,",
+                "PM,1,40,20,40,20,60,10,,2,",
+            });
+            var view = new PlanList();
+            var scan = new TTimingFile(new TwoSignalsNetwork().Net, view);
+            Assert.True(scan.OpenRead(PathOf("TIMING.CSV")));
+            scan.clearHeaderVars();
+            while (!scan.ScanData())
+            {
+            }
+            scan.Dispose();
+
+            Assert.Equal(new[] { "AM", "PM" }, view.Plans);
+        }
+
+        private sealed class PlanList : IDataAccView
+        {
+            public readonly System.Collections.Generic.List<string> Plans = new System.Collections.Generic.List<string>();
+
+            public void AddComment(string str) => Plans.Add(str);
+
+            public void AddDate(long dat)
+            {
+            }
+
+            public void AddTime(long t, int dur)
+            {
+            }
+
+            public string GetComment() => string.Empty;
+
+            public TVolumeStyle GetVolumeStyle() => TVolumeStyle.vsCSV;
         }
     }
 }

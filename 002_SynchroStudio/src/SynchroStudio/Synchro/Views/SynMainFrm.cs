@@ -457,6 +457,7 @@ public partial class SynMainFrm : ISynMainView
                 {
                     _HCSKey?.SetValue("HCSPATH", System.IO.Path.GetDirectoryName(FileName) + "\\");
                 }
+                HCS.FileName = FileName;
                 HCS.DoHCS(errw.ErrorCheck, FFrameNodeId, FromNode, FSelectedNodeIdList);
             }
         }

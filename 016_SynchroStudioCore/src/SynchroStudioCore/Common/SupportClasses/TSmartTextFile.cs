@@ -337,8 +337,9 @@ namespace SynchroStudioCore.Common.SupportClasses
             }
             ownsStream = true;
             bCSV = IsCSVName(fName);
-            bInTable = false;
+            bInTable = vGetDescription() == string.Empty;
             columns.Clear();
+            columnStarts.Clear();
             return true;
         }
 
@@ -618,6 +619,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                 }
                 VGetSectionStyle();
                 SelectNodes(0);
+                bInTable = vGetDescription() == string.Empty;
                 ReadTable(false, false);
             }
             finally
@@ -682,11 +684,18 @@ namespace SynchroStudioCore.Common.SupportClasses
                     }
                     continue;
                 }
-                if (trimmed.IndexOf(',') < 0 && bCSV && !LooksLikeHeader(SplitLine(trimmed)))
+                if (string.Equals(trimmed, vGetDescription(), StringComparison.OrdinalIgnoreCase))
                 {
-                    // a title line: our table starts, another one ends ours
-                    bInTable = string.Equals(trimmed, vGetDescription(), StringComparison.OrdinalIgnoreCase);
+                    // the title line: our table starts
+                    bInTable = true;
                     columns.Clear();
+                    columnStarts.Clear();
+                    continue;
+                }
+                if (bCSV && trimmed.IndexOf(',') < 0 && !LooksLikeHeader(SplitLine(trimmed)))
+                {
+                    // the title of another table ends ours
+                    bInTable = false;
                     continue;
                 }
                 if (!bInTable)
@@ -870,13 +879,12 @@ namespace SynchroStudioCore.Common.SupportClasses
                     values.AddRange(line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries));
                     return values;
                 }
+                // each column runs from where its name starts in the header to where the next one starts
                 for (int k = 0; k < columnStarts.Count; k++)
                 {
-                    int start = k == 0 ? 0 : columnStarts[k - 1] + FieldWidth(k - 1) + 1;
-                    int end = k + 1 < columnStarts.Count ? columnStarts[k] + FieldWidth(k) + 1 : line.Length;
-                    start = Math.Min(start, line.Length);
-                    end = Math.Min(Math.Max(end, start), line.Length);
-                    values.Add(line.Substring(start, end - start).Trim());
+                    int start = Math.Min(columnStarts[k], line.Length);
+                    int end = k + 1 < columnStarts.Count ? Math.Min(columnStarts[k + 1], line.Length) : line.Length;
+                    values.Add(line.Substring(start, Math.Max(end - start, 0)).Trim());
                 }
                 return values;
             }
@@ -917,13 +925,6 @@ namespace SynchroStudioCore.Common.SupportClasses
             }
             values.Add(sb.ToString().Trim());
             return values;
-        }
-
-        private int FieldWidth(int k)
-        {
-            TMasterFieldDefn[] defs = FieldDefs();
-            int f = columns[k];
-            return f < 0 ? 0 : Math.Max(defs[f].length, (defs[f].name ?? string.Empty).Length);
         }
 
         private void ProcessDataLine(string line, List<string> values, bool bScan)
