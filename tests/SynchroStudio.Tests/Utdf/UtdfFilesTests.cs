@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using SynchroStudioCore.Common.AppValidation;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
@@ -68,6 +69,66 @@ namespace SynchroStudioTests.Utdf
             Assert.Equal(70, b.Phase(2, 4).mPhaseMinGreen);
             Assert.Equal(420, b.Phase(1, 2).fmaxSplit);
             Assert.Equal(2, timingIn.recsDone);
+        }
+
+        // Turning movement counts: one record per intersection and hour, read back as counts and set as the
+        // volumes of the lane groups (all the data, percentile 0).
+        [Fact]
+        public void VolumesWrittenAsCountsAreReadBack()
+        {
+            var a = new TwoSignalsNetwork();
+            a.Net.networkScenario.DataDate = new DateTime(2026, 5, 12);
+            a.Net.networkScenario.dataTime = 17 * 60;
+            a.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 640;
+            a.LG(2, 7, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 210;
+            TTextFilter filt = default;
+            TextDataUnitUnit.clearFilter(ref filt);
+            filt.duration = 60;
+            var vol = new TVolumeFile(a.Net, null);
+            vol.SetFilter(filt);
+            vol.WriteData(PathOf("VOLUME.CSV"));
+
+            var b = new TwoSignalsNetwork();
+            var volIn = new TVolumeFile(b.Net, null);
+            TextDataUnitUnit.clearFilter(ref filt);
+            volIn.SetFilter(filt);
+            volIn.ReadData(PathOf("VOLUME.CSV"));
+            var log = new AppValidationHandler("Synchro");
+            foreach (int n in new[] { 1, 2 })
+            {
+                volIn.VolDat[n].SetIntData(b.Net.NetNode(n), 0, false, log);
+            }
+
+            Assert.Equal(2, vol.recsDone);
+            Assert.Equal(2, volIn.recsDone);
+            Assert.Equal(640, b.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            Assert.Equal(210, b.LG(2, 7, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+        }
+
+        // The dialog's hours: a count outside the filter's times is not read.
+        [Fact]
+        public void CountsOutsideTheFilterTimesAreSkipped()
+        {
+            File.WriteAllLines(PathOf("VOLUME.CSV"), new[]
+            {
+                "Turning Movement Count",
+                "60 Minute Counts",
+                "DATE,TIME,INTID,EBT",
+                "05/12/2026,1600,1,900",
+                "05/12/2026,1700,1,640",
+            });
+            var b = new TwoSignalsNetwork();
+            TTextFilter filt = default;
+            TextDataUnitUnit.clearFilter(ref filt);
+            filt.time1 = 17 * 60;
+            filt.time2 = 17 * 60;
+            var volIn = new TVolumeFile(b.Net, null);
+            volIn.SetFilter(filt);
+            volIn.ReadData(PathOf("VOLUME.CSV"));
+            volIn.VolDat[1].SetIntData(b.Net.NetNode(1), 0, false, new AppValidationHandler("Synchro"));
+
+            Assert.Equal(1, volIn.recsDone);
+            Assert.Equal(640, b.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
         }
 
         // A lanes file holding only a timing table: the lane reader finds no table of its own and reads nothing.

@@ -798,7 +798,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             return 0;
         }
 
-        // time as hhmm, -1 if empty
+        // time (hhmm in the file) in minutes after midnight, -1 if empty
         protected static int ParseTime(string value)
         {
             value = value?.Trim() ?? string.Empty;
@@ -806,12 +806,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             {
                 return -1;
             }
-            int colon = value.IndexOf(':');
-            if (colon > 0)
-            {
-                return ParseInt(value.Substring(0, colon)) * 100 + ParseInt(value.Substring(colon + 1));
-            }
-            return ParseInt(value);
+            return GrapHelpUnitUnit.StringToTime(value.Replace(":", string.Empty));
         }
 
         private bool LooksLikeHeader(List<string> values)

@@ -6,7 +6,6 @@ using System.IO;
 using SynchroStudioCore.Common.AppValidation;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SupportClasses.Synchro;
 using SynchroStudioCore.Synchro.Structs;
 
 namespace SynchroStudioCore.Synchro.Models

@@ -65,14 +65,14 @@ namespace SynchroStudioCore.Synchro
                 for (j = 1; j <= 9; j++)
                 {
                     if ((j & 1) == 0)
-                        for (k = (int)DirectionEnum.LN_LEFT_TURN; k <= (int)DirectionEnum.LN_THROUGH; k++)
+                        for (k = (int)DirectionEnum.LN_LEFT_TURN; k <= (int)DirectionEnum.LN_THRU; k++)
                             mFieldUseLevel[
                                     (int)
                                     TextDataUnitUnit.LaneGroupFieldEnum(j, (DirectionEnum)k)]
                                 = 1;
 
                     if (b.GetAdjacentNodeId(j) != 0)
-                        for (k = (int)DirectionEnum.LN_U_TURN; k <= (int)DirectionEnum.LN_CROSS_U; k++)
+                        for (k = (int)DirectionEnum.LN_U_TURN; k <= (int)DirectionEnum.LN_RIGHT_TURN_2; k++)
                         {
                             a = b.GetLG(j, (DirectionEnum)k);
                             if (a != null)
@@ -106,7 +106,7 @@ namespace SynchroStudioCore.Synchro
 
                 for (var j = 1; j <= 9; j++)
                     if (b.GetAdjacentNodeId(j) != 0)
-                        for (var k = (int)DirectionEnum.LN_U_TURN; k <= (int)DirectionEnum.LN_CROSS_U; k++)
+                        for (var k = (int)DirectionEnum.LN_U_TURN; k <= (int)DirectionEnum.LN_RIGHT_TURN_2; k++)
                         {
                             a = b.GetLG(j, (DirectionEnum)k);
                             if (a != null)
@@ -153,7 +153,7 @@ namespace SynchroStudioCore.Synchro
 
             var timeRef = timeCur;
             if ((timeRef < 0) && (mFieldUseLevel[(int)SIM_FieldEnum.faTime] > 0))
-                timeRef = GetFieldFA(SIM_FieldEnum.faTime).StringToTime();
+                timeRef = GrapHelpUnitUnit.StringToTime(GetFieldFA(SIM_FieldEnum.faTime));
 
             var dateRef = dateCur;
             if (dateRef <= 0)
@@ -161,7 +161,7 @@ namespace SynchroStudioCore.Synchro
                 var dateString = GetFieldFA(SIM_FieldEnum.faDATE);
 
                 if (!string.IsNullOrEmpty(dateString))
-                    dateRef = dateString.InterpretDate();
+                    dateRef = TextDataUnitUnit.InterpretDate(dateString);
             }
 
             var durRef = durationCur;
@@ -173,7 +173,7 @@ namespace SynchroStudioCore.Synchro
             VolDat[i].StartCount(dateRef, timeRef, durRef);
 
             for (var j = 1; j <= 9; j++)
-                for (var k = (int)DirectionEnum.LN_U_TURN; k <= (int)DirectionEnum.LN_CROSS_U; k++)
+                for (var k = (int)DirectionEnum.LN_U_TURN; k <= (int)DirectionEnum.LN_RIGHT_TURN_2; k++)
                 {
                     var fld = GetFieldFA(TextDataUnitUnit.LaneGroupFieldEnum(j, (DirectionEnum)k));
                     if (fld != string.Empty)
@@ -191,7 +191,7 @@ namespace SynchroStudioCore.Synchro
                             ckStat = eCntStat.csBad;
                         }
 
-                        timeRef = fld.dVal();
+                        timeRef = GrapHelpUnitUnit.dVal(fld);
                         VolDat[i].AddCount(j, (DirectionEnum)k, timeRef, ckStat);
                     }
                 }
@@ -212,10 +212,10 @@ namespace SynchroStudioCore.Synchro
         public override void VScanAddRecord()
         {
             var fld = GetFieldFA(SIM_FieldEnum.faDATE);
-            if (fld != string.Empty) _dataView?.AddDate(fld.InterpretDate());
+            if (fld != string.Empty) _dataView?.AddDate(TextDataUnitUnit.InterpretDate(fld));
 
             fld = GetFieldFA(SIM_FieldEnum.faTime);
-            if (fld != string.Empty) _dataView?.AddTime(fld.StringToTime(), durationCur);
+            if (fld != string.Empty) _dataView?.AddTime(GrapHelpUnitUnit.StringToTime(fld), durationCur);
 
             fld = GetFieldFA(SIM_FieldEnum.faComment);
             if (fld != string.Empty) _dataView?.AddComment(fld);
