@@ -24,7 +24,6 @@ namespace SynchroStudioCore.Common.SupportClasses
             public StreamReader reader;
             public StreamWriter writer;
             public string pushedBack;
-            public string fileName = string.Empty;
         }
 
         private const int SCAN_LINES_PER_CALL = 200;
@@ -75,8 +74,6 @@ namespace SynchroStudioCore.Common.SupportClasses
 
         // the record (index in recNames) written, or read when the record name is a tag (0: by the RECORDNAME field)
         public int mSmartTextFileCurRecord;
-
-        public string cFileName => stream?.fileName ?? string.Empty;
 
         #region virtual functions of the data types
 
@@ -328,7 +325,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             Close();
             try
             {
-                stream = new TTextStream { reader = new StreamReader(fName, Encoding.Latin1, true), fileName = fName };
+                stream = new TTextStream { reader = new StreamReader(fName, Encoding.Latin1, true) };
             }
             catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException)
             {
@@ -348,7 +345,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             Close();
             try
             {
-                stream = new TTextStream { writer = new StreamWriter(fName, false, Encoding.Latin1), fileName = origName ?? fName };
+                stream = new TTextStream { writer = new StreamWriter(fName, false, Encoding.Latin1) };
             }
             catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException)
             {
