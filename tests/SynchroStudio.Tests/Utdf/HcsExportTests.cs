@@ -95,5 +95,20 @@ namespace SynchroStudioTests.Utdf
             Assert.Equal(90, IntAt(b, approaches + 3 * 36 + 4));  // southbound through
             Assert.Equal(400, IntAt(b, approaches - 48 + 4 * EBT));
         }
+            // HCS takes the four legs north, south, east and west: an intersection with a diagonal leg is not written.
+        [Fact]
+        public void IntersectionWithADiagonalLegIsNotWritten()
+        {
+            var n = new TwoSignalsNetwork();
+            n.Net.BuildNode(eObjType.OT_NODE, 9).mCNodePoint = new PointInfo { x = 1700, y = 700 };
+            n.Net.NetNode(2).AddApproachFromNode(9, 0, true);
+            n.Net.NetNode(9).AddApproachFromNode(2, 0, true);
+            var hcs = new THCS(n.Net) { HCSPath = dir };
+
+            hcs.DoHCS(null, 0, null, new TIntegerValuesList { 1, 2 });
+
+            Assert.Equal(new[] { 1 }, hcs.NodesWritten);
+            Assert.False(File.Exists(Path.Combine(dir, "Synchro 2.HCS")));
+        }
     }
 }
