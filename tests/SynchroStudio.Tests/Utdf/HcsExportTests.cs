@@ -95,7 +95,8 @@ namespace SynchroStudioTests.Utdf
             Assert.Equal(90, IntAt(b, approaches + 3 * 36 + 4));  // southbound through
             Assert.Equal(400, IntAt(b, approaches - 48 + 4 * EBT));
         }
-            // HCS takes the four legs north, south, east and west: an intersection with a diagonal leg is not written.
+
+        // HCS takes the four legs north, south, east and west: an intersection with a diagonal leg is not written.
         [Fact]
         public void IntersectionWithADiagonalLegIsNotWritten()
         {
