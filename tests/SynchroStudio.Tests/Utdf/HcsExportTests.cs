@@ -108,7 +108,7 @@ namespace SynchroStudioTests.Utdf
 
             hcs.DoHCS(null, 0, null, new TIntegerValuesList { 1, 2 });
 
-            Assert.Equal(new[] { 1 }, hcs.NodesWritten);
+            Assert.True(File.Exists(Path.Combine(dir, "Synchro 1.HCS")));
             Assert.False(File.Exists(Path.Combine(dir, "Synchro 2.HCS")));
         }
     }

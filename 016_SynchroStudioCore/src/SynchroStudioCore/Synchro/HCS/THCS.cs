@@ -37,9 +37,6 @@ namespace SynchroStudioCore.Synchro.HCS
         // the folder of the HCS files
         public string HCSPath = string.Empty;
 
-        // the files written by the last DoHCS
-        public readonly TIntegerValuesList NodesWritten = new TIntegerValuesList();
-
         public THCS(CoreNetwork a_net)
         {
             net = a_net;
@@ -48,7 +45,6 @@ namespace SynchroStudioCore.Synchro.HCS
         // Write the intersection nodeId (fromNode), or each intersection of the selection when there are several.
         public void DoHCS(IAppValidationHandler errorCheck, int nodeId, CoreNode fromNode, TIntegerValuesList selectedNodeIds)
         {
-            NodesWritten.Clear();
             if (selectedNodeIds != null && selectedNodeIds.Count > 1)
             {
                 for (int k = 0; k < selectedNodeIds.Count; k++)
@@ -124,7 +120,6 @@ namespace SynchroStudioCore.Synchro.HCS
                 errorCheck?.AddError(CommonConstants.SIM_ERROR_LOG, 0, "HCS: " + fileName + ": " + ex.Message, node.mNodeId);
                 return;
             }
-            NodesWritten.Add(node.mNodeId);
             errorCheck?.AddError(CommonConstants.SIM_INFO_LOG, 0, "HCS file written: " + fileName, node.mNodeId);
         }
 
