@@ -61,7 +61,7 @@ namespace SynchroStudioTests.Utdf
             }
             n.LG(2, 7, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 90;
             n.LG(2, 1, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
-            var hcs = new THCS(n.Net) { HCSPath = dir };
+            var hcs = new THCS(n.Net) { FileName = Path.Combine(dir, "Synchro ####") };
 
             hcs.DoHCS(null, 2, n.Net.NetNode(2), new TIntegerValuesList { 2 });
 
@@ -85,7 +85,7 @@ namespace SynchroStudioTests.Utdf
             }
             n.LG(2, 7, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 90;
             n.LG(2, 1, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 400;
-            var hcs = new THCS(n.Net) { HCSPath = dir };
+            var hcs = new THCS(n.Net) { FileName = Path.Combine(dir, "Synchro ####") };
 
             hcs.DoHCS(null, 2, unsig, null);
 
@@ -104,7 +104,7 @@ namespace SynchroStudioTests.Utdf
             n.Net.BuildNode(eObjType.OT_NODE, 9).mCNodePoint = new PointInfo { x = 1700, y = 700 };
             n.Net.NetNode(2).AddApproachFromNode(9, 0, true);
             n.Net.NetNode(9).AddApproachFromNode(2, 0, true);
-            var hcs = new THCS(n.Net) { HCSPath = dir };
+            var hcs = new THCS(n.Net) { FileName = Path.Combine(dir, "Synchro ####") };
 
             hcs.DoHCS(null, 0, null, new TIntegerValuesList { 1, 2 });
 

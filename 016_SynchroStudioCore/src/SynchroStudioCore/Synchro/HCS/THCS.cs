@@ -31,11 +31,8 @@ namespace SynchroStudioCore.Synchro.HCS
 
         private readonly CoreNetwork net;
 
-        // the file to write; "####" in it stands for the intersection number. Empty: "Synchro ####" in HCSPath
-        public string FileName = string.Empty;
-
-        // the folder of the HCS files
-        public string HCSPath = string.Empty;
+        // the file to write (the save dialog's); "####" in it stands for the intersection number
+        public string FileName = "Synchro ####";
 
         public THCS(CoreNetwork a_net)
         {
@@ -61,10 +58,6 @@ namespace SynchroStudioCore.Synchro.HCS
         public string HCSFileName(CoreNode node)
         {
             string name = FileName;
-            if (string.IsNullOrEmpty(name))
-            {
-                name = Path.Combine(HCSPath ?? string.Empty, "Synchro ####");
-            }
             string ext = node is CoreSignal ? ".HCS" : ".HCU";
             if (name.Contains("####"))
             {
