@@ -55,7 +55,7 @@ namespace SynchroStudioCore.Synchro.HCS
             }
         }
 
-        public string HCSFileName(CoreNode node)
+        private string HCSFileName(CoreNode node)
         {
             string name = FileName;
             string ext = node is CoreSignal ? ".HCS" : ".HCU";
