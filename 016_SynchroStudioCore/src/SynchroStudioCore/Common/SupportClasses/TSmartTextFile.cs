@@ -44,13 +44,13 @@ namespace SynchroStudioCore.Common.SupportClasses
         public TTempDat[] TempDat = new TTempDat[GrapHelpUnitUnit.MAX_NODE_ID + 1];
 
         // values of the grouped fields, read from the tag lines (or given by the caller)
-        public int intCur;
+        protected int intCur;
         public long dateCur;
         public int timeCur;
         public int durationCur;
         public string commentCur = string.Empty;
         public string planIDCur = string.Empty;
-        public string recNameCur = string.Empty;
+        protected string recNameCur = string.Empty;
 
         protected string[] fieldData;
         private readonly List<int> columns = new List<int>();
