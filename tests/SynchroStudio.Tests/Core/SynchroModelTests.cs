@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using SynchroStudioCore.Common.AppValidation;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
@@ -269,6 +271,26 @@ namespace SynchroStudioTests.Core
             Assert.Equal(new[] { 1, 5, 6 }, sigs.mSigIntervals[0].mGreenPhases.ToArray());
             Assert.Equal(335, sigs.mSigIntervals[1].mGreen10);
             Assert.False(sigs.SquashSigIntervals());
+        }
+
+        // Eastbound through, 1700 vph with 16 s of green in a 90 s cycle: 1700 * 74 / 3600 = 34.9 vehicles
+        // arrive on red, the 95th percentile 34.9 + 1.645 sqrt(34.9) = 44.7, 1117 ft at 25 ft each, more
+        // than the 1000 ft link.
+        [Fact]
+        public void QueueLongerThanTheLinkIsLogged()
+        {
+            var m = new Model(200, 700);
+            m.Volumes(1700, 0, 0, 0);
+            var log = new AppValidationHandler();
+            var errors = new List<AppErrorModel>();
+            log.ErrorAdded += errors.Add;
+
+            m.LG(m.EB, DirectionEnum.LN_THRU).BlockingErrors(log);
+            m.LG(m.WB, DirectionEnum.LN_THRU).BlockingErrors(log);
+
+            AppErrorModel e = Assert.Single(errors);
+            Assert.Equal(120, e.ErrorId);
+            Assert.Equal(1, e.NodeId);
         }
 
         // Reference times V / s * 120 + 4: EB 52, WB 40, NB 28, SB 16 (the NB left, 19 vph, is held to its

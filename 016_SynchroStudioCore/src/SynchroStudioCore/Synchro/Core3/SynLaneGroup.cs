@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using SynchroStudioCore.Common.AppValidation;
+using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Interfaces;
@@ -602,6 +604,35 @@ namespace SynchroStudioCore.Synchro
                     return 900 * T * ((x - 1) + Math.Sqrt((x - 1) * (x - 1) + 4 * x / (cap * T)));
                 }
                 info.blockingDelay = D2(info.reducedCap) - D2(info.cap);
+            }
+        }
+
+        // Logs the blocking problems of the lane group: its 95th percentile queue longer than the link, and a
+        // turn bay whose capacity the queues block (with the v/c that leaves).
+        public void BlockingErrors(IAppValidationHandler log)
+        {
+            if (log == null || mLaneGroupLanesNumber <= 0)
+            {
+                return;
+            }
+            var info = new TBlockingInfo();
+            BlockingInfo(ref info);
+            if (HCM_Volume <= 0)
+            {
+                return;
+            }
+            int[] q = new int[2];
+            bool capped = false;
+            CalcQueueInfo(ref q, false, false, ref capped);
+            CoreApproach app = LaneGroupApproach();
+            int link = app?.InputApproachLinkDistance() ?? 0;
+            if (link > 0 && q[1] > link)
+            {
+                log.AddLogForLaneGroup(CommonConstants.SIM_WARNING_LOG, 120, "95th percentile queue exceeds link distance.", mLaneGroupNodeId, mLaneGroupApproachId, mLaneGroupDirection);
+            }
+            if (info.bBlocking != null && info.bBlocking[0])
+            {
+                log.AddLogForLaneGroup(CommonConstants.SIM_WARNING_LOG, 121, "Storage bay blocked by queues, v/c " + info.reducedVC.ToString("0.00") + ".", mLaneGroupNodeId, mLaneGroupApproachId, mLaneGroupDirection);
             }
         }
 
