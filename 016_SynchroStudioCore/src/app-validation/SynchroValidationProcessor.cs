@@ -10,6 +10,12 @@ namespace SynchroStudioCore.Common.AppValidation
 {
     public class SynchroValidationProcessor : AppValidationHandler
     {
+        // GrapHelpUnitUnit's values (GrapHelpUnit.cs is not built yet): the phase id of a free movement and
+        // the turn type names; use GrapHelpUnitUnit's when it joins the build.
+        private const int FREE_PHASE_ID = -1;
+        private static readonly string[] TURN_TYPE_STRINGS = { "Split", "Perm", "Prot", "pm+pt", "D.Pm", "D.P+P", "NA", "custom",
+            "Prot", "pm+ov", "pt+ov", "Over", "Free", "NA", "custom", "Reserved", "Reserved" };
+
         public event Action SynchroErrorCheckCompleted;
 
         public static readonly SetOf<sChkOptionsEnum> chkAll = new SetOf<sChkOptionsEnum>() { sChkOptionsEnum.chErrors, sChkOptionsEnum.chVolumes, sChkOptionsEnum.chCaps, sChkOptionsEnum.chBlocking };
@@ -149,7 +155,7 @@ namespace SynchroStudioCore.Common.AppValidation
                                 }
                             }
                         }
-                        for (d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_HOV; d++)
+                        for (d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
                         {
                             lg = node.GetLG(m, d);
                             if (lg is not null)
@@ -167,7 +173,7 @@ namespace SynchroStudioCore.Common.AppValidation
                         {
                             AddLogForApproachIndex(CommonConstants.SIM_ERROR_LOG, 212, "No lanes WITHOUT storage are specified.", i, m);
                         }
-                        for (d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_HOV; d++)
+                        for (d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
                         {
                             lg = node.GetLG(m, d);
                             if (lg is not null && lg.mLaneGroupLanesNumber > 0)
@@ -194,7 +200,7 @@ namespace SynchroStudioCore.Common.AppValidation
                                         {
                                             AddLogForLaneGroup(CommonConstants.SIM_ERROR_LOG, 208, "Leading Detector setting exceeds storage.", i, m, d);
                                         }
-                                        if (chkType == eChkType.chNetsim && GrapHelpUnitUnit.OverridableToInt(lg.LaneGroupApproach().mFStorageLanes[(int)leftRight]) > 2)
+                                        if (chkType == eChkType.chNetsim && lg.LaneGroupApproach().mFStorageLanes[(int)leftRight] > 2)
                                         {
                                             AddLogForLaneGroup(CommonConstants.SIM_ERROR_LOG, 209, "CORSIM is limited to 2 lanes in storage bay.", i, m, d);
                                         }
@@ -212,7 +218,7 @@ namespace SynchroStudioCore.Common.AppValidation
                 {
                     if (node.GetAdjacentNodeId(m) > 0)
                     {
-                        for (d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_HOV; d++)
+                        for (d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
                         {
                             lg = node.GetLG(m, d);
                             if (lg is not null)
@@ -329,8 +335,8 @@ namespace SynchroStudioCore.Common.AppValidation
                                             {
                                                 if (!ApproachUnitUnit.BlockHasPhase(a, lg.laneGroupScenario.mControlPhaseIds.GetRow<int>(0))
                                                     && !ApproachUnitUnit.BlockHasPhase(a, lg.laneGroupScenario.mControlPhaseIds.GetRow<int>(1))
-                                                    && !ApproachUnitUnit.BlockHasPhase(GrapHelpUnitUnit.FREE_PHASE_ID, lg.laneGroupScenario.mControlPhaseIds.GetRow<int>(0))
-                                                    && !ApproachUnitUnit.BlockHasPhase(GrapHelpUnitUnit.FREE_PHASE_ID, lg.laneGroupScenario.mControlPhaseIds.GetRow<int>(1)))
+                                                    && !ApproachUnitUnit.BlockHasPhase(FREE_PHASE_ID, lg.laneGroupScenario.mControlPhaseIds.GetRow<int>(0))
+                                                    && !ApproachUnitUnit.BlockHasPhase(FREE_PHASE_ID, lg.laneGroupScenario.mControlPhaseIds.GetRow<int>(1)))
                                                 {
                                                     AddLogForLaneGroup(CommonConstants.SIM_WARNING_LOG, 111, "Detector phase is not a phase for lane group.", i, m, d);
                                                     break;
@@ -345,7 +351,7 @@ namespace SynchroStudioCore.Common.AppValidation
                                             switch (node)
                                             {
                                                 case TSSignal tsSign1:
-                                                    aS = GrapHelpUnitUnit.TURN_TYPE_STRINGS[(int)((TCSignal)node).GetLaneGroupTurnType(m, d)];
+                                                    aS = TURN_TYPE_STRINGS[(int)((TCSignal)node).GetLaneGroupTurnType(m, d)];
                                                     break;
                                                 default:
                                                     AddError("TSynchroErrorCheck.CheckForErrorsInt", "Node is not TSSignal");
@@ -354,7 +360,7 @@ namespace SynchroStudioCore.Common.AppValidation
                                             if (aS == "Prot")
                                             {
                                                 b = true;
-                                                for (dt = d; dt <= DirectionEnum.LN_RIGHT; dt++)
+                                                for (dt = d; dt <= DirectionEnum.LN_RIGHT_TURN_2; dt++)
                                                 {
                                                     if (dt != d)
                                                     {
@@ -404,7 +410,7 @@ namespace SynchroStudioCore.Common.AppValidation
                                                     switch (node)
                                                     {
                                                         case TSSignal tsSign2:
-                                                            aS = GrapHelpUnitUnit.TURN_TYPE_STRINGS[(int)((TCSignal)node).GetLaneGroupTurnType(near_id, dt)];
+                                                            aS = TURN_TYPE_STRINGS[(int)((TCSignal)node).GetLaneGroupTurnType(near_id, dt)];
                                                             break;
                                                         default:
                                                             AddError("TSynchroErrorCheck.CheckForErrorsInt", "Node is not TSSignal");
@@ -474,7 +480,7 @@ namespace SynchroStudioCore.Common.AppValidation
 
                     if (chkType == eChkType.chNetsim || chkType == eChkType.chHCS)
                     {
-                        if (chkType != eChkType.chNetsim || planS.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ACT_LOCALIZED_CONTROLLER_TYPE)
+                        if (chkType != eChkType.chNetsim || planS.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ACTUATED_CONTROLLER_TYPE)
                         {
                             sigs = new TSigIntervals();
                             ((TSSignal)node).CalcSigIntervals(ref sigs, (chkType == eChkType.chHCS));
@@ -524,7 +530,7 @@ namespace SynchroStudioCore.Common.AppValidation
                             }
                         }
                     }
-                    if (chkType == eChkType.chNetsim && planS.timePlanScenario.mTimePlanControlType != ControlTypeEnum.ACT_LOCALIZED_CONTROLLER_TYPE)
+                    if (chkType == eChkType.chNetsim && planS.timePlanScenario.mTimePlanControlType != ControlTypeEnum.ACTUATED_CONTROLLER_TYPE)
                     {
                         for (j = 1; j <= 32; j++)
                         {
@@ -561,7 +567,7 @@ namespace SynchroStudioCore.Common.AppValidation
                     for (dir = eDataDir.dNB; dir <= eDataDir.dWB; dir++)
                     {
                         approach_id = approaches[(int)dir];
-                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType == ApproachUnsigTypeEnum.SIM_APPROACH_UNSIG_NONE)
+                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE)
                         {
                             if (dir <= eDataDir.dSB)
                             {
@@ -580,12 +586,12 @@ namespace SynchroStudioCore.Common.AppValidation
                     if (no_sign_ns)
                     {
                         approach_id = approaches[0];
-                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType != ApproachUnsigTypeEnum.SIM_APPROACH_UNSIG_NONE)
+                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType != SIM_UnsigAproachType.UNSIGNAL_FREE)
                         {
                             AddError(CommonConstants.SIM_ERROR_LOG, 302, "NB has sign control but SB does not.", i);
                         }
                         approach_id = approaches[1];
-                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType != ApproachUnsigTypeEnum.SIM_APPROACH_UNSIG_NONE)
+                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType != SIM_UnsigAproachType.UNSIGNAL_FREE)
                         {
                             AddError(CommonConstants.SIM_ERROR_LOG, 302, "SB has sign control but NB does not.", i);
                         }
@@ -593,12 +599,12 @@ namespace SynchroStudioCore.Common.AppValidation
                     if (no_sign_ew)
                     {
                         approach_id = approaches[2];
-                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType != ApproachUnsigTypeEnum.SIM_APPROACH_UNSIG_NONE)
+                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType != SIM_UnsigAproachType.UNSIGNAL_FREE)
                         {
                             AddError(CommonConstants.SIM_ERROR_LOG, 302, "EB has sign control but WB does not.", i);
                         }
                         approach_id = approaches[3];
-                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType != ApproachUnsigTypeEnum.SIM_APPROACH_UNSIG_NONE)
+                        if (approach_id > 0 && node.mApproachs[approach_id].approachScenario.mApproachUnsigType != SIM_UnsigAproachType.UNSIGNAL_FREE)
                         {
                             AddError(CommonConstants.SIM_ERROR_LOG, 302, "WB has sign control but EB does not.", i);
                         }
@@ -633,7 +639,7 @@ namespace SynchroStudioCore.Common.AppValidation
                 {
                     if (node.GetAdjacentNodeId(m) != 0)
                     {
-                        for (d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_HOV; d++)
+                        for (d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
                         {
                             lg = node.GetLG(m, d);
                             if (lg is not null)

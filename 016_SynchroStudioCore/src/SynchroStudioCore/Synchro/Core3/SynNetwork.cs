@@ -8,7 +8,7 @@ namespace SynchroStudioCore.Synchro
 {
     // The network Synchro works on: its objects are made by SynchroNetworkFactory (SynSignal, SynApproach,
     // SynLaneGroup, SynTimePlan, SynPhase, SynUnsig); it recalculates its intersections and changes their control.
-    public class SynNetwork : CoreNetwork
+    public partial class SynNetwork : CoreNetwork
     {
         // The ICU reference cycle length (s) when the network sets none.
         public const int DEFAULT_ICU_REFERENCE_CYCLE = 120;
