@@ -1,0 +1,48 @@
+using SynchroStudioCore.Common.AppValidation;
+using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Common.SupportClasses;
+using Xunit;
+
+namespace SynchroStudioTests.Optimization
+{
+    public class ErrorCheckTests
+    {
+        // Coding errors: a 1500 ft left-turn bay on the 1000 ft eastbound link of signal 2, and no reference
+        // phase at signal 3.
+        [Fact]
+        public void ErrorCheckReportsTheCodingErrors()
+        {
+            var a = new ArterialNetwork(new[] { 0, 1000, 2000 });
+            int eb = a.Sig(2).FindApproachIdFromNode(1);
+            a.Sig(2).GetLG(eb, DirectionEnum.LN_LEFT_TURN).mLaneGroupLanesNumber = 1;
+            a.Sig(2).GetApproach(eb).mStorageLength[(int)SIM_LeftRightTypeEnum.SIM_LEFT] = 1500;
+            a.Plan(3).timePlanScenario.mRingsRefPhaseIds[1] = 0;
+            a.Plan(3).timePlanScenario.mRingsRefPhaseIds[2] = 0;
+            var check = new SynchroValidationProcessor();
+            bool completed = false;
+            check.SynchroErrorCheckCompleted += () => completed = true;
+
+            check.CheckSynchroForErrors(a.Net, SynchroValidationProcessor.chkAll, 0, string.Empty);
+
+            Assert.True(completed);
+            Assert.Equal(new[] { "[207] Node 2: Approach " + eb + ", LN_LEFT_TURN: Storage length exceeds link length.", "[250] Node 3: Reference phase not assigned." },
+                check.GetErrors(CommonConstants.SIM_ERROR_LOG));
+        }
+
+        // Scope: a zone, or one intersection.
+        [Fact]
+        public void ErrorCheckKeepsToItsScope()
+        {
+            var a = new ArterialNetwork(new[] { 0, 1000, 2000 });
+            a.Plan(2).timePlanScenario.mRingsRefPhaseIds[1] = 0;
+            a.Plan(2).timePlanScenario.mRingsRefPhaseIds[2] = 0;
+            a.Sig(2).mNodeZone = "B";
+            var check = new SynchroValidationProcessor();
+
+            check.CheckSynchroForErrors(a.Net, SynchroValidationProcessor.chkAll, 1, string.Empty);
+            check.CheckSynchroForErrors(a.Net, SynchroValidationProcessor.chkAll, 0, "A");
+
+            Assert.Empty(check.GetErrors(CommonConstants.SIM_ERROR_LOG));
+        }
+    }
+}
