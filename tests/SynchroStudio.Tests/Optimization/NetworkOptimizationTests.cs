@@ -25,6 +25,27 @@ namespace SynchroStudioTests.Optimization
             Assert.Equal(plan.GetPhaseObject(2).fmaxSplit, plan.GetPhaseObject(6).fmaxSplit);
         }
 
+        // Optimize > Intersection Cycle Length (cycleOptClick): the splits optimized for the natural cycle, the
+        // shortest cycle (5 s steps) at which no movement exceeds v/c 0.9.
+        [Fact]
+        public void IntersectionCycleOptimizationUsesTheNaturalCycle()
+        {
+            var a = new ArterialNetwork(new[] { 0, 1000, 2000 });
+            a.Thru(2, 1).laneGroupScenario.mLaneGroupVolume = 1300;
+            SynTimePlan plan = a.Plan(2);
+
+            a.Net.CalcNatCycs(2);
+            int natural = plan.timePlanScenario.mNaturalCycle;
+            Assert.Equal(900, plan.timePlanScenario.mTimePlanCycle);
+            Assert.Equal(600, plan.GetPhaseObject(2).fmaxSplit);
+
+            plan.OptimizeSplits(natural - SynNetwork.NATURAL_CYCLE_STEP10);
+            Assert.True(plan.findMaxVC() > SynNetwork.NATURAL_CYCLE_TARGET_VC);
+            plan.OptimizeSplits(natural);
+            Assert.True(plan.findMaxVC() <= SynNetwork.NATURAL_CYCLE_TARGET_VC);
+            Assert.Equal(natural, plan.timePlanScenario.mTimePlanCycle);
+        }
+
         [Fact]
         public void NetworkOffsetOptimizationDoesNotIncreaseTheArterialsDelayOrStops()
         {

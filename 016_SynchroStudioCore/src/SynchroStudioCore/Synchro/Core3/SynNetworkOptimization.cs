@@ -10,7 +10,8 @@ using SynchroStudioCore.Synchro.Structs;
 
 namespace SynchroStudioCore.Synchro
 {
-    // The network tools of the Optimize menu: the delay of the signals under their offsets, the offset
+    // The network tools of the Optimize menu: the natural cycle of a signal (CalcNatCycs, for the intersection
+    // cycle length optimization and the reports), the delay of the signals under their offsets, the offset
     // optimization of one signal, of all signals and of clusters of signals (SynOptOffsetFrm, IntOpt1Click,
     // the offset passes of SynOptCyclesFrm), the coordinatability factor of a link (coordination report) and
     // the partition of the network into zones by that factor (SynPartitionFrm).
@@ -21,6 +22,67 @@ namespace SynchroStudioCore.Synchro
     // second is its delay; a vehicle that arrives on red or behind a queue stops.
     public partial class SynNetwork
     {
+        // The natural cycle search: from the shortest cycle the minimum splits allow (at least 40 s) up to
+        // 150 s in 5 s steps (tenths of a second), and the v/c every critical movement should keep to.
+        public const int NATURAL_CYCLE_MIN10 = 400;
+        public const int NATURAL_CYCLE_MAX10 = 1500;
+        public const int NATURAL_CYCLE_STEP10 = 50;
+        public const double NATURAL_CYCLE_TARGET_VC = 0.9;
+
+        // The natural cycle (timePlanScenario.mNaturalCycle) of a signal's plan, or of every signal with
+        // CommonConstants.ALL_NODES: the shortest cycle of the search whose optimized splits keep every lane
+        // group at or below the target v/c, else the cycle with the lowest v/c. The timing is left as it was.
+        public void CalcNatCycs(int nodeId)
+        {
+            for (int i = 1; i <= mMaxNodeId; i++)
+            {
+                if ((nodeId != CommonConstants.ALL_NODES && i != nodeId) || !(nodes[i] is SynSignal sig))
+                {
+                    continue;
+                }
+                SynTimePlan tp = sig.GetSTimePlan();
+                if (tp == null || (nodeId == CommonConstants.ALL_NODES && tp.FNodeIDs[0] != i))
+                {
+                    continue;
+                }
+                var saved = new List<(CorePhase ph, short split, short offset, int ext)>();
+                for (int p = 1; p <= CoreTimePlan.MAX_PHASE_ID; p++)
+                {
+                    if (tp.GetCPhaseObject(p) is CorePhase ph)
+                    {
+                        saved.Add((ph, ph.fmaxSplit, ph.mPhaseOffset, ph.mExtendedSplit));
+                    }
+                }
+                short cycle = tp.timePlanScenario.mTimePlanCycle;
+                int start = Math.Max(NATURAL_CYCLE_MIN10, (tp.MinimumCycle() + NATURAL_CYCLE_STEP10 - 1) / NATURAL_CYCLE_STEP10 * NATURAL_CYCLE_STEP10);
+                int natural = 0, best = 0;
+                double bestVC = double.MaxValue;
+                for (int c = start; c <= Math.Max(start, NATURAL_CYCLE_MAX10); c += NATURAL_CYCLE_STEP10)
+                {
+                    tp.OptimizeSplits(c);
+                    double vc = tp.findMaxVC();
+                    if (vc <= NATURAL_CYCLE_TARGET_VC)
+                    {
+                        natural = c;
+                        break;
+                    }
+                    if (vc < bestVC - 1e-9)
+                    {
+                        bestVC = vc;
+                        best = c;
+                    }
+                }
+                foreach (var (ph, split, offset, ext) in saved)
+                {
+                    ph.fmaxSplit = split;
+                    ph.mPhaseOffset = offset;
+                    ph.mExtendedSplit = ext;
+                }
+                tp.timePlanScenario.mTimePlanCycle = cycle;
+                tp.timePlanScenario.mNaturalCycle = (short)(natural > 0 ? natural : best);
+            }
+        }
+
         // The delay (vehicle-hours per hour) and stops (per hour) of one lane group under the current offsets.
         public double LaneGroupOffsetDelay(SynLaneGroup lg, out double stops)
         {
