@@ -77,7 +77,25 @@ namespace SynchroStudioTests.Optimization
             Net.NetNode(b).AddApproachFromNode(a, 0, true);
         }
 
-        private void AddPhase(SynSignal sig, int id, int ring, int barrier, short split, int app)
+        // A left-turn phase of signal k for the leg entered from node `from`, before the through phases of its
+        // ring in barrier 1 (shortening them by its split); lead/lag may be swapped.
+        public void AddLeftPhase(int k, int id, int ring, short split, int from, int volume)
+        {
+            var plan = Plan(k);
+            foreach (int p in new[] { 2, 6, 4, 8 })
+            {
+                plan.GetPhaseObject(p).fSwappable = true;
+            }
+            plan.GetPhaseObject(ring == 1 ? 2 : 6).fmaxSplit -= split;
+            int app = Sig(k).FindApproachIdFromNode(from);
+            AddPhase(Sig(k), id, ring, 1, split, app, DirectionEnum.LN_LEFT_TURN);
+            plan.GetPhaseObject(id).fSwappable = true;
+                Sig(k).GetLG(app, DirectionEnum.LN_LEFT_TURN).laneGroupScenario.mLaneGroupVolume = volume;
+            plan.UpdRingBarrs();
+            plan.SetCYcle();
+        }
+
+        private void AddPhase(SynSignal sig, int id, int ring, int barrier, short split, int app, DirectionEnum served = DirectionEnum.LN_THRU)
         {
             var plan = (SynTimePlan)sig.mSignalTimePlan;
             var ph = (SynPhase)Net.Factory.CreatePhase(plan.timePlanScenario, Net, id);

@@ -80,6 +80,30 @@ namespace SynchroStudioTests.Optimization
             Assert.True(a.Net.NodeOffsetDelay(3, out double _) < before);
         }
 
+        // Signal 2 gets leading lefts (phase 1 westbound, 5 eastbound, 12 s each) and its barrier 1 starts 23 s
+        // into the cycle, when both arterial platoons arrive (22.7 s from signals 1 and 3): the through phases
+        // then do better leading. The swap is kept, the barrier keeps its start, and a second pass changes nothing.
+        [Fact]
+        public void LeadLagOrderFollowsTheArrivingPlatoons()
+        {
+            var a = new ArterialNetwork(new[] { 0, 1000, 2000 });
+            a.AddLeftPhase(2, 1, 1, 120, 3, 100);
+            a.AddLeftPhase(2, 5, 2, 120, 1, 100);
+            SynTimePlan plan = a.Plan(2);
+            plan.SetOffsetForInt(plan.GetTimePlanOffset() + 230);
+            double before = a.Net.SumOfNetworkNodesDelay();
+
+            Assert.True(a.Net.OptLeadLag(2));
+
+            double after = a.Net.SumOfNetworkNodesDelay();
+            Assert.True(after < before, $"{before:F3} -> {after:F3}");
+            Assert.True(plan.GetLagging(1) && plan.GetLagging(5));
+            Assert.Equal(230, plan.GetPhaseObject(2).mPhaseOffset);
+            Assert.Equal(230, plan.GetPhaseObject(6).mPhaseOffset);
+            Assert.False(a.Net.OptLeadLag(2));
+            Assert.Equal(after, a.Net.SumOfNetworkNodesDelay());
+        }
+
         [Fact]
         public void LockedTimingsAreLeftAndReported()
         {

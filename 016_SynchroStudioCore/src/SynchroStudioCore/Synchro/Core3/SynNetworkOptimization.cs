@@ -353,8 +353,50 @@ namespace SynchroStudioCore.Synchro
             return OptimizeGroupOffset(new List<int> { nodeId }, step);
         }
 
-        // Optimizes the offsets of all signals of the zone one at a time, repeated while one improves.
-        // (The lead/lag phase order part of the program's passes is not done here: sequence is ignored.)
+        // Tries the other order of each swappable lead/lag pair of a signal's plan (the partner phases of a
+        // ring and barrier) and keeps it when the delay of the signal and its neighbours falls; the other
+        // phases keep their times (the changed barrier's start stays where it was).
+        public bool OptLeadLag(int nodeId)
+        {
+            CoreTimePlan tp = NetNode(nodeId).GetTimePlan();
+            bool changed = false;
+            for (int p = 1; p <= CoreTimePlan.MAX_PHASE_ID; p++)
+            {
+                int q = tp.SwappedPositionPhaseId(p);
+                CorePhase ph = tp.GetCPhaseObject(p), partner = tp.GetCPhaseObject(q);
+                if (q < p || ph == null || partner == null || !ph.fSwappable || !partner.fSwappable)
+                {
+                    continue;
+                }
+                var group = new List<int> { nodeId };
+                double before = ScopeDelay(group);
+                SwapLeadLag(tp, p);
+                if (ScopeDelay(group) < before - 1e-9)
+                {
+                    changed = true;
+                }
+                else
+                {
+                    SwapLeadLag(tp, p);
+                }
+            }
+            return changed;
+        }
+
+        private static void SwapLeadLag(CoreTimePlan tp, int p)
+        {
+            int q = tp.SwappedPositionPhaseId(p);
+            int lead = tp.GetLagging(p) ? q : p;
+            int start = tp.GetCPhaseObject(lead).mPhaseOffset;
+            tp.SwapPhasePosition(p);
+            tp.CalcPhaseStarts();
+            // the pair starts where the lead phase started: every phase moves by the same amount
+            int moved = tp.GetCPhaseObject(tp.GetLagging(p) ? q : p).mPhaseOffset;
+            tp.SetNodeData(tp.GetTimePlanOffset() + start - moved, SIM_DataTypeEnum.itOffset);
+        }
+
+        // Optimizes the offsets of all signals of the zone one at a time (with the lead/lag order when
+        // sequence is set), repeated while one improves.
         public void OptAllOffsets(BackgroundWorker abort, bool sequence, string zone, int step)
         {
             for (int round = 0; round < 5; round++)
@@ -369,6 +411,10 @@ namespace SynchroStudioCore.Synchro
                     if (CanOptimize(i, zone) && NetNode(i).GetTimePlan().FNodeIDs[0] == i)
                     {
                         changed |= OptIntOffset(i, step);
+                        if (sequence)
+                        {
+                            changed |= OptLeadLag(i);
+                        }
                     }
                 }
                 if (!changed)
