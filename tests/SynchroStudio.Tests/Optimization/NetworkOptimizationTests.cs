@@ -55,7 +55,7 @@ namespace SynchroStudioTests.Optimization
             bool memo = a.Net.OptimizeOffsets(null, new AppValidationHandler(), new OptimizeOffsetsSettings
             {
                 Pass1Step = CommonConstants.OffsetsPass1step[1],
-                Pass2CF = 90,
+                Pass2CF = 70,
                 Pass3Step = 10,
             });
 
