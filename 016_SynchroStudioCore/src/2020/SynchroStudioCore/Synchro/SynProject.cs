@@ -131,14 +131,14 @@ namespace SynchroStudioCore.Synchro
             }
             if (this.IsOfflineBingAnchorSet())
             {
-                this.saveBingAnchorPoint.X = Math.Round(Convert.ToDouble(this.saveBingAnchorPoint.X * factor),MidpointRounding.ToEven);
-                this.saveBingAnchorPoint.Y = Math.Round(Convert.ToDouble(this.saveBingAnchorPoint.Y * factor),MidpointRounding.ToEven);
+                this.saveBingAnchorPoint.X = (int)Math.Round(Convert.ToDouble(this.saveBingAnchorPoint.X * factor),MidpointRounding.ToEven);
+                this.saveBingAnchorPoint.Y = (int)Math.Round(Convert.ToDouble(this.saveBingAnchorPoint.Y * factor),MidpointRounding.ToEven);
             }
 
             if (this.IsLiveBingAnchorSet())
             {
-                this.LiveBingAnchorPoint.X = Math.Round(Convert.ToDouble(this.LiveBingAnchorPoint.X * factor),MidpointRounding.ToEven);
-                this.LiveBingAnchorPoint.Y = Math.Round(Convert.ToDouble(this.LiveBingAnchorPoint.Y * factor),MidpointRounding.ToEven);
+                this.LiveBingAnchorPoint.X = (int)Math.Round(Convert.ToDouble(this.LiveBingAnchorPoint.X * factor),MidpointRounding.ToEven);
+                this.LiveBingAnchorPoint.Y = (int)Math.Round(Convert.ToDouble(this.LiveBingAnchorPoint.Y * factor),MidpointRounding.ToEven);
             }
 
             this.UpdateBackgroundUnits(factor);
@@ -172,11 +172,11 @@ namespace SynchroStudioCore.Synchro
             try
             {
                 this._log.Info("Open File: " + aFileName);
-                if (LicensingUnit.gAppMode == TAppModeType.atStandard && Path.GetExtension(aFileName).ToLower() == ".csv")
+                if (LicensingUnit.gAppMode == eAppMode.amLight && Path.GetExtension(aFileName).ToLower() == ".csv")
                 {
                     return Result.Fail("This is a read-only license of Synchro.\nComma delimeted *.csv files can not be read.");
                 }
-                if (!aReadOnly && FileLock.GetMode(aFileName) == TLockMode.lmReadOnly)
+                if (!aReadOnly && FileLock.GetMode(aFileName) == FileAccessMode.famRead)
                 {
                     aReadOnly = true;
                 }

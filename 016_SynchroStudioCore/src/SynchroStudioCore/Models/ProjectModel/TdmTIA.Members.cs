@@ -22,6 +22,20 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
 
         public long GetCurrentTIAID() => TIAID;
 
+        /// <summary>Empties every TIA table of the session (a file is being loaded with its own TIA).</summary>
+        public void DoClearTIATables()
+        {
+            try
+            {
+                qryClearAllTIA.ExecuteNonQuery();
+                TIAID = 0;
+            }
+            catch (Exception ex)
+            {
+                CommonExceptions.PrepareAndRaiseException(_synchroProjectModel, ex.Message, nameof(TdmTIA) + "." + nameof(DoClearTIATables), TExceptionLevel.elCritical, "Main");
+            }
+        }
+
         private void DataModuleCreate(object sender)
         {
             FTIAScenarios = new TStringList();

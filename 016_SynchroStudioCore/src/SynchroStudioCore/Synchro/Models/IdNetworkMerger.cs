@@ -1,6 +1,5 @@
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Database;
 using SynchroStudioCore.Synchro.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -70,7 +69,7 @@ namespace SynchroStudioCore.Synchro.Models
                     {
                         if (this._sourceNet.NetNode(i) is TCIntersection)
                         {
-                            _sourceNet.project.ProjectModel.ErrorLog.AddError("Merge", "Scenario \"" + this._destNet.networkScenario.ScenarioName + "\", Node #" + Common.SupportClasses.GrapHelpUnitUnit.dStr(i) + " Not present in current file, data not merged.");
+                            ((SynchroStudioCore.Models.V12.Interfaces.ICoreProject)_sourceNet.project).ProjectModel.ErrorLog.AddError("Merge", "Scenario \"" + this._destNet.networkScenario.ScenarioName + "\", Node #" + Common.SupportClasses.GrapHelpUnitUnit.dStr(i) + " Not present in current file, data not merged.");
                             retVal.MergeMessages.Add(new NetworkMergeMessageModel()
                             {
                                 IntersectionId = i,
@@ -83,7 +82,7 @@ namespace SynchroStudioCore.Synchro.Models
                     }
                     else if (this._sourceNet.NetNode(i) is TCIntersection && !(this._destNet.NetNode(i) is TCIntersection))
                     {
-                        _sourceNet.project.ProjectModel.ErrorLog.AddError("Merge", "Scenario \"" + this._destNet.networkScenario.ScenarioName + "\", Intersection #" + Common.SupportClasses.GrapHelpUnitUnit.dStr(i) + " Not present in current file, data not merged.");
+                        ((SynchroStudioCore.Models.V12.Interfaces.ICoreProject)_sourceNet.project).ProjectModel.ErrorLog.AddError("Merge", "Scenario \"" + this._destNet.networkScenario.ScenarioName + "\", Intersection #" + Common.SupportClasses.GrapHelpUnitUnit.dStr(i) + " Not present in current file, data not merged.");
                         retVal.MergeMessages.Add(new NetworkMergeMessageModel()
                         {
                             IntersectionId = i,

@@ -317,7 +317,7 @@ namespace SynchroStudioCore.Synchro.UndoManager
                         : EUndoType.utAdding);
             });
 
-            foreach ((Guid NetworkID, short mNodeId, EUndoType undoType) in oldProject.NetworkScenarios.SelectMany(oldNet => oldNet.nodes,
+            foreach ((Guid NetworkID, int mNodeId, EUndoType undoType) in oldProject.NetworkScenarios.SelectMany(oldNet => oldNet.nodes,
                          (oldNet, node) => new { oldNet, node })
                          .Where(a => a.node != null)
                          .Select(a => new { a.oldNet, a.node, newNet = curProject.GetNetworkById(a.oldNet.NetworkID) })
