@@ -133,7 +133,7 @@ namespace SynchroStudioCore.Synchro
             if (getNode == null)
             {
                 net.UndoAddInt(id, true);
-                getNode = net.Build(eObjType.OT_NODE, id);
+                getNode = net.BuildNode(eObjType.OT_NODE, id);
             }
 
             curInt = GetFieldIntFA(SIM_FieldEnum.faNodeType);

@@ -13,6 +13,14 @@ namespace SynchroStudioCore.Synchro.Models
 
         public SynchroProjectModel ProjectModel { get; private set; }
 
+        // The last optimization run, as the timing files write it (TTimingFile): its date and time, whether the timings
+        // come from it (InOpt), the phase weighting chosen (PhaseChoice: 2 = one weight for all phases, in tenths) and that weight.
+        public string RunDate { get; set; } = string.Empty;
+        public string RunTime { get; set; } = string.Empty;
+        public bool InOpt { get; set; }
+        public int PhaseChoice { get; set; }
+        public int Weight { get; set; }
+
         public SynMOEModel(SynchroProjectModel synchroProjectModel)
         {
             ProjectModel = synchroProjectModel;

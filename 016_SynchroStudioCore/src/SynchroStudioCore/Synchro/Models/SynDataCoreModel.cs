@@ -82,7 +82,7 @@ namespace SynchroStudioCore.Synchro.Models
             for (int phase = 1; phase <= 9; phase++)
             {
                 LG = DirectionEnum.LN_U_TURN;
-                for (; LG <= DirectionEnum.LN_RIGHT; LG = (DirectionEnum)((byte)LG + 1))
+                for (; LG <= DirectionEnum.LN_RIGHT_TURN_2; LG = (DirectionEnum)((byte)LG + 1))
                 {
                     ci.LGVols[phase, (byte)LG] = 0;
                     ci.LGStats[phase, (byte)LG] = eCntStat.csValid;
@@ -99,7 +99,7 @@ namespace SynchroStudioCore.Synchro.Models
             for (int phase = 1; phase <= 9; phase++)
             {
                 LG = DirectionEnum.LN_U_TURN;
-                for (; LG <= DirectionEnum.LN_RIGHT; LG = (DirectionEnum)((byte)LG + 1))
+                for (; LG <= DirectionEnum.LN_RIGHT_TURN_2; LG = (DirectionEnum)((byte)LG + 1))
                 {
                     ci.Sum = ci.Sum + ci.LGVols[phase, (byte)LG];
                 }
@@ -113,7 +113,7 @@ namespace SynchroStudioCore.Synchro.Models
             for (int phase = 1; phase <= 9; phase++)
             {
                 LG = DirectionEnum.LN_U_TURN;
-                for (; LG <= DirectionEnum.LN_RIGHT; LG = (DirectionEnum)((byte)LG + 1))
+                for (; LG <= DirectionEnum.LN_RIGHT_TURN_2; LG = (DirectionEnum)((byte)LG + 1))
                 {
                     ci.LGVols[phase, (byte)LG] = ci.LGVols[phase, (byte)LG] + ci2.LGVols[phase, (byte)LG];
                 }
@@ -124,7 +124,7 @@ namespace SynchroStudioCore.Synchro.Models
         {
             for (int phase = 1; phase <= 9; phase++)
             {
-                for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT; LG = (DirectionEnum)((byte)LG + 1))
+                for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT_TURN_2; LG = (DirectionEnum)((byte)LG + 1))
                 {
                     switch (ci.LGStats[phase, (byte)LG])
                     {
@@ -146,7 +146,7 @@ namespace SynchroStudioCore.Synchro.Models
             ci.Sum = DelphiFunctions.MulDiv(ci.Sum, mul, divd);
             for (int phase = 1; phase <= 9; phase++)
             {
-                for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT; LG = (DirectionEnum)((byte)LG + 1))
+                for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT_TURN_2; LG = (DirectionEnum)((byte)LG + 1))
                 {
                     ci.LGVols[phase, (byte)LG] = DelphiFunctions.MulDiv(ci.LGVols[phase, (byte)LG], mul, divd);
                 }
@@ -158,7 +158,7 @@ namespace SynchroStudioCore.Synchro.Models
             int maxVal;
             for (int phase = 1; phase <= 9; phase++)
             {
-                for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT; LG = (DirectionEnum)((byte)LG + 1))
+                for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT_TURN_2; LG = (DirectionEnum)((byte)LG + 1))
                 {
                     maxVal = 0;
                     for (int i = 0; i <= 3; i++)
@@ -187,7 +187,7 @@ namespace SynchroStudioCore.Synchro.Models
             {
                 if (intersection.GetAdjacentNodeId(phase) != 0)
                 {
-                    for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT; LG = (DirectionEnum)((byte)LG + 1))
+                    for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT_TURN_2; LG = (DirectionEnum)((byte)LG + 1))
                     {
                         TCLaneGroup pLG = intersection.GetLG(phase, LG);
                         if (pLG != null)
@@ -217,7 +217,7 @@ namespace SynchroStudioCore.Synchro.Models
             {
                 if (intersection.GetAdjacentNodeId(phase) != 0)
                 {
-                    for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT; LG = (DirectionEnum)((byte)LG + 1))
+                    for (DirectionEnum LG = DirectionEnum.LN_U_TURN; LG <= DirectionEnum.LN_RIGHT_TURN_2; LG = (DirectionEnum)((byte)LG + 1))
                     {
                         pLG = intersection.GetLG(phase, LG);
                         if (pLG != null)

@@ -1,0 +1,15 @@
+using SynchroStudioCore.Models;
+using SynchroStudioCore.Models.V12.Interfaces;
+
+namespace SynchroStudioCore.Models.V12.Core
+{
+    // `net.project.ProjectModel` (TLaneFile, TTimingFile): a network's owner is its project (an ICoreProject), whose
+    // session model this gives; an owner that is not a project has none.
+    public static class BaseClassProjectExtensions
+    {
+        extension(IBaseClass owner)
+        {
+            public SynchroProjectModel ProjectModel => (owner as ICoreProject)?.ProjectModel;
+        }
+    }
+}
