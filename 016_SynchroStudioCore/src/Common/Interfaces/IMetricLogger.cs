@@ -1,6 +1,6 @@
 using SynchroStudioCore.Common.SupportClasses;
 
-using static SynchroStudioCore.Common.SupportClasses.SupportClass;
+// TMetricType is declared in SynchroStudioCore.Common.SupportClasses itself (no SupportClass holder)
 
 namespace SynchroStudioCore.Common.Interfaces
 {

@@ -21,7 +21,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
             
             for (int i = 1; i <= 9; i++)
             {
-                if (currentNode.mApproachs[i] != null && currentNode.mApproachs[i].approachScenario.mApproachUnsigType == ApproachUnsigEnum.ApproachUnsig_FreePrio)
+                if (currentNode.mApproachs[i] != null && currentNode.mApproachs[i].approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE)
                         count++;
             }
             if (count > 2)

@@ -28,7 +28,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             aJSONObject.Add("mMinimumGap10", new JValue(lPhase.mMinimumGap10));
             aJSONObject.Add("mTimeBeforeReduce", new JValue(lPhase.mTimeBeforeReduce));
             aJSONObject.Add("mTimeToReduce", new JValue(lPhase.mTimeToReduce));
-            aJSONObject.Add("mPhaseRecall", new JValue(lPhase.mPhaseRecall.EnumerationToString()));
+            aJSONObject.Add("mPhaseRecall", new JValue(TConversions.EnumerationToString(lPhase.mPhaseRecall)));
             aJSONObject.Add("mWalkTime", new JValue(lPhase.mWalkTime));
             aJSONObject.Add("mFlashDontWalkTime", new JValue(lPhase.mFlashDontWalkTime));
             aJSONObject.Add("nNumPeds", new JValue(lPhase.nNumPeds));
