@@ -1,5 +1,5 @@
-using static SynchroStudioCore.Common.SupportClasses.SupportClass;
-using SynchroStudioCore.Models.Core;
+// DSProps is declared in SynchroStudioCore.Common.SupportClasses itself (no SupportClass holder)
+// (no SynchroStudioCore.Models.Core namespace: nothing of it is used here)
 using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Common.Interfaces

@@ -1,4 +1,4 @@
-using SynchroStudioCore.UnitHelpers;
+// SafeSubstring comes from StringExtentions in this namespace (no SynchroStudioCore.UnitHelpers namespace exists)
 using System;
 
 namespace SynchroStudioCore.Common.SupportClasses
