@@ -18,7 +18,7 @@ public class TRowInfo
     public TRowInfo()
     {
     }
-    public TRowInfo(eRowType rt, int lmn, int lmx, int nDec, string Tip, string rLabel, eRowDataSource aRowDataSource = eRowDataSource.rdsNONE)
+    public TRowInfo(eRowType rt, int lmn, int lmx, int nDec, string Tip, string rLabel, eRowDataSource aRowDataSource = eRowDataSource.rdsNone)
     {
         this.RowType = rt;
         this.lMin = lmn;
