@@ -11,7 +11,7 @@ namespace SynchroStudioCore.Synchro
 {
     // A signalized intersection as Synchro computes it: HCM delay and level of service, critical lane
     // groups, phase conflicts, and the intersection results of the ICU method.
-    public class SynSignal : CoreSignal, ITSIntersection
+    public partial class SynSignal : CoreSignal, ITSIntersection
     {
         // HCM signal results: cycle (s), volume-weighted control delay (s/veh), sum of critical v/s, and the
         // lost time of the critical path (s).
@@ -81,6 +81,13 @@ namespace SynchroStudioCore.Synchro
             }
             mSignal_HCM_Delay = vol > 0 ? sum / vol : 0;
             mSignal_HCM_Cycle = mSignalTimePlan.timePlanScenario.mTimePlanCycle / 10.0;
+        }
+
+        // The intersection's control delay, whole seconds per vehicle.
+        public int CalcSignalNodeDelay()
+        {
+            CalcHCMDelay();
+            return (int)Math.Round(mSignal_HCM_Delay);
         }
 
         // HCM level of service of a signal from its control delay (s/veh).
@@ -229,9 +236,66 @@ namespace SynchroStudioCore.Synchro
             SetTemplatePhases();
         }
 
+        // The plan as single-ring intervals: a new interval at every phase start (in either ring); its green
+        // phases are those running then, its clearance that of the phases ending with it. For the HCS the
+        // times are whole seconds.
+        public void CalcSigIntervals(ref TSigIntervals sigs, bool bHCS)
+        {
+            if (sigs == null)
+            {
+                sigs = new TSigIntervals();
+            }
+            sigs.mSigIntervals.Clear();
+            CoreTimePlan tp = mSignalTimePlan;
+            int cycle = tp.timePlanScenario.mTimePlanCycle;
+            if (cycle <= 0)
+            {
+                return;
+            }
+            var phases = new List<CorePhase>();
+            var starts = new SortedSet<int>();
+            for (int p = 1; p <= CoreTimePlan.MAX_PHASE_ID; p++)
+            {
+                CorePhase ph = tp.GetCPhaseObject(p);
+                if (ph != null && ph.fmaxSplit > 0)
+                {
+                    phases.Add(ph);
+                    starts.Add(CorePhase.Modulate(ph.mPhaseOffset, cycle));
+                }
+            }
+            var bounds = new List<int>(starts);
+            for (int k = 0; k < bounds.Count; k++)
+            {
+                int from = bounds[k];
+                int to = k + 1 < bounds.Count ? bounds[k + 1] : bounds[0] + cycle;
+                var running = new List<int>();
+                int clearance = 0;
+                foreach (CorePhase ph in phases)
+                {
+                    int s = CorePhase.Modulate(ph.mPhaseOffset, cycle);
+                    int since = CorePhase.Modulate(from - s, cycle);
+                    if (since < ph.fmaxSplit)
+                    {
+                        running.Add(ph.mPhaseId);
+                        if (CorePhase.Modulate(s + ph.fmaxSplit - to, cycle) == 0)
+                        {
+                            clearance = Math.Max(clearance, ph.PhaseYelPlusRedTime());
+                        }
+                    }
+                }
+                int length = to - from;
+                if (bHCS)
+                {
+                    length = (int)Math.Round(length / 10.0, MidpointRounding.AwayFromZero) * 10;
+                    clearance = (int)Math.Round(clearance / 10.0, MidpointRounding.AwayFromZero) * 10;
+                }
+                sigs.AddSigInterval(from, length - clearance, clearance, running);
+            }
+        }
+
         // The lane group a movement is carried in (its own when laned, else the one it shares), its phases,
         // and whether they are protected. A laneless right turn with no phases of its own runs with the
-        // phases of the group it shares (flipped returns true). Returns the prime phase: the first
+        // phases of the group it shares. flipped returns whether a phase was found. Returns the prime phase: the first
         // protected phase, else the first permitted one.
         public int GetPrimePhaseId(int approach_id, DirectionEnum direction, ref SynLaneGroup lg, ref int[,] phase_ids, ref SIM_ProtPermPhaseType prot_perm, ref bool flipped)
         {
@@ -248,7 +312,6 @@ namespace SynchroStudioCore.Synchro
             {
                 return 0;
             }
-            flipped = carried != direction && carried != DirectionEnum.LN_NONE;
             if (phase_ids == null)
             {
                 phase_ids = new int[2, 4];
@@ -256,7 +319,10 @@ namespace SynchroStudioCore.Synchro
             Array.Copy(lg.laneGroupScenario.mControlPhaseIds, phase_ids, Math.Min(phase_ids.Length, lg.laneGroupScenario.mControlPhaseIds.Length));
             int prot = lg.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED);
             prot_perm = prot != 0 ? SIM_ProtPermPhaseType.SIM_PROTECTED : SIM_ProtPermPhaseType.SIM_PERMITTED;
-            return prot != 0 ? prot : lg.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED);
+            int prime = prot != 0 ? prot : lg.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED);
+            // the HCM phase-settings readers take the last flag as "a phase was found" (phaseFound / flagBit)
+            flipped = prime != 0;
+            return prime;
         }
 
         // The position of a leg on the circle of legs (0..7), -1 for the pedestrian leg or none.
