@@ -1,43 +1,16 @@
 using System;
-using System.Linq;
-using CommonConstants;
-using CorridorConstants;
-using TextDataUnit;
-using CommonArray;
-using System.Windows;
-using System.Windows.Input;
-using System.Windows.Media;
-using log4net;
-using HCMMapSupportUnit;
-using CommonExceptionsUnit;
-using SynNetworkSUnit;
-using SignalCountdownTimersFileUnit;
-using SynchroStudio.Types.Exception;
-using SynchroStudio.Types.Exceptions;
-using SynchroStudio.Types.Coordinates;
-using SynchroStudio.Models.V12.Core;
-using SynchroStudio.Models.V12.Coordinates;
-using SynchroStudio.Enumerations;
-using SynchroStudio.Enumerations.Phasing;
-using SynchroStudio.Types.Phasing;
-using SynchroStudio.Services.Utilities;
-using static SynchroStudio.Services.SignControlService;
-using CommonArea;
-using static CommonTime.CommonTimeUnit;
-using PhasingAndTimingViewLib.ViewModels;
-using PhasingAndTimingViewLib.UserControls;
-using SynchroStudio.MVVM.Event;
-using AdditionalClasses;
-using DevExpress.Mvvm;
-using PhasingAndTimingViewLib.Services;
-using CommonTime;
-using PhasingAndTimingViewLib.Views;
+using SynchroStudioCore.Common;
+using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Common.Interfaces;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
 
 namespace SynCombinedFileUnit
 {
     public class TCombinedFile : TSmartTextFile, IDisposable
     {
-        public TCombinedFile()
+        public TCombinedFile() : base(null)
         {
 
         }
@@ -121,7 +94,7 @@ namespace SynCombinedFileUnit
 
             if (!OpenRead(filename))
             {
-                ErrorLogFrm.ErrorLogFrmUnit.AddError("CSV Read", "File Open Error with " + filename);
+                net.project.ProjectModel?.ErrorLog?.AddError("CSV Read", "File Open Error with " + filename);
                 return false;
             }
             i = 1;
@@ -130,7 +103,7 @@ namespace SynCombinedFileUnit
                 SynCombinedFileUnitUnit.gTempDat[i] = null; i++;
             }
             net.BeginTrans(true);
-            Mouse.OverrideCursor = Cursors.Wait;
+            CommonInterfacesInit.MainView?.EnterWaitState();
 
             try
             {
@@ -198,8 +171,8 @@ namespace SynCombinedFileUnit
                 }
                 catch (Exception ex)
                 {
-                    CommonExceptionsUnit.CommonExceptionsUnitUnit.PrepareAndRaiseException(ex.Message, "TCombinedFile.ReadFile",
-                        CommonExceptionsUnit.TExceptionLevel.elCritical, "Main");
+                    net.project.ProjectModel.PrepareAndRaiseException(ex.Message, "TCombinedFile.ReadFile",
+                        TExceptionLevel.elCritical, "Main");
                 }
 
                 i = 1;
@@ -210,7 +183,7 @@ namespace SynCombinedFileUnit
             }
             finally
             {
-                Mouse.OverrideCursor = null;
+                CommonInterfacesInit.MainView?.ExitWaitState();
             }
 
             SetOf<NetworkChangeEnumsSetEnum> changes;
@@ -226,7 +199,7 @@ namespace SynCombinedFileUnit
             net.AddToNetworkCurChanges(changes);
             net.EndTrans(default(SetOf<EFlagsEnum>));
 
-            CommonConstantsUnit.MainView.SetStatus(filename + " File Read.", DelphiFunctions.ColorToInt(Colors.Green));
+            CommonInterfacesInit.MainView?.SetStatus(filename + " File Read.", SynchroColor.Green.ToInt());
             
                 return true;
         }
@@ -239,7 +212,7 @@ namespace SynCombinedFileUnit
                 Result = false;
                 return Result;
             }
-            Mouse.OverrideCursor = Cursors.Wait;
+            CommonInterfacesInit.MainView?.EnterWaitState();
 
             try
             {
@@ -250,19 +223,20 @@ namespace SynCombinedFileUnit
                 WriteSection(eCombSection.csTimePLan);
                 WriteSection(eCombSection.csPhase);
                 Result = true;
-                CommonConstantsUnit.MainView.SetStatus(filename + " File Written.", DelphiFunctions.ColorToInt(CommonConstantsUnit.TEMP_BLUE_COLOR));
+                CommonInterfacesInit.MainView?.SetStatus(filename + " File Written.", CommonConstants.TEMP_BLUE_COLOR.ToInt());
        
             }
             finally
             {
                 Close();
-                Mouse.OverrideCursor = null;
+                CommonInterfacesInit.MainView?.ExitWaitState();
             }
             return Result;
         }
     }
 
 
+#if SYN_OLD_NETWORK_FILE // the old copy of TNetworkFile: 016 Synchro/TNetworkFile.cs is built
     public class TNetworkFile : TSmartTextFile, IDisposable
     {
         public TNetworkFile()
@@ -535,4 +509,5 @@ namespace SynCombinedFileUnit
 
 
 
+#endif
 }

@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Synchro
 {
     // Constants of the Synchro network that SynProject names (declared nowhere in the source).
-    public static class SynConstants
+    public static partial class SynConstants
     {
         // The yellow cut-off window (tenths of a second) of the vehicles-cut-off count a loaded network starts with:
         // vehicles arriving from 2.5 s before the yellow, for 3 s (the 2.5 to 5.5 s dilemma zone).

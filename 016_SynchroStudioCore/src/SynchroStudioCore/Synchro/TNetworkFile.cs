@@ -1,7 +1,6 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioCore.Synchro
 {

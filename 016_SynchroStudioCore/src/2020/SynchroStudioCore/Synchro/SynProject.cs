@@ -1,3 +1,4 @@
+using SynCombinedFileUnit;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
