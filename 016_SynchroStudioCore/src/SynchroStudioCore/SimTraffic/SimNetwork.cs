@@ -3,6 +3,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Factories;
 using SynchroStudioCore.Models.V12.Interfaces;
+using SynchroStudioCore.SimTraffic.Factories;
 using SynchroStudioCore.SimTraffic.Helpers;
 using System;
 using System.Linq;
@@ -19,9 +20,16 @@ namespace SynchroStudioCore.SimTraffic
             return (cs == storedChkSum) || (cs == seedChkSum) || LicensingUnit.gAppMode == eAppMode.amDemo;
         }
 
-        public SimNetwork(ICoreProject owner) : base(owner, false)
+        public SimNetwork(ICoreProject owner) : base((IBaseClass)owner, false)
         {
             ConstructorInitialization();
+        }
+
+        // The Sim network's objects (SimSignal, SimPhase, SimTimePlan, SimLaneGroup) are made by the SimTraffic factory,
+        // as SynNetwork's are by SynchroNetworkFactory.
+        private void ConstructorInitialization()
+        {
+            Factory = new SimTrafficNetworkFactory();
         }
         
         public bool AllowQuick(SimNetwork net2)

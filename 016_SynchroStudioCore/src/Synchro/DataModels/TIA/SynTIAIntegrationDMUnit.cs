@@ -3,8 +3,6 @@ using Microsoft.Data.Sqlite;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Views.Main;
-using SynchroStudioCore.Views.ReportMonitoring;
 
 namespace SynchroStudioCore.Synchro.DataModels.TIA
 {

@@ -10,6 +10,9 @@ namespace SynchroStudioCore.Models.V12.Core
         extension(IBaseClass owner)
         {
             public SynchroProjectModel ProjectModel => (owner as ICoreProject)?.ProjectModel;
+
+            // `net.project.mSampleFileFlag` (SimNetwork.AllowQuick): the project's sample-file flag, 0 for an owner that is no project.
+            public int mSampleFileFlag => (owner as CoreProject)?.mSampleFileFlag ?? 0;
         }
     }
 }
