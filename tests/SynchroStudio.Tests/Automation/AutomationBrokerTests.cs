@@ -4,6 +4,8 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using SynchroStudio.Automation;
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudioCore.Common.Interfaces;
+using SynchroStudioCore.Models;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
@@ -13,6 +15,38 @@ namespace SynchroStudioTests.Automation
 {
     public class AutomationBrokerTests
     {
+        // The session services that App.Main gives the session model (registry/ini there): settings in memory here.
+        private sealed class UserSettings : IUserSettings
+        {
+            private RecoveryInfo FRecovery;
+            public RecoveryInfo ReadRecoveryInfo() => FRecovery;
+            public void WriteRecoveryInfo(RecoveryInfo info) => FRecovery = info;
+            public bool IsProxyEnabled() => throw new NotSupportedException();
+            public string GetProxyServer() => throw new NotSupportedException();
+            public int GetProxyPort() => throw new NotSupportedException();
+            public bool IsCustomProxyEnabled() => throw new NotSupportedException();
+            public string GetCustomProxyServer() => throw new NotSupportedException();
+            public int GetCustomProxyPort() => throw new NotSupportedException();
+            public void WriteBytes(ref byte[] Bytes, ulong RootKey, string Key, string Value) => throw new NotSupportedException();
+            public bool ReadBytes(ref byte[] Bytes, ulong RootKey, string Key, string Value) => throw new NotSupportedException();
+            public int GetZoomSelection(string strn) => throw new NotSupportedException();
+            public void SetZoomSelection(string strn, int zoomSelect) => throw new NotSupportedException();
+            public string GetLicenseKey(string aProductRegistryKey) => throw new NotSupportedException();
+            public string GetRegisteredSynchroName() => throw new NotSupportedException();
+            public void VersionCheck(bool respondOK) => throw new NotSupportedException();
+            public void WriteSimReportSettings(CoreNetwork net, SimReportSettings settings) => throw new NotSupportedException();
+            public void WriteSynNetworkSettings(TimeSpaceSettings settings) => throw new NotSupportedException();
+            public TimeSpaceSettings ReadSynNetworkSettings(TimeSpaceSettings current) => throw new NotSupportedException();
+        }
+
+        static AutomationBrokerTests()
+        {
+            var session = new SynchroStudioTests.Files.ProjectFileTests.Session();
+            SynchroDesktopSession.ProjectModel.SimSettingsManager = session;
+            SynchroDesktopSession.ProjectModel.DefaultsProjectProvider = session;
+            SynchroDesktopSession.ProjectModel.UserSettings = new UserSettings();
+        }
+
         // Runs the actions as App.Main does for /AUTOMATION: and returns what the broker printed.
         private static string Run(string actions)
         {

@@ -44,7 +44,7 @@ namespace SynchroStudioTests.Files
             public void Dispose() { }
         }
 
-        private sealed class Session : ISimSettingsManager, IDefaultsProjectProvider
+        internal sealed class Session : ISimSettingsManager, IDefaultsProjectProvider
         {
             public ISimSettings GetSettingsForProject(CoreProject project) => new Settings();
             public ISimSettings GetSettingsForV11Network(CoreNetwork network) => new Settings();
