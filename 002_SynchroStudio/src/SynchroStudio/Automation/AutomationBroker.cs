@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-// using SynchroStudio.Automation.Handlers; (ExportReportsHandler waits for the report writer, issue 12)
+using SynchroStudio.Automation.Handlers;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Automation;
 using SynchroStudioCore.Automation.Handlers;
@@ -16,7 +16,7 @@ public class AutomationBroker
     {
         handlers = new Dictionary<string, IAutoActionHandler>();
 
-        // AddActionHandler(new ExportReportsHandler()); (waits for the report writer, issue 12)
+        AddActionHandler(new ExportReportsHandler());
         AddActionHandler(new ExportNetworkHandler());
         AddActionHandler(new ExportAvailableActionsHandler(handlers));
         AddActionHandler(new LoadFileHandler());
