@@ -1,4 +1,5 @@
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Synchro.Models;
 
 namespace SynchroStudioCore.Synchro.Structs
 {

@@ -1,5 +1,3 @@
-using SynchroStudioCore.Common.Consts;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Consts;
 using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
