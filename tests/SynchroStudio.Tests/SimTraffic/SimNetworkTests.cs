@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.Interfaces;
@@ -12,41 +11,10 @@ namespace SynchroStudioTests.SimTraffic
     // A SimTraffic project: its network is a SimNetwork whose objects come from SimTrafficNetworkFactory.
     public class SimNetworkTests
     {
-        // The session parts that the main window gives a project: settings kept in memory, no defaults project.
-        private sealed class Settings : ISimSettings
-        {
-            private readonly Dictionary<string, string> FValues = new Dictionary<string, string>();
-            public void WriteString(string section, string key, string value) => FValues[section + "/" + key] = value;
-            public void WriteInteger(string section, string key, int value) => WriteString(section, key, value.ToString());
-            public void WriteBool(string section, string key, bool value) => WriteString(section, key, value ? "1" : "0");
-            public string ReadString(string section, string key, string defaultValue) => FValues.TryGetValue(section + "/" + key, out var v) ? v : defaultValue;
-            public int ReadInteger(string section, string key, int defaultValue) => int.TryParse(ReadString(section, key, null), out int v) ? v : defaultValue;
-            public double ReadFloat(string section, string key, double defaultValue) => double.TryParse(ReadString(section, key, null), out double v) ? v : defaultValue;
-            public bool ReadBool(string section, string key, bool defaultValue) => ReadString(section, key, defaultValue ? "1" : "0") == "1";
-            public string[] ReadSection(string section) => Array.Empty<string>();
-            public void EraseSection(string section) { }
-            public bool SectionExists(string section) => false;
-            public void Dispose() { }
-        }
-
-        private sealed class Session : ISimSettingsManager, IDefaultsProjectProvider
-        {
-            public ISimSettings GetSettingsForProject(CoreProject project) => new Settings();
-            public ISimSettings GetSettingsForV11Network(CoreNetwork network) => new Settings();
-            public ISimSettings GetSettingsForDefaults() => new Settings();
-            public void ClearSettings(CoreProject project) { }
-            public void ConvertVersion(SynchroProjectModel model, CoreProject project, string target, bool multipleInSource, bool multipleInTarget) { }
-            public Guid DefaultNetworkID => Guid.Empty;
-            public int DefaultIniFileVersion => 120;
-            public Result<int> LoadDefaultsProject(CoreProject project, string user = "") => Result.Ok(0);
-            public bool IsProjectDefaultsProject(CoreProject project) => false;
-            public void DefaultsProjectChanged() { }
-        }
-
         [Fact]
         public void ActivatingTheNetworkGrowsTheVolumesToTheFutureYearAndBacksThemUp()
         {
-            var session = new Session();
+            var session = new SynchroStudioTests.Files.ProjectFileTests.Session();
             var project = new SimProject(new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = session, DefaultsProjectProvider = session });
             SimNetwork net = project.ActiveNetwork;
             net.BuildNode(eObjType.OT_SIGNAL, 1).mCNodePoint = new PointInfo { x = 0, y = 0 };
