@@ -1,4 +1,4 @@
-namespace SynchroStudioCore.Synchro
+namespace SynchroStudioCore.Synchro.Constants
 {
     // Constants of the Synchro network that SynProject names (declared nowhere in the source).
     public static partial class SynConstants

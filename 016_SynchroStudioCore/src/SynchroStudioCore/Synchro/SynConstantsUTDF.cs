@@ -1,4 +1,4 @@
-namespace SynchroStudioCore.Synchro
+namespace SynchroStudioCore.Synchro.Constants
 {
     // The record names of the [Network] section of a combined UTDF file (TNetworkFile; declared nowhere in the source).
     // TNetworkFile compares the names read in lower case with these, so all but the version name are lower case.

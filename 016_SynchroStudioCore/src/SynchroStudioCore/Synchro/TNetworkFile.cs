@@ -1,6 +1,7 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioCore.Synchro
 {

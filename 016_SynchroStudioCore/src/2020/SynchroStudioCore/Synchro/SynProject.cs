@@ -5,6 +5,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Graphics;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.Interfaces;
+using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Interfaces;
 using SynchroStudioCore.Synchro.UndoManager;
 using System;
