@@ -1,0 +1,19 @@
+using System;
+using System.Globalization;
+
+namespace SynchroStudioCore.Common.SupportClasses
+{
+    // Dates in the licence unit's standard form, MM/dd/yyyy (declared nowhere in the source; written from its caller).
+    public static class CommonDateUnit
+    {
+        public const string StandardDateFormat = "MM/dd/yyyy";
+
+        /// <summary>The date of a MM/dd/yyyy string; DateTime.MinValue when the string is not one.</summary>
+        public static DateTime StandardStringToDate(string dateStr)
+        {
+            return DateTime.TryParseExact(dateStr, StandardDateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date)
+                ? date
+                : DateTime.MinValue;
+        }
+    }
+}
