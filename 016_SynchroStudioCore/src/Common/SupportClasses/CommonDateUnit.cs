@@ -11,9 +11,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         /// <summary>The date of a MM/dd/yyyy string; DateTime.MinValue when the string is not one.</summary>
         public static DateTime StandardStringToDate(string dateStr)
         {
-            return DateTime.TryParseExact(dateStr, StandardDateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date)
-                ? date
-                : DateTime.MinValue;
+            // Written with the culture's date separator (DateTime.ToString), so read with it, else with '/'.
+            if (DateTime.TryParseExact(dateStr, StandardDateFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out DateTime date) ||
+                DateTime.TryParseExact(dateStr, StandardDateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out date))
+                return date;
+            return DateTime.MinValue;
         }
     }
 }

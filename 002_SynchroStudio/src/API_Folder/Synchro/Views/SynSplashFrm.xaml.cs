@@ -7,7 +7,6 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using DevExpress.Xpf.Docking;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudioCore.Interop.SupportClasses;
 
 namespace SynchroStudio.Synchro.Views;
 

@@ -125,7 +125,7 @@ namespace SynchroStudio.Common.SupportClasses
             return null;
         }
 
-        public static bool InputQuery(Window owner, string caption, string prompt, ref string value, bool usePasswordMask = false)
+        public static bool InputQuery(this Window owner, string caption, string prompt, ref string value, bool usePasswordMask = false)
         {
             var inputQueryWindow = new InputQueryWindow();
             inputQueryWindow.Owner = owner;
@@ -152,7 +152,7 @@ namespace SynchroStudio.Common.SupportClasses
         /// <para>The SimSynchroFolder will be under HKEY_CURRENT_USER</para>
         /// <para>This API works better with WPF than the GrapHelpUnit.SaveWindowPosition API</para>
         /// </remarks>
-        public static void SaveWindowPosition(Window frm, string strn)
+        public static void SaveWindowPosition(this Window frm, string strn)
         {
             using (var RegKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(GrapHelpUnitUnit.SIM_SYNCHRO_INI_FOLDER)?.CreateSubKey(strn))
             {
@@ -176,7 +176,7 @@ namespace SynchroStudio.Common.SupportClasses
         /// <para>The SimSynchroFolder will be under HKEY_CURRENT_USER</para>
         /// <para>This API works better with WPF than the GrapHelpUnit.RestoreWindow API</para>
         /// </remarks>
-        public static void RestoreWindow(Window frm, string strn)
+        public static void RestoreWindow(this Window frm, string strn)
         {
             using (var RegKey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(GrapHelpUnitUnit.SIM_SYNCHRO_INI_FOLDER)?.CreateSubKey(strn))
             {
