@@ -4,16 +4,13 @@ using System.Windows;
 using System.Globalization;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioPresentation.Synchro.Messaging;
 using SynchroStudioCore.Common.Constants;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using SynchroStudioPresentation.Synchro.Messaging.Components;
 using System.Linq;
 using Microsoft.Win32;
-using SynchroStudio.Synchro.MessagingProvider;
 
 namespace SynchroStudio.Synchro;
 
