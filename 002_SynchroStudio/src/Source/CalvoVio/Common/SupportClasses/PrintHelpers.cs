@@ -1,4 +1,4 @@
-namespace CalvoVio.Common.SupportClasses
+namespace SynchroStudio.Common.SupportClasses
 {
     using System.Collections.Generic;
     using System.Linq;
