@@ -1,4 +1,6 @@
+using System.Linq;
 using DevExpress.Xpf.Bars;
+using DevExpress.Xpf.Ribbon;
 using SynchroStudioCore.Common.AppValidation;
 
 namespace SynchroStudio.Synchro.Views
@@ -24,6 +26,21 @@ namespace SynchroStudio.Synchro.Views
         }
 
         /// <summary>The item just clicked in the split button's popup becomes its face (or the default face when it was unchecked).</summary>
+        // The width a ribbon item takes as a large button; small items with text stack three to a column of this width.
+        private const double RibbonLargeItemWidth = 64;
+
+        /// <summary>The items of the ribbon's selected page show as large buttons while they all fit in aWidth, else small with text.</summary>
+        private void AlignRibbonItems(double aWidth)
+        {
+            RibbonPage page = dxRibbonMain?.SelectedPage;
+            if (page == null)
+                return;
+            BarItem[] items = page.Groups.SelectMany(group => group.Items).ToArray();
+            RibbonItemStyles style = items.Length * RibbonLargeItemWidth <= aWidth ? RibbonItemStyles.Large : RibbonItemStyles.SmallWithText;
+            foreach (BarItem item in items)
+                item.RibbonStyle = style;
+        }
+
         private void SetSplitButtonSelection(BarSplitCheckItem aSplitButton, BarCheckItem aSender, ref BarCheckItem aFSplitButton, bool aOnlyIfChecked)
         {
             DoCopySplitButton(aSplitButton, aSender, ref aFSplitButton, aOnlyIfChecked);
