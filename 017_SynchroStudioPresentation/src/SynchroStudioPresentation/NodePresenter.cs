@@ -21,7 +21,7 @@ public class NodePresenter : PropFormPresenterBase
 
     public int NodeId { get; set; }
 
-    public virtual SynchroStudioCore.Models.V12.Core.TCNode? Node
+    public virtual TCNode? Node
     {
         get => NodeId > 0 && NodeId < GrapHelpUnitUnit.MAX_NODE_ID ? Network.nodes[NodeId] : null;
         set
@@ -90,7 +90,7 @@ public class NodePresenter : PropFormPresenterBase
                 for (var i = 0; i <= MultipleNodes.Count - 1; i++)
                 {
                     int nodeId = MultipleNodes.GetListIntegerValue(i);
-                    SynchroStudioCore.Models.V12.Core.TCNode node = Network.NetNode(nodeId);
+                    TCNode node = Network.NetNode(nodeId);
                     if (i == 0)
                     {
                         zone = node.mNodeZone;
@@ -205,9 +205,9 @@ public class NodePresenter : PropFormPresenterBase
                 for (int i = 0; i <= MultipleNodes.Count - 1; i++)
                 {
                     int nodeId = MultipleNodes.GetListIntegerValue(i);
-                    SynchroStudioCore.Models.V12.Core.TCNode node = Network.NetNode(nodeId);
+                    TCNode node = Network.NetNode(nodeId);
 
-                    if (node is SynchroStudioCore.Models.V12.Core.TCIntersection)
+                    if (node is TCIntersection)
                     {
                         if (controlType == ControlTypeEnum.CTRL_NOCONTROL)
                         {
@@ -220,7 +220,7 @@ public class NodePresenter : PropFormPresenterBase
                     }
                 }
             }
-            else if (Node is SynchroStudioCore.Models.V12.Core.TCIntersection)
+            else if (Node is TCIntersection)
             {
                 controlType = Node.GetControlType();
             }
@@ -253,9 +253,9 @@ public class NodePresenter : PropFormPresenterBase
                 for (int i = 0; i <= MultipleNodes.Count - 1; i++)
                 {
                     int nodeId = MultipleNodes.GetListIntegerValue(i);
-                    SynchroStudioCore.Models.V12.Core.TCNode node = Network.NetNode(nodeId);
+                    TCNode node = Network.NetNode(nodeId);
 
-                    if (node is SynchroStudioCore.Models.V12.Core.TCSignal)
+                    if (node is TCSignal)
                     {
                         if (cycleLength == 0)
                         {
@@ -268,7 +268,7 @@ public class NodePresenter : PropFormPresenterBase
                     }
                 }
             }
-            else if (Node is SynchroStudioCore.Models.V12.Core.TCSignal)
+            else if (Node is TCSignal)
             {
                 cycleLength = Node.GetTimePlan().timePlanScenario.mTimePlanCycle;
             }
@@ -309,8 +309,8 @@ public class NodePresenter : PropFormPresenterBase
                 for (int i = 0; i <= MultipleNodes.Count - 1; i++)
                 {
                     int nodeId = MultipleNodes.GetListIntegerValue(i);
-                    SynchroStudioCore.Models.V12.Core.TCNode node = Network.NetNode(nodeId);
-                    if (node is SynchroStudioCore.Models.V12.Core.TCSignal)
+                    TCNode node = Network.NetNode(nodeId);
+                    if (node is TCSignal)
                     {
                         if (lockTimings == 0)
                         {
@@ -323,7 +323,7 @@ public class NodePresenter : PropFormPresenterBase
                     }
                 }
             }
-            else if (Node is SynchroStudioCore.Models.V12.Core.TCSignal)
+            else if (Node is TCSignal)
             {
                 lockTimings = Convert.ToInt32(Node.GetTimePlan().timePlanScenario.mTimePlanIsLocked) + 1;
             }
@@ -368,13 +368,13 @@ public class NodePresenter : PropFormPresenterBase
 
     public int ActCycle
     {
-        get => Node is SynchroStudioCore.Models.V12.Core.TCSignal && TimePlan is not null ? TimePlan.GetAvarageActCycle() : 0;
+        get => Node is TCSignal && TimePlan is not null ? TimePlan.GetAvarageActCycle() : 0;
         set { }
     }
 
     public int NatCycle
     {
-        get => Node is SynchroStudioCore.Models.V12.Core.TCSignal && TimePlan is not null ? TimePlan.timePlanScenario.mNaturalCycle : 0;
+        get => Node is TCSignal && TimePlan is not null ? TimePlan.timePlanScenario.mNaturalCycle : 0;
         set { }
     }
 

@@ -8,7 +8,7 @@ namespace SynchroStudio.Common.UI.Controls.SynchroGridRows {
 		public static readonly DependencyProperty MaxValueProperty = DependencyProperty.Register("MaxValue", typeof(Int32), typeof(DecimalSynchroGridRow), new PropertyMetadata(Int32.MaxValue));
 		public static readonly DependencyProperty MinValueProperty = DependencyProperty.Register("MinValue", typeof(Int32), typeof(DecimalSynchroGridRow), new PropertyMetadata(Int32.MinValue));
 		public static readonly DependencyProperty DecimalPlacesProperty = DependencyProperty.Register("DecimalPlaces", typeof(Int32), typeof(DecimalSynchroGridRow), new PropertyMetadata(0));
-		public static readonly DependencyProperty RoundTypeProperty = DependencyProperty.Register("RoundType", typeof(RoundType), typeof(DecimalSynchroGridRow), new PropertyMetadata(RoundType.Down));
+		public static readonly DependencyProperty RoundTypeProperty = DependencyProperty.Register("RoundType", typeof(RoundType), typeof(DecimalSynchroGridRow), new PropertyMetadata(RoundType.None));
 		public static readonly DependencyProperty FloatFormatProperty = DependencyProperty.Register("FloatFormat", typeof(FloatFormat), typeof(DecimalSynchroGridRow), new PropertyMetadata(FloatFormat.Fixed));
 		public int MaxValue {
 			get => (int)GetValue(MaxValueProperty);
@@ -40,7 +40,7 @@ namespace SynchroStudio.Common.UI.Controls.SynchroGridRows {
 				switch(FloatFormat) {
 					case FloatFormat.Fixed:
 						return string.Format("F{0}", DecimalPlaces);
-					case FloatFormat.Scientific: {
+					case FloatFormat.Exponential: {
 						string sciFormat = "0.0";
 						for(int i = 1; i < DecimalPlaces; i++) {
 							sciFormat += "0";

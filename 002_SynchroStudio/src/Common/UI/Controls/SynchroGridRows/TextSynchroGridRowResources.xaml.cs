@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using SynchroStudio.Common.UI.Styles;
 using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.UI.Controls.SynchroGridRows

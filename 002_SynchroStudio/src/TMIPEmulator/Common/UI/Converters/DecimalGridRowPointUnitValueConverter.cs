@@ -5,6 +5,7 @@ using System.Windows.Data;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudioCore.Common.SupportClasses;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Common.UI.Converters
 {
@@ -27,11 +28,11 @@ namespace SynchroStudio.Common.UI.Converters
             {
                 switch (synchroGridRow.RoundType)
                 {
-                    case RoundType.DecimalPlaces:
+                    case RoundType.Rounded:
                         return Math.Round(doubleValue, synchroGridRow.DecimalPlaces, MidpointRounding.AwayFromZero).ToString();
-                    case RoundType.SignificantDigits:
+                    case RoundType.RoundedFormatted:
                         return Math.Round(doubleValue, synchroGridRow.DecimalPlaces, MidpointRounding.AwayFromZero).ToString(synchroGridRow.FloatFormatString);
-                    case RoundType.NoRounding:
+                    case RoundType.None:
                         return doubleValue.ToString(synchroGridRow.FloatFormatString);
                     default:
                         return string.Empty;
@@ -41,11 +42,11 @@ namespace SynchroStudio.Common.UI.Converters
             {
                 switch (synchroGridRow.RoundType)
                 {
-                    case RoundType.DecimalPlaces:
+                    case RoundType.Rounded:
                         return Math.Round(floatValue, synchroGridRow.DecimalPlaces, MidpointRounding.AwayFromZero).ToString();
-                    case RoundType.SignificantDigits:
+                    case RoundType.RoundedFormatted:
                         return Math.Round(floatValue, synchroGridRow.DecimalPlaces, MidpointRounding.AwayFromZero).ToString(synchroGridRow.FloatFormatString);
-                    case RoundType.NoRounding:
+                    case RoundType.None:
                         return floatValue.ToString(synchroGridRow.FloatFormatString);
                     default:
                         return string.Empty;

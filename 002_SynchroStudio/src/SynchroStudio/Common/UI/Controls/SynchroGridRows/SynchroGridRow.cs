@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
-using SynchroStudioCore.Common.Classes;
 using SynchroStudioCore.Models;
 
 namespace SynchroStudio.Common.UI.Controls.SynchroGridRows;

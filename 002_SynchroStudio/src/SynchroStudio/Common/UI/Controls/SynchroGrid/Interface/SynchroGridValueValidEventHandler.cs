@@ -1,4 +1,4 @@
-using SynchroStudio.Models.V10;
+using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 
 namespace SynchroStudio.Common.UI.Controls
 {

@@ -1,0 +1,41 @@
+// Written from its callers (declared nowhere in the first commit): the base of the property-grid column view models
+// (PropFormViewModel, PropFormGroupViewModel and the windows' own ones). A column view model holds a presenter
+// (the 017 logic that reads and edits the network) and an event handler (the grid's enable/disable rules); the grid
+// binds to the view model, which tells it of changes through PropertyChanged.
+using SynchroStudioCore.Synchro;
+using SynchroStudioPresentation;
+using System.ComponentModel;
+
+namespace SynchroStudio.Synchro.ViewModels
+{
+    public class PropFormViewModelBase : IInvokeNotifyPropertyChanged
+    {
+        protected PropFormPresenterBase _presenter;
+        // the column's event handler (a PropFormEventHandlerBase: the grid's enable/disable rules over the presenter)
+        protected object _eventHandler;
+        private SynProject _project;
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        /// <summary>
+        /// The project whose active network the column edits; setting it points the presenter at that network.
+        /// </summary>
+        public SynProject Project
+        {
+            get => _project;
+            set
+            {
+                _project = value;
+                if (_presenter != null)
+                {
+                    _presenter.Network = value?.ActiveNetwork as SynNetwork;
+                }
+            }
+        }
+
+        public virtual void NotifyPropertyChanged(string propertyName = "")
+        {
+            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+    }
+}
