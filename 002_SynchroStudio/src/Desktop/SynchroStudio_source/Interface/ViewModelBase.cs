@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
 
-namespace viewModelBase
+namespace SynchroStudio.Synchro.Interfaces
 {
     public delegate void TUpdateView();
     public interface IViewModelBase

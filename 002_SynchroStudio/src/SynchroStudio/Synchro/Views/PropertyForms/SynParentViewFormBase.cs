@@ -1,0 +1,60 @@
+// Written from its callers (declared nowhere in the first commit): the base of the MVVM child windows (the ATMS
+// import/export/manage windows) that TMVVMController creates: a docked child form with a view model
+// (SetViewModel/GetViewModel), a side of the main window (SetPosition/GetPosition), the main window's UI-update
+// callback (UpdateUICallback), and NotifyEvent, which the view model calls when its data changed.
+using System;
+using SynchroStudio.Synchro.Interfaces;
+using SynchroStudioCore.Common.SupportClasses;
+
+namespace SynchroStudio.Synchro.Views
+{
+    public abstract class SynParentViewFormBase : SynParentChildForm
+    {
+        private eViewPosition _position = eViewPosition.vpLeft;
+
+        /// <summary>The main window's callback that refreshes its UI after the view changed the project.</summary>
+        public Action UpdateUICallback { get; set; }
+
+        public IViewModelBase ViewModel { get; private set; }
+
+        public virtual void SetViewModel(IViewModelBase aViewModel)
+        {
+            ViewModel = aViewModel;
+            DataContext = aViewModel;
+        }
+
+        public IViewModelBase GetViewModel()
+        {
+            return ViewModel;
+        }
+
+        /// <summary>Called by the view model when its data changed: the view shows it again.</summary>
+        public abstract void NotifyEvent();
+
+        /// <summary>Whether the view sets the width of the panel it is docked in.</summary>
+        public virtual bool IsControllingWidth()
+        {
+            return false;
+        }
+
+        public void SetPosition(eViewPosition aPosition)
+        {
+            _position = aPosition;
+        }
+
+        public eViewPosition GetPosition()
+        {
+            return _position;
+        }
+
+        protected override void FormPrepare()
+        {
+            NotifyEvent();
+        }
+
+        public override void UpdateUI()
+        {
+            NotifyEvent();
+        }
+    }
+}
