@@ -36,12 +36,12 @@ namespace SynchroStudioPresentation
         public bool DisableIfThruDirection()
         {
             return Presenter != null && Presenter.Approach != null &&
-                   (Presenter.Direction != DirectionEnum.eDirThrough);
+                   (Presenter.Direction != DirectionEnum.LN_THRU);
         }
 
         public bool DisableIfNotRightDirection()
         {
-            return Presenter != null && Presenter.LaneGroup != null && Presenter.Direction > DirectionEnum.eDirThrough;
+            return Presenter != null && Presenter.LaneGroup != null && Presenter.Direction > DirectionEnum.LN_THRU;
         }
 
         public bool DisableIfNotRightestDirection()
@@ -60,7 +60,7 @@ namespace SynchroStudioPresentation
             if (Presenter != null && Presenter.LaneGroup != null)
             {
                 SIM_StorageType storageType = Presenter.Approach.StorageType(Presenter.Direction);
-                if (storageType == SIM_StorageType.eStorageLeft || storageType == SIM_StorageType.eStorageRight)
+                if (storageType == SIM_StorageType.STORAGE_LEFT || storageType == SIM_StorageType.STORAGE_RIGHT)
                 {
                     return true;
                 }

@@ -19,7 +19,7 @@ namespace SynchroStudioPresentation
         {
             get
             {
-                if (Direction != DirectionEnum.eDirNone)
+                if (Direction != DirectionEnum.LN_NONE)
                 {
                     return Approach?.lngrps[(int)Direction];
                 }
@@ -43,11 +43,11 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    DirectionEnum dirRightShared = DirectionEnum.eDirNone;
-                    DirectionEnum dirLeftShared = DirectionEnum.eDirNone;
+                    DirectionEnum dirRightShared = DirectionEnum.LN_NONE;
+                    DirectionEnum dirLeftShared = DirectionEnum.LN_NONE;
                     Approach.GetShareDirections(Direction, ref dirRightShared, ref dirLeftShared);
-                    bool leftShared = dirLeftShared != DirectionEnum.eDirNone && Approach.lngrps[(int)dirLeftShared].mIsSharedBySettings;
-                    bool rightShared = dirRightShared != DirectionEnum.eDirNone && Approach.lngrps[(int)dirRightShared].mIsSharedBySettings;
+                    bool leftShared = dirLeftShared != DirectionEnum.LN_NONE && Approach.lngrps[(int)dirLeftShared].mIsSharedBySettings;
+                    bool rightShared = dirRightShared != DirectionEnum.LN_NONE && Approach.lngrps[(int)dirRightShared].mIsSharedBySettings;
                     return LGIndexFromLanesAndShare(LaneGroup.mLaneGroupLanesNumber, rightShared, leftShared, LaneGroup.mNoThru);
                 }
                 return (Approach != null) ? Node.GetLinkMainLanesNumber(ApproachId, false) : 0;
@@ -58,8 +58,8 @@ namespace SynchroStudioPresentation
                 {
                     bool rightShare = false;
                     bool leftShare = false;
-                    DirectionEnum directionInDown = DirectionEnum.eDirNone;
-                    DirectionEnum directionInUp = DirectionEnum.eDirNone;
+                    DirectionEnum directionInDown = DirectionEnum.LN_NONE;
+                    DirectionEnum directionInUp = DirectionEnum.LN_NONE;
                     Node.nodeScenario.mHCM2010TurningMovementVolumeAdjustmentsApprovedByUser = false;
                     Node.nodeScenario.mHCM2010PermittedProtectedFromSharedLaneConvertedToProtected = false;
                     Node.nodeScenario.mHCM6thTurningMovementVolumeAdjustmentsApprovedByUser = false;
@@ -67,23 +67,23 @@ namespace SynchroStudioPresentation
                     Node.nodeScenario.mHCM7thTurningMovementVolumeAdjustmentsApprovedByUser = false;
                     Node.nodeScenario.mHCM7thPermittedProtectedFromSharedLaneConvertedToProtected = false;
                     int num = LGLanesAndShareFromIndex(value, ref rightShare, ref leftShare);
-                    Network.project.BeginTrans(true);
-                    LaneGroup.SetData(num, eLGItem.eLGLanesNumber);
+                    Network.BeginTrans(true);
+                    LaneGroup.SetData(num, eLGItem.IT_LANE_GROUP_LANES);
                     Approach.GetShareDirections(Direction, ref directionInUp, ref directionInDown);
-                    if (directionInDown != DirectionEnum.eDirNone)
+                    if (directionInDown != DirectionEnum.LN_NONE)
                     {
-                        Approach.lngrps[(int)directionInDown].SetData(Convert.ToInt32(leftShare), eLGItem.eLGIsLeftShared);
+                        Approach.lngrps[(int)directionInDown].SetData(Convert.ToInt32(leftShare), eLGItem.IT_SHARED);
                     }
-                    if (directionInUp != DirectionEnum.eDirNone)
+                    if (directionInUp != DirectionEnum.LN_NONE)
                     {
-                        Approach.lngrps[(int)directionInUp].SetData(Convert.ToInt32(rightShare), eLGItem.eLGIsRightShared);
+                        Approach.lngrps[(int)directionInUp].SetData(Convert.ToInt32(rightShare), eLGItem.IT_SHARED);
                     }
                     SetNoThruData(value);
-                    Network.project.EndTrans(new SetOf<EFlagsEnum>());
+                    Network.EndTrans(new SetOf<EFlagsEnum>());
                 }
                 else
                 {
-                    Approach.SetData(value + 1, eAprItem.eAprLanesNumber);
+                    Approach.SetData(value + 1, eAprItem.IT_TRAVEL_LANES);
                 }
             }
         }
@@ -103,7 +103,7 @@ namespace SynchroStudioPresentation
             }
             set
             {
-                if (Direction == DirectionEnum.eDirThrough && value.Direction == DirectionEnum.eDirLeftThrough)
+                if (Direction == DirectionEnum.LN_THRU && value.Direction == DirectionEnum.LN_LEFT_TURN)
                 {
                     LanesAndSharing = 1;
                     return;
@@ -126,23 +126,23 @@ namespace SynchroStudioPresentation
             }
             set
             {
-                LaneGroup?.SetData(value, eLGItem.eLGVolume);
+                LaneGroup?.SetData(value, eLGItem.itVolume);
             }
         }
 
         public void UpdateLanesAndSharingValues()
         {
             _lanesAndSharingComboValues.Clear();
-            DirectionEnum directionInUp = DirectionEnum.eDirNone, directionInDown = DirectionEnum.eDirNone;
+            DirectionEnum directionInUp = DirectionEnum.LN_NONE, directionInDown = DirectionEnum.LN_NONE;
             int totalIndexes = 1;
             if (ApproachId <= 9)
             {
                 Approach.GetShareDirections(Direction, ref directionInUp, ref directionInDown);
-                if (directionInDown != DirectionEnum.eDirNone)
+                if (directionInDown != DirectionEnum.LN_NONE)
                 {
                     totalIndexes *= 2;
                 }
-                if (directionInUp != DirectionEnum.eDirNone)
+                if (directionInUp != DirectionEnum.LN_NONE)
                 {
                     totalIndexes *= 2;
                 }
@@ -181,8 +181,8 @@ namespace SynchroStudioPresentation
 
         public int LGIndexFromLanesAndShare(int ln, bool bRt, bool bLt, bool noThru)
         {
-            DirectionEnum dirLeft = DirectionEnum.eDirNone;
-            DirectionEnum dirRight = DirectionEnum.eDirNone;
+            DirectionEnum dirLeft = DirectionEnum.LN_NONE;
+            DirectionEnum dirRight = DirectionEnum.LN_NONE;
             var ls = 0;
             int b2 = 0;
             int extraIndex = 0;
@@ -200,7 +200,7 @@ namespace SynchroStudioPresentation
                     extraIndex++;
                 }
             }
-            if (dirRight != DirectionEnum.eDirNone)
+            if (dirRight != DirectionEnum.LN_NONE)
             {
                 b2 = 2;
                 if (bLt)
@@ -208,7 +208,7 @@ namespace SynchroStudioPresentation
                     ls++;
                 }
             }
-            if (dirLeft != DirectionEnum.eDirNone)
+            if (dirLeft != DirectionEnum.LN_NONE)
             {
                 b2 *= 2;
                 ls *= 2;
@@ -229,7 +229,7 @@ namespace SynchroStudioPresentation
         {
             var result = 0;
             int b = 0;
-            DirectionEnum dirLeft = DirectionEnum.eDirNone, dirRight = DirectionEnum.eDirNone;
+            DirectionEnum dirLeft = DirectionEnum.LN_NONE, dirRight = DirectionEnum.LN_NONE;
             right_share = false;
             left_share = false;
             b = index;
@@ -262,12 +262,12 @@ namespace SynchroStudioPresentation
                 b--;
             }
             b--;
-            if (dirRight != DirectionEnum.eDirNone)
+            if (dirRight != DirectionEnum.LN_NONE)
             {
                 right_share = (b & 1) == 1;
                 b /= 2;
             }
-            if (dirLeft != DirectionEnum.eDirNone)
+            if (dirLeft != DirectionEnum.LN_NONE)
             {
                 left_share = (b & 1) == 1;
                 b /= 2;
@@ -285,7 +285,7 @@ namespace SynchroStudioPresentation
         {
             if (lanesAndShareIndex == 1 && IsSharedLeftRightAllowed()) // "Shared L/R" lanes group
             {
-                LaneGroup.SetData(1, eLGItem.eLGNoThru);
+                LaneGroup.SetData(1, eLGItem.itNoThru);
                 if (TrafficVolume != 0)
                 {
                     TrafficVolume = 0;
@@ -293,20 +293,20 @@ namespace SynchroStudioPresentation
             }
             else
             {
-                LaneGroup.SetData(0, eLGItem.eLGNoThru);
+                LaneGroup.SetData(0, eLGItem.itNoThru);
             }
         }
 
         private bool IsSharedLeftRightAllowed()
         {
-            DirectionEnum dirLeft = DirectionEnum.eDirNone;
-            DirectionEnum dirRight = DirectionEnum.eDirNone;
+            DirectionEnum dirLeft = DirectionEnum.LN_NONE;
+            DirectionEnum dirRight = DirectionEnum.LN_NONE;
             if (Approach == null) return false;
             Approach.GetShareDirections(Direction, ref dirLeft, ref dirRight);
             var unsigNode = Node as TCUnsig;
-            bool res = unsigNode != null && Direction == DirectionEnum.eDirThrough && dirLeft != DirectionEnum.eDirNone && dirRight != DirectionEnum.eDirNone;
+            bool res = unsigNode != null && Direction == DirectionEnum.LN_THRU && dirLeft != DirectionEnum.LN_NONE && dirRight != DirectionEnum.LN_NONE;
             // 24.09.2018 added unsOutPho (unsigned, one way street)
-            res = res && (unsigNode.UNS_IntType == eUnsigType.eUnsOutOne || unsigNode.UNS_IntType == eUnsigType.eUnsOutPho || Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.eUnsigTwoWayAdt);
+            res = res && (unsigNode.UNS_IntType == eUnsigType.u2WayNS || unsigNode.UNS_IntType == eUnsigType.u2WayEW || Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_STOP);
             return res;
         }
     }

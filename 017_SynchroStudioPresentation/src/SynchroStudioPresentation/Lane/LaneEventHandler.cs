@@ -1,14 +1,8 @@
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.DataAccess;
-using SynchroStudioCore.Main;
 using SynchroStudioCore.Models.V12.Core;
 using System;
-using SynchroStudioCore.Common.Extensions;
-using HoldCore.Collections;
-using SynchroStudioCore.Views.ApproachConnections.Windows;
-using static SynchroStudioCore.Common.SupportClasses.MathHelpReferenceHelper;
 
 namespace SynchroStudioPresentation
 {

@@ -1,16 +1,9 @@
-using HoldCore.Formulas;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.DataAccess;
 using SynchroStudioCore.Models.V12.Core;
 using System;
-using SynchroStudioCore.Common.Extensions;
-using SynchroStudioCore.Main;
-using SynchroStudioCore.Main.TableGeneration;
 using SynchroStudioCore.Synchro.DataModels.TIA;
-using SynchroStudioCore.Views.Graphics.GraphicsUtilities.SignalView;
-using static SynchroStudioCore.Common.SupportClasses.MathHelpReferenceHelper;
 
 namespace SynchroStudioPresentation
 {

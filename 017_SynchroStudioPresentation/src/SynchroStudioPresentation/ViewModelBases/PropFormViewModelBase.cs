@@ -11,8 +11,7 @@ namespace SynchroStudio.Synchro.ViewModels
     public class PropFormViewModelBase : IInvokeNotifyPropertyChanged
     {
         protected PropFormPresenterBase _presenter;
-        // the column's event handler (a PropFormEventHandlerBase: the grid's enable/disable rules over the presenter)
-        protected object _eventHandler;
+        protected PropFormEventHandlerBase _eventHandler;
         private SynProject _project;
 
         public event PropertyChangedEventHandler PropertyChanged;

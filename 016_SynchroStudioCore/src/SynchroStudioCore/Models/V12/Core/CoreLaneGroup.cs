@@ -468,6 +468,13 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.IT_LANE_GROUP_LANES:
                     mLaneGroupLanesNumber = dat;
                     break;
+                // props (issue 18): the lane window's sharing and "Shared L/R" (no through) settings
+                case eLGItem.IT_SHARED:
+                    mIsSharedBySettings = dat != 0;
+                    break;
+                case eLGItem.itNoThru:
+                    mNoThru = dat != 0;
+                    break;
             }
         }
 
