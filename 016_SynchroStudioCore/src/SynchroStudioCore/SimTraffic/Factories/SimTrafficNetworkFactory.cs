@@ -11,7 +11,7 @@ namespace SynchroStudioCore.SimTraffic.Factories
             return new SimLaneGroup(owner, net);
         }
 
-        public virtual CoreNetwork CreateNetwork(ICoreProject project, bool logging = false)
+        public override CoreNetwork CreateNetwork(ICoreProject project, bool logging = false)
         {
             return new SimNetwork(project);
         }

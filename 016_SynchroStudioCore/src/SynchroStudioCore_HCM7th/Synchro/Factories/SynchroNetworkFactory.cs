@@ -4,7 +4,7 @@ using SynchroStudioCore.Models.V12.Interfaces;
 
 namespace SynchroStudioCore.Synchro.Factories
 {
-    public class SynchroNetworkFactory : NetworkObjectFactory
+    public partial class SynchroNetworkFactory : NetworkObjectFactory
     {
         public override CoreApproach CreateApproach(IBaseClass owner, IBaseClass net, int appId)
         {

@@ -4,7 +4,7 @@ using SynchroStudioCore.Models.V12.Interfaces;
 namespace SynchroStudioCore.Models.V12.Factories
 {
     // Makes the network's objects; the Synchro and SimTraffic factories make their own kinds.
-    public class NetworkObjectFactory
+    public partial class NetworkObjectFactory
     {
         private static readonly NetworkObjectFactory Default = new NetworkObjectFactory();
 
