@@ -13,6 +13,7 @@ using Xunit;
 
 namespace SynchroStudioTests.Automation
 {
+    [Collection("SynchroDesktopSession")]
     public class AutomationBrokerTests
     {
         // The session services that App.Main gives the session model (registry/ini there): settings in memory here.
