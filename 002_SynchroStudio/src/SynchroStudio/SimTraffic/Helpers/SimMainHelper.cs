@@ -1,32 +1,14 @@
-using Common.New;
 using DevExpress.Xpf.Map.ServerMode;
 using log4net;
 using Microsoft.Win32;
-using SynchroReport.Views.Windows;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.CommonForms.Controls;
-using SynchroStudio.Controls.Common;
-using SynchroStudio.PHX;
-using SynchroStudio.SimTraffic.Algorithm;
-using SynchroStudio.SimTraffic.Controls;
-using SynchroStudio.SimTraffic.Graphics;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Interfaces;
-using SynchroStudio.SimTraffic.RecordedMessagesLib;
-using Synchro.Traffic;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SupportClasses.Algorithm;
-using SynchroStudioCore.Common.SupportClasses.Algorithm.CorridorEval;
-using SynchroStudioCore.Common.SupportClasses.Algorithm.Data;
-using SynchroStudioCore.Common.Views;
-using SynchroStudioCore.SimDocument;
 using SynchroStudioCore.SimTraffic;
-using SynchroStudioPresentation.Common.SupportClasses.Algorithm.CorridorEval;
-using SynchroStudioPresentation.SimTraffic;
-using SynchroStudioPresentation.SimTraffic.Views;
 using System;
 using System.Collections.Generic;
 using System.Data.OleDb;
@@ -39,17 +21,12 @@ using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Ribbon;
 using Synchro.BingMaps.Com;
-using SynchroStudio.Common.Extentions;
-using SynchroStudio.ReportEngine;
-using SynchroStudio.SimTraffic.Controls.Canvas.Controls;
 using SynchroStudio.SimTraffic.Views;
-using SynchroStudioCore.Common.Constants.Map;
 using Clipboard = System.Windows.Clipboard;
 using DataFormats = System.Windows.DataFormats;
 using File = System.IO.File;
 using Path = System.IO.Path;
 using Registry = Microsoft.Win32.Registry;
-using SynchroStudio.SimTraffic.Controls.Canvas.Map;
 
 namespace SynchroStudio.SimTraffic.Helpers
 {
@@ -63,19 +40,19 @@ namespace SynchroStudio.SimTraffic.Helpers
 
 		public static TActuatedHist
 				actuatedSigHist =
-					new TActuatedHist { mActuatedHistTag = SIM_HistoryRecordType.actSigPhaseState };
+					new TActuatedHist { mActuatedHistTag = SIM_HistoryRecordType.SIM_ACTUATED_NODE_RECORD };
 
 		public static TActuatedCIHist
 				sigHist = new TActuatedCIHist
 				{
-					mActuatedCIHistTag = SIM_HistoryRecordType.actSigPhaseStateCI,
+					mActuatedCIHistTag = SIM_HistoryRecordType.SIM_CI_CONTROLLER_RECORD,
 					mPhasesState = new byte[32],
 					clks = new short[32],
 					PedCalls = new byte[8],
 					PhaseCalls = new byte[32]
 				};
 
-		public static TActuatedCIHist gVirtHist = new TActuatedCIHist { mActuatedCIHistTag = SIM_HistoryRecordType.actSigPhaseStateCI };
+		public static TActuatedCIHist gVirtHist = new TActuatedCIHist { mActuatedCIHistTag = SIM_HistoryRecordType.SIM_CI_CONTROLLER_RECORD };
 		public static readonly PointInfo zeroPt;
 		
 		public static IntPtr FindWindowEx(string rootName)

@@ -1,0 +1,15 @@
+using SynchroStudioCore.Common.Interfaces;
+
+namespace SynchroStudio.SimTraffic.Interfaces
+{
+    // SimTraffic's main window as the helpers reach it through CommonInterfacesInit.MainView (declared nowhere in the
+    // program's namespaces; the SimMainViewInterface unit has an older one): the members they call.
+    public interface ISimMainView : IMainView
+    {
+        // the network file's name without folder and extension
+        string GetNetworkFileName();
+
+        // the folder of the network file
+        string GetNetworkFilePath();
+    }
+}
