@@ -13,7 +13,6 @@ using SynchroStudio.SimTraffic.Interfaces;
 using SynchroStudioCore.Models.V12.Simulation.Recorded;
 using SynchroStudio.Common.SupportClasses;
 using System.Runtime.InteropServices;
-using SynchroStudio.Common.AT;
 
 namespace SynchroStudio.Common.SupportClasses
 {
@@ -325,7 +324,7 @@ namespace SynchroStudio.Common.SupportClasses
 
             if (File.Exists(hFileName))
             {
-                if (mode == SIM_FileMode.SIM_READ_ONLY)
+                if (mode == SIM_FileMode.SIM_READ_FILE)
                 {
                     try
                     {
@@ -383,7 +382,7 @@ namespace SynchroStudio.Common.SupportClasses
                         if (MessageBox.Show("Failure to open the history file\n\n" + hFileName + "\n\nfor reading and writing.\n\nTry to re-create this file?", "SimTraffic", MessageBoxButton.YesNo, MessageBoxImage.Hand) == MessageBoxResult.Yes)
                         {
                             DelphiFunctions.DeleteFile(hFileName);
-                            SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.SRF_MISSING_FILE));
+                            SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.srNoFile));
 
                         }
                         else
@@ -395,7 +394,7 @@ namespace SynchroStudio.Common.SupportClasses
             }
             else
             {
-                SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.SRF_MISSING_FILE));
+                SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.srNoFile));
             }
 
 
@@ -415,7 +414,7 @@ namespace SynchroStudio.Common.SupportClasses
 
                 else if (!((SimNetwork)project.ActiveNetwork).ValidCheckSum(info.netChkSum))
                 {
-                    SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.SRF_FILE_FAULT));
+                    SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.srFileCheckSum));
 
                     mHistoryFileStream.Flush();
                     mHistoryFileStream.Close();
@@ -425,7 +424,7 @@ namespace SynchroStudio.Common.SupportClasses
                     if (MessageBox.Show("The history file \n\n" + hFileName + "\n\ndoes not correspond with the current Synchro file.\n\nTry to re-create this file?", "SimTraffic", MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
                     {
                         DelphiFunctions.DeleteFile(hFileName);
-                        SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.SRF_MISSING_FILE));
+                        SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.srNoFile));
 
                     }
                     else
@@ -435,7 +434,7 @@ namespace SynchroStudio.Common.SupportClasses
                 }
                 else if (info.STVersion != CommonConstants.histVersion + this.CIAdjust())
                 {
-                    SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.SRF_VERSION_MISMATCH));
+                    SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.srVersion));
 
                     mHistoryFileStream.Flush();
                     mHistoryFileStream.Close();
@@ -446,7 +445,7 @@ namespace SynchroStudio.Common.SupportClasses
                     if (MessageBox.Show("The history file version is not compatible with this Synchro version. \n\n" + hFileName + "\n\nWould you like to re-create it?", "SimTraffic", MessageBoxButton.YesNo, MessageBoxImage.Exclamation) == MessageBoxResult.Yes)
                     {
                         DelphiFunctions.DeleteFile(hFileName);
-                        SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.SRF_MISSING_FILE));
+                        SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.srNoFile));
                     }
                     else
                     {
@@ -505,7 +504,7 @@ namespace SynchroStudio.Common.SupportClasses
                     mHistoryFileStream = new FileStream(hFileName, FileMode.Create, FileAccess.ReadWrite, FileShare.None);
                     mHistoryFileName = hFileName;
                     bReadOnly = false;
-                    SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.SRF_MISSING_FILE));
+                    SimSchedulerModel.gScheduler.SeedReason(new SynchroStudioCore.Common.SupportClasses.SetOf<sSeedReasonsEnum>(sSeedReasonsEnum.srNoFile));
                 }
                 catch (Exception e)
                 {
@@ -596,11 +595,11 @@ namespace SynchroStudio.Common.SupportClasses
             {
                 if (a_bReadOnly)
                 {
-                    OpenHistoryFile(SIM_FileMode.SIM_READ_ONLY, file_name);
+                    OpenHistoryFile(SIM_FileMode.SIM_READ_FILE, file_name);
                 }
                 else
                 {
-                    OpenHistoryFile(SIM_FileMode.SIM_READ_WRITE, file_name);
+                    OpenHistoryFile(SIM_FileMode.SIM_WRITE_FILE, file_name);
                 }
 
             }

@@ -4,12 +4,10 @@ using DevExpress.Xpf.Dialogs;
 
 using Microsoft.Win32;
 
-using SynchroStudio.Helpers;
 using SynchroStudio.SimTraffic.DataModels;
 using SynchroStudio.SimTraffic.Helpers;
 
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SupportClasses.Intersections;
 
 namespace SynchroStudio.SimTraffic.Models
 {

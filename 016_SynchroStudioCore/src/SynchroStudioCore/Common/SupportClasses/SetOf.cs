@@ -263,6 +263,14 @@ namespace SynchroStudioCore.Common.SupportClasses
         }
 
         /// <summary>
+        /// Constructor from enumerations (Delphi's set constructor [a, b]).
+        /// </summary>
+        public SetOf(params T[] values) : this()
+        {
+            Set(values);
+        }
+
+        /// <summary>
         /// Constructor from an array of enumerations.
         /// </summary>
         /// <param name="values">Enumerations to set as existing flags.</param>

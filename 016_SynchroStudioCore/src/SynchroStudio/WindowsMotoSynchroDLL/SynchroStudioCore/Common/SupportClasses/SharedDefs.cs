@@ -607,7 +607,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ivSeedDirty = 0,
         ivSeedDirtyData = 1,
         HIST_STATE_SEEDED = 2,
-        ivReportReady = 3
+        ivReportReady = 3,
+        // the history file holds the link information / the statistics (THistoryManager.FlushFile keeps both)
+        HIST_LINKINF = 4,
+        HIST_STATS = 5
     }
     #endregion
 
