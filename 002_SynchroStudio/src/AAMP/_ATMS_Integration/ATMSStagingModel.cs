@@ -68,10 +68,10 @@ namespace SynchroStudio.Models
                 "\"Phase_Times_And_Options_Dual_Entry\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Dual_Entry, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
                 "\"Phase_Times_And_Options_Min_Grn\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Min_Grn, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
                 "\"Phase_Times_And_Options_Max_Split\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Max_Split, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Yel_Clr\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Yel_Clr, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Single) + ",\r\n" +
-                "\"Phase_Times_And_Options_Red_Clr\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Red_Clr, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Single) + ",\r\n" +
-                "\"Phase_Times_And_Options_Gap_Ext\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Ext, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Single) + ",\r\n" +
-                "\"Phase_Times_And_Options_Gap_Reduce_Min_Gap\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Reduce_Min_Gap, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Single) + ",\r\n" +
+                "\"Phase_Times_And_Options_Yel_Clr\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Yel_Clr, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble) + ",\r\n" +
+                "\"Phase_Times_And_Options_Red_Clr\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Red_Clr, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble) + ",\r\n" +
+                "\"Phase_Times_And_Options_Gap_Ext\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Ext, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble) + ",\r\n" +
+                "\"Phase_Times_And_Options_Gap_Reduce_Min_Gap\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Reduce_Min_Gap, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble) + ",\r\n" +
 
                 "\"Phase_Times_And_Options_Gap_Reduce_Time_B4\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Reduce_Time_B4, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
                 "\"Phase_Times_And_Options_Gap_Reduce_Time_To\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Reduce_Time_To, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
@@ -127,10 +127,10 @@ namespace SynchroStudio.Models
                 JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Dual_Entry, nameof(Phase_Times_And_Options_Dual_Entry), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
                 JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Min_Grn, nameof(Phase_Times_And_Options_Min_Grn), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
                 JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Max_Split, nameof(Phase_Times_And_Options_Max_Split), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Yel_Clr, nameof(Phase_Times_And_Options_Yel_Clr), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Single, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Red_Clr, nameof(Phase_Times_And_Options_Red_Clr), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Single, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Ext, nameof(Phase_Times_And_Options_Gap_Ext), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Single, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Reduce_Min_Gap, nameof(Phase_Times_And_Options_Gap_Reduce_Min_Gap), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Single, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Yel_Clr, nameof(Phase_Times_And_Options_Yel_Clr), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Red_Clr, nameof(Phase_Times_And_Options_Red_Clr), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Ext, nameof(Phase_Times_And_Options_Gap_Ext), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Reduce_Min_Gap, nameof(Phase_Times_And_Options_Gap_Reduce_Min_Gap), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble, aJOBjtest);
 
                 JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Reduce_Time_B4, nameof(Phase_Times_And_Options_Gap_Reduce_Time_B4), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
                 JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Reduce_Time_To, nameof(Phase_Times_And_Options_Gap_Reduce_Time_To), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
@@ -180,11 +180,11 @@ namespace SynchroStudio.Models
             SynchroStudioCore.Common.SupportClasses.eCoordinationMode aCoordinationMode;
             CoreNetwork aSynCore = aNet;
 
-            aCoordinationMode = SynchroStudioCore.Common.SupportClasses.eCoordinationMode.Free;
+            aCoordinationMode = SynchroStudioCore.Common.SupportClasses.eCoordinationMode.cmFixed;
 
             aNode = aSynCore.nodes[IntersectionNumber];
 
-            if (aNode.GetIntType(aNode) == SynchroStudioCore.Common.SupportClasses.IntTypeEnum.Signal)
+            if (aNode.GetIntType(aNode) == 1)
             {
                 aTimePlan = (SynchroStudioCore.Synchro.SynTimePlan)aNode.GetTimePlan();
                 aCoordinationMode = aTimePlan.GetCoordinationMode();
@@ -195,16 +195,16 @@ namespace SynchroStudio.Models
                     {
                         for (int k = 0; k < 4; k++)
                         {
-                            SynchroRingAndBarrier[i, j, k] = aTimePlan.timePlanScenario.mTimePlaneBarRingPosPhases[i + 1, j + 1, k + 1];
+                            SynchroRingAndBarrier[i, j, k] = (short)aTimePlan.timePlanScenario.mTimePlaneBarRingPosPhases[i + 1, j + 1, k + 1];
                         }
                     }
                 }
 
                 SetOverlaps(aNode);
 
-                if (aTimePlan.timePlanScenario.mTimePlanControlType == SynchroStudioCore.Common.SupportClasses.ControlTypeEnum.semi_act1 || aTimePlan.timePlanScenario.mTimePlanControlType == SynchroStudioCore.Common.SupportClasses.ControlTypeEnum.Fixed)
+                if (aTimePlan.timePlanScenario.mTimePlanControlType == SynchroStudioCore.Common.SupportClasses.ControlTypeEnum.ACT_COORDINATED_CONTROLLER_TYPE || aTimePlan.timePlanScenario.mTimePlanControlType == SynchroStudioCore.Common.SupportClasses.ControlTypeEnum.PRETIMED_CONTROLLER_TYPE)
                 {
-                    if (aCoordinationMode == SynchroStudioCore.Common.SupportClasses.eCoordinationMode.Free || aCoordinationMode == SynchroStudioCore.Common.SupportClasses.eCoordinationMode.Coord)
+                    if (aCoordinationMode == SynchroStudioCore.Common.SupportClasses.eCoordinationMode.cmFixed || aCoordinationMode == SynchroStudioCore.Common.SupportClasses.eCoordinationMode.cmFloat)
                     {
                         funcResult = SetActCoordProperties(aNet, IntersectionNumber);
                     }
@@ -395,25 +395,25 @@ namespace SynchroStudio.Models
         {
             switch (aCoordMode)
             {
-                case SynchroStudioCore.Common.SupportClasses.eCoordinationMode.Off:
+                case SynchroStudioCore.Common.SupportClasses.eCoordinationMode.cmNone:
                     {
                         Coordination_Modes_Plus_ForceOffMode = 0;
                         break;
                     }
 
-                case SynchroStudioCore.Common.SupportClasses.eCoordinationMode.Max:
+                case SynchroStudioCore.Common.SupportClasses.eCoordinationMode.cmCustom:
                     {
                         Coordination_Modes_Plus_ForceOffMode = 1;
                         break;
                     }
 
-                case SynchroStudioCore.Common.SupportClasses.eCoordinationMode.Coord:
+                case SynchroStudioCore.Common.SupportClasses.eCoordinationMode.cmFloat:
                     {
                         Coordination_Modes_Plus_ForceOffMode = 2;
                         break;
                     }
 
-                case SynchroStudioCore.Common.SupportClasses.eCoordinationMode.Free:
+                case SynchroStudioCore.Common.SupportClasses.eCoordinationMode.cmFixed:
                     {
                         Coordination_Modes_Plus_ForceOffMode = 3;
                         break;
@@ -458,31 +458,31 @@ namespace SynchroStudio.Models
             aRecall = aTimePlan.GetRecall(currPhase);
             switch (aRecall)
             {
-                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.SIM_MinRecall:
+                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.MIN_RECALL:
                     {
                         Phase_Times_And_Options_Min_Recall[currPhase - 1] = 1;
                         break;
                     }
 
-                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.SIM_RecallToMax:
+                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.MAX_RECALL:
                     {
                         Phase_Times_And_Options_Max_Recall[currPhase - 1] = 1;
                         break;
                     }
 
-                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.SIM_RecallToPed:
+                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.PED_RECALL:
                     {
                         Phase_Times_And_Options_Ped_Recall[currPhase - 1] = 1;
                         break;
                     }
 
-                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.SIM_RecallToMinPlusPed:
+                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.COORD_RECALL:
                     {
                         Phase_Times_And_Options_Max_Recall[currPhase - 1] = 1;
                         break;
                     }
 
-                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.SIM_Fixed:
+                case SynchroStudioCore.Common.SupportClasses.SIM_RecallTypeEnum.COORD_MIN_RECALL:
                     {
                         Phase_Times_And_Options_Min_Recall[currPhase - 1] = 1;
                         break;
@@ -501,12 +501,12 @@ namespace SynchroStudio.Models
             string IsSet = string.Empty;
             IsSet = string.Empty;
 
-            if (aRefTo == SynchroStudioCore.Common.SupportClasses.eRefPos.Beg)
+            if (aRefTo == SynchroStudioCore.Common.SupportClasses.eRefPos.refFirstGreen)
             {
                 Pattern_Tran_CoorPhs_Off_Ref = 0;
             }
 
-            else if (aRefTo == SynchroStudioCore.Common.SupportClasses.eRefPos.Center)
+            else if (aRefTo == SynchroStudioCore.Common.SupportClasses.eRefPos.refYellow)
             {
                 Pattern_Tran_CoorPhs_Off_Ref = 1;
             }

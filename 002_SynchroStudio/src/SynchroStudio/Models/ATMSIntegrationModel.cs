@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Synchro.ATMS.Integration;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Models.V12.Actuations;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Nodes;
 using SynchroStudio.Common.SupportClasses;
 
 namespace SynchroStudio.Models

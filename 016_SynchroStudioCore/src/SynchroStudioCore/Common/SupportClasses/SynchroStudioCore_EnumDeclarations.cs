@@ -820,7 +820,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         jdtString = 2,
         jdtDouble = 3,
         jdtSingle = 4,
-        jdtBoolean = 5
+        jdtBoolean = 5,
+        // the names that ATMSStagingModel uses
+        Integer = jdtInteger,
+        SmallInteger = jdtSmallInt
     }
 
     public enum TEditState
