@@ -1,10 +1,6 @@
-using SynchroATMSInt;
-using modelATMSIntegration;
-using ScenarioMngr;
 
 namespace SynATMSNotificationThread
 {
-    using ATMSInt;
     using System.Threading.Tasks;
     using System;
 
