@@ -4,8 +4,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     // source; the names are those that the older copies of the same code write literally).
     public partial class GrapHelpUnitUnit
     {
-        public const string REGKEY_FILES_60 = "Files60";
-        public const string REGKEY_FILES_CURRENT = "Current";
+        public const string REGKEY_FILES_60 = "Files60";      // its value REGKEY_FILES_CURRENT: GrapHelpUnitSimTraffic.cs
         public const string REGKEY_FILES_RECENT = "RecentFile";
         public const string REGKEY_OPTIONS6 = "Options6";
         public const string REGKEY_OPTIONS6_AUTOSAVE = "AutoSave";
