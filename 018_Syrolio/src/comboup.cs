@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
 using AdditionalClasses;
+using SynchroStudioCore.Common.SupportClasses;
 
 namespace comboup
 {

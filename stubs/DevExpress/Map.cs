@@ -403,7 +403,7 @@ namespace DevExpress.Xpf.Map
     /// The map: layers, center point and zoom level (Web Mercator: 256 pixels for the world at level 0).
     /// </summary>
     [ContentProperty(nameof(Layers))]
-    public class MapControl : Control
+    public partial class MapControl : Control
     {
         public const double MinZoomLevel = 1;
         public const double MaxZoomLevel = 20;
@@ -498,5 +498,15 @@ namespace DevExpress.Xpf.Map
             double latitude = Math.Atan(Math.Sinh(n)) * 180 / Math.PI;
             return new GeoPoint(latitude, longitude);
         }
+    }
+}
+
+// Added for the map panel (issue 14; branch map) ------------------------------------------------------------
+namespace DevExpress.Xpf.Map
+{
+    public partial class MapControl
+    {
+        /// <summary>Whether zoom and scroll are animated (springs); the stand-in moves at once either way.</summary>
+        public bool UseSprings { get; set; } = true;
     }
 }

@@ -13,11 +13,9 @@ using System.Linq.Expressions;
 
 using DevExpress.Xpf.Map;
 
-using LiveBackgroundControl.LiveMapUnit;
 
 using Newtonsoft.Json.Linq;
 
-using static MapPanel6.MapPanel6Unit;
 using static linecalc6.linecalc6Unit;
 
 namespace LiveBackgroundControl
@@ -163,8 +161,5 @@ namespace LiveBackgroundControl
         public bool MapTileLayerReady { get => GetMapTileLayerReady(); }
         public TLoadEvent OnLoad { get => FOnLoad; set => FOnLoad = value; }
         public TLoadTimedOutEvent OnLoadTimedOut { get => FOnLoadTimedOut; set => FOnLoadTimedOut = value; }
-    }
-    public class LiveBackgroundControlUnit
-    {
     }
 }
