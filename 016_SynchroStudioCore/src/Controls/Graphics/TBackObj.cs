@@ -262,8 +262,8 @@ namespace SynchroStudioCore.Graphics
             }
 
 
-            GrapHelpUnitUnit.GetDistanceToAnchor(object_left_top, _synchroProjectModel.NetManager.GetBingAnchor(), ref object_left_bd, ref object_top_bd);
-            GrapHelpUnitUnit.GetDistanceToAnchor(object_right_bottom, _synchroProjectModel.NetManager.GetBingAnchor(), ref object_right_bd, ref object_bottom_bd);
+            GrapHelpUnitUnit.GetDistanceToAnchor(object_left_top, _synchroProjectModel.NetManager.GetBingAnchor(), ref object_top_bd, ref object_left_bd);
+            GrapHelpUnitUnit.GetDistanceToAnchor(object_right_bottom, _synchroProjectModel.NetManager.GetBingAnchor(), ref object_bottom_bd, ref object_right_bd);
 
             if (network.mIsMetric)
             {

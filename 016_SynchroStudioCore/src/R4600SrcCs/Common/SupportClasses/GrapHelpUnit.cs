@@ -824,14 +824,14 @@ namespace SynchroStudioCore.Common.SupportClasses
 		public static LatLon GetTopLeftLatLon(LatLon lat_lon_1, LatLon lat_lon_2)
 		{
 			LatLon result = default(LatLon);
-			if (!lat_lon_1.Equals((object)default(LatLon)) && !lat_lon_2.Equals((object)default(LatLon)))
+			if (lat_lon_1.Equals((object)default(LatLon)) && lat_lon_2.Equals((object)default(LatLon)))
 			{
 				result.Latitude = SIM_INVALID_LAT_LON;
 				result.Longitude = SIM_INVALID_LAT_LON;
 			}
-			else if (!lat_lon_1.Equals((object)default(LatLon)))
+			else if (lat_lon_1.Equals((object)default(LatLon)))
 				result = lat_lon_2;
-			else if (!lat_lon_2.Equals((object)default(LatLon)))
+			else if (lat_lon_2.Equals((object)default(LatLon)))
 				result = lat_lon_1;
 			else
 			{
