@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Ink;
 using AdditionalClasses;
+using SynchroStudioCore.Common.SupportClasses;
 
 namespace CommonConversions
 {
