@@ -1,12 +1,13 @@
 // Written for issue 14 (declared nowhere): the two Delphi helpers that 018's live-map files call through
 // `using AdditionalClasses;` (ULiveMap: DelphiFunctions.IntToColor; ULiveBackgroundMapPanel: Application.DoEvents).
+// Internal: 002 reaches 016's DelphiFunctions; this class must not make its calls ambiguous.
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
 
 namespace AdditionalClasses
 {
-    public static class DelphiFunctions
+    internal static class DelphiFunctions
     {
         /// <summary>A Delphi TColor ($00BBGGRR) as a WPF colour.</summary>
         public static Color IntToColor(int aColor)
