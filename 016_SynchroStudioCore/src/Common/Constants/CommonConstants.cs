@@ -2,7 +2,7 @@ using System;
 
 namespace SynchroStudioCore.Common.Constants
 {
-    public class CommonConstants
+    public partial class CommonConstants
     {
         public const int WAIT_TOP_LINK_LANE_ID = -1;
         public const int WAIT_MID_LINK_LANE_ID = -2;

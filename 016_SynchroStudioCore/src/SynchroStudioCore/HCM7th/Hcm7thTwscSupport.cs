@@ -4,7 +4,7 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.DataModels.TIA;
-using SynchroStudioCore.Synchro.Helpers;
+
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
@@ -217,7 +217,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 							{
 								currentLeftRight = SIM_LeftRightTypeEnum.SIM_RIGHT;
 							}
-							if (GrapHelpUnitUnit.OverridableToInt(currentNode.mApproachs[i].mFStorageLanes[(int) currentLeftRight]) >= 1)
+							if ((currentNode.mApproachs[i].mFStorageLanes[(int) currentLeftRight]) >= 1)
 							{
 								interimMovementInfo.storage =
 									Convert.ToDouble(currentNode.mApproachs[i].mStorageLength[(int) currentLeftRight]);

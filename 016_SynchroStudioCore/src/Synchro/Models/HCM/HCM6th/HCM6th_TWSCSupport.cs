@@ -5,9 +5,6 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.DataModels.TIA;
-using SynchroStudioCore.Synchro.Extensions;
-using SynchroStudioCore.Synchro.Helpers;
-using SynchroStudioCore.Synchro.Models.Core.Helpers;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
@@ -250,7 +247,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                                     currentStorageSide = SIM_LeftRightTypeEnum.SIM_RIGHT;
                                 }
 
-                                if (GrapHelpUnitUnit.OverridableToInt(currentNode.mApproachs[approachIndex]
+                                if ((currentNode.mApproachs[approachIndex]
                                     .mFStorageLanes[(byte) currentStorageSide]) >= 1)
                                 {
                                     currentMovement.storage =

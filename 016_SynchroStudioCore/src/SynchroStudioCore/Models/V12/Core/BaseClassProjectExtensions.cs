@@ -13,6 +13,9 @@ namespace SynchroStudioCore.Models.V12.Core
 
             // `net.project.mSampleFileFlag` (SimNetwork.AllowQuick): the project's sample-file flag, 0 for an owner that is no project.
             public int mSampleFileFlag => (owner as CoreProject)?.mSampleFileFlag ?? 0;
+
+            // `currentNode.mNodeNet.mIsMetric` (the HCM 2010 TWSC support): the network's unit flag, false for an owner that is no network.
+            public bool mIsMetric => (owner as CoreNetwork)?.mIsMetric ?? false;
         }
     }
 }

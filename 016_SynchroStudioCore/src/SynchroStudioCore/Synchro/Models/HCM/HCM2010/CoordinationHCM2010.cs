@@ -5,7 +5,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 // platoon ratios by arrival type as the 7th edition, so the rule is CoordinationHCM7th's.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
-    public class CoordinationHCM2010 : CoordinationHCM7th
+    public partial class CoordinationHCM2010 : CoordinationHCM7th
     {
     }
 }

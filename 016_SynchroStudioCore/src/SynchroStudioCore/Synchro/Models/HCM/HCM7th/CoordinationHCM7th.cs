@@ -4,7 +4,7 @@ using SynchroStudioCore.Common.SupportClasses;
 // the traffic-characteristics reader take for a lane group the user has not overridden.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
-    public class CoordinationHCM7th
+    public partial class CoordinationHCM7th
     {
         // HCM 7th Ed. Exhibit 19-13 default platoon ratios: arrival type 3 (random, isolated) 1.000; arrival type 4
         // (favourable progression from an upstream coordinated signal) 1.333.

@@ -6,7 +6,6 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 using System;
 using System.Linq;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
@@ -175,7 +174,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                                                         turnType = SIM_LeftRightTypeEnum.SIM_RIGHT;
                                                     }
 
-                                                    if (GrapHelpUnitUnit.OverridableToInt(currentNode.mApproachs[currentApproachId].mFStorageLanes[(byte)turnType]) >= 1)
+                                                    if ((currentNode.mApproachs[currentApproachId].mFStorageLanes[(byte)turnType]) >= 1)
                                                     {
                                                         currentMovement.storage = Convert.ToDouble(currentNode.mApproachs[currentApproachId].mStorageLength[(byte)turnType]);
                                                     }

@@ -1,0 +1,87 @@
+using System;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
+
+// Written (declared nowhere in the first commit): the upstream signal of a two-way-stop approach, which the TWSC
+// supports (HCM*_TWSCSupport.InitializeIntersectionData) put into each approach of the engine's input "so that results
+// can be displayed in the lists" (the movement presenters show the platoon figures when the node's "include upstream
+// signal" is on). The approach is found by the label the support has already written into its recordName.
+namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
+{
+    public partial class CoordinationHCM7th
+    {
+        protected struct UpstreamSignalInfo
+        {
+            public bool Present;
+            public double SegmentLength;      // ft
+            public double SegmentSpeed;       // mph
+            public double CycleLength;        // s
+            public int VehiclesInPlatoon;     // arrivals per cycle on the approach
+            public bool RefPhasePointsToNode; // the upstream signal is coordinated, its offset referenced to a phase
+            public double Offset;             // s
+        }
+
+        public CoordinationHCM7th()
+        {
+        }
+
+        public CoordinationHCM7th(ref HCM7th_ApproachInformationT approach)
+        {
+            approach.isUpstreamSignalPresent = false;
+            approach.lengthOfUpstreamSignalSegment = 0;
+            approach.speedOfUpstreamSignalSegment = 0;
+            approach.cycleLengthOfUpstreamSignal = 0;
+            approach.numberOfVehiclesInPlatoon = 0;
+            approach.doesUpstreamRefPhasePointToNode = false;
+            approach.offsetCoordinatedUpstreamPhase = 0;
+        }
+
+        public void PopulateUpstreamParametersForCurrentApproach(ref HCM7th_ApproachInformationT approach,
+            TCIntersection node, int approachIndex)
+        {
+            UpstreamSignalInfo up = FindUpstreamSignal(node, approach.recordName);
+            approach.isUpstreamSignalPresent = up.Present;
+            approach.lengthOfUpstreamSignalSegment = up.SegmentLength;
+            approach.speedOfUpstreamSignalSegment = up.SegmentSpeed;
+            approach.cycleLengthOfUpstreamSignal = up.CycleLength;
+            approach.numberOfVehiclesInPlatoon = up.VehiclesInPlatoon;
+            approach.doesUpstreamRefPhasePointToNode = up.RefPhasePointsToNode;
+            approach.offsetCoordinatedUpstreamPhase = up.Offset;
+        }
+
+        // The signal at the far end of the approach's link, if there is one.
+        protected static UpstreamSignalInfo FindUpstreamSignal(TCIntersection node, sbyte[] recordName)
+        {
+            var info = new UpstreamSignalInfo();
+            if (node == null)
+                return info;
+            int approachId = Array.IndexOf(CoreApproach.APPROACH_WORLD_POINT_LABELS, recordName.SbyteArrayToString()) + 1;
+            if (approachId < 1 || approachId > 9 || node.mApproachs[approachId] == null)
+                return info;
+            if (!(node.GetNodeNet() is TCNetwork net) || !(net.NetNode(node.GetAdjacentNodeId(approachId)) is TCSignal upstream))
+                return info;
+            TCApproach approach = node.mApproachs[approachId];
+            info.Present = true;
+            info.SegmentLength = approach.InputApproachLinkDistance();
+            info.SegmentSpeed = approach.approachScenario.mApproachSpeed;
+            if (net.mIsMetric)
+            {
+                info.SegmentLength *= GrapHelpUnitUnit.METER_TO_FEET;
+                info.SegmentSpeed *= GrapHelpUnitUnit.METER_TO_FEET * 1000 / 5280;
+            }
+            TCTimePlan plan = upstream.mSignalTimePlan;
+            info.CycleLength = plan != null ? plan.timePlanScenario.mTimePlanCycle / 10d : 0;
+            int volume = 0;
+            foreach (TCLaneGroup lg in approach.lngrps)
+            {
+                if (lg != null)
+                    volume += Math.Max(0, lg.laneGroupScenario.mLaneGroupVolume);
+            }
+            info.VehiclesInPlatoon = (int)Math.Round(volume * info.CycleLength / 3600, MidpointRounding.AwayFromZero);
+            info.RefPhasePointsToNode = upstream.GetControlType() == ControlTypeEnum.ACT_COORDINATED_CONTROLLER_TYPE;
+            info.Offset = plan != null && info.RefPhasePointsToNode ? plan.GetTimePlanOffset() / 10d : 0;
+            return info;
+        }
+    }
+}
