@@ -1,5 +1,6 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Models.V12.Geometry;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 using System;
@@ -30,7 +31,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th {
                 return 0;
             }
             var dir = ccw_app.FindMainDirection();
-            if (dir == DirectionEnum.DIR_UNKNOWN) {
+            if (dir == DirectionEnum.LN_NONE) {
                 return 0;
             }
             return ccw_app.lngrps[(int)dir].PhaseId((SIM_ProtPermPhaseType.SIM_PROTECTED), 0);
