@@ -14,26 +14,17 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 
         public CoordinationHCM6th(ref HCM6thApproachInformationT approach)
         {
-            approach.isUpstreamSignalPresent = false;
-            approach.lengthOfUpstreamSignalSegment = 0;
-            approach.speedOfUpstreamSignalSegment = 0;
-            approach.cycleLengthOfUpstreamSignal = 0;
-            approach.numberOfVehiclesInPlatoon = 0;
-            approach.doesUpstreamRefPhasePointToNode = false;
-            approach.offsetCoordinatedUpstreamPhase = 0;
+            SetUpstream(new UpstreamSignalInfo(), ref approach.isUpstreamSignalPresent, ref approach.lengthOfUpstreamSignalSegment,
+                ref approach.speedOfUpstreamSignalSegment, ref approach.cycleLengthOfUpstreamSignal, ref approach.numberOfVehiclesInPlatoon,
+                ref approach.doesUpstreamRefPhasePointToNode, ref approach.offsetCoordinatedUpstreamPhase);
         }
 
         public void PopulateUpstreamParametersForCurrentApproach(ref HCM6thApproachInformationT approach,
             TCIntersection node, int approachIndex)
         {
-            UpstreamSignalInfo up = FindUpstreamSignal(node, approach.recordName);
-            approach.isUpstreamSignalPresent = up.Present;
-            approach.lengthOfUpstreamSignalSegment = up.SegmentLength;
-            approach.speedOfUpstreamSignalSegment = up.SegmentSpeed;
-            approach.cycleLengthOfUpstreamSignal = up.CycleLength;
-            approach.numberOfVehiclesInPlatoon = up.VehiclesInPlatoon;
-            approach.doesUpstreamRefPhasePointToNode = up.RefPhasePointsToNode;
-            approach.offsetCoordinatedUpstreamPhase = up.Offset;
+            SetUpstream(FindUpstreamSignal(node, approach.recordName), ref approach.isUpstreamSignalPresent, ref approach.lengthOfUpstreamSignalSegment,
+                ref approach.speedOfUpstreamSignalSegment, ref approach.cycleLengthOfUpstreamSignal, ref approach.numberOfVehiclesInPlatoon,
+                ref approach.doesUpstreamRefPhasePointToNode, ref approach.offsetCoordinatedUpstreamPhase);
         }
     }
 }

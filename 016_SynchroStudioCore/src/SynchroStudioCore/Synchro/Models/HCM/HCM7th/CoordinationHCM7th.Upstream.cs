@@ -28,26 +28,30 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 
         public CoordinationHCM7th(ref HCM7th_ApproachInformationT approach)
         {
-            approach.isUpstreamSignalPresent = false;
-            approach.lengthOfUpstreamSignalSegment = 0;
-            approach.speedOfUpstreamSignalSegment = 0;
-            approach.cycleLengthOfUpstreamSignal = 0;
-            approach.numberOfVehiclesInPlatoon = 0;
-            approach.doesUpstreamRefPhasePointToNode = false;
-            approach.offsetCoordinatedUpstreamPhase = 0;
+            SetUpstream(new UpstreamSignalInfo(), ref approach.isUpstreamSignalPresent, ref approach.lengthOfUpstreamSignalSegment,
+                ref approach.speedOfUpstreamSignalSegment, ref approach.cycleLengthOfUpstreamSignal, ref approach.numberOfVehiclesInPlatoon,
+                ref approach.doesUpstreamRefPhasePointToNode, ref approach.offsetCoordinatedUpstreamPhase);
         }
 
         public void PopulateUpstreamParametersForCurrentApproach(ref HCM7th_ApproachInformationT approach,
             TCIntersection node, int approachIndex)
         {
-            UpstreamSignalInfo up = FindUpstreamSignal(node, approach.recordName);
-            approach.isUpstreamSignalPresent = up.Present;
-            approach.lengthOfUpstreamSignalSegment = up.SegmentLength;
-            approach.speedOfUpstreamSignalSegment = up.SegmentSpeed;
-            approach.cycleLengthOfUpstreamSignal = up.CycleLength;
-            approach.numberOfVehiclesInPlatoon = up.VehiclesInPlatoon;
-            approach.doesUpstreamRefPhasePointToNode = up.RefPhasePointsToNode;
-            approach.offsetCoordinatedUpstreamPhase = up.Offset;
+            SetUpstream(FindUpstreamSignal(node, approach.recordName), ref approach.isUpstreamSignalPresent, ref approach.lengthOfUpstreamSignalSegment,
+                ref approach.speedOfUpstreamSignalSegment, ref approach.cycleLengthOfUpstreamSignal, ref approach.numberOfVehiclesInPlatoon,
+                ref approach.doesUpstreamRefPhasePointToNode, ref approach.offsetCoordinatedUpstreamPhase);
+        }
+
+        // The editions' approach structs name the upstream fields alike.
+        protected static void SetUpstream(UpstreamSignalInfo up, ref bool present, ref double length, ref double speed,
+            ref double cycle, ref int platoon, ref bool refPhase, ref double offset)
+        {
+            present = up.Present;
+            length = up.SegmentLength;
+            speed = up.SegmentSpeed;
+            cycle = up.CycleLength;
+            platoon = up.VehiclesInPlatoon;
+            refPhase = up.RefPhasePointsToNode;
+            offset = up.Offset;
         }
 
         // The signal at the far end of the approach's link, if there is one.
