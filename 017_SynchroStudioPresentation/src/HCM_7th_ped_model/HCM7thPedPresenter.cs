@@ -1,17 +1,10 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Excel;
-using SynchroStudioCore.Io;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.CoreDS;
 using SynchroStudioCore.Models.V12;
-using SynchroStudioCore.Common.UDCModels.DSs;
-using UserLocalizedString = SynchroStudioCore.language.LocalizedString;
-using SynchroStudioPresentation.DialogPresenters.MainMenusPresenters.IncreaseTransitionsPresenterNS;
-using SynchroStudioCore.language;
 
 namespace SynchroStudioPresentation.HCM.HCM7th
 {

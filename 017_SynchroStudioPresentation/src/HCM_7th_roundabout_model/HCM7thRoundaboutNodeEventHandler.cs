@@ -1,7 +1,6 @@
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
-using UserLocalizedString = SynchroStudioCore.language.LocalizedString;
 
 namespace SynchroStudioPresentation.HCM.HCM7th
 {

@@ -1,7 +1,6 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using UserLocalizedString = SynchroStudioCore.language.LocalizedString;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;

@@ -2,15 +2,10 @@ using SynchroStudioCore;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Database.EF;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Core.Base;
-using SynchroStudioCore.Models.V12.DatabaseAccess;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
-using SynchroStudioCore.Synchro.Reports.Base;
-using SynchroStudioCore.Synchro.Reports.SpreadsheetSupport;
 using System;
 
 namespace SynchroStudioPresentation.HCM.HCM7th

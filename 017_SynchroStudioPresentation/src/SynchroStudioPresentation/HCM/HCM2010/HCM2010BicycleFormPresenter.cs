@@ -1,6 +1,4 @@
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioPresentation.EditEvents;
-using SynchroStudioCore.Synchro.Models.EditProgressListeners;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM;

@@ -2,7 +2,6 @@ using SynchroStudioCore;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using System;

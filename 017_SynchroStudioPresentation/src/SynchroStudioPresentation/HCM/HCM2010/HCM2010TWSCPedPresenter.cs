@@ -1,7 +1,5 @@
-using Caliburn.Micro;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Core.Enums;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;

@@ -1,7 +1,6 @@
 using System;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Common.UndoRedo.Representations;
 using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioPresentation.HCM.HCM2010

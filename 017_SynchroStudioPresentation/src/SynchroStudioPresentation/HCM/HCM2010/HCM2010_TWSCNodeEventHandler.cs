@@ -1,4 +1,3 @@
-using Caliburn.Micro;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 

@@ -1,4 +1,3 @@
-using Caliburn.Micro;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
@@ -6,8 +5,6 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
-using SynchroStudioCore.Synchro.Models.Scenario;
-using SynchroStudioCore.UIState;
 using System;
 
 namespace SynchroStudioPresentation.HCM.HCM2010

@@ -1,10 +1,8 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.HCM6th.PropertiesData.VehicleData;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
-using SynchroStudioPresentation.HCM.All.Output.EqaRgaPhfReport;
 using System;
 
 namespace SynchroStudioPresentation.HCM.HCM6th

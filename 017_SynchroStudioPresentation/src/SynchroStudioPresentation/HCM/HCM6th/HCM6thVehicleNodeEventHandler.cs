@@ -1,6 +1,5 @@
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
-using SynchroStudioPresentation.HCM.All.Output.EqaRgaPhfReport;
 
 namespace SynchroStudioPresentation.HCM.HCM6th
 {

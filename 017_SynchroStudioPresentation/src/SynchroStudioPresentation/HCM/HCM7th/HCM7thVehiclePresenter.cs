@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Models.V12.Core;

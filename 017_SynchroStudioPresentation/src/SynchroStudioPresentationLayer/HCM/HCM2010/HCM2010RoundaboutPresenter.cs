@@ -3,7 +3,6 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Geometry;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;

@@ -1,7 +1,6 @@
 using System;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
-using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;

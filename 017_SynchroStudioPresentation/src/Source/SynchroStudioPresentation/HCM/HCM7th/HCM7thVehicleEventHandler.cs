@@ -3,7 +3,6 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
-using SynchroStudioPresentation.HCM.HCM.Common;
 
 namespace SynchroStudioPresentation.HCM.HCM7th
 {

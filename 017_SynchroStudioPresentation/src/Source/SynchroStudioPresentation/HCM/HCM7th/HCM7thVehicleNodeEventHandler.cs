@@ -1,5 +1,4 @@
 using SynchroStudioCore.Synchro;
-using SynchroStudioPresentation.HCM.HCM.Common;
 
 namespace SynchroStudioPresentation.HCM.HCM7th
 {

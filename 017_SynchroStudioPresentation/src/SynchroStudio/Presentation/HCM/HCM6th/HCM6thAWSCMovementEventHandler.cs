@@ -1,7 +1,6 @@
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioPresentation.Common;
 
 namespace SynchroStudioPresentation.HCM.HCM6th
 {

@@ -5,12 +5,10 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.HCM;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
-using SynchroStudioPresentation.Common;
 
 namespace SynchroStudioPresentation.HCM.HCM6th
 {

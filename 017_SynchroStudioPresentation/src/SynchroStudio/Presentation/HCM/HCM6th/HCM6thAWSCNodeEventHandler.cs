@@ -1,8 +1,5 @@
-using SynchroStudioCore.Common.Picklists;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Models.Measurement;
-using SynchroStudioPresentation.Common;
 
 namespace SynchroStudioPresentation.HCM.HCM6th
 {

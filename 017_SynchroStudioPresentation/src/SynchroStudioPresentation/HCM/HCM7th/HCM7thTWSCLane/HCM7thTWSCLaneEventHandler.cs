@@ -1,8 +1,5 @@
-using SynchroStudioCore.HCM;
-using SynchroStudioCore.Synchro.Constants;
-using SynchroStudioCore.Synchro.Containers;
 using SynchroStudioCore.Synchro.Models.HCM;
-using static SynchroStudioCore.Synchro.Constants.SynConstants;
+using static SynchroStudioCore.Synchro.SynConstants;
 
 namespace SynchroStudioPresentation.HCM.HCM7th;
 

@@ -4,7 +4,6 @@ using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.HCM;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Extensions;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;

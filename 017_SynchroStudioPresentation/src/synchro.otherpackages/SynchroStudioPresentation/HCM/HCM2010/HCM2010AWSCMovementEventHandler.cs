@@ -1,6 +1,5 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioPresentation.Events;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {

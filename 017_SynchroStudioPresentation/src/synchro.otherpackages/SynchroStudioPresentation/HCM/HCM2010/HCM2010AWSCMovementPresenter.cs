@@ -4,16 +4,12 @@ using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.HCM;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.DataModels.TIA;
-using SynchroStudioCore.Extensions;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
-using SynchroStudioPresentation.Events;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {

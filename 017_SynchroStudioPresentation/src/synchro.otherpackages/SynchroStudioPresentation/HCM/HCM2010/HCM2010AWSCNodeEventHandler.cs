@@ -1,6 +1,5 @@
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioPresentation.Events;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {

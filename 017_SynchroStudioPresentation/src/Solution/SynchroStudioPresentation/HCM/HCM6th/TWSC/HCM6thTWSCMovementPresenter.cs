@@ -6,7 +6,6 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
-using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using System;
 

@@ -1,7 +1,5 @@
-using SynchroStudioCore.Models.V12.Superstreet;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 using System;
-using SynchroStudioCore.InterfaceDefinition;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 
