@@ -1,4 +1,3 @@
-using SynchroStudioCore.UnitHelpers;
 using System;
 using System.Globalization;
 using System.Linq;
