@@ -7,7 +7,6 @@ using System.Windows;
 using System.Windows.Media;
 using System.Linq;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioPresentation.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
 

@@ -945,7 +945,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         go22 = 21,
         go23 = 22,
         go24 = 23,
-        go25 = 24
+        go25 = 24,
+        // names the report images (TReportImage) use (issue 12)
+        gShade = goShading,
+        gLines = goHLines
     }
 
     [Flags]
@@ -1020,7 +1023,17 @@ namespace SynchroStudioCore.Common.SupportClasses
         lfNewSection = 6,
         lfNewSection1 = 7,
         lfNewSection2 = 8,
-        lfNoShade = 9
+        lfNoShade = 9,
+        // names the report images (TReportImage) and writers use (issue 12)
+        lfSkip = lfSpace,
+        lfHalfSkip = lf50Space,
+        lfTenthSkip = lf10Space,
+        lfTopLine = lfLine,
+        lfBottomLine = lfLineBold,
+        lfHeader = lfNewSection,
+        lfSubHeader = lfNewSection1,
+        lfSubSubHeader = lfNewSection2,
+        lfSec = lfNewSection1
     }
 
     public enum TMOELevel

@@ -2,14 +2,10 @@ using System;
 using System.Windows;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Synchro.InputOutput;
-using SynchroStudioCore.Converters;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.ObjectModels;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common;
-using SynchroStudioCore.Models.V12.InputData;
 using System.Linq;
 
 namespace SynchroStudio.Synchro

@@ -187,7 +187,14 @@ namespace SynchroStudioCore.Common.SupportClasses {
         right,
         center,
         tabbed,
-        bottom
+        bottom,
+        // names the report images and writers use (issue 12): no alignment (a line without shading), no wrap
+        raNone,
+        RPT_NOWRAP,
+        raLeft = left,
+        raCenter = center,
+        eRptAlignCenter = center,
+        eraNormal = left
     }
     #endregion
     #region eScanStat enum
