@@ -232,7 +232,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         MULTIPLE_CONTROLLER_TYPE,
         NONE_CONTROLLER_TYPE,
         BEND_CONTROLLER_TYPE,
-        NTCIP_CONTROLLER_TYPE
+        NTCIP_CONTROLLER_TYPE,
+        // The main window's names of the roundabout and the unsignalized (stop) control.
+        Roundabout = CIRCLE_CONTROLLER_TYPE, ctRoundabout = CIRCLE_CONTROLLER_TYPE, ctRABT = CIRCLE_CONTROLLER_TYPE,
+        ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,
+        Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
+        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE
     }
 
     [Flags]
@@ -282,7 +287,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Initial, New
     }
     public enum DirectionEnum : byte {
-        LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA
+        LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA,
+        // The main window's name of the first lane group.
+        AThru = LN_U_TURN
     }
 
     [Flags]
@@ -292,7 +299,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         efNoRecalc,
         efNoUpdate,
         efNoFlows,
-        efInUndo
+        efInUndo,
+        // The main window's names: ending a transaction after an error recalculates nothing, after an optimization it recalculates.
+        BusyFlag = efNoRecalc, AddInFirst = efNoRecalc, BinaryFormat = efRecalc
     }
 
     public enum EUndoType {
@@ -312,6 +321,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     }
 
     public enum FileAccessMode {
-        famRead = 0, famWrite = 1
+        famRead = 0, famWrite = 1,
+        // The main window's name.
+        ReadOnly = famRead
     }
 }

@@ -80,7 +80,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         SIGNAL = 1,
         AWSC = 2,
         TWSC = 3,
-        ROUND_ABOUT = 4
+        ROUND_ABOUT = 4,
+        // The main window's name.
+        Roundabout = ROUND_ABOUT
     }
 
     public enum IniTokenType {

@@ -117,7 +117,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         itStopInWalk,
         itNoReactionDelayOnYellow,
         itSneakersPerCycle,
-        itCoordinationMode
+        itCoordinationMode,
+        // The main window's name of the value 3.
+        const_SimDataTypeEnum3 = itMaxCycle
     }
     public enum SIM_DefaultsCategoryEnum { SIM_NET_DEFAULTS, SIM_DETECTOR_TEMPLATES }
     [Flags]

@@ -379,7 +379,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         amLight,
         amEducation,
         amMakeSample,
-        amStudent
+        amStudent,
+        // The main window's name of the demo (Reader) mode.
+        AppModeSynchroDemo = amDemo
     }
 
     public enum eAppVersion : int
@@ -463,7 +465,10 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         bmtLive = 0,
         bmtOffline,
-        bmtNone
+        bmtNone,
+        // The main window's names.
+        eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
+        NoMap = bmtNone
     }
     public enum eBlockType : byte
     {
@@ -596,6 +601,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         const_SimTrafficVolData = cwSimulate, SynSIMULATE = cwSimulate,
         SIG_SpecialDetEnt = cwDetector,
         cwTimeSpaceOptions = cwTimeSpace, frmTimeSpaceDiagram = cwTimeSpace, TIMESPACE = cwTimeSpace,
+        // The network view (the map) and the windows of the signal and of the sign control that the main window opens.
+        wNetwork = cwMap, wNetworkPropForm = cwMap, wSignalControl = cwTiming, wTWSC = cwSigning,
         frmNodeEdit = cwNodeEdit, cw_NodeEdit = cwNodeEdit, synEditNode = cwNodeEdit,
         wVolBalance = cwVolBalance, chldWndVolumeBalance = cwVolBalance,
         // AppIdle looks at every child window, from Approach to Last.
@@ -635,8 +642,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         TWSC_Eastbound, TWSC_HCM2000, TWSC_HCM2010, TWSC_IntersectionData, TWSC_LANE_FORM, TWSC_Northbound,
         TWSC_Parking, tWSC_PED, TWSC_Southbound, TWSC_Spreadsheet, TWSC_Timings, TWSC_Westbound, Unsig_Main,
         VIEW_HCM6THTWSCPEDNODE, wATMSSetups, wEditUserForm, wFPicMap, wHCM2010AWSCFourWayPropForm,
-        wHCM2010AWSCThreeWayPropForm, wHCM2010RABPropForm, wHCM2010TSPropForm, wIntersection, wNetwork,
-        wNetworkPropForm, wReportCopy, wSignalControl, wTWSC
+        wHCM2010AWSCThreeWayPropForm, wHCM2010RABPropForm, wHCM2010TSPropForm, wIntersection,
+        wReportCopy
     }
 
     public enum eChkType : int
@@ -888,7 +895,24 @@ namespace SynchroStudioCore.Common.SupportClasses
         giHCM2010LOSNode = 20,
         giScore = 21,
         giHCM7thLOSNode = 22,
-        giHCM7thIntDelay = 23
+        giHCM7thIntDelay = 23,
+        // The link and node information names of the main window's pieces (GridInfoBtn routes the link ones to the links).
+        NoInfo = giLinkNone, PrimaryName = giLinkSpeed, LinkNo = giCFCurrent, ApproachVol = giCFNatural,
+        InitQueue = giLinkLength, FinalQueue = giVolBal, QueueProgress = giVolBalByType, Stops = giDST,
+        Speed = giLinkSpeed, CritFlow = giCFCurrent, NearCritFlow = giCFNatural, Length = giLinkLength,
+        VolBalance = giVolBal, VolBalByType = giVolBalByType, DistCap = giDST, eDistCap = giDST, LockCol = giLocks,
+        Node = giNodeNumber, ZoneCol = giZones, CycF = giCycles, NearCycF = giNatCycles, Delay = giIntDelay,
+        IntDelay = giIntDelay, LOS = giLOS, TxtLOS = giLOS, ICU = giICU, Score = giScore, HCMTitle = giNone,
+        HcmIntDelayOneToXXXX = giHCM7thIntDelay, HcmIntDelaySixteenToXXXX = giHCM6thIntDelay,
+        HcmIntDelayTwoToXXXX = giHCM2010IntDelay, HcmIntLOSNodeOneToXXXX = giHCM7thLOSNode,
+        HcmIntLOSNodeSixteenToXXXX = giHCM6thLOSNode, HcmIntLOSNodeTwoToXXXX = giHCM2010LOSNode, GI_Link = giLinkSpeed,
+        GI_Capacity = giCFCurrent, GI_NCapacity = giCFNatural, GI_Length = giLinkLength, GI_VolBal = giVolBal,
+        GI_VolBalByType = giVolBalByType, GI_LinkDistance = giDST, GI_None = giLinkNone, GI_Locks = giLocks,
+        GI_NodeNumbers = giNodeNumber, GI_Zones = giZones, GI_Cycles = giCycles, GI_NCycles = giNatCycles,
+        GI_Delays = giIntDelay, GI_LOS = giLOS, GI_ShowICU = giICU, GI_NoneNode = giNone,
+        GI_HCM_Ints_delay = giHCM7thIntDelay, GI_HCM_Ints_delay_2000 = giHCM6thIntDelay,
+        GI_HCM_Ints_delay_2010 = giHCM2010IntDelay, GI_HCM_Ints_LOS = giHCM7thLOSNode,
+        GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode
     }
 
     public enum eGroupBy : int
@@ -1227,7 +1251,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         mdlATMSIntegration = 0,
         mdlNetwork,
-        mdlScenarioManager
+        mdlScenarioManager,
+        // The main window's names of the ATMS model (its publications and live pages).
+        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration
     }
 
 }

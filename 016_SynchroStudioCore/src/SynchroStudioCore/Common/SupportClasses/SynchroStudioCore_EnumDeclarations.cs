@@ -420,7 +420,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_MainStreetOrientationEnum
     {
         MAIN_NORTH_SOUTH = 0,
-        MAIN_EAST_WEST = 1
+        MAIN_EAST_WEST = 1,
+        // The main window's names.
+        MainStreetNorthSouth = MAIN_NORTH_SOUTH, MainStreetEastWest = MAIN_EAST_WEST
     }
 
     public enum SIM_MovementEnum
@@ -442,7 +444,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         ioOff = 0,
         ioIncr = 1,
-        ioOpt = 2
+        ioOpt = 2,
+        // The main window's names.
+        None = ioOff, OptIntOffset = ioIncr, OptNetStep = ioOpt
     }
 
     public enum SIM_NodeMOEType
@@ -803,7 +807,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         cmSrcErase = 11,
         cmSrcInvert = 12,
         cmSrcPaint = 13,
-        cmWhiteness = 14
+        cmWhiteness = 14,
+        // The main window's names.
+        BLACKNESS = cmBlackness, XOR_PEN = cmSrcInvert
     }
 
     public enum TCustomButton
@@ -838,7 +844,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         elTerminate = 0,
         elCritical = 1,
         elError = 2,
-        elLogOnly = 3
+        elLogOnly = 3,
+        // The main window's names.
+        ERROR = elError, TExceptionUnhandled = elCritical,
+        EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate
     }
 
     public enum TFieldType

@@ -358,7 +358,19 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ttHCM7thDelay,
         ttHCM7thLOS,
         ttHCM7thVC,
-        ttDevVolumes
+        ttDevVolumes,
+        // The map diagram names of the main window's pieces (DiagramChange, SetGridInfoBtns).
+        Blank = ttNone, TT_None = ttNone, Arrows = ttLanes, TT_Mvmt_Arrows = ttLanes, Vol = ttVolumes,
+        TT_VolDiag = ttVolumes, DevVol = ttDevVolumes, TT_DevVolDiag = ttDevVolumes, AdjFlow = ttFlow,
+        TT_AdjFlow = ttFlow, Green = ttGreen, TT_SOG = ttGreen, Yellow = ttYellow, TT_SignalColor = ttYellow,
+        Splits = ttSplit, TT_Split = ttSplit, VC = ttVC, TT_VC = ttVC, Delay = ttDelay, TT_Delay = ttDelay,
+        LOSTxt = ttLOS, TT_Text_LOS = ttLOS, Phase = ttPhase, TT_PhaseNum = ttPhase, S0YG = ttDST,
+        TT_DSTMovement = ttDST, HCM7_Delay = ttHCM7thDelay, HCM6_Delay = ttHCM6thDelay, HCM1_Delay = ttHCM2010Delay,
+        HCM7_LOS = ttHCM7thLOS, HCM6_LOS = ttHCM6thLOS, HCM1_LOS = ttHCM2010LOS, HCM7_VCResults = ttHCM7thVC,
+        HCM6_VCResults = ttHCM6thVC, HCM1_VCResults = ttHCM2010VC, TT_HCM_Delay_App = ttHCM7thDelay,
+        TT_HCM_LOS_App_2010 = ttHCM6thDelay, TT_HCM_Delay_App_2010 = ttHCM2010Delay, TT_HCM_LOS_App = ttHCM7thLOS,
+        TT_HCM_LOS_App_2000 = ttHCM6thLOS, TT_HCM_Delay_App_2000 = ttHCM2010LOS, TT_HCM_VC_App = ttHCM7thVC,
+        TT_HCM_VC_App_2000 = ttHCM6thVC, TT_HCM_VC_App_2010 = ttHCM2010VC
     }
 
     #region eTimingRow enum
@@ -424,7 +436,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         uTooMany,
         uInvalidSign,
         uTooManyLanes,
-        uCircle
+        uCircle,
+        // The main window's names of the two-way (side street) stop and the all-way stop.
+        uiSideStreetStop = u2WayNS, uiTWSC = u2WayEW, uiAWSC = uAllWay, Side_Street_Stop = u2WayNS, TWSC = u2WayEW,
+        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay
     }
     #endregion
 
@@ -479,6 +494,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vATMSExport,
         vATMSManage,
         vScenarioManager,
+        // The main window's names of the ATMS and scenario views.
+        viewATMS_Import = vATMSImport, viewATMS_Export = vATMSExport, viewATMS_Manage = vATMSManage,
+        viewScenario = vScenarioManager
     }
 
     public enum eViewModelID
@@ -493,6 +511,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     {
         vpLeft,
         vpRight,
+        // The main window's names: the left and right drawers; Center, before them, is where no drawer is.
+        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1
     }
 
     public enum eYieldPoint : byte {
@@ -630,7 +650,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         moTiming = 3,
         moScenario = 4,
         moTemplate = 5,
-        moScenarioManager = 6
+        moScenarioManager = 6,
+        // The main window's names of what a template merge takes (lanes, phasing and timing, detection).
+        MoDefinition = moLane, MoPhasing = moTemplate, MoTiming = moTiming, MoVehicleDetection = moVolume,
+        MoPedestrianDetection = moByID
     }
     #endregion
 
