@@ -6,15 +6,11 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Ribbon;
 using log4net;
-using SynchroStudio.Code;
-using SynchroStudio.Code.SupportClasses;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Resources.Forms;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Interfaces;
-using SynchroStudioCore.Synchro.SupportClasses;
 
 
 

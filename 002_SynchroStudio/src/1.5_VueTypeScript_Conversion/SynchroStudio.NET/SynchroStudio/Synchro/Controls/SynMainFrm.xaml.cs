@@ -11,6 +11,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Models;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
+using SynATMSNotificationThread;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Interfaces;
 using Cursor = System.Windows.Input.Cursor;
