@@ -2,17 +2,14 @@ using System;
 using System.IO;
 
 using log4net;
-using Synchro.Controls.SupportClasses;
 using Synchro;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Common.ExceptionLogging;
 using System.Windows;
 using System.CodeDom;
 using SynchroStudioCore.Models.V11.Core;
-using SynchroStudioCore.Models.Converters;
 using System.Net.Sockets;
 using SynchroStudioCore.Models.Interfaces;
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.ExplorerLibraries;
 using SynchroStudioCore.Models.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 

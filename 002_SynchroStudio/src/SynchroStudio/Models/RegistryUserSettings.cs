@@ -857,7 +857,7 @@ namespace SynchroStudio.Models
 
             using (RegistryKey regKeyForPath = Registry.CurrentUser.CreateSubKey(SimConstants.iniSect)?.CreateSubKey(settings.sect))
             {
-                using (ISimSettings ini = net.project.CreateNetIniFileObject())
+                using (ISimSettings ini = ((CoreProject)net.project).CreateNetIniFileObject())
                 {
                     ini.WriteInteger(settings.sect, "InUse", 1);
                     ini.WriteInteger(settings.sect, "IntSel", settings.intSel);

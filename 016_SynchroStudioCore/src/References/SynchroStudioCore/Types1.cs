@@ -381,7 +381,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         amMakeSample,
         amStudent,
         // The main window's name of the demo (Reader) mode.
-        AppModeSynchroDemo = amDemo
+        AppModeSynchroDemo = amDemo,
+        // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
+        isLab = amEducation
     }
 
     public enum eAppVersion : int
