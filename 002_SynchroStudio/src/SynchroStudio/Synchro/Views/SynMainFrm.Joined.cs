@@ -1,6 +1,7 @@
 using System.Linq;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Ribbon;
+using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.AppValidation;
 
 namespace SynchroStudio.Synchro.Views
@@ -26,6 +27,18 @@ namespace SynchroStudio.Synchro.Views
         }
 
         /// <summary>The item just clicked in the split button's popup becomes its face (or the default face when it was unchecked).</summary>
+        /// <summary>
+        /// Checks the network for errors and warnings (after the older main window's ErrorCheckClick, on the program's
+        /// SynchroValidationProcessor) and lists what it found in a log window of its own.
+        /// </summary>
+        public void ErrorCheckClick(object Sender, ItemClickEventArgs e)
+        {
+            SynchroValidationProcessor errorCheck = new SynchroValidationProcessor("Synchro Check: Errors and Warnings", "", true);
+            DoFrameSaveData();
+            errorCheck.CheckSynchroForErrors(LoadedProject.ActiveNetwork, SynchroValidationProcessor.chkAll, 0, "%any%");
+            new ErrorActivityLogWindow(errorCheck, errorCheck.ProjectSessionId) { Owner = this, Title = errorCheck.Title }.Show();
+        }
+
         // The width a ribbon item takes as a large button; small items with text stack three to a column of this width.
         private const double RibbonLargeItemWidth = 64;
 

@@ -27,7 +27,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
 using static SynchroStudio.Common.SupportClasses.DesktopExternal;
-using static SynchroStudio.Common.SupportClasses.DesktopInternal;
 using static SynchroStudio.Common.SupportClasses.SynchroDesktopSession;
 using static SynchroStudioCore.Synchro.Constants.SynConstants;
 

@@ -145,7 +145,7 @@ namespace SynchroStudio.Synchro.Views
         {
             if (SynTimeTrackerFrmModel.frmTimeTracker.DoOpenTimeTracker(LoadedProject.FileName))
             {                
-                LoadedProject.ActiveNetwork.FTimeTrackerDisabled = 0;
+                LoadedProject.ActiveNetwork.FTimeTrackerDisabled = false;
                 DoDisableTimeTrackerButtons(true, true);
                 SynTimeTrackerFrmModel.frmTimeTracker.DoResumeTimeTracker();
             }

@@ -565,7 +565,7 @@ namespace SynchroStudio.Synchro.Views
         }
 
         private bool ShowSaveValidationMessages(CoreProject project, string fileName, int fileType,
-            bool partialSave)
+            bool partialSave = false)
         {
             var extension = Path.GetExtension(fileName).ToLower();
             if (extension.ToLower() == ".sy7" && CommonInterfacesInit.MainView != null &&

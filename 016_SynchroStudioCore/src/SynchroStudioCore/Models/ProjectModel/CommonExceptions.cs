@@ -29,5 +29,12 @@ namespace SynchroStudioCore.Common.SupportClasses
             _log.Error($"{aExceptionLevel}: {message}");
             synchroProjectModel?.ErrorLog?.AddError(aModule, $"{ObjectMethodName}: {aExceptionMessage}");
         }
+
+        /// <summary>An exception that nothing caught (the main window's unhandled-exception handler): reported as critical.</summary>
+        public static void MainAppExceptionHandler(this SynchroProjectModel synchroProjectModel, object sender, Exception exception)
+        {
+            _log.Error("Unhandled exception from " + (sender?.GetType().Name ?? "unknown"), exception);
+            synchroProjectModel.PrepareAndRaiseException(exception.Message, exception.TargetSite?.Name ?? "Unhandled", TExceptionLevel.elCritical, "Main");
+        }
     }
 }

@@ -254,7 +254,7 @@ namespace SynchroStudioCore.Models.V12.Core
         }
 
         // Closing the outer transaction recalculates the nodes it touched unless told not to.
-        public void EndTrans(SetOf<EFlagsEnum> endFlags)
+        public void EndTrans(SetOf<EFlagsEnum> endFlags = default)
         {
             if (FTransCount > 0)
             {
