@@ -31,7 +31,7 @@ CREATE TABLE TIAFutureScenario ([Selected], [TIA_ID], [Year], [GrowthRate], [Rec
 CREATE TABLE TIADriveway ([TIA_ID], [DrivewayID], [DevID], [NodeID], [DrivewayDesc], [Approach], [RecID] INTEGER PRIMARY KEY AUTOINCREMENT);
 CREATE TABLE TIAPassByAssn ([TIA_ID], [DrivewayID], [DevID], [NodeID], [ApprID], [DrivewayDesc], [Direction], [Volume], [RecID] INTEGER PRIMARY KEY AUTOINCREMENT);
 CREATE TABLE TIAPassByVolumes ([TIA_ID], [DevID], [NodeID], [ApprID], [UTurnTIA], [L2TIA], [LeftTIA], [ThruTIA], [RightTIA], [R2TIA]);
-CREATE TABLE TIATripAssn ([TIA_ID], [RouteID], [OriginID], [DrivewayID], [DevID], [Route], [Volume], [RecID] INTEGER PRIMARY KEY AUTOINCREMENT);
+CREATE TABLE TIATripAssn ([TIA_ID], [RouteID], [OriginID], [DrivewayID], [DevID], [Route], [Volume] INTEGER, [RecID] INTEGER PRIMARY KEY AUTOINCREMENT);
 CREATE TABLE TIAVolume ([TIA_ID], [DevID], [RouteID], [NodeID], [ApprID], [UTurnInitial], [L2Initial], [LeftInitial], [ThruInitial], [RightInitial], [R2Initial]);
 CREATE TABLE TIAOrigin ([TIA_ID], [OriginID], [DevID], [NodeID], [OriginDesc], [OriginVol], [RecID] INTEGER PRIMARY KEY AUTOINCREMENT);
 CREATE TABLE TIAPassByDist ([TIA_ID], [DrivewayID], [DevID], [NodeID], [ApprID], [DrivewayDesc], [Direction], [PercInOut], [Omit], [RecID] INTEGER PRIMARY KEY AUTOINCREMENT);

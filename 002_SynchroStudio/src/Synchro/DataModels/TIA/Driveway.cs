@@ -2,16 +2,12 @@ using System;
 using System.CodeDom.Compiler;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Processes;
-using SynchroStudioCore.Synchro.DataAccess;
 using System.Collections.Generic;
 using System.Data;
 using Microsoft.Data.Sqlite;
 using SynchroStudio.Synchro.Models;
 using SynchroStudioCore.Synchro;
 using System.Linq;
-using SynchroStudio.Synchro.Reports;
-using DevExpress.Xpf.Grid;
 
 namespace SynchroStudio.Synchro.DataModels.TIA
 {

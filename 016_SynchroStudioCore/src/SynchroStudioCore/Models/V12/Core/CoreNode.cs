@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Models.V12.Core
 {
     // A node of the network: an external node (this class), an intersection (signal, unsignalized) or a
     // bend. mApproachs[1..9] are its legs by keypad position (see CoreApproach).
-    public class CoreNode : BaseClass, ICoreNode
+    public partial class CoreNode : BaseClass, ICoreNode
     {
         public int mNodeId;
         public PointInfo mCNodePoint;
