@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Threading.Tasks;
 using Microsoft.Data.Sqlite;
 using Synchro.TripGenerationData.Models;
@@ -123,6 +124,27 @@ namespace SynchroStudioTests.Tia
             // Node, approach, left, through, right.
             Assert.Equal(new[] { "1 2 37 0 37", "1 4 0 0 84", "1 6 42 0 0" },
                 Rows("SELECT NodeID, ApprID, LeftTIA, ThruTIA, RightTIA FROM TIATotalVolume ORDER BY ApprID").ConvertAll(r => string.Join(" ", r)));
+        }
+
+        // The window's pass-by grid: the entering pass-by trips go to the driveways by their share; an omitted one gets none.
+        [Fact]
+        public void PassByTripsGoToTheDrivewaysNotOmittedByTheirShare()
+        {
+            tia.DoAddDriveway(2, devId, 21, "Driveway 2", "EB");
+            tia.InsManualTG(devId, 100, 80, 180, 20, 20, 40, 80, 60, 140);
+            tia.InsTripDist(devId);
+            tia.LoadTblPBDist();
+            foreach (DataRowView row in tia.TblPBDist)
+            {
+                bool first = Convert.ToInt32(row["DrivewayID"]) == 1;
+                row["PercInOut"] = first ? 75 : 25;
+                row["Omit"] = !first;
+                tia.UpdateTblPBDist(row.Row);
+            }
+
+            tia.CalcPassByVolume(devId);
+
+            Assert.Equal(new[] { "1 20 2 NB 15" }, Rows("SELECT DrivewayID, NodeID, ApprID, Direction, Volume FROM TIAPassByAssn").ConvertAll(r => string.Join(" ", r)));
         }
     }
 }
