@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using log4net;
 using Synchro.ATMS.COMWrapper.Class;
 using Synchro.ATMS.Integration.Model;
 using SynchroStudio.Models;
@@ -16,6 +17,8 @@ namespace SynchroStudioCore.Synchro.Models
     /// </summary>
     public class SynATMSIntegration : TModelBase, IDisposable
     {
+        private static readonly ILog log = LogManager.GetLogger(typeof(SynATMSIntegration));
+
         /// <summary>Folder of the ATMS status files (viewed and imported files).</summary>
         public static string StatusFolder { get; set; } = Path.Combine(
             Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Syrolio", "Synchro Studio 12", "ATMS");
@@ -44,7 +47,7 @@ namespace SynchroStudioCore.Synchro.Models
                 Status = e.Message;
                 if (aShowErrors)
                 {
-                    Console.Error.WriteLine("ATMS integration: " + e.Message);
+                    log.Error("ATMS integration: " + e.Message, e);
                 }
                 return false;
             }
