@@ -279,7 +279,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
     }
 
     public enum DelayInfoType {
-        Initial, New
+        Initial, New, UpdateOverallBest, OptimizationsMinDelayScore
     }
     public enum DirectionEnum : byte {
         LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA

@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models;
+
+namespace SynchroStudioCore.Synchro
+{
+    // Merge of a file into the network (the merge dialog, the templates of the main window). Declared nowhere in
+    // the source; written from its callers, with the program's merger (IdNetworkMerger).
+    public partial class SynNetwork
+    {
+        // Reads fname (a project file, or a combined UTDF .csv) and merges its scenario scenarioId (its active one
+        // when Guid.Empty) into this network, node by node under the same ids: lanes, volumes and timing as the
+        // options say. A template (moTemplate) is a file whose intersection is renumbered to templatedNodeId
+        // before the merge, so its data lands on that node (templatedApproachId: the leg picked, 0 for all).
+        // moScenario also takes the scenario's name and description.
+        public NetworkMergeResult MergeFile(string fname, SetOf<sMergeOptionsEnum> opts, Guid scenarioId, int templatedNodeId = 0, int templatedApproachId = 0)
+        {
+            var result = new NetworkMergeResult();
+            var source = new SynProject(project.ProjectModel, false);
+            SynNetwork from;
+            if (string.Equals(Path.GetExtension(fname), ".csv", StringComparison.OrdinalIgnoreCase))
+            {
+                from = source.ActiveNetwork;
+                Result<int> read = from.LoadCSVFile(fname, false);
+                if (!read.Success)
+                {
+                    project.ProjectModel?.ErrorLog?.AddError("Merge", $"Unable to read \"{fname}\": {read.Error}");
+                    return result;
+                }
+            }
+            else
+            {
+                Result<int> read = source.LoadFile(fname);
+                if (!read.Success)
+                {
+                    project.ProjectModel?.ErrorLog?.AddError("Merge", $"Unable to read \"{fname}\": {read.Error}");
+                    return result;
+                }
+                from = (scenarioId != Guid.Empty ? source.GetNetworkById(scenarioId) as SynNetwork : null) ?? source.ActiveNetwork;
+            }
+
+            var merger = new IdNetworkMerger(from, this) { TemplatedNodeId = templatedNodeId, TemplatedApproachId = templatedApproachId };
+            BeginTrans(true);
+            try
+            {
+                result = merger.MergeNetworks(opts);
+                if (opts.Contains(sMergeOptionsEnum.moScenario))
+                {
+                    networkScenario.AssignScenarioHeader(from.networkScenario.ExportScenarioHeader());
+                }
+            }
+            finally
+            {
+                EndTrans(new SetOf<EFlagsEnum> { EFlagsEnum.efRecalc });
+            }
+            mNetworkIsChanged = true;
+            return result;
+        }
+    }
+}
