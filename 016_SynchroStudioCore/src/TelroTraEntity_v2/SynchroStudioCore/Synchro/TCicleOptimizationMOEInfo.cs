@@ -1,4 +1,5 @@
 using SynchroStudioCore.Common.SupportClasses;
+using SynMOECalcUnit;
 using System;
 
 namespace SynchroStudioCore.Synchro

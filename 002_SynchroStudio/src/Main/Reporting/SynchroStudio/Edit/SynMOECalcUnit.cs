@@ -1,11 +1,6 @@
 using System;
 using System.Linq;
-using Ispirer.AdditionalClasses;
-using GrapHelpUnit;
-using Synchro;
-using SynCommUnit;
-using FixedPhasesEdit;
-using SynConstData;
+using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynMOECalcUnit {
     public class TMOEReportInfo {
@@ -125,7 +120,7 @@ namespace SynMOECalcUnit {
             clear();
         }
         public void clear() {
-            perfIndexs = AdditionalClasses.DelphiFunctions.fill2DimArray<double>(perfIndexs, 0);
+            perfIndexs = DelphiFunctions.fill2DimArray<double>(perfIndexs, 0);
         }
     }
     public class SynMOECalcUnitUnit {
