@@ -19,7 +19,7 @@ namespace SynchroStudioPresentation
             if (Presenter != null && Presenter.LaneGroup != null)
             {
                 var enStorage = Presenter.Approach.StorageType(Presenter.Direction);
-                if (( enStorage == SIM_StorageType.Left || enStorage== SIM_StorageType.Right ) && Presenter.StorageLength > 0) return true;
+                if (( enStorage == SIM_StorageType.STORAGE_LEFT || enStorage== SIM_StorageType.STORAGE_RIGHT ) && Presenter.StorageLength > 0) return true;
             }
 
             return false;
@@ -29,7 +29,7 @@ namespace SynchroStudioPresentation
         {
             if (Presenter != null && Presenter.LaneGroup != null)
             {
-                if (Presenter.Direction is >= DirectionEnum.Right or <= DirectionEnum.Left)
+                if (Presenter.Direction is >= DirectionEnum.LN_RIGHT_TURN or <= DirectionEnum.LN_LEFT_TURN)
                 {
                     return Presenter.LaneGroup.PossibleTurnOnRed();
                 }

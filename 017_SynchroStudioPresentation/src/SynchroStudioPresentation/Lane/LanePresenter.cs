@@ -20,7 +20,7 @@ namespace SynchroStudioPresentation
             get => Approach.approachScenario.mApproachSpeed;
             set
             {
-                Approach.SetData(value, eAprItem.ApSpeed);
+                Approach.SetData(value, eAprItem.itSpeed);
 
                 NotifyPropertyChanged(string.Empty);
             }
@@ -31,7 +31,7 @@ namespace SynchroStudioPresentation
             get => Approach.approachScenario.FTravelTime;
             set
             {
-                Approach.SetData(value.mDataAndFlag, eAprItem.ApTravelTime);
+                Approach.SetData(value.mDataAndFlag, eAprItem.itTravelTime);
                 NotifyPropertyChanged(string.Empty);
             }
         }
@@ -41,7 +41,7 @@ namespace SynchroStudioPresentation
             get => Approach.mInputApproachLinkDistance;
             set
             {
-                Approach.SetData(value.mDataAndFlag, eAprItem.ApLength);
+                Approach.SetData(value.mDataAndFlag, eAprItem.itDistance);
                 NotifyPropertyChanged(string.Empty);
             }
         }
@@ -51,7 +51,7 @@ namespace SynchroStudioPresentation
             get => Approach.mGrade;
             set
             {
-                Approach.SetData(value, eAprItem.ApGrade);
+                Approach.SetData(value, eAprItem.itGrade);
                 NotifyPropertyChanged(string.Empty);
             }
         }
@@ -88,7 +88,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt( value ), eLGItem.idealSatflowEnt);
+                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt( value ), eLGItem.itIdealFlow);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -101,7 +101,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.mLaneWidth);
+                    LaneGroup.SetData(value, eLGItem.itLaneWidth);
                     NotifyPropertyChanged(string.Empty);
                 }
             }
@@ -115,8 +115,8 @@ namespace SynchroStudioPresentation
                 {
                     switch (Approach.StorageType(Direction))
                     {
-                        case SIM_StorageType.Left: return Approach.mStorageLength[0];
-                        case SIM_StorageType.Right: return Approach.mStorageLength[1];
+                        case SIM_StorageType.STORAGE_LEFT: return Approach.mStorageLength[0];
+                        case SIM_StorageType.STORAGE_RIGHT: return Approach.mStorageLength[1];
                     }
                 }
 
@@ -124,13 +124,13 @@ namespace SynchroStudioPresentation
             }
             set
             {
-                if (Direction == DirectionEnum.Right)
+                if (Direction == DirectionEnum.LN_RIGHT_TURN)
                 {
-                    Approach.SetData(value, eAprItem.StoRight);
+                    Approach.SetData(value, eAprItem.itStorageLengthRt);
                 }
                 else
                 {
-                    Approach.SetData(value, eAprItem.StoLeft);
+                    Approach.SetData(value, eAprItem.itStorageLength);
                 }
 
                 NotifyPropertyChanged(String.Empty);
@@ -145,8 +145,8 @@ namespace SynchroStudioPresentation
                 {
                     switch (Approach.StorageType(Direction))
                     {
-                        case SIM_StorageType.Left: return Approach.mFStorageLanes[0];
-                        case SIM_StorageType.Right: return Approach.mFStorageLanes[1];
+                        case SIM_StorageType.STORAGE_LEFT: return GrapHelpUnitUnit.IntToOverridable(Approach.mFStorageLanes[0]);
+                        case SIM_StorageType.STORAGE_RIGHT: return GrapHelpUnitUnit.IntToOverridable(Approach.mFStorageLanes[1]);
                     }
                 }
 
@@ -154,13 +154,13 @@ namespace SynchroStudioPresentation
             }
             set
             {
-                if (Direction == DirectionEnum.Right)
+                if (Direction == DirectionEnum.LN_RIGHT_TURN)
                 {
-                    Approach.SetData(value.mDataAndFlag, eAprItem.StoLaneRight);
+                    Approach.SetData(value.mDataAndFlag, eAprItem.itStorageLanesRt);
                 }
                 else
                 {
-                    Approach.SetData(value.mDataAndFlag, eAprItem.StoLaneLeft);
+                    Approach.SetData(value.mDataAndFlag, eAprItem.itStorageLanes);
                 }
 
                 NotifyPropertyChanged(String.Empty);
@@ -173,7 +173,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    if (Direction is >= DirectionEnum.Right or <= DirectionEnum.Left && LaneGroup.PossibleTurnOnRed()) return !LaneGroup.mNoRTOR;
+                    if (Direction is >= DirectionEnum.LN_RIGHT_TURN or <= DirectionEnum.LN_LEFT_TURN && LaneGroup.PossibleTurnOnRed()) return !LaneGroup.mNoRTOR;
                 }
 
                 return false;
@@ -182,7 +182,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(Convert.ToInt32( value ), eLGItem.mNortor);
+                    LaneGroup.SetData(Convert.ToInt32( value ), eLGItem.itRTOR);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -190,12 +190,12 @@ namespace SynchroStudioPresentation
 
         public Overridable LaneUtilFactorOv
         {
-            get => LaneGroup == null ? new() : LaneGroup.mLaneUtilFactorOv;
+            get => LaneGroup == null ? new() : GrapHelpUnitUnit.IntToOverridable(LaneGroup.mLaneUtilFactorOv);
             set
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.ffA1Ov);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itLaneUtil);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -203,12 +203,12 @@ namespace SynchroStudioPresentation
 
         public Overridable RProt
         {
-            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.mFfRT1000;
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : GrapHelpUnitUnit.IntToOverridable(LaneGroup.mFfRT1000);
             set
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.ffR);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itProtRT);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -216,12 +216,12 @@ namespace SynchroStudioPresentation
 
         public Overridable LProt
         {
-            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.mFfLT1000[0];
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : GrapHelpUnitUnit.IntToOverridable(LaneGroup.mFfLT1000[0]);
             set
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.ffL);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itProtLT);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -234,7 +234,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.SatFlowRateProt);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itProtSat);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -242,12 +242,12 @@ namespace SynchroStudioPresentation
 
         public Overridable LPerm
         {
-            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.mFfLT1000[1];
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : GrapHelpUnitUnit.IntToOverridable(LaneGroup.mFfLT1000[1]);
             set
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.ffLP);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itPermLT);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -259,7 +259,7 @@ namespace SynchroStudioPresentation
             {
                 return LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0)
                     ? 0
-                    : (Int32)Math.Round(LaneGroup.FRPB * 1000, MidpointRounding.ToEven);
+                    : (Int32)Math.Round(LaneGroup.FRPB * 1000d, MidpointRounding.ToEven);
             }
             set { }
         }
@@ -270,7 +270,7 @@ namespace SynchroStudioPresentation
             {
                 return LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0)
                                                   ? 0
-                                                  : (Int32)Math.Round(LaneGroup.FLPB * 1000, MidpointRounding.ToEven);
+                                                  : (Int32)Math.Round(LaneGroup.FLPB * 1000d, MidpointRounding.ToEven);
             }
             set { }
         }
@@ -282,7 +282,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.SatFlowRatePerm);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itPermSat);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -290,12 +290,12 @@ namespace SynchroStudioPresentation
 
         public Overridable SatFlowRateRTOR
         {
-            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : LaneGroup.mSatFlowRateRTOR;
+            get => LaneGroup == null || (LaneGroup.mLaneGroupLanesNumber <= 0) ? new() : GrapHelpUnitUnit.IntToOverridable(LaneGroup.mSatFlowRateRTOR);
             set
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.SatFlowRateRTOR);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itRTORSat);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -308,7 +308,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    Node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.bNode_CBD_ID_Set);
+                    Node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.itCBD);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -316,14 +316,14 @@ namespace SynchroStudioPresentation
 
         public Boolean LinkIsHidden
         {
-            get => LaneGroup != null && Approach.FindPrimeDirection() == Direction && Approach.GetApproachFlag(SIM_ApproachFlagEnum.IsHidden);
+            get => LaneGroup != null && Approach.FindPrimeDirection() == Direction && Approach.GetApproachFlag(SIM_ApproachFlagEnum.AF_HIDE_LINK);
             set
             {
                 if (LaneGroup != null)
                 {
-                    Approach.SetData(Convert.ToInt32(value), eAprItem.ApIsHidden);
+                    Approach.SetData(Convert.ToInt32(value), eAprItem.itLinkIsHidden);
                     var app = Approach.ReverseApp();
-                    app?.SetData(Convert.ToInt32(value), eAprItem.ApIsHidden);
+                    app?.SetData(Convert.ToInt32(value), eAprItem.itLinkIsHidden);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -331,12 +331,12 @@ namespace SynchroStudioPresentation
 
         public Boolean HideNameInTitle
         {
-            get => LaneGroup != null && Approach.FindPrimeDirection() == Direction && Approach.GetApproachFlag(SIM_ApproachFlagEnum.HideInTitle);
+            get => LaneGroup != null && Approach.FindPrimeDirection() == Direction && Approach.GetApproachFlag(SIM_ApproachFlagEnum.AF_HIDE_STREET_NAME);
             set
             {
                 if (LaneGroup != null)
                 {
-                    Approach.SetData(Convert.ToInt32(value), eAprItem.ApHideNameInTitle);
+                    Approach.SetData(Convert.ToInt32(value), eAprItem.itHideNameInTitle);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -348,7 +348,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null && Approach.FindRightestDirection() == Direction)
                 {
-                    if (Node is TCUnsig && Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.NotControl && Approach.mRightChannelType > Convert.ToByte( GrapHelpUnitUnit.RT_CHANNELIZED_FREE))
+                    if (Node is TCUnsig && Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.NONE_CONTROLLER_TYPE && Approach.mRightChannelType > Convert.ToByte( GrapHelpUnitUnit.RT_CHANNELIZED_FREE))
                     {
                         return GrapHelpUnitUnit.RT_CHANNELIZED_FREE;
                     }
@@ -364,7 +364,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    Approach.SetData(value, eAprItem.ApPortProtType);
+                    Approach.SetData(value, eAprItem.itChannel);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -377,7 +377,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    Approach.SetData(value, eAprItem.PortProtRad);
+                    Approach.SetData(value, eAprItem.itCurbRadius);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -390,7 +390,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    Approach.SetData(value, eAprItem.mRAddedLanesNumber);
+                    Approach.SetData(value, eAprItem.itAddLane);
                     NotifyPropertyChanged(String.Empty);
                 }
             }
@@ -401,7 +401,7 @@ namespace SynchroStudioPresentation
             get => Node.GetApproach(ApproachId).mApproachName;
             set
             {
-                if (!NetworkUnitUnit.NotAllowedForLightStatus(((TCNetwork) Network).project.ProjectModel))
+                if (!NetworkUnitUnit.NotAllowedForLightStatus())
                 {
                     ((TCNetwork) Network).BeginTrans(true);
                     Node.SaveForUndo();
@@ -409,7 +409,7 @@ namespace SynchroStudioPresentation
 
                     Approach.mApproachName = value;
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.OldAppNames });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirMapView });
 
                     var app = Approach.ReverseApp();
                     if (app != null)
@@ -417,8 +417,8 @@ namespace SynchroStudioPresentation
                         app.mApproachName = value;
                     }
 
-                    ((TCNetwork) Network).NetNode(Approach.mAppSourceNodeId).AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.OldAppNames });
-                    ((TCNetwork) Network).EndTrans();
+                    ((TCNetwork) Network).NetNode(Approach.mAppSourceNodeId).AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirMapView });
+                    ((TCNetwork) Network).EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged(String.Empty);
                 }
             }
