@@ -24,7 +24,7 @@ namespace SynchroStudioPresentation
             {
                 if (Node != null)
                 {
-                    return Node.GetTimePlan();
+                    return Node.GetTimePlan() as TSTimePlan;
                 }
                 return null;
             }
@@ -37,16 +37,16 @@ namespace SynchroStudioPresentation
         public static readonly string[] TermCodes2 = new string[] { "sk", "mn", "gp", "sg", "hd", "mx", "pd", "mr", "dw", "cd" };
         private static List<ComboBoxStringItem> RecallTypes = new List<ComboBoxStringItem>()
         {
-            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.MIN], Value =  (int)SIM_RecallTypeEnum.MIN},
-            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.MAX], Value =  (int)SIM_RecallTypeEnum.MAX},
-            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.PED], Value =  (int)SIM_RecallTypeEnum.PED},
-            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.FORCE], Value = (int) SIM_RecallTypeEnum.FORCE}
+            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.MIN_RECALL], Value =  (int)SIM_RecallTypeEnum.MIN_RECALL},
+            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.MAX_RECALL], Value =  (int)SIM_RecallTypeEnum.MAX_RECALL},
+            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.PED_RECALL], Value =  (int)SIM_RecallTypeEnum.PED_RECALL},
+            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.NO_RECALL], Value = (int) SIM_RecallTypeEnum.NO_RECALL}
         };
 
         private static List<ComboBoxStringItem> CoordinatedRecallTypes = new List<ComboBoxStringItem>
         {
-            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.OffSync], Value = (int) SIM_RecallTypeEnum.OffSync},
-            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.FloatingOffSync], Value = (int) SIM_RecallTypeEnum.FloatingOffSync}
+            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.COORD_RECALL], Value = (int) SIM_RecallTypeEnum.COORD_RECALL},
+            new ComboBoxStringItem(){ Name = PhaseUnitUnit.RecallStrings[(int)SIM_RecallTypeEnum.COORD_MIN_RECALL], Value = (int) SIM_RecallTypeEnum.COORD_MIN_RECALL}
         };
 
         public static readonly int Gr90Index = 0;
@@ -79,7 +79,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiMinGreen);
+                        thisApproach.SetPhaseData(value, ePhItem.itMinGreen);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -111,7 +111,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiMinSplit);
+                        thisApproach.SetPhaseData(value, ePhItem.itMinSplit);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -143,7 +143,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiMaxSplit);
+                        thisApproach.SetPhaseData(value, ePhItem.itmaxSplit);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -175,7 +175,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiYellow);
+                        thisApproach.SetPhaseData(value, ePhItem.ityellowTime);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -207,7 +207,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiAllRed);
+                        thisApproach.SetPhaseData(value, ePhItem.itAllRedTime);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -239,7 +239,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.ePhiLagging);
+                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.itLagging);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -271,7 +271,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.ePhiSwapPhase);
+                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.itSwappable);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -303,7 +303,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiWeightedDelay);
+                        thisApproach.SetPhaseData(value, ePhItem.itPhaseWeightDelay);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -335,7 +335,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiMaxExtension);
+                        thisApproach.SetPhaseData(value, ePhItem.itMaxExt10);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -367,7 +367,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiMinMinimumGap);
+                        thisApproach.SetPhaseData(value, ePhItem.itMinExt10);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -399,7 +399,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiTimeBeforeReduce);
+                        thisApproach.SetPhaseData(value, ePhItem.itTimeBeforeReduce);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -431,7 +431,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiTimeToReduce);
+                        thisApproach.SetPhaseData(value, ePhItem.itTimeToReduce);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -448,15 +448,15 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        if(TimePlan.GetRecall(ApproachId) >= SIM_RecallTypeEnum.OffSync)
+                        if(TimePlan.GetRecall(ApproachId) >= SIM_RecallTypeEnum.COORD_RECALL)
                         {
-                            if (thisApproach.mPhaseRecall == SIM_RecallTypeEnum.MAX)
+                            if (thisApproach.mPhaseRecall == SIM_RecallTypeEnum.MAX_RECALL)
                             {
-                                return (int)SIM_RecallTypeEnum.FloatingOffSync;
+                                return (int)SIM_RecallTypeEnum.COORD_MIN_RECALL;
                             }
                             else
                             {
-                                return (int)SIM_RecallTypeEnum.OffSync;
+                                return (int)SIM_RecallTypeEnum.COORD_RECALL;
                             }
                         }
                         else
@@ -477,7 +477,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiRecall);
+                        thisApproach.SetPhaseData(value, ePhItem.itRecall);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -509,7 +509,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.ePhiIsPedPhs);
+                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.itPedPhase);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -541,7 +541,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiWalk);
+                        thisApproach.SetPhaseData(value, ePhItem.itWalkTime);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -573,7 +573,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiDontWalk);
+                        thisApproach.SetPhaseData(value, ePhItem.itDontWalkTime);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -605,7 +605,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(value, ePhItem.ePhiNumPeds);
+                        thisApproach.SetPhaseData(value, ePhItem.itNumPeds);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -637,7 +637,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.ePhiDualEntry);
+                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.itDualEntry);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -669,7 +669,7 @@ namespace SynchroStudioPresentation
                     var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                     if (thisApproach != null)
                     {
-                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.ePhiInhibitMaxGreen);
+                        thisApproach.SetPhaseData(Convert.ToInt32(value), ePhItem.itInhibitMax);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -740,7 +740,7 @@ namespace SynchroStudioPresentation
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "TPhaseWnd.UpdateGr", TExceptionLevel.ExceptionContinue, "Main");
+                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "TPhaseWnd.UpdateGr", TExceptionLevel.elError, "Main");
             }
             return String.Empty;
         }
@@ -762,7 +762,7 @@ namespace SynchroStudioPresentation
                 var thisApproach = TimePlan.GetPhaseObject(ApproachId);
                 if (thisApproach != null)
                 {
-                    if (RecallMode == (int)SIM_RecallTypeEnum.OffSync || RecallMode == (int)SIM_RecallTypeEnum.FloatingOffSync)
+                    if (RecallMode == (int)SIM_RecallTypeEnum.COORD_RECALL || RecallMode == (int)SIM_RecallTypeEnum.COORD_MIN_RECALL)
                     {
                         if (!_recallComboValues.Contains(CoordinatedRecallTypes[0]))
                         {
