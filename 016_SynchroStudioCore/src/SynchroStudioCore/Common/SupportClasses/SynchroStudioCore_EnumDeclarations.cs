@@ -820,7 +820,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         jdtString = 2,
         jdtDouble = 3,
         jdtSingle = 4,
-        jdtBoolean = 5
+        jdtBoolean = 5,
+        // the names that ATMSStagingModel uses
+        Integer = jdtInteger,
+        SmallInteger = jdtSmallInt
     }
 
     public enum TEditState
@@ -915,7 +918,13 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         fvUseCurrent = 0,
         fvSidePanel = 1,
-        fvFullScreen = 2
+        fvFullScreen = 2,
+        // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
+        // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
+        ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
+        fvSpaceTimeOptions = fvUseCurrent, FORM_VIEW_SYNCHRO_MODEL = fvUseCurrent,
+        ViewNormal = fvSidePanel, isBasicView = fvSidePanel, isExtended = fvSidePanel, fv1A = fvSidePanel,
+        ViewFull = fvFullScreen, isFullScreen = fvFullScreen
     }
 
     [Flags]
@@ -945,7 +954,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         go22 = 21,
         go23 = 22,
         go24 = 23,
-        go25 = 24
+        go25 = 24,
+        // names the report images (TReportImage) use (issue 12)
+        gShade = goShading,
+        gLines = goHLines
     }
 
     [Flags]
@@ -1020,7 +1032,17 @@ namespace SynchroStudioCore.Common.SupportClasses
         lfNewSection = 6,
         lfNewSection1 = 7,
         lfNewSection2 = 8,
-        lfNoShade = 9
+        lfNoShade = 9,
+        // names the report images (TReportImage) and writers use (issue 12)
+        lfSkip = lfSpace,
+        lfHalfSkip = lf50Space,
+        lfTenthSkip = lf10Space,
+        lfTopLine = lfLine,
+        lfBottomLine = lfLineBold,
+        lfHeader = lfNewSection,
+        lfSubHeader = lfNewSection1,
+        lfSubSubHeader = lfNewSection2,
+        lfSec = lfNewSection1
     }
 
     public enum TMOELevel

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Synchro;
 using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynMOECalcUnit {
