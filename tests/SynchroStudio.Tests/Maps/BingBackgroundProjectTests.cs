@@ -3,11 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using SynchroStudioCore.Common;
+using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Graphics;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
 using Xunit;
 
 namespace SynchroStudioTests.Maps
@@ -98,6 +100,43 @@ namespace SynchroStudioTests.Maps
             Assert.True(tile.IsBing());
             Assert.Equal(7806, tile.mBackObjRight);
             Assert.Equal(-105.05, tile.BackObjPoint2Lon());
+        }
+
+        // The network manager's side of the unit change (it scales its own copy of the anchors).
+        private sealed class NetManagerUnits : INetManager
+        {
+            public double Factor;
+            public void ConvertUnits(double fact) => Factor = fact;
+            public LatLon GetBingAnchor() => default;
+            public SynchroPoint GetMapAnchor() => default;
+            public void SetBingAnchor(LatLon aBingLatLon) { }
+            public void SetMapAnchor(SynchroPoint aMapPoint) { }
+            public void SaveMapSettings() { }
+            public void SetupVehicleConsts() { }
+            public void CopyNetTerrainData(INetManager src) { }
+            public void UpdateReferences(int i) { }
+            public void Dispose() { }
+        }
+
+        // Feet to metric: the map's network units become decimeters; the offline anchor point and the background
+        // tiles scale, the network manager is told the factor; an unset live anchor stays as it is.
+        [Fact]
+        public void ConvertingTheProjectToMetricScalesTheAnchorAndTiles()
+        {
+            var netManager = new NetManagerUnits();
+            var project = new SynProject(new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = FSettings, DefaultsProjectProvider = FSettings, NetManager = netManager }, false);
+            WithOfflineBingMap(project);
+
+            project.ConvertUnits(true);
+
+            Assert.True(project.ActiveNetwork.mIsMetric);
+            Assert.Equal(15240, project.saveBingAnchorPoint.X);
+            Assert.Equal(-9144, project.saveBingAnchorPoint.Y);
+            Assert.Equal(0, project.LiveBingAnchorPoint.X);
+            TBackObj tile = project.mNetBackObjList.GetBackObj(0);
+            Assert.Equal(5000 / 0.328084, tile.BackObjLeft, 6);
+            Assert.Equal(3.5 / 0.328084, tile.FeetPerPixelX, 6);
+            Assert.Equal(1 / 0.328084, netManager.Factor, 9);
         }
     }
 }
