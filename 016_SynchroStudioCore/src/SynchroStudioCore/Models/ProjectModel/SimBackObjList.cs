@@ -36,6 +36,27 @@ namespace SynchroStudioCore.Models.V12.Core
             _backObjs.RemoveAt(index);
         }
 
+        /// <summary>The background object of this file (import background, Bing tiles); a new one when the list has none.</summary>
+        public TBackObj GetOrAddBackObj(string fileName)
+        {
+            TBackObj backObj = _backObjs.Find(b => string.Equals(b.mBackObjFilename, fileName, StringComparison.OrdinalIgnoreCase));
+            if (backObj == null)
+            {
+                backObj = new TBackObj(_synchroProjectModel) { mBackObjFilename = fileName };
+                Add(backObj);
+            }
+            return backObj;
+        }
+
+        public void Remove(TBackObj backObj)
+        {
+            int index = _backObjs.IndexOf(backObj);
+            if (index >= 0)
+            {
+                RemoveAt(index);
+            }
+        }
+
         public void Clear()
         {
             foreach (var backObj in _backObjs)
