@@ -187,7 +187,14 @@ namespace SynchroStudioCore.Common.SupportClasses {
         right,
         center,
         tabbed,
-        bottom
+        bottom,
+        // names the report images and writers use (issue 12): no alignment (a line without shading), no wrap
+        raNone,
+        RPT_NOWRAP,
+        raLeft = left,
+        raCenter = center,
+        eRptAlignCenter = center,
+        eraNormal = left
     }
     #endregion
     #region eScanStat enum
@@ -607,7 +614,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ivSeedDirty = 0,
         ivSeedDirtyData = 1,
         HIST_STATE_SEEDED = 2,
-        ivReportReady = 3
+        ivReportReady = 3,
+        // the history file holds the link information / the statistics (THistoryManager.FlushFile keeps both)
+        HIST_LINKINF = 4,
+        HIST_STATS = 5
     }
     #endregion
 
