@@ -340,3 +340,94 @@ namespace DevExpress.DataAccess.DataFederation
         }
     }
 }
+
+// --- added by helper tiaatms (TIA reports): the report itself (XtraReport) and its parameters. A report engine
+// cannot be had here: CreateDocument lays the report out as lines of text (the parameters, then the rows of its data
+// and of its detail bands' data), which Print sends to a printer as a plain flow document.
+namespace DevExpress.XtraReports.Parameters
+{
+    /// <summary>A report parameter: a named value that the report shows.</summary>
+    public class Parameter
+    {
+        public string Name { get; set; }
+        public object Value { get; set; }
+    }
+
+    public class ParameterCollection : Collection<Parameter>
+    {
+        public Parameter this[string name]
+        {
+            get { return this.FirstOrDefault(p => p.Name == name); }
+        }
+    }
+}
+
+namespace DevExpress.XtraReports.UI
+{
+    using DevExpress.XtraReports.Parameters;
+
+    /// <summary>A report: parameters, bands, its data; CreateDocument makes its pages (here, lines of text).</summary>
+    public class XtraReport : Band
+    {
+        public XtraReport()
+        {
+            Parameters = new ParameterCollection();
+        }
+
+        public ParameterCollection Parameters { get; }
+        public object DataSource { get; set; }
+        public string DataMember { get; set; }
+
+        /// <summary>The document made by the last CreateDocument.</summary>
+        public List<string> Document { get; } = new List<string>();
+
+        public void CreateDocument()
+        {
+            Document.Clear();
+            Document.AddRange(Parameters.Where(p => p.Value != null && p.Value.ToString() != string.Empty).Select(p => p.Value.ToString()));
+            AddRows(DataSource);
+            foreach (Band band in Bands)
+            {
+                AddBand(band);
+            }
+        }
+
+        private void AddBand(Band aBand)
+        {
+            if (aBand is DetailReportBand detail && !(detail.DataSource is DevExpress.DataAccess.DataFederation.FederationDataSource))
+            {
+                AddRows(detail.DataSource);
+            }
+            foreach (Band band in aBand.Bands)
+            {
+                AddBand(band);
+            }
+        }
+
+        private void AddRows(object aData)
+        {
+            if (aData is DevExpress.DataAccess.ObjectBinding.ObjectDataSource objectData)
+            {
+                aData = objectData.Data;
+            }
+            if (aData is IEnumerable rows && !(aData is string))
+            {
+                foreach (object row in rows)
+                {
+                    Document.Add(string.Join("  ", row.GetType().GetProperties().Select(p => Convert.ToString(p.GetValue(row)))));
+                }
+            }
+        }
+
+        public void Print(string printerName)
+        {
+            var document = new System.Windows.Documents.FlowDocument();
+            foreach (string line in Document)
+            {
+                document.Blocks.Add(new System.Windows.Documents.Paragraph(new System.Windows.Documents.Run(line)));
+            }
+            var dialog = new PrintDialog { PrintQueue = new System.Printing.LocalPrintServer().GetPrintQueue(printerName) };
+            dialog.PrintDocument(((System.Windows.Documents.IDocumentPaginatorSource)document).DocumentPaginator, Name ?? GetType().Name);
+        }
+    }
+}

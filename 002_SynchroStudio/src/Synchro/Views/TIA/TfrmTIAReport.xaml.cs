@@ -37,8 +37,8 @@ namespace SynchroStudio.Synchro.Views.TIA
             temp = str;
             temp = temp.Replace("%report_title%", title);
             temp = temp.Replace("%report_title2%", String.Empty);
-            temp = temp.Replace("%filename%", Net.project.FileName);
-            temp = temp.Replace("%short_filename%", Path.GetFileName(Net.project.FileName));
+            temp = temp.Replace("%filename%", ((SynchroStudioCore.Models.V12.Interfaces.ICoreProject)Net.project).FileName);
+            temp = temp.Replace("%short_filename%", Path.GetFileName(((SynchroStudioCore.Models.V12.Interfaces.ICoreProject)Net.project).FileName));
             temp = temp.Replace("%date%", SynchroStudioCore.Common.SupportClasses.CommonDateConversions.StandardDateToString(DateTime.Now, false));
             temp = temp.Replace("%analyst%", Net.networkScenario.analyst);
             temp = temp.Replace("%scenario_name%", Net.networkScenario.ScenarioName);
