@@ -274,7 +274,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         stepPreview,
         stepImport,
         stepClose,
-        stepExport
+        stepExport,
+        // the names of the ATMS export view (SynATMSExportFrm)
+        Start = stepSelectBucket, Complete = stepExport
     };
 
     #region eSupportedFileVersions enum
