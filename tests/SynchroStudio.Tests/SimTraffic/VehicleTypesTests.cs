@@ -16,7 +16,7 @@ namespace SynchroStudioTests.SimTraffic
     [Collection("SynchroDesktopSession")]
     public class VehicleTypesTests
     {
-        private sealed class Settings : ISimSettings
+        internal sealed class Settings : ISimSettings
         {
             public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
             public void WriteString(string section, string key, string value) => Values[section + "/" + key] = value;
@@ -27,12 +27,12 @@ namespace SynchroStudioTests.SimTraffic
             public double ReadFloat(string section, string key, double defaultValue) => double.TryParse(ReadString(section, key, null), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double v) ? v : defaultValue;
             public bool ReadBool(string section, string key, bool defaultValue) => ReadString(section, key, defaultValue ? "1" : "0") == "1";
             public string[] ReadSection(string section) => Array.Empty<string>();
-            public void EraseSection(string section) { }
+            public void EraseSection(string section) { foreach (string k in System.Linq.Enumerable.ToList(Values.Keys)) if (k.StartsWith(section + "/")) Values.Remove(k); }
             public bool SectionExists(string section) => Values.Keys is var keys && System.Linq.Enumerable.Any(keys, k => k.StartsWith(section + "/"));
             public void Dispose() { }
         }
 
-        private sealed class Session : ISimSettingsManager, IDefaultsProjectProvider
+        internal sealed class Session : ISimSettingsManager, IDefaultsProjectProvider
         {
             public readonly Settings Ini = new Settings();
             public ISimSettings GetSettingsForProject(CoreProject project) => Ini;
@@ -47,7 +47,7 @@ namespace SynchroStudioTests.SimTraffic
             public void DefaultsProjectChanged() { }
         }
 
-        private static Session OpenProject(bool metric)
+        internal static Session OpenProject(bool metric)
         {
             var session = new Session();
             var project = new SimProject(new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = session, DefaultsProjectProvider = session });

@@ -2,7 +2,6 @@ using SynchroStudio.SimTraffic.Models.VirtualController;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.Interfaces;
-using SynchroStudioCore.Models.Interfaces.SimTraffic;
 using SynchroStudioCore.Models.V12.Core;
 using System;
 using System.Runtime.InteropServices;
