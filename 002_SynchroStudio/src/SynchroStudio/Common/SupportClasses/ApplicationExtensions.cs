@@ -100,7 +100,7 @@ namespace SynchroStudio.Common.SupportClasses
             return Application.Current.Windows.Cast<Window>().FirstOrDefault(x => x.Title == WindowTitle);
         }
 
-        public static void ProcessAllPaintMessages(IntPtr Handle)
+        public static void ProcessAllPaintMessages(this IntPtr Handle)
         {
             DoEvents(Application.Current);
         }

@@ -10,7 +10,6 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Models.V12.ViewModel.SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Graphics;
 using Synchro.BingMaps.Com;
 namespace SynchroStudio.Common
@@ -43,7 +42,7 @@ namespace SynchroStudio.Common
             bAborted = true;
             new WindowInteropHelper(this).Handle.ProcessAllPaintMessages();
         }
-        public static readonly Type CLASS_Synchro = typeof(Synchro.BingMaps.Com.SynchroBing);
+        public static readonly Type CLASS_Synchro = typeof(global::Synchro.BingMaps.Com.SynchroBing);
         public void FormCreate(object Sender, RoutedEventArgs e)
         {
             TileLst = new TStringList();
