@@ -5,6 +5,7 @@ using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using System.Windows;
+using SynchroStudio.Synchro.Views;
 
 namespace SynchroStudio.Synchro.ViewModels
 {
@@ -52,7 +53,7 @@ namespace SynchroStudio.Synchro.ViewModels
                         {
                             case eChildWindow.synfmRepVol:
                             case eChildWindow.synfmRepLOS:
-                                SetupColumn(itemIndex, node, appId, DirectionEnum.ThroughId, GrapHelpUnitUnit.MovementStr(appId, DirectionEnum.ThroughId), GrapHelpUnitUnit.MovementBmpGlyphIdSVG(appId, 10 - appId));
+                                SetupColumn(itemIndex, node, appId, DirectionEnum.LN_THRU, GrapHelpUnitUnit.MovementStr(appId, DirectionEnum.LN_THRU), GrapHelpUnitUnit.MovementBmpGlyphIdSVG(appId, 10 - appId));
                                 itemIndex++;
                                 SetupGroupColumn(groupIndex, node, appId);
                                 groupIndex++;
@@ -60,7 +61,7 @@ namespace SynchroStudio.Synchro.ViewModels
                         }
                         continue;
                     }
-                    for (DirectionEnum dir = DirectionEnum.LeftId; dir <= DirectionEnum.ReverseId; dir = (DirectionEnum)((byte)dir + 1))
+                    for (DirectionEnum dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir = (DirectionEnum)((byte)dir + 1))
                     {
                         laneGroup = approach.lngrps[(int)dir];
                         if (laneGroup == null)
@@ -74,7 +75,7 @@ namespace SynchroStudio.Synchro.ViewModels
                             case eChildWindow.synfmRepVal:
                             case eChildWindow.synfmRepConflict:
                             case eChildWindow.synfmRepSignalNetwork:
-                                if (dir == DirectionEnum.LeftId && laneGroup.laneGroupScenario.mLaneGroupVolume == 0 && !approach.IsLaned(dir) && !ToAddUTurns[appId])
+                                if (dir == DirectionEnum.LN_U_TURN && laneGroup.laneGroupScenario.mLaneGroupVolume == 0 && !approach.IsLaned(dir) && !ToAddUTurns[appId])
                                     continue;
                                 break;
                             case eChildWindow.synfmRepIntGeo:
@@ -92,9 +93,9 @@ namespace SynchroStudio.Synchro.ViewModels
             }
             if (SetupColumnsFormType == eChildWindow.synfmRepSignalNetwork && node is CoreSignal && _parent.PropFormApproachId == 0)
             {
-                SetupColumn(itemIndex, node, GrapHelpUnitUnit.PedHoldApproachId(SIM_PedHoldEnum.PedPhase), DirectionEnum.DefaultId, "PED", 4);
+                SetupColumn(itemIndex, node, GrapHelpUnitUnit.PedHoldApproachId(SIM_PedHoldEnum.PED_PHASE), DirectionEnum.LN_NONE, "PED", 4);
                 itemIndex++;
-                SetupColumn(itemIndex, node, GrapHelpUnitUnit.PedHoldApproachId(SIM_PedHoldEnum.HoldPhase), DirectionEnum.DefaultId, "HOLD", 13);
+                SetupColumn(itemIndex, node, GrapHelpUnitUnit.PedHoldApproachId(SIM_PedHoldEnum.HOLD_PHASE), DirectionEnum.LN_NONE, "HOLD", 13);
                 itemIndex++;
             }
             RemoveUnusedColumns(itemIndex, groupIndex);
@@ -117,7 +118,7 @@ namespace SynchroStudio.Synchro.ViewModels
 
                     if (node.IsIntersection())
                     {
-                        for (DirectionEnum dir = DirectionEnum.LeftId; dir <= DirectionEnum.ReverseId; dir = (DirectionEnum)((byte)dir + 1))
+                        for (DirectionEnum dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir = (DirectionEnum)((byte)dir + 1))
                         {
                             laneGroup = approach.lngrps[(int)dir];
                             if (laneGroup == null)
@@ -131,19 +132,19 @@ namespace SynchroStudio.Synchro.ViewModels
                                 case eChildWindow.synfmRepVal:
                                 case eChildWindow.synfmRepConflict:
                                 case eChildWindow.synfmRepSignalNetwork:
-                                    if (!(dir == DirectionEnum.LeftId && laneGroup.laneGroupScenario.mLaneGroupVolume == 0 && !approach.IsLaned(dir)))
+                                    if (!(dir == DirectionEnum.LN_U_TURN && laneGroup.laneGroupScenario.mLaneGroupVolume == 0 && !approach.IsLaned(dir)))
                                         break;
 
                                     if (!ToAddUTurns[appId])
                                     {
-                                        if (ItemsSource[vI].Direction == DirectionEnum.LeftId)
+                                        if (ItemsSource[vI].Direction == DirectionEnum.LN_U_TURN)
                                         {
                                             ItemsSource[vI].PropertyChanged -= ItemPropertyChanged;
                                             ItemsSource.RemoveAt(vI);
                                         }
                                         continue;
                                     }
-                                    else if (ItemsSource[vI].Direction != DirectionEnum.LeftId)
+                                    else if (ItemsSource[vI].Direction != DirectionEnum.LN_U_TURN)
                                     {
                                         ItemsSource.Insert(vI, new TViewModel()
                                         {

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
-using SynChildFormUnit;
-using SynchroStudio.Models.V12.Core;
-using GrapHelpUnit;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudio.Synchro.ViewModels;
 
 namespace SynchroStudio.Synchro
 {

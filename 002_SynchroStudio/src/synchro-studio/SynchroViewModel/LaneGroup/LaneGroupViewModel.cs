@@ -1,6 +1,4 @@
-using SynchroStudio.Synchro.AppStarter;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Enumerations;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Structs;
 using SynchroStudioPresentation;

@@ -1,9 +1,7 @@
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.XtraEditors.DXErrorProvider;
-using SynchroStudio.Synchro.AppStarter;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Enumerations;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Structs;
