@@ -4,6 +4,6 @@ namespace SynchroStudio.Synchro.Models
 {
     public class SynTimeTrackerFrmModel
     {
-        public static SynTimeTrackerFrm frmTimeTracker { get; set; }
+        public static Views.SynTimeTrackerFrm frmTimeTracker { get; set; }
     }
 }
