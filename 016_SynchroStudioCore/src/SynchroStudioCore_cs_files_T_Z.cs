@@ -72,7 +72,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         AF_CW_RRFB
     }
     public enum SIM_BingMapZoomEnum {
-        BING_ZOOM_HIGH, BING_ZOOM_MED, BING_ZOOM_LOW
+        BING_ZOOM_HIGH, BING_ZOOM_MED, BING_ZOOM_LOW,
+        eBingMapZoomHigh = BING_ZOOM_HIGH, eBingMapZoomMed = BING_ZOOM_MED, eBingMapZoomLow = BING_ZOOM_LOW
     }
     public enum SIM_ChangeLaneDirection {
         SIM_CHANGE_LANE_TO_LEFT,

@@ -1,0 +1,9 @@
+namespace SynchroStudio.Graphics
+{
+    // The program's one network manager (declared nowhere; written from its callers): the map window makes it for
+    // the loaded project (`gNetManager = new TNetworkManager(project)`), the drawing and SimTraffic read it.
+    public static class NetManagerHelper
+    {
+        public static TNetworkManager gNetManager;
+    }
+}
