@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using SynchroStudioCore.Common.Interfaces;
+using SynchroStudio.Graphics;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Graphics;
 using SynchroStudioCore.Models;
@@ -13,21 +13,14 @@ namespace SynchroStudioTests.Maps
     // network from the Bing anchor (the lat/lon of the map anchor's network point).
     public class BackgroundPlacementTests
     {
-        // The map anchors as the network manager keeps them (the app's TNetworkManager is not built yet).
-        private sealed class Anchors : INetManager
+        // The map anchors as the network manager keeps them (the project sets them when it opens).
+        private static TNetworkManager Anchors(CoreProject project)
         {
-            public LatLon Bing;
-            public SynchroPoint Map;
-            public LatLon GetBingAnchor() => Bing;
-            public SynchroPoint GetMapAnchor() => Map;
-            public void SetBingAnchor(LatLon aBingLatLon) => Bing = aBingLatLon;
-            public void SetMapAnchor(SynchroPoint aMapPoint) => Map = aMapPoint;
-            public void SaveMapSettings() { }
-            public void SetupVehicleConsts() { }
-            public void CopyNetTerrainData(INetManager src) { }
-            public void UpdateReferences(int i) { }
-            public void ConvertUnits(double fact) { }
-            public void Dispose() { }
+            var manager = new TNetworkManager(project);
+            manager.SetBingAnchor(new LatLon { Latitude = 39.69, Longitude = -105.06 });
+            manager.SetMapAnchor(new SynchroPoint(5000, -3000));
+            project.ProjectModel.NetManager = manager;
+            return manager;
         }
 
         [Fact]
@@ -42,9 +35,9 @@ namespace SynchroStudioTests.Maps
                 File.WriteAllLines(Path.ChangeExtension(image, ".jgw"),
                     new[] { "0.5", "0", "0", "-0.5", "100", "200", "39.69", "-105.05", "39.70", "-105.06" });
                 var session = new SynchroStudioTests.Files.ProjectFileTests.Session();
-                var anchors = new Anchors { Bing = new LatLon { Latitude = 39.69, Longitude = -105.06 }, Map = new SynchroPoint(5000, -3000) };
-                var model = new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = session, DefaultsProjectProvider = session, NetManager = anchors };
+                var model = new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = session, DefaultsProjectProvider = session };
                 var project = new CoreProject(model);
+                Anchors(project);
                 var back = new TBackObj(model) { mBackObjFilename = image };
                 double fx = 0, fy = 0, left = 0, top = 0, right = 0, bottom = 0, p1Lat = 0, p1Lon = 0, p2Lat = 0, p2Lon = 0;
 
@@ -76,9 +69,9 @@ namespace SynchroStudioTests.Maps
                 string image = Path.Combine(dir, "plan.jpg");
                 File.WriteAllLines(Path.ChangeExtension(image, ".jgw"), new[] { "0.5", "0", "0", "-0.5", "100", "200" });
                 var session = new SynchroStudioTests.Files.ProjectFileTests.Session();
-                var anchors = new Anchors { Bing = new LatLon { Latitude = 39.69, Longitude = -105.06 }, Map = new SynchroPoint(5000, -3000) };
-                var model = new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = session, DefaultsProjectProvider = session, NetManager = anchors };
+                var model = new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = session, DefaultsProjectProvider = session };
                 var project = new CoreProject(model);
+                var anchors = Anchors(project);
                 var back = new TBackObj(model) { mBackObjFilename = image };
                 double fx = 0, fy = 0, left = 0, top = 0, right = 0, bottom = 0, p1Lat = 0, p1Lon = 0, p2Lat = 0, p2Lon = 0;
 
@@ -90,7 +83,7 @@ namespace SynchroStudioTests.Maps
 
                 // pins but no map anchor on the network: the world file's corner stands
                 File.AppendAllLines(Path.ChangeExtension(image, ".jgw"), new[] { "39.69", "-105.05", "39.70", "-105.06" });
-                anchors.Map = new SynchroPoint(GrapHelpUnitUnit.SIM_INVALID_INTEGER, GrapHelpUnitUnit.SIM_INVALID_INTEGER);
+                anchors.SetMapAnchor(new SynchroPoint(GrapHelpUnitUnit.SIM_INVALID_INTEGER, GrapHelpUnitUnit.SIM_INVALID_INTEGER));
                 Assert.False(back.GetBackObjBitmapLocation(project.ActiveNetwork, ref fx, ref fy, ref left, ref top, ref right, ref bottom,
                     ref p1Lat, ref p1Lon, ref p2Lat, ref p2Lon));
                 Assert.Equal(100, left);

@@ -10,6 +10,7 @@ using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
+using SynchroStudio.Graphics;
 using Xunit;
 
 namespace SynchroStudioTests.Maps
@@ -102,30 +103,20 @@ namespace SynchroStudioTests.Maps
             Assert.Equal(-105.05, tile.BackObjPoint2Lon());
         }
 
-        // The network manager's side of the unit change (it scales its own copy of the anchors).
-        private sealed class NetManagerUnits : INetManager
-        {
-            public double Factor;
-            public void ConvertUnits(double fact) => Factor = fact;
-            public LatLon GetBingAnchor() => default;
-            public SynchroPoint GetMapAnchor() => default;
-            public void SetBingAnchor(LatLon aBingLatLon) { }
-            public void SetMapAnchor(SynchroPoint aMapPoint) { }
-            public void SaveMapSettings() { }
-            public void SetupVehicleConsts() { }
-            public void CopyNetTerrainData(INetManager src) { }
-            public void UpdateReferences(int i) { }
-            public void Dispose() { }
-        }
-
-        // Feet to metric: the map's network units become decimeters; the offline anchor point and the background
-        // tiles scale, the network manager is told the factor; an unset live anchor stays as it is.
+        // Feet to metric: the map's network units become decimeters; the offline anchor point, the background
+        // tiles, the nodes and the network manager's lengths scale alike (a node at the anchor stays at it); an
+        // unset live anchor stays as it is.
         [Fact]
         public void ConvertingTheProjectToMetricScalesTheAnchorAndTiles()
         {
-            var netManager = new NetManagerUnits();
-            var project = new SynProject(new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = FSettings, DefaultsProjectProvider = FSettings, NetManager = netManager }, false);
+            var model = new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = FSettings, DefaultsProjectProvider = FSettings };
+            var project = new SynProject(model, false);
             WithOfflineBingMap(project);
+            project.ActiveNetwork.BuildNode(eObjType.OT_NODE, 1).mCNodePoint = new PointInfo { x = 5000, y = -3000 };
+            var netManager = new TNetworkManager(project);
+            netManager.SetMapAnchor(project.saveBingAnchorPoint);
+            short intRad = netManager.IntRad;
+            model.NetManager = netManager;
 
             project.ConvertUnits(true);
 
@@ -136,7 +127,10 @@ namespace SynchroStudioTests.Maps
             TBackObj tile = project.mNetBackObjList.GetBackObj(0);
             Assert.Equal(5000 / 0.328084, tile.BackObjLeft, 6);
             Assert.Equal(3.5 / 0.328084, tile.FeetPerPixelX, 6);
-            Assert.Equal(1 / 0.328084, netManager.Factor, 9);
+            Assert.Equal(15240, project.ActiveNetwork.NetNode(1).mCNodePoint.x);
+            Assert.Equal(-9144, project.ActiveNetwork.NetNode(1).mCNodePoint.y);
+            Assert.Equal(project.saveBingAnchorPoint.X, netManager.GetMapAnchor().X);
+            Assert.Equal(Math.Round(intRad / 0.328084), netManager.IntRad);
         }
     }
 }

@@ -639,7 +639,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public void ConvertUnits(bool bToMetric)
         {
-            double fact = bToMetric ? 0.3048 : 1 / 0.3048;
+            double fact = bToMetric ? 1 / GrapHelpUnitUnit.DECIMETER_TO_FEET : GrapHelpUnitUnit.DECIMETER_TO_FEET;
             double speedFact = bToMetric ? 1.609344 : 1 / 1.609344;
             mCNodePoint.x = (int)Math.Round(mCNodePoint.x * fact);
             mCNodePoint.y = (int)Math.Round(mCNodePoint.y * fact);
