@@ -77,7 +77,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         (Network.project as TSProject).SaveForUndo(Network);
                         Network.mCAVProportion = (short)value;
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.NWEF_MARKET_PENETRATION);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);

@@ -15,7 +15,7 @@ namespace SynchroStudioTests.HCM
         // names): EB and WB free (one through lane each, turns sharing it), NB and SB stopped (one shared lane);
         // PHF 100 %, growth 100 %, no heavy vehicles, 15-minute period.
         // EB 50 L, 500 T, 100 R; WB 40/400/60; NB 30/20/100; SB 25/15/50.
-        private static T Input<T>() where T : struct
+        internal static T Input<T>() where T : struct
         {
             object box = new T();
             HCM_AWSCSupportBase.Allocate(box);

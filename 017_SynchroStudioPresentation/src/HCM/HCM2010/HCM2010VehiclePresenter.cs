@@ -89,7 +89,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection, ref currentLaneGroup, ref primePhaseIdsPhasingPlan, ref primePhaseType, ref phaseable);
                     SynPhase primePhase = synTimePlan.GetPhaseObject(primePhaseId);
                     primePhase?.SetPhaseData(Convert.ToInt32(value), ePhItem.Lagging);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -128,7 +128,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
                     SignalNode.SetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection, GrapHelpUnitUnit.TURN_TYPE_STRINGS[value]);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -193,7 +193,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Node.GetTimePlan().SetPedHoldPhases(GrapHelpUnitUnit.ApproachIdPedHoldEnum(ApproachId), phases);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -250,7 +250,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         LaneGroup.SetPhases(LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(0), phases, false);                        
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -298,7 +298,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phVehExt);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -348,7 +348,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phMinGreen);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -398,7 +398,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phMaxSplit);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -448,7 +448,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phYellow);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -498,7 +498,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phAllRed);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -570,7 +570,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phPedWalk);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -623,7 +623,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phPedFlashDontWalk);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -1135,7 +1135,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
                     LaneGroup.SetData(value.mDataAndFlag, eLGItem.HCM2010BlockageTimeOrPlatoonRatio);                    
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }

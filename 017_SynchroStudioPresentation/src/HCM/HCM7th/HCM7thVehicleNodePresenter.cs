@@ -70,7 +70,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.networkScenario.mAnalysisPeriodMins = tempAnalysisPeriodMins;
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -94,7 +94,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.networkScenario.mBaseSaturationFlowRate = (short)value;
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -139,7 +139,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     Network.mCAVProportion = (short)value;
 
                     SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                    changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                    changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                     Network.AddToNetworkCurChanges(changes);
                     Network.EndTrans(default(SetOf<EFlagsEnum>));
                     NotifyPropertyChanged(string.Empty);
@@ -164,7 +164,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                             Network.SaveForUndo(node.mNodeId);
                             node.nodeScenario.mSneakersPerCycleDiff = value / 10.0f - NodeUnitUnit.DEFAULT_SNEAKERS_PER_CYCLE;
                             SetOf<ChangeEnumsSetEnum> changes = default(SetOf<ChangeEnumsSetEnum>);
-                            changes.Add(ChangeEnumsSetEnum.SCENARIO_CHG);
+                            changes.Add(ChangeEnumsSetEnum.dirTiming);
                             node.AddToNodeCurrentChanges(changes);
                         }
                     }
@@ -189,7 +189,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateHCM7thIterationNumber((short)value);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -213,7 +213,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.mVehLength = (short)value;
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -237,7 +237,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateStoredHeavyVehicleLength(value);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -262,7 +262,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         {
                             node.nodeScenario.mPortionPedsPushingButtonDiff = value / 100.0f - (float)NodeUnitUnit.DEFAULT_PORTION_PEDS_PUSHING_BUTTON;
                             SetOf<ChangeEnumsSetEnum> changes = default(SetOf<ChangeEnumsSetEnum>);
-                            changes.Add(ChangeEnumsSetEnum.SCENARIO_CHG);
+                            changes.Add(ChangeEnumsSetEnum.dirTiming);
                             node.AddToNodeCurrentChanges(changes);
                         }
                     }
@@ -287,7 +287,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateHCM7thDecelerationRate(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -311,7 +311,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateHCM7thAccelerationRate(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -335,7 +335,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateHCM7thDistBetweenStoredVeh(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -359,7 +359,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateQueueLengthPercentile(value);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -405,7 +405,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateLeftTurnEquivalencyFactor(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -451,7 +451,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateRightTurnEquivalencyFactor(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -497,7 +497,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdatePassengerCarEquivalent(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -521,7 +521,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateCriticalGap(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -545,7 +545,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateFollowUpTime(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -569,7 +569,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateFollowUpTime_Shared(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -593,7 +593,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateStopThresholdSpeed(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -617,7 +617,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject)Network.project).SaveForUndo(Network);
                         Network.UpdateCriticalMergeGap(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.SCENARIO_CHG);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);

@@ -120,7 +120,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 			}
 			catch (Exception e)
 			{
-				CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM6thTWSCNodePresenter.InitDataHCM6thTWSC", TExceptionLevel.Error, "Main");
+				CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM6thTWSCNodePresenter.InitDataHCM6thTWSC", TExceptionLevel.elError, "Main");
 			}
 			return retVal;
 		}
@@ -141,7 +141,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 			}
 			catch (Exception e)
 			{
-				CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM7thTWSCNodePresenter.ComputationHCM7thTWSC", TExceptionLevel.Error, "Main");
+				CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM7thTWSCNodePresenter.ComputationHCM7thTWSC", TExceptionLevel.elError, "Main");
 			}
 			if ((retVal == 1) & bShowError)
 			{

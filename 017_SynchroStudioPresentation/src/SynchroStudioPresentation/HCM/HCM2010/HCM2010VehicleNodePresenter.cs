@@ -76,7 +76,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                             Network);
                         Network.networkScenario.mAnalysisPeriodMins = newMins;
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                          NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                          NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -107,7 +107,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                        Network.networkScenario.mBaseSaturationFlowRate = (short)value;
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                        NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                        NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -185,7 +185,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                         Network.UpdateHCM2010IterationNumber((short)value);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                          NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                          NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -220,7 +220,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.mVehLength = (short)value;
                         Network.UpdateStoredHeavyVehicleLength(heavyVehLen);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                         NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                         NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -254,7 +254,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                             Network);
                         Network.UpdateStoredHeavyVehicleLength(value);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                          NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                          NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -307,7 +307,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                         Network.UpdateHCM2010DecelerationRate(value / 100f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                         NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                         NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -333,7 +333,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                         Network.UpdateHCM2010AccelerationRate(value / 100f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                           NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                           NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -359,7 +359,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                         Network.UpdateHCM2010DistBetweenStoredVeh(value / 100f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                         NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                         NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -385,7 +385,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                         Network.UpdateQueueLengthPercentile(value);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                           NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                           NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -430,7 +430,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                             Network);
                         Network.UpdateLeftTurnEquivalencyFactor(value / 100f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                           NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                           NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
 
                 }, false);
@@ -475,7 +475,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                             Network);
                         Network.UpdateRightTurnEquivalencyFactor(value / 100f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                          NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                          NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
 
                 }, false);
@@ -518,7 +518,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         (Network.project as SynchroStudioCore.Synchro.SynProject).SaveForUndo(Network);
                         Network.UpdatePassengerCarEquivalent(value / 100f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                            NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -543,7 +543,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                         Network.UpdateCriticalGap(value / 10f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                            NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -568,7 +568,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                         Network.UpdateFollowUpTime(value / 10f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                            NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -593,7 +593,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                         Network.UpdateFollowUpTime_Shared(value / 10f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                          NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                          NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -618,7 +618,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                         Network.UpdateStopThresholdSpeed(value / 10f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                          NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                          NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 
@@ -642,7 +642,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network);
                         Network.UpdateCriticalMergeGap(value / 10f);
                         Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
-                          NetworkChangeEnumsSetEnum.ALL_NETWORK_CHANGES });
+                          NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 }, false);
 

@@ -151,7 +151,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 			}
 			catch (Exception e)
 			{
-				CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, e.Message, "HCM7thTWSCNodePresenter.InitializeDataHCM7thTWSC", TExceptionLevel.eAndShowBox);
+				CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, e.Message, "HCM7thTWSCNodePresenter.InitializeDataHCM7thTWSC", TExceptionLevel.elError);
 			}
 
 			return result;
@@ -178,7 +178,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 			}
 			catch (Exception e)
 			{
-				CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, e.Message, "HCM7thTWSCNodePresenter.ComputationHCM7thTWSC", TExceptionLevel.eAndShowBox);
+				CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, e.Message, "HCM7thTWSCNodePresenter.ComputationHCM7thTWSC", TExceptionLevel.elError);
 			}
 
 			// if called out was failed and bShowError = true, get the error from resulting object and put it into project error log

@@ -50,7 +50,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 			{
 				if (Approach != null && IntersectionLaneId == 1)
 				{
-					return Approach.GetApproachFlag(SIM_ApproachFlagEnum.IsCWMarked);
+					return Approach.GetApproachFlag(SIM_ApproachFlagEnum.AF_CW_MARKED);
 				}
 				else
 				{
@@ -61,7 +61,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 			{
 				if (Approach != null && CheckAllowedForLightStatus())
 				{
-					Approach.SetApproachFlag(SIM_ApproachFlagEnum.IsCWMarked, value);
+					Approach.SetApproachFlag(SIM_ApproachFlagEnum.AF_CW_MARKED, value);
 					NotifyPropertyChanged("");
 				}
 			}
@@ -73,7 +73,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 			{
 				if (Approach != null && IntersectionLaneId == 1)
 				{
-					return Approach.GetApproachFlag(SIM_ApproachFlagEnum.IsCWRRFBeacon);
+					return Approach.GetApproachFlag(SIM_ApproachFlagEnum.AF_CW_RRFB);
 				}
 				else
 				{
@@ -84,7 +84,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 			{
 				if (Approach != null && CheckAllowedForLightStatus())
 				{
-					Approach.SetApproachFlag(SIM_ApproachFlagEnum.IsCWRRFBeacon, value);
+					Approach.SetApproachFlag(SIM_ApproachFlagEnum.AF_CW_RRFB, value);
 					NotifyPropertyChanged("");
 				}
 			}

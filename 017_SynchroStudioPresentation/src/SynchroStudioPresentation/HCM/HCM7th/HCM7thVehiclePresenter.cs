@@ -73,7 +73,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     Node.SaveForUndo();
 
                     SignalNode.SetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection, GrapHelpUnitUnit.TURN_TYPE_STRINGS[value]);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
 
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
@@ -138,7 +138,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     GrapHelpUnitUnit.DecodePhaseStr(value, ref phaseId);
                     LaneGroup.SetPhases(phaseId, LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(1), false);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -195,7 +195,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     GrapHelpUnitUnit.DecodePhaseStr(value, ref phaseId);
                     LaneGroup.SetPhases(LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(0), phaseId, false);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -259,7 +259,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         phase.SetPhaseData(Convert.ToInt32(value), ePhItem.EP_HCM7TH_LAGGING, false);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -303,7 +303,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_OPP_RTOR);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -354,7 +354,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_EXTENSION_UNITS, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -405,7 +405,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_MIN_GREEN, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -457,7 +457,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_SPLIT, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -531,7 +531,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_PHASE_YELLOW, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -582,7 +582,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_PHASE_RED, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -613,7 +613,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_LOST_TIME_ADJ);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -643,7 +643,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_STARTUP_LOST_TIME);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -709,7 +709,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_PED_INTER_TIME, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -760,7 +760,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_FLASH_DONT_WALK, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -848,7 +848,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_RECALL, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -922,7 +922,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_PHF);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -952,7 +952,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_GROWTH_FACTOR);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1007,7 +1007,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_CONFLICT_PEDS);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1037,7 +1037,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_CONFLICT_BIKES);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1086,7 +1086,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                             LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.LG_HCM7TH_RTOR_VOLUME);
                         }
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -1137,7 +1137,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.LG_IDEAL_SAT_FLOW);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1185,7 +1185,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_HEAVY_VEHICLES);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1215,7 +1215,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_LANE_UTIL_FACTOR);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1245,7 +1245,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_LANE_WIDTH);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1288,7 +1288,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(Convert.ToInt32(value), eLGItem.LG_PARKING);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1318,7 +1318,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_PARKING_MANEUVERS);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1348,7 +1348,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_BUS_STOPS);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1436,7 +1436,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         SetInitialWorkZoneLanes(LaneGroup);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1499,7 +1499,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthInFeet = totalWidth;
                         Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthChangedByUser = true;
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -1536,7 +1536,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         LaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone = value;
                         GrapHelpUnitUnit.SetDataAsOverridden(ref LaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -1589,7 +1589,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value.mDataAndFlag, eLGItem.LG_HCM7TH_PLATOON_RATIO);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1635,7 +1635,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_INITIAL_QUEUE);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1660,7 +1660,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.laneGroupScenario.mHCM7thUnsigDelayChooseToInclude = value;
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1696,7 +1696,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.laneGroupScenario.mHCM7thIntUnsigDelayN = value;
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");

@@ -253,9 +253,11 @@ namespace SynchroStudioCore.Models.V12.Core
             FTransCount++;
         }
 
-        // Closing the outer transaction recalculates the nodes it touched unless told not to.
-        public void EndTrans(SetOf<EFlagsEnum> endFlags)
+        // Closing the outer transaction recalculates the nodes it touched unless told not to (no flags: none set;
+        // the HCM presenters call it as EndTrans() and EndTrans(flags: ...)).
+        public void EndTrans(SetOf<EFlagsEnum>? flags = null)
         {
+            SetOf<EFlagsEnum> endFlags = flags ?? new SetOf<EFlagsEnum>();
             if (FTransCount > 0)
             {
                 FTransCount--;

@@ -28,7 +28,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 						((TCNetwork)(object)Network).networkScenario.mAnalysisPeriodMins = num;
 						TSNetwork network = Network;
 						SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-						changes.Add(NetworkChangeEnumsSetEnum.NCEAnalysisPeriod);
+						changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
 						((TCNetwork)(object)network).AddToNetworkCurChanges(changes);
 					}
 				});

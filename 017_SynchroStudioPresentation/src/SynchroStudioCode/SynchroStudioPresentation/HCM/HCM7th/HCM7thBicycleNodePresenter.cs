@@ -44,7 +44,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSProject?)Network.project)?.SaveForUndo(Network);
                         Network.networkScenario.mAnalysisPeriodMins = mins;
                         var changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        changes.Add(NetworkChangeEnumsSetEnum.TIMINGS);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes); // Could affect lanegroup capacities
                     }
                 });

@@ -79,7 +79,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.networkScenario.mAnalysisPeriodMins = temp;
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -102,7 +102,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.networkScenario.mBaseSaturationFlowRate = (short)value;
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -147,7 +147,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     (Network.project as SynProject).SaveForUndo(Network);
                     Network.mCAVProportion = (short)value;
                     SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                    changes.Add(NetworkChangeEnumsSetEnum.Header);
+                    changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                     Network.AddToNetworkCurChanges(changes);
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
@@ -200,7 +200,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateHCM6thIterationNumber((short)value);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -230,7 +230,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         Network.mVehLength = (short)value;
                         Network.UpdateStoredHeavyVehicleLength(storedMedVehLength);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -261,7 +261,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateStoredHeavyVehicleLength(value);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -312,7 +312,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateHCM6thDecelerationRate(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -334,7 +334,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateHCM6thAccelerationRate(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -356,7 +356,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateHCM6thDistBetweenStoredVeh(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -378,7 +378,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateQueueLengthPercentile(value);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -419,7 +419,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateLeftTurnEquivalencyFactor(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -460,7 +460,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateRightTurnEquivalencyFactor(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -501,7 +501,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdatePassengerCarEquivalent(value / 100.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -523,7 +523,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateCriticalGap(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -545,7 +545,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateFollowUpTime(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -567,7 +567,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateFollowUpTime_Shared(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -589,7 +589,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateStopThresholdSpeed(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
@@ -611,7 +611,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.UpdateCriticalMergeGap(value / 10.0f);
                         SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.Header);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);

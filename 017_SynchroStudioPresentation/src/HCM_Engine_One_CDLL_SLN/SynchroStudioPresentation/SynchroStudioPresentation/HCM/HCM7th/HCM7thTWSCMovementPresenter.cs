@@ -898,7 +898,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             }
             catch (Exception e)
             {                
-                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, e.Message, "HCM7thTWSCMovementPresenter.InitializeDataHCM7thTWSC", TExceptionLevel.CriticalError, "Main");
+                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, e.Message, "HCM7thTWSCMovementPresenter.InitializeDataHCM7thTWSC", TExceptionLevel.elCritical, "Main");
             }
                         
             return totalLaneCount;
@@ -921,7 +921,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             }
             catch (Exception e)
             {                
-                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, e.Message, "HCM7thTWSCMovementPresenter.ComputationHCM7thTWSC", TExceptionLevel.CriticalError, "Main");               
+                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, e.Message, "HCM7thTWSCMovementPresenter.ComputationHCM7thTWSC", TExceptionLevel.elCritical, "Main");               
             }
 
             if (dllCallRetVal == 1 & bShowError) {

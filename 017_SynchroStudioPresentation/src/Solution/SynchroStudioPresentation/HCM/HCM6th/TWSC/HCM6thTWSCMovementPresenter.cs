@@ -939,7 +939,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "HCM6thTWSCMovementPresenter.InitializeDataHCM6thTWSC", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "HCM6thTWSCMovementPresenter.InitializeDataHCM6thTWSC", TExceptionLevel.elError, "Main");
             }
 
             return result;
@@ -962,7 +962,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "HCM6thTWSCMovementPresenter.ComputationHCM6thTWSC", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "HCM6thTWSCMovementPresenter.ComputationHCM6thTWSC", TExceptionLevel.elError, "Main");
             }
 
             if (result == 1 && bShowError == true)

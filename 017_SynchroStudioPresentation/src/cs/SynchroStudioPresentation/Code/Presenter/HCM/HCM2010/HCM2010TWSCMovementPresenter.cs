@@ -794,7 +794,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM2010TWSCMovementPresenter.InitializeDataHCM2010TWSC", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM2010TWSCMovementPresenter.InitializeDataHCM2010TWSC", TExceptionLevel.elError, "Main");
             }
 
             return returnValue;
@@ -816,7 +816,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM2010TWSCMovementPresenter.ComputationHCM2010TWSC", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM2010TWSCMovementPresenter.ComputationHCM2010TWSC", TExceptionLevel.elError, "Main");
             }
 
             if (returnValue == 1 && bShowError)
