@@ -255,9 +255,11 @@ namespace SynchroStudioCore.Models.V12.Core
 
         // Closing the outer transaction recalculates the nodes it touched unless told not to (no flags: none set;
         // the HCM presenters call it as EndTrans() and EndTrans(flags: ...)).
-        public void EndTrans(SetOf<EFlagsEnum>? flags = null)
+        public void EndTrans() => EndTrans(new SetOf<EFlagsEnum>());
+
+        public void EndTrans(SetOf<EFlagsEnum> flags)
         {
-            SetOf<EFlagsEnum> endFlags = flags ?? new SetOf<EFlagsEnum>();
+            SetOf<EFlagsEnum> endFlags = flags;
             if (FTransCount > 0)
             {
                 FTransCount--;
