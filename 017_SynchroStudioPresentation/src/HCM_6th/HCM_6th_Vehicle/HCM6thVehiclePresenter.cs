@@ -1762,7 +1762,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
         
         //Determines whether the current LaneGroup is the right-most of its approach

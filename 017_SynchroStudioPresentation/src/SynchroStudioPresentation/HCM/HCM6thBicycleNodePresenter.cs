@@ -69,7 +69,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
         public void DoForEachSelectedNode(Action<CoreNode, SynTimePlan> action)
         {
-            if (Network.project.ProjectModel.NotAllowedForLightStatus())
+            if (NetworkUnitUnit.NotAllowedForLightStatus())
             {
                 return;
             }

@@ -294,7 +294,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
         public bool CheckAllowedForLightStatus()
         {
-            return (!Network.project.ProjectModel.NotAllowedForLightStatus());
+            return (!NetworkUnitUnit.NotAllowedForLightStatus());
         }
 
         #region Dynamic Combo box specific values -  

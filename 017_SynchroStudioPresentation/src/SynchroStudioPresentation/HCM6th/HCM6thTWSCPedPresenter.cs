@@ -437,7 +437,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
 		public bool CheckAllowedForLightStatus()
 		{
-			return !NetworkUnitUnit.NotAllowedForLightStatus(this.Network.project.ProjectModel);
+			return !NetworkUnitUnit.NotAllowedForLightStatus();
 		}
 
 		public override void UpdateAllDynamicComboValues()

@@ -596,7 +596,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
 		public bool CheckAllowedForLightStatus()
 		{
-			var isForbidden = NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+			var isForbidden = NetworkUnitUnit.NotAllowedForLightStatus();
 			return !isForbidden;
 		}
 

@@ -121,7 +121,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 		#region Public Methods
 		public void DoForEachSelectedNode(Action<CoreNode, SynTimePlan> action)
         {
-            if (NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel))
+            if (NetworkUnitUnit.NotAllowedForLightStatus())
                 return;
             
             Network.BeginTrans(true);

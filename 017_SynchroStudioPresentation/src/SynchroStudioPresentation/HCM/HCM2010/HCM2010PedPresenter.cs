@@ -485,7 +485,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(((CoreNetwork)Network).project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         public override void UpdateAllDynamicComboValues()

@@ -570,7 +570,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         /// <returns></returns>
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(((TCNetwork)Network).project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         /// <summary>

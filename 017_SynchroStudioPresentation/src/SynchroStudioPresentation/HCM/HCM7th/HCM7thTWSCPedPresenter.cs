@@ -592,7 +592,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
 		public bool CheckAllowedForLightStatus()
 		{
-			return !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+			return !NetworkUnitUnit.NotAllowedForLightStatus();
 		}
 
 		public override void UpdateAllDynamicComboValues()

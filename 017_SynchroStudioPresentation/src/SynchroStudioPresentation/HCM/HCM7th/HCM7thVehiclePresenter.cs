@@ -1925,7 +1925,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         public void UpdateRecallComboValues()

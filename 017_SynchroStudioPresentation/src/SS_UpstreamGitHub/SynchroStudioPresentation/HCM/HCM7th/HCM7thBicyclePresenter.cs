@@ -260,7 +260,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
 		public bool CheckAllowedForLightStatus()
 		{
-			return !NetworkUnitUnit.NotAllowedForLightStatus(((TCNetwork)(object)Network).project.ProjectModel);
+			return !NetworkUnitUnit.NotAllowedForLightStatus();
 		}
 
 		public override void UpdateAllDynamicComboValues()

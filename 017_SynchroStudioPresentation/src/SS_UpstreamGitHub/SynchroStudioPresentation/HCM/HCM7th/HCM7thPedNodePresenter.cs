@@ -115,7 +115,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
 		public void DoForEachSelectedNode(Action<TCNode, TSTimePlan> action)
 		{
-			if (NetworkUnitUnit.NotAllowedForLightStatus(((TCNetwork)(object)Network).project.ProjectModel))
+			if (NetworkUnitUnit.NotAllowedForLightStatus())
 			{
 				return;
 			}

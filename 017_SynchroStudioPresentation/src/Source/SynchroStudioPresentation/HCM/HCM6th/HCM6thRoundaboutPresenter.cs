@@ -706,7 +706,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
         public bool CheckAllowedForLightStatus()
         {
-            return !((CoreNetwork)Network).project.ProjectModel.NotAllowedForLightStatus();
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         public override void UpdateAllDynamicComboValues()

@@ -350,7 +350,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         }
         public bool CheckAllowedForLightStatus()
         {
-            return !(Network.project.ProjectModel.NotAllowedForLightStatus());
+            return !(NetworkUnitUnit.NotAllowedForLightStatus());
         }
         public override void UpdateAllDynamicComboValues()
         {

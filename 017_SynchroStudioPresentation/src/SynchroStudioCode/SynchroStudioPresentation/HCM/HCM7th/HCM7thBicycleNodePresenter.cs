@@ -81,7 +81,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         /// <param name="action">Action to run for each selected node.</param>
         public void DoForEachSelectedNode(Action<TCNode, TSTimePlan> action)
         {
-            if (NetworkUnitUnit.NotAllowedForLightStatus(Network.project?.ProjectModel))
+            if (NetworkUnitUnit.NotAllowedForLightStatus())
             {
                 return;
             }

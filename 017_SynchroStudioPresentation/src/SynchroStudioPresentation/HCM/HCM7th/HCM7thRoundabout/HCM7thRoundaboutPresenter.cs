@@ -744,7 +744,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
 
     public bool CheckAllowedForLightStatus()
     {
-        return !NetworkUnitUnit.NotAllowedForLightStatus(((TCNetwork) Network).project.ProjectModel);
+        return !NetworkUnitUnit.NotAllowedForLightStatus();
     }
 
     public override void UpdateAllDynamicComboValues()

@@ -375,7 +375,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
         public bool CheckAllowedForLightStatus()
         {
-            return !((TCNetwork)Network).project.ProjectModel.NotAllowedForLightStatus();
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         #region Override

@@ -905,7 +905,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         #endregion

@@ -768,7 +768,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(this.Network.project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         public override void UpdateAllDynamicComboValues()
