@@ -14,7 +14,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public bool DisableIfNotRightRoundLane()
         {
-            if (Presenter != null && Presenter.LaneType == HCM7th_RoundaboutLaneType.CAV_RND_RIGHT)
+            if (Presenter != null && Presenter.LaneType == HCM7th_RoundaboutLaneType.RB_RIGHT_LANE)
             {
                 return true;
             }
@@ -38,7 +38,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public bool DisableIfNotBypassLane()
         {
-            if (Presenter != null && Presenter.LaneType == HCM7th_RoundaboutLaneType.CAV_RND_BYPASS)
+            if (Presenter != null && Presenter.LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE)
             {
                 return true;
             }
@@ -52,7 +52,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             if (Presenter != null && Presenter.HCM7thRoundabout != null)
             {
-                if (Presenter.LaneType != HCM7th_RoundaboutLaneType.CAV_RND_BYPASS)
+                if (Presenter.LaneType != HCM7th_RoundaboutLaneType.RB_BYPASS_LANE)
                 {
                     if (Presenter.HCM7thRoundabout.mRoundaboutLegs[Presenter.ApproachId].mRoundaboutLanes[(int)Presenter.LaneType].mDesignatedMoves != HCM_CommonConstantsBase.HCM_RB_NONE_MOVE)
                     {
@@ -70,7 +70,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 if (Presenter.HCM7thRoundabout != null)
                 {
                     byte mDesignatedMove = Presenter.HCM7thRoundabout.mRoundaboutLegs[Presenter.ApproachId].mRoundaboutLanes[(int)Presenter.LaneType].mDesignatedMoves;
-                    if (mDesignatedMove == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE && Presenter.LaneType == HCM7th_RoundaboutLaneType.CAV_RND_BYPASS)
+                    if (mDesignatedMove == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE && Presenter.LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE)
                     {
                         if (Presenter.Approach.mRightChannelType == System.Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                         {

@@ -42,7 +42,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
                 return HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutEntryLanes;
             return 0;
         }
@@ -53,17 +53,17 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (Node != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE && Node.mApproachs[ApproachId] != null)
+            if (Node != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE && Node.mApproachs[ApproachId] != null)
                 return Node.mApproachs[ApproachId].CirculatingLanesNumber();
             return 0;
         }
         set
         {
-            if (Approach != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (Approach != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {
                 if (CheckAllowedForLightStatus())
                 {
-                    Approach.SetData(Node.mCircleLanesNumber - value, eAprItem.HCM_2k_MIOVERRIDE);
+                    Approach.SetData(Node.mCircleLanesNumber - value, eAprItem.itConflictingCircleLanes);
                 }
 
                 NotifyPropertyChanged("");
@@ -75,7 +75,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {
                 return CircleNode.CircleExitLanesNumber(ApproachId);
             }
@@ -88,7 +88,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {
                 return HCM7thRoundabout.mRoundaboutLegs[ApproachId].mLegAdjVehFlowRate;
             }
@@ -101,7 +101,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {
                 return HCM7thRoundabout.mRoundaboutLegs[ApproachId].mLegPassCarFlowRate;
             }
@@ -114,7 +114,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {
                 return HCM7thRoundabout.mRoundaboutLegs[ApproachId].mCirculatingFlowRate;
             }
@@ -126,7 +126,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {
                 return HCM7thRoundabout.mRoundaboutLegs[ApproachId].mExitingFlowRate;
             }
@@ -139,7 +139,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {
                 return HCM7thRoundabout.mRoundaboutLegs[ApproachId].mPedFlowRate;
             }
@@ -152,7 +152,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {            
                 return (int)Math.Round(Convert.ToDouble(HCM7thRoundabout.mRoundaboutLegs[ApproachId].mPedCapacityAdjustment * 1000.0F), 0, MidpointRounding.AwayFromZero);
             }
@@ -167,7 +167,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {            
                 return (int)Math.Round(Convert.ToDouble(HCM7thRoundabout.mRoundaboutLegs[ApproachId].mApproachDelay * 10.0F), 0, MidpointRounding.AwayFromZero);
             }
@@ -181,7 +181,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+            if (HCM7thRoundabout != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {            
                 return HCM7thRoundabout.mRoundaboutLegs[ApproachId].mApproachLOS;
             }
@@ -212,11 +212,11 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
             { 
                 var moves = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType].mDesignatedMoves;
 
-                if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+                if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                 {
                     if (Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                     {
-                        return HCM7thRoundabout.GetRoundaboutFollowUpHeadway(ApproachId, HCM7th_RoundaboutLaneType.HCM_RB_BYPASS);
+                        return HCM7thRoundabout.GetRoundaboutFollowUpHeadway(ApproachId, HCM7th_RoundaboutLaneType.RB_BYPASS_LANE);
                     }
 
                 }
@@ -235,37 +235,37 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
             {
                 if (CheckAllowedForLightStatus())
                 {
-                    if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_CIRCLE_TYPE)
+                    if (LaneType == HCM7th_RoundaboutLaneType.RB_RIGHT_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SET_VALUE_TO_DEFAULT)
                         {
-                            Approach.SetData(0, eAprItem.HCM_USER_CIR_FOLLOW_HDWY);
+                            Approach.SetData(0, eAprItem.itHCM7thRoundaboutFollowUpHeadwayRight);
                         }
                         else
                         {
-                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.HCM_USER_CIR_FOLLOW_HDWY);
+                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.itHCM7thRoundaboutFollowUpHeadwayRight);
                         }
                     }
-                    else if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+                    else if (LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SET_VALUE_TO_DEFAULT)
                         {
-                            Approach.SetData(0, eAprItem.HCM_ENTRY_FOLLOW_HDWY);
+                            Approach.SetData(0, eAprItem.itHCM7thRoundaboutFollowUpHeadwayLeft);
                         }
                         else
                         {                         
-                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.HCM_ENTRY_FOLLOW_HDWY);
+                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.itHCM7thRoundaboutFollowUpHeadwayLeft);
                         }
                     }
-                    else if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS)
+                    else if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SET_VALUE_TO_DEFAULT)
                         {
-                            Approach.SetData(0, eAprItem.HCM_BYPASS_FOLLOW_HDWY);
+                            Approach.SetData(0, eAprItem.itHCM7thRoundaboutFollowUpHeadwayByPass);
                         }
                         else
                         {                         
-                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.HCM_BYPASS_FOLLOW_HDWY);
+                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.itHCM7thRoundaboutFollowUpHeadwayByPass);
                         }
                     }
                 }
@@ -281,11 +281,11 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
             { 
                 var moves = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType].mDesignatedMoves;
   
-                if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+                if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                 {
                     if (Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                     {
-                        return  HCM7thRoundabout.GetRoundaboutCriticalHeadway(ApproachId,HCM7th_RoundaboutLaneType.HCM_RB_BYPASS);
+                        return  HCM7thRoundabout.GetRoundaboutCriticalHeadway(ApproachId,HCM7th_RoundaboutLaneType.RB_BYPASS_LANE);
                     }   
 
                 }
@@ -303,37 +303,37 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
             {
                 if (CheckAllowedForLightStatus())
                 {
-                    if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_CIRCLE_TYPE)
+                    if (LaneType == HCM7th_RoundaboutLaneType.RB_RIGHT_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SET_VALUE_TO_DEFAULT)
                         {
-                            Approach.SetData(0, eAprItem.HCM_CIRCULATING_TC);
+                            Approach.SetData(0, eAprItem.itHCM7thRoundaboutCriticalHeadwayRight);
                         }
                         else
                         {
-                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.HCM_CIRCULATING_TC);
+                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.itHCM7thRoundaboutCriticalHeadwayRight);
                         }
                     }
-                    else if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_ENTRY_TYPE)
+                    else if (LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SET_VALUE_TO_DEFAULT)
                         {
-                            Approach.SetData(0, eAprItem.HCM_ENTRY_TC);
+                            Approach.SetData(0, eAprItem.itHCM7thRoundaboutCriticalHeadwayLeft);
                         }
                         else
                         {
-                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.HCM_ENTRY_TC);
+                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.itHCM7thRoundaboutCriticalHeadwayLeft);
                         }
                     }
-                    else if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS)
+                    else if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SET_VALUE_TO_DEFAULT)
                         {
-                            Approach.SetData(0, eAprItem.HCM_BYPASS_TC);
+                            Approach.SetData(0, eAprItem.itHCM7thRoundaboutCriticalHeadwayByPass);
                         }
                         else
                         {
-                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.HCM_BYPASS_TC);
+                            Approach.SetData(GrapHelpUnitUnit.OverridableToInt(value), eAprItem.itHCM7thRoundaboutCriticalHeadwayByPass);
                         }
                     }
                 }
@@ -348,7 +348,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
         {
             var lane = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
             var moves =lane.mDesignatedMoves; 
-            if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+            if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
             {
                 if (Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                 {
@@ -373,7 +373,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
         {
             HCM7th_RoundaboutLane lane = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
             var moves =lane.mDesignatedMoves;
-            if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+            if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
             {
                 if (Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                 {
@@ -398,7 +398,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
         {
             HCM7th_RoundaboutLane lane = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
             var moves =lane.mDesignatedMoves;
-            if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+            if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
             {
                 if (Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                 {
@@ -423,7 +423,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
         {
             HCM7th_RoundaboutLane lane = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
             var moves =lane.mDesignatedMoves;
-            if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+            if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
             {
                 if (Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                 {
@@ -450,7 +450,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
             {
                 var moves = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType].mDesignatedMoves;
                 string str = string.Empty;
-                if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+                if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                 {
                     return "R";
                 }
@@ -529,7 +529,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
             if (HCM7thRoundabout != null)
             {
                 var moves = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType].mDesignatedMoves;
-                if (LaneType == HCM7th_RoundaboutLaneType.HCM_RB_BYPASS && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+                if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                 {
                     if (Approach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE))
                     {
@@ -547,7 +547,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
             {
                 if (CheckAllowedForLightStatus())
                 {
-                    Approach.SetData(value, eAprItem.mRightChannelType);
+                    Approach.SetData(value, eAprItem.itChannel);
                 }
 
                 NotifyPropertyChanged("");
