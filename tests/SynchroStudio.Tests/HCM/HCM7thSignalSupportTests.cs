@@ -17,7 +17,7 @@ namespace SynchroStudioTests.HCM
     {
         // One signal (node 1) with external nodes west (2), east (3), north (4) and south (5), built by the
         // Synchro network factory; phases 2 (EB) and 6 (WB) in barrier 1, 4 (NB) and 8 (SB) in barrier 2.
-        private sealed class Model
+        internal sealed class Model
         {
             public readonly SynchroProjectModel Session = new SynchroProjectModel(System.Guid.NewGuid());
             public readonly SynNetwork Net;

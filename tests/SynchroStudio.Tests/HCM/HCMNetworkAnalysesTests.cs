@@ -2,10 +2,13 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
+using SynchroStudioPresentation;
+using SynchroStudioPresentation.HCM.HCM7th;
 using Xunit;
 
 namespace SynchroStudioTests.HCM
@@ -53,6 +56,70 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(want.actualCapacity_Lane[0], got.actualCapacity_Lane[0], 3);
             Assert.Equal(want.controlDelay_approach, got.controlDelay_approach, 3);
             Assert.Equal((sbyte)'D', got.levelOfService_lane[0]);
+        }
+    
+        // The window's parent: the presenters tell it a value changed.
+        private sealed class Window : IInvokeNotifyPropertyChanged
+        {
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+            public void NotifyPropertyChanged(string propertyName = "") =>
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+
+        // The roundabout window: the node's HCM7th_Roundabout (run as the node presenter's UpdateHCMCalcs runs it)
+        // handed to the lane presenter of each approach row, which shows its delay (tenths) and LOS.
+        [Fact]
+        public void Roundabout_LanePresenterShowsTheEngineResults()
+        {
+            SynNetwork net = TwoWayStop();
+            var node = (CoreUnsig)net.NetNode(1);
+            node.UNS_IntType = eUnsigType.uCircle;
+            node.mCircleLanesNumber = 1;
+
+            var p = new HCM7thRoundaboutPresenter(new Window()) { Network = net, NodeId = 1, ApproachId = NB };
+            p.LaneType = HCM7th_RoundaboutLaneType.RB_LEFT_LANE;
+            p.CreateHCM7thRoundaboutStruct(net);
+            Assert.True(p.HCM7thRoundabout.SetRoundaboutNode(net, 1));
+            p.HCM7thRoundabout.CalculateLegs();
+
+            var engine = new HCM7th_Roundabout(net);
+            engine.SetRoundaboutNode(net, 1);
+            engine.CalculateLegs();
+            HCM7th_RoundaboutLane lane = engine.mRoundaboutLegs[NB].mRoundaboutLanes[0];
+            Assert.Equal((int)System.Math.Round(lane.mControlDelay * 10.0, System.MidpointRounding.AwayFromZero), p.ControlDelay);
+            Assert.Equal(lane.mLegLaneLOS, p.LOS);
+            Assert.Equal(engine.mRoundaboutLegs[NB].mApproachLOS, p.ApproachLOS);
+            Assert.Equal("Left", p.LaneName);
+            // the bypass row of a leg without a bypass lane shows nothing
+            p.LaneType = HCM7th_RoundaboutLaneType.RB_BYPASS_LANE;
+            Assert.Equal(string.Empty, p.LaneName);
+            Assert.Equal(0, p.ControlDelay);
+        }
+
+        // The pedestrian window on a signal: HCM pedestrian delay at the crosswalk, d_p = (C - g_walk)^2 / (2 C).
+        [Fact]
+        public void Pedestrian_PresenterRunsTheAnalysisAndShowsTheDelay()
+        {
+            var m = new HCM7thSignalSupportTests.Model(500, 400);
+            m.Volumes(m.EB, 50, 600, 80);
+            m.Volumes(m.WB, 60, 500, 70);
+            m.Volumes(m.NB, 40, 300, 50);
+            m.Volumes(m.SB, 30, 250, 40);
+            // pretimed pedestrian signals, walk 7 s on every phase (effective walk 7 s + 4 s into the flashing don't walk)
+            m.Sig.GetApproach(m.NB).approachScenario.mCrosswalkControlType = (byte)HCM_CommonConstantsBase.HCM_PED_PRETIMED;
+            foreach (int id in new[] { 2, 4, 6, 8 })
+                m.Plan.timePlanScenario.mTimePlanPhases[id].mWalkTime = 70;
+            var p = new HCM7thPedPresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.NB };
+            p.HCM7thPed = new HCM7th_SignalPed();
+            p.UpdateHCMCalcs();
+
+            double cycle = m.Plan.timePlanScenario.mTimePlanCycle / 10.0;
+            double walk = p.EffectiveWalk / 10.0;
+            Assert.Equal(11.0, walk);
+            double delay = (cycle - walk) * (cycle - walk) / (2 * cycle);
+            Assert.Equal((int)System.Math.Round(delay * 10, System.MidpointRounding.AwayFromZero), p.PedestrianDelay);
+            Assert.False(string.IsNullOrEmpty(p.PedestrianCrosswalkLOS));
         }
     }
 }
