@@ -42,7 +42,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     int laneCount = 0;
                     if (node.GetAdjacentNodeId(approachIndex) != 0 && node.GetApproach(approachIndex) != null)
                     {
-                        for (DirectionEnum laneDirection = DirectionEnum.DIR_UTURN; laneDirection <= DirectionEnum.DIR_RIGHT2; laneDirection++)
+                        for (DirectionEnum laneDirection = DirectionEnum.LN_U_TURN; laneDirection <= DirectionEnum.LN_RIGHT_TURN_2; laneDirection++)
                         {
                             TCLaneGroup laneGroup = (TSLaneGroup)node.GetLG(approachIndex, laneDirection);
                             if (laneGroup != null)
@@ -55,8 +55,8 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 }
 
                 #region General set up before branch has been made
-                DirectionEnum primeDirection = DirectionEnum.DIR_NONE;
-                DirectionEnum secondaryDirection = DirectionEnum.DIR_NONE;
+                DirectionEnum primeDirection = DirectionEnum.LN_NONE;
+                DirectionEnum secondaryDirection = DirectionEnum.LN_NONE;
                 int numLanes = 0;
                 bool tfShareLeft = false;
                 bool tfShareRight = false;
@@ -68,9 +68,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 if (LaneGroup != null)
                 {
                     numLanes = LGLanesAndShareFromIndex(value, ref tfShareRight, ref tfShareLeft);
-                    if (Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.SIM_UNSIG_FREE) // Major street approach
+                    if (Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE) // Major street approach
                     {
-                        if (Direction == DirectionEnum.DIR_THRU && numLanes > SynConstants.MAX_HCM_TWSC_LANES)
+                        if (Direction == DirectionEnum.LN_THRU && numLanes > SynConstants.MAX_HCM_TWSC_LANES)
                         {
                             // Too many through lanes on the major street
                             Network.project.ProjectModel.ErrorLog.AddError(CommonConstants.HCM7TH_TYP, CommonConstants.HCM_TWSC_MAJOR_STREET_THRU_LANE_COUNT);
@@ -90,15 +90,15 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     }
                     Network.BeginTrans(true);
 
-                    LaneGroup.SetData(numLanes, eLGItem.DATA_TYPE_LG_LANES);
+                    LaneGroup.SetData(numLanes, eLGItem.IT_LANE_GROUP_LANES);
                     Approach.GetShareDirections(Direction, ref secondaryDirection, ref primeDirection);
-                    if (primeDirection != DirectionEnum.DIR_NONE)
+                    if (primeDirection != DirectionEnum.LN_NONE)
                     {
-                        Approach.lngrps[(int)primeDirection].SetData(Convert.ToInt32(tfShareLeft), eLGItem.DATA_TYPE_LG_SHARED_RIGHT);
+                        Approach.lngrps[(int)primeDirection].SetData(Convert.ToInt32(tfShareLeft), eLGItem.IT_SHARED);
                     }
-                    if (secondaryDirection != DirectionEnum.DIR_NONE)
+                    if (secondaryDirection != DirectionEnum.LN_NONE)
                     {
-                        Approach.lngrps[(int)secondaryDirection].SetData(Convert.ToInt32(tfShareRight), eLGItem.DATA_TYPE_LG_SHARED_RIGHT);
+                        Approach.lngrps[(int)secondaryDirection].SetData(Convert.ToInt32(tfShareRight), eLGItem.IT_SHARED);
                     }
                     SetNoThruData(value);
 
@@ -106,7 +106,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 }
                 else
                 {
-                    Approach.SetData(value + 1, eAprItem.DATA_TYPE_APR_LANE_CONFIGURATION);
+                    Approach.SetData(value + 1, eAprItem.IT_TRAVEL_LANES);
                 }
                 NotifyPropertyChanged("");
                 #endregion // Apply lanes and sharing
@@ -132,7 +132,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && Direction != DirectionEnum.DIR_THRU)
+                if (LaneGroup != null && Direction != DirectionEnum.LN_THRU)
                 {
                     return LaneGroup.laneGroupScenario.mLaneGroupConflictPeds;
                 }
@@ -165,15 +165,15 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 if (Approach != null)
                 {
                     SIM_StorageType storageType = Approach.StorageType(Direction);
-                    if ((storageType == SIM_StorageType.SIM_STORAGE_LEFT_TURN) || (storageType == SIM_StorageType.SIM_STORAGE_RIGHT_TURN))
+                    if ((storageType == SIM_StorageType.STORAGE_LEFT) || (storageType == SIM_StorageType.STORAGE_RIGHT))
                     {
                         SIM_LeftRightTypeEnum typeEnum;
-                        if (storageType == SIM_StorageType.SIM_STORAGE_LEFT_TURN)
-                            typeEnum = SIM_LeftRightTypeEnum.SIM_LEFT_TYPE;
+                        if (storageType == SIM_StorageType.STORAGE_LEFT)
+                            typeEnum = SIM_LeftRightTypeEnum.SIM_LEFT;
                         else
-                            typeEnum = SIM_LeftRightTypeEnum.SIM_RIGHT_TYPE;
+                            typeEnum = SIM_LeftRightTypeEnum.SIM_RIGHT;
 
-                        if (Approach.mFStorageLanes[(int)typeEnum].OverridableToInt() >= 1)
+                        if (Approach.mFStorageLanes[(int)typeEnum] >= 1)
                         {
                                 return Approach.mStorageLength[(int)typeEnum];
                         }
@@ -190,7 +190,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (Approach != null && Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.SIM_UNSIG_STOP && Direction == Approach.FindPrimeDirection())
+                if (Approach != null && Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_STOP && Direction == Approach.FindPrimeDirection())
                 {
                     if (HCMInPtrTWSC != null)
                     {
@@ -212,7 +212,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        Approach.SetData(value, eAprItem.DATA_TYPE_APR_TWSC_MEDIAN_STORAGE);
+                        Approach.SetData(value, eAprItem.itHCM7thNumberVehiclesInMedianStorage);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -256,7 +256,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value, eLGItem.DATA_TYPE_LG_PHF);
+                        LaneGroup.SetData(value, eLGItem.itPhf);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -280,7 +280,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value, eLGItem.DATA_TYPE_LG_GROWTH_FACTOR);
+                        LaneGroup.SetData(value, eLGItem.itGrowth);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -319,7 +319,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value, eLGItem.DATA_TYPE_LG_HEAVY_VEHICLE_PERCENTAGE);
+                        LaneGroup.SetData(value, eLGItem.itHeavyVehicles);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -332,7 +332,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 if (LaneGroup != null && Node.mApproachs[ApproachId].FindRightestDirection() == Direction)
                 {
-                    if (Node is TCUnsig && Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CONTROL_ROUNDABOUT &&
+                    if (Node is TCUnsig && Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE &&
                         Approach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE))
                     {
                         return GrapHelpUnitUnit.RT_CHANNELIZED_FREE;
@@ -348,7 +348,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        Approach.SetData(value, eAprItem.DATA_TYPE_APR_CHANNELIZATION);
+                        Approach.SetData(value, eAprItem.itChannel);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -376,7 +376,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        Approach.SetData(value, eAprItem.DATA_TYPE_APR_TURN_RADIUS);
+                        Approach.SetData(value, eAprItem.itCurbRadius);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -481,7 +481,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value.OverridableToInt(), eLGItem.DATA_TYPE_LG_HCM7THTWSC_CRITIACL_HEADWAY);
+                        LaneGroup.SetData(value.OverridableToInt(), eLGItem.itHCM7thCriticalHeadway);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -518,7 +518,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value.OverridableToInt(), eLGItem.DATA_TYPE_LG_HCM7THTWSC_CRITIACL_HEADWAY_STAGE1);
+                        LaneGroup.SetData(value.OverridableToInt(), eLGItem.itHCM7thCriticalHeadwayStage1);
                     }
                     NotifyPropertyChanged("");
                 }       
@@ -555,7 +555,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value.OverridableToInt(), eLGItem.DATA_TYPE_LG_HCM7THTWSC_CRITIACL_HEADWAY_STAGE2);
+                        LaneGroup.SetData(value.OverridableToInt(), eLGItem.itHCM7thCriticalHeadwayStage2);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -592,7 +592,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value.OverridableToInt(), eLGItem.DATA_TYPE_LG_HCM7THTWSC_FOLLOWUP_HEADWAY);
+                        LaneGroup.SetData(value.OverridableToInt(), eLGItem.itHCM7thFollowUpHeadway);
                     }
                     NotifyPropertyChanged("");
                 }

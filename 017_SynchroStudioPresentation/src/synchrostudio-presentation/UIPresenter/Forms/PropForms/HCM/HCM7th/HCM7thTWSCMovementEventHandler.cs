@@ -17,14 +17,14 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 var type = Presenter.Approach.StorageType(Presenter.Direction);
                 SIM_LeftRightTypeEnum stindex;
-                if (type == SIM_StorageType.mstLeft)
-                    stindex = SIM_LeftRightTypeEnum.mltLeft;
+                if (type == SIM_StorageType.STORAGE_LEFT)
+                    stindex = SIM_LeftRightTypeEnum.SIM_LEFT;
                 else
-                    stindex = SIM_LeftRightTypeEnum.mltRight;
+                    stindex = SIM_LeftRightTypeEnum.SIM_RIGHT;
 
-                if (type == SIM_StorageType.mstLeft || type == SIM_StorageType.mstBoth)
+                if (type == SIM_StorageType.STORAGE_LEFT || type == SIM_StorageType.STORAGE_RIGHT)
                 {
-                    if (GrapHelpUnitUnit.OverridableToInt(Presenter.Approach.mFStorageLanes[(int)stindex]) >= 1)
+                    if (Presenter.Approach.mFStorageLanes[(int)stindex] >= 1)
                         return true;
                 }
             }
@@ -156,7 +156,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public bool DisableIfNotPrimeAndStop()
         {
-            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.mautStop && Presenter.Direction == Presenter.Approach.FindPrimeDirection())
+            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_STOP && Presenter.Direction == Presenter.Approach.FindPrimeDirection())
             {
                 return true;
             }
