@@ -36,28 +36,44 @@ namespace SynchroStudioTests.HCM
             return net;
         }
 
+        // The two-way-stop window: the node's input read by the support and run (as the node presenter's
+        // UpdateHCMCalcs does), shown by the movement presenter of the NB row against the engine run on the same
+        // node filled by hand (TwoWayStopEngineTests' input).
         [Fact]
-        public void TwoWayStop_SupportReadsTheNodeAndTheEngineResultsComeBack()
+        public void TwoWayStop_MovementPresenterShowsTheEngineResults()
         {
             SynNetwork net = TwoWayStop();
             var node = (CoreUnsig)net.NetNode(1);
             Assert.Equal(string.Empty, HCM7th_TWSCSupport.IsCurrentIntersectionTwoWayStop(node));
-
             var ptr = new HCM7th_InStructPtrTWSC();
             int lanes = HCM7th_TWSCSupport.InitializeIntersectionData(node, ref ptr);
             Assert.Equal(4, lanes);
             Assert.Equal(0, HCM7th_TWSCSupport.CallTwoWayStopDLL(node, ref ptr, lanes));
 
-            // the same node filled by hand (TwoWayStopEngineTests' input) and run on the engine directly
+            var p = new HCM7thTWSCMovementPresenter(new Window())
+                { Network = net, NodeId = 1, ApproachId = NB, Direction = DirectionEnum.LN_THRU, HCMInPtrTWSC = ptr };
+
             HCM7th_TWSC_IN hand = TwoWayStopEngineTests.Input<HCM7th_TWSC_IN>();
             Assert.Equal(0, HCM7thTWSCSupportUnit.HCM_TwoWayStopControl(ref hand));
-            var got = ptr.Value.IntersectionInformation.minorApproach1;
             var want = hand.IntersectionInformation.minorApproach1;
-            Assert.Equal(want.actualCapacity_Lane[0], got.actualCapacity_Lane[0], 3);
-            Assert.Equal(want.controlDelay_approach, got.controlDelay_approach, 3);
-            Assert.Equal((sbyte)'D', got.levelOfService_lane[0]);
+            Assert.Equal(System.Math.Round(want.controlDelay_approach, 1, System.MidpointRounding.AwayFromZero).ToString(), p.HCMApprControlDelay);
+            Assert.Equal(want.levelOfService_approach.ToString(), p.HCMApprLOS);
+            Assert.Equal(want.actualCapacity_Lane[0], ptr.Value.IntersectionInformation.minorApproach1.actualCapacity_Lane[0], 3);
         }
-    
+
+        // A node with stop signs on every leg is no two-way stop: the support's own message, and no results.
+        [Fact]
+        public void TwoWayStop_AllWayStopNodeGetsTheComplianceMessage()
+        {
+            SynNetwork net = TwoWayStop();
+            var node = (CoreUnsig)net.NetNode(1);
+            node.GetApproach(EB).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+            node.GetApproach(WB).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+
+            Assert.Equal("HCM 7th research does not support the number of Free / Stop approaches.",
+                HCM7th_TWSCSupport.IsCurrentIntersectionTwoWayStop(node));
+        }
+
         // The window's parent: the presenters tell it a value changed.
         private sealed class Window : IInvokeNotifyPropertyChanged
         {
