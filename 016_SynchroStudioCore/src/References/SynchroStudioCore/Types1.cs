@@ -379,7 +379,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         amLight,
         amEducation,
         amMakeSample,
-        amStudent
+        amStudent,
+        // The main window's name of the demo (Reader) mode.
+        AppModeSynchroDemo = amDemo
     }
 
     public enum eAppVersion : int
@@ -463,7 +465,10 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         bmtLive = 0,
         bmtOffline,
-        bmtNone
+        bmtNone,
+        // The main window's names.
+        eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
+        NoMap = bmtNone
     }
     public enum eBlockType : byte
     {
@@ -544,7 +549,101 @@ namespace SynchroStudioCore.Common.SupportClasses
         cwDetector,
         cwTimeSpace,
         cwNodeEdit,
-        cwVolBalance
+        cwVolBalance,
+        // The names the main window and its child windows give these windows (the pieces spell them their own way).
+        eNoForm = cwNone, EPT_NO_CHILD = cwNone, cwBlank = cwNone,
+        MapForm = cwMap, SynMap = cwMap, Map = cwMap, FRM_MAP = cwMap, MapWindow = cwMap, FormMap = cwMap, MAP = cwMap, ctMap = cwMap, cwViewMap = cwMap, cwOpenMap = cwMap,
+        FRM_MAP_QUICK_ACCESS_PANEL = cwMapAccess, cwMapQuickAccess = cwMapAccess,
+        ScenarioManager = cwScenarioManager, frmScenarioEdit = cwScenarioManager,
+        Lane = cwLane, SynLaneForm = cwLane, LANE_FORM = cwLane, frmPropLane = cwLane,
+        cwVolumesForm = cwVolume, ChildWindowVolume = cwVolume, eVolumeForm = cwVolume,
+        const_frmSignalTimings = cwTiming, TIMING_FRM = cwTiming, CWTimingData = cwTiming, eSignalTimingForm = cwTiming,
+        cwSigningForm = cwSigning, Signing = cwSigning,
+        HCSettingsPhaseTimes = cwPhase, PHASING = cwPhase, EChildPhase = cwPhase, cw_PhaseWind = cwPhase, LXPhaseWnd = cwPhase,
+        cwHCM2010AutoForm = cwHCM2010VehicleForm, HCM2010VehicleForm = cwHCM2010VehicleForm, HCM2010VehicleMode = cwHCM2010VehicleForm,
+        cwHCM2010NodeForm = cwHCM2010VehicleNodeForm, HCM2010VehicleNodeForm = cwHCM2010VehicleNodeForm, cmHCM2010VehicleNodeForm = cwHCM2010VehicleNodeForm, wtPropHCM2010Node = cwHCM2010VehicleNodeForm,
+        HCM2010PedsForm = cwHCM2010PedForm, HCM2010PedestrianForm = cwHCM2010PedForm, HCM2010Pedestrian = cwHCM2010PedForm,
+        cHCM2010PedNodeEditor = cwHCM2010PedNodeForm,
+        HCM2010BikeForm = cwHCM2010BicycleForm, HCM2010Bicycle = cwHCM2010BicycleForm,
+        cwHCM2010RoundaboutPropertyForm = cwHCM2010RoundaboutForm, ChildHCM2010RoundaboutForm = cwHCM2010RoundaboutForm,
+        _HCM2010_ROUNDABOUT_NODE = cwHCM2010RoundaboutNodeForm, eChildWindow_HCM2010RoundaboutNode = cwHCM2010RoundaboutNodeForm,
+        cwHCM2010AWSC = cwHCM2010AWSCForm, HCM2010AWSC = cwHCM2010AWSCForm, sbfHCM2010AWSC = cwHCM2010AWSCForm,
+        cwHCM2010AWSCNodeForm = cwHCM2010AWSCTWSCNodeForm,
+        cwHCM2010AWSCLane = cwHCM2010AWSCLaneForm,
+        cwHCM6thAutoForm = cwHCM6thVehicleForm, CWHCM6thVehiclesData = cwHCM6thVehicleForm,
+        cwHCM6thNodeForm = cwHCM6thVehicleNodeForm, HCM6thNodePropertyForm = cwHCM6thVehicleNodeForm,
+        HCM6thPedestrianForm = cwHCM6thPedForm, CWHCM6thPedestriansData = cwHCM6thPedForm,
+        HCM6thBikeForm = cwHCM6thBicycleForm, CWHCM6thBikesData = cwHCM6thBicycleForm,
+        HCM6thBicycleNodeForm = cwHCM6thBicycleNodeForm,
+        cwHCM6thRoundaboutPropertyForm = cwHCM6thRoundaboutForm, HCM6RoundaboutForm = cwHCM6thRoundaboutForm,
+        HCM6thRoundaboutNodeForm = cwHCM6thRoundaboutNodeForm,
+        HCM6th_AWSC = cwHCM6thAWSCForm, HCM6thAWSC_FORM = cwHCM6thAWSCForm, twHCM6AllWayStop = cwHCM6thAWSCForm,
+        cwHCM6thAWSCNodeForm = cwHCM6thAWSCTWSCNodeForm,
+        HCM6th_TWSC_Form = cwHCM6thTWSCForm, HCM6thTwoWaySTOP = cwHCM6thTWSCForm,
+        HCM6th_TWSC_LaneForm = cwHCM6thTWSCLaneForm,
+        HCM6th_TWSC_PedForm = cwHCM6thTWSCPedForm, HCM6thTwoWayPED = cwHCM6thTWSCPedForm,
+        cwHCM7thAutoForm = cwHCM7thVehicleForm, HCM7thVehicle = cwHCM7thVehicleForm,
+        cwHCM7thNodeForm = cwHCM7thVehicleNodeForm, winVehNode7th = cwHCM7thVehicleNodeForm,
+        HCM7thPedestrian = cwHCM7thPedForm, ChildWindowHCM7thPed = cwHCM7thPedForm,
+        HCM7thPedNodeForm = cwHCM7thPedNodeForm,
+        HCM7thBicycle = cwHCM7thBicycleForm, ChildWindowHCM7thOnStreetBike = cwHCM7thBicycleForm,
+        cwHCM7thBicycleNodeOld = cwHCM7thBicycleNodeForm,
+        cwHCM7thRoundaboutPropertyForm = cwHCM7thRoundaboutForm, HCM7thRoundabout = cwHCM7thRoundaboutForm,
+        HCM7thRoundaboutNodeForm = cwHCM7thRoundaboutNodeForm,
+        HCM7thAWSCForm = cwHCM7thAWSCForm, eChildHCM7thAWSCForm = cwHCM7thAWSCForm,
+        cwHCM7thAWSCNodeForm = cwHCM7thAWSCTWSCNodeForm, T_HCM7thAWSCNodeForm = cwHCM7thAWSCTWSCNodeForm,
+        HCM7thAWSCLaneForm = cwHCM7thAWSCLaneForm,
+        HCM7TH_TWSC_Vehicle = cwHCM7thTWSCForm,
+        HCM7TH_TWSC_Lanes = cwHCM7thTWSCLaneForm,
+        HCM7TH_TWSC_Pedestrian = cwHCM7thTWSCPedForm, frmHCM7thTWSCPedPropSheet = cwHCM7thTWSCPedForm,
+        cwVirtualControllerForm = cwVirtualController, VIRTUAL_CONTROLLER_FORM = cwVirtualController,
+        cwOverlapFrm = cwOverlaps,
+        const_SimTrafficVolData = cwSimulate, SynSIMULATE = cwSimulate,
+        SIG_SpecialDetEnt = cwDetector,
+        cwTimeSpaceOptions = cwTimeSpace, frmTimeSpaceDiagram = cwTimeSpace, TIMESPACE = cwTimeSpace,
+        // The network view (the map) and the windows of the signal and of the sign control that the main window opens.
+        wNetwork = cwMap, wNetworkPropForm = cwMap, wSignalControl = cwTiming, wTWSC = cwSigning,
+        frmNodeEdit = cwNodeEdit, cw_NodeEdit = cwNodeEdit, synEditNode = cwNodeEdit,
+        wVolBalance = cwVolBalance, chldWndVolumeBalance = cwVolBalance,
+        // AppIdle looks at every child window, from Approach to Last.
+        Approach = cwMap, Last = cwVolBalance,
+        // Windows this program does not have (the Synchro 12 property forms, HCM chapters, reports, ATMS, ...):
+        // values of their own after the last child window, so that DoOpenPropertyForm's checks tell them apart.
+        // ProjectForm closes the range of child windows that DoOpenPropertyForm hides; NodeForm..Axis3dForm are its "user" forms.
+        ProjectForm = cwVolBalance + 1,
+        NodeForm, ApproachForm, SignalForm, UnsigForm, TimPlanForm, PhaseForm, OptionForm, ChannelForm, TimingForm,
+        VolumeForm, LaneForm, PhasingForm, ITSForm, RailForm, PedTimingForm, VarSchForm, PermLockForm, ATCForm,
+        StageTransitionForm, OverlapForm, DetectorForm, SimulationForm, BikeForm, ControllerForm, NotesForm,
+        Axis3dForm, SystemForm, CoordForm, PlanningForm, TripGenForm, SynBuildModeForm, CorridorForm, ScenarioForm,
+        MarkupForm, FrameForm, MultiForm, awHCMBicycleNodePropertySheet, AWSC_Analysis, AWSC_Capacity, AWSC_HCM2000,
+        AWSC_HCM2010, AWSC_IntersectionData, AWSC_Parking, AWSC_Phasing, AWSC_Timings1, AWSC_Timings2, BIKE_FORM,
+        ChartsForm, childNEMATimingDataForm, childSignalForm, childSignalTimingDataForm,
+        ChildWindowHCM7thUnsignalized, ChildWindowVolumeMini, CONTROLLER_2070_TIMING, ctLTPhaseW, ctLTTimeW,
+        cwAMSView, cwCorridorEditor, cwHCM7thSignalResultsForm, cwHCMSignalResultsForm, cwKeyboardControls,
+        cwScreenDetail, cwVolGraph, cwVolumeDiagram, DataWindow, Design, eChildNetDataForm, EChildProjNet_,
+        EChildPropnode_, eChldPropCrossWalk, eIntersectionForm, eLaneGroupForm, eNCFOrm, eNodeForm, EPT_CLASSIC_LANE,
+        eSignalForm, eUncontrolTwoLaneTWSC587Form, eUncontrolTwoLaneTWSCForm, eUnsigForm, eUnsigSignalForm,
+        fChildDisplay, fChildFrames, fChildIntSummary, fChildLinksIntInfo, fChildMultiSel, fChildNodeInfo,
+        fChildVIEWER, flowProperties, FRM_MAP_SATELLITE, frmHCM6thSignalCapacityBicycle,
+        frmHCM6thSignalCapacityPedestrian, frmHCM6thSignalCapacityVehicle, frmHCM7thTWSCNode, frmNetEdit,
+        frmNetworkSettings, frmNodeData_NodeData, frmPropLaneHCM, frmPropLaneLinkHCM, frmPropPedLinkHCM,
+        frmViewPortEdit, HCM2010, HCM2010LaneForm, HCM6thSignalForm, HCM6thTwoWaySTOPType, HCM7TH_TWSC_Link_Lanes,
+        HCM7thForm, HCM7thOutLanes, HCM_FORM, HCM_TWSC, HCM_TWSC_INTERSECTION_FORM, HCM_VEHICLE_FORM, HCMBICE,
+        HCMDiverge, HCMFreewaySegments, HCMInterchange, HCMIntersectionSummary, HCMLanes, HCMMerge, HCMMEXP,
+        HCMOutLanes, HCMQuickReport, HCMSITSPEED, HCMSummaryPopReport, HCMSummaryPopReport2, HCMTwoWayPedestrian,
+        HCMTwoWayStopVeh, HCMTwoWayStopVehOpen, intersectionDiagram, LaneDes, MapSettings, MEA, MPS, Node,
+        NODE_SHIFT_INT_DELAY_SETTINGS, NodeAWSCForm, NodeSettings, NodeWindow, PED_FORM, Ped_Loc, PHF2DMAN,
+        PHF2DSTREETS, PropertyForm, ProtRoute, QEM_AtmsIP, Roundabout_Analysis, Roundabout_Capacity,
+        Roundabout_HCM2000, Roundabout_IntersectionData, Roundabout_Movements, Roundabout_Parking, SIG_Analysis,
+        SIG_Capacity, SIG_Checks, SIG_DetectQ, SIG_HCM2000, SIG_HCM2010, SIG_HCM2016, SIG_HCM6, SIG_HCM7, SIG_IntData,
+        SIG_IntGeom, SIG_Ped, SIG_Phasing, SIG_Sequence, SIG_SignalData, SIG_Spreadsheet, SIG_Timings, SIG_TransOver,
+        SIG_VehActs, STSC, synCommunitySettings, synfmRepConflict, synfmRepIntGeo, synfmRepLOS, synfmRepSignalNetwork,
+        synfmRepVal, synfmRepVol, TimePlan, TimePlanPlot, TSL, TSP, TSV, twPropForm, TWSC_Analysis, TWSC_Capacity,
+        TWSC_Eastbound, TWSC_HCM2000, TWSC_HCM2010, TWSC_IntersectionData, TWSC_LANE_FORM, TWSC_Northbound,
+        TWSC_Parking, tWSC_PED, TWSC_Southbound, TWSC_Spreadsheet, TWSC_Timings, TWSC_Westbound, Unsig_Main,
+        VIEW_HCM6THTWSCPEDNODE, wATMSSetups, wEditUserForm, wFPicMap, wHCM2010AWSCFourWayPropForm,
+        wHCM2010AWSCThreeWayPropForm, wHCM2010RABPropForm, wHCM2010TSPropForm, wIntersection,
+        wReportCopy
     }
 
     public enum eChkType : int
@@ -796,7 +895,24 @@ namespace SynchroStudioCore.Common.SupportClasses
         giHCM2010LOSNode = 20,
         giScore = 21,
         giHCM7thLOSNode = 22,
-        giHCM7thIntDelay = 23
+        giHCM7thIntDelay = 23,
+        // The link and node information names of the main window's pieces (GridInfoBtn routes the link ones to the links).
+        NoInfo = giLinkNone, PrimaryName = giLinkSpeed, LinkNo = giCFCurrent, ApproachVol = giCFNatural,
+        InitQueue = giLinkLength, FinalQueue = giVolBal, QueueProgress = giVolBalByType, Stops = giDST,
+        Speed = giLinkSpeed, CritFlow = giCFCurrent, NearCritFlow = giCFNatural, Length = giLinkLength,
+        VolBalance = giVolBal, VolBalByType = giVolBalByType, DistCap = giDST, eDistCap = giDST, LockCol = giLocks,
+        Node = giNodeNumber, ZoneCol = giZones, CycF = giCycles, NearCycF = giNatCycles, Delay = giIntDelay,
+        IntDelay = giIntDelay, LOS = giLOS, TxtLOS = giLOS, ICU = giICU, Score = giScore, HCMTitle = giNone,
+        HcmIntDelayOneToXXXX = giHCM7thIntDelay, HcmIntDelaySixteenToXXXX = giHCM6thIntDelay,
+        HcmIntDelayTwoToXXXX = giHCM2010IntDelay, HcmIntLOSNodeOneToXXXX = giHCM7thLOSNode,
+        HcmIntLOSNodeSixteenToXXXX = giHCM6thLOSNode, HcmIntLOSNodeTwoToXXXX = giHCM2010LOSNode, GI_Link = giLinkSpeed,
+        GI_Capacity = giCFCurrent, GI_NCapacity = giCFNatural, GI_Length = giLinkLength, GI_VolBal = giVolBal,
+        GI_VolBalByType = giVolBalByType, GI_LinkDistance = giDST, GI_None = giLinkNone, GI_Locks = giLocks,
+        GI_NodeNumbers = giNodeNumber, GI_Zones = giZones, GI_Cycles = giCycles, GI_NCycles = giNatCycles,
+        GI_Delays = giIntDelay, GI_LOS = giLOS, GI_ShowICU = giICU, GI_NoneNode = giNone,
+        GI_HCM_Ints_delay = giHCM7thIntDelay, GI_HCM_Ints_delay_2000 = giHCM6thIntDelay,
+        GI_HCM_Ints_delay_2010 = giHCM2010IntDelay, GI_HCM_Ints_LOS = giHCM7thLOSNode,
+        GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode
     }
 
     public enum eGroupBy : int
@@ -1135,7 +1251,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         mdlATMSIntegration = 0,
         mdlNetwork,
-        mdlScenarioManager
+        mdlScenarioManager,
+        // The main window's names of the ATMS model (its publications and live pages).
+        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration
     }
 
 }

@@ -420,7 +420,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_MainStreetOrientationEnum
     {
         MAIN_NORTH_SOUTH = 0,
-        MAIN_EAST_WEST = 1
+        MAIN_EAST_WEST = 1,
+        // The main window's names.
+        MainStreetNorthSouth = MAIN_NORTH_SOUTH, MainStreetEastWest = MAIN_EAST_WEST
     }
 
     public enum SIM_MovementEnum
@@ -442,7 +444,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         ioOff = 0,
         ioIncr = 1,
-        ioOpt = 2
+        ioOpt = 2,
+        // The main window's names.
+        None = ioOff, OptIntOffset = ioIncr, OptNetStep = ioOpt
     }
 
     public enum SIM_NodeMOEType
@@ -803,7 +807,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         cmSrcErase = 11,
         cmSrcInvert = 12,
         cmSrcPaint = 13,
-        cmWhiteness = 14
+        cmWhiteness = 14,
+        // The main window's names.
+        BLACKNESS = cmBlackness, XOR_PEN = cmSrcInvert
     }
 
     public enum TCustomButton
@@ -820,7 +826,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         jdtString = 2,
         jdtDouble = 3,
         jdtSingle = 4,
-        jdtBoolean = 5
+        jdtBoolean = 5,
+        // the names that ATMSStagingModel uses
+        Integer = jdtInteger,
+        SmallInteger = jdtSmallInt
     }
 
     public enum TEditState
@@ -835,7 +844,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         elTerminate = 0,
         elCritical = 1,
         elError = 2,
-        elLogOnly = 3
+        elLogOnly = 3,
+        // The main window's names.
+        ERROR = elError, TExceptionUnhandled = elCritical,
+        EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate
     }
 
     public enum TFieldType
@@ -915,7 +927,13 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         fvUseCurrent = 0,
         fvSidePanel = 1,
-        fvFullScreen = 2
+        fvFullScreen = 2,
+        // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
+        // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
+        ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
+        fvSpaceTimeOptions = fvUseCurrent, FORM_VIEW_SYNCHRO_MODEL = fvUseCurrent,
+        ViewNormal = fvSidePanel, isBasicView = fvSidePanel, isExtended = fvSidePanel, fv1A = fvSidePanel,
+        ViewFull = fvFullScreen, isFullScreen = fvFullScreen
     }
 
     [Flags]
@@ -945,7 +963,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         go22 = 21,
         go23 = 22,
         go24 = 23,
-        go25 = 24
+        go25 = 24,
+        // names the report images (TReportImage) use (issue 12)
+        gShade = goShading,
+        gLines = goHLines
     }
 
     [Flags]
@@ -1020,7 +1041,17 @@ namespace SynchroStudioCore.Common.SupportClasses
         lfNewSection = 6,
         lfNewSection1 = 7,
         lfNewSection2 = 8,
-        lfNoShade = 9
+        lfNoShade = 9,
+        // names the report images (TReportImage) and writers use (issue 12)
+        lfSkip = lfSpace,
+        lfHalfSkip = lf50Space,
+        lfTenthSkip = lf10Space,
+        lfTopLine = lfLine,
+        lfBottomLine = lfLineBold,
+        lfHeader = lfNewSection,
+        lfSubHeader = lfNewSection1,
+        lfSubSubHeader = lfNewSection2,
+        lfSec = lfNewSection1
     }
 
     public enum TMOELevel
