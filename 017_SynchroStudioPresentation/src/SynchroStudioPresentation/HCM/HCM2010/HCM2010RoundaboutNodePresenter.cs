@@ -5,6 +5,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using System;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {

@@ -9,6 +9,7 @@ using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Common;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM7th
 {

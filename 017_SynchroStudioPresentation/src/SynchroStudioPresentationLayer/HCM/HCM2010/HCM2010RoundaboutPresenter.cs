@@ -6,6 +6,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {

@@ -5,7 +5,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Geometry;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
-using static SynchroStudioCore.Synchro.SynConstants;
+using static SynchroStudioCore.Synchro.Constants.SynConstants;
 
 namespace SynchroStudioPresentation.HCM.HCM7th;
 

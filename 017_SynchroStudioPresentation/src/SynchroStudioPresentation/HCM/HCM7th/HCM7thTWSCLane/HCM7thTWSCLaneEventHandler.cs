@@ -1,5 +1,6 @@
 using SynchroStudioCore.Synchro.Models.HCM;
-using static SynchroStudioCore.Synchro.SynConstants;
+using static SynchroStudioCore.Synchro.Constants.SynConstants;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM7th;
 

@@ -6,7 +6,7 @@
 // (the movement event handler shows proportionTimeBlockedByPlatoon × 100). PEAK_HOUR_FACTOR_MAX_INT: a PHF of 1.00 in
 // hundredths (the lane groups' mPeakHourFactor); ANALYSIS_TIME_PHF_LIMIT: an analysis period of a full hour, whose
 // volumes are the hour's as counted, so the presenters and reports show PHF 1.00 for it.
-namespace SynchroStudioCore.Synchro
+namespace SynchroStudioCore.Synchro.Constants
 {
     public static partial class SynConstants
     {

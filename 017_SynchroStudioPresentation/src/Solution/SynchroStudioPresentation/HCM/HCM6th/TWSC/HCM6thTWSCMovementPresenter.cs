@@ -8,6 +8,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using System;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM6th
 {

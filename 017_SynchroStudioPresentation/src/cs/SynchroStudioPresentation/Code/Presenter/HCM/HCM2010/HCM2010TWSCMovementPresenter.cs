@@ -7,6 +7,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 using System;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {
