@@ -9,6 +9,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {
@@ -89,7 +90,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection, ref currentLaneGroup, ref primePhaseIdsPhasingPlan, ref primePhaseType, ref phaseable);
                     SynPhase primePhase = synTimePlan.GetPhaseObject(primePhaseId);
                     primePhase?.SetPhaseData(Convert.ToInt32(value), ePhItem.Lagging);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -128,7 +129,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
                     SignalNode.SetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection, GrapHelpUnitUnit.TURN_TYPE_STRINGS[value]);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -193,7 +194,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Node.GetTimePlan().SetPedHoldPhases(GrapHelpUnitUnit.ApproachIdPedHoldEnum(ApproachId), phases);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -250,7 +251,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         LaneGroup.SetPhases(LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(0), phases, false);                        
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -298,7 +299,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phVehExt);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -348,7 +349,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phMinGreen);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -398,7 +399,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phMaxSplit);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -448,7 +449,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phYellow);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -498,7 +499,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phAllRed);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -570,7 +571,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phPedWalk);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -623,7 +624,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
                         ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phPedFlashDontWalk);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing }); 
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -1135,7 +1136,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
                     LaneGroup.SetData(value.mDataAndFlag, eLGItem.HCM2010BlockageTimeOrPlatoonRatio);                    
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Timing });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1693,7 +1694,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         public void UpdateRecallComboValues()

@@ -9,6 +9,7 @@ using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Common;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM7th
 {
@@ -73,7 +74,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     Node.SaveForUndo();
 
                     SignalNode.SetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection, GrapHelpUnitUnit.TURN_TYPE_STRINGS[value]);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
 
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
@@ -138,7 +139,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     GrapHelpUnitUnit.DecodePhaseStr(value, ref phaseId);
                     LaneGroup.SetPhases(phaseId, LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(1), false);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -195,7 +196,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     GrapHelpUnitUnit.DecodePhaseStr(value, ref phaseId);
                     LaneGroup.SetPhases(LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(0), phaseId, false);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -259,7 +260,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         phase.SetPhaseData(Convert.ToInt32(value), ePhItem.EP_HCM7TH_LAGGING, false);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -303,7 +304,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_OPP_RTOR);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -354,7 +355,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_EXTENSION_UNITS, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -405,7 +406,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_MIN_GREEN, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -457,7 +458,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_SPLIT, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -531,7 +532,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_PHASE_YELLOW, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -582,7 +583,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_PHASE_RED, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -613,7 +614,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_LOST_TIME_ADJ);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -643,7 +644,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_STARTUP_LOST_TIME);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -709,7 +710,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_PED_INTER_TIME, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -760,7 +761,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_FLASH_DONT_WALK, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -848,7 +849,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_RECALL, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -922,7 +923,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_PHF);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -952,7 +953,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_GROWTH_FACTOR);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1007,7 +1008,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_CONFLICT_PEDS);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1037,7 +1038,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_CONFLICT_BIKES);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1086,7 +1087,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                             LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.LG_HCM7TH_RTOR_VOLUME);
                         }
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -1137,7 +1138,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.LG_IDEAL_SAT_FLOW);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1185,7 +1186,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_HEAVY_VEHICLES);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1215,7 +1216,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_LANE_UTIL_FACTOR);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1245,7 +1246,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_LANE_WIDTH);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1288,7 +1289,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(Convert.ToInt32(value), eLGItem.LG_PARKING);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1318,7 +1319,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_PARKING_MANEUVERS);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1348,7 +1349,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_BUS_STOPS);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1436,7 +1437,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         SetInitialWorkZoneLanes(LaneGroup);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1499,7 +1500,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthInFeet = totalWidth;
                         Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthChangedByUser = true;
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -1536,7 +1537,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         LaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone = value;
                         GrapHelpUnitUnit.SetDataAsOverridden(ref LaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -1589,7 +1590,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value.mDataAndFlag, eLGItem.LG_HCM7TH_PLATOON_RATIO);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1635,7 +1636,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.SetData(value, eLGItem.LG_INITIAL_QUEUE);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1660,7 +1661,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.laneGroupScenario.mHCM7thUnsigDelayChooseToInclude = value;
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1696,7 +1697,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.laneGroupScenario.mHCM7thIntUnsigDelayN = value;
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1925,7 +1926,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         public void UpdateRecallComboValues()
