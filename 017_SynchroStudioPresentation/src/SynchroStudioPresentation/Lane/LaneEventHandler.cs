@@ -1,14 +1,8 @@
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.DataAccess;
-using SynchroStudioCore.Main;
 using SynchroStudioCore.Models.V12.Core;
 using System;
-using SynchroStudioCore.Common.Extensions;
-using HoldCore.Collections;
-using SynchroStudioCore.Views.ApproachConnections.Windows;
-using static SynchroStudioCore.Common.SupportClasses.MathHelpReferenceHelper;
 
 namespace SynchroStudioPresentation
 {
@@ -25,7 +19,7 @@ namespace SynchroStudioPresentation
             if (Presenter != null && Presenter.LaneGroup != null)
             {
                 var enStorage = Presenter.Approach.StorageType(Presenter.Direction);
-                if (( enStorage == SIM_StorageType.Left || enStorage== SIM_StorageType.Right ) && Presenter.StorageLength > 0) return true;
+                if (( enStorage == SIM_StorageType.STORAGE_LEFT || enStorage== SIM_StorageType.STORAGE_RIGHT ) && Presenter.StorageLength > 0) return true;
             }
 
             return false;
@@ -35,7 +29,7 @@ namespace SynchroStudioPresentation
         {
             if (Presenter != null && Presenter.LaneGroup != null)
             {
-                if (Presenter.Direction is >= DirectionEnum.Right or <= DirectionEnum.Left)
+                if (Presenter.Direction is >= DirectionEnum.LN_RIGHT_TURN or <= DirectionEnum.LN_LEFT_TURN)
                 {
                     return Presenter.LaneGroup.PossibleTurnOnRed();
                 }
