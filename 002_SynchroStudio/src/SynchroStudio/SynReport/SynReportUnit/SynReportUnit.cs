@@ -2,7 +2,11 @@ using System;
 
 using AdditionalClasses;
 
-using Worder;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Synchro.Structs;
+using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
+using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
+using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 
 namespace SynReportUnit
 {
@@ -56,7 +60,7 @@ namespace SynReportUnit
             return returnValue;
         }
 
-        public static Boolean DoHCM2010IsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(Int32 currentPhaseIndex, HCM2010.SIM_HCM2010 mHCM2010)
+        public static Boolean DoHCM2010IsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(Int32 currentPhaseIndex, HCM2010_Signal mHCM2010)
         {
             Boolean returnValue = false;
             Int32 intergreenTimerIndex = 0;
@@ -83,7 +87,7 @@ namespace SynReportUnit
             return returnValue;
         }
 
-        public static Boolean DoHCM2010IsClearanceTimesChanged(HCM2010.SIM_HCM2010 mHCM2010)
+        public static Boolean DoHCM2010IsClearanceTimesChanged(HCM2010_Signal mHCM2010)
         {
             Boolean returnValue = false;
             Int32 currentPhaseIndex = 0;
@@ -106,7 +110,7 @@ namespace SynReportUnit
             return returnValue;
         }
 
-        public static Boolean DoHCM6thIsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(Int32 currentPhaseIndex, HCM6th.SIM_HCM6th mHCM6th)
+        public static Boolean DoHCM6thIsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(Int32 currentPhaseIndex, HCM6th_Signal mHCM6th)
         {
             Boolean returnValue = false;
             Int32 intergreenTimerIndex = 0;
@@ -133,7 +137,7 @@ namespace SynReportUnit
             return returnValue;
         }
 
-        public static Boolean DoHCM6thIsClearanceTimesChanged(HCM6th.SIM_HCM6th mHCM6th)
+        public static Boolean DoHCM6thIsClearanceTimesChanged(HCM6th_Signal mHCM6th)
         {
             Boolean returnValue = false;
             Int32 currentPhaseIndex = 0;
@@ -156,7 +160,7 @@ namespace SynReportUnit
             return returnValue;
         }
 
-        public static Boolean DoHCM7thIsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(Int32 currentPhaseIndex, HCM7th.SIM_HCM7th mHCM7th)
+        public static Boolean DoHCM7thIsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(Int32 currentPhaseIndex, HCM7th_Signal mHCM7th)
         {
             Boolean returnValue = false;
             Int32 intergreenTimerIndex = 0;
@@ -183,7 +187,7 @@ namespace SynReportUnit
             return returnValue;
         }
 
-        public static Boolean DoHCM7thIsClearanceTimesChanged(HCM7th.SIM_HCM7th mHCM7th)
+        public static Boolean DoHCM7thIsClearanceTimesChanged(HCM7th_Signal mHCM7th)
         {
             Boolean returnValue = false;
             Int32 currentPhaseIndex = 0;

@@ -1,4 +1,3 @@
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
