@@ -40,24 +40,24 @@ namespace SynchroStudio.Synchro
 							rowLabel = SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].lbl;
                             if ((DoSetupRows_int is SynchroStudioCore.Models.V12.Core.CoreSignal &&
                                                     SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].rOpts.Contains(
-                                                        SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.NOT_SIGNAL)) || 
+                                                        SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.roUnsig)) || 
                                 (!(DoSetupRows_int is SynchroStudioCore.Models.V12.Core.CoreSignal) &&
                                                 SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].rOpts.Contains(
-                                                        SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.ONLY_SIGNAL)))
+                                                        SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.roSignal)))
                                 continue;
                             if (SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].rSkipOpts != default(SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TRowSkipOptionsEnum>) &&
                                 ((DoSetupRows_skips * SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].rSkipOpts) == default(SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TRowSkipOptionsEnum>)))
                                 continue;
-                            if (SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].rOpts.Contains(SynchroStudioCore.Common.SupportClasses.sRowOptsEnum._LANELAYOUT_))
+                            if (SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].rOpts.Contains(SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.roLaneConfig))
                                     abo.FReportImage.laneConfigRow = abo.FReportImage.UsedRows();
                             if (SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].rOpts.Contains(
-                                    SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.DIST_UNITS)) 
+                                    SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.roLength)) 
                                 rowLabel = (rowLabel + distanceUnits) ;
                             if (SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].rOpts.Contains(
-                                    SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.SPD_UNITS)) 
+                                    SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.roSpd)) 
                                 rowLabel = (rowLabel + speedUnits) ;
                             if (SynchroStudioCore.Synchro.Constants.SynConstants.SIM_REPORT_ROW_INFO[rowIndex].rOpts.Contains(
-                                        SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.VOL_UNITS))
+                                        SynchroStudioCore.Common.SupportClasses.sRowOptsEnum.roGallon))
                                 {
                                     if (((SynchroStudioCore.Models.V12.Core.CoreNetwork)abo.FReportWriterNet).mIsMetric)
                                         rowLabel = (rowLabel + ("(l)")) ;
@@ -70,9 +70,9 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.SetSectionBottom();
                 abo.FReportImage.FinishFirstColumn();
                 abo.FDataRows = abo.FReportImage.UsedRows();
-				abo.FReportImage.AddCurRowFormat(SynchroStudioCore.Common.SupportClasses.TLineFormat.Italics);
+				abo.FReportImage.AddCurRowFormat(SynchroStudioCore.Common.SupportClasses.TLineFormat.lfNewSection);
                 abo.FReportImage.AddRowString(("Intersection Summary"));
-                if (HasAnyOption(reportOptions, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowAreaType)) {
+                if (HasAnyOption(reportOptions, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLaneInputs)) {
                     if (DoSetupRows_int.bCBD) abo.FReportImage.AddRowString(("Area Type:\tCBD"));
                     else abo.FReportImage.AddRowString(("Area Type:\tOther"));
                 }
@@ -80,29 +80,29 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.@int = DoSetupRows_int; abo.FReportImage.tp = timePlan;
 				if (DoSetupRows_int is SynchroStudioCore.Models.V12.Core.CoreSignal) {
 					if (HasAnyOption(reportOptions,
-							SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowControlType, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowNaturalCycle,
-							SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowCycleLength, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowMaximumVC)) {
+							SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLOS, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irTimingInputs,
+							SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irActuatedInputs, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irVCDelay)) {
                         abo.FReportImage.AddRowString((("Cycle Length: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10((int)((SynchroStudioCore.Models.V12.Core.CoreTimePlan)timePlan).timePlanScenario.mTimePlanCycle))));
 						cycleSum = 0;
-						for (percentile = SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile._10; percentile <= SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile._90; percentile++)
+						for (percentile = SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE; percentile <= SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE; percentile++)
 							cycleSum = (cycleSum + timePlan.actCycles[(int)percentile]) ;
                         abo.FReportImage.AddRowString((("Actuated Cycle Length: ") + 
 							(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10((int)Math.Round(cycleSum / 5.0, MidpointRounding.AwayFromZero)))));
                         if (!((SynchroStudioCore.Models.V12.Core.CoreTimePlan)timePlan).TimePlanControlTypeIsActuated())
                             abo.FReportImage.AddRowString((abo.DoGetOffsetString(timePlan)));
                     }
-                    if (HasAnyOption(reportOptions, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowNaturalCycle))
+                    if (HasAnyOption(reportOptions, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irTimingInputs))
                         abo.FReportImage.AddRowString((("Natural Cycle: ") + SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10((int)((SynchroStudioCore.Models.V12.Core.CoreTimePlan)timePlan).timePlanScenario.mNaturalCycle)));
                 }
                 if (HasAnyOption(reportOptions,
-						SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowControlType, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowNaturalCycle,
-						SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowCycleLength, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowMaximumVC))
+						SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLOS, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irTimingInputs,
+						SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irActuatedInputs, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irVCDelay))
                     if (timePlan != null)
                         abo.FReportImage.AddRowString(("Control Type: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.CONTROLLER_TYPE_STRINGS[(byte)(((SynchroStudioCore.Models.V12.Core.CoreTimePlan)timePlan).timePlanScenario.mTimePlanControlType)]));
                     else abo.FReportImage.AddRowString(("Control Type: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.CONTROLLER_TYPE_STRINGS[(byte)(DoSetupRows_int.nodeScenario.mUnsigNodeType)]));
 				if (DoSetupRows_int is SynchroStudioCore.Models.V12.Core.CoreSignal)
                     if (HasAnyOption(reportOptions,
-							SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowControlType, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowMaximumVC))
+							SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLOS, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irVCDelay))
                         {
                             maxVolumeToCapacity = timePlan.findMaxVC();
                             abo.FReportImage.AddRowString((("Maximum v/c Ratio: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.FormatFloatE(maxVolumeToCapacity, 2))));
@@ -112,19 +112,19 @@ namespace SynchroStudio.Synchro
                         }
                 SynchroStudioCore.Synchro.Models.SynNodeSModel.PerformICUCalc((SynchroStudioCore.Models.V12.Core.CoreIntersection)(object)DoSetupRows_int);
                 if (HasAnyOption(reportOptions,
-						SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowControlType, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowMaximumVC))
+						SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLOS, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irVCDelay))
                     {
                         abo.FReportImage.AddRowString((("Intersection Capacity Utilization ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.FormatFloatE(((SynchroStudioCore.Models.V12.Core.CoreIntersection)(object)DoSetupRows_int).ICUTotal * 100.0, 1)) + ("%\t\t\t\t\tICU Level of Service ") + (SynchroStudioCore.Synchro.Models.SynNodeSModel.ICULos(((SynchroStudioCore.Models.V12.Core.CoreIntersection)(object)DoSetupRows_int).ICUTotal))));
                         abo.FReportImage.AddRowString((("Analysis Period (min) ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.dStr(((SynchroStudioCore.Models.V12.Core.CoreNetwork)abo.FReportWriterNet).networkScenario.mAnalysisPeriodMins))));
                     }
                 if ((DoSetupRows_int is SynchroStudioCore.Models.V12.Core.CoreSignal) && (((SynchroStudioCore.Models.V12.Core.CoreTimePlan)timePlan).TimePlanControlTypeIsActuated()))
                     {
-                        if (HasAnyOption(reportOptions, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.ShowActuatedCycle)) {
-                            abo.FReportImage.AddRowString((("90th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile._90]))));
-                            abo.FReportImage.AddRowString((("70th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile._70]))));
-                            abo.FReportImage.AddRowString((("50th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile._50]))));
-                            abo.FReportImage.AddRowString((("30th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile._30]))));
-                            abo.FReportImage.AddRowString((("10th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile._10]))));
+                        if (HasAnyOption(reportOptions, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irActuatedGreens)) {
+                            abo.FReportImage.AddRowString((("90th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE]))));
+                            abo.FReportImage.AddRowString((("70th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile.SIM_70_TH_PERCENTILE]))));
+                            abo.FReportImage.AddRowString((("50th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile.SIM_50_TH_PERCENTILE]))));
+                            abo.FReportImage.AddRowString((("30th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile.SIM_30_TH_PERCENTILE]))));
+                            abo.FReportImage.AddRowString((("10th %ile Actuated Cycle: ") + (SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDec10(timePlan.actCycles[(int)SynchroStudioCore.Common.SupportClasses.SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE]))));
                         }
                     }
 				abo.DoAddNotes(DoSetupRows_int);

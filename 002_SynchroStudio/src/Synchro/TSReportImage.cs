@@ -1,4 +1,3 @@
-using SynchroStudio.Common.Extensions;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Models;
 using System;
@@ -61,10 +60,10 @@ namespace SynchroStudio.Synchro
             AHowShareRight = true;
           if (ApproachToExplore1 != 0 && coreApproach.lngrps[(int) ApproachToExplore1].mIsSharedBySettings)
             AHowShareLeft = true;
-          if (direction == DirectionEnum.IndirectRightDir && count == 1 && AHowShareLeft && AHowShareRight && sLaneGroup.mNoThru)
+          if (direction == DirectionEnum.LN_THRU && count == 1 && AHowShareLeft && AHowShareRight && sLaneGroup.mNoThru)
           {
             AHowShareRight = false;
-            direction = DirectionEnum.RightDir;
+            direction = DirectionEnum.LN_RIGHT_TURN;
           }
           LaneGroupDrawHelper.DrawLGLanesCell((int) this.bmpIcon2.Width, 0, (BitmapSource) SynMainFrmModel.frmSynchroMain.LanePicSource.Source, drawingContext, false, direction, count, AHowShareLeft, AHowShareRight);
           drawingContext.Close();

@@ -39,7 +39,7 @@ namespace SynchroStudio.Synchro
 					nAppr = nAppr + 1;
 			}
 
-			if (intOpts == new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.EditingPermitted))
+			if (intOpts == new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irICUD))
 			{
 			    for (j = 0; j <= 1; j++)
 			    {
@@ -51,7 +51,7 @@ namespace SynchroStudio.Synchro
 					    intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					    if (node.GetAdjacentNodeId(intTmp) != 0)
 					    {
-						    for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right; intDirection += 1)
+						    for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN; intDirection += 1)
 						    {
 							    lg = (SynLaneGroup)node.GetLG(intTmp, intDirection);
 							    if (lg != null)
@@ -74,12 +74,12 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.GetAdjacentNodeId(intTmp) > 0)
 					{
-						for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Outside; intDirection += 1)
+						for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN_2; intDirection += 1)
 						{
 							lg = (SynLaneGroup)node.GetLG(intTmp, intDirection);
 
 							blnAdd = false;
-							if ((FPrintContext is TFileContext) && intDirection >= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left && intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right)
+							if ((FPrintContext is TFileContext) && intDirection >= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN && intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN)
 								blnAdd = true;
 
 							if (lg == null)
@@ -91,10 +91,10 @@ namespace SynchroStudio.Synchro
 							{
 								//   Right now we don't care about volume counts for LOS calcs
 								//   This is for existing versions of Synchro and not for TSAR.
-								if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSCalc, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSEffGreenTime, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSv_c_Ratio, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSTurnNameAndLetter, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSVolumeCount, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRate, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRateSafety)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>() && lg.laneGroupScenario.mLGTotalVolume > 0)
+								if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLOS, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irVCDelay, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irQueues, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irStops, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irVolumeOutputs, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irActuatedInputs, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irActuatedGreens)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>() && lg.laneGroupScenario.mLGTotalVolume > 0)
 									blnAdd = true;
 								//   We only want LOS data showing if we are LOS or FHWA formatting the report.
-								if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.FHWAFormat, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.FHWAVolumes, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.HCMResults, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSString, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSPhase, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSInputAndOutput)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>())
+								if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLaneInputs, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irVolumeInputs, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLaneOutputs, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irSimulation, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irDetectors, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irTimingInputs)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>())
 								{
 									if (nAppr > 4)
 									{
@@ -105,31 +105,31 @@ namespace SynchroStudio.Synchro
 									else
 									{
 										//    4 approaches, special case.
-										if (intDirection >= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left && intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right || (lg.mLaneGroupLanesNumber > 0 || lg.laneGroupScenario.mLaneGroupVolume > 0))
+										if (intDirection >= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN && intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN || (lg.mLaneGroupLanesNumber > 0 || lg.laneGroupScenario.mLaneGroupVolume > 0))
 											blnAdd = true;
 									}
 								}
-								if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSCalc, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRate, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRateSafety, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSInputAndOutput)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>() && intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left && (lg.laneGroupScenario.mLaneGroupVolume > 0 && lg.IsPermMovement()))
+								if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLOS, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irActuatedInputs, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irActuatedGreens, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irTimingInputs)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>() && intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN && (lg.laneGroupScenario.mLaneGroupVolume > 0 && lg.IsPermMovement()))
 									blnAdd = true;
 								if (blnAdd)
 								{
 									intPhaseId = 0;
 									if (node is SynchroStudioCore.Models.V12.Core.CoreSignal)
 									{
-										if (lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Protected, 0) != 0)
+										if (lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.SIM_PROTECTED, 0) != 0)
 										{
-											if (lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Protected, 0) > 0 && lg.laneGroupScenario.mControlPhaseIds[0, 1] == 0)
+											if (lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.SIM_PROTECTED, 0) > 0 && lg.laneGroupScenario.mControlPhaseIds[0, 1] == 0)
 											{
-												intPhaseId = lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Protected, 0);
+												intPhaseId = lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.SIM_PROTECTED, 0);
 												blnPhases[intPhaseId] = true;
 											}
 										}
 										else
 										{
-											if (lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Permitted, 0) > 0 && lg.laneGroupScenario.mControlPhaseIds[1, 1] == 0) //permitted with no protected overlap
+											if (lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.SIM_PERMITTED, 0) > 0 && lg.laneGroupScenario.mControlPhaseIds[1, 1] == 0) //permitted with no protected overlap
 											{
-												intPhaseId = lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Permitted, 0);
-												blnPhases[lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.Permitted, 0)] = true;
+												intPhaseId = lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.SIM_PERMITTED, 0);
+												blnPhases[lg.PhaseId(SynchroStudioCore.Common.SupportClasses.SIM_ProtPermPhaseType.SIM_PERMITTED, 0)] = true;
 											}
 										}
 									}
@@ -140,7 +140,7 @@ namespace SynchroStudio.Synchro
 					}
 					else if ((FPrintContext is TFileContext) && intApproach <= 4)
 					{
-						for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right; intDirection += 1)
+						for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN; intDirection += 1)
 						{
 							//   Print empty columns for a partial report so that the ERS file can be correctly read.  This
 							//   routine needs to print 3 columns per approach.
@@ -152,7 +152,7 @@ namespace SynchroStudio.Synchro
 				//   If we are adding all of the various phase parameters, we need to add
 				//   the non-protected and non-permitted phases as well.
 
-				if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSCalc, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRate, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSSatFlowRateSafety, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.LOSInputAndOutput)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>() && node is SynchroStudioCore.Models.V12.Core.CoreSignal)
+				if ((intOpts * new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>(SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irLOS, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irActuatedInputs, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irActuatedGreens, SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum.irTimingInputs)) != new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>() && node is SynchroStudioCore.Models.V12.Core.CoreSignal)
 				{
 					for (i = 1; i <= 32; i++)
 					{
@@ -163,21 +163,21 @@ namespace SynchroStudio.Synchro
 
 			}  //   end of LOS Cases.
 
-			if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.Permissive)
+			if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptLeft)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.GetAdjacentNodeId(intTmp) > 0)
 					{
-						for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Outside; intDirection += 1)
+						for (intDirection = SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN; intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN_2; intDirection += 1)
 						{
 							lg = (SynLaneGroup)node.GetLG(intTmp, intDirection);
 							if (lg != null)
 							{
 								if (lg.laneGroupScenario.mLGTotalVolume != 0 && lg.IsPermMovement())
 								{
-									if (intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left || lg.AssignedLeftVolumeProportion(ref LaneGrp) > 0.0)
+									if (intDirection <= SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN || lg.AssignedLeftVolumeProportion(ref LaneGrp) > 0.0)
 										FReportImage.AddCol(node.mNodeId, intTmp, intDirection, 0);
 								}
 							}
@@ -191,7 +191,7 @@ namespace SynchroStudio.Synchro
 				{
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.GetAdjacentNodeId(intTmp) > 0 && node.mApproachs[intTmp].ApproachExitVolume(true) > 0)
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
 				}
 			}
 			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.PhaseSequence)
@@ -210,9 +210,9 @@ namespace SynchroStudio.Synchro
 					if (node.mApproachs[intTmp] != null)
 					{
 						//   We always show Right, Through, and Left
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN, 0);
 					}
 				}
 			}
@@ -223,7 +223,7 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
 					}
 				}
 			}
@@ -234,18 +234,18 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn) != null)
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN) != null)
 						{
-							if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mIsSharedBySettings || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).laneGroupScenario.mLaneGroupVolume > 0 || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mLaneGroupLanesNumber > 0)
-								FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn, 0);
+							if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN).mIsSharedBySettings || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN).laneGroupScenario.mLaneGroupVolume > 0 || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN).mLaneGroupLanesNumber > 0)
+								FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN, 0);
 						}
 						//   We always show thru, right, and left turn 2004 unlike previous versions.
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left) != null)
-							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through) != null)
-							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right) != null)
-							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN, 0);
 					}
 				}
 			}
@@ -256,7 +256,7 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
 					}
 				}
 			}
@@ -267,9 +267,9 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN, 0);
 					}
 				}
 			}
@@ -280,7 +280,7 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
 					}
 				}
 			}
@@ -291,17 +291,17 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn) != null)
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN) != null)
 						{
-							if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mIsSharedBySettings || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).laneGroupScenario.mLaneGroupVolume > 0 || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mLaneGroupLanesNumber > 0)
-								FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn, 0);
+							if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN).mIsSharedBySettings || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN).laneGroupScenario.mLaneGroupVolume > 0 || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN).mLaneGroupLanesNumber > 0)
+								FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN, 0);
 						}
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left) != null)
-							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through) != null)
-							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right) != null)
-							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN, 0);
 					}
 				}
 			}
@@ -312,7 +312,7 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
 					}
 				}
 			}
@@ -323,9 +323,9 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN, 0);
 					}
 				}
 			}
@@ -336,7 +336,7 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
 					}
 				}
 			}
@@ -347,17 +347,17 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn) != null)
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN) != null)
 						{
-							if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mIsSharedBySettings || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).laneGroupScenario.mLaneGroupVolume > 0 || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn).mLaneGroupLanesNumber > 0)
-								FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.UTurn, 0);
+							if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN).mIsSharedBySettings || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN).laneGroupScenario.mLaneGroupVolume > 0 || node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN).mLaneGroupLanesNumber > 0)
+								FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_U_TURN, 0);
 						}
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left) != null)
-							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Left, 0);
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through) != null)
-							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
-						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right) != null)
-							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Right, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_LEFT_TURN, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
+						if (node.GetLG(intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN) != null)
+							FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN, 0);
 					}
 				}
 			}
@@ -368,7 +368,7 @@ namespace SynchroStudio.Synchro
 					intTmp = GrapHelpUnitUnit.ReportColumnApproachId(intApproach);
 					if (node.mApproachs[intTmp] != null)
 					{
-						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Through, 0);
+						FReportImage.AddCol(node.mNodeId, intTmp, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU, 0);
 					}
 				}
 			}

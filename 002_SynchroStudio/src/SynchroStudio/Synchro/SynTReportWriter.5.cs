@@ -1,21 +1,12 @@
-using SynchroStudioCore.Models.V12.Common;
-using SynchroStudioCore.Models.V12.Containers;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Ids;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Models;
-using SynchroStudioCore.Common.Attributes;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudio.Synchro.Interfaces;
-using SynchroStudio.Synchro.Simulation.Streaming;
 using System;
 using System.Collections.Generic;
-using SynchroStudioPresentation.Annotations;
-using SynchroStudio.Common.CoreGraphics;
 using SynchroStudio.Common.SupportClasses;
-using FontStyle = SynchroStudio.Common.CoreGraphics.FontStyle;
-using SynchroStudio.Common.Framework;
 using SynchroStudioCore.Common;
 
 namespace SynchroStudio.Synchro
@@ -74,14 +65,14 @@ namespace SynchroStudio.Synchro
 			FReportImage.AddRowString("Minimum Green (s)");
 			FReportImage.AddRowString("Refr Cycle Length (s)");
 			FReportImage.AddRowString("Travel Time (s)\t\u0006" + GrapHelpUnitUnit.FormatFloatE(DoICUDReport_int.icuTravelTime, 1));
-			FReportImage.AddCurRowFormat(TLineFormat.dSpacer);
+			FReportImage.AddCurRowFormat(TLineFormat.lfSpace);
 			FReportImage.AddRowString("Volume Combined (vph)");
 			FReportImage.AddRowString("Lane Utilization Factor");
 			FReportImage.AddRowString("Turning Factor (vph)");
 			FReportImage.AddRowString("Saturated Flow (vph)");
 			FReportImage.AddRowString("Ped Intf Time (s)");
 			FReportImage.AddRowString("Pedestrian Frequency (%)");
-			FReportImage.AddCurRowFormat(TLineFormat.dSpacer);
+			FReportImage.AddCurRowFormat(TLineFormat.lfSpace);
 			FReportImage.AddRowString("Reference Time (s)");
 			FReportImage.AddRowString("Adj Reference Time (s)");
 			FReportImage.AddRowString("Volume per cycle, 90th");
@@ -89,7 +80,7 @@ namespace SynchroStudio.Synchro
 			FReportImage.AddRowString("Isolated Timings (s)");
 			FReportImage.SetSectionBottom();
 			FReportImage.FinishFirstColumn();
-			DoReportSetupColumns(TReportType.ICUDReport, new SetOf<TReportOptionsEnum> {TReportOptionsEnum.Heavy_Percentage}, DoICUDReport_int);
+			DoReportSetupColumns(TReportType.rptICU, new SetOf<TReportOptionsEnum> {TReportOptionsEnum.irICUD}, DoICUDReport_int);
 
 			SynTimePlan tSynTimePlan = (SynTimePlan) ((SynchroStudioCore.Models.V12.Core.CoreNode) DoICUDReport_int).GetTimePlan();
 			for (int col = 0; col <= FReportImage.mReportImageColNum - 1; col++)
@@ -99,10 +90,10 @@ namespace SynchroStudio.Synchro
 
 					DoICUDReport_int = (CoreIntersection) ((SynchroStudioCore.Models.V12.Core.CoreNetwork) FReportWriterNet).NetNode(FReportImage.mReportColumnNodeId[col]);
 					var curLaneGroup = (SynLaneGroup) DoICUDReport_int.GetLG(FReportImage.mReportColumnAppId[col], FReportImage.mReportColumnDir[col]);
-					int CurPhase = curLaneGroup.PhaseId(SIM_ProtPermPhaseType.Protected_Phase, 0);
+					int CurPhase = curLaneGroup.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0);
 					if (CurPhase <= 0)
 						{
-							CurPhase = curLaneGroup.PhaseId(SIM_ProtPermPhaseType.Permitted_Phase, 0);
+							CurPhase = curLaneGroup.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED, 0);
 						}
 
 					SynApproach CurAppr = curLaneGroup.SLaneGroupSApproach();
@@ -128,7 +119,7 @@ namespace SynchroStudio.Synchro
 
 					FReportImage.AddRowString(str);
 					FReportImage.AddRowFloat(curLaneGroup.ICUVolAdjusted, flags: 0);
-					if (FReportImage.mReportColumnDir[col] != DirectionEnum.Through && curLaneGroup.laneGroupScenario.mLaneGroupConflictPeds > 0)
+					if (FReportImage.mReportColumnDir[col] != DirectionEnum.LN_THRU && curLaneGroup.laneGroupScenario.mLaneGroupConflictPeds > 0)
 						{
 							FReportImage.AddRowInteger(curLaneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
 						}
@@ -162,7 +153,7 @@ namespace SynchroStudio.Synchro
 							FReportImage.AddRowString(string.Empty);
 						}
 
-					if (FReportImage.mReportColumnDir[col] >= DirectionEnum.Right)
+					if (FReportImage.mReportColumnDir[col] >= DirectionEnum.LN_RIGHT_TURN)
 						{
 							if (curLaneGroup.IsFree())
 								{
@@ -179,11 +170,11 @@ namespace SynchroStudio.Synchro
 						}
 
 					FReportImage.AddRowInteger(curLaneGroup.laneGroupScenario.mIdealSatFlow, 0);
-					if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[0] && FReportImage.mReportColumnDir[col] == DirectionEnum.Left)
+					if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[0] && FReportImage.mReportColumnDir[col] == DirectionEnum.LN_LEFT_TURN)
 						{
 							FReportImage.AddRowFloat(DoICUDReport_int.icuStoreLt, 1);
 						}
-					else if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[0] && FReportImage.mReportColumnDir[col] == DirectionEnum.Through)
+					else if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[0] && FReportImage.mReportColumnDir[col] == DirectionEnum.LN_THRU)
 						{
 							FReportImage.AddRowFloat(DoICUDReport_int.icuStoreTh, 1);
 						}
@@ -219,17 +210,17 @@ namespace SynchroStudio.Synchro
 
 					FReportImage.AddRowFloatErr(curLaneGroup.ICUProtRefTime, 1);
 					FReportImage.AddRowFloatErr(curLaneGroup.ICUProtAdjRef, 1);
-					if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[0] && FReportImage.mReportColumnDir[col] == DirectionEnum.Through)
+					if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[0] && FReportImage.mReportColumnDir[col] == DirectionEnum.LN_THRU)
 						{
 							FReportImage.AddRowFloatErr(curLaneGroup.ICUV90, 1);
 							FReportImage.AddRowFloatErr(DoICUDReport_int.icuVStoreTh, 1);
 						}
-					else if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[0] && FReportImage.mReportColumnDir[col] == DirectionEnum.Left)
+					else if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[0] && FReportImage.mReportColumnDir[col] == DirectionEnum.LN_LEFT_TURN)
 						{
 							FReportImage.AddRowFloatErr(curLaneGroup.ICUV90, 1);
 							FReportImage.AddRowFloatErr(DoICUDReport_int.icuVStoreLt, 1);
 						}
-					else if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[3] && FReportImage.mReportColumnDir[col] == DirectionEnum.Left)
+					else if (FReportImage.mReportColumnAppId[col] == DoICUDReport_int.ICUDiamondD[3] && FReportImage.mReportColumnDir[col] == DirectionEnum.LN_LEFT_TURN)
 						{
 							FReportImage.AddRowFloatErr(curLaneGroup.ICUV90, 1);
 							FReportImage.AddRowFloatErr(DoICUDReport_int.icuVStoreOff, 1);
@@ -272,7 +263,7 @@ namespace SynchroStudio.Synchro
 					FReportImage.AddRowString("Lead-Lag Option (s)\u0006\u0006NA");
 				}
 
-			FReportImage.AddCurRowFormat(TLineFormat.dUnderline);
+			FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			FReportImage.StartNewSection();
 
 			done = DoICUDReport_int.ICUTotal;
@@ -280,11 +271,11 @@ namespace SynchroStudio.Synchro
 			FReportImage.AddRowString("Intersection Capacity Utilization " +
 			                            "\t\u0006\u0006\u0006" + GrapHelpUnitUnit.FormatFloatE(done * 100.0, 1) + "%" + "\tICU Level of Service " + "\u0006\u0006\u0006\u0006\u0006" +
 			                            SynNodeSModel.ICULos(done));
-			FReportImage.AddCurRowFormat(TLineFormat.dStandard);
+			FReportImage.AddCurRowFormat(TLineFormat.lfNone);
 			FReportImage.AddRowString("Reference Times and Phasing Options do not represent an optimized timing plan.");
 
 			FPrintContext.StdTabs(TabsVertIn: false);
-			FReportImage.SetReportImageNode(DoICUDReport_int, (SynTimePlan) ((SynchroStudioCore.Models.V12.Core.CoreNode)DoICUDReport_int).GetTimePlan(), FReportInfo.Display == eReportDisplay.Screen);
+			FReportImage.SetReportImageNode(DoICUDReport_int, (SynTimePlan) ((SynchroStudioCore.Models.V12.Core.CoreNode)DoICUDReport_int).GetTimePlan(), FReportInfo.Display == eReportDisplay.rptColor);
 			FReportImage.Render(FPrintContext, FReportInfo);
 		}
 
@@ -306,7 +297,7 @@ namespace SynchroStudio.Synchro
 
 			// options of section output
 			rowOptions = DoFindRelevantRows(@int);
-			if (!FReportInfo.FIntReportOptions[(int) rpt].Contains(TReportOptionsEnum.Plot_Option))
+			if (!FReportInfo.FIntReportOptions[(int) rpt].Contains(TReportOptionsEnum.irSkipUnused))
 				{
 					rowOptions = SynConstants.TSkips;
 				}
@@ -337,44 +328,44 @@ namespace SynchroStudio.Synchro
 			// Add footnote footnotes
 			SetOf<TReportOptionsEnum> tempReportOptions = FReportInfo.FIntReportOptions[(int) DoOutputRows_rpt];
 			FReportImage.SetCurAfterLastRow();
-			if (FFootNotes.Contains(TFootNotesEnum.ManualEntry))
+			if (FFootNotes.Contains(TFootNotesEnum.fnOverride))
 				{
 					FReportImage.AddRowString("*    User Entered Value");
 				}
 
-			if (FFootNotes.Contains(TFootNotesEnum.VC_Exceed))
+			if (FFootNotes.Contains(TFootNotesEnum.fnSuper50))
 				{
 					FReportImage.AddRowString("~    Volume exceeds capacity, queue is theoretically infinite.");
 					FReportImage.AddRowString("     Queue shown is maximum after two cycles.");
 				}
 
-			if (FFootNotes.Contains(TFootNotesEnum.VC_ExceedPercent))
+			if (FFootNotes.Contains(TFootNotesEnum.fnSuper95))
 				{
 					FReportImage.AddRowString("#    95th percentile volume exceeds capacity, queue may be longer.");
 					FReportImage.AddRowString("     Queue shown is maximum after two cycles.");
 				}
 
-			if (FFootNotes.Contains(TFootNotesEnum.MeteredFootNote))
+			if (FFootNotes.Contains(TFootNotesEnum.fnMetered))
 				{
 					FReportImage.AddRowString("m    Volume for 95th percentile queue is metered by upstream signal.");
 				}
 
-			if (FFootNotes.Contains(TFootNotesEnum.DefactoLeftLane))
+			if (FFootNotes.Contains(TFootNotesEnum.fnDefactoLeft))
 				{
 					FReportImage.AddRowString("dl    Defacto Left Lane.  Recode with 1 though lane as a left lane.");
 				}
 
-			if (FFootNotes.Contains(TFootNotesEnum.DefactoRightLane))
+			if (FFootNotes.Contains(TFootNotesEnum.fnDefactoRight))
 				{
 					FReportImage.AddRowString("dr    Defacto Right Lane.  Recode with 1 though lane as a right lane.");
 				}
 
-			if (FFootNotes.Contains(TFootNotesEnum.DetectorGreenSharedFootnote))
+			if (FFootNotes.Contains(TFootNotesEnum.fnMultiVC))
 				{
 					FReportImage.AddRowString("@    Some critical lane groups may be at other intersections sharing controller.");
 				}
 
-			if (FFootNotes.Contains(TFootNotesEnum.PhaseConflictFootnote))
+			if (FFootNotes.Contains(TFootNotesEnum.fnConflict))
 				{
 					FReportImage.AddRowString("!    Phase conflict between lane groups.");
 				}
@@ -382,8 +373,8 @@ namespace SynchroStudio.Synchro
 
 			var tempSetOf = new SetOf<TReportOptionsEnum>
 				{
-					TReportOptionsEnum.OVERRIDE_SIMULTION_RUNTEXTRIDOFT,
-					TReportOptionsEnum.OVERRIDE_SIMULATION_COLORFLOWS
+					TReportOptionsEnum.irLOS,
+					TReportOptionsEnum.irTimingInputs
 				};
 			if (tempReportOptions * tempSetOf != new SetOf<TReportOptionsEnum>() && DoOutputRows_int is CoreSignal)
 				{
@@ -394,7 +385,7 @@ namespace SynchroStudio.Synchro
 			FReportImage.bDoColumnPic = true;
 			FReportImage.title = " ";
 			FPrintContext.SetTitle(SynConstants.TReportTitles[(int) DoOutputRows_rpt]);
-			FReportImage.SetReportImageNode(DoOutputRows_int, (SynTimePlan) DoOutputRows_int.GetTimePlan(), FReportInfo.Display == eReportDisplay.Screen);
+			FReportImage.SetReportImageNode(DoOutputRows_int, (SynTimePlan) DoOutputRows_int.GetTimePlan(), FReportInfo.Display == eReportDisplay.rptColor);
 			FReportImage.Render(FPrintContext, FReportInfo);
 
 		}

@@ -3,16 +3,13 @@ using System.Windows.Media.Imaging;
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Synchro.Constants;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SynTrafficCommon.Constants;
-using SynchroStudioCore.Common.SynTrafficCommon.Interfaces;
-using SynchroStudioCore.Common.SynTrafficCommon.Reports;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
+using SynMOECalcUnit;
 
 namespace SynchroStudio.Synchro;
 
@@ -175,14 +172,14 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 	{
 		SetOf<TRowSkipOptionsEnum> result = default(SetOf<TRowSkipOptionsEnum>);
 		result = default(SetOf<TRowSkipOptionsEnum>);
-		DirectionEnum direction = DirectionEnum.DirNone;
+		DirectionEnum direction = DirectionEnum.LN_NONE;
 		int num = 0;
 		if (@int is CoreSignal)
 		{
 			CoreTimePlan timePlan = @int.GetTimePlan();
 			if (timePlan.timePlanScenario.mTimePlanControlType != TimePlanControlTypeEnum.ctForceOff)
 			{
-				result.Include(TRowSkipOptionsEnum.rsoSetPhaseFields);
+				result.Include(TRowSkipOptionsEnum.roActuated);
 			}
 			for (int i = 1; i <= 32; i++)
 			{
@@ -193,11 +190,11 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				}
 				if (cPhaseObject.mIsPedestrianPhase)
 				{
-					result.Include(TRowSkipOptionsEnum.rsoPedPhaseFields);
+					result.Include(TRowSkipOptionsEnum.roPedPhase);
 				}
 				if (cPhaseObject.mTimeBeforeReduce + cPhaseObject.mTimeToReduce > 0)
 				{
-					result.Include(TRowSkipOptionsEnum.rsoClassicPhaseFields);
+					result.Include(TRowSkipOptionsEnum.roVolDensity);
 				}
 			}
 		}
@@ -210,22 +207,22 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			}
 			if (approach.mGrade != 0)
 			{
-				result.Include(TRowSkipOptionsEnum.rsoApproachGrade);
+				result.Include(TRowSkipOptionsEnum.roGrade);
 			}
 			if (approach.mStorageLength[0] > 0)
 			{
-				result.Include(TRowSkipOptionsEnum.rsoStorage);
+				result.Include(TRowSkipOptionsEnum.roStorage);
 			}
 			if (approach.mStorageLength[1] > 0)
 			{
-				result.Include(TRowSkipOptionsEnum.rsoStorage);
+				result.Include(TRowSkipOptionsEnum.roStorage);
 			}
 			if (approach.approachScenario.PercMidBlock > 0)
 			{
-				result.Include(TRowSkipOptionsEnum.rsoMidBlock);
+				result.Include(TRowSkipOptionsEnum.roMidBlock);
 			}
-			direction = DirectionEnum.DirEastRight;
-			while (direction <= DirectionEnum.dirTotal)
+			direction = DirectionEnum.LN_U_TURN;
+			while (direction <= DirectionEnum.LN_RIGHT_TURN_2)
 			{
 				CoreLaneGroup coreLaneGroup = approach.lngrps[(int)direction];
 				if (coreLaneGroup == null)
@@ -235,61 +232,61 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				}
 				if (coreLaneGroup.laneGroupScenario.mIsParking)
 				{
-					result.Include(TRowSkipOptionsEnum.rsoParking);
+					result.Include(TRowSkipOptionsEnum.roParking);
 				}
-				if (direction != DirectionEnum.DirThru && coreLaneGroup.laneGroupScenario.mLaneGroupConflictPeds > 0)
+				if (direction != DirectionEnum.LN_THRU && coreLaneGroup.laneGroupScenario.mLaneGroupConflictPeds > 0)
 				{
-					result.Include(TRowSkipOptionsEnum.rsoLaneConflictingPeds);
+					result.Include(TRowSkipOptionsEnum.roPed);
 				}
 				if (coreLaneGroup.laneGroupScenario.mHeavyVehicles != FReportWriterNet.networkScenario.DefHV)
 				{
-					result.Include(TRowSkipOptionsEnum.rsoHeavyVehicles);
+					result.Include(TRowSkipOptionsEnum.roTruck);
 				}
 				if (coreLaneGroup.laneGroupScenario.mBusStops > 0)
 				{
-					result.Include(TRowSkipOptionsEnum.rsoBusStops);
+					result.Include(TRowSkipOptionsEnum.roBus);
 				}
 				if (coreLaneGroup.laneGroupScenario.mLGConflictingBicycles > 0)
 				{
-					result.Include(TRowSkipOptionsEnum.rsoLaneConflictingBikes);
+					result.Include(TRowSkipOptionsEnum.roBicycle);
 				}
-				if (direction < DirectionEnum.DirThru && coreLaneGroup.laneGroupScenario.mTurnSpeed != FReportWriterNet.networkScenario.defSpeed[3])
+				if (direction < DirectionEnum.LN_THRU && coreLaneGroup.laneGroupScenario.mTurnSpeed != FReportWriterNet.networkScenario.defSpeed[3])
 				{
-					result.Include(TRowSkipOptionsEnum.rsoTurnSpeed);
+					result.Include(TRowSkipOptionsEnum.roTurnSpeed);
 				}
-				if (direction > DirectionEnum.DirThru && coreLaneGroup.laneGroupScenario.mTurnSpeed != FReportWriterNet.networkScenario.defSpeed[5])
+				if (direction > DirectionEnum.LN_THRU && coreLaneGroup.laneGroupScenario.mTurnSpeed != FReportWriterNet.networkScenario.defSpeed[5])
 				{
-					result.Include(TRowSkipOptionsEnum.rsoTurnSpeed);
+					result.Include(TRowSkipOptionsEnum.roTurnSpeed);
 				}
 				if (coreLaneGroup.laneGroupScenario.growthFactor != 100)
 				{
-					result.Include(TRowSkipOptionsEnum.rsoGrowthFactor);
+					result.Include(TRowSkipOptionsEnum.roGrowth);
 				}
 				if (coreLaneGroup.mLaneWidth != FReportWriterNet.DefWidth)
 				{
-					result.Include(TRowSkipOptionsEnum.rsoLaneWidth);
+					result.Include(TRowSkipOptionsEnum.roWidth);
 				}
-				if (approach.IsPhaseable(direction) && result.Contains(TRowSkipOptionsEnum.rsoSetPhaseFields))
+				if (approach.IsPhaseable(direction) && result.Contains(TRowSkipOptionsEnum.roActuated))
 				{
 					if (coreLaneGroup.mDetectsNumber >= 1)
 					{
-						result.Include(TRowSkipOptionsEnum.rsoDetector1);
+						result.Include(TRowSkipOptionsEnum.roDetect1);
 					}
 					if (coreLaneGroup.mDetectsNumber >= 2)
 					{
-						result.Include(TRowSkipOptionsEnum.rsoDetector2);
+						result.Include(TRowSkipOptionsEnum.roDetect2);
 					}
 					if (coreLaneGroup.mDetectsNumber >= 3)
 					{
-						result.Include(TRowSkipOptionsEnum.rsoDetector3);
+						result.Include(TRowSkipOptionsEnum.roDetect3);
 					}
 					if (coreLaneGroup.mDetectsNumber >= 4)
 					{
-						result.Include(TRowSkipOptionsEnum.rsoDetector4);
+						result.Include(TRowSkipOptionsEnum.roDetect4);
 					}
 					if (coreLaneGroup.mDetectsNumber >= 5)
 					{
-						result.Include(TRowSkipOptionsEnum.rsoDetector5);
+						result.Include(TRowSkipOptionsEnum.roDetect5);
 					}
 				}
 				direction++;
@@ -329,7 +326,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		SetOf<TMOEReportOptionsEnum> setOf = default(SetOf<TMOEReportOptionsEnum>);
 		setOf = FReportInfo.FMOEReportOptions[(int)rpt];
 		FReportImage.StartColumn();
-		FReportImage.AddCol(0, 0, DirectionEnum.DirNone, 0);
+		FReportImage.AddCol(0, 0, DirectionEnum.LN_NONE, 0);
 		FReportImage.SetCurFirstRow();
 		switch (lvl)
 		{
@@ -348,19 +345,19 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				FReportImage.AddRowString("Undefined");
 			}
 			break;
-		case TMOELevel.mlArterial:
+		case TMOELevel.mlArt:
 			FReportImage.AddRowString(lbl);
 			break;
-		case TMOELevel.mlCycleLength:
+		case TMOELevel.mlFilesNet:
 			FReportImage.AddRowInteger(st.numInts);
 			break;
-		case TMOELevel.mlLevel3:
+		case TMOELevel.mlFilesArt:
 			FReportImage.AddRowString(lbl);
 			break;
-		case TMOELevel.mlSignal:
+		case TMOELevel.mlApp:
 			FReportImage.AddRowString(lbl);
 			break;
-		case TMOELevel.mlLGType:
+		case TMOELevel.mlLG:
 			FReportImage.AddRowString(lbl);
 			break;
 		}
@@ -368,7 +365,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		{
 			FReportImage.AddRowInteger(moe.unVolume);
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroAvgControlDelay))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrControlDelay))
 		{
 			if (moe.unVolume > 0)
 			{
@@ -379,7 +376,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				FReportImage.AddRowString(string.Empty);
 			}
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroAvgBlockDelay))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrBlockDelay))
 		{
 			if (moe.unVolume > 0)
 			{
@@ -390,7 +387,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				FReportImage.AddRowString(string.Empty);
 			}
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroAvgControlPlusBlockDelay))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrTotalDelaysVehicle))
 		{
 			if (moe.unVolume > 0)
 			{
@@ -401,11 +398,11 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				FReportImage.AddRowString(string.Empty);
 			}
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroTotalDelayHours))
+		if (setOf.Contains(TMOEReportOptionsEnum.mtTotalDelays))
 		{
 			FReportImage.AddRowInteger((int)Math.Round((moe.delayPerc + moe.Blockdelays) / 3600.0, MidpointRounding.AwayFromZero));
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroStopsPercent))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrStopsVehicle))
 		{
 			if (moe.unVolume > 0)
 			{
@@ -416,11 +413,11 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				FReportImage.AddRowString(string.Empty);
 			}
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroStops))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrStops))
 		{
 			FReportImage.AddRowInteger(moe.mMOEStops);
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroTravel))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrAvgSpeed))
 		{
 			if (FReportWriterNet.mIsMetric)
 			{
@@ -449,7 +446,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				FReportImage.AddRowInteger((int)Math.Round(moe.dist / 5280.0, MidpointRounding.AwayFromZero));
 			}
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroFuel))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrFuelConsumption))
 		{
 			FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(moe.fuel), MidpointRounding.AwayFromZero));
 			if (moe.fuel > 1.0)
@@ -468,17 +465,17 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				FReportImage.AddRowString("NA");
 			}
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroAirPollution))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrEmissions))
 		{
 			FReportImage.AddRowInteger((int)Math.Round(moe.CO / 10.0, MidpointRounding.AwayFromZero), 2);
 			FReportImage.AddRowInteger((int)Math.Round(moe.NOX / 10.0, MidpointRounding.AwayFromZero), 2);
 			FReportImage.AddRowInteger((int)Math.Round(moe.VOC / 10.0, MidpointRounding.AwayFromZero), 2);
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroUnserved))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrUnservedVehicles))
 		{
 			FReportImage.AddRowInteger((int)Math.Round(moe.unservedVehs, MidpointRounding.AwayFromZero));
 		}
-		if (setOf.Contains(TMOEReportOptionsEnum.mroYellow))
+		if (setOf.Contains(TMOEReportOptionsEnum.mrYellowCutoff))
 		{
 			FReportImage.AddRowInteger((int)Math.Round(moe.yellowCutoff, MidpointRounding.AwayFromZero));
 		}
@@ -533,7 +530,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		FReportImage.NoColumnHeader();
 		for (num = 0; num <= FNumScenarios - 1; num++)
 		{
-			FReportImage.AddCurRowFormat(TLineFormat.lfClearYellow);
+			FReportImage.AddCurRowFormat(TLineFormat.lfNoShade);
 			FReportImage.AddRowString(FStatTracker[num].scenarioName);
 			FReportImage.AddRowString("Description: " + FStatTracker[num].desc);
 			string text2 = string.Empty;
@@ -559,7 +556,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		FPrintContext.StartNewPage();
 		FPrintContext.WideTabs(true);
 		num3 = 7;
-		if (FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.mrdArterials))
+		if (FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdArterial))
 		{
 			for (num2 = 0; num2 <= CommonConstants.MAX_ARTERIAL; num2++)
 			{
@@ -575,14 +572,14 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 						{
 							DoOutputMOERows(FReportInfo.FArterials[(int)rpt, num2]);
 						}
-						DoSetupMOERows(rpt, TMOELevel.mlArterial);
+						DoSetupMOERows(rpt, TMOELevel.mlArt);
 					}
-					DoAddMOEData(rpt, TMOELevel.mlArterial, FArtMOEs[(int)rpt, num2, num], FStatTracker[num].shortScenarioName(), FStatTracker[num]);
+					DoAddMOEData(rpt, TMOELevel.mlArt, FArtMOEs[(int)rpt, num2, num], FStatTracker[num].shortScenarioName(), FStatTracker[num]);
 				}
 				DoOutputMOERows(FReportInfo.FArterials[(int)rpt, num2]);
 			}
 		}
-		if (FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.mrdNetwork))
+		if (FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdNetwork))
 		{
 			text = "Network Totals";
 			if (FReportInfo.FCurZone != "%any%")

@@ -156,7 +156,29 @@ namespace SynchroStudioCore.Common.SupportClasses
         rptHCM7thRoundaboutDetail = 44,
         rptHCM7thAWSCDetail = 45,
         rptHCM7thTWSCDetail = 46,
-        rptHCM7thTWSCPedestrians = 47
+        rptHCM7thTWSCPedestrians = 47,
+        // issue 12: report types of the report writer's column setup (DoReportSetupColumns) that the list lacked
+        LeftTurnTreatment = 48,
+        PhaseCapAdj = 49,
+        PhaseSequence = 50,
+        SignalTimingReport = 51,
+        SignalTimingVolumes = 52,
+        SignalTimingVolumesAlt = 53,
+        SignalTimings = 54,
+        PhaseSummary = 55,
+        SimThruPhasingData = 56,
+        OptimalCycleReport = 57,
+        LaneGroupWith4Volumes = 58,
+        LaneGrpWith4Volumes = 59,
+        LaneGroupWith3Volumes = 60,
+        LaneGrpWith3Volumes = 61,
+        SimVehDetailData = 62,
+        SimMeasureOfEffectiveness = 63,
+        SimMoeApproachData = 64,
+        SimMoeApproachSummary = 65,
+        SimMoeDataReport = 66,
+        SimulationData = 67,
+        SimData = 68
     }
 
     [Flags]

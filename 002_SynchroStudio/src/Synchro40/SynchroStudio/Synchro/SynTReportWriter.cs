@@ -3,12 +3,10 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.FormatSupport;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Structs;
 using CoreSignalModel = SynchroStudioCore.Models.V12.Core.CoreSignal;
 
@@ -20,7 +18,7 @@ namespace SynchroStudio.Synchro
         {
             internal void DoAddData(TReportType DoAddData_rpt, int DoAddData_c, CoreNode DoAddData_int, SetOf<TRowSkipOptionsEnum> DoAddData_skips)
             {
-                SIM_LeftRightTypeEnum DoAddData_app = SIM_LeftRightTypeEnum.SIM_LEFT_TYPE;
+                SIM_LeftRightTypeEnum DoAddData_app = SIM_LeftRightTypeEnum.SIM_LEFT;
                 SIM_StorageType DoAddData_sType = default(SIM_StorageType);
                 SetOf<TReportOptionsEnum> DoAddData_rOpt = default(SetOf<TReportOptionsEnum>);
                 TBlockingInfo DoAddData_info = default(TBlockingInfo);
@@ -28,9 +26,9 @@ namespace SynchroStudio.Synchro
                 SynTimePlan DoAddData_tp;
                 SynApproach DoAddData_app2;
                 SynLaneGroup DoAddData_lg;
-                DirectionEnum DoAddData_d3 = DirectionEnum.SIM_DIR_UNDEFINED;
-                DirectionEnum DoAddData_d2 = DirectionEnum.SIM_DIR_UNDEFINED;
-                DirectionEnum DoAddData_d4 = DirectionEnum.SIM_DIR_UNDEFINED;
+                DirectionEnum DoAddData_d3 = DirectionEnum.LN_NONE;
+                DirectionEnum DoAddData_d2 = DirectionEnum.LN_NONE;
+                DirectionEnum DoAddData_d4 = DirectionEnum.LN_NONE;
                 int DoAddData_i = 0;
                 int DoAddData_detectorIndex = 0;
                 int DoAddData_linkIndex = 0;
@@ -100,7 +98,7 @@ namespace SynchroStudio.Synchro
                     DoAddData_lg.BlockingInfo(ref DoAddData_info);
                     bool flag6 = (new SetOf<TReportOptionsEnum>
                     {
-                        TReportOptionsEnum.SIM_OPT_FUEL_USAGE
+                        TReportOptionsEnum.irStops
                     }) * DoAddData_rOpt != default(SetOf<TReportOptionsEnum>);
 
                     if (flag6)
@@ -113,7 +111,7 @@ namespace SynchroStudio.Synchro
                         SynLaneGroup lg2 = DoAddData_lg;
                         SetOf<sVolAdjustsEnum> sVol = new SetOf<sVolAdjustsEnum>
                         {
-                            sVolAdjustsEnum.VOL_VEHICLES
+                            sVolAdjustsEnum.VOL_ADJ_GROWTH
                         };
 
                         DoAddData_fuel = SynMOECalcHelper.CalcFuel(priceValue, stops, lg2.GetLGVolSpec(sVol), DoAddData_linkIndex, DoAddData_i, ((CoreNetwork)this.owner.FReportWriterNet).mIsMetric);
@@ -121,7 +119,7 @@ namespace SynchroStudio.Synchro
 
                     bool flag7 = (new SetOf<TReportOptionsEnum>
                     {
-                        TReportOptionsEnum.SIM_OPT_QUEUESHARED
+                        TReportOptionsEnum.irQueues
                     }) * DoAddData_rOpt != default(SetOf<TReportOptionsEnum>);
 
                     if (flag7)
@@ -143,7 +141,7 @@ namespace SynchroStudio.Synchro
 
                         if (flag9)
                         {
-                            bool flag10 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.SKIP_SIGNAL);
+                            bool flag10 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.roSignal);
 
                             if (flag10)
                             {
@@ -152,7 +150,7 @@ namespace SynchroStudio.Synchro
                         }
                         else
                         {
-                            bool flag11 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.SKIP_SIMGENERATED);
+                            bool flag11 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.roUnsig);
 
                             if (flag11)
                             {
@@ -173,7 +171,7 @@ namespace SynchroStudio.Synchro
                         }
 
                         DoAddData_dilemma = true;
-                        bool flag14 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.SKIP_ZERO);
+                        bool flag14 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.roVolume);
 
                         if (flag14)
                         {
@@ -210,14 +208,14 @@ namespace SynchroStudio.Synchro
                             }
                         }
 
-                        bool flag17 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.SKIP_NO_PHASE_NUM) && DoAddData_ph_num == 0;
+                        bool flag17 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.roPhase) && DoAddData_ph_num == 0;
 
                         if (flag17)
                         {
                             DoAddData_dilemma = false;
                         }
 
-                        bool flag18 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.SKIP_NOT_PRIME_DIR);
+                        bool flag18 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.roPrime);
 
                         if (flag18)
                         {
@@ -238,7 +236,7 @@ namespace SynchroStudio.Synchro
                             }
                         }
 
-                        bool flag21 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.SKIP_NOT_PHASEABLE);
+                        bool flag21 = SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.roPhaseable);
 
                         if (flag21)
                         {
@@ -252,7 +250,7 @@ namespace SynchroStudio.Synchro
 
                         bool flag23 = SynConstants.SIM_REPORT_ROW_INFO[drRow].opts == new SetOf<TReportOptionsEnum>
                         {
-                            TReportOptionsEnum.SIM_OPT_LINKS
+                            TReportOptionsEnum.irLaneInputs
                         } && DoAddData_lg != null && DoAddData_lg.mLaneGroupLanesNumber == 0 && DoAddData_lg.mLaneGroupDirection != DoAddData_int.mApproachs[DoAddData_app_id].FindPrimeDirection();
 
                         if (flag23)
@@ -260,7 +258,7 @@ namespace SynchroStudio.Synchro
                             DoAddData_dilemma = false;
                         }
 
-                        bool flag24 = !SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.ALLOW_NO_LANEGROUP) && DoAddData_lg == null;
+                        bool flag24 = !SynConstants.SIM_REPORT_ROW_INFO[drRow].rOpts.Contains(sRowOptsEnum.roNoLGOK) && DoAddData_lg == null;
 
                         if (flag24)
                         {
@@ -309,14 +307,14 @@ namespace SynchroStudio.Synchro
                                     {
                                         DoAddData_str = GrapHelpUnitUnit.dStr((int)DoAddData_lg.mLaneGroupLanesNumber);
                                         DoAddData_app2.GetShareDirections(DoAddData_d4, ref DoAddData_d3, ref DoAddData_d2);
-                                        bool flag31 = DoAddData_d2 != DirectionEnum.SIM_DIR_UNDEFINED && DoAddData_app2.lngrps[(int)DoAddData_d2].mIsSharedBySettings;
+                                        bool flag31 = DoAddData_d2 != DirectionEnum.LN_NONE && DoAddData_app2.lngrps[(int)DoAddData_d2].mIsSharedBySettings;
 
                                         if (flag31)
                                         {
                                             DoAddData_str = "<" + DoAddData_str;
                                         }
 
-                                        bool flag32 = DoAddData_d3 != DirectionEnum.SIM_DIR_UNDEFINED && DoAddData_app2.lngrps[(int)DoAddData_d3].mIsSharedBySettings;
+                                        bool flag32 = DoAddData_d3 != DirectionEnum.LN_NONE && DoAddData_app2.lngrps[(int)DoAddData_d3].mIsSharedBySettings;
 
                                         if (flag32)
                                         {
@@ -344,7 +342,7 @@ namespace SynchroStudio.Synchro
                                 case 7:
                                     DoAddData_sType = DoAddData_app2.StorageType(DoAddData_d4);
 
-                                    bool flag33 = DoAddData_sType == SIM_StorageType.SIM_SHARE_STORAGE;
+                                    bool flag33 = DoAddData_sType == SIM_StorageType.STORAGE_LEFT;
 
                                     if (flag33)
                                     {
@@ -352,7 +350,7 @@ namespace SynchroStudio.Synchro
                                     }
                                     else
                                     {
-                                        bool flag34 = DoAddData_sType == SIM_StorageType.SIM_LTURN_STORAGE;
+                                        bool flag34 = DoAddData_sType == SIM_StorageType.STORAGE_RIGHT;
 
                                         if (flag34)
                                         {
@@ -368,7 +366,7 @@ namespace SynchroStudio.Synchro
                                 case 8:
                                     DoAddData_sType = DoAddData_app2.StorageType(DoAddData_d4);
 
-                                    bool flag35 = DoAddData_sType == SIM_StorageType.SIM_SHARE_STORAGE;
+                                    bool flag35 = DoAddData_sType == SIM_StorageType.STORAGE_LEFT;
 
                                     if (flag35)
                                     {
@@ -376,7 +374,7 @@ namespace SynchroStudio.Synchro
                                     }
                                     else
                                     {
-                                        bool flag36 = DoAddData_sType == SIM_StorageType.SIM_LTURN_STORAGE;
+                                        bool flag36 = DoAddData_sType == SIM_StorageType.STORAGE_RIGHT;
 
                                         if (flag36)
                                         {
@@ -392,7 +390,7 @@ namespace SynchroStudio.Synchro
                                 case 9:
                                     DoAddData_sType = DoAddData_app2.StorageType(DoAddData_d4);
 
-                                    bool flag37 = DoAddData_sType == SIM_StorageType.SIM_SHARE_STORAGE;
+                                    bool flag37 = DoAddData_sType == SIM_StorageType.STORAGE_LEFT;
 
                                     if (flag37)
                                     {
@@ -400,7 +398,7 @@ namespace SynchroStudio.Synchro
                                     }
                                     else
                                     {
-                                        bool flag38 = DoAddData_sType == SIM_StorageType.SIM_LTURN_STORAGE;
+                                        bool flag38 = DoAddData_sType == SIM_StorageType.STORAGE_RIGHT;
 
                                         if (flag38)
                                         {
@@ -531,7 +529,7 @@ namespace SynchroStudio.Synchro
                                     break;
                                 case 22:
                                     {
-                                        bool flag46 = DoAddData_d4 != DirectionEnum.SIM_DIR_THROUGH && DoAddData_lg.laneGroupScenario.mLaneGroupConflictPeds > 0;
+                                        bool flag46 = DoAddData_d4 != DirectionEnum.LN_THRU && DoAddData_lg.laneGroupScenario.mLaneGroupConflictPeds > 0;
 
                                         if (flag46)
                                         {
@@ -643,7 +641,7 @@ namespace SynchroStudio.Synchro
                                     break;
                                 case 40:
                                     {
-                                        bool flag50 = DoAddData_d4 != DirectionEnum.SIM_DIR_THROUGH;
+                                        bool flag50 = DoAddData_d4 != DirectionEnum.LN_THRU;
 
                                         if (flag50)
                                         {
@@ -762,11 +760,11 @@ namespace SynchroStudio.Synchro
                                         {
                                             DoAddData_str = GrapHelpUnitUnit.EncodePhaseStr(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 0), " ");
 
-                                            bool flag56 = ((SynSignal)DoAddData_int).PhaseBlockConflicts(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 0), SIM_ProtPermPhaseType.SIM_PROTECTED_PHASE, DoAddData_app_id, DoAddData_d4);
+                                            bool flag56 = ((SynSignal)DoAddData_int).PhaseBlockConflicts(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 0), SIM_ProtPermPhaseType.SIM_PROTECTED, DoAddData_app_id, DoAddData_d4);
 
                                             if (flag56)
                                             {
-                                                this.owner.FFootNotes += Fnc.SetBuilder(TFootNotesEnum.FN_PHASE_CONFLICT);
+                                                this.owner.FFootNotes.Include(TFootNotesEnum.fnConflict);
 
                                                 DoAddData_str += "!";
                                             }
@@ -792,11 +790,11 @@ namespace SynchroStudio.Synchro
                                 case 74:
                                     DoAddData_str = GrapHelpUnitUnit.EncodePhaseStr(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 1), " ");
 
-                                    bool flag58 = ((SynSignal)DoAddData_int).PhaseBlockConflicts(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 1), SIM_ProtPermPhaseType.SIM_PERMITTED_PHASE, DoAddData_app_id, DoAddData_d4);
+                                    bool flag58 = ((SynSignal)DoAddData_int).PhaseBlockConflicts(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 1), SIM_ProtPermPhaseType.SIM_PERMITTED, DoAddData_app_id, DoAddData_d4);
 
                                     if (flag58)
                                     {
-                                        this.owner.FFootNotes += Fnc.SetBuilder(TFootNotesEnum.FN_PHASE_CONFLICT);
+                                        this.owner.FFootNotes.Include(TFootNotesEnum.fnConflict);
 
                                         DoAddData_str += "!";
                                     }
@@ -805,7 +803,7 @@ namespace SynchroStudio.Synchro
                                     break;
                                 case 75:
                                     DoAddData_str = GrapHelpUnitUnit.EncodePhaseStr(DoAddData_lg.laneGroupScenario.mExtendPhaseIdsBlock, " ");
-                                    ((SynSignal)DoAddData_int).PhaseBlockConflicts(DoAddData_lg.laneGroupScenario.mExtendPhaseIdsBlock, SIM_ProtPermPhaseType.SIM_PROTECTED_PHASE, DoAddData_app_id, DoAddData_d4);
+                                    ((SynSignal)DoAddData_int).PhaseBlockConflicts(DoAddData_lg.laneGroupScenario.mExtendPhaseIdsBlock, SIM_ProtPermPhaseType.SIM_PROTECTED, DoAddData_app_id, DoAddData_d4);
                                     this.owner.FReportImage.AddRowString(DoAddData_str);
                                     break;
                                 case 76:
@@ -1022,8 +1020,8 @@ namespace SynchroStudio.Synchro
                                     {
                                         bool flag70 = (new SetOf<TReportOptionsEnum>
                                         {
-                                            TReportOptionsEnum.SIM_OPT_V_C,
-                                            TReportOptionsEnum.SIM_OPT_D_RATIO
+                                            TReportOptionsEnum.irVCDelay,
+                                            TReportOptionsEnum.irLOS
                                         }) * DoAddData_rOpt != default(SetOf<TReportOptionsEnum>);
 
                                         if (flag70)
@@ -1041,8 +1039,8 @@ namespace SynchroStudio.Synchro
                                     {
                                         bool flag71 = (new SetOf<TReportOptionsEnum>
                                         {
-                                            TReportOptionsEnum.SIM_OPT_V_C,
-                                            TReportOptionsEnum.SIM_OPT_D_RATIO
+                                            TReportOptionsEnum.irVCDelay,
+                                            TReportOptionsEnum.irLOS
                                         }) * DoAddData_rOpt != default(SetOf<TReportOptionsEnum>);
 
                                         if (flag71)
@@ -1062,8 +1060,8 @@ namespace SynchroStudio.Synchro
                                     {
                                         bool flag72 = (new SetOf<TReportOptionsEnum>
                                         {
-                                            TReportOptionsEnum.SIM_OPT_V_C,
-                                            TReportOptionsEnum.SIM_OPT_D_RATIO
+                                            TReportOptionsEnum.irVCDelay,
+                                            TReportOptionsEnum.irLOS
                                         }) * DoAddData_rOpt != default(SetOf<TReportOptionsEnum>);
 
                                         if (flag72)
@@ -1085,14 +1083,14 @@ namespace SynchroStudio.Synchro
 
                                                 if (flag75)
                                                 {
-                                                    this.owner.FFootNotes += Fnc.SetBuilder(TFootNotesEnum.FN_DEFACTO_LEFT);
+                                                    this.owner.FFootNotes.Include(TFootNotesEnum.fnDefactoLeft);
                                                 }
 
                                                 bool flag76 = DoAddData_mid;
 
                                                 if (flag76)
                                                 {
-                                                    this.owner.FFootNotes += Fnc.SetBuilder(TFootNotesEnum.FN_DEFACTO_RIGHT);
+                                                    this.owner.FFootNotes.Include(TFootNotesEnum.fnDefactoRight);
                                                 }
 
                                                 DoAddData_str = GrapHelpUnitUnit.formatDecL(junkCap, 2);
@@ -1207,31 +1205,31 @@ namespace SynchroStudio.Synchro
                                     this.owner.FReportImage.AddRowString(GrapHelpUnitUnit.losStr(DoAddData_app2.AppDelay()));
                                     break;
                                 case 105:
-                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_APRECENTILE_85TH), 1);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE), 1);
                                     break;
                                 case 106:
                                     this.owner.FReportImage.AddRowString(CommonConstants.TTermCodesShort[(int)DoAddData_ph.actinfo[5].tcTermCode]);
                                     break;
                                 case 107:
-                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_APRECENTILE_60TH), 1);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_70_TH_PERCENTILE), 1);
                                     break;
                                 case 108:
                                     this.owner.FReportImage.AddRowString(CommonConstants.TTermCodesShort[(int)DoAddData_ph.actinfo[4].tcTermCode]);
                                     break;
                                 case 109:
-                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_APRECENTILE_40TH), 1);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_50_TH_PERCENTILE), 1);
                                     break;
                                 case 110:
                                     this.owner.FReportImage.AddRowString(CommonConstants.TTermCodesShort[(int)DoAddData_ph.actinfo[3].tcTermCode]);
                                     break;
                                 case 111:
-                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_APRECENTILE_20TH), 1);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_30_TH_PERCENTILE), 1);
                                     break;
                                 case 112:
                                     this.owner.FReportImage.AddRowString(CommonConstants.TTermCodesShort[(int)DoAddData_ph.actinfo[2].tcTermCode]);
                                     break;
                                 case 113:
-                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_APRECENTILE_5TH), 1);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.GetActGreen(SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE), 1);
                                     break;
                                 case 114:
                                     this.owner.FReportImage.AddRowString(CommonConstants.TTermCodesShort[(int)DoAddData_ph.actinfo[1].tcTermCode]);
@@ -1350,7 +1348,7 @@ namespace SynchroStudio.Synchro
                                         if (flag89)
                                         {
                                             DoAddData_str = "~" + DoAddData_str;
-                                            this.owner.FFootNotes += Fnc.SetBuilder(TFootNotesEnum.FN_EXTENDED_QUEUE);
+                                            this.owner.FFootNotes.Include(TFootNotesEnum.fnSuper50);
                                         }
 
                                         this.owner.FReportImage.AddRowString(DoAddData_str);
@@ -1365,7 +1363,7 @@ namespace SynchroStudio.Synchro
                                         if (flag90)
                                         {
                                             DoAddData_str = "#" + DoAddData_str;
-                                            this.owner.FFootNotes += Fnc.SetBuilder(TFootNotesEnum.FN_LIMITED_QUEUE);
+                                            this.owner.FFootNotes.Include(TFootNotesEnum.fnSuper95);
                                         }
 
                                         bool flag91 = DoAddData_isUnsignalized;
@@ -1373,7 +1371,7 @@ namespace SynchroStudio.Synchro
                                         if (flag91)
                                         {
                                             DoAddData_str = "m" + DoAddData_str;
-                                            this.owner.FFootNotes.Include(TFootNotesEnum.FN_UNSIGNALIZED_MERGE);
+                                            this.owner.FFootNotes.Include(TFootNotesEnum.fnMetered);
                                         }
 
                                         this.owner.FReportImage.AddRowString(DoAddData_str);
@@ -1384,16 +1382,16 @@ namespace SynchroStudio.Synchro
                                     break;
                                 case 124:
                                     {
-                                        DoAddData_app = SIM_LeftRightTypeEnum.SIM_LEFT_TYPE;
+                                        DoAddData_app = SIM_LeftRightTypeEnum.SIM_LEFT;
 
                                         bool flag92 = (byte)DoAddData_d4 >= 5;
 
                                         if (flag92)
                                         {
-                                            DoAddData_app = SIM_LeftRightTypeEnum.SIM_RIGHT_TYPE;
+                                            DoAddData_app = SIM_LeftRightTypeEnum.SIM_RIGHT;
                                         }
 
-                                        bool flag93 = DoAddData_d4 != DirectionEnum.SIM_DIR_THROUGH && DoAddData_app2.mStorageLength[(int)DoAddData_app] > 0;
+                                        bool flag93 = DoAddData_d4 != DirectionEnum.LN_THRU && DoAddData_app2.mStorageLength[(int)DoAddData_app] > 0;
 
                                         if (flag93)
                                         {
@@ -1439,7 +1437,7 @@ namespace SynchroStudio.Synchro
 
                 if (isAnyReportValueOverridden)
                 {
-                    this.owner.FFootNotes += Fnc.SetBuilder(TFootNotesEnum.FN_OVERRIDDEN);
+                    this.owner.FFootNotes.Include(TFootNotesEnum.fnOverride);
                 }
             }
         }

@@ -1,19 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;
-using IEnumeratorIntclass;
-using SynchroStudio.Service.Interface;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
-using static SynchroStudioCore.Common.SupportClasses.BooleanClass;
-using static SynchroStudioCore.Common.SupportClasses.DoubleClass;
-using static SynchroStudioCore.Common.SupportClasses.GlobalRoutines;
-using static SynchroStudioCore.Common.SupportClasses.IntegerClass;
-using static SynchroStudioCore.Common.SupportClasses.VerboseLogger;
 using Color = System.Windows.Media.Color;
-using TPhaseStates = SynchroStudioCore.Common.SupportClasses.TPhaseStates;
 
 namespace SynchroStudio.Synchro;
 
@@ -39,42 +31,42 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
                 FReportImage.AddRowString("Timing Plan ID");
                 FReportImage.AddRowString("Data Time");
                 break;
-            case TMOELevel.mlArterial:
+            case TMOELevel.mlArt:
                 FReportImage.AddCurRowFormat(TLineFormat.lfSec);
                 FReportImage.AddRowString(string.Empty);
                 break;
-            case TMOELevel.mlInt:
+            case TMOELevel.mlFilesNet:
                 FReportImage.AddRowString("Number of Intersections");
                 break;
-            case TMOELevel.mlMvt:
+            case TMOELevel.mlLG:
                 FReportImage.AddCurRowFormat(TLineFormat.lfSec);
                 FReportImage.AddRowString("Lane Group");
                 FReportImage.AddRowString("Future Volume (vph)");
                 break;
-            case TMOELevel.mlSide:
+            case TMOELevel.mlApp:
                 FReportImage.AddCurRowFormat(TLineFormat.lfSec);
                 FReportImage.AddRowString("Direction");
                 FReportImage.AddRowString("Future Volume (vph)");
                 break;
-            case TMOELevel.mlApproach:
+            case TMOELevel.mlFilesArt:
                 FReportImage.AddCurRowFormat(TLineFormat.lfSec);
                 FReportImage.AddRowString("Direction");
                 break;
         }
 
-        if (rpts.Contains(TMOEReportOptionsEnum.msControlDelay))
+        if (rpts.Contains(TMOEReportOptionsEnum.mrControlDelay))
             FReportImage.AddRowString("Control Delay / Veh (s/v)");
-        if (rpts.Contains(TMOEReportOptionsEnum.msQueueDelay))
+        if (rpts.Contains(TMOEReportOptionsEnum.mrBlockDelay))
             FReportImage.AddRowString("Queue Delay / Veh (s/v)");
-        if (rpts.Contains(TMOEReportOptionsEnum.msTotalDelay))
+        if (rpts.Contains(TMOEReportOptionsEnum.mrTotalDelaysVehicle))
             FReportImage.AddRowString("Total Delay / Veh (s/v)");
-        if (rpts.Contains(TMOEReportOptionsEnum.msTotalDelay2))
+        if (rpts.Contains(TMOEReportOptionsEnum.mtTotalDelays))
             FReportImage.AddRowString("Total Delay (hr)");
-        if (rpts.Contains(TMOEReportOptionsEnum.msStopsDelay))
+        if (rpts.Contains(TMOEReportOptionsEnum.mrStopsVehicle))
             FReportImage.AddRowString("Stops / Veh");
-        if (rpts.Contains(TMOEReportOptionsEnum.msStopsDelay2))
+        if (rpts.Contains(TMOEReportOptionsEnum.mrStops))
             FReportImage.AddRowString("Stops  (#)");
-        if (rpts.Contains(TMOEReportOptionsEnum.msTravel))
+        if (rpts.Contains(TMOEReportOptionsEnum.mrAvgSpeed))
         {
             if (FReportWriterNet.mIsMetric == false)
             {
@@ -90,7 +82,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
             }
         }
 
-        if (rpts.Contains(TMOEReportOptionsEnum.msFuel))
+        if (rpts.Contains(TMOEReportOptionsEnum.mrFuelConsumption))
         {
             if (FReportWriterNet.mIsMetric == false)
             {
@@ -104,30 +96,30 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
             }
         }
 
-        if (rpts.Contains(TMOEReportOptionsEnum.msEmissions))
+        if (rpts.Contains(TMOEReportOptionsEnum.mrEmissions))
         {
             FReportImage.AddRowString("CO Emissions (kg)");
             FReportImage.AddRowString("NOx Emissions (kg)");
             FReportImage.AddRowString("VOC Emissions (kg)");
         }
 
-        if (rpts.Contains(TMOEReportOptionsEnum.msUnserved))
+        if (rpts.Contains(TMOEReportOptionsEnum.mrUnservedVehicles))
         {
             FReportImage.AddRowString("Unserved Vehicles (#)");
         }
 
-        if (lvl == TMOELevel.mlMvt)
+        if (lvl == TMOELevel.mlLG)
         {
-            if (rpts.Contains(TMOEReportOptionsEnum.msDziUsed))
+            if (rpts.Contains(TMOEReportOptionsEnum.mrYellowCutoff))
                 FReportImage.AddRowString("Vehs dilemma zone (#)");
         }
         else
         {
-            if (rpts.Contains(TMOEReportOptionsEnum.msDziUsed))
+            if (rpts.Contains(TMOEReportOptionsEnum.mrYellowCutoff))
                 FReportImage.AddRowString("Vehicles in dilemma zone (#)");
         }
 
-        if (lvl >= TMOELevel.mlApproach)
+        if (lvl >= TMOELevel.mlFilesArt)
         {
             FReportImage.AddRowString("Performance Index");
         }
@@ -154,7 +146,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
             FStatTracker[i] = null;
             for (j = 0; j <= CommonConstants.MAX_ARTERIAL; j++)
             {
-                for (rt = TReportType.rtValSum; rt <= TReportType.rtValSum2; rt++)
+                for (rt = TReportType.rptNet1; rt <= TReportType.rptFile2; rt++)
                 {
                     FArtMOEs[(int)rt, j, i] = null;
                 }
@@ -187,7 +179,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
                     FStatTracker[i] = null;
                     for (j = 0; j <= CommonConstants.MAX_ARTERIAL; j++)
                     {
-                        for (rt = TReportType.rtValSum; rt <= TReportType.rtValSum2; rt++)
+                        for (rt = TReportType.rptNet1; rt <= TReportType.rptFile2; rt++)
                         {
                             FArtMOEs[(int)rt, j, i] = null;
                         }
