@@ -104,7 +104,7 @@ namespace SynchroStudio.Synchro
 						}
 
 					FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(FReportImage.mReportColumnAppId[col], FReportImage.mReportColumnDir[col]));
-					FReportImage.AddRowInteger(FReportImage.mReportColumnParam[col], flags: 0);
+					FReportImage.AddRowInteger(FReportImage.mReportColumnParam[col], dec: 0);
 					str = GrapHelpUnitUnit.dStr(curLaneGroup.mLaneGroupLanesNumber);
 					curLaneGroup.SLaneGroupSApproach().GetShareDirections(FReportImage.mReportColumnDir[col], ref L, ref R);
 					if (R != 0 && CurAppr.lngrps[(int) R].mIsSharedBySettings)
@@ -118,7 +118,7 @@ namespace SynchroStudio.Synchro
 						}
 
 					FReportImage.AddRowString(str);
-					FReportImage.AddRowFloat(curLaneGroup.ICUVolAdjusted, flags: 0);
+					FReportImage.AddRowFloat(curLaneGroup.ICUVolAdjusted, dec: 0);
 					if (FReportImage.mReportColumnDir[col] != DirectionEnum.LN_THRU && curLaneGroup.laneGroupScenario.mLaneGroupConflictPeds > 0)
 						{
 							FReportImage.AddRowInteger(curLaneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
@@ -145,7 +145,7 @@ namespace SynchroStudio.Synchro
 									done = (Phase.mWalkTime + Phase.mFlashDontWalkTime) / 10.0;
 								}
 
-							FReportImage.AddRowFloat(done, flags: 1);
+							FReportImage.AddRowFloat(done, dec: 1);
 						}
 					else
 						{
@@ -292,6 +292,7 @@ namespace SynchroStudio.Synchro
 
 			int cColumn = 0;
 
+			CoreNode oCNode = @int;
 			FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
 			FReportImage.clear();
 

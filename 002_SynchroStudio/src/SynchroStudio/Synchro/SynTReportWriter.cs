@@ -177,7 +177,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		if (@int is CoreSignal)
 		{
 			CoreTimePlan timePlan = @int.GetTimePlan();
-			if (timePlan.timePlanScenario.mTimePlanControlType != TimePlanControlTypeEnum.ctForceOff)
+			if (timePlan.timePlanScenario.mTimePlanControlType != ControlTypeEnum.PRETIMED_CONTROLLER_TYPE)
 			{
 				result.Include(TRowSkipOptionsEnum.roActuated);
 			}
@@ -302,16 +302,16 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		int num3 = 0;
 		string text = string.Empty;
 		num = tp.GetTimePlanOffset();
-		text = "Offset: " + num.formatDec10() + " (" + DelphiFunctions.MulDiv(num, 100, (int)tp.timePlanScenario.mTimePlanCycle).dStr() + "%), Referenced to phase ";
+		text = "Offset: " + GrapHelpUnitUnit.formatDec10(num) + " (" + GrapHelpUnitUnit.dStr(DelphiFunctions.MulDiv(num, 100, (int)tp.timePlanScenario.mTimePlanCycle)) + "%), Referenced to phase ";
 		num3 = tp.GetRefPhaseOld();
 		num2 = 0;
 		if (num3 >= 32)
 		{
-			text = text + (num3 / 100).dStr() + ":" + tp.PhaseStr(num3 / 100, ref num2) + " and " + (num3 % 100).dStr() + ":" + tp.PhaseStr(num3 % 100, ref num2);
+			text = text + GrapHelpUnitUnit.dStr(num3 / 100) + ":" + tp.PhaseStr(num3 / 100, ref num2) + " and " + GrapHelpUnitUnit.dStr(num3 % 100) + ":" + tp.PhaseStr(num3 % 100, ref num2);
 		}
 		else
 		{
-			text = text + num3.dStr() + ":" + tp.PhaseStr(num3, ref num2);
+			text = text + GrapHelpUnitUnit.dStr(num3) + ":" + tp.PhaseStr(num3, ref num2);
 		}
 		text = text + ", " + SynConstants.refPosType[(int)tp.timePlanScenario.RefPos];
 		if (tp.mFirstNodeIsMaster)
@@ -549,8 +549,8 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			{
 				FReportImage.AddRowString("Alternative: " + FStatTracker[num].alternate);
 			}
-			FReportImage.AddRowString("Number of Signalized Intersections: " + FStatTracker[num].sigInts.dStr());
-			FReportImage.AddRowString("Most Popular Cycle Length: " + FStatTracker[num].popCycle.formatDec10());
+			FReportImage.AddRowString("Number of Signalized Intersections: " + GrapHelpUnitUnit.dStr(FStatTracker[num].sigInts));
+			FReportImage.AddRowString("Most Popular Cycle Length: " + GrapHelpUnitUnit.formatDec10(FStatTracker[num].popCycle));
 		}
 		FReportImage.Render(FPrintContext, FReportInfo);
 		FPrintContext.StartNewPage();

@@ -8,6 +8,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.Structs;
+using SynMOECalcUnit;
 using CoreSignalModel = SynchroStudioCore.Models.V12.Core.CoreSignal;
 
 namespace SynchroStudio.Synchro
@@ -114,7 +115,7 @@ namespace SynchroStudio.Synchro
                             sVolAdjustsEnum.VOL_ADJ_GROWTH
                         };
 
-                        DoAddData_fuel = SynMOECalcHelper.CalcFuel(priceValue, stops, lg2.GetLGVolSpec(sVol), DoAddData_linkIndex, DoAddData_i, ((CoreNetwork)this.owner.FReportWriterNet).mIsMetric);
+                        DoAddData_fuel = SynMOECalcUnitUnit.CalcFuel(priceValue, stops, lg2.GetLGVolSpec(sVol), DoAddData_linkIndex, DoAddData_i, ((CoreNetwork)this.owner.FReportWriterNet).mIsMetric);
                     }
 
                     bool flag7 = (new SetOf<TReportOptionsEnum>
@@ -370,7 +371,7 @@ namespace SynchroStudio.Synchro
 
                                     if (flag35)
                                     {
-                                        this.owner.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(DoAddData_app2.mFStorageLanes[0]), 0);
+                                        this.owner.FReportImage.AddRowInteger(DoAddData_app2.mFStorageLanes[0], 0);
                                     }
                                     else
                                     {
@@ -378,7 +379,7 @@ namespace SynchroStudio.Synchro
 
                                         if (flag36)
                                         {
-                                            this.owner.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(DoAddData_app2.mFStorageLanes[1]), 0);
+                                            this.owner.FReportImage.AddRowInteger(DoAddData_app2.mFStorageLanes[1], 0);
                                         }
                                         else
                                         {
@@ -428,7 +429,7 @@ namespace SynchroStudio.Synchro
 
                                     break;
                                 case 12:
-                                    bool flag40 = GrapHelpUnitUnit.OverridableToInt(DoAddData_lg.mFfRT1000) < 1000;
+                                    bool flag40 = DoAddData_lg.mFfRT1000 < 1000;
 
                                     if (flag40)
                                     {
@@ -441,7 +442,7 @@ namespace SynchroStudio.Synchro
 
                                     break;
                                 case 13:
-                                    bool flag41 = GrapHelpUnitUnit.OverridableToInt(DoAddData_lg.mFfLT1000[0]) < 1000;
+                                    bool flag41 = DoAddData_lg.mFfLT1000[0] < 1000;
 
                                     if (flag41)
                                     {
@@ -457,7 +458,7 @@ namespace SynchroStudio.Synchro
                                     this.owner.FReportImage.AddRowString(GrapHelpUnitUnit.OverridableToString(SynchroDesktopSession.ProjectModel, DoAddData_lg.laneGroupScenario.FSatFlowRateProt, 0));
                                     break;
                                 case 15:
-                                    bool flag42 = GrapHelpUnitUnit.OverridableToInt(DoAddData_lg.mFfLT1000[1]) < 1000;
+                                    bool flag42 = DoAddData_lg.mFfLT1000[1] < 1000;
 
                                     if (flag42)
                                     {
@@ -607,7 +608,7 @@ namespace SynchroStudio.Synchro
                                     this.owner.FReportImage.AddRowInteger(DoAddData_lg.laneGroupScenario.mLGTotalVolume, 0);
                                     break;
                                 case 33:
-                                    this.owner.FReportImage.AddRowString(CommonConstants.gridlocks[(int)DoAddData_lg.mEnterBlockedIntersection]);
+                                    this.owner.FReportImage.AddRowString(CommonConstants.gridlocks[DoAddData_lg.mEnterBlockedIntersection ? 1 : 0]);
                                     break;
                                 case 34:
                                     this.owner.FReportImage.AddRowString(CommonConstants.alignments[(int)DoAddData_lg.mLaneGroupAlignment]);
@@ -758,9 +759,9 @@ namespace SynchroStudio.Synchro
 
                                         if (flag55)
                                         {
-                                            DoAddData_str = GrapHelpUnitUnit.EncodePhaseStr(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 0), " ");
+                                            DoAddData_str = GrapHelpUnitUnit.EncodePhaseStr(ArrayRowExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 0), " ");
 
-                                            bool flag56 = ((SynSignal)DoAddData_int).PhaseBlockConflicts(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 0), SIM_ProtPermPhaseType.SIM_PROTECTED, DoAddData_app_id, DoAddData_d4);
+                                            bool flag56 = ((SynSignal)DoAddData_int).PhaseBlockConflicts(ArrayRowExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 0), SIM_ProtPermPhaseType.SIM_PROTECTED, DoAddData_app_id, DoAddData_d4);
 
                                             if (flag56)
                                             {
@@ -788,9 +789,9 @@ namespace SynchroStudio.Synchro
                                         break;
                                     }
                                 case 74:
-                                    DoAddData_str = GrapHelpUnitUnit.EncodePhaseStr(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 1), " ");
+                                    DoAddData_str = GrapHelpUnitUnit.EncodePhaseStr(ArrayRowExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 1), " ");
 
-                                    bool flag58 = ((SynSignal)DoAddData_int).PhaseBlockConflicts(ArrayExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 1), SIM_ProtPermPhaseType.SIM_PERMITTED, DoAddData_app_id, DoAddData_d4);
+                                    bool flag58 = ((SynSignal)DoAddData_int).PhaseBlockConflicts(ArrayRowExtensions.GetRow<int>(DoAddData_lg.laneGroupScenario.mControlPhaseIds, 1), SIM_ProtPermPhaseType.SIM_PERMITTED, DoAddData_app_id, DoAddData_d4);
 
                                     if (flag58)
                                     {

@@ -9,6 +9,7 @@ using System.Windows.Media;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Interfaces;
+using SynchroStudioCore.Synchro;
 
 namespace SynchroStudio.Common.SupportClasses;
 
@@ -77,6 +78,33 @@ public class TPrintContext : IDisposable
         headerVars["%data_time%"] = date.ToString("t");
         if (!showTopInformation)
             headers[0] = headers[1] = headers[2] = headers[3] = string.Empty;
+    }
+
+    // the header macros of the scenarios that a comparison report lists: the first scenario sets them, each further
+    // scenario adds its value after a slash
+    public virtual void SetHeaderVarsST(bool first, TStatTracker st)
+    {
+        if (st == null)
+            return;
+        SetHeaderVarST(first, "%scenario_name%", st.scenarioName);
+        SetHeaderVarST(first, "%description%", st.desc);
+        SetHeaderVarST(first, "%alternative%", st.alternate);
+        SetHeaderVarST(first, "%planid%", st.planID);
+        SetHeaderVarST(first, "%data_time%", st.dataTime >= 0 ? GrapHelpUnitUnit.FormatTimeAMPM(st.dataTime) : string.Empty);
+    }
+
+    private void SetHeaderVarST(bool first, string key, string value)
+    {
+        if (first || !headerVars.TryGetValue(key, out string old) || string.IsNullOrEmpty(old))
+            headerVars[key] = value ?? string.Empty;
+        else if (!string.IsNullOrEmpty(value))
+            headerVars[key] = old + " / " + value;
+    }
+
+    // the second title line (the intersection of a node report)
+    public virtual void SetTitle2(string newTitle2)
+    {
+        reportTitle2 = newTitle2 ?? string.Empty;
     }
 
     public string ExpandHeaderMacros(string line)

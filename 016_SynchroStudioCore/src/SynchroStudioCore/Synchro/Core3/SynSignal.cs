@@ -20,20 +20,6 @@ namespace SynchroStudioCore.Synchro
         public double mSignal_HCM_SumVS;
         public double mSignal_HCM_Lost;
 
-        // ICU results (seconds), by approach id where indexed; filled by SynNodeSModel.PerformICUCalc.
-        public double ICUTotal;
-        public double ICUCombined;
-        public double[] ICUProtTime = new double[10];
-        public double[] ICUPermTime = new double[10];
-        public double[] ICUSplitTime = new double[10];
-        public double[] ICUDirTime = new double[10];
-        // Right turn checks, by approach id and direction: the reference times of the cross street through and
-        // of the opposing left turn that go to the same leg, and their sum with the right turn's.
-        public double[,] ICUCrossThruRef = new double[10, 7];
-        public double[,] ICUOnLeftRef = new double[10, 7];
-        public double[,] ICURightTimeSum = new double[10, 7];
-        public int ICUDiamondI;
-        public double icuTravelTime;
 
         public SynSignal(IBaseClass own, IBaseClass net) : base(own, net)
         {

@@ -6,7 +6,7 @@ using SynchroStudioCore.Models.V12.Factories;
 namespace SynchroStudioCore.Models.V12.Core
 {
     // A node with traffic control: its legs carry named streets.
-    public class CoreIntersection : CoreNode, ICoreIntersection
+    public partial class CoreIntersection : CoreNode, ICoreIntersection
     {
         public CoreIntersection(IBaseClass own, IBaseClass net) : base(own, net)
         {
