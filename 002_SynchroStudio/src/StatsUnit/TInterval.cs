@@ -1,4 +1,5 @@
 using AdditionalClasses;
+using SynchroStudioCore.Common.SupportClasses;
 
 namespace StatsUnit
 {

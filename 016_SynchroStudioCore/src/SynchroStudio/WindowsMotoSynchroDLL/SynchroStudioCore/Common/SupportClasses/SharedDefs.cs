@@ -262,7 +262,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eStartCond {
         stContinue,
         stQuick,
-        stClear
+        stClear,
+        NO_INIT_QUEUE
     }
     #endregion
     public enum eStep {
@@ -792,7 +793,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va6 = 7,
         va7 = 8,
         va8 = 9,
-        va9 = 10
+        va9 = 10,
+        pcapLimit = 11
     }
     #endregion
 }
