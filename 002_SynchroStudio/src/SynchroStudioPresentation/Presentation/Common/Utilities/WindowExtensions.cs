@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
 
-namespace SynchroStudio.Presentation.PresentationUtilities
+namespace SynchroStudio.Common.SupportClasses
 {
     public static class WindowExtensions
     {
