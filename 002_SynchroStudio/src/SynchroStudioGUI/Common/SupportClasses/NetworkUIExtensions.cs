@@ -63,27 +63,27 @@ namespace SynchroStudio.Common.SupportClasses
                     {
                         if (nd is CoreSignal)
                         {
-                            li = stat_type.Contains(SIM_StatTypeEnumSetEnum.SIM_StatTypeEnum_AllSignals);
+                            li = stat_type.Contains(SIM_StatTypeEnumSetEnum.SIG_STAT_TYPE);
                         }
                         else
                         {
-                            li = stat_type.Contains(SIM_StatTypeEnumSetEnum.SIM_StatTypeEnum_AllIntersections);
+                            li = stat_type.Contains(SIM_StatTypeEnumSetEnum.UNSIG_STAT_TYPE);
                         }
                     }
                     else if (nd is CoreBend)
                     {
-                        li = stat_type.Contains(SIM_StatTypeEnumSetEnum.SIM_StatTypeEnum_AllBends);
+                        li = stat_type.Contains(SIM_StatTypeEnumSetEnum.BEND_STAT_TYPE);
                     }
                     else
                     {
-                        li = stat_type.Contains(SIM_StatTypeEnumSetEnum.SIM_StatTypeEnum_Freeways);
+                        li = stat_type.Contains(SIM_StatTypeEnumSetEnum.EXT_STAT_TYPE);
                     }
 
                     if (!net.NodeInZone(i, cur_zone))
                         li = false;
                     if (li)
                     {
-                        nam = nd.GetIntNameEx(stat_type.Contains(SIM_StatTypeEnumSetEnum.SIM_StatTypeEnum_AllWithDiff));
+                        nam = nd.GetIntNameEx(stat_type.Contains(SIM_StatTypeEnumSetEnum.NODE_NUM_STAT_TYPE));
                         if (add_controller_name)
                         {
                             ControlTypeEnum controlType;
@@ -112,7 +112,7 @@ namespace SynchroStudio.Common.SupportClasses
                         newNodeName.Content = nam;
                         newNodeName.Tag = i;
                         items.Add(newNodeName);
-                        if (stat_type.Contains(SIM_StatTypeEnumSetEnum.SIM_StatTypeEnum_AllNames) && nd is CoreIntersection)
+                        if (stat_type.Contains(SIM_StatTypeEnumSetEnum.MULTI_STAT_TYPE) && nd is CoreIntersection)
                         {
                             ((CoreIntersection)(nd)).Get3Names(ref nam1, ref nam2, ref nam3);
                             if (nam2 != string.Empty)

@@ -7,7 +7,7 @@ namespace SynchroStudioCore.Synchro.Models
     /// The session's optimisation/MOE data module (SynchroProjectModel.DatabaseSynOpt). Declared nowhere in the
     /// source: written from its callers in the build, which create it for a session and dispose of it with it.
     /// </summary>
-    public class SynMOEModel : IDisposable
+    public partial class SynMOEModel : IDisposable
     {
         private bool _disposedValue;
 
