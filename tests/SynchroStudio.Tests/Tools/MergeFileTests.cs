@@ -37,7 +37,8 @@ namespace SynchroStudioTests.Tools
             }
         }
 
-        // A template of one intersection (node 7) merged onto node 2 of the network: the template's node is
+        // A template of one intersection (node 7), offered by its scenario (the merge dialog's list) and merged onto
+        // node 2 of the network: the template's node is
         // renumbered 2 and its eastbound lanes and volume land on the network's node 2; node 1 keeps its own.
         // A file that cannot be read merges nothing.
         [Fact]
@@ -56,6 +57,9 @@ namespace SynchroStudioTests.Tools
             Street(net, (eObjType.OT_NODE, 3, -1000), (eObjType.OT_SIGNAL, 1, 0), (eObjType.OT_SIGNAL, 2, 1000), (eObjType.OT_NODE, 4, 2000));
             net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 300;
             var opts = new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moTemplate, sMergeOptionsEnum.moLane, sMergeOptionsEnum.moVolume };
+            var scenarios = new TStringList();
+            net.GetScenarioListFromNetworkFile(file, ref scenarios);
+            Assert.Equal(template.ActiveNetwork.NetworkID.ToString(), scenarios.Names[0]);
 
             NetworkMergeResult result = net.MergeFile(file, opts, Guid.Empty, 2, 0);
 

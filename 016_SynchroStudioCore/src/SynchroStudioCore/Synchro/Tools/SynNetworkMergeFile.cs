@@ -10,6 +10,18 @@ namespace SynchroStudioCore.Synchro
     // the source; written from its callers, with the program's merger (IdNetworkMerger).
     public partial class SynNetwork
     {
+        // The scenarios of a project file (the merge dialog's scenario list): each scenario's id as the line and
+        // its name as the line's object. A file that cannot be read gives an empty list.
+        public void GetScenarioListFromNetworkFile(string fname, ref TStringList scenarios)
+        {
+            scenarios.Clear();
+            var source = new SynProject(project.ProjectModel, false);
+            if (!string.Equals(Path.GetExtension(fname), ".csv", StringComparison.OrdinalIgnoreCase) && source.LoadFile(fname).Success)
+            {
+                source.GetScenarioNameList(ref scenarios);
+            }
+        }
+
         // Reads fname (a project file, or a combined UTDF .csv) and merges its scenario scenarioId (its active one
         // when Guid.Empty) into this network, node by node under the same ids: lanes, volumes and timing as the
         // options say. A template (moTemplate) is a file whose intersection is renumbered to templatedNodeId
