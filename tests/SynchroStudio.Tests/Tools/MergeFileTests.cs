@@ -38,8 +38,8 @@ namespace SynchroStudioTests.Tools
         }
 
         // A template of one intersection (node 7), offered by its scenario (the merge dialog's list) and merged onto
-        // node 2 of the network: the template's node is
-        // renumbered 2 and its eastbound lanes and volume land on the network's node 2; node 1 keeps its own.
+        // node 2 of the network: the template's node is renumbered 2 and its eastbound lanes and volume land on the
+        // network's node 2; node 1 keeps its own.
         // A file that cannot be read merges nothing.
         [Fact]
         public void TemplateIsRenumberedOntoTheChosenIntersection()
