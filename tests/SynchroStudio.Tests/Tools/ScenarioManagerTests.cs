@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
@@ -14,15 +15,42 @@ namespace SynchroStudioTests.Tools
     // The scenario manager (ScenarioManagerModel on a SynProject, as the scenario manager window drives it).
     public class ScenarioManagerTests
     {
+        // The map's part of the session (the map window's network manager): only its anchors, which the undo
+        // records copy.
+        private sealed class MapSession : INetworkManagerFactory, INetManager
+        {
+            private LatLon FBingAnchor;
+            private SynchroPoint FMapAnchor;
+            public INetManager CreateNetworkManager(CoreProject project) => new MapSession();
+            public void CopyNetTerrainData(INetManager src)
+            {
+                FBingAnchor = src.GetBingAnchor();
+                FMapAnchor = src.GetMapAnchor();
+            }
+            public LatLon GetBingAnchor() => FBingAnchor;
+            public void SetBingAnchor(LatLon aBingLatLon) => FBingAnchor = aBingLatLon;
+            public SynchroPoint GetMapAnchor() => FMapAnchor;
+            public void SetMapAnchor(SynchroPoint aMapPoint) => FMapAnchor = aMapPoint;
+            public void SaveMapSettings() { }
+            public void SetupVehicleConsts() { }
+            public void UpdateReferences(int i) { }
+            public void ConvertUnits(double fact) { }
+            public void Dispose() { }
+        }
+
         // The session as the main window sets it up: the in-memory database and the TIA data module.
-        internal static SynProject NewProject()
+        internal static SynProject NewProject(bool undo = false)
         {
             var session = new ProjectFileTests.Session();
             var model = new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = session, DefaultsProjectProvider = session };
             model.InitSession();
             model.DatabaseMain = new TdmMain(model);
             model.DatabaseTIA = new TdmTIA(model);
-            return new SynProject(model, false);
+            model.NetManagerFactory = new MapSession();
+            var project = new SynProject(model, undo);
+            model.NetManager = model.NetManagerFactory.CreateNetworkManager(project);
+            model.CurrentProject = project;
+            return project;
         }
 
         // A scenario is added as a copy of the active one, renamed, made active and removed once it is no
@@ -55,6 +83,24 @@ namespace SynchroStudioTests.Tools
             Assert.True(manager.DeleteScenario(first));
             Assert.Null(project.GetNetworkById(first));
             Assert.Equal(second, manager.ProjectScenarios.Single().ScenarioId);
+        }
+
+        // The undo manager keeps the removal of a scenario: undo brings the scenario back with its nodes.
+        [Fact]
+        public void UndoBringsARemovedScenarioBack()
+        {
+            SynProject project = NewProject(undo: true);
+            ScenarioManagerModel manager = project.ScenarioManagerModel;
+            manager.UpdateScenariosList();
+            Guid added = manager.NewScenarioFrom(manager.ActiveScenarioID, new ScenarioMetadataModel { Name = "Future" }).Value.ScenarioId;
+            project.GetNetworkById(added).BuildNode(eObjType.OT_SIGNAL, 9);
+
+            Assert.True(manager.DeleteScenario(added));
+            Assert.Null(project.GetNetworkById(added));
+            Assert.True(project.UndoManager.CanUndo());
+            project.UndoManager.PerformUndo();
+
+            Assert.IsType<SynSignal>(project.GetNetworkById(added)?.NetNode(9));
         }
     }
 }
