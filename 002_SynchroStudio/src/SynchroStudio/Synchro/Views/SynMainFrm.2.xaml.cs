@@ -18,6 +18,7 @@ using SynchroStudio.Synchro.Models;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.Views.ATMS;
 using SynchroStudioPresentation;
+using SynATMSNotificationThread;
 namespace SynchroStudio.Synchro.Views
 {
     /// <summary>

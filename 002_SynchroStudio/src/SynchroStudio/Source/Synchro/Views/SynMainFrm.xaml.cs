@@ -36,6 +36,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using Synchro.TripGenerationData.Models;
 using WinForms = System.Windows.Forms;
+using SynCombinedFileUnit;
 
 namespace SynchroStudio.Synchro.Views
 {

@@ -20,6 +20,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Interfaces;
 using SynchroStudioCore.Synchro.Models;
+using SynATMSNotificationThread;
 
 
 namespace SynchroStudio.Synchro.Views
