@@ -13,7 +13,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         /// <summary>
         /// Helper method to update scenario dropdown in V6 and V7.
         /// </summary>
-        public static List<string> UpdateScenarioDropdown(Synchro.TSProject loadedProject)
+        public static List<string> UpdateScenarioDropdown(TSProject loadedProject)
         {
             var scenarioNames = loadedProject.NetworkScenarios.Select(net => net.networkScenario.ScenarioName).ToList();
             return scenarioNames;
@@ -24,7 +24,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         /// </summary>
         public static List<string> UpdateScenarioDropdown(TCNetwork frameNet)
         {
-            var scenarioNames = frameNet.project.NetworkScenarios.Select(net => net.networkScenario.ScenarioName).ToList();
+            var scenarioNames = ((CoreProject)frameNet.project).NetworkScenarios.Select(net => net.networkScenario.ScenarioName).ToList();
             return scenarioNames;
         }
     }
