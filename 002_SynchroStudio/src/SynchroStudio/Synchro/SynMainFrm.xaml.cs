@@ -251,7 +251,7 @@ namespace SynchroStudio.Synchro.Views
                 progress.Label2.Content = string.Empty;
                 progress.Title = "Optimize Intersection";
                 
-                progress.MinDelay = LoadedProject.ActiveNetwork.SumOfNetworkNodesDelay();
+                progress.MinDelay = (int)LoadedProject.ActiveNetwork.SumOfNetworkNodesDelay();
                 LoadedProject.ActiveNetwork.BeginTrans(true);
                 progress.RunInDialog();
                 LoadedProject.ActiveNetwork.mNetOptimizationState = SIM_NetOptimizationState.None;

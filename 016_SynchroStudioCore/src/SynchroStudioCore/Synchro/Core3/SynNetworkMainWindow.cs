@@ -1,5 +1,6 @@
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.Interfaces;
 using SynchroStudioCore.Synchro.Interfaces;
 
 namespace SynchroStudioCore.Models.V12.Core
@@ -10,11 +11,49 @@ namespace SynchroStudioCore.Models.V12.Core
         /// <summary>Whether the time tracker times the work on this network's file (saving a copy under another name ends it).</summary>
         public bool mTimeTrackerAvailable = true;
 
+        /// <summary>
+        /// Empties the network (a new file) and gives it the settings of the defaults project (defaults.syn) when the
+        /// session's defaults provider has one; its nodes, if any, are not taken.
+        /// </summary>
+        public void ClearAndSetDefaults()
+        {
+            clear();
+            IDefaultsProjectProvider provider = project?.ProjectModel?.DefaultsProjectProvider;
+            if (provider == null)
+                return;
+            var defaults = new CoreProject(project.ProjectModel);
+            if (provider.LoadDefaultsProject(defaults).Success && defaults.ActiveNetwork is CoreNetwork source)
+            {
+                assign(source);
+                networkScenario.assign(source.networkScenario);
+                mMaxNodeId = 0;
+            }
+        }
+
         /// <summary>Closes every open transaction without recalculating (after an error left one open).</summary>
         public void CancelTrans()
         {
             FTransCount = 0;
             FUndoNodes.Clear();
+        }
+    }
+}
+
+namespace SynchroStudioCore.Models.V12.Core
+{
+    public partial class CoreNode
+    {
+        /// <summary>What kind of node this is, as the main window and the TIA window name it: N/A (no node), Bend,
+        /// External (neither an intersection nor a bend), Signalized or Unsignalized.</summary>
+        public static string GetIntersectionType(CoreNode node)
+        {
+            if (node == null)
+                return "N/A";
+            if (node.IsBend())
+                return "Bend";
+            if (!node.IsIntersection())
+                return "External";
+            return node is CoreSignal ? "Signalized" : "Unsignalized";
         }
     }
 }

@@ -120,7 +120,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (LoadedProject.UnsavedChanges)
                 if (SynCustMessage.MessageDlgAsk("OK to Save File\nFile will be saved for use with Warrants.",
-                        TMsgDlgType.mtConfirmation, TMsgDlgBtn.mbOKCancel, 0, "SaveST") ==
+                        TMsgDlgType.mtConfirmation, new[] { TMsgDlgBtn.mbOK, TMsgDlgBtn.mbCancel }, 0, "SaveST") ==
                     MessageBoxResult.Cancel)
                     return;
 
