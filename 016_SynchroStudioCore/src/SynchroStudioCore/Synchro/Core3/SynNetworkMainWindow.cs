@@ -1,3 +1,4 @@
+using System;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.Interfaces;
@@ -13,7 +14,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         /// <summary>
         /// Empties the network (a new file) and gives it the settings of the defaults project (defaults.syn) when the
-        /// session's defaults provider has one; its nodes, if any, are not taken.
+        /// session's defaults provider has one.
         /// </summary>
         public void ClearAndSetDefaults()
         {
@@ -24,8 +25,13 @@ namespace SynchroStudioCore.Models.V12.Core
             var defaults = new CoreProject(project.ProjectModel);
             if (provider.LoadDefaultsProject(defaults).Success && defaults.ActiveNetwork is CoreNetwork source)
             {
+                // The settings only: the network and its scenario keep their ids, the nodes stay out.
+                Guid networkId = NetworkID;
+                Guid scenarioId = networkScenario.scenarioID;
                 assign(source);
                 networkScenario.assign(source.networkScenario);
+                NetworkID = networkId;
+                networkScenario.scenarioID = scenarioId;
                 mMaxNodeId = 0;
             }
         }
