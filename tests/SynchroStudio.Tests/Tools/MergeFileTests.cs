@@ -39,8 +39,8 @@ namespace SynchroStudioTests.Tools
 
         // A template of one intersection (node 7), offered by its scenario (the merge dialog's list) and merged onto
         // node 2 of the network: the template's node is renumbered 2 and its eastbound lanes and volume land on the
-        // network's node 2; node 1 keeps its own.
-        // A file that cannot be read merges nothing.
+        // network's node 2; node 1 keeps its own. The merge is undone as one step. A file that cannot be read
+        // merges nothing.
         [Fact]
         public void TemplateIsRenumberedOntoTheChosenIntersection()
         {
@@ -52,7 +52,7 @@ namespace SynchroStudioTests.Tools
             string file = Path.Combine(FDir, "template.syn");
             Assert.True(template.SaveFile(file, file, false, (int)FileTypeNames.ftNETx, Guid.Empty, false).Success);
 
-            SynProject project = ScenarioManagerTests.NewProject();
+            SynProject project = ScenarioManagerTests.NewProject(undo: true);
             SynNetwork net = project.ActiveNetwork;
             Street(net, (eObjType.OT_NODE, 3, -1000), (eObjType.OT_SIGNAL, 1, 0), (eObjType.OT_SIGNAL, 2, 1000), (eObjType.OT_NODE, 4, 2000));
             net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 300;
@@ -69,6 +69,9 @@ namespace SynchroStudioTests.Tools
             Assert.Equal(750, merged.laneGroupScenario.mLaneGroupVolume);
             Assert.Equal(300, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
             Assert.Null(net.NetNode(7));
+
+            project.UndoManager.PerformUndo();
+            Assert.Equal(0, net.NetNode(2).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
 
             string bad = Path.Combine(FDir, "bad.syn");
             File.WriteAllText(bad, "no network");

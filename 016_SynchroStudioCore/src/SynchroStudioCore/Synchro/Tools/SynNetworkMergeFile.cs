@@ -57,6 +57,8 @@ namespace SynchroStudioCore.Synchro
             BeginTrans(true);
             try
             {
+                // the merger does not save the nodes it changes: the whole scenario is kept for undo (TSProject.SaveForUndo)
+                (project as SynProject)?.UndoManager.ChangingNetwork(NetworkID, EUndoType.utChanging);
                 result = merger.MergeNetworks(opts);
                 if (opts.Contains(sMergeOptionsEnum.moScenario))
                 {

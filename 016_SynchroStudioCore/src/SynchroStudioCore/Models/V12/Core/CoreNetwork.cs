@@ -228,7 +228,7 @@ namespace SynchroStudioCore.Models.V12.Core
             mNetworkIsChanged = true;
         }
 
-        public void SaveForUndo(int nde)
+        public virtual void SaveForUndo(int nde)
         {
             if (FTransCount > 0 && !FUndoNodes.Contains(nde))
             {
@@ -244,7 +244,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public IReadOnlyList<int> UndoNodes => FUndoNodes;
 
-        public void BeginTrans(bool bRecordUndo)
+        public virtual void BeginTrans(bool bRecordUndo)
         {
             if (FTransCount == 0)
             {
@@ -254,7 +254,7 @@ namespace SynchroStudioCore.Models.V12.Core
         }
 
         // Closing the outer transaction recalculates the nodes it touched unless told not to.
-        public void EndTrans(SetOf<EFlagsEnum> endFlags)
+        public virtual void EndTrans(SetOf<EFlagsEnum> endFlags)
         {
             if (FTransCount > 0)
             {
