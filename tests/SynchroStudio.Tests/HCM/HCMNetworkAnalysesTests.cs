@@ -113,6 +113,26 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(0, p.ControlDelay);
         }
 
+        // The signalized (vehicle) window: SignalHCM7thSupport runs the signal (as HCMSignalizedComputation does),
+        // the EB through row's presenter shows the lane group delay (tenths) and LOS that the engine wrote on the signal.
+        [Fact]
+        public void Signalized_VehiclePresenterShowsTheEngineResults()
+        {
+            var m = new HCM7thSignalSupportTests.Model(500, 400);
+            m.Volumes(m.EB, 50, 600, 80);
+            m.Volumes(m.WB, 60, 500, 70);
+            m.Volumes(m.NB, 40, 300, 50);
+            m.Volumes(m.SB, 30, 250, 40);
+            SynSignal sig = m.Sig;
+            Assert.Equal(string.Empty, new SignalHCM7thSupport(m.Session).PerformComputation(ref sig));
+
+            var p = new HCM7thVehiclePresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.EB, Direction = DirectionEnum.LN_THRU };
+            float delay = sig.mHCM7th.MovementControlDelay(m.EB, DirectionEnum.LN_THRU);
+            Assert.True(delay > 0);
+            Assert.Equal((int)System.Math.Round(10f * delay, System.MidpointRounding.AwayFromZero), p.HCMLaneGroupDelay);
+            Assert.Equal(sig.mHCM7th.LOSByDelay(p.HCMLaneGroupDelay / 10f), p.HCMLaneGroupLOS);
+        }
+
         // The pedestrian window on a signal: HCM pedestrian delay at the crosswalk, d_p = (C - g_walk)^2 / (2 C).
         [Fact]
         public void Pedestrian_PresenterRunsTheAnalysisAndShowsTheDelay()

@@ -45,7 +45,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             if (Presenter != null)
             {
                 // PROHIB? 
-                if (this.Presenter.SignalNode.GetLaneGroupTurnType(this.Presenter.ApproachId, this.Presenter.Direction) != SIM_TurnTypeEnum.PROHIB)
+                if (this.Presenter.SignalNode.GetLaneGroupTurnType(this.Presenter.ApproachId, this.Presenter.Direction) != SIM_TurnTypeEnum.PROHIB_TURN_TYPE)
                 {
                     return true;
                 }
@@ -54,7 +54,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         }
         public bool DisableIfProtOrSplitTurnTypeAndNotLeft()
         {
-            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Direction <= DirectionEnum.LEFT)
+            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Direction <= DirectionEnum.LN_LEFT_TURN)
             {
 
                 //if not empty string and not protected string and not split string
@@ -85,7 +85,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 // Get Prime Phase[Main]:
                 SynLaneGroup primeLaneGroupRef = null;
                 int[,] primePhase = new int[2, 4];
-                SIM_ProtPermPhaseType primePhaseType = SIM_ProtPermPhaseType.PROT;
+                SIM_ProtPermPhaseType primePhaseType = SIM_ProtPermPhaseType.SIM_PROTECTED;
                 bool tPhaseValid = false;
                 int main_PhaseId = this.Presenter.SignalNode.GetPrimePhaseId(
                     this.Presenter.ApproachId, this.Presenter.Direction, ref primeLaneGroupRef, ref primePhase,
@@ -160,7 +160,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             if (Presenter != null && Presenter.LaneGroup != null)
             {
-                if (Presenter.Direction != DirectionEnum.UTURN && Presenter.LaneGroup.mLaneGroupLanesNumber > 0)
+                if (Presenter.Direction != DirectionEnum.LN_U_TURN && Presenter.LaneGroup.mLaneGroupLanesNumber > 0)
                 {
                     return true;
                 }
@@ -271,7 +271,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         public bool DisableIfNotSignalOrProhibTurn()
         {
             if (Presenter != null && Presenter.SignalNode != null && Presenter.ApproachId <= 9 && 
-                Presenter.SignalNode.GetLaneGroupTurnType(Presenter.LaneGroup.mLaneGroupApproachId, Presenter.LaneGroup.mLaneGroupDirection) != SIM_TurnTypeEnum.PROHIB)
+                Presenter.SignalNode.GetLaneGroupTurnType(Presenter.LaneGroup.mLaneGroupApproachId, Presenter.LaneGroup.mLaneGroupDirection) != SIM_TurnTypeEnum.PROHIB_TURN_TYPE)
             {
                 return true;
             }
@@ -309,7 +309,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 // Get Protect Prime Phase:
                 SynLaneGroup primeLaneGroupRef = null;
                 int[,] primePhase = new int[2, 4];
-                SIM_ProtPermPhaseType primePhaseType = SIM_ProtPermPhaseType.PROT;
+                SIM_ProtPermPhaseType primePhaseType = SIM_ProtPermPhaseType.SIM_PROTECTED;
                 bool tPhaseValid = false;
                 Presenter.SignalNode.GetPrimePhaseId(Presenter.LaneGroup.mLaneGroupApproachId,
                     Presenter.LaneGroup.mLaneGroupDirection, ref primeLaneGroupRef,

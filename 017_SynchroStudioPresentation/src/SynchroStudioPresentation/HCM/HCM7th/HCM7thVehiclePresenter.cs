@@ -51,11 +51,11 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                    
                     SIM_TurnTypeEnum turnType = SignalNode.GetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection);
-                    if (turnType == SIM_TurnTypeEnum.STT_Perm && Direction > DirectionEnum.DE_MAJOR_RIGHT)
+                    if (turnType == SIM_TurnTypeEnum.PERM_TURN_TYPE && Direction > DirectionEnum.LN_THRU)
                     {
-                        return (int)SIM_TurnTypeEnum.STT_Perm;
+                        return (int)SIM_TurnTypeEnum.PERM_TURN_TYPE;
                     }
-                    else if (turnType != SIM_TurnTypeEnum.STT_Free)
+                    else if (turnType != SIM_TurnTypeEnum.R_FREE_TURN_TYPE)
                     {
                         return (int)turnType;
                     }
@@ -257,7 +257,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     TSPhase phase = ((TSTimePlan)Node.GetTimePlan()).GetPhaseObject(phaseOrder);
                     if (phase != null)
                     {
-                        phase.SetPhaseData(Convert.ToInt32(value), ePhItem.EP_HCM7TH_LAGGING, false);
+                        phase.SetPhaseData(Convert.ToInt32(value), ePhItem.itLagging, false);
                     }
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
@@ -272,7 +272,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection < DirectionEnum.DE_MAJOR_RIGHT)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection < DirectionEnum.LN_THRU)
                 {
                     string HCM7th_TURN_TYPE_STRINGS = GrapHelpUnitUnit.TURN_TYPE_STRINGS[TurnType];
                     string[] excludedStrings = {"Prot", "Split"};
@@ -302,7 +302,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_OPP_RTOR);
+                    LaneGroup.SetData(value, eLGItem.itHCM7thRightTurnInfluence);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -353,7 +353,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_EXTENSION_UNITS, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.itMaxExt10, false);
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -404,7 +404,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_MIN_GREEN, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.itMinGreen, false);
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -456,7 +456,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_SPLIT, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.itmaxSplit, false);
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -530,7 +530,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_PHASE_YELLOW, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.ityellowTime, false);
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -581,7 +581,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_PHASE_RED, false);
+                        ((TSPhase)phase).SetPhaseData(value, ePhItem.itAllRedTime, false);
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -596,7 +596,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.DE_MINOR_LEFT)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return LaneGroup.laneGroupScenario.mLostTimeAdjust;
                 }
@@ -612,7 +612,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_LOST_TIME_ADJ);
+                    LaneGroup.SetData(value, eLGItem.itLostAdjust);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -626,7 +626,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.DE_MINOR_LEFT)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return LaneGroup.laneGroupScenario.mStartUpLostTimeDiff + ApproachUnitUnit.DEFAULT_STARTUP_LOST_TIME;
                 }
@@ -642,7 +642,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_STARTUP_LOST_TIME);
+                    LaneGroup.SetData(value, eLGItem.itStartUpLostTime);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -656,7 +656,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.DE_MINOR_LEFT)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return (int)LaneGroup.GetExtEffGreenTimes();
                 }
@@ -708,7 +708,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_PED_INTER_TIME, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.itWalkTime, false);
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -759,7 +759,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_FLASH_DONT_WALK, false);
+                        ((TSPhase)phase).SetPhaseData(value, ePhItem.itDontWalkTime, false);
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -803,15 +803,15 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     if (phase != null)
                     {
-                        if (Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= SIM_RecallTypeEnum.RE_COORDINATED_RECALL_MAX)
+                        if (Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= SIM_RecallTypeEnum.COORD_RECALL)
                         {
-                            if(phase.mPhaseRecall == SIM_RecallTypeEnum.RE_PEDESTRIAN)
+                            if(phase.mPhaseRecall == SIM_RecallTypeEnum.PED_RECALL)
                             {
-                                return (int)SIM_RecallTypeEnum.RE_COORDINATED_RECALL_PEDESTRIAN;
+                                return (int)SIM_RecallTypeEnum.COORD_MIN_RECALL;
                             }
                             else
                             {
-                                return (int)SIM_RecallTypeEnum.RE_COORDINATED_RECALL_MAX;
+                                return (int)SIM_RecallTypeEnum.COORD_RECALL;
                             }
                         }
                         else
@@ -847,7 +847,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_RECALL, false);
+                        ((TSPhase)phase).SetPhaseData(value, ePhItem.itRecall, false);
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -921,7 +921,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_PHF);
+                    LaneGroup.SetData(value, eLGItem.itPhf);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -951,7 +951,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_GROWTH_FACTOR);
+                    LaneGroup.SetData(value, eLGItem.itGrowth);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -990,7 +990,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.DE_MAJOR_RIGHT)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.LN_THRU)
                 {
                     return LaneGroup.laneGroupScenario.mLaneGroupConflictPeds;
                 }
@@ -1006,7 +1006,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_CONFLICT_PEDS);
+                    LaneGroup.SetData(value, eLGItem.itPeds);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1020,7 +1020,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.DE_MAJOR_RIGHT)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.LN_THRU)
                 {
                     return LaneGroup.laneGroupScenario.mLGConflictingBicycles;
                 }
@@ -1036,7 +1036,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_CONFLICT_BIKES);
+                    LaneGroup.SetData(value, eLGItem.itBikes);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1080,11 +1080,11 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         if (LaneGroup.laneGroupScenario.mLaneGroupVolume >= value)
                         {
-                            LaneGroup.SetData(value, eLGItem.LG_HCM7TH_RTOR_VOLUME);
+                            LaneGroup.SetData(value, eLGItem.itHCM7thRTORVolume);
                         }
                         else
                         {
-                            LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.LG_HCM7TH_RTOR_VOLUME);
+                            LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM7thRTORVolume);
                         }
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
@@ -1096,7 +1096,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                 DirectionEnum GetRightMostLaneGroupDirection(TCApproach currentApproach)
                 {
-                    for (DirectionEnum direction = DirectionEnum.DE_MINOR_RIGHT; direction >= DirectionEnum.DE_MAJOR_LEFT; direction--)
+                    for (DirectionEnum direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_U_TURN; direction--)
                     {
                         if (Approach.lngrps[(int)direction] != null)
                         {
@@ -1104,7 +1104,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         }
                     }
 
-                    return DirectionEnum.DE_NONE;
+                    return DirectionEnum.LN_NONE;
                 }
             }
         }
@@ -1115,7 +1115,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 if (LaneGroup != null)
                 {
-                    short idealSatFlow = LaneGroup.laneGroupScenario.mIdealSatFlow;
+                    int idealSatFlow = LaneGroup.laneGroupScenario.mIdealSatFlow;
 
                     if (idealSatFlow != Network.networkScenario.mBaseSaturationFlowRate)
                     {
@@ -1136,7 +1136,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.LG_IDEAL_SAT_FLOW);
+                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itIdealFlow);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1184,7 +1184,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_HEAVY_VEHICLES);
+                    LaneGroup.SetData(value, eLGItem.itHeavyVehicles);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1200,7 +1200,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 if (LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 1)
                 {
-                    return GrapHelpUnitUnit.OverridableToInt(LaneGroup.mLaneUtilFactorOv);
+                    return LaneGroup.mLaneUtilFactorOv;
                 }
 
                 return 0;
@@ -1214,7 +1214,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_LANE_UTIL_FACTOR);
+                    LaneGroup.SetData(value, eLGItem.itLaneUtil);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1244,7 +1244,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_LANE_WIDTH);
+                    LaneGroup.SetData(value, eLGItem.itLaneWidth);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1287,7 +1287,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(Convert.ToInt32(value), eLGItem.LG_PARKING);
+                    LaneGroup.SetData(Convert.ToInt32(value), eLGItem.itIsParking);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1317,7 +1317,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_PARKING_MANEUVERS);
+                    LaneGroup.SetData(value, eLGItem.itNumParking);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1347,7 +1347,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_BUS_STOPS);
+                    LaneGroup.SetData(value, eLGItem.itBusStops);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1588,7 +1588,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.LG_HCM7TH_PLATOON_RATIO);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itHCM7thPlatoonRatio);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1634,7 +1634,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_INITIAL_QUEUE);
+                    LaneGroup.SetData(value, eLGItem.itInitialQueue);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
@@ -1933,7 +1933,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             if (LaneGroup != null && GetPhaseObject() != null)
             {
-                if (Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= SIM_RecallTypeEnum.RE_COORDINATED_RECALL_MAX)
+                if (Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= SIM_RecallTypeEnum.COORD_RECALL)
                 {
                     if (!_recallComboValues.Contains(CoordinatedRecallTypes[0]))
                     {
@@ -1974,7 +1974,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 approach = Node.mApproachs[aLaneGroup.mLaneGroupApproachId];
             }
 
-            for (DirectionEnum direction = DirectionEnum.DE_MAJOR_LEFT; direction <= DirectionEnum.DE_MAJOR_RIGHT; direction++)
+            for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_THRU; direction++)
             {
                 if (approach.lngrps[(int)direction] != null)
                 {
@@ -2015,7 +2015,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public bool IsLaneGroupRightMost()
         {
-            for (DirectionEnum direction = DirectionEnum.DE_MINOR_RIGHT; direction >= DirectionEnum.DE_RIGHT; direction--)
+            for (DirectionEnum direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_RIGHT_TURN; direction--)
             {
                 if (Approach.lngrps[(int)direction] != null)
                 {
@@ -2030,7 +2030,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             double width = 0d;
 
-            for (DirectionEnum direction = DirectionEnum.DE_MINOR_LEFT; direction <= DirectionEnum.DE_MINOR_RIGHT; direction++)
+            for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
             {
                 TCApproach approach = LaneGroup.LaneGroupApproach();
 

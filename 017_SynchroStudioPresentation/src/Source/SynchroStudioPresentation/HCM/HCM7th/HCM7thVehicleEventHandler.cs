@@ -29,7 +29,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         public bool DisableIfProhibTurnType()
         {
             if (Presenter != null && Presenter.SignalNode.GetLaneGroupTurnType(
-                    Presenter.ApproachId, Presenter.Direction) != SIM_TurnTypeEnum.PROHIB) return true;
+                    Presenter.ApproachId, Presenter.Direction) != SIM_TurnTypeEnum.PROHIB_TURN_TYPE) return true;
             return false;
         }
 
@@ -58,7 +58,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             if (Presenter != null
                 && Presenter.LaneGroup != null
-                && (int)Presenter.Direction < (int)DirectionEnum.LEFT)
+                && (int)Presenter.Direction < (int)DirectionEnum.LN_LEFT_TURN)
             {
                 string turnType = GrapHelpUnitUnit.TURN_TYPE_STRINGS[Presenter.TurnType];
                 if (turnType != string.Empty && turnType != "Prot" && turnType != "Split")
@@ -157,7 +157,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 TSLaneGroup tSLaneGroup = null;
                 int[,] array = new int[2, 4];
-                SIM_ProtPermPhaseType sIM_ProtPermPhaseType = SIM_ProtPermPhaseType.PROT;
+                SIM_ProtPermPhaseType sIM_ProtPermPhaseType = SIM_ProtPermPhaseType.SIM_PROTECTED;
                 bool findProtected = false;
                 int primePhaseId = Presenter.SignalNode.GetPrimePhaseId(
                     Presenter.ApproachId, 
@@ -271,7 +271,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             if (Presenter != null
                 && Presenter.LaneGroup != null
-                && Presenter.Direction != DirectionEnum.UTURN 
+                && Presenter.Direction != DirectionEnum.LN_U_TURN 
                 && Presenter.LaneGroup.mLaneGroupLanesNumber > 0) return true;
             return false;
         }
@@ -407,11 +407,11 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         /// <summary>
         /// Disables if the <see cref="TSSignal"/> node is not defined, the associated
         /// approach id lies beyond the pedestrian approach or the turn type is
-        /// <see cref="SIM_TurnTypeEnum.PROHIB"/>.
+        /// <see cref="SIM_TurnTypeEnum.PROHIB_TURN_TYPE"/>.
         /// </summary>
         /// <returns>False if the <see cref="TSSignal"/> node is not defined, the associated
         /// approach id lies beyond the pedestrian approach or the turn type is
-        /// <see cref="SIM_TurnTypeEnum.PROHIB"/>.</returns>
+        /// <see cref="SIM_TurnTypeEnum.PROHIB_TURN_TYPE"/>.</returns>
         public bool DisableIfNotSignalOrProhibTurn()
         {
             if (Presenter != null
@@ -419,7 +419,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 && Presenter.ApproachId <= (int)ApproachEnum.PED
                 && Presenter.SignalNode.GetLaneGroupTurnType(
                     Presenter.LaneGroup.mLaneGroupApproachId, 
-                    Presenter.LaneGroup.mLaneGroupDirection) != SIM_TurnTypeEnum.PROHIB) return true;
+                    Presenter.LaneGroup.mLaneGroupDirection) != SIM_TurnTypeEnum.PROHIB_TURN_TYPE) return true;
             return false;
         }
 
@@ -458,7 +458,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 TSLaneGroup tSLaneGroup = null;
                 int[,] array = new int[2, 4];
-                SIM_ProtPermPhaseType sIM_ProtPermPhaseType = SIM_ProtPermPhaseType.PROT;
+                SIM_ProtPermPhaseType sIM_ProtPermPhaseType = SIM_ProtPermPhaseType.SIM_PROTECTED;
                 bool findProtected = false;
                 Presenter.SignalNode.GetPrimePhaseId(
                     Presenter.LaneGroup.mLaneGroupApproachId, 

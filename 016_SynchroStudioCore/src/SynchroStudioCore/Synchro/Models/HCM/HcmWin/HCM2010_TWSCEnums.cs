@@ -43,3 +43,13 @@ namespace SynchroStudioCore.Synchro.Models.HCM
         Secs300Per_HourPer_Lane = 300
     }
 }
+
+namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
+{
+    // `ApproachId <= (int)ApproachEnum.PED` (HCM7thVehicleEventHandler): slot 5 of a node's approaches is the
+    // pedestrian one (CoreApproach.APPROACH_WORLD_POINT_LABELS[4] = "PED"); the legs before it are the ones with phases.
+    public enum ApproachEnum
+    {
+        PED = 5
+    }
+}
