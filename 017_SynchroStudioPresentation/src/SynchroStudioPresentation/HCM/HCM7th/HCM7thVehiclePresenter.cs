@@ -1515,6 +1515,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public Overridable LanesOpenDuringWorkZone
         {
+            get => LaneGroup != null ? LaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone : default;
             set
             {
                 if (CheckTimingsLocked() || !CheckAllowedForLightStatus()) return;

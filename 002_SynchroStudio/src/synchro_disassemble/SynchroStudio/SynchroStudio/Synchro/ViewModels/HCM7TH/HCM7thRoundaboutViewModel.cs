@@ -6,11 +6,8 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM7th;
-using SynchroStudioCore.Synchro.Models.SidraModel;
-using SynchroStudioCore.Synchro.Models.SidraModel.Pointers;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Common.Settings;
 
 namespace SynchroStudio.Synchro.ViewModels.HCM7TH
 {

@@ -4,8 +4,6 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
-using SynchroStudioCore.Synchro.Models.SidraModel;
-using SynchroStudioCore.Synchro.Models.SidraModel.Pointers;
 
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
