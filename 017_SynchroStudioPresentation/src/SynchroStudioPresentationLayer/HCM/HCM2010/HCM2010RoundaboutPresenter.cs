@@ -6,6 +6,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {
@@ -756,7 +757,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(((CoreNetwork)Network).project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         #endregion

@@ -1,0 +1,161 @@
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models;
+using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models.HCM;
+using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
+using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
+using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
+using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
+using SynchroStudioPresentation;
+using SynchroStudioPresentation.HCM.HCM7th;
+using Xunit;
+
+namespace SynchroStudioTests.HCM
+{
+    // HCM analyses run from the network (issues 11, 19): the TWSC support reads an unsignalized node into the
+    // engine's input, runs the engine and the results come back for the windows to show.
+    public class HCMNetworkAnalysesTests
+    {
+        private const int EB = FourLegNode.EB, WB = FourLegNode.WB, NB = FourLegNode.NB, SB = FourLegNode.SB;
+
+        // The node of TwoWayStopEngineTests on the network: EB/WB free, NB/SB stopped (a new leg's default), one shared lane per leg.
+        private static SynNetwork TwoWayStop()
+        {
+            var session = new SynchroProjectModel(System.Guid.NewGuid());
+            session.InitSession();
+            var net = new SynNetwork(new CoreProject(session), false);
+            net.networkScenario.mAnalysisPeriodMins = 15;
+            CoreUnsig node = FourLegNode.Build(net);
+            FourLegNode.Volumes(node, EB, 50, 500, 100);
+            FourLegNode.Volumes(node, WB, 40, 400, 60);
+            FourLegNode.Volumes(node, NB, 30, 20, 100);
+            FourLegNode.Volumes(node, SB, 25, 15, 50);
+            node.GetApproach(EB).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            node.GetApproach(WB).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            return net;
+        }
+
+        // The two-way-stop window: the node's input read by the support and run (as the node presenter's
+        // UpdateHCMCalcs does), shown by the movement presenter of the NB row against the engine run on the same
+        // node filled by hand (TwoWayStopEngineTests' input).
+        [Fact]
+        public void TwoWayStop_MovementPresenterShowsTheEngineResults()
+        {
+            SynNetwork net = TwoWayStop();
+            var node = (CoreUnsig)net.NetNode(1);
+            Assert.Equal(string.Empty, HCM7th_TWSCSupport.IsCurrentIntersectionTwoWayStop(node));
+            var ptr = new HCM7th_InStructPtrTWSC();
+            int lanes = HCM7th_TWSCSupport.InitializeIntersectionData(node, ref ptr);
+            Assert.Equal(4, lanes);
+            Assert.Equal(0, HCM7th_TWSCSupport.CallTwoWayStopDLL(node, ref ptr, lanes));
+
+            var p = new HCM7thTWSCMovementPresenter(new Window())
+                { Network = net, NodeId = 1, ApproachId = NB, Direction = DirectionEnum.LN_THRU, HCMInPtrTWSC = ptr };
+
+            HCM7th_TWSC_IN hand = TwoWayStopEngineTests.Input<HCM7th_TWSC_IN>();
+            Assert.Equal(0, HCM7thTWSCSupportUnit.HCM_TwoWayStopControl(ref hand));
+            var want = hand.IntersectionInformation.minorApproach1;
+            Assert.Equal(System.Math.Round(want.controlDelay_approach, 1, System.MidpointRounding.AwayFromZero).ToString(), p.HCMApprControlDelay);
+            Assert.Equal(want.levelOfService_approach.ToString(), p.HCMApprLOS);
+            Assert.Equal(want.actualCapacity_Lane[0], ptr.Value.IntersectionInformation.minorApproach1.actualCapacity_Lane[0], 3);
+        }
+
+        // A node with stop signs on every leg is no two-way stop: the support's own message, and no results.
+        [Fact]
+        public void TwoWayStop_AllWayStopNodeGetsTheComplianceMessage()
+        {
+            SynNetwork net = TwoWayStop();
+            var node = (CoreUnsig)net.NetNode(1);
+            node.GetApproach(EB).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+            node.GetApproach(WB).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_STOP;
+
+            Assert.Equal("HCM 7th research does not support the number of Free / Stop approaches.",
+                HCM7th_TWSCSupport.IsCurrentIntersectionTwoWayStop(node));
+        }
+
+        // The window's parent: the presenters tell it a value changed.
+        private sealed class Window : IInvokeNotifyPropertyChanged
+        {
+            public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
+
+            public void NotifyPropertyChanged(string propertyName = "") =>
+                PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
+        }
+
+        // The roundabout window: the node's HCM7th_Roundabout (run as the node presenter's UpdateHCMCalcs runs it)
+        // handed to the lane presenter of each approach row, which shows its delay (tenths) and LOS.
+        [Fact]
+        public void Roundabout_LanePresenterShowsTheEngineResults()
+        {
+            SynNetwork net = TwoWayStop();
+            var node = (CoreUnsig)net.NetNode(1);
+            node.UNS_IntType = eUnsigType.uCircle;
+            node.mCircleLanesNumber = 1;
+
+            var p = new HCM7thRoundaboutPresenter(new Window()) { Network = net, NodeId = 1, ApproachId = NB };
+            p.LaneType = HCM7th_RoundaboutLaneType.RB_LEFT_LANE;
+            p.CreateHCM7thRoundaboutStruct(net);
+            Assert.True(p.HCM7thRoundabout.SetRoundaboutNode(net, 1));
+            p.HCM7thRoundabout.CalculateLegs();
+
+            var engine = new HCM7th_Roundabout(net);
+            engine.SetRoundaboutNode(net, 1);
+            engine.CalculateLegs();
+            HCM7th_RoundaboutLane lane = engine.mRoundaboutLegs[NB].mRoundaboutLanes[0];
+            Assert.Equal((int)System.Math.Round(lane.mControlDelay * 10.0, System.MidpointRounding.AwayFromZero), p.ControlDelay);
+            Assert.Equal(lane.mLegLaneLOS, p.LOS);
+            Assert.Equal(engine.mRoundaboutLegs[NB].mApproachLOS, p.ApproachLOS);
+            Assert.Equal("Left", p.LaneName);
+            // the bypass row of a leg without a bypass lane shows nothing
+            p.LaneType = HCM7th_RoundaboutLaneType.RB_BYPASS_LANE;
+            Assert.Equal(string.Empty, p.LaneName);
+            Assert.Equal(0, p.ControlDelay);
+        }
+
+        // The signalized (vehicle) window: SignalHCM7thSupport runs the signal (as HCMSignalizedComputation does),
+        // the EB through row's presenter shows the lane group delay (tenths) and LOS that the engine wrote on the signal.
+        [Fact]
+        public void Signalized_VehiclePresenterShowsTheEngineResults()
+        {
+            var m = new HCM7thSignalSupportTests.Model(500, 400);
+            m.Volumes(m.EB, 50, 600, 80);
+            m.Volumes(m.WB, 60, 500, 70);
+            m.Volumes(m.NB, 40, 300, 50);
+            m.Volumes(m.SB, 30, 250, 40);
+            SynSignal sig = m.Sig;
+            Assert.Equal(string.Empty, new SignalHCM7thSupport(m.Session).PerformComputation(ref sig));
+
+            var p = new HCM7thVehiclePresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.EB, Direction = DirectionEnum.LN_THRU };
+            float delay = sig.mHCM7th.MovementControlDelay(m.EB, DirectionEnum.LN_THRU);
+            Assert.True(delay > 0);
+            Assert.Equal((int)System.Math.Round(10f * delay, System.MidpointRounding.AwayFromZero), p.HCMLaneGroupDelay);
+            Assert.Equal(sig.mHCM7th.LOSByDelay(p.HCMLaneGroupDelay / 10f), p.HCMLaneGroupLOS);
+        }
+
+        // The pedestrian window on a signal: HCM pedestrian delay at the crosswalk, d_p = (C - g_walk)^2 / (2 C).
+        [Fact]
+        public void Pedestrian_PresenterRunsTheAnalysisAndShowsTheDelay()
+        {
+            var m = new HCM7thSignalSupportTests.Model(500, 400);
+            m.Volumes(m.EB, 50, 600, 80);
+            m.Volumes(m.WB, 60, 500, 70);
+            m.Volumes(m.NB, 40, 300, 50);
+            m.Volumes(m.SB, 30, 250, 40);
+            // pretimed pedestrian signals, walk 7 s on every phase (effective walk 7 s + 4 s into the flashing don't walk)
+            m.Sig.GetApproach(m.NB).approachScenario.mCrosswalkControlType = (byte)HCM_CommonConstantsBase.HCM_PED_PRETIMED;
+            foreach (int id in new[] { 2, 4, 6, 8 })
+                m.Plan.timePlanScenario.mTimePlanPhases[id].mWalkTime = 70;
+            var p = new HCM7thPedPresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.NB };
+            p.HCM7thPed = new HCM7th_SignalPed();
+            p.UpdateHCMCalcs();
+
+            double cycle = m.Plan.timePlanScenario.mTimePlanCycle / 10.0;
+            double walk = p.EffectiveWalk / 10.0;
+            Assert.Equal(11.0, walk);
+            double delay = (cycle - walk) * (cycle - walk) / (2 * cycle);
+            Assert.Equal((int)System.Math.Round(delay * 10, System.MidpointRounding.AwayFromZero), p.PedestrianDelay);
+            Assert.False(string.IsNullOrEmpty(p.PedestrianCrosswalkLOS));
+        }
+    }
+}
