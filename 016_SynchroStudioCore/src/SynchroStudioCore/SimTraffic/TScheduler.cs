@@ -5,6 +5,8 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
+using System;
+using System.Threading;
 using StatsUnit;
 
 namespace SynchroStudio.SimTraffic.DataModels
@@ -34,6 +36,27 @@ namespace SynchroStudio.SimTraffic.DataModels
         private const string INTERVALS_SECTION = "Intervals7_";
         // StatsInterval.MAX_INTERVAL_ID (StatsInterval holds the fuel tables, which need the engine's types)
         public const int MAX_INTERVAL_ID = 20;
+
+        // what the scheduler is doing: idle, seeding the network, recording, playing the history (forward, reverse,
+        // or playing and recording past the end of the history)
+        public eSchedMode mSchedMode = eSchedMode.SCHEDULER_IDLE;
+        public SetOf<sSchedStateEnum> mSchedState = new SetOf<sSchedStateEnum>();
+        public bool bRecording;
+        // play speed: network ticks (0.1 s) per tenth of a second shown (TST7FrameWnd's speeds 1/8x .. 2x and reverse)
+        public int mTicksPerPlayDecaSecond = 1;
+        public bool mWriteVehTrajectoryFile;
+        public bool mToRecord3d;
+        public bool mFileIsReady;
+
+        // the worker threads (TSimulateThread, TUpdateGapTimesThread) wait for a start event and answer with a done event
+        public readonly AutoResetEvent mStartSimulateEvent = new AutoResetEvent(false);
+        public readonly AutoResetEvent mDoneSimulateEvent = new AutoResetEvent(false);
+        public readonly AutoResetEvent mStartCycleEvent = new AutoResetEvent(false);
+        public readonly AutoResetEvent mDoneCycleEvent = new AutoResetEvent(false);
+
+        // the network's time in 0.1 s (from midnight) and the end of what is recorded so far
+        private int mNetworkTime;
+        private int mRecordedEndTime = -1;
 
         public TScheduler()
         {
@@ -200,6 +223,167 @@ namespace SynchroStudio.SimTraffic.DataModels
             while (i < mIntervalsNumber - 1 && t >= mScheduledIntervals[i].mIntervalStartTime + mScheduledIntervals[i].mIntvlDuration)
                 i++;
             return i;
+        }
+
+        public int NetworkTime()
+        {
+            return mNetworkTime;
+        }
+
+        public bool IsSeedingOrRecording()
+        {
+            return mSchedMode == eSchedMode.seed || mSchedMode == eSchedMode.SCHEDULER_RECORD || mSchedMode == eSchedMode.SCHEDULER_PLAY_REC;
+        }
+
+        public bool WorkToDo()
+        {
+            return mSchedMode != eSchedMode.SCHEDULER_IDLE;
+        }
+
+        // true when a recorded history covers the recorded intervals (the map can be played back)
+        public bool DataAvailable()
+        {
+            return mRecordedEndTime > GetStartHistTime() && sdReason == new SetOf<sSeedReasonsEnum>();
+        }
+
+        // the end of the recorded history (the start of the recorded intervals while nothing is recorded)
+        public int GetEndHistTime()
+        {
+            return mRecordedEndTime < 0 ? GetStartHistTime() : mRecordedEndTime;
+        }
+
+        // Record: a network that needs seeding (sdReason) is seeded first, through the seeding intervals, then the
+        // recorded intervals follow; else recording goes on from the end of the history.
+        public void StartRecordMode()
+        {
+            if (sdReason != new SetOf<sSeedReasonsEnum>() || mRecordedEndTime < 0)
+            {
+                mRecordedEndTime = -1;
+                mNetworkTime = mScheduledIntervals[0].mIntervalStartTime;
+                BeginSchedulerSimulationInterval(0);
+                mSchedMode = eSchedMode.seed;
+                bRecording = false;
+                if (nSeedIntvls() == 0)
+                    EndSeeding();
+            }
+            else
+            {
+                mNetworkTime = mRecordedEndTime;
+                BeginSchedulerSimulationInterval(IntervalAt(mNetworkTime));
+                mSchedMode = eSchedMode.SCHEDULER_RECORD;
+                bRecording = true;
+            }
+        }
+
+        // Play the history from the current time; ticks is the play speed (ticks per tenth of a second shown)
+        public void StartPlayMode(int ticks)
+        {
+            mTicksPerPlayDecaSecond = ticks;
+            mSchedMode = eSchedMode.SCHEDULER_PLAY;
+            bRecording = false;
+        }
+
+        public void StartReversePlayMode(int ticks)
+        {
+            mTicksPerPlayDecaSecond = ticks;
+            mSchedMode = eSchedMode.SCHEDULER_REV_PLAY;
+            bRecording = false;
+        }
+
+        // Play the history and, at its end, go on simulating and recording ("simulate while playing")
+        public void StartPlayAndRecordMode(int ticks)
+        {
+            mTicksPerPlayDecaSecond = ticks;
+            mSchedMode = eSchedMode.SCHEDULER_PLAY_REC;
+            bRecording = false;
+        }
+
+        public void StopScheduler()
+        {
+            mSchedMode = eSchedMode.SCHEDULER_IDLE;
+            bRecording = false;
+            mSchedState = new SetOf<sSchedStateEnum>();
+        }
+
+        // the network enters interval i: its volumes, plan and seed apply from here on
+        public void BeginSchedulerSimulationInterval(int i)
+        {
+            mCurSimulationInterval = i;
+        }
+
+        // One step of the scheduler: seeding and recording advance the network one tick (0.1 s), playing moves through
+        // the history by the play speed. Interval boundaries start the next interval; the end of the seeding intervals
+        // starts the recording; recording stops at the end of the last interval, playing at the ends of the history.
+        public void DoWork()
+        {
+            switch (mSchedMode)
+            {
+                case eSchedMode.seed:
+                case eSchedMode.SCHEDULER_RECORD:
+                    mNetworkTime++;
+                    if (bRecording)
+                        mRecordedEndTime = mNetworkTime;
+                    int i = IntervalAt(mNetworkTime);
+                    if (i != mCurSimulationInterval)
+                    {
+                        BeginSchedulerSimulationInterval(i);
+                        if (mSchedMode == eSchedMode.seed && i >= nSeedIntvls())
+                            EndSeeding();
+                    }
+                    if (mNetworkTime >= ScheduledFinishTime())
+                        StopScheduler();
+                    break;
+                case eSchedMode.SCHEDULER_PLAY:
+                case eSchedMode.SCHEDULER_PLAY_REC:
+                    mNetworkTime += mTicksPerPlayDecaSecond;
+                    if (mNetworkTime >= GetEndHistTime())
+                    {
+                        mNetworkTime = GetEndHistTime();
+                        if (mSchedMode == eSchedMode.SCHEDULER_PLAY_REC && mNetworkTime < ScheduledFinishTime())
+                        {
+                            mSchedMode = eSchedMode.SCHEDULER_RECORD;
+                            bRecording = true;
+                        }
+                        else
+                            StopScheduler();
+                    }
+                    break;
+                case eSchedMode.SCHEDULER_REV_PLAY:
+                    mNetworkTime -= mTicksPerPlayDecaSecond;
+                    if (mNetworkTime <= GetStartHistTime())
+                    {
+                        mNetworkTime = GetStartHistTime();
+                        StopScheduler();
+                    }
+                    break;
+            }
+        }
+
+        private void EndSeeding()
+        {
+            clearSeedReason();
+            mSchedMode = eSchedMode.SCHEDULER_RECORD;
+            bRecording = true;
+            mRecordedEndTime = mNetworkTime;
+        }
+
+        // Move the play time: offset from the history start (absolute) or from the current time, within the history
+        public void SeekSchedulerTime(SIM_TimeOffsetEnum offsetFrom, int t)
+        {
+            int newTime = offsetFrom == SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE ? GetStartHistTime() + t : mNetworkTime + t;
+            mNetworkTime = Math.Max(GetStartHistTime(), Math.Min(GetEndHistTime(), newTime));
+            BeginSchedulerSimulationInterval(IntervalAt(mNetworkTime));
+        }
+
+        // the recorded history is gone (erase): the network has to be seeded again
+        public void CloseHistoryFile(bool erase)
+        {
+            StopScheduler();
+            if (erase)
+            {
+                mRecordedEndTime = -1;
+                SeedReason(sSeedReasonsEnum.srNoFile);
+            }
         }
 
         public void clearSeedReason()

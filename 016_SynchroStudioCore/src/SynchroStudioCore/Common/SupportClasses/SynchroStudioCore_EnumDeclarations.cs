@@ -636,7 +636,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         OFFSET_FROM_START_TIME = 0,
         OFFSET_FROM_CURRENT_TIME = 1,
-        OFFSET_NONE_FROM_START_TIME = 2
+        OFFSET_NONE_FROM_START_TIME = 2,
+        SIM_TIME_OFFSET_ABSOLUTE = 3,
+        SIM_TIME_OFFSET_RELATIVE = 4
     }
 
     public enum SIM_TrafficSignalEnum

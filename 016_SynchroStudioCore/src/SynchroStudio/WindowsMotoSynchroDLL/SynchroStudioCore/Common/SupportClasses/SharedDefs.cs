@@ -228,7 +228,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         SCHEDULER_PLAY_REC,
         SCHEDULER_PLAY,
         SCHEDULER_REV_PLAY,
-        SCHEDULER_RECORD
+        SCHEDULER_RECORD,
+        seed
     };
     #endregion
     #region eSigningRow enum
@@ -722,7 +723,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum sSchedStateEnum {
         SHED_STATE_SEEDING = 0,
         SHED_STATE_REPORT_WHEN_DONE = 1,
-        SHED_STATE_STATICS_WHEN_DONE = 2
+        SHED_STATE_STATICS_WHEN_DONE = 2,
+        ssRecordEOS = 3
     }
     #endregion
 

@@ -1,0 +1,138 @@
+using SynchroStudio.SimTraffic.DataModels;
+using SynchroStudioCore.Common.SupportClasses;
+using Xunit;
+
+namespace SynchroStudioTests.SimTraffic
+{
+    // The scheduler (SimSchedulerModel.gScheduler): the intervals of TParamWnd's "Intervals and Volumes" page, the
+    // record/seed/play modes the window's buttons start, and the check sum that tells a history from an older schedule.
+    [Collection("SynchroDesktopSession")]
+    public class SchedulerTests
+    {
+        [Fact]
+        public void EditedIntervalsAreSavedForTheScenarioAndScheduleTheHistory()
+        {
+            VehicleTypesTests.OpenProject(false);
+            var scheduler = new TScheduler();
+            scheduler.LoadIntervals(false);
+            Assert.Equal(2, scheduler.mIntervalsNumber);
+            Assert.Equal(1, scheduler.nSeedIntvls());
+
+            // a second seeding interval, then 20 minutes recorded with another seed and volume data
+            scheduler.mIntervalsNumber = 3;
+            scheduler.mScheduledIntervals[1].mIsRecordIntvl = false;
+            scheduler.mScheduledIntervals[1].mIntvlDuration = 1200;
+            scheduler.mScheduledIntervals[2].mIntvlDuration = 12000;
+            scheduler.mScheduledIntervals[2].randomSeed = 7;
+            scheduler.mScheduledIntervals[2].mIntervalVolAdjusts = new SetOf<sVolAdjustsEnum> { sVolAdjustsEnum.vaPHF, sVolAdjustsEnum.vaGrowth };
+            scheduler.bVolData = true;
+            scheduler.UpdateStartTimes();
+            scheduler.clearSeedReason();
+            scheduler.SaveIntervals();
+            Assert.True(scheduler.sdReason.Contains(sSeedReasonsEnum.srSeedDirty));
+
+            var loaded = new TScheduler();
+            loaded.LoadIntervals(false);
+            Assert.Equal(3, loaded.mIntervalsNumber);
+            Assert.Equal(2, loaded.nSeedIntvls());
+            Assert.True(loaded.bVolData);
+            Assert.Equal(7, loaded.mScheduledIntervals[2].randomSeed);
+            Assert.True(loaded.mScheduledIntervals[2].mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaGrowth));
+            Assert.Equal(252000 + 1800 + 1200, loaded.GetStartHistTime());
+            Assert.Equal(252000 + 1800 + 1200 + 12000, loaded.ScheduledFinishTime());
+            Assert.Equal(2, loaded.IntervalAt(loaded.GetStartHistTime()));
+            Assert.Equal(loaded.CheckSum(), scheduler.CheckSum());
+
+            // the check sum SimNetwork.SetCheckSum adds follows the schedule: a history of the old one no longer matches
+            int before = loaded.CheckSum();
+            loaded.mScheduledIntervals[2].randomSeed = 8;
+            Assert.NotEqual(before, loaded.CheckSum());
+        }
+
+        private static TScheduler ShortSchedule()
+        {
+            var scheduler = new TScheduler();
+            scheduler.mScheduledIntervals[0].mIntvlDuration = 30;
+            scheduler.mScheduledIntervals[1].mIntvlDuration = 50;
+            scheduler.UpdateStartTimes();
+            scheduler.SeedReason(sSeedReasonsEnum.srNoFile);
+            return scheduler;
+        }
+
+        private static int Run(TScheduler scheduler)
+        {
+            int steps = 0;
+            while (scheduler.WorkToDo() && steps < 1000)
+            {
+                scheduler.DoWork();
+                steps++;
+            }
+            return steps;
+        }
+
+        [Fact]
+        public void RecordSeedsFirstThenRecordsToTheEndAndPlaysBack()
+        {
+            TScheduler scheduler = ShortSchedule();
+            int start = scheduler.mScheduledIntervals[0].mIntervalStartTime;
+
+            scheduler.StartRecordMode();
+            Assert.Equal(eSchedMode.seed, scheduler.mSchedMode);
+            Assert.True(scheduler.IsSeedingOrRecording());
+            Assert.False(scheduler.bRecording);
+            for (int i = 0; i < 30; i++)
+                scheduler.DoWork();
+            Assert.Equal(eSchedMode.SCHEDULER_RECORD, scheduler.mSchedMode);
+            Assert.True(scheduler.bRecording);
+            Assert.Equal(1, scheduler.mCurSimulationInterval);
+            Assert.Equal(50, Run(scheduler));
+            Assert.True(scheduler.DataAvailable());
+            Assert.Equal(start + 80, scheduler.GetEndHistTime());
+
+            // play back from the start of the history at double speed, then in reverse
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 0);
+            Assert.Equal(start + 30, scheduler.NetworkTime());
+            scheduler.StartPlayMode(2);
+            Assert.False(scheduler.IsSeedingOrRecording());
+            Assert.Equal(25, Run(scheduler));
+            Assert.Equal(scheduler.GetEndHistTime(), scheduler.NetworkTime());
+            scheduler.StartReversePlayMode(10);
+            Assert.Equal(5, Run(scheduler));
+            Assert.Equal(scheduler.GetStartHistTime(), scheduler.NetworkTime());
+
+            // erase: no history, the next record seeds again
+            scheduler.CloseHistoryFile(true);
+            Assert.False(scheduler.DataAvailable());
+            Assert.True(scheduler.sdReason.Contains(sSeedReasonsEnum.srNoFile));
+        }
+
+        [Fact]
+        public void RecordingGoesOnFromTheHistoryEndAndSimulateWhilePlayingRecordsPastIt()
+        {
+            TScheduler scheduler = ShortSchedule();
+            scheduler.StartRecordMode();
+            for (int i = 0; i < 40; i++)
+                scheduler.DoWork();
+            scheduler.StopScheduler();
+            int end = scheduler.GetEndHistTime();
+
+            // no seeding reason left: recording resumes at the end of the history
+            scheduler.StartRecordMode();
+            Assert.Equal(eSchedMode.SCHEDULER_RECORD, scheduler.mSchedMode);
+            Assert.Equal(end, scheduler.NetworkTime());
+            scheduler.StopScheduler();
+
+            // playing from the history start reaches its end, then simulates and records to the end of the intervals
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, -1000);
+            scheduler.StartPlayAndRecordMode(5);
+            Run(scheduler);
+            Assert.Equal(scheduler.ScheduledFinishTime(), scheduler.GetEndHistTime());
+
+            // a changed network (seeding reason) starts over from the first seeding interval
+            scheduler.SeedReason(sSeedReasonsEnum.srSeedDirty);
+            scheduler.StartRecordMode();
+            Assert.Equal(eSchedMode.seed, scheduler.mSchedMode);
+            Assert.Equal(scheduler.mScheduledIntervals[0].mIntervalStartTime, scheduler.NetworkTime());
+        }
+    }
+}
