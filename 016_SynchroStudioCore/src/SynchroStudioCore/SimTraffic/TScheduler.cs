@@ -260,7 +260,7 @@ namespace SynchroStudio.SimTraffic.DataModels
             {
                 mRecordedEndTime = -1;
                 mNetworkTime = mScheduledIntervals[0].mIntervalStartTime;
-                BeginSchedulerSimulationInterval(0);
+                EnterInterval(0);
                 mSchedMode = eSchedMode.seed;
                 bRecording = false;
                 if (nSeedIntvls() == 0)
@@ -269,7 +269,7 @@ namespace SynchroStudio.SimTraffic.DataModels
             else
             {
                 mNetworkTime = mRecordedEndTime;
-                BeginSchedulerSimulationInterval(IntervalAt(mNetworkTime));
+                EnterInterval(IntervalAt(mNetworkTime));
                 mSchedMode = eSchedMode.SCHEDULER_RECORD;
                 bRecording = true;
             }
@@ -306,7 +306,7 @@ namespace SynchroStudio.SimTraffic.DataModels
         }
 
         // the network enters interval i: its volumes, plan and seed apply from here on
-        public void BeginSchedulerSimulationInterval(int i)
+        private void EnterInterval(int i)
         {
             mCurSimulationInterval = i;
         }
@@ -326,7 +326,7 @@ namespace SynchroStudio.SimTraffic.DataModels
                     int i = IntervalAt(mNetworkTime);
                     if (i != mCurSimulationInterval)
                     {
-                        BeginSchedulerSimulationInterval(i);
+                        EnterInterval(i);
                         if (mSchedMode == eSchedMode.seed && i >= nSeedIntvls())
                             EndSeeding();
                     }
@@ -372,7 +372,7 @@ namespace SynchroStudio.SimTraffic.DataModels
         {
             int newTime = offsetFrom == SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE ? GetStartHistTime() + t : mNetworkTime + t;
             mNetworkTime = Math.Max(GetStartHistTime(), Math.Min(GetEndHistTime(), newTime));
-            BeginSchedulerSimulationInterval(IntervalAt(mNetworkTime));
+            EnterInterval(IntervalAt(mNetworkTime));
         }
 
         // the recorded history is gone (erase): the network has to be seeded again
