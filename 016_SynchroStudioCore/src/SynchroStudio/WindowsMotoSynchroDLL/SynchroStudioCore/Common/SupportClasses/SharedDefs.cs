@@ -228,7 +228,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         SCHEDULER_PLAY_REC,
         SCHEDULER_PLAY,
         SCHEDULER_REV_PLAY,
-        SCHEDULER_RECORD
+        SCHEDULER_RECORD,
+        seed
     };
     #endregion
     #region eSigningRow enum
@@ -262,7 +263,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eStartCond {
         stContinue,
         stQuick,
-        stClear
+        stClear,
+        NO_INIT_QUEUE
     }
     #endregion
     public enum eStep {
@@ -746,7 +748,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum sSchedStateEnum {
         SHED_STATE_SEEDING = 0,
         SHED_STATE_REPORT_WHEN_DONE = 1,
-        SHED_STATE_STATICS_WHEN_DONE = 2
+        SHED_STATE_STATICS_WHEN_DONE = 2,
+        ssRecordEOS = 3
     }
     #endregion
 
@@ -817,7 +820,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va6 = 7,
         va7 = 8,
         va8 = 9,
-        va9 = 10
+        va9 = 10,
+        pcapLimit = 11
     }
     #endregion
 }
