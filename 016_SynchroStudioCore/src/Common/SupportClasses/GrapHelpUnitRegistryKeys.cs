@@ -59,7 +59,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         public const string REGKEY_NET_TS6_TSHORZ = "TSHorz";
         public const string REGKEY_NET_TS6_TSOPTIONS = "TSOptions";
         public const string REGKEY_NET_TS6_TSVERT = "TSVert";
-        public const string REGKEY_OPTIMIZE50_OPTIONS = "OPTIONS";
         public const string REGKEY_OPTIMIZE60_PARTITION = "Partition";
         public const string REGKEY_OPTIONS6_CONTINUOUS_PLAY = "ContinuousPlay";
         public const string REGKEY_OPTIONS6_RECORD3D = "Record3D";
