@@ -1277,7 +1277,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdlNetwork,
         mdlScenarioManager,
         // The main window's names of the ATMS model (its publications and live pages).
-        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration
+        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration,
+        // The MVVM definitions' names (MVVMDefinitionsHelper) and the ATMS views' change notices.
+        synATMSIntegration = mdlATMSIntegration, synNetModelFacade = mdlNetwork, scenarioManagerModel = mdlScenarioManager,
+        ATMSImport = mdlATMSIntegration, kidATMSNotification = mdlATMSIntegration
     }
 
 }
