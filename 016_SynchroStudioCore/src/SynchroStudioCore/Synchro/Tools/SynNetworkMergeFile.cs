@@ -10,6 +10,17 @@ namespace SynchroStudioCore.Synchro
     // the source; written from its callers, with the program's merger (IdNetworkMerger).
     public partial class SynNetwork
     {
+        // A Synchro network also reads a combined UTDF .csv into itself (as SynProject opens one).
+        public override int LoadFile(string fname)
+        {
+            if (!string.Equals(Path.GetExtension(fname), ".csv", StringComparison.OrdinalIgnoreCase))
+            {
+                return base.LoadFile(fname);
+            }
+            Result<int> read = LoadCSVFile(fname, false);
+            return read.Success ? read.Value : -1;
+        }
+
         // The scenarios of a project file (the merge dialog's scenario list): each scenario's id as the line and
         // its name as the line's object. A file that cannot be read gives an empty list.
         public void GetScenarioListFromNetworkFile(string fname, ref TStringList scenarios)
