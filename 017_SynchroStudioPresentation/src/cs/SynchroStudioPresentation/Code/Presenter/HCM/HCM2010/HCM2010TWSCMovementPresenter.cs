@@ -7,6 +7,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 using System;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {
@@ -768,7 +769,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(this.Network.project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         public override void UpdateAllDynamicComboValues()
@@ -794,7 +795,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM2010TWSCMovementPresenter.InitializeDataHCM2010TWSC", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM2010TWSCMovementPresenter.InitializeDataHCM2010TWSC", TExceptionLevel.elError, "Main");
             }
 
             return returnValue;
@@ -816,7 +817,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM2010TWSCMovementPresenter.ComputationHCM2010TWSC", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(this.Network.project.ProjectModel, e.Message, "HCM2010TWSCMovementPresenter.ComputationHCM2010TWSC", TExceptionLevel.elError, "Main");
             }
 
             if (returnValue == 1 && bShowError)
