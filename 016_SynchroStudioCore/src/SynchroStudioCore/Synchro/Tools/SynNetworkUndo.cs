@@ -16,10 +16,10 @@ namespace SynchroStudioCore.Synchro
             UndoProject?.BeginTrans(bRecordUndo);
         }
 
-        public override void EndTrans(SetOf<EFlagsEnum> endFlags)
+        public override void EndTrans(SetOf<EFlagsEnum> flags)
         {
-            base.EndTrans(endFlags);
-            UndoProject?.EndTrans(endFlags);
+            base.EndTrans(flags);
+            UndoProject?.EndTrans(flags);
         }
 
         public override void SaveForUndo(int nde)

@@ -94,12 +94,6 @@ namespace SynchroStudioCore.Models.V12.Core
             }
         }
 
-        // Closes a transaction with no flags (the cycle length dialog after putting the plans back).
-        public void EndTrans()
-        {
-            EndTrans(default(SetOf<EFlagsEnum>));
-        }
-
         // The Light edition's intersection limit. The source states no number for it; the Light edition is
         // gated as everywhere else in the code (NetworkUnitUnit.NotAllowedForLightStatus): under Light, a
         // network with any intersection is too large. Other editions have no limit.
