@@ -1041,17 +1041,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         lfNewSection = 6,
         lfNewSection1 = 7,
         lfNewSection2 = 8,
-        lfNoShade = 9,
-        // names the report images (TReportImage) and writers use (issue 12)
-        lfSkip = lfSpace,
-        lfHalfSkip = lf50Space,
-        lfTenthSkip = lf10Space,
-        lfTopLine = lfLine,
-        lfBottomLine = lfLineBold,
-        lfHeader = lfNewSection,
-        lfSubHeader = lfNewSection1,
-        lfSubSubHeader = lfNewSection2,
-        lfSec = lfNewSection1
+        lfNoShade = 9
     }
 
     public enum TMOELevel

@@ -41,38 +41,38 @@ namespace SynchroStudio.Synchro
         {
             switch (mLineFormat[r])
             {
-                case TLineFormat.lfSkip:
+                case TLineFormat.lfSpace:
                     pc.mPageCurY = (pc.mPageCurY + pc.mPrintContextTextHeight);
                     if (pc.TextOnly())
-                        pc.PrintLine(string.Empty, eRptAlign.raLeft, 0);
+                        pc.PrintLine(string.Empty, eRptAlign.left, 0);
                     break;
-                case TLineFormat.lfHalfSkip:
+                case TLineFormat.lf50Space:
                     pc.mPageCurY = (pc.mPageCurY + pc.mPrintContextTextHeight / 2);
                     break;
-                case TLineFormat.lfTenthSkip:
+                case TLineFormat.lf10Space:
                     pc.mPageCurY = (pc.mPageCurY + pc.mPrintContextTextHeight / 10);
                     break;
-                case TLineFormat.lfTopLine:
+                case TLineFormat.lfLine:
                     if (rf.graphOptions.Contains(TGraphOptionsEnum.gLines))
                         pc.DrawLine(pc.mPageCurY, 0, pc.mPrintContextWidth, 1, 10);
                     break;
-                case TLineFormat.lfHeader:
-                case TLineFormat.lfSubHeader:
-                case TLineFormat.lfSubSubHeader:
-                    if (mLineFormat[r] != TLineFormat.lfSubSubHeader)
+                case TLineFormat.lfNewSection:
+                case TLineFormat.lfNewSection1:
+                case TLineFormat.lfNewSection2:
+                    if (mLineFormat[r] != TLineFormat.lfNewSection2)
                     {
                         if (pc.TextOnly())
-                            pc.PrintLine(string.Empty, eRptAlign.raLeft, 0);
+                            pc.PrintLine(string.Empty, eRptAlign.left, 0);
                         pc.mPageCurY = (pc.mPageCurY + pc.mPrintContextTextHeight / 2);
                     }
                     if (rf.graphOptions.Contains(TGraphOptionsEnum.gShade))
                         pc.ShadeLine(rf.shadeColors[0], 0);
                     pc.PrintLine(mRowStrings[r], text_align, leftCol);
-                    if (!(mLineFormat[r] == TLineFormat.lfSubHeader) && rf.graphOptions.Contains(TGraphOptionsEnum.gLines))
+                    if (!(mLineFormat[r] == TLineFormat.lfNewSection1) && rf.graphOptions.Contains(TGraphOptionsEnum.gLines))
                         pc.DrawLine(pc.mPageCurY, 0, pc.mPrintContextWidth, 1, 10);
                     return;
             }
-            if (mLineFormat[r] != TLineFormat.lfBottomLine && ((r & 1) == 0 && rf.graphOptions.Contains(TGraphOptionsEnum.gShade)) && text_align != eRptAlign.raNone)
+            if (mLineFormat[r] != TLineFormat.lfLineBold && ((r & 1) == 0 && rf.graphOptions.Contains(TGraphOptionsEnum.gShade)) && text_align != eRptAlign.raNone)
                 pc.ShadeLine(rf.shadeColors[1], 0);
             pc.PrintLine(mRowStrings[r], text_align, leftCol);
         }
@@ -88,7 +88,7 @@ namespace SynchroStudio.Synchro
                 mLineFormat[i] = TLineFormat.lfNone;
             }
             Clear();
-            mLineFormat[0] = TLineFormat.lfHeader;
+            mLineFormat[0] = TLineFormat.lfNewSection;
         }
 
         public void AddCol(int i, int d, DirectionEnum lg, int p)
@@ -150,7 +150,7 @@ namespace SynchroStudio.Synchro
                                 rf.FontStyles[1],
                                 rf.FontWeights[1],
                                 rf.FontStretches[1]);
-                            pc.PrintLine(title, eRptAlign.raLeft, c_left_col);
+                            pc.PrintLine(title, eRptAlign.left, c_left_col);
                             pc.SetCharFormat(
                                 rf.FontNames[0],
                                 -20 * rf.FontSizes[0],
@@ -166,7 +166,7 @@ namespace SynchroStudio.Synchro
                             // pictures do not have a column headings or titles for sub reports
                             {
                                 PicHeadings( pc, c_left_col);
-                                PrintReportLine(pc, eRptAlign.raCenter, 0, c_left_col);
+                                PrintReportLine(pc, eRptAlign.center, 0, c_left_col);
                             }
                         }
                         for (int r = c; r <= UsedRows() - 1; r++) // for each row on the column
@@ -178,7 +178,7 @@ namespace SynchroStudio.Synchro
                                 pc.StartNewPage();
                                 break;
                             }
-                            PrintReportLine(pc, eRptAlign.raCenter, r, c_left_col);
+                            PrintReportLine(pc, eRptAlign.center, r, c_left_col);
                             if (c_left_col == 0)
                                 r1 = r + 1;
                         }
@@ -205,15 +205,15 @@ namespace SynchroStudio.Synchro
             {
                 switch (mLineFormat[r])
                 {
-                    case TLineFormat.lfSkip:
+                    case TLineFormat.lfSpace:
                         height++;
                         break;
-                    case TLineFormat.lfTenthSkip:
+                    case TLineFormat.lf10Space:
                         height = height + 0.1;
                         break;
-                    case TLineFormat.lfSubHeader:
-                    case TLineFormat.lfHeader:
-                    case TLineFormat.lfHalfSkip:
+                    case TLineFormat.lfNewSection1:
+                    case TLineFormat.lfNewSection:
+                    case TLineFormat.lf50Space:
                         height = height + 0.5;
                         break;
                 }
@@ -224,7 +224,7 @@ namespace SynchroStudio.Synchro
         public override void StartNewSection()
         {
             base.StartNewSection();
-            mLineFormat[CurRow()] = TLineFormat.lfHeader;
+            mLineFormat[CurRow()] = TLineFormat.lfNewSection;
         }
 
         public override void NoColumnHeader()

@@ -23,7 +23,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
         switch (lvl)
         {
             case TMOELevel.mlNetwork:
-                FReportImage.AddCurRowFormat(TLineFormat.lfSec);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection1);
                 FReportImage.AddRowString(string.Empty);
                 FReportImage.AddRowString("Number of Intersections");
                 FReportImage.AddRowString("Most Popular Cycle (s)");
@@ -32,24 +32,24 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
                 FReportImage.AddRowString("Data Time");
                 break;
             case TMOELevel.mlArt:
-                FReportImage.AddCurRowFormat(TLineFormat.lfSec);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection1);
                 FReportImage.AddRowString(string.Empty);
                 break;
             case TMOELevel.mlFilesNet:
                 FReportImage.AddRowString("Number of Intersections");
                 break;
             case TMOELevel.mlLG:
-                FReportImage.AddCurRowFormat(TLineFormat.lfSec);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection1);
                 FReportImage.AddRowString("Lane Group");
                 FReportImage.AddRowString("Future Volume (vph)");
                 break;
             case TMOELevel.mlApp:
-                FReportImage.AddCurRowFormat(TLineFormat.lfSec);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection1);
                 FReportImage.AddRowString("Direction");
                 FReportImage.AddRowString("Future Volume (vph)");
                 break;
             case TMOELevel.mlFilesArt:
-                FReportImage.AddCurRowFormat(TLineFormat.lfSec);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection1);
                 FReportImage.AddRowString("Direction");
                 break;
         }

@@ -190,11 +190,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         bottom,
         // names the report images and writers use (issue 12): no alignment (a line without shading), no wrap
         raNone,
-        RPT_NOWRAP,
-        raLeft = left,
-        raCenter = center,
-        eRptAlignCenter = center,
-        eraNormal = left
+        RPT_NOWRAP
     }
     #endregion
     #region eScanStat enum
