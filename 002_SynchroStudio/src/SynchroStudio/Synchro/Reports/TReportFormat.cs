@@ -56,7 +56,7 @@ public class TReportFormat
         page = 1;
         Display = eReportDisplay.rptColor;
         graphOptions = default(SetOf<TGraphOptionsEnum>);
-        graphOptions.Include(TGraphOptionsEnum.gShade, TGraphOptionsEnum.gLines);
+        graphOptions.Include(TGraphOptionsEnum.goShading, TGraphOptionsEnum.goHLines);
         shadeColors[0] = ColorExtensions.IntToColor(CommonConstants.GRID_HEADER_COLOR);
         shadeColors[1] = ColorExtensions.IntToColor(CommonConstants.GRID_EVEN_ROW_COLOR);
         for (int i = 0; i <= 1; i++)

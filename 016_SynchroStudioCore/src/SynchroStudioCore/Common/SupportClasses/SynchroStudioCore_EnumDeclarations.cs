@@ -963,10 +963,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         go22 = 21,
         go23 = 22,
         go24 = 23,
-        go25 = 24,
-        // names the report images (TReportImage) use (issue 12)
-        gShade = goShading,
-        gLines = goHLines
+        go25 = 24
     }
 
     [Flags]

@@ -53,7 +53,7 @@ namespace SynchroStudio.Synchro
                     pc.mPageCurY = (pc.mPageCurY + pc.mPrintContextTextHeight / 10);
                     break;
                 case TLineFormat.lfLine:
-                    if (rf.graphOptions.Contains(TGraphOptionsEnum.gLines))
+                    if (rf.graphOptions.Contains(TGraphOptionsEnum.goHLines))
                         pc.DrawLine(pc.mPageCurY, 0, pc.mPrintContextWidth, 1, 10);
                     break;
                 case TLineFormat.lfNewSection:
@@ -65,14 +65,14 @@ namespace SynchroStudio.Synchro
                             pc.PrintLine(string.Empty, eRptAlign.left, 0);
                         pc.mPageCurY = (pc.mPageCurY + pc.mPrintContextTextHeight / 2);
                     }
-                    if (rf.graphOptions.Contains(TGraphOptionsEnum.gShade))
+                    if (rf.graphOptions.Contains(TGraphOptionsEnum.goShading))
                         pc.ShadeLine(rf.shadeColors[0], 0);
                     pc.PrintLine(mRowStrings[r], text_align, leftCol);
-                    if (!(mLineFormat[r] == TLineFormat.lfNewSection1) && rf.graphOptions.Contains(TGraphOptionsEnum.gLines))
+                    if (!(mLineFormat[r] == TLineFormat.lfNewSection1) && rf.graphOptions.Contains(TGraphOptionsEnum.goHLines))
                         pc.DrawLine(pc.mPageCurY, 0, pc.mPrintContextWidth, 1, 10);
                     return;
             }
-            if (mLineFormat[r] != TLineFormat.lfLineBold && ((r & 1) == 0 && rf.graphOptions.Contains(TGraphOptionsEnum.gShade)) && text_align != eRptAlign.raNone)
+            if (mLineFormat[r] != TLineFormat.lfLineBold && ((r & 1) == 0 && rf.graphOptions.Contains(TGraphOptionsEnum.goShading)) && text_align != eRptAlign.raNone)
                 pc.ShadeLine(rf.shadeColors[1], 0);
             pc.PrintLine(mRowStrings[r], text_align, leftCol);
         }
@@ -157,7 +157,7 @@ namespace SynchroStudio.Synchro
                                 rf.FontStyles[0],
                                 rf.FontWeights[0],
                                 rf.FontStretches[0]);
-                            if (rf.graphOptions.Contains(TGraphOptionsEnum.gLines))
+                            if (rf.graphOptions.Contains(TGraphOptionsEnum.goHLines))
                                 pc.DrawLine(pc.mPageCurY, 0, pc.mPrintContextWidth, 1, 30);
                         }
                         if (c < mSectionBottomRows[0])
