@@ -403,7 +403,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         amMakeSample,
         amStudent,
         // The main window's name of the demo (Reader) mode.
-        AppModeSynchroDemo = amDemo
+        AppModeSynchroDemo = amDemo,
+        // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
+        isLab = amEducation
     }
 
     public enum eAppVersion : int
@@ -1275,7 +1277,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdlNetwork,
         mdlScenarioManager,
         // The main window's names of the ATMS model (its publications and live pages).
-        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration
+        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration,
+        // The MVVM definitions' names (MVVMDefinitionsHelper) and the ATMS views' change notices.
+        synATMSIntegration = mdlATMSIntegration, synNetModelFacade = mdlNetwork, scenarioManagerModel = mdlScenarioManager,
+        ATMSImport = mdlATMSIntegration, kidATMSNotification = mdlATMSIntegration
     }
 
 }

@@ -12,16 +12,11 @@ using System.Threading;
 using System.Linq;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudioCore.Common.Models;
-using SynchroStudioCore.Common.DIAttributes;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Common.Models;
-using SynchroStudioCore.Synchro.Core.Models;
 using SynchroStudio.Synchro.Models;
 using SynchroStudio.Synchro.Views;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.UserPreferences;
 using SynchroStudioCore.Common.Interfaces;
 using CommonInterfacesInit = SynchroStudioCore.Common.Constants.CommonInterfacesInit;
 using INetManager = SynchroStudioCore.Common.Interfaces.INetManager;
@@ -570,7 +565,7 @@ namespace SynchroStudio.Synchro.Views
         }
 
         private bool ShowSaveValidationMessages(CoreProject project, string fileName, int fileType,
-            bool partialSave)
+            bool partialSave = false)
         {
             var extension = Path.GetExtension(fileName).ToLower();
             if (extension.ToLower() == ".sy7" && CommonInterfacesInit.MainView != null &&

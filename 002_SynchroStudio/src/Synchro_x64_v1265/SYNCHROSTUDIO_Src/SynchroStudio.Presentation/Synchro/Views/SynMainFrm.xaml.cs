@@ -11,25 +11,16 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using log4net;
 using Microsoft.Extensions.DependencyInjection;
-using SynchroStudio.ATMS.Integration;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Presentation.V12.Synchro.Reports;
-using SynchroStudio.Common.Presentation.WPF.Helpers;
-using SynchroStudio.Services.Undo;
-using SynchroStudio.Services.Settings;
-using SynchroStudio.Synchro.Common.Presentation.WPF.V12.Interfaces;
 using SynchroStudio.Synchro.Models;
-using SynchroStudio.Synchro.Views.DialogsAndPopups;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Interfaces;
-using SynchroStudioCore.Common.Presentation.Interfaces;
-using SynchroStudioCore.Common.Presentation.WPF.V12.Models;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Constants;
-using SynchroStudioCore.Synchro.HCM2010.Highway;
 using SynchroStudioCore.Synchro.Interfaces;
 using SynchroStudioCore.Synchro.Models;
+using SynATMSNotificationThread;
 
 
 namespace SynchroStudio.Synchro.Views

@@ -224,7 +224,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         SCHEDULER_PLAY_REC,
         SCHEDULER_PLAY,
         SCHEDULER_REV_PLAY,
-        SCHEDULER_RECORD
+        SCHEDULER_RECORD,
+        seed
     };
     #endregion
     #region eSigningRow enum
@@ -258,7 +259,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eStartCond {
         stContinue,
         stQuick,
-        stClear
+        stClear,
+        NO_INIT_QUEUE
     }
     #endregion
     public enum eStep {
@@ -494,7 +496,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vScenarioManager,
         // The main window's names of the ATMS and scenario views.
         viewATMS_Import = vATMSImport, viewATMS_Export = vATMSExport, viewATMS_Manage = vATMSManage,
-        viewScenario = vScenarioManager
+        viewScenario = vScenarioManager,
+        // The MVVM definitions' names (MVVMDefinitionsHelper) and the names the ATMS manage view and the node
+        // window give the views they open.
+        viewATMSImport = vATMSImport, viewATMSExport = vATMSExport, viewATMSManage = vATMSManage,
+        viewScenarioManagerMain = vScenarioManager, kvidATMSManageImport = vATMSImport, kvidATMSManageExport = vATMSExport,
+        ImportView = vATMSImport, ExportView = vATMSExport
     }
 
     public enum eViewModelID
@@ -503,6 +510,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vmATMSExport,
         vmATMSManage,
         vmScenarioManager,
+        // The MVVM definitions' names (MVVMDefinitionsHelper).
+        synATMSImportViewModel = vmATMSImport, synATMSExportViewModel = vmATMSExport, synATMSManageViewModel = vmATMSManage,
+        scenarioManagerViewModel = vmScenarioManager
     }
 
     public enum eViewPosition
@@ -510,7 +520,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vpLeft,
         vpRight,
         // The main window's names: the left and right drawers; Center, before them, is where no drawer is.
-        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1
+        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1,
+        // Where the ATMS views sit: the right overlay (vpRight in the older copies of the three views; the program's
+        // copies spell it left/LEFT/kvpDocked, MVVMDefinitionsHelper vpOverlayRight).
+        vpOverlayRight = vpRight, left = vpRight, LEFT = vpRight, kvpDocked = vpRight
     }
 
     public enum eYieldPoint : byte {
@@ -742,7 +755,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum sSchedStateEnum {
         SHED_STATE_SEEDING = 0,
         SHED_STATE_REPORT_WHEN_DONE = 1,
-        SHED_STATE_STATICS_WHEN_DONE = 2
+        SHED_STATE_STATICS_WHEN_DONE = 2,
+        ssRecordEOS = 3
     }
     #endregion
 
@@ -813,7 +827,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va6 = 7,
         va7 = 8,
         va8 = 9,
-        va9 = 10
+        va9 = 10,
+        pcapLimit = 11
     }
     #endregion
 }
