@@ -1,5 +1,4 @@
 using SynchroStudioCore.Models;
-using SynchroStudioCore.PropertyAssignment;
 using System;
 using SynchroStudio.Synchro;
 using SynchroStudioCore.Automation.Handlers;

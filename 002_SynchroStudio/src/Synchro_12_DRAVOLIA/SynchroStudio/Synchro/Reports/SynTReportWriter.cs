@@ -3,21 +3,13 @@ using SynchroStudioCore;
 using SynchroStudioCore.Synchro;
 using SynchroStudio.Synchro;
 using SynchroStudio.Synchro.Interfaces;
-using SynchroStudioCore.Common.OpenTransitImport;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Enums;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
-using SynchroStudioCore.Synchro.Models.HCM.HCM6thEdition;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Models.HCM.HCM6thEdition.Enums;
-using SynchroStudioCore.Synchro.Models.HCM.HCM6thEdition.Structs;
-using SynchroStudioCore.Synchro.Models.HCMD7thedition;
-using SynchroStudioCore.Synchro.Models.HCMD7thedition.Enums;
-using SynchroStudioCore.Synchro.Models.HCMD7thedition.Structs;
-using SynchroStudioCore.Synchro.Helpers;
-using SynMainFrm = SynchroStudio.Synchro.Views.SynMainFrm;
+using SynchroStudioCore.Models.V12.Interfaces;
+using SynMOECalcUnit;
 
 namespace SynchroStudio.Synchro
 {
@@ -38,17 +30,17 @@ namespace SynchroStudio.Synchro
             CoreNode currentNode;
             var netId = Guid.Empty;
 
-            if ((new SetOf<TReportType>(TReportType.CPREPORT_ARTDELAY, TReportType.CPREPORT_ARTSTOPS) * FReportInfo.FReportTypeSet) == new SetOf<TReportType>()) return;
+            if ((new SetOf<TReportType>(TReportType.rptNet1, TReportType.rptFile2) * FReportInfo.FReportTypeSet) == new SetOf<TReportType>()) return;
 
             FReportWriterNet.CalcNetMOEs(CommonConstants.ALL_NODES);
             FReportWriterNet.CalcNatCycs(CommonConstants.ALL_NODES);
-            if (FReportWriterNet.project.UnsavedChanges)
+            if (((ICoreProject)FReportWriterNet.project).UnsavedChanges)
                 if (SynCustMessage.MessageDlgAsk("OK to Save File\nFile must be saved before scenario comparison reports are run."
                     , TMsgDlgType.mtInformation, new SetOf<TMsgDlgBtn>(TMsgDlgBtn.mbOK, TMsgDlgBtn.mbCancel)
                     , 0, "Save Report") == System.Windows.MessageBoxResult.Cancel)
                     return;
             SynMainFrmModel.frmSynchroMain?.Save1Click(this, null);
-            if (FReportWriterNet.project.UnsavedChanges)
+            if (((ICoreProject)FReportWriterNet.project).UnsavedChanges)
                 return;
             artInfo = new TMOEReportInfo();
             apprInfo = new TMOEReportInfo();
@@ -60,7 +52,7 @@ namespace SynchroStudio.Synchro
             {
                 if (FReportInfo.FReportScenarios[networkIdx] == Guid.Empty)
                     break;
-                FReportWriterNet = (SynNetwork)FReportWriterNet.project.GetNetworkById(FReportInfo.FReportScenarios[networkIdx]);
+                FReportWriterNet = (SynNetwork)((ICoreProject)FReportWriterNet.project).GetNetworkById(FReportInfo.FReportScenarios[networkIdx]);
                 if (FNetMOEs[FNumScenarios] == null)
                     FNetMOEs[FNumScenarios] = new TMOEReportInfo();
                 FNetMOEs[FNumScenarios].ClearMOEReportInfo();
@@ -72,7 +64,7 @@ namespace SynchroStudio.Synchro
                 FReportWriterNet.CalcNatCycs(CommonConstants.ALL_NODES);
                 SynMainFrmModel.frmSynchroMain.SetStatus("Analyzing Scenario: " + FReportWriterNet.networkScenario.ScenarioName,
                     CommonConstants.TEMP_BLUE_COLOR.ToInt());
-                for (tReportType = TReportType.CPREPORT_ARTDELAY; tReportType <= TReportType.CPREPORT_ARTSTOPS; ++tReportType)
+                for (tReportType = TReportType.rptNet1; tReportType <= TReportType.rptFile2; ++tReportType)
                 {
                     for (arterialIdx = 0; arterialIdx <= CommonConstants.MAX_ARTERIAL; ++arterialIdx)
                     {
@@ -98,7 +90,7 @@ namespace SynchroStudio.Synchro
                         if (currentNode.GetAdjacentNodeId(directionIdx) == 0)
                             continue;
                         apprInfo.ClearMOEReportInfo();
-                        for (curDir = DirectionEnum.Left; (byte)curDir <= 6; ++curDir)
+                        for (curDir = DirectionEnum.LN_LEFT_TURN; (byte)curDir <= 6; ++curDir)
                         {
                             currentLaneGroup = (SynLaneGroup)currentNode.GetLG(directionIdx, curDir);
                             if (currentLaneGroup == null || currentLaneGroup.laneGroupScenario.mLGTotalVolume == 0)
@@ -107,9 +99,9 @@ namespace SynchroStudio.Synchro
                             apprInfo.AddMOEReportInfo(artInfo);
                         }
 
-                        for (tReportType = TReportType.CPREPORT_ARTDELAY; tReportType <= TReportType.CPREPORT_ARTSTOPS; ++tReportType)
+                        for (tReportType = TReportType.rptNet1; tReportType <= TReportType.rptFile2; ++tReportType)
                         {
-                            if (!FReportInfo.FMOEReportDetail[(int)tReportType].Contains(TMOEReportDetailEnum.MOEDETAIL_ARTERIAL))
+                            if (!FReportInfo.FMOEReportDetail[(int)tReportType].Contains(TMOEReportDetailEnum.rdArterial))
                                 continue;
                             for (arterialIdx = 0; arterialIdx <= CommonConstants.MAX_ARTERIAL; ++arterialIdx)
                             {
@@ -127,8 +119,8 @@ namespace SynchroStudio.Synchro
                 }
                 FNumScenarios++;
             }
-            FReportWriterNet.project.SetActiveNetwork(netId);
-            FReportWriterNet = (SynNetwork)FReportWriterNet.project.GetNetworkById(netId);
+            ((ICoreProject)FReportWriterNet.project).SetActiveNetwork(netId);
+            FReportWriterNet = (SynNetwork)((ICoreProject)FReportWriterNet.project).GetNetworkById(netId);
             FStatsAvail = true;
             artInfo = null;
             apprInfo = null;
@@ -156,7 +148,7 @@ namespace SynchroStudio.Synchro
             FReportImage.title = "Link: " + upstreamIntersectionApproachName + ", " + upstreamIntersectionCrossApproachName
                        + " to " + downstreamIntersectionCrossApproachName;
             FReportImage.NoColumnHeader();
-            FReportImage.AddCurRowFormat(TLineFormat.LFFormLabel);
+            FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
             FReportImage.AddRowString("Variable\tValue\tComments");
             if (coordinationInformation.travelTime > 800)
                 commentString = "Travel Time too far for coordination";
