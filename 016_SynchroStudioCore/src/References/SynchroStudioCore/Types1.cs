@@ -178,7 +178,16 @@ namespace SynchroStudioCore.Common.SupportClasses
         SimMoeApproachSummary = 65,
         SimMoeDataReport = 66,
         SimulationData = 67,
-        SimData = 68
+        SimData = 68,
+        // The main window's names (FrmMain's report of the current HCM window): the timing, phasing and HCM reports
+        // the program has, then, with values of their own, those of windows it does not have (lane screen, freeway,
+        // ramps, urban streets, quick and comparison reports, output lanes, protected routes).
+        TYPE__TIMING = SignalTimings, TYPE__PHASING = PhaseSummary, TYPE__HCM__LANE_GROUP = rptHCMSig,
+        TYPE__HCM__SUMMARY = rptHCM2010SignalizedSummary,
+        TYPE__LANE_SCREEN__MEA = 69, TYPE__LANE_SCREEN__LANE_DESIGN, TYPE__PROTECTED_ROUTE, TYPE__HCM2010_URBAN_STREETS,
+        TYPE__HCM2010_FWY_SEGMENTS, TYPE__HCM2010_RAMP__MERGE, TYPE__HCM2010_MULTI_EXP, TYPE__HCM2010_RAMP__DIVERGE,
+        TYPE__HCM2010_RAMPS_INTERCHANGE, TYPE__HCM2010_QUICK, TYPE__HCM6_CMP, TYPE__HCM6_QUICK, TYPE__HCM2010_CMP,
+        TYPE__OUTPUT_LANES
     }
 
     [Flags]
