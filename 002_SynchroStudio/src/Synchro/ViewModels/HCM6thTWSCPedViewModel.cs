@@ -1,6 +1,5 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Utilities;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM6th;
 

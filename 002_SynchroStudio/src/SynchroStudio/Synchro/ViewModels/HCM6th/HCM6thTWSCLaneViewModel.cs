@@ -1,8 +1,6 @@
 using DevExpress.Printing.Implementation;
 using Microsoft.Extensions.DependencyInjection;
-using SynchroStudio.Desktop;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Identifiers;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
