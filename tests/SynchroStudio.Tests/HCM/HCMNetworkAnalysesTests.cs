@@ -74,6 +74,22 @@ namespace SynchroStudioTests.HCM
                 HCM7th_TWSCSupport.IsCurrentIntersectionTwoWayStop(node));
         }
 
+        // How the TWSC windows and reports mark the engine's special results (HCM2010_TWSCSupport on the values
+        // CommonConstants gives them): -2 volume exceeds capacity, -1 not applicable, below 0 not computed, over 300 s.
+        [Fact]
+        public void TwoWayStop_ResultSymbols()
+        {
+            bool notes = false;
+            Assert.Equal("~", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Delay(ref notes, -2));
+            Assert.True(notes);
+            notes = false;
+            Assert.Equal("-", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Delay(ref notes, -1));
+            Assert.False(notes);
+            Assert.Equal("+", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Delay(ref notes, -5));
+            Assert.Equal("$ 312.5", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Delay(ref notes, 312.46));
+            Assert.Equal("~ 150", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Capacity(ref notes, 150, 200));
+        }
+
         // The window's parent: the presenters tell it a value changed.
         private sealed class Window : IInvokeNotifyPropertyChanged
         {
