@@ -129,16 +129,23 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(0, p.ControlDelay);
         }
 
-        // The signalized (vehicle) window: SignalHCM7thSupport runs the signal (as HCMSignalizedComputation does),
-        // the EB through row's presenter shows the lane group delay (tenths) and LOS that the engine wrote on the signal.
-        [Fact]
-        public void Signalized_VehiclePresenterShowsTheEngineResults()
+        // The signal of HCM7thSignalSupportTests (EB/WB 500, NB/SB 400 splits) with its volumes.
+        private static HCM7thSignalSupportTests.Model Signal()
         {
             var m = new HCM7thSignalSupportTests.Model(500, 400);
             m.Volumes(m.EB, 50, 600, 80);
             m.Volumes(m.WB, 60, 500, 70);
             m.Volumes(m.NB, 40, 300, 50);
             m.Volumes(m.SB, 30, 250, 40);
+            return m;
+        }
+
+        // The signalized (vehicle) window: SignalHCM7thSupport runs the signal (as HCMSignalizedComputation does),
+        // the EB through row's presenter shows the lane group delay (tenths) and LOS that the engine wrote on the signal.
+        [Fact]
+        public void Signalized_VehiclePresenterShowsTheEngineResults()
+        {
+            HCM7thSignalSupportTests.Model m = Signal();
             SynSignal sig = m.Sig;
             Assert.Equal(string.Empty, new SignalHCM7thSupport(m.Session).PerformComputation(ref sig));
 
@@ -153,11 +160,7 @@ namespace SynchroStudioTests.HCM
         [Fact]
         public void Pedestrian_PresenterRunsTheAnalysisAndShowsTheDelay()
         {
-            var m = new HCM7thSignalSupportTests.Model(500, 400);
-            m.Volumes(m.EB, 50, 600, 80);
-            m.Volumes(m.WB, 60, 500, 70);
-            m.Volumes(m.NB, 40, 300, 50);
-            m.Volumes(m.SB, 30, 250, 40);
+            HCM7thSignalSupportTests.Model m = Signal();
             // pretimed pedestrian signals, walk 7 s on every phase (effective walk 7 s + 4 s into the flashing don't walk)
             m.Sig.GetApproach(m.NB).approachScenario.mCrosswalkControlType = (byte)HCM_CommonConstantsBase.HCM_PED_PRETIMED;
             foreach (int id in new[] { 2, 4, 6, 8 })

@@ -11,19 +11,12 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
         {
         }
 
-        public CoordinationHCM2010(ref HCM2010_ApproachInformationT approach)
-        {
-            SetUpstream(new UpstreamSignalInfo(), ref approach.isUpstreamSignalPresent, ref approach.lengthOfUpstreamSignalSegment,
-                ref approach.speedOfUpstreamSignalSegment, ref approach.cycleLengthOfUpstreamSignal, ref approach.numberOfVehiclesInPlatoon,
-                ref approach.doesUpstreamRefPhasePointToNode, ref approach.offsetCoordinatedUpstreamPhase);
-        }
+        // No node yet: the approach starts without an upstream signal.
+        public CoordinationHCM2010(ref HCM2010_ApproachInformationT approach) => PopulateUpstreamParametersForCurrentApproach(ref approach, null, 0);
 
-        public void PopulateUpstreamParametersForCurrentApproach(ref HCM2010_ApproachInformationT approach,
-            TCIntersection node, int approachIndex)
-        {
-            SetUpstream(FindUpstreamSignal(node, approach.recordName), ref approach.isUpstreamSignalPresent, ref approach.lengthOfUpstreamSignalSegment,
-                ref approach.speedOfUpstreamSignalSegment, ref approach.cycleLengthOfUpstreamSignal, ref approach.numberOfVehiclesInPlatoon,
-                ref approach.doesUpstreamRefPhasePointToNode, ref approach.offsetCoordinatedUpstreamPhase);
-        }
+        public void PopulateUpstreamParametersForCurrentApproach(ref HCM2010_ApproachInformationT a, TCIntersection node, int approachIndex) =>
+            SetUpstream(FindUpstreamSignal(node, a.recordName), ref a.isUpstreamSignalPresent, ref a.lengthOfUpstreamSignalSegment,
+                ref a.speedOfUpstreamSignalSegment, ref a.cycleLengthOfUpstreamSignal, ref a.numberOfVehiclesInPlatoon,
+                ref a.doesUpstreamRefPhasePointToNode, ref a.offsetCoordinatedUpstreamPhase);
     }
 }

@@ -12,19 +12,12 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
         {
         }
 
-        public CoordinationHCM6th(ref HCM6thApproachInformationT approach)
-        {
-            SetUpstream(new UpstreamSignalInfo(), ref approach.isUpstreamSignalPresent, ref approach.lengthOfUpstreamSignalSegment,
-                ref approach.speedOfUpstreamSignalSegment, ref approach.cycleLengthOfUpstreamSignal, ref approach.numberOfVehiclesInPlatoon,
-                ref approach.doesUpstreamRefPhasePointToNode, ref approach.offsetCoordinatedUpstreamPhase);
-        }
+        // No node yet: the approach starts without an upstream signal.
+        public CoordinationHCM6th(ref HCM6thApproachInformationT approach) => PopulateUpstreamParametersForCurrentApproach(ref approach, null, 0);
 
-        public void PopulateUpstreamParametersForCurrentApproach(ref HCM6thApproachInformationT approach,
-            TCIntersection node, int approachIndex)
-        {
-            SetUpstream(FindUpstreamSignal(node, approach.recordName), ref approach.isUpstreamSignalPresent, ref approach.lengthOfUpstreamSignalSegment,
-                ref approach.speedOfUpstreamSignalSegment, ref approach.cycleLengthOfUpstreamSignal, ref approach.numberOfVehiclesInPlatoon,
-                ref approach.doesUpstreamRefPhasePointToNode, ref approach.offsetCoordinatedUpstreamPhase);
-        }
+        public void PopulateUpstreamParametersForCurrentApproach(ref HCM6thApproachInformationT a, TCIntersection node, int approachIndex) =>
+            SetUpstream(FindUpstreamSignal(node, a.recordName), ref a.isUpstreamSignalPresent, ref a.lengthOfUpstreamSignalSegment,
+                ref a.speedOfUpstreamSignalSegment, ref a.cycleLengthOfUpstreamSignal, ref a.numberOfVehiclesInPlatoon,
+                ref a.doesUpstreamRefPhasePointToNode, ref a.offsetCoordinatedUpstreamPhase);
     }
 }
