@@ -9,26 +9,21 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Synchro.ATMS.ComWrapper;
 using Synchro.ATMS.Notifications;
 using Synchro.BingMaps.Com;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Configuration;
 using SynchroStudio.Synchro.Models;
-using SynchroStudio.Synchro.Models.HCM2010;
 using SynchroStudio.Synchro.Views.HCM6TH;
 using SynchroStudio.Synchro.Views.HCM7TH;
 using SynchroStudio.Synchro.Views.TIA;
 using SynchroStudioCore;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Interfaces;
-using SynchroStudioCore.Common.Models;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Base;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels;
 using SynchroStudioCore.Synchro.DataModels.TIA;
@@ -36,12 +31,8 @@ using SynchroStudioCore.Synchro.Interfaces;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2016;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
-using SynchroStudioCore.Synchro.Models.HCM.HCM7thEdition;
-using SynchroStudioCore.Synchro.Models.HCM.HCMSingle;
-using SynchroStudioPresentation.Synchro.Models.HCM7th;
 using System;
 using System.ComponentModel;
 using System.Data;
@@ -154,7 +145,7 @@ namespace SynchroStudio.Synchro.Views
         {
             if (SynTimeTrackerFrmModel.frmTimeTracker.DoOpenTimeTracker(LoadedProject.FileName))
             {                
-                LoadedProject.ActiveNetwork.FTimeTrackerDisabled = 0;
+                LoadedProject.ActiveNetwork.FTimeTrackerDisabled = false;
                 DoDisableTimeTrackerButtons(true, true);
                 SynTimeTrackerFrmModel.frmTimeTracker.DoResumeTimeTracker();
             }

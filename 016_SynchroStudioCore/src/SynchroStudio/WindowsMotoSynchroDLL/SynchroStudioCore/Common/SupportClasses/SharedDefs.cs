@@ -228,7 +228,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         SCHEDULER_PLAY_REC,
         SCHEDULER_PLAY,
         SCHEDULER_REV_PLAY,
-        SCHEDULER_RECORD
+        SCHEDULER_RECORD,
+        seed
     };
     #endregion
     #region eSigningRow enum
@@ -262,7 +263,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eStartCond {
         stContinue,
         stQuick,
-        stClear
+        stClear,
+        NO_INIT_QUEUE
     }
     #endregion
     public enum eStep {
@@ -274,7 +276,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         stepPreview,
         stepImport,
         stepClose,
-        stepExport
+        stepExport,
+        // the names of the ATMS export view (SynATMSExportFrm)
+        Start = stepSelectBucket, Complete = stepExport
     };
 
     #region eSupportedFileVersions enum
@@ -496,7 +500,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vScenarioManager,
         // The main window's names of the ATMS and scenario views.
         viewATMS_Import = vATMSImport, viewATMS_Export = vATMSExport, viewATMS_Manage = vATMSManage,
-        viewScenario = vScenarioManager
+        viewScenario = vScenarioManager,
+        // The MVVM definitions' names (MVVMDefinitionsHelper) and the names the ATMS manage view and the node
+        // window give the views they open.
+        viewATMSImport = vATMSImport, viewATMSExport = vATMSExport, viewATMSManage = vATMSManage,
+        viewScenarioManagerMain = vScenarioManager, kvidATMSManageImport = vATMSImport, kvidATMSManageExport = vATMSExport,
+        ImportView = vATMSImport, ExportView = vATMSExport
     }
 
     public enum eViewModelID
@@ -505,6 +514,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vmATMSExport,
         vmATMSManage,
         vmScenarioManager,
+        // The MVVM definitions' names (MVVMDefinitionsHelper).
+        synATMSImportViewModel = vmATMSImport, synATMSExportViewModel = vmATMSExport, synATMSManageViewModel = vmATMSManage,
+        scenarioManagerViewModel = vmScenarioManager
     }
 
     public enum eViewPosition
@@ -512,7 +524,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vpLeft,
         vpRight,
         // The main window's names: the left and right drawers; Center, before them, is where no drawer is.
-        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1
+        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1,
+        // Where the ATMS views sit: the right overlay (vpRight in the older copies of the three views; the program's
+        // copies spell it left/LEFT/kvpDocked, MVVMDefinitionsHelper vpOverlayRight).
+        vpOverlayRight = vpRight, left = vpRight, LEFT = vpRight, kvpDocked = vpRight
     }
 
     public enum eYieldPoint : byte {
@@ -744,7 +759,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum sSchedStateEnum {
         SHED_STATE_SEEDING = 0,
         SHED_STATE_REPORT_WHEN_DONE = 1,
-        SHED_STATE_STATICS_WHEN_DONE = 2
+        SHED_STATE_STATICS_WHEN_DONE = 2,
+        ssRecordEOS = 3
     }
     #endregion
 
@@ -815,7 +831,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va6 = 7,
         va7 = 8,
         va8 = 9,
-        va9 = 10
+        va9 = 10,
+        pcapLimit = 11
     }
     #endregion
 }
