@@ -1,6 +1,5 @@
 using DevExpress.Xpf.Grid;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Common.SupportClasses.UI;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.ViewModels.HCM6TH;

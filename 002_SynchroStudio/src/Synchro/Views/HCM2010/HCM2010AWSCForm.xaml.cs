@@ -1,11 +1,7 @@
-using SynchroStudio.Common.DevEx;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
-using SynchroStudio.Common.UI.ViewModel.Descriptions.Map;
-using SynchroStudio.MapData;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.ViewModels.HCM2010;
-using SynchroStudio.Synchro.Worker;
 using SynchroStudioCore;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;

@@ -1,4 +1,3 @@
-using SynchroStudio.Common.DevEx;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Synchro.ViewModels;

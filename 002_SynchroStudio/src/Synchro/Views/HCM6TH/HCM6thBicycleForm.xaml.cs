@@ -10,7 +10,6 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Graphics; // TSignalized
-using SynchroStudio.Synchro.Controllers;
 using SynchroStudio.Synchro.Views;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.ViewModels.HCM6TH;

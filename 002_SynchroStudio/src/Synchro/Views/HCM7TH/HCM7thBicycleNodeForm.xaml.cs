@@ -3,11 +3,9 @@ using SynchroStudio.Synchro.ViewModels.HCM7TH;
 using SynchroStudio.Synchro.Views;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
-using SynchroStudioCore.Synchro.Settings;
 using System.Windows;
 using System;
 using System.Windows.Input;
-using SynchroStudioPresentation.Synchro.PropertyGrid;
 using SynchroStudioCore;
 using SynchroStudioCore.Synchro.Models.HCM;
 using System.Collections.ObjectModel;
@@ -16,14 +14,8 @@ using SynchroStudioCore.Models.V12.Core;
 using System.Windows.Controls;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Synchro.Views.Maps;
 using SynchroStudio.Graphics;
-using Synchro.ICU.Models;
-using SynchroStudio.Synchro.Views.Synchro;
-using SynchroStudioCore.Planning.Project;
 using SynchroStudio.Synchro.Views.HCM6TH;
-using SynchroStudioCore.Doe.Model;
-using SynchroStudio.Doe.Views;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {

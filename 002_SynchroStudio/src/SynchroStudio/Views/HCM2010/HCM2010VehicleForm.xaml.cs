@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using SynchroStudio.Synchro.Models;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
-using SynchroStudio.Synchro.Models.HCM;
-using SynchroStudio.Synchro.Models.HCM.HCM2010;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.ViewModels.HCM2010;
@@ -18,8 +16,6 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudio.Synchro.Views.HCM;
-using SynchroStudio.Base.Views;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {

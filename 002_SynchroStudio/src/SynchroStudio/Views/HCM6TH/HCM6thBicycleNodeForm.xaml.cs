@@ -17,7 +17,6 @@ using SynchroStudio.Synchro.ViewModels.HCM6TH;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 namespace SynchroStudio.Synchro.Views.HCM6TH

@@ -13,13 +13,8 @@ using SynchroStudioCore;
 using SynchroStudioCore.Common.HCM;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.HCM;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Controllers.HCM6th;
-using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Control;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
-using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Properties;
-using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Static;
 
 namespace SynchroStudio.Synchro.Views.HCM6TH
 {

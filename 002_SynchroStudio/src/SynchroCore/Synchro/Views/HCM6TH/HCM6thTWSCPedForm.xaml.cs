@@ -17,7 +17,6 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
-using SynchroStudioPresentation.Models.HCM;
 
 using CheckBox = System.Windows.Controls.CheckBox;
 using FrameworkElement = System.Windows.FrameworkElement;

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Markup;
 using System.ComponentModel;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Enums;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Models.V12.Core;

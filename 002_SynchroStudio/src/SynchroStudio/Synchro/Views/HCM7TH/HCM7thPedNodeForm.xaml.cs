@@ -13,7 +13,6 @@ using SynchroStudio.Graphics;
 using SynchroStudio.Synchro.ViewModels.HCM7TH;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Models.V12.Core;

@@ -12,7 +12,6 @@ using SynchroStudio.Synchro.ViewModels.HCM7TH;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 

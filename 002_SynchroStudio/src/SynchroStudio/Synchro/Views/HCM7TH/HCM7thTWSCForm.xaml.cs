@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
-using SynchroStudio.Common.UI.PropForms.Controllers;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.ViewModels.HCM7TH;
@@ -13,8 +12,6 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
-using SynchroStudioCore.Synchro.Models.HCM6TH;
-using SynchroStudioCore.Synchro.Models.HCM7TH;
 using SynchroStudioPresentation;
 
 using DevExpress.Xpf.Docking;

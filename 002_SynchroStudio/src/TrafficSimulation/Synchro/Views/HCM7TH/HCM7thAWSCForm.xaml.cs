@@ -7,7 +7,6 @@ using System.Windows.Input;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.ViewModels;
-using SynchroStudio.Synchro.Views.Common;
 using SynchroStudio.Synchro.ViewModels.HCM7TH;
 using SynchroStudioCore.Common.SupportClasses;
 using log4net;

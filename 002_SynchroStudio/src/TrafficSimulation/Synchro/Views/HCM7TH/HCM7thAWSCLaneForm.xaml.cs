@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Linq;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Synchro.ViewModels;
-using SynchroStudio.Synchro.Views.Common;
 using SynchroStudio.Synchro.ViewModels.HCM7TH;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;

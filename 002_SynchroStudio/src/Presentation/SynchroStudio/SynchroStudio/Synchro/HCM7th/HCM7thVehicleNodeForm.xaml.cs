@@ -7,12 +7,10 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.Models;
-using SynchroStudio.Synchro.Models.Helpers;
 using SynchroStudio.Synchro.ViewModels.HCM7TH;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH

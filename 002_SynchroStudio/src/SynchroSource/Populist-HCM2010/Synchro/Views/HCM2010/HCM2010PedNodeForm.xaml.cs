@@ -10,25 +10,14 @@ using OverridableSynchroGridRow = SynchroStudio.Common.UI.Controls.SynchroGridRo
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI;
 using SynchroStudio.Common.UI.Controls;
-using SynchroStudio.Common.UI.Controls.Cells;
 using SynchroStudio.Graphics;
 using SynchroStudio.Synchro.ViewModels.HCM2010;
-using SynchroStudio.Synchro.Views.Animations;
-using SynchroStudio.Synchro.Views.Shared;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Models.V12.LegacyModels;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
-using SynchroStudioCore.Synchro.Plugins;
-using SynchroStudioCore.Synchro.Properties;
-using SynchroStudioCore.Common.SupportClasses.Helpers;
-using SynchroStudioCore.LegacyModels.Collections;
-using SynchroStudioCore.LegacyModels.Collections.Signals;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Helpers;
-using SynchroStudioCore.Synchro.Models.SynchroModels;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {

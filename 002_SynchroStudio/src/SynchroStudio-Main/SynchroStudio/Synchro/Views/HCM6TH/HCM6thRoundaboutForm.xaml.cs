@@ -10,7 +10,6 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
     using Synchro.ViewModels;
     using Synchro.ViewModels.HCM6TH;
     using SynchroStudio.Common.UI.Controls.SynchroGridRows;
-    using SynchroStudio.Synchro.DTO;
     using SynchroStudioCore.Common.SupportClasses;
     using SynchroStudioCore.Models.V12.Core;
     using SynchroStudioCore.Synchro;

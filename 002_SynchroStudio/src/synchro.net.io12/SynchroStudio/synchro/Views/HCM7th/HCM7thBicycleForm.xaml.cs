@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 
-using SynchroStudio.Common.Helpers;
 using SynchroStudioCore.Synchro;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
@@ -17,7 +16,6 @@ using SynchroStudio.Synchro.ViewModels.HCM7TH;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM;
-using SynchroStudio.Synchro.ViewModels.HCM6;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {

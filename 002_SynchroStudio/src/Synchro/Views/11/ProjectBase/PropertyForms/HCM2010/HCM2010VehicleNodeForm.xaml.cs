@@ -1,14 +1,11 @@
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
-using SynchroStudio.Common.ViewModels;
 using SynchroStudio.Synchro.ViewModels.HCM2010;
-using SynchroStudio.Synchro.Views.HCM2010.HCM2010Overview;
 using DevExpress.Xpf.Grid;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
-using SynchroStudioCore.Synchro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

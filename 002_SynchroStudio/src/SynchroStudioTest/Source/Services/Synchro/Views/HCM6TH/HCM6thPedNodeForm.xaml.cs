@@ -15,11 +15,8 @@ using SynchroStudio.Synchro.ViewModels.HCM6TH;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
-using SynchroStudioCore.Synchro.Project.DataStores;
-using SynchroStudio.Synchro.ViewModels.Synchro;
 using static SynchroStudio.Synchro.ViewModels.Synchro.SynchroGridViewModel;
 
 namespace SynchroStudio.Synchro.Views.HCM6TH
