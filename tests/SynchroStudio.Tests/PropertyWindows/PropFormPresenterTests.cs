@@ -41,6 +41,21 @@ namespace SynchroStudioTests.PropertyWindows
         }
 
         [Fact]
+        public void SharingIndexOfATurnGroupSetsItsLanesAndTheSharedNeighbour()
+        {
+            // the left turn shares with the groups beside it: the index counts lanes and the two sharing flags
+            var (_, p, app) = Column(DirectionEnum.LN_LEFT_TURN);
+            Assert.Equal(4, p.LanesAndSharing); // 1 lane, shared on both sides
+
+            p.LanesAndSharing = 6;              // 2 lanes, shared on the right only
+
+            Assert.Equal(2, app.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mLaneGroupLanesNumber);
+            Assert.True(app.lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mIsSharedBySettings);
+            Assert.False(app.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mIsSharedBySettings);
+            Assert.Equal(6, p.LanesAndSharing);
+        }
+
+        [Fact]
         public void VolumeEditSetsTheLaneGroupVolumeAndIsIgnoredWithoutALaneGroup()
         {
             var (_, p, app) = Column(DirectionEnum.LN_RIGHT_TURN);
