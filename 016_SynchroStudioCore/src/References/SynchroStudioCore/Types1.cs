@@ -156,7 +156,29 @@ namespace SynchroStudioCore.Common.SupportClasses
         rptHCM7thRoundaboutDetail = 44,
         rptHCM7thAWSCDetail = 45,
         rptHCM7thTWSCDetail = 46,
-        rptHCM7thTWSCPedestrians = 47
+        rptHCM7thTWSCPedestrians = 47,
+        // issue 12: report types of the report writer's column setup (DoReportSetupColumns) that the list lacked
+        LeftTurnTreatment = 48,
+        PhaseCapAdj = 49,
+        PhaseSequence = 50,
+        SignalTimingReport = 51,
+        SignalTimingVolumes = 52,
+        SignalTimingVolumesAlt = 53,
+        SignalTimings = 54,
+        PhaseSummary = 55,
+        SimThruPhasingData = 56,
+        OptimalCycleReport = 57,
+        LaneGroupWith4Volumes = 58,
+        LaneGrpWith4Volumes = 59,
+        LaneGroupWith3Volumes = 60,
+        LaneGrpWith3Volumes = 61,
+        SimVehDetailData = 62,
+        SimMeasureOfEffectiveness = 63,
+        SimMoeApproachData = 64,
+        SimMoeApproachSummary = 65,
+        SimMoeDataReport = 66,
+        SimulationData = 67,
+        SimData = 68
     }
 
     [Flags]
@@ -381,7 +403,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         amMakeSample,
         amStudent,
         // The main window's name of the demo (Reader) mode.
-        AppModeSynchroDemo = amDemo
+        AppModeSynchroDemo = amDemo,
+        // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
+        isLab = amEducation
     }
 
     public enum eAppVersion : int
@@ -1253,7 +1277,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdlNetwork,
         mdlScenarioManager,
         // The main window's names of the ATMS model (its publications and live pages).
-        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration
+        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration,
+        // The MVVM definitions' names (MVVMDefinitionsHelper) and the ATMS views' change notices.
+        synATMSIntegration = mdlATMSIntegration, synNetModelFacade = mdlNetwork, scenarioManagerModel = mdlScenarioManager,
+        ATMSImport = mdlATMSIntegration, kidATMSNotification = mdlATMSIntegration
     }
 
 }

@@ -9,6 +9,7 @@ using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Common;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM7th
 {
@@ -50,11 +51,11 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 {
                    
                     SIM_TurnTypeEnum turnType = SignalNode.GetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection);
-                    if (turnType == SIM_TurnTypeEnum.STT_Perm && Direction > DirectionEnum.DE_MAJOR_RIGHT)
+                    if (turnType == SIM_TurnTypeEnum.PERM_TURN_TYPE && Direction > DirectionEnum.LN_THRU)
                     {
-                        return (int)SIM_TurnTypeEnum.STT_Perm;
+                        return (int)SIM_TurnTypeEnum.PERM_TURN_TYPE;
                     }
-                    else if (turnType != SIM_TurnTypeEnum.STT_Free)
+                    else if (turnType != SIM_TurnTypeEnum.R_FREE_TURN_TYPE)
                     {
                         return (int)turnType;
                     }
@@ -73,7 +74,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     Node.SaveForUndo();
 
                     SignalNode.SetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection, GrapHelpUnitUnit.TURN_TYPE_STRINGS[value]);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
 
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
@@ -138,7 +139,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     GrapHelpUnitUnit.DecodePhaseStr(value, ref phaseId);
                     LaneGroup.SetPhases(phaseId, LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(1), false);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -195,7 +196,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     GrapHelpUnitUnit.DecodePhaseStr(value, ref phaseId);
                     LaneGroup.SetPhases(LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(0), phaseId, false);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -256,10 +257,10 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     TSPhase phase = ((TSTimePlan)Node.GetTimePlan()).GetPhaseObject(phaseOrder);
                     if (phase != null)
                     {
-                        phase.SetPhaseData(Convert.ToInt32(value), ePhItem.EP_HCM7TH_LAGGING, false);
+                        phase.SetPhaseData(Convert.ToInt32(value), ePhItem.itLagging, false);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -271,7 +272,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection < DirectionEnum.DE_MAJOR_RIGHT)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection < DirectionEnum.LN_THRU)
                 {
                     string HCM7th_TURN_TYPE_STRINGS = GrapHelpUnitUnit.TURN_TYPE_STRINGS[TurnType];
                     string[] excludedStrings = {"Prot", "Split"};
@@ -301,9 +302,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_OPP_RTOR);
+                    LaneGroup.SetData(value, eLGItem.itHCM7thRightTurnInfluence);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -352,9 +353,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_EXTENSION_UNITS, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.itMaxExt10, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -403,9 +404,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_MIN_GREEN, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.itMinGreen, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -455,9 +456,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_SPLIT, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.itmaxSplit, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -529,9 +530,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_PHASE_YELLOW, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.ityellowTime, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -580,9 +581,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_PHASE_RED, false);
+                        ((TSPhase)phase).SetPhaseData(value, ePhItem.itAllRedTime, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -595,7 +596,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.DE_MINOR_LEFT)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return LaneGroup.laneGroupScenario.mLostTimeAdjust;
                 }
@@ -611,9 +612,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_LOST_TIME_ADJ);
+                    LaneGroup.SetData(value, eLGItem.itLostAdjust);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -625,7 +626,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.DE_MINOR_LEFT)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return LaneGroup.laneGroupScenario.mStartUpLostTimeDiff + ApproachUnitUnit.DEFAULT_STARTUP_LOST_TIME;
                 }
@@ -641,9 +642,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_STARTUP_LOST_TIME);
+                    LaneGroup.SetData(value, eLGItem.itStartUpLostTime);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -655,7 +656,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.DE_MINOR_LEFT)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return (int)LaneGroup.GetExtEffGreenTimes();
                 }
@@ -707,9 +708,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.EP_PED_INTER_TIME, false);
+                        ((TSPhase)phase).SetPhaseData(value,  ePhItem.itWalkTime, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -758,9 +759,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_FLASH_DONT_WALK, false);
+                        ((TSPhase)phase).SetPhaseData(value, ePhItem.itDontWalkTime, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -802,15 +803,15 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     if (phase != null)
                     {
-                        if (Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= SIM_RecallTypeEnum.RE_COORDINATED_RECALL_MAX)
+                        if (Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= SIM_RecallTypeEnum.COORD_RECALL)
                         {
-                            if(phase.mPhaseRecall == SIM_RecallTypeEnum.RE_PEDESTRIAN)
+                            if(phase.mPhaseRecall == SIM_RecallTypeEnum.PED_RECALL)
                             {
-                                return (int)SIM_RecallTypeEnum.RE_COORDINATED_RECALL_PEDESTRIAN;
+                                return (int)SIM_RecallTypeEnum.COORD_MIN_RECALL;
                             }
                             else
                             {
-                                return (int)SIM_RecallTypeEnum.RE_COORDINATED_RECALL_MAX;
+                                return (int)SIM_RecallTypeEnum.COORD_RECALL;
                             }
                         }
                         else
@@ -846,9 +847,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        ((TSPhase)phase).SetPhaseData(value, ePhItem.EP_RECALL, false);
+                        ((TSPhase)phase).SetPhaseData(value, ePhItem.itRecall, false);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -920,9 +921,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_PHF);
+                    LaneGroup.SetData(value, eLGItem.itPhf);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -950,9 +951,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_GROWTH_FACTOR);
+                    LaneGroup.SetData(value, eLGItem.itGrowth);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -989,7 +990,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.DE_MAJOR_RIGHT)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.LN_THRU)
                 {
                     return LaneGroup.laneGroupScenario.mLaneGroupConflictPeds;
                 }
@@ -1005,9 +1006,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_CONFLICT_PEDS);
+                    LaneGroup.SetData(value, eLGItem.itPeds);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1019,7 +1020,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.DE_MAJOR_RIGHT)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.LN_THRU)
                 {
                     return LaneGroup.laneGroupScenario.mLGConflictingBicycles;
                 }
@@ -1035,9 +1036,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_CONFLICT_BIKES);
+                    LaneGroup.SetData(value, eLGItem.itBikes);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1079,14 +1080,14 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                         if (LaneGroup.laneGroupScenario.mLaneGroupVolume >= value)
                         {
-                            LaneGroup.SetData(value, eLGItem.LG_HCM7TH_RTOR_VOLUME);
+                            LaneGroup.SetData(value, eLGItem.itHCM7thRTORVolume);
                         }
                         else
                         {
-                            LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.LG_HCM7TH_RTOR_VOLUME);
+                            LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM7thRTORVolume);
                         }
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -1095,7 +1096,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                 DirectionEnum GetRightMostLaneGroupDirection(TCApproach currentApproach)
                 {
-                    for (DirectionEnum direction = DirectionEnum.DE_MINOR_RIGHT; direction >= DirectionEnum.DE_MAJOR_LEFT; direction--)
+                    for (DirectionEnum direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_U_TURN; direction--)
                     {
                         if (Approach.lngrps[(int)direction] != null)
                         {
@@ -1103,7 +1104,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         }
                     }
 
-                    return DirectionEnum.DE_NONE;
+                    return DirectionEnum.LN_NONE;
                 }
             }
         }
@@ -1114,7 +1115,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 if (LaneGroup != null)
                 {
-                    short idealSatFlow = LaneGroup.laneGroupScenario.mIdealSatFlow;
+                    int idealSatFlow = LaneGroup.laneGroupScenario.mIdealSatFlow;
 
                     if (idealSatFlow != Network.networkScenario.mBaseSaturationFlowRate)
                     {
@@ -1135,9 +1136,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.LG_IDEAL_SAT_FLOW);
+                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itIdealFlow);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1183,9 +1184,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_HEAVY_VEHICLES);
+                    LaneGroup.SetData(value, eLGItem.itHeavyVehicles);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1199,7 +1200,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 if (LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 1)
                 {
-                    return GrapHelpUnitUnit.OverridableToInt(LaneGroup.mLaneUtilFactorOv);
+                    return LaneGroup.mLaneUtilFactorOv;
                 }
 
                 return 0;
@@ -1213,9 +1214,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_LANE_UTIL_FACTOR);
+                    LaneGroup.SetData(value, eLGItem.itLaneUtil);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1243,9 +1244,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_LANE_WIDTH);
+                    LaneGroup.SetData(value, eLGItem.itLaneWidth);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1286,9 +1287,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(Convert.ToInt32(value), eLGItem.LG_PARKING);
+                    LaneGroup.SetData(Convert.ToInt32(value), eLGItem.itIsParking);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1316,9 +1317,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_PARKING_MANEUVERS);
+                    LaneGroup.SetData(value, eLGItem.itNumParking);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1346,9 +1347,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_BUS_STOPS);
+                    LaneGroup.SetData(value, eLGItem.itBusStops);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1436,7 +1437,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         SetInitialWorkZoneLanes(LaneGroup);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1499,7 +1500,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthInFeet = totalWidth;
                         Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthChangedByUser = true;
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -1514,6 +1515,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public Overridable LanesOpenDuringWorkZone
         {
+            get => LaneGroup != null ? LaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone : default;
             set
             {
                 if (CheckTimingsLocked() || !CheckAllowedForLightStatus()) return;
@@ -1536,7 +1538,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         LaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone = value;
                         GrapHelpUnitUnit.SetDataAsOverridden(ref LaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                         ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                         NotifyPropertyChanged("");
@@ -1587,9 +1589,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.LG_HCM7TH_PLATOON_RATIO);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itHCM7thPlatoonRatio);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Timings });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1633,9 +1635,9 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(value, eLGItem.LG_INITIAL_QUEUE);
+                    LaneGroup.SetData(value, eLGItem.itInitialQueue);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1660,7 +1662,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.laneGroupScenario.mHCM7thUnsigDelayChooseToInclude = value;
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1696,7 +1698,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
                     LaneGroup.laneGroupScenario.mHCM7thIntUnsigDelayN = value;
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.CEE_Lanes });
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
                     ((TSNetwork)Node.GetNodeNet()).EndTrans();
 
                     NotifyPropertyChanged("");
@@ -1925,14 +1927,14 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         public void UpdateRecallComboValues()
         {
             if (LaneGroup != null && GetPhaseObject() != null)
             {
-                if (Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= SIM_RecallTypeEnum.RE_COORDINATED_RECALL_MAX)
+                if (Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= SIM_RecallTypeEnum.COORD_RECALL)
                 {
                     if (!_recallComboValues.Contains(CoordinatedRecallTypes[0]))
                     {
@@ -1973,7 +1975,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 approach = Node.mApproachs[aLaneGroup.mLaneGroupApproachId];
             }
 
-            for (DirectionEnum direction = DirectionEnum.DE_MAJOR_LEFT; direction <= DirectionEnum.DE_MAJOR_RIGHT; direction++)
+            for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_THRU; direction++)
             {
                 if (approach.lngrps[(int)direction] != null)
                 {
@@ -2014,7 +2016,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public bool IsLaneGroupRightMost()
         {
-            for (DirectionEnum direction = DirectionEnum.DE_MINOR_RIGHT; direction >= DirectionEnum.DE_RIGHT; direction--)
+            for (DirectionEnum direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_RIGHT_TURN; direction--)
             {
                 if (Approach.lngrps[(int)direction] != null)
                 {
@@ -2029,7 +2031,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             double width = 0d;
 
-            for (DirectionEnum direction = DirectionEnum.DE_MINOR_LEFT; direction <= DirectionEnum.DE_MINOR_RIGHT; direction++)
+            for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
             {
                 TCApproach approach = LaneGroup.LaneGroupApproach();
 

@@ -8,6 +8,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using System;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM6th
 {
@@ -905,7 +906,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         #endregion
@@ -939,7 +940,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "HCM6thTWSCMovementPresenter.InitializeDataHCM6thTWSC", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "HCM6thTWSCMovementPresenter.InitializeDataHCM6thTWSC", TExceptionLevel.elError, "Main");
             }
 
             return result;
@@ -962,7 +963,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "HCM6thTWSCMovementPresenter.ComputationHCM6thTWSC", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(Network.project.ProjectModel, ex.Message, "HCM6thTWSCMovementPresenter.ComputationHCM6thTWSC", TExceptionLevel.elError, "Main");
             }
 
             if (result == 1 && bShowError == true)
