@@ -11,12 +11,12 @@ using SynMainFrm;
 using SynMapFrm;
 using SynNetworkSUnit;
 
-namespace SynIntersectionSelectFrm
+namespace SynchroStudio.Synchro.Views
 {
     /// <summary>
     /// Interaction logic for SynIntersectionSelectFrm.xaml
     /// </summary>
-    public partial class TIntSel : Window
+    public partial class SynIntersectionSelectFrm : Window
     {
         internal int iCur;
         internal string nmeCUr = string.Empty;
@@ -26,7 +26,7 @@ namespace SynIntersectionSelectFrm
         internal bool mListDblClicked;
 
 
-        public TIntSel()
+        public SynIntersectionSelectFrm()
         {
             InitializeComponent();
         }

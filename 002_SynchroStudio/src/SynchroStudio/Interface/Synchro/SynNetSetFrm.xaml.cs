@@ -9,14 +9,14 @@ using SynchroStudio.Synchro;
 using SynchroStudio.Models.V12.Core;
 using static SynchroStudio.Models.V12.Core.NetworkUnitUnit;
 
-namespace SynNetsetFrm
+namespace SynchroStudio.Synchro.Views
 {
-    public partial class TNetSettings : Window
+    public partial class SynNetSettingsFrm : Window
     {
         internal SynNetworkSUnit.TSNetwork FNetwork;
         internal string FCurZone = string.Empty;
 
-        public TNetSettings()
+        public SynNetSettingsFrm()
         {
             InitializeComponent();
         }
