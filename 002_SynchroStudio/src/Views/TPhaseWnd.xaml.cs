@@ -18,7 +18,7 @@ namespace SynchroStudio.Synchro.Views
 	{
 		public NodeEditWnd nodewnd;
 		TSplitPic _splitpic = null;
-		internal TSTimePlan mPhaseWndTimePlan;
+		internal SynTimePlan mPhaseWndTimePlan;
 		internal TSSignal mSSignal;
 
 		public TPhaseWnd()
@@ -113,7 +113,7 @@ namespace SynchroStudio.Synchro.Views
 			try
 			{
 				mSSignal = (TSSignal)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId);
-				mPhaseWndTimePlan = (TSTimePlan)mSSignal.GetTimePlan();
+				mPhaseWndTimePlan = (SynTimePlan)mSSignal.GetTimePlan();
 				if (mPhaseWndTimePlan == null)
 				{
 					SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.EChildPropnode_, -1, 0, false);
@@ -344,7 +344,7 @@ namespace SynchroStudio.Synchro.Views
 				if (PropFormNodeId >= GrapHelpUnitUnit.MIN_NODE_ID)
 				{
 					mSSignal = PropFormProject.ActiveNetwork.NetNode(PropFormNodeId) as TSSignal;
-					mPhaseWndTimePlan = (TSTimePlan)mSSignal.GetTimePlan();
+					mPhaseWndTimePlan = (SynTimePlan)mSSignal.GetTimePlan();
 				}
 				base.UpdateUI();
 			}

@@ -10,14 +10,12 @@ using System.Windows.Input;
 using DevExpress.Xpf.Editors.Helpers;
 
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Support;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Common.SupportClasses;
 
 using SynchroStudio.Common.UI.Controls;
 
 using SynchroStudio.Synchro.ViewModels;
-using SynchroStudio.Utilities;
 
 namespace SynchroStudio.Synchro.Views
 {

@@ -3,12 +3,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SynchroStudio.Synchro;
-using AdditionalClasses;
-using CommonConstants;
+using SynchroStudioCore.Common.SupportClasses;
 using Microsoft.Win32;
-using SynchroStudio.Models.V12.Core;
-using SynMainFrm;
-using SynMapFrm;
+using SynchroStudioCore.Models.V12.Core;
 using SynNetworkSUnit;
 
 namespace SynchroStudio.Synchro.Views
@@ -219,7 +216,7 @@ namespace SynchroStudio.Synchro.Views
             iCur = i;
             nmeCUr = nme;
             zneCur = zne;
-            if (SynMainFrmUnit.frmSynchroMain.GetCurrentD() != 0)
+            if (SynMainFrmModel.frmSynchroMain.GetCurrentD() != 0)
             {
                 iCur = 0;
             }
@@ -264,17 +261,17 @@ namespace SynchroStudio.Synchro.Views
                 SaveVals();
                 if (intlistCur)
                 {
-                    SynMainFrmUnit.frmSynchroMain.DoOpenPropertyForm(SynMainFrmUnit.frmSynchroMain.DoGetCurFormType(), iCur, 0, true, CommonConstants.TFormView.fvUseCurrent);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), iCur, 0, true, TFormView.fvUseCurrent);
                     if (iCur > 0)
                     {
-                        SynMapFrmUnit.gMapWnd.ZoomToInt(iCur);
+                        SynMapFrmModel.gMapWnd.ZoomToInt(iCur);
                     }
                 }
                 else
                 {
                     if (nmeCUr != string.Empty)
                     {
-                        SynMainFrmUnit.frmSynchroMain.DoGotoArt(nmeCUr, zneCur);
+                        SynMainFrmModel.frmSynchroMain.DoGotoArt(nmeCUr, zneCur);
                     }
                 }
             }

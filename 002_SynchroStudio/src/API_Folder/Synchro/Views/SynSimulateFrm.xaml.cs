@@ -1,6 +1,5 @@
 using DevExpress.Map.Service.DataLoading;
 using SynchroStudio.Common.UI.Controls;
-using Synchro.DataModel;
 using System.Windows.Controls;
 using SynchroStudio.Common.SupportClasses;
 using System.Windows.Media;
@@ -8,19 +7,13 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.ComponentModel;
-using SynchroStudioCore.Common.DotNetNative.SupportClassInterfaces;
-using SynchroStudioCore.Common.DotNetNative.XFormFactory;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SynchroData;
-using static SynchroStudioCore.Synchro.SynSingleIntersectionGroupUnit;
-using SynchroDb;
 using SynchroStudioCore.Synchro;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
-using SynchroStudio.ViewModels.Sections;
 
 namespace SynchroStudio.Synchro.Views;
 
@@ -48,7 +41,7 @@ public partial class SynSimulateFrm : PropertyForm
 
         PropertyFormViewModel = new SynchroGridPropViewModel<SimulationViewModel, PropFormGroupViewModel>(this, this.DataChanged);
         PropFormProject = (SynchroStudioCore.Synchro.SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-        PropertyFormViewModel.SetupColumnsFormType = SynchroStudioCore.Common.SupportClasses.SynchroStudioEnums.eChildWindow.SynSIMULATE;
+        PropertyFormViewModel.SetupColumnsFormType = eChildWindow.SynSIMULATE;
         try
         {
             SetupGrid(PropertyGrid, true);
@@ -80,9 +73,9 @@ public partial class SynSimulateFrm : PropertyForm
 
     #endregion
 
-    protected override SynchroStudioCore.Common.SupportClasses.SynchroStudioEnums.eChildWindow PropFormType()
+    protected override eChildWindow PropFormType()
     {
-        return SynchroStudioEnums.eChildWindow.SynSIMULATE;
+        return eChildWindow.SynSIMULATE;
     }
 
     public override void DataChanged(object sender, PropertyChangedEventArgs e)

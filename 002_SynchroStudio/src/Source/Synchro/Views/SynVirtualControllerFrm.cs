@@ -4,14 +4,11 @@ using System.Windows.Controls;
 
 namespace SynchroStudio.Synchro.Views
 {
-    using SynchroStudio.Common.UI.WPF.Extensions;
     using SynchroStudio.Graphics;
-    using SynchroStudio.Global;
     using SynchroStudio.Common.SupportClasses;
     using SynchroStudio.SimTraffic.Models.VirtualController;
     using SynchroStudio;
     using SynchroStudioCore.Common.SupportClasses;
-    using SynchroStudioCore.Domain.Projects;
     using SynchroStudioCore.Synchro.Constants;
     using SynchroStudioCore.Synchro;
 

@@ -1,6 +1,5 @@
 using SynchroStudioCore.Models.V12.Core;
 using System.Collections.Generic;
-using SynchroStudioCore.AddIns.Model;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Synchro;

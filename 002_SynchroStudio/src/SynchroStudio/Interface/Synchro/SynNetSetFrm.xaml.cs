@@ -4,16 +4,16 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using AdditionalClasses;
+using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudio.Synchro;
-using SynchroStudio.Models.V12.Core;
-using static SynchroStudio.Models.V12.Core.NetworkUnitUnit;
+using SynchroStudioCore.Models.V12.Core;
+using static SynchroStudioCore.Models.V12.Core.NetworkUnitUnit;
 
 namespace SynchroStudio.Synchro.Views
 {
     public partial class SynNetSettingsFrm : Window
     {
-        internal SynNetworkSUnit.TSNetwork FNetwork;
+        internal CoreNetwork FNetwork;
         internal string FCurZone = string.Empty;
 
         public SynNetSettingsFrm()
@@ -607,12 +607,12 @@ namespace SynchroStudio.Synchro.Views
             BlockChk.IsChecked = Convert.ToBoolean(FNetwork.mDefEnterBlockedIntersection);
         }
 
-        public void Show(Window frm, SynNetworkSUnit.TSNetwork net)
+        public void Show(Window frm, CoreNetwork net)
         {
             FNetwork = net;
             DoSetControls();
             SynChildFormUnit.eChildWindow ct;
-            ct = SynMainFrm.SynMainFrmUnit.frmSynchroMain.DoGetCurFormType();
+            ct = SynMainFrmModel.frmSynchroMain.DoGetCurFormType();
             switch (ct) {
             case SynChildFormUnit.eChildWindow.cwLane:
                 Pages.SelectedItem = Lanes;
@@ -739,7 +739,7 @@ namespace SynchroStudio.Synchro.Views
                     net.mEmissionsMetricVOC = AdditionalClasses.DelphiFunctions.StrToFloatDef(edtMetricVOC.Text, 4.29);
                     FNetwork.bDefaultCBD = ckCBD.IsChecked.Value;
                     FNetwork.bDefaultAdjParking = ckAdjParking.IsChecked.Value;
-                    FNetwork.AddToNetworkCurChanges(new SetOf<CommonConstants.NetworkChangeEnumsSetEnum> { CommonConstants.NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
+                    FNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
 
                     FNetwork.EndTrans(default(SetOf<SynchroStudio.Models.V12.Core.EFlagsEnum>));
                 }

@@ -15,7 +15,6 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using System.ComponentModel;
 using SynchroStudioCore.Synchro.Models;
-using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioPresentation;
 

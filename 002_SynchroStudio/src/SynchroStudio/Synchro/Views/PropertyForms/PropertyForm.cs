@@ -28,13 +28,13 @@ namespace SynchroStudio.Synchro.Views
         }
 
         /// <summary>The project whose active network the window shows.</summary>
-        public SynProject PropFormProject { get; set; }
+        public virtual SynProject PropFormProject { get; set; }
 
         /// <summary>The node shown (0: none).</summary>
-        public int PropFormNodeId { get; set; }
+        public virtual int PropFormNodeId { get; set; }
 
         /// <summary>The approach shown (0: all approaches of the node).</summary>
-        public int PropFormApproachId { get; set; }
+        public virtual int PropFormApproachId { get; set; }
 
         /// <summary>Set when the last data entry of the window was refused.</summary>
         public bool PropFormError { get; set; }

@@ -10,8 +10,6 @@ using SynchroStudio.Synchro.ViewModels;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Interfaces;
-using SynchroStudioCore.Models.V12.SupportingClasses;
-using SynchroStudioCore.Synchro.DataStructures;
 using SynchroStudioPresentation;
 
 using System.Windows;
@@ -19,7 +17,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Xpf.Grid;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudioCore.Common.DataHelpers;
 using SynchroStudioCore.Synchro;
 using DevExpress.Xpf.Grid.LookUp;
 
