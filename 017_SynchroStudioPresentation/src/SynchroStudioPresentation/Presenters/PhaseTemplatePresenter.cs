@@ -16,10 +16,10 @@ namespace SynchroStudioPresentation
             {
                 switch (Direction)
                 {
-                    case DirectionEnum.NB:
+                    case DirectionEnum.LN_LEFT_TURN:
                         return Network.mTemplateMovementPhaseIds[0, ApproachId, 0];
 
-                    case DirectionEnum.SB:
+                    case DirectionEnum.LN_THRU:
                         return Network.mTemplateMovementPhaseIds[0, ApproachId, 1];
 
                     default:
@@ -34,10 +34,10 @@ namespace SynchroStudioPresentation
             {
                 switch (Direction)
                 {
-                    case DirectionEnum.NB:
+                    case DirectionEnum.LN_LEFT_TURN:
                         return Network.mTemplateMovementPhaseIds[1, ApproachId, 0];
 
-                    case DirectionEnum.SB:
+                    case DirectionEnum.LN_THRU:
                         return Network.mTemplateMovementPhaseIds[1, ApproachId, 1];
 
                     default:
