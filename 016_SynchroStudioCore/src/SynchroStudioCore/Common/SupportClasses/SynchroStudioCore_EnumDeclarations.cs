@@ -965,10 +965,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         go22 = 21,
         go23 = 22,
         go24 = 23,
-        go25 = 24,
-        // names the report images (TReportImage) use (issue 12)
-        gShade = goShading,
-        gLines = goHLines
+        go25 = 24
     }
 
     [Flags]
@@ -1043,17 +1040,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         lfNewSection = 6,
         lfNewSection1 = 7,
         lfNewSection2 = 8,
-        lfNoShade = 9,
-        // names the report images (TReportImage) and writers use (issue 12)
-        lfSkip = lfSpace,
-        lfHalfSkip = lf50Space,
-        lfTenthSkip = lf10Space,
-        lfTopLine = lfLine,
-        lfBottomLine = lfLineBold,
-        lfHeader = lfNewSection,
-        lfSubHeader = lfNewSection1,
-        lfSubSubHeader = lfNewSection2,
-        lfSec = lfNewSection1
+        lfNoShade = 9
     }
 
     public enum TMOELevel
