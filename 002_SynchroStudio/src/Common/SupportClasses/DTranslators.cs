@@ -11,7 +11,7 @@ namespace SynchroStudio.Common.SupportClasses
         internal PointInfo ptOffset;
         internal DTranslator pTransNext;
 
-        public DTranslator(int a_nScale100, PointInfo a_rPt, int a_nAngle, DTranslator a_pTransNext)
+        public DTranslator(int a_nScale100, PointInfo a_rPt, int a_nAngle, DTranslator a_pTransNext = null)
         {
             nScale100 = a_nScale100;
             ptOffset = a_rPt;

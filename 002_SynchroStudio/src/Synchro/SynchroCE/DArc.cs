@@ -1,6 +1,7 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudio.Graphics;
+using SynchroStudio.Common.SupportClasses;
 
 namespace SynchroStudio
 {

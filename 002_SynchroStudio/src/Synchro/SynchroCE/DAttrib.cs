@@ -1,6 +1,7 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common;
 using SynchroStudio.Graphics;
+using SynchroStudio.Common.SupportClasses;
 
 namespace SynchroStudio
 {

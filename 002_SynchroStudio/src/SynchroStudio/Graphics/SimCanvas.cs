@@ -626,7 +626,7 @@ namespace SynchroStudio.Graphics
 
         public bool Polyline(PointInfo[] pts, int nPts, int nWidth, System.Windows.Media.Color crFillColor)
         {
-            SharpDX.Mathematics.Interop.RawVector2[] v = new SharpDX.Mathematics.Interop.RawVector2[GraphicsConstants.PointArraySize];
+            SharpDX.Mathematics.Interop.RawVector2[] v = new SharpDX.Mathematics.Interop.RawVector2[SynchroStudio.Synchro.Models.SynCanvasModel.PointArraySize];
             int nEntry = 0;
 
             if (!this.PtInBounds(pts, 0, nPts))
@@ -678,7 +678,7 @@ namespace SynchroStudio.Graphics
                     v[nEntry].Y = CanvasWorldToScreenY(pts[(i + 1)].y);
 
                     nEntry++;
-                    if (nEntry == GraphicsConstants.PointArraySize)
+                    if (nEntry == SynchroStudio.Synchro.Models.SynCanvasModel.PointArraySize)
                     {
                         using (var geometry = new SharpDX.Direct2D1.PathGeometry(mCanvas.D2dFactory))
                         {

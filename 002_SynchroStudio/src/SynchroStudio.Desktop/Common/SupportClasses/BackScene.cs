@@ -3,6 +3,7 @@ using SynchroStudioCore.Common;
 using SynchroStudioCore.Synchro.Structs;
 using System;
 using System.Runtime.InteropServices;
+using DXFUnit;
 
 namespace SynchroStudio.Common.SupportClasses;
 

@@ -6,7 +6,7 @@ namespace SynchroStudio.Common.SupportClasses
 {
     public static class ColorExtensions
     {
-        public static Color IntToColor(int inputColor)
+        public static Color IntToColor(this int inputColor)
         {
             int redPart, bluePart, greenPart;
             greenPart = inputColor / 65536;
@@ -33,7 +33,7 @@ namespace SynchroStudio.Common.SupportClasses
             return $"$00{color.B:X2}{color.G:X2}{color.R:X2}";
         }
 
-        public static int ColorToInt(Color color)
+        public static int ColorToInt(this Color color)
         {
             return (((int)color.B) << 16) + (((int)color.G) << 8) + color.R;
         }

@@ -123,6 +123,11 @@ namespace SynchroStudio.Common.SupportClasses
             return brush;
         }
 
+        public SharpDX.Direct2D1.Brush GetBrush(SynchroStudioCore.Common.SynchroColor color)
+        {
+            return GetBrush(System.Windows.Media.Color.FromArgb(color.A, color.R, color.G, color.B));
+        }
+
         public TextFormat GetFont(FontParameters font)
         {
             if (!mFonts.TryGetValue(font, out TextFormat format))

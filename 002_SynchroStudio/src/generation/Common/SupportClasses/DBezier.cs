@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Synchro.Utilities;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 using SynchroStudioCore.Common.SupportClasses;

@@ -1,5 +1,4 @@
 using System;
-using Synchro.Utilities;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 using SynchroStudioCore.Common.SupportClasses;
