@@ -1,0 +1,238 @@
+// The program's map panel (TMapPanel6, declared nowhere; written from its callers: the map, viewport, anchor,
+// bitmap, time-cluster and report windows). 018's MapPanel6.TMapPanel6 is the older design drawing with WPF
+// drawing groups; this one shows a Direct2D surface (direct2DCanvas) in an Image (mMapPanelImage).
+// The view: the world point at the panel's lower-left corner (network units, y up) and the scale in world units
+// per 4 pixels (Synchro's "feet per 4 points", mFeetPer4Points); zooming keeps the centre; the previous views are
+// kept for Zoom Previous.
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using SynchroStudioCore.Common.SupportClasses;
+
+namespace SynchroStudio.Common.SupportClasses
+{
+    public delegate void TFindExtsEvent(object Sender, ref RectInfo r, ref int unView);
+
+    public delegate void TZoomMapEvent(object Sender, PointInfo pt, int scle);
+
+    public class TMapPanel6 : Canvas
+    {
+        public const int MIN_SCLE = 1;
+        public const int MAX_SCLE = 1000000;
+
+        private PointInfo mPos;
+        private int mScle = 4;
+        private RectInfo mRange;
+        private readonly Stack<KeyValuePair<PointInfo, int>> mPrevViews = new Stack<KeyValuePair<PointInfo, int>>();
+
+        public Direct2DImage direct2DCanvas;
+        public Image mMapPanelImage;
+        // The drawing no longer matches the network or the view: the owner paints again.
+        public bool Invalid = true;
+        public eLineStat LineStat { get; private set; }
+        // Where the current line/rubber band started (world).
+        public PointInfo mLineStart;
+        public TFindExtsEvent OnFindExts;
+        public TZoomMapEvent OnZoomMap;
+
+        public TMapPanel6()
+        {
+            ClipToBounds = true;
+            Background = Brushes.Transparent;
+            mMapPanelImage = new Image { Stretch = Stretch.None, IsHitTestVisible = false };
+            Children.Add(mMapPanelImage);
+            LineStat = eLineStat.lsReady;
+            SizeChanged += Resize;
+        }
+
+        private DpiScale Dpi => VisualTreeHelper.GetDpi(this);
+
+        // The panel's size changed: a surface of the new size, drawn again.
+        public virtual void Resize(object sender, SizeChangedEventArgs e)
+        {
+            double w = Math.Max(1, ActualWidth), h = Math.Max(1, ActualHeight);
+            if (direct2DCanvas == null)
+            {
+                direct2DCanvas = new Direct2DImage(Dpi, w, h, false);
+            }
+            else
+            {
+                direct2DCanvas.Resize(w, h);
+            }
+            mMapPanelImage.Width = w;
+            mMapPanelImage.Height = h;
+            Invalid = true;
+        }
+
+        // Shows what was drawn on the surface; the next drawing starts at once.
+        public void FinishDraw()
+        {
+            if (direct2DCanvas == null) return;
+            direct2DCanvas.FinishDraw();
+            mMapPanelImage.Source = direct2DCanvas.CanvasImage;
+            direct2DCanvas.BeginDraw();
+        }
+
+        public int GetScle()
+        {
+            return mScle;
+        }
+
+        // The world point at the lower-left corner and the scale (world units per 4 pixels).
+        public void SetPos(PointInfo pt, int scle)
+        {
+            mPos = pt;
+            mScle = Math.Min(MAX_SCLE, Math.Max(MIN_SCLE, scle));
+            Invalid = true;
+        }
+
+        // The network's extent: Zoom All shows it.
+        public void SetRange(RectInfo r)
+        {
+            mRange = r;
+        }
+
+        private int WidthInWorld => DelphiFunctions.MulDiv((int)Math.Max(1, ActualWidth), mScle, 4);
+        private int HeightInWorld => DelphiFunctions.MulDiv((int)Math.Max(1, ActualHeight), mScle, 4);
+
+        private PointInfo Center()
+        {
+            return new PointInfo { x = mPos.x + WidthInWorld / 2, y = mPos.y + HeightInWorld / 2 };
+        }
+
+        // The view centred on pt at the scale; the view before is kept for Zoom Previous.
+        private void ZoomTo(PointInfo pt, int scle)
+        {
+            mPrevViews.Push(new KeyValuePair<PointInfo, int>(mPos, mScle));
+            scle = Math.Min(MAX_SCLE, Math.Max(MIN_SCLE, scle));
+            mScle = scle;
+            mPos = new PointInfo { x = pt.x - WidthInWorld / 2, y = pt.y - HeightInWorld / 2 };
+            Invalid = true;
+            OnZoomMap?.Invoke(this, pt, scle);
+        }
+
+        public void ZoomCenter(PointInfo pt)
+        {
+            ZoomTo(pt, mScle);
+        }
+
+        public void DoZoomScale(int scle)
+        {
+            ZoomTo(Center(), scle);
+        }
+
+        public void DoZoomIn()
+        {
+            ZoomTo(Center(), Math.Max(MIN_SCLE, mScle / 2));
+        }
+
+        public void DoZoomOut()
+        {
+            ZoomTo(Center(), mScle * 2);
+        }
+
+        public void ZoomInClick(object Sender)
+        {
+            DoZoomIn();
+        }
+
+        public void ZoomOutClick(object Sender)
+        {
+            DoZoomOut();
+        }
+
+        public void ZoomPrevClick(object Sender)
+        {
+            if (mPrevViews.Count == 0) return;
+            KeyValuePair<PointInfo, int> prev = mPrevViews.Pop();
+            mPos = prev.Key;
+            mScle = prev.Value;
+            Invalid = true;
+            OnZoomMap?.Invoke(this, Center(), mScle);
+        }
+
+        // The owner's extent of what is shown and the smallest view (world units).
+        public void FindExts(ref RectInfo r, ref int unView)
+        {
+            r = mRange;
+            OnFindExts?.Invoke(this, ref r, ref unView);
+        }
+
+        // The whole network, with a margin, at least unView wide.
+        public void ZoomAll()
+        {
+            RectInfo r = mRange;
+            int unView = 0;
+            FindExts(ref r, ref unView);
+            mRange = r;
+            int w = Math.Max(Math.Abs(r.r - r.L), unView), h = Math.Max(Math.Abs(r.t - r.b), unView);
+            int scle = Math.Max(DelphiFunctions.MulDiv(w, 4, (int)Math.Max(1, ActualWidth)), DelphiFunctions.MulDiv(h, 4, (int)Math.Max(1, ActualHeight)));
+            ZoomTo(new PointInfo { x = (r.L + r.r) / 2, y = (r.t + r.b) / 2 }, scle * 11 / 10 + 1);
+        }
+
+        // World to this panel's pixels: mul/div = 4/scle, the top edge at the lower-left y plus the height.
+        public void SetWorldToScreenMapping(ref WorldInfo wi)
+        {
+            wi.mWorldToOutputMul = 4;
+            wi.mWorldToOutputDiv = mScle;
+            wi.mWorldLeft = mPos.x;
+            wi.mWorldBottom = mPos.y;
+            wi.mWorldRight = mPos.x + WidthInWorld;
+            wi.mWorldTop = mPos.y + HeightInWorld;
+            wi.mWorldMinWidth = 1;
+            wi.mPenScale = 4f / mScle;
+            wi.mWorldOutputHandle.canvas = direct2DCanvas;
+        }
+
+        public void SetWorldInfoToScreen(ref WorldInfo wi)
+        {
+            SetWorldToScreenMapping(ref wi);
+        }
+
+        // A point of the panel (device-independent pixels) as a world point, in place.
+        public void DPToLogPt(ref Point pt)
+        {
+            pt = new Point(mPos.x + pt.X * mScle / 4.0, mPos.y + HeightInWorld - pt.Y * mScle / 4.0);
+        }
+
+        // The world point under the mouse.
+        public void GetPoint(ref PointInfo pt)
+        {
+            Point p = Mouse.GetPosition(this);
+            DPToLogPt(ref p);
+            pt.x = (int)Math.Round(p.X);
+            pt.y = (int)Math.Round(p.Y);
+        }
+
+        public void SetLineStat(eLineStat aStat, PointInfo pt)
+        {
+            LineStat = aStat;
+            mLineStart = pt;
+            Cursor = aStat == eLineStat.lsPan || aStat == eLineStat.lsPanDrag ? Cursors.Hand
+                : aStat == eLineStat.lsReady ? null : Cursors.Cross;
+        }
+
+        // Arrow keys scroll a quarter of the view, +/- zoom; handled keys are marked.
+        public void CheckKeyDown(object Sender, ref KeyEventArgs e)
+        {
+            int dx = 0, dy = 0;
+            switch (e.Key)
+            {
+                case Key.Left: dx = -WidthInWorld / 4; break;
+                case Key.Right: dx = WidthInWorld / 4; break;
+                case Key.Up: dy = HeightInWorld / 4; break;
+                case Key.Down: dy = -HeightInWorld / 4; break;
+                case Key.Add: case Key.OemPlus: DoZoomIn(); e.Handled = true; return;
+                case Key.Subtract: case Key.OemMinus: DoZoomOut(); e.Handled = true; return;
+                case Key.Escape: SetLineStat(eLineStat.lsReady, mLineStart); e.Handled = true; return;
+                default: return;
+            }
+            PointInfo c = Center();
+            ZoomTo(new PointInfo { x = c.x + dx, y = c.y + dy }, mScle);
+            e.Handled = true;
+        }
+    }
+}
