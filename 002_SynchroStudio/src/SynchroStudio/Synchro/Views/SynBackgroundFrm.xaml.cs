@@ -559,7 +559,7 @@ namespace SynchroStudio.Synchro.Views
                 var backObjId = Convert.ToInt32(((BackFilesGridItem)item).ID);
                 TBackObj bkobj = this.FindBackObj(backObjId);
 
-                TBitmapScale TBitmapScaleForm = new TBitmapScale();
+                SynBitmapFrm TBitmapScaleForm = new SynBitmapFrm();
                 TBitmapScaleForm.Show(this.mBackgroundWndNet, bkobj);
                 FillGrid();
                 this._isBackgroundImageChanged = true;
@@ -663,7 +663,7 @@ namespace SynchroStudio.Synchro.Views
         {
             TBackObj bkobj;
 
-            TBitmapScale TBitmapScaleForm = new TBitmapScale();
+            SynBitmapFrm TBitmapScaleForm = new SynBitmapFrm();
             long x = GrapHelpUnitUnit.ReadFileSize(fname);
             bool result = false, autoshow = true;
 
@@ -684,14 +684,14 @@ namespace SynchroStudio.Synchro.Views
             if (Path.GetExtension(bkobj.mBackObjFilename).ToLower() == ".dxf")    //Autocad DXF
             {
                 SynchroDesktopSession.ProjectModel.BackObjectsManager?.GetGraphicsObject(bkobj).ReadBackObjFromDXF(mBackgroundWndNet.mIsMetric);
-                var sdf = new TBitmapScale();
+                var sdf = new SynBitmapFrm();
                 autoshow = sdf.Show(mBackgroundWndNet, bkobj);
             }
 
             else if (Path.GetExtension(bkobj.mBackObjFilename).ToLower() == ".shp")   //Geographic (ESRI Shapefile ...)
             {
                 SynchroDesktopSession.ProjectModel.BackObjectsManager?.GetGraphicsObject(bkobj).ReadBackObjFromSHP(mBackgroundWndNet.mIsMetric);
-                TBitmapScale sdf = new TBitmapScale();
+                SynBitmapFrm sdf = new SynBitmapFrm();
                 autoshow = sdf.Show(mBackgroundWndNet, bkobj);
             }
             else //Ordinary types are JPEG or Bitmap
@@ -709,7 +709,7 @@ namespace SynchroStudio.Synchro.Views
 
                 if (!result)
                 {
-                    TBitmapScale f = new TBitmapScale();
+                    SynBitmapFrm f = new SynBitmapFrm();
                     autoshow = f.Show(mBackgroundWndNet, bkobj);
                 }
             }
