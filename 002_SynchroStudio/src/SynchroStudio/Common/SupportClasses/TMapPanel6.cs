@@ -44,6 +44,8 @@ namespace SynchroStudio.Common.SupportClasses
             Background = Brushes.Transparent;
             mMapPanelImage = new Image { Stretch = Stretch.None, IsHitTestVisible = false };
             Children.Add(mMapPanelImage);
+            // a surface from the start (1x1 until the panel is laid out), so the owner can paint before its first size
+            direct2DCanvas = new Direct2DImage(new DpiScale(1, 1), 1, 1, false);
             LineStat = eLineStat.lsReady;
             SizeChanged += Resize;
         }
@@ -54,9 +56,11 @@ namespace SynchroStudio.Common.SupportClasses
         public virtual void Resize(object sender, SizeChangedEventArgs e)
         {
             double w = Math.Max(1, ActualWidth), h = Math.Max(1, ActualHeight);
-            if (direct2DCanvas == null)
+            DpiScale dpi = Dpi;
+            if (dpi.DpiScaleX != direct2DCanvas.Dpi.DpiScaleX || dpi.DpiScaleY != direct2DCanvas.Dpi.DpiScaleY)
             {
-                direct2DCanvas = new Direct2DImage(Dpi, w, h, false);
+                direct2DCanvas.Dispose();
+                direct2DCanvas = new Direct2DImage(dpi, w, h, false);
             }
             else
             {
