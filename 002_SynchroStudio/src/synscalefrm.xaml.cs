@@ -12,7 +12,6 @@ using System.Windows.Shapes;
 using DevExpress.Xpf.Core;
 using System.Windows.Threading;
 using DevExpress.Xpf.Editors.Settings;
-using SynchroStudio.Main.Dialog;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioPresentation;
@@ -45,7 +44,7 @@ namespace SynchroStudio.Synchro.Views
         }
         public void Shape0MouseDown(object Sender, MouseButtonEventArgs e)
         {
-            colsel.Show((Shape)Sender, TGridOrdering._Time_);
+            colsel.Show((Shape)Sender, TGridOrdering.go25x48);
         }
         private SynNetwork GetNet()
         {

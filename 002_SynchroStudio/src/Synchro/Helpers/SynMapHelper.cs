@@ -2,7 +2,6 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Structs;
 using SynchroStudio.Synchro.Views;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.MsgDialogs;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Structs;

@@ -1,5 +1,5 @@
-// The colour selector (unit SynColorSelFrm: TColorSel, declared nowhere; written from its callers, the background
-// and scale windows): a borderless grid of colour swatches shown at a screen point; a click picks the colour and
+// The colour selector (SynColorSelFrm, the Delphi unit's TColorSel; declared nowhere; written from its callers, the
+// program's scale and report setup windows): a borderless grid of colour swatches shown at a screen point; a click picks the colour and
 // closes it, Escape or leaving it cancels. The grid layouts are TGridOrdering's (columns x rows): 8x2 the sixteen
 // standard colours, the larger ones the grey scale in the first column, then hues across and light to dark down.
 using System;
@@ -11,9 +11,9 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using TGridOrdering = SynchroStudioCore.Common.SupportClasses.TGridOrdering;
 
-namespace SynColorSelFrm
+namespace SynchroStudio.Synchro.Views
 {
-    public class TColorSel : Window
+    public class SynColorSelFrm : Window
     {
         private static readonly Color[] sStandard =
         {
@@ -27,7 +27,7 @@ namespace SynColorSelFrm
         private Color mSelected;
         private bool mPicked;
 
-        public TColorSel()
+        public SynColorSelFrm()
         {
             WindowStyle = WindowStyle.None;
             ResizeMode = ResizeMode.NoResize;

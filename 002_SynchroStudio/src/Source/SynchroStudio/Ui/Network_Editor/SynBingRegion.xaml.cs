@@ -19,16 +19,12 @@ namespace SynchroStudio.Synchro.Views
     using System.Runtime.CompilerServices;
     using DevExpress.XtraReports.UI;
     using Synchro;
-    using SynchroStudio.Core.Network;
     using SynchroStudio.Common;
-    using Synchro.Core.Network;
     using System.Linq;
     using SynchroStudio.Graphics;
     using System.Net;
-    using SynchroStudio.Synchro.Data;
     using SynchroStudio.Common.SupportClasses;
     using SynchroStudioCore.Common.SupportClasses;
-    using SynchroStudioCore.ViewModels;
     using SynchroStudioCore.Common;
     using SynchroStudio.Common.SupportClasses;
     using SynchroStudio.Graphics;
