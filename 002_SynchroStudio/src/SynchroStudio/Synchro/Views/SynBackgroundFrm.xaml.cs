@@ -17,6 +17,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 using System.Windows.Media;
 using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudio.Synchro.Views
 {

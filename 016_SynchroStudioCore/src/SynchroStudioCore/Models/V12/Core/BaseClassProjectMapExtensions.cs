@@ -3,8 +3,8 @@ using SynchroStudioCore.Models.V12.Interfaces;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // `net.project.BingRegions[id]`, `.mNetBackObjList`, `.saveBingAnchorLatLon/Point` (TfrmBing, the background
-    // window): the map background of the network's project; an owner that is no project has none.
+    // `net.project.BingRegions[id]`, `.mNetBackObjList`, `.saveBingAnchorLatLon/Point`, `.FileName`, `.BackgroundMapType`,
+    // `.LiveBingLabelInvisible` (TfrmBing, the background window): the map background of the network's project; an owner that is no project has none.
     public static class BaseClassProjectMapExtensions
     {
         extension(IBaseClass owner)
@@ -16,6 +16,21 @@ namespace SynchroStudioCore.Models.V12.Core
             public LatLon saveBingAnchorLatLon => (owner as CoreProject)?.saveBingAnchorLatLon ?? default;
 
             public SynchroPoint saveBingAnchorPoint => (owner as CoreProject)?.saveBingAnchorPoint ?? default;
+
+            // the background window's: the project file (for relative image paths) and the background map settings
+            public string FileName => (owner as CoreProject)?.FileName ?? string.Empty;
+
+            public eBackgroundMapType BackgroundMapType
+            {
+                get => (owner as CoreProject)?.BackgroundMapType ?? default;
+                set { if (owner is CoreProject p) p.BackgroundMapType = value; }
+            }
+
+            public bool LiveBingLabelInvisible
+            {
+                get => (owner as CoreProject)?.LiveBingLabelInvisible ?? false;
+                set { if (owner is CoreProject p) p.LiveBingLabelInvisible = value; }
+            }
         }
     }
 }
