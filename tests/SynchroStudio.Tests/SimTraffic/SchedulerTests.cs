@@ -62,7 +62,8 @@ namespace SynchroStudioTests.SimTraffic
         private static int Run(TScheduler scheduler)
         {
             int steps = 0;
-            while (scheduler.WorkToDo() && steps < 1000)
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (scheduler.WorkToDo() && watch.ElapsedMilliseconds < 5000)
             {
                 scheduler.DoWork();
                 steps++;
@@ -86,18 +87,22 @@ namespace SynchroStudioTests.SimTraffic
             Assert.True(scheduler.bRecording);
             Assert.Equal(1, scheduler.mCurSimulationInterval);
             Assert.Equal(50, Run(scheduler));
+            Assert.False(scheduler.WorkToDo());
             Assert.True(scheduler.DataAvailable());
             Assert.Equal(start + 80, scheduler.GetEndHistTime());
 
-            // play back from the start of the history at double speed, then in reverse
-            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 0);
-            Assert.Equal(start + 30, scheduler.NetworkTime());
-            scheduler.StartPlayMode(2);
+            // play back the last second of the history at 8x (PlayBackPanel's values: 100 = real time), then in reverse
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 40);
+            Assert.Equal(start + 70, scheduler.NetworkTime());
+            scheduler.StartPlayMode(800);
             Assert.False(scheduler.IsSeedingOrRecording());
-            Assert.Equal(25, Run(scheduler));
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            Run(scheduler);
+            Assert.InRange(watch.ElapsedMilliseconds, 100, 1000);
             Assert.Equal(scheduler.GetEndHistTime(), scheduler.NetworkTime());
-            scheduler.StartReversePlayMode(10);
-            Assert.Equal(5, Run(scheduler));
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, -10);
+            scheduler.StartReversePlayMode(800);
+            Run(scheduler);
             Assert.Equal(scheduler.GetStartHistTime(), scheduler.NetworkTime());
 
             // erase: no history, the next record seeds again
@@ -123,8 +128,8 @@ namespace SynchroStudioTests.SimTraffic
             scheduler.StopScheduler();
 
             // playing from the history start reaches its end, then simulates and records to the end of the intervals
-            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, -1000);
-            scheduler.StartPlayAndRecordMode(5);
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, -5);
+            scheduler.StartPlayAndRecordMode(800);
             Run(scheduler);
             Assert.Equal(scheduler.ScheduledFinishTime(), scheduler.GetEndHistTime());
 

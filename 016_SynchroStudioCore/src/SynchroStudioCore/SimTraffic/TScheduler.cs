@@ -42,8 +42,14 @@ namespace SynchroStudio.SimTraffic.DataModels
         public eSchedMode mSchedMode = eSchedMode.SCHEDULER_IDLE;
         public SetOf<sSchedStateEnum> mSchedState = new SetOf<sSchedStateEnum>();
         public bool bRecording;
-        // play speed: network ticks (0.1 s) per tenth of a second shown (TST7FrameWnd's speeds 1/8x .. 2x and reverse)
-        public int mTicksPerPlayDecaSecond = 1;
+        // play speed: network ticks (0.1 s) played in ten seconds, 100 = real time (PlayBackPanel's speeds 12 = 1/8x ..
+        // 200 = 2x, forward and reverse)
+        public int mTicksPerPlayDecaSecond = INITIAL_PLAY_TICKS;
+        private const int INITIAL_PLAY_TICKS = 100;
+        private static readonly int[] PLAY_SPEEDS = { 200, 100, 50, 25, 12 };
+        // the play clock: playing shows the network time that the elapsed real time reaches at the play speed
+        private readonly System.Diagnostics.Stopwatch mPlayClock = new System.Diagnostics.Stopwatch();
+        private int mPlayStartTime;
         public bool mWriteVehTrajectoryFile;
         public bool mToRecord3d;
         public bool mFileIsReady;
@@ -281,6 +287,8 @@ namespace SynchroStudio.SimTraffic.DataModels
             mTicksPerPlayDecaSecond = ticks;
             mSchedMode = eSchedMode.SCHEDULER_PLAY;
             bRecording = false;
+            mPlayStartTime = mNetworkTime;
+            mPlayClock.Restart();
         }
 
         public void StartReversePlayMode(int ticks)
@@ -288,6 +296,8 @@ namespace SynchroStudio.SimTraffic.DataModels
             mTicksPerPlayDecaSecond = ticks;
             mSchedMode = eSchedMode.SCHEDULER_REV_PLAY;
             bRecording = false;
+            mPlayStartTime = mNetworkTime;
+            mPlayClock.Restart();
         }
 
         // Play the history and, at its end, go on simulating and recording ("simulate while playing")
@@ -296,6 +306,8 @@ namespace SynchroStudio.SimTraffic.DataModels
             mTicksPerPlayDecaSecond = ticks;
             mSchedMode = eSchedMode.SCHEDULER_PLAY_REC;
             bRecording = false;
+            mPlayStartTime = mNetworkTime;
+            mPlayClock.Restart();
         }
 
         public void StopScheduler()
@@ -311,8 +323,8 @@ namespace SynchroStudio.SimTraffic.DataModels
             mCurSimulationInterval = i;
         }
 
-        // One step of the scheduler: seeding and recording advance the network one tick (0.1 s), playing moves through
-        // the history by the play speed. Interval boundaries start the next interval; the end of the seeding intervals
+        // One step of the scheduler: seeding and recording advance the network one tick (0.1 s), playing shows the time
+        // the play clock has reached at the play speed. Interval boundaries start the next interval; the end of the seeding intervals
         // starts the recording; recording stops at the end of the last interval, playing at the ends of the history.
         public void DoWork()
         {
@@ -335,7 +347,7 @@ namespace SynchroStudio.SimTraffic.DataModels
                     break;
                 case eSchedMode.SCHEDULER_PLAY:
                 case eSchedMode.SCHEDULER_PLAY_REC:
-                    mNetworkTime += mTicksPerPlayDecaSecond;
+                    mNetworkTime = mPlayStartTime + PlayedTicks();
                     if (mNetworkTime >= GetEndHistTime())
                     {
                         mNetworkTime = GetEndHistTime();
@@ -349,7 +361,7 @@ namespace SynchroStudio.SimTraffic.DataModels
                     }
                     break;
                 case eSchedMode.SCHEDULER_REV_PLAY:
-                    mNetworkTime -= mTicksPerPlayDecaSecond;
+                    mNetworkTime = mPlayStartTime - PlayedTicks();
                     if (mNetworkTime <= GetStartHistTime())
                     {
                         mNetworkTime = GetStartHistTime();
@@ -357,6 +369,26 @@ namespace SynchroStudio.SimTraffic.DataModels
                     }
                     break;
             }
+        }
+
+        private int PlayedTicks()
+        {
+            return (int)(mPlayClock.ElapsedMilliseconds * mTicksPerPlayDecaSecond / 10000);
+        }
+
+        // the play speed the history is opened with: real time
+        public void SetInitialPlayTicks()
+        {
+            mTicksPerPlayDecaSecond = INITIAL_PLAY_TICKS;
+        }
+
+        // PlayBackPanel's speed list for the current mode: reverse 1/8x..2x (0..4), pause (5), 2x..1/8x (6..10)
+        public int GetSpd()
+        {
+            int i = System.Array.IndexOf(PLAY_SPEEDS, mTicksPerPlayDecaSecond);
+            if (i < 0 || (mSchedMode != eSchedMode.SCHEDULER_PLAY && mSchedMode != eSchedMode.SCHEDULER_REV_PLAY))
+                return PLAY_SPEEDS.Length;
+            return mSchedMode == eSchedMode.SCHEDULER_REV_PLAY ? PLAY_SPEEDS.Length - 1 - i : PLAY_SPEEDS.Length + 1 + i;
         }
 
         private void EndSeeding()
