@@ -1,3 +1,4 @@
+using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.SimTraffic.DataModels;
 using SynchroStudioCore.Common.SupportClasses;
 using Xunit;
@@ -138,6 +139,36 @@ namespace SynchroStudioTests.SimTraffic
             scheduler.StartRecordMode();
             Assert.Equal(eSchedMode.seed, scheduler.mSchedMode);
             Assert.Equal(scheduler.mScheduledIntervals[0].mIntervalStartTime, scheduler.NetworkTime());
+        }
+
+        [Fact]
+        public void RecordingWithTheSsamExportWritesTheTrajectoryFile()
+        {
+            VehicleTypesTests.OpenProject(false);
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "simssam-" + System.Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            SynchroDesktopSession.ProjectModel.CurrentProject.FileName = System.IO.Path.Combine(dir, "net.syn");
+            try
+            {
+                TScheduler scheduler = ShortSchedule();
+                scheduler.mWriteVehTrajectoryFile = true;
+                scheduler.StartRecordMode();
+                Run(scheduler);
+                scheduler.CloseTrajectoryRecording();
+
+                byte[] trj = System.IO.File.ReadAllBytes(System.IO.Path.Combine(dir, "net.trj"));
+                // format record (type 0, 'L', version 1.04), dimensions record (type 1, feet), 50 time steps of 0.1 s
+                Assert.Equal(6 + 22 + 50 * 5, trj.Length);
+                Assert.Equal(new byte[] { 0, (byte)'L' }, trj[0..2]);
+                Assert.Equal(1.04f, System.BitConverter.ToSingle(trj, 2));
+                Assert.Equal(new byte[] { 1, 0 }, trj[6..8]);
+                Assert.Equal(2, trj[trj.Length - 5]);
+                Assert.Equal(5.0f, System.BitConverter.ToSingle(trj, trj.Length - 4), 3);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(dir, true);
+            }
         }
     }
 }

@@ -6,7 +6,9 @@ using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using System;
+using System.IO;
 using System.Threading;
+using SynchroStudioCore.Synchro.Structs;
 using StatsUnit;
 
 namespace SynchroStudio.SimTraffic.DataModels
@@ -50,7 +52,12 @@ namespace SynchroStudio.SimTraffic.DataModels
         // the play clock: playing shows the network time that the elapsed real time reaches at the play speed
         private readonly System.Diagnostics.Stopwatch mPlayClock = new System.Diagnostics.Stopwatch();
         private int mPlayStartTime;
+        // SSAM trajectory export (miSSAMExport): while recording, the network goes to "<network file>.trj" in SSAM's
+        // binary trajectory format: a format and a dimensions record (network extents, feet or meters), then per tick a
+        // time-step record (seconds from the history start) followed by the vehicle records of that tick.
         public bool mWriteVehTrajectoryFile;
+        public string mTrajectoryFileName = string.Empty;
+        private FileStream mTrajectoryFile;
         public bool mToRecord3d;
         public bool mFileIsReady;
 
@@ -278,6 +285,7 @@ namespace SynchroStudio.SimTraffic.DataModels
                 EnterInterval(IntervalAt(mNetworkTime));
                 mSchedMode = eSchedMode.SCHEDULER_RECORD;
                 bRecording = true;
+                OpenTrajectoryRecording();
             }
         }
 
@@ -334,7 +342,10 @@ namespace SynchroStudio.SimTraffic.DataModels
                 case eSchedMode.SCHEDULER_RECORD:
                     mNetworkTime++;
                     if (bRecording)
+                    {
                         mRecordedEndTime = mNetworkTime;
+                        WriteTrajectoryTimeStep();
+                    }
                     int i = IntervalAt(mNetworkTime);
                     if (i != mCurSimulationInterval)
                     {
@@ -355,6 +366,7 @@ namespace SynchroStudio.SimTraffic.DataModels
                         {
                             mSchedMode = eSchedMode.SCHEDULER_RECORD;
                             bRecording = true;
+                            OpenTrajectoryRecording();
                         }
                         else
                             StopScheduler();
@@ -397,6 +409,46 @@ namespace SynchroStudio.SimTraffic.DataModels
             mSchedMode = eSchedMode.SCHEDULER_RECORD;
             bRecording = true;
             mRecordedEndTime = mNetworkTime;
+            OpenTrajectoryRecording();
+        }
+
+        private void OpenTrajectoryRecording()
+        {
+            CoreProject project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            if (!mWriteVehTrajectoryFile || mTrajectoryFile != null || project == null || string.IsNullOrEmpty(project.FileName))
+                return;
+            CoreNetwork net = project.ActiveNetwork;
+            net.FindExts();
+            mTrajectoryFileName = project.FileName.ChangeFileExt(".trj");
+            mTrajectoryFile = new FileStream(mTrajectoryFileName, FileMode.Create, FileAccess.Write);
+            mTrajectoryFile.WriteMarshalableObject(new SSAM_FormatRecord
+            {
+                mRecordType = 0, mEndian = (byte)(BitConverter.IsLittleEndian ? 'L' : 'B'), mVersion = 1.04f
+            });
+            mTrajectoryFile.WriteMarshalableObject(new SSAM_DimensionsRecord
+            {
+                mRecordType = 1, mUnits = (byte)(net.mIsMetric ? 1 : 0), mScale = 1.0f,
+                mMinX = net.mNetMinX, mMinY = net.mNetMinY, mMaxX = net.mNetMaxX, mMaxY = net.mNetMaxY
+            });
+        }
+
+        private void WriteTrajectoryTimeStep()
+        {
+            if (mTrajectoryFile == null)
+                return;
+            mTrajectoryFile.WriteMarshalableObject(new SSAM_TimeStepRecord
+            {
+                mRecordType = 2, mTimeStep = (mNetworkTime - GetStartHistTime()) / 10.0f
+            });
+        }
+
+        // the trajectory file is complete (the SSAM menu item is turned off, the report is made or the window closes)
+        public void CloseTrajectoryRecording()
+        {
+            if (mTrajectoryFile == null)
+                return;
+            mTrajectoryFile.Dispose();
+            mTrajectoryFile = null;
         }
 
         // Move the play time: offset from the history start (absolute) or from the current time, within the history
