@@ -14,8 +14,7 @@ namespace SynchroStudioTests.SimTraffic
         public void EditedIntervalsAreSavedForTheScenarioAndScheduleTheHistory()
         {
             VehicleTypesTests.OpenProject(false);
-            var scheduler = new TScheduler();
-            scheduler.LoadIntervals(false);
+            var scheduler = new TScheduler(SynchroDesktopSession.ProjectModel.CurrentProject);
             Assert.Equal(2, scheduler.mIntervalsNumber);
             Assert.Equal(1, scheduler.nSeedIntvls());
 
@@ -32,8 +31,7 @@ namespace SynchroStudioTests.SimTraffic
             scheduler.SaveIntervals();
             Assert.True(scheduler.sdReason.Contains(sSeedReasonsEnum.srSeedDirty));
 
-            var loaded = new TScheduler();
-            loaded.LoadIntervals(false);
+            var loaded = new TScheduler(SynchroDesktopSession.ProjectModel.CurrentProject);
             Assert.Equal(3, loaded.mIntervalsNumber);
             Assert.Equal(2, loaded.nSeedIntvls());
             Assert.True(loaded.bVolData);
@@ -52,7 +50,7 @@ namespace SynchroStudioTests.SimTraffic
 
         private static TScheduler ShortSchedule()
         {
-            var scheduler = new TScheduler();
+            var scheduler = new TScheduler(null);
             scheduler.mScheduledIntervals[0].mIntvlDuration = 30;
             scheduler.mScheduledIntervals[1].mIntvlDuration = 50;
             scheduler.UpdateStartTimes();

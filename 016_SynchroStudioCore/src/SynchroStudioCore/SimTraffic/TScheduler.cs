@@ -71,9 +71,34 @@ namespace SynchroStudio.SimTraffic.DataModels
         private int mNetworkTime;
         private int mRecordedEndTime = -1;
 
-        public TScheduler()
+        // the project the window opened (TST7FrameWnd.FormCreate); none: the session's current project
+        private readonly CoreProject mProject;
+
+        public TScheduler(CoreProject project)
         {
-            LoadIntervals(true);
+            mProject = project;
+            LoadIntervals(project == null);
+        }
+
+        private CoreProject Project()
+        {
+            return mProject ?? SynchroDesktopSession.ProjectModel.CurrentProject;
+        }
+
+        public CoreNetwork GetNet()
+        {
+            return Project()?.ActiveNetwork;
+        }
+
+        // the window has no history file (a new or just opened network): nothing recorded, seed before recording
+        public void SetForNoFile()
+        {
+            StopScheduler();
+            mRecordedEndTime = -1;
+            mFileIsReady = false;
+            mNetworkTime = mScheduledIntervals[0].mIntervalStartTime;
+            EnterInterval(0);
+            SeedReason(sSeedReasonsEnum.srNoFile);
         }
 
         // recording several runs (RecordMultiple): each run writes its own history file, numbered by mCurRunIndex
@@ -100,7 +125,7 @@ namespace SynchroStudio.SimTraffic.DataModels
         // 3 minutes of seeding, then 10 minutes recorded.
         public void LoadIntervals(bool bDefaults)
         {
-            CoreProject project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            CoreProject project = Project();
             bool bLoad = !bDefaults && project != null && project.ActiveNetwork != null;
             ISimSettings ini = bLoad ? project.CreateNetIniFileObject() : null;
             try
@@ -155,7 +180,7 @@ namespace SynchroStudio.SimTraffic.DataModels
         // Writes the intervals and the data options to the active scenario's sections.
         public void SaveIntervals()
         {
-            CoreProject project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            CoreProject project = Project();
             using (ISimSettings ini = project.CreateNetIniFileObject())
             {
                 string sect = project.GetSimINISectionName(INTERVALS_SECTION, ini, false, false);
@@ -414,7 +439,7 @@ namespace SynchroStudio.SimTraffic.DataModels
 
         private void OpenTrajectoryRecording()
         {
-            CoreProject project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            CoreProject project = Project();
             if (!mWriteVehTrajectoryFile || mTrajectoryFile != null || project == null || string.IsNullOrEmpty(project.FileName))
                 return;
             CoreNetwork net = project.ActiveNetwork;
