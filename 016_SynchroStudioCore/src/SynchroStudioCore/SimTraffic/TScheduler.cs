@@ -1,4 +1,5 @@
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Graphics;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
@@ -20,7 +21,7 @@ namespace SynchroStudio.SimTraffic.DataModels
     {
         // the simulation's intervals (TParamWnd's "Intervals and Volumes" page): the first ones seed the network, the
         // others are recorded; each starts where the one before it ends. Times in 0.1 s.
-        public TInterval[] mScheduledIntervals = new TInterval[MAX_INTERVAL_ID + 1];
+        public TInterval[] mScheduledIntervals = new TInterval[StatsInterval.MAX_INTERVAL_ID + 1];
         public int mIntervalsNumber;
         public int mCurSimulationInterval;
 
@@ -36,8 +37,6 @@ namespace SynchroStudio.SimTraffic.DataModels
         // the scenario's settings: "Intervals7_" holds the number of intervals and the data options, "Intervals7_N"
         // the interval N (0-based), both suffixed with the scenario as ScenarioManagerModel copies them
         private const string INTERVALS_SECTION = "Intervals7_";
-        // StatsInterval.MAX_INTERVAL_ID (StatsInterval holds the fuel tables, which need the engine's types)
-        public const int MAX_INTERVAL_ID = 20;
 
         // what the scheduler is doing: idle, seeding the network, recording, playing the history (forward, reverse,
         // or playing and recording past the end of the history)
@@ -134,11 +133,11 @@ namespace SynchroStudio.SimTraffic.DataModels
                 mIntervalsNumber = bLoad ? ini.ReadInteger(sect, "Number", 2) : 2;
                 if (mIntervalsNumber < 1)
                     mIntervalsNumber = 1;
-                if (mIntervalsNumber > MAX_INTERVAL_ID)
-                    mIntervalsNumber = MAX_INTERVAL_ID;
+                if (mIntervalsNumber > StatsInterval.MAX_INTERVAL_ID)
+                    mIntervalsNumber = StatsInterval.MAX_INTERVAL_ID;
 
-                for (int i = 0; i <= MAX_INTERVAL_ID; i++)
-                    ClearIntvl(ref mScheduledIntervals[i]);
+                for (int i = 0; i <= StatsInterval.MAX_INTERVAL_ID; i++)
+                    StatsInterval.ClearIntvl(ref mScheduledIntervals[i]);
                 mScheduledIntervals[0].mIsRecordIntvl = false;
                 mScheduledIntervals[0].mIntvlDuration = 180 * 10;
                 mScheduledIntervals[1].mIntvlDuration = 600 * 10;
@@ -209,21 +208,6 @@ namespace SynchroStudio.SimTraffic.DataModels
                 }
             }
             sdReason = sdReason + sSeedReasonsEnum.srSeedDirty;
-        }
-
-        // an interval's defaults, as StatsInterval.ClearIntvl sets them: 15 minutes from 7 AM, recorded, 50th percentile
-        private static void ClearIntvl(ref TInterval intvl)
-        {
-            intvl.mIntervalVolAdjusts = new SetOf<sVolAdjustsEnum> { sVolAdjustsEnum.pcapLimit };
-            intvl.mIntvlComment = string.Empty;
-            intvl.mIntervalStartTime = 7 * 60 * 60 * 10;
-            intvl.mIntvlDuration = 900 * 10;
-            intvl.mIsRecordIntvl = true;
-            intvl.mIntervalPercentile = 50;
-            intvl.PlanID = string.Empty;
-            intvl.dataTime = -1;
-            intvl.mIntervalStartCondition = eStartCond.NO_INIT_QUEUE;
-            intvl.randomSeed = 1;
         }
 
         // each interval starts where the one before it ends (TParamWnd keeps them so while editing)

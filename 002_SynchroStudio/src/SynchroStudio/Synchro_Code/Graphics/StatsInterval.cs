@@ -1,5 +1,5 @@
 using SynchroStudioCore.Common.SupportClasses;
-using System.Windows;
+using StatsUnit;
 
 namespace SynchroStudio.Graphics
 {

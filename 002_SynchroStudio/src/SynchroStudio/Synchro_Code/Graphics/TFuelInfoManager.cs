@@ -1,6 +1,7 @@
 using SynchroStudioCore.Common.SupportClasses;
 using System;
 using System.IO;
+using StatsUnit;
 
 namespace SynchroStudio.Graphics
 {

@@ -51,5 +51,18 @@ namespace SynchroStudioCore.Common.SupportClasses
             }
             return result;
         }
+
+        // the row [i, *] of a two-dimensional array as a new array (TFuelInfoManager.CheckSum: a vehicle category's
+        // emission tables)
+        public static T[] GetRow<T>(T[,] array, int i)
+        {
+            int length = array.GetLength(1);
+            var result = new T[length];
+            for (int k = 0; k < length; k++)
+            {
+                result[k] = array[i, k];
+            }
+            return result;
+        }
     }
 }

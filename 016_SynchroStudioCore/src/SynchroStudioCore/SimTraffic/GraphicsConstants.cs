@@ -1,0 +1,20 @@
+namespace SynchroStudio.Graphics
+{
+    // The simulation's shared constants and tables (declared nowhere in the first commit; the program's name for the old
+    // VehicleUnitUnit, whose gVehTypes it holds). Only what the built code uses: the vehicle and driver types
+    // (TFuelInfoManager's table per vehicle type, TParamWnd, TVehicle).
+    public static class GraphicsConstants
+    {
+        public static TVehicleTypes gVehTypes { get; set; } = new TVehicleTypes();
+    }
+
+    // the data tables of TFuelInfoManager.LoadInfo: fuel_data.csv, HC_data.csv, CO_data.csv, NOX_data.csv (declared
+    // nowhere; the emission tables are emmInfo[type, table - 2])
+    public enum DataTableConstants
+    {
+        dtFuel = 1,
+        dtHC = 2,
+        dtCO = 3,
+        dtNOX = 4
+    }
+}
