@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
+using StatsUnit;
 
 namespace SynchroStudio.Graphics
 {
