@@ -5,6 +5,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
+using SynchroStudioCore.Synchro.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM6th
 {
@@ -596,7 +597,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
 		public bool CheckAllowedForLightStatus()
 		{
-			var isForbidden = NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+			var isForbidden = NetworkUnitUnit.NotAllowedForLightStatus();
 			return !isForbidden;
 		}
 

@@ -228,7 +228,7 @@ namespace SynchroStudioCore.Models.V12.Core
             mNetworkIsChanged = true;
         }
 
-        public void SaveForUndo(int nde)
+        public virtual void SaveForUndo(int nde)
         {
             if (FTransCount > 0 && !FUndoNodes.Contains(nde))
             {
@@ -244,7 +244,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public IReadOnlyList<int> UndoNodes => FUndoNodes;
 
-        public void BeginTrans(bool bRecordUndo)
+        public virtual void BeginTrans(bool bRecordUndo)
         {
             if (FTransCount == 0)
             {
@@ -253,9 +253,13 @@ namespace SynchroStudioCore.Models.V12.Core
             FTransCount++;
         }
 
-        // Closing the outer transaction recalculates the nodes it touched unless told not to.
-        public void EndTrans(SetOf<EFlagsEnum> endFlags)
+        // Closing the outer transaction recalculates the nodes it touched unless told not to (no flags: none set;
+        // the HCM presenters call it as EndTrans() and EndTrans(flags: ...)).
+        public void EndTrans() => EndTrans(new SetOf<EFlagsEnum>());
+
+        public virtual void EndTrans(SetOf<EFlagsEnum> flags)
         {
+            SetOf<EFlagsEnum> endFlags = flags;
             if (FTransCount > 0)
             {
                 FTransCount--;
