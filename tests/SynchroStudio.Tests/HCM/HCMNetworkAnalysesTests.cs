@@ -74,6 +74,22 @@ namespace SynchroStudioTests.HCM
                 HCM7th_TWSCSupport.IsCurrentIntersectionTwoWayStop(node));
         }
 
+        // How the TWSC windows and reports mark the engine's special results (HCM2010_TWSCSupport on the values
+        // CommonConstants gives them): -2 volume exceeds capacity, -1 not applicable, below 0 not computed, over 300 s.
+        [Fact]
+        public void TwoWayStop_ResultSymbols()
+        {
+            bool notes = false;
+            Assert.Equal("~", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Delay(ref notes, -2));
+            Assert.True(notes);
+            notes = false;
+            Assert.Equal("-", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Delay(ref notes, -1));
+            Assert.False(notes);
+            Assert.Equal("+", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Delay(ref notes, -5));
+            Assert.Equal("$ 312.5", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Delay(ref notes, 312.46));
+            Assert.Equal("~ 150", SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_TWSCSupport.PrefixSymbols_Capacity(ref notes, 150, 200));
+        }
+
         // The window's parent: the presenters tell it a value changed.
         private sealed class Window : IInvokeNotifyPropertyChanged
         {
@@ -113,16 +129,23 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(0, p.ControlDelay);
         }
 
-        // The signalized (vehicle) window: SignalHCM7thSupport runs the signal (as HCMSignalizedComputation does),
-        // the EB through row's presenter shows the lane group delay (tenths) and LOS that the engine wrote on the signal.
-        [Fact]
-        public void Signalized_VehiclePresenterShowsTheEngineResults()
+        // The signal of HCM7thSignalSupportTests (EB/WB 500, NB/SB 400 splits) with its volumes.
+        private static HCM7thSignalSupportTests.Model Signal()
         {
             var m = new HCM7thSignalSupportTests.Model(500, 400);
             m.Volumes(m.EB, 50, 600, 80);
             m.Volumes(m.WB, 60, 500, 70);
             m.Volumes(m.NB, 40, 300, 50);
             m.Volumes(m.SB, 30, 250, 40);
+            return m;
+        }
+
+        // The signalized (vehicle) window: SignalHCM7thSupport runs the signal (as HCMSignalizedComputation does),
+        // the EB through row's presenter shows the lane group delay (tenths) and LOS that the engine wrote on the signal.
+        [Fact]
+        public void Signalized_VehiclePresenterShowsTheEngineResults()
+        {
+            HCM7thSignalSupportTests.Model m = Signal();
             SynSignal sig = m.Sig;
             Assert.Equal(string.Empty, new SignalHCM7thSupport(m.Session).PerformComputation(ref sig));
 
@@ -137,11 +160,7 @@ namespace SynchroStudioTests.HCM
         [Fact]
         public void Pedestrian_PresenterRunsTheAnalysisAndShowsTheDelay()
         {
-            var m = new HCM7thSignalSupportTests.Model(500, 400);
-            m.Volumes(m.EB, 50, 600, 80);
-            m.Volumes(m.WB, 60, 500, 70);
-            m.Volumes(m.NB, 40, 300, 50);
-            m.Volumes(m.SB, 30, 250, 40);
+            HCM7thSignalSupportTests.Model m = Signal();
             // pretimed pedestrian signals, walk 7 s on every phase (effective walk 7 s + 4 s into the flashing don't walk)
             m.Sig.GetApproach(m.NB).approachScenario.mCrosswalkControlType = (byte)HCM_CommonConstantsBase.HCM_PED_PRETIMED;
             foreach (int id in new[] { 2, 4, 6, 8 })
