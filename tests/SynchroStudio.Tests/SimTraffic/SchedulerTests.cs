@@ -132,9 +132,8 @@ namespace SynchroStudioTests.SimTraffic
             Run(scheduler);
             Assert.Equal(scheduler.ScheduledFinishTime(), scheduler.GetEndHistTime());
 
-            // a changed network (seeding reason) starts over from the first seeding interval
-            scheduler.SeedReason(sSeedReasonsEnum.srSeedDirty);
-            scheduler.StartRecordMode();
+            // changed parameters that re-run (TParamWnd's timing data) start over from the first seeding interval
+            scheduler.DirtySeedAndRun(true);
             Assert.Equal(eSchedMode.seed, scheduler.mSchedMode);
             Assert.Equal(scheduler.mScheduledIntervals[0].mIntervalStartTime, scheduler.NetworkTime());
         }

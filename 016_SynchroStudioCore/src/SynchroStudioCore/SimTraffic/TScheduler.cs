@@ -298,6 +298,17 @@ namespace SynchroStudio.SimTraffic.DataModels
             }
         }
 
+        // the parameters changed (TParamWnd): the network has to be seeded again; bReRun records it again now (timing data)
+        public void DirtySeedAndRun(bool bReRun)
+        {
+            SeedReason(sSeedReasonsEnum.srSeedDirty);
+            if (bReRun)
+            {
+                StopScheduler();
+                StartRecordMode();
+            }
+        }
+
         // Play the history from the current time; ticks is the play speed (ticks per tenth of a second shown)
         public void StartPlayMode(int ticks)
         {
