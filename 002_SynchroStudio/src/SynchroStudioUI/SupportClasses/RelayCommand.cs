@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using log4net;
 using SynchroStudio.Common;
-using SynchroStudioCore.Common.Exceptions;
 
 namespace SynchroStudio.Commands;
 

@@ -11,6 +11,7 @@ using Synchro.TripGenerationData.Models.Requests;
 using Microsoft.Data.Sqlite;
 using Synchro.TripGenerationData.Services.Interfaces;
 using SynchroStudio.Synchro;
+using SynchroStudio.Common.SupportClasses;
 
 namespace SynchroStudio.viewModels.TIA
 {
