@@ -1,5 +1,4 @@
 using SynchroStudio.Commands;
-using SynchroStudio.viewModels.TIA.Content.Statistics.Models;
 using System;
 using System.Windows;
 

@@ -1,5 +1,5 @@
-using SynchroStudio.Helpers;
-using SynchroStudio.viewModels.TIA.DataModels;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Synchro.DataModels.TIA.ITEModels;
 using System;
 using System.Linq;
 

@@ -13,11 +13,13 @@ using Synchro.TripGenerationData.Models;
 using Synchro.TripGenerationData.Services;
 using Synchro.TripGenerationData.Services.Interfaces;
 using SynchroStudio.Commands;
-using SynchroStudio.Extensions;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudio.Common.SupportClasses;
+using Synchro.TripGenerationData.Models.Requests;
 using SynchroStudio.Properties;
 using SynchroStudio.Synchro;
 using SynchroStudio.viewModels.TIA.Content;
-using SynchroStudio.viewModels.TIA.DataModels;
+using SynchroStudioCore.Synchro.DataModels.TIA.ITEModels;
 using SynchroStudio.views.TIA;
 
 namespace SynchroStudio.viewModels.TIA;
@@ -605,11 +607,11 @@ public class AddLandUseViewModel : ViewModelBase, IDisposable
         tripGenerationOverlayModel.Trip = new Trip
         {
             EntryDistribution = trip.EntryDistribution, ExitDistribution = trip.ExitDistribution,
-            AverageTrips = SelectedMethod == Method.Average ? trip.AverageTrips : trip.FittedTrips,
+            AverageTrips = SelectedMethod == Method.Rate ? trip.AverageTrips : trip.FittedTrips,
             AverageEntryTrips =
-                SelectedMethod == Method.Average ? trip.AverageEntryTrips : trip.FittedEntryTrips,
+                SelectedMethod == Method.Rate ? trip.AverageEntryTrips : trip.FittedEntryTrips,
             AverageExitTrips =
-                SelectedMethod == Method.Average ? trip.AverageExitTrips : trip.FittedExitTrips,
+                SelectedMethod == Method.Rate ? trip.AverageExitTrips : trip.FittedExitTrips,
             FittedType = trip.FittedType, AverageRate = trip.AverageRate
         };
         tripGenerationOverlayModel.StudiesCount = StudiesCount;
@@ -906,7 +908,7 @@ public class AddLandUseViewModel : ViewModelBase, IDisposable
                 result = false;
             }
         }
-        else if (SelectedMethod == Method.Average)
+        else if (SelectedMethod == Method.Rate)
         {
             if (trip.AverageEntryTrips == "Not Available" &&
                 trip.AverageExitTrips == "Not Available" &&

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace SynchroStudio.Common.SupportClasses
+{
+    // Declared nowhere; written from the trip-generation view models' calls: adding and removing several items of
+    // the observable lists that the overlay and the land-use dialog fill.
+    public static class ObservableCollectionExtensions
+    {
+        public static void AddRange<T>(this Collection<T> collection, IEnumerable<T> items)
+        {
+            foreach (T item in items)
+            {
+                collection.Add(item);
+            }
+        }
+
+        public static void RemoveAll<T>(this Collection<T> collection, IEnumerable<T> items)
+        {
+            foreach (T item in items.ToList())
+            {
+                collection.Remove(item);
+            }
+        }
+    }
+
+    // Declared nowhere; written from the overlay's call: the page of the trip-generation service's land-use chart
+    // (its print preview address), read as text for TIAITEDatabase.ReadHtmlSourceFromLandUseChart.
+    public class BrowserRequest
+    {
+        private static readonly HttpClient Client = new HttpClient();
+
+        public async Task<string> BrowserRequestAsync(string url)
+        {
+            using (HttpResponseMessage response = await Client.GetAsync(url).ConfigureAwait(false))
+            {
+                response.EnsureSuccessStatusCode();
+                return await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+            }
+        }
+    }
+}
