@@ -3,14 +3,11 @@ using Microsoft.Extensions.DependencyInjection;
 
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.SupportClasses;
-using Synchro.DataReporters;
 using Synchro.TripGenerationData;
 
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Synchro.TripGenerationData;
 using SynchroStudioCore.Synchro.DataModels.TIA.Structs;
-using SynchroStudioCore.Synchro.DataReporters;
 
 using System;
 using System.Data;
