@@ -405,7 +405,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The main window's name of the demo (Reader) mode.
         AppModeSynchroDemo = amDemo,
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
-        isLab = amEducation
+        isLab = amEducation,
+        // The trip-generation window's name of the free (demo) mode.
+        elFree = amDemo
     }
 
     public enum eAppVersion : int

@@ -1,5 +1,5 @@
 using AdditionalClasses;
-using Licensing;
+using SynchroStudioCore.Common.SupportClasses;
 using Microsoft.Data.Sqlite;
 using Microsoft.Win32;
 using Newtonsoft.Json;
@@ -7,10 +7,10 @@ using Synchro.TripGenerationData.Models;
 using Synchro.TripGenerationData.Services;
 using Synchro.TripGenerationData.Services.Interfaces;
 using SynchroStudio.Commands;
-using SynchroStudio.Models.V12.Core;
+using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Properties;
 using SynchroStudio.Synchro;
-using SynchroStudio.viewModels.TIA.DataModels;
+using SynchroStudioCore.Synchro.DataModels.TIA.ITEModels;
 using SynchroStudio.views.TIA;
 using System;
 using System.ComponentModel;
@@ -18,10 +18,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
-using CommonExceptionsUnit;
-using SynTIADM;
-using SynTIATripGenFrm;
-using static SynTIADM.SynTIADMUnit;
+using SynchroStudioCore.Synchro.DataModels.TIA.Structs;
+using TfrmTripGen = SynchroStudio.Synchro.Views.TIA.SynTripGenFrm;
 
 namespace SynchroStudio.viewModels.TIA
 {
@@ -36,13 +34,13 @@ namespace SynchroStudio.viewModels.TIA
             CheckFileExists = true
         };
         private string _authToken;
-        SynTIADevelopmentDM.TDevelopment _development;
+        TDevelopment _development;
         private bool _isIteDataSaved;
         private bool _isItePanelVisible;
         private OutputModel _outputViewModel;
         #endregion
 
-        public TripGenerationViewModel(SynTIADevelopmentDM.TDevelopment development, TripGenerationOutputViewModel outputViewModel)
+        public TripGenerationViewModel(TDevelopment development, TripGenerationOutputViewModel outputViewModel)
         {
             _development = development;
             Content.Database.SetCurrentDevelopmentId(
@@ -201,10 +199,10 @@ namespace SynchroStudio.viewModels.TIA
                 var tgFileName = string.Empty;
                 try
                 {
-                    dmTIA.qryGetTGFileName.Parameters.Clear();
-                    dmTIA.qryGetTGFileName.Parameters.AddWithValue("@TIA_ID", dmTIA.TIAID);
-                    dmTIA.qryGetTGFileName.Parameters.AddWithValue("@DevID", id);
-                    SqliteDataReader reader = dmTIA.qryGetTGFileName.ExecuteReader();
+                    SynchroDesktopSession.ProjectModel.DatabaseTIA.qryGetTGFileName.Parameters.Clear();
+                    SynchroDesktopSession.ProjectModel.DatabaseTIA.qryGetTGFileName.Parameters.AddWithValue("@TIA_ID", SynchroDesktopSession.ProjectModel.DatabaseTIA.TIAID);
+                    SynchroDesktopSession.ProjectModel.DatabaseTIA.qryGetTGFileName.Parameters.AddWithValue("@DevID", id);
+                    SqliteDataReader reader = SynchroDesktopSession.ProjectModel.DatabaseTIA.qryGetTGFileName.ExecuteReader();
                     if (reader.Read())
                     {
                         tgFileName = Convert.ToString(reader["TGFileName"]);
@@ -214,14 +212,14 @@ namespace SynchroStudio.viewModels.TIA
                 }
                 catch (Exception e)
                 {
-                    CommonExceptionsUnitUnit.PrepareAndRaiseException(e.Message,
+                    SynchroDesktopSession.ProjectModel.PrepareAndRaiseException(e.Message,
                         "TfrmTIA.btnImportTGClick.GetImportedFileName", TExceptionLevel.elCritical, "Main");
                 }
                 return tgFileName;
 
             }
 
-            if (NetworkUnitUnit.NotAllowedForLightMessage(true))
+            if (CommonLicensingUnit.NotAllowedForLightMessage(true))
             {
                 return;
             }
