@@ -11,6 +11,7 @@ using SynchroStudio.Synchro.Models;
 using SynchroStudioCore.Models;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.Helpers;
+using SynchroStudio.Synchro.Views;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
 
@@ -169,7 +170,7 @@ namespace SynchroStudio.Synchro
                 {
                     aModel = (TModelBase?)CreateInstance(aModelDef.ModelClass);
                     aModel.IsSingleton = false;
-                    for(aLinkedModelID = (eModelID)Enum.GetValues(typeof(eModelID)).GetLowerBound(0); (int) aLinkedModelID <= Enum.GetValues(typeof(eModelID)).GetUpperBound(0); aLinkedModelID = (eModelID) ((int) aLinkedModelID + 1 ))
+                    for(aLinkedModelID = (eModelID)Enum.GetValues(typeof(eModelID)).GetLowerBound(0); (int) aLinkedModelID <= (int)Enum.GetValues(typeof(eModelID)).Cast<eModelID>().Max(); aLinkedModelID = (eModelID) ((int) aLinkedModelID + 1 ))
                     {
                         if (aModelDef.ModelIDs.Contains(aLinkedModelID))
                         {
@@ -275,7 +276,7 @@ namespace SynchroStudio.Synchro
 
         public void CreateModels()
         {
-            for(eModelID aModelID = (eModelID)Enum.GetValues(typeof(eModelID)).GetLowerBound(0); (int)aModelID <= Enum.GetValues(typeof(eModelID)).GetUpperBound(0); aModelID = (eModelID)((int)aModelID + 1))
+            for(eModelID aModelID = (eModelID)Enum.GetValues(typeof(eModelID)).GetLowerBound(0); (int)aModelID <= (int)Enum.GetValues(typeof(eModelID)).Cast<eModelID>().Max(); aModelID = (eModelID)((int)aModelID + 1))
             {
                 if (FViewModelDef.ModelIDs.Contains(aModelID))
                 {
@@ -313,7 +314,7 @@ namespace SynchroStudio.Synchro
             }
             if (modelFound)
             {
-                for(modelIds = (eModelID)Enum.GetValues(typeof(eModelID)).GetLowerBound(0); (int)modelIds <= Enum.GetValues(typeof(eModelID)).GetUpperBound(0); modelIds = (eModelID)((int)modelIds + 1))
+                for(modelIds = (eModelID)Enum.GetValues(typeof(eModelID)).GetLowerBound(0); (int)modelIds <= (int)Enum.GetValues(typeof(eModelID)).Cast<eModelID>().Max(); modelIds = (eModelID)((int)modelIds + 1))
                 {
                     if (aModelDef.ModelIDs.Contains(modelIds))
                     {
