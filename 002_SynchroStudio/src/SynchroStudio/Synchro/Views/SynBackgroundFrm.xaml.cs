@@ -473,7 +473,7 @@ namespace SynchroStudio.Synchro.Views
         public void mBackFilesGridClick(object Sender, EventArgs e)
         {
             System.Windows.Media.Color newcolor = new System.Windows.Media.Color();
-            TColorSel colorform = new TColorSel();
+            SynColorSelFrm colorform = new SynColorSelFrm();
             Point p = new Point();
             Rect r = new Rect();
 
@@ -495,7 +495,7 @@ namespace SynchroStudio.Synchro.Views
                     {
                         if (bkobj.mBackObjType == eBackType.eBackType_Bitmap)
                         {
-                            colorform = new TColorSel();
+                            colorform = new SynColorSelFrm();
                             newcolor = SynchroStudio.Common.SupportClasses.ColorExtensions.IntToColor(GrapHelpUnitUnit.dVal(Convert.ToString(mBackFilesGrid.CurrentCell.Item)));
 
                             DataGridCellInfo cellInfo = this.mBackFilesGrid.CurrentCell;
@@ -506,7 +506,7 @@ namespace SynchroStudio.Synchro.Views
                             r.Width = c.ActualWidth;
                             r.Height = c.ActualHeight;
 
-                            colorform.SetGridOrdering(TGridOrdering.Right);
+                            colorform.SetGridOrdering(TGridOrdering.go25x48);
                             p.X = r.Width;
                             p.Y = r.Height - (colorform.Height / 2);
                             p = this.PointToScreen(p);
@@ -518,7 +518,7 @@ namespace SynchroStudio.Synchro.Views
                                 p = this.PointToScreen(p);
                             }
 
-                            if (colorform.Show2(ref newcolor, TGridOrdering.Right, p))
+                            if (colorform.Show2(ref newcolor, TGridOrdering.go25x48, p))
                             {
                                 ((BackFilesGridItem)item).Color = new SolidColorBrush(newcolor);
                                 bkobj.SetColor(new SynchroStudioCore.Common.SynchroColor(newcolor.A, newcolor.R, newcolor.G, newcolor.B));
