@@ -139,6 +139,24 @@ namespace SynchroStudioTests.SimTraffic
         }
 
         [Fact]
+        public void RecordMultipleSeedsAndRecordsEachRun()
+        {
+            TScheduler scheduler = ShortSchedule();
+            scheduler.RecordMultiple(3, 2);
+            Assert.True(scheduler.bRecordingMultiple);
+            var runs = new System.Collections.Generic.List<int>();
+            while (scheduler.WorkToDo())
+            {
+                if (scheduler.mSchedMode == eSchedMode.seed && !runs.Contains(scheduler.mCurRunIndex))
+                    runs.Add(scheduler.mCurRunIndex);
+                scheduler.DoWork();
+            }
+            Assert.Equal(new[] { 2, 3, 4 }, runs);
+            Assert.False(scheduler.bRecordingMultiple);
+            Assert.True(scheduler.DataAvailable());
+        }
+
+        [Fact]
         public void RecordingWithTheSsamExportWritesTheTrajectoryFile()
         {
             VehicleTypesTests.OpenProject(false);

@@ -103,6 +103,7 @@ namespace SynchroStudio.SimTraffic.DataModels
         // recording several runs (RecordMultiple): each run writes its own history file, numbered by mCurRunIndex
         public bool bRecordingMultiple;
         public int mCurRunIndex;
+        private int mLastRunIndex;
 
         // why the network has to be seeded again before it is recorded
         public SetOf<sSeedReasonsEnum> sdReason = new SetOf<sSeedReasonsEnum>();
@@ -298,6 +299,20 @@ namespace SynchroStudio.SimTraffic.DataModels
             }
         }
 
+        // Record numRuns runs numbered from firstRun (TRecordMult): each run is seeded and recorded on its own, into the
+        // history file THistoryManager names with mCurRunIndex; the next run starts when one reaches the end
+        public void RecordMultiple(int numRuns, int firstRun)
+        {
+            if (numRuns < 1)
+                return;
+            StopScheduler();
+            bRecordingMultiple = true;
+            mCurRunIndex = firstRun;
+            mLastRunIndex = firstRun + numRuns - 1;
+            SeedReason(sSeedReasonsEnum.srSeedDirty);
+            StartRecordMode();
+        }
+
         // the parameters changed (TParamWnd): the network has to be seeded again; bReRun records it again now (timing data)
         public void DirtySeedAndRun(bool bReRun)
         {
@@ -338,10 +353,12 @@ namespace SynchroStudio.SimTraffic.DataModels
             mPlayClock.Restart();
         }
 
+        // stops whatever runs; a multiple-run recording stopped is over
         public void StopScheduler()
         {
             mSchedMode = eSchedMode.SCHEDULER_IDLE;
             bRecording = false;
+            bRecordingMultiple = false;
             mSchedState = new SetOf<sSchedStateEnum>();
         }
 
@@ -374,7 +391,17 @@ namespace SynchroStudio.SimTraffic.DataModels
                             EndSeeding();
                     }
                     if (mNetworkTime >= ScheduledFinishTime())
+                    {
+                        bool nextRun = bRecordingMultiple && mCurRunIndex < mLastRunIndex;
                         StopScheduler();
+                        if (nextRun)
+                        {
+                            bRecordingMultiple = true;
+                            mCurRunIndex++;
+                            SeedReason(sSeedReasonsEnum.srSeedDirty);
+                            StartRecordMode();
+                        }
+                    }
                     break;
                 case eSchedMode.SCHEDULER_PLAY:
                 case eSchedMode.SCHEDULER_PLAY_REC:
