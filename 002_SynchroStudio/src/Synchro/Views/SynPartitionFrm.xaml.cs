@@ -10,7 +10,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudio.Synchro.ViewModels;
-using SynchroStudio.Utilities;
+// using SynchroStudio.Utilities;
 
 namespace SynchroStudio.Synchro.Views
 {

@@ -21,6 +21,7 @@ using SynchroStudioCore.Models.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
+using StatsUnit;
 
 namespace SynchroStudio.Synchro.Views
 {

@@ -9,7 +9,7 @@ namespace SynchroStudio.Synchro.Views {
     using SynchroStudioCore.Models.V12;
     using SynchroStudioCore.Models.V12.Core;
     using SynchroStudioCore.Synchro;
-    using SynchroStudioCore.Synchro.Enums;
+    // using SynchroStudioCore.Synchro.Enums;
     using SynchroStudioCore.Synchro.Models;
     using SynchroStudioCore.Synchro.Models.HCM;
     using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
@@ -257,7 +257,7 @@ namespace SynchroStudio.Synchro.Views {
 
         public void btnInitializeClick(object Sender, RoutedEventArgs e) {
             int childItem = 0;
-            SynDevPanelFrmUnit.Integration = new SynchroStudio.Models.SynATMSIntegration();
+            SynDevPanelFrmUnit.Integration = new SynATMSIntegration();
             SynDevPanelFrmUnit.Integration.Init(true);
             this.UpdateBucketList();
             var count = VisualTreeHelper.GetChildrenCount(this.tsATMSIntegration);

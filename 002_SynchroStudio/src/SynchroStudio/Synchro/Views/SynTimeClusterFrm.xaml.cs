@@ -7,7 +7,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Helper;
+// using SynchroStudioCore.Helper;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
@@ -28,7 +28,7 @@ namespace SynchroStudio.Synchro.Views
         #region "  Form stuff  "
 
         internal TIntegerValuesList nodes = new TIntegerValuesList();
-        internal SynColorSelFrm colsel;
+        internal SynColorSelFrm.TColorSel colsel;
         internal int menuNode;
         internal int jumpNode;
         internal Point menuPnt;

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.MainDLL;
+// using SynchroStudioCore.MainDLL;
 using SynchroStudioCore.Synchro;
 
 namespace SynchroStudio.Synchro.Views

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudio.Synchro.Views;
-using SynchroStudioCore.ATMS;
+// using SynchroStudioCore.ATMS;
 using DevExpress.Xpf.Grid;
 using SynchroStudioCore.Synchro;
 

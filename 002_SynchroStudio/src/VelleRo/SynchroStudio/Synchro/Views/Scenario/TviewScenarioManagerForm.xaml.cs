@@ -4,9 +4,9 @@ using log4net;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
-using SynchroStudio.Common.UI.Utilities;
-using SynchroStudio.Common.YesNoMessageWindow;
-using SynchroStudio.Synchro.Forms;
+// using SynchroStudio.Common.UI.Utilities;
+// using SynchroStudio.Common.YesNoMessageWindow;
+// using SynchroStudio.Synchro.Forms;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.Views.ATMS;
 using SynchroStudioCore.Common.Constants;
@@ -26,7 +26,7 @@ using System.Windows.Media;
 
 namespace SynchroStudio.Synchro.Views.Scenario
 {
-    public partial class TviewScenarioManagerForm : TviewSynchroChildBaseForm
+    public partial class TviewScenarioManagerForm : SynChildBaseFrm
     {
 
         private readonly ILog _log = LogManager.GetLogger(MethodBase.GetCurrentMethod()?.DeclaringType);
