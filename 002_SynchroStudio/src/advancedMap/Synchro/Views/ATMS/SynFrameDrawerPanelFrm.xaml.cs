@@ -6,6 +6,7 @@ using SynchroStudioCore.Common;
 using System.Windows.Threading;
 using SynchroStudio.Synchro.Views;
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Presentation.PresentationUtilities;
 using DevExpress.Xpf.Docking;
 
 namespace SynchroStudio.Synchro.Views.ATMS
