@@ -214,7 +214,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         dirSetLGs,
         DIR_READ_UTDF_PHASE,
         NODE_CHANGE_PED,
-        NODE_CHANGE_BICYCLE
+        NODE_CHANGE_BICYCLE,
+        NODE_DATA_IS_CHANGED
     }
 
     public enum CompressionType {

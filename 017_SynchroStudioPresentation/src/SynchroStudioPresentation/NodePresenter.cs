@@ -38,7 +38,7 @@ public class NodePresenter : PropFormPresenterBase
     {
         get
         {
-            return Node?.mNodeId ?? 0;
+            return (short)(Node?.mNodeId ?? 0);
         }
         set
         {
@@ -50,7 +50,7 @@ public class NodePresenter : PropFormPresenterBase
 
                     if (newNodeValid && value != NodeId)
                     {
-                        node.SetNodeData(value, SIM_DataTypeEnum.SIM_NODE_NUMBER);
+                        node.SetNodeData(value, SIM_DataTypeEnum.itNodeNumber);
                         Node = Network.NetNode(value);
                     }
                 }
@@ -168,7 +168,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null)
                 {
-                    node.SetNodeData(value, SIM_DataTypeEnum.SIM_NODE_Z_COORDINGATE);
+                    node.SetNodeData(value, SIM_DataTypeEnum.itElevation);
                 }
             }); NotifyPropertyChanged("");
         }
@@ -199,7 +199,7 @@ public class NodePresenter : PropFormPresenterBase
     {
         get
         {
-            SynchroStudioCore.Common.SupportClasses.ControlTypeEnum controlType = SynchroStudioCore.Common.SupportClasses.ControlTypeEnum.CTRL_NOCONTROL;
+            SynchroStudioCore.Common.SupportClasses.ControlTypeEnum controlType = SynchroStudioCore.Common.SupportClasses.ControlTypeEnum.NONE_CONTROLLER_TYPE;
             if (Node is null)
             {
                 for (int i = 0; i <= MultipleNodes.Count - 1; i++)
@@ -209,13 +209,13 @@ public class NodePresenter : PropFormPresenterBase
 
                     if (node is TCIntersection)
                     {
-                        if (controlType == ControlTypeEnum.CTRL_NOCONTROL)
+                        if (controlType == ControlTypeEnum.NONE_CONTROLLER_TYPE)
                         {
                             controlType = node.GetControlType();
                         }
                         else if (controlType != node.GetControlType())
                         {
-                            controlType = ControlTypeEnum.CTRL_NOCONTROL_ERR;
+                            controlType = ControlTypeEnum.MULTIPLE_CONTROLLER_TYPE;
                         }
                     }
                 }
@@ -291,7 +291,7 @@ public class NodePresenter : PropFormPresenterBase
                     if (n > 3 && timePlan is not null && n != timePlan.timePlanScenario.mTimePlanCycle)
                     {
                         if (IsTimePlanUnlocked(timePlan))
-                            node.SetNodeData(n, SIM_DataTypeEnum.SIM_TIMEPLAN_CYCLE);
+                            node.SetNodeData(n, SIM_DataTypeEnum.itCycle);
                     }
                 }
             });
@@ -347,7 +347,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && value.HasValue)
                 {
-                    node.SetNodeData(Convert.ToInt32(value.Value), SIM_DataTypeEnum.SIM_TIMEPLAN_LOCK);
+                    node.SetNodeData(Convert.ToInt32(value.Value), SIM_DataTypeEnum.itFixed);
                 }
             });
             NotifyPropertyChanged("");
@@ -427,9 +427,9 @@ public class NodePresenter : PropFormPresenterBase
                 {
                     switch (unsignal.UNS_IntType)
                     {
-                        case eUnsigType.INT_TYPE_STOP:
-                        case eUnsigType.INT_TYPE_YIELD:
-                        case eUnsigType.INT_TYPE_YIELD_PEDS:
+                        case eUnsigType.u2WayNS:
+                        case eUnsigType.u2WayEW:
+                        case eUnsigType.uAllWay:
                             los = ((TCUnsig)Node).mNodeDelay;
                             return GrapHelpUnitUnit.FormatFloatE(los, 1);
                         default:
@@ -458,11 +458,11 @@ public class NodePresenter : PropFormPresenterBase
                 {
                     switch (unsignal.UNS_IntType)
                     {
-                        case eUnsigType.INT_TYPE_STOP:
-                        case eUnsigType.INT_TYPE_YIELD:
-                        case eUnsigType.INT_TYPE_YIELD_PEDS:
+                        case eUnsigType.u2WayNS:
+                        case eUnsigType.u2WayEW:
+                        case eUnsigType.uAllWay:
                             los = ((TCUnsig)Node).mNodeDelay;
-                            return SynchroStudioCore.Synchro.Constants.SynConstants.DoHCMUnsLos(los);
+                            return SynReportUnit.SynReportUnitUnit.DoHCMUnsLos(los);
                         default:
                             return string.Empty;
                     }
@@ -510,7 +510,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && timePlan is not null && IsTimePlanUnlocked(timePlan))
                 {
-                    node.SetNodeData(value, SIM_DataTypeEnum.SIM_TIMEPLAN_OFFSET);
+                    node.SetNodeData(value, SIM_DataTypeEnum.itOffset);
                 }
             }
             );
@@ -534,7 +534,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && timePlan is not null && IsTimePlanUnlocked(timePlan))
                 {
-                    node.SetNodeData(value, SIM_DataTypeEnum.SIM_REF_POINT_TYPE);
+                    node.SetNodeData(value, SIM_DataTypeEnum.itRefPos);
                 }
             });
             NotifyPropertyChanged("");
@@ -552,7 +552,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && timePlan is not null && !_isRefComboInitializing && IsTimePlanUnlocked(timePlan))
                 {
-                    node.SetNodeData(_refPhaseArray[value], SIM_DataTypeEnum.SIM_REF_PHASE);
+                    node.SetNodeData(_refPhaseArray[value], SIM_DataTypeEnum.itRefPhase);
                 }
             });
             NotifyPropertyChanged("");
@@ -568,7 +568,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && timePlan is not null && IsTimePlanUnlocked(timePlan))
                 {
-                    node.SetNodeData(value, SIM_DataTypeEnum.SIM_TIMEPLAN_COORDINATION_MODE);
+                    node.SetNodeData(value, SIM_DataTypeEnum.itCoordinationMode);
                 }
             });
             NotifyPropertyChanged("");
@@ -586,7 +586,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && timePlan is not null && IsTimePlanUnlocked(timePlan))
                 {
-                    node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.SIM_REF_POINT_MASTER);
+                    node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.itMasterInt);
                 }
             });
             NotifyPropertyChanged("");
@@ -602,7 +602,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && timePlan is not null && IsTimePlanUnlocked(timePlan))
                 {
-                    node.SetNodeData(value, SIM_DataTypeEnum.SIM_TIMEPLAN_YIELD_POINT);
+                    node.SetNodeData(value, SIM_DataTypeEnum.itYield);
                 }
             });
             NotifyPropertyChanged("");
@@ -618,7 +618,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && timePlan is not null && IsTimePlanUnlocked(timePlan))
                 {
-                    node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.SIM_TIMEPLAN_FLASH_DONTWALK);
+                    node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.itFlashDontWalk);
                 }
             });
             NotifyPropertyChanged("");
@@ -634,7 +634,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && timePlan is not null && IsTimePlanUnlocked(timePlan))
                 {
-                    node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.SIM_TIMEPLAN_STOP_IN_WALK);
+                    node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.itStopInWalk);
                 }
             });
             NotifyPropertyChanged("");
@@ -650,7 +650,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null && timePlan is not null && IsTimePlanUnlocked(timePlan))
                 {
-                    node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.SIM_TIMEPLAN_NO_REACTION_DELAY_ON_YELLOW);
+                    node.SetNodeData(Convert.ToInt32(value), SIM_DataTypeEnum.itNoReactionDelayOnYellow);
                 }
             });
             NotifyPropertyChanged("");
@@ -696,7 +696,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null)
                 {
-                    node.SetNodeData(value, SIM_DataTypeEnum.SIM_NODE_CIRC_IN_RADIUS);
+                    node.SetNodeData(value, SIM_DataTypeEnum.itInRad);
                 }
             });
             NotifyPropertyChanged("");
@@ -712,7 +712,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null)
                 {
-                    node.SetNodeData(value, SIM_DataTypeEnum.SIM_NODE_CIRC_OUT_RADIUS);
+                    node.SetNodeData(value, SIM_DataTypeEnum.itOutRad);
                 }
             });
             NotifyPropertyChanged("");
@@ -728,7 +728,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null)
                 {
-                    node.SetNodeData(value, SIM_DataTypeEnum.SIM_NODE_CIRC_LANES);
+                    node.SetNodeData(value, SIM_DataTypeEnum.itNLanes);
                 }
             });
             NotifyPropertyChanged("");
@@ -744,7 +744,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null)
                 {
-                    node.SetNodeData(value, SIM_DataTypeEnum.SIM_NODE_CIRC_RADIUS_SPEED);
+                    node.SetNodeData(value, SIM_DataTypeEnum.itCircSpeed);
                 }
             });
             NotifyPropertyChanged("");
@@ -760,7 +760,7 @@ public class NodePresenter : PropFormPresenterBase
             {
                 if (node is not null)
                 {
-                    node.SetNodeData(value.ToInt(), SIM_DataTypeEnum.SIM_NODE_IN_COLOR);
+                    node.SetNodeData(value.ToInt(), SIM_DataTypeEnum.itColor);
                 }
             });
             NotifyPropertyChanged("");
@@ -778,11 +778,11 @@ public class NodePresenter : PropFormPresenterBase
                 {
                     if (!value)
                     {
-                        node.SetNodeData(SynchroStudioCore.Common.SynchroColor.Green.ToInt(), SIM_DataTypeEnum.SIM_NODE_IN_COLOR);
+                        node.SetNodeData(SynchroStudioCore.Common.SynchroColor.Green.ToInt(), SIM_DataTypeEnum.itColor);
                     }
                     else
                     {
-                        node.SetNodeData(0x00FFFFFE, SIM_DataTypeEnum.SIM_NODE_IN_COLOR);
+                        node.SetNodeData(0x00FFFFFE, SIM_DataTypeEnum.itColor);
                     }
                 }
             });
@@ -936,7 +936,7 @@ public class NodePresenter : PropFormPresenterBase
 
         if (currTimePlan is not null)
         {
-            if (currTimePlan.GetCoordinationMode() == eCoordinationMode.COORD_MODE_CUSTOM)
+            if (currTimePlan.GetCoordinationMode() == eCoordinationMode.cmCustom)
             {
                 if (CoordModeComboValues.Count < 3)
                 {
@@ -955,7 +955,7 @@ public class NodePresenter : PropFormPresenterBase
 
     public bool CheckAllowedForLightStatus()
     {
-        return !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+        return !NetworkUnitUnit.NotAllowedForLightStatus();
     }
 
     public bool IsTimePlanUnlocked(TSTimePlan timePlan)
@@ -970,7 +970,7 @@ public class NodePresenter : PropFormPresenterBase
 
     public void DoForEachSelectedNode(Action<TCNode, TSTimePlan> action, bool controllerChanged = false)
     {
-        if (NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel))
+        if (NetworkUnitUnit.NotAllowedForLightStatus())
         {
             return;
         }

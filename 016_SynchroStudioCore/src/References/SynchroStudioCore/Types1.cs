@@ -713,7 +713,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         cmFixed = 0,
         cmFloat,
         cmCustom,
-        cmNone
+        cmNone,
+        CycleRelative,
+        TimeOfDay,
+        SETC
     }
 
     [Flags]

@@ -72,9 +72,9 @@ namespace SynchroStudioPresentation
         {
             if (Presenter != null &&
                 ((Presenter.TimePlan != null)
-                || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.Worded)
+                || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.u2WayNS)
                 || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.TWSC)
-                || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.AWSC)
+                || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.uAllWay)
                 ))
             {
                 return true;
@@ -117,7 +117,7 @@ namespace SynchroStudioPresentation
         {
             if (Presenter != null)
             {
-                ControlTypeEnum retValue = ControlTypeEnum.NotSelected;
+                ControlTypeEnum retValue = ControlTypeEnum.NONE_CONTROLLER_TYPE;
                 if (Presenter.Node == null)
                 {
                     for (int i = 0; i <= Presenter.MultipleNodes.Count - 1; i++)
@@ -126,7 +126,7 @@ namespace SynchroStudioPresentation
                         TCNode node = ((TCNetwork)Presenter.Network).NetNode(iLoop);
                         if (node is TCIntersection)
                         {
-                            if (retValue == ControlTypeEnum.NotSelected)
+                            if (retValue == ControlTypeEnum.NONE_CONTROLLER_TYPE)
                             {
                                 retValue = node.GetControlType();
                             }
@@ -134,7 +134,7 @@ namespace SynchroStudioPresentation
                             {
                                 if (retValue != node.GetControlType())
                                 {
-                                    retValue = ControlTypeEnum.ControllerDependant;
+                                    retValue = ControlTypeEnum.MULTIPLE_CONTROLLER_TYPE;
                                 }
                             }
                         }
@@ -147,7 +147,7 @@ namespace SynchroStudioPresentation
                         retValue = Presenter.Node.GetControlType();
                     }
                 }
-                if (retValue != ControlTypeEnum.NotSelected)
+                if (retValue != ControlTypeEnum.NONE_CONTROLLER_TYPE)
                 { 
                     return true;
                 }
@@ -282,7 +282,7 @@ namespace SynchroStudioPresentation
                         {
                             lockMessage = true;
                         }
-                        node.SetNodeData(0, SIM_DataTypeEnum.OptSplits);
+                        if (!lockMessage) ((TSTimePlan)node.GetTimePlan()).OptimizeSplits(node.GetTimePlan().timePlanScenario.mTimePlanCycle);
                     }
                     if (lockMessage)
                     {

@@ -418,5 +418,17 @@ namespace SynchroStudioCore.Synchro
                 }
             }
         }
+
+        // The average actuated cycle: the mean of the 10th, 30th, 50th, 70th and 90th percentile cycles of
+        // CalcActuated (the five percentile scenarios weigh the same).
+        public int GetAvarageActCycle()
+        {
+            int sum = 0;
+            for (int pct = (int)SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE; pct <= (int)SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE; pct++)
+            {
+                sum += actCycles[pct];
+            }
+            return (int)Math.Round(sum / 5.0, MidpointRounding.AwayFromZero);
+        }
     }
 }

@@ -1095,6 +1095,9 @@ namespace SynchroStudioCore.Models.V12.Core
                 case SIM_DataTypeEnum.itNLanes:
                     mCircleLanesNumber = dat;
                     break;
+                case SIM_DataTypeEnum.itElevation:
+                    mCNodePoint.z = dat;
+                    break;
                 default:
                     GetTimePlan()?.SetNodeData(dat, itm);
                     break;

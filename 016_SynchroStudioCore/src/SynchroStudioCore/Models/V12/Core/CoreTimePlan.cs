@@ -780,6 +780,9 @@ namespace SynchroStudioCore.Models.V12.Core
                 case SIM_DataTypeEnum.itCoordinationMode:
                     mCoordinationMode = (eCoordinationMode)dat;
                     break;
+                case SIM_DataTypeEnum.itFixed:
+                    timePlanScenario.mTimePlanIsLocked = dat != 0;
+                    break;
             }
             AddToTimePlanChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
         }

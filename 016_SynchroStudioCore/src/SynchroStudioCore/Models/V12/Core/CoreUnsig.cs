@@ -10,6 +10,9 @@ namespace SynchroStudioCore.Models.V12.Core
     {
         public eUnsigType UNS_IntType { get; set; }
 
+        // The node's HCM control delay (s/veh), filled by SynUnsignalCalcHelper.PerformHCMCalc.
+        public double mNodeDelay;
+
         public CoreUnsig(IBaseClass own, IBaseClass net) : base(own, net)
         {
         }
