@@ -2,6 +2,7 @@ using System;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.Interfaces;
+using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Interfaces;
 
 namespace SynchroStudioCore.Models.V12.Core
@@ -87,6 +88,30 @@ namespace SynchroStudioCore.Synchro
             FInitTimeTracker = false;
             mTimeTrackerAvailable = !FTimeTrackerDisabled && CommonInterfacesInit.MainView is ISynMainView view &&
                                     !view.IsTimeTrackerGlobalDisabled && view.DoOpenTimeTracker(fileName);
+        }
+
+        /// <summary>
+        /// Saves the selected intersections as a file of their own (Save Part): a copy of this network without the
+        /// other nodes (their links to the selected ones go with them), written as a partial save in fileType.
+        /// </summary>
+        public Result SavePartFile(string fileName, TIntegerValuesList selectedNodeIds, int fileType)
+        {
+            if (selectedNodeIds == null || selectedNodeIds.Count == 0)
+                return Result.Fail("No intersections are selected.");
+            var part = new SynProject(project.ProjectModel, false);
+            SynNetwork partNet = part.ActiveNetwork;
+            Guid networkId = partNet.NetworkID;
+            Guid scenarioId = partNet.networkScenario.scenarioID;
+            partNet.CopyFrom(this);
+            partNet.NetworkID = networkId;
+            partNet.networkScenario.scenarioID = scenarioId;
+            int lastNodeId = partNet.mMaxNodeId;
+            for (int i = 1; i <= lastNodeId; i++)
+            {
+                if (partNet.NetNode(i) != null && !selectedNodeIds.Contains(i))
+                    partNet.DeletingNode(i);
+            }
+            return part.SaveFile(fileName, fileName, false, fileType, Guid.Empty, true);
         }
 
         /// <summary>Recalculates the flows of the whole network (after an optimization changed its timing).</summary>
