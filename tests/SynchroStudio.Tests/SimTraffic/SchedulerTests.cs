@@ -1,3 +1,4 @@
+using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.SimTraffic.DataModels;
 using SynchroStudioCore.Common.SupportClasses;
 using Xunit;
@@ -13,8 +14,7 @@ namespace SynchroStudioTests.SimTraffic
         public void EditedIntervalsAreSavedForTheScenarioAndScheduleTheHistory()
         {
             VehicleTypesTests.OpenProject(false);
-            var scheduler = new TScheduler();
-            scheduler.LoadIntervals(false);
+            var scheduler = new TScheduler(SynchroDesktopSession.ProjectModel.CurrentProject);
             Assert.Equal(2, scheduler.mIntervalsNumber);
             Assert.Equal(1, scheduler.nSeedIntvls());
 
@@ -31,8 +31,7 @@ namespace SynchroStudioTests.SimTraffic
             scheduler.SaveIntervals();
             Assert.True(scheduler.sdReason.Contains(sSeedReasonsEnum.srSeedDirty));
 
-            var loaded = new TScheduler();
-            loaded.LoadIntervals(false);
+            var loaded = new TScheduler(SynchroDesktopSession.ProjectModel.CurrentProject);
             Assert.Equal(3, loaded.mIntervalsNumber);
             Assert.Equal(2, loaded.nSeedIntvls());
             Assert.True(loaded.bVolData);
@@ -51,7 +50,7 @@ namespace SynchroStudioTests.SimTraffic
 
         private static TScheduler ShortSchedule()
         {
-            var scheduler = new TScheduler();
+            var scheduler = new TScheduler(null);
             scheduler.mScheduledIntervals[0].mIntvlDuration = 30;
             scheduler.mScheduledIntervals[1].mIntvlDuration = 50;
             scheduler.UpdateStartTimes();
@@ -62,7 +61,8 @@ namespace SynchroStudioTests.SimTraffic
         private static int Run(TScheduler scheduler)
         {
             int steps = 0;
-            while (scheduler.WorkToDo() && steps < 1000)
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (scheduler.WorkToDo() && watch.ElapsedMilliseconds < 5000)
             {
                 scheduler.DoWork();
                 steps++;
@@ -86,18 +86,22 @@ namespace SynchroStudioTests.SimTraffic
             Assert.True(scheduler.bRecording);
             Assert.Equal(1, scheduler.mCurSimulationInterval);
             Assert.Equal(50, Run(scheduler));
+            Assert.False(scheduler.WorkToDo());
             Assert.True(scheduler.DataAvailable());
             Assert.Equal(start + 80, scheduler.GetEndHistTime());
 
-            // play back from the start of the history at double speed, then in reverse
-            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 0);
-            Assert.Equal(start + 30, scheduler.NetworkTime());
-            scheduler.StartPlayMode(2);
+            // play back the last second of the history at 8x (PlayBackPanel's values: 100 = real time), then in reverse
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 40);
+            Assert.Equal(start + 70, scheduler.NetworkTime());
+            scheduler.StartPlayMode(800);
             Assert.False(scheduler.IsSeedingOrRecording());
-            Assert.Equal(25, Run(scheduler));
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            Run(scheduler);
+            Assert.InRange(watch.ElapsedMilliseconds, 100, 1000);
             Assert.Equal(scheduler.GetEndHistTime(), scheduler.NetworkTime());
-            scheduler.StartReversePlayMode(10);
-            Assert.Equal(5, Run(scheduler));
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, -10);
+            scheduler.StartReversePlayMode(800);
+            Run(scheduler);
             Assert.Equal(scheduler.GetStartHistTime(), scheduler.NetworkTime());
 
             // erase: no history, the next record seeds again
@@ -123,16 +127,63 @@ namespace SynchroStudioTests.SimTraffic
             scheduler.StopScheduler();
 
             // playing from the history start reaches its end, then simulates and records to the end of the intervals
-            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, -1000);
-            scheduler.StartPlayAndRecordMode(5);
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, -5);
+            scheduler.StartPlayAndRecordMode(800);
             Run(scheduler);
             Assert.Equal(scheduler.ScheduledFinishTime(), scheduler.GetEndHistTime());
 
-            // a changed network (seeding reason) starts over from the first seeding interval
-            scheduler.SeedReason(sSeedReasonsEnum.srSeedDirty);
-            scheduler.StartRecordMode();
+            // changed parameters that re-run (TParamWnd's timing data) start over from the first seeding interval
+            scheduler.DirtySeedAndRun(true);
             Assert.Equal(eSchedMode.seed, scheduler.mSchedMode);
             Assert.Equal(scheduler.mScheduledIntervals[0].mIntervalStartTime, scheduler.NetworkTime());
+        }
+
+        [Fact]
+        public void RecordMultipleSeedsAndRecordsEachRun()
+        {
+            TScheduler scheduler = ShortSchedule();
+            scheduler.RecordMultiple(3, 2);
+            Assert.True(scheduler.bRecordingMultiple);
+            var runs = new System.Collections.Generic.List<int>();
+            while (scheduler.WorkToDo())
+            {
+                if (scheduler.mSchedMode == eSchedMode.seed && !runs.Contains(scheduler.mCurRunIndex))
+                    runs.Add(scheduler.mCurRunIndex);
+                scheduler.DoWork();
+            }
+            Assert.Equal(new[] { 2, 3, 4 }, runs);
+            Assert.False(scheduler.bRecordingMultiple);
+            Assert.True(scheduler.DataAvailable());
+        }
+
+        [Fact]
+        public void RecordingWithTheSsamExportWritesTheTrajectoryFile()
+        {
+            VehicleTypesTests.OpenProject(false);
+            string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "simssam-" + System.Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(dir);
+            SynchroDesktopSession.ProjectModel.CurrentProject.FileName = System.IO.Path.Combine(dir, "net.syn");
+            try
+            {
+                TScheduler scheduler = ShortSchedule();
+                scheduler.mWriteVehTrajectoryFile = true;
+                scheduler.StartRecordMode();
+                Run(scheduler);
+                scheduler.CloseTrajectoryRecording();
+
+                byte[] trj = System.IO.File.ReadAllBytes(System.IO.Path.Combine(dir, "net.trj"));
+                // format record (type 0, 'L', version 1.04), dimensions record (type 1, feet), 50 time steps of 0.1 s
+                Assert.Equal(6 + 22 + 50 * 5, trj.Length);
+                Assert.Equal(new byte[] { 0, (byte)'L' }, trj[0..2]);
+                Assert.Equal(1.04f, System.BitConverter.ToSingle(trj, 2));
+                Assert.Equal(new byte[] { 1, 0 }, trj[6..8]);
+                Assert.Equal(2, trj[trj.Length - 5]);
+                Assert.Equal(5.0f, System.BitConverter.ToSingle(trj, trj.Length - 4), 3);
+            }
+            finally
+            {
+                System.IO.Directory.Delete(dir, true);
+            }
         }
     }
 }
