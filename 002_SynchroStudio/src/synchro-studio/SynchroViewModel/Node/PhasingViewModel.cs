@@ -2,7 +2,6 @@ using DevExpress.Mvvm.UI.Interactivity;
 using DevExpress.Xpf.Editors;
 using SynchroStudio.Synchro.Models;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Enumerations;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioPresentation;
