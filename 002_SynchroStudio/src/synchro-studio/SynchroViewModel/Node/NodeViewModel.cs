@@ -2,7 +2,6 @@ using DevExpress.Mvvm.UI.Interactivity;
 using DevExpress.Xpf.Editors;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Enumerations;
 using SynchroStudioCore.Synchro;
 using SynchroStudioPresentation;
 using System;
