@@ -405,7 +405,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The main window's name of the demo (Reader) mode.
         AppModeSynchroDemo = amDemo,
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
-        isLab = amEducation
+        isLab = amEducation,
+        // The developer panel's sample-file mode.
+        Sample = 6
     }
 
     public enum eAppVersion : int
@@ -936,7 +938,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         GI_Delays = giIntDelay, GI_LOS = giLOS, GI_ShowICU = giICU, GI_NoneNode = giNone,
         GI_HCM_Ints_delay = giHCM7thIntDelay, GI_HCM_Ints_delay_2000 = giHCM6thIntDelay,
         GI_HCM_Ints_delay_2010 = giHCM2010IntDelay, GI_HCM_Ints_LOS = giHCM7thLOSNode,
-        GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode
+        GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode,
+        // The partition dialog's name.
+        gi_overlp_phases = 24
     }
 
     public enum eGroupBy : int

@@ -402,7 +402,7 @@ namespace SynchroStudio.Synchro.Views
             var errorWindow = SynErrorMemoFrm.InitErrorCheckWindow(this, "Synchro Optimization: Errors and Warnings", "", true);
 
             void action(object sender, System.ComponentModel.DoWorkEventArgs e) => bMemo = net.ImprovementOpt(sender as System.ComponentModel.BackgroundWorker, errorWindow.ErrorCheck, zones_scope, true);
-            _ = new SynProgressWindow(action) { Owner = Application.Current.MainWindow, Title = "Checking Phase Order Improvements" }
+            new SynProgressWindow(action) { Owner = Application.Current.MainWindow, Title = "Checking Phase Order Improvements" }
                     .RunInDialog();
 
             if (bMemo)

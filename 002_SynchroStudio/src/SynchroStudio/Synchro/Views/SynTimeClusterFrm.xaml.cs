@@ -421,7 +421,7 @@ namespace SynchroStudio.Synchro.Views
             CoreNode nd = this.net.NetNode(i);
 
             newColor = nd.reprColor.ToWindowsMediaColor();
-            this.colsel = new SynColorSelFrm();
+            this.colsel = new SynColorSelFrm.TColorSel();
             if (this.colsel.Show2(ref newColor, TGridOrdering.goAutomeasure, pt))
             {
                 this.net.BeginTrans(true);

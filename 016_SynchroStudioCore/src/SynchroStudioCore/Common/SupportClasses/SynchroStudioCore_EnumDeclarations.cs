@@ -619,7 +619,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         UNSIG_STAT_TYPE = 2,
         SIG_STAT_TYPE = 3,
         MULTI_STAT_TYPE = 4,
-        NODE_NUM_STAT_TYPE = 5
+        NODE_NUM_STAT_TYPE = 5,
+        eAdd = 6,
+        eOnlyWarmup = 7
     }
 
     public enum SIM_StationOffsetEnum
@@ -849,7 +851,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         elLogOnly = 3,
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
-        EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate
+        EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
+        GE_3_ERROR = 4
     }
 
     public enum TFieldType

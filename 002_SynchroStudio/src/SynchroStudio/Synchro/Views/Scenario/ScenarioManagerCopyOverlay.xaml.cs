@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Xpf.Editors;
-using SynchroStudio.Common.SupportClasses.Globalization;
+// using SynchroStudio.Common.SupportClasses.Globalization;
 
 namespace SynchroStudio.Synchro.Views.Scenario
 {
