@@ -1,4 +1,5 @@
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Graphics;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
@@ -6,7 +7,9 @@ using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using System;
+using System.IO;
 using System.Threading;
+using SynchroStudioCore.Synchro.Structs;
 using StatsUnit;
 
 namespace SynchroStudio.SimTraffic.DataModels
@@ -18,7 +21,7 @@ namespace SynchroStudio.SimTraffic.DataModels
     {
         // the simulation's intervals (TParamWnd's "Intervals and Volumes" page): the first ones seed the network, the
         // others are recorded; each starts where the one before it ends. Times in 0.1 s.
-        public TInterval[] mScheduledIntervals = new TInterval[MAX_INTERVAL_ID + 1];
+        public TInterval[] mScheduledIntervals = new TInterval[StatsInterval.MAX_INTERVAL_ID + 1];
         public int mIntervalsNumber;
         public int mCurSimulationInterval;
 
@@ -34,17 +37,26 @@ namespace SynchroStudio.SimTraffic.DataModels
         // the scenario's settings: "Intervals7_" holds the number of intervals and the data options, "Intervals7_N"
         // the interval N (0-based), both suffixed with the scenario as ScenarioManagerModel copies them
         private const string INTERVALS_SECTION = "Intervals7_";
-        // StatsInterval.MAX_INTERVAL_ID (StatsInterval holds the fuel tables, which need the engine's types)
-        public const int MAX_INTERVAL_ID = 20;
 
         // what the scheduler is doing: idle, seeding the network, recording, playing the history (forward, reverse,
         // or playing and recording past the end of the history)
         public eSchedMode mSchedMode = eSchedMode.SCHEDULER_IDLE;
         public SetOf<sSchedStateEnum> mSchedState = new SetOf<sSchedStateEnum>();
         public bool bRecording;
-        // play speed: network ticks (0.1 s) per tenth of a second shown (TST7FrameWnd's speeds 1/8x .. 2x and reverse)
-        public int mTicksPerPlayDecaSecond = 1;
+        // play speed: network ticks (0.1 s) played in ten seconds, 100 = real time (PlayBackPanel's speeds 12 = 1/8x ..
+        // 200 = 2x, forward and reverse)
+        public int mTicksPerPlayDecaSecond = INITIAL_PLAY_TICKS;
+        private const int INITIAL_PLAY_TICKS = 100;
+        private static readonly int[] PLAY_SPEEDS = { 200, 100, 50, 25, 12 };
+        // the play clock: playing shows the network time that the elapsed real time reaches at the play speed
+        private readonly System.Diagnostics.Stopwatch mPlayClock = new System.Diagnostics.Stopwatch();
+        private int mPlayStartTime;
+        // SSAM trajectory export (miSSAMExport): while recording, the network goes to "<network file>.trj" in SSAM's
+        // binary trajectory format: a format and a dimensions record (network extents, feet or meters), then per tick a
+        // time-step record (seconds from the history start) followed by the vehicle records of that tick.
         public bool mWriteVehTrajectoryFile;
+        public string mTrajectoryFileName = string.Empty;
+        private FileStream mTrajectoryFile;
         public bool mToRecord3d;
         public bool mFileIsReady;
 
@@ -58,14 +70,40 @@ namespace SynchroStudio.SimTraffic.DataModels
         private int mNetworkTime;
         private int mRecordedEndTime = -1;
 
-        public TScheduler()
+        // the project the window opened (TST7FrameWnd.FormCreate); none: the session's current project
+        private readonly CoreProject mProject;
+
+        public TScheduler(CoreProject project)
         {
-            LoadIntervals(true);
+            mProject = project;
+            LoadIntervals(project == null);
+        }
+
+        private CoreProject Project()
+        {
+            return mProject ?? SynchroDesktopSession.ProjectModel.CurrentProject;
+        }
+
+        public CoreNetwork GetNet()
+        {
+            return Project()?.ActiveNetwork;
+        }
+
+        // the window has no history file (a new or just opened network): nothing recorded, seed before recording
+        public void SetForNoFile()
+        {
+            StopScheduler();
+            mRecordedEndTime = -1;
+            mFileIsReady = false;
+            mNetworkTime = mScheduledIntervals[0].mIntervalStartTime;
+            EnterInterval(0);
+            SeedReason(sSeedReasonsEnum.srNoFile);
         }
 
         // recording several runs (RecordMultiple): each run writes its own history file, numbered by mCurRunIndex
         public bool bRecordingMultiple;
         public int mCurRunIndex;
+        private int mLastRunIndex;
 
         // why the network has to be seeded again before it is recorded
         public SetOf<sSeedReasonsEnum> sdReason = new SetOf<sSeedReasonsEnum>();
@@ -87,7 +125,7 @@ namespace SynchroStudio.SimTraffic.DataModels
         // 3 minutes of seeding, then 10 minutes recorded.
         public void LoadIntervals(bool bDefaults)
         {
-            CoreProject project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            CoreProject project = Project();
             bool bLoad = !bDefaults && project != null && project.ActiveNetwork != null;
             ISimSettings ini = bLoad ? project.CreateNetIniFileObject() : null;
             try
@@ -96,11 +134,11 @@ namespace SynchroStudio.SimTraffic.DataModels
                 mIntervalsNumber = bLoad ? ini.ReadInteger(sect, "Number", 2) : 2;
                 if (mIntervalsNumber < 1)
                     mIntervalsNumber = 1;
-                if (mIntervalsNumber > MAX_INTERVAL_ID)
-                    mIntervalsNumber = MAX_INTERVAL_ID;
+                if (mIntervalsNumber > StatsInterval.MAX_INTERVAL_ID)
+                    mIntervalsNumber = StatsInterval.MAX_INTERVAL_ID;
 
-                for (int i = 0; i <= MAX_INTERVAL_ID; i++)
-                    ClearIntvl(ref mScheduledIntervals[i]);
+                for (int i = 0; i <= StatsInterval.MAX_INTERVAL_ID; i++)
+                    StatsInterval.ClearIntvl(ref mScheduledIntervals[i]);
                 mScheduledIntervals[0].mIsRecordIntvl = false;
                 mScheduledIntervals[0].mIntvlDuration = 180 * 10;
                 mScheduledIntervals[1].mIntvlDuration = 600 * 10;
@@ -142,7 +180,7 @@ namespace SynchroStudio.SimTraffic.DataModels
         // Writes the intervals and the data options to the active scenario's sections.
         public void SaveIntervals()
         {
-            CoreProject project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            CoreProject project = Project();
             using (ISimSettings ini = project.CreateNetIniFileObject())
             {
                 string sect = project.GetSimINISectionName(INTERVALS_SECTION, ini, false, false);
@@ -171,21 +209,6 @@ namespace SynchroStudio.SimTraffic.DataModels
                 }
             }
             sdReason = sdReason + sSeedReasonsEnum.srSeedDirty;
-        }
-
-        // an interval's defaults, as StatsInterval.ClearIntvl sets them: 15 minutes from 7 AM, recorded, 50th percentile
-        private static void ClearIntvl(ref TInterval intvl)
-        {
-            intvl.mIntervalVolAdjusts = new SetOf<sVolAdjustsEnum> { sVolAdjustsEnum.pcapLimit };
-            intvl.mIntvlComment = string.Empty;
-            intvl.mIntervalStartTime = 7 * 60 * 60 * 10;
-            intvl.mIntvlDuration = 900 * 10;
-            intvl.mIsRecordIntvl = true;
-            intvl.mIntervalPercentile = 50;
-            intvl.PlanID = string.Empty;
-            intvl.dataTime = -1;
-            intvl.mIntervalStartCondition = eStartCond.NO_INIT_QUEUE;
-            intvl.randomSeed = 1;
         }
 
         // each interval starts where the one before it ends (TParamWnd keeps them so while editing)
@@ -272,6 +295,32 @@ namespace SynchroStudio.SimTraffic.DataModels
                 EnterInterval(IntervalAt(mNetworkTime));
                 mSchedMode = eSchedMode.SCHEDULER_RECORD;
                 bRecording = true;
+                OpenTrajectoryRecording();
+            }
+        }
+
+        // Record numRuns runs numbered from firstRun (TRecordMult): each run is seeded and recorded on its own, into the
+        // history file THistoryManager names with mCurRunIndex; the next run starts when one reaches the end
+        public void RecordMultiple(int numRuns, int firstRun)
+        {
+            if (numRuns < 1)
+                return;
+            StopScheduler();
+            bRecordingMultiple = true;
+            mCurRunIndex = firstRun;
+            mLastRunIndex = firstRun + numRuns - 1;
+            SeedReason(sSeedReasonsEnum.srSeedDirty);
+            StartRecordMode();
+        }
+
+        // the parameters changed (TParamWnd): the network has to be seeded again; bReRun records it again now (timing data)
+        public void DirtySeedAndRun(bool bReRun)
+        {
+            SeedReason(sSeedReasonsEnum.srSeedDirty);
+            if (bReRun)
+            {
+                StopScheduler();
+                StartRecordMode();
             }
         }
 
@@ -281,6 +330,8 @@ namespace SynchroStudio.SimTraffic.DataModels
             mTicksPerPlayDecaSecond = ticks;
             mSchedMode = eSchedMode.SCHEDULER_PLAY;
             bRecording = false;
+            mPlayStartTime = mNetworkTime;
+            mPlayClock.Restart();
         }
 
         public void StartReversePlayMode(int ticks)
@@ -288,6 +339,8 @@ namespace SynchroStudio.SimTraffic.DataModels
             mTicksPerPlayDecaSecond = ticks;
             mSchedMode = eSchedMode.SCHEDULER_REV_PLAY;
             bRecording = false;
+            mPlayStartTime = mNetworkTime;
+            mPlayClock.Restart();
         }
 
         // Play the history and, at its end, go on simulating and recording ("simulate while playing")
@@ -296,12 +349,16 @@ namespace SynchroStudio.SimTraffic.DataModels
             mTicksPerPlayDecaSecond = ticks;
             mSchedMode = eSchedMode.SCHEDULER_PLAY_REC;
             bRecording = false;
+            mPlayStartTime = mNetworkTime;
+            mPlayClock.Restart();
         }
 
+        // stops whatever runs; a multiple-run recording stopped is over
         public void StopScheduler()
         {
             mSchedMode = eSchedMode.SCHEDULER_IDLE;
             bRecording = false;
+            bRecordingMultiple = false;
             mSchedState = new SetOf<sSchedStateEnum>();
         }
 
@@ -311,8 +368,8 @@ namespace SynchroStudio.SimTraffic.DataModels
             mCurSimulationInterval = i;
         }
 
-        // One step of the scheduler: seeding and recording advance the network one tick (0.1 s), playing moves through
-        // the history by the play speed. Interval boundaries start the next interval; the end of the seeding intervals
+        // One step of the scheduler: seeding and recording advance the network one tick (0.1 s), playing shows the time
+        // the play clock has reached at the play speed. Interval boundaries start the next interval; the end of the seeding intervals
         // starts the recording; recording stops at the end of the last interval, playing at the ends of the history.
         public void DoWork()
         {
@@ -322,7 +379,10 @@ namespace SynchroStudio.SimTraffic.DataModels
                 case eSchedMode.SCHEDULER_RECORD:
                     mNetworkTime++;
                     if (bRecording)
+                    {
                         mRecordedEndTime = mNetworkTime;
+                        WriteTrajectoryTimeStep();
+                    }
                     int i = IntervalAt(mNetworkTime);
                     if (i != mCurSimulationInterval)
                     {
@@ -331,11 +391,21 @@ namespace SynchroStudio.SimTraffic.DataModels
                             EndSeeding();
                     }
                     if (mNetworkTime >= ScheduledFinishTime())
+                    {
+                        bool nextRun = bRecordingMultiple && mCurRunIndex < mLastRunIndex;
                         StopScheduler();
+                        if (nextRun)
+                        {
+                            bRecordingMultiple = true;
+                            mCurRunIndex++;
+                            SeedReason(sSeedReasonsEnum.srSeedDirty);
+                            StartRecordMode();
+                        }
+                    }
                     break;
                 case eSchedMode.SCHEDULER_PLAY:
                 case eSchedMode.SCHEDULER_PLAY_REC:
-                    mNetworkTime += mTicksPerPlayDecaSecond;
+                    mNetworkTime = mPlayStartTime + PlayedTicks();
                     if (mNetworkTime >= GetEndHistTime())
                     {
                         mNetworkTime = GetEndHistTime();
@@ -343,13 +413,14 @@ namespace SynchroStudio.SimTraffic.DataModels
                         {
                             mSchedMode = eSchedMode.SCHEDULER_RECORD;
                             bRecording = true;
+                            OpenTrajectoryRecording();
                         }
                         else
                             StopScheduler();
                     }
                     break;
                 case eSchedMode.SCHEDULER_REV_PLAY:
-                    mNetworkTime -= mTicksPerPlayDecaSecond;
+                    mNetworkTime = mPlayStartTime - PlayedTicks();
                     if (mNetworkTime <= GetStartHistTime())
                     {
                         mNetworkTime = GetStartHistTime();
@@ -359,12 +430,72 @@ namespace SynchroStudio.SimTraffic.DataModels
             }
         }
 
+        private int PlayedTicks()
+        {
+            return (int)(mPlayClock.ElapsedMilliseconds * mTicksPerPlayDecaSecond / 10000);
+        }
+
+        // the play speed the history is opened with: real time
+        public void SetInitialPlayTicks()
+        {
+            mTicksPerPlayDecaSecond = INITIAL_PLAY_TICKS;
+        }
+
+        // PlayBackPanel's speed list for the current mode: reverse 1/8x..2x (0..4), pause (5), 2x..1/8x (6..10)
+        public int GetSpd()
+        {
+            int i = System.Array.IndexOf(PLAY_SPEEDS, mTicksPerPlayDecaSecond);
+            if (i < 0 || (mSchedMode != eSchedMode.SCHEDULER_PLAY && mSchedMode != eSchedMode.SCHEDULER_REV_PLAY))
+                return PLAY_SPEEDS.Length;
+            return mSchedMode == eSchedMode.SCHEDULER_REV_PLAY ? PLAY_SPEEDS.Length - 1 - i : PLAY_SPEEDS.Length + 1 + i;
+        }
+
         private void EndSeeding()
         {
             clearSeedReason();
             mSchedMode = eSchedMode.SCHEDULER_RECORD;
             bRecording = true;
             mRecordedEndTime = mNetworkTime;
+            OpenTrajectoryRecording();
+        }
+
+        private void OpenTrajectoryRecording()
+        {
+            CoreProject project = Project();
+            if (!mWriteVehTrajectoryFile || mTrajectoryFile != null || project == null || string.IsNullOrEmpty(project.FileName))
+                return;
+            CoreNetwork net = project.ActiveNetwork;
+            net.FindExts();
+            mTrajectoryFileName = project.FileName.ChangeFileExt(".trj");
+            mTrajectoryFile = new FileStream(mTrajectoryFileName, FileMode.Create, FileAccess.Write);
+            mTrajectoryFile.WriteMarshalableObject(new SSAM_FormatRecord
+            {
+                mRecordType = 0, mEndian = (byte)(BitConverter.IsLittleEndian ? 'L' : 'B'), mVersion = 1.04f
+            });
+            mTrajectoryFile.WriteMarshalableObject(new SSAM_DimensionsRecord
+            {
+                mRecordType = 1, mUnits = (byte)(net.mIsMetric ? 1 : 0), mScale = 1.0f,
+                mMinX = net.mNetMinX, mMinY = net.mNetMinY, mMaxX = net.mNetMaxX, mMaxY = net.mNetMaxY
+            });
+        }
+
+        private void WriteTrajectoryTimeStep()
+        {
+            if (mTrajectoryFile == null)
+                return;
+            mTrajectoryFile.WriteMarshalableObject(new SSAM_TimeStepRecord
+            {
+                mRecordType = 2, mTimeStep = (mNetworkTime - GetStartHistTime()) / 10.0f
+            });
+        }
+
+        // the trajectory file is complete (the SSAM menu item is turned off, the report is made or the window closes)
+        public void CloseTrajectoryRecording()
+        {
+            if (mTrajectoryFile == null)
+                return;
+            mTrajectoryFile.Dispose();
+            mTrajectoryFile = null;
         }
 
         // Move the play time: offset from the history start (absolute) or from the current time, within the history
