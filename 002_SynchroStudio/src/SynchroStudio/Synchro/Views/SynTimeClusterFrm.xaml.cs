@@ -28,7 +28,7 @@ namespace SynchroStudio.Synchro.Views
         #region "  Form stuff  "
 
         internal TIntegerValuesList nodes = new TIntegerValuesList();
-        internal SynColorSelFrm.TColorSel colsel;
+        internal SynColorSelFrm colsel;
         internal int menuNode;
         internal int jumpNode;
         internal Point menuPnt;
@@ -421,7 +421,7 @@ namespace SynchroStudio.Synchro.Views
             CoreNode nd = this.net.NetNode(i);
 
             newColor = nd.reprColor.ToWindowsMediaColor();
-            this.colsel = new SynColorSelFrm.TColorSel();
+            this.colsel = new SynColorSelFrm();
             if (this.colsel.Show2(ref newColor, TGridOrdering.goAutomeasure, pt))
             {
                 this.net.BeginTrans(true);
