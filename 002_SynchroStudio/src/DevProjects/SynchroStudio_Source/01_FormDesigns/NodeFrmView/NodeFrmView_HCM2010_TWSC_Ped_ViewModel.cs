@@ -5,14 +5,11 @@ using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM;
 using SynchroStudioPresentation.HCM.HCM2010;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioPresentation.Measurements;
 using System.Runtime.CompilerServices;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioPresentation.Measurement;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Common.Constants;
 using System.Windows;
-using SynchroStudioCore.Data;
 
 namespace SynchroStudio.Synchro.ViewModels.HCM2010
 {

@@ -2,7 +2,6 @@ using System;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
-using SynchroStudioCore.Synchro.OutData.HCM2010;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM2010;
 

@@ -1,10 +1,8 @@
 using Microsoft.Extensions.DependencyInjection;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Identifiers;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioPresentation;
-using SynchroStudioPresentation.HCM.HCM5th;
 using SynchroStudioPresentation.HCM.HCM6th;
 using System;
 using System.Collections.ObjectModel;

@@ -1,8 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
-using SynchroStudio.Synchro.ViewModels.RingAndBarrierDesigner;
 using SynchroStudioCore;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Identifiers;
 using SynchroStudioCore.Models.V12;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models;

@@ -1,6 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Identifiers;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioPresentation;

@@ -1,11 +1,7 @@
 using Microsoft.Extensions.DependencyInjection;
 
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Common.Synchro.Configuration;
 using SynchroStudio.Graphics;
-using SynchroStudio.MoveToCore.Static;
-using SynchroStudio.Synchro.MainForm;
-using SynchroStudio.Utility;
 
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
