@@ -3,20 +3,17 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SynchroStudio.Synchro;
-using AdditionalClasses;
-using CommonConstants;
+using SynchroStudioCore.Common.SupportClasses;
 using Microsoft.Win32;
-using SynchroStudio.Models.V12.Core;
-using SynMainFrm;
-using SynMapFrm;
+using SynchroStudioCore.Models.V12.Core;
 using SynNetworkSUnit;
 
-namespace SynIntersectionSelectFrm
+namespace SynchroStudio.Synchro.Views
 {
     /// <summary>
     /// Interaction logic for SynIntersectionSelectFrm.xaml
     /// </summary>
-    public partial class TIntSel : Window
+    public partial class SynIntersectionSelectFrm : Window
     {
         internal int iCur;
         internal string nmeCUr = string.Empty;
@@ -26,7 +23,7 @@ namespace SynIntersectionSelectFrm
         internal bool mListDblClicked;
 
 
-        public TIntSel()
+        public SynIntersectionSelectFrm()
         {
             InitializeComponent();
         }
@@ -219,7 +216,7 @@ namespace SynIntersectionSelectFrm
             iCur = i;
             nmeCUr = nme;
             zneCur = zne;
-            if (SynMainFrmUnit.frmSynchroMain.GetCurrentD() != 0)
+            if (SynMainFrmModel.frmSynchroMain.GetCurrentD() != 0)
             {
                 iCur = 0;
             }
@@ -264,17 +261,17 @@ namespace SynIntersectionSelectFrm
                 SaveVals();
                 if (intlistCur)
                 {
-                    SynMainFrmUnit.frmSynchroMain.DoOpenPropertyForm(SynMainFrmUnit.frmSynchroMain.DoGetCurFormType(), iCur, 0, true, CommonConstants.TFormView.fvUseCurrent);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), iCur, 0, true, TFormView.fvUseCurrent);
                     if (iCur > 0)
                     {
-                        SynMapFrmUnit.gMapWnd.ZoomToInt(iCur);
+                        SynMapFrmModel.gMapWnd.ZoomToInt(iCur);
                     }
                 }
                 else
                 {
                     if (nmeCUr != string.Empty)
                     {
-                        SynMainFrmUnit.frmSynchroMain.DoGotoArt(nmeCUr, zneCur);
+                        SynMainFrmModel.frmSynchroMain.DoGotoArt(nmeCUr, zneCur);
                     }
                 }
             }
