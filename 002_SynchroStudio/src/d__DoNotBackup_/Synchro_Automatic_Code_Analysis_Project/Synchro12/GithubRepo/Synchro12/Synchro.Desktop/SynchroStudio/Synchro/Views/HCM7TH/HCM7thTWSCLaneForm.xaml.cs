@@ -15,7 +15,7 @@ using System.Windows.Input;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
-	public partial class HCM7thTWSCLaneForm : SynchroStudio.Synchro.Views.HCM7TH.PropertyForm
+	public partial class HCM7thTWSCLaneForm : SynchroStudio.Synchro.Views.PropertyForm
 	{
 		public HCM7th_InStructPtrTWSC HCMInPtrTWSC { get; private set; }
 

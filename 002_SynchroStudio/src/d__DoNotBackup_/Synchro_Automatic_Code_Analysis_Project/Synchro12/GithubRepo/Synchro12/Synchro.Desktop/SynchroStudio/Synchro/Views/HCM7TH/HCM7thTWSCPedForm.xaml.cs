@@ -18,7 +18,7 @@ using SynchroStudio.Synchro.ViewModels;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
-	public partial class HCM7thTWSCPedForm : SynchroStudio.Synchro.Views.HCM7TH.PropertyForm
+	public partial class HCM7thTWSCPedForm : SynchroStudio.Synchro.Views.PropertyForm
 	{
 		internal Boolean bMetric;
 
