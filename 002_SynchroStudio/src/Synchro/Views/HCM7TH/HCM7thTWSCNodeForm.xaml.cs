@@ -1,11 +1,8 @@
 using DevExpress.Xpf.Grid;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Common.UI.Commands;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
-using SynchroStudio.Synchro.PreLOS;
 using SynchroStudio.Synchro.ViewModels.HCM7TH;
-using SynchroStudioCore.AnalysisTools.DataModels;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;

@@ -14,7 +14,6 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
-using SynchroStudioCore.Synchro.Models.HCM.HSM;
 using HCM7thTWSC = SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH

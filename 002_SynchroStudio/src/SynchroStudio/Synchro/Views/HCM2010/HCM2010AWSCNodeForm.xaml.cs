@@ -14,8 +14,6 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
-using SynchroStudio.Common.UI.ViewModels;
-using SynchroStudio.Common.UI.ViewModels.PropertyData;
 using SynchroStudio.Synchro.Models;
 using SynchroStudio.Synchro.ViewModels.HCM2010;
 

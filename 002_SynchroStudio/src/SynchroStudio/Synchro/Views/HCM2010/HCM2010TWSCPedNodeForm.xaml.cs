@@ -13,7 +13,6 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Extensions;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 
 namespace SynchroStudio.Synchro.Views.HCM2010

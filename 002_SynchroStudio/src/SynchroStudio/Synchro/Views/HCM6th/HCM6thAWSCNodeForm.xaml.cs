@@ -15,15 +15,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
-using POPreferences = SynchroStudio.Synchro.ViewModels.ToolDialogs.SynProjectOptions.POPreferences;
 using System.Windows.Controls;
 using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Synchro.Models;
-using SynchroStudioPresentation.Views.Forms;
-using SynchroStudioPresentation.MessageBox;
-using SynchroStudioPresentation.Models;
 
 namespace SynchroStudio.Synchro.Views.HCM6TH
 {

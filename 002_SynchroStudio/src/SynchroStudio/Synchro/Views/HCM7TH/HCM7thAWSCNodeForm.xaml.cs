@@ -10,11 +10,8 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.ViewModels.HCM7TH;
-using SynchroStudio.Synchro.Views.Network.Properties.V11;
-using SynchroStudio.Synchro.Views.Network.Properties.V12;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SupportClasses.Globalization;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
@@ -22,7 +19,6 @@ using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
-using SynchroStudioCore.Synchro.Models.HCM.Pointers;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
