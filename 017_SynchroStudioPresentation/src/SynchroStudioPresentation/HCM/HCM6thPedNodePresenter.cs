@@ -28,7 +28,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.networkScenario.mAnalysisPeriodMins = analysisTimePeriod;
-                        Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.ncNODE_DIMENSIONS });
+                        Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 });
                 NotifyPropertyChanged("");
@@ -95,7 +95,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         }
                         else
                         {
-                            HCM6thPed.mHCM6thPedSpeed.OverrideIfChanged(value.OverridableToInt());
+                            GrapHelpUnitUnit.OverrideIfChanged(ref HCM6thPed.mHCM6thPedSpeed, value.OverridableToInt());
                         }
                     }
                 });

@@ -40,7 +40,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.networkScenario.mAnalysisPeriodMins = val;
 
                         var changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.HCMAnalysisTimePeriodChanged);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 });
@@ -105,7 +105,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         if (value.mDataAndFlag <= 0)
                             HCM2010Ped.SetDefaultAdjustedPedSpeed(node);
                         else
-                            value.OverrideIfChanged(ref HCM2010Ped.mHCM2010PedSpeed, value.OverridableToInt());
+                            GrapHelpUnitUnit.OverrideIfChanged(ref HCM2010Ped.mHCM2010PedSpeed, value.OverridableToInt());
                     }
                 });
                 NotifyPropertyChanged("");
