@@ -72,9 +72,9 @@ namespace SynchroStudio.Synchro
         else if (destnation == 10)
         {
           Uri uri1;
-          if (ApproachHelper.BlockHasPhase(Id, this.tp.timePlanScenario.mTimePlanPedHoldPhases.GetRow<int>(0)))
+          if (ApproachUnitUnit.BlockHasPhase(Id, this.tp.timePlanScenario.mTimePlanPedHoldPhases.GetRow<int>(0)))
             uri1 = new Uri("pack://application:,,,/Images/icon-ped-report.png");
-          else if (ApproachHelper.BlockHasPhase(Id, this.tp.timePlanScenario.mTimePlanPedHoldPhases.GetRow<int>(1)))
+          else if (ApproachUnitUnit.BlockHasPhase(Id, this.tp.timePlanScenario.mTimePlanPedHoldPhases.GetRow<int>(1)))
           {
             uri1 = new Uri("pack://application:,,,/Images/icon-hold-report.png");
           }
@@ -162,6 +162,7 @@ namespace SynchroStudio.Synchro
       pc.PrintLine("Splits and Phases:     " + this.@int.GetIntNameEx(true));
       pc.PrintContextVisual(0, true, (Action<DrawingContext>) (canvas =>
       {
+        tsplitPic.drawCanv = canvas;
         if (pc.AllowToPrint() || pc.mCurOutputPage == pc.mCurPreviewPage - 1)
         {
           tsplitPic.PaintSplitPic(this.tp, this.bColor, true, false);

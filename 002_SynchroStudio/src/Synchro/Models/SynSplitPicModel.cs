@@ -81,8 +81,8 @@ namespace SynchroStudio.Synchro.Models
             var LGs = new List<CoreLaneGroup>[2];
             LGs[0] = new List<CoreLaneGroup>();
             LGs[1] = new List<CoreLaneGroup>();
-            tp.GetLGList(p, LGs[0], new SetOf<sPhaseTypeEnum> { sPhaseTypeEnum.ptProtected });
-            tp.GetLGList(p, LGs[1], new SetOf<sPhaseTypeEnum> { sPhaseTypeEnum.ptPermissive });
+            tp.GetLGList(p, LGs[0], new SetOf<sPhaseTypeEnum> { sPhaseTypeEnum.lglProt });
+            tp.GetLGList(p, LGs[1], new SetOf<sPhaseTypeEnum> { sPhaseTypeEnum.lglPerm });
             drewIt = false;
             resultPlan = false;
             if (p == 0)
@@ -141,12 +141,12 @@ namespace SynchroStudio.Synchro.Models
             {
                 if (bDrawPed)
                 {
-                    if (SynchroStudioCore.Models.V12.Core.ApproachHelper.BlockHasPhase(p, tp.timePlanScenario.mTimePlanPedHoldPhases.GetRow(0)))
+                    if (SynchroStudioCore.Models.V12.Core.ApproachUnitUnit.BlockHasPhase(p, tp.timePlanScenario.mTimePlanPedHoldPhases.GetRow(0)))
                     {
                         SynMainFrmModel.frmSynchroMain.DoCopyPic(rect, canv, 5, false, TCopyMode.WhiteRectOnly);
                         drewIt = true;
                     }
-                    else if (SynchroStudioCore.Models.V12.Core.ApproachHelper.BlockHasPhase(p, tp.timePlanScenario.mTimePlanPedHoldPhases.GetRow(1)))
+                    else if (SynchroStudioCore.Models.V12.Core.ApproachUnitUnit.BlockHasPhase(p, tp.timePlanScenario.mTimePlanPedHoldPhases.GetRow(1)))
                     {
                         SynMainFrmModel.frmSynchroMain.DoCopyPic(rect, canv, 15, false, TCopyMode.WhiteRectOnly);
                         drewIt = true;

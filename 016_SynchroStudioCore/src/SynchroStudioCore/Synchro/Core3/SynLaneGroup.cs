@@ -13,7 +13,7 @@ namespace SynchroStudioCore.Synchro
     // A lane group as Synchro computes it: saturated flow rates, capacity, v/c, delays and queues under the
     // node's timing plan, and the inputs and results of the ICU and unsignalized (UNS*) methods.
     // Flows are in vehicles per hour, times in tenths of a second unless a name says otherwise.
-    public class SynLaneGroup : CoreLaneGroup
+    public partial class SynLaneGroup : CoreLaneGroup
     {
         public const int DEFAULT_IDEAL_SAT_FLOW = 1900;
         public const int DEFAULT_VEHICLE_LENGTH_FT = 25;
