@@ -17,6 +17,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 using System.Windows.Media;
 using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudio.Synchro.Views
 {
@@ -472,7 +473,7 @@ namespace SynchroStudio.Synchro.Views
         public void mBackFilesGridClick(object Sender, EventArgs e)
         {
             System.Windows.Media.Color newcolor = new System.Windows.Media.Color();
-            TColorSel colorform = new TColorSel();
+            SynColorSelFrm colorform = new SynColorSelFrm();
             Point p = new Point();
             Rect r = new Rect();
 
@@ -494,7 +495,7 @@ namespace SynchroStudio.Synchro.Views
                     {
                         if (bkobj.mBackObjType == eBackType.eBackType_Bitmap)
                         {
-                            colorform = new TColorSel();
+                            colorform = new SynColorSelFrm();
                             newcolor = SynchroStudio.Common.SupportClasses.ColorExtensions.IntToColor(GrapHelpUnitUnit.dVal(Convert.ToString(mBackFilesGrid.CurrentCell.Item)));
 
                             DataGridCellInfo cellInfo = this.mBackFilesGrid.CurrentCell;
@@ -505,7 +506,7 @@ namespace SynchroStudio.Synchro.Views
                             r.Width = c.ActualWidth;
                             r.Height = c.ActualHeight;
 
-                            colorform.SetGridOrdering(TGridOrdering.Right);
+                            colorform.SetGridOrdering(TGridOrdering.go25x48);
                             p.X = r.Width;
                             p.Y = r.Height - (colorform.Height / 2);
                             p = this.PointToScreen(p);
@@ -517,7 +518,7 @@ namespace SynchroStudio.Synchro.Views
                                 p = this.PointToScreen(p);
                             }
 
-                            if (colorform.Show2(ref newcolor, TGridOrdering.Right, p))
+                            if (colorform.Show2(ref newcolor, TGridOrdering.go25x48, p))
                             {
                                 ((BackFilesGridItem)item).Color = new SolidColorBrush(newcolor);
                                 bkobj.SetColor(new SynchroStudioCore.Common.SynchroColor(newcolor.A, newcolor.R, newcolor.G, newcolor.B));
@@ -559,7 +560,7 @@ namespace SynchroStudio.Synchro.Views
                 var backObjId = Convert.ToInt32(((BackFilesGridItem)item).ID);
                 TBackObj bkobj = this.FindBackObj(backObjId);
 
-                TBitmapScale TBitmapScaleForm = new TBitmapScale();
+                SynBitmapFrm TBitmapScaleForm = new SynBitmapFrm();
                 TBitmapScaleForm.Show(this.mBackgroundWndNet, bkobj);
                 FillGrid();
                 this._isBackgroundImageChanged = true;
@@ -663,7 +664,7 @@ namespace SynchroStudio.Synchro.Views
         {
             TBackObj bkobj;
 
-            TBitmapScale TBitmapScaleForm = new TBitmapScale();
+            SynBitmapFrm TBitmapScaleForm = new SynBitmapFrm();
             long x = GrapHelpUnitUnit.ReadFileSize(fname);
             bool result = false, autoshow = true;
 
@@ -684,14 +685,14 @@ namespace SynchroStudio.Synchro.Views
             if (Path.GetExtension(bkobj.mBackObjFilename).ToLower() == ".dxf")    //Autocad DXF
             {
                 SynchroDesktopSession.ProjectModel.BackObjectsManager?.GetGraphicsObject(bkobj).ReadBackObjFromDXF(mBackgroundWndNet.mIsMetric);
-                var sdf = new TBitmapScale();
+                var sdf = new SynBitmapFrm();
                 autoshow = sdf.Show(mBackgroundWndNet, bkobj);
             }
 
             else if (Path.GetExtension(bkobj.mBackObjFilename).ToLower() == ".shp")   //Geographic (ESRI Shapefile ...)
             {
                 SynchroDesktopSession.ProjectModel.BackObjectsManager?.GetGraphicsObject(bkobj).ReadBackObjFromSHP(mBackgroundWndNet.mIsMetric);
-                TBitmapScale sdf = new TBitmapScale();
+                SynBitmapFrm sdf = new SynBitmapFrm();
                 autoshow = sdf.Show(mBackgroundWndNet, bkobj);
             }
             else //Ordinary types are JPEG or Bitmap
@@ -709,7 +710,7 @@ namespace SynchroStudio.Synchro.Views
 
                 if (!result)
                 {
-                    TBitmapScale f = new TBitmapScale();
+                    SynBitmapFrm f = new SynBitmapFrm();
                     autoshow = f.Show(mBackgroundWndNet, bkobj);
                 }
             }
