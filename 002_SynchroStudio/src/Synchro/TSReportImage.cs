@@ -124,7 +124,7 @@ namespace SynchroStudio.Synchro
         if (this.bPhaseReport)
         {
           Id = destnation;
-          SynSplitPicModel.DrawPhasePic((SynTimePlan) this.@int.GetTimePlan(), 0, Id, drawingContext, 0, 0, 0);
+          SynSplitPicModel.DrawPhasePic((SynTimePlan) this.@int.GetTimePlan(), 0, Id, drawingContext, 0, 0, 0, true);
         }
         else
         {

@@ -12,8 +12,7 @@ namespace SynchroStudioTests.Reports
     // phases 2/6 (50 s), northbound/southbound in 4/8 (40 s), C = 90 s, 3.5 s yellow.
     public class LaneGroupMoeTests
     {
-        [Fact]
-        public void LaneGroupMoesFollowItsDelayStopsAndLink()
+        private static SynSignal Build()
         {
             var net = new SynNetwork(null, false);
             var sig = (SynSignal)net.BuildNode(eObjType.OT_SIGNAL, 1);
@@ -43,6 +42,13 @@ namespace SynchroStudioTests.Reports
             }
             plan.UpdRingBarrs();
             plan.SetCYcle();
+            return sig;
+        }
+
+        [Fact]
+        public void LaneGroupMoesFollowItsDelayStopsAndLink()
+        {
+            SynSignal sig = Build();
             SynLaneGroup eb = sig.GetSSignalLaneGroup(sig.FindApproachIdFromNode(2), DirectionEnum.LN_THRU);
             var moe = new TMOEReportInfo();
 
@@ -61,6 +67,25 @@ namespace SynchroStudioTests.Reports
             eb.UpdateMoeReportInfo(moe, true, false);
             Assert.Equal(1520, moe.unVolume);
             Assert.Equal(1238, moe.mMOEStops);
+        }
+    
+        // SynPhasesModel.TryGetPhaseGlyphs, the arrows of the splits-and-phases picture and the phase report column.
+        [Fact]
+        public void PhaseGlyphsAreItsLaneGroupsOrItsPedestrianHold()
+        {
+            SynSignal sig = Build();
+            var plan = (SynTimePlan)sig.mSignalTimePlan;
+
+            Assert.True(SynPhasesModel.TryGetPhaseGlyphs(plan, 0, 2, true, out var glyphs, out int node));
+            PhaseGlyph g = Assert.Single(glyphs);
+            Assert.False(g.Permitted);
+            Assert.Equal(1, node);
+            Assert.False(SynPhasesModel.TryGetPhaseGlyphs(plan, 0, 3, true, out _, out _));
+
+            plan.timePlanScenario.mTimePlanPedHoldPhases[1, 0] = 3;
+            Assert.True(SynPhasesModel.TryGetPhaseGlyphs(plan, 0, 3, true, out glyphs, out _));
+            Assert.Equal(15, Assert.Single(glyphs).GlyphId);
+            Assert.False(SynPhasesModel.TryGetPhaseGlyphs(plan, 0, 3, false, out _, out _));
         }
     }
 }

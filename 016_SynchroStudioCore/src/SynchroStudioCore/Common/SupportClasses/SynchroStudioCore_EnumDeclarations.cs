@@ -810,6 +810,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         cmSrcInvert = 12,
         cmSrcPaint = 13,
         cmWhiteness = 14,
+        // the splits-and-phases picture's modes (SynSplitPicModel): the picture's black or white marks only
+        BlackRectOnly = 15,
+        WhiteRectOnly = 16,
         // The main window's names.
         BLACKNESS = cmBlackness, XOR_PEN = cmSrcInvert
     }
