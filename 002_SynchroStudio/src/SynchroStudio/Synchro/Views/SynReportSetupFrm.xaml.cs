@@ -139,7 +139,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void GraphButtonClick(object Sender, RoutedEventArgs e)
         {
-            DoLoadPanel(TReportPanel.rpReportPanel, TReportType.Undefined);
+            DoLoadPanel(TReportPanel.rpGraphics, TReportType.Undefined);
             FSaveGraphics = true;
         }
 
@@ -430,7 +430,7 @@ namespace SynchroStudio.Synchro.Views
             switch (nRepType)
             {
                 case TReportType.ArtReport:
-                    DoLoadPanel(TReportPanel.rpArtlist, nRepType);
+                    DoLoadPanel(TReportPanel.rpArt, nRepType);
                     break;
                 case TReportType.IntMOE:
                 case TReportType.ApproachMOE:
@@ -442,7 +442,7 @@ namespace SynchroStudio.Synchro.Views
                     break;
                 default:
                     if (nRepType >= TReportType.IntReport && nRepType <= TReportType.StatReport)
-                        DoLoadPanel(TReportPanel.rpIntType, nRepType);
+                        DoLoadPanel(TReportPanel.rpInt, nRepType);
                     else
                         DoLoadPanel(TReportPanel.rpNone, TReportType.Undefined);
                     break;
@@ -592,9 +592,9 @@ namespace SynchroStudio.Synchro.Views
                     LabelScenario.Visibility = (rpt == TReportType.ArtMOE || rpt == TReportType.MOEReport) ? Visibility.Visible : Visibility.Hidden;
                     lbScenarios.Visibility = LabelScenario.Visibility;
             }
-            IntPanel.Visibility = (rp == TReportPanel.rpIntType) ? Visibility.Visible : Visibility.Hidden;
-            ArtPanel.Visibility = (rp == TReportPanel.rpArtlist) ? Visibility.Visible : Visibility.Hidden;
-            GraphicsPanel.Visibility = (rp == TReportPanel.rpReportPanel) ? Visibility.Visible : Visibility.Hidden;
+            IntPanel.Visibility = (rp == TReportPanel.rpInt) ? Visibility.Visible : Visibility.Hidden;
+            ArtPanel.Visibility = (rp == TReportPanel.rpArt) ? Visibility.Visible : Visibility.Hidden;
+            GraphicsPanel.Visibility = (rp == TReportPanel.rpGraphics) ? Visibility.Visible : Visibility.Hidden;
             HeaderPanel.Visibility = (rp == TReportPanel.rpHeader) ? Visibility.Visible : Visibility.Hidden;
             FCurPanelReportType = rpt;
             if (rpt >= TReportType.IntReport && rpt <= TReportType.StatReport)
@@ -766,8 +766,8 @@ namespace SynchroStudio.Synchro.Views
             if (FSaveGraphics)
             {
                 FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
-                if (ShadeChk.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(TGraphOptionsEnum.Shading);
-                if (HCheck.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(TGraphOptionsEnum.Horizontal);
+                if (ShadeChk.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goShading);
+                if (HCheck.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goHLines);
                 FReportInfo.shadeColors[0] = ((SolidColorBrush)Shape1.Fill).Color;
                 FReportInfo.shadeColors[1] = ((SolidColorBrush)Shape2.Fill).Color;
                 for (int t=FontNames.GetLowerBound(0); t <= FontNames.GetUpperBound(0); t++)
@@ -937,8 +937,8 @@ namespace SynchroStudio.Synchro.Views
                     break;
             }
 
-            ShadeChk.IsChecked = FReportInfo.graphOptions.Contains(TGraphOptionsEnum.Shading);
-            HCheck.IsChecked = FReportInfo.graphOptions.Contains(TGraphOptionsEnum.Horizontal);
+            ShadeChk.IsChecked = FReportInfo.graphOptions.Contains(TGraphOptionsEnum.goShading);
+            HCheck.IsChecked = FReportInfo.graphOptions.Contains(TGraphOptionsEnum.goHLines);
             Shape1.Fill = new SolidColorBrush(FReportInfo.shadeColors[0]);
             Shape2.Fill = new SolidColorBrush(FReportInfo.shadeColors[1]);
             DoSetFontName(0);
@@ -1053,8 +1053,8 @@ namespace SynchroStudio.Synchro.Views
                             break;
                     }
                     FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
-                    if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.Shading);
-                    if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.Horizontal);
+                    if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goShading);
+                    if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goHLines);
                     FReportInfo.shadeColors[0] = ((SolidColorBrush)Shape1.Fill).Color;
                     FReportInfo.shadeColors[1] = ((SolidColorBrush)Shape2.Fill).Color;
                     FReportInfo.WriteToIni();
@@ -1240,8 +1240,8 @@ namespace SynchroStudio.Synchro.Views
             }
 
             FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
-            if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.Shading);
-            if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.Horizontal);
+            if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goShading);
+            if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goHLines);
             FReportInfo.shadeColors[0] = ((SolidColorBrush)Shape1.Fill).Color;
             FReportInfo.shadeColors[1] = ((SolidColorBrush)Shape2.Fill).Color;
             FReportInfo.FReportNodeId = 0;
