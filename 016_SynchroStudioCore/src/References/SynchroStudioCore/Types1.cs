@@ -416,7 +416,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
         isLab = amEducation,
         // The trip-generation window's name of the free (demo) mode.
-        elFree = amDemo
+        elFree = amDemo,
+        // The developer panel's sample-file mode.
+        Sample = 6
     }
 
     public enum eAppVersion : int
@@ -950,7 +952,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         GI_Delays = giIntDelay, GI_LOS = giLOS, GI_ShowICU = giICU, GI_NoneNode = giNone,
         GI_HCM_Ints_delay = giHCM7thIntDelay, GI_HCM_Ints_delay_2000 = giHCM6thIntDelay,
         GI_HCM_Ints_delay_2010 = giHCM2010IntDelay, GI_HCM_Ints_LOS = giHCM7thLOSNode,
-        GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode
+        GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode,
+        // The partition dialog's name.
+        gi_overlp_phases = 24
     }
 
     public enum eGroupBy : int

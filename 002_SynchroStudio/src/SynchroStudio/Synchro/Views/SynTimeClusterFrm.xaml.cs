@@ -28,7 +28,7 @@ namespace SynchroStudio.Synchro.Views
         #region "  Form stuff  "
 
         internal TIntegerValuesList nodes = new TIntegerValuesList();
-        internal SynColorSelFrm.TColorSel colsel;
+        internal SynColorSelFrm colsel;
         internal int menuNode;
         internal int jumpNode;
         internal Point menuPnt;
