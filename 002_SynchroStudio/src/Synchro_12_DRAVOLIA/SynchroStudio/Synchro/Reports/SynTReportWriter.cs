@@ -10,6 +10,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Interfaces;
 using SynMOECalcUnit;
+using SynchroStudioCore.Synchro.Helpers;
 
 namespace SynchroStudio.Synchro
 {
