@@ -373,9 +373,9 @@ namespace SynchroStudio.Synchro.Views
                 mVFileName += "template6.tf";
             }
 
-            SetOf<sMergeOptionsEnum> vMergeOptions = new SetOf<sMergeOptionsEnum>(sMergeOptionsEnum.MoDefinition,
-                sMergeOptionsEnum.MoPhasing, sMergeOptionsEnum.MoTiming, sMergeOptionsEnum.MoVehicleDetection,
-                sMergeOptionsEnum.MoPedestrianDetection);
+            SetOf<sMergeOptionsEnum> vMergeOptions = new SetOf<sMergeOptionsEnum>(sMergeOptionsEnum.moLane,
+                sMergeOptionsEnum.moTemplate, sMergeOptionsEnum.moTiming, sMergeOptionsEnum.moVolume,
+                sMergeOptionsEnum.moByID);
             vSaveIntersection = new TIntegerValuesList();
             vSaveIntersection.Assign(FSelectedNodeIdList);
 

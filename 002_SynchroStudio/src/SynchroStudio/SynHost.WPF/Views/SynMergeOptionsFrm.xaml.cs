@@ -105,26 +105,26 @@ namespace SynchroStudio.Synchro.Views {
             }
             else {
                 FileEdit.Text = OpenDialog1.FileName;
-                opts = new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.opLane, sMergeOptionsEnum.opVolume, sMergeOptionsEnum.opTime, sMergeOptionsEnum.opScenario, sMergeOptionsEnum.opUpgrade };
+                opts = new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moLane, sMergeOptionsEnum.moVolume, sMergeOptionsEnum.moTiming, sMergeOptionsEnum.moScenario, sMergeOptionsEnum.moByID };
                 using (RegistryKey ReegKey = Registry.CurrentUser.CreateSubKey(SynConstants.INISect)?.CreateSubKey(GrapHelpUnitUnit.REGKEY_MERGE60)) {
                     opts = SetOf<sMergeOptionsEnum>.FromInt32(Convert.ToByte(ReegKey?.GetValue(GrapHelpUnitUnit.REGKEY_MERGE60_OPTIONS, opts.ToByte())));
                 }
-                if (opts.Contains(sMergeOptionsEnum.opUpgrade)) {
+                if (opts.Contains(sMergeOptionsEnum.moByID)) {
                     RadioGroup1.SetRadioSelectedIndex(1);
                 }
                 else {
                     RadioGroup1.SetRadioSelectedIndex(0);
                 }
-                if (opts.Contains(sMergeOptionsEnum.opLane)) {
+                if (opts.Contains(sMergeOptionsEnum.moLane)) {
                     LaneChk.IsChecked = true;
                 }
-                if (opts.Contains(sMergeOptionsEnum.opVolume)) {
+                if (opts.Contains(sMergeOptionsEnum.moVolume)) {
                     VolChk.IsChecked = true;
                 }
-                if (opts.Contains(sMergeOptionsEnum.opTime)) {
+                if (opts.Contains(sMergeOptionsEnum.moTiming)) {
                     TimeChk.IsChecked = true;
                 }
-                if (opts.Contains(sMergeOptionsEnum.opScenario)) {
+                if (opts.Contains(sMergeOptionsEnum.moScenario)) {
                     scenChk.IsChecked = true;
                 }
 
@@ -133,19 +133,19 @@ namespace SynchroStudio.Synchro.Views {
                 if (ShowDialog() == true) {
                     opts = new SetOf<sMergeOptionsEnum>();
                     if (RadioGroup1.GetRadioSelectedIndex() == 1) {
-                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.opUpgrade };
+                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moByID };
                     }
                     if (LaneChk.IsChecked == true) {
-                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.opLane };
+                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moLane };
                     }
                     if (VolChk.IsChecked == true) {
-                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.opVolume };
+                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moVolume };
                     }
                     if (TimeChk.IsChecked == true) {
-                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.opTime };
+                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moTiming };
                     }
                     if (scenChk.IsChecked == true) {
-                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.opScenario };
+                        opts = opts + new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moScenario };
                     }
                     using (RegistryKey ReegKey = Registry.CurrentUser.CreateSubKey(SynConstants.INISect)?.CreateSubKey(GrapHelpUnitUnit.REGKEY_MERGE60)) {
                         ReegKey?.SetValue(GrapHelpUnitUnit.REGKEY_MERGE60_OPTIONS, opts.ToByte(), RegistryValueKind.DWord);

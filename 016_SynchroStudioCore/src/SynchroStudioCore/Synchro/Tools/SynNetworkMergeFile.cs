@@ -64,15 +64,6 @@ namespace SynchroStudioCore.Synchro
                 from = (scenarioId != Guid.Empty ? source.GetNetworkById(scenarioId) as SynNetwork : null) ?? source.ActiveNetwork;
             }
 
-            // the merge dialog's options (op*) are the merger's (mo*)
-            foreach (var (op, mo) in new[] { (sMergeOptionsEnum.opLane, sMergeOptionsEnum.moLane), (sMergeOptionsEnum.opVolume, sMergeOptionsEnum.moVolume),
-                (sMergeOptionsEnum.opTime, sMergeOptionsEnum.moTiming), (sMergeOptionsEnum.opScenario, sMergeOptionsEnum.moScenario) })
-            {
-                if (opts.Contains(op))
-                {
-                    opts = opts + new SetOf<sMergeOptionsEnum> { mo };
-                }
-            }
             var merger = new IdNetworkMerger(from, this) { TemplatedNodeId = templatedNodeId, TemplatedApproachId = templatedApproachId };
             BeginTrans(true);
             try

@@ -80,6 +80,8 @@ namespace SynchroStudioCore.Models.V12.Core
 
         // Lengths and speeds are feet and mph, or metres and km/h in a metric network.
         private float Len(float feet) => mIsMetric ? feet * 0.3048f : feet;
+        // Vehicle lengths are network distances (as mVehLength): decimeters in a metric network (the UTDF file writes them with MetDec).
+        private float Dist(float feet) => mIsMetric ? (float)(feet / GrapHelpUnitUnit.DECIMETER_TO_FEET) : feet;
         private float Speed(float mph) => mIsMetric ? mph * 1.609344f : mph;
 
         public float GetCriticalGap() => DEFAULT_CRITICAL_GAP + mCriticalGapDiff;
@@ -94,8 +96,8 @@ namespace SynchroStudioCore.Models.V12.Core
         public void UpdateStopThresholdSpeed(float stop_threshold_speed) => mStopThresholdSpeedDiff = stop_threshold_speed - Speed(DEFAULT_STOP_THRESHOLD_SPEED);
         public float GetPassengerCarEquivalent() => DEFAULT_PASSENGER_CAR_EQUIVALENT + mHeavyVehEquivalencyFactorDiff;
         public void UpdatePassengerCarEquivalent(float heavy_veh_factor) => mHeavyVehEquivalencyFactorDiff = heavy_veh_factor - DEFAULT_PASSENGER_CAR_EQUIVALENT;
-        public int GetStoredHeavyVehicleLength() => (int)Math.Round(Len(DEFAULT_STORED_HEAVY_VEH_LENGTH) + mHeavyVehLenCoeffAdd);
-        public void UpdateStoredHeavyVehicleLength(int heavy_veh_length) => mHeavyVehLenCoeffAdd = heavy_veh_length - Len(DEFAULT_STORED_HEAVY_VEH_LENGTH);
+        public int GetStoredHeavyVehicleLength() => (int)Math.Round(Dist(DEFAULT_STORED_HEAVY_VEH_LENGTH) + mHeavyVehLenCoeffAdd);
+        public void UpdateStoredHeavyVehicleLength(int heavy_veh_length) => mHeavyVehLenCoeffAdd = heavy_veh_length - Dist(DEFAULT_STORED_HEAVY_VEH_LENGTH);
         public float GetLeftTurnEquivalencyFactor() => DEFAULT_LEFT_TURN_PASS_CAR_EQUIVALENCY + networkScenario.mLeftTurnEquivalencyFactorDiff;
         public void UpdateLeftTurnEquivalencyFactor(float left_turn_factor) => networkScenario.mLeftTurnEquivalencyFactorDiff = left_turn_factor - DEFAULT_LEFT_TURN_PASS_CAR_EQUIVALENCY;
         public float GetRightTurnEquivalencyFactor() => DEFAULT_RIGHT_TURN_PASS_CAR_EQUIVALENCY + networkScenario.mRightTurnEquivalencyFactorDiff;

@@ -661,12 +661,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         moTiming = 3,
         moScenario = 4,
         moTemplate = 5,
-        moScenarioManager = 6,
-        // The main window's names of what a template merge takes (lanes, phasing and timing, detection).
-        MoDefinition = moLane, MoPhasing = moTemplate, MoTiming = moTiming, MoVehicleDetection = moVolume,
-        MoPedestrianDetection = moByID,
-        // The merge dialog's names.
-        opLane = 7, opVolume = 8, opTime = 9, opScenario = 10, opUpgrade = 11
+        moScenarioManager = 6
     }
     #endregion
 
