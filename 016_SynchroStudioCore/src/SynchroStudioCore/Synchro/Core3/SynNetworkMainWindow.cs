@@ -120,4 +120,13 @@ namespace SynchroStudioCore.Synchro
             RecalculateNetwork(true, true);
         }
     }
+
+    public partial class SynTimePlan
+    {
+        /// <summary>Adds a line of the timing log (TimingLogBuilder) to the session's activity log, under "Timing".</summary>
+        public static void AddLogMessage(string message)
+        {
+            SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.ErrorLog?.AddError("Timing", message);
+        }
+    }
 }

@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Synchro
 {
     // A Synchro timing plan: split optimization, cycle and offset setting, the plan's v/c and the actuated
     // cycles by percentile. Times are in tenths of a second.
-    public class SynTimePlan : CoreTimePlan
+    public partial class SynTimePlan : CoreTimePlan
     {
         // Actuated cycle length and the time the controller rests (dwells) in the coordinated phases, by
         // SIM_ActuatedPercentile (10th..90th = 1..5).
