@@ -245,7 +245,7 @@ namespace SynchroStudio.Synchro.Views
 
                 if (((SynParentViewFormBase)formAtRightDrawer).OwnerForm == null)
                 {
-                    ((SynParentViewFormBase)formAtRightDrawer).SetOwnerForm(this, ChildRightDock);
+                    ((SynParentViewFormBase)formAtRightDrawer).SetOwnerForm(null, ChildRightDock);
                 }
 
                 ChildRightDockContainer.Height = ChildFormPanel.ActualHeight - SynConstants.RightOverlayFormTop;
