@@ -29,7 +29,7 @@ namespace SynchroStudio.Synchro.Views
 {
     public partial class SynMainFrm
     {
-        public void DoOpenPropertyForm(eChildWindow aFormType, int node_id, int approach_id, bool save_frame, TFormView aFormView)
+        public void DoOpenPropertyForm(eChildWindow aFormType, int node_id = -1, int approach_id = 0, bool save_frame = true, TFormView aFormView = TFormView.ViewNone)
         {
             try
             {
