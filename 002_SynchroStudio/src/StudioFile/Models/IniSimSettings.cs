@@ -20,7 +20,7 @@ namespace SynchroStudio.Models
         readonly ILog log = LogManager.GetLogger(typeof(App));
 
         public IniSimSettings(string INIPath)
-            : base(SynchroDesktopSession.ProjectModel, INIPath)
+            : base(INIPath)
         {
             AutoSave = true;
         }

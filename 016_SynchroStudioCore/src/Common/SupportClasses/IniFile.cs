@@ -6,7 +6,7 @@ using SynchroStudioCore.Common.Interfaces;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    public class IniFile : IIniFile, IDisposable
+    public partial class IniFile : IIniFile, IDisposable
     {
         public const char SEMICOLON_SEPARATOR = ';';
         public const char NUMBER_SEPARATOR = '#';

@@ -10,6 +10,9 @@ namespace SynchroStudioCore.Models.V12.Core
     // What the main window asks of the network and no file declares (written from the main window's calls).
     public partial class CoreNetwork
     {
+        /// <summary>The file of the project the network belongs to (the simulation settings file sits beside it).</summary>
+        public string NetworkFileName => (project as CoreProject)?.FileName ?? string.Empty;
+
         /// <summary>Whether the time tracker times the work on this network's file (saving a copy under another name ends it).</summary>
         public bool mTimeTrackerAvailable = true;
 
