@@ -6,7 +6,6 @@ using DevExpress.Xpf.Map;
 using log4net;
 using Newtonsoft.Json;
 using Synchro.ATMS.Integration;
-using Synchro.ATMS.Notifications;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Models;
 using SynchroStudioCore.Common.Constants;

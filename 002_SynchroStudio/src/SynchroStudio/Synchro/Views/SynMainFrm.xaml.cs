@@ -9,7 +9,6 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using Synchro.ATMS.Notifications;
 using Synchro.BingMaps.Com;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;

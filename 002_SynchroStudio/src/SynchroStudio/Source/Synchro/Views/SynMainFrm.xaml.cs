@@ -18,7 +18,6 @@ using DevExpress.Xpf.Ribbon;
 using log4net;
 using Microsoft.Win32;
 using Newtonsoft.Json;
-using SynchroStudio.Common.Constants;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Helpers;
 using SynchroStudio.Synchro.Models;

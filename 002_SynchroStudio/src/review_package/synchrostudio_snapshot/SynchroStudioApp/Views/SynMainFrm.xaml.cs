@@ -17,7 +17,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Synchro.ATMS;
 using Synchro.ATMS.Integration;
-using Synchro.ATMS.Notifications;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
