@@ -20,13 +20,15 @@ namespace SynchroStudioCore.Common.SupportClasses
         static SetOf()
         {
             _enumValues = new Dictionary<T, int>();
-            T[] values = (T[])Enum.GetValues(typeof(T));
+            // one bit per distinct value: a second name of a value (an alias) shares its bit
+            _distinctValues = ((T[])Enum.GetValues(typeof(T))).Distinct().ToArray();
             // iterate on all of the values available
-            for (int i = 0; i < values.Length; i++)
+            for (int i = 0; i < _distinctValues.Length; i++)
             {
-                _enumValues[values[i]] = i;
+                _enumValues[_distinctValues[i]] = i;
             }
         }
+        private static readonly T[] _distinctValues;
         // flag storage
         private ulong _bits1;
         private ulong _bits2;
@@ -495,7 +497,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         public static SetOf<T> FromInt32(int values)
         {
             var result = new SetOf<T>();
-            foreach (var item in Enum.GetValues(typeof(T)))
+            foreach (var item in _distinctValues)
             {
                 if ((values & 1) != 0)
                 {
