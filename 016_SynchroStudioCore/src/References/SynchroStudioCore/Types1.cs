@@ -179,12 +179,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         SimMoeDataReport = 66,
         SimulationData = 67,
         SimData = 68,
-        // The main window's names (FrmMain's report of the current HCM window): the timing, phasing and HCM reports
-        // the program has, then, with values of their own, those of windows it does not have (lane screen, freeway,
-        // ramps, urban streets, quick and comparison reports, output lanes, protected routes).
-        TYPE__TIMING = SignalTimings, TYPE__PHASING = PhaseSummary, TYPE__HCM__LANE_GROUP = rptHCMSig,
-        TYPE__HCM__SUMMARY = rptHCM2010SignalizedSummary,
-        TYPE__LANE_SCREEN__MEA = 69, TYPE__LANE_SCREEN__LANE_DESIGN, TYPE__PROTECTED_ROUTE, TYPE__HCM2010_URBAN_STREETS,
+        // The main window's names (FrmMain's report of the current window, for windows of the Synchro 12 list that this
+        // program does not have): values of their own, so that the report loops over the types see each report once.
+        TYPE__TIMING = 69, TYPE__PHASING, TYPE__HCM__LANE_GROUP, TYPE__HCM__SUMMARY, TYPE__LANE_SCREEN__MEA,
+        TYPE__LANE_SCREEN__LANE_DESIGN, TYPE__PROTECTED_ROUTE, TYPE__HCM2010_URBAN_STREETS,
         TYPE__HCM2010_FWY_SEGMENTS, TYPE__HCM2010_RAMP__MERGE, TYPE__HCM2010_MULTI_EXP, TYPE__HCM2010_RAMP__DIVERGE,
         TYPE__HCM2010_RAMPS_INTERCHANGE, TYPE__HCM2010_QUICK, TYPE__HCM6_CMP, TYPE__HCM6_QUICK, TYPE__HCM2010_CMP,
         TYPE__OUTPUT_LANES
