@@ -1,10 +1,6 @@
 using SynchroStudioCore;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.ImpExpNodeData;
-using SynchroStudioCore.ImpExpLaneGroupData;
-using SynchroStudioCore.ImpExpTimeplanData;
-using SynchroStudioCore.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 
@@ -55,7 +54,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.LGMDetectsNumber);
+                    LaneGroup.SetData(value, eLGItem.itNumDetects);
                     NotifyPropertyChanged(string.Empty);
                 }
             }
@@ -97,7 +96,7 @@ namespace SynchroStudioPresentation
                     }
 
                     SetOf<ChangeEnumsSetEnum> changes = new SetOf<ChangeEnumsSetEnum>();
-                    changes.Add(ChangeEnumsSetEnum.CHANGE_DATA);
+                    changes.Add(ChangeEnumsSetEnum.dirAct);
                     Node.AddToNodeCurrentChanges(changes);
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged(string.Empty);
@@ -130,7 +129,7 @@ namespace SynchroStudioPresentation
                     LaneGroup.laneGroupScenario.mLGSwitchPhase = GrapHelpUnitUnit.OverridableToInt(value);
 
                     SetOf<ChangeEnumsSetEnum> changes = new SetOf<ChangeEnumsSetEnum>();
-                    changes.Add(ChangeEnumsSetEnum.CHANGE_DATA);
+                    changes.Add(ChangeEnumsSetEnum.dirAct);
                     Node.AddToNodeCurrentChanges(changes);
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged(string.Empty);
@@ -145,7 +144,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.LGMDetectLeading);
+                    LaneGroup.SetData(value, eLGItem.itDetectMax);
                     NotifyPropertyChanged(string.Empty);
                 }
             }
@@ -158,7 +157,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.LGMDetectTrailing);
+                    LaneGroup.SetData(value, eLGItem.itDetectLast);
                     NotifyPropertyChanged(string.Empty);
                 }
             }
@@ -171,7 +170,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.LGMDetectTemplate);
+                    LaneGroup.SetData(value, eLGItem.itDetectTemplate);
                     NotifyPropertyChanged(string.Empty);
                 }
             }
@@ -188,14 +187,14 @@ namespace SynchroStudioPresentation
                 {
                     Network.BeginTrans(true);
                     SetOf<NetworkChangeEnumsSetEnum> networkChanges = new SetOf<NetworkChangeEnumsSetEnum>();
-                    networkChanges.Add(NetworkChangeEnumsSetEnum.NET_CHANGE_GLOBAL);
+                    networkChanges.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_DET_TEMP);
                     Network.AddToNetworkCurChanges(networkChanges);
                     Network.AddTemplate(value, LaneGroup);
                     Network.NetNode((int)Node.mNodeId).SaveForUndo();                    
                     LaneGroup.DetectTemplate = value;
 
                     SetOf<ChangeEnumsSetEnum> changes = new SetOf<ChangeEnumsSetEnum>();
-                    changes.Add(ChangeEnumsSetEnum.CHANGE_MASTER_TIMING);
+                    changes.Add(ChangeEnumsSetEnum.dirTiming);
                     Network.NetNode((int)Node.mNodeId).AddToNodeCurrentChanges(changes);
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged(string.Empty);
@@ -210,7 +209,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.LGMDetect1Queue);
+                    LaneGroup.SetData(value, eLGItem.itQueue);
                     NotifyPropertyChanged(string.Empty);
                 }
             }
@@ -223,7 +222,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.LGMDetect1Delay);
+                    LaneGroup.SetData(value, eLGItem.itDelay);
                     NotifyPropertyChanged(string.Empty);
                 }
             }
@@ -257,7 +256,7 @@ namespace SynchroStudioPresentation
         {
         }
 
-        public bool CheckAllowedForLightStatus() => !NetworkUnitUnit.NotAllowedForLightStatus(Network.project.ProjectModel);
+        public bool CheckAllowedForLightStatus() => !NetworkUnitUnit.NotAllowedForLightStatus();
 
         private bool CheckTimingsLocked()
         {
@@ -277,15 +276,15 @@ namespace SynchroStudioPresentation
                 if (e.Action == System.Collections.Specialized.NotifyCollectionChangedAction.Replace)
                 {
                     if (sender == _detectorPositions)
-                        LaneGroup.SetData(e.NewStartingIndex * 10000 + (Int32)e.NewItems[0], eLGItem.LGMDetectPositionIndexed);
+                        LaneGroup.SetData(e.NewStartingIndex * 10000 + (Int32)e.NewItems[0], eLGItem.itDetectPosition);
                     else if (sender == _detectorSizes)
-                        LaneGroup.SetData(e.NewStartingIndex * 10000 + (Int32)e.NewItems[0], eLGItem.LGMDetectSizeindexed);
+                        LaneGroup.SetData(e.NewStartingIndex * 10000 + (Int32)e.NewItems[0], eLGItem.itDetectSize);
                     else if (sender == _detectorTypes)
                         LaneGroup.SetDataDetectType(e.NewStartingIndex, (Int32)e.NewItems[0]);
                     else if (sender == _detectorChannels)
                         SetDetectorChannelsData(e);
                     else if (sender == _detectorExtend)
-                        LaneGroup.SetData(e.NewStartingIndex * 10000 + (Int32)e.NewItems[0], eLGItem.LGMDetectExtendIndexed);
+                        LaneGroup.SetData(e.NewStartingIndex * 10000 + (Int32)e.NewItems[0], eLGItem.itExtend);
 
 
                     NotifyPropertyChanged(String.Empty);
@@ -341,7 +340,7 @@ namespace SynchroStudioPresentation
                         LaneGroup.mLaneGroupDetects[e.NewStartingIndex].channels[i] = NewChannels[i];
                     }
                     SetOf<ChangeEnumsSetEnum> changes = new SetOf<ChangeEnumsSetEnum>();
-                    changes.Add(ChangeEnumsSetEnum.CHANGE_MASTER_TIMING);
+                    changes.Add(ChangeEnumsSetEnum.dirTiming);
                     Node.AddToNodeCurrentChanges(changes);
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     return;
@@ -384,9 +383,9 @@ namespace SynchroStudioPresentation
                             _detectorSizes[i] = (int)LaneGroup.mLaneGroupDetects[i].mDetectorSize;
 
                         int detectorTypeCutumVal = 2;
-                        if (!LaneGroup.mLaneGroupDetects[i].mDetectorType.Contains(sDetcTypeEnum.Call))
+                        if (!LaneGroup.mLaneGroupDetects[i].mDetectorType.Contains(sDetcTypeEnum.dtCall))
                             detectorTypeCutumVal = 0;
-                        else if (!LaneGroup.mLaneGroupDetects[i].mDetectorType.Contains(sDetcTypeEnum.Extend))
+                        else if (!LaneGroup.mLaneGroupDetects[i].mDetectorType.Contains(sDetcTypeEnum.dtExtend))
                             detectorTypeCutumVal = 1;
 
                         if (_detectorTypes.Count <= i)

@@ -475,6 +475,31 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.itNoThru:
                     mNoThru = dat != 0;
                     break;
+                // mwprops (issue 18): the detector window's column; indexed items carry the detector as index * 10000
+                case eLGItem.itNumDetects:
+                    mDetectsNumber = dat;
+                    break;
+                case eLGItem.itDetectMax:
+                    mLeadingDetectorPositionPlusSize = dat;
+                    break;
+                case eLGItem.itDetectLast:
+                    mTrailingDetectorPosition = dat;
+                    break;
+                case eLGItem.itDetectPosition:
+                    mLaneGroupDetects[dat / 10000].mDetectorPosition = (short)(dat % 10000);
+                    break;
+                case eLGItem.itDetectSize:
+                    mLaneGroupDetects[dat / 10000].mDetectorSize = (short)(dat % 10000);
+                    break;
+                case eLGItem.itExtend:
+                    mLaneGroupDetects[dat / 10000].mDetectorExtendTicks = (short)(dat % 10000);
+                    break;
+                case eLGItem.itQueue:
+                    mLaneGroupDetects[dat / 10000].queue = (short)(dat % 10000);
+                    break;
+                case eLGItem.itDelay:
+                    mLaneGroupDetects[dat / 10000].Delay = (short)(dat % 10000);
+                    break;
             }
         }
 
