@@ -1,7 +1,6 @@
-using SynchroStudio.Common.CoreWPFUserControls;
+using SynchroStudio.Synchro;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
-using SynchroStudioCore.Analysis;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
