@@ -22,7 +22,6 @@ using SynchroStudioCore.Common.SupportClasses;
 using System.Xml.Linq;
 using DevExpress.XtraPrinting;
 using SynchroStudio.Common.UI;
-using static SynchroStudio.Synchro.ViewModels.HCM2010.HCM2010ViewModelEventHandler;
 using static SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
