@@ -21,6 +21,12 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
         public HCM7th_InStructPtrAWSC HCMInPtr = new();
         public HCM7th_InStructPtrTWSC HCMInPtrTWSC = new();
 
+        public HCM7thAWSCTWSCNodeViewModel()
+        {
+            _presenter = new NodePresenter(this);
+            _eventHandler = new NodeEventHandler((NodePresenter)_presenter);
+        }
+
         public FormType FormType { get; set; }
 
         public TIntegerValuesList MultipleNodes { get; } = new();
@@ -83,7 +89,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
             {
                 DoForEachSelectedNode((node, _) =>
                 {
-                    if (node != null && !CommonLicensingUnit.NotAllowedForLightMessage() && value != "multiple" &&
+                    if (node != null && !NetworkUnitUnit.NotAllowedForLightStatus() && value != "multiple" &&
                         node.mNodeZone != value)
                     {
                         Project.ActiveNetwork.SaveForUndo(node.mNodeId);
@@ -333,7 +339,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
 
         private void DoForEachSelectedNode(Action<TCNode?, TSTimePlan?> action)
         {
-            if (NetworkUnitUnit.NotAllowedForLightStatus(SynchroDesktopSession.ProjectModel))
+            if (NetworkUnitUnit.NotAllowedForLightStatus())
                 return;
 
             Project.BeginTrans(true);
