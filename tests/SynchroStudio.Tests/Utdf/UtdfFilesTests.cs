@@ -33,6 +33,7 @@ namespace SynchroStudioTests.Utdf
             a.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 640;
             a.LG(2, 7, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 210;
             a.Phase(1, 2).fmaxSplit = 420;
+            a.LG(1, 3, DirectionEnum.LN_THRU).mLaneWidth = 11;
             a.Phase(2, 4).mPhaseYellowTime = 40;
             a.Phase(2, 4).mPhaseMinGreen = 70;
 
@@ -63,6 +64,8 @@ namespace SynchroStudioTests.Utdf
             timingIn.ReadData(PathOf("TIMING.CSV"), 0);
 
             Assert.Equal(2, b.LG(1, 3, DirectionEnum.LN_THRU).mLaneGroupLanesNumber);
+            Assert.Equal(11, b.LG(1, 3, DirectionEnum.LN_THRU).mLaneWidth);
+            Assert.DoesNotContain(" ft", File.ReadAllText(PathOf("LANES.CSV")));
             Assert.Equal(640, b.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
             Assert.Equal(210, b.LG(2, 7, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
             Assert.Equal(40, b.Phase(2, 4).mPhaseYellowTime);

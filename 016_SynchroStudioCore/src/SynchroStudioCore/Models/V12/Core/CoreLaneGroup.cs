@@ -500,6 +500,22 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.itDelay:
                     mLaneGroupDetects[dat / 10000].Delay = (short)(dat % 10000);
                     break;
+                // the lane data files and the network settings: the lane group's own widths and factors
+                case eLGItem.itLaneWidth:
+                    mLaneWidth = dat;
+                    break;
+                case eLGItem.itHeadwayFact:
+                    mFheadwayFact = dat;
+                    break;
+                case eLGItem.itRTORSat:
+                    mSatFlowRateRTOR = dat;
+                    break;
+                case eLGItem.itLaneUtil:
+                    mLaneUtilFactorOv = dat;
+                    break;
+                case eLGItem.itAlignment:
+                    mLaneGroupAlignment = dat;
+                    break;
             }
         }
 

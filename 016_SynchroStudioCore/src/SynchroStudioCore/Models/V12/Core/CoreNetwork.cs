@@ -317,15 +317,16 @@ namespace SynchroStudioCore.Models.V12.Core
             return mIsMetric ? (int)Math.Round(dis * 0.3048) : dis;
         }
 
+        // Distances are kept in feet, or in decimeters on a metric network (CoreNode.ConvertUnits): shown and read
+        // with MetDec() decimals.
         public string FormatDist(int dis)
         {
-            return mIsMetric ? dis + " m" : dis + " ft";
+            return GrapHelpUnitUnit.formatDecL(dis, MetDec());
         }
 
         public int GetDist(string dis)
         {
-            string s = dis.Trim().TrimEnd('m', 'f', 't', ' ');
-            return int.TryParse(s, out int v) ? v : 0;
+            return GrapHelpUnitUnit.GetLong(dis.Trim(), MetDec(), int.MinValue, int.MaxValue, out _);
         }
 
         // The network extents over the node positions.
