@@ -36,20 +36,8 @@ using SynchroStudioCore.Common.AppValidation;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.CreateReport.Models;
-using SynchroStudioCore.CreateReport.Models.MovementAndBusGroup;
-using SynchroStudioCore.CreateReport.Models.VehAndDriverClasses;
-using SynchroStudioCore.CreateReport.ViewModels;
-using SynchroStudioCore.Infrastructure.Helpers;
-using SynchroStudioCore.Infrastructure.Interfaces;
-using SynchroStudioCore.Infrastructure.Models;
-using SynchroStudioCore.Infrastructure.Services;
 using SynchroStudioCore.Models.V12;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.SimTraffic;
-using SynchroStudioCore.Utilities.Extentions;
-using SynchroStudioCore.Views;
-using SynchroStudioPresentation.Controls;
 using CommonConstants = SynchroStudioCore.Common.Constants.CommonConstants;
 
 #nullable enable

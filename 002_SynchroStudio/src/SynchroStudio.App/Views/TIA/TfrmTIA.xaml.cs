@@ -13,31 +13,14 @@ using log4net;
 using DevExpress.Xpf.Grid;
 using DevExpress.XtraReports.UI;
 
-using SynchroStudio.Common.Interfaces;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Presentation.Services.Navigation;
-using SynchroStudio.Synchro.ViewModels.TIA;
 
 using Synchro.TripGenerationData;
 
-using SynchroStudio.Synchro.SupportClasses;
 
-using SynchroStudioCore.Common.Progress_Tracker;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Enums;
 using SynchroStudioCore.Models;
-using SynchroStudioCore.Models.LargeObjects;
-using SynchroStudioCore.Models.OpticsObjects;
-using SynchroStudioCore.Models.RARTObjects;
-using SynchroStudioCore.Models.SettingsObjects;
-using SynchroStudioCore.Models.TIAObjects;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.SupportClasses;
-using SynchroStudioCore.SupportClasses.RARTObjects;
-using SynchroStudioCore.SupportClasses.TIAObjects;
-using SynchroStudioCore.SupportClasses.V10;
-using SynchroStudio.Synchro.Forms;
-using SynchroStudio.Presentation.Services.MessageDialog;
 
 namespace SynchroStudio.Synchro.Views.TIA
 {

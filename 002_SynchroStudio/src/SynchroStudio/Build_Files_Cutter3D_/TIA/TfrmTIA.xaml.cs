@@ -20,44 +20,14 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
 
-using Synchro.ATMS.ComWrapper;
-using SynchroStudio.Common.Messaging;
-using SynchroStudio.Common.MVVM;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Common.Threading;
 using SynchroStudio.Common.UI;
 using SynchroStudio.Common.UI.Controls;
-using SynchroStudio.Core.Adapters;
-using SynchroStudio.Core.Adapters.Oxyplot;
-using SynchroStudio.Core.Constants;
-using SynchroStudio.Core.Database;
-using SynchroStudio.Core.Enums;
-using SynchroStudio.Core.Extensions;
-using SynchroStudio.Core.MapInterface;
-using SynchroStudio.Presentation.Keys;
-using SynchroStudio.Presentation.Messages;
-using SynchroStudio.Services;
-using SynchroStudio.Synchro.Adapters;
-using SynchroStudio.Synchro.Communication;
-using SynchroStudio.Synchro.Database;
-using SynchroStudio.Synchro.Database.Models;
-using SynchroStudio.Synchro.Database.Queries;
-using SynchroStudio.Synchro.Enums;
-using SynchroStudio.Synchro.GraphicLayers;
 using SynchroStudio.Synchro.Models;
-using SynchroStudio.Synchro.Planning;
-using SynchroStudio.Synchro.Services;
-using SynchroStudio.Synchro.SupportClasses;
-using SynchroStudio.Synchro.Views.Common;
-using SynchroStudio.Synchro.Views.Development;
 
-using Synchro.TripGenerationData.Messages;
 using Synchro.TripGenerationData.Models;
 using Synchro.TripGenerationData.Services;
-using Synchro.TripGenerationData.Services.ConfigurationReport;
-using Synchro.TripGenerationData.UI;
 
-using SynchroStudio.Synchro.Database.QueriesLegacy;
 using SynchroStudio.Synchro.Views.TIA;
 
 using System.Windows.Threading;

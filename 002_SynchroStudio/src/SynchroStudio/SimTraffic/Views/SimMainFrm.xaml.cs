@@ -12,8 +12,6 @@ using DevExpress.Xpf.Editors.Settings;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
-using SynchroStudio.ErrorCheck;
-using SynchroStudio.Export;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudio.SimTraffic.ViewModels;
@@ -21,10 +19,8 @@ using SynchroStudioCore.Common;
 using SynchroStudioCore;
 using SynchroStudioCore.Common.AppValidation;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SupportClasses.TDSymsInfo;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Interfaces;
-using SynchroStudioCore.Interfaces;
 using SynchroStudioCore.Models.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.SimTraffic;
@@ -46,14 +42,7 @@ using Network = SynchroStudioCore.Models.V12.Core.CoreNetwork;
 using System.Windows.Input;
 using Cursor = System.Windows.Input.Cursor;
 using Cursors = System.Windows.Input.Cursors;
-using SynchroStudio.Common.BingMaps;
-using SynchroStudio.Common.CustomEvents;
-using SynchroStudio.MapObjects;
 using SynchroStudio.SimTraffic.Interfaces;
-using SynchroStudioCore.Common.Context;
-using SynchroStudioCore.Common.Network;
-using SynchroStudioCore.Common.SupportClasses.TriageHelper;
-using SynchroStudioCore.UOW;
 
 namespace SynchroStudio.SimTraffic.Views
 {

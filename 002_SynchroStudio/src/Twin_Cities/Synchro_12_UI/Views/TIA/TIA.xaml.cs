@@ -8,22 +8,13 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Printing;
-using SynchroStudio.Synchro.Models.TIA;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.DataModels.TIA.Structs;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
-using SynchroStudio.Printing.Synchro;
-using SynchroStudio.Synchro.Models.V12.Core;
-using SynchroStudio.Synchro.Models.V12.TripGeneration;
-using SynchroStudio.Synchro.Models.V12.TripGeneration.UnitPages;
-using SynchroStudio.SupportClasses.TSIMulationData;
-using SynchroStudio.Synchro.Views.SPATBannerEditor;
 using Microsoft.Data.Sqlite;
 using Microsoft.Extensions.DependencyInjection;
-using SynchroStudio.Common.ScoreboardMappings;
-using SynchroStudioPresentation.Synchro.V12.Network.FileMenu;
 
 namespace SynchroStudio.Synchro.Views.TIA
 {
