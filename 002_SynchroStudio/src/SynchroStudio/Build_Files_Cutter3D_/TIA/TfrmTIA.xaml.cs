@@ -29,6 +29,7 @@ using Synchro.TripGenerationData.Models;
 using Synchro.TripGenerationData.Services;
 
 using SynchroStudio.Synchro.Views.TIA;
+using SynchroStudio.views.TIA;
 
 using System.Windows.Threading;
 using DevExpress.Xpf.Ribbon;
@@ -36,7 +37,7 @@ using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
 namespace SynchroStudio.Synchro.Views.TIA
 {
-    public partial class TfrmTIA : System.Windows.Window, System.Windows.Markup.IComponentConnector, System.Windows.Markup.IStyleConnector
+    public partial class TfrmTIA : System.Windows.Window, System.Windows.Markup.IComponentConnector
     {
 
         [System.Diagnostics.DebuggerNonUserCode()]

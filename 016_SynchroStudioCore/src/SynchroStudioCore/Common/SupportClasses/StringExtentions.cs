@@ -45,6 +45,12 @@ namespace SynchroStudioCore.Common.SupportClasses
             return new string(output);
         }
 
+        /// <summary>The characters from startIndex to the end of the string.</summary>
+        public static string SafeSubstring(this string str, int startIndex)
+        {
+            return new string((str ?? string.Empty).Skip(startIndex).ToArray());
+        }
+
         /// <summary>
         /// Returns the given date format string unchanged.
         /// </summary>

@@ -15,9 +15,10 @@ using SynchroStudio.Common.UI.Controls;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.DataModels.TIA;
+using SynchroStudio.viewModels.TIA;
 using DataTable = System.Data.DataTable;
 using MessageBox = System.Windows.MessageBox;
-using SynTIAViewModel = SynchroStudio.Synchro.ViewModels.TIA.SynTIAViewModel;
+
 using SynchroStudioCore.Synchro.DataModels.TIA.Structs;
 using Synchro.TripGenerationData.Models;
 using System.Windows.Media.TextFormatting;

@@ -3,9 +3,9 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Input;
 using DevExpress.Xpf.Editors;
-using CalvoVioCore.Common.SupportClasses;
+using SynchroStudioCore.Common.SupportClasses;
 
-namespace CalvoVio.Common.SupportClasses
+namespace SynchroStudio.Common.SupportClasses
 {
     public class TFloatEdit : TextEdit
     {

@@ -1,0 +1,10 @@
+// Written from its callers (declared nowhere in the first commit): the TIA window's scenario choices (rdoScen1..4),
+// the radio-button counterpart of ExtendedButton; its callers read IsChecked.
+using System.Windows.Controls;
+
+namespace SynchroStudio.Common.UI.Controls
+{
+    public class ExtendedRadioButton : RadioButton
+    {
+    }
+}
