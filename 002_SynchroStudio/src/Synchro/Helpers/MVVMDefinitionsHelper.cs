@@ -6,6 +6,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Models;
 using SynchroStudio.Synchro.Structs;
 using SynchroStudio.Synchro.ViewModels;
+using SynchroStudio.Synchro.Views;
 using SynchroStudio.Synchro.Views.ATMS;
 using SynchroStudio.Synchro.Views.Scenario;
 using SynchroStudioCore.Common.Constants;

@@ -11,7 +11,7 @@ namespace SynchroStudio.Synchro.Helpers
     {
         public static void SwitchNodeMainStreetOrientation(SynSignal @int, SIM_MainStreetOrientationEnum orientation)
         {
-            var Dir = DirectionEnum.None;
+            var Dir = DirectionEnum.LN_NONE;
             CoreLaneGroup lg;
             bool hasLeftHandTurns = false;
 
@@ -27,13 +27,13 @@ namespace SynchroStudio.Synchro.Helpers
             {
                 if (@int.GetAdjacentNodeId(leg) != 0)
                 {
-                    for (Dir = DirectionEnum.West; Dir <= DirectionEnum.NorthWest; Dir++)
+                    for (Dir = DirectionEnum.LN_U_TURN; Dir <= DirectionEnum.LN_LEFT_TURN; Dir++)
                     {
                         lg = @int.GetLG(leg, Dir);
                         if (lg != null)
                         {
-                            if (lg.PhaseId(SIM_ProtPermPhaseType.simProtected, 0) > 0 ||
-                                lg.PhaseId(SIM_ProtPermPhaseType.simPermissive, 0) > 0)
+                            if (lg.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0) > 0 ||
+                                lg.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED, 0) > 0)
                             {
                                 hasLeftHandTurns = true;
                             }
@@ -42,7 +42,7 @@ namespace SynchroStudio.Synchro.Helpers
                 }
             }
 
-            if (@int.GetTimePlan().FNodeCount > 1 || @int.GetTimePlan().timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.bypBarrierMatch))
+            if (@int.GetTimePlan().FNodeCount > 1 || @int.GetTimePlan().timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.spNonStandard))
             {
                 if (SynCustMessage.MessageDlgAsk("This intersection has custom phasing.\nOK to apply standard template phases?", TMsgDlgType.mtWarning, new SetOf<TMsgDlgBtn> { TMsgDlgBtn.mbOK, TMsgDlgBtn.mbCancel }, 0, "Template Not Standard") == System.Windows.MessageBoxResult.Cancel)
                 {

@@ -265,7 +265,7 @@ namespace SynchroStudio.Synchro.Views
                     {
                         do
                         {
-                            time_plan.RunIntOffsetOpt2((SynProgressWindow)S, dum);
+                            time_plan.RunIntOffsetOpt2((BackgroundWorker)S, dum);
                             SynTimePlan.AddLogMessage(TimingLogBuilder.Instance.
                                 AddOffsetOptimization());
                         } while (LoadedProject.ActiveNetwork.mNetOptimizationState != SIM_NetOptimizationState.OptNetStep);

@@ -3,6 +3,7 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Ribbon;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.AppValidation;
+using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Synchro.Views
 {
@@ -57,6 +58,21 @@ namespace SynchroStudio.Synchro.Views
         private void SetSplitButtonSelection(BarSplitCheckItem aSplitButton, BarCheckItem aSender, ref BarCheckItem aFSplitButton, bool aOnlyIfChecked)
         {
             DoCopySplitButton(aSplitButton, aSender, ref aFSplitButton, aOnlyIfChecked);
+        }
+
+        /// <summary>
+        /// Whether the open volume, lane, simulation or timing window adds U-turns on the approach aGivenApproachID (its
+        /// view model's ToAddUTurns; after the older main window, which asked the property forms the same).
+        /// </summary>
+        private bool DoGetValueAddUTurns(int aGivenApproachID)
+        {
+            bool addUTurns = false;
+            foreach (eChildWindow childWindow in new[] { eChildWindow.cwVolume, eChildWindow.cwLane, eChildWindow.cwSimulate, eChildWindow.cwTiming })
+            {
+                if (FChildForms[(int)childWindow] is PropertyForm form && form.PropertyFormViewModel != null)
+                    addUTurns = form.PropertyFormViewModel.ToAddUTurns[aGivenApproachID];
+            }
+            return addUTurns;
         }
     }
 }

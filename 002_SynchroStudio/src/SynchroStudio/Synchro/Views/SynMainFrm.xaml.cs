@@ -70,7 +70,7 @@ namespace SynchroStudio.Synchro.Views
             if (thisNode is SynSignal)
             {
                 var thisSignal = (SynSignal)thisNode;
-                LoadLog = HCMSignalizedComputation.PerformHCM2010Computation(ref thisSignal);
+                LoadLog = HCMSignalizedComputation.PerformHCM2010Computation(ref thisSignal, true);
                 if (LoadLog != string.Empty)
                 {
                     SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM2010_TYP, LoadLog);

@@ -855,7 +855,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
-        GE_3_ERROR = 4
+        GE_3_ERROR = 4,
+        // The MVVM controller's name of the level that stops the program.
+        HALT = elTerminate
     }
 
     public enum TFieldType

@@ -131,5 +131,30 @@ namespace SynchroStudioCore.Synchro
         {
             SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.ErrorLog?.AddError("Timing", message);
         }
+
+        /// <summary>
+        /// Optimize > Intersection Offset, run by the progress window's worker: the offset of this plan's signal moves
+        /// over the cycle in steps of aStep seconds (1 when none is given) to the lowest delay of the signal and its
+        /// neighbours (SynNetwork.OptIntOffset); the worker is told the network's delay afterwards. The network's
+        /// optimization state becomes OptNetStep, which ends the main window's loop (also when the worker was cancelled).
+        /// </summary>
+        public void RunIntOffsetOpt2(System.ComponentModel.BackgroundWorker aWorker, int aStep)
+        {
+            SynNetwork synNet = mTimePlanNet as SynNetwork;
+            if (synNet != null && aWorker?.CancellationPending != true)
+            {
+                synNet.OptIntOffset(FNodeIDs[0], Math.Max(1, aStep));
+                if (aWorker != null && aWorker.WorkerReportsProgress)
+                {
+                    aWorker.ReportProgress(100, new SynchroStudioCore.Common.ProgressInfo.ProgressInfo(
+                        new SynchroStudioCore.Common.ProgressInfo.DelayInfo(DelayInfoType.OptimizationsMinDelayScore,
+                            (int)synNet.SumOfNetworkNodesDelay())));
+                }
+            }
+            if (synNet != null)
+            {
+                synNet.mNetOptimizationState = SIM_NetOptimizationState.OptNetStep;
+            }
+        }
     }
 }

@@ -541,7 +541,7 @@ namespace SynchroStudio.Synchro.Views
             }
         }
 
-        public void SetupATMSForms(string clickedFromScreen, eViewId formToOpen, string bucketId)
+        public void SetupATMSForms(string clickedFromScreen, eViewId formToOpen, string bucketId = null)
         {
             MVVMOverlayController = TMVVMController.GetInstance();
             if (formToOpen == eViewId.viewATMS_Manage)

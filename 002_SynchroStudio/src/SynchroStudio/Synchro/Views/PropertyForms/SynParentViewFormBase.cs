@@ -37,6 +37,17 @@ namespace SynchroStudio.Synchro.Views
             return false;
         }
 
+        /// <summary>
+        /// The view's start, which each view's own FormCreate calls first: the view starts on the left side of the
+        /// main window with no view model (the controller sets its model and its side afterwards).
+        /// </summary>
+        public virtual void FormCreate(object Sender)
+        {
+            _position = eViewPosition.vpLeft;
+            ViewModel = null;
+            DataContext = null;
+        }
+
         public void SetPosition(eViewPosition aPosition)
         {
             _position = aPosition;

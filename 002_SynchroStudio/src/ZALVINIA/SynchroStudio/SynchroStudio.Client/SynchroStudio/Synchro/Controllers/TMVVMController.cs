@@ -11,6 +11,7 @@ using SynchroStudio.Synchro.Models;
 using SynchroStudioCore.Models;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.Helpers;
+using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Synchro.Views;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
