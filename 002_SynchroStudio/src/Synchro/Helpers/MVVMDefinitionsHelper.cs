@@ -15,6 +15,7 @@ using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Structs;
+using SynScenarioManagerMainFrm = SynchroStudio.Synchro.Views.Scenario.TviewScenarioManagerForm;
 
 namespace SynchroStudio.Synchro.Helpers
 {

@@ -1,5 +1,6 @@
 using DevExpress.Xpf.Grid;
 using SynchroStudio.Synchro.ViewModels;
+using SynchroStudio.Synchro.Views.ATMS;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -73,7 +73,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 		/// <typeparam name="T">Generic type to convert to.</typeparam>
 		/// <param name="dbNullableField"></param>
 		/// <returns>The converted value of the database field or default.</returns>
-		public static T ValueOrDefault<T>(object dbNullableField)
+		public static T ValueOrDefault<T>(this object dbNullableField)
 		{
 			if (dbNullableField is DBNull)
 			{

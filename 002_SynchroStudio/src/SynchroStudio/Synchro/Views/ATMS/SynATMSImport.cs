@@ -7,7 +7,6 @@ using DevExpress.Xpf.Utils;
 using SynchroStudio.Presentation;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Synchro.ViewModels;
-using SynchroStudio.Synchro.Views.Base;
 using SynchroStudioCore.Common.SupportClasses;
 using System.Linq;
 using System.Windows;

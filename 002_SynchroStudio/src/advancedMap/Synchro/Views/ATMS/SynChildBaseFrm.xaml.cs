@@ -9,8 +9,14 @@ using SynchroStudioCore.Synchro;
 
 namespace SynchroStudio.Synchro.Views.ATMS
 {
-    public abstract class SynChildBaseFrm : SynParentChildForm
+    public abstract class SynChildBaseFrm : SynParentViewFormBase
     {
+        /// <summary>The MVVM controller's update callback (the child windows open through it): the window shows its data again.</summary>
+        public override void NotifyEvent()
+        {
+            UpdateUI();
+        }
+
         protected TextBox Memo1;
         public Int32 fNodeID;
         public SynChildBaseFrm() {

@@ -274,7 +274,11 @@ namespace SynchroStudioCore.Common.SupportClasses {
         stepClose,
         stepExport,
         // the names of the ATMS export view (SynATMSExportFrm)
-        Start = stepSelectBucket, Complete = stepExport
+        Start = stepSelectBucket, Complete = stepExport,
+        // the names of the ATMS import view (SynATMSImportFrm)
+        selectBucket = stepSelectBucket, selectFile = stepSelectFile, selectDate = stepSelectDate,
+        selectIntersection = stepSelectIntersection, validate = stepValidate, preview = stepPreview,
+        results = stepImport, done = stepClose
     };
 
     #region eSupportedFileVersions enum
