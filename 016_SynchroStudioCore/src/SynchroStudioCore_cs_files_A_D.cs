@@ -215,7 +215,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         DIR_READ_UTDF_PHASE,
         NODE_CHANGE_PED,
         NODE_CHANGE_BICYCLE,
-        NODE_DATA_IS_CHANGED
+        NODE_DATA_IS_CHANGED,
+        // mw-tools (issue 20): the time-cluster window's colour of a signal is a change of the map's view
+        SignalColors = dirMapView
     }
 
     public enum CompressionType {
@@ -246,7 +248,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Timings = 1,
         Volumes = 2,
         NetSettings = 4,
-        Geometry = 8
+        Geometry = 8,
+        // mw-tools (issue 20): the scenario manager's names: no data chosen, and the network settings
+        None = 0,
+        NetworkSettings = NetSettings
     }
     public enum DBFFieldType {
         FTString, FTInteger,
@@ -290,7 +295,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum DirectionEnum : byte {
         LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA,
         // The main window's name of the first lane group.
-        AThru = LN_U_TURN
+        AThru = LN_U_TURN,
+        // mw-tools (issue 20): the developer panel's bounds of its loops over an approach's lane groups
+        ND = LN_NONE, EBR = LN_RIGHT_TURN_2
     }
 
     [Flags]

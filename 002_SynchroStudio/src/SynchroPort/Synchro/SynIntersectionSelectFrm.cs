@@ -7,6 +7,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using Microsoft.Win32;
 using SynchroStudioCore.Models.V12.Core;
 using SynNetworkSUnit;
+using SynchroStudio.Common.SupportClasses;
 
 namespace SynchroStudio.Synchro.Views
 {
@@ -151,7 +152,7 @@ namespace SynchroStudio.Synchro.Views
                     {
                         q += new SetOf<SIM_StatTypeEnumSetEnum>(SIM_StatTypeEnumSetEnum.BEND_STAT_TYPE, SIM_StatTypeEnumSetEnum.EXT_STAT_TYPE);
                     }
-                    ((TCNetwork)CommonConstantsUnit.gCurrentNet).FillNodeNamesList(List1, iCur, zneCur, q, false);
+                    ((TCNetwork)SynchroDesktopSession.ProjectModel.CurrentProject.ActiveNetwork).FillNodeNamesList(List1, iCur, zneCur, q, false);
                     i = List1.SelectedIndex;
                     List1.SelectedIndex = -1;
                     li = new ListBoxItem();
@@ -165,7 +166,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 TStrings sl = new TStrings();
                 List1.Items.Clear();
-                ((TCNetwork)CommonConstantsUnit.gCurrentNet).ListArterials(sl);
+                ((TCNetwork)SynchroDesktopSession.ProjectModel.CurrentProject.ActiveNetwork).ListArterials(sl);
                 foreach (Note n in sl)
                 {
                     List1.Items.Add(new ListBoxItem() { Content = n.str });
@@ -223,7 +224,7 @@ namespace SynchroStudio.Synchro.Views
             INIF = Registry.CurrentUser.CreateSubKey(SynNetworkSUnitUnit.INISect).CreateSubKey("ListInt60");
             RadioGroup1.SetRadioSelectedIndex((int)INIF.GetValue("select", 0));
             ZoneList.Items.SortDescriptions.Clear();
-            ((TCNetwork)CommonConstantsUnit.gCurrentNet).ListZones(ZoneList);
+            ((TCNetwork)SynchroDesktopSession.ProjectModel.CurrentProject.ActiveNetwork).ListZones(ZoneList);
             ZoneList.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("", System.ComponentModel.ListSortDirection.Ascending));
             if (zneCur == string.Empty)
             {

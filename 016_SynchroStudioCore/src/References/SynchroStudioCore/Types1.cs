@@ -223,7 +223,10 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         sdAllowCreate = 0,
         sdPerformCreate = 1,
-        sdPrompt = 2
+        sdPrompt = 2,
+        // mw-tools (issue 20): the data access window's folder choice: the new-folder button (the same as allowing a
+        // folder to be made), and whether the folder is written or read
+        NewFolderOption = sdAllowCreate, ForWrite = 3, ForRead = 4
     }
     public enum TSupportedExportType : int
     {
@@ -350,7 +353,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         vsCSV = 0, // "Volume (CSV)" Original Synchro CSV file
         vsByDateCSV = 1, // "Volume (ByDate)".csv file
-        vsTMC = 2 // "Volume (TMS)" Traffic Monitoring System .CSV file
+        vsTMC = 2, // "Volume (TMS)" Traffic Monitoring System .CSV file
+        // mw-tools (issue 20): the data access window's names of the same three styles
+        CSV_NODE = vsCSV, CSV_DATE = vsByDateCSV, TMC = vsTMC
     }
     public enum TempScale : int
     {
@@ -1219,7 +1224,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         lsMoveStreetName,
         lsMoveVolDiagram,
         lsDevBox1,
-        lsDevBox2
+        lsDevBox2,
+        // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
+        // panning, zoom window (its first and second corner), rubber band
+        rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
+        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand
     }
 
     public enum eMapColors : int

@@ -360,7 +360,7 @@ namespace SynchroStudioCore.Models
         /// <summary>
         /// Scenarios share some settings - copies these obscure settings from source network to destination network 
         /// </summary>
-        private void CopyScenarioNetworkSettings(TCNetwork source, TCNetwork dest)
+        internal static void CopyScenarioNetworkSettings(TCNetwork source, TCNetwork dest)
         {
             dest.crNode = source.crNode;
             dest.crNodeU = source.crNodeU;

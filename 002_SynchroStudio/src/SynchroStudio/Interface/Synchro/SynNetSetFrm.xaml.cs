@@ -8,6 +8,8 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudio.Synchro;
 using SynchroStudioCore.Models.V12.Core;
 using static SynchroStudioCore.Models.V12.Core.NetworkUnitUnit;
+using static SynchroStudio.Common.SupportClasses.CommonLicensingUnit;
+using SynchroStudio.Common.SupportClasses;
 
 namespace SynchroStudio.Synchro.Views
 {
@@ -26,7 +28,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.allRedTime = (short)AllRedTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.allRedTime,
-                SynchroStudio.Models.V12.Core.ePhItem.itAllRedTime, FCurZone);
+                ePhItem.itAllRedTime, FCurZone);
         }
 
         public void BlockCmdClick(object Sender, RoutedEventArgs e)
@@ -34,7 +36,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.mDefEnterBlockedIntersection = Convert.ToInt32(BlockChk.IsChecked);
             DoSaveControls();
             FNetwork.SetAllLnGrps(FNetwork.mDefEnterBlockedIntersection,
-                SynchroStudio.Models.V12.Core.eLGItem.itGridlock, FCurZone);
+                eLGItem.itGridlock, FCurZone);
         }
 
         public void btnCBDCmdClick(object Sender, RoutedEventArgs e)
@@ -53,17 +55,17 @@ namespace SynchroStudio.Synchro.Views
 
         public void ControlBtnClick(object Sender, RoutedEventArgs e)
         {
-            FNetwork.networkScenario.mDefaultControl = GrapHelpUnit.GrapHelpUnitUnit.IndexToControllerType(ControlCombo.SelectedIndex);
+            FNetwork.networkScenario.mDefaultControl = GrapHelpUnitUnit.IndexToControllerType(ControlCombo.SelectedIndex);
             DoSaveControls();
             FNetwork.SetAllInts((byte)FNetwork.networkScenario.mDefaultControl,
-                SynchroStudio.Models.V12.Core.SIM_DataTypeEnum.itControlType, FCurZone);
+                SIM_DataTypeEnum.itControlType, FCurZone);
         }
 
         public void CrossCmdClick(object Sender, RoutedEventArgs e)
         {
             FNetwork.defCross = Cross.OutputValue;
             DoSaveControls();
-            FNetwork.SetAllApps(FNetwork.defCross, SynchroStudio.Models.V12.Core.eAprItem.itCWWidth, FCurZone);
+            FNetwork.SetAllApps(FNetwork.defCross, eAprItem.itCWWidth, FCurZone);
         }
 
         public void CycleCmd_Click(object Sender, RoutedEventArgs e)
@@ -71,14 +73,14 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.netCycle = (short)CycleTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllInts(FNetwork.networkScenario.netCycle,
-                SynchroStudio.Models.V12.Core.SIM_DataTypeEnum.itCycle, FCurZone);
+                SIM_DataTypeEnum.itCycle, FCurZone);
         }
 
         public void DefaultsButtonClick(object Sender, RoutedEventArgs e)
         {
-            var DlgA = new SynLoadDefaultsFrm.TLoadDefaultsDlg();
+            var DlgA = new SynLoadDefaultsFrm();
             string LFileName = string.Empty;
-            SetOf<SynchroStudio.Models.V12.Core.SIM_DefaultsCategoryEnum> LDefaultTypes = new SetOf<SynchroStudio.Models.V12.Core.SIM_DefaultsCategoryEnum>();
+            SetOf<SIM_DefaultsCategoryEnum> LDefaultTypes = new SetOf<SIM_DefaultsCategoryEnum>();
             
             if (DlgA.ShowDialog() == true)
             {
@@ -91,12 +93,12 @@ namespace SynchroStudio.Synchro.Views
 
                     if (DlgA.NetworkDefaultsCheckBox.IsChecked == true)
                     {
-                        LDefaultTypes = new SetOf<SynchroStudio.Models.V12.Core.SIM_DefaultsCategoryEnum> { SynchroStudio.Models.V12.Core.SIM_DefaultsCategoryEnum.SIM_NET_DEFAULTS };
+                        LDefaultTypes = new SetOf<SIM_DefaultsCategoryEnum> { SIM_DefaultsCategoryEnum.SIM_NET_DEFAULTS };
                     }
 
                     if (DlgA.DetectorsTemplatesCheckBox.IsChecked == true)
                     {
-                        LDefaultTypes = LDefaultTypes + new SetOf<SynchroStudio.Models.V12.Core.SIM_DefaultsCategoryEnum> { SynchroStudio.Models.V12.Core.SIM_DefaultsCategoryEnum.SIM_DETECTOR_TEMPLATES };
+                        LDefaultTypes = LDefaultTypes + new SetOf<SIM_DefaultsCategoryEnum> { SIM_DefaultsCategoryEnum.SIM_DETECTOR_TEMPLATES };
                     }
 
                     FNetwork.DefaultNetSets(LFileName, LDefaultTypes);
@@ -111,7 +113,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.DefaultDontWalk = (short)DontWalkEdit.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.DefaultDontWalk,
-                SynchroStudio.Models.V12.Core.ePhItem.itDontWalkTime, FCurZone);
+                ePhItem.itDontWalkTime, FCurZone);
         }
 
         public void FlowCmd_Click(object Sender, RoutedEventArgs e)
@@ -119,7 +121,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.mBaseSaturationFlowRate = (short)FlowTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllLnGrps(FNetwork.networkScenario.mBaseSaturationFlowRate,
-                SynchroStudio.Models.V12.Core.eLGItem.itIdealFlow, FCurZone);
+                eLGItem.itIdealFlow, FCurZone);
         }
 
         public void GrowCmdClick(object Sender, RoutedEventArgs e)
@@ -127,7 +129,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.Defgrowth = (short)GrowthEdt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllLnGrps(FNetwork.networkScenario.Defgrowth,
-                SynchroStudio.Models.V12.Core.eLGItem.itGrowth, FCurZone);
+                eLGItem.itGrowth, FCurZone);
         }
 
         public void HVCmd_Click(object Sender, RoutedEventArgs e)
@@ -135,7 +137,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.DefHV = (short)HVTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllLnGrps(FNetwork.networkScenario.DefHV,
-                SynchroStudio.Models.V12.Core.eLGItem.itHeavyVehicles, FCurZone);
+                eLGItem.itHeavyVehicles, FCurZone);
         }
 
         public void InhibitSetClick(object Sender, RoutedEventArgs e)
@@ -143,7 +145,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.defInhibit = InhibitChk.IsChecked.Value;
             DoSaveControls();
             FNetwork.SetAllPhases(Convert.ToInt32(FNetwork.defInhibit),
-                SynchroStudio.Models.V12.Core.ePhItem.itInhibitMax, FCurZone);
+                ePhItem.itInhibitMax, FCurZone);
         }
 
         public void InitExtCmdClick(object Sender, RoutedEventArgs e)
@@ -151,7 +153,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.DefaultMaxExt10 = (short)InitExtEdit.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.DefaultMaxExt10,
-                SynchroStudio.Models.V12.Core.ePhItem.itMaxExt10, FCurZone);
+                ePhItem.itMaxExt10, FCurZone);
         }
 
         public void LostCmd_Click(object Sender, RoutedEventArgs e)
@@ -159,7 +161,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.defLostTimeAdjust = LostTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllLnGrps(FNetwork.defLostTimeAdjust,
-                SynchroStudio.Models.V12.Core.eLGItem.itLostAdjust, FCurZone);
+                eLGItem.itLostAdjust, FCurZone);
         }
 
         public void MaxCycleCmd_Click(object Sender, RoutedEventArgs e)
@@ -167,7 +169,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.maxCycle = (short)MaxCycleTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllInts(FNetwork.networkScenario.maxCycle,
-                SynchroStudio.Models.V12.Core.SIM_DataTypeEnum.itMaxCycle, FCurZone);
+                SIM_DataTypeEnum.itMaxCycle, FCurZone);
         }
 
         public void MinExtCmdClick(object Sender, RoutedEventArgs e)
@@ -175,7 +177,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.DefaultMinExt10 = (short)MinExtEdit.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.DefaultMinExt10,
-                SynchroStudio.Models.V12.Core.ePhItem.itMinExt10, FCurZone);
+                ePhItem.itMinExt10, FCurZone);
         }
 
         public void MinGreenCmdClick(object Sender, RoutedEventArgs e)
@@ -183,7 +185,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.mingreen = (short)MinGreenTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.mingreen,
-                SynchroStudio.Models.V12.Core.ePhItem.itMinGreen, FCurZone);
+                ePhItem.itMinGreen, FCurZone);
         }
 
         public void MinSplitCmdClick(object Sender, RoutedEventArgs e)
@@ -191,7 +193,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.minSplitThru = (short)MinSplitTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.minSplitThru,
-                SynchroStudio.Models.V12.Core.ePhItem.itmin_Split, FCurZone, new SetOf<SynNetworkSUnit.sSetAllOptsEnum> { SynNetworkSUnit.sSetAllOptsEnum.soEven });
+                ePhItem.itMinSplit, FCurZone, new SetOf<sSetAllOptsEnum> { sSetAllOptsEnum.soEven });
         }
 
         public void MinSplitLeftCmdClick(object Sender, RoutedEventArgs e)
@@ -199,7 +201,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.minSplit = (short)MinSplitLeftTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.minSplit,
-                SynchroStudio.Models.V12.Core.ePhItem.itmin_Split, FCurZone, new SetOf<SynNetworkSUnit.sSetAllOptsEnum> { SynNetworkSUnit.sSetAllOptsEnum.soOdd });
+                ePhItem.itMinSplit, FCurZone, new SetOf<sSetAllOptsEnum> { sSetAllOptsEnum.soOdd });
         }
 
         public void NumericKeyPressHelper(object Sender, ref int Key)
@@ -239,7 +241,7 @@ namespace SynchroStudio.Synchro.Views
                     }
 
                     if (dotCount > 1) {
-                        ErrorLogFrm.ErrorLogFrmUnit.AddError("Error", "Invalid input");
+                        FNetwork.project.ProjectModel?.ErrorLog?.AddError("Error", "Invalid input");
                         isValid = false;
                     }
                 }
@@ -247,7 +249,7 @@ namespace SynchroStudio.Synchro.Views
             };
 
             sNumber = ((TextBox)Sender).Text;
-            dNumber = GrapHelpUnit.GrapHelpUnitUnit.StrToDouble(sNumber);
+            dNumber = GrapHelpUnitUnit.StrToDouble(sNumber);
 
             // Check if the input is valid
             if (!NumericKeyPressHelper_ValidateInput(sNumber))
@@ -271,7 +273,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.DefNumPeds = (short)PedCallEdit.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.DefNumPeds,
-                SynchroStudio.Models.V12.Core.ePhItem.itNumPeds, FCurZone, new SetOf<SynNetworkSUnit.sSetAllOptsEnum> { SynNetworkSUnit.sSetAllOptsEnum.soEven });
+                ePhItem.itNumPeds, FCurZone, new SetOf<sSetAllOptsEnum> { sSetAllOptsEnum.soEven });
         }
 
         public void PedCmd_Click(object Sender, RoutedEventArgs e)
@@ -279,7 +281,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.DefPeds = (short)PedTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllLnGrps(FNetwork.networkScenario.DefPeds,
-                SynchroStudio.Models.V12.Core.eLGItem.itPeds, FCurZone);
+                eLGItem.itPeds, FCurZone);
         }
 
         public void PHFCmd_Click(object Sender, RoutedEventArgs e)
@@ -287,23 +289,23 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.mDefaultPeakHourFactor = (short)PHFTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllLnGrps(FNetwork.networkScenario.mDefaultPeakHourFactor,
-                SynchroStudio.Models.V12.Core.eLGItem.itPhf, FCurZone);
+                eLGItem.itPhf, FCurZone);
         }
 
         public void RefToCmd_Click(object Sender, RoutedEventArgs e)
         {
-            FNetwork.networkScenario.DefRefTo = (GrapHelpUnit.eRefPos)(byte)RefToCombo.SelectedIndex;
+            FNetwork.networkScenario.DefRefTo = (eRefPos)(byte)RefToCombo.SelectedIndex;
             DoSaveControls();
             FNetwork.SetAllInts((byte)FNetwork.networkScenario.DefRefTo,
-                SynchroStudio.Models.V12.Core.SIM_DataTypeEnum.itRefPos, FCurZone);
+                SIM_DataTypeEnum.itRefPos, FCurZone);
         }
 
         public void SetYieldsClick(object Sender, RoutedEventArgs e)
         {
-            FNetwork.defYield = (SynchroStudio.Models.V12.Core.eYieldPoint)(byte)YieldCombo.SelectedIndex;
+            FNetwork.defYield = (eYieldPoint)(byte)YieldCombo.SelectedIndex;
             DoSaveControls();
             FNetwork.SetAllInts((byte)FNetwork.defYield,
-                SynchroStudio.Models.V12.Core.SIM_DataTypeEnum.itYield, FCurZone);
+                SIM_DataTypeEnum.itYield, FCurZone);
         }
 
         public void SpdLeftCmdClick(object Sender, RoutedEventArgs e)
@@ -313,19 +315,19 @@ namespace SynchroStudio.Synchro.Views
             {
                 FNetwork.networkScenario.defSpeed[3] = (short)SpdLeft.OutputValue;
                 FNetwork.SetAllLnGrps(FNetwork.networkScenario.defSpeed[3],
-                    SynchroStudio.Models.V12.Core.eLGItem.itLeftTurnLimitSpeed, FCurZone, new SetOf<SynNetworkSUnit.sSetAllOptsEnum> { SynNetworkSUnit.sSetAllOptsEnum.soLeft });
+                    eLGItem.itTurnSpeed, FCurZone, new SetOf<sSetAllOptsEnum> { sSetAllOptsEnum.soLeft });
             }
             else if (Sender == SpdRightCmd)
             {
                 FNetwork.networkScenario.defSpeed[5] = (short)SpdRight.OutputValue;
                 FNetwork.SetAllLnGrps(FNetwork.networkScenario.defSpeed[5],
-                    SynchroStudio.Models.V12.Core.eLGItem.itLeftTurnLimitSpeed, FCurZone, new SetOf<SynNetworkSUnit.sSetAllOptsEnum> { SynNetworkSUnit.sSetAllOptsEnum.soRight });
+                    eLGItem.itTurnSpeed, FCurZone, new SetOf<sSetAllOptsEnum> { sSetAllOptsEnum.soRight });
             }
             else if (Sender == RTORCmd)
             {
                 FNetwork.defNoRTOR = !RTOR.IsChecked.Value;
                 FNetwork.SetAllLnGrps(Convert.ToInt32(!FNetwork.defNoRTOR),
-                    SynchroStudio.Models.V12.Core.eLGItem.itRTOR, FCurZone);
+                    eLGItem.itRTOR, FCurZone);
             }
         }
 
@@ -334,7 +336,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.mTravelSpeed = (short)SpeedTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllApps(FNetwork.networkScenario.mTravelSpeed,
-                SynchroStudio.Models.V12.Core.eAprItem.itSpeed, FCurZone);
+                eAprItem.itSpeed, FCurZone);
         }
 
         public void SwapCmdClick(object Sender, RoutedEventArgs e)
@@ -344,7 +346,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 FNetwork.networkScenario.defSwappable = SwapChk.IsChecked.Value;
                 FNetwork.SetAllPhases(Convert.ToInt32(FNetwork.networkScenario.defSwappable),
-                    SynchroStudio.Models.V12.Core.ePhItem.itSwappable, FCurZone);
+                    ePhItem.itSwappable, FCurZone);
             }
             else if (Sender == RefPhaseCmd)
             {
@@ -376,14 +378,14 @@ namespace SynchroStudio.Synchro.Views
                         break;
                 }
                 FNetwork.SetAllInts(FNetwork.networkScenario.defRefPhase,
-                    SynchroStudio.Models.V12.Core.SIM_DataTypeEnum.itRefPhase, FCurZone);
+                    SIM_DataTypeEnum.itRefPhase, FCurZone);
 
             }
             else if (Sender == PedPhaseCmd)
             {
                 FNetwork.networkScenario.defPedPhases = PedChk.IsChecked.Value;
                 FNetwork.SetAllPhases(Convert.ToInt32(FNetwork.networkScenario.defPedPhases),
-                    SynchroStudio.Models.V12.Core.ePhItem.itDefPedPhases, FCurZone, new SetOf<SynNetworkSUnit.sSetAllOptsEnum> { SynNetworkSUnit.sSetAllOptsEnum.soEven });
+                    ePhItem.itPedPhase, FCurZone, new SetOf<sSetAllOptsEnum> { sSetAllOptsEnum.soEven });
             }
         }
 
@@ -391,8 +393,8 @@ namespace SynchroStudio.Synchro.Views
         {
             FNetwork.defTaper = Taper.OutputValue;
             DoSaveControls();
-            FNetwork.SetAllApps(FNetwork.defTaper, SynchroStudio.Models.V12.Core.eAprItem.itTaper, FCurZone);
-            FNetwork.SetAllApps(FNetwork.defTaper, SynchroStudio.Models.V12.Core.eAprItem.itTaperRt, FCurZone);
+            FNetwork.SetAllApps(FNetwork.defTaper, eAprItem.itTaper, FCurZone);
+            FNetwork.SetAllApps(FNetwork.defTaper, eAprItem.itTaperRt, FCurZone);
         }
 
         public void TimeBeforeCmdClick(object Sender, RoutedEventArgs e)
@@ -400,7 +402,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.DefaultTimeBefore = (short)TimeBeforeEdit.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.DefaultTimeBefore,
-                SynchroStudio.Models.V12.Core.ePhItem.itTimeBeforeReduce, FCurZone);
+                ePhItem.itTimeBeforeReduce, FCurZone);
         }
 
         public void TimeToCmdClick(object Sender, RoutedEventArgs e)
@@ -408,7 +410,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.DefaultTimeToReduce = (short)TimeToEdit.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.DefaultTimeToReduce,
-                SynchroStudio.Models.V12.Core.ePhItem.itTimeToReduce, FCurZone);
+                ePhItem.itTimeToReduce, FCurZone);
         }
 
         public void WalkBtnClick(object Sender, RoutedEventArgs e)
@@ -416,7 +418,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.DefaultWalk = (short)WalkEdit.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.DefaultWalk,
-                SynchroStudio.Models.V12.Core.ePhItem.itWalkTime, FCurZone);
+                ePhItem.itWalkTime, FCurZone);
         }
 
         public void WidthCmd_Click(object Sender, RoutedEventArgs e)
@@ -424,7 +426,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.DefWidth = (short)WidthTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllLnGrps(FNetwork.DefWidth,
-                SynchroStudio.Models.V12.Core.eLGItem.itLaneWidth, FCurZone);
+                eLGItem.itLaneWidth, FCurZone);
         }
 
         public void YellowCmd_Click(object Sender, RoutedEventArgs e)
@@ -432,7 +434,7 @@ namespace SynchroStudio.Synchro.Views
             FNetwork.networkScenario.yellowTime = (short)YellowTxt.OutputValue;
             DoSaveControls();
             FNetwork.SetAllPhases(FNetwork.networkScenario.yellowTime,
-                SynchroStudio.Models.V12.Core.ePhItem.ityellowTime, FCurZone);
+                ePhItem.ityellowTime, FCurZone);
         }
 
         private void DoSaveControls()
@@ -464,7 +466,7 @@ namespace SynchroStudio.Synchro.Views
             RefToCombo.SelectedIndex = -1;
             for (i = 0; i <= 4; i++)
             {
-                RefToCombo.Items.Insert(i, GrapHelpUnit.GrapHelpUnitUnit.refToType[i]);
+                RefToCombo.Items.Insert(i, GrapHelpUnitUnit.refToType[i]);
             }
             RefToCombo.SelectedIndex = (int)(byte)FNetwork.networkScenario.DefRefTo;
 
@@ -515,12 +517,12 @@ namespace SynchroStudio.Synchro.Views
             }
 
             ControlCombo.SelectedIndex = -1;
-            for (i = 0; i <= GrapHelpUnit.GrapHelpUnitUnit.CONTROLLER_TYPE_ROW_NUMBER; i++)
+            for (i = 0; i <= GrapHelpUnitUnit.CONTROLLER_TYPE_ROW_NUMBER; i++)
             {
-                GrapHelpUnit.ControlTypeEnum ct = GrapHelpUnit.GrapHelpUnitUnit.INDEX_TO_CONTROLLER_TYPE[i];
-                ControlCombo.Items.Add(GrapHelpUnit.GrapHelpUnitUnit.CONTROLLER_TYPE_STRINGS[(int)(byte)ct]);
+                ControlTypeEnum ct = GrapHelpUnitUnit.INDEX_TO_CONTROLLER_TYPE[i];
+                ControlCombo.Items.Add(GrapHelpUnitUnit.CONTROLLER_TYPE_STRINGS[(int)(byte)ct]);
             }
-            ControlCombo.SelectedIndex = GrapHelpUnit.GrapHelpUnitUnit.ControllerTypeToIndex(FNetwork.networkScenario.mDefaultControl);
+            ControlCombo.SelectedIndex = GrapHelpUnitUnit.ControllerTypeToIndex(FNetwork.networkScenario.mDefaultControl);
 
             InitExtEdit.Value = FNetwork.networkScenario.DefaultMaxExt10;
             MinExtEdit.Value = FNetwork.networkScenario.DefaultMinExt10;
@@ -583,7 +585,7 @@ namespace SynchroStudio.Synchro.Views
                 Cross.Maximum = 30;
             }
 
-            SynchroStudio.Models.V12.Core.TCNetwork srcNetwork = FNetwork;
+            CoreNetwork srcNetwork = FNetwork;
             edtMetricCO.Text = Convert.ToString(srcNetwork.mEmissionsMetricCO);
             edtMetricNOX.Text = Convert.ToString(srcNetwork.mEmissionsMetricNOX);
             edtMetricVOC.Text = Convert.ToString(srcNetwork.mEmissionsMetricVOC);
@@ -611,22 +613,22 @@ namespace SynchroStudio.Synchro.Views
         {
             FNetwork = net;
             DoSetControls();
-            SynChildFormUnit.eChildWindow ct;
+            eChildWindow ct;
             ct = SynMainFrmModel.frmSynchroMain.DoGetCurFormType();
             switch (ct) {
-            case SynChildFormUnit.eChildWindow.cwLane:
+            case eChildWindow.cwLane:
                 Pages.SelectedItem = Lanes;
                 break;
-            case SynChildFormUnit.eChildWindow.cwVolume:
+            case eChildWindow.cwVolume:
                 Pages.SelectedItem = Volumes;
                 break;
-            case SynChildFormUnit.eChildWindow.cwTiming:
+            case eChildWindow.cwTiming:
                 Pages.SelectedItem = Timings;
                 break;
-            case SynChildFormUnit.eChildWindow.cwPhase:
+            case eChildWindow.cwPhase:
                 Pages.SelectedItem = Phases;
                 break;
-            case SynChildFormUnit.eChildWindow.cwSimulate:
+            case eChildWindow.cwSimulate:
                 Pages.SelectedItem = Simulation;
                 break;
             }
@@ -651,10 +653,10 @@ namespace SynchroStudio.Synchro.Views
                 if (!NotAllowedForVersionMessage(true))
                 {
                     FNetwork.BeginTrans(true);
-                    ((SynchroStudio.Synchro.TSProject)FNetwork.project).SaveForUndo(FNetwork);
+                    ((SynchroStudioCore.Synchro.SynProject)FNetwork.project).SaveForUndo(FNetwork);
 
                     // dialog select index
-                    FNetwork.networkScenario.DefRefTo = (GrapHelpUnit.eRefPos)(byte)RefToCombo.SelectedIndex;
+                    FNetwork.networkScenario.DefRefTo = (eRefPos)(byte)RefToCombo.SelectedIndex;
                     FNetwork.defYield = (eYieldPoint)(byte)YieldCombo.SelectedIndex;
                     FNetwork.defInhibit = InhibitChk.IsChecked.Value; 
                     FNetwork.networkScenario.mingreen = (short)MinGreenTxt.OutputValue;
@@ -671,7 +673,7 @@ namespace SynchroStudio.Synchro.Views
                     net.networkScenario.DefaultWalk = (short)WalkEdit.OutputValue;
                     net.networkScenario.DefaultDontWalk = (short)DontWalkEdit.OutputValue;
                     net.networkScenario.DefNumPeds = (short)PedCallEdit.OutputValue;
-                    net.networkScenario.mDefaultControl = GrapHelpUnit.GrapHelpUnitUnit.IndexToControllerType(ControlCombo.SelectedIndex);
+                    net.networkScenario.mDefaultControl = GrapHelpUnitUnit.IndexToControllerType(ControlCombo.SelectedIndex);
                     net.networkScenario.DefaultMaxExt10 = (short)InitExtEdit.OutputValue;
                     net.networkScenario.DefaultMinExt10 = (short)MinExtEdit.OutputValue;
                     net.networkScenario.DefaultTimeBefore = (short)TimeBeforeEdit.OutputValue;
@@ -731,20 +733,20 @@ namespace SynchroStudio.Synchro.Views
                     FNetwork.defTaper = Taper.Value;
                     FNetwork.defCross = Cross.Value;
                     FNetwork.mDefEnterBlockedIntersection = Convert.ToInt32(BlockChk.IsChecked);
-                    net.mEmissionsImperialCO = AdditionalClasses.DelphiFunctions.StrToFloatDef(edtImperialCO.Text, 69.90);
-                    net.mEmissionsImperialNOX = AdditionalClasses.DelphiFunctions.StrToFloatDef(edtImperialNOX.Text, 13.6);
-                    net.mEmissionsImperialVOC = AdditionalClasses.DelphiFunctions.StrToFloatDef(edtImperialVOC.Text, 16.2);
-                    net.mEmissionsMetricCO = AdditionalClasses.DelphiFunctions.StrToFloatDef(edtMetricCO.Text, 18.6);
-                    net.mEmissionsMetricNOX = AdditionalClasses.DelphiFunctions.StrToFloatDef(edtMetricNOX.Text, 3.59);
-                    net.mEmissionsMetricVOC = AdditionalClasses.DelphiFunctions.StrToFloatDef(edtMetricVOC.Text, 4.29);
+                    net.mEmissionsImperialCO = (float)DelphiFunctions.StrToFloatDef(edtImperialCO.Text, 69.90);
+                    net.mEmissionsImperialNOX = (float)DelphiFunctions.StrToFloatDef(edtImperialNOX.Text, 13.6);
+                    net.mEmissionsImperialVOC = (float)DelphiFunctions.StrToFloatDef(edtImperialVOC.Text, 16.2);
+                    net.mEmissionsMetricCO = (float)DelphiFunctions.StrToFloatDef(edtMetricCO.Text, 18.6);
+                    net.mEmissionsMetricNOX = (float)DelphiFunctions.StrToFloatDef(edtMetricNOX.Text, 3.59);
+                    net.mEmissionsMetricVOC = (float)DelphiFunctions.StrToFloatDef(edtMetricVOC.Text, 4.29);
                     FNetwork.bDefaultCBD = ckCBD.IsChecked.Value;
                     FNetwork.bDefaultAdjParking = ckAdjParking.IsChecked.Value;
                     FNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
 
-                    FNetwork.EndTrans(default(SetOf<SynchroStudio.Models.V12.Core.EFlagsEnum>));
+                    FNetwork.EndTrans(default(SetOf<EFlagsEnum>));
                 }
             }
-            FNetwork.EndTrans(default(SetOf<SynchroStudio.Models.V12.Core.EFlagsEnum>));
+            FNetwork.EndTrans(default(SetOf<EFlagsEnum>));
         }
 
         private void OK_Click(object sender, RoutedEventArgs e)

@@ -4,6 +4,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
+using SynCombinedFileUnit;
 using System;
 using System.IO;
 using System.Reflection;

@@ -438,7 +438,7 @@ namespace SynchroStudio.Synchro.Views {
                             newRow["LaneGroup"] = signal.GetSSignalLaneGroup(phase, direction0).GetMovementString(direction0);
                             Int32 Percentile = 1;
                             while (Percentile <= 5) {
-                                newRow[Percentile] = signal.GetSSignalLaneGroup(phase, direction0).adjVols[Percentile];
+                                newRow[Percentile] = signal.GetSSignalLaneGroup(phase, direction0).mPercentileVolumes[Percentile];
                                 Percentile++;
                             }
 
@@ -480,9 +480,9 @@ namespace SynchroStudio.Synchro.Views {
                             newRow["AdjFactorForBlockingEffectBuses"] = aLaneGroup.mBusBlockingFactor;
                             newRow["AdjFactorForAreaType"] = aLaneGroup.mAreaTypeFactor;
                             newRow["AdjFactorForLaneUtilization"] = aLaneGroup.GetLaneUtilFactor();
-                            newRow["AdjFactorForLeftTurnsPROT"] = 1e-06 * GrapHelpUnitUnit.OverridableToInt(aLaneGroup.mFfLT1000[0]) * GrapHelpUnitUnit.OverridableToInt(aLaneGroup.mFfRT1000);
-                            newRow["AdjFactorForLeftTurnsPERM"] = 1e-06 * GrapHelpUnitUnit.OverridableToInt(aLaneGroup.mFfLT1000[1]) * GrapHelpUnitUnit.OverridableToInt(aLaneGroup.mFfRT1000);
-                            newRow["AdjFactorForRightTurns"] = 1e-06 * GrapHelpUnitUnit.OverridableToInt(aLaneGroup.mFfLT1000[0]) * GrapHelpUnitUnit.OverridableToInt(aLaneGroup.mFfRT1000) * aLaneGroup.FRPB;
+                            newRow["AdjFactorForLeftTurnsPROT"] = 1e-06 * aLaneGroup.mFfLT1000[0] * aLaneGroup.mFfRT1000;
+                            newRow["AdjFactorForLeftTurnsPERM"] = 1e-06 * aLaneGroup.mFfLT1000[1] * aLaneGroup.mFfRT1000;
+                            newRow["AdjFactorForRightTurns"] = 1e-06 * aLaneGroup.mFfLT1000[0] * aLaneGroup.mFfRT1000 * aLaneGroup.FRPB;
                             newRow["AdjFactorForPedForLeft"] = aLaneGroup.FLPB;
                             newRow["AdjFactorForPedBikeForRight"] = aLaneGroup.FRPB;
                             memTblSatFlowBreakout.Rows.Add(newRow);

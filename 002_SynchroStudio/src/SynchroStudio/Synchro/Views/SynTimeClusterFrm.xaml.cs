@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
+using SynchroStudio.Presentation.PresentationUtilities;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
 // using SynchroStudioCore.Helper;

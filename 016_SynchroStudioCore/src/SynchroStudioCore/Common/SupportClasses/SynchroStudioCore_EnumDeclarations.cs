@@ -941,7 +941,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
         fvSpaceTimeOptions = fvUseCurrent, FORM_VIEW_SYNCHRO_MODEL = fvUseCurrent,
         ViewNormal = fvSidePanel, isBasicView = fvSidePanel, isExtended = fvSidePanel, fv1A = fvSidePanel,
-        ViewFull = fvFullScreen, isFullScreen = fvFullScreen
+        ViewFull = fvFullScreen, isFullScreen = fvFullScreen,
+        // mw-tools (issue 20): the partition dialog opens the intersection diagram, the time-cluster window the
+        // node's first form, in the current view
+        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent
     }
 
     [Flags]

@@ -59,5 +59,13 @@ namespace SynchroStudioCore.Common.SupportClasses
                 Insert(~index, value);
             }
         }
+
+        // mw-tools (issue 20): the data access window's form: a date or time added once, `changed` set when it was new.
+        public void AddIntegerValueToSortedList(long value, ref bool changed)
+        {
+            int count = Count;
+            AddIntegerValueToSortedList((int)value);
+            changed |= Count > count;
+        }
     }
 }

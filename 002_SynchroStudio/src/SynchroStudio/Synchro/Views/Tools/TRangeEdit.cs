@@ -16,6 +16,10 @@ namespace SynchroStudio.Common.SupportClasses
 
         public int Decimal { get; set; }
 
+        // The range of the number (the network settings dialog sets the lengths' range by units): OutputValue keeps within it.
+        public int Minimum { get; set; } = int.MinValue;
+        public int Maximum { get; set; } = int.MaxValue;
+
         public int Value
         {
             get => OutputValue;
@@ -32,7 +36,7 @@ namespace SynchroStudio.Common.SupportClasses
             {
                 if (double.TryParse(Text, NumberStyles.Float, CultureInfo.InvariantCulture, out double number))
                 {
-                    return (int)Math.Round(number * Math.Pow(10, Decimal));
+                    return (int)Math.Clamp(Math.Round(number * Math.Pow(10, Decimal)), Minimum, Maximum);
                 }
                 return FValue;
             }

@@ -1009,6 +1009,17 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eAprItem.itStorageLanesRt:
                     mFStorageLanes[1] = dat;
                     break;
+                // mw-tools (issue 20): the Network Settings dialog's approach items (CoreNetwork.SetAllApps)
+                case eAprItem.itCWWidth:
+                    CWWidth = dat;
+                    break;
+                case eAprItem.itTaper:
+                    mTaper[0] = dat;
+                    break;
+                case eAprItem.itTaperRt:
+                    mTaper[1] = dat;
+                    break;
+                // end mw-tools
             }
         }
     }

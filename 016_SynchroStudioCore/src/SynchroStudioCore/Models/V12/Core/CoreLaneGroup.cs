@@ -500,6 +500,35 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.itDelay:
                     mLaneGroupDetects[dat / 10000].Delay = (short)(dat % 10000);
                     break;
+                // mw-tools (issue 20): the Network Settings dialog's lane group items (CoreNetwork.SetAllLnGrps)
+                case eLGItem.itIdealFlow:
+                    laneGroupScenario.mIdealSatFlow = dat;
+                    break;
+                case eLGItem.itHeavyVehicles:
+                    laneGroupScenario.mHeavyVehicles = dat;
+                    break;
+                case eLGItem.itLostAdjust:
+                    laneGroupScenario.mLostTimeAdjust = dat;
+                    break;
+                case eLGItem.itPeds:
+                    laneGroupScenario.mLaneGroupConflictPeds = dat;
+                    break;
+                case eLGItem.itTurnSpeed:
+                    laneGroupScenario.mTurnSpeed = dat;
+                    break;
+                case eLGItem.itIsParking:
+                    laneGroupScenario.mIsParking = dat != 0;
+                    break;
+                case eLGItem.itRTOR:
+                    mNoRTOR = dat == 0;
+                    break;
+                case eLGItem.itLaneWidth:
+                    mLaneWidth = dat;
+                    break;
+                case eLGItem.itGridlock:
+                    mEnterBlockedIntersection = dat != 0;
+                    break;
+                // end mw-tools
             }
         }
 

@@ -783,6 +783,10 @@ namespace SynchroStudioCore.Models.V12.Core
                 case SIM_DataTypeEnum.itFixed:
                     timePlanScenario.mTimePlanIsLocked = dat != 0;
                     break;
+                // mw-tools (issue 20): the Network Settings dialog's yield point (CoreNetwork.SetAllInts)
+                case SIM_DataTypeEnum.itYield:
+                    timePlanScenario.YieldPoint = (eYieldPoint)dat;
+                    break;
             }
             AddToTimePlanChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
         }

@@ -15,7 +15,7 @@ namespace SynchroStudioCore.Synchro.Models
     /// Init reads the subscribed buckets (exchange folders) and finds the files that the user has not viewed yet; the
     /// viewed files are kept in ATMSIntegrationModel.ViewedStatusFileName in StatusFolder.
     /// </summary>
-    public class SynATMSIntegration : TModelBase, IDisposable
+    public partial class SynATMSIntegration : TModelBase, IDisposable
     {
         private static readonly ILog log = LogManager.GetLogger(typeof(SynATMSIntegration));
 

@@ -4,6 +4,7 @@ using log4net;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
+using SynchroStudio.Presentation.PresentationUtilities;
 // using SynchroStudio.Common.UI.Utilities;
 // using SynchroStudio.Common.YesNoMessageWindow;
 // using SynchroStudio.Synchro.Forms;
@@ -315,7 +316,7 @@ namespace SynchroStudio.Synchro.Views.Scenario
 
         private bool IsActive(ScenarioModel aGridRecord)
         {
-            return CommonConversions.VarToGuid(aGridRecord.ScenarioId) == FViewModel.ActiveScenarioID;
+            return CommonConversions.CommonConversionsUnit.VarToGuid(aGridRecord.ScenarioId) == FViewModel.ActiveScenarioID;
         }
 
         private void SetupView()
@@ -562,7 +563,7 @@ namespace SynchroStudio.Synchro.Views.Scenario
                     var scenarioList = new List<ScenarioItem>();
                     for (int counter = 0; counter <= (cxgScenarios.ItemsSource as CollectionView).Count - 1; counter++)
                     {
-                        if (CommonConversions.VarToGuid((cxgScenarios.GetRow(counter) as ScenarioModel).ScenarioId) != fromScenarioID)
+                        if (CommonConversions.CommonConversionsUnit.VarToGuid((cxgScenarios.GetRow(counter) as ScenarioModel).ScenarioId) != fromScenarioID)
                         {
                             var eachScenario = new ScenarioItem(counter, (cxgScenarios.GetRow(counter) as ScenarioModel).ScenarioMetadata.Name);
                             scenarioList.Add(eachScenario);
@@ -571,7 +572,7 @@ namespace SynchroStudio.Synchro.Views.Scenario
                     copyOverlay.AvailableScenariosList = scenarioList;
                 }
                 copyOverlay.SourceScenarioId = fromScenarioID;
-                btn.IsSelected = true;
+                btn.Selected = true;
                 copyOverlayPopup.PlacementTarget = btn;
                 copyOverlayPopup.IsOpen = true;
             }
@@ -586,7 +587,7 @@ namespace SynchroStudio.Synchro.Views.Scenario
         {
             if (copyOverlayPopup.PlacementTarget is ExtendedButton btn)
             {
-                btn.IsSelected = false;
+                btn.Selected = false;
             }
         }
 
