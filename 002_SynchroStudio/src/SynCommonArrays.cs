@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using AdditionalClasses;
-using CommonConstants;
 
 
 namespace SynCommonArrays

@@ -16,7 +16,7 @@ namespace SynchroStudio.Synchro.Views
 {
 	public partial class TPhaseWnd : PropertyForm
 	{
-		public NodeEditWnd nodewnd;
+		public SynNodeEditFrm nodewnd;
 		TSplitPic _splitpic = null;
 		internal SynTimePlan mPhaseWndTimePlan;
 		internal TSSignal mSSignal;
@@ -30,11 +30,11 @@ namespace SynchroStudio.Synchro.Views
 		{
 			ob = new SynchroGridPropViewModel<PhasingViewModel, PropFormGroupViewModel>(this, DataChanged);
 
-            PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
 
 			base.FormCreate(Sender, e);
 
-			nodewnd = new NodeEditWnd();
+			nodewnd = new SynNodeEditFrm();
 			nodewnd.SetOwnerForm(this, this.ChildFormContainer);
 		 	nodewnd.HorizontalAlignment = HorizontalAlignment.Left;
 
@@ -44,7 +44,7 @@ namespace SynchroStudio.Synchro.Views
 			}
 			catch (Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TPhaseWnd.FormCreate", TExceptionLevel.SilentCopyLog);
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TPhaseWnd.FormCreate", TExceptionLevel.elLogOnly);
 			}
 
 			PropFormNodeId = 0;
@@ -125,7 +125,7 @@ namespace SynchroStudio.Synchro.Views
 			}
 			catch (Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TPhaseWnd.UpdateData", TExceptionLevel.SilentCopyLog);
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TPhaseWnd.UpdateData", TExceptionLevel.elLogOnly);
 			}
 
 			try
@@ -142,7 +142,7 @@ namespace SynchroStudio.Synchro.Views
 			}
 			catch (Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TPhaseWnd.UpdateData", TExceptionLevel.SilentCopyLog);
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TPhaseWnd.UpdateData", TExceptionLevel.elLogOnly);
 			}
 		}
 
@@ -167,7 +167,7 @@ namespace SynchroStudio.Synchro.Views
 					{
 						conflict = false;
 						List<TCLaneGroup> lgs = new List<TCLaneGroup>();
-						mPhaseWndTimePlan.GetLGList(i2, lgs, new SetOf<sPhaseTypeEnum>(sPhaseTypeEnum.Both, sPhaseTypeEnum.Protected, sPhaseTypeEnum.Permissive));
+						mPhaseWndTimePlan.GetLGList(i2, lgs, new SetOf<sPhaseTypeEnum>(sPhaseTypeEnum.lglProt, sPhaseTypeEnum.lglProt, sPhaseTypeEnum.lglPerm));
 
 						for (i = 0; i <= lgs.Count - 1; ++i)
 						{
@@ -182,7 +182,7 @@ namespace SynchroStudio.Synchro.Views
 					}
 
 					s = GrapHelpUnitUnit.dStr(i2) + "-" + mPhaseWndTimePlan.PhaseStr(i2, ref j);
-					ob.SetupColumn(colIndex, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), i2, DirectionEnum.Left, s, i2);
+					ob.SetupColumn(colIndex, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), i2, DirectionEnum.LN_LEFT_TURN, s, i2);
 					colIndex++;
 				}
 			}
@@ -229,7 +229,7 @@ namespace SynchroStudio.Synchro.Views
 				{
 					if (node.mApproachs[iapp] != null)
 					{
-						for (DirectionEnum idir = DirectionEnum.Thru; (byte)idir <= 6; ++idir)
+						for (DirectionEnum idir = DirectionEnum.AThru; (byte)idir <= 6; ++idir)
 						{
 							TSLaneGroup lg = (TSLaneGroup)node.GetLG(iapp, idir);
 							if (lg != null)
@@ -312,7 +312,7 @@ namespace SynchroStudio.Synchro.Views
 			}
 			catch (Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TPhaseWnd.DataChanged", TExceptionLevel.SilentCopyLog);
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TPhaseWnd.DataChanged", TExceptionLevel.elLogOnly);
 			}
 
 			UpdateShowCaptions(mSSignal);
@@ -331,7 +331,7 @@ namespace SynchroStudio.Synchro.Views
 
 		public override void UpdateUI()
 		{
-			if ((PropFormProject.ActiveNetwork.networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.LaneGroup, NetworkChangeEnumsSetEnum.NetNode2)) != new SetOf<NetworkChangeEnumsSetEnum>())
+			if ((PropFormProject.ActiveNetwork.networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE)) != new SetOf<NetworkChangeEnumsSetEnum>())
 			{
 				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.EChildProjNet_, 0, 0, false);
 			}

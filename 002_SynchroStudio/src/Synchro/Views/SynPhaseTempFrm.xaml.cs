@@ -98,7 +98,7 @@ namespace SynchroStudio.Synchro.Views
 
                 if ((MvmntContents & 1) != 1)
                 {
-                    for (DirectionEnum j = DirectionEnum.NorthSouth; j <= DirectionEnum.WestEast; ++j)
+                    for (DirectionEnum j = DirectionEnum.LN_LEFT_TURN; j <= DirectionEnum.LN_THRU; ++j)
                     {
                         if (_viewModel.Count <= firstRow)
                         {
@@ -165,20 +165,20 @@ namespace SynchroStudio.Synchro.Views
                     project.BeginTrans(true);
                     project.SaveForUndo(project.ActiveNetwork);
 
-                    k = SIM_MovementEnum.ThroughMovement;
+                    k = SIM_MovementEnum.SIM_THRU_MOVEMENT;
                     for (int direction = 1; direction <= 2; direction++)
                     {
                         foreach (var row in this._viewModel)
                         {
                             movementContents = row.ApproachId;
 
-                            if (row.Direction == DirectionEnum.NorthSouth)
+                            if (row.Direction == DirectionEnum.LN_THRU)
                             {
-                                k = SIM_MovementEnum.ThroughMovement;
+                                k = SIM_MovementEnum.SIM_THRU_MOVEMENT;
                             }
                             else
                             {
-                                k = SIM_MovementEnum.ShareLeftMovement;
+                                k = SIM_MovementEnum.SIM_LEFT_MOVEMENT;
                             }
 
                             if (direction == 1)
@@ -220,7 +220,7 @@ namespace SynchroStudio.Synchro.Views
                         SetOf<NetworkChangeEnumsSetEnum> net_changes;
 
                         net_changes = default(SetOf<NetworkChangeEnumsSetEnum>);
-                        net_changes.Add(NetworkChangeEnumsSetEnum.PhasingPlan);
+                        net_changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         net.AddToNetworkCurChanges(net_changes);
                     }
 

@@ -1,11 +1,8 @@
-using HCMLib;
 using SynCommonArrays;
-using SynCommonDefinitions;
-using SynNodeDefinitions;
 #nullable disable
-namespace SynNodeEditGridDefinitions
+namespace SynchroStudioCore.Common.SupportClasses
 {
-	public class SynNodeEditGridDefinitionsUnit
+	public class SynNodeEditGridDefinitions
 	{
 		public static eNodeRow[][] RowSets { get; set; }
 		public static eNodeRow[] MultipleRowSet { get; set; }
@@ -25,6 +22,6 @@ namespace SynNodeEditGridDefinitions
 			ExternalRowSet = TQuickSetArray<eNodeRow>.SetArray(new eNodeRow[] { eNodeRow.rowLabel, eNodeRow.rowNode, eNodeRow.rowZone, eNodeRow.rowX, eNodeRow.rowY, eNodeRow.rowZ, eNodeRow.rowMemo });
 			RowSets = TQuickSetArray<eNodeRow[]>.SetArray(new eNodeRow[][] { MultipleRowSet, SignalRowSet, SignalPhaseWindowRowSet, UnsignalizedRowSet, RoundaboutRowSet, ExternalRowSet });
 		}
-		static SynNodeEditGridDefinitionsUnit() { InitializeDefinitions(); }
+		static SynNodeEditGridDefinitions() { InitializeDefinitions(); }
 	}
 }

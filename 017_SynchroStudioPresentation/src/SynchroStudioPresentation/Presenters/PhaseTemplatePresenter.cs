@@ -26,6 +26,19 @@ namespace SynchroStudioPresentation
                         return 0;
                 }
             }
+            set
+            {
+                switch (Direction)
+                {
+                    case DirectionEnum.LN_LEFT_TURN:
+                        Network.mTemplateMovementPhaseIds[0, ApproachId, 0] = value;
+                        break;
+
+                    case DirectionEnum.LN_THRU:
+                        Network.mTemplateMovementPhaseIds[0, ApproachId, 1] = value;
+                        break;
+                }
+            }
         }
 
         public int EWPhase
@@ -42,6 +55,19 @@ namespace SynchroStudioPresentation
 
                     default:
                         return 0;
+                }
+            }
+            set
+            {
+                switch (Direction)
+                {
+                    case DirectionEnum.LN_LEFT_TURN:
+                        Network.mTemplateMovementPhaseIds[1, ApproachId, 0] = value;
+                        break;
+
+                    case DirectionEnum.LN_THRU:
+                        Network.mTemplateMovementPhaseIds[1, ApproachId, 1] = value;
+                        break;
                 }
             }
         } 

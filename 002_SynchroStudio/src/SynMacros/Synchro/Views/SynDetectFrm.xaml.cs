@@ -7,6 +7,7 @@ using System;
 using SynchroStudio;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
+using SynchroStudio.Common.UI.Controls;
 using System.Windows;
 using System.ComponentModel;
 using System.Collections;
@@ -26,7 +27,7 @@ namespace SynchroStudio.Synchro.Views
 
 		public void CloseBoxClick(object Sender, System.Windows.RoutedEventArgs e)
 		{
-			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.ChartsForm, -1, 0, true, SynchroStudioCore.Common.SupportClasses.TFormView.Engineering);
+			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.ChartsForm, -1, 0, true, SynchroStudioCore.Common.SupportClasses.TFormView.fvUseCurrent);
 		}
 
 		public void FormCreate(object Sender, System.EventArgs e)
@@ -42,7 +43,7 @@ namespace SynchroStudio.Synchro.Views
 			}
 			catch (System.Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TDetectorWnd.FormCreate", TExceptionLevel.Error, "Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TDetectorWnd.FormCreate", TExceptionLevel.elError, "Main");
 			}
 			this.PropFormNodeId = 0;
 			return;
@@ -277,7 +278,7 @@ namespace SynchroStudio.Synchro.Views
         {
             int inApp = 0;
             int MaxDet = 0;
-            DirectionEnum dir = DirectionEnum.DIR_NB_THRU;
+            DirectionEnum dir = DirectionEnum.LN_THRU;
 
             try
             {
@@ -309,7 +310,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (System.Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TDetectorWnd.UpdateData", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TDetectorWnd.UpdateData", TExceptionLevel.elError, "Main");
             }
         }
 	}

@@ -46,7 +46,7 @@ namespace SynchroStudio.Synchro.ViewModels
             {
                 if (LaneGroup != null)
                 {
-                    if (SynCustMessage.MessageDlgAsk(ConfirmationMessages[ConfirmationMessage.ChangeValue], TMsgDlgType.Confirmation, new SetOf<TMsgDlgBtn> { TMsgDlgBtn.Yes, TMsgDlgBtn.No }, 0, ConfirmationMessageDontAskIds[ConfirmationMessage.ChangeValue]) == MessageBoxResult.OK)
+                    if (SynCustMessage.MessageDlgAsk(ConfirmationMessages[ConfirmationMessage.DetectorPhaseChangeMessage], TMsgDlgType.mtConfirmation, new SetOf<TMsgDlgBtn> { TMsgDlgBtn.mbYes, TMsgDlgBtn.mbNo }, 0, ConfirmationMessageDontAskIds[ConfirmationMessage.DetectorPhaseChangeMessage]) == MessageBoxResult.OK)
                     {
                         Presenter.ExtendPhase = value;
                     }
@@ -62,7 +62,7 @@ namespace SynchroStudio.Synchro.ViewModels
             {
                 if (LaneGroup != null)
                 {
-                    if (SynCustMessage.MessageDlgAsk(ConfirmationMessages[ConfirmationMessage.ChangeValue], TMsgDlgType.Confirmation, new SetOf<TMsgDlgBtn> { TMsgDlgBtn.Yes, TMsgDlgBtn.No }, 0, ConfirmationMessageDontAskIds[ConfirmationMessage.ChangeValue]) == MessageBoxResult.OK)
+                    if (SynCustMessage.MessageDlgAsk(ConfirmationMessages[ConfirmationMessage.DetectorPhaseChangeMessage], TMsgDlgType.mtConfirmation, new SetOf<TMsgDlgBtn> { TMsgDlgBtn.mbYes, TMsgDlgBtn.mbNo }, 0, ConfirmationMessageDontAskIds[ConfirmationMessage.DetectorPhaseChangeMessage]) == MessageBoxResult.OK)
                     {
                         Presenter.SwitchPhase = value;
                     }
@@ -104,7 +104,7 @@ namespace SynchroStudio.Synchro.ViewModels
 
                     if (templateIndex >= 0)
                     {
-                        if (SynCustMessage.MessageDlgAsk(ConfirmationMessages[ConfirmationMessage.AlreadyTemplate], TMsgDlgType.Confirmation, new SetOf<TMsgDlgBtn> { TMsgDlgBtn.Yes, TMsgDlgBtn.No }, 0, ConfirmationMessageDontAskIds[ConfirmationMessage.AlreadyTemplate]) != MessageBoxResult.OK)
+                        if (SynCustMessage.MessageDlgAsk(ConfirmationMessages[ConfirmationMessage.DetectorTemplateReplaceMessage], TMsgDlgType.mtConfirmation, new SetOf<TMsgDlgBtn> { TMsgDlgBtn.mbYes, TMsgDlgBtn.mbNo }, 0, ConfirmationMessageDontAskIds[ConfirmationMessage.DetectorTemplateReplaceMessage]) != MessageBoxResult.OK)
                         {
                             return;
                         }
@@ -139,7 +139,7 @@ namespace SynchroStudio.Synchro.ViewModels
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(SynchroDesktopSession.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         private bool CheckTimingsLocked()

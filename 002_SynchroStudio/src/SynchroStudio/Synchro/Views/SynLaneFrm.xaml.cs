@@ -58,7 +58,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TLaneWnd.FormCreate", TExceptionLevel.elFatalError, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TLaneWnd.FormCreate", TExceptionLevel.elCritical, "Main");
             }
 
             // So we want to reselect the data when showing. No need to reselect at opening
@@ -92,7 +92,7 @@ namespace SynchroStudio.Synchro.Views
             spd = approachNode.mApproachs[approachId].approachScenario.mApproachSpeed;
             sApproachName = approachNode.mApproachs[approachId].mApproachName;
 
-            net.BeginTrans();
+            net.BeginTrans(true);
             // approach and opposing thru approach
             for (nThruApproachId = 0; nThruApproachId <= 1; nThruApproachId++)
             {
@@ -115,17 +115,17 @@ namespace SynchroStudio.Synchro.Views
                     net.SaveForUndo((int)approachNode.mNodeId);
                     net.SaveForUndo((int)r.mNodeId);
 
-                    approachNode.mApproachs[gd].SetData(spd);
+                    approachNode.mApproachs[gd].SetData(spd, eAprItem.itSpeed);
                     approachNode.mApproachs[gd].mApproachName = sApproachName;
 
                     approachId = approachNode.GetReverseApproachId(gd);
                     if (approachId == 0)
                         break;
                     r.mApproachs[approachId].mApproachName = sApproachName;
-                    r.mApproachs[approachId].SetData(spd);
+                    r.mApproachs[approachId].SetData(spd, eAprItem.itSpeed);
 
-                    approachNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.ApproachSpeedChanged, ChangeEnumsSetEnum.ApproachNameChanged });
-                    r.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.ApproachSpeedChanged, ChangeEnumsSetEnum.ApproachNameChanged });
+                    approachNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane, ChangeEnumsSetEnum.dirMapView });
+                    r.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane, ChangeEnumsSetEnum.dirMapView });
 
                     approachNodeId = newApproachId;
                     approachNode = net.NetNode(approachNodeId);
@@ -311,7 +311,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "TLaneWnd.UpdateData", TExceptionLevel.elFatalError, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "TLaneWnd.UpdateData", TExceptionLevel.elCritical, "Main");
             }
         }
 

@@ -10,6 +10,7 @@ using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.Helpers;
 using SynchroStudio.Synchro.ViewModels;
+using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
@@ -85,7 +86,7 @@ namespace SynchroStudio.Synchro.Views
             viewModelItems.Add(NodeFormViewModel);
             NodeFormViewModel.MultipleNodes.Clear();
             NodeFormViewModel.PropertyChanged += DataChanged;
-            NodeFormViewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            NodeFormViewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
 
             //set combo box values
             var refToComboValues = Resources["RefToComboValues"] as ArrayList;
@@ -107,13 +108,13 @@ namespace SynchroStudio.Synchro.Views
             SynMainFrmModel.frmSynchroMain.DoClearCoords();
             if (NodeFormViewModel.MultipleNodes.Count > 0)
             {
-                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
             }
             else
             {
-                SetNodeApproachProject(NodeFormViewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(NodeFormViewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
             }
-            if (!(OwnerForm is SynTimingFrm || OwnerForm is SynSigningFrm || OwnerForm is SynPhaseWindFrm))
+            if (!(OwnerForm is SynTimingFrm || OwnerForm is SynSigningFrm || OwnerForm is TPhaseWnd))
             {
                 SynMainFrmModel.frmSynchroMain.DoSetCurFormType(PropFormType());
             }
@@ -141,11 +142,11 @@ namespace SynchroStudio.Synchro.Views
             if (nNodeType > 0 && pNode.GetAdjacentNodeId(nNodeType) == 0) { return; }
             if (nNodeType == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), NodeFormViewModel.NodeId, nNodeType, true, TFormView.SynView);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), NodeFormViewModel.NodeId, nNodeType, true, TFormView.fvUseCurrent);
             }
             else if (nNodeType != 5)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), NodeFormViewModel.NodeId, nNodeType, true, TFormView.MapView);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), NodeFormViewModel.NodeId, nNodeType, true, TFormView.fvUseCurrent);
             }
         }
 
@@ -182,7 +183,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 else
                 {
-                    SynMainFrmModel.frmSynchroMain.SetupATMSForms("Node Settings", eViewId.ImportView);
+                    SynMainFrmModel.frmSynchroMain.SetupATMSForms("Node Settings", eViewId.ImportView, null);
                 }
             }
         }
@@ -194,7 +195,7 @@ namespace SynchroStudio.Synchro.Views
         /// <param name="e"></param>
         private void ATMSExportClick(object sender, SynchroGridCellEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.SetupATMSForms("Node Settings", eViewId.ExportView);
+            SynMainFrmModel.frmSynchroMain.SetupATMSForms("Node Settings", eViewId.ExportView, null);
         }
 
 
@@ -246,7 +247,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                     finally
                     {
-                        viewModel.Project.EndTrans();
+                        viewModel.Project.EndTrans(default);
                         Mouse.OverrideCursor = null;
                     }
                     if (timingLocked)
@@ -300,7 +301,7 @@ namespace SynchroStudio.Synchro.Views
                             {
                                 TimingLocked = true;
                             }
-                            selectedNode.SetNodeData(0, SIM_DataTypeEnum.tpLongData);
+                            else ((SynTimePlan)selectedNode.GetTimePlan()).OptimizeSplits(selectedNode.GetTimePlan().timePlanScenario.mTimePlanCycle);
                         }
                         if (TimingLocked)
                         {
@@ -310,7 +311,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                     finally
                     {
-                        viewModel.Project.EndTrans();
+                        viewModel.Project.EndTrans(default);
                         Mouse.OverrideCursor = null;
                     }
                 }
@@ -1020,9 +1021,9 @@ namespace SynchroStudio.Synchro.Views
             if (e.ColumnData is NodeViewModel viewModel)
             {
                 if (viewModel.TimePlan != null
-                    || ((CoreUnsig)viewModel.Node).UNS_IntType == eUnsigType.isTwoWayStop
-                    || ((CoreUnsig)viewModel.Node).UNS_IntType == eUnsigType.isAllWayStop
-                    || ((CoreUnsig)viewModel.Node).UNS_IntType == eUnsigType.isRoundabout)
+                    || ((CoreUnsig)viewModel.Node).UNS_IntType is eUnsigType.u2WayNS or eUnsigType.u2WayEW
+                    || ((CoreUnsig)viewModel.Node).UNS_IntType == eUnsigType.uAllWay
+                    || ((CoreUnsig)viewModel.Node).UNS_IntType == eUnsigType.uCircle)
                 {
                     e.IsEnabled = true;
                 }
@@ -1042,7 +1043,7 @@ namespace SynchroStudio.Synchro.Views
             if (e.ColumnData is NodeViewModel viewModel && viewModel.Node != null && viewModel.TimePlan != null)
             {
                 var mode = ((CoreTimePlan)viewModel.TimePlan).GetCoordinationMode();
-                if (mode == eCoordinationMode.cmTodCoordinationMode || mode == eCoordinationMode.cmCoordinationMode1 || mode == eCoordinationMode.cmCoordinationMode2)
+                if (mode == eCoordinationMode.TimeOfDay || mode == eCoordinationMode.CycleRelative || mode == eCoordinationMode.SETC)
                 {
                     e.IsEnabled = true;
                 }
@@ -1074,7 +1075,7 @@ namespace SynchroStudio.Synchro.Views
             e.IsEnabled = false;
             if (e.ColumnData is NodeViewModel viewModel)
             {
-                ControlTypeEnum nodeType = ControlTypeEnum.ControlTypeUnknown;
+                ControlTypeEnum nodeType = ControlTypeEnum.NONE_CONTROLLER_TYPE;
                 if (viewModel.Node == null)
                 {
                     for (var i = 0; i <= viewModel.MultipleNodes.Count - 1; i++)
@@ -1083,13 +1084,13 @@ namespace SynchroStudio.Synchro.Views
                         var node = viewModel.Project.ActiveNetwork.NetNode(nodeId);
                         if (node is CoreIntersection)
                         {
-                            if (nodeType == ControlTypeEnum.ControlTypeUnknown)
+                            if (nodeType == ControlTypeEnum.NONE_CONTROLLER_TYPE)
                             {
                                 nodeType = node.GetControlType();
                             }
                             else if (nodeType != node.GetControlType())
                             {
-                                nodeType = ControlTypeEnum.ControlTypeMixed;
+                                nodeType = ControlTypeEnum.MULTIPLE_CONTROLLER_TYPE;
                             }
                         }
                     }
@@ -1099,7 +1100,7 @@ namespace SynchroStudio.Synchro.Views
                     nodeType = viewModel.Node.GetControlType();
                 }
 
-                if (nodeType != ControlTypeEnum.ControlTypeUnknown)
+                if (nodeType != ControlTypeEnum.NONE_CONTROLLER_TYPE)
                 {
                     e.IsEnabled = true;
                 }
@@ -1187,7 +1188,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 else if (node is CoreUnsig)
                 {
-                    if (node.nodeScenario.mUnsigNodeType == ControlTypeEnum.ControlTypeRoundedRoundabout)
+                    if (node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
                     {
                         rowSet = SynNodeEditGridDefinitions.RoundaboutRowSet;
                     }
@@ -1280,7 +1281,7 @@ namespace SynchroStudio.Synchro.Views
         public override string SetNodeApproachProject(int node_id, int approach_id, SynProject project)
         {
             string result = string.Empty;
-            if (OwnerForm is SynTimingFrm || OwnerForm is SynSigningFrm || OwnerForm is SynPhaseWindFrm)
+            if (OwnerForm is SynTimingFrm || OwnerForm is SynSigningFrm || OwnerForm is TPhaseWnd)
             {
                 //these forms already have set their values leave alone
                 return result;
@@ -1352,7 +1353,7 @@ namespace SynchroStudio.Synchro.Views
                 NodeFormViewModel.Project = PropFormProject;
                 CurrentRowSet = GetRowSetByNodeType(NodeFormViewModel.NodeId,
                     NodeFormViewModel.Project,
-                    OwnerForm is SynPhaseWindFrm);
+                    OwnerForm is TPhaseWnd);
                 if (_bMetric !=
                     ((CoreNetwork)(NodeFormViewModel.Project.ActiveNetwork)).mIsMetric ||
                     LastRowSet != CurrentRowSet)
@@ -1375,7 +1376,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message,
                                                                             "SynNodeEditFrm.UpdateData",
-                                                                            TExceptionLevel.ExceptionLevelMajor, "Main");
+                                                                            TExceptionLevel.elError, "Main");
             }
         }
 

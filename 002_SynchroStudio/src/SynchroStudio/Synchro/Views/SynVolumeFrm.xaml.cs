@@ -51,7 +51,7 @@ namespace SynchroStudio.Synchro.Views
                 SetupGrid(PropertyGrid, true);
             } catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TVolumeWnd.FormCreate", TExceptionLevel.Moderate, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TVolumeWnd.FormCreate", TExceptionLevel.elError, "Main");
             }
 
             PropFormNodeId = 0;
@@ -94,7 +94,7 @@ namespace SynchroStudio.Synchro.Views
 
             } catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TVolumeWnd.UpdateData", TExceptionLevel.Moderate, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TVolumeWnd.UpdateData", TExceptionLevel.elError, "Main");
             }
         }
 

@@ -36,7 +36,7 @@ namespace SynchroStudio.Synchro.Views
                                                                         typeof(HCM7thAWSCLaneForm), typeof(HCM7thTWSCForm),
                                                                         typeof(HCM7thTWSCLaneForm), typeof(HCM7thTWSCPedForm),
                                                                         typeof(SynVirtualControllerFrm), typeof(SynOverlapFrm), typeof(SynSimulateFrm), typeof(TDetectorWnd), typeof(SynTimeSpaceFrm),
-                                                                        typeof(NodeEditWnd), typeof(TVolumeBalance)};
+                                                                        typeof(SynNodeEditFrm), typeof(TVolumeBalance)};
 
     }
 }

@@ -4,6 +4,7 @@ using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
 using SynchroStudioPresentation;
+using SynchroStudio.Synchro.Views;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -95,9 +95,9 @@ namespace SynchroStudio.Synchro.Views
                 }
 
                 if (loadFrm.NetworkDefaultsCheckBox.IsChecked == true)
-                    defaultsCat.Add(SIM_DefaultsCategoryEnum.NetworkDefaults);
+                    defaultsCat.Add(SIM_DefaultsCategoryEnum.SIM_NET_DEFAULTS);
                 if (loadFrm.DetectorsTemplatesCheckBox.IsChecked == true)
-                    defaultsCat = defaultsCat + new SetOf<SIM_DefaultsCategoryEnum> { SIM_DefaultsCategoryEnum.DetectorTemplates };
+                    defaultsCat = defaultsCat + new SetOf<SIM_DefaultsCategoryEnum> { SIM_DefaultsCategoryEnum.SIM_DETECTOR_TEMPLATES };
 
                 CoreProject tempProject = new CoreProject(((CoreNetwork)_project.ActiveNetwork).project.ProjectModel, false);
                 SynchroStudioCore.Common.SupportClasses.Result<bool> lres = _project.ActiveNetwork.LoadDefaultsProject(tempProject, defaultsFile);
@@ -237,7 +237,7 @@ namespace SynchroStudio.Synchro.Views
         /// </summary>
         public void UpdateOneClick(object Sender, RoutedEventArgs e)
         {
-            DirectionEnum dir = DirectionEnum.North;
+            DirectionEnum dir = DirectionEnum.LN_U_TURN;
             int j = 0;
             string name = string.Empty;
             SynLaneGroup tlg;
@@ -262,7 +262,7 @@ namespace SynchroStudio.Synchro.Views
                 {
                     for (j = 1; j <= 9; j++)
                     {
-                        for (dir = DirectionEnum.North; dir <= DirectionEnum.Southeast; dir = dir + 1)
+                        for (dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir = dir + 1)
                         {
                             tlg = (SynLaneGroup)tnode.GetLG(j, dir);
 
@@ -278,7 +278,7 @@ namespace SynchroStudio.Synchro.Views
                                             {
                                                 tnode.SaveForUndo();
                                                 tlg.SetDetectsFromTemplate(_project.ActiveNetwork.detectTemplates[i]);
-                                                tnode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.TimingsChanged });
+                                                tnode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                                             }
                                         }
                                     }
@@ -641,7 +641,7 @@ namespace SynchroStudio.Synchro.Views
             _project.ActiveNetwork.BeginTrans(true);
 
             this.ShowDialog();
-            _project.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NetworkDetectTemplatesChanged });
+            _project.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_DET_TEMP });
 
             _project.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum>());
 

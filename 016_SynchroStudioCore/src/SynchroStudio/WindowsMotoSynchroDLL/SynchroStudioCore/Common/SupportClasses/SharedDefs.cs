@@ -45,7 +45,18 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowCircLanes,
         rowSpeed,
         rowColor,
-        rowTransparent
+        rowTransparent,
+        // The node window's names (SynNodeEditFrm; row 0, the label row, is its border) and the row sets' controller row.
+        Undefined = rowLabel, NodeID = rowNode, ATMSId = rowATMSControllerID, ATMSImport = rowATMSImport,
+        ATMSExport = rowATMSExport, Zone = rowZone, XCoord = rowX, YCoord = rowY, ZCoord = rowZ, ControlType = rowController,
+        Description = rowMemo, CycleText = rowCycle, Locked = rowLock, OptCycle = rowOptCycle, OptSplits = rowOptSplits,
+        ActCycle = rowActCycle, NaturalCycle = rowNatCycle, Vc = rowMaxVC, Delay = RowIntDelay, Los = rowIntLOS, Icu = RowICU,
+        Icu_Los = RowICULOS, Offset = rowOffset, RefTo = rowRefTo, RefPhase = rowRefPhase, CoordMode = rowCoordinationmode,
+        Master = rowMaster, Yield = rowYield, Fdw = rowFlashDontWalk, StopInWalk = rowStopInWalk,
+        MandatoryStop = rowNoReactionDelayOnYellow, ActCycle90 = rowActCycle90, ActCycle70 = rowActCycle70,
+        ActCycle50 = rowActCycle50, ActCycle30 = rowActCycle30, ActCycle10 = rowActCycle10, InRadius = rowInRadius,
+        OutRadius = rowOutRadius, CircLanes = rowCircLanes, Speed = rowSpeed, InColor = rowColor, Transparent = rowTransparent,
+        CONTROLLER_NODE_ROW = rowController
     };
     #endregion
 
