@@ -9,6 +9,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioPresentation;
+using SynchroStudio.Presentation.PresentationUtilities;
 using System.ComponentModel;
 
 
