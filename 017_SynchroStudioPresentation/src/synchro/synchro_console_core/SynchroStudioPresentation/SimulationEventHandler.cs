@@ -1,5 +1,4 @@
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioPresentation.Helpers;
 
 namespace SynchroStudioPresentation
 {
@@ -19,8 +18,8 @@ namespace SynchroStudioPresentation
             if (Presenter != null && Presenter.LaneGroup != null)
             {
                 var storage = Presenter.Approach.StorageType(Presenter.Direction);
-                if (storage == SynchroStudioCore.Common.SupportClasses.SIM_StorageType.simStLeftTurnStorage ||
-                    storage == SynchroStudioCore.Common.SupportClasses.SIM_StorageType.simStUOverlapLeftStorage)
+                if (storage == SynchroStudioCore.Common.SupportClasses.SIM_StorageType.STORAGE_LEFT ||
+                    storage == SynchroStudioCore.Common.SupportClasses.SIM_StorageType.STORAGE_RIGHT)
                 {
                     if (Presenter.StorageLength > 0)
                     {

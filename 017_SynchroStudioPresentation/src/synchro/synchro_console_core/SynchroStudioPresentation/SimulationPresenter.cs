@@ -1,10 +1,7 @@
 using System;
 using SynchroStudioCore;
-using SynchroStudioCore.Common.CoordinationProject;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.DataModels;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Core.Interfaces;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
@@ -32,7 +29,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    return LaneGroup.GetFutureVolume();
+                    return SynTIAIntegrationDMUnit.GetFutureVolume(LaneGroup);
                 }
                 return 0;
             }
@@ -60,11 +57,11 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.lgLGAlignment);
+                    LaneGroup.SetData(value, eLGItem.itAlignment);
                 }
                 else
                 {
-                    Approach.SetData((value & 1), eAprItem.aprUValue3);
+                    Approach.SetData((value & 1), eAprItem.itDropSide);
                 }
                 NotifyPropertyChanged("");
                 
@@ -87,7 +84,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.lgLaneWidth);
+                    LaneGroup.SetData(value, eLGItem.itLaneWidth);
                     NotifyPropertyChanged("");
                 }
             }
@@ -100,7 +97,7 @@ namespace SynchroStudioPresentation
             {
                 if(LaneGroup != null)
                 {
-                    return LaneGroup.mEnterBlockedIntersection;
+                    return Convert.ToInt32(LaneGroup.mEnterBlockedIntersection);
                 }
                 return 0;
             }
@@ -108,7 +105,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.lgGridlock);
+                    LaneGroup.SetData(value, eLGItem.itGridlock);
                     NotifyPropertyChanged("");
                 }
             }
@@ -121,11 +118,11 @@ namespace SynchroStudioPresentation
             {
                 if(LaneGroup != null)
                 {
-                    return LaneGroup.mFheadwayFact;
+                    return GrapHelpUnitUnit.IntToOverridable(LaneGroup.mFheadwayFact);
                 }
                 else if (Approach != null)
                 {
-                    return Approach.approachScenario.appHeadway.IntToOverridable();
+                    return GrapHelpUnitUnit.IntToOverridable(Approach.approachScenario.appHeadway);
                 }
                 return new Overridable();
             }
@@ -133,11 +130,11 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.lgHeadwayFactor);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itHeadwayFact);
                 }
                 else
                 {
-                    Approach.SetData(value.mDataAndFlag, eAprItem.aprUValue4);
+                    Approach.SetData(value.mDataAndFlag, eAprItem.itappHeadway);
                 }
 
                 NotifyPropertyChanged("");
@@ -150,7 +147,7 @@ namespace SynchroStudioPresentation
         {
             get
             {
-                if(LaneGroup != null && Direction != DirectionEnum.Band)
+                if(LaneGroup != null && Direction != DirectionEnum.LN_NONE)
                 {
                     return LaneGroup.laneGroupScenario.mTurnSpeed;
                 }
@@ -160,7 +157,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value, eLGItem.lgTurnSpeed);
+                    LaneGroup.SetData(value, eLGItem.itTurnSpeed);
                     NotifyPropertyChanged("");
                 }
             }
@@ -175,17 +172,17 @@ namespace SynchroStudioPresentation
                 if(LaneGroup != null)
                 {
                     SIM_StorageType storage = Approach.StorageType(Direction);
-                    if (storage == SIM_StorageType.simStLeftTurnStorage ||
-                        storage == SIM_StorageType.simStUOverlapLeftStorage)
+                    if (storage == SIM_StorageType.STORAGE_LEFT ||
+                        storage == SIM_StorageType.STORAGE_RIGHT)
                     {
                         SIM_LeftRightTypeEnum left_right;
-                        if (storage == SIM_StorageType.simStLeftTurnStorage)
+                        if (storage == SIM_StorageType.STORAGE_LEFT)
                         {
-                            left_right = SIM_LeftRightTypeEnum.simLeftTurnStorage;
+                            left_right = SIM_LeftRightTypeEnum.SIM_LEFT;
                         }
                         else
                         {
-                            left_right = SIM_LeftRightTypeEnum.simRightTurnStorage;
+                            left_right = SIM_LeftRightTypeEnum.SIM_RIGHT;
                         }
                         return Approach.mStorageLength[(int)left_right];
                     }
@@ -196,13 +193,13 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    if (Direction != DirectionEnum.Right)
+                    if (Direction != DirectionEnum.LN_RIGHT_TURN)
                     {
-                        Approach.SetData(value, eAprItem.aprLeftPocketLength);
+                        Approach.SetData(value, eAprItem.itStorageLength);
                     }
                     else
                     {
-                        Approach.SetData(value, eAprItem.aprRightPocketLength);
+                        Approach.SetData(value, eAprItem.itStorageLengthRt);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -218,21 +215,21 @@ namespace SynchroStudioPresentation
                 if(LaneGroup != null)
                 {
                     SIM_StorageType storage = Approach.StorageType(Direction);
-                    if (storage == SIM_StorageType.simStLeftTurnStorage ||
-                        storage == SIM_StorageType.simStUOverlapLeftStorage)
+                    if (storage == SIM_StorageType.STORAGE_LEFT ||
+                        storage == SIM_StorageType.STORAGE_RIGHT)
                     {
                         SIM_LeftRightTypeEnum left_right;
-                        if (storage == SIM_StorageType.simStLeftTurnStorage)
+                        if (storage == SIM_StorageType.STORAGE_LEFT)
                         {
-                            left_right = SIM_LeftRightTypeEnum.simLeftTurnStorage;
+                            left_right = SIM_LeftRightTypeEnum.SIM_LEFT;
                         }
                         else
                         {
-                            left_right = SIM_LeftRightTypeEnum.simRightTurnStorage;
+                            left_right = SIM_LeftRightTypeEnum.SIM_RIGHT;
                         }
                         if (Approach.mStorageLength[(int)left_right] > 0)
                         {
-                            return Approach.mFStorageLanes[(int)left_right];
+                            return GrapHelpUnitUnit.IntToOverridable(Approach.mFStorageLanes[(int)left_right]);
                         }
                     }
                 }
@@ -242,13 +239,13 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    if (Direction != DirectionEnum.Right)
+                    if (Direction != DirectionEnum.LN_RIGHT_TURN)
                     {
-                        Approach.SetData(value.mDataAndFlag, eAprItem.aprLeftPocketLanes);
+                        Approach.SetData(value.mDataAndFlag, eAprItem.itStorageLanes);
                     }
                     else
                     {
-                        Approach.SetData(value.mDataAndFlag, eAprItem.aprRightPocketLanes);
+                        Approach.SetData(value.mDataAndFlag, eAprItem.itStorageLanesRt);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -264,17 +261,17 @@ namespace SynchroStudioPresentation
                 if(LaneGroup != null)
                 {
                     SIM_StorageType storage = Approach.StorageType(Direction);
-                    if (storage == SIM_StorageType.simStLeftTurnStorage ||
-                        storage == SIM_StorageType.simStUOverlapLeftStorage)
+                    if (storage == SIM_StorageType.STORAGE_LEFT ||
+                        storage == SIM_StorageType.STORAGE_RIGHT)
                     {
                         SIM_LeftRightTypeEnum left_right;
-                        if (storage == SIM_StorageType.simStLeftTurnStorage)
+                        if (storage == SIM_StorageType.STORAGE_LEFT)
                         {
-                            left_right = SIM_LeftRightTypeEnum.simLeftTurnStorage;
+                            left_right = SIM_LeftRightTypeEnum.SIM_LEFT;
                         }
                         else
                         {
-                            left_right = SIM_LeftRightTypeEnum.simRightTurnStorage;
+                            left_right = SIM_LeftRightTypeEnum.SIM_RIGHT;
                         }
                         if (Approach.mStorageLength[(int)left_right] > 0)
                         {
@@ -288,13 +285,13 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    if (Direction != DirectionEnum.Right)
+                    if (Direction != DirectionEnum.LN_RIGHT_TURN)
                     {
-                        Approach.SetData(value, eAprItem.aprLeftPocketTaper);
+                        Approach.SetData(value, eAprItem.itTaper);
                     }
                     else
                     {
-                        Approach.SetData(value, eAprItem.aprRightPocketTaper);
+                        Approach.SetData(value, eAprItem.itTaperRt);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -317,7 +314,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value.mDataAndFlag, eAprItem.aprMedianWidth);
+                    Approach.SetData(value.mDataAndFlag, eAprItem.itMedian);
                     NotifyPropertyChanged("");
                 }
             }
@@ -338,7 +335,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value, eAprItem.aprCrosswalkWidth);
+                    Approach.SetData(value, eAprItem.itCWWidth);
                     NotifyPropertyChanged("");
                 }
             }
@@ -357,7 +354,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(Convert.ToInt32(value), eAprItem.aprTwltl);
+                    Approach.SetData(Convert.ToInt32(value), eAprItem.itTWLTL);
                     NotifyPropertyChanged("");
                 }
             }
@@ -378,7 +375,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value.mDataAndFlag, eAprItem.aprMinMandatoryChgDist1);
+                    Approach.SetData(value.mDataAndFlag, eAprItem.itLaneChange0);
                     NotifyPropertyChanged("");
                 }
             }
@@ -399,7 +396,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value.mDataAndFlag, eAprItem.aprPosChgDist1);
+                    Approach.SetData(value.mDataAndFlag, eAprItem.itLaneChange1);
                     NotifyPropertyChanged("");
                 }
             }
@@ -420,7 +417,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value.mDataAndFlag, eAprItem.aprMinMandatoryChgDist2);
+                    Approach.SetData(value.mDataAndFlag, eAprItem.itLaneChange2);
                     NotifyPropertyChanged("");
                 }
             }
@@ -441,7 +438,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value.mDataAndFlag, eAprItem.aprPosChgDist2);
+                    Approach.SetData(value.mDataAndFlag, eAprItem.itLaneChange3);
                     NotifyPropertyChanged("");
                 }
             }
@@ -462,7 +459,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value, eAprItem.aprConnLaneOffset);
+                    Approach.SetData(value, eAprItem.itCLOffset);
                     NotifyPropertyChanged("");
                 }
             }
