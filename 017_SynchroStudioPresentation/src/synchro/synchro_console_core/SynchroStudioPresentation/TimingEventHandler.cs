@@ -2,7 +2,6 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
-using SynchroStudioPresentation.Helpers;
 
 namespace SynchroStudioPresentation
 {
@@ -34,7 +33,7 @@ namespace SynchroStudioPresentation
                 Presenter.SignalNode == null && 
                 Presenter.LaneGroup != null &&
                 Presenter.Direction == Presenter.Approach.FindPrimeDirection() &&
-                Presenter.Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.unsigRndabn)
+                Presenter.Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 return true;
             }
@@ -48,7 +47,7 @@ namespace SynchroStudioPresentation
                 Presenter.Node != null && 
                 Presenter.LaneGroup != null &&
                 Presenter.Direction == Presenter.Approach.FindPrimeDirection() &&
-                Presenter.Node.nodeScenario.mUnsigNodeType != ControlTypeEnum.unsigRndabn)
+                Presenter.Node.nodeScenario.mUnsigNodeType != ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 return true;
             }
@@ -60,7 +59,7 @@ namespace SynchroStudioPresentation
             if (Presenter != null &&
                 Presenter.SignalNode != null &&
                 Presenter.ApproachId <= 9 &&
-                ((TCSignal)Presenter.SignalNode).GetLaneGroupTurnType(Presenter.LaneGroup.mLaneGroupApproachId, Presenter.LaneGroup.mLaneGroupDirection) != SIM_TurnTypeEnum.simProhibTurn)
+                ((TCSignal)Presenter.SignalNode).GetLaneGroupTurnType(Presenter.LaneGroup.mLaneGroupApproachId, Presenter.LaneGroup.mLaneGroupDirection) != SIM_TurnTypeEnum.PROHIB_TURN_TYPE)
             {
                 return true;
             }
@@ -314,6 +313,14 @@ namespace SynchroStudioPresentation
                 }
             }
             return true;
+        }
+
+        // mw-prop2: the flashing yellow arrow row is open for a left turn with protected and permitted phases
+        public bool DisableFlashYellow()
+        {
+            return Presenter != null && Presenter.SignalNode != null && Presenter.LaneGroup != null && Presenter.TimePlan != null &&
+                   Presenter.TimePlan.FlashingYellowArrowAllowed(Presenter.Direction) &&
+                   Presenter.ProtectedPhase != string.Empty && Presenter.PermittedPhase != string.Empty;
         }
 
         public bool ErrorTextValueValid<T>(T value)

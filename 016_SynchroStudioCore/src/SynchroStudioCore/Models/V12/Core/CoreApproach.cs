@@ -1009,6 +1009,39 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eAprItem.itStorageLanesRt:
                     mFStorageLanes[1] = dat;
                     break;
+                // mw-prop2 (issue 18): the simulation settings window's column (a bend's drop side and headway, bays' tapers,
+                // median, crosswalk, two-way left turn lane, lane change distances, connector offset)
+                case eAprItem.itDropSide:
+                    approachScenario.bDropLeft = dat != 0;
+                    break;
+                case eAprItem.itappHeadway:
+                    approachScenario.appHeadway = dat;
+                    break;
+                case eAprItem.itTaper:
+                    mTaper[0] = dat;
+                    break;
+                case eAprItem.itTaperRt:
+                    mTaper[1] = dat;
+                    break;
+                case eAprItem.itMedian:
+                    FMedianWidth.mDataAndFlag = dat;
+                    break;
+                case eAprItem.itCWWidth:
+                    CWWidth = dat;
+                    break;
+                case eAprItem.itTWLTL:
+                    TWLTL = dat;
+                    break;
+                case eAprItem.itLaneChange0:
+                case eAprItem.itLaneChange1:
+                case eAprItem.itLaneChange2:
+                case eAprItem.itLaneChange3:
+                    mLaneChangeDists[itm - eAprItem.itLaneChange0].mDataAndFlag = dat;
+                    break;
+                case eAprItem.itCLOffset:
+                    mInputLinkOffset = dat;
+                    break;
+                // end mw-prop2
             }
         }
     }

@@ -516,6 +516,17 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.itAlignment:
                     mLaneGroupAlignment = dat;
                     break;
+                // mw-prop2 (issue 18): the simulation settings window's column
+                case eLGItem.itGridlock:
+                    mEnterBlockedIntersection = dat != 0;
+                    break;
+                case eLGItem.itTurnSpeed:
+                    laneGroupScenario.mTurnSpeed = dat;
+                    break;
+                case eLGItem.itLostAdjust:
+                    laneGroupScenario.mLostTimeAdjust = dat;
+                    break;
+                // end mw-prop2
             }
         }
 
