@@ -150,7 +150,7 @@ namespace SynchroStudio.Common.SupportClasses
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "TPrintInfo.WriteToIni", TExceptionLevel.el_Warning, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "TPrintInfo.WriteToIni", TExceptionLevel.elCritical, "Main");
             }
         }
 
@@ -168,8 +168,8 @@ namespace SynchroStudio.Common.SupportClasses
             FontName = "Arial";
             FontSize = 10;
             FontWeight = FontWeights.Bold;
-            mMapScale = eMapScale.msFitToWindow;
-            mTimeSpaceMapScale = eMapScale.msFitToWindow;
+            mMapScale = eMapScale.msFixed;
+            mTimeSpaceMapScale = eMapScale.msFixed;
             mPagesFitOn = 1;
             mPageToShow = 1;
         }

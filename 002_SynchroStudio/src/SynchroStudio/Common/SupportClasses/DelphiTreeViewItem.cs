@@ -20,5 +20,8 @@ namespace SynchroStudio.Common.SupportClasses
         }
 
         public int SelectedIndex { get; set; }
+
+        // the node's text (Delphi's TTreeNode.Text), as the tree shows it
+        public string HeaderText => Header?.ToString() ?? string.Empty;
     }
 }

@@ -13,6 +13,7 @@ using Microsoft.Win32;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Views.TIA;
+using SynchroStudio.Presentation.PresentationUtilities;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
@@ -27,6 +28,8 @@ namespace SynchroStudio.Synchro.Views
     public partial class SynReportSetupFrm
     
     {
+        private const int TIADistReportIndex = 48;
+        private const int TIAImpactedReportIndex = 49;
         #region Public Properties
 
         public TModalResult ModalResult { get; protected set; } = TModalResult.mrCancel;
@@ -69,7 +72,7 @@ namespace SynchroStudio.Synchro.Views
         #region All Events
         public void Button5Click(object Sender, RoutedEventArgs e)
         {
-            FColorSelect.Show(Shape1, TGridOrdering.fromMasterPanel);
+            FColorSelect.Show(Shape1, TGridOrdering.go13x24);
         }
 
         public void DefaultsClick(object Sender, RoutedEventArgs e)
@@ -80,7 +83,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void Command4Click(object Sender, RoutedEventArgs e)
         {
-            FColorSelect.Show(Shape2, TGridOrdering.fromMasterPanel);
+            FColorSelect.Show(Shape2, TGridOrdering.go13x24);
         }
 
         public void FontButton(object Sender, RoutedEventArgs e)
@@ -139,14 +142,14 @@ namespace SynchroStudio.Synchro.Views
 
         public void GraphButtonClick(object Sender, RoutedEventArgs e)
         {
-            DoLoadPanel(TReportPanel.rpGraphics, TReportType.Undefined);
+            DoLoadPanel(TReportPanel.rpGraphics, TReportType.rpt25);
             FSaveGraphics = true;
         }
 
 
         public void HeaderBtnClick(object Sender, RoutedEventArgs e)
         {
-            DoLoadPanel(TReportPanel.rpHeader, TReportType.Undefined);
+            DoLoadPanel(TReportPanel.rpHeader, TReportType.rpt25);
             FSaveHeader = true;
         }
 
@@ -314,9 +317,9 @@ namespace SynchroStudio.Synchro.Views
 	        if (Item.HasItems)
                 return;
 
-	        if (Item.SelectedIndex == (int)TReportType.DistTIA)
+	        if (Item.SelectedIndex == TIADistReportIndex)
                 FTIASelected = true;
-	        if (Item.SelectedIndex == (int)TReportType.Impacted)
+	        if (Item.SelectedIndex == TIAImpactedReportIndex)
                 FTIASelected = true;
 
 	        if (Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
@@ -326,9 +329,9 @@ namespace SynchroStudio.Synchro.Views
 	        }
 	        DoTreeClick(Item);
 
-	        if (Item.SelectedIndex == (int)TReportType.DistTIA)
+	        if (Item.SelectedIndex == TIADistReportIndex)
 		        FReportWnNetwork.bDistReport = true;
-	        if (Item.SelectedIndex == (int)TReportType.Impacted)
+	        if (Item.SelectedIndex == TIAImpactedReportIndex)
 		        FReportWnNetwork.bImpacted = true;
 
 	        FTIASelected = FReportWnNetwork.bDistReport || FReportWnNetwork.bImpacted;
@@ -402,11 +405,11 @@ namespace SynchroStudio.Synchro.Views
                         parentChild = child;
                         if (parentChild.StateIndex == 1)
                         {
-                            if (new[]{(int)TReportType.DistTIA,(int)TReportType.Impacted}.Contains(parentChild.SelectedIndex))
+                            if (new[]{TIADistReportIndex,TIAImpactedReportIndex}.Contains(parentChild.SelectedIndex))
                             {
-                                if (parentChild.SelectedIndex == (int)TReportType.DistTIA)
+                                if (parentChild.SelectedIndex == TIADistReportIndex)
                                     FReportWnNetwork.bDistReport = true;
-                                if (parentChild.SelectedIndex == (int)TReportType.Impacted)
+                                if (parentChild.SelectedIndex == TIAImpactedReportIndex)
                                     FReportWnNetwork.bImpacted = true;
                                 FTIASelected = true;
                             }
@@ -424,27 +427,27 @@ namespace SynchroStudio.Synchro.Views
 
         private void DoShowPanel(int nIndex)
         {
-            TReportType nRepType = TReportType.IntReport;
+            TReportType nRepType = TReportType.rptInt1;
             nRepType = (TReportType)nIndex;
 
             switch (nRepType)
             {
-                case TReportType.ArtReport:
+                case TReportType.rptArt:
                     DoLoadPanel(TReportPanel.rpArt, nRepType);
                     break;
-                case TReportType.IntMOE:
-                case TReportType.ApproachMOE:
+                case TReportType.rptNet1:
+                case TReportType.rptNet2:
                     DoLoadPanel(TReportPanel.rpMOE, nRepType);
                     break;
-                case TReportType.MOEReport:
-                case TReportType.ArtMOE:
-                    DoLoadPanel(TReportPanel.rpArtMOE, nRepType);
+                case TReportType.rptFile1:
+                case TReportType.rptFile2:
+                    DoLoadPanel(TReportPanel.rpMOEFile, nRepType);
                     break;
                 default:
-                    if (nRepType >= TReportType.IntReport && nRepType <= TReportType.StatReport)
+                    if (nRepType >= TReportType.rptInt1 && nRepType <= TReportType.rptInt7)
                         DoLoadPanel(TReportPanel.rpInt, nRepType);
                     else
-                        DoLoadPanel(TReportPanel.rpNone, TReportType.Undefined);
+                        DoLoadPanel(TReportPanel.rpNone, TReportType.rpt25);
                     break;
             }
         }
@@ -475,12 +478,12 @@ namespace SynchroStudio.Synchro.Views
 
             switch (Node.SelectedIndex)
             {
-                case (int)TReportType.DistTIA:
+                case TIADistReportIndex:
                     FTIASelected = true;
                     FReportWnNetwork.bDistReport = true;
                     FReportWnNetwork.bImpacted = false;
                     break;
-                case (int)TReportType.Impacted:
+                case TIAImpactedReportIndex:
                     FTIASelected = true;
                     FReportWnNetwork.bDistReport = false;
                     FReportWnNetwork.bImpacted = true;
@@ -542,16 +545,16 @@ namespace SynchroStudio.Synchro.Views
             
             if (DoMultiTreeSelection())
             {
-                DoLoadPanel(TReportPanel.rpNone, TReportType.Undefined);
+                DoLoadPanel(TReportPanel.rpNone, TReportType.rpt25);
                 return;
             }
 
-            if(new[] {(int)TReportType.DistTIA,(int)TReportType.Impacted}.Contains(Node.SelectedIndex))
+            if(new[] {TIADistReportIndex,TIAImpactedReportIndex}.Contains(Node.SelectedIndex))
             {
                 FTIASelected = true;
-                if (Node.SelectedIndex == (int)TReportType.DistTIA)
+                if (Node.SelectedIndex == TIADistReportIndex)
                     FReportWnNetwork.bDistReport=true;
-                if (Node.SelectedIndex == (int)TReportType.Impacted)
+                if (Node.SelectedIndex == TIAImpactedReportIndex)
                     FReportWnNetwork.bImpacted = true;
             }
 
@@ -586,10 +589,10 @@ namespace SynchroStudio.Synchro.Views
         private void DoLoadPanel(TReportPanel rp, TReportType rpt)
         {
             DoSavePanel();
-            MOEPanel.Visibility = (rp == TReportPanel.rpMOE || rp == TReportPanel.rpArtMOE) ? Visibility.Visible : Visibility.Hidden;
+            MOEPanel.Visibility = (rp == TReportPanel.rpMOE || rp == TReportPanel.rpMOEFile) ? Visibility.Visible : Visibility.Hidden;
             if (MOEPanel.Visibility == Visibility.Visible)
             {
-                    LabelScenario.Visibility = (rpt == TReportType.ArtMOE || rpt == TReportType.MOEReport) ? Visibility.Visible : Visibility.Hidden;
+                    LabelScenario.Visibility = (rpt == TReportType.rptFile2 || rpt == TReportType.rptFile1) ? Visibility.Visible : Visibility.Hidden;
                     lbScenarios.Visibility = LabelScenario.Visibility;
             }
             IntPanel.Visibility = (rp == TReportPanel.rpInt) ? Visibility.Visible : Visibility.Hidden;
@@ -597,13 +600,13 @@ namespace SynchroStudio.Synchro.Views
             GraphicsPanel.Visibility = (rp == TReportPanel.rpGraphics) ? Visibility.Visible : Visibility.Hidden;
             HeaderPanel.Visibility = (rp == TReportPanel.rpHeader) ? Visibility.Visible : Visibility.Hidden;
             FCurPanelReportType = rpt;
-            if (rpt >= TReportType.IntReport && rpt <= TReportType.StatReport)
+            if (rpt >= TReportType.rptInt1 && rpt <= TReportType.rptInt7)
             {
                 IntRptLst.FillMSList(FReportInfo.FIntReportOptions[(int)rpt].ToInt32());
                 return;
             }
 
-            if (rpt == TReportType.ArtReport)
+            if (rpt == TReportType.rptArt)
             {
                 artartList.SelectedItems.Clear();
                 for (int i = 0; i <= CommonConstants.MAX_ARTERIAL; i++)
@@ -619,7 +622,7 @@ namespace SynchroStudio.Synchro.Views
                 return;
             }
 
-            if (rpt >= TReportType.IntMOE && rpt <= TReportType.ArtMOE)
+            if (rpt >= TReportType.rptNet1 && rpt <= TReportType.rptFile2)
             {
                 MOERptLst.FillMSList(FReportInfo.FMOEReportOptions[(int)rpt].ToInt32());
                 DetailLst.Items.Clear();
@@ -628,7 +631,7 @@ namespace SynchroStudio.Synchro.Views
                     Content = "By Arterial"
                 });
                 DetailLst.Items.Add("Network/Zone Total");
-                if (rpt < TReportType.MOEReport)
+                if (rpt < TReportType.rptFile1)
                 {
                     DetailLst.Items.Insert(0, new ListBoxItem
                     {
@@ -662,20 +665,20 @@ namespace SynchroStudio.Synchro.Views
                 return;
             }
 
-            FCurPanelReportType = TReportType.Undefined;
+            FCurPanelReportType = TReportType.rpt25;
         }
 
         private void DoSavePanel()
         {
-            if (FCurPanelReportType == TReportType.Undefined)
+            if (FCurPanelReportType == TReportType.rpt25)
                 return;
-            if (FCurPanelReportType >= TReportType.IntReport && FCurPanelReportType <= TReportType.StatReport)
+            if (FCurPanelReportType >= TReportType.rptInt1 && FCurPanelReportType <= TReportType.rptInt7)
             {
                 FReportInfo.FIntReportOptions[(int)FCurPanelReportType] = SetOf<TReportOptionsEnum>.FromInt32(IntRptLst.RetrieveMSList());
                 return;
             }
             
-            if (FCurPanelReportType == TReportType.ArtReport)
+            if (FCurPanelReportType == TReportType.rptArt)
             {
                 for (int i = 0; i <= CommonConstants.MAX_ARTERIAL; i++)
                 {
@@ -700,10 +703,10 @@ namespace SynchroStudio.Synchro.Views
                 return;
             }
 
-            if (FCurPanelReportType >= TReportType.IntMOE && FCurPanelReportType <= TReportType.ArtMOE)
+            if (FCurPanelReportType >= TReportType.rptNet1 && FCurPanelReportType <= TReportType.rptFile2)
             {
                 FReportInfo.FMOEReportOptions[(int)FCurPanelReportType] = SetOf<TMOEReportOptionsEnum>.FromInt32(MOERptLst.RetrieveMSList());
-                if (FCurPanelReportType < TReportType.MOEReport)
+                if (FCurPanelReportType < TReportType.rptFile1)
                 {
                     FReportInfo.FMOEReportDetail[(int)FCurPanelReportType] = SetOf<TMOEReportDetailEnum>.FromInt32(DetailLst.RetrieveMSList());
                 }
@@ -760,7 +763,7 @@ namespace SynchroStudio.Synchro.Views
                 FReportInfo.header[5] = Header5.Text;
                 FReportInfo.header[6] = Header6.Text;
                 FReportInfo.header[7] = Header7.Text;
-                FReportInfo.page1 = Page1.Text.dVal();
+                FReportInfo.page1 = GrapHelpUnitUnit.dVal(Page1.Text);
             }
 
             if (FSaveGraphics)
@@ -781,13 +784,13 @@ namespace SynchroStudio.Synchro.Views
                 switch (piccmb.SelectedIndex)
                 {
                     case 1:
-                        FReportInfo.Display = eReportDisplay.PicText;
+                        FReportInfo.Display = eReportDisplay.rptBW;
                         break;
                     case 2:
-                        FReportInfo.Display = eReportDisplay.Picture;
+                        FReportInfo.Display = eReportDisplay.rptNoPic;
                         break;
                     default:
-                        FReportInfo.Display = eReportDisplay.Text;
+                        FReportInfo.Display = eReportDisplay.rptColor;
                         break;
                 }
             }
@@ -808,10 +811,10 @@ namespace SynchroStudio.Synchro.Views
                     foreach (var child in ((DelphiTreeViewItem)tvReport.Items[i]).Items)
                     {
                         DelphiTreeViewItem parentChild = (DelphiTreeViewItem)child;
-                        if (new[]{(int)TReportType.DistTIA,(int)TReportType.Impacted}.Contains(parentChild.SelectedIndex))
+                        if (new[]{TIADistReportIndex,TIAImpactedReportIndex}.Contains(parentChild.SelectedIndex))
                         {
-                            if ((parentChild.SelectedIndex == (int)TReportType.DistTIA && FReportWnNetwork.bDistReport) ||
-                                (parentChild.SelectedIndex == (int)TReportType.Impacted && FReportWnNetwork.bImpacted))
+                            if ((parentChild.SelectedIndex == TIADistReportIndex && FReportWnNetwork.bDistReport) ||
+                                (parentChild.SelectedIndex == TIAImpactedReportIndex && FReportWnNetwork.bImpacted))
                             {
                                 nCount++;
                                 ((DelphiTreeViewItem) parentChild.Parent).IsExpanded = true;
@@ -856,9 +859,9 @@ namespace SynchroStudio.Synchro.Views
             lbScenarios.Items.Clear();
             lbScenarios.Items.SortDescriptions.Clear();
             int j = 0;
-            Array.Resize(ref FScenarioIDs, FReportWnNetwork.project.NetworkScenarios.Count);
-            Array.Resize(ref FScenarioNames, FReportWnNetwork.project.NetworkScenarios.Count);
-            foreach (var scenario in FReportWnNetwork.project.NetworkScenarios)
+            Array.Resize(ref FScenarioIDs, ((CoreProject)FReportWnNetwork.project).NetworkScenarios.Count);
+            Array.Resize(ref FScenarioNames, ((CoreProject)FReportWnNetwork.project).NetworkScenarios.Count);
+            foreach (var scenario in ((CoreProject)FReportWnNetwork.project).NetworkScenarios)
             {
                 FScenarioIDs[j] = scenario.NetworkID;
                 FScenarioNames[j] = scenario.networkScenario.ScenarioName;
@@ -868,15 +871,15 @@ namespace SynchroStudio.Synchro.Views
                 j++;
             }
             lbScenarios.Items.SortDescriptions.Add(new SortDescription("", ListSortDirection.Ascending));
-            FCurPanelReportType = TReportType.Undefined;
-            DoLoadPanel(TReportPanel.rpNone, TReportType.Undefined);
+            FCurPanelReportType = TReportType.rpt25;
+            DoLoadPanel(TReportPanel.rpNone, TReportType.rpt25);
             ZoneList.Items.SortDescriptions.Clear();
             FReportWnNetwork.ListZones(ZoneList);
             ZoneList.Items.SortDescriptions.Add(new SortDescription("", ListSortDirection.Ascending));
             ZoneList.Text = FReportWnNetwork.mNetworkCurZone;
             FReportWnNetwork.FillNodeNamesList(IntList, FLocalI, "%any%",
-                new SetOf<SIM_StatTypeEnumSetEnum>(SIM_StatTypeEnumSetEnum.Signalized, SIM_StatTypeEnumSetEnum.Unsignalized,
-                    SIM_StatTypeEnumSetEnum.Roundabout), false);
+                new SetOf<SIM_StatTypeEnumSetEnum>(SIM_StatTypeEnumSetEnum.SIG_STAT_TYPE, SIM_StatTypeEnumSetEnum.UNSIG_STAT_TYPE,
+                    SIM_StatTypeEnumSetEnum.NODE_NUM_STAT_TYPE), false);
 
             if (FLocalI != 0)
             {
@@ -926,13 +929,13 @@ namespace SynchroStudio.Synchro.Views
 
             switch (FReportInfo.Display)
             {
-                case eReportDisplay.PicText:
+                case eReportDisplay.rptBW:
                     piccmb.SelectedIndex = 1;
                     break;
-                case eReportDisplay.Picture:
+                case eReportDisplay.rptNoPic:
                     piccmb.SelectedIndex = 2;
                     break;
-                default: //eReportDisplay.Text
+                default: //eReportDisplay.rptColor
                     piccmb.SelectedIndex = 0;
                     break;
             }
@@ -1039,17 +1042,17 @@ namespace SynchroStudio.Synchro.Views
                     FReportInfo.header[5] = Header5.Text;
                     FReportInfo.header[6] = Header6.Text;
                     FReportInfo.header[7] = Header7.Text;
-                    FReportInfo.page1 = Page1.Text.dVal();
+                    FReportInfo.page1 = GrapHelpUnitUnit.dVal(Page1.Text);
                     switch (piccmb.SelectedIndex)
                     {
                         case 1:
-                            FReportInfo.Display = eReportDisplay.PicText;
+                            FReportInfo.Display = eReportDisplay.rptBW;
                             break;
                         case 2:
-                            FReportInfo.Display = eReportDisplay.Picture;
+                            FReportInfo.Display = eReportDisplay.rptNoPic;
                             break;
-                        default: //eReportDisplay.Text
-                            FReportInfo.Display = eReportDisplay.Text;
+                        default: //eReportDisplay.rptColor
+                            FReportInfo.Display = eReportDisplay.rptColor;
                             break;
                     }
                     FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
@@ -1076,7 +1079,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                     FReportInfo.FReportApproachId = 0;
 
-                    if ((new SetOf<TReportType>(TReportType.MOEReport, TReportType.ArtMOE) * FReportInfo.FReportTypeSet) != new SetOf<TReportType>())
+                    if ((new SetOf<TReportType>(TReportType.rptFile1, TReportType.rptFile2) * FReportInfo.FReportTypeSet) != new SetOf<TReportType>())
                     {
                         nCount = 0;
                         found = false;
@@ -1216,7 +1219,7 @@ namespace SynchroStudio.Synchro.Views
             FReportInfo.ReadFromIni(false);
             DoSetupControls();
             FReportInfo.FReportTypeSet =
-                new SetOf<TReportType>(TReportType.PTRep, TReportType.phasingtiminggraphical, TReportType.PoliciesTRep);
+                new SetOf<TReportType>(TReportType.rptHCM2010TWSCPedestrians, TReportType.rptHCM6thTWSCPedestrians, TReportType.rptHCM7thTWSCPedestrians);
             FReportInfo.header[0] = Header0.Text;
             FReportInfo.header[1] = Header1.Text;
             FReportInfo.header[2] = Header2.Text;
@@ -1225,17 +1228,17 @@ namespace SynchroStudio.Synchro.Views
             FReportInfo.header[5] = Header5.Text;
             FReportInfo.header[6] = Header6.Text;
             FReportInfo.header[7] = Header7.Text;
-            FReportInfo.page1 = Page1.Text.dVal();
+            FReportInfo.page1 = GrapHelpUnitUnit.dVal(Page1.Text);
             switch (piccmb.SelectedIndex)
             {
                 case 1:
-                    FReportInfo.Display = eReportDisplay.PicText;
+                    FReportInfo.Display = eReportDisplay.rptBW;
                     break;
                 case 2:
-                    FReportInfo.Display = eReportDisplay.Picture;
+                    FReportInfo.Display = eReportDisplay.rptNoPic;
                     break;
-                default: //eReportDisplay.Text
-                    FReportInfo.Display = eReportDisplay.Text;
+                default: //eReportDisplay.rptColor
+                    FReportInfo.Display = eReportDisplay.rptColor;
                     break;
             }
 
