@@ -1,14 +1,10 @@
 using System;
-using DevExpress.Xpf.Ribbon;
-using AdditionalClasses;
-using BridgeTypesUnit;
-using CCOMBridgeUnit;
-using CommonConstants;
-using CommonReportUnit;
-using CommonTypesClasses;
-using GrapHelpUnit;
-using HTMLLogFileUnit;
-using SynReportImgUnit;
+using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.SimTraffic.Helpers;
+using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.Interfaces;
+using SynchroStudioCore.Models.V12.Core;
 
 namespace SynReportUnit
 {
@@ -20,8 +16,8 @@ namespace SynReportUnit
         public SetOf<TReportOptionsEnum>[] FIntReportOptions = new SetOf<TReportOptionsEnum>[7];
         public SetOf<TMOEReportOptionsEnum>[] FMOEReportOptions = new SetOf<TMOEReportOptionsEnum>[29];
         public SetOf<TMOEReportDetailEnum>[] FMOEReportDetail = new SetOf<TMOEReportDetailEnum>[29];
-        public string[,] FArterials = new string[29, CommonConstantsUnit.MAX_ARTERIAL + 1];
-        public Guid[] FReportScenarios = new Guid[CommonConstantsUnit.MAX_FILES + 1];
+        public string[,] FArterials = new string[29, CommonConstants.MAX_ARTERIAL + 1];
+        public Guid[] FReportScenarios = new Guid[CommonConstants.MAX_FILES + 1];
         public string FCurZone = string.Empty;
 
         public TReportInfo()
@@ -29,7 +25,7 @@ namespace SynReportUnit
         }
 
 
-        public TReportInfo(SynchroStudio.Models.V12.Core.TBaseClass a_net, string a_sect) : base(a_net, a_sect)
+        public TReportInfo(BaseClass a_net, string a_sect) : base((CoreNetwork)a_net, a_sect)
         {
         }
 
@@ -120,13 +116,13 @@ namespace SynReportUnit
             FMOEReportDetail[28] = new SetOf<TMOEReportDetailEnum>(TMOEReportDetailEnum.rdArterial, TMOEReportDetailEnum.rdNetwork);
             for (i = TReportType.rptNet1; (int)i <= 28; ++i)
             {
-                for (int J = 0; J <= CommonConstantsUnit.MAX_ARTERIAL; ++J)
+                for (int J = 0; J <= CommonConstants.MAX_ARTERIAL; ++J)
                 {
                     FArterials[(int)i, J] = string.Empty;
                 }
             }
 
-            for (int J = 0; J <= CommonConstantsUnit.MAX_FILES; ++J)
+            for (int J = 0; J <= CommonConstants.MAX_FILES; ++J)
             {
                 FReportScenarios[J] = Guid.Empty;
             }
@@ -139,7 +135,7 @@ namespace SynReportUnit
 
         public override void ReadFromIni(bool defaults)
         {
-            IniFile makFile = null;
+            ISimSettings makFile = null;
             TReportType i = TReportType.rptInt1;
             long val = 0;
             string vals = string.Empty;
@@ -148,18 +144,18 @@ namespace SynReportUnit
             base.ReadFromIni(defaults);
             if (defaults)
             {
-                makFile = SynchroStudio.Models.V12.Core.NetworkUnitUnit.CreateDefaultIniFileObject();
+                makFile = net.CreateDefaultIniFileObject();
             }
             else
             {
-                makFile = ((SynchroStudio.Models.V12.Core.TCNetwork)(object)net).project.CreateNetIniFileObject();
+                makFile = net.project.CreateNetIniFileObject();
             }
 
             if (makFile.ReadInteger(sect, "InUse", 0) == 0)
             {
                 makFile.Dispose();
                 defaults = true;
-                makFile = SynchroStudio.Models.V12.Core.NetworkUnitUnit.CreateDefaultIniFileObject();
+                makFile = net.CreateDefaultIniFileObject();
             }
 
             def = Convert.ToString(SetReportTypeSetAsInt64(FReportTypeSet));
@@ -187,14 +183,14 @@ namespace SynReportUnit
                     FMOEReportDetail[(int)i] = SetOf<TMOEReportDetailEnum>.FromInt32(makFile.ReadInteger(sect, "Detail2" + GrapHelpUnitUnit.dStr((int)i), FMOEReportDetail[(int)i].ToInt32()));
                 }
 
-                for (int J = 0; J <= CommonConstantsUnit.MAX_ARTERIAL; ++J)
+                for (int J = 0; J <= CommonConstants.MAX_ARTERIAL; ++J)
                 {
                     FArterials[(int)i, J] = string.Empty;
                 }
 
                 if (!defaults)
                 {
-                    for (int J = 0; J <= CommonConstantsUnit.MAX_ARTERIAL; ++J)
+                    for (int J = 0; J <= CommonConstants.MAX_ARTERIAL; ++J)
                     {
                         FArterials[(int)i, J] = makFile.ReadString(sect, "Arterial" + GrapHelpUnitUnit.dStr((int)i) + "a" + GrapHelpUnitUnit.dStr(J), string.Empty);
                         if (FArterials[(int)i, J] == string.Empty)
@@ -205,7 +201,7 @@ namespace SynReportUnit
                 }
             }
 
-            for (int J = 0; J <= CommonConstantsUnit.MAX_FILES; ++J)
+            for (int J = 0; J <= CommonConstants.MAX_FILES; ++J)
             {
                 FReportScenarios[J] = Guid.Empty;
             }
@@ -216,14 +212,14 @@ namespace SynReportUnit
 
         public override void WriteToIni()
         {
-            IniFile makFile = null;
+            ISimSettings makFile = null;
             int J = 0;
             TReportType i = TReportType.rptInt1;
             string val = string.Empty;
             base.WriteToIni();
             try
             {
-                makFile = ((SynchroStudio.Models.V12.Core.TCNetwork)(object)net).project.CreateNetIniFileObject();
+                makFile = net.project.CreateNetIniFileObject();
                 makFile.WriteInteger(sect, "InUse", 1);
                 val = Convert.ToString(SetReportTypeSetAsInt64(FReportTypeSet));
                 makFile.WriteString(sect, "Reports", val);
@@ -240,7 +236,7 @@ namespace SynReportUnit
                         makFile.WriteInteger(sect, "Detail2" + GrapHelpUnitUnit.dStr((int)i), FMOEReportDetail[(int)i].ToInt32());
                     }
 
-                    for (J = 0; J <= CommonConstantsUnit.MAX_ARTERIAL; ++J)
+                    for (J = 0; J <= CommonConstants.MAX_ARTERIAL; ++J)
                     {
                         makFile.WriteString(sect, "Arterial" + GrapHelpUnitUnit.dStr((int)i) + "a" + GrapHelpUnitUnit.dStr(J), FArterials[(int)i, J]);
                         if (FArterials[(int)i, J] == string.Empty)
@@ -250,7 +246,7 @@ namespace SynReportUnit
                     }
                 }
 
-                for (J = 0; J <= CommonConstantsUnit.MAX_FILES; ++J)
+                for (J = 0; J <= CommonConstants.MAX_FILES; ++J)
                 {
                     makFile.WriteString(sect, "Scenarios" + GrapHelpUnitUnit.dStr(J), FReportScenarios[J].ToString("B"));
                     if (FReportScenarios[J] == Guid.Empty)
@@ -263,7 +259,7 @@ namespace SynReportUnit
             }
             catch (Exception e)
             {
-                CommonExceptionsUnit.CommonExceptionsUnitUnit.PrepareAndRaiseException(e.Message, "TReportInfo.WriteToIni", CommonExceptionsUnit.TExceptionLevel.elCritical, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "TReportInfo.WriteToIni", TExceptionLevel.elCritical, "Main");
             }
         }
     }

@@ -158,7 +158,7 @@ namespace SynchroStudio.Synchro
       tsplitPic.MeasureSizeForTimeplan(this.tp);
       pc.NewPageForLines(DelphiFunctions.MulDiv(tsplitPic.hei, (int) pc.mOutputPixelsPerLogInch.Y, (int) pc.mOutputPixelsPerLogInch.Y) / pc.mPrintContextTextHeight + 2);
       tsplitPic.drawCanv = pc.mOutputCanvas;
-      pc.SetCharFormat(this.rf.FontNames[0], -20 * this.rf.FontSizes[0], this.rf.FontStyles[0], FontWeights.Bold, this.rf.FontStretches[0]);
+      pc.SetCharFormat(this.rf.FontNames[0], -20 * this.rf.FontSizes[0], this.rf.FontStyle[0], FontWeights.Bold, this.rf.FontStretches[0]);
       pc.PrintLine("Splits and Phases:     " + this.@int.GetIntNameEx(true));
       pc.PrintContextVisual(0, true, (Action<DrawingContext>) (canvas =>
       {

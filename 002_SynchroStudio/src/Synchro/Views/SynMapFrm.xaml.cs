@@ -1,3 +1,4 @@
+using SynReportUnit;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
 
@@ -55,7 +56,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 if (((CoreNetwork)this.GetNet()).mMapLinkInfoType == eGridInfo.CDR || ((CoreNetwork)this.GetNet()).mMapLinkInfoType == eGridInfo.CDRRT)
                 {
-                    var tripInfo = new SynTReportInfo((BaseClass)this.GetNet(), GrapHelpUnitUnit.REGKEY_REPORT70)
+                    var tripInfo = new TReportInfo((BaseClass)this.GetNet(), GrapHelpUnitUnit.REGKEY_REPORT70)
                     {
                         FReportNodeId = SelectedNodeID,
                         FReportApproachId = mSelectedApproachId

@@ -1,3 +1,4 @@
+using SynReportUnit;
 using System;
 using System.Windows.Media.Imaging;
 using DevExpress.XtraPrinting;
@@ -19,7 +20,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 
 	internal TMOEReportInfo[] FNetMOEs = new TMOEReportInfo[CommonConstants.MAX_FILES + 1];
 
-	internal SynTReportInfo FReportInfo = new SynTReportInfo();
+	internal TReportInfo FReportInfo = new TReportInfo();
 
 	internal TStatTracker[] FStatTracker = new TStatTracker[CommonConstants.MAX_FILES + 1];
 

@@ -4,10 +4,8 @@ using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Common.Utilities;
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.UpliftUtils;
 using System.Windows.Media;
 using FontStyle = System.Windows.FontStyle;
 
@@ -61,10 +59,10 @@ public class TReportFormat
 		header[6] = "%analyst%";
 		header[7] = "Page %page%";
 		page1 = 1;
-		Display = eReportDisplay.REPORT_NORMAL;
+		Display = eReportDisplay.rptColor;
 		graphOptions = default(SetOf<sGraphOptionsEnum>);
-		graphOptions.Add(sGraphOptionsEnum.FORMAT_SHADE_ALTERNATE_LINES);
-		graphOptions.Add(sGraphOptionsEnum.FORMAT_ADD_LINES);
+		graphOptions.Add(sGraphOptionsEnum.goShading);
+		graphOptions.Add(sGraphOptionsEnum.goHLines);
 		shadeColors[0] = CommonConstants.GRID_HEADER_COLOR.IntToColor();
 		shadeColors[1] = CommonConstants.GRID_EVEN_ROW_COLOR.IntToColor();
 		FontNames[0] = "Arial";
@@ -160,7 +158,7 @@ public class TReportFormat
 		}
 		catch (Exception ex)
 		{
-			CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TReportFormat.WriteToIni", TExceptionLevel.WIN_EXTERNAL_ERROR, "Main");
+			CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TReportFormat.WriteToIni", TExceptionLevel.elCritical, "Main");
 		}
 	}
 }

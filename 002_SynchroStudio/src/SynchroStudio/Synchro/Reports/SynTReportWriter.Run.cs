@@ -1,3 +1,4 @@
+using SynReportUnit;
 using System;
 using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
@@ -68,7 +69,7 @@ public partial class SynTReportWriter
             FPrintContext.headers[i] = FReportInfo.header[i];
         }
 
-        FPrintContext.SetHeaderVars(FReportWriterNet, FReportInfo.page, true);
+        FPrintContext.SetHeaderVars(FReportWriterNet, FReportInfo.page1, true);
         FPrintContext.bNoPic = FReportInfo.Display == eReportDisplay.rptNoPic;
         FPrintContext.mIsPreview = FIsPreview;
         FPrintContext.mCurPreviewPage = FReportPreviewPage;

@@ -1,5 +1,6 @@
 #region Using
 
+using SynReportUnit;
 using System;
 using System.IO;
 using System.Linq;
@@ -346,7 +347,7 @@ namespace SynchroStudio.Synchro.Views
                             SynMapFrmModel.gMapWnd.PrintMapWindow((object) null, (RoutedEventArgs) null);
                             break;
                         }
-                        SynTReportInfo report = new SynTReportInfo((BaseClass) this.LoadedProject.ActiveNetwork,
+                        TReportInfo report = new TReportInfo((BaseClass) this.LoadedProject.ActiveNetwork,
                             GrapHelpUnitUnit.REGKEY_REPORT70);
                         report.ReadFromIni(false);
                         report.FReportNodeId = this.FFrameNodeId;

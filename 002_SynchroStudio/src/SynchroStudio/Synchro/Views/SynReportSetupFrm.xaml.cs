@@ -1,3 +1,4 @@
+using SynReportUnit;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -43,7 +44,7 @@ namespace SynchroStudio.Synchro.Views
             
         };
         internal SynColorSelFrm FColorSelect = new SynColorSelFrm();
-        internal SynTReportInfo FReportInfo = new SynTReportInfo();
+        internal TReportInfo FReportInfo = new TReportInfo();
         internal TReportType FCurPanelReportType;
         internal string FReportSelectionParameters = string.Empty;
         internal bool FInExpand;
@@ -96,7 +97,7 @@ namespace SynchroStudio.Synchro.Views
             var frmFontDialog = new FontDialog() { Owner = this };
             frmFontDialog.FontInfo = new FontInfo()
             {
-                Font = new Typeface(new FontFamily(FReportInfo.FontNames[t]), FReportInfo.FontStyles[t],
+                Font = new Typeface(new FontFamily(FReportInfo.FontNames[t]), FReportInfo.FontStyle[t],
                     FReportInfo.FontWeights[t], FontStretches.Normal),
                 FontSize = FReportInfo.FontSizes[t],
                 FontBrush = Brushes.Black,
@@ -107,7 +108,7 @@ namespace SynchroStudio.Synchro.Views
             if (frmFontDialog.ShowDialog() == true)
             {
                 FReportInfo.FontSizes[t] = (int)frmFontDialog.FontInfo.FontSize;
-                FReportInfo.FontStyles[t] = frmFontDialog.FontInfo.Font.Style;
+                FReportInfo.FontStyle[t] = frmFontDialog.FontInfo.Font.Style;
                 FReportInfo.FontNames[t] = frmFontDialog.FontInfo.Font.FontFamily.ToString();
                 FReportInfo.FontWeights[t] = frmFontDialog.FontInfo.Font.Weight;
 
@@ -739,7 +740,7 @@ namespace SynchroStudio.Synchro.Views
             string fontNamestr = FReportInfo.FontNames[t];
             if (FReportInfo.FontWeights[t] == FontWeights.Bold)
                 fontNamestr += " Bold";
-            if (FReportInfo.FontStyles[t] == FontStyles.Italic)
+            if (FReportInfo.FontStyle[t] == FontStyles.Italic)
                 fontNamestr += " Italic";
             fontNamestr = fontNamestr + " " + FReportInfo.FontSizes[t].dStr();
             if (t == 0)
@@ -748,7 +749,7 @@ namespace SynchroStudio.Synchro.Views
                 Panel2.Text = fontNamestr;
             FontNames[t] = FReportInfo.FontNames[t];
             FontSizes[t] = FReportInfo.FontSizes[t];
-            FontStyle[t] = FReportInfo.FontStyles[t];
+            FontStyle[t] = FReportInfo.FontStyle[t];
             FontWeight[t] = FReportInfo.FontWeights[t];
         }
         public void ApplyClick(object sender, RoutedEventArgs e)
@@ -768,16 +769,16 @@ namespace SynchroStudio.Synchro.Views
 
             if (FSaveGraphics)
             {
-                FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
-                if (ShadeChk.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goShading);
-                if (HCheck.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goHLines);
+                FReportInfo.graphOptions = new SetOf<sGraphOptionsEnum>();
+                if (ShadeChk.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goShading);
+                if (HCheck.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goHLines);
                 FReportInfo.shadeColors[0] = ((SolidColorBrush)Shape1.Fill).Color;
                 FReportInfo.shadeColors[1] = ((SolidColorBrush)Shape2.Fill).Color;
                 for (int t=FontNames.GetLowerBound(0); t <= FontNames.GetUpperBound(0); t++)
                 {
                     FReportInfo.FontNames[t] = FontNames[t];
                     FReportInfo.FontSizes[t] = FontSizes[t];
-                    FReportInfo.FontStyles[t] = FontStyle[t];
+                    FReportInfo.FontStyle[t] = FontStyle[t];
                     FReportInfo.FontWeights[t] = FontWeight[t];
                 }
 
@@ -940,8 +941,8 @@ namespace SynchroStudio.Synchro.Views
                     break;
             }
 
-            ShadeChk.IsChecked = FReportInfo.graphOptions.Contains(TGraphOptionsEnum.goShading);
-            HCheck.IsChecked = FReportInfo.graphOptions.Contains(TGraphOptionsEnum.goHLines);
+            ShadeChk.IsChecked = FReportInfo.graphOptions.Contains(sGraphOptionsEnum.goShading);
+            HCheck.IsChecked = FReportInfo.graphOptions.Contains(sGraphOptionsEnum.goHLines);
             Shape1.Fill = new SolidColorBrush(FReportInfo.shadeColors[0]);
             Shape2.Fill = new SolidColorBrush(FReportInfo.shadeColors[1]);
             DoSetFontName(0);
@@ -1016,7 +1017,7 @@ namespace SynchroStudio.Synchro.Views
 
             FReportWnNetwork = aNetwork;
             FLocalI = i;
-            FReportInfo = new SynTReportInfo(FReportWnNetwork, GrapHelpUnitUnit.REGKEY_REPORT70);
+            FReportInfo = new TReportInfo(FReportWnNetwork, GrapHelpUnitUnit.REGKEY_REPORT70);
             FReportInfo.ReadFromIni(false);
             DoSetupControls();
 
@@ -1055,9 +1056,9 @@ namespace SynchroStudio.Synchro.Views
                             FReportInfo.Display = eReportDisplay.rptColor;
                             break;
                     }
-                    FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
-                    if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goShading);
-                    if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goHLines);
+                    FReportInfo.graphOptions = new SetOf<sGraphOptionsEnum>();
+                    if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goShading);
+                    if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goHLines);
                     FReportInfo.shadeColors[0] = ((SolidColorBrush)Shape1.Fill).Color;
                     FReportInfo.shadeColors[1] = ((SolidColorBrush)Shape2.Fill).Color;
                     FReportInfo.WriteToIni();
@@ -1215,7 +1216,7 @@ namespace SynchroStudio.Synchro.Views
 
             FReportWnNetwork = aNetwork;
             FLocalI = 0;
-            FReportInfo = new SynTReportInfo(FReportWnNetwork, GrapHelpUnitUnit.REGKEY_REPORT70);
+            FReportInfo = new TReportInfo(FReportWnNetwork, GrapHelpUnitUnit.REGKEY_REPORT70);
             FReportInfo.ReadFromIni(false);
             DoSetupControls();
             FReportInfo.FReportTypeSet =
@@ -1242,9 +1243,9 @@ namespace SynchroStudio.Synchro.Views
                     break;
             }
 
-            FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
-            if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goShading);
-            if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goHLines);
+            FReportInfo.graphOptions = new SetOf<sGraphOptionsEnum>();
+            if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goShading);
+            if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goHLines);
             FReportInfo.shadeColors[0] = ((SolidColorBrush)Shape1.Fill).Color;
             FReportInfo.shadeColors[1] = ((SolidColorBrush)Shape2.Fill).Color;
             FReportInfo.FReportNodeId = 0;

@@ -1,3 +1,4 @@
+using SynReportUnit;
 using SynchroStudioCore.Models;
 using System;
 using SynchroStudio.Synchro;
@@ -18,7 +19,7 @@ internal class ExportReportsHandler : IAutoActionHandler
         ReportSet = props.ReportSet.ToObject<string[]>();
 
         var net = (SynchroStudioCore.Synchro.SynNetwork)synchroProjectModel.CurrentNet;
-        var rec = new SynTReportInfo(net, GrapHelpUnitUnit.REGKEY_REPORT70);
+        var rec = new TReportInfo(net, GrapHelpUnitUnit.REGKEY_REPORT70);
 
         rec.ReadFromIni(false);
         rec.FReportTypeSet.Clear();

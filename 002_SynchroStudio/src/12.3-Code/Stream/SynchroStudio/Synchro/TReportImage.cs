@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common.Constants;
@@ -53,7 +54,7 @@ namespace SynchroStudio.Synchro
                     pc.mPageCurY = (pc.mPageCurY + pc.mPrintContextTextHeight / 10);
                     break;
                 case TLineFormat.lfLine:
-                    if (rf.graphOptions.Contains(TGraphOptionsEnum.goHLines))
+                    if (rf.graphOptions.Contains(sGraphOptionsEnum.goHLines))
                         pc.DrawLine(pc.mPageCurY, 0, pc.mPrintContextWidth, 1, 10);
                     break;
                 case TLineFormat.lfNewSection:
@@ -65,14 +66,14 @@ namespace SynchroStudio.Synchro
                             pc.PrintLine(string.Empty, eRptAlign.left, 0);
                         pc.mPageCurY = (pc.mPageCurY + pc.mPrintContextTextHeight / 2);
                     }
-                    if (rf.graphOptions.Contains(TGraphOptionsEnum.goShading))
+                    if (rf.graphOptions.Contains(sGraphOptionsEnum.goShading))
                         pc.ShadeLine(rf.shadeColors[0], 0);
                     pc.PrintLine(mRowStrings[r], text_align, leftCol);
-                    if (!(mLineFormat[r] == TLineFormat.lfNewSection1) && rf.graphOptions.Contains(TGraphOptionsEnum.goHLines))
+                    if (!(mLineFormat[r] == TLineFormat.lfNewSection1) && rf.graphOptions.Contains(sGraphOptionsEnum.goHLines))
                         pc.DrawLine(pc.mPageCurY, 0, pc.mPrintContextWidth, 1, 10);
                     return;
             }
-            if (mLineFormat[r] != TLineFormat.lfLineBold && ((r & 1) == 0 && rf.graphOptions.Contains(TGraphOptionsEnum.goShading)) && text_align != eRptAlign.raNone)
+            if (mLineFormat[r] != TLineFormat.lfLineBold && ((r & 1) == 0 && rf.graphOptions.Contains(sGraphOptionsEnum.goShading)) && text_align != eRptAlign.raNone)
                 pc.ShadeLine(rf.shadeColors[1], 0);
             pc.PrintLine(mRowStrings[r], text_align, leftCol);
         }
@@ -126,7 +127,7 @@ namespace SynchroStudio.Synchro
                 pc.SetCharFormat(
                     rf.FontNames[0],
                     -20 * rf.FontSizes[0],
-                    rf.FontStyles[0],
+                    rf.FontStyle[0],
                     rf.FontWeights[0],
                     rf.FontStretches[0]);
                 do
@@ -147,17 +148,17 @@ namespace SynchroStudio.Synchro
                             pc.SetCharFormat(
                                 rf.FontNames[1],
                                 -20 * rf.FontSizes[1],
-                                rf.FontStyles[1],
+                                rf.FontStyle[1],
                                 rf.FontWeights[1],
                                 rf.FontStretches[1]);
                             pc.PrintLine(title, eRptAlign.left, c_left_col);
                             pc.SetCharFormat(
                                 rf.FontNames[0],
                                 -20 * rf.FontSizes[0],
-                                rf.FontStyles[0],
+                                rf.FontStyle[0],
                                 rf.FontWeights[0],
                                 rf.FontStretches[0]);
-                            if (rf.graphOptions.Contains(TGraphOptionsEnum.goHLines))
+                            if (rf.graphOptions.Contains(sGraphOptionsEnum.goHLines))
                                 pc.DrawLine(pc.mPageCurY, 0, pc.mPrintContextWidth, 1, 30);
                         }
                         if (c < mSectionBottomRows[0])

@@ -1,3 +1,4 @@
+using SynReportUnit;
 using System;
 using System.Collections.Generic;
 using System.Windows.Media;
@@ -132,7 +133,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 
     #region Constructor
 
-    public SynTReportWriter(ref SynTReportInfo a_reportInfo, SynNetwork a_net)
+    public SynTReportWriter(ref TReportInfo a_reportInfo, SynNetwork a_net)
     {
         TReportType rt = default(TReportType);
         int i = 0;
