@@ -1,3 +1,4 @@
+using SynchroStudio.Synchro.Views;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Models;
 using System;
