@@ -1,10 +1,6 @@
 using log4net;
-using SynchroStudio.Common.Helpers;
-using SynchroStudio.Common.Interfaces;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
-using SynchroStudio.Synchro.Delegates;
-using SynchroStudio.TrafficReporting;
 using SynchroStudioCore;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
@@ -17,12 +13,11 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DevExpress.Map;
-using SIM = SynchroStudio.Common.Helpers.SIM;
 using DevExpress.Xpf.Map;
 using Task = System.Threading.Tasks.Task;
 using SynchroStudio.Synchro.Interfaces;
-using SynchroStudio.Models.V12.Synchro;
 
+using viewBase;
 namespace SynchroStudio.Synchro.Views
 {
     public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback

@@ -5,32 +5,17 @@ using Newtonsoft.Json;
 
 using SharpDX.Direct2D1;
 
-using SynchroStudio.Common.Interfaces;
-using SynchroStudio.Common.Services;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
-using SynchroStudio.Synchro.ConflictGeneration;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Synchro.ViewModels;
-using SynchroStudio.Tools;
 
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.Extensions;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.Utility;
-using SynchroStudioCore.Data.File.Network.Importers;
-using SynchroStudioCore.Database;
-using SynchroStudioCore.Database.PhaseMover;
-using SynchroStudioCore.DataInterface;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.RightOfWayDetermination;
-using SynchroStudioCore.Utility;
-using SynchroStudioCore.V50;
 
-using Synchro.Coordinates;
 
-using SynchroStudioPresentation.ViewModels.Map;
 
 using System;
 using System.Media;
@@ -41,6 +26,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 
+using viewBase;
 namespace SynchroStudio.Synchro.Views
 {
     /// <summary>

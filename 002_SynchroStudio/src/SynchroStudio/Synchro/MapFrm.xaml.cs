@@ -17,6 +17,7 @@ using System.Windows.Media.Imaging;
 using PathGeometry = SharpDX.Direct2D1.PathGeometry;
 using TextAlignment = SharpDX.DirectWrite.TextAlignment;
 
+using viewBase;
 namespace SynchroStudio.Synchro.Views;
 
 public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
@@ -287,7 +288,7 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
         }
     }
 
-    private void InvalidateBackground(bool bRedraw, bool bRedoGrid)
+    private void InvalidateBackground(bool bRedraw = false, bool bRedoGrid = false)
     {
         if (bRedraw)
             NetManagerHelper.gNetManager.ClearScene();

@@ -1219,7 +1219,27 @@ namespace SynchroStudioCore.Common.SupportClasses
         lsMoveStreetName,
         lsMoveVolDiagram,
         lsDevBox1,
-        lsDevBox2
+        lsDevBox2,
+        // The map window's copy mode (Ctrl+C on the map).
+        lsCopyMode,
+        // The map window's pieces name the panel's states their own ways (issue 14): the same states.
+        START = lsReady, eRLNormal = lsReady, lsOnlyView = lsReady, stSelectNode = lsReady,
+        lnADD = lsAddInt,
+        lnADD_LINK = lsAddLink, lsNewLine0 = lsAddLink, eABNormal = lsAddLink,
+        lnLINE = lsAddLink2, lsNewLine1 = lsAddLink2, eRLABNormal = lsAddLink2,
+        lnADD_LINK_PREVENT = lsAddLinkb, eMultiSelEndOp = lsAddLinkb,
+        lnMOVEINTERSECT = lsMove1, lsMoveNode0 = lsMove1, eMNNormal = lsMove1,
+        lnMOVEINTERSECTPROPORTIONALLY = lsMove1b, lsMoveNode2 = lsMove1b, eMNNormalEndOp = lsMove1b,
+        lnMOVE_NODE = lsMove2, lsMoveNode1 = lsMove2, eMNLinkNode = lsMove2,
+        Measure = lsTrans1, eMAPNormal = lsTrans1, lsDragNetwork = lsTrans1,
+        eZMNormal = lsZoomBox1, eZMZoomIn = lsZoomBox2,
+        lnADD_ALLOW_INERSECT = lsRubberBand, lnADD_PREVENT_INERSECT = lsRubberBand2,
+        lnVOLDIAGRAM = lsHotSpot, eSAMNormal = lsHotSpot,
+        lnSTART_CURVE = lsSetCurve1, lsNewCurve1 = lsSetCurve1, lnEND_CURVE = lsSetCurve2,
+        eHandNormal = lsPan, eHandDown = lsPanDrag,
+        lnMoveStreetName = lsMoveStreetName, lsSetStreetNamePos = lsMoveStreetName,
+        lnMoveVolDiagram = lsMoveVolDiagram, lsSetDiagramPos = lsMoveVolDiagram,
+        eMVStarting = lsDevBox1, eMVMoving = lsDevBox2
     }
 
     public enum eMapColors : int
@@ -1273,7 +1293,15 @@ namespace SynchroStudioCore.Common.SupportClasses
         msLink,
         msDiagram,
         msSignal,
-        msDetector
+        msDetector,
+        // The map window's pieces name the selection their own ways (issue 14): the same selections.
+        NOTHING = msNone, empty = msNone,
+        node = msNode, eOption = msNode, FORLINK = msNode,
+        multisel = msMulti, eLanes = msMulti,
+        approch = msLink, eCurve = msLink, msLink0 = msLink, msLinkLabel = msLink, msLinkName = msLink, LOW = msLink,
+        diagram = msDiagram, eTiming = msDiagram, LOWCOLOR = msDiagram,
+        signalsign = msSignal, ePhase = msSignal, LOWPED = msSignal,
+        signallane = msDetector, ePerife = msDetector, LOWPEDCOLOR = msDetector
     }
     public enum eMode : int
     {

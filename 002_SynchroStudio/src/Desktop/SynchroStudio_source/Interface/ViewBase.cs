@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows.Controls;
+using viewModelBase = SynchroStudio.Synchro.Interfaces;
 
 namespace viewBase
 {

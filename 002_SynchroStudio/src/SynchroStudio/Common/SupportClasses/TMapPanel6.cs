@@ -219,6 +219,25 @@ namespace SynchroStudio.Common.SupportClasses
                 : aStat == eLineStat.lsReady ? null : Cursors.Cross;
         }
 
+        // The rubber-band line of an edit (add link, move node) drawn over the map; wid is the line's width in world
+        // units. The live-background panel draws it in its own colour.
+        public virtual void DrawLineXOR2(WorldInfo wi, LineInfo li, int wid)
+        {
+            wid = Math.Max(1, DelphiFunctions.MulDiv(wid, wi.mWorldToOutputMul, Math.Max(1, wi.mWorldToOutputDiv)));
+            wi.mWorldOutputHandle.penColor = Colors.Black;
+            wi.mWorldOutputHandle.penSize = wid;
+            wi.mWorldOutputHandle.canvas = direct2DCanvas;
+            try
+            {
+                direct2DCanvas.BeginDrawEffects();
+                SynchroStudio.Graphics.LineCalcGraphics.DrawWorldLine(wi, li);
+            }
+            finally
+            {
+                direct2DCanvas.FinishDrawEffects();
+            }
+        }
+
         // Arrow keys scroll a quarter of the view, +/- zoom; handled keys are marked.
         public void CheckKeyDown(object Sender, ref KeyEventArgs e)
         {

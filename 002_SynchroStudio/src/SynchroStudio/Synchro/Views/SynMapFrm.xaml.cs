@@ -12,17 +12,15 @@ using DevExpress.Xpf.Ribbon;
 using log4net;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
-using SynchroStudio.Synchro.Delegates;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.Errors;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.HighwayFiles;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 
+using viewBase;
 namespace SynchroStudio.Synchro.Views;
 
 /// <inheritdoc cref="SynParentChildForm"/>

@@ -7,9 +7,7 @@ using log4net;
 using SharpDX.Direct2D1;
 using SynchroStudio.Common.Constants;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Common.Views;
 using SynchroStudio.Graphics;
-using SynchroStudio.Synchro.Events;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Synchro.Models;
 using SynchroStudio.Synchro.Structs;
@@ -22,6 +20,7 @@ using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Models;
 using Color = System.Windows.Media.Color;
 
+using viewBase;
 namespace SynchroStudio.Synchro.Views
 {
   /// <summary>

@@ -3,12 +3,11 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using DevExpress.Xpf.Map;
-using DevExpress.Xpf.Map.Native;
-using CalvoVio.Common.UI.Controls;
-using CalvoVioCore.Common.Constants;
-using CalvoVioCore.Common.SupportClasses;
+using LiveBackgroundControl;
+using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Common.SupportClasses;
 
-namespace CalvoVio.Common.SupportClasses
+namespace SynchroStudio.Common.SupportClasses
 {
     public class TLiveBackgroundMapPanel : TMapPanel6
     {
@@ -93,7 +92,7 @@ namespace CalvoVio.Common.SupportClasses
             {
                 direct2DCanvas.BeginDrawEffects();
                 wi.mWorldOutputHandle.canvas = direct2DCanvas;
-                CalvoVio.Graphics.LineCalcGraphics.DrawWorldLine(wi, li);
+                SynchroStudio.Graphics.LineCalcGraphics.DrawWorldLine(wi, li);
             }
             finally
             {

@@ -14,6 +14,7 @@ using SynchroStudioCore.Graphics;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 
+using viewBase;
 namespace SynchroStudio.Synchro.Views
 {
     /// <summary>
@@ -449,7 +450,7 @@ namespace SynchroStudio.Synchro.Views
                 {
                     MapPanel1.mMapPanelImage.Opacity = 1.0;
                 }
-                GetCurvePoints(ref boks, out arc_flag);
+                GetCurvePoints(ref boks, ref arc_flag);
 
                 if (arc_flag)
                 {
