@@ -503,7 +503,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         bmtNone,
         // The main window's names.
         eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
-        NoMap = bmtNone
+        NoMap = bmtNone,
+        // The map window's names of the live Bing map (issue 14).
+        Integrated = bmtLive, eLive = bmtLive
     }
     public enum eBlockType : byte
     {
@@ -1282,7 +1284,11 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         msFixed = 0,
         msFitHorz,
-        msFitVert
+        msFitVert,
+        // The map window's print names (issue 14): the screen's scale, the screen's width or height on the page's.
+        full_page = msFixed, eNoScale = msFixed,
+        fixed_width = msFitHorz, eScaleByPageHeight = msFitHorz,
+        fixed_height = msFitVert, eScaleByPageWidth = msFitVert
     }
 
     public enum eMapSel : int

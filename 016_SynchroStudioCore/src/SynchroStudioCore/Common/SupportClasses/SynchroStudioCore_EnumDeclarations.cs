@@ -1133,7 +1133,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         muMetricKm = 1,
         muMetricM = 2,
         muMetricDm = 3,
-        muMetricCm = 4
+        muMetricCm = 4,
+        // The map window's names (issue 14): feet, and the metric network's decimeters.
+        english = muImperialFt, metric = muMetricDm
     }
     public enum TMetricType
     {
