@@ -92,15 +92,15 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (LaneGroup != null)
                 {
-                    var turnType = SignalNode.GetLaneGroupTurnType(mLaneGroupApproachId: LaneGroup.mLaneGroupApproachId,
-                        mLaneGroupDirection: LaneGroup.mLaneGroupDirection);
+                    var turnType = SignalNode.GetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId,
+                        LaneGroup.mLaneGroupDirection);
 
-                    if (turnType == SIM_TurnTypeEnum.mPermitted && Direction > DirectionEnum.mThru)
+                    if (turnType == SIM_TurnTypeEnum.PERM_TURN_TYPE && Direction > DirectionEnum.LN_THRU)
                     {
-                        return ((int) SIM_TurnTypeEnum.mPermitted);
+                        return ((int) SIM_TurnTypeEnum.PERM_TURN_TYPE);
                     }
 
-                    if (turnType != SIM_TurnTypeEnum.mOverlap)
+                    if (turnType != SIM_TurnTypeEnum.R_FREE_TURN_TYPE)
                     {
                         return ((int) turnType);
                     }
@@ -121,11 +121,11 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Node.SaveForUndo();
 
 
-                    SignalNode.SetLaneGroupTurnType(mLaneGroupApproachId: LaneGroup.mLaneGroupApproachId,
-                        mLaneGroupDirection: LaneGroup.mLaneGroupDirection,
-                        turnType: GrapHelpUnitUnit.TURN_TYPE_STRINGS[value]);
+                    SignalNode.SetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId,
+                        LaneGroup.mLaneGroupDirection,
+                        GrapHelpUnitUnit.TURN_TYPE_STRINGS[value]);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -154,7 +154,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         SynLaneGroup synLaneGroup = null;
                         var primePhaseIdsArray = new int[2, 4];
-                        var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                        var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                         var checkPhaseId = false;
 
                         SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -192,7 +192,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     LaneGroup.SetPhases(phaseIdDirection,
                         LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow<int>(1), false);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -216,7 +216,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         SynLaneGroup synLaneGroup = null;
                         var primePhaseArray = new int[2, 4];
-                        var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                        var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                         var checkPhaseId = false;
 
                         SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -256,7 +256,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow<int>(0),
                         phaseIdDirection, false);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -272,7 +272,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     var approachId = LaneGroup.mLaneGroupApproachId;
@@ -305,13 +305,13 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
                         ref synLaneGroup, ref primePhaseArray, ref primePhaseIdDir, ref checkPhaseId);
                     var aPhase = ((SynTimePlan) Node.GetTimePlan()).GetPhaseObject(primePhaseId);
@@ -319,12 +319,12 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     if (aPhase != null)
                     {
                         aPhase.SetPhaseData(
-                            mPhD: Convert.ToInt32(value: value),
-                            mPhItem: ePhItem.ePH_LAGGING,
-                            redriveScenarios: false);
+                            Convert.ToInt32(value: value),
+                            ePhItem.itLagging,
+                            false);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                     NotifyPropertyChanged("");
@@ -337,7 +337,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             get
             {
                 if (LaneGroup != null && 
-                    LaneGroup.mLaneGroupDirection < DirectionEnum.mThru)
+                    LaneGroup.mLaneGroupDirection < DirectionEnum.LN_THRU)
                 {
                     var turnType = GrapHelpUnitUnit.TURN_TYPE_STRINGS[(TurnType)];
 
@@ -366,9 +366,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_OpposingRightTurnLaneInfluence);
+                    LaneGroup.SetData(value, eLGItem.itHCM6thRightTurnInfluence);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -402,7 +402,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -418,9 +418,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase) thePhase).SetPhaseData(mPhD: value, mPhItem: ePhItem.ePH_VE, redriveScenarios: false);
+                        ((SynPhase) thePhase).SetPhaseData(value, ePhItem.itMaxExt10, false);
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -455,7 +455,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -471,9 +471,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase) thePhase).SetPhaseData(mPhD: value, mPhItem: ePhItem.ePH_MG, redriveScenarios: false);
+                        ((SynPhase) thePhase).SetPhaseData(value, ePhItem.itMinGreen, false);
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -508,7 +508,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -524,10 +524,10 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase) thePhase).SetPhaseData(mPhD: value, mPhItem: ePhItem.ePH_MAXSPLIT,
-                            redriveScenarios: false);
+                        ((SynPhase) thePhase).SetPhaseData(value, ePhItem.itmaxSplit,
+                            false);
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -584,7 +584,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -600,10 +600,10 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase) thePhase).SetPhaseData(mPhD: value, mPhItem: ePhItem.ePH_YELLOWTIME,
-                            redriveScenarios: false);
+                        ((SynPhase) thePhase).SetPhaseData(value, ePhItem.ityellowTime,
+                            false);
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -638,7 +638,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -654,9 +654,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase) thePhase).SetPhaseData(mPhD: value, mPhItem: ePhItem.ePH_RED, redriveScenarios: false);
+                        ((SynPhase) thePhase).SetPhaseData(value, ePhItem.itAllRedTime, false);
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -669,7 +669,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         { 
             get
             { 
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.mUTurn)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return LaneGroup.laneGroupScenario.mLostTimeAdjust;
                 }
@@ -688,9 +688,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_LostTimeAdjust);
+                    LaneGroup.SetData(value, eLGItem.itLostAdjust);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -701,9 +701,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         { 
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.mUTurn)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
-                    return LaneGroup.laneGroupScenario.mStartUpLostTimeDiff + ApproachHelper.DEFAULT_STARTUP_LOST_TIME;
+                    return LaneGroup.laneGroupScenario.mStartUpLostTimeDiff + ApproachUnitUnit.DEFAULT_STARTUP_LOST_TIME;
                 }
 
                 return 0;
@@ -720,9 +720,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_StartUpLostTimeDiff);
+                    LaneGroup.SetData(value, eLGItem.itStartUpLostTime);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -733,7 +733,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.mUTurn)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return LaneGroup.GetExtEffGreenTimes();
                 }
@@ -773,7 +773,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -789,10 +789,10 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase) thePhase).SetPhaseData(mPhD: value, mPhItem: ePhItem.ePH_WALK,
-                            redriveScenarios: false);
+                        ((SynPhase) thePhase).SetPhaseData(value, ePhItem.itWalkTime,
+                            false);
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -827,7 +827,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -843,10 +843,10 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase) thePhase).SetPhaseData(mPhD: value, mPhItem: ePhItem.ePH_FDW,
-                            redriveScenarios: false);
+                        ((SynPhase) thePhase).SetPhaseData(value, ePhItem.itDontWalkTime,
+                            false);
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -893,7 +893,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         
                         if (recallMode >= 4)
                         {
-                            if (primaryPhaseObject.mPhaseRecall == SIM_RecallTypeEnum.mSoftMin)
+                            if (primaryPhaseObject.mPhaseRecall == SIM_RecallTypeEnum.PED_RECALL)
                             {
                                 return 5;
                             }
@@ -920,7 +920,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     SynLaneGroup synLaneGroup = null;
                     var primePhaseArray = new int[2, 4];
-                    var primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+                    var primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
                     var checkPhaseId = false;
 
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection,
@@ -936,10 +936,10 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase) thePhase).SetPhaseData(mPhD: value, mPhItem: ePhItem.ePH_RECALL,
-                            redriveScenarios: false);
+                        ((SynPhase) thePhase).SetPhaseData(value, ePhItem.itRecall,
+                            false);
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -991,7 +991,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     var phf = SynConstants.PEAK_HOUR_FACTOR_MAX_INT;
 
-                    if (Node.GetNodeNet().networkScenario.mAnalysisPeriodMins < SynConstants.ANALYSIS_TIME_PHF_LIMIT)
+                    if (((TSNetwork)Node.GetNodeNet()).networkScenario.mAnalysisPeriodMins < SynConstants.ANALYSIS_TIME_PHF_LIMIT)
                     {
                         phf = LaneGroup.laneGroupScenario.mPeakHourFactor;
                     }
@@ -1056,7 +1056,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.mThru)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.LN_THRU)
                 {
                     return LaneGroup.laneGroupScenario.mLaneGroupConflictPeds;
                 }
@@ -1075,9 +1075,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_Peds);
+                    LaneGroup.SetData(value, eLGItem.itPeds);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1088,7 +1088,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.mThru)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.LN_THRU)
                 {
                     return LaneGroup.laneGroupScenario.mLGConflictingBicycles;
                 }
@@ -1107,9 +1107,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_Bikes);
+                    LaneGroup.SetData(value, eLGItem.itBikes);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1161,15 +1161,15 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
                         if (value <= LaneGroup.laneGroupScenario.mLaneGroupVolume)
                         {
-                            LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_HCM6_RTORVolume);
+                            LaneGroup.SetData(value, eLGItem.itHCM6thRTORVolume);
                         }
                         else//Set it to max allowed value
                         {
-                            LaneGroup.SetData(mValue: (int) LaneGroup.laneGroupScenario.mLaneGroupVolume, mLGItem: eLGItem.eLG_HCM6_RTORVolume);
+                            LaneGroup.SetData((int) LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM6thRTORVolume);
                         }
 
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -1178,7 +1178,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 
                 DirectionEnum GetRightMostLaneGroupDirection(CoreApproach currentApproach)
                 {
-                    for (var dir = DirectionEnum.mRight2; dir >= DirectionEnum.mLeft; dir--)
+                    for (var dir = DirectionEnum.LN_RIGHT_TURN_2; dir >= DirectionEnum.LN_U_TURN; dir--)
                     {
                         if (Approach.lngrps[(int) dir] != null)
                         {
@@ -1186,7 +1186,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         }
                     }
 
-                    return DirectionEnum.mNoStop;
+                    return DirectionEnum.LN_NONE;
                 }
             }
         } //end of RTORVolume
@@ -1223,10 +1223,10 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: (int)GrapHelpUnitUnit.OverridableToInt(mValue: value),
-                        mLGItem: eLGItem.eLG_SatFlowRate);
+                    LaneGroup.SetData((int)GrapHelpUnitUnit.OverridableToInt(value),
+                        eLGItem.itIdealFlow);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                     NotifyPropertyChanged("");
@@ -1257,9 +1257,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_HeavyVehiclePercentage);
+                    LaneGroup.SetData(value, eLGItem.itHeavyVehicles);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1272,7 +1272,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 1)
                 {
-                   return GrapHelpUnitUnit.OverridableToInt(LaneGroup.mLaneUtilFactorOv);
+                   return LaneGroup.mLaneUtilFactorOv;
                 }
 
                 return 0;
@@ -1289,9 +1289,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_ModOrLaneUtil);
+                    LaneGroup.SetData(value, eLGItem.itLaneUtil);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1321,9 +1321,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_LaneWidth);
+                    LaneGroup.SetData(value, eLGItem.itLaneWidth);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1353,9 +1353,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: System.Convert.ToInt32(value), mLGItem: eLGItem.eLG_ParkingPresent);
+                    LaneGroup.SetData(System.Convert.ToInt32(value), eLGItem.itIsParking);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1385,9 +1385,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_ParkingNoOfHourlyManeuvers);
+                    LaneGroup.SetData(value, eLGItem.itNumParking);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1417,9 +1417,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_BusStops);
+                    LaneGroup.SetData(value, eLGItem.itBusStops);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1473,7 +1473,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         SetInitialWorkZoneLanes(LaneGroup);
                     }
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                     NotifyPropertyChanged("");
@@ -1496,7 +1496,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         width = (float)GetApproachWidth();
 
-                        if (((LaneGroup.GetNode()).GetNodeNet()).mIsMetric)
+                        if (((TCNetwork)((TCNode)LaneGroup.GetNode()).GetNodeNet()).mIsMetric)
                         {
                             width = (float) (width * GrapHelpUnitUnit.DECIMETER_TO_FEET);
                         }
@@ -1506,7 +1506,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
                     approachWidth = (float)Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthInFeet;
 
-                    if (((LaneGroup.GetNode()).GetNodeNet()).mIsMetric)
+                    if (((TCNetwork)((TCNode)LaneGroup.GetNode()).GetNodeNet()).mIsMetric)
                     {
                         approachWidth = (float) (approachWidth / GrapHelpUnitUnit.METER_TO_FEET * 10);
                     }
@@ -1515,7 +1515,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
                     if (Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthChangedByUser)
                     {
-                        result = GrapHelpUnitUnit.OverrideData(mData: result.mDataAndFlag);
+                        result = GrapHelpUnitUnit.OverrideData(result.mDataAndFlag);
                     }
 
                     return result;
@@ -1543,15 +1543,15 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthChangedByUser = true;
 
                         Node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                            new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
                     }
                     else
                     {
-                        Network.project.ProjectModel.ErrorLog.AddError(typ: CommonConstants.HCM6TH_TYP,
-                            msg:
+                        Network.project.ProjectModel.ErrorLog.AddError(CommonConstants.HCM6TH_TYP,
+                            errorMessage:
                             "Total work zone approach width cannot exceed present approach width.");
                     }
                 }
@@ -1560,6 +1560,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
         public Overridable LanesOpenDuringWorkZone
         {
+            get => LaneGroup != null ? LaneGroup.laneGroupScenario.mHCM6thNumberOfLanesOpenDuringWorkZone : default;
             set
             {
                 if (CheckTimingsLocked()) return;
@@ -1585,7 +1586,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         LaneGroup.laneGroupScenario.mHCM6thNumberOfLanesOpenDuringWorkZone = value;
                         GrapHelpUnitUnit.SetDataAsOverridden(ref LaneGroup.laneGroupScenario.mHCM6thNumberOfLanesOpenDuringWorkZone);
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -1602,7 +1603,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         
         private void SetInitialWorkZoneLanes(CoreLaneGroup aLaneGroup)
         {
-            var phase = DirectionEnum.mNoStop;
+            var phase = DirectionEnum.LN_NONE;
             var approach = (SynApproach) aLaneGroup.LaneGroupApproach();
             
             if (approach == null)
@@ -1610,9 +1611,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 approach = (SynApproach) Node.mApproachs[(aLaneGroup.mLaneGroupApproachId)];
             }
             
-            phase = DirectionEnum.mLeft;
+            phase = DirectionEnum.LN_U_TURN;
 
-            while (phase <= DirectionEnum.mThru)
+            while (phase <= DirectionEnum.LN_THRU)
             {
                 if (approach.lngrps[(int)phase] != null)
                 {
@@ -1713,7 +1714,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             SynLaneGroup oLaneGroup = null;
             int[,] primePhaseIdsArray = new int[2, 4];
-            SIM_ProtPermPhaseType primePhaseIdDir = SIM_ProtPermPhaseType.mNoOpposing;
+            SIM_ProtPermPhaseType primePhaseIdDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
             bool checkPhaseId = false;
             return SignalNode.GetPrimePhaseId(ApproachId, Direction, ref oLaneGroup, ref primePhaseIdsArray, ref primePhaseIdDir, ref checkPhaseId);
         }
@@ -1725,7 +1726,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             var oNode = (SynSignal) LaneGroup.LaneGroupApproach().mApproachNode;
             SynLaneGroup oLaneGroup = null;
             int[,] PhaseIdsArray = new int[2, 4];
-            SIM_ProtPermPhaseType PhaseIdsDir = SIM_ProtPermPhaseType.mNoOpposing;
+            SIM_ProtPermPhaseType PhaseIdsDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
             bool CheckPhaseId = false;
 
             int PrimePhaseId = oNode.GetPrimePhaseId((LaneGroup).mLaneGroupApproachId, (LaneGroup).mLaneGroupDirection, ref oLaneGroup, ref PhaseIdsArray, ref PhaseIdsDir, ref CheckPhaseId);
@@ -1769,9 +1770,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         //Determines whether the current LaneGroup is the right-most of its approach
         public bool IsLaneGroupRightMost()
         {
-            DirectionEnum directionEnum = DirectionEnum.mNoStop;
+            DirectionEnum directionEnum = DirectionEnum.LN_NONE;
 
-            for (directionEnum = DirectionEnum.mRight2; directionEnum >= DirectionEnum.mRight; directionEnum -= 1)
+            for (directionEnum = DirectionEnum.LN_RIGHT_TURN_2; directionEnum >= DirectionEnum.LN_RIGHT_TURN; directionEnum -= 1)
             {
                 if (Approach.lngrps[(int)directionEnum] != null)
                 {
@@ -1792,13 +1793,13 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         public double GetApproachWidth()
         {
             double result = 0;
-            DirectionEnum dirEnum = DirectionEnum.mNoStop;
+            DirectionEnum dirEnum = DirectionEnum.LN_NONE;
             
             result = 0;
 
-            dirEnum = DirectionEnum.mUTurn;
+            dirEnum = DirectionEnum.LN_U_TURN;
 
-            while (dirEnum <= DirectionEnum.mRight2)
+            while (dirEnum <= DirectionEnum.LN_RIGHT_TURN_2)
             {
                 var approach = LaneGroup.LaneGroupApproach();
                 
@@ -1851,9 +1852,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value.mDataAndFlag, mLGItem: eLGItem.eLG_HCM6_PlatoonRatio);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itHCM6thPlatoonRatio);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ProjectDataChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTiming));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1901,9 +1902,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData(mValue: value, mLGItem: eLGItem.eLG_InitialQueue);
+                    LaneGroup.SetData(value, eLGItem.itInitialQueue);
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1937,7 +1938,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
                     LaneGroup.laneGroupScenario.mHCM6thUnsigDelayChooseToInclude = value;
 
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                     Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                     NotifyPropertyChanged("");
@@ -1975,7 +1976,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         
                         LaneGroup.laneGroupScenario.mHCM6thIntUnsigDelayN = value;
 
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ControlsChanged));
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
                         Network.EndTrans(flags: new SetOf<EFlagsEnum>());
 
                         NotifyPropertyChanged("");
@@ -1992,9 +1993,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (LaneGroup != null && LaneGroup.GetNode().mApproachs[(LaneGroup.mLaneGroupApproachId)].FindRightestDirection() == LaneGroup.mLaneGroupDirection)
+                if (LaneGroup != null && ((TCNode)LaneGroup.GetNode()).mApproachs[(LaneGroup.mLaneGroupApproachId)].FindRightestDirection() == LaneGroup.mLaneGroupDirection)
                 {
-                    return LaneGroup.GetNode().mApproachs[(LaneGroup.mLaneGroupApproachId)].mRightChannelType;
+                    return ((TCNode)LaneGroup.GetNode()).mApproachs[(LaneGroup.mLaneGroupApproachId)].mRightChannelType;
                 }
 
                 return 0;
@@ -2243,7 +2244,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
         public void UpdateHCMCalcs()
         {
-            SignalHCM6thSupport _6hmCalcs = new SignalHCM6thSupport(projectModel: Network.project.ProjectModel);
+            SignalHCM6thSupport _6hmCalcs = new SignalHCM6thSupport(Network.project.ProjectModel);
 
             var currentSignal = (SynSignal) Node;
             var message = _6hmCalcs.PerformComputation(ref currentSignal);

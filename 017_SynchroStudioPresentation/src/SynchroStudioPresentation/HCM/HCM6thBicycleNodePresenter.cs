@@ -29,7 +29,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
                         (Network.project as SynProject).SaveForUndo(Network);
                         Network.networkScenario.mAnalysisPeriodMins = analysisTimePeriod;
-                        Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.ncNODE_DIMENSIONS });
+                        Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 });
                 NotifyPropertyChanged("");
@@ -55,7 +55,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                          }
                          else
                          {
-                             HCM6thBicycle.mBicyclesSaturationFlowRate.OverrideIfChanged(value.OverridableToInt());
+                             GrapHelpUnitUnit.OverrideIfChanged(ref HCM6thBicycle.mBicyclesSaturationFlowRate, value.OverridableToInt());
                          }
                      }
                  });

@@ -1,6 +1,5 @@
 using SynchroStudioCore;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Common.Enums;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 

@@ -317,7 +317,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                     return AreaFactor;
                 }//if
 
-                if (areaLaneGroup.LaneGroupApproach().mApproachNode.bCBD)
+                if (((TCNode)areaLaneGroup.LaneGroupApproach().mApproachNode).bCBD)
                 {//if
                     AreaFactor = 0.9;
                 }//if
@@ -367,9 +367,9 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                     return 0.0F;
                 }
 
-                if (currentNode.GetNodeNet().networkScenario.mUseBaseSatFlowRate)
+                if (((TSNetwork)currentNode.GetNodeNet()).networkScenario.mUseBaseSatFlowRate)
                 {
-                    LocalSatFlowVal = currentNode.GetNodeNet().networkScenario.mBaseSaturationFlowRate;   
+                    LocalSatFlowVal = ((TSNetwork)currentNode.GetNodeNet()).networkScenario.mBaseSaturationFlowRate;   
                 }
                 else
                 {
@@ -384,7 +384,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
             }
             catch (Exception ex)
             {//catch
-                CommonExceptions.PrepareAndRaiseException(currentNode.mNodeNet.project.ProjectModel, ex.Message, "SignalHCM6thSupportTrafficCharacteristics.GetSatFlow", TExceptionLevel.elCritical, "Main");
+                CommonExceptions.PrepareAndRaiseException(((TCProject)((TCNetwork)currentNode.mNodeNet).project).ProjectModel, ex.Message, "SignalHCM6thSupportTrafficCharacteristics.GetSatFlow", TExceptionLevel.elCritical, "Main");
             }//try
             return TentativeValue;
         }//GetSatFlow 

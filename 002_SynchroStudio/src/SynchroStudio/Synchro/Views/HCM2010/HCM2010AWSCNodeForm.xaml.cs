@@ -17,7 +17,6 @@ using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.Models;
 using SynchroStudio.Synchro.ViewModels.HCM2010;
 
-using SynchroStudioCommon;
 using SynchroStudioCore;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;

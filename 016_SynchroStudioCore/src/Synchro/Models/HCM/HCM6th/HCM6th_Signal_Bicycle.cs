@@ -6,7 +6,7 @@ using SynchroStudioCore.Synchro.Structs;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
-    public class HCM6th_Signal_Bicycle : HCM_BicycleBase
+    public partial class HCM6th_Signal_Bicycle : HCM_BicycleBase
     {
         public HCM6th_Signal_Bicycle()
         {

@@ -1,9 +1,7 @@
 using System;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Script;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Models.V12.DataEntities;
 using SynchroStudioCore.Models;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
@@ -111,7 +109,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                 if (nodeData.HCM6th_localApproaches[localApproachIndex] != null)
                 {
                     Count = 0;
-                    for (eDir = DirectionEnum.LN_LEFT_TURN_2; eDir <= DirectionEnum.LN_RIGHT_TURN; (eDir)++)
+                    for (eDir = DirectionEnum.LN_LEFT_TURN_2; eDir <= DirectionEnum.LN_RIGHT_TURN_2; (eDir)++)
                     {
                         if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)eDir] != null)
                         {
@@ -124,7 +122,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 
                     if (Count == 3)
                     { 
-                        for (eDir = DirectionEnum.LN_LEFT_TURN_2; eDir <= DirectionEnum.LN_RIGHT_TURN; (eDir)++)
+                        for (eDir = DirectionEnum.LN_LEFT_TURN_2; eDir <= DirectionEnum.LN_RIGHT_TURN_2; (eDir)++)
                         {
                             if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)eDir] != null)
                             {
@@ -147,25 +145,33 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                                 nodeData.HCM6th_localThruLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU];
                         }
 
+                        if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2] != null)
+                        {
+                            if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2].laneGroupScenario.mLaneGroupVolume > 0) ||
+                                (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2].mLaneGroupLanesNumber > 0) ||
+                                ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2].mIsSharedBySettings == true ))
+                                nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2];
+                        }
+
                         if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN] != null)
                         {
                             if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN].laneGroupScenario.mLaneGroupVolume > 0) ||
                                 (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mLaneGroupLanesNumber > 0) ||
                                 ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mIsSharedBySettings == true ))
-                                nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
-                        }
-
-                        if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT] != null)
-                        {
-                            if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT].laneGroupScenario.mLaneGroupVolume > 0) ||
-                                (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT].mLaneGroupLanesNumber > 0) ||
-                                ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT].mIsSharedBySettings == true ))
                             {
                                 if (nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] == null)
-                                    nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT];
+                                    nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
                                 else
-                                    nodeData.HCM6th_localThruLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT];
+                                    nodeData.HCM6th_localThruLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
                             }
+                        }
+
+                        if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2] != null)
+                        {
+                            if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].laneGroupScenario.mLaneGroupVolume > 0) ||
+                                (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].mLaneGroupLanesNumber > 0) ||
+                                ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].mIsSharedBySettings == true ))
+                                nodeData.HCM6th_localRightLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2];
                         }
 
                         if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN] != null)
@@ -173,38 +179,30 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                             if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].laneGroupScenario.mLaneGroupVolume > 0) ||
                                 (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mLaneGroupLanesNumber > 0) ||
                                 ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mIsSharedBySettings == true ))
-                                nodeData.HCM6th_localRightLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
-                        }
-
-                        if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU] != null)
-                        {
-                            if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU].laneGroupScenario.mLaneGroupVolume > 0) ||
-                                (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU].mLaneGroupLanesNumber > 0) ||
-                                ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU].mIsSharedBySettings == true ))
                             {
                                 if (nodeData.HCM6th_localRightLaneGroup[localApproachIndex] == null)
-                                    nodeData.HCM6th_localRightLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU];
+                                    nodeData.HCM6th_localRightLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
                                 else
-                                    nodeData.HCM6th_localThruLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU];
+                                    nodeData.HCM6th_localThruLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
                             }
                         }
                     }
                     else if (Count == 1)
                     {
+                        if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2] != null)
+                        {
+                            if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2].laneGroupScenario.mLaneGroupVolume > 0) ||
+                                (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2].mLaneGroupLanesNumber > 0) ||
+                                ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2].mIsSharedBySettings == true ))
+                                nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN_2];
+                        }
+
                         if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN] != null)
                         {
                             if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN].laneGroupScenario.mLaneGroupVolume > 0) ||
                                 (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mLaneGroupLanesNumber > 0) ||
                                 ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mIsSharedBySettings == true ))
                                 nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
-                        }
-
-                        if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT] != null)
-                        {
-                            if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT].laneGroupScenario.mLaneGroupVolume > 0) ||
-                                (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT].mLaneGroupLanesNumber > 0) ||
-                                ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT].mIsSharedBySettings == true ))
-                                nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU_LEFT];
                         }
 
                         if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU] != null)
@@ -215,20 +213,20 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                                 nodeData.HCM6th_localThruLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_THRU];
                         }
 
-                        if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU] != null)
-                        {
-                            if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU].laneGroupScenario.mLaneGroupVolume > 0) ||
-                                (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU].mLaneGroupLanesNumber > 0) ||
-                                ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU].mIsSharedBySettings == true ))
-                                nodeData.HCM6th_localRightLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_THRU];
-                        }
-
                         if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN] != null)
                         {
                             if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].laneGroupScenario.mLaneGroupVolume > 0) ||
                                 (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mLaneGroupLanesNumber > 0) ||
                                 ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mIsSharedBySettings == true ))
                                 nodeData.HCM6th_localRightLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
+                        }
+
+                        if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2] != null)
+                        {
+                            if ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].laneGroupScenario.mLaneGroupVolume > 0) ||
+                                (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].mLaneGroupLanesNumber > 0) ||
+                                ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2].mIsSharedBySettings == true ))
+                                nodeData.HCM6th_localRightLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_2];
                         }
                     }
                     else if (Count != 0)
@@ -739,7 +737,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
             if (currentApproach == null)
                 return false;
             
-            for (eDir = DirectionEnum.LN_LEFT_TURN_2; eDir <= DirectionEnum.LN_RIGHT_TURN; (eDir)++)
+            for (eDir = DirectionEnum.LN_LEFT_TURN_2; eDir <= DirectionEnum.LN_RIGHT_TURN_2; (eDir)++)
             {
                 if (currentApproach.lngrps[(int)eDir] != null)
                 {

@@ -161,7 +161,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (Node != null)
                 {
-                    return (int)Math.Round(Convert.ToDouble((Node.nodeScenario.mSneakersPerCycleDiff + NodeHelper.DEFAULT_SNEAKERS_PER_CYCLE) * 10), MidpointRounding.AwayFromZero);
+                    return (int)Math.Round(Convert.ToDouble((Node.nodeScenario.mSneakersPerCycleDiff + NodeUnitUnit.DEFAULT_SNEAKERS_PER_CYCLE) * 10), MidpointRounding.AwayFromZero);
                 }
                 return 0;
             }
@@ -171,12 +171,12 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     if (node != null)
                     {
-                        if (value != (int)Math.Round(Convert.ToDouble((node.nodeScenario.mSneakersPerCycleDiff + NodeHelper.DEFAULT_SNEAKERS_PER_CYCLE) * 10), MidpointRounding.AwayFromZero))
+                        if (value != (int)Math.Round(Convert.ToDouble((node.nodeScenario.mSneakersPerCycleDiff + NodeUnitUnit.DEFAULT_SNEAKERS_PER_CYCLE) * 10), MidpointRounding.AwayFromZero))
                         {
                             Network.SaveForUndo(node.mNodeId);
-                            node.nodeScenario.mSneakersPerCycleDiff = value/10.0f - NodeHelper.DEFAULT_SNEAKERS_PER_CYCLE;
+                            node.nodeScenario.mSneakersPerCycleDiff = value/10.0f - NodeUnitUnit.DEFAULT_SNEAKERS_PER_CYCLE;
                             SetOf<ChangeEnumsSetEnum> nodeChanges = new SetOf<ChangeEnumsSetEnum>();
-                            nodeChanges.Add(ChangeEnumsSetEnum.Optimized);
+                            nodeChanges.Add(ChangeEnumsSetEnum.dirTiming);
                             node.AddToNodeCurrentChanges(nodeChanges);
                         }
                     }
@@ -275,7 +275,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (Node != null)
                 {
-                    return (int)Math.Round(Convert.ToDouble((Node.nodeScenario.mPortionPedsPushingButtonDiff + NodeHelper.DEFAULT_PORTION_PEDS_PUSHING_BUTTON) * 100), MidpointRounding.AwayFromZero);
+                    return (int)Math.Round(Convert.ToDouble((Node.nodeScenario.mPortionPedsPushingButtonDiff + NodeUnitUnit.DEFAULT_PORTION_PEDS_PUSHING_BUTTON) * 100), MidpointRounding.AwayFromZero);
                 }
                 return 0;
             }
@@ -283,13 +283,13 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 DoForEachSelectedNode((node, timePlan) =>
                 {
-                    if (value != (int)Math.Round(Convert.ToDouble((node.nodeScenario.mPortionPedsPushingButtonDiff + NodeHelper.DEFAULT_PORTION_PEDS_PUSHING_BUTTON) * 100), MidpointRounding.AwayFromZero))
+                    if (value != (int)Math.Round(Convert.ToDouble((node.nodeScenario.mPortionPedsPushingButtonDiff + NodeUnitUnit.DEFAULT_PORTION_PEDS_PUSHING_BUTTON) * 100), MidpointRounding.AwayFromZero))
                     {
                         if (node != null)
                         {
-                            node.nodeScenario.mPortionPedsPushingButtonDiff = value / 100.0f - (float)NodeHelper.DEFAULT_PORTION_PEDS_PUSHING_BUTTON;
+                            node.nodeScenario.mPortionPedsPushingButtonDiff = value / 100.0f - (float)NodeUnitUnit.DEFAULT_PORTION_PEDS_PUSHING_BUTTON;
                             SetOf<ChangeEnumsSetEnum> changes = new SetOf<ChangeEnumsSetEnum>();
-                            changes.Add(ChangeEnumsSetEnum.Optimized);
+                            changes.Add(ChangeEnumsSetEnum.dirTiming);
                             node.AddToNodeCurrentChanges(changes);
                         }
                     }

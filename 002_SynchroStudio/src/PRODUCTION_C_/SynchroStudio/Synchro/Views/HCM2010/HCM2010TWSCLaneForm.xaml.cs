@@ -11,6 +11,7 @@ using SynchroStudio.Synchro.ViewModels.HCM2010;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
+using SynchroStudioCore.Synchro;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {

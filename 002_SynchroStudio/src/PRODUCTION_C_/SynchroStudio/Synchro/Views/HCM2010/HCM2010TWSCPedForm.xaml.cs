@@ -15,6 +15,7 @@ using SynchroStudio.Synchro.ViewModels.HCM2010;
 using SynchroStudioCore.Common.HCM;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {

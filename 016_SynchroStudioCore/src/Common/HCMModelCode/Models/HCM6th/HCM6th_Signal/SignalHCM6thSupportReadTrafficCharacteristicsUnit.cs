@@ -3,7 +3,7 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
-    public class HCM6th_SignalSupport_ReadTrafficCharacteristicsUnit
+    public partial class HCM6th_SignalSupport_ReadTrafficCharacteristicsUnit
     {
         public static TCLaneGroup _GetCurrentLaneGroup(HCM6th_SignalNodeData nodeData, int currentPhaseIndex)
         {

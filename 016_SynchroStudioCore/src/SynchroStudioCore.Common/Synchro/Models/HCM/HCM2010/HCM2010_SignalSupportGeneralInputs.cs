@@ -1,7 +1,6 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
-using SynchroStudioCore.Utilities;
 using System;
 using System.Linq;
 

@@ -1,8 +1,6 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Models.AdvanceSignalPackage.SAP.SAPUtilities;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
-using SynchroStudioCore.Synchro.Types;
 using System;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
@@ -222,7 +220,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
             }
 
             myDirection = SignalHCM6thSupportParseData.GetCurrentLaneGroup(nodeData, currentPhaseIndex, true).mLaneGroupDirection;
-            if (myDirection < DirectionEnum.LN_EAST || myDirection > DirectionEnum.LN_SOUTH_THROUGH)
+            if (myDirection < DirectionEnum.LN_LEFT_TURN_2 || myDirection > DirectionEnum.LN_RIGHT_TURN_2)
             {
                 return primePhaseIndex;
             }
@@ -303,7 +301,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                     return RetVal;
                 }
                 {
-                    var withBlock = currentPhase.mPhaseNet;
+                    var withBlock = (TCNetwork)currentPhase.mPhaseNet;
                     flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = true;
                     withBlock.mNetworkIsChanged = true;
                     RetVal = currentPhaseMaxGreenN;
@@ -328,7 +326,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                 if (!flagUserApprovedReducingPedGreenToBeLessThanMaxGreen)
                 {
                     {
-                        var withBlock = currentPhase.mPhaseNet;
+                        var withBlock = (TCNetwork)currentPhase.mPhaseNet;
                         flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = true;
                         withBlock.mNetworkIsChanged = true;
                         RetVal = currentPhaseMaxGreenN;

@@ -3,18 +3,10 @@ using Newtonsoft.Json;
 using System;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.HCM;
-using SynchroStudioCore.Common.MemoryLib;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Node;
-using SynchroStudioCore.Models.V12.PedlogSupport;
-using SynchroStudioCore.Models.V12.ProjectData;
-using SynchroStudioCore.Models.V12.TimeSettings;
-using SynchroStudioCore.Models.V12.User;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
-using SynchroStudioCore.SynchroAPI;
-using SynchroStudioCore.SynchroAPI.Common;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {

@@ -17,7 +17,6 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
-using static SynchroStudio.Synchro.ViewModels.Synchro.SynchroGridViewModel;
 
 namespace SynchroStudio.Synchro.Views.HCM6TH
 {

@@ -1,7 +1,6 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Utilities.Helper;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010

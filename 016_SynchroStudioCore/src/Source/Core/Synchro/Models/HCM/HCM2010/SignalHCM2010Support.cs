@@ -4,7 +4,6 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
-using SynchroStudioCore.Models.V12.Report.Models.Automation;
 using System;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
