@@ -1,17 +1,14 @@
-using SynchroStudio.Synchro.Properties.Resources.Form;
-using SynchroStudio.Synchro.Properties.Resources.Form.HCM6th;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM6th;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Model;
+using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudioCore.Common.Extensions;
 
 namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 {
