@@ -21,5 +21,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         public HCM7thAWSCNodeEventHandler(HCM7thAWSCNodePresenter presenter) : base(presenter)
         {
         }
+
+        public bool DisableIfNoControlDelay() => Presenter.HCMNodeDelay > 0;
     }
 }

@@ -1,0 +1,24 @@
+// Declared nowhere in the first commit (002's HCM7thAWSCViewModel/HCM7thAWSCLaneViewModel use it): the HCM 7th
+// edition's copy of HCM6thAWSCLaneEventHandler, on the 7th edition's AWSC support and engine.
+using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+
+namespace SynchroStudioPresentation.HCM.HCM7th
+{
+    public class HCM7thAWSCLaneEventHandler : PropFormEventHandler
+    {
+        #region ** properties
+
+        private HCM7thAWSCLanePresenter Presenter { get { return (HCM7thAWSCLanePresenter)this._presenter;  } }
+
+        #endregion // properties
+
+        #region ** constructor
+        public HCM7thAWSCLaneEventHandler(HCM7thAWSCLanePresenter presenter)
+            : base(presenter)
+        {
+        }
+        #endregion //constructor
+    }
+}
