@@ -84,9 +84,9 @@ namespace SynchroStudio.Synchro.ViewModels
             get => Presenter.ExtendPhase;
             set
             {
-                if (SynCustMessage.MessageDlgAsk(MessageConstants.ConfirmationMessages[ConfirmationMessage.NEXTPHASE],
+                if (SynCustMessage.MessageDlgAsk(MessageConstants.ConfirmationMessages[ConfirmationMessage.DetectorPhaseChangeMessage],
                         TMsgDlgType.mtConfirmation, new SetOf<TMsgDlgBtn> { TMsgDlgBtn.mbYes, TMsgDlgBtn.mbCancel }, 0,
-                        MessageConstants.ConfirmationMessageDontAskIds[ConfirmationMessage.NEXTPHASE])
+                        MessageConstants.ConfirmationMessageDontAskIds[ConfirmationMessage.DetectorPhaseChangeMessage])
                     == MessageBoxResult.OK)
                     Presenter.ExtendPhase = value;
             }
@@ -197,9 +197,9 @@ namespace SynchroStudio.Synchro.ViewModels
             get => Presenter.SwitchPhase;
             set
             {
-                if (SynCustMessage.MessageDlgAsk(MessageConstants.ConfirmationMessages[ConfirmationMessage.NEXTPHASE],
+                if (SynCustMessage.MessageDlgAsk(MessageConstants.ConfirmationMessages[ConfirmationMessage.DetectorPhaseChangeMessage],
                         TMsgDlgType.mtConfirmation, new SetOf<TMsgDlgBtn> { TMsgDlgBtn.mbYes, TMsgDlgBtn.mbCancel }, 0,
-                        MessageConstants.ConfirmationMessageDontAskIds[ConfirmationMessage.NEXTPHASE])
+                        MessageConstants.ConfirmationMessageDontAskIds[ConfirmationMessage.DetectorPhaseChangeMessage])
                     == MessageBoxResult.OK)
                     Presenter.SwitchPhase = value;
             }

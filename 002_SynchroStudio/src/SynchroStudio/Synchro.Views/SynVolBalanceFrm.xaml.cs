@@ -1,6 +1,7 @@
 using System;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.Views;
 using SynchroStudioCore;

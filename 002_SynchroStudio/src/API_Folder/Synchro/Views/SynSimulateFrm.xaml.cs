@@ -50,7 +50,7 @@ public partial class SynSimulateFrm : PropertyForm
         }
         catch (Exception ex)
         {
-            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynSimulateFrm.FormCreate", SynchroStudioEnums.TExceptionLevel.EERR_SYNCHRO_FOUND, "Main");
+            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynSimulateFrm.FormCreate", TExceptionLevel.elError, "Main");
         }
         PropFormNodeId = 0;
     }
@@ -105,7 +105,7 @@ public partial class SynSimulateFrm : PropertyForm
         }
         catch (Exception ex)
         {
-            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynSimulateFrm.UpdateData", SynchroStudioEnums.TExceptionLevel.EERR_SYNCHRO_FOUND, "Main");
+            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynSimulateFrm.UpdateData", TExceptionLevel.elError, "Main");
         }
     }
 

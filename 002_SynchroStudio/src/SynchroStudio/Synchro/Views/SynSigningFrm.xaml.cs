@@ -2,6 +2,7 @@ using DevExpress.Xpf.Docking;
 using log4net;
 using Newtonsoft.Json.Linq;
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudioCore.Common.SupportClasses;

@@ -65,7 +65,7 @@ namespace SynchroStudio.Synchro.Views
 
             PropertyFormViewModel = new SynchroGridPropViewModel<TimingViewModel, PropFormGroupViewModel>(
                                                     this, DataChanged);
-            PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             PropertyFormViewModel.SetupColumnsFormType = eChildWindow.TIMING_FRM;
             nodewnd = new SynNodeEditFrm();
             nodewnd.SetOwnerForm(this,ChildFormContainer);
@@ -96,7 +96,7 @@ namespace SynchroStudio.Synchro.Views
         public void SB4Click(object Sender, RoutedEventArgs e)
         {
             int I=0;
-            I = ((Control)Sender).Name[2].ToString().dVal();
+            I = GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString());
             GotoD(I);
         }
 
@@ -176,13 +176,13 @@ namespace SynchroStudio.Synchro.Views
         private void ProtPhaseValueValid(object sender,SynchroGridValueValidEventArgs e)
         {
             TimingViewModel TimingModel = e.ColumnData as TimingViewModel;
-            e.IsValueValid = TimingModel.EventHandler.PhaseValueValid(SIM_ProtPermPhaseType.SIM_PROT_PHASE);
+            e.IsValueValid = TimingModel.EventHandler.PhaseValueValid(SIM_ProtPermPhaseType.SIM_PROTECTED);
         }
 
         private void PermPhaseValueValid(object sender, SynchroGridValueValidEventArgs e)
         {
             TimingViewModel TimingModel = e.ColumnData as TimingViewModel;
-            e.IsValueValid = TimingModel.EventHandler.PhaseValueValid(SIM_ProtPermPhaseType.SIM_PERM_PHASE);
+            e.IsValueValid = TimingModel.EventHandler.PhaseValueValid(SIM_ProtPermPhaseType.SIM_PERMITTED);
         }
         
         private void ExtendSwitchPhaseValueValid(object sender,SynchroGridValueValidEventArgs e)
@@ -871,7 +871,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 catch (Exception e1)
                 {
-                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e1.Message, "SynTimingFrm.DataChanged", TExceptionLevel.Normal, "Main");
+                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e1.Message, "SynTimingFrm.DataChanged", TExceptionLevel.elError, "Main");
                 }
             }
             else
@@ -884,7 +884,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 catch (Exception E)
                 {
-                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynTimingFrm.DataChanged", TExceptionLevel.Normal, "Main");
+                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynTimingFrm.DataChanged", TExceptionLevel.elError, "Main");
                 }
             }
              
@@ -916,7 +916,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "SynTimingFrm.UpdateData", TExceptionLevel.Normal, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "SynTimingFrm.UpdateData", TExceptionLevel.elError, "Main");
             }
            
             DataChanged(this, null);
@@ -970,14 +970,14 @@ namespace SynchroStudio.Synchro.Views
                 CoreNode aNode1 = PropFormProject.ActiveNetwork.NetNode(PropFormNodeId);
                 if (aNode1.mApproachs[i] != null)
                 {
-                    for (DirectionEnum D = DirectionEnum.Direction_First; D <= DirectionEnum.Direction_Last; D++)
+                    for (DirectionEnum D = DirectionEnum.LN_U_TURN; D <= DirectionEnum.LN_RIGHT_TURN_2; D++)
                     {
                         SynLaneGroup aLaneGroup = aNode1.GetLG(i, D) as SynLaneGroup;
                         if (aLaneGroup != null)
                         {
                             if ((!phaseConflicts) && (aNode1.mApproachs[i].IsPhaseable(D)))
                             {
-                                for (SIM_ProtPermPhaseType j = SIM_ProtPermPhaseType.SIM_PROT_PHASE; j <= SIM_ProtPermPhaseType.SIM_PERM_PHASE; j++)
+                                for (SIM_ProtPermPhaseType j = SIM_ProtPermPhaseType.SIM_PROTECTED; j <= SIM_ProtPermPhaseType.SIM_PERMITTED; j++)
                                 {
                                     for (int k = 0; k <= 3; k++)
                                     {

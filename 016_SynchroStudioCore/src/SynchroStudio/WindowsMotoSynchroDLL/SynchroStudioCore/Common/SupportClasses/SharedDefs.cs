@@ -410,7 +410,16 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowQueue95,
         rowStop,
         rowFuel,
-        rowDilemma
+        rowDilemma,
+        // mw-prop2 (issue 18): the timing window's names of its rows
+        ROW_FUTURE_VOLUME = rowFutureVol, ROW_TURN_TYPE = rowTurnType, ROW_PROT_PHASE = rowPhase, ROW_PERMIT_PHASE = rowPermPhase,
+        ROW_FLASH_YEL = rowAllowFlashYel, ROW_EXT_PHASE = rowExtendPhase, ROW_SWITCH = rowSwitchPhase, ROW_LEAD_ADD = rowLeading,
+        ROW_LAG_ADD = rowTrailing, ROW_TOT_SPLIT = rowTotSplit, ROW_MIN_GREEN = rowMinGreen, ROW_MIN_SPLIT = rowMinSplit,
+        ROW_YELLOW = rowYellow, ROW_ALL_RED = rowAllRed, ROW_LOST_TIME = rowLostAdjust, ROW_LEAD = rowLeadLag,
+        ROW_ALLOW_LEAD = rowAllowLeadLag, ROW_RECALL = rowRecall, ROW_SPEED = rowSpeed, ROW_ACT_GR = rowActGr, ROW_VC_RATIO = rowActGrCyc,
+        ROW_ACT_VOL_CAP = rowActVolCap, ROW_PCTL_DELAY = rowPDelay, ROW_BLOCK_TIME = rowBlockDelay, ROW_TOT_DEL = rowTotalDelay,
+        ROW_LOS = rowPLOS, ROW_APP_DELAY = rowAppDelay, ROW_APP_LOS = rowAppLOS, ROW_QUEUE_50_TH = rowQueue50,
+        ROW_QUEUE_95_TH = rowQueue95, ROW_STOPS = rowStop, ROW_FUEL = rowFuel, ROW_DILEMMA = rowDilemma
     };
     #endregion
 
