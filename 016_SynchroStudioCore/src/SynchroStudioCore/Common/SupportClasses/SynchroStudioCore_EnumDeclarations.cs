@@ -855,7 +855,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
-        GE_3_ERROR = 4
+        GE_3_ERROR = 4,
+        // The MVVM controller's name of the level that stops the program.
+        HALT = elTerminate
     }
 
     public enum TFieldType
@@ -941,7 +943,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
         fvSpaceTimeOptions = fvUseCurrent, FORM_VIEW_SYNCHRO_MODEL = fvUseCurrent,
         ViewNormal = fvSidePanel, isBasicView = fvSidePanel, isExtended = fvSidePanel, fv1A = fvSidePanel,
-        ViewFull = fvFullScreen, isFullScreen = fvFullScreen
+        ViewFull = fvFullScreen, isFullScreen = fvFullScreen,
+        // mw-tools (issue 20): the partition dialog opens the intersection diagram, the time-cluster window the
+        // node's first form, in the current view
+        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent
     }
 
     [Flags]
@@ -1133,7 +1138,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         muMetricKm = 1,
         muMetricM = 2,
         muMetricDm = 3,
-        muMetricCm = 4
+        muMetricCm = 4,
+        // The map window's names (issue 14): feet, and the metric network's decimeters.
+        english = muImperialFt, metric = muMetricDm
     }
     public enum TMetricType
     {
