@@ -7,6 +7,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
+using SynchroStudioCore.Synchro.Models;
 
 namespace SynchroStudio.Synchro
 {

@@ -183,7 +183,7 @@ namespace SynchroStudio.Synchro.Views
                         }
                     }
                 }
-                if ((graph.mPrintInfo.mTimeSpaceMapScale == eMapScale.msAutoFit) && (net.mTimeSpaceVertScale != localVertScale))
+                if ((graph.mPrintInfo.mTimeSpaceMapScale == eMapScale.msFitVert) && (net.mTimeSpaceVertScale != localVertScale))
                 {
                     net.mTimeSpaceVertScale = (short)localVertScale;
                     CalcRows();

@@ -6,7 +6,7 @@ namespace SynchroStudioCore.Synchro.Models
     // Flow patterns of an approach over a cycle (SynApproachsModel's work arrays). Declared nowhere in the source:
     // written from SynApproachsModel, which creates them for a session; their other members come with their callers.
 
-    public class TFlowPattern
+    public partial class TFlowPattern
     {
         protected readonly SynchroProjectModel synchroProjectModel;
 
