@@ -137,7 +137,7 @@ namespace SynchroStudio.Synchro
           {
             Id = 35;
           }
-          SynMainFrmModel.frmSynchroMain.DoCopyPic(new Rect(0.0, 0.0, (double) SynConstants.PIC_WIDTH, (double) SynConstants.PIC_HEIGHT), drawingContext, Id, false);
+          SynMainFrmModel.frmSynchroMain.DoCopyPic(new Rect(0.0, 0.0, (double) SynConstants.PIC_WIDTH, (double) SynConstants.PIC_HEIGHT), drawingContext, Id, false, TCopyMode.cmSrcCopy);
         }
         drawingContext.Close();
         this.bmpIcon.Render((Visual) visual);
