@@ -6,7 +6,7 @@ using SynchroStudioCore.Synchro.Structs;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
-    public class HCM2010_Signal_Bicycle : HCM_BicycleBase
+    public partial class HCM2010_Signal_Bicycle : HCM_BicycleBase
     {
         public Overridable mBicyclesSaturationFlowRate;
         public HCM2010_Signal_BicycleLane[] mBicycleLanes = new HCM2010_Signal_BicycleLane[10];

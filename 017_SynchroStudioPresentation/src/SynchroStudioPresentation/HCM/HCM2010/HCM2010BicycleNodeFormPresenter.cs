@@ -42,7 +42,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Network.networkScenario.mAnalysisPeriodMins = val;
 
                         var changes = new SetOf<NetworkChangeEnumsSetEnum>();
-                        changes.Add(NetworkChangeEnumsSetEnum.HCMAnalysisTimePeriodChanged);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
                         Network.AddToNetworkCurChanges(changes);
                     }
                 });
@@ -60,9 +60,9 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     if (HCM2010Bicycle != null)
                         if (value.mDataAndFlag <= 0)
                             HCM2010Bicycle.mBicyclesSaturationFlowRate =
-                                HCM_CommonConstantsBase.HCM_DEFAULT_BICYCLE_SATURATION_FLOW_RATE.IntToOverridable();
+                                GrapHelpUnitUnit.IntToOverridable(HCM_CommonConstantsBase.HCM_DEFAULT_BICYCLE_SATURATION_FLOW_RATE);
                         else
-                            value.OverrideIfChanged(ref HCM2010Bicycle.mBicyclesSaturationFlowRate, value.OverridableToInt());
+                            GrapHelpUnitUnit.OverrideIfChanged(ref HCM2010Bicycle.mBicyclesSaturationFlowRate, value.OverridableToInt());
                 });
                 NotifyPropertyChanged("");
 			}

@@ -205,13 +205,13 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                     //we know we have first lane group thru then right
                     else if (numberOfApproaches == 2)
                     {
-                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL] != null)
+                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU] != null)
                         {
-                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL].mIsSharedBySettings)
+                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU].mIsSharedBySettings)
                             {
-                                nodeData.HCM2010_localThruLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL];
+                                nodeData.HCM2010_localThruLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU];
                             }
                         }
 
@@ -225,19 +225,19 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                             }
                         }
 
-                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1] != null)
+                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN] != null)
                         {
-                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1].mIsSharedBySettings)
+                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mIsSharedBySettings)
                             {
                                 if (nodeData.HCM2010_localLeftLaneGroup[i] == null)
                                 {
-                                    nodeData.HCM2010_localLeftLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1];
+                                    nodeData.HCM2010_localLeftLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
                                 }
                                 else
                                 {
-                                    nodeData.HCM2010_localThruLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1];
+                                    nodeData.HCM2010_localThruLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
                                 }
 
                             }
@@ -253,19 +253,19 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                             }
                         }
 
-                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1] != null)
+                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN] != null)
                         {
-                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1].mIsSharedBySettings)
+                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mIsSharedBySettings)
                             {
                                 if (nodeData.HCM2010_localRightLaneGroup[i] == null)
                                 {
-                                    nodeData.HCM2010_localRightLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1];
+                                    nodeData.HCM2010_localRightLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
                                 }
                                 else
                                 {
-                                    nodeData.HCM2010_localThruLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1];
+                                    nodeData.HCM2010_localThruLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
                                 }
 
                             }
@@ -285,33 +285,33 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                             }
                         }
 
-                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1] != null)
+                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN] != null)
                         {
-                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1].mIsSharedBySettings)
+                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mIsSharedBySettings)
                             {
-                                nodeData.HCM2010_localLeftLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN_1];
+                                nodeData.HCM2010_localLeftLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_LEFT_TURN];
                             }
                         }
 
-                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL] != null)
+                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU] != null)
                         {            
-                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL].mIsSharedBySettings )                
+                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU].mIsSharedBySettings )                
                             {
-                                nodeData.HCM2010_localThruLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_UNIVERSAL];
+                                nodeData.HCM2010_localThruLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_THRU];
                             }
                         }
 
-                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1] != null)
+                        if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN] != null)
                         {
-                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
-                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1].mIsSharedBySettings)
+                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mIsSharedBySettings)
                             {
-                                nodeData.HCM2010_localRightLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN_1];
+                                nodeData.HCM2010_localRightLaneGroup[i] = nodeData.HCM2010_localApproaches[i].lngrps[(int)DirectionEnum.LN_RIGHT_TURN];
                             }
                         }
 

@@ -54,10 +54,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
             // { Get the Left Minor Phase (1..8) Phase data }
             for (int approachLocalIndex = 1; approachLocalIndex <= 8; approachLocalIndex++)
             {
-                if (HCM2010_SignalSupportParseData.DoesCurrentLaneGroupExist(nodeData, approachLocalIndex, flagUsePermittedLaneGroup: true))
+                if (HCM2010_SignalSupportParseData.DoesCurrentLaneGroupExist(nodeData, approachLocalIndex, true))
                 {
                     TCLaneGroup currentLaneGroup;
-                    currentLaneGroup = HCM2010_SignalSupportParseData.GetCurrentLaneGroup(nodeData, approachLocalIndex, flagUsePermittedLaneGroup: true);
+                    currentLaneGroup = HCM2010_SignalSupportParseData.GetCurrentLaneGroup(nodeData, approachLocalIndex, true);
                     if (currentLaneGroup != null)
                     {
                         currentPhase = HCM2010_SignalSupportPhaseSettings.GetCurrentPhase(
@@ -232,8 +232,8 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
             }
             // Get the Current Phase Lane group
             currentPhaseDirection = HCM2010_SignalSupportParseData.GetCurrentLaneGroup(nodeData, currentPhaseIndex,
-                flagUsePermittedLaneGroup: true).mLaneGroupDirection;
-            if (currentPhaseDirection < DirectionEnum.LN_FIRST_DIR || currentPhaseDirection > DirectionEnum.LN_VENTROP)
+                true).mLaneGroupDirection;
+            if (currentPhaseDirection < DirectionEnum.LN_LEFT_TURN_2 || currentPhaseDirection > DirectionEnum.LN_RIGHT_TURN_2)
             {
                 return result;
             }
@@ -352,7 +352,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                 else
                 {
                     flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = true;
-                    currentPhase.mPhaseNet.mNetworkIsChanged = true;
+                    ((TCNetwork)currentPhase.mPhaseNet).mNetworkIsChanged = true;
                     result = currentPhaseMaxGreenN;
                 }
             }
