@@ -1,5 +1,9 @@
+using System;
+using System.IO;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioTests.Files;
 using SynchroStudioTests.Optimization;
 using Xunit;
 
@@ -44,6 +48,36 @@ namespace SynchroStudioTests.Tools
             Assert.NotEqual(15, a.Sig(2).GetLG(eb, DirectionEnum.LN_RIGHT_TURN).laneGroupScenario.mTurnSpeed);
             Assert.All(new[] { 1, 2, 3 }, k => Assert.Equal(1800, a.Thru(k, 30 + k).laneGroupScenario.mIdealSatFlow));
             Assert.All(new[] { 1, 2, 3 }, k => Assert.Equal(16, a.Sig(k).GetApproach(a.Sig(k).FindApproachIdFromNode(20 + k)).CWWidth));
+        }
+
+        // The Defaults button with a file: its network settings and detector templates come in; the network keeps its nodes.
+        [Fact]
+        public void DefaultNetSetsLoadsTheSettingsAndTemplatesOfAFile()
+        {
+            var session = new ProjectFileTests.Session();
+            CoreProject NewProject() => new CoreProject(new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = session, DefaultsProjectProvider = session });
+            CoreProject defaults = NewProject();
+            defaults.ActiveNetwork.DefWidth = 11;
+            defaults.ActiveNetwork.networkScenario.mingreen = 60;
+            defaults.ActiveNetwork.AddTemplate("Stop bar", null);
+            string file = Path.Combine(Path.GetTempPath(), "defaults_" + Guid.NewGuid().ToString("N") + ".syn");
+            Assert.True(defaults.SaveFile(file, file, false, (int)FileTypeNames.ftNETx, Guid.Empty, false).Success);
+            CoreNetwork net = NewProject().ActiveNetwork;
+            net.BuildNode(eObjType.OT_SIGNAL, 1);
+
+            try
+            {
+                net.DefaultNetSets(file, new SetOf<SIM_DefaultsCategoryEnum> { SIM_DefaultsCategoryEnum.SIM_NET_DEFAULTS, SIM_DefaultsCategoryEnum.SIM_DETECTOR_TEMPLATES });
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+
+            Assert.Equal(11, net.DefWidth);
+            Assert.Equal(60, net.networkScenario.mingreen);
+            Assert.True(net.FindTemplate("Stop bar") >= 0);
+            Assert.NotNull(net.NetNode(1));
         }
     }
 }

@@ -968,7 +968,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         grpByInt = 3,
         grpByRec = 4,
         grpByPlan = 5,
-        grpByDuration = 6 // hhmm format
+        grpByDuration = 6, // hhmm format
+        // mw-tools (issue 20): the data access window writes turning movement counts by intersection (its
+        // SynchroStudioPresentation copy groups them by eGroupBy.Int)
+        tmc = grpByInt
     }
     public enum eHCM6thRow : int
     {

@@ -621,7 +621,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         MULTI_STAT_TYPE = 4,
         NODE_NUM_STAT_TYPE = 5,
         eAdd = 6,
-        eOnlyWarmup = 7
+        eOnlyWarmup = 7,
+        // mw-tools (issue 20): the data access window's intersections whose volumes are read and written: the
+        // signalized and the unsignalized ones (its SynchroStudioPresentation copy lists epSigned, epUnsignedOnly)
+        soDataReadVolumes = SIG_STAT_TYPE, soDataWriteVolumes = UNSIG_STAT_TYPE
     }
 
     public enum SIM_StationOffsetEnum
