@@ -1012,7 +1012,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         go8x2 = 0,
         go8x6 = 1,
         go13x24 = 2,
-        go25x48 = 3
+        go25x48 = 3,
+        // mw-tools (issue 20): the time-cluster window's colour grid (its older copy, SynchroStudio/Synchro/SynTimeClusterFrm.cs, asks go13x24)
+        goAutomeasure = go13x24
     }
 
     [Flags]
