@@ -1,3 +1,4 @@
+using SynReportUnit;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -13,6 +14,7 @@ using Microsoft.Win32;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Views.TIA;
+using SynchroStudio.Presentation.PresentationUtilities;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
@@ -27,6 +29,8 @@ namespace SynchroStudio.Synchro.Views
     public partial class SynReportSetupFrm
     
     {
+        private const int TIADistReportIndex = 48;
+        private const int TIAImpactedReportIndex = 49;
         #region Public Properties
 
         public TModalResult ModalResult { get; protected set; } = TModalResult.mrCancel;
@@ -40,7 +44,7 @@ namespace SynchroStudio.Synchro.Views
             
         };
         internal SynColorSelFrm FColorSelect = new SynColorSelFrm();
-        internal SynTReportInfo FReportInfo = new SynTReportInfo();
+        internal TReportInfo FReportInfo = new TReportInfo();
         internal TReportType FCurPanelReportType;
         internal string FReportSelectionParameters = string.Empty;
         internal bool FInExpand;
@@ -69,7 +73,7 @@ namespace SynchroStudio.Synchro.Views
         #region All Events
         public void Button5Click(object Sender, RoutedEventArgs e)
         {
-            FColorSelect.Show(Shape1, TGridOrdering.fromMasterPanel);
+            FColorSelect.Show(Shape1, TGridOrdering.go13x24);
         }
 
         public void DefaultsClick(object Sender, RoutedEventArgs e)
@@ -80,7 +84,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void Command4Click(object Sender, RoutedEventArgs e)
         {
-            FColorSelect.Show(Shape2, TGridOrdering.fromMasterPanel);
+            FColorSelect.Show(Shape2, TGridOrdering.go13x24);
         }
 
         public void FontButton(object Sender, RoutedEventArgs e)
@@ -93,7 +97,7 @@ namespace SynchroStudio.Synchro.Views
             var frmFontDialog = new FontDialog() { Owner = this };
             frmFontDialog.FontInfo = new FontInfo()
             {
-                Font = new Typeface(new FontFamily(FReportInfo.FontNames[t]), FReportInfo.FontStyles[t],
+                Font = new Typeface(new FontFamily(FReportInfo.FontNames[t]), FReportInfo.FontStyle[t],
                     FReportInfo.FontWeights[t], FontStretches.Normal),
                 FontSize = FReportInfo.FontSizes[t],
                 FontBrush = Brushes.Black,
@@ -104,7 +108,7 @@ namespace SynchroStudio.Synchro.Views
             if (frmFontDialog.ShowDialog() == true)
             {
                 FReportInfo.FontSizes[t] = (int)frmFontDialog.FontInfo.FontSize;
-                FReportInfo.FontStyles[t] = frmFontDialog.FontInfo.Font.Style;
+                FReportInfo.FontStyle[t] = frmFontDialog.FontInfo.Font.Style;
                 FReportInfo.FontNames[t] = frmFontDialog.FontInfo.Font.FontFamily.ToString();
                 FReportInfo.FontWeights[t] = frmFontDialog.FontInfo.Font.Weight;
 
@@ -139,14 +143,14 @@ namespace SynchroStudio.Synchro.Views
 
         public void GraphButtonClick(object Sender, RoutedEventArgs e)
         {
-            DoLoadPanel(TReportPanel.rpGraphics, TReportType.Undefined);
+            DoLoadPanel(TReportPanel.rpGraphics, TReportType.rpt25);
             FSaveGraphics = true;
         }
 
 
         public void HeaderBtnClick(object Sender, RoutedEventArgs e)
         {
-            DoLoadPanel(TReportPanel.rpHeader, TReportType.Undefined);
+            DoLoadPanel(TReportPanel.rpHeader, TReportType.rpt25);
             FSaveHeader = true;
         }
 
@@ -314,9 +318,9 @@ namespace SynchroStudio.Synchro.Views
 	        if (Item.HasItems)
                 return;
 
-	        if (Item.SelectedIndex == (int)TReportType.DistTIA)
+	        if (Item.SelectedIndex == TIADistReportIndex)
                 FTIASelected = true;
-	        if (Item.SelectedIndex == (int)TReportType.Impacted)
+	        if (Item.SelectedIndex == TIAImpactedReportIndex)
                 FTIASelected = true;
 
 	        if (Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
@@ -326,9 +330,9 @@ namespace SynchroStudio.Synchro.Views
 	        }
 	        DoTreeClick(Item);
 
-	        if (Item.SelectedIndex == (int)TReportType.DistTIA)
+	        if (Item.SelectedIndex == TIADistReportIndex)
 		        FReportWnNetwork.bDistReport = true;
-	        if (Item.SelectedIndex == (int)TReportType.Impacted)
+	        if (Item.SelectedIndex == TIAImpactedReportIndex)
 		        FReportWnNetwork.bImpacted = true;
 
 	        FTIASelected = FReportWnNetwork.bDistReport || FReportWnNetwork.bImpacted;
@@ -402,11 +406,11 @@ namespace SynchroStudio.Synchro.Views
                         parentChild = child;
                         if (parentChild.StateIndex == 1)
                         {
-                            if (new[]{(int)TReportType.DistTIA,(int)TReportType.Impacted}.Contains(parentChild.SelectedIndex))
+                            if (new[]{TIADistReportIndex,TIAImpactedReportIndex}.Contains(parentChild.SelectedIndex))
                             {
-                                if (parentChild.SelectedIndex == (int)TReportType.DistTIA)
+                                if (parentChild.SelectedIndex == TIADistReportIndex)
                                     FReportWnNetwork.bDistReport = true;
-                                if (parentChild.SelectedIndex == (int)TReportType.Impacted)
+                                if (parentChild.SelectedIndex == TIAImpactedReportIndex)
                                     FReportWnNetwork.bImpacted = true;
                                 FTIASelected = true;
                             }
@@ -424,27 +428,27 @@ namespace SynchroStudio.Synchro.Views
 
         private void DoShowPanel(int nIndex)
         {
-            TReportType nRepType = TReportType.IntReport;
+            TReportType nRepType = TReportType.rptInt1;
             nRepType = (TReportType)nIndex;
 
             switch (nRepType)
             {
-                case TReportType.ArtReport:
+                case TReportType.rptArt:
                     DoLoadPanel(TReportPanel.rpArt, nRepType);
                     break;
-                case TReportType.IntMOE:
-                case TReportType.ApproachMOE:
+                case TReportType.rptNet1:
+                case TReportType.rptNet2:
                     DoLoadPanel(TReportPanel.rpMOE, nRepType);
                     break;
-                case TReportType.MOEReport:
-                case TReportType.ArtMOE:
-                    DoLoadPanel(TReportPanel.rpArtMOE, nRepType);
+                case TReportType.rptFile1:
+                case TReportType.rptFile2:
+                    DoLoadPanel(TReportPanel.rpMOEFile, nRepType);
                     break;
                 default:
-                    if (nRepType >= TReportType.IntReport && nRepType <= TReportType.StatReport)
+                    if (nRepType >= TReportType.rptInt1 && nRepType <= TReportType.rptInt7)
                         DoLoadPanel(TReportPanel.rpInt, nRepType);
                     else
-                        DoLoadPanel(TReportPanel.rpNone, TReportType.Undefined);
+                        DoLoadPanel(TReportPanel.rpNone, TReportType.rpt25);
                     break;
             }
         }
@@ -475,12 +479,12 @@ namespace SynchroStudio.Synchro.Views
 
             switch (Node.SelectedIndex)
             {
-                case (int)TReportType.DistTIA:
+                case TIADistReportIndex:
                     FTIASelected = true;
                     FReportWnNetwork.bDistReport = true;
                     FReportWnNetwork.bImpacted = false;
                     break;
-                case (int)TReportType.Impacted:
+                case TIAImpactedReportIndex:
                     FTIASelected = true;
                     FReportWnNetwork.bDistReport = false;
                     FReportWnNetwork.bImpacted = true;
@@ -542,16 +546,16 @@ namespace SynchroStudio.Synchro.Views
             
             if (DoMultiTreeSelection())
             {
-                DoLoadPanel(TReportPanel.rpNone, TReportType.Undefined);
+                DoLoadPanel(TReportPanel.rpNone, TReportType.rpt25);
                 return;
             }
 
-            if(new[] {(int)TReportType.DistTIA,(int)TReportType.Impacted}.Contains(Node.SelectedIndex))
+            if(new[] {TIADistReportIndex,TIAImpactedReportIndex}.Contains(Node.SelectedIndex))
             {
                 FTIASelected = true;
-                if (Node.SelectedIndex == (int)TReportType.DistTIA)
+                if (Node.SelectedIndex == TIADistReportIndex)
                     FReportWnNetwork.bDistReport=true;
-                if (Node.SelectedIndex == (int)TReportType.Impacted)
+                if (Node.SelectedIndex == TIAImpactedReportIndex)
                     FReportWnNetwork.bImpacted = true;
             }
 
@@ -586,10 +590,10 @@ namespace SynchroStudio.Synchro.Views
         private void DoLoadPanel(TReportPanel rp, TReportType rpt)
         {
             DoSavePanel();
-            MOEPanel.Visibility = (rp == TReportPanel.rpMOE || rp == TReportPanel.rpArtMOE) ? Visibility.Visible : Visibility.Hidden;
+            MOEPanel.Visibility = (rp == TReportPanel.rpMOE || rp == TReportPanel.rpMOEFile) ? Visibility.Visible : Visibility.Hidden;
             if (MOEPanel.Visibility == Visibility.Visible)
             {
-                    LabelScenario.Visibility = (rpt == TReportType.ArtMOE || rpt == TReportType.MOEReport) ? Visibility.Visible : Visibility.Hidden;
+                    LabelScenario.Visibility = (rpt == TReportType.rptFile2 || rpt == TReportType.rptFile1) ? Visibility.Visible : Visibility.Hidden;
                     lbScenarios.Visibility = LabelScenario.Visibility;
             }
             IntPanel.Visibility = (rp == TReportPanel.rpInt) ? Visibility.Visible : Visibility.Hidden;
@@ -597,13 +601,13 @@ namespace SynchroStudio.Synchro.Views
             GraphicsPanel.Visibility = (rp == TReportPanel.rpGraphics) ? Visibility.Visible : Visibility.Hidden;
             HeaderPanel.Visibility = (rp == TReportPanel.rpHeader) ? Visibility.Visible : Visibility.Hidden;
             FCurPanelReportType = rpt;
-            if (rpt >= TReportType.IntReport && rpt <= TReportType.StatReport)
+            if (rpt >= TReportType.rptInt1 && rpt <= TReportType.rptInt7)
             {
                 IntRptLst.FillMSList(FReportInfo.FIntReportOptions[(int)rpt].ToInt32());
                 return;
             }
 
-            if (rpt == TReportType.ArtReport)
+            if (rpt == TReportType.rptArt)
             {
                 artartList.SelectedItems.Clear();
                 for (int i = 0; i <= CommonConstants.MAX_ARTERIAL; i++)
@@ -619,7 +623,7 @@ namespace SynchroStudio.Synchro.Views
                 return;
             }
 
-            if (rpt >= TReportType.IntMOE && rpt <= TReportType.ArtMOE)
+            if (rpt >= TReportType.rptNet1 && rpt <= TReportType.rptFile2)
             {
                 MOERptLst.FillMSList(FReportInfo.FMOEReportOptions[(int)rpt].ToInt32());
                 DetailLst.Items.Clear();
@@ -628,7 +632,7 @@ namespace SynchroStudio.Synchro.Views
                     Content = "By Arterial"
                 });
                 DetailLst.Items.Add("Network/Zone Total");
-                if (rpt < TReportType.MOEReport)
+                if (rpt < TReportType.rptFile1)
                 {
                     DetailLst.Items.Insert(0, new ListBoxItem
                     {
@@ -662,20 +666,20 @@ namespace SynchroStudio.Synchro.Views
                 return;
             }
 
-            FCurPanelReportType = TReportType.Undefined;
+            FCurPanelReportType = TReportType.rpt25;
         }
 
         private void DoSavePanel()
         {
-            if (FCurPanelReportType == TReportType.Undefined)
+            if (FCurPanelReportType == TReportType.rpt25)
                 return;
-            if (FCurPanelReportType >= TReportType.IntReport && FCurPanelReportType <= TReportType.StatReport)
+            if (FCurPanelReportType >= TReportType.rptInt1 && FCurPanelReportType <= TReportType.rptInt7)
             {
                 FReportInfo.FIntReportOptions[(int)FCurPanelReportType] = SetOf<TReportOptionsEnum>.FromInt32(IntRptLst.RetrieveMSList());
                 return;
             }
             
-            if (FCurPanelReportType == TReportType.ArtReport)
+            if (FCurPanelReportType == TReportType.rptArt)
             {
                 for (int i = 0; i <= CommonConstants.MAX_ARTERIAL; i++)
                 {
@@ -700,10 +704,10 @@ namespace SynchroStudio.Synchro.Views
                 return;
             }
 
-            if (FCurPanelReportType >= TReportType.IntMOE && FCurPanelReportType <= TReportType.ArtMOE)
+            if (FCurPanelReportType >= TReportType.rptNet1 && FCurPanelReportType <= TReportType.rptFile2)
             {
                 FReportInfo.FMOEReportOptions[(int)FCurPanelReportType] = SetOf<TMOEReportOptionsEnum>.FromInt32(MOERptLst.RetrieveMSList());
-                if (FCurPanelReportType < TReportType.MOEReport)
+                if (FCurPanelReportType < TReportType.rptFile1)
                 {
                     FReportInfo.FMOEReportDetail[(int)FCurPanelReportType] = SetOf<TMOEReportDetailEnum>.FromInt32(DetailLst.RetrieveMSList());
                 }
@@ -736,7 +740,7 @@ namespace SynchroStudio.Synchro.Views
             string fontNamestr = FReportInfo.FontNames[t];
             if (FReportInfo.FontWeights[t] == FontWeights.Bold)
                 fontNamestr += " Bold";
-            if (FReportInfo.FontStyles[t] == FontStyles.Italic)
+            if (FReportInfo.FontStyle[t] == FontStyles.Italic)
                 fontNamestr += " Italic";
             fontNamestr = fontNamestr + " " + FReportInfo.FontSizes[t].dStr();
             if (t == 0)
@@ -745,7 +749,7 @@ namespace SynchroStudio.Synchro.Views
                 Panel2.Text = fontNamestr;
             FontNames[t] = FReportInfo.FontNames[t];
             FontSizes[t] = FReportInfo.FontSizes[t];
-            FontStyle[t] = FReportInfo.FontStyles[t];
+            FontStyle[t] = FReportInfo.FontStyle[t];
             FontWeight[t] = FReportInfo.FontWeights[t];
         }
         public void ApplyClick(object sender, RoutedEventArgs e)
@@ -760,34 +764,34 @@ namespace SynchroStudio.Synchro.Views
                 FReportInfo.header[5] = Header5.Text;
                 FReportInfo.header[6] = Header6.Text;
                 FReportInfo.header[7] = Header7.Text;
-                FReportInfo.page1 = Page1.Text.dVal();
+                FReportInfo.page1 = GrapHelpUnitUnit.dVal(Page1.Text);
             }
 
             if (FSaveGraphics)
             {
-                FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
-                if (ShadeChk.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goShading);
-                if (HCheck.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goHLines);
+                FReportInfo.graphOptions = new SetOf<sGraphOptionsEnum>();
+                if (ShadeChk.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goShading);
+                if (HCheck.IsChecked.GetValueOrDefault()) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goHLines);
                 FReportInfo.shadeColors[0] = ((SolidColorBrush)Shape1.Fill).Color;
                 FReportInfo.shadeColors[1] = ((SolidColorBrush)Shape2.Fill).Color;
                 for (int t=FontNames.GetLowerBound(0); t <= FontNames.GetUpperBound(0); t++)
                 {
                     FReportInfo.FontNames[t] = FontNames[t];
                     FReportInfo.FontSizes[t] = FontSizes[t];
-                    FReportInfo.FontStyles[t] = FontStyle[t];
+                    FReportInfo.FontStyle[t] = FontStyle[t];
                     FReportInfo.FontWeights[t] = FontWeight[t];
                 }
 
                 switch (piccmb.SelectedIndex)
                 {
                     case 1:
-                        FReportInfo.Display = eReportDisplay.PicText;
+                        FReportInfo.Display = eReportDisplay.rptBW;
                         break;
                     case 2:
-                        FReportInfo.Display = eReportDisplay.Picture;
+                        FReportInfo.Display = eReportDisplay.rptNoPic;
                         break;
                     default:
-                        FReportInfo.Display = eReportDisplay.Text;
+                        FReportInfo.Display = eReportDisplay.rptColor;
                         break;
                 }
             }
@@ -808,10 +812,10 @@ namespace SynchroStudio.Synchro.Views
                     foreach (var child in ((DelphiTreeViewItem)tvReport.Items[i]).Items)
                     {
                         DelphiTreeViewItem parentChild = (DelphiTreeViewItem)child;
-                        if (new[]{(int)TReportType.DistTIA,(int)TReportType.Impacted}.Contains(parentChild.SelectedIndex))
+                        if (new[]{TIADistReportIndex,TIAImpactedReportIndex}.Contains(parentChild.SelectedIndex))
                         {
-                            if ((parentChild.SelectedIndex == (int)TReportType.DistTIA && FReportWnNetwork.bDistReport) ||
-                                (parentChild.SelectedIndex == (int)TReportType.Impacted && FReportWnNetwork.bImpacted))
+                            if ((parentChild.SelectedIndex == TIADistReportIndex && FReportWnNetwork.bDistReport) ||
+                                (parentChild.SelectedIndex == TIAImpactedReportIndex && FReportWnNetwork.bImpacted))
                             {
                                 nCount++;
                                 ((DelphiTreeViewItem) parentChild.Parent).IsExpanded = true;
@@ -856,9 +860,9 @@ namespace SynchroStudio.Synchro.Views
             lbScenarios.Items.Clear();
             lbScenarios.Items.SortDescriptions.Clear();
             int j = 0;
-            Array.Resize(ref FScenarioIDs, FReportWnNetwork.project.NetworkScenarios.Count);
-            Array.Resize(ref FScenarioNames, FReportWnNetwork.project.NetworkScenarios.Count);
-            foreach (var scenario in FReportWnNetwork.project.NetworkScenarios)
+            Array.Resize(ref FScenarioIDs, ((CoreProject)FReportWnNetwork.project).NetworkScenarios.Count);
+            Array.Resize(ref FScenarioNames, ((CoreProject)FReportWnNetwork.project).NetworkScenarios.Count);
+            foreach (var scenario in ((CoreProject)FReportWnNetwork.project).NetworkScenarios)
             {
                 FScenarioIDs[j] = scenario.NetworkID;
                 FScenarioNames[j] = scenario.networkScenario.ScenarioName;
@@ -868,15 +872,15 @@ namespace SynchroStudio.Synchro.Views
                 j++;
             }
             lbScenarios.Items.SortDescriptions.Add(new SortDescription("", ListSortDirection.Ascending));
-            FCurPanelReportType = TReportType.Undefined;
-            DoLoadPanel(TReportPanel.rpNone, TReportType.Undefined);
+            FCurPanelReportType = TReportType.rpt25;
+            DoLoadPanel(TReportPanel.rpNone, TReportType.rpt25);
             ZoneList.Items.SortDescriptions.Clear();
             FReportWnNetwork.ListZones(ZoneList);
             ZoneList.Items.SortDescriptions.Add(new SortDescription("", ListSortDirection.Ascending));
             ZoneList.Text = FReportWnNetwork.mNetworkCurZone;
             FReportWnNetwork.FillNodeNamesList(IntList, FLocalI, "%any%",
-                new SetOf<SIM_StatTypeEnumSetEnum>(SIM_StatTypeEnumSetEnum.Signalized, SIM_StatTypeEnumSetEnum.Unsignalized,
-                    SIM_StatTypeEnumSetEnum.Roundabout), false);
+                new SetOf<SIM_StatTypeEnumSetEnum>(SIM_StatTypeEnumSetEnum.SIG_STAT_TYPE, SIM_StatTypeEnumSetEnum.UNSIG_STAT_TYPE,
+                    SIM_StatTypeEnumSetEnum.NODE_NUM_STAT_TYPE), false);
 
             if (FLocalI != 0)
             {
@@ -926,19 +930,19 @@ namespace SynchroStudio.Synchro.Views
 
             switch (FReportInfo.Display)
             {
-                case eReportDisplay.PicText:
+                case eReportDisplay.rptBW:
                     piccmb.SelectedIndex = 1;
                     break;
-                case eReportDisplay.Picture:
+                case eReportDisplay.rptNoPic:
                     piccmb.SelectedIndex = 2;
                     break;
-                default: //eReportDisplay.Text
+                default: //eReportDisplay.rptColor
                     piccmb.SelectedIndex = 0;
                     break;
             }
 
-            ShadeChk.IsChecked = FReportInfo.graphOptions.Contains(TGraphOptionsEnum.goShading);
-            HCheck.IsChecked = FReportInfo.graphOptions.Contains(TGraphOptionsEnum.goHLines);
+            ShadeChk.IsChecked = FReportInfo.graphOptions.Contains(sGraphOptionsEnum.goShading);
+            HCheck.IsChecked = FReportInfo.graphOptions.Contains(sGraphOptionsEnum.goHLines);
             Shape1.Fill = new SolidColorBrush(FReportInfo.shadeColors[0]);
             Shape2.Fill = new SolidColorBrush(FReportInfo.shadeColors[1]);
             DoSetFontName(0);
@@ -1013,7 +1017,7 @@ namespace SynchroStudio.Synchro.Views
 
             FReportWnNetwork = aNetwork;
             FLocalI = i;
-            FReportInfo = new SynTReportInfo(FReportWnNetwork, GrapHelpUnitUnit.REGKEY_REPORT70);
+            FReportInfo = new TReportInfo(FReportWnNetwork, GrapHelpUnitUnit.REGKEY_REPORT70);
             FReportInfo.ReadFromIni(false);
             DoSetupControls();
 
@@ -1039,22 +1043,22 @@ namespace SynchroStudio.Synchro.Views
                     FReportInfo.header[5] = Header5.Text;
                     FReportInfo.header[6] = Header6.Text;
                     FReportInfo.header[7] = Header7.Text;
-                    FReportInfo.page1 = Page1.Text.dVal();
+                    FReportInfo.page1 = GrapHelpUnitUnit.dVal(Page1.Text);
                     switch (piccmb.SelectedIndex)
                     {
                         case 1:
-                            FReportInfo.Display = eReportDisplay.PicText;
+                            FReportInfo.Display = eReportDisplay.rptBW;
                             break;
                         case 2:
-                            FReportInfo.Display = eReportDisplay.Picture;
+                            FReportInfo.Display = eReportDisplay.rptNoPic;
                             break;
-                        default: //eReportDisplay.Text
-                            FReportInfo.Display = eReportDisplay.Text;
+                        default: //eReportDisplay.rptColor
+                            FReportInfo.Display = eReportDisplay.rptColor;
                             break;
                     }
-                    FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
-                    if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goShading);
-                    if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goHLines);
+                    FReportInfo.graphOptions = new SetOf<sGraphOptionsEnum>();
+                    if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goShading);
+                    if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goHLines);
                     FReportInfo.shadeColors[0] = ((SolidColorBrush)Shape1.Fill).Color;
                     FReportInfo.shadeColors[1] = ((SolidColorBrush)Shape2.Fill).Color;
                     FReportInfo.WriteToIni();
@@ -1076,7 +1080,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                     FReportInfo.FReportApproachId = 0;
 
-                    if ((new SetOf<TReportType>(TReportType.MOEReport, TReportType.ArtMOE) * FReportInfo.FReportTypeSet) != new SetOf<TReportType>())
+                    if ((new SetOf<TReportType>(TReportType.rptFile1, TReportType.rptFile2) * FReportInfo.FReportTypeSet) != new SetOf<TReportType>())
                     {
                         nCount = 0;
                         found = false;
@@ -1212,11 +1216,11 @@ namespace SynchroStudio.Synchro.Views
 
             FReportWnNetwork = aNetwork;
             FLocalI = 0;
-            FReportInfo = new SynTReportInfo(FReportWnNetwork, GrapHelpUnitUnit.REGKEY_REPORT70);
+            FReportInfo = new TReportInfo(FReportWnNetwork, GrapHelpUnitUnit.REGKEY_REPORT70);
             FReportInfo.ReadFromIni(false);
             DoSetupControls();
             FReportInfo.FReportTypeSet =
-                new SetOf<TReportType>(TReportType.PTRep, TReportType.phasingtiminggraphical, TReportType.PoliciesTRep);
+                new SetOf<TReportType>(TReportType.rptHCM2010TWSCPedestrians, TReportType.rptHCM6thTWSCPedestrians, TReportType.rptHCM7thTWSCPedestrians);
             FReportInfo.header[0] = Header0.Text;
             FReportInfo.header[1] = Header1.Text;
             FReportInfo.header[2] = Header2.Text;
@@ -1225,23 +1229,23 @@ namespace SynchroStudio.Synchro.Views
             FReportInfo.header[5] = Header5.Text;
             FReportInfo.header[6] = Header6.Text;
             FReportInfo.header[7] = Header7.Text;
-            FReportInfo.page1 = Page1.Text.dVal();
+            FReportInfo.page1 = GrapHelpUnitUnit.dVal(Page1.Text);
             switch (piccmb.SelectedIndex)
             {
                 case 1:
-                    FReportInfo.Display = eReportDisplay.PicText;
+                    FReportInfo.Display = eReportDisplay.rptBW;
                     break;
                 case 2:
-                    FReportInfo.Display = eReportDisplay.Picture;
+                    FReportInfo.Display = eReportDisplay.rptNoPic;
                     break;
-                default: //eReportDisplay.Text
-                    FReportInfo.Display = eReportDisplay.Text;
+                default: //eReportDisplay.rptColor
+                    FReportInfo.Display = eReportDisplay.rptColor;
                     break;
             }
 
-            FReportInfo.graphOptions = new SetOf<TGraphOptionsEnum>();
-            if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goShading);
-            if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(TGraphOptionsEnum.goHLines);
+            FReportInfo.graphOptions = new SetOf<sGraphOptionsEnum>();
+            if (ShadeChk.IsChecked.Value) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goShading);
+            if (HCheck.IsChecked.Value) FReportInfo.graphOptions.Include(sGraphOptionsEnum.goHLines);
             FReportInfo.shadeColors[0] = ((SolidColorBrush)Shape1.Fill).Color;
             FReportInfo.shadeColors[1] = ((SolidColorBrush)Shape2.Fill).Color;
             FReportInfo.FReportNodeId = 0;

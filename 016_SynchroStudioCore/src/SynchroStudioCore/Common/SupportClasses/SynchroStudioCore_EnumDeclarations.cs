@@ -858,7 +858,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
-        GE_3_ERROR = 4
+        GE_3_ERROR = 4,
+        // The MVVM controller's name of the level that stops the program.
+        HALT = elTerminate
     }
 
     public enum TFieldType
@@ -1141,7 +1143,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         muMetricKm = 1,
         muMetricM = 2,
         muMetricDm = 3,
-        muMetricCm = 4
+        muMetricCm = 4,
+        // The map window's names (issue 14): feet, and the metric network's decimeters.
+        english = muImperialFt, metric = muMetricDm
     }
     public enum TMetricType
     {

@@ -45,7 +45,18 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowCircLanes,
         rowSpeed,
         rowColor,
-        rowTransparent
+        rowTransparent,
+        // The node window's names (SynNodeEditFrm; row 0, the label row, is its border) and the row sets' controller row.
+        Undefined = rowLabel, NodeID = rowNode, ATMSId = rowATMSControllerID, ATMSImport = rowATMSImport,
+        ATMSExport = rowATMSExport, Zone = rowZone, XCoord = rowX, YCoord = rowY, ZCoord = rowZ, ControlType = rowController,
+        Description = rowMemo, CycleText = rowCycle, Locked = rowLock, OptCycle = rowOptCycle, OptSplits = rowOptSplits,
+        ActCycle = rowActCycle, NaturalCycle = rowNatCycle, Vc = rowMaxVC, Delay = RowIntDelay, Los = rowIntLOS, Icu = RowICU,
+        Icu_Los = RowICULOS, Offset = rowOffset, RefTo = rowRefTo, RefPhase = rowRefPhase, CoordMode = rowCoordinationmode,
+        Master = rowMaster, Yield = rowYield, Fdw = rowFlashDontWalk, StopInWalk = rowStopInWalk,
+        MandatoryStop = rowNoReactionDelayOnYellow, ActCycle90 = rowActCycle90, ActCycle70 = rowActCycle70,
+        ActCycle50 = rowActCycle50, ActCycle30 = rowActCycle30, ActCycle10 = rowActCycle10, InRadius = rowInRadius,
+        OutRadius = rowOutRadius, CircLanes = rowCircLanes, Speed = rowSpeed, InColor = rowColor, Transparent = rowTransparent,
+        CONTROLLER_NODE_ROW = rowController
     };
     #endregion
 
@@ -274,7 +285,11 @@ namespace SynchroStudioCore.Common.SupportClasses {
         stepClose,
         stepExport,
         // the names of the ATMS export view (SynATMSExportFrm)
-        Start = stepSelectBucket, Complete = stepExport
+        Start = stepSelectBucket, Complete = stepExport,
+        // the names of the ATMS import view (SynATMSImportFrm)
+        selectBucket = stepSelectBucket, selectFile = stepSelectFile, selectDate = stepSelectDate,
+        selectIntersection = stepSelectIntersection, validate = stepValidate, preview = stepPreview,
+        results = stepImport, done = stepClose
     };
 
     #region eSupportedFileVersions enum
