@@ -621,7 +621,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         MULTI_STAT_TYPE = 4,
         NODE_NUM_STAT_TYPE = 5,
         eAdd = 6,
-        eOnlyWarmup = 7
+        eOnlyWarmup = 7,
+        // mw-tools (issue 20): the data access window's intersections whose volumes are read and written: the
+        // signalized and the unsignalized ones (its SynchroStudioPresentation copy lists epSigned, epUnsignedOnly)
+        soDataReadVolumes = SIG_STAT_TYPE, soDataWriteVolumes = UNSIG_STAT_TYPE
     }
 
     public enum SIM_StationOffsetEnum
@@ -1011,7 +1014,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         go8x2 = 0,
         go8x6 = 1,
         go13x24 = 2,
-        go25x48 = 3
+        go25x48 = 3,
+        // mw-tools (issue 20): the time-cluster window's colour grid (its older copy, SynchroStudio/Synchro/SynTimeClusterFrm.cs, asks go13x24)
+        goAutomeasure = go13x24
     }
 
     [Flags]
