@@ -238,6 +238,14 @@ namespace SynchroStudio.Common.SupportClasses
             }
         }
 
+        // A point of the panel on the screen, in the device-independent pixels of a popup with the given DPI
+        // (where the map's node and link menus open).
+        public Point DPIPointToScreen(Point pt, DpiScale popupDpi)
+        {
+            Point screen = PointToScreen(pt);
+            return new Point(screen.X / popupDpi.DpiScaleX, screen.Y / popupDpi.DpiScaleY);
+        }
+
         // Arrow keys scroll a quarter of the view, +/- zoom; handled keys are marked.
         public void CheckKeyDown(object Sender, ref KeyEventArgs e)
         {

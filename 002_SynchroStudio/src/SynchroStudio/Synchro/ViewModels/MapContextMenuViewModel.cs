@@ -2,6 +2,7 @@
 // NodeContextMenuViewModel), from their callers: the map window they act on and the menu's open state, which a
 // command closes before it acts (the window's popups bind IsOpen to it).
 using System.ComponentModel;
+using System.Windows.Input;
 using SynchroStudio.Synchro.Views;
 
 namespace SynchroStudio.Synchro.ViewModels
@@ -16,6 +17,9 @@ namespace SynchroStudio.Synchro.ViewModels
         }
 
         public SynMapFrm ParentView { get; }
+
+        // Deletes what the menu was opened on (the window's Delete key runs it).
+        public ICommand Delete { get; protected set; }
 
         public bool IsMenuOpen
         {

@@ -20,7 +20,6 @@ namespace SynchroStudio.Synchro.ViewModels
         public ICommand SimulationOptions { get; }
         public ICommand TimeSpace { get; }
         public ICommand Move { get; }
-        public ICommand Delete { get; }
 
         public NodeContextMenuViewModel(SynMapFrm parentView) : base(parentView)
         {

@@ -1,6 +1,7 @@
 using SynchroStudio.Synchro.Views;
 using System.Windows.Input;
 using SynchroStudio.Commands;
+using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
 using SynchroStudio.Graphics;

@@ -1,0 +1,59 @@
+// Written for issue 14 (declared nowhere): members of the map window that its pieces call and none of them holds.
+using System.IO;
+using SharpDX.DirectWrite;
+using SharpDX.Mathematics.Interop;
+using SynchroStudio.Common.SupportClasses;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using viewBase;
+
+namespace SynchroStudio.Synchro.Views
+{
+    public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
+    {
+        // The main window's multiple selection becomes the map's (highlighted as a multi-selection).
+        public void SetIMulti(TIntegerValuesList aNodeIds)
+        {
+            imultiSels.Assign(aNodeIds);
+            SelectedNodeID = 0;
+            mapSel = eMapSel.msMulti;
+            PaintHighlightsAndFinishDraw();
+        }
+
+        // A point clicked inside a node is taken as that node's point (links start and end on nodes).
+        private void AdjustPoint(ref PointInfo pt)
+        {
+            int nodeId = GetNet().NodeInPoint(pt);
+            if (nodeId > 0 && GetNet().NetNode(nodeId) != null)
+            {
+                pt = GetNet().NetNode(nodeId).mCNodePoint;
+            }
+        }
+
+        // The printed map's title and description: the project's file and the scenario shown.
+        private string GetMapFormCaption()
+        {
+            string fileName = GetNet().project.FileName;
+            return string.IsNullOrEmpty(fileName) ? "Map" : "Map - " + Path.GetFileName(fileName);
+        }
+
+        private string GetMapFormDescription()
+        {
+            return SynMainFrmModel.frmSynchroMain.DoGetProjectFileName();
+        }
+
+        // The Bing copyright line under a printed live map, at the picture's lower-left corner (as PaintMap on screen).
+        private void PrintBingCopyrights(Direct2DImage output_canvas, TPrinterObject printer_object)
+        {
+            using (var layout = new TextLayout(output_canvas.DirectWriteFactory, GrapHelpUnitUnit.BING_COPYRIGHT_STRING,
+                output_canvas.GetFont(new FontParameters("Arial", false, false, (float)GrapHelpUnitUnit.BING_TEXT_SIZE)),
+                float.PositiveInfinity, float.PositiveInfinity))
+            {
+                layout.TextAlignment = TextAlignment.Leading;
+                float top = (float)(printer_object.mImagePrintPixelSize.Y - layout.Metrics.Height);
+                output_canvas.D2dContext.DrawTextLayout(new RawVector2(0f, top), layout,
+                    output_canvas.GetBrush(ColorExtensions.IntToColor(GrapHelpUnitUnit.BING_TEXT_COLOR)));
+            }
+        }
+    }
+}
