@@ -104,7 +104,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             base.FormCreate(Sender, e);
 
             this.PropertyFormViewModel = new SynchroGridPropViewModel<HCM7thPedViewModel, PropFormGroupViewModel>(this, this.DataChanged);
-            this.PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             this.PropFormNodeId = 0;
             this.PropFormApproachId = 0;
 
@@ -491,9 +491,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             for (int approachIndex = 1; approachIndex <= 9; ++approachIndex)
             {
                 column_index1 = GrapHelpUnitUnit.ReportColumnApproachId(approachIndex);
-                if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[this.PropFormNodeId].mNodeLinks[column_index1] != null)
+                if (((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId).GetApproach(column_index1) != null)
                 {
-                    this.PropertyFormViewModel.SetupColumn(index, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), column_index1, DirectionEnum.All, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[column_index1 - 1], -1);
+                    this.PropertyFormViewModel.SetupColumn(index, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), column_index1, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[column_index1 - 1], -1);
                     (this.PropertyFormViewModel.ItemsSource[index] as HCM7thPedViewModel).HCM7thPed = this.mHCM7thPedNodeForm.HCM7thPed;
                     ++index;
                 }
@@ -506,7 +506,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             if (this.PropFormNodeId > 0)
             {
-                if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[this.PropFormNodeId] is TSignalized)
+                if (((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId) is CoreSignal)
                 {
                     this.mHCM7thPedNodeForm.SetLocalI(this.PropFormNodeId);
                     this.mHCM7thPedNodeForm.UpdateData();
@@ -530,20 +530,20 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             if (coreNode == null)
                 return;
 
-            if (!(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized))
+            if (!(coreNode is CoreSignal))
                 return;
 
-            TSignalized TSignalNode = (TSignalized)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId];
+            CoreSignal TSignalNode = (CoreSignal)coreNode;
 
 
             if (vm != null)
             {
-                var link = TSignalNode.GetLink(vm.ApproachId);
+                var link = TSignalNode.geometry.GetLink(vm.ApproachId);
                 if (link == null)
                     return;
 
                 ((CoreNetwork)PropFormProject.ActiveNetwork).BeginTrans(true);
-                ((HCM_Signal_PedBase)vm.HCM7thPed).WriteCrosswalkParameters(TSignalNode.mCoreNode as CoreSignal, vm.ApproachId);
+                ((HCM_Signal_PedBase)vm.HCM7thPed).WriteCrosswalkParameters(TSignalNode, vm.ApproachId);
 
                 ((CoreNetwork)this.PropFormProject.ActiveNetwork).EndTrans(default(SetOf<EFlagsEnum>));
                 SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(PropFormProject.ActiveNetwork);
@@ -552,14 +552,14 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             if (this.PropFormNodeId > 0)
             {
-                if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[this.PropFormNodeId] is TSignalized)
-                    TSignalNode = (TSignalized)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[this.PropFormNodeId];
+                if (((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId) is CoreSignal)
+                    TSignalNode = (CoreSignal)((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId);
                 else
                     return;
             }
             else
                 return;
-            ((HCM_Signal_PedBase)this.mHCM7thPedNodeForm.HCM7thPed).CalculateHCMPed(TSignalNode.mCoreNode as CoreSignal);
+            ((HCM_Signal_PedBase)this.mHCM7thPedNodeForm.HCM7thPed).CalculateHCMPed(TSignalNode);
         }
 
         public override void UpdateData()
@@ -579,7 +579,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             {
                 SynchroStudioCore.Common.SupportClasses.CommonExceptions.
                     PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, s.Message,
-                    "HCM7thPedForm.UpdateData", TExceptionLevel.Minor, "Main");
+                    "HCM7thPedForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
 
             this.PropertyGrid.ItemsSource = this.PropertyFormViewModel.ItemsSource;

@@ -14,6 +14,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 using HCM7thTWSC = SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
@@ -82,11 +83,11 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             if (viewModel.MultipleNodes.Count > 0)
             {
-                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
             }
             else
             {
-                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
             }
 
             // don't record the form for back tracking if it was opened from the HCM7thTWSCPedForm
@@ -113,7 +114,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             viewModel.MultipleNodes.Clear();
             viewModel.PropertyChanged += DataChanged;
 
-            viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
 
             SetupGrid(PropertyGrid, false);
 
@@ -142,11 +143,11 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             if (nIndex == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, nIndex, true, TFormView.fwSynForm);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, nIndex, true, TFormView.fvUseCurrent);
             }
             else if (nIndex != 5)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, nIndex, true, TFormView.fwHCM7thTWSCForm);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, nIndex, true, TFormView.fvUseCurrent);
             }
         }
         private int ComputationHCM7thTWSC(int totalLaneCount, bool bShowError = true)
@@ -169,7 +170,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel,
                     ex.Message,
-                    nameof(HCM7thTWSCPedNodeForm) + "." + Utility.GetMethodName(), TExceptionLevel.exBug, "Main");
+                    nameof(HCM7thTWSCPedNodeForm) + "." + Utility.GetMethodName(), TExceptionLevel.elError, "Main");
             }
 
             if ((sbytReturn == (int)ResultKind.ResultError) & bShowError)
@@ -194,7 +195,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel,
                     ex.Message,
-                    nameof(HCM7thTWSCPedNodeForm) + "." + Utility.GetMethodName(), TExceptionLevel.exBug, "Main");
+                    nameof(HCM7thTWSCPedNodeForm) + "." + Utility.GetMethodName(), TExceptionLevel.elError, "Main");
             }
             return sbytReturn;
         }
@@ -208,7 +209,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             viewModel.MultipleNodes.Clear();
             SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
             SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
-            viewModel.Project = ((CoreNetwork)a_net).project;
+            viewModel.Project = (SynProject)((CoreNetwork)a_net).project;
 
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref idx, ref lnDir, ref lnEArr);
 
@@ -325,7 +326,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.ROUND_UP_TRUNCATE,
+                    RoundType = RoundType.None,
                     RowLabel = "Ped Walking Speed (m/s)",
                     RowTooltip = "Editable: Ped Walking Speed (m/s)"
                 };
@@ -338,7 +339,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.ROUND_UP_TRUNCATE,
+                    RoundType = RoundType.None,
                     RowLabel = "Ped Walking Speed (ft/s)",
                     RowTooltip = "Editable: Ped Walking Speed (ft/s)"
                 };
@@ -352,7 +353,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 MinValue = 1,
                 MaxValue = 100,
                 DecimalPlaces = 1,
-                RoundType = RoundType.ROUND_UP_TRUNCATE,
+                RoundType = RoundType.None,
                 RowLabel = "Ped Clearance Time (s)",
                 RowTooltip = "Editable: Ped Clearance Time (s)"
             };
@@ -410,7 +411,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel,
                     ex.Message,
-                    nameof(HCM7thTWSCPedNodeForm) + "." + Utility.GetMethodName(), TExceptionLevel.exBug, "Main");
+                    nameof(HCM7thTWSCPedNodeForm) + "." + Utility.GetMethodName(), TExceptionLevel.elError, "Main");
             }
         }
 

@@ -95,7 +95,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message,
-                    "HCM7thForm.FormCreate", TExceptionLevel.Failure, "Main");
+                    "HCM7thForm.FormCreate", TExceptionLevel.elError, "Main");
             }
 
             PropFormNodeId = 0;
@@ -560,7 +560,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message,
-                    "HCM7thVehicleForm.UpdateData", TExceptionLevel.Failure, "Main");
+                    "HCM7thVehicleForm.UpdateData", TExceptionLevel.elError, "Main");
             }
 
             DataChanged(this, null);
@@ -640,7 +640,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 {
                     if (GetIsConflict_aNode.mApproachs[vLoop] != null)
                     {
-                        for (vIDir = DirectionEnum.UTurn; (byte)vIDir <= (byte)DirectionEnum.Right; ++vIDir)
+                        for (vIDir = DirectionEnum.LN_U_TURN; (byte)vIDir <= (byte)DirectionEnum.LN_RIGHT_TURN; ++vIDir)
                         {
                             vtpLG = (SynLaneGroup)GetIsConflict_aNode.GetLG(vLoop, vIDir);
 
@@ -648,7 +648,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                             {
                                 if (!result && GetIsConflict_aNode.mApproachs[vLoop].IsPhaseable(vIDir))
                                 {
-                                    for (vIP = SIM_ProtPermPhaseType.Protected; vIP <= SIM_ProtPermPhaseType.Permitted;
+                                    for (vIP = SIM_ProtPermPhaseType.SIM_PROTECTED; vIP <= SIM_ProtPermPhaseType.SIM_PERMITTED;
                                         ++vIP)
                                     {
                                         for (iphs = 0; iphs <= 3; ++iphs)
@@ -693,9 +693,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
                 result = int.MaxValue;
                 SynTimePlan vTP;
-                vTP = (SynTimePlan)columnViewModel.LaneGroup.GetNode().GetTimePlan();
+                vTP = (SynTimePlan)((CoreNode)columnViewModel.LaneGroup.GetNode()).GetTimePlan();
 
-                vPID = columnViewModel.LaneGroup.GetNode().GetPrimePhaseId(
+                vPID = ((SynSignal)columnViewModel.LaneGroup.GetNode()).GetPrimePhaseId(
                     columnViewModel.LaneGroup.mLaneGroupApproachId,
                     columnViewModel.LaneGroup.mLaneGroupDirection, ref vtpLG, ref vPhs,
                     ref INType, ref vVal);
@@ -757,7 +757,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             DirectionEnum vDIR = columnViewModel.Direction;
 
-            if ((byte)vDIR < (byte)DirectionEnum.Left || (byte)vDIR > (byte)DirectionEnum.Right)
+            if ((byte)vDIR < (byte)DirectionEnum.LN_LEFT_TURN || (byte)vDIR > (byte)DirectionEnum.LN_RIGHT_TURN)
             {
                 return;
             }
@@ -773,11 +773,11 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             {
                 vLG.laneGroupScenario.mHCM7thFlagDidUserChangeValue = false;
                 Overridable lv = vLG.laneGroupScenario.mHCM2010BlockageTimeOrPlatoonRatio;
-                vNode.GetNodeNet().BeginTrans(true);
+                ((CoreNetwork)vNode.GetNodeNet()).BeginTrans(true);
                 vNode.SaveForUndo();
                 vLG.SetData(lv.mDataAndFlag, eLGItem.mHCM2010BlockageTimeOrPlatoonRatio);
                 vNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.mHCM2010StaticData });
-                vNode.GetNodeNet().EndTrans(default);
+                ((CoreNetwork)vNode.GetNodeNet()).EndTrans(default);
 
                 UpdateData();
 
@@ -843,7 +843,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             DirectionEnum vDIR = columnViewModel.Direction;
 
-            if ((byte)vDIR < (byte)DirectionEnum.Left || (byte)vDIR > (byte)DirectionEnum.Right)
+            if ((byte)vDIR < (byte)DirectionEnum.LN_LEFT_TURN || (byte)vDIR > (byte)DirectionEnum.LN_RIGHT_TURN)
             {
                 return;
             }
@@ -906,7 +906,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             HCM7thVehicleViewModel columnViewModel = e.ColumnData as HCM7thVehicleViewModel;
             if (columnViewModel != null)
             {
-                if (((CoreNetwork)columnViewModel.LaneGroup.GetNode().GetNodeNet()).mIsMetric)
+                if (((CoreNetwork)((CoreNode)columnViewModel.LaneGroup.GetNode()).GetNodeNet()).mIsMetric)
                 {
                     e.DefaultValue = (float)(8d / METER_TO_FEET);
                     return;

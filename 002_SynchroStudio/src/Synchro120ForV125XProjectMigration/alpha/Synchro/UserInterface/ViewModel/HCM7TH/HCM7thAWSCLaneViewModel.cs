@@ -1,19 +1,10 @@
 using Microsoft.Extensions.DependencyInjection;
 
-using SynchroStudio.Common.Constants;
-using SynchroStudio.Common.IO.Net;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Common.Synchro.Configuration;
-using SynchroStudio.DataAccess.Constants;
 using SynchroStudio.Graphics;
-using SynchroStudio.Graphics.Dialogs.IO;
-using SynchroStudio.MoveToCore.Static;
-using SynchroStudio.Synchro.MainForm;
-using SynchroStudio.Utility;
 
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Static;
 
 
 using SynchroStudioCore.Synchro;
@@ -24,7 +15,6 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM7th;
 
-using Synchro.FormLib;
 
 using System;
 using System.Windows;

@@ -2,7 +2,6 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Static;
 
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using SynchroStudioPresentation;
