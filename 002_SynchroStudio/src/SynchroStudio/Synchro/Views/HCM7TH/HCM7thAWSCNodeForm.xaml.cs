@@ -19,6 +19,7 @@ using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
@@ -106,13 +107,13 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         return;
       if (direction == 0)
       {
-        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), this.viewModel.NodeId, direction, true, TFormView.fvApproach);
+        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), this.viewModel.NodeId, direction, true, TFormView.fvUseCurrent);
       }
       else
       {
         if (direction == 5)
           return;
-        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), this.viewModel.NodeId, direction, true, TFormView.fvMovement);
+        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), this.viewModel.NodeId, direction, true, TFormView.fvUseCurrent);
       }
     }
 
@@ -261,7 +262,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         MinValue = 0,
         MaxValue = 1000,
         DecimalPlaces = 1,
-        RoundType = RoundType.Standard,
+        RoundType = RoundType.Rounded,
         RowLabel = "HCM Intersection Delay (s/veh)",
         RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle",
         Foreground = this.Resources[(object) "SynchroDataBlueColor"] as Brush
@@ -287,7 +288,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         MinValue = 0,
         MaxValue = 100,
         DecimalPlaces = 2,
-        RoundType = RoundType.Standard,
+        RoundType = RoundType.Rounded,
         RowLabel = "Analysis Period (h)",
         RowTooltip = "Read-only: Analysis Period (h)",
         Foreground = this.Resources[(object) "SynchroDataBlueColor"] as Brush
@@ -343,7 +344,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
       }
       catch (Exception ex)
       {
-        CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thAWSCNodeForm.UpdateData", TExceptionLevel.Error, "Main");
+        CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thAWSCNodeForm.UpdateData", TExceptionLevel.elError, "Main");
       }
     }
 

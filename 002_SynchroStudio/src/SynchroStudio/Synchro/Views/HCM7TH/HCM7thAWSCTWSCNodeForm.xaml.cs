@@ -18,6 +18,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudio.Synchro.ViewModels.HCM7TH;
 using System.Windows.Media;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
@@ -82,7 +83,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         #region FrameWork Form Events
         public void CloseBoxClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.eChildNetDataForm, -1, 0, true, TFormView.eNone);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.eChildNetDataForm, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         protected override void FormPrepare()
@@ -161,12 +162,12 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             if (ApId == 0)
             {
                 //open movement/node form
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ApId, true, TFormView.ePropertyForm);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ApId, true, TFormView.fvUseCurrent);
             }
             else if (ApId != 5)
             {
                 //open approach form
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ApId, true, TFormView.ePropertyFormWithApproach);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ApId, true, TFormView.fvUseCurrent);
             }
         }
 
@@ -193,7 +194,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(
                                         SynchroDesktopSession.ProjectModel, exp.Message,
                                         "HCM7thAWSCTWSCNodeForm.ComputationHCM7thTWSC",
-                                        TExceptionLevel.eCommonMessage,
+                                        TExceptionLevel.elLogOnly,
                                         "Main");
             }
 
@@ -269,7 +270,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(
                                         SynchroDesktopSession.ProjectModel, exp.Message,
                                         "HCM7thAWSCTWSCNodeForm.InitializeDataHCM7thTWSC",
-                                        TExceptionLevel.eCommonMessage,
+                                        TExceptionLevel.elLogOnly,
                                         "Main");
             }
             return result;
@@ -399,7 +400,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                         MinValue = 1,
                         MaxValue = 100,
                         DecimalPlaces = 1,
-                        RoundType = RoundType.RoundToEven, //ALWAYS ONE DECIMAL,
+                        RoundType = RoundType.Rounded, //ALWAYS ONE DECIMAL,
                         RowLabel = "Ped Walking Speed (m/s)",
                         RowTooltip = "Editable: Ped Walking Speed (m/s)"
                     };
@@ -410,7 +411,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                         MinValue = 1,
                         MaxValue = 100,
                         DecimalPlaces = 1,
-                        RoundType = RoundType.RoundToEven, //ALWAYS ONE DECIMAL,
+                        RoundType = RoundType.Rounded, //ALWAYS ONE DECIMAL,
                         RowLabel = "Ped Walking Speed (ft/s)",
                         RowTooltip = "Editable: Ped Walking Speed (ft/s)"
                     };
@@ -424,7 +425,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.RoundToEven, //ALWAYS ONE DECIMAL
+                    RoundType = RoundType.Rounded, //ALWAYS ONE DECIMAL
                     RowLabel = "Ped Clearance Time (s)",
                     RowTooltip = "Editable: Ped Clearance Time (s)"
                 };
@@ -440,7 +441,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     MinValue = 0,
                     MaxValue = 1000,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.RoundAwayZero, //ALWAYS ONE DECIMAL, EVEN FOR MOES
+                    RoundType = RoundType.Rounded, //ALWAYS ONE DECIMAL, EVEN FOR MOES
                     RowLabel = "HCM Intersection Delay (s/veh)",
                     RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle",
                     Foreground = this.Resources["SynchroDataBlueColor"] as Brush
@@ -469,7 +470,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     MinValue = 0,
                     MaxValue = 100,
                     DecimalPlaces = 2,
-                    RoundType = RoundType.RoundAwayZero,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Analysis Period (Hr)",
                     RowTooltip = "Read-only: Analysis Period (Hr)",
                     Foreground = this.Resources["SynchroDataBlueColor"] as Brush
@@ -489,7 +490,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                             MinValue = 1,
                             MaxValue = 100,
                             DecimalPlaces = 1,
-                            RoundType = RoundType.RoundAwayZero, //ALWAYS ONE DECIMAL,
+                            RoundType = RoundType.Rounded, //ALWAYS ONE DECIMAL,
                             RowLabel = "Ped Walking Speed (m/s)",
                             RowTooltip = "Read-only: Ped Walking Speed (m/s)",
                             Foreground = this.Resources["SynchroDataBlueColor"] as Brush
@@ -502,7 +503,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                             MinValue = 1,
                             MaxValue = 100,
                             DecimalPlaces = 1,
-                            RoundType = RoundType.RoundAwayZero, //ALWAYS ONE DECIMAL,
+                            RoundType = RoundType.Rounded, //ALWAYS ONE DECIMAL,
                             RowLabel = "Ped Walking Speed (ft/s)",
                             RowTooltip = "Read-only: Ped Walking Speed (ft/s)",
                             Foreground = this.Resources["SynchroDataBlueColor"] as Brush
@@ -607,7 +608,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(
                                         SynchroDesktopSession.ProjectModel, exp.Message,
                                         "HCM7thAWSCTWSCNodeForm.UpdateData",
-                                        TExceptionLevel.eCommonMessage,
+                                        TExceptionLevel.elLogOnly,
                                         "Main");
             }
         }

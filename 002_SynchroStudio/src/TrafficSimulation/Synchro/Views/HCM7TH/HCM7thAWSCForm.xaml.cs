@@ -171,7 +171,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			}
 			catch(Exception e)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM7thAWSCForm.UpdateData", TExceptionLevel.ELError, "Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM7thAWSCForm.UpdateData", TExceptionLevel.elError, "Main");
 			}
 		}
 

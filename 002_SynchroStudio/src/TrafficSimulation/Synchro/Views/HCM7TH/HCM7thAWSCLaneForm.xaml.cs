@@ -114,7 +114,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
       }
       catch (Exception e)
       {
-        CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM7thAWSCLaneForm.UpdateData", TExceptionLevel.ELError, "Main");
+        CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM7thAWSCLaneForm.UpdateData", TExceptionLevel.elError, "Main");
       }
     }
 
@@ -129,7 +129,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         var numLanes = HCMInPtrAWSC.Value.IntersectionInformation.approachesAtIntersection[app].numberOfLanes;
         for (int ln = 0; ln <= numLanes - 1; ln++)
         {
-          PropertyFormViewModel.SetupColumn(currentVisibleIndex, ((SynchroStudioCore.Models.V12.Core.CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), app, DirectionEnum.geNone, $"{approachname}Ln{Convert.ToString(ln + 1)}", 0);
+          PropertyFormViewModel.SetupColumn(currentVisibleIndex, ((SynchroStudioCore.Models.V12.Core.CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), app, DirectionEnum.LN_NONE, $"{approachname}Ln{Convert.ToString(ln + 1)}", 0);
           ((PropertyFormViewModel.ItemsSource[currentVisibleIndex] as HCM7thAWSCLaneViewModel)).HCMInPtrAWSC = HCMInPtrAWSC;
           ((PropertyFormViewModel.ItemsSource[currentVisibleIndex] as HCM7thAWSCLaneViewModel)).IntersectionLaneId = ln;
           currentVisibleIndex++;

@@ -115,7 +115,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(SynchroDesktopSession.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
     }
 }
