@@ -6,6 +6,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Models;
 using SynchroStudio.Synchro.Structs;
 using SynchroStudio.Synchro.ViewModels;
+using SynchroStudio.Synchro.Views;
 using SynchroStudio.Synchro.Views.ATMS;
 using SynchroStudio.Synchro.Views.Scenario;
 using SynchroStudioCore.Common.Constants;
@@ -14,6 +15,7 @@ using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Structs;
+using SynScenarioManagerMainFrm = SynchroStudio.Synchro.Views.Scenario.TviewScenarioManagerForm;
 
 namespace SynchroStudio.Synchro.Helpers
 {

@@ -223,7 +223,10 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         sdAllowCreate = 0,
         sdPerformCreate = 1,
-        sdPrompt = 2
+        sdPrompt = 2,
+        // mw-tools (issue 20): the data access window's folder choice: the new-folder button (the same as allowing a
+        // folder to be made), and whether the folder is written or read
+        NewFolderOption = sdAllowCreate, ForWrite = 3, ForRead = 4
     }
     public enum TSupportedExportType : int
     {
@@ -350,7 +353,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         vsCSV = 0, // "Volume (CSV)" Original Synchro CSV file
         vsByDateCSV = 1, // "Volume (ByDate)".csv file
-        vsTMC = 2 // "Volume (TMS)" Traffic Monitoring System .CSV file
+        vsTMC = 2, // "Volume (TMS)" Traffic Monitoring System .CSV file
+        // mw-tools (issue 20): the data access window's names of the same three styles
+        CSV_NODE = vsCSV, CSV_DATE = vsByDateCSV, TMC = vsTMC
     }
     public enum TempScale : int
     {
@@ -503,7 +508,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         bmtNone,
         // The main window's names.
         eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
-        NoMap = bmtNone
+        NoMap = bmtNone,
+        // The map window's names of the live Bing map (issue 14).
+        Integrated = bmtLive, eLive = bmtLive
     }
     public enum eBlockType : byte
     {
@@ -1219,7 +1226,31 @@ namespace SynchroStudioCore.Common.SupportClasses
         lsMoveStreetName,
         lsMoveVolDiagram,
         lsDevBox1,
-        lsDevBox2
+        lsDevBox2,
+        // The map window's copy mode (Ctrl+C on the map).
+        lsCopyMode,
+        // The map window's pieces name the panel's states their own ways (issue 14): the same states.
+        START = lsReady, eRLNormal = lsReady, lsOnlyView = lsReady, stSelectNode = lsReady,
+        lnADD = lsAddInt,
+        lnADD_LINK = lsAddLink, lsNewLine0 = lsAddLink, eABNormal = lsAddLink,
+        lnLINE = lsAddLink2, lsNewLine1 = lsAddLink2, eRLABNormal = lsAddLink2,
+        lnADD_LINK_PREVENT = lsAddLinkb, eMultiSelEndOp = lsAddLinkb,
+        lnMOVEINTERSECT = lsMove1, lsMoveNode0 = lsMove1, eMNNormal = lsMove1,
+        lnMOVEINTERSECTPROPORTIONALLY = lsMove1b, lsMoveNode2 = lsMove1b, eMNNormalEndOp = lsMove1b,
+        lnMOVE_NODE = lsMove2, lsMoveNode1 = lsMove2, eMNLinkNode = lsMove2,
+        Measure = lsTrans1, eMAPNormal = lsTrans1, lsDragNetwork = lsTrans1,
+        eZMNormal = lsZoomBox1, eZMZoomIn = lsZoomBox2,
+        lnADD_ALLOW_INERSECT = lsRubberBand, lnADD_PREVENT_INERSECT = lsRubberBand2,
+        lnVOLDIAGRAM = lsHotSpot, eSAMNormal = lsHotSpot,
+        lnSTART_CURVE = lsSetCurve1, lsNewCurve1 = lsSetCurve1, lnEND_CURVE = lsSetCurve2,
+        eHandNormal = lsPan, eHandDown = lsPanDrag,
+        lnMoveStreetName = lsMoveStreetName, lsSetStreetNamePos = lsMoveStreetName,
+        lnMoveVolDiagram = lsMoveVolDiagram, lsSetDiagramPos = lsMoveVolDiagram,
+        eMVStarting = lsDevBox1, eMVMoving = lsDevBox2,
+        // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
+        // panning, zoom window (its first and second corner), rubber band
+        rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
+        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand
     }
 
     public enum eMapColors : int
@@ -1262,7 +1293,11 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         msFixed = 0,
         msFitHorz,
-        msFitVert
+        msFitVert,
+        // The map window's print names (issue 14): the screen's scale, the screen's width or height on the page's.
+        full_page = msFixed, eNoScale = msFixed,
+        fixed_width = msFitHorz, eScaleByPageHeight = msFitHorz,
+        fixed_height = msFitVert, eScaleByPageWidth = msFitVert
     }
 
     public enum eMapSel : int
@@ -1273,7 +1308,15 @@ namespace SynchroStudioCore.Common.SupportClasses
         msLink,
         msDiagram,
         msSignal,
-        msDetector
+        msDetector,
+        // The map window's pieces name the selection their own ways (issue 14): the same selections.
+        NOTHING = msNone, empty = msNone,
+        node = msNode, eOption = msNode, FORLINK = msNode,
+        multisel = msMulti, eLanes = msMulti,
+        approch = msLink, eCurve = msLink, msLink0 = msLink, msLinkLabel = msLink, msLinkName = msLink, LOW = msLink,
+        diagram = msDiagram, eTiming = msDiagram, LOWCOLOR = msDiagram,
+        signalsign = msSignal, ePhase = msSignal, LOWPED = msSignal,
+        signallane = msDetector, ePerife = msDetector, LOWPEDCOLOR = msDetector
     }
     public enum eMode : int
     {

@@ -9,6 +9,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioPresentation;
+using SynchroStudio.Presentation.PresentationUtilities;
 using System.ComponentModel;
 
 
@@ -51,7 +52,7 @@ namespace SynchroStudio.Synchro.Views
                 SetupGrid(PropertyGrid, true);
             } catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TVolumeWnd.FormCreate", TExceptionLevel.Moderate, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TVolumeWnd.FormCreate", TExceptionLevel.elError, "Main");
             }
 
             PropFormNodeId = 0;
@@ -94,7 +95,7 @@ namespace SynchroStudio.Synchro.Views
 
             } catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TVolumeWnd.UpdateData", TExceptionLevel.Moderate, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TVolumeWnd.UpdateData", TExceptionLevel.elError, "Main");
             }
         }
 
