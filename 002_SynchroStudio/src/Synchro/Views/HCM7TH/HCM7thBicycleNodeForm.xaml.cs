@@ -106,11 +106,11 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             { return;}
             if (Val == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, (int)Val, true, TFormView.fvApproach);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, (int)Val, true, TFormView.fvUseCurrent);
             }
             else
                 if (Val != 5)
-                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, (int)Val, true, TFormView.fvLink);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, (int)Val, true, TFormView.fvUseCurrent);
         }
 
         public void CloseBoxClick(Object Sender, RoutedEventArgs e)
@@ -196,8 +196,8 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             }
             viewModel.Project = project as SynProject;
             viewModel.Node = ((CoreNetwork)viewModel.Project.ActiveNetwork).NetNode(node_id);
-            if(NetManagerHelper.gNetManager.mNodes[viewModel.NodeId] is TSignalized node)
-            { viewModel.HCM7thBicycle.ReadBikeParameters( node.mCoreNode as CoreSignal);}
+            if(viewModel.Node is CoreSignal node)
+            { viewModel.HCM7thBicycle.ReadBikeParameters( node);}
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref NodeCount, ref DownCount, ref UpCount);
 
             UpdateData();
@@ -218,7 +218,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thBicycleNodeForm.UpdateData", TExceptionLevel.elMinor, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thBicycleNodeForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
         }
         protected override void Loaded()

@@ -18,6 +18,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using Exception = System.Exception;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
@@ -135,11 +136,11 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             if (sbDir == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), (int)viewModel.NodeId, sbDir, true, TFormView.vTIMING);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), (int)viewModel.NodeId, sbDir, true, TFormView.fvUseCurrent);
             }
             else if (sbDir != 5)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), (int)viewModel.NodeId, sbDir, true, TFormView.vVOLUMES);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), (int)viewModel.NodeId, sbDir, true, TFormView.fvUseCurrent);
             }
         }
 
@@ -160,7 +161,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSCNodeForm.ComputationHCM7thTWSC", TExceptionLevel.Critical, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSCNodeForm.ComputationHCM7thTWSC", TExceptionLevel.elCritical, "Main");
             }
 
             if (iRes == Synchro.SynConstants.FAILED)
@@ -184,7 +185,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSCNodeForm.InitializeDataHCM7thTWSC", TExceptionLevel.Critical, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSCNodeForm.InitializeDataHCM7thTWSC", TExceptionLevel.elCritical, "Main");
             }
             return totalLaneCount;
         }
@@ -302,7 +303,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 MinValue = 0,
                 MaxValue = 1000,
                 DecimalPlaces = 1,
-                RoundType = RoundType.RoundUpToPlaces,
+                RoundType = RoundType.Rounded,
                 RowLabel = "HCM Intersection Delay (s/veh)",
                 RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle",
                 Foreground = this.Resources["SynchroDataBlueColor"] as Brush
@@ -331,7 +332,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 MinValue = 0,
                 MaxValue = 100,
                 DecimalPlaces = 2,
-                RoundType = RoundType.RoundUpToPlaces,
+                RoundType = RoundType.Rounded,
                 RowLabel = "Analysis Period (h)",
                 RowTooltip = "Read-only: Analysis Period (h)",
                 Foreground = this.Resources["SynchroDataBlueColor"] as Brush
@@ -348,7 +349,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.RoundUpToPlaces,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Walking Speed (m/s)",
                     RowTooltip = "Read-only: Ped Walking Speed (m/s)",
                     Foreground = this.Resources["SynchroDataBlueColor"] as Brush
@@ -361,7 +362,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.RoundUpToPlaces,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Walking Speed (ft/s)",
                     RowTooltip = "Read-only: Ped Walking Speed (ft/s)",
                     Foreground = this.Resources["SynchroDataBlueColor"] as Brush
@@ -438,7 +439,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM7thTWSCNodeForm.UpdateData", TExceptionLevel.Critical, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM7thTWSCNodeForm.UpdateData", TExceptionLevel.elCritical, "Main");
             }
         }
 

@@ -64,7 +64,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
                     Presenter.NetworkNodeId = value;
                     if (value == Presenter.NetworkNodeId)
                     {
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NodeAWSCForm, value, 0, false, TFormView.None);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NodeAWSCForm, value, 0, false, TFormView.fvUseCurrent);
                     }
                 }
             }

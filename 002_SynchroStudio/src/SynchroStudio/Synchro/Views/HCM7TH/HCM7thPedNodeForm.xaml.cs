@@ -118,12 +118,12 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             if (dir == 0)
             {
                 SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(),
-                    viewModel.NodeId, dir, true, TFormView.FormNodeApproach);
+                    viewModel.NodeId, dir, true, TFormView.fvUseCurrent);
             }
             else if (dir != 5)
             {
                 SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(),
-                    viewModel.NodeId, dir, true, TFormView.FormThisNode);
+                    viewModel.NodeId, dir, true, TFormView.fvUseCurrent);
             }
         }
 
@@ -214,9 +214,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 node = viewModel.Project.ActiveNetwork.NetNode(viewModel.NodeId);
                 viewModel.HCM7thPed.WritePedParameters(node);
 
-                if (NetManagerHelper.gNetManager.mNodes[viewModel.NodeId] is TSignalized signalized)
+                if (node is CoreSignal signalized)
                 {
-                    viewModel.HCM7thPed.ReadPedParameters(signalized.mCoreNode as CoreSignal);
+                    viewModel.HCM7thPed.ReadPedParameters(signalized);
                 }
 
                 if (node is CoreIntersection)
@@ -304,7 +304,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             catch (Exception e)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM7thPedNodeForm.UpdateData",
-                    TExceptionLevel.Minor, "Main");
+                    TExceptionLevel.elLogOnly, "Main");
             }
         }
 

@@ -79,9 +79,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			if (index > 0 && node.GetAdjacentNodeId(index) == 0)
 				return;
 			if (index == 0)
-				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, index, true, TFormView.visNodeView);
+				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, index, true, TFormView.fvUseCurrent);
 			else if (index != 5)
-				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, index, true, TFormView.visApproachView);
+				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, index, true, TFormView.fvUseCurrent);
 		}
 
 		public void CloseBoxClick(object Sender, RoutedEventArgs e)
@@ -347,7 +347,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			}
 			catch (Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thRoundaboutNodeForm.UpdateData", TExceptionLevel.TSevereError, "Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thRoundaboutNodeForm.UpdateData", TExceptionLevel.elCritical, "Main");
 			}
 		}
 

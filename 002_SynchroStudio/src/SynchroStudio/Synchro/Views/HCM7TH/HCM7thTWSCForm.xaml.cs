@@ -240,7 +240,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSCForm.UpdateData", TExceptionLevel.Major);
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSCForm.UpdateData", TExceptionLevel.elError);
             }
         }
         

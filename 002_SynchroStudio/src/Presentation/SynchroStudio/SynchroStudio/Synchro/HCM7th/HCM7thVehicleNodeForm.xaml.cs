@@ -111,12 +111,12 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             }
             if (m == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, m, true, TFormView.viewNoTab);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, m, true, TFormView.fvUseCurrent);
                 return;
             }
             if (m != 5)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, m, true, TFormView.viewApproach);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, m, true, TFormView.fvUseCurrent);
             }
         }
 
@@ -428,7 +428,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(
-                    SynchroDesktopSession.ProjectModel, ex.Message, $"{nameof(HCM7thVehicleNodeForm)}.UpdateData", TExceptionLevel.ExceptionLevelImportant, "Main");
+                    SynchroDesktopSession.ProjectModel, ex.Message, $"{nameof(HCM7thVehicleNodeForm)}.UpdateData", TExceptionLevel.elError, "Main");
             }
         }
         public override void UpdateUI()

@@ -173,22 +173,22 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             for (int i = 1; i <= 9; i++)
             {
                 approachID = GrapHelpUnitUnit.ReportColumnApproachId(i);
-                if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId].mNodeLinks[approachID] ==
+                if (PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetApproach(approachID) ==
                     null) continue;
 
-                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.NONE);
+                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.LN_NONE);
                 ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).LaneType = HCM7th_RoundaboutLaneType.Entry;
                 ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).HCM7thRoundabout = mHCM7thRoundaboutNodeForm.HCM7thRoundabout;
                 yExtra++;
 
                 // Propagate a separate copy to enable the separate control of Circulating and Exit lane characteristics.
-                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachID - 1]);
+                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachID - 1]);
                 ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).LaneType = HCM7th_RoundaboutLaneType.Circulating;
                 ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).HCM7thRoundabout = mHCM7thRoundaboutNodeForm.HCM7thRoundabout;
                 yExtra++;
 
                 // Propagate a separate copy to enable the separate control of Circulating and Exit lane characteristics.
-                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.NONE);
+                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.LN_NONE);
                 ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).LaneType = HCM7th_RoundaboutLaneType.Exit;
                 ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).HCM7thRoundabout = mHCM7thRoundaboutNodeForm.HCM7thRoundabout;
                 yExtra++;
@@ -296,7 +296,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             //  is not a RndAbout, then there is nothing to do.
             if (node is CoreUnsig && node.nodeScenario.mUnsigNodeType == ControlTypeEnum.RNDABT)
             {
-                var mNetNode = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId];
+                var mNetNode = PropFormProject.ActiveNetwork.NetNode(PropFormNodeId);
                 mHCM7thRoundaboutNodeForm.HCM7thRoundabout.SetRoundaboutNode(PropFormProject.ActiveNetwork,
                     PropFormNodeId);
                 mHCM7thRoundaboutNodeForm.HCM7thRoundabout.CalculateLegs();
@@ -320,7 +320,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             catch (Exception e)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM7thRoundaboutForm.UpdateData",
-                     TExceptionLevel.eCRASHING, "Main");
+                     TExceptionLevel.elCritical, "Main");
             }
                
             PropertyGrid.ItemsSource       = PropertyFormViewModel.ItemsSource;

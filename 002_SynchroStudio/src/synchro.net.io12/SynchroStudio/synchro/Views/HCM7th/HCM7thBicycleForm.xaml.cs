@@ -222,9 +222,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             for (var i = 1; i <= 9; i++)
             {
                 node = GrapHelpUnitUnit.ReportColumnApproachId(i);
-                if (NetManagerHelper.gNetManager.mNodes[PropFormNodeId].mNodeLinks[node] != null)
+                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(node) != null)
                 {
-                    PropertyFormViewModel.SetupColumn(index, ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), node, DirectionEnum.IncomingApproach, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[node - 1], -1);
+                    PropertyFormViewModel.SetupColumn(index, ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), node, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[node - 1], -1);
                     (PropertyFormViewModel.ItemsSource[index] as HCM7thBicycleViewModel).HCM7thBicycle = mHCM7thBicycleNodeForm.HCM7thBicycle;
                     index++;
                 }
@@ -235,10 +235,10 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             DoDisableUneededButtons();
             if (PropFormNodeId > 0)
             {
-                if (NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized signalNode)
+                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal signalNode)
                 {
                     mHCM7thBicycleNodeForm.SetLocalI(PropFormNodeId);
-                    mHCM7thBicycleNodeForm.HCM7thBicycle.ReadBikeParameters(signalNode.mCoreNode as CoreSignal);
+                    mHCM7thBicycleNodeForm.HCM7thBicycle.ReadBikeParameters(signalNode);
                     mHCM7thBicycleNodeForm.UpdateData();
                     UpdateData();
                 }
@@ -309,26 +309,26 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             var hcmbvm = sender as HCM7thBicycleViewModel;
 
             if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) == null) return;
-            TSignalized tsignalNode;
-            if (!(NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized))
+            CoreSignal tsignalNode;
+            if (!(((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal))
             {
                 return;
             }
 
-            tsignalNode = (TSignalized)NetManagerHelper.gNetManager.mNodes[PropFormNodeId];
+            tsignalNode = (CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId);
 
             if (hcmbvm != null)
             {
-                var link = tsignalNode.GetLink(hcmbvm.ApproachId);
+                var link = tsignalNode.GetApproach(hcmbvm.ApproachId);
                 if (link == null) return;
 
                 ((CoreNetwork)PropFormProject.ActiveNetwork).BeginTrans(true);
-                tsignalNode.mCoreNode.SaveForUndo();
+                tsignalNode.SaveForUndo();
 
-                hcmbvm.HCM7thBicycle.WriteBikeLaneParameters(link.mLinkApproach);
+                hcmbvm.HCM7thBicycle.WriteBikeLaneParameters(link);
                 var changes = new SetOf<ChangeEnumsSetEnum>();
-                changes.Add(ChangeEnumsSetEnum.ModifiedSynchroSpecificInput);
-                tsignalNode.mCoreNode.AddToNodeCurrentChanges(changes);
+                changes.Add(ChangeEnumsSetEnum.NODE_CHANGE_BICYCLE);
+                tsignalNode.AddToNodeCurrentChanges(changes);
 
                 ((CoreNetwork)PropFormProject.ActiveNetwork).EndTrans(default(SetOf<EFlagsEnum>));
                 SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(PropFormProject.ActiveNetwork);
@@ -336,9 +336,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             if (PropFormNodeId > 0)
             {
-                if (NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized)
+                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal)
                 {
-                    tsignalNode = (TSignalized)NetManagerHelper.gNetManager.mNodes[PropFormNodeId];
+                    tsignalNode = (CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId);
                 }
                 else
                 {
@@ -350,7 +350,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 return;
             }
 
-            ((HCM_BicycleBase)mHCM7thBicycleNodeForm.HCM7thBicycle).CalculateHCMBicycle(tsignalNode.mCoreNode as CoreSignal);
+            ((HCM_BicycleBase)mHCM7thBicycleNodeForm.HCM7thBicycle).CalculateHCMBicycle(tsignalNode);
         }
 
         public override void UpdateData()
@@ -368,7 +368,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message,
-                    "HCM7thBicycleForm.UpdateData", TExceptionLevel.EventLog, "Main");
+                    "HCM7thBicycleForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
 
             mHCM7thBicycleNodeForm.HCM7thBicycle.ReadBikeParameters(((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) as CoreSignal);

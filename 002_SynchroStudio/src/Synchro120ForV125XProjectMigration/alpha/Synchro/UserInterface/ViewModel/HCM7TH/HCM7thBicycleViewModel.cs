@@ -2,14 +2,10 @@ using SynchroStudio.Graphics;
 
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Static;
 
 
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
-using SynchroStudioCore.Synchro.Models.V7.Static;
 
-using SynchroStudio.Synchro.MainForm;
-using SynchroStudio.Synchro.UserInterface.ViewModel.V12Core;
 
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM7th;
@@ -39,7 +35,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
             set => Presenter.HCM7thBicycle = value;
         }
 
-        public TSignalized SignalizedNode => NetManagerHelper.gNetManager.mNodes[Node.mNodeId] as TSignalized;
+        public CoreSignal SignalizedNode => Node as CoreSignal;
 
 
         public int BicycleFlowRate { get => Presenter.BicycleFlowRate; set => Presenter.BicycleFlowRate = value; }

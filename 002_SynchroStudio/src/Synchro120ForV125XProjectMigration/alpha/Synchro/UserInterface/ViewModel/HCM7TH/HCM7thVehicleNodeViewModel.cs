@@ -51,7 +51,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
                     ((NodePresenter)Presenter).NetworkNodeId = value; 
 
                     if (value == NodeId)
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NodeWindow, value, 0, false, TFormView.fvPlanningMode);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NodeWindow, value, 0, false, TFormView.fvUseCurrent);
                 }
             }
         }

@@ -92,7 +92,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			}
 			catch(Exception ex)
 			{
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSCLaneForm.UpdateData", TExceptionLevel.elScriptFatal, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSCLaneForm.UpdateData", TExceptionLevel.elCritical, "Main");
 			}
 		}
 
@@ -122,7 +122,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 							}
 						}
 						string utrnMvmt = DelphiFunctions.SbyteArrayToString(HCMInPtrTWSC.Value.IntersectionInformation.majorApproach1.movementsAtIntersection[v].recordName);
-						PropertyFormViewModel.SetupColumn(n, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), h, DirectionEnum.eUnknown, utrnMvmt, 0);
+						PropertyFormViewModel.SetupColumn(n, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), h, DirectionEnum.LN_NONE, utrnMvmt, 0);
 						((this.PropertyFormViewModel.ItemsSource[n] as HCM7thTWSCLaneViewModel)).HCMInPtrTWSC = HCMInPtrTWSC;
 						((this.PropertyFormViewModel.ItemsSource[n] as HCM7thTWSCLaneViewModel)).IntersectionLaneId = v + (!bIsTurn ? 1 : 0);
 						n += 1;
@@ -144,7 +144,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 							}
 						}
 						string utrnMvmt = DelphiFunctions.SbyteArrayToString(HCMInPtrTWSC.Value.IntersectionInformation.majorApproach2.movementsAtIntersection[v].recordName);
-						PropertyFormViewModel.SetupColumn(n, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), h, DirectionEnum.eUnknown, utrnMvmt, 0);
+						PropertyFormViewModel.SetupColumn(n, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), h, DirectionEnum.LN_NONE, utrnMvmt, 0);
 						((this.PropertyFormViewModel.ItemsSource[n] as HCM7thTWSCLaneViewModel)).HCMInPtrTWSC = HCMInPtrTWSC;
 						((this.PropertyFormViewModel.ItemsSource[n] as HCM7thTWSCLaneViewModel)).IntersectionLaneId = v + (!bIsTurn ? 1 : 0);
 						n += 1;
@@ -155,7 +155,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 					m = HCMInPtrTWSC.Value.IntersectionInformation.minorApproach1.numberOfLanes;
 					for(i = 0; i <= m - 1; i++)
 					{
-						PropertyFormViewModel.SetupColumn(n, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), h, DirectionEnum.eUnknown, str + "Ln" + Convert.ToString(i + 1), 0);
+						PropertyFormViewModel.SetupColumn(n, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), h, DirectionEnum.LN_NONE, str + "Ln" + Convert.ToString(i + 1), 0);
 						((this.PropertyFormViewModel.ItemsSource[n] as HCM7thTWSCLaneViewModel)).HCMInPtrTWSC = HCMInPtrTWSC;
 						((this.PropertyFormViewModel.ItemsSource[n] as HCM7thTWSCLaneViewModel)).IntersectionLaneId = i;
 						n += 1;
@@ -166,7 +166,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 					m = HCMInPtrTWSC.Value.IntersectionInformation.minorApproach2.numberOfLanes;
 					for(i = 0; i <= m - 1; i++)
 					{
-						PropertyFormViewModel.SetupColumn(n, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), h, DirectionEnum.eUnknown, str + "Ln" + Convert.ToString(i + 1), 0);
+						PropertyFormViewModel.SetupColumn(n, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), h, DirectionEnum.LN_NONE, str + "Ln" + Convert.ToString(i + 1), 0);
 						((this.PropertyFormViewModel.ItemsSource[n] as HCM7thTWSCLaneViewModel)).HCMInPtrTWSC = HCMInPtrTWSC;
 						((this.PropertyFormViewModel.ItemsSource[n] as HCM7thTWSCLaneViewModel)).IntersectionLaneId = i;
 						n += 1;

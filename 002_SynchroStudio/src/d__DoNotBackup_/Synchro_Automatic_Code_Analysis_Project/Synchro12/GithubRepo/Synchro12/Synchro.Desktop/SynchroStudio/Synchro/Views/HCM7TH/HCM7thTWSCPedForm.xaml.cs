@@ -94,7 +94,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 				{
 					for(int j = 0; j <= 2; j++)
 					{
-						PropertyFormViewModel.SetupColumn(IntersectionLaneIDColumn, nd, nd.mApproachs[i].mApproachId, DirectionEnum.eUnknown, TWSCCommon.GetApproachDirection((bLanesFound ? 2 : 1), j, nd), -1);
+						PropertyFormViewModel.SetupColumn(IntersectionLaneIDColumn, nd, nd.mApproachs[i].mApproachId, DirectionEnum.LN_NONE, TWSCCommon.GetApproachDirection((bLanesFound ? 2 : 1), j, nd), -1);
 						(this.PropertyFormViewModel.ItemsSource[IntersectionLaneIDColumn] as HCM7thTWSCPedViewModel).IntersectionLaneId = j;
 						IntersectionLaneIDColumn += 1;
 					}
@@ -154,7 +154,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			}
 			catch(Exception ex)
 			{
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thPedForm.UpdateData", TExceptionLevel.elScriptFatal, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thPedForm.UpdateData", TExceptionLevel.elCritical, "Main");
 			}
 
 			PropertyGrid.ItemsSource = PropertyFormViewModel.ItemsSource;
