@@ -73,7 +73,7 @@ namespace SynchroStudioPresentation
             if (Presenter != null &&
                 ((Presenter.TimePlan != null)
                 || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.u2WayNS)
-                || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.TWSC)
+                || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.u2WayEW)
                 || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.uAllWay)
                 ))
             {

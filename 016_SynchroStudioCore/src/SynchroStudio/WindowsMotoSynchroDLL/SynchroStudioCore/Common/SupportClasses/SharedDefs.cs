@@ -461,8 +461,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         uInvalidSign,
         uTooManyLanes,
         uCircle,
-        // The main window's names of the two-way (side street) stop and the all-way stop.
-        uiSideStreetStop = u2WayNS, uiTWSC = u2WayEW, uiAWSC = uAllWay, Side_Street_Stop = u2WayNS, TWSC = u2WayEW,
+        // The main window's names: the HCM buttons turn away the stops the analysis cannot take (too many legs, invalid
+        // signs; a valid two-way stop opens the TWSC window), and open the AWSC window for the all-way stop.
+        uiSideStreetStop = uTooMany, uiTWSC = uInvalidSign, uiAWSC = uAllWay, Side_Street_Stop = uTooMany, TWSC = uInvalidSign,
         All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay
     }
     #endregion
