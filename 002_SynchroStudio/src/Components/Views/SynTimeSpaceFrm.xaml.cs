@@ -25,7 +25,7 @@ namespace SynchroStudio.Synchro.Views
 
             Color FlowColor(int colorIdx)
             {
-                return SynchroStudio.Common.SupportClasses.ColorExtensions.IntToColor(network.crTSFlow[colorIdx]);
+                return SynchroStudio.Common.SupportClasses.ColorExtensions.IntToColor(network.crTSFlow[colorIdx].ToInt());
             }
 
             Point dx = frmRct.TopLeft;
@@ -196,14 +196,14 @@ namespace SynchroStudio.Synchro.Views
                                 if (band == 0)
                                 {
                                     int thruApproachId = downNode.FindClassicThruApproachId(downIdx);
-                                    dir = DirectionEnum.NoTurn;
+                                    dir = DirectionEnum.LN_NONE;
                                     if (thruApproachId > 0)
                                     {
                                         dir = downNode.mApproachs[downIdx].FindDirectionToApproach(thruApproachId);
                                     }
-                                    if (dir == DirectionEnum.NoTurn)
+                                    if (dir == DirectionEnum.LN_NONE)
                                     {
-                                        dir = DirectionEnum.Right;
+                                        dir = DirectionEnum.LN_THRU;
                                     }
                                     if (dirIdx != 0)
                                     {
@@ -219,14 +219,14 @@ namespace SynchroStudio.Synchro.Views
                                 }
                                 else
                                 {
-                                    dir = DirectionEnum.Thru;
+                                    dir = DirectionEnum.LN_THRU;
                                     if (dirIdx > 0)
                                     {
                                         break;
                                     }
                                 }
 
-                                if (band == 0 && dir == DirectionEnum.Thru && offsetFlags * network.TSShowOptions != noOptions)
+                                if (band == 0 && dir == DirectionEnum.LN_THRU && offsetFlags * network.TSShowOptions != noOptions)
                                 {
                                     continue;
                                 }
@@ -235,7 +235,7 @@ namespace SynchroStudio.Synchro.Views
                                 if (laneGroup != null && laneGroup.laneGroupScenario.mLGTotalVolume != 0)
                                 {
                                     int colorIdx = pass * 3;
-                                    if (dir == DirectionEnum.Thru)
+                                    if (dir == DirectionEnum.LN_THRU)
                                     {
                                         colorIdx++;
                                     }
@@ -255,7 +255,7 @@ namespace SynchroStudio.Synchro.Views
                         // approach
                         if (arterialFlags * network.TSShowOptions != noOptions)
                         {
-                            pathlist.CreatePaths((SynApproach)downNode.GetApproach(downIdx), DirectionEnum.Right, pixTimeScale);
+                            pathlist.CreatePaths((SynApproach)downNode.GetApproach(downIdx), DirectionEnum.LN_THRU, pixTimeScale);
                             int colorIdx = pass * 3;
                             pathlist.Render(canv, dx, dy, 0, FlowColor(colorIdx), bPrinter, drawOffscreen, offscreen);
                         }

@@ -99,9 +99,9 @@ namespace SynchroStudio.Synchro
             SynLaneGroup lg1 = null;
 
             percentile = NetworkUnitUnit.TC_PERCENT_TO_PERCENTILE[(int)net.TSPercent];
-            if (percentile > SIM_ActuatedPercentile.ACTUATED10)
+            if (percentile > SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE)
             {
-                percentile = SIM_ActuatedPercentile.ACTUATED50;
+                percentile = SIM_ActuatedPercentile.SIM_50_TH_PERCENTILE;
             }
 
             var destinationNode = net.NetNode(app.mAppDestinNodeId);
@@ -122,7 +122,7 @@ namespace SynchroStudio.Synchro
                     if ((int)net.TSPercent <= 4)
                     {
                         downCycle10 = timeplan.actCycles[(int)percentile];
-                        lg1.MakeGreenArrayAct(SynVehPathsUnitUnit.depArray, percentile, SIM_RecallTypeEnum.RecallMin);
+                        lg1.MakeGreenArrayAct(SynVehPathsUnitUnit.depArray, percentile, SIM_RecallTypeEnum.MIN_RECALL);
                     }
                     else
                     {
@@ -143,7 +143,7 @@ namespace SynchroStudio.Synchro
             else
             {
                 arrVol = app.LinkVol();
-                lg = DirectionEnum.Right;
+                lg = DirectionEnum.LN_THRU;
             }
 
             if (arrVol != 0)

@@ -9,7 +9,7 @@ namespace SynchroStudio.Common.SupportClasses
     /// companion programs (Warrants, 3D Viewer, SimTraffic), handing them a file name through a global atom,
     /// freezing a window's painting while it is rebuilt, window styles, icons and screen copies.
     /// </summary>
-    public static class DesktopExternal
+    public static partial class DesktopExternal
     {
         public const uint WM_USER = 0x0400;
 

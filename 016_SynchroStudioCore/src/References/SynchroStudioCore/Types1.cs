@@ -1300,7 +1300,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The map window's print names (issue 14): the screen's scale, the screen's width or height on the page's.
         full_page = msFixed, eNoScale = msFixed,
         fixed_width = msFitHorz, eScaleByPageHeight = msFitHorz,
-        fixed_height = msFitVert, eScaleByPageWidth = msFitVert
+        fixed_height = msFitVert, eScaleByPageWidth = msFitVert,
+        // mw-ts (issue 12): the printing setup's names (fixed, fit width, fit height / the time-space "fit to pages")
+        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert
     }
 
     public enum eMapSel : int

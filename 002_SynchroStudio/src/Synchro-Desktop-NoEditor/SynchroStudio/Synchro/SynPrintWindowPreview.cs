@@ -97,7 +97,7 @@ namespace SynchroStudio.Synchro
             moveClientBox((int)this.mReportPreviewImage.Margin.Left, (int)this.mReportPreviewImage.Margin.Top);
 
             SetOf<EFlagsEnum> endFlags = new SetOf<EFlagsEnum>();
-            endFlags.Add(EFlagsEnum.Open);
+            endFlags.Add(EFlagsEnum.efInUndo);
             mPreviewNet.EndTrans(endFlags);
 
 

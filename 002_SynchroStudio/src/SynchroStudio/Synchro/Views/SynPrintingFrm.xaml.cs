@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudioCore.EventInfo;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Simulation;

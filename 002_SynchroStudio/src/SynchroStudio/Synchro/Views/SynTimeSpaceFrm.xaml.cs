@@ -115,7 +115,7 @@ namespace SynchroStudio.Synchro.Views
                     if (do_print)
                     {
                         SynMainFrmModel.frmSynchroMain.IsEnabled = false;
-                        SynMainFrmModel.frmSynchroMain.SetStatus("Printing Time-Space ");
+                        SynMainFrmModel.frmSynchroMain.SetStatus("Printing Time-Space ", 0);
                         System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
                         try
                         {
@@ -195,7 +195,7 @@ namespace SynchroStudio.Synchro.Views
             }
 
             SynMainFrmModel.frmSynchroMain.IsEnabled = true;
-            SynMainFrmModel.frmSynchroMain.SetStatus(string.Empty);
+            SynMainFrmModel.frmSynchroMain.SetStatus(string.Empty, 0);
             System.Windows.Input.Mouse.OverrideCursor = null;
             graph = null;
         }
@@ -228,18 +228,18 @@ namespace SynchroStudio.Synchro.Views
                 redraw = true;
             }
 
-            if ((GetNet().networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.ndEraseMovements, NetworkChangeEnumsSetEnum.ndEraseMovementPaths)) != new SetOf<NetworkChangeEnumsSetEnum>())
+            if ((GetNet().networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE)) != new SetOf<NetworkChangeEnumsSetEnum>())
             {
                 HideDiagram();
                 return;
             }
 
-            if ((GetNet().networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.ndNotValid,
+            if ((GetNet().networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS,
 
-                    NetworkChangeEnumsSetEnum.ndNodeNameChanged,
-                    NetworkChangeEnumsSetEnum.ndNodeReSorted,
+                    NetworkChangeEnumsSetEnum.NET_CHANGED_UNITS,
+                    NetworkChangeEnumsSetEnum.NET_CHANGED_TS_SCALE,
 
-                    NetworkChangeEnumsSetEnum.ndNeedValidation)) != new SetOf<NetworkChangeEnumsSetEnum>())
+                    NetworkChangeEnumsSetEnum.NET_CHANGED_ACTIVE_SCENARIO)) != new SetOf<NetworkChangeEnumsSetEnum>())
             {
                 TimeSpaceHeaderPaint.InvalidateVisual();
                 redraw = true;
@@ -254,7 +254,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 else
                 {
-                    if ((node.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.ndGeoChanged)) != new SetOf<ChangeEnumsSetEnum>())
+                    if ((node.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirNewInt)) != new SetOf<ChangeEnumsSetEnum>())
                     {
                         HideDiagram();
                         return;

@@ -4,7 +4,7 @@ using System;
 // DBufferedFile reads and writes with (HFILE_ERROR, (HFILE)-1 in WinBase.h: the call failed).
 namespace SynchroStudio.Common.SupportClasses
 {
-    public static class External
+    public static partial class External
     {
         public static readonly IntPtr HFILE_ERROR = new IntPtr(-1);
     }

@@ -507,7 +507,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         ZOOM_100_PERCENT = 3,
         ZOOM_150_PERCENT = 4,
         ZOOM_200_PERCENT = 5,
-        ZOOM_400_PERCENT = 6
+        ZOOM_400_PERCENT = 6,
+        // mw-ts (issue 12): the Synchro print preview's names of its zoom list (fit to page = fit the height)
+        SPZ_Fit_To_Page = ZOOM_TO_HEIGHT, SPZ_Fit_To_Width = ZOOM_TO_WIDTH, SPZ_Percent_50 = ZOOM_50_PERCENT,
+        SPZ_Percent_100 = ZOOM_100_PERCENT, SPZ_Percent_150 = ZOOM_150_PERCENT, SPZ_Percent_200 = ZOOM_200_PERCENT,
+        SPZ_Percent_400 = ZOOM_400_PERCENT
     }
 
     public enum SIM_PriorityEnum
@@ -860,7 +864,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
         GE_3_ERROR = 4,
         // The MVVM controller's name of the level that stops the program.
-        HALT = elTerminate
+        HALT = elTerminate,
+        // mw-ts (issue 12): the time-space window's (an error shown to the user) and the printing setup's names
+        elPrimaryAlert = elError, ELWarning = elLogOnly
     }
 
     public enum TFieldType

@@ -16,7 +16,7 @@ namespace SynchroStudioCore.Synchro.Models
         }
     }
 
-    public class SynGreenFlowPattern : TFlowPattern
+    public partial class SynGreenFlowPattern : TFlowPattern
     {
         public SynGreenFlowPattern(SynchroProjectModel synchroProjectModel) : base(synchroProjectModel)
         {
@@ -33,7 +33,7 @@ namespace SynchroStudioCore.Synchro.Models
         }
     }
 
-    public class TInpFlow : IDisposable
+    public partial class TInpFlow : IDisposable
     {
         public bool Disposed { get; private set; }
 
