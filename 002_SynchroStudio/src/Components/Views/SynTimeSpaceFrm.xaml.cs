@@ -6,6 +6,7 @@ using System.Windows.Media.Imaging;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Synchro.Models;
 
 namespace SynchroStudio.Synchro.Views
 {

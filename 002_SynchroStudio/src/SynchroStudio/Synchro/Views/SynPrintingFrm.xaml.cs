@@ -65,7 +65,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception exception)
             {
-                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exception.Message, "SynPrintingFrm.PrintSetup1_Click", ExceptionLevel: SynchroStudioCore.Common.SupportClasses.TExceptionLevel.ELWarning);
+                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exception.Message, "SynPrintingFrm.PrintSetup1_Click", aExceptionLevel: SynchroStudioCore.Common.SupportClasses.TExceptionLevel.ELWarning);
             }
         }
 
