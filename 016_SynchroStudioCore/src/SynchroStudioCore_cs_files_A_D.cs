@@ -240,7 +240,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Roundabout = CIRCLE_CONTROLLER_TYPE, ctRoundabout = CIRCLE_CONTROLLER_TYPE, ctRABT = CIRCLE_CONTROLLER_TYPE,
         ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,
         Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
-        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE
+        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE,
+        // mw-vol: the network diagram's name
+        intersection_is_roundabout = CIRCLE_CONTROLLER_TYPE
     }
 
     [Flags]
@@ -297,7 +299,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // The main window's name of the first lane group.
         AThru = LN_U_TURN,
         // mw-tools (issue 20): the developer panel's bounds of its loops over an approach's lane groups
-        ND = LN_NONE, EBR = LN_RIGHT_TURN_2
+        ND = LN_NONE, EBR = LN_RIGHT_TURN_2,
+        // mw-vol: the volume diagram's and the lane pictures' names of the six lane groups (U, L2, L, T, R, R2)
+        WBL = LN_U_TURN, SEL = LN_RIGHT_TURN_2, SBT = LN_THRU, EBT = LN_THRU, Up = LN_NONE, dirLU = LN_U_TURN, dirTL = LN_LEFT_TURN_2, dirLT = LN_LEFT_TURN, dirTH = LN_THRU, dirRT = LN_RIGHT_TURN, dirTR = LN_RIGHT_TURN_2
     }
 
     [Flags]

@@ -82,7 +82,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         TWSC = 3,
         ROUND_ABOUT = 4,
         // The main window's name.
-        Roundabout = ROUND_ABOUT
+        Roundabout = ROUND_ABOUT,
+        // mw-vol: the volume diagrams' names
+        HT_SIGNAL = SIGNAL, HT_AWSC = AWSC, HT_TWSC = TWSC, HT_Roundabout = ROUND_ABOUT, None = NON_COMPLIANT, Signal = SIGNAL, AllWayStop = AWSC, TwoWayStop = TWSC
     }
 
     public enum IniTokenType {

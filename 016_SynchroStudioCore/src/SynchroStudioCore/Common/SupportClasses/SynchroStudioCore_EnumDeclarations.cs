@@ -414,7 +414,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_LeftRightTypeEnum
     {
         SIM_LEFT = 0,
-        SIM_RIGHT = 1
+        SIM_RIGHT = 1,
+        // mw-vol: the volume diagram's name
+        Right = SIM_RIGHT
     }
 
     public enum SIM_MainStreetOrientationEnum
@@ -523,7 +525,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_ProtPermPhaseType
     {
         SIM_PROTECTED = 0,
-        SIM_PERMITTED = 1
+        SIM_PERMITTED = 1,
+        // mw-vol: the volume diagram's names
+        Protected = SIM_PROTECTED, Permited = SIM_PERMITTED
     }
 
     public enum SIM_RecallTypeEnum : byte
@@ -687,7 +691,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         UNSIGNAL_FREE = 0,
         UNSIGNAL_STOP = 1,
-        UNSIGNAL_YIELD = 2
+        UNSIGNAL_YIELD = 2,
+        // mw-vol: the volume diagram's names
+        SAT_SYN_STOP = UNSIGNAL_STOP, SAT_SYN_YIELD = UNSIGNAL_YIELD
     }
 
     public enum SIM_VirtualControllerRowEnum
@@ -860,7 +866,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
         GE_3_ERROR = 4,
         // The MVVM controller's name of the level that stops the program.
-        HALT = elTerminate
+        HALT = elTerminate,
+        // mw-vol: the volume diagram's name
+        Error = elError
     }
 
     public enum TFieldType

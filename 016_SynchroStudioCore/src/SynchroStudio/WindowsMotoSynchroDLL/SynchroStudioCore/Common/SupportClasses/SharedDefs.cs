@@ -385,7 +385,14 @@ namespace SynchroStudioCore.Common.SupportClasses {
         HCM6_VCResults = ttHCM6thVC, HCM1_VCResults = ttHCM2010VC, TT_HCM_Delay_App = ttHCM7thDelay,
         TT_HCM_LOS_App_2010 = ttHCM6thDelay, TT_HCM_Delay_App_2010 = ttHCM2010Delay, TT_HCM_LOS_App = ttHCM7thLOS,
         TT_HCM_LOS_App_2000 = ttHCM6thLOS, TT_HCM_Delay_App_2000 = ttHCM2010LOS, TT_HCM_VC_App = ttHCM7thVC,
-        TT_HCM_VC_App_2000 = ttHCM6thVC, TT_HCM_VC_App_2010 = ttHCM2010VC
+        TT_HCM_VC_App_2000 = ttHCM6thVC, TT_HCM_VC_App_2010 = ttHCM2010VC,
+        // mw-vol: the volume diagram's names; the traffic impact (TIA) diagrams have values of their own after ttDevVolumes
+        View = ttLanes, No_Text = ttNone, tkACVPHourly = ttVolumes, tkHCMDelay = ttHCM2010Delay, tkHCMLOS = ttHCM2010LOS, tkHCMVolume = ttHCM2010VC,
+        tkHCM6thDelay = ttHCM6thDelay, tkHCM6thLOS = ttHCM6thLOS, tkHCM6thVolume = ttHCM6thVC, HCM7thControlDelay = ttHCM7thDelay, HCM7thLOS = ttHCM7thLOS,
+        HCM7thVolumeToCapacity = ttHCM7thVC, TIACapacity = ttDevVolumes + 1, TIACapacityLOS = ttDevVolumes + 2, TIACapacityPhasingNo = ttDevVolumes + 3,
+        TIACapacityStateFlow = ttDevVolumes + 4, TIACapacityIconFlow = ttDevVolumes + 5, TIADevClassification = ttDevVolumes + 6,
+        TIAAdjBarrGroupDevVolNo = ttDevVolumes + 7, TIAAdjBarrGroupFutVolNo = ttDevVolumes + 8, TIAAdjBarrGroupDevLOS = ttDevVolumes + 9,
+        TIAAdjBarrGroupAdjFutLOS = ttDevVolumes + 10
     }
 
     #region eTimingRow enum
@@ -660,7 +667,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
     [Flags]
     public enum sHereOrThereEnum {
         SIM_USE_THIS_NODE = 0,
-        SIM_USE_NEXT_NODE = ( 1 << 0)
+        SIM_USE_NEXT_NODE = ( 1 << 0),
+        // mw-vol: the network diagram's names (coordination factor at this node / at the next one)
+        HereEnum = SIM_USE_THIS_NODE, ThereEnum = SIM_USE_NEXT_NODE
     }
     #endregion
 
@@ -850,7 +859,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va7 = 8,
         va8 = 9,
         va9 = 10,
-        pcapLimit = 11
+        pcapLimit = 11,
+        // mw-vol: the volume diagram's hourly volume (growth applied)
+        volACVPHourly = VOL_ADJ_GROWTH
     }
     #endregion
 }
