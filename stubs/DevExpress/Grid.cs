@@ -506,7 +506,7 @@ namespace DevExpress.Xpf.Grid
     }
 
     /// <summary>The grid: columns, a view (TableView or CardView) and the rows of ItemsSource.</summary>
-    public class GridControl : DataControlBase
+    public partial class GridControl : DataControlBase
     {
         public static readonly DependencyProperty ViewProperty =
             DependencyProperty.Register(nameof(View), typeof(DataViewBase), typeof(GridControl), new PropertyMetadata(null, OnViewChanged));
@@ -707,7 +707,7 @@ namespace DevExpress.Xpf.Grid
     }
 
     /// <summary>The grid as a table of rows and columns.</summary>
-    public class TableView : GridViewBase
+    public partial class TableView : GridViewBase
     {
         public Style CellStyle { get; set; }
         public Style ColumnHeaderStyle { get; set; }

@@ -421,7 +421,12 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The trip-generation window's name of the free (demo) mode.
         elFree = amDemo,
         // The developer panel's sample-file mode.
-        Sample = 6
+        Sample = 6,
+        // mw-tia (issue 15): the TIA window's licence modes: the trip-generation-and-assignment-only licence (the
+        // routing method is kept) and the unit-tester's (pass-by kept as the development has it). Modes of their own,
+        // which nothing sets.
+        TIATripGenAssignOnly = 7,
+        gamUnitTester = 8
     }
 
     public enum eAppVersion : int

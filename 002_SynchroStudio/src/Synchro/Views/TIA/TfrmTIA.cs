@@ -6,13 +6,10 @@ using System.Windows.Threading;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
-using SynchroStudio.Synchro.ViewModels.TIA;
-using SynchroStudioPresentation.ViewModels;
 using System.Printing;
 using SynchroStudio.Common.SupportClasses;
 using DevExpress.Xpf.Grid;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.SupportClasses;
 
 namespace SynchroStudio.Synchro.Views.TIA
 {

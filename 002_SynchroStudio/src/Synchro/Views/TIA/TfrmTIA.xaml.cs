@@ -121,7 +121,7 @@ namespace SynchroStudio.Synchro.Views.TIA
 			}
 			catch (Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TfrmTIA.rdoPBNClick", TExceptionLevel.Minor, "Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TfrmTIA.rdoPBNClick", TExceptionLevel.elError, "Main");
 			}
 			dbgPassByPanel.Visibility = Visibility.Collapsed;
 			FPBNet = 0;
@@ -140,7 +140,7 @@ namespace SynchroStudio.Synchro.Views.TIA
 			}
 			catch (Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TfrmTIA.rdoPBYClick", TExceptionLevel.Minor, "Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TfrmTIA.rdoPBYClick", TExceptionLevel.elError, "Main");
 			}
 			if (!this.DoPassByExists(FCurDev.ID))
 			{

@@ -16,6 +16,7 @@ using DevExpress.XtraReports.UI;
 using SynchroStudio.Common.SupportClasses;
 
 using Synchro.TripGenerationData;
+using SynTIAFrm;
 
 
 using SynchroStudioCore.Common.SupportClasses;

@@ -127,7 +127,7 @@ namespace SynchroStudio.Synchro.Views.TIA
                     return;
                 case 23:
                     this.dxBarCCOrigin = ((DevExpress.Xpf.Bars.BarEditItem)(target));
-                    this.dxBarCCOrigin.EditValueChanged += new System.Windows.RoutedEventHandler(this.dxBarCCOriginChange);
+                    this.dxBarCCOrigin.EditValueChanged += new DevExpress.Xpf.Editors.EditValueChangedEventHandler(this.dxBarCCOriginChange);
                     return;
                 case 24:
                     this.dxBarDrivewayClr = ((DevExpress.Xpf.Bars.BarSubItem)(target));
@@ -146,27 +146,27 @@ namespace SynchroStudio.Synchro.Views.TIA
                     return;
                 case 29:
                     this.dxBarCCDriveway = ((DevExpress.Xpf.Bars.BarEditItem)(target));
-                    this.dxBarCCDriveway.EditValueChanged += new System.Windows.RoutedEventHandler(this.dxBarCCDrivewayChange);
+                    this.dxBarCCDriveway.EditValueChanged += new DevExpress.Xpf.Editors.EditValueChangedEventHandler(this.dxBarCCDrivewayChange);
                     return;
                 case 30:
                     this.dxBarCCRoute = ((DevExpress.Xpf.Bars.BarEditItem)(target));
-                    this.dxBarCCRoute.EditValueChanged += new System.Windows.RoutedEventHandler(this.dxBarCCRouteChange);
+                    this.dxBarCCRoute.EditValueChanged += new DevExpress.Xpf.Editors.EditValueChangedEventHandler(this.dxBarCCRouteChange);
                     return;
                 case 31:
                     this.dxBarCCHighLight = ((DevExpress.Xpf.Bars.BarEditItem)(target));
-                    this.dxBarCCHighLight.EditValueChanged += new System.Windows.RoutedEventHandler(this.dxBarCCHighLightChange);
+                    this.dxBarCCHighLight.EditValueChanged += new DevExpress.Xpf.Editors.EditValueChangedEventHandler(this.dxBarCCHighLightChange);
                     return;
                 case 32:
                     this.dxBarCCActive = ((DevExpress.Xpf.Bars.BarEditItem)(target));
-                    this.dxBarCCActive.EditValueChanged += new System.Windows.RoutedEventHandler(this.dxBarCCActiveChange);
+                    this.dxBarCCActive.EditValueChanged += new DevExpress.Xpf.Editors.EditValueChangedEventHandler(this.dxBarCCActiveChange);
                     return;
                 case 33:
                     this.dxBarCCInactive = ((DevExpress.Xpf.Bars.BarEditItem)(target));
-                    this.dxBarCCInactive.EditValueChanged += new System.Windows.RoutedEventHandler(this.dxBarCCInactiveChange);
+                    this.dxBarCCInactive.EditValueChanged += new DevExpress.Xpf.Editors.EditValueChangedEventHandler(this.dxBarCCInactiveChange);
                     return;
                 case 34:
                     this.cxBarCBShowNode = ((DevExpress.Xpf.Bars.BarEditItem)(target));
-                    this.cxBarCBShowNode.EditValueChanged += new System.Windows.RoutedEventHandler(this.cxBarCBShowNodePropertiesEditValueChanged);
+                    this.cxBarCBShowNode.EditValueChanged += new DevExpress.Xpf.Editors.EditValueChangedEventHandler(this.cxBarCBShowNodePropertiesEditValueChanged);
                     return;
                 case 35:
                     this.dxBarSeparator3 = ((DevExpress.Xpf.Bars.BarItemSeparator)(target));

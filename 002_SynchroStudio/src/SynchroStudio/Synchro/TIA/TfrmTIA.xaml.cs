@@ -177,8 +177,8 @@ namespace SynchroStudio.Synchro.Views.TIA
 
                     List<long> lstDevID = new List<long>();
                     List<string> lstCurDevName = new List<string>();
-                    DirectionEnum eGrpIndex = DirectionEnum.dirEB;
-                    eGrpIndex = DirectionEnum.dirEB;
+                    DirectionEnum eGrpIndex = DirectionEnum.LN_NONE;
+                    eGrpIndex = DirectionEnum.LN_NONE;
                     SynchroDesktopSession.ProjectModel.DatabaseTIA.DatabaseTIADev.qryGetDevIDList.Parameters.Clear();
                     SynchroDesktopSession.ProjectModel.DatabaseTIA.DatabaseTIADev.qryGetDevIDList.Parameters
                         .AddWithValue("@pID", SynchroDesktopSession.ProjectModel.DatabaseTIA.TIAID);
@@ -346,22 +346,22 @@ namespace SynchroStudio.Synchro.Views.TIA
                             switch (intFieldValue)
                             {
                                 case 1:
-                                    eGrpIndex = DirectionEnum.dirLT;
+                                    eGrpIndex = DirectionEnum.LN_U_TURN;
                                     break;
                                 case 2:
-                                    eGrpIndex = DirectionEnum.dirL2;
+                                    eGrpIndex = DirectionEnum.LN_LEFT_TURN_2;
                                     break;
                                 case 3:
-                                    eGrpIndex = DirectionEnum.dirLH;
+                                    eGrpIndex = DirectionEnum.LN_LEFT_TURN;
                                     break;
                                 case 4:
-                                    eGrpIndex = DirectionEnum.dirTH;
+                                    eGrpIndex = DirectionEnum.LN_THRU;
                                     break;
                                 case 5:
-                                    eGrpIndex = DirectionEnum.dirRT;
+                                    eGrpIndex = DirectionEnum.LN_RIGHT_TURN;
                                     break;
                                 case 6:
-                                    eGrpIndex = DirectionEnum.dirR2;
+                                    eGrpIndex = DirectionEnum.LN_RIGHT_TURN_2;
                                     break;
                             }
                             int intSynchroVol = intVolFromTIA[intFieldValue];
@@ -547,13 +547,13 @@ namespace SynchroStudio.Synchro.Views.TIA
             object Sender,
             RoutedEventArgs e)
         {
-            if (MapPanel1.LineStat == eLineStat.eZOOM)
+            if (MapPanel1.LineStat == eLineStat.lsReady)
             {
-                MapPanel1.SetLineStat(eLineStat.eZPAN, SynTIAFrmModel.ZeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsPan, SynTIAFrmModel.ZeroPt);
             }
             else
             {
-                MapPanel1.SetLineStat(eLineStat.eZOOM, SynTIAFrmModel.ZeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsReady, SynTIAFrmModel.ZeroPt);
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using Microsoft.Data.Sqlite;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
@@ -14,6 +15,13 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
     {
         private readonly SynchroProjectModel _synchroProjectModel;
         public SqliteCommand qryInsertDev;
+        // The TIA window's development list and grid (TfrmTIA: FormCreate's checks, the developments grid with its
+        // Include column).
+        public SqliteCommand qryGetDevIDList;
+        public SqliteCommand qryLoadTblDev;
+        public SqliteCommand qryUpdateTblDev;
+        private readonly DataTable tblDev = new DataTable();
+        public DataView TblDev => tblDev.DefaultView;
 
         public TdmTIADevelopment(SynchroProjectModel synchroProjectModel)
         {
@@ -21,6 +29,45 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
             qryInsertDev = new SqliteCommand("INSERT INTO TIADev (TIA_ID, Name, [Desc], Owner, Designer, Engineer, Builder, Analyst, ODate, ADate, P1_X, P1_Y, P2_X, P2_Y, Include, RouteTime, TGFileName, TIAData_PassBy) " +
                 "VALUES (@TIA_ID, @Name, @Desc, @Owner, @Designer, @Engineer, @Builder, @Analyst, @ODate, @ADate, @P1_X, @P1_Y, @P2_X, @P2_Y, @Include, @RouteTime, @TGFileName, @PassBy); SELECT last_insert_rowid();",
                 synchroProjectModel.DatabaseMain.conSqlite);
+            qryGetDevIDList = new SqliteCommand("SELECT DevID FROM TIADev WHERE TIA_ID = @pID ORDER BY DevID", synchroProjectModel.DatabaseMain.conSqlite);
+            qryLoadTblDev = new SqliteCommand("SELECT * FROM TIADev WHERE TIA_ID = @TIA_ID ORDER BY DevID", synchroProjectModel.DatabaseMain.conSqlite);
+            qryUpdateTblDev = new SqliteCommand("UPDATE TIADev SET Name = @Name, Include = @Include WHERE DevID = @DevID", synchroProjectModel.DatabaseMain.conSqlite);
+        }
+
+        /// <summary>Reads the TIA's developments into the grid's table.</summary>
+        public void LoadTblDev()
+        {
+            try
+            {
+                qryLoadTblDev.Parameters.Clear();
+                qryLoadTblDev.Parameters.AddWithValue("@TIA_ID", _synchroProjectModel.DatabaseTIA.TIAID);
+                tblDev.Clear();
+                using (SqliteDataReader reader = qryLoadTblDev.ExecuteReader())
+                {
+                    tblDev.Load(reader);
+                }
+            }
+            catch (Exception ex)
+            {
+                CommonExceptions.PrepareAndRaiseException(_synchroProjectModel, ex.Message, nameof(TdmTIADevelopment) + "." + nameof(LoadTblDev), TExceptionLevel.elCritical, "Main");
+            }
+        }
+
+        /// <summary>Saves a development row edited in the grid (its name and whether it is included).</summary>
+        public void UpdateTblDev(DataRow aRow)
+        {
+            try
+            {
+                qryUpdateTblDev.Parameters.Clear();
+                qryUpdateTblDev.Parameters.AddWithValue("@Name", aRow["Name"] ?? DBNull.Value);
+                qryUpdateTblDev.Parameters.AddWithValue("@Include", Convert.ToBoolean(aRow["Include"]) ? 1 : 0);
+                qryUpdateTblDev.Parameters.AddWithValue("@DevID", aRow["DevID"]);
+                qryUpdateTblDev.ExecuteNonQuery();
+            }
+            catch (Exception ex)
+            {
+                CommonExceptions.PrepareAndRaiseException(_synchroProjectModel, ex.Message, nameof(TdmTIADevelopment) + "." + nameof(UpdateTblDev), TExceptionLevel.elCritical, "Main");
+            }
         }
 
         /// <summary>Saves a development and returns its new DevID (0, with the reason in aResult, when it fails).</summary>
@@ -62,6 +109,10 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
         {
             qryInsertDev?.Dispose();
             qryInsertDev = null;
+            qryGetDevIDList?.Dispose();
+            qryLoadTblDev?.Dispose();
+            qryUpdateTblDev?.Dispose();
+            tblDev.Dispose();
         }
     }
 }

@@ -15,7 +15,7 @@ namespace SynchroStudio.Synchro.Views.TIA
             Content = lstDevelopments;
         }
 
-        public void InitializeTIAData(int tiaId, int devId)
+        public void InitializeTIAData(long tiaId, int devId)
         {
             lstDevelopments.Items.Clear();
             using (var qryDevList = new SqliteCommand("SELECT DevID, Name FROM TIADev WHERE TIA_ID = @TIA_ID ORDER BY DevID",

@@ -458,7 +458,7 @@ namespace SynchroStudio.Synchro.Views.TIA
             var e178 = Connect(178, new DevExpress.Xpf.Grid.GridControl());
             passByGrid.Children.Add(e178);
             e178.View = Connect(179, new DevExpress.Xpf.Grid.TableView());
-            e178.TotalSummary.Add(Connect(180, new DevExpress.Xpf.Grid.GridSummaryItem()));
+            e178.TotalSummary.Add(Connect(180, new DevExpress.Xpf.Grid.GridSummaryItem { FieldName = "PercInOut" }));
             e178.Columns.Add(Connect(181, new DevExpress.Xpf.Grid.GridColumn()));
             e178.Columns.Add(Connect(182, new DevExpress.Xpf.Grid.GridColumn()));
             e178.Columns.Add(Connect(183, new DevExpress.Xpf.Grid.GridColumn()));
@@ -482,7 +482,7 @@ namespace SynchroStudio.Synchro.Views.TIA
             var e196 = Connect(196, new DevExpress.Xpf.Grid.GridControl());
             e194.Children.Add(e196);
             e196.View = Connect(197, new DevExpress.Xpf.Grid.TableView());
-            e196.TotalSummary.Add(Connect(198, new DevExpress.Xpf.Grid.GridSummaryItem()));
+            e196.TotalSummary.Add(Connect(198, new DevExpress.Xpf.Grid.GridSummaryItem { FieldName = "TripPerc" }));
             e196.Columns.Add(Connect(199, new DevExpress.Xpf.Grid.GridColumn()));
             e196.Columns.Add(Connect(200, new DevExpress.Xpf.Grid.GridColumn()));
             e196.Columns.Add(Connect(201, new DevExpress.Xpf.Grid.GridColumn()));
@@ -497,7 +497,7 @@ namespace SynchroStudio.Synchro.Views.TIA
             var e209 = Connect(209, new DevExpress.Xpf.Grid.GridControl());
             e207.Children.Add(e209);
             e209.View = Connect(210, new DevExpress.Xpf.Grid.TableView());
-            e209.TotalSummary.Add(Connect(211, new DevExpress.Xpf.Grid.GridSummaryItem()));
+            e209.TotalSummary.Add(Connect(211, new DevExpress.Xpf.Grid.GridSummaryItem { FieldName = "TripPerc" }));
             e209.Columns.Add(Connect(212, new DevExpress.Xpf.Grid.GridColumn()));
             e209.Columns.Add(Connect(213, new DevExpress.Xpf.Grid.GridColumn()));
             e209.Columns.Add(Connect(214, new DevExpress.Xpf.Grid.GridColumn()));

@@ -52,7 +52,7 @@ namespace SynchroStudio.Synchro.Views.TIA
                 }
                 catch (Exception ex)
                 {
-                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TfrmTIA.dxVolDistBarButtonClick.GetTripDistRecCnt", TExceptionLevel.elFatal, "Main");
+                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TfrmTIA.dxVolDistBarButtonClick.GetTripDistRecCnt", TExceptionLevel.elCritical, "Main");
                 }
                 return result;
             };
