@@ -5,7 +5,7 @@ namespace SynchroStudio.Synchro.Views
         public SynBackgroundFrmUnit() { }
         public static readonly string[] backtypes = { "DXF", "SHP", "Bitmap" };
 
-        public static SynBackgroundFrm BackgroundWnd { get; set; } = new SynBackgroundFrm();
+        public static TBackgroundWnd BackgroundWnd { get; set; } = new TBackgroundWnd();
 
     }
 }

@@ -216,6 +216,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         NODE_CHANGE_PED,
         NODE_CHANGE_BICYCLE,
         NODE_DATA_IS_CHANGED,
+        // mw-map (issue 14): the map window's names of the node changes it redraws for
+        DispPointInserted = dirMapView, DispPointChanged = dirMapView, Coordinates = dirMapView, NetNode = dirNewInt,
+        NodeNumber = dirNewInt, LGDtoYLD = dirSigning, Signal = dirTiming, UseDefaultNode = dirLoad,
+        CriticalLeftTurnStreet = dirPhase, PedStreet = NODE_CHANGE_PED, EffWidth = dirTrivial,
         // mw-tools (issue 20): the time-cluster window's colour of a signal is a change of the map's view
         SignalColors = dirMapView
     }
@@ -236,6 +240,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         NONE_CONTROLLER_TYPE,
         BEND_CONTROLLER_TYPE,
         NTCIP_CONTROLLER_TYPE,
+        // mw-map (issue 14): the V12 map piece's name of a signal control on a stop-controlled node
+        ctSignalized = PRETIMED_CONTROLLER_TYPE,
         // The main window's names of the roundabout and the unsignalized (stop) control.
         Roundabout = CIRCLE_CONTROLLER_TYPE, ctRoundabout = CIRCLE_CONTROLLER_TYPE, ctRABT = CIRCLE_CONTROLLER_TYPE,
         ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,
@@ -294,6 +300,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     }
     public enum DirectionEnum : byte {
         LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA,
+        // mw-map (issue 14): the map window pieces' names: the first and last lane group of an approach
+        DIR_EB_RIGHT = LN_U_TURN, Right2Left = LN_U_TURN, DIR_NB_ALL = LN_NA,
         // The main window's name of the first lane group.
         AThru = LN_U_TURN,
         // mw-tools (issue 20): the developer panel's bounds of its loops over an approach's lane groups

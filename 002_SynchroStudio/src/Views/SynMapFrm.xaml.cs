@@ -251,7 +251,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 FIsNetworkPainted = true;
                 PaintMap();
-                _ = SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(SynchroDesktopSession.ProjectModel.CurrentNet as SynchroStudioCore.Synchro.SynNetwork);
+                SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(SynchroDesktopSession.ProjectModel.CurrentNet as SynchroStudioCore.Synchro.SynNetwork);
             }
         }
         public void LiveBackgroundLoadTimedOut(object aSender)

@@ -4,7 +4,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     /// Coordinate-geometry units for linecalc6.dll
     /// Originally based on: linecalc6Unit.pas
     /// </summary>
-    public class linecalc6Unit
+    public partial class linecalc6Unit
     {
         #region Initialization and Globals
 

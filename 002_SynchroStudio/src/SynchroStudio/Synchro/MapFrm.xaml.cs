@@ -336,9 +336,9 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
         printWi.mWorldBottom = (int)Math.Round(Convert.ToDouble(wi.mWorldBottom * 10), MidpointRounding.ToEven);
         bool mAddMapNamesInCover = false;
         NetManagerHelper.gNetManager.SetFarLayers(mapScene, mAddMapNamesInCover);
-        mapScene.PaintScene(printWi, output_canvas, 13U, Colors.Transparent);
+        mapScene.PaintScene(printWi, output_canvas, 13, Colors.Transparent);
         if (this._volDiagram.IsDiagramCreated)
-            this._volDiagram.Paint(printWi, output_canvas, 13U, Colors.Transparent);
+            this._volDiagram.Paint(printWi, output_canvas, 13, Colors.Transparent);
         if (LicensingUnit.gAppMode == eAppMode.BaseEducational || LicensingUnit.gAppMode == eAppMode.ConsultantEducational)
         {
             using (TextLayout textLayout = new TextLayout(output_canvas.DirectWriteFactory, "Educational Use Only", output_canvas.GetFont(new FontParameters("Arial", false, false, 30f)), float.PositiveInfinity, float.PositiveInfinity))

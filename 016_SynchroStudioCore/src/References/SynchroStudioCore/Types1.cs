@@ -157,6 +157,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         rptHCM7thAWSCDetail = 45,
         rptHCM7thTWSCDetail = 46,
         rptHCM7thTWSCPedestrians = 47,
+        // mw-map (issue 14): the map window's link report (trip information, with travel times): values of their own
+        RT_IntersectionTripInformationRounded = 90, RT_TravelTimeTrip = 91,
         // issue 12: report types of the report writer's column setup (DoReportSetupColumns) that the list lacked
         LeftTurnTreatment = 48,
         PhaseCapAdj = 49,
@@ -414,6 +416,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         amEducation,
         amMakeSample,
         amStudent,
+        // mw-map (issue 14): the map window's names of the educational modes
+        BaseEducational = amEducation, educational_evaluation = amEducation, ConsultantEducational = amStudent,
+        educational_student = amStudent,
         // The main window's name of the demo (Reader) mode.
         AppModeSynchroDemo = amDemo,
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
@@ -499,13 +504,18 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         btDXF = 0,
         btSHP,
-        btJPEG
+        btJPEG,
+        // mw-map (issue 14): the background windows' names (DXF drawing, shape file, image)
+        bkDXF = btDXF, bkSHP = btSHP, ebDXF = btDXF, ebSHP = btSHP, ebImage = btJPEG, eBackType_Bitmap = btJPEG
     }
     public enum eBackgroundMapType : int
     {
         bmtLive = 0,
         bmtOffline,
         bmtNone,
+        // mw-map (issue 14): the quick-access bar's and background windows' names (the road map is the live one;
+        // utm: the offline tiles placed from the anchor)
+        eMapNone = bmtNone, eMapRoad = bmtLive, utm = bmtOffline, eBackgroundMap_Offline = bmtOffline,
         // The main window's names.
         eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
         NoMap = bmtNone,
@@ -941,6 +951,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         giScore = 21,
         giHCM7thLOSNode = 22,
         giHCM7thIntDelay = 23,
+        // mw-map (issue 14): the map window pieces' names: link info shown as a trip report (CDR, with travel
+        // times CDRRT), the diagram items of a hit test, the node info screens; values of their own
+        CDR = 40, CDRRT = 41, DGR_Volume = 42, DGR_GRating = 43, DGR_LtOvly = 44, niveh = 45, nipedbike = 46, nitiming = 47,
+        ninogeom = 48, nigeom = 49, nilaneapp = 50, nilaneleft = 51, nilaneother = 52, niScreen = 53,
+        VOLUME = giVolBal, CAPACITY = giCFCurrent, LINKDETAIL = giLinkNone, NODEDETAIL = giNone,
         // The link and node information names of the main window's pieces (GridInfoBtn routes the link ones to the links).
         NoInfo = giLinkNone, PrimaryName = giLinkSpeed, LinkNo = giCFCurrent, ApproachVol = giCFNatural,
         InitQueue = giLinkLength, FinalQueue = giVolBal, QueueProgress = giVolBalByType, Stops = giDST,
@@ -1232,6 +1247,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         lsDevBox2,
         // The map window's copy mode (Ctrl+C on the map).
         lsCopyMode,
+        // mw-map (issue 14): the bitmap, viewport and map anchor windows' names of the tool states
+        mstIdle = lsReady, none = lsReady, None = lsReady, mstPan = lsPan, zoom_just_pan = lsPan, Pan = lsPan,
+        zoom_just_pan_statusbar = lsPanDrag, PanData = lsPanDrag, mstZoomWin = lsZoomBox1, zoom_win = lsZoomBox1,
+        ZoomInMap = lsZoomBox1, pan_just_statusbar = lsZoomBox2, SelLaneRectPt1 = lsZoomBox2, pan = lsCopyMode,
+        CopyTo = lsCopyMode,
         // The map window's pieces name the panel's states their own ways (issue 14): the same states.
         START = lsReady, eRLNormal = lsReady, lsOnlyView = lsReady, stSelectNode = lsReady,
         lnADD = lsAddInt,
@@ -1290,7 +1310,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         mmDrag = 0,
         mmDrawBox,
-        mmDropPin
+        mmDropPin,
+        // mw-map (issue 14): the Bing region window's names of the map modes
+        Drag = mmDrag, Drawing = mmDrawBox, Marker = mmDropPin
     }
     public enum eMapScale : int
     {
@@ -1329,7 +1351,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         mtWLength1 = 3,
         mtWLength2 = 4,
         mtBLength1 = 5,
-        mtBLength2 = 6
+        mtBLength2 = 6,
+        // mw-map (issue 14): the bitmap window's names: the network (world) and bitmap base point, the two
+        // points of a length on each
+        mode_No = mtNone, mode_SelNetworkPoint = mtWBase, mode_SelBitmapPoint = mtBBase, mode_SelNetworkPt1 = mtWLength1,
+        mode_SelNetworkPt2 = mtWLength2, mode_SelBitmapPt1 = mtBLength1, mode_SelBitmapPt2 = mtBLength2
     }
 
 

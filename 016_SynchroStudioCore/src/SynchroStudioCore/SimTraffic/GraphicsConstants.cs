@@ -6,6 +6,12 @@ namespace SynchroStudio.Graphics
     public static class GraphicsConstants
     {
         public static TVehicleTypes gVehTypes { get; set; } = new TVehicleTypes();
+
+        // mw-map (issue 14): the background windows' limits of a background file (megabytes) and of an image (pixels),
+        // the simulation constants' ones
+        public static int SIM_MAX_BACK_FILE_SIZE => SynchroStudioCore.Common.Constants.SimConstants.SIM_MAX_BACK_FILE_SIZE;
+
+        public static int SIM_MAX_BACK_FILE_PIX_SIZE => SynchroStudioCore.Common.Constants.SimConstants.SIM_MAX_BACK_FILE_PIX_SIZE;
     }
 
     // the data tables of TFuelInfoManager.LoadInfo: fuel_data.csv, HC_data.csv, CO_data.csv, NOX_data.csv (declared

@@ -202,6 +202,15 @@ namespace SynchroStudio.Common.SupportClasses
             pt = new Point(mPos.x + pt.X * mScle / 4.0, mPos.y + HeightInWorld - pt.Y * mScle / 4.0);
         }
 
+        // The same for a panel point held as a PointInfo (the map window's click point).
+        public void DPToLogPt(ref PointInfo pt)
+        {
+            Point p = new Point(pt.x, pt.y);
+            DPToLogPt(ref p);
+            pt.x = (int)Math.Round(p.X);
+            pt.y = (int)Math.Round(p.Y);
+        }
+
         // The world point under the mouse.
         public void GetPoint(ref PointInfo pt)
         {

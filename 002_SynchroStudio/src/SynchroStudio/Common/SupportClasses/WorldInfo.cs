@@ -14,7 +14,7 @@ namespace SynchroStudio.Common.SupportClasses
         public int mWorldToOutputMul;
         public int mWorldToOutputDiv;
         public WorldInfoCanvas mWorldOutputHandle;
-        public int mWorldMinWidth;
+        public float mWorldMinWidth;
         public float mPenScale;
     }
 

@@ -452,7 +452,7 @@ namespace SynchroStudio.Synchro.Views
                     regions.Add(r);
                 }
             }
-            TBingRegionForm BingRegionForm = new TBingRegionForm(this, regions, NetManagerHelper.gNetManager.mBingMapAnchorLatLon)
+            SynBingRegionFrm BingRegionForm = new SynBingRegionFrm(this, regions, NetManagerHelper.gNetManager.mBingMapAnchorLatLon)
             {
                 Owner = this
             };

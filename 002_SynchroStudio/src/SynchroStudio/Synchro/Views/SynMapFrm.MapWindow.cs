@@ -56,4 +56,24 @@ namespace SynchroStudio.Synchro.Views
             }
         }
     }
+
+    // The rows and views the map window's node info button opens in the screen detail (declared nowhere): the
+    // properties row of the screen, the link or the approach view.
+    public enum eScreenRow
+    {
+        Properties
+    }
+
+    public enum eViewportIndex
+    {
+        vpdLink,
+        vpdApproach
+    }
+
+    // The status colours the map window passes to the main window's SetStatus (a Delphi TColor): None, the
+    // status bar's plain (black) text.
+    public static class SIM
+    {
+        public const int None = 0;
+    }
 }

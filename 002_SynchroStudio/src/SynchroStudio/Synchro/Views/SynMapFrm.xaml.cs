@@ -235,7 +235,7 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
         }
         else
         {
-            SetNodeApproachProject(loc, lanes, SynchroDesktopSession.ProjectModel.CurrentProject);
+            SetNodeApproachProject(loc, lanes, (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
         }
             
         SynMainFrmModel.frmSynchroMain.DoSetCurFormType(eChildWindow.cwViewMap);

@@ -1,4 +1,5 @@
 using System;
+using SynchroStudioCore.Models.V12.Core;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -137,14 +138,14 @@ namespace SynchroStudio.Synchro.Views
             Size14.Decimal = size;
             Size15.Decimal = size;
 
-            this.size4.Value = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3];
-            this.size5.Value = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4];
-            this.size6.Value = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[5];
-            this.size7.Value = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6];
-            this.size8.Value = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[7];
-            Size13.Value = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[12];
-            Size14.Value = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
-            Size15.Value = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[14];
+            this.size4.Value = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3];
+            this.size5.Value = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4];
+            this.size6.Value = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[5];
+            this.size7.Value = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6];
+            this.size8.Value = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[7];
+            Size13.Value = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[12];
+            Size14.Value = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
+            Size15.Value = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[14];
 
             if (this.net.mIsMetric)
             {

@@ -855,6 +855,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
+        // mw-map (issue 14)
+        LevelError = elError,
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
@@ -941,6 +943,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         fvUseCurrent = 0,
         fvSidePanel = 1,
         fvFullScreen = 2,
+        // mw-map (issue 14): the map window's names: its clicks keep the current view (fFormFrame), the link menu
+        // opens the regular view, the screen detail its own (full) window
+        fFormFrame = fvUseCurrent, formRegularView = fvSidePanel, formFullScreenView = fvFullScreen, fvNewWindow = fvFullScreen,
         // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
         // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,

@@ -541,7 +541,7 @@ namespace SynchroStudio.Synchro.Views
             SynchroStudio.Synchro.Views.SynMapAnchorFrm frmMapAnchor = new SynchroStudio.Synchro.Views.SynMapAnchorFrm();
 
             frmMapAnchor.Owner = this;
-            return frmMapAnchor.Show(System.Windows.PresentationSource.CurrentSources.OfType<System.Windows.Interop.HwndSource>().Select(h => h.RootVisual).OfType<SynBackgroundFrm>().FirstOrDefault().BackgroundWndNet());
+            return frmMapAnchor.Show(System.Windows.PresentationSource.CurrentSources.OfType<System.Windows.Interop.HwndSource>().Select(h => h.RootVisual).OfType<TBackgroundWnd>().FirstOrDefault().BackgroundWndNet());
         }
 
         private void SaveBingRegion() {

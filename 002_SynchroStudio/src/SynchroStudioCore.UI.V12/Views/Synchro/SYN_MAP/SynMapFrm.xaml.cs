@@ -21,6 +21,7 @@ using SynchroStudioCore.Synchro.Models;
 using Color = System.Windows.Media.Color;
 
 using viewBase;
+using SynchroStudio.Presentation.PresentationUtilities;
 namespace SynchroStudio.Synchro.Views
 {
   /// <summary>

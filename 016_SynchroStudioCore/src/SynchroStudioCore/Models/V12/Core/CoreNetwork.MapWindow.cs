@@ -5,5 +5,8 @@ namespace SynchroStudioCore.Models.V12.Core
     public partial class CoreNetwork
     {
         public void BeginTrans() => BeginTrans(true);
+
+        // How deep the open transactions are (0: none; the map repaints only then).
+        public int GetTimesIn() => FTransCount;
     }
 }

@@ -335,7 +335,7 @@ namespace SynchroStudio.Synchro.Views
         private void ShowICur(WorldInfo wi)
         {
             PointInfo node_point;
-            RectInfo r;
+            RectInfo r = default;
             int ic_width = 0;
 
             ic_width = (int)GetNet().mInrtersectionRadius;
@@ -372,7 +372,7 @@ namespace SynchroStudio.Synchro.Views
 
         private void ShowIMulti(WorldInfo wi)
         {
-            RectInfo r;
+            RectInfo r = default;
             int ic_width = 0;
             int i = 0;
             ic_width = GetNet().mInrtersectionRadius * 3 / 2;

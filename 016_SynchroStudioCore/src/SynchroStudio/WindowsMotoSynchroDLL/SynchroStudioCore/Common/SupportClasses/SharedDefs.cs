@@ -46,6 +46,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowSpeed,
         rowColor,
         rowTransparent,
+        // mw-map (issue 14): rows the map window's node info button looks up (not in these row sets: values of their own)
+        HighVolumeVeh = 100, PedBikeVol = 101, Splits = 102, VolBal = 103, ReferenceLines = 104, MinimumGreen = 105,
+        LeftPermission = 106, OtherPermission = 107,
         // The node window's names (SynNodeEditFrm; row 0, the label row, is its border) and the row sets' controller row.
         Undefined = rowLabel, NodeID = rowNode, ATMSId = rowATMSControllerID, ATMSImport = rowATMSImport,
         ATMSExport = rowATMSExport, Zone = rowZone, XCoord = rowX, YCoord = rowY, ZCoord = rowZ, ControlType = rowController,
@@ -151,7 +154,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eReportDisplay {
         rptColor,
         rptBW,
-        rptNoPic
+        rptNoPic,
+        // mw-map (issue 14): the map window's report shown in a window
+        rdWindow = rptColor
     }
     public enum eReportSection {
         sctApp,
@@ -374,6 +379,13 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ttHCM7thLOS,
         ttHCM7thVC,
         ttDevVolumes,
+        // mw-map (issue 14): the V12 map piece's names of the diagram shown (which property row a click opens);
+        // the volume, lane, phase and split diagrams are the ones above, the others values of their own
+        NONE = ttNone, eIntVolumeTitle = ttVolumes, eIntLaneTitle = ttLanes, eLinkPhase = ttPhase, eLinkGSplit = ttSplit,
+        ALPHA_INT_MAINDIR_SIG = 200, eSignalTitle = 201, eIntPropsTitle = 202, eMainMvmtTitle = 203, eIntLaneTitle2 = 204,
+        eIntLaneTitleME = 205, eIntTitle = 206, eIntVol = 207, eDcgTitle = 208, e7thDirTitle = 209,
+        TWO_LAN_TWSC_INT_TITLE = 210, eIntTitle2 = 211, eIntTitle3 = 212, eSignalIndex = 213, eSignalCycle = 214,
+        eSignalOffset = 215, eLinkMove = 216,
         // The map diagram names of the main window's pieces (DiagramChange, SetGridInfoBtns).
         Blank = ttNone, TT_None = ttNone, Arrows = ttLanes, TT_Mvmt_Arrows = ttLanes, Vol = ttVolumes,
         TT_VolDiag = ttVolumes, DevVol = ttDevVolumes, TT_DevVolDiag = ttDevVolumes, AdjFlow = ttFlow,
@@ -461,6 +473,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         uInvalidSign,
         uTooManyLanes,
         uCircle,
+        // mw-map (issue 14): the V12 map piece's names: the two-lane two-way stops (up to the older) and R587's
+        OLDER_2LN_TWSC = u2WayEW, R587_2LN_TWSC = 20,
         // The main window's names: the HCM buttons turn away the stops the analysis cannot take (too many legs, invalid
         // signs; a valid two-way stop opens the TWSC window), and open the AWSC window for the all-way stop.
         uiSideStreetStop = uTooMany, uiTWSC = uInvalidSign, uiAWSC = uAllWay, Side_Street_Stop = uTooMany, TWSC = uInvalidSign,
@@ -686,7 +700,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         moTiming = 3,
         moScenario = 4,
         moTemplate = 5,
-        moScenarioManager = 6
+        moScenarioManager = 6,
+        // mw-map (issue 14): the template merge's names: location and outside data by ID, lanes, volumes, timing
+        moLocationData = moByID, moOutsideData = moByID, moNodeApproachData = moLane, moNodeVolumeData = moVolume,
+        moNodePhasingData = moTiming
     }
     #endregion
 
@@ -832,7 +849,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         tsPrintColor = 10,
         tsSquashShort = 11,
         ShowBlock = 12, // was showDil
-        legendOff = 13
+        legendOff = 13,
+        // mw-map (issue 14): the scale window's transit options (departures, walk, transfer, berth, aboard,
+        // extended wait) and its cut labels on fixed lines
+        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20
     }
     #endregion
 

@@ -4,6 +4,7 @@ using log4net;
 using Microsoft.Extensions.DependencyInjection;
 using Synchro.BingMaps;
 using SynchroStudio.Graphics;
+using NetManager = SynchroStudio.Graphics.TNetworkManager;
 using SynchroStudio.Properties;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Synchro.ViewModels;
