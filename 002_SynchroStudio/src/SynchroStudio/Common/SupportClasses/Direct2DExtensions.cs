@@ -1,4 +1,8 @@
+using System;
+using System.Windows.Media.Imaging;
 using SharpDX.Mathematics.Interop;
+using SynchroStudio.Graphics;
+using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses
 {
@@ -16,6 +20,25 @@ namespace SynchroStudio.Common.SupportClasses
                 a.M21 * b.M12 + a.M22 * b.M22,
                 a.M31 * b.M11 + a.M32 * b.M21 + b.M31,
                 a.M31 * b.M12 + a.M32 * b.M22 + b.M32);
+        }
+    
+        // A picture drawn with its top-left corner at a world point, each pixel pixelSize world units wide (the bitmap
+        // window shows an image in its own pixels).
+        public static void DrawBitmap(WorldInfo wi, Direct2DImage image, PointInfo origin, double pixelSize, BitmapSource picture)
+        {
+            if (picture == null)
+            {
+                return;
+            }
+            var rect = new RawRectangleF(
+                LineCalcGraphics.WorldToOutputX(wi, origin.x),
+                LineCalcGraphics.WorldToOutputY(wi, origin.y),
+                LineCalcGraphics.WorldToOutputX(wi, origin.x + (int)Math.Round(picture.PixelWidth * pixelSize)),
+                LineCalcGraphics.WorldToOutputY(wi, origin.y - (int)Math.Round(picture.PixelHeight * pixelSize)));
+            using (SharpDX.Direct2D1.Bitmap bitmap = image.WPFToDirect2DBitmap(picture))
+            {
+                image.D2dContext.DrawBitmap(bitmap, rect, 1f, SharpDX.Direct2D1.BitmapInterpolationMode.Linear);
+            }
         }
     }
 }

@@ -26,7 +26,7 @@ using WicFactory = SharpDX.WIC.ImagingFactory;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    public class Direct2DImage : IDisposable
+    public partial class Direct2DImage : IDisposable
     {
         private readonly Dictionary<System.Windows.Media.Color, SolidColorBrush> mBrushes = new Dictionary<System.Windows.Media.Color, SolidColorBrush>();
         private readonly Dictionary<FontParameters, TextFormat> mFonts = new Dictionary<FontParameters, TextFormat>();
