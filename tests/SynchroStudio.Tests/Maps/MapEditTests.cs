@@ -41,5 +41,19 @@ namespace SynchroStudioTests.Maps
             Assert.Null(net.NetNode(north));
             Assert.Equal(0, net.NetNode(mid).NumberOfNotNilApproaches());
         }
+    
+        // Transform Map: the clicked point goes to the coordinates entered, the whole network with it.
+        [Fact]
+        public void TransformMovesTheNetworkSoTheClickedPointLandsOnTheEnteredOne()
+        {
+            var net = new SynNetwork(null, false);
+            net.AddLine(new LineInfo { x1 = 0, y1 = 0, x2 = 1000, y2 = 0 }, false);
+
+            net.TransformNetwork(Pt(1000, 0), Pt(5000, 3000));
+
+            Assert.True(net.NodeInPoint(Pt(4000, 3000)) > 0);
+            Assert.True(net.NodeInPoint(Pt(5000, 3000)) > 0);
+            Assert.Equal(0, net.NodeInPoint(Pt(0, 0)));
+        }
     }
 }

@@ -160,5 +160,29 @@ namespace SynchroStudioCore.Synchro
             }
             return found;
         }
+    
+        // The map's Transform Map tool: the whole network moves so that the point clicked (from) lands on the point
+        // entered (to); every node keeps its place relative to the others.
+        public void TransformNetwork(PointInfo from, PointInfo to)
+        {
+            if (from.x == to.x && from.y == to.y)
+            {
+                return;
+            }
+            BeginTrans(true);
+            for (int i = 1; i <= mMaxNodeId; i++)
+            {
+                CoreNode node = NetNode(i);
+                if (node == null)
+                {
+                    continue;
+                }
+                SaveForUndo(i);
+                node.MoveBy(from, to);
+                node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.Coordinates });
+            }
+            mNetworkIsChanged = true;
+            EndTrans();
+        }
     }
 }
