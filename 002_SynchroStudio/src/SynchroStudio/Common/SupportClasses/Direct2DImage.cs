@@ -50,7 +50,8 @@ namespace SynchroStudio.Common.SupportClasses
         {
             Dpi = dpi;
             IsForPrinting = forPrinting;
-            D2dFactory = new D2DFactory();
+            // a Direct2D 1.1 factory: its WIC render target is also a device context (bitmaps of type Bitmap1)
+            D2dFactory = new SharpDX.Direct2D1.Factory1();
             DirectWriteFactory = new DWriteFactory();
             mWicFactory = new WicFactory();
             DefaultStrokeStyle = new StrokeStyle(D2dFactory, new StrokeStyleProperties { StartCap = CapStyle.Round, EndCap = CapStyle.Round, LineJoin = LineJoin.Round });
@@ -169,7 +170,7 @@ namespace SynchroStudio.Common.SupportClasses
         }
 
         // A WPF image (Bing logo, background picture) as a bitmap of this target.
-        public D2DBitmap WPFToDirect2DBitmap(BitmapSource source)
+        public Bitmap1 WPFToDirect2DBitmap(BitmapSource source)
         {
             var converted = new FormatConvertedBitmap(source, PixelFormats.Pbgra32, null, 0);
             int stride = converted.PixelWidth * 4;
@@ -177,8 +178,11 @@ namespace SynchroStudio.Common.SupportClasses
             converted.CopyPixels(pixels, stride, 0);
             using (var data = SharpDX.DataStream.Create(pixels, true, false))
             {
-                return new D2DBitmap(D2dContext, new SharpDX.Size2(converted.PixelWidth, converted.PixelHeight), data, stride,
-                    new BitmapProperties(new SharpDX.Direct2D1.PixelFormat(SharpDX.DXGI.Format.B8G8R8A8_UNorm, SharpDX.Direct2D1.AlphaMode.Premultiplied)));
+                using (var deviceContext = D2dContext.QueryInterface<DeviceContext>())
+                {
+                    return new Bitmap1(deviceContext, new SharpDX.Size2(converted.PixelWidth, converted.PixelHeight), data, stride,
+                        new BitmapProperties1(new SharpDX.Direct2D1.PixelFormat(SharpDX.DXGI.Format.B8G8R8A8_UNorm, SharpDX.Direct2D1.AlphaMode.Premultiplied)));
+                }
             }
         }
 
