@@ -1,6 +1,7 @@
 using Newtonsoft.Json.Linq;
 using SynchroStudioCore.Common.SupportClasses;
 using System;
+using CommonNet;
 using System.Globalization;
 using System.IO;
 using System.Net;
@@ -11,8 +12,8 @@ namespace SynchroStudio.Common.SupportClasses
     {
         #region "  Member Variables  "
 
-		public static readonly string IP_GEOLOC_API_URL_JSON = "https://ipapi.co/json";
-		public static readonly string IP_GEOLOC_API_URL_LATLON = "https://ipapi.co/latlong";
+		public static readonly string IP_GEOLOC_API_URL_JSON = (Environment.GetEnvironmentVariable("SYNCHRO_GEOLOC_URL") ?? "http://127.0.0.1:10090") + "/json";
+		public static readonly string IP_GEOLOC_API_URL_LATLON = (Environment.GetEnvironmentVariable("SYNCHRO_GEOLOC_URL") ?? "http://127.0.0.1:10090") + "/latlong";
 		#endregion "Member Variables"
 
         #region "  Methods  "
@@ -23,10 +24,10 @@ namespace SynchroStudio.Common.SupportClasses
 			WebProxy webProxy1 = new WebProxy();
             try
             {
-                if (SynchroStudio.SynchroDesktopSession.ProjectModel.UserSettings.IsProxyEnabled()) {
-					webProxy1 = new WebProxy(SynchroStudio.SynchroDesktopSession.ProjectModel.UserSettings.GetProxyServer(), SynchroStudio.SynchroDesktopSession.ProjectModel.UserSettings.GetProxyPort());
-				} else if (SynchroStudio.SynchroDesktopSession.ProjectModel.UserSettings.IsCustomProxyEnabled()) {
-					webProxy1 = new WebProxy(SynchroStudio.SynchroDesktopSession.ProjectModel.UserSettings.GetCustomProxyServer(), SynchroStudio.SynchroDesktopSession.ProjectModel.UserSettings.GetCustomProxyPort());
+                if (SynchroDesktopSession.ProjectModel.UserSettings.IsProxyEnabled()) {
+					webProxy1 = new WebProxy(SynchroDesktopSession.ProjectModel.UserSettings.GetProxyServer(), SynchroDesktopSession.ProjectModel.UserSettings.GetProxyPort());
+				} else if (SynchroDesktopSession.ProjectModel.UserSettings.IsCustomProxyEnabled()) {
+					webProxy1 = new WebProxy(SynchroDesktopSession.ProjectModel.UserSettings.GetCustomProxyServer(), SynchroDesktopSession.ProjectModel.UserSettings.GetCustomProxyPort());
 				}
 
                 webRequest_Renamed.Proxy = webProxy1;

@@ -11,9 +11,9 @@ namespace SynchroStudio.Common.SupportClasses
 {
     public class TPrinterObject
     {
-        private const double ScreenDpi = 96.0;
+        internal const double ScreenDpi = 96.0;
         // margin around the page's printed area, in device-independent pixels (a quarter inch)
-        private const double PageMargin = ScreenDpi / 4;
+        internal const double PageMargin = ScreenDpi / 4;
 
         public TPrintInfo mPrintInfo = new TPrintInfo();
         // the page in device-independent pixels
@@ -74,7 +74,7 @@ namespace SynchroStudio.Common.SupportClasses
             canvas.DrawRectangle(null, new Pen(Brushes.Black, 1.0 / Math.Max(scale, 1.0)), mImagePrintRect);
         }
 
-        private static string FillHeader(string header, string title, string description)
+        internal static string FillHeader(string header, string title, string description)
         {
             if (string.IsNullOrEmpty(header)) return string.Empty;
             return header.Replace("%title%", title ?? string.Empty)
