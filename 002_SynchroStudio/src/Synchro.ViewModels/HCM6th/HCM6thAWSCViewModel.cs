@@ -1,6 +1,4 @@
-using SynchroStudio.Synchro.Properties.Resources.Form.HCM6th;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Model;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM6th;

@@ -207,7 +207,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(SynchroDesktopSession.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
 
         public override void UpdateAllDynamicComboValues()

@@ -4,7 +4,6 @@ using log4net;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
-using SynchroStudioCore.Utilities;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM6th;
 

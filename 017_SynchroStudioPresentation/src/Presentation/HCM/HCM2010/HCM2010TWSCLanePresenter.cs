@@ -296,7 +296,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             int totalLaneCount = 0;
             try
             {
-                totalLaneCount = HCMController.InitializeIntersectionData(currentNode, ref HCMInPtrTWSC);
+                totalLaneCount = HCMController.InitializeIntersectionData((TCIntersection)currentNode, ref HCMInPtrTWSC);
             }
             catch
             {
@@ -319,7 +319,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
            
             try
             {
-                status = HCMController.CallTwoWayStopDLL(node, ref HCMInPtrTWSC, totalLaneCount);
+                status = HCMController.CallTwoWayStopDLL((TCIntersection)node, ref HCMInPtrTWSC, totalLaneCount);
             }
             catch
             {

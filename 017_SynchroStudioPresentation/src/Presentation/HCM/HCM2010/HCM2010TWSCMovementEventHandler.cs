@@ -34,19 +34,19 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 SIM_StorageType storageType = Presenter.Approach.StorageType(Presenter.Direction);
                 SIM_LeftRightTypeEnum leftRightTypeEnum;
 
-                if (storageType == SIM_StorageType.Medtype_Left)
+                if (storageType == SIM_StorageType.STORAGE_LEFT)
                 {
-                    leftRightTypeEnum = SIM_LeftRightTypeEnum.Lefttype_Left;
+                    leftRightTypeEnum = SIM_LeftRightTypeEnum.SIM_LEFT;
                 }
                 else
                 {
-                    leftRightTypeEnum = SIM_LeftRightTypeEnum.Lefttype_Right;
+                    leftRightTypeEnum = SIM_LeftRightTypeEnum.SIM_RIGHT;
                 }
 
-                if (storageType == SIM_StorageType.Medtype_Left ||
-                    storageType == SIM_StorageType.Medtype_Both)
+                if (storageType == SIM_StorageType.STORAGE_LEFT ||
+                    storageType == SIM_StorageType.STORAGE_RIGHT)
                 {
-                    if (GrapHelpUnitUnit.OverridableToInt(Presenter.Approach.mFStorageLanes[(int)leftRightTypeEnum]) >= 1)
+                    if (Presenter.Approach.mFStorageLanes[(int)leftRightTypeEnum] >= 1)
                         return true;
                 }
             }
@@ -165,7 +165,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
         public bool DisableIfNotPrimeAndStop()
         {
-            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UnsigApp_Stop &&
+            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_STOP &&
                 Presenter.Direction == Presenter.Approach.FindPrimeDirection())
             {
                 return true;

@@ -25,17 +25,17 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 SIM_LeftRightTypeEnum leftOrRight;
                 
                 // If turn type isn't right
-                if (storType == SIM_StorageType.SIM_ST_PROTECTED_LEFT)
-                    leftOrRight = SIM_LeftRightTypeEnum.SIM_LR_LeftTurn;
+                if (storType == SIM_StorageType.STORAGE_LEFT)
+                    leftOrRight = SIM_LeftRightTypeEnum.SIM_LEFT;
                 else // we're a right
                 {
-                    leftOrRight = SIM_LeftRightTypeEnum.SIM_LR_RightTurn;
+                    leftOrRight = SIM_LeftRightTypeEnum.SIM_RIGHT;
                 }
 
-                if (storType == SIM_StorageType.SIM_ST_PROTECTED_LEFT ||
-                    storType == SIM_StorageType.SIM_ST_PROTECTED_RIGHT)
+                if (storType == SIM_StorageType.STORAGE_LEFT ||
+                    storType == SIM_StorageType.STORAGE_RIGHT)
                 {
-                    if (GrapHelpUnitUnit.OverridableToInt(Presenter.Approach.mFStorageLanes[(int) leftOrRight]) >= 1)
+                    if (Presenter.Approach.mFStorageLanes[(int) leftOrRight] >= 1)
                     {
                         return true;
                     }
@@ -221,7 +221,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         public bool DisableIfNotPrimeAndStop()
         {
             if (Presenter != null && Presenter.LaneGroup != null && 
-                Presenter.Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.SIM_ATU_Stop &&
+                Presenter.Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_STOP &&
                 Presenter.Direction == Presenter.Approach.FindPrimeDirection())
             {
                 return true;

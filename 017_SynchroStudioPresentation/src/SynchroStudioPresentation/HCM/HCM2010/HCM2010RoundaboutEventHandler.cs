@@ -26,7 +26,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         public bool DisableIfNotRightRoundLane()
         {
             if (Presenter != null &&
-                Presenter.LaneType == HCM2010_RoundaboutLaneType.RightRoundaboutLane)
+                Presenter.LaneType == HCM2010_RoundaboutLaneType.RB_RIGHT_LANE)
                 return true;
 
             return false;
@@ -43,7 +43,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         public bool DisableIfNotBypassLane()
         {
             if (Presenter != null &&
-                Presenter.LaneType == HCM2010_RoundaboutLaneType.BypassLane)
+                Presenter.LaneType == HCM2010_RoundaboutLaneType.RB_BYPASS_LANE)
                 return true;
 
             return false;
@@ -52,7 +52,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             if (Presenter != null &&
                 Presenter.HCM2010Roundabout != null &&
-                Presenter.LaneType != HCM2010_RoundaboutLaneType.BypassLane &&
+                Presenter.LaneType != HCM2010_RoundaboutLaneType.RB_BYPASS_LANE &&
                 Presenter.HCM2010Roundabout.mRoundaboutLegs[Presenter.ApproachId].mRoundaboutLanes[(int)Presenter.LaneType].mDesignatedMoves != HCM_CommonConstantsBase.HCM_RB_NONE_MOVE)
                 return true;
 
@@ -68,7 +68,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                 if (lRoundaboutMove == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                 {
-                    if (Presenter.LaneType == HCM2010_RoundaboutLaneType.BypassLane)
+                    if (Presenter.LaneType == HCM2010_RoundaboutLaneType.RB_BYPASS_LANE)
                     {
                         if (Presenter.Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                             return true;

@@ -66,7 +66,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.Parking ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mRoundaboutEntryLanes : 0;
+                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mRoundaboutEntryLanes : 0;
             }
             set { }
         }
@@ -80,15 +80,15 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return Node != null && LaneType == HCM2010_RoundaboutLaneType.Parking && Node.mApproachs[ApproachId] != null ? Node.mApproachs[ApproachId].CirculatingLanesNumber() : 0;
+                return Node != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE && Node.mApproachs[ApproachId] != null ? Node.mApproachs[ApproachId].CirculatingLanesNumber() : 0;
             }
             set
             {
-                if (Approach != null && LaneType == HCM2010_RoundaboutLaneType.Parking)
+                if (Approach != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        Approach.SetData(Node.mCircleLanesNumber - value, eAprItem.I_APR_ENTRY_LANE);
+                        Approach.SetData(Node.mCircleLanesNumber - value, eAprItem.itConflictingCircleLanes);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -102,7 +102,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         /// <value>The exit lanes number.</value>
         public int ExitLanes
         {
-            get { return LaneType == HCM2010_RoundaboutLaneType.Parking ? CircleNode.CircleExitLanesNumber(ApproachId) : 0; }
+            get { return LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE ? CircleNode.CircleExitLanesNumber(ApproachId) : 0; }
             set { }
         }
 
@@ -115,7 +115,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.Parking ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mLegAdjVehFlowRate : 0;
+                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mLegAdjVehFlowRate : 0;
             }
             set { }
         }
@@ -129,7 +129,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.Parking ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mLegPassCarFlowRate : 0;
+                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mLegPassCarFlowRate : 0;
             }
             set { }
         }
@@ -143,7 +143,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.Parking ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mCirculatingFlowRate : 0;
+                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mCirculatingFlowRate : 0;
             }
             set { }
         }
@@ -157,7 +157,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.Parking ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mExitingFlowRate : 0;
+                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mExitingFlowRate : 0;
             }
             set { }
         }
@@ -176,7 +176,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     HCM2010_RoundaboutLane roundaboutLane = HCM2010Roundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)
                                                                                                                       LaneType];
 
-                    if (LaneType == HCM2010_RoundaboutLaneType.Parking && Approach != null)
+                    if (LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE && Approach != null)
                     {
                         return HCM2010Roundabout.GetRoundaboutFollowUpHeadway(Approach);
                     }
@@ -196,12 +196,12 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                             value.mDataAndFlag == SynConstants.SET_VALUE_TO_DEFAULT)
                         {
                             Approach.SetData(0,
-                                             eAprItem.I_APR_ROUNDABOUT_FOLLOWUP_HEADWAY);
+                                             eAprItem.itHCM2010RoundaboutFollowUpHeadway);
                         }
                         else
                         {
                             Approach.SetData(value.OverridableToInt() - HCM_CommonConstantsBase.HCM_DEFAULT_ROUNDABOUT_FOLLOWUP_HEADWAY,
-                                             eAprItem.I_APR_ROUNDABOUT_FOLLOWUP_HEADWAY);
+                                             eAprItem.itHCM2010RoundaboutFollowUpHeadway);
                         }
                     }
 
@@ -219,7 +219,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.Parking ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mPedFlowRate : 0;
+                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mPedFlowRate : 0;
             }
             set { }
         }
@@ -233,7 +233,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.Parking
+                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE
                        ? (int)Math.Round(Convert.ToDouble(HCM2010Roundabout.mRoundaboutLegs[ApproachId].mPedCapacityAdjustment * 1000f),
                                          0, MidpointRounding.AwayFromZero)
                        : 0;
@@ -250,7 +250,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.Parking
+                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE
                        ? (int)Math.Round(Convert.ToDouble(HCM2010Roundabout.mRoundaboutLegs[ApproachId].mApproachDelay * 10f), 0, MidpointRounding.AwayFromZero)
                        : 0;
             }
@@ -266,7 +266,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.Parking
+                return HCM2010Roundabout != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE
                            ? HCM2010Roundabout.mRoundaboutLegs[ApproachId].mApproachLOS
                            : string.Empty;
             }
@@ -303,7 +303,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 if (HCM2010Roundabout != null)
                 {
                     if (HCM2010Roundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType].mDesignatedMoves !=
-                        HCM_CommonConstantsBase.HCM_RB_NONE_MOVE && LaneType != HCM2010_RoundaboutLaneType.Bypass)
+                        HCM_CommonConstantsBase.HCM_RB_NONE_MOVE && LaneType != HCM2010_RoundaboutLaneType.RB_BYPASS_LANE)
                     {
                         if (HCM2010Roundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType].mDesignatedMoves !=
                             HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
@@ -323,40 +323,40 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        if (LaneType == HCM2010_RoundaboutLaneType.Circulating)
+                        if (LaneType == HCM2010_RoundaboutLaneType.RB_RIGHT_LANE)
                         {
                             if (value.mDataAndFlag == 0 ||
                                 value.mDataAndFlag == SynConstants.SET_VALUE_TO_DEFAULT)
                             {
                                 Approach.SetData(0,
-                                                 eAprItem.I_APR_ROUNDABOUT_CRITICAL_CIRCULATING);
+                                                 eAprItem.itHCM2010RoundaboutCriticalHeadwayRight);
                             }
                             else
                             {
                                 Approach.SetData(value.OverridableToInt() -
                                                  HCM2010Roundabout.DefaultCriticalHeadway(ApproachId,
-                                                                                          HCM2010_RoundaboutLaneType.Circulating),
-                                                 eAprItem.I_APR_ROUNDABOUT_CRITICAL_CIRCULATING);
+                                                                                          HCM2010_RoundaboutLaneType.RB_RIGHT_LANE),
+                                                 eAprItem.itHCM2010RoundaboutCriticalHeadwayRight);
                             }
 
                             NotifyPropertyChanged("");
                             return;
                         }
 
-                        if (LaneType == HCM2010_RoundaboutLaneType.Parking)
+                        if (LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE)
                         {
                             if (value.mDataAndFlag == 0 ||
                                 value.mDataAndFlag == SynConstants.SET_VALUE_TO_DEFAULT)
                             {
                                 Approach.SetData(0,
-                                                 eAprItem.I_APR_ROUNDABOUT_CRITICAL_ENTRY);
+                                                 eAprItem.itHCM2010RoundaboutCriticalHeadwayLeft);
                             }
                             else
                             {
                                 Approach.SetData(value.OverridableToInt() -
                                                  HCM2010Roundabout.DefaultCriticalHeadway(ApproachId,
-                                                                                          HCM2010_RoundaboutLaneType.Parking),
-                                                 eAprItem.I_APR_ROUNDABOUT_CRITICAL_ENTRY);
+                                                                                          HCM2010_RoundaboutLaneType.RB_LEFT_LANE),
+                                                 eAprItem.itHCM2010RoundaboutCriticalHeadwayLeft);
                             }
 
                             NotifyPropertyChanged("");
@@ -382,7 +382,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     byte designatedMoves = roundaboutLane.mDesignatedMoves;
                     string result = string.Empty;
 
-                    if (LaneType == HCM2010_RoundaboutLaneType.Bypass && designatedMoves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+                    if (LaneType == HCM2010_RoundaboutLaneType.RB_BYPASS_LANE && designatedMoves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                     {
                         return "R";
                     }
@@ -472,7 +472,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                                                                                                                           LaneType];
                     byte designatedMoves = roundaboutLane.mDesignatedMoves;
 
-                    if (LaneType == HCM2010_RoundaboutLaneType.Bypass && designatedMoves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
+                    if (LaneType == HCM2010_RoundaboutLaneType.RB_BYPASS_LANE && designatedMoves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                     {
                         if (Approach != null && Approach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE))
                         {
@@ -494,7 +494,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        Approach.SetData(value, eAprItem.C_APR_CHANNELIZED);
+                        Approach.SetData(value, eAprItem.itChannel);
                         NotifyPropertyChanged("");
                     }
                 }

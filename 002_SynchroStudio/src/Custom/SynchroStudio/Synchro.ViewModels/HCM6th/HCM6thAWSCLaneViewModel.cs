@@ -1,4 +1,3 @@
-using SynchroStudio.Synchro.Properties.Resources.Form.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM6th;

@@ -184,7 +184,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
         }
         public bool CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(SynchroDesktopSession.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
         #endregion
 

@@ -62,7 +62,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return HCM6thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutEntryLanes;
                 }
@@ -79,7 +79,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (Node != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG && Node.mApproachs[ApproachId] != null)
+                if (Node != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE && Node.mApproachs[ApproachId] != null)
                 {
                     return Node.mApproachs[ApproachId].CirculatingLanesNumber(); 
                 }
@@ -88,9 +88,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
             set
             {
-                if (Approach != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG && CheckAllowedForLightStatus())
+                if (Approach != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE && CheckAllowedForLightStatus())
                 {
-                    Approach.SetData(Node.mCircleLanesNumber- value,eAprItem.apItem_HCM6thEntryLaneCirculatingLanes); // set by user
+                    Approach.SetData(Node.mCircleLanesNumber- value,eAprItem.itConflictingCircleLanes); // set by user
                     NotifyPropertyChanged("");
                 }
             }
@@ -100,7 +100,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return CircleNode.CircleExitLanesNumber(ApproachId);
                 }
@@ -116,7 +116,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return HCM6thRoundabout.mRoundaboutLegs[ApproachId].mLegAdjVehFlowRate;
                 }
@@ -132,7 +132,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return HCM6thRoundabout.mRoundaboutLegs[ApproachId].mLegPassCarFlowRate;
                 }
@@ -148,7 +148,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return HCM6thRoundabout.mRoundaboutLegs[ApproachId].mCirculatingFlowRate;
                 }
@@ -164,7 +164,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return HCM6thRoundabout.mRoundaboutLegs[ApproachId].mExitingFlowRate;
                 }
@@ -180,7 +180,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return HCM6thRoundabout.mRoundaboutLegs[ApproachId].mPedFlowRate;
                 }
@@ -196,7 +196,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return (int)Math.Round((Convert.ToDouble(HCM6thRoundabout.mRoundaboutLegs[ApproachId].mPedCapacityAdjustment * 1000)), 0, MidpointRounding.AwayFromZero);
                 }
@@ -212,7 +212,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return (int)Math.Round((Convert.ToDouble(HCM6thRoundabout.mRoundaboutLegs[ApproachId].mApproachDelay * 10)), 0, MidpointRounding.AwayFromZero);
                 }
@@ -228,7 +228,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                if (HCM6thRoundabout != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return HCM6thRoundabout.mRoundaboutLegs[ApproachId].mApproachLOS;
                 }
@@ -266,12 +266,12 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     HCM6th_RoundaboutLane tempLane = HCM6thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
                     byte move = tempLane.mDesignatedMoves;
 
-                    if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_RIGHT_BYPASS_LANE
+                    if (LaneType == HCM6th_RoundaboutLaneType.RB_BYPASS_LANE
                         && move == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                     {
                         if (Approach != null && Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                         { 
-                            return HCM6thRoundabout.GetRoundaboutFollowUpHeadway(ApproachId, HCM6th_RoundaboutLaneType.HCM6th_RIGHT_BYPASS_LANE);
+                            return HCM6thRoundabout.GetRoundaboutFollowUpHeadway(ApproachId, HCM6th_RoundaboutLaneType.RB_BYPASS_LANE);
                         }
                     }
                     else if (move != HCM_CommonConstantsBase.HCM_RB_NONE_MOVE)
@@ -286,39 +286,39 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (Approach != null && CheckAllowedForLightStatus())
                 {
-                    if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                    if (LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SynConstants.SET_VALUE_TO_DEFAULT)  // Generic
                         {
-                            Approach.SetData(0, eAprItem.apItem_HCM6thRoundaboutEntryFollowUpOverride);
+                            Approach.SetData(0, eAprItem.itHCM6thRoundaboutFollowUpHeadwayLeft);
                         }
                         else
                         {
-                            Approach.SetData(value.OverridableToInt(), eAprItem.apItem_HCM6thRoundaboutEntryFollowUpOverride);
+                            Approach.SetData(value.OverridableToInt(), eAprItem.itHCM6thRoundaboutFollowUpHeadwayLeft);
                         }
                         NotifyPropertyChanged("");
                     }
-                    else if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_CIRCULATING)
+                    else if (LaneType == HCM6th_RoundaboutLaneType.RB_RIGHT_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SynConstants.SET_VALUE_TO_DEFAULT)  // Generic
                         {
-                            Approach.SetData(0, eAprItem.apItem_HCM6thRoundaboutCirculatingFollowUpOverride);
+                            Approach.SetData(0, eAprItem.itHCM6thRoundaboutFollowUpHeadwayRight);
                         }
                         else
                         {
-                            Approach.SetData(value.OverridableToInt(), eAprItem.apItem_HCM6thRoundaboutCirculatingFollowUpOverride);
+                            Approach.SetData(value.OverridableToInt(), eAprItem.itHCM6thRoundaboutFollowUpHeadwayRight);
                         }
                         NotifyPropertyChanged("");
                     }
-                    else if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_RIGHT_BYPASS_LANE)
+                    else if (LaneType == HCM6th_RoundaboutLaneType.RB_BYPASS_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SynConstants.SET_VALUE_TO_DEFAULT)  // Generic
                         {
-                            Approach.SetData(0, eAprItem.apItem_HCM6thRoundaboutExitFollowUpOverride);
+                            Approach.SetData(0, eAprItem.itHCM6thRoundaboutFollowUpHeadwayByPass);
                         }
                         else
                         {
-                            Approach.SetData(value.OverridableToInt(), eAprItem.apItem_HCM6thRoundaboutExitFollowUpOverride);
+                            Approach.SetData(value.OverridableToInt(), eAprItem.itHCM6thRoundaboutFollowUpHeadwayByPass);
                         }
                         NotifyPropertyChanged("");
                     }
@@ -334,12 +334,12 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     HCM6th_RoundaboutLane tempLane = HCM6thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
                     byte move = tempLane.mDesignatedMoves;
-                    if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_RIGHT_BYPASS_LANE
+                    if (LaneType == HCM6th_RoundaboutLaneType.RB_BYPASS_LANE
                         && move == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                     {
                         if (Approach != null && Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
                         {
-                            return HCM6thRoundabout.GetRoundaboutCriticalHeadway(ApproachId, HCM6th_RoundaboutLaneType.HCM6th_RIGHT_BYPASS_LANE);
+                            return HCM6thRoundabout.GetRoundaboutCriticalHeadway(ApproachId, HCM6th_RoundaboutLaneType.RB_BYPASS_LANE);
                         }
                     }
                     else if (move != HCM_CommonConstantsBase.HCM_RB_NONE_MOVE)
@@ -354,39 +354,39 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (Approach != null && CheckAllowedForLightStatus())
                 {
-                    if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_LEG)
+                    if (LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SynConstants.SET_VALUE_TO_DEFAULT)  // Generic
                         {
-                            Approach.SetData(0, eAprItem.apItem_HCM6thRoundaboutEntryCriticalHeadwayOverride);
+                            Approach.SetData(0, eAprItem.itHCM6thRoundaboutCriticalHeadwayLeft);
                         }
                         else
                         {
-                            Approach.SetData(value.OverridableToInt(), eAprItem.apItem_HCM6thRoundaboutEntryCriticalHeadwayOverride);
+                            Approach.SetData(value.OverridableToInt(), eAprItem.itHCM6thRoundaboutCriticalHeadwayLeft);
                         }
                         NotifyPropertyChanged("");
                     }
-                    else if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_CIRCULATING)
+                    else if (LaneType == HCM6th_RoundaboutLaneType.RB_RIGHT_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SynConstants.SET_VALUE_TO_DEFAULT) // Generic
                         {
-                            Approach.SetData(0, eAprItem.apItem_HCM6thRoundaboutCirculatingCriticalHeadwayOverride);
+                            Approach.SetData(0, eAprItem.itHCM6thRoundaboutCriticalHeadwayRight);
                         }
                         else
                         {
-                            Approach.SetData(value.OverridableToInt(), eAprItem.apItem_HCM6thRoundaboutCirculatingCriticalHeadwayOverride);
+                            Approach.SetData(value.OverridableToInt(), eAprItem.itHCM6thRoundaboutCriticalHeadwayRight);
                         }
                         NotifyPropertyChanged("");
                     }
-                    else if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_RIGHT_BYPASS_LANE)
+                    else if (LaneType == HCM6th_RoundaboutLaneType.RB_BYPASS_LANE)
                     {
                         if (value.mDataAndFlag == 0 || value.mDataAndFlag == SynConstants.SET_VALUE_TO_DEFAULT)  // Generic
                         {
-                            Approach.SetData(0, eAprItem.apItem_HCM6thRoundaboutExitCriticalHeadwayOverride);
+                            Approach.SetData(0, eAprItem.itHCM6thRoundaboutCriticalHeadwayByPass);
                         }
                         else
                         {
-                            Approach.SetData(value.OverridableToInt(), eAprItem.apItem_HCM6thRoundaboutExitCriticalHeadwayOverride);
+                            Approach.SetData(value.OverridableToInt(), eAprItem.itHCM6thRoundaboutCriticalHeadwayByPass);
                         }
                         NotifyPropertyChanged("");
                     }
@@ -404,7 +404,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     byte move = tempLane.mDesignatedMoves;
                     string str = string.Empty;
                    
-                    if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_RIGHT_BYPASS_LANE
+                    if (LaneType == HCM6th_RoundaboutLaneType.RB_BYPASS_LANE
                         && move == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                     {
                         return "R";
@@ -480,7 +480,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     HCM6th_RoundaboutLane tempLane = HCM6thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
                     byte move = tempLane.mDesignatedMoves;
-                    if (LaneType == HCM6th_RoundaboutLaneType.HCM6th_RIGHT_BYPASS_LANE
+                    if (LaneType == HCM6th_RoundaboutLaneType.RB_BYPASS_LANE
                         && move == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                     {
                         if (Approach != null && Approach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE))
@@ -500,7 +500,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (Approach != null && CheckAllowedForLightStatus())
                 {
-                    Approach.SetData(value, eAprItem.apItem_HCM6thRoundaboutRightChannelType);
+                    Approach.SetData(value, eAprItem.itChannel);
                     NotifyPropertyChanged("");
                 }
             }

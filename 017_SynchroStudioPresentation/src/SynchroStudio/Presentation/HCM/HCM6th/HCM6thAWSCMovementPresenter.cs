@@ -47,19 +47,19 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
                     Network.BeginTrans(true);
 
-                    LaneGroup.SetData(laneGroupLanesAndShareFromIndex, eLGItem.LEFT_TURN_SHARE_LANE_GROUP);
+                    LaneGroup.SetData(laneGroupLanesAndShareFromIndex, eLGItem.IT_LANE_GROUP_LANES);
 
                     Approach.GetShareDirections(Direction, ref directionShareTo1, ref directionShareTo2);
 
                     if (directionShareTo2 != 0)
                     {
                         //We dont know if LT from can be combined until after we check if LT + share to 2 is possible, so we do it here
-                        Approach.lngrps[(int)directionShareTo2].SetData(System.Convert.ToInt32(canRTShare), eLGItem.RIGHT_TURN_SHARE_LANE_GROUP);
+                        Approach.lngrps[(int)directionShareTo2].SetData(System.Convert.ToInt32(canRTShare), eLGItem.IT_SHARED);
                     }
 
                     if (directionShareTo1 != 0)
                     {
-                      Approach.lngrps[(int)directionShareTo1].SetData(System.Convert.ToInt32(canLTShare), eLGItem.RIGHT_TURN_SHARE_LANE_GROUP);
+                      Approach.lngrps[(int)directionShareTo1].SetData(System.Convert.ToInt32(canLTShare), eLGItem.IT_SHARED);
                     }
 
                     SetNoThruData(value);
@@ -68,7 +68,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 }
                 else
                 {
-                    Approach.SetData(value + 1, eAprItem.NUMBER_THROUGH_LANES);
+                    Approach.SetData(value + 1, eAprItem.IT_TRAVEL_LANES);
                 }
 
                 NotifyPropertyChanged("");
@@ -104,7 +104,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value, eLGItem.PEAK_HOUR_FACTOR);    
+                        LaneGroup.SetData(value, eLGItem.itPhf);    
                     }
                     NotifyPropertyChanged("");
                 }
@@ -124,7 +124,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value, eLGItem.APPROACH_GROWTH);
+                        LaneGroup.SetData(value, eLGItem.itGrowth);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -156,7 +156,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value, eLGItem.HEAVY_VEHICLES);
+                        LaneGroup.SetData(value, eLGItem.itHeavyVehicles);
                     }
                     NotifyPropertyChanged("");
                 }
@@ -342,7 +342,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             int nApproaches;
             nApproaches = 0;
-            for (int i = (int) (DirectionEnum.DIR_NB); i <= (int) (DirectionEnum.DIR_SE); i += 1)
+            for (int i = 1; i <= 9; i++)
             {
                 if ((@int.GetAdjacentNodeId(i) != 0) && @int.GetApproach(i) != null)
                     nApproaches++;

@@ -17,7 +17,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
 		public bool DisableIfNotRightRoundLane()
 		{
-			if (Presenter != null && Presenter.LaneType == HCM6th_RoundaboutLaneType.HCM_RB_RIGHT_RNGLANE)
+			if (Presenter != null && Presenter.LaneType == HCM6th_RoundaboutLaneType.RB_RIGHT_LANE)
 			{
 				return true;
 			}
@@ -40,7 +40,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
 		public bool DisableIfNotBypassLane()
 		{
-			if (Presenter != null && Presenter.LaneType == HCM6th_RoundaboutLaneType.HCM_RB_RIGHT_BYPASSLANE)
+			if (Presenter != null && Presenter.LaneType == HCM6th_RoundaboutLaneType.RB_BYPASS_LANE)
 			{
 				return true;
 			}
@@ -52,7 +52,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 		{
 			if (Presenter != null &&
 			    Presenter.HCM6thRoundabout != null &&
-			    Presenter.LaneType != HCM6th_RoundaboutLaneType.HCM_RB_RIGHT_BYPASSLANE &&
+			    Presenter.LaneType != HCM6th_RoundaboutLaneType.RB_BYPASS_LANE &&
 			    Presenter.HCM6thRoundabout.mRoundaboutLegs[Presenter.ApproachId].mRoundaboutLanes[(int)Presenter.LaneType]
 				    .mDesignatedMoves !=
 			    HCM_CommonConstantsBase.HCM_RB_NONE_MOVE)
@@ -72,7 +72,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 				var designatedMove = Presenter.HCM6thRoundabout.mRoundaboutLegs[Presenter.ApproachId].mRoundaboutLanes[
 					(int)Presenter.LaneType].mDesignatedMoves;
 				if (designatedMove == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE &&
-				    Presenter.LaneType == HCM6th_RoundaboutLaneType.HCM_RB_RIGHT_BYPASSLANE)
+				    Presenter.LaneType == HCM6th_RoundaboutLaneType.RB_BYPASS_LANE)
 				{
 					if (Presenter.Approach.mRightChannelType == Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_YIELD))
 					{

@@ -30,11 +30,11 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 			{
 				if (LaneGroup != null)
 				{
-					bool that;
+					bool that = false;
 					bool thisLeft = false;
-					DirectionEnum thisDir = DirectionEnum.NoDir;
-					DirectionEnum shareDir = DirectionEnum.NoDir;
-					int lgCode = LGLanesAndShareFromIndex(value, out that, out thisLeft);
+					DirectionEnum thisDir = DirectionEnum.LN_NONE;
+					DirectionEnum shareDir = DirectionEnum.LN_NONE;
+					int lgCode = LGLanesAndShareFromIndex(value, ref that, ref thisLeft);
 
                     if (GetTotalNumberOfApproachesAtTheIntersection(Node) > SynConstants.MAX_HCM_AWSC_APPROACHES)
                     {
@@ -42,16 +42,16 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         return;
                     }
 					((TCNetwork)Network).BeginTrans(true);
-					LaneGroup.SetData(lgCode, eLGItem.LanesAndSharing);
-					Approach.GetShareDirections(Direction,  out thisDir,  out shareDir);
-					if (shareDir != DirectionEnum.NoDir)
+					LaneGroup.SetData(lgCode, eLGItem.IT_LANE_GROUP_LANES);
+					Approach.GetShareDirections(Direction,  ref thisDir,  ref shareDir);
+					if (shareDir != DirectionEnum.LN_NONE)
 						{
-						Approach.lngrps[(int)shareDir].SetData(Convert.ToInt32(thisLeft), eLGItem.LaneShare);
+						Approach.lngrps[(int)shareDir].SetData(Convert.ToInt32(thisLeft), eLGItem.IT_SHARED);
 						}
 				   
-					if (thisDir != DirectionEnum.NoDir)
+					if (thisDir != DirectionEnum.LN_NONE)
 						{
-						Approach.lngrps[(int)thisDir].SetData(System.Convert.ToInt32(that), eLGItem.LaneShare);
+						Approach.lngrps[(int)thisDir].SetData(System.Convert.ToInt32(that), eLGItem.IT_SHARED);
 						}
             
 					SetNoThruData(value);
@@ -59,7 +59,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 					}
 				else
 					{
-					Approach.SetData((value + 1), eAprItem.Lanes);
+					Approach.SetData((value + 1), eAprItem.IT_TRAVEL_LANES);
 					}
                 NotifyPropertyChanged(""); 
 			}
@@ -71,7 +71,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 if (LaneGroup != null)
                 {
-                    return LaneGroup.GetFutureVolume();
+                    return SynTIAIntegrationDMUnit.GetFutureVolume(LaneGroup);
                 }
                 return 0;
             }
@@ -100,7 +100,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value, eLGItem.PeakHourFactor);
+                        LaneGroup.SetData(value, eLGItem.itPhf);
                     }
                     NotifyPropertyChanged(""); 
                 }
@@ -123,7 +123,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value, eLGItem.MGrowthFct);
+                        LaneGroup.SetData(value, eLGItem.itGrowth);
                     }
                     NotifyPropertyChanged(""); 
                 }
@@ -136,7 +136,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 if (LaneGroup != null)
                 {
-                    return LaneGroup.GetFutureAdjustedFlowRate();
+                    return SynTIAIntegrationDMUnit.GetFutureAdjustedFlowRate(LaneGroup);
                 }
                 return 0;
             }
@@ -161,7 +161,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (CheckAllowedForLightStatus())
                     {
-                        LaneGroup.SetData(value, eLGItem.HeavyVehicles);
+                        LaneGroup.SetData(value, eLGItem.itHeavyVehicles);
                     }
                     NotifyPropertyChanged(""); 
                 }

@@ -1,5 +1,4 @@
 using SynchroStudioPresentation;
-using SynchroStudioPresentation.Measurement;
 using SynchroStudioPresentation.HCM.HCM2010;
 using SynchroStudioCore.Synchro;
 using System;

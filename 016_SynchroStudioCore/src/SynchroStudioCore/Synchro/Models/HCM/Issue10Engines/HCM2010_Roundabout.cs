@@ -1,10 +1,11 @@
+using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 
 // Written for issue 10 (declared nowhere in the first commit): the HCM 2010 roundabout (chapter 21),
 // the method of HCM_RoundaboutBase with the 2010 capacity model, the user's critical headways of the
-// approach scenario (mHCM2010RoundaboutCriticalHeadwayLeft/Right, ms) and its follow-up headway
+// approach scenario (mHCM2010RoundaboutCriticalHeadwayLeft/Right, ms more than the lane's default) and its follow-up headway
 // (mHCM2010RoundaboutFollowUpHeadway, ms more than HCM_DEFAULT_ROUNDABOUT_FOLLOWUP_HEADWAY).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
@@ -28,7 +29,26 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
         protected override int UserCriticalHeadway(CoreApproach approach, int lane)
         {
             TApproachScenario s = approach.approachScenario;
-            return s == null ? 0 : lane == RB_LEFT ? s.mHCM2010RoundaboutCriticalHeadwayLeft : s.mHCM2010RoundaboutCriticalHeadwayRight;
+            int more = s == null ? 0 : lane == RB_LEFT ? s.mHCM2010RoundaboutCriticalHeadwayLeft : s.mHCM2010RoundaboutCriticalHeadwayRight;
+            return more == 0 ? 0 : DefaultCriticalHeadway(approach, lane) + more;
+        }
+
+        // mw-hcmu: the 2010 window (HCM2010RoundaboutPresenter) keeps a user's critical headway as ms more than the
+        // lane's default, the capacity model's tc = 3600·B + tf/2 (tf = 3600/A) for the approach's entry and
+        // circulating lanes (a bypass lane: a one-lane entry's right lane, as the analysis takes it).
+        public int DefaultCriticalHeadway(int approachId, HCM2010_RoundaboutLaneType laneType)
+        {
+            CoreApproach approach = mNode?.GetApproach(approachId);
+            return approach == null ? 0 : DefaultCriticalHeadway(approach, (int)laneType);
+        }
+
+        private int DefaultCriticalHeadway(CoreApproach approach, int lane)
+        {
+            int entryLanes = lane == RB_BYPASS ? 1 : Math.Min(EntryLanesOf(approach), HCM_CommonConstantsBase.HCM_RB_MAX_ENTRY_LANES);
+            int circulatingLanes = Math.Min(approach.CirculatingLanesNumber(), HCM_CommonConstantsBase.HCM_RB_MAX_CIRCULATING_LANES);
+            DefaultCapacityModel(Math.Max(1, entryLanes), Math.Max(1, circulatingLanes), lane == RB_BYPASS ? RB_RIGHT : lane, out double a, out double b);
+            double tf = 3600.0 / a;
+            return (int)Math.Round((3600.0 * b + tf / 2.0) * 1000.0, MidpointRounding.AwayFromZero);
         }
 
         protected override int UserFollowUpHeadway(CoreApproach approach, int lane)

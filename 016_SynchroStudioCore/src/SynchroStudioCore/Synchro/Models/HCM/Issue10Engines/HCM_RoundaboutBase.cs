@@ -235,7 +235,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
             return app.lngrps[(int)dir]?.mLaneGroupLanesNumber ?? 0;
         }
 
-        private static int EntryLanesOf(CoreApproach app)
+        protected static int EntryLanesOf(CoreApproach app)
         {
             int lanes = app.ApproachLanesNumber();
             if (app.HasRightChannel())

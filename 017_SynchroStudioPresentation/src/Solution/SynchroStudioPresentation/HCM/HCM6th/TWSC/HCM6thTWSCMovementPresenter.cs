@@ -49,13 +49,13 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 				{
 					int result = 0;
 					TCLaneGroup lclLaneGroup;
-					DirectionEnum lclDir = DirectionEnum.None; //init
+					DirectionEnum lclDir = DirectionEnum.LN_NONE; //init
 
 					if (!lclNode.GetAdjacentNodeId(lclApproachId).Equals(0) && lclNode.GetApproach(lclApproachId) != null)
 					{
 						result = 0;
 
-						for (lclDir = DirectionEnum.U; lclDir <= DirectionEnum.R; ++lclDir)
+						for (lclDir = DirectionEnum.LN_U_TURN; lclDir <= DirectionEnum.LN_RIGHT_TURN_2; ++lclDir)
 						{
 							lclLaneGroup = lclNode.GetLG(lclApproachId, lclDir);
 
@@ -66,21 +66,21 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 					return result;
 				}
 
-				DirectionEnum lclDir1DirectionSharing = DirectionEnum.None;
-                DirectionEnum lclDir2DirectionSharing = DirectionEnum.None;
+				DirectionEnum lclDir1DirectionSharing = DirectionEnum.LN_NONE;
+                DirectionEnum lclDir2DirectionSharing = DirectionEnum.LN_NONE;
 				int lclLanesAndShare = 0;
-				bool lclDir1Sharing;
-				bool lclDir2Sharing;
+				bool lclDir1Sharing = false;
+				bool lclDir2Sharing = false;
 
 				int lclPreviousNumberOfLanes = 0;
 				int lclNewNumberOfLanes = 0;
 
 				if (LaneGroup != null)
 				{
-					lclLanesAndShare = LGLanesAndShareFromIndex(value, out lclDir2Sharing, out lclDir1Sharing);
+					lclLanesAndShare = LGLanesAndShareFromIndex(value, ref lclDir2Sharing, ref lclDir1Sharing);
 
-					if (Approach.approachScenario.mApproachUnsigType.Equals(SIM_UnsigAproachType.sigApproach)) {
-                        if (Direction.Equals(DirectionEnum.R) && lclLanesAndShare > SynConstants.MAX_HCM_TWSC_LANES) {
+					if (Approach.approachScenario.mApproachUnsigType.Equals(SIM_UnsigAproachType.UNSIGNAL_FREE)) {
+                        if (Direction.Equals(DirectionEnum.LN_THRU) && lclLanesAndShare > SynConstants.MAX_HCM_TWSC_LANES) {
                             Network.project.ProjectModel.ErrorLog.AddError(CommonConstants.HCM6TH_TYP, CommonConstants.HCM_TWSC_MAJOR_STREET_THRU_LANE_COUNT); //Major Street has too many Thru Lanes
                             return;
                         }
@@ -89,7 +89,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     {
 						lclPreviousNumberOfLanes = DoGetPreviousNumberOfLanes(Node, ApproachId, Direction);
 
-						lclNewNumberOfLanes = LGLanesAndShareFromIndex(value, out lclDir2Sharing, out lclDir1Sharing);
+						lclNewNumberOfLanes = LGLanesAndShareFromIndex(value, ref lclDir2Sharing, ref lclDir1Sharing);
 
 						if ((GetTotalLanesAtApproach(Node, ApproachId) + (lclNewNumberOfLanes - lclPreviousNumberOfLanes)) > SynConstants.MAX_HCM_TWSC_LANES)
                         {
@@ -101,15 +101,15 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
                     Network.BeginTrans();
 
-					LaneGroup.SetData(lclLanesAndShare, eLGItem.LanesAndShareNumber);
+					LaneGroup.SetData(lclLanesAndShare, eLGItem.IT_LANE_GROUP_LANES);
 
-					Approach.GetShareDirections(Direction, out lclDir2DirectionSharing, out lclDir1DirectionSharing);
+					Approach.GetShareDirections(Direction, ref lclDir2DirectionSharing, ref lclDir1DirectionSharing);
 
-                    if (!lclDir1DirectionSharing.Equals(DirectionEnum.None))
-                        Approach.lngrps[Convert.ToInt32(lclDir1DirectionSharing)].SetData(Convert.ToInt32(lclDir1Sharing), eLGItem.SharedLeft);
+                    if (!lclDir1DirectionSharing.Equals(DirectionEnum.LN_NONE))
+                        Approach.lngrps[Convert.ToInt32(lclDir1DirectionSharing)].SetData(Convert.ToInt32(lclDir1Sharing), eLGItem.IT_SHARED);
 
-                    if (!lclDir2DirectionSharing.Equals(DirectionEnum.None))
-                        Approach.lngrps[Convert.ToInt32(lclDir2DirectionSharing)].SetData(Convert.ToInt32(lclDir2Sharing), eLGItem.SharedRight);
+                    if (!lclDir2DirectionSharing.Equals(DirectionEnum.LN_NONE))
+                        Approach.lngrps[Convert.ToInt32(lclDir2DirectionSharing)].SetData(Convert.ToInt32(lclDir2Sharing), eLGItem.IT_SHARED);
 
                     SetNoThruData(value);
 
@@ -117,7 +117,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 }
                 else
                 {
-                    Approach.SetData(value + 1, eAprItem.NoThruNumber);
+                    Approach.SetData(value + 1, eAprItem.IT_TRAVEL_LANES);
                 }
 				NotifyPropertyChanged(""); //All movements can change so notify all!
 			}
@@ -143,7 +143,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (LaneGroup != null && !Direction.Equals(DirectionEnum.R))
+                if (LaneGroup != null && !Direction.Equals(DirectionEnum.LN_THRU))
                     return LaneGroup.laneGroupScenario.mLaneGroupConflictPeds;
                 else
                     return 0;
@@ -178,15 +178,15 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 if (Approach != null)
                 {
                     SIM_StorageType lclApproachStorageType = Approach.StorageType(Direction);
-                    if (lclApproachStorageType.Equals(SIM_StorageType.cLeftStorage) || lclApproachStorageType.Equals(SIM_StorageType.cRightStorage))
+                    if (lclApproachStorageType.Equals(SIM_StorageType.STORAGE_LEFT) || lclApproachStorageType.Equals(SIM_StorageType.STORAGE_RIGHT))
                     {
                         SIM_LeftRightTypeEnum lrDirection;
-                        if (lclApproachStorageType.Equals(SIM_StorageType.cLeftStorage))
-                            lrDirection = SIM_LeftRightTypeEnum.lrtLeft;
+                        if (lclApproachStorageType.Equals(SIM_StorageType.STORAGE_LEFT))
+                            lrDirection = SIM_LeftRightTypeEnum.SIM_LEFT;
                         else
-                            lrDirection = SIM_LeftRightTypeEnum.lrtRight;
+                            lrDirection = SIM_LeftRightTypeEnum.SIM_RIGHT;
 
-                        if (GrapHelpUnitUnit.OverridableToInt(Approach.mFStorageLanes[Convert.ToInt32(lrDirection)]) >= 1)
+                        if (Approach.mFStorageLanes[Convert.ToInt32(lrDirection)] >= 1)
                             return Approach.mStorageLength[Convert.ToInt32(lrDirection)];
                     }
                 }
@@ -205,7 +205,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (Approach != null)
                 {
-                    if (Approach.approachScenario.mApproachUnsigType.Equals(SIM_UnsigAproachType.cMajorApproach) 
+                    if (Approach.approachScenario.mApproachUnsigType.Equals(SIM_UnsigAproachType.UNSIGNAL_STOP) 
 						&& Direction.Equals(Approach.FindPrimeDirection()))
                     {
 						if (HCMInPtrTWSC != null) {
@@ -232,7 +232,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-                        Approach.SetData(value, eAprItem.MedianStorageNo);
+                        Approach.SetData(value, eAprItem.itHCM6thNumberVehiclesInMedianStorage);
 
 					NotifyPropertyChanged("");
 				}
@@ -277,7 +277,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-                        LaneGroup.SetData(value, eLGItem.PHFactor);
+                        LaneGroup.SetData(value, eLGItem.itPhf);
 
 					NotifyPropertyChanged("");
 				}
@@ -299,7 +299,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-                        LaneGroup.SetData(value, eLGItem.GrowthFactor);
+                        LaneGroup.SetData(value, eLGItem.itGrowth);
 
 					NotifyPropertyChanged("");
 				}
@@ -337,7 +337,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-						LaneGroup.SetData(value, eLGItem.MixedApproaches);
+						LaneGroup.SetData(value, eLGItem.itHeavyVehicles);
 
 					NotifyPropertyChanged("");
 				}
@@ -351,7 +351,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (LaneGroup != null && (Node.mApproachs[ApproachId].FindRightestDirection() == Direction))
                 {
-                    if ((Node is TCUnsig) && (Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.Cross) && (Approach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE)))
+                    if ((Node is TCUnsig) && (Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE) && (Approach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE)))
                         return GrapHelpUnitUnit.RT_CHANNELIZED_FREE;
                     else
                         return Node.mApproachs[ApproachId].mRightChannelType;
@@ -367,7 +367,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-                        Approach.SetData(value, eAprItem.RightChannelType);
+                        Approach.SetData(value, eAprItem.itChannel);
 
                     NotifyPropertyChanged("");
                 }
@@ -390,7 +390,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-                        Approach.SetData(value, eAprItem.RightTurnRadius);
+                        Approach.SetData(value, eAprItem.itCurbRadius);
 
 					NotifyPropertyChanged("");
 				}
@@ -494,7 +494,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 				if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-                        LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.HCM6thTWSC_CriticalHeadway);
+                        LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itHCM6thCriticalHeadway);
 
 					NotifyPropertyChanged("");
 				}
@@ -535,7 +535,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 				if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-                        LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.HCM6thTWSC_CriticalHeadwayStage1);
+                        LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itHCM6thCriticalHeadwayStage1);
 
 					NotifyPropertyChanged("");
 				}
@@ -571,7 +571,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 				if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-                        LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.HCM6thTWSC_CriticalHeadwayStage2);
+                        LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itHCM6thCriticalHeadwayStage2);
 
 					NotifyPropertyChanged("");
 				}
@@ -608,7 +608,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 if (LaneGroup != null)
                 {
                     if (CheckAllowedForLightStatus())
-                        LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.HCM6thTWSC_FollowUpheadway);
+                        LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itHCM6thFollowUpHeadway);
 
                     NotifyPropertyChanged("");
                 }
@@ -955,7 +955,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 return result;
             }
 
-            SynchroStudioCore.Models.V12.Core.TCNode thisNode = Network.NetNode(NodeId);
+            TCNode thisNode = Network.NetNode(NodeId);
 
             try
             {

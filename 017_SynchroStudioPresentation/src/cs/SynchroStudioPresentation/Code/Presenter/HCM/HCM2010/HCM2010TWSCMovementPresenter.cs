@@ -38,11 +38,11 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 if (base.LaneGroup != null)
                 {
-                    int nNewLanes = this.LGLanesAndShareFromIndex(value, out bool laneShareFlagData, out bool laneShareFlagThru);
+                    bool laneShareFlagData = false, laneShareFlagThru = false; int nNewLanes = this.LGLanesAndShareFromIndex(value, ref laneShareFlagData, ref laneShareFlagThru);
 
-                    if (this.Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.TWSC_NOT_DEFINED)
+                    if (this.Approach.approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE)
                     {
-                        if (this.Direction == DirectionEnum.THRU && nNewLanes > SynConstants.MAX_HCM_TWSC_LANES)
+                        if (this.Direction == DirectionEnum.LN_THRU && nNewLanes > SynConstants.MAX_HCM_TWSC_LANES)
                         {
                             this.Network.project.ProjectModel.ErrorLog.AddError(CommonConstants.HCM2010_TYP, CommonConstants.HCM_TWSC_MAJOR_STREET_THRU_LANE_COUNT);
                             return;
@@ -53,7 +53,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         // TWSC_MINOR_STREET
 
                         int nPrevLanes = HCMGetPreviousNumberOfLanes(this.Node, this.ApproachId, this.Direction);
-                        nNewLanes = this.LGLanesAndShareFromIndex(value, out laneShareFlagData, out laneShareFlagThru);
+                        nNewLanes = this.LGLanesAndShareFromIndex(value, ref laneShareFlagData, ref laneShareFlagThru);
                         int nTotalLane = HCMGetTotalLanesAtApproach(this.Node, this.ApproachId) - nPrevLanes + nNewLanes;
 
                         if (nTotalLane > SynConstants.MAX_HCM_TWSC_LANES)
@@ -65,18 +65,18 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                     this.Network.BeginTrans(true);
 
-                    this.LaneGroup.SetData(nNewLanes, eLGItem.eLG_LA);
+                    this.LaneGroup.SetData(nNewLanes, eLGItem.IT_LANE_GROUP_LANES);
 
-                    this.Approach.GetShareDirections(this.Direction, out DirectionEnum oppositeShareDirection, out DirectionEnum sharedShareDirection);
+                    DirectionEnum oppositeShareDirection = DirectionEnum.LN_NONE, sharedShareDirection = DirectionEnum.LN_NONE; this.Approach.GetShareDirections(this.Direction, ref sharedShareDirection, ref oppositeShareDirection);
 
-                    if (sharedShareDirection != DirectionEnum.UNDEFINED_MOVEMENT)
+                    if (sharedShareDirection != DirectionEnum.LN_NONE)
                     {
-                        this.Approach.lngrps[(int)sharedShareDirection].SetData(Convert.ToInt32(laneShareFlagData), eLGItem.eLG_SH);
+                        this.Approach.lngrps[(int)sharedShareDirection].SetData(Convert.ToInt32(laneShareFlagData), eLGItem.IT_SHARED);
                     }
 
-                    if (oppositeShareDirection != DirectionEnum.UNDEFINED_MOVEMENT)
+                    if (oppositeShareDirection != DirectionEnum.LN_NONE)
                     {
-                        this.Approach.lngrps[(int)oppositeShareDirection].SetData(Convert.ToInt32(laneShareFlagThru), eLGItem.eLG_SH);
+                        this.Approach.lngrps[(int)oppositeShareDirection].SetData(Convert.ToInt32(laneShareFlagThru), eLGItem.IT_SHARED);
                     }
 
                     this.SetNoThruData(value);
@@ -85,7 +85,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 }
                 else
                 {
-                    this.Approach.SetData(value + 1, eAprItem.eAPR_UNSIGNALIZED_LANES);
+                    this.Approach.SetData(value + 1, eAprItem.IT_TRAVEL_LANES);
                 }
 
                 this.NotifyPropertyChanged("");
@@ -109,7 +109,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                if (this.LaneGroup == null || this.Direction == DirectionEnum.THRU) return 0;
+                if (this.LaneGroup == null || this.Direction == DirectionEnum.LN_THRU) return 0;
                 return this.LaneGroup.laneGroupScenario.mLaneGroupConflictPeds;
             }
             set
@@ -139,16 +139,16 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 if (this.Approach == null) return 0;
                 SIM_StorageType setback = this.Approach.StorageType(this.Direction);
-                if (setback == SIM_StorageType.LEFT_CONC || setback == SIM_StorageType.RIGHT_CONC)
+                if (setback == SIM_StorageType.STORAGE_LEFT || setback == SIM_StorageType.STORAGE_RIGHT)
                 {
                     SIM_LeftRightTypeEnum leftright;
 
-                    if (setback == SIM_StorageType.LEFT_CONC)
-                        leftright = SIM_LeftRightTypeEnum.LEFT;
+                    if (setback == SIM_StorageType.STORAGE_LEFT)
+                        leftright = SIM_LeftRightTypeEnum.SIM_LEFT;
                     else
-                        leftright = SIM_LeftRightTypeEnum.RIGHT;
+                        leftright = SIM_LeftRightTypeEnum.SIM_RIGHT;
 
-                    if (GrapHelpUnitUnit.OverridableToInt(this.Approach.mFStorageLanes[(int)leftright]) >= 1)
+                    if (this.Approach.mFStorageLanes[(int)leftright] >= 1)
                         return this.Approach.mStorageLength[(int)leftright];
                 }
                 return 0;
@@ -164,7 +164,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                if (this.Approach == null || this.Approach.approachScenario.mApproachUnsigType != SIM_UnsigAproachType.TWSC_MINOR_STREET ||
+                if (this.Approach == null || this.Approach.approachScenario.mApproachUnsigType != SIM_UnsigAproachType.UNSIGNAL_STOP ||
                     this.Direction != this.Approach.FindPrimeDirection())
                     return 0;
 
@@ -185,7 +185,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.Approach.SetData(value, eAprItem.eAPR_HCM2010_NUMBER_OF_VEHICLE_IN_MEDIAN_STORAGE);
+                        this.Approach.SetData(value, eAprItem.itHCM2010NumberVehiclesInMedianStorage);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -222,7 +222,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.LaneGroup.SetData(value, eLGItem.eLG_PHF);
+                        this.LaneGroup.SetData(value, eLGItem.itPhf);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -243,7 +243,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.LaneGroup.SetData(value, eLGItem.eLG_GR);
+                        this.LaneGroup.SetData(value, eLGItem.itGrowth);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -277,7 +277,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.LaneGroup.SetData(value, eLGItem.eLG_HV);
+                        this.LaneGroup.SetData(value, eLGItem.itHeavyVehicles);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -291,7 +291,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             get
             {
                 return this.LaneGroup == null ? 0 : (this.Node.mApproachs[this.ApproachId].FindRightestDirection() == this.Direction ?
-                    ((this.Node is TCUnsig && this.Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CONTROL_STOP && this.Approach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE)) ?
+                    ((this.Node is TCUnsig && this.Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE && this.Approach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE)) ?
                     GrapHelpUnitUnit.RT_CHANNELIZED_FREE :
                     this.Node.mApproachs[this.ApproachId].mRightChannelType) : 0);
             }
@@ -301,7 +301,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.Approach.SetData(value, eAprItem.eAPR_U_NUM_CHANNELIZED);
+                        this.Approach.SetData(value, eAprItem.itChannel);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -326,7 +326,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.Approach.SetData(value, eAprItem.eAPR_U_TURN_RADIAL_RADIUS);
+                        this.Approach.SetData(value, eAprItem.itCurbRadius);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -415,7 +415,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.eLG_HCM2010TWSC_CRITICAL_HEADWAY);
+                        this.LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itHCM2010CriticalHeadway);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -442,7 +442,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.eLG_HCM2010TWSC_CRITICAL_HEADWAY_STAGE1);
+                        this.LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itHCM2010CriticalHeadwayStage1);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -470,7 +470,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.eLG_HCM2010TWSC_CRITICAL_HEADWAY_STAGE2);
+                        this.LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itHCM2010CriticalHeadwayStage2);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -501,7 +501,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (this.CheckAllowedForLightStatus())
                     {
-                        this.LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.eLG_HCM2010TWSC_FOLLOW_UP_HEADWAY);
+                        this.LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itHCM2010FollowUpHeadway);
                     }
 
                     this.NotifyPropertyChanged("");
@@ -851,7 +851,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
             if (node.GetAdjacentNodeId(approachId) != 0 && node.GetApproach(approachId) != null)
             {
-                for (DirectionEnum direction = DirectionEnum.UNDEFINED_MOVEMENT + 1; direction <= DirectionEnum.THRU + 2; direction++)
+                for (DirectionEnum direction = DirectionEnum.LN_NONE + 1; direction <= DirectionEnum.LN_THRU + 2; direction++)
                 {
                     TCLaneGroup laneGroup = (TSLaneGroup)node.GetLG(approachId, direction);
                     if (laneGroup != null)
