@@ -121,14 +121,14 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 intLanes = HCMInPtrAWSC.Value.IntersectionInformation.approachesAtIntersection[i].numberOfLanes;
                 for (j = 0; j <= intLanes - 1; j++)
                 {
-                    PropertyFormViewModel.SetupColumn(gridColumnIndex, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), i, DirectionEnum.NONE, strAppr + "Ln" + Convert.ToString(j + 1), 0);
+                    PropertyFormViewModel.SetupColumn(gridColumnIndex, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), i, DirectionEnum.LN_NONE, strAppr + "Ln" + Convert.ToString(j + 1), 0);
                     (PropertyFormViewModel.ItemsSource[gridColumnIndex] as HCM6thAWSCLaneViewModel).HCMInPtrAWSC = this.HCMInPtrAWSC;
                     (PropertyFormViewModel.ItemsSource[gridColumnIndex] as HCM6thAWSCLaneViewModel).IntersectionLaneId = j;
                     gridColumnIndex += 1;
                 }
             }
 
-            PropertyFormViewModel.RemoveUnusedColumns(gridColumnIndex);
+            PropertyFormViewModel.RemoveUnusedColumns(gridColumnIndex, 0);
         }
 
         public override void DataChanged(object sender, PropertyChangedEventArgs e)

@@ -13,6 +13,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
+using SynchroStudioCore.Synchro.Helpers;
 
 namespace SynchroStudio.Synchro.Views.HCM6TH
 {
@@ -69,7 +70,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
       viewModel =
         new HCM6thRoundaboutNodeViewModel();
-      viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+      viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
       viewModel.CreateHCM6thRoundaboutStruct();
       viewModelItems.Add(viewModel);
 
@@ -96,12 +97,12 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       SynMainFrmModel.frmSynchroMain.DoClearCoords();
       if (viewModel.MultipleNodes.Count > 0)
       {
-        SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+        SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
       }
       else
       {
         SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(),
-          SynchroDesktopSession.ProjectModel.CurrentProject);
+          (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
       }
 
 
@@ -132,14 +133,14 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       if (l_iApp == 0)
       {
         SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(),
-          viewModel.NodeId, l_iApp, true, TFormView.eqToleft);
+          viewModel.NodeId, l_iApp, true, TFormView.fvUseCurrent);
       }
       else
       {
         if (l_iApp != 5)
         {
           SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(),
-            viewModel.NodeId, l_iApp, true, TFormView.eqToRight);
+            viewModel.NodeId, l_iApp, true, TFormView.fvUseCurrent);
         }
       }
     }
@@ -327,7 +328,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
       SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
 
-      viewModel.Project = a_net.project;
+      viewModel.Project = (SynProject)a_net.project;
       SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref l_iY, ref l_iApp, ref l_iX);
       UpdateData();
       UpdateToolBar();
@@ -387,7 +388,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       catch (Exception l_exp)
       {
         CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, l_exp.Message,
-          "HCM6thRoundaboutNodeForm.UpdateData", TExceptionLevel.eramWARNING, "Main");
+          "HCM6thRoundaboutNodeForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
       }
     }
 

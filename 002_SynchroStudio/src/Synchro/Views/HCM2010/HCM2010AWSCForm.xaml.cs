@@ -132,7 +132,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010 {
             }
             catch (Exception exc) {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exc.Message,
-                    "HCM2010AWSCForm.UpdateData", TExceptionLevel.elWarning, "Main");
+                    "HCM2010AWSCForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
 
         }

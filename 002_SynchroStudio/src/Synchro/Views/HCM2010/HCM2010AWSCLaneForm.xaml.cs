@@ -89,7 +89,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010 {
             }
             catch (Exception exc) {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exc.Message,
-                    "HCM2010AWSCLaneForm.UpdateData", TExceptionLevel.elWarning, "Main");
+                    "HCM2010AWSCLaneForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
         }
 
@@ -109,13 +109,13 @@ namespace SynchroStudio.Synchro.Views.HCM2010 {
                 numLanes = (int)this.HCMInPtrAWSC.Value.IntersectionInformation.approachesAtIntersection[approach].numberOfLanes;
                 for (lane = 0; lane <= numLanes - 1; lane++)
                 {
-                    PropertyFormViewModel.SetupColumn(column, ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), approach, DirectionEnum.dirNB, approachName + "Ln" + Convert.ToString(lane + 1));
+                    PropertyFormViewModel.SetupColumn(column, ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), approach, DirectionEnum.LN_NONE, approachName + "Ln" + Convert.ToString(lane + 1), 0);
                     ((HCM2010AWSCLaneViewModel)PropertyFormViewModel.ItemsSource[column]).HCMInPtrAWSC = this.HCMInPtrAWSC;
                     ((HCM2010AWSCLaneViewModel)PropertyFormViewModel.ItemsSource[column]).IntersectionLaneId = lane;
                     column++;
                 }
             }
-            PropertyFormViewModel.RemoveUnusedColumns(column);
+            PropertyFormViewModel.RemoveUnusedColumns(column, 0);
         }
 
         public override void DataChanged(System.Object sender, System.ComponentModel.PropertyChangedEventArgs e) {

@@ -18,6 +18,7 @@ using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {
@@ -74,7 +75,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
 		public void CloseBoxClick(object Sender, RoutedEventArgs e)
 		{
-			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.PropertyForm, -1, 0, true, TFormView.PF_SUMMARY);
+			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.PropertyForm, -1, 0, true, TFormView.fvUseCurrent);
 		}
 
 		protected override void FormPrepare()
@@ -87,11 +88,11 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 			SynMainFrmModel.frmSynchroMain.DoClearCoords();
 			if (viewModel.MultipleNodes.Count > 0)
 			{
-				SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+				SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
 			}
 			else
 			{
-				SetNodeApproachProject((int)viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+				SetNodeApproachProject((int)viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
 			}
 			
 			if (!(OwnerForm is HCM2010AWSCForm))
@@ -118,7 +119,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 			viewModel.MultipleNodes.Clear();
 			
 			viewModel.PropertyChanged += DataChanged;
-			viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+			viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
 
 			SetupGrid(PropertyGrid);
 			SetHCM2010AWSCTWSCNodeRows();
@@ -145,11 +146,11 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
 			if (index == 0)
 			{
-				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), (int)viewModel.NodeId, index, true, TFormView.NGS_PARAM);
+				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), (int)viewModel.NodeId, index, true, TFormView.fvUseCurrent);
 			}
 			else if (index != 5)
 			{
-				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), (int)viewModel.NodeId, index, true, TFormView.NGS_GRAPH);
+				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), (int)viewModel.NodeId, index, true, TFormView.fvUseCurrent);
 			}
 		}
 
@@ -169,7 +170,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 			}
 			catch (Exception E)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "HCM2010AWSCTWSCNodeForm.ComputationHCM2010TWSC", TExceptionLevel.Level0, "Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "HCM2010AWSCTWSCNodeForm.ComputationHCM2010TWSC", TExceptionLevel.elError, "Main");
 			}
 
 			if (result == 1 & bShowError)
@@ -236,7 +237,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             }
 			catch (Exception E)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "HCM2010AWSCTWSCNodeForm.InitializeDataHCM2010TWSC", TExceptionLevel.Level0, "Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "HCM2010AWSCTWSCNodeForm.InitializeDataHCM2010TWSC", TExceptionLevel.elError, "Main");
 			}
 			return result;
 		}
@@ -367,7 +368,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                         MinValue = 1,
                         MaxValue = 100,
                         DecimalPlaces = 1,
-                        RoundType = RoundType.DECIMAL_TO_EVEN,
+                        RoundType = RoundType.Rounded,
                         RowLabel = "Ped Walking Speed (m/s)",
                         RowTooltip = "Editable: Ped Walking Speed (m/s)"
                     };
@@ -380,7 +381,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                         MinValue = 1,
                         MaxValue = 100,
                         DecimalPlaces = 1,
-                        RoundType = RoundType.DECIMAL_TO_EVEN,
+                        RoundType = RoundType.Rounded,
                         RowLabel = "Ped Walking Speed (ft/s)",
                         RowTooltip = "Editable: Ped Walking Speed (ft/s)"
                     };
@@ -394,7 +395,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.DECIMAL_TO_EVEN,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Clearance Time (s)",
                     RowTooltip = "Editable: Ped Clearance Time (s)"
                 };
@@ -411,7 +412,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 MinValue = 0,
                 MaxValue = 1000,
                 DecimalPlaces = 1,
-                RoundType = RoundType.DECIMAL_AWAY_FROM_ZERO_POINT5,
+                RoundType = RoundType.Rounded,
                 RowLabel = "HCM Intersection Delay (s/veh)",
                 RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle",
                 Foreground = Resources["SynchroDataBlueColor"] as System.Windows.Media.Brush
@@ -439,7 +440,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 MinValue = 0,
                 MaxValue = 100,
                 DecimalPlaces = 2,
-                RoundType = RoundType.DECIMAL_AWAY_FROM_ZERO_POINT5,
+                RoundType = RoundType.Rounded,
                 RowLabel = "Analysis Period (Hr)",
                 RowTooltip = "Read-only: Analysis Period (Hr)",
                 Foreground = Resources["SynchroDataBlueColor"] as System.Windows.Media.Brush
@@ -458,7 +459,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                         MinValue = 1,
                         MaxValue = 100,
                         DecimalPlaces = 1,
-                        RoundType = RoundType.DECIMAL_AWAY_FROM_ZERO_POINT5,
+                        RoundType = RoundType.Rounded,
                         RowLabel = "Ped Walking Speed (m/s)",
                         RowTooltip = "Read-only: Ped Walking Speed (m/s)",
                         Foreground = Resources["SynchroDataBlueColor"] as System.Windows.Media.Brush
@@ -473,7 +474,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                         MinValue = 1,
                         MaxValue = 100,
                         DecimalPlaces = 1,
-                        RoundType = RoundType.DECIMAL_AWAY_FROM_ZERO_POINT5,
+                        RoundType = RoundType.Rounded,
                         RowLabel = "Ped Walking Speed (ft/s)",
                         RowTooltip = "Read-only: Ped Walking Speed (ft/s)",
                         Foreground = Resources["SynchroDataBlueColor"] as System.Windows.Media.Brush
@@ -568,7 +569,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010AWSCTWSCNodeForm.UpdateData", TExceptionLevel.Level0, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010AWSCTWSCNodeForm.UpdateData", TExceptionLevel.elError, "Main");
             }
         }
 

@@ -163,7 +163,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 }
 
                 SynMainFrmModel.frmSynchroMain.DoShowPropForm(SynchroStudioCore.Common.SupportClasses.eChildWindow
-                    .HCM_PEDTWSC);
+                    .cwHCM2010TWSCPedForm);
             }
 
             if (this.PedestrianModeTab != null)
@@ -320,7 +320,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message,
-                    "HCM2010TWSCForm.UpdateData", TExceptionLevel.eAlert, "Main");
+                    "HCM2010TWSCForm.UpdateData", TExceptionLevel.elError, "Main");
             }
         }
 

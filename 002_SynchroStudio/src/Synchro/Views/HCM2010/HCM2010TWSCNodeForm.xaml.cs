@@ -17,6 +17,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {
@@ -163,12 +164,12 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
       if (a_sb == 0)
       {
-        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, a_sb, true, TFormView.fvIntersection);
+        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, a_sb, true, TFormView.fvUseCurrent);
         return;
       }
       else if (a_sb != 5)
       {
-        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, a_sb, true, TFormView.fvApproach);
+        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, a_sb, true, TFormView.fvUseCurrent);
       }
     }
 
@@ -345,7 +346,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         MinValue = 0,
         MaxValue = 1000,
         DecimalPlaces = 1,
-        RoundType = RoundType.e05,
+        RoundType = RoundType.Rounded,
         RowLabel = "HCM Intersection Delay (s/veh)",
         RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle",
         Foreground = Resources["SynchroDataBlueColor"] as Brush
@@ -373,7 +374,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         MinValue = 0,
         MaxValue = 100,
         DecimalPlaces = 2,
-        RoundType = RoundType.e05,
+        RoundType = RoundType.Rounded,
         RowLabel = "Analysis Period (h)",
         RowTooltip = "Read-only: Analysis Period (h)",
         Foreground = Resources["SynchroDataBlueColor"] as Brush
@@ -390,7 +391,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
           MinValue = 1,
           MaxValue = 100,
           DecimalPlaces = 1,
-          RoundType = RoundType.e05,
+          RoundType = RoundType.Rounded,
           RowLabel = "Ped Walking Speed (m/s)",
           RowTooltip = "Read-only: Ped Walking Speed (m/s)",
           Foreground = Resources["SynchroDataBlueColor"] as Brush
@@ -405,7 +406,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
           MinValue = 1,
           MaxValue = 100,
           DecimalPlaces = 1,
-          RoundType = RoundType.e05,
+          RoundType = RoundType.Rounded,
           RowLabel = "Ped Walking Speed (ft/s)",
           RowTooltip = "Read-only: Ped Walking Speed (ft/s)",
           Foreground = Resources["SynchroDataBlueColor"] as Brush

@@ -42,7 +42,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
         {
             base.FormCreate(Sender, e);
             PropertyFormViewModel = new SynchroGridPropViewModel<HCM6thTWSCViewModel, PropFormGroupViewModel>(this, DataChanged);
-            PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             PropertyFormViewModel.SetupColumnsFormType = eChildWindow.HCM6thTwoWaySTOPType;
             
             mHCM6thTWSCNodeForm = new HCM6thTWSCNodeForm();
@@ -230,7 +230,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel,
                     localException1.Message,
                     "HCM6thTWSCForm.UpdateData",
-                    TExceptionLevel.TextError,"Main");
+                    TExceptionLevel.elError,"Main");
             }
         }
 

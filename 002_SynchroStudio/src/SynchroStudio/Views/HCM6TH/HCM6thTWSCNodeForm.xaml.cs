@@ -17,6 +17,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM6TH
 {
@@ -119,11 +120,11 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             SynMainFrmModel.frmSynchroMain.DoClearCoords();
             if (viewModel.MultipleNodes.Count > 0)
             {
-                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
             }
             else
             {
-                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
             }
             if (!(OwnerForm is HCM6thTWSCForm))
             {
@@ -150,7 +151,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
             viewModel.MultipleNodes.Clear();
             viewModel.PropertyChanged += new PropertyChangedEventHandler(this.DataChanged);
-            viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
 
             SetupGrid(PropertyGrid, false);
 
@@ -176,11 +177,11 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }
             if (ApproachIndex == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ApproachIndex, true, TFormView.DIVERSIONS_FORM);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ApproachIndex, true, TFormView.fvUseCurrent);
             }
             else if (ApproachIndex != 5)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ApproachIndex, true, TFormView.STANDARD_APPROACH_DATA);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ApproachIndex, true, TFormView.fvUseCurrent);
             }
         }
 
@@ -373,7 +374,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 MinValue = 00000,
                 MaxValue = 1000,
                 DecimalPlaces = 1,
-                RoundType = RoundType.ROUND,
+                RoundType = RoundType.Rounded,
                 RowLabel = "HCM Intersection Delay (s/veh)",
                 RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle",
                 Foreground = Resources["SynchroDataBlueColor"] as Brush
@@ -401,7 +402,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 MinValue = 00000,
                 MaxValue = 100,
                 DecimalPlaces = 2,
-                RoundType = RoundType.ROUND,
+                RoundType = RoundType.Rounded,
                 RowLabel = "Analysis Period (h)",
                 RowTooltip = "Read-only: Analysis Period (h)",
                 Foreground = Resources["SynchroDataBlueColor"] as Brush
@@ -418,7 +419,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     MinValue = 00001,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.ROUND,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Walking Speed (m/s)",
                     RowTooltip = "Read-only: Ped Walking Speed (m/s)",
                     Foreground = Resources["SynchroDataBlueColor"] as Brush
@@ -433,7 +434,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     MinValue = 00001,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.ROUND,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Walking Speed (ft/s)",
                     RowTooltip = "Read-only: Ped Walking Speed (ft/s)",
                     Foreground = Resources["SynchroDataBlueColor"] as Brush

@@ -4,7 +4,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {
-    public class HCM2010TWSCMovementEventHandler : PropFormEventHandler
+    public partial class HCM2010TWSCMovementEventHandler : PropFormEventHandler
     {
         #region Private Properties
 

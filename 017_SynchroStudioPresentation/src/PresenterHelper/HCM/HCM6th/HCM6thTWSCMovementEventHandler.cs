@@ -3,7 +3,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioPresentation.HCM.HCM6th
 {
-    public class HCM6thTWSCMovementEventHandler : PropFormEventHandler
+    public partial class HCM6thTWSCMovementEventHandler : PropFormEventHandler
     {
         private HCM6thTWSCMovementPresenter Presenter => (HCM6thTWSCMovementPresenter) _presenter;
 

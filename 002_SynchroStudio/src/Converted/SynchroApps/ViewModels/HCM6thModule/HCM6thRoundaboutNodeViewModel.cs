@@ -7,6 +7,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM6th;
+using SynchroStudio.Synchro.Views;
 
 namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 {

@@ -107,7 +107,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thTWSCLaneForm.UpdateData", TExceptionLevel.ErrorLevel, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thTWSCLaneForm.UpdateData", TExceptionLevel.elError, "Main");
             }
         }
 
@@ -135,7 +135,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                             }
                         }
                         String movementName = DelphiFunctions.SbyteArrayToString(HCMInPtrTWSC.Value.IntersectionInformation.majorApproach1.movementsAtIntersection[jmove].recordName);
-                        this.PropertyFormViewModel.SetupColumn(columnCount, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), i, DirectionEnum.NoDirection, movementName, defFlagValue: 0);
+                        this.PropertyFormViewModel.SetupColumn(columnCount, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), i, DirectionEnum.LN_NONE, movementName, 0);
                         ((this.PropertyFormViewModel.ItemsSource[columnCount] as HCM6thTWSCLaneViewModel)).HCMInPtrTWSC = this.HCMInPtrTWSC;
                         ((this.PropertyFormViewModel.ItemsSource[columnCount] as HCM6thTWSCLaneViewModel)).IntersectionLaneId = jmove + ((!isLeftTurnShared) ? 1 : 0);
                         columnCount++;
@@ -157,7 +157,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                             }
                         }
                         String movementName = DelphiFunctions.SbyteArrayToString(HCMInPtrTWSC.Value.IntersectionInformation.majorApproach2.movementsAtIntersection[jmove].recordName);
-                        this.PropertyFormViewModel.SetupColumn(columnCount, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), i, DirectionEnum.NoDirection, movementName, defFlagValue: 0);
+                        this.PropertyFormViewModel.SetupColumn(columnCount, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), i, DirectionEnum.LN_NONE, movementName, 0);
                         (this.PropertyFormViewModel.ItemsSource[columnCount] as HCM6thTWSCLaneViewModel).HCMInPtrTWSC = this.HCMInPtrTWSC;
                         (this.PropertyFormViewModel.ItemsSource[columnCount] as HCM6thTWSCLaneViewModel).IntersectionLaneId = jmove + ((!isLeftTurnShared) ? 1 : 0);
                         columnCount++;
@@ -171,7 +171,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     for (int k = 0; k <= numberOfLanesOrMovements - 1; k++)
                     {
                         String movementName = DelphiFunctions.SbyteArrayToString(HCMInPtrTWSC.Value.IntersectionInformation.minorApproach1.movementsAtIntersection[k].recordName);
-                        this.PropertyFormViewModel.SetupColumn(columnCount, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), i, DirectionEnum.NoDirection, $"{asbstr}Ln{k+1}", defFlagValue: 0);
+                        this.PropertyFormViewModel.SetupColumn(columnCount, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), i, DirectionEnum.LN_NONE, $"{asbstr}Ln{k+1}", 0);
                         (this.PropertyFormViewModel.ItemsSource[columnCount] as HCM6thTWSCLaneViewModel).HCMInPtrTWSC = this.HCMInPtrTWSC;
                         (this.PropertyFormViewModel.ItemsSource[columnCount] as HCM6thTWSCLaneViewModel).IntersectionLaneId = k;
                         columnCount++;
@@ -184,7 +184,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     for (int k = 0; k <= numberOfLanesOrMovements - 1; k++)
                     {
                         String movementName = DelphiFunctions.SbyteArrayToString(HCMInPtrTWSC.Value.IntersectionInformation.minorApproach2.movementsAtIntersection[k].recordName);
-                        this.PropertyFormViewModel.SetupColumn(columnCount, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), i, DirectionEnum.NoDirection, $"{asbstr}Ln{k + 1}", defFlagValue: 0);
+                        this.PropertyFormViewModel.SetupColumn(columnCount, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), i, DirectionEnum.LN_NONE, $"{asbstr}Ln{k + 1}", 0);
                         (this.PropertyFormViewModel.ItemsSource[columnCount] as HCM6thTWSCLaneViewModel).HCMInPtrTWSC = this.HCMInPtrTWSC;
                         (this.PropertyFormViewModel.ItemsSource[columnCount] as HCM6thTWSCLaneViewModel).IntersectionLaneId = k;
                         columnCount++;

@@ -11,6 +11,7 @@ using System.Windows;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
+using SynchroStudio.Synchro.Views;
 
 namespace SynchroStudio.Synchro.ViewModels.HCM2010
 {

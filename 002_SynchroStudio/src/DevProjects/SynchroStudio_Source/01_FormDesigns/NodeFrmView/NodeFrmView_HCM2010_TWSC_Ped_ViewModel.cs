@@ -10,6 +10,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Common.Constants;
 using System.Windows;
+using SynchroStudio.Synchro.Views;
 
 namespace SynchroStudio.Synchro.ViewModels.HCM2010
 {

@@ -113,12 +113,12 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             bool onApproach2 = false;
             for (int approachNum = 1; approachNum <= 9; approachNum++)//9 is the max num of approaches per node
             {
-                if (node.mApproachs[approachNum] != null && node.mApproachs[approachNum].approachScenario.mApproachUnsigType == eApproachUnsigType.eCrossing)
+                if (node.mApproachs[approachNum] != null && node.mApproachs[approachNum].approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE)
                 {
                     //there can only be 2 approaches at each Node for HCM6 TWSC Ped, A and B
                     for (int i = 0; i <= 2; i++)
                     {
-                        this.PropertyFormViewModel.SetupColumn(ColumnCount, node, node.mApproachs[approachNum].mApproachId, DirectionEnum.NoDirection, TWSCCommon.GetApproachDirection(onApproach2 ? 2 : 1, i, node), defFlagValue: -1);
+                        this.PropertyFormViewModel.SetupColumn(ColumnCount, node, node.mApproachs[approachNum].mApproachId, DirectionEnum.LN_NONE, TWSCCommon.GetApproachDirection(onApproach2 ? 2 : 1, i, node), -1);
                         (this.PropertyFormViewModel.ItemsSource[ColumnCount] as HCM6thTWSCPedViewModel).IntersectionLaneId = i;
                         ColumnCount++;
                     }
@@ -177,7 +177,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thPedForm.UpdateData", TExceptionLevel.ErrorLevel, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thPedForm.UpdateData", TExceptionLevel.elError, "Main");
             }
 
             //Needs to be done after last datachange so we get enabled/disabled correct.

@@ -33,7 +33,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
 
         public short NodeId
         {
-            get => Node?.mNodeId ?? 0;
+            get => (short)(Node?.mNodeId ?? 0);
             set
             {
                 DoForEachSelectedNode((node, _) =>
@@ -46,11 +46,11 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
                                     "Synchro", MessageBoxButton.YesNo,
                                     MessageBoxImage.Exclamation) != MessageBoxResult.Yes)
                             {
-                                Project.EndTrans();
+                                Project.EndTrans(default);
                                 return;
                             }
 
-                        node.SetNodeData(value, SIM_DataTypeEnum.NodeID);
+                        node.SetNodeData(value, SIM_DataTypeEnum.itNodeNumber);
 
                         Node = Project.ActiveNetwork.NetNode(value);
 
@@ -95,7 +95,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
                         Project.ActiveNetwork.SaveForUndo(node.mNodeId);
 
                         node.mNodeZone = value;
-                        node.AddToNodeCurrentChanges(ChangeEnumsSetEnum.Data);
+                        node.AddToNodeCurrentChanges(ChangeEnumsSetEnum.NODE_DATA_IS_CHANGED);
                     }
                 });
 
@@ -149,7 +149,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
             {
                 DoForEachSelectedNode((node, _) =>
                 {
-                    if (node != null) node.SetNodeData(value, SIM_DataTypeEnum.Elevation);
+                    if (node != null) node.SetNodeData(value, SIM_DataTypeEnum.itElevation);
                 });
 
                 NotifyPropertyChanged("");
@@ -168,7 +168,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
                         Project.ActiveNetwork.SaveForUndo(node.mNodeId);
 
                         node.description = value;
-                        node.AddToNodeCurrentChanges(ChangeEnumsSetEnum.Data);
+                        node.AddToNodeCurrentChanges(ChangeEnumsSetEnum.NODE_DATA_IS_CHANGED);
                     }
                 });
 
@@ -180,7 +180,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
         {
             get
             {
-                var controlType = ControlTypeEnum.TypeNoControl;
+                var controlType = ControlTypeEnum.NONE_CONTROLLER_TYPE;
                 if (Node == null)
                 {
                     for (var i = 0; i <= MultipleNodes.Count - 1; i++)
@@ -192,9 +192,9 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
                         if (node is not TCIntersection)
                             continue;
 
-                        if (controlType == ControlTypeEnum.TypeNoControl)
+                        if (controlType == ControlTypeEnum.NONE_CONTROLLER_TYPE)
                             controlType = node.GetControlType();
-                        else if (controlType != node.GetControlType()) controlType = ControlTypeEnum.TypeOtherMulti;
+                        else if (controlType != node.GetControlType()) controlType = ControlTypeEnum.MULTIPLE_CONTROLLER_TYPE;
                     }
                 }
                 else
@@ -360,10 +360,10 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
 
                 var node = Project.ActiveNetwork.NetNode(nodeID);
 
-                action.Invoke(Project.ActiveNetwork.NetNode(nodeID), node.GetTimePlan());
+                action.Invoke(Project.ActiveNetwork.NetNode(nodeID), (SynTimePlan)node.GetTimePlan());
             }
 
-            Project.EndTrans();
+            Project.EndTrans(default);
         }
 
         public void UpdateControllerValues()

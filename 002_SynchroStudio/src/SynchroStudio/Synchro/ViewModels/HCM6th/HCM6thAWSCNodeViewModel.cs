@@ -7,6 +7,7 @@ using SynchroStudioPresentation.HCM.HCM6th;
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
+using SynchroStudio.Synchro.Views;
 
 namespace SynchroStudio.Synchro.ViewModels.HCM6th
 {

@@ -19,13 +19,19 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
         public HCM6th_InStructPtrAWSC HCMInPtr = new();
         public HCM6th_InStructPtrTWSC HCMInPtrTWSC = new();
 
+        public HCM6thAWSCTWSCNodeViewModel()
+        {
+            _presenter = new NodePresenter(this);
+            _eventHandler = new NodeEventHandler((NodePresenter)_presenter);
+        }
+
         public FormType FormType { get; set; }
 
         public TIntegerValuesList MultipleNodes { get; } = new();
 
         public short NodeId
         {
-            get => Node?.mNodeId ?? 0;
+            get => (short)(Node?.mNodeId ?? 0);
             set
             {
                 DoForEachSelectedNode((node, _) =>
@@ -38,11 +44,11 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
                                     "Synchro", MessageBoxButton.YesNo,
                                     MessageBoxImage.Exclamation) != MessageBoxResult.Yes)
                             {
-                                Project.EndTrans();
+                                Project.EndTrans(default);
                                 return;
                             }
 
-                        node.SetNodeData(value, SIM_DataTypeEnum.NodeID);
+                        node.SetNodeData(value, SIM_DataTypeEnum.itNodeNumber);
 
                         Node = Project.ActiveNetwork.NetNode(value);
 
@@ -87,7 +93,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
                         Project.ActiveNetwork.SaveForUndo(node.mNodeId);
 
                         node.mNodeZone = value;
-                        node.AddToNodeCurrentChanges(ChangeEnumsSetEnum.Data);
+                        node.AddToNodeCurrentChanges(ChangeEnumsSetEnum.NODE_DATA_IS_CHANGED);
                     }
                 });
 
@@ -141,7 +147,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
             {
                 DoForEachSelectedNode((node, _) =>
                 {
-                    if (node != null) node.SetNodeData(value, SIM_DataTypeEnum.Elevation);
+                    if (node != null) node.SetNodeData(value, SIM_DataTypeEnum.itElevation);
                 });
 
                 NotifyPropertyChanged("");
@@ -160,7 +166,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
                         Project.ActiveNetwork.SaveForUndo(node.mNodeId);
 
                         node.description = value;
-                        node.AddToNodeCurrentChanges(ChangeEnumsSetEnum.Data);
+                        node.AddToNodeCurrentChanges(ChangeEnumsSetEnum.NODE_DATA_IS_CHANGED);
                     }
                 });
 
@@ -172,7 +178,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
         {
             get
             {
-                var controlType = ControlTypeEnum.TypeNoControl;
+                var controlType = ControlTypeEnum.NONE_CONTROLLER_TYPE;
                 if (Node == null)
                 {
                     for (var i = 0; i <= MultipleNodes.Count - 1; i++)
@@ -184,9 +190,9 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
                         if (node is not TCIntersection)
                             continue;
 
-                        if (controlType == ControlTypeEnum.TypeNoControl)
+                        if (controlType == ControlTypeEnum.NONE_CONTROLLER_TYPE)
                             controlType = node.GetControlType();
-                        else if (controlType != node.GetControlType()) controlType = ControlTypeEnum.TypeOtherMulti;
+                        else if (controlType != node.GetControlType()) controlType = ControlTypeEnum.MULTIPLE_CONTROLLER_TYPE;
                     }
                 }
                 else
@@ -267,9 +273,9 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
             {
                 if (Node != null)
                 {
-                    if (FormType == FormType.HCM6thSignalized)
+                    if (FormType == FormType.AWSC)
                         return Project.ActiveNetwork.networkScenario.mPedSpeed;
-                    if (FormType == FormType.HCM6thUnsignalized)
+                    if (FormType != FormType.AWSC)
                         return Node.GetHCM6thTWSCPedWalkSpeed();
                 }
 
@@ -288,7 +294,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 
         public float PedClearanceTime
         {
-            get => Node == null || FormType != FormType.HCM6thUnsignalized ? 0 : Node.GetHCM6thTWSCPedClearanceTime();
+            get => Node == null || FormType == FormType.AWSC ? 0 : Node.GetHCM6thTWSCPedClearanceTime();
             set
             {
                 DoForEachSelectedNode((node, _) =>
@@ -332,7 +338,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 
         private void DoForEachSelectedNode(Action<TCNode?, TSTimePlan?> action)
         {
-            if (NetworkUnitUnit.NotAllowedForLightStatus(SynchroDesktopSession.ProjectModel))
+            if (NetworkUnitUnit.NotAllowedForLightStatus())
                 return;
 
             Project.BeginTrans(true);
@@ -353,10 +359,10 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 
                 var node = Project.ActiveNetwork.NetNode(nodeID);
 
-                action.Invoke(Project.ActiveNetwork.NetNode(nodeID), node.GetTimePlan());
+                action.Invoke(Project.ActiveNetwork.NetNode(nodeID), (SynTimePlan)node.GetTimePlan());
             }
 
-            Project.EndTrans();
+            Project.EndTrans(default);
         }
 
         public void UpdateControllerValues()

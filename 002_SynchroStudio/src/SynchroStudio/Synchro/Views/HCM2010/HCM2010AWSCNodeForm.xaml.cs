@@ -27,6 +27,7 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {
@@ -69,9 +70,9 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
             SynMainFrmModel.frmSynchroMain.DoClearCoords();
             if (viewModel.MultipleNodes.Count > 0)
-                SetIMulti(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti((SynNetwork)SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentNet);
             else
-                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject);
             if (!(OwnerForm is HCM2010AWSCForm))
                 SynMainFrmModel.frmSynchroMain.DoSetCurFormType(this.PropFormType());
         }
@@ -91,7 +92,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
             viewModel.MultipleNodes.Clear();
             viewModel.PropertyChanged += new PropertyChangedEventHandler(DataChanged);
-            viewModel.Project = SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject;
+            viewModel.Project = (SynProject)SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject;
             SetupGrid(PropertyGrid, false);
             SetHCM2010AWSCNodeRows();
 
@@ -109,10 +110,10 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             if (junk > 0 && a_node.GetAdjacentNodeId(junk) == 0)
                 return;
             if (junk == 0) //Node
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, junk, true, TFormView.vwIncomingLink);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, junk, true, TFormView.fvUseCurrent);
             else
                 if (junk != 5) //Node 5 is free, don't allow click
-                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, junk, true, TFormView.vwApproach);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, junk, true, TFormView.fvUseCurrent);
         }
 
         private int ComputeAWSCHCMData()
@@ -286,7 +287,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 MinValue = 0,
                 MaxValue = 1000,
                 DecimalPlaces = 1,
-                RoundType = RoundType.OneDecimal,
+                RoundType = RoundType.Rounded,
                 RowLabel = "HCM Intersection Delay (s/veh)",
                 RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle",
                 Foreground = this.Resources["SynchroDataBlueColor"] as System.Windows.Media.Brush
@@ -316,7 +317,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 MinValue = 0,
                 MaxValue = 100,
                 DecimalPlaces = 2,
-                RoundType = RoundType.OneDecimal,
+                RoundType = RoundType.Rounded,
                 RowLabel = "Analysis Period (h)",
                 RowTooltip = "Read-only: Analysis Period (h)",
                 Foreground = this.Resources["SynchroDataBlueColor"] as System.Windows.Media.Brush
@@ -378,7 +379,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010AWSCNodeForm.UpdateData", TExceptionLevel.ERR_FATAL, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010AWSCNodeForm.UpdateData", TExceptionLevel.elCritical, "Main");
             }
         }
 

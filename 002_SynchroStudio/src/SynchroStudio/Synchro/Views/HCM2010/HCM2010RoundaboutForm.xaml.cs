@@ -62,7 +62,7 @@ public partial class HCM2010RoundaboutForm : PropertyForm
 			Name = GrapHelpUnitUnit.RT_CHANNELIZED_NAMES[GrapHelpUnitUnit.RT_CHANNELIZED_FREE],
 			Value = GrapHelpUnitUnit.RT_CHANNELIZED_FREE
 		});
-		SetupGrid(PropertyGrid, isTerseMode: false);
+		SetupGrid(PropertyGrid, false);
 		mHCM2010RoundaboutNodeForm = new HCM2010RoundaboutNodeForm();
 		mHCM2010RoundaboutNodeForm.SetOwnerForm(this, ChildFormContainer);
 		mHCM2010RoundaboutNodeForm.HorizontalAlignment = HorizontalAlignment.Left;
@@ -137,23 +137,23 @@ public partial class HCM2010RoundaboutForm : PropertyForm
 		for (int i = 1; i <= 9; i++)
 		{
 			int num2 = GrapHelpUnitUnit.ReportColumnApproachId(i);
-			if (NetManagerHelper.gNetManager.mNodes[PropFormNodeId].mNodeLinks[num2] != null)
+			if (PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetApproach(num2) != null)
 			{
-				PropertyFormViewModel.SetupColumn(num, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), num2, DirectionEnum.dir_north, string.Empty);
-				((HCM2010RoundaboutViewModel)PropertyFormViewModel.ItemsSource[num]).LaneType = HCM2010_RoundaboutLaneType.LEG;
+				PropertyFormViewModel.SetupColumn(num, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), num2, DirectionEnum.LN_NONE, string.Empty, -1);
+				((HCM2010RoundaboutViewModel)PropertyFormViewModel.ItemsSource[num]).LaneType = HCM2010_RoundaboutLaneType.RB_LEFT_LANE;
 				((HCM2010RoundaboutViewModel)PropertyFormViewModel.ItemsSource[num]).HCM2010Roundabout = mHCM2010RoundaboutNodeForm.HCM2010Roundabout;
 				num++;
-				PropertyFormViewModel.SetupColumn(num, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), num2, DirectionEnum.dir_north, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[num2 - 1]);
-				((HCM2010RoundaboutViewModel)PropertyFormViewModel.ItemsSource[num]).LaneType = HCM2010_RoundaboutLaneType.CIRCULATING;
+				PropertyFormViewModel.SetupColumn(num, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), num2, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[num2 - 1], -1);
+				((HCM2010RoundaboutViewModel)PropertyFormViewModel.ItemsSource[num]).LaneType = HCM2010_RoundaboutLaneType.RB_RIGHT_LANE;
 				((HCM2010RoundaboutViewModel)PropertyFormViewModel.ItemsSource[num]).HCM2010Roundabout = mHCM2010RoundaboutNodeForm.HCM2010Roundabout;
 				num++;
-				PropertyFormViewModel.SetupColumn(num, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), num2, DirectionEnum.dir_north, string.Empty);
-				((HCM2010RoundaboutViewModel)PropertyFormViewModel.ItemsSource[num]).LaneType = HCM2010_RoundaboutLaneType.EXIT;
+				PropertyFormViewModel.SetupColumn(num, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), num2, DirectionEnum.LN_NONE, string.Empty, -1);
+				((HCM2010RoundaboutViewModel)PropertyFormViewModel.ItemsSource[num]).LaneType = HCM2010_RoundaboutLaneType.RB_BYPASS_LANE;
 				((HCM2010RoundaboutViewModel)PropertyFormViewModel.ItemsSource[num]).HCM2010Roundabout = mHCM2010RoundaboutNodeForm.HCM2010Roundabout;
 				num++;
 			}
 		}
-		PropertyFormViewModel.RemoveUnusedColumns(num);
+		PropertyFormViewModel.RemoveUnusedColumns(num, 0);
 		mHCM2010RoundaboutNodeForm.SetLocalI(PropFormNodeId);
 		base.SetNodeApproachProject(node_id, approach_id, project);
 		return result;
@@ -199,11 +199,11 @@ public partial class HCM2010RoundaboutForm : PropertyForm
 		{
 			return;
 		}
-		if (!(coreNode is CoreUnsig { nodeScenario: var nodeScenario }) || nodeScenario.mUnsigNodeType != ControlTypeEnum.CT_ROUNDABOUT)
+		if (!(coreNode is CoreUnsig { nodeScenario: var nodeScenario }) || nodeScenario.mUnsigNodeType != ControlTypeEnum.Roundabout)
 		{
 			return;
 		}
-		_ = NetManagerHelper.gNetManager.mNodes[PropFormNodeId];
+		_ = PropFormProject.ActiveNetwork.NetNode(PropFormNodeId);
 		mHCM2010RoundaboutNodeForm.HCM2010Roundabout.SetRoundaboutNode(PropFormProject.ActiveNetwork, PropFormNodeId);
 		mHCM2010RoundaboutNodeForm.HCM2010Roundabout.CalculateLegs();
 		SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(PropFormProject.ActiveNetwork);
@@ -217,7 +217,7 @@ public partial class HCM2010RoundaboutForm : PropertyForm
 		}
 		catch (Exception ex)
 		{
-			CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010RoundaboutForm.UpdateData", TExceptionLevel.Exception_Level_Msg, "Main");
+			CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010RoundaboutForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
 		}
 		PropertyGrid.ItemsSource = PropertyFormViewModel.ItemsSource;
 		PropertyGrid.GroupItemsSource = PropertyFormViewModel.GroupItemsSource;

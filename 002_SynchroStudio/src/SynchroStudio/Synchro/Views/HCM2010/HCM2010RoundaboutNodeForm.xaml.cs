@@ -12,6 +12,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
+using SynchroStudioCore.Synchro.Helpers;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {
@@ -119,9 +120,9 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 return;
 
             if (Dir == 0)
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, Dir, true, TFormView.ApproachView);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, Dir, true, TFormView.fvUseCurrent);
             else if (Dir != 5)
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, Dir, true, TFormView.MetricView);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, Dir, true, TFormView.fvUseCurrent);
         }
 
         public void CloseBoxClick(object Sender, RoutedEventArgs e)
@@ -389,7 +390,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             }
             catch (System.Exception Ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, Ex.Message, "HCM2010RoundaboutNodeForm.UpdateData", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, Ex.Message, "HCM2010RoundaboutNodeForm.UpdateData", TExceptionLevel.elError, "Main");
                 return;
             }
         }

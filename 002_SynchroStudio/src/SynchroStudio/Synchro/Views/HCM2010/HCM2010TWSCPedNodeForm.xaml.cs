@@ -14,6 +14,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {
@@ -23,7 +24,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
     public partial class HCM2010TWSCPedNodeForm : PropertyForm
     {
         private bool _bMetric = false;
-        private int _computeResult = (int) TCheckStatus.CheckPassed;
+        private int _computeResult = (int) ResultKind.ResultError;
         public ref HCM2010_InStructPtrTWSC HCMInPtrTWSC => ref viewModel.HCMInPtrTWSC;
 
         public override SynProject PropFormProject
@@ -122,11 +123,11 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
             if (ind == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ind, true, TFormView.tfvGeometry);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ind, true, TFormView.fvUseCurrent);
             }
             else if(ind != 5)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ind, true, TFormView.tfvPerUnitPetSwitch);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, ind, true, TFormView.fvUseCurrent);
             }
         }
         
@@ -299,7 +300,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1, 
-                    RoundType = RoundType.ROUNDED,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Walking Speed (m/s)", 
                     RowTooltip="Editable: Ped Walking Speed (m/s)"
                 };
@@ -312,7 +313,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1, 
-                    RoundType = RoundType.ROUNDED,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Walking Speed (ft/s)", 
                     RowTooltip="Editable: Ped Walking Speed (ft/s)"
                 };
@@ -327,7 +328,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 MinValue = 1,
                 MaxValue = 100,
                 DecimalPlaces = 1, 
-                RoundType = RoundType.ROUNDED,
+                RoundType = RoundType.Rounded,
                 RowLabel = "Ped Clearance Time (s)", 
                 RowTooltip="Editable: Ped Clearance Time (s)"
             };
@@ -388,7 +389,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         public override void DataChanged(object sender, PropertyChangedEventArgs e)
         {
             CoreNode currentNode = null;
-            _computeResult = (int) TCheckStatus.CheckFailed;
+            _computeResult = (int) ResultKind.ResultOK;
 
             if (viewModel.NodeId > 0)
             {
@@ -400,7 +401,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
                     if (status != 0 && 1 == ComputationHCM2010TWSC(status, true))
                     {
-                        _computeResult = (int) TCheckStatus.CheckPassed;
+                        _computeResult = (int) ResultKind.ResultError;
                         return;
                     }
                 }

@@ -20,6 +20,7 @@ using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Synchro.Models;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM6TH
 {
@@ -126,9 +127,9 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 return;
 
             if (i == 0)
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, i, true, TFormView.APD);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, i, true, TFormView.fvUseCurrent);
             else if (i != 5)
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, i, true, TFormView.MID);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, i, true, TFormView.fvUseCurrent);
         }
 
         private int ComputeAWSCHCMData()
@@ -230,7 +231,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             PropertyGrid.Rows.Insert(HCM6thRowHCMNodeCtrlTypeIndex, row);
             _codeCreatedRows.Add(row);
 
-            row = new DecimalSynchroGridRow { FieldName = "HCMNodeDelay", IsReadOnly = true, MinValue = 0, MaxValue = 1000, DecimalPlaces = 1, RoundType = RoundType.ToEven, RowLabel = "HCM Intersection Delay (s/veh)", RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle", Foreground = Resources["SynchroDataBlueColor"] as Brush };
+            row = new DecimalSynchroGridRow { FieldName = "HCMNodeDelay", IsReadOnly = true, MinValue = 0, MaxValue = 1000, DecimalPlaces = 1, RoundType = RoundType.Rounded, RowLabel = "HCM Intersection Delay (s/veh)", RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle", Foreground = Resources["SynchroDataBlueColor"] as Brush };
             PropertyGrid.Rows.Insert(HCM6thRowHCMNodeDelayIndex, row);
             _codeCreatedRows.Add(row);
 
@@ -239,7 +240,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             PropertyGrid.Rows.Insert(HCM6thRowHCMNodeLOSIndex, row);
             _codeCreatedRows.Add(row);
 
-            row = new DecimalSynchroGridRow { FieldName = "AnalysisPeriod", IsReadOnly = true, MinValue = 0, MaxValue = 100, DecimalPlaces = 2, RoundType = RoundType.ToEven, RowLabel = "Analysis Period (h)", RowTooltip = "Read-only: Analysis Period (h)", Foreground = Resources["SynchroDataBlueColor"] as Brush };
+            row = new DecimalSynchroGridRow { FieldName = "AnalysisPeriod", IsReadOnly = true, MinValue = 0, MaxValue = 100, DecimalPlaces = 2, RoundType = RoundType.Rounded, RowLabel = "Analysis Period (h)", RowTooltip = "Read-only: Analysis Period (h)", Foreground = Resources["SynchroDataBlueColor"] as Brush };
             PropertyGrid.Rows.Insert(HCM6thRowAnalysisPeriodIndex, row);
             _codeCreatedRows.Add(row);
         }
@@ -295,7 +296,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thAWSCNodeForm.UpdateData", TExceptionLevel.MESSAGEONLY, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thAWSCNodeForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
         }
 

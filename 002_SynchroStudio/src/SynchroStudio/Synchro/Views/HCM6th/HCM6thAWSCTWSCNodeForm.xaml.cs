@@ -20,6 +20,7 @@ using SynchroStudioCore.Common;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM6TH
 {
@@ -85,7 +86,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public void CloseBoxClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.twPropForm, -1, 0, true, TFormView.fvPRO);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.twPropForm, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         protected override void FormPrepare()
@@ -97,11 +98,11 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
             if (viewModel.MultipleNodes.Count > 0)
             {
-                this.SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                this.SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
             }
             else
             {
-                this.SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+                this.SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
             }
 
             if (!(OwnerForm is HCM6thAWSCForm))
@@ -133,7 +134,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             viewModel.MultipleNodes.Clear();
 
             viewModel.PropertyChanged += DataChanged;
-            viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
 
             this.SetupGrid(PropertyGrid, false);
             this.SetHCM6thAWSCTWSCNodeRows();
@@ -163,7 +164,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
             if (loc_ExtraInfo == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, loc_ExtraInfo, true, TFormView.fvIPrp);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, loc_ExtraInfo, true, TFormView.fvUseCurrent);
             }
             else
             {
@@ -172,7 +173,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     return;
                 }
 
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, loc_ExtraInfo, true, TFormView.fvLPrp);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, loc_ExtraInfo, true, TFormView.fvUseCurrent);
             }
         }
 
@@ -197,7 +198,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thAWSCTWSCNodeForm.ComputationHCM6thTWSC",
-                                             TExceptionLevel.LEVEL_6, "Main");
+                                             TExceptionLevel.elError, "Main");
             }
 
             if ((computationHCM6thTWSCRet == 1) & bShowError)
@@ -289,7 +290,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thAWSCTWSCNodeForm.InitializeDataHCM6thTWSC",
-                                             TExceptionLevel.LEVEL_6, "Main");
+                                             TExceptionLevel.elError, "Main");
             }
 
             return initializeDataHCM6thTWSCRet;
@@ -428,7 +429,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                         MinValue = 1,
                         MaxValue = 100,
                         DecimalPlaces = 1,
-                        RoundType = RoundType.RND_026_004,
+                        RoundType = RoundType.Rounded,
                         RowLabel = "Ped Walking Speed (m/s)",
                         RowTooltip = "Editable: Ped Walking Speed (m/s)",
                     };
@@ -441,7 +442,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                         MinValue = 1,
                         MaxValue = 100,
                         DecimalPlaces = 1,
-                        RoundType = RoundType.RND_026_004,
+                        RoundType = RoundType.Rounded,
                         RowLabel = "Ped Walking Speed (ft/s)",
                         RowTooltip = "Editable: Ped Walking Speed (ft/s)",
                     };
@@ -455,7 +456,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.RND_026_004,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Clearance Time (s)",
                     RowTooltip = "Editable: Ped Clearance Time (s)",
                 };
@@ -471,7 +472,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     MinValue = 0,
                     MaxValue = 1000,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.RND_001_004,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "HCM Intersection Delay (s/veh)",
                     RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle",
                     Foreground = this.Resources["SynchroDataBlueColor"] as Brush,
@@ -499,7 +500,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     MinValue = 0,
                     MaxValue = 100,
                     DecimalPlaces = 2,
-                    RoundType = RoundType.RND_001_004,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Analysis Period (Hr)",
                     RowTooltip = "Read-only: Analysis Period (Hr)",
                     Foreground = this.Resources["SynchroDataBlueColor"] as Brush,
@@ -518,7 +519,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                             MinValue = 1,
                             MaxValue = 100,
                             DecimalPlaces = 1,
-                            RoundType = RoundType.RND_001_004,
+                            RoundType = RoundType.Rounded,
                             RowLabel = "Ped Walking Speed (m/s)",
                             RowTooltip = "Read-only: Ped Walking Speed (m/s)",
                             Foreground = this.Resources["SynchroDataBlueColor"] as Brush,
@@ -533,7 +534,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                             MinValue = 1,
                             MaxValue = 100,
                             DecimalPlaces = 1,
-                            RoundType = RoundType.RND_001_004,
+                            RoundType = RoundType.Rounded,
                             RowLabel = "Ped Walking Speed (ft/s)",
                             RowTooltip = "Read-only: Ped Walking Speed (ft/s)",
                             Foreground = this.Resources["SynchroDataBlueColor"] as Brush,
@@ -580,7 +581,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
             e.IsEnabled = false;
 
-            if ((localHCM != null) && ((localHCM.FormType == FormType.HCM6TH_AWSC) && (this.HCMInPtr != null) && (this.HCMInPtr.Value.IntersectionInformation.controlDelay_intersection != -1)))
+            if ((localHCM != null) && ((localHCM.FormType == FormType.AWSC) && (this.HCMInPtr != null) && (this.HCMInPtr.Value.IntersectionInformation.controlDelay_intersection != -1)))
             {
                 e.IsEnabled = true;
             }
@@ -598,7 +599,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public int UpdateDataAWSC()
         {
-            viewModel.FormType = FormType.HCM6TH_AWSC;
+            viewModel.FormType = FormType.AWSC;
 
             UpdateData();
 
@@ -607,7 +608,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public int UpdateDataTWSC()
         {
-            viewModel.FormType = FormType.HCM6TH_TWSC;
+            viewModel.FormType = FormType.TWSC;
 
             UpdateData();
 
@@ -616,7 +617,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public int UpdateDataTWSCPed()
         {
-            viewModel.FormType = FormType.HCM6TH_TWSC_PED;
+            viewModel.FormType = FormType.TWSCPed;
 
             UpdateData();
 
@@ -646,7 +647,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM6thAWSCTWSCNodeForm.UpdateData", TExceptionLevel.LEVEL_6, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM6thAWSCTWSCNodeForm.UpdateData", TExceptionLevel.elError, "Main");
             }
         }
 
@@ -658,7 +659,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             // HCM6TH
             _computeResult = 0;
 
-            if (viewModel.FormType == FormType.HCM6TH_TWSC)
+            if (viewModel.FormType == FormType.TWSC)
             {
                 if (viewModel.NodeId > 0)
                 {
@@ -676,7 +677,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     }
                 }
             }
-            else if (viewModel.FormType == FormType.HCM6TH_TWSC_PED)
+            else if (viewModel.FormType == FormType.TWSCPed)
             {
                 if (viewModel.NodeId > 0)
                 {

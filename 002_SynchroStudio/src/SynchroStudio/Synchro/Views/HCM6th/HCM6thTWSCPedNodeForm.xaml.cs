@@ -19,6 +19,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
+using RoundType = SynchroStudio.Common.UI.Controls.RoundType;
 
 namespace SynchroStudio.Synchro.Views.HCM6TH
 {
@@ -83,11 +84,11 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             SynMainFrmModel.frmSynchroMain.DoClearCoords();
             if (viewModel.MultipleNodes.Count > 0)
             {
-                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
             }
             else
             {
-                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
             }
 
             // If this wasn't opened from the parent form, attempt to register the form type.
@@ -114,7 +115,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             viewModel.PropertyChanged += DataChanged;
 
             // Set the project from the current session.
-            viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             SetupGrid(PropertyGrid, false);
             SetHCM6thTWSCPedNodeRows(); 
 
@@ -145,11 +146,11 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
             if (phaseNumber == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, phaseNumber, true, TFormView.VIEW_HCM6THTWSCINTERSECTION);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, phaseNumber, true, TFormView.fvUseCurrent);
             }
             else if (phaseNumber != 5)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, phaseNumber, true, TFormView.VIEW_NODESIG);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, phaseNumber, true, TFormView.fvUseCurrent);
             }
         }
 
@@ -336,7 +337,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.Round5,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Walking Speed (m/s)",
                     RowTooltip = "Editable: Ped Walking Speed (m/s)"
                 };
@@ -349,7 +350,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     MinValue = 1,
                     MaxValue = 100,
                     DecimalPlaces = 1,
-                    RoundType = RoundType.Round5,
+                    RoundType = RoundType.Rounded,
                     RowLabel = "Ped Walking Speed (ft/s)",
                     RowTooltip = "Editable: Ped Walking Speed (ft/s)"
                 };
@@ -366,7 +367,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 MinValue = 1,
                 MaxValue = 100,
                 DecimalPlaces = 1,
-                RoundType = RoundType.Round5,
+                RoundType = RoundType.Rounded,
                 RowLabel = "Ped Clearance Time (s)",
                 RowTooltip = "Editable: Ped Clearance Time (s)"
             };

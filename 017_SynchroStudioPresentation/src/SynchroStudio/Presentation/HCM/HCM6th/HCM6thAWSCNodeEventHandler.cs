@@ -3,7 +3,7 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioPresentation.HCM.HCM6th
 {
-    public class HCM6thAWSCNodeEventHandler : NodeEventHandler
+    public partial class HCM6thAWSCNodeEventHandler : NodeEventHandler
     {
         #region ** properties
 

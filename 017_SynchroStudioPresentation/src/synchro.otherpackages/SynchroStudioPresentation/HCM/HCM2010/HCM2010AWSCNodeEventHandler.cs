@@ -3,7 +3,7 @@ using SynchroStudioCore.Common.Constants;
 
 namespace SynchroStudioPresentation.HCM.HCM2010
 {
-    public class HCM2010AWSCNodeEventHandler : NodeEventHandler
+    public partial class HCM2010AWSCNodeEventHandler : NodeEventHandler
     {
         private HCM2010AWSCNodePresenter Presenter => (HCM2010AWSCNodePresenter)_presenter;
 

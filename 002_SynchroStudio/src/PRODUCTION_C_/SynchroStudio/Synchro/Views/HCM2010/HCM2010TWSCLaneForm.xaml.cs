@@ -31,7 +31,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             base.FormCreate(Sender, e);
             var viewModel = new SynchroGridPropViewModel<HCM2010TWSCLaneViewModel, PropFormGroupViewModel>(this, DataChanged);
             this.PropertyFormViewModel = viewModel;
-            this.PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             this.PropertyFormViewModel.SetupColumnsFormType = eChildWindow.frmPropLane;
             SetupGrid(this.PropertyGrid);
 
@@ -96,7 +96,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, @"HCM2010TWSCLaneForm.UpdateData", TExceptionLevel.trivial, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, @"HCM2010TWSCLaneForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
         }
 
@@ -128,7 +128,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                             Column,
                             ((SynchroStudioCore.Models.V12.Core.CoreNetwork)(PropFormProject.ActiveNetwork)).NetNode(PropFormNodeId),
                             i,
-                            DirectionEnum.dNone,
+                            DirectionEnum.LN_NONE,
                             movement,
                             0
                         );
@@ -155,7 +155,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                             Column,
                             ((SynchroStudioCore.Models.V12.Core.CoreNetwork)(PropFormProject.ActiveNetwork)).NetNode(PropFormNodeId),
                             i,
-                            DirectionEnum.dNone,
+                            DirectionEnum.LN_NONE,
                             movement,
                             0
                         );
@@ -176,7 +176,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                             Column,
                             ((SynchroStudioCore.Models.V12.Core.CoreNetwork)(PropFormProject.ActiveNetwork)).NetNode(PropFormNodeId),
                             i,
-                            DirectionEnum.dNone,
+                            DirectionEnum.LN_NONE,
                             //Title: We except it to be shorter based on the parents intentions
                             //Desired behavior indicated that we should not use the "From-Right Ln 2" formatting of header
                             temp + "Ln" + (Convert.ToString(j + 1)),
@@ -199,7 +199,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                             Column,
                             ((SynchroStudioCore.Models.V12.Core.CoreNetwork)(PropFormProject.ActiveNetwork)).NetNode(PropFormNodeId),
                             i,
-                            DirectionEnum.dNone,
+                            DirectionEnum.LN_NONE,
                             //Title: We except it to be shorter based on the parents intentions
                             //Desired behavior indicated that we should not use the "From-Right Ln 2" formatting of header
                             temp + "Ln" + (Convert.ToString(j + 1)),

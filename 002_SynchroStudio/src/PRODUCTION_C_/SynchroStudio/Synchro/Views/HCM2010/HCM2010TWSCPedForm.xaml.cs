@@ -39,7 +39,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             base.FormCreate(Sender, e);
             var viewModel = new SynchroGridPropViewModel<HCM2010TWSCPedViewModel, PropFormGroupViewModel>(this, DataChanged);
             this.PropertyFormViewModel = viewModel;
-            this.PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             mHCM2010TWSCPedNodeForm = new HCM2010TWSCPedNodeForm();
             mHCM2010TWSCPedNodeForm.SetOwnerForm(this, this.ChildFormContainer);
             mHCM2010TWSCPedNodeForm.HorizontalAlignment = HorizontalAlignment.Left;
@@ -103,7 +103,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                             Column,
                             cNode,
                             cNode.mApproachs[i].mApproachId,
-                            DirectionEnum.dNone,
+                            DirectionEnum.LN_NONE,
                             TWSCCommon.GetApproachDirection(bUsePermLTPhF ? 2:1, j, cNode),
                             -1
                         );
@@ -162,7 +162,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, @"HCM2010PedForm.UpdateData", TExceptionLevel.trivial, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, @"HCM2010PedForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
 
             PropertyGrid.ItemsSource = this.PropertyFormViewModel.ItemsSource;

@@ -30,7 +30,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             base.FormCreate(Sender, e);
             this.PropertyFormViewModel = new SynchroGridPropViewModel<HCM6thRoundaboutViewModel, PropFormGroupViewModel>(this, this.DataChanged);
 
-            this.PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             this.PropFormNodeId = 0;
             this.PropFormApproachId = 0;
             var rtComboValues = this.Resources["RightTurnChannelizedComboValues"] as System.Collections.ArrayList;
@@ -116,18 +116,18 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 for (int iR = 1; iR <= 9; iR++)
                 {
                     RV_APP_ID = GrapHelpUnitUnit.ReportColumnApproachId(iR);
-                    if (NetManagerHelper.gNetManager.mNodes[this.PropFormNodeId].mNodeLinks[RV_APP_ID] != null)
+                    if (this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId).GetApproach(RV_APP_ID) != null)
                     {
-                        this.PropertyFormViewModel.SetupColumn(iSpace, this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId), RV_APP_ID, DirectionEnum.UnknownDirection, string.Empty, -1);
-                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.Circulating;
+                        this.PropertyFormViewModel.SetupColumn(iSpace, this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId), RV_APP_ID, DirectionEnum.LN_NONE, string.Empty, -1);
+                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.RB_LEFT_LANE;
                         (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).HCM6thRoundabout = this.mHCM6thRoundaboutNodeForm.HCM6thRoundabout;
                         iSpace++;
-                        this.PropertyFormViewModel.SetupColumn(iSpace, this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId), RV_APP_ID, DirectionEnum.UnknownDirection, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[RV_APP_ID - 1], -1);
-                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.Entry;
+                        this.PropertyFormViewModel.SetupColumn(iSpace, this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId), RV_APP_ID, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[RV_APP_ID - 1], -1);
+                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.RB_RIGHT_LANE;
                         (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).HCM6thRoundabout = this.mHCM6thRoundaboutNodeForm.HCM6thRoundabout;
                         iSpace++;
-                        this.PropertyFormViewModel.SetupColumn(iSpace, this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId), RV_APP_ID, DirectionEnum.UnknownDirection, string.Empty, -1);
-                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.Exit;
+                        this.PropertyFormViewModel.SetupColumn(iSpace, this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId), RV_APP_ID, DirectionEnum.LN_NONE, string.Empty, -1);
+                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.RB_BYPASS_LANE;
                         (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).HCM6thRoundabout = this.mHCM6thRoundaboutNodeForm.HCM6thRoundabout;
                         iSpace++;
                     }
@@ -200,7 +200,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 return;
             }
 
-            Node node = NetManagerHelper.gNetManager.mNodes[this.PropFormNodeId];
+            var node = this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId);
             this.mHCM6thRoundaboutNodeForm.HCM6thRoundabout.SetRoundaboutNode(this.PropFormProject.ActiveNetwork, this.PropFormNodeId);
             this.mHCM6thRoundaboutNodeForm.HCM6thRoundabout.CalculateLegs();
             SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(this.PropFormProject.ActiveNetwork);
@@ -218,7 +218,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     SynchroDesktopSession.ProjectModel,
                     ex.Message,
                     "HCM6thRoundaboutForm.UpdateData",
-                    TExceptionLevel.AskUser,
+                    TExceptionLevel.elError,
                     "Main");
             }
 
