@@ -989,6 +989,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public virtual void SetData(int dat, eAprItem itm)
         {
+            if (SetHCMUnsignalizedData(dat, itm)) return; // mw-hcmu: the HCM 6th/2010 unsignalized windows' items
             switch (itm)
             {
                 case eAprItem.itSpeed:
