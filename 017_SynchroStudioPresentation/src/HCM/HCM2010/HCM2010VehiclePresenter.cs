@@ -89,7 +89,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     primePhaseType = 0;
                     var primePhaseId = SignalNode.GetPrimePhaseId(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection, ref currentLaneGroup, ref primePhaseIdsPhasingPlan, ref primePhaseType, ref phaseable);
                     SynPhase primePhase = synTimePlan.GetPhaseObject(primePhaseId);
-                    primePhase?.SetPhaseData(Convert.ToInt32(value), ePhItem.Lagging);
+                    primePhase?.SetPhaseData(Convert.ToInt32(value), ePhItem.itLagging);
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
@@ -104,12 +104,12 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 if (LaneGroup != null)
                 {
                     SIM_TurnTypeEnum currentTurnType = SignalNode.GetLaneGroupTurnType(LaneGroup.mLaneGroupApproachId, LaneGroup.mLaneGroupDirection);
-                    if (currentTurnType == SIM_TurnTypeEnum.Right && Direction > DirectionEnum.Eastbound)
+                    if (currentTurnType == SIM_TurnTypeEnum.PERM_TURN_TYPE && Direction > DirectionEnum.LN_THRU)
                     {
-                        return (int)SIM_TurnTypeEnum.Right;
+                        return (int)SIM_TurnTypeEnum.PERM_TURN_TYPE;
                     }
 
-                    if (currentTurnType != SIM_TurnTypeEnum.None)
+                    if (currentTurnType != SIM_TurnTypeEnum.R_FREE_TURN_TYPE)
                     {
                         return (int)currentTurnType;
                     }
@@ -298,7 +298,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phVehExt);
+                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.itMaxExt10);
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
@@ -348,7 +348,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phMinGreen);
+                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.itMinGreen);
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
@@ -398,7 +398,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phMaxSplit);
+                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.itmaxSplit);
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
@@ -448,7 +448,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phYellow);
+                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.ityellowTime);
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
@@ -498,7 +498,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phAllRed);
+                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.itAllRedTime);
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
@@ -570,7 +570,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phPedWalk);
+                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.itWalkTime);
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
@@ -623,7 +623,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.phPedFlashDontWalk);
+                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.itDontWalkTime);
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming }); 
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
@@ -672,14 +672,14 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     if (thisPhase != null)
                     {
                         if ((int) Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >=
-                            (int) SIM_RecallTypeEnum.ForceCoordGapOut)
+                            (int) SIM_RecallTypeEnum.COORD_RECALL)
                         {
-                            if (thisPhase.mPhaseRecall == SIM_RecallTypeEnum.Soft)
+                            if (thisPhase.mPhaseRecall == SIM_RecallTypeEnum.PED_RECALL)
                             {
-                                return (int) SIM_RecallTypeEnum.SoftCoordGapOut;
+                                return (int) SIM_RecallTypeEnum.COORD_MIN_RECALL;
                             }
 
-                            return (int) SIM_RecallTypeEnum.ForceCoordGapOut;
+                            return (int) SIM_RecallTypeEnum.COORD_RECALL;
                         }
                         else
                         {
@@ -715,8 +715,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     {
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
-                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.Recall);
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                        ((SynPhase)thisPhase).SetPhaseData(value, ePhItem.itRecall);
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -763,12 +763,12 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     SynPhase thisPhase = null;
                     if (phaseable && primeId > 0)
                     {
-                        thisPhase = Node.GetTimePlan().GetPhaseObject(primeId);
+                        thisPhase = ((SynTimePlan)Node.GetTimePlan()).GetPhaseObject(primeId);
                     }
 
                     if (thisPhase != null)
                     {
-                        thisPhase.SetPhaseData(Convert.ToInt32(value), ePhItem.DualEntry);
+                        thisPhase.SetPhaseData(Convert.ToInt32(value), ePhItem.itDualEntry);
                         NotifyPropertyChanged("");
                     }
                 }
@@ -864,14 +864,14 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         Node.SaveForUndo();
                         if (LaneGroup.laneGroupScenario.mLaneGroupVolume >= value)
                         {
-                            LaneGroup.SetData(value, eLGItem.RightTurnOnRedVhls);
+                            LaneGroup.SetData(value, eLGItem.itHCM2010RTORVolume);
                         }
                         else
                         {
-                            LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.RightTurnOnRedVhls);
+                            LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM2010RTORVolume);
                         }
                         
-                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                        Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                         Network.EndTrans(new SetOf<EFlagsEnum>());
                         NotifyPropertyChanged("");
                     }
@@ -879,7 +879,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                 DirectionEnum GetRightMostLaneGroupDirection(CoreApproach currentApproach)
                 {
-                    for (DirectionEnum direction = DirectionEnum.Westbound; direction >= DirectionEnum.Northbound; direction--)
+                    for (DirectionEnum direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_U_TURN; direction--)
                     {
                         if (Approach.lngrps[(int)direction] != null)
                         {
@@ -898,7 +898,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 if (LaneGroup != null)
                 {
-                    short saturationFlowRate = LaneGroup.laneGroupScenario.mIdealSatFlow;
+                    short saturationFlowRate = (short)LaneGroup.laneGroupScenario.mIdealSatFlow;
                     if (saturationFlowRate != Network.networkScenario.mBaseSaturationFlowRate)
                     {
                         return GrapHelpUnitUnit.OverrideData(saturationFlowRate);
@@ -920,8 +920,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.IdealSatdFlow);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value), eLGItem.itIdealFlow);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -950,8 +950,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.HeavyVehicles);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                    LaneGroup.SetData(value, eLGItem.itHeavyVehicles);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -964,7 +964,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 if (LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 1)
                 {
-                    return LaneGroup.mLaneUtilFactorOv;
+                    return new Overridable { mDataAndFlag = LaneGroup.mLaneUtilFactorOv };
                 }
 
                 return new Overridable();
@@ -980,8 +980,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.LaneUtilAdjFac);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itLaneUtil);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1027,7 +1027,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.Southbound)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return LaneGroup.laneGroupScenario.mLostTimeAdjust;
 
@@ -1046,8 +1046,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.LostTimeAdjust);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                    LaneGroup.SetData(value, eLGItem.itLostAdjust);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1058,9 +1058,9 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.Southbound)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
-                    return LaneGroup.laneGroupScenario.mStartUpLostTimeDiff + ApproachHelper.DEFAULT_STARTUP_LOST_TIME;
+                    return LaneGroup.laneGroupScenario.mStartUpLostTimeDiff + ApproachUnitUnit.DEFAULT_STARTUP_LOST_TIME;
 
                 }
 
@@ -1077,8 +1077,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.StartUpLostTime);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                    LaneGroup.SetData(value, eLGItem.itStartUpLostTime);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1089,7 +1089,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.Southbound)
+                if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
                     return LaneGroup.GetExtEffGreenTimes();
 
@@ -1135,7 +1135,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     LaneGroup.laneGroupScenario.mHCM2010FlagDidUserChangeValue = true;
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.HCM2010BlockageTimeOrPlatoonRatio);                    
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itHCM2010PlatoonRatio);                    
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
@@ -1160,7 +1160,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get 
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.Eastbound)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.LN_THRU)
                 {
                     return LaneGroup.laneGroupScenario.mLaneGroupConflictPeds;
                 }
@@ -1178,8 +1178,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.PedsConflUsingCrosswalk);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                    LaneGroup.SetData(value, eLGItem.itPeds);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1190,7 +1190,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get 
             {
-                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.Eastbound)
+                if (LaneGroup != null && LaneGroup.mLaneGroupDirection > DirectionEnum.LN_THRU)
                 {
                     return LaneGroup.laneGroupScenario.mLGConflictingBicycles;
                 } 
@@ -1208,8 +1208,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.BicyclesConflictingInCrosswalkVol);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                    LaneGroup.SetData(value, eLGItem.itBikes);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1221,7 +1221,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             get 
             {
                 if (LaneGroup != null &&
-                    LaneGroup.mLaneGroupDirection < DirectionEnum.Eastbound)
+                    LaneGroup.mLaneGroupDirection < DirectionEnum.LN_THRU)
                 {
                     var allowedTurnForPermitted = new List<string> {"Prot", "Split"};
                     var turn = GrapHelpUnitUnit.TURN_TYPE_STRINGS[TurnType];
@@ -1249,8 +1249,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.HCM2010RightTurnLaneInfluence);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database });
+                    LaneGroup.SetData(value, eLGItem.itHCM2010RightTurnInfluence);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1279,8 +1279,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.InitialQueue);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database});
+                    LaneGroup.SetData(value, eLGItem.itInitialQueue);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane});
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1307,7 +1307,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                 if (Approach != null)
                 {
-                    Approach.SetData(value, eAprItem.AccessSpd);
+                    Approach.SetData(value, eAprItem.itSpeed);
                     NotifyPropertyChanged("");
                 }
             }
@@ -1335,8 +1335,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.Width);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database }); 
+                    LaneGroup.SetData(value, eLGItem.itLaneWidth);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane }); 
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1399,8 +1399,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(Convert.ToInt32(value), eLGItem.ParkingPresent);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database }); 
+                    LaneGroup.SetData(Convert.ToInt32(value), eLGItem.itIsParking);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane }); 
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1429,8 +1429,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.ParkManv);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database }); 
+                    LaneGroup.SetData(value, eLGItem.itNumParking);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane }); 
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1459,8 +1459,8 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
-                    LaneGroup.SetData(value, eLGItem.BusStops);
-                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Database }); 
+                    LaneGroup.SetData(value, eLGItem.itBusStops);
+                    Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane }); 
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged("");
                 }
@@ -1474,11 +1474,11 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 if (LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0)
                 {
                     int detectorType = 2;
-                    if (!LaneGroup.mLaneGroupDetects[0].mDetectorType.Contains(sDetcTypeEnum.det4w_ec))
+                    if (!LaneGroup.mLaneGroupDetects[0].mDetectorType.Contains(sDetcTypeEnum.dtExtend))
                     {
                         detectorType = 0;
                     }
-                    else if (!LaneGroup.mLaneGroupDetects[0].mDetectorType.Contains(sDetcTypeEnum.det4w_pulse))
+                    else if (!LaneGroup.mLaneGroupDetects[0].mDetectorType.Contains(sDetcTypeEnum.dtCall))
                     {
                         detectorType = 1;
                     }
@@ -1704,7 +1704,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 CorePhase thisPhase = GetPhaseObject();
                 if (thisPhase != null)
                 {
-                    if ((int) Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= (int) SIM_RecallTypeEnum.ForceCoordGapOut)
+                    if ((int) Node.GetTimePlan().GetRecall(GetPrimePhaseId()) >= (int) SIM_RecallTypeEnum.COORD_RECALL)
                     {
                         if (_recallComboValues.Contains(CoordinatedRecallTypes[0]))
                         {
@@ -1798,7 +1798,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         public bool IsCurrentLaneGroupRightMost(CoreApproach currentApproach, SynLaneGroup currentLaneGroup)
         {
             var mostRightDirection = new DirectionEnum();
-            for (mostRightDirection = DirectionEnum.Westbound; mostRightDirection > DirectionEnum.Eastbound; mostRightDirection--)
+            for (mostRightDirection = DirectionEnum.LN_RIGHT_TURN_2; mostRightDirection > DirectionEnum.LN_THRU; mostRightDirection--)
             {
                 if (currentApproach.lngrps[(int)mostRightDirection] != null)
                 {
@@ -1819,7 +1819,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         public DirectionEnum GetRightMostLaneGroupDirection(CoreApproach currentApproach)
         {
             var mostRightDirection = new DirectionEnum();
-            for (DirectionEnum direction = DirectionEnum.Westbound; direction >= DirectionEnum.Northbound; direction--)
+            for (DirectionEnum direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_U_TURN; direction--)
             {
                 if (currentApproach.lngrps[(int) direction] != null)
                 {

@@ -277,9 +277,9 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 
             currentSatFlow = (float)(intSatFlow
                              * GetHCM2010LaneWidthFactor(currentLaneGroup.mLaneWidth, ((TSNetwork)currentNode.GetNodeNet()).mIsMetric)
-                             * currentLaneGroup.mHeavyVehFactor
-                             * currentLaneGroup.mApproachGradeFactor
-                             * currentLaneGroup.mAreaTypeFactor);
+                             * ((TSLaneGroup)currentLaneGroup).mHeavyVehFactor
+                             * ((TSLaneGroup)currentLaneGroup).mApproachGradeFactor
+                             * ((TSLaneGroup)currentLaneGroup).mAreaTypeFactor);
 
             return currentSatFlow;
         }

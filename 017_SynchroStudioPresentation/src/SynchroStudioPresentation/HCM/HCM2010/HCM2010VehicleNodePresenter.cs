@@ -142,7 +142,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             get
             {
                 if (Node != null)
-                    return (int)Math.Round(Convert.ToDouble((Node.nodeScenario.mSneakersPerCycleDiff + SynchroStudioCore.Models.V12.Core.NodeHelper.DEFAULT_SNEAKERS_PER_CYCLE) * 10), System.MidpointRounding.AwayFromZero);
+                    return (int)Math.Round(Convert.ToDouble((Node.nodeScenario.mSneakersPerCycleDiff + SynchroStudioCore.Models.V12.Core.NodeUnitUnit.DEFAULT_SNEAKERS_PER_CYCLE) * 10), System.MidpointRounding.AwayFromZero);
                 else
                     return 0;
             }
@@ -152,14 +152,14 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 {
                     if (node != null)
 
-                        if (value != Math.Round(Convert.ToDouble((node.nodeScenario.mSneakersPerCycleDiff + SynchroStudioCore.Models.V12.Core.NodeHelper.DEFAULT_SNEAKERS_PER_CYCLE) * 10), System.MidpointRounding.AwayFromZero))
+                        if (value != Math.Round(Convert.ToDouble((node.nodeScenario.mSneakersPerCycleDiff + SynchroStudioCore.Models.V12.Core.NodeUnitUnit.DEFAULT_SNEAKERS_PER_CYCLE) * 10), System.MidpointRounding.AwayFromZero))
                         {
                             Network.SaveForUndo(
                                 (int)node.mNodeId);
 
-                            node.nodeScenario.mSneakersPerCycleDiff = value / 10f - SynchroStudioCore.Models.V12.Core.NodeHelper.DEFAULT_SNEAKERS_PER_CYCLE;
+                            node.nodeScenario.mSneakersPerCycleDiff = value / 10f - SynchroStudioCore.Models.V12.Core.NodeUnitUnit.DEFAULT_SNEAKERS_PER_CYCLE;
                             node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> {
-                               ChangeEnumsSetEnum.HCM_CHANGES });
+                               ChangeEnumsSetEnum.dirTiming });
                         }
                 }, false);
 
@@ -267,7 +267,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             get
             {
                 if (Node != null)
-                    return (int)Math.Round(Convert.ToDouble((Node.nodeScenario.mPortionPedsPushingButtonDiff + SynchroStudioCore.Models.V12.Core.NodeHelper.DEFAULT_PORTION_PEDS_PUSHING_BUTTON) * 100), System.MidpointRounding.AwayFromZero);
+                    return (int)Math.Round(Convert.ToDouble((Node.nodeScenario.mPortionPedsPushingButtonDiff + SynchroStudioCore.Models.V12.Core.NodeUnitUnit.DEFAULT_PORTION_PEDS_PUSHING_BUTTON) * 100), System.MidpointRounding.AwayFromZero);
                 else
                     return 0;
             }
@@ -275,13 +275,13 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 DoForEachSelectedNode(delegate (CoreNode node, SynTimePlan timePlan)
                 {
-                    if (value != Math.Round(Convert.ToDouble((node.nodeScenario.mPortionPedsPushingButtonDiff + SynchroStudioCore.Models.V12.Core.NodeHelper.DEFAULT_PORTION_PEDS_PUSHING_BUTTON) * 100), System.MidpointRounding.AwayFromZero))
+                    if (value != Math.Round(Convert.ToDouble((node.nodeScenario.mPortionPedsPushingButtonDiff + SynchroStudioCore.Models.V12.Core.NodeUnitUnit.DEFAULT_PORTION_PEDS_PUSHING_BUTTON) * 100), System.MidpointRounding.AwayFromZero))
                         if (node != null)
                         {
-                            node.nodeScenario.mPortionPedsPushingButtonDiff = value / 100f - (float)SynchroStudioCore.Models.V12.Core.NodeHelper.DEFAULT_PORTION_PEDS_PUSHING_BUTTON;
+                            node.nodeScenario.mPortionPedsPushingButtonDiff = value / 100f - (float)SynchroStudioCore.Models.V12.Core.NodeUnitUnit.DEFAULT_PORTION_PEDS_PUSHING_BUTTON;
 
                             node.AddToNodeCurrentChanges(
-                            new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.HCM_CHANGES });
+                            new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                         }
                 }, false);
 

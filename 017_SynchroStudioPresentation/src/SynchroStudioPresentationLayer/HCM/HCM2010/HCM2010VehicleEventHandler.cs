@@ -23,7 +23,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             if (Presenter != null &&
                 Presenter.SignalNode.GetLaneGroupTurnType(Presenter.ApproachId, Presenter.Direction) !=
-                 SIM_TurnTypeEnum.SIM_TURN_PROHIBITTED)
+                 SIM_TurnTypeEnum.PROHIB_TURN_TYPE)
             {
                 return true;
             }
@@ -36,7 +36,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         /// </summary>
         public bool DisableIfNotLeft()
         {
-            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Direction < DirectionEnum.THROUGH &&
+            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Direction < DirectionEnum.LN_THRU &&
                 GrapHelpUnitUnit.TURN_TYPE_STRINGS[Presenter.TurnType] !=
                  string.Empty && HCM2010_SignalSupportParseData.GetCurrentLocalIndex(((CoreNetwork)Presenter.Network).project.ProjectModel.HCM2010SignalNodeData, Presenter.SignalNode, Presenter.LaneGroup) !=
                  HCM_CommonConstantsBase.HCM_NOT_DEFINED)
@@ -84,7 +84,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 SynLaneGroup laneGroup = null;
                 int[,] phaseBlkConflicts = new int[HCM_CommonConstantsBase.MAX_QUEUEING_GROUP, HCM_CommonConstantsBase.MAX_PHASE_BLOCKS];
-                SIM_ProtPermPhaseType protPermPhaseType = SIM_ProtPermPhaseType.SIM_PROTECTED_PHASE;
+                SIM_ProtPermPhaseType protPermPhaseType = SIM_ProtPermPhaseType.SIM_PROTECTED;
                 bool primePhase = false;
 
                 int phaseid = Presenter.SignalNode.GetPrimePhaseId(Presenter.ApproachId, Presenter.Direction, ref laneGroup, ref phaseBlkConflicts, ref protPermPhaseType, ref primePhase);
@@ -97,7 +97,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                 }
 
                 if (cPhase != null && Presenter.ApproachId !=
-                     (int)DirectionEnum.DIR_NORTH && !((CoreTimePlan)((SynTimePlan)Presenter.Node.GetTimePlan())).timePlanScenario.mTimePlanPhases[Presenter.ApproachId + 1].IsFree())
+                     (int)DirectionEnum.LN_NONE && ((CoreTimePlan)((SynTimePlan)Presenter.Node.GetTimePlan())).timePlanScenario.mTimePlanPhases[Presenter.ApproachId + 1] != null)
                 {
                     return true;
                 }
@@ -200,7 +200,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         /// </summary>
         public bool DisableIfZeroLanesOrUTurn()
         {
-            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Direction != DirectionEnum.U_TURN &&
+            if (Presenter != null && Presenter.LaneGroup != null && Presenter.Direction != DirectionEnum.LN_U_TURN &&
                 Presenter.LaneGroup.mLaneGroupLanesNumber > 0)
             {
                 return true;
@@ -229,7 +229,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         /// </summary>
         public bool DisableIfNotRightmostDirection()
         {
-            if (Presenter != null && Presenter.LaneGroup != null && Presenter.IsCurrentLaneGroupRightMost(Presenter.Approach, Presenter.LaneGroup))
+            if (Presenter != null && Presenter.LaneGroup != null && Presenter.IsCurrentLaneGroupRightMost(Presenter.Approach, (SynLaneGroup)Presenter.LaneGroup))
             {
                 return true;
             }
@@ -260,7 +260,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         public bool DisableIfUseBaseSatFlow()
         {
             if (Presenter != null && Presenter.LaneGroup != null &&
-                !((CoreNetwork)Presenter.Network).project.ActiveNetwork.networkScenario.mUseBaseSatFlowRate &&
+                !Presenter.Network.networkScenario.mUseBaseSatFlowRate &&
                 Presenter.GetLocalPrimeMovementIndex(Presenter.LaneGroup) != HCM_CommonConstantsBase.HCM_NOT_DEFINED)
             {
                 return true;
@@ -281,7 +281,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 SynLaneGroup laneGroup = null;
                 int[,] phaseBlkConflicts = new int[HCM_CommonConstantsBase.MAX_QUEUEING_GROUP, HCM_CommonConstantsBase.MAX_PHASE_BLOCKS];
-                SIM_ProtPermPhaseType protPermPhaseType = SIM_ProtPermPhaseType.SIM_PROTECTED_PHASE;
+                SIM_ProtPermPhaseType protPermPhaseType = SIM_ProtPermPhaseType.SIM_PROTECTED;
                 bool primePhase = false;
 
                 Presenter.SignalNode.GetPrimePhaseId(Presenter.LaneGroup.mLaneGroupApproachId,

@@ -760,7 +760,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             return SbyteArrayToString(arr, 0, arr.Length);
         }
 
-        public static string SbyteArrayToString(sbyte[] arr, int startIndex, int length)
+        public static string SbyteArrayToString(this sbyte[] arr, int startIndex, int length)
         {
             StringBuilder builder = new StringBuilder();
             int index = startIndex;

@@ -1,6 +1,5 @@
 using Microsoft.Extensions.DependencyInjection;
 using SynchroStudioPresentation;
-using SynchroStudioPresentation.Measurement;
 using SynchroStudioPresentation.HCM.HCM2010;
 using SynchroStudioCore.Synchro;
 using System;
@@ -44,7 +43,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
             {
                 if (LaneGroup != null)
                 {
-                    if (Presenter.IsCurrentLaneGroupRightMost(Approach, Presenter.LaneGroup) &&
+                    if (Presenter.IsCurrentLaneGroupRightMost(Approach, (SynLaneGroup)Presenter.LaneGroup) &&
                         value < RTORVolume)
                     {
                         MessageBox.Show(CommonConstants.MSG_HCM_VOL_LESS_THAN_RTOR, "Error",

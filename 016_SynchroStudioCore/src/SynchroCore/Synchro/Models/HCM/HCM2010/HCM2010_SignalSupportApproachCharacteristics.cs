@@ -1,12 +1,8 @@
-using SynchroStudioCore.Synchro.Data.HCM;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Data;
-using SynchroStudioCore.Common.Consts;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using System;
 using System.Linq;
-using HCM2010ParseData = SynchroStudioCore.Synchro.Models.HCM.HCM2010.Data.HCM2010_SignalSupportParseData;
+using HCM2010ParseData = SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_SignalSupportParseData;
 
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {

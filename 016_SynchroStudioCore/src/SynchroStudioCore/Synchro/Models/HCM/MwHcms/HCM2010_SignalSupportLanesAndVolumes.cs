@@ -1,0 +1,66 @@
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
+
+// Written for issue 11, mw-hcm6, restored by mw-hcms (as its 7th-edition sibling) (declared nowhere in the first commit): the first reader of HCM2010_SignalSupportParseData.
+// ReadSynchroInput, the lanes and volumes of the twelve HCM movements (NEMA numbers 1..8, 12, 14, 16, 18).
+namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
+{
+    public class HCM2010_SignalSupportLanesAndVolumes
+    {
+        // Lanes, lane utilization factors and demand volumes of each movement of the local approaches found by the node compliance check. A movement
+        // carried in a neighbour's lanes (shared lane) gets its volume and no lanes of its own, as the engine takes it.
+        public static string GetLanesAndVolumes(HCM2010_SignalNodeData nodeData, TSSignal currentNode, ref HCM2010_SIGNAL_IN parameters)
+        {
+            if (currentNode == null)
+                return "ERROR in reading HCM 2010 Edition lanes and volumes.";
+
+            for (int localIndex = 1; localIndex <= 18; localIndex++)
+            {
+                parameters.IntVolumeN[localIndex] = 0;
+                parameters.IntOriginalVolumeN[localIndex] = 0;
+                parameters.IntLanesN[localIndex] = 0;
+                parameters.IntLaneUseFactorN[localIndex] = 1;
+
+                if (HCM2010_SignalSupportParseData.LookupLocalApproachIndex(localIndex) == HCM_CommonConstantsBase.HCM_NOT_DEFINED)
+                    continue;
+
+                TCLaneGroup currentLaneGroup = HCM2010_SignalSupportParseData.GetCurrentLaneGroup(nodeData, localIndex, false);
+                if (currentLaneGroup == null)
+                    continue;
+
+                parameters.IntVolumeN[localIndex] = GetCurrentVolume(currentLaneGroup);
+                parameters.IntOriginalVolumeN[localIndex] = parameters.IntVolumeN[localIndex];
+                parameters.IntLanesN[localIndex] = currentLaneGroup.mLaneGroupLanesNumber;
+                parameters.IntLaneUseFactorN[localIndex] = (float)currentLaneGroup.GetLaneUtilFactor();
+            }
+
+            return string.Empty;
+        }
+
+        // Demand flow rate of the lane group's own movement (veh/h): its volume grown and divided by the peak hour factor.
+        public static int GetCurrentVolume(TCLaneGroup currentLaneGroup)
+        {
+            if (currentLaneGroup == null)
+                return 0;
+            return currentLaneGroup.GetVolSpec(new SetOf<sVolAdjustsEnum> { sVolAdjustsEnum.VOL_ADJ_GROWTH, sVolAdjustsEnum.VOL_ADJ_PHF });
+        }
+
+        // True when a turning movement of the approach has exclusive lanes and also shares the through lanes.
+        public static bool DoesCurrentApproachHaveTurningMovementsSharedPlusExclusive(TCApproach currentApproach)
+        {
+            if (currentApproach == null)
+                return false;
+            TCLaneGroup thru = currentApproach.lngrps[(int)DirectionEnum.LN_THRU];
+            if (thru == null || thru.mLaneGroupLanesNumber == 0)
+                return false;
+            foreach (DirectionEnum turn in new[] { DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_RIGHT_TURN })
+            {
+                TCLaneGroup lg = currentApproach.lngrps[(int)turn];
+                if (lg != null && lg.mLaneGroupLanesNumber > 0 && lg.mIsSharedBySettings)
+                    return true;
+            }
+            return false;
+        }
+    }
+}

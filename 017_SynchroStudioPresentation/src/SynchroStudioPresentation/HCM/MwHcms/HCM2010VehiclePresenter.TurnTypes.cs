@@ -1,0 +1,8 @@
+namespace SynchroStudioPresentation.HCM.HCM2010
+{
+    // UpdateTurnTypeComboValues (called by UpdateAllDynamicComboValues, declared nowhere in the presenter).
+    public partial class HCM2010VehiclePresenter
+    {
+        public void UpdateTurnTypeComboValues() => TurnTypeCombo.Update(LaneGroup, _turnTypeComboValues, LeftAndUTurnTypes, RightTurnTypes);
+    }
+}
