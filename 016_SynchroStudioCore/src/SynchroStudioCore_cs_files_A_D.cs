@@ -240,7 +240,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Roundabout = CIRCLE_CONTROLLER_TYPE, ctRoundabout = CIRCLE_CONTROLLER_TYPE, ctRABT = CIRCLE_CONTROLLER_TYPE,
         ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,
         Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
-        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE
+        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE,
+        // The signing window's second row lineup ("Signing Settings", not HCM 2000's stop signing): the roundabout (mw-props).
+        TwlTlStop = CIRCLE_CONTROLLER_TYPE
     }
 
     [Flags]

@@ -21,13 +21,13 @@ namespace SynchroStudioPresentation
         public bool DisableIfSignalOrNotPrimeDirNotCircle()
         {
             return Presenter != null && Presenter.SignalNode == null && Presenter.LaneGroup != null &&
-                   (Presenter.Direction == Presenter.Approach.FindPrimeDirection() && Presenter.Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.ctCircle);
+                   (Presenter.Direction == Presenter.Approach.FindPrimeDirection() && Presenter.Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE);
         }
 
         public bool DisableIfSignalOrNotPrimeDirCircle()
         {
             return Presenter != null && Presenter.SignalNode == null && Presenter.Node != null && Presenter.LaneGroup != null &&
-                   (Presenter.Direction == Presenter.Approach.FindPrimeDirection() && Presenter.Node.nodeScenario.mUnsigNodeType != ControlTypeEnum.ctCircle);
+                   (Presenter.Direction == Presenter.Approach.FindPrimeDirection() && Presenter.Node.nodeScenario.mUnsigNodeType != ControlTypeEnum.CIRCLE_CONTROLLER_TYPE);
         }
 
         public bool DisableVolCap()
@@ -37,14 +37,14 @@ namespace SynchroStudioPresentation
                 eUnsigType type = Presenter.UnsigNode.UNS_IntType;
                 //24.09.2018 added unsOutAll, unsOutPho -- all non-intersection nodes
                 //04.10.2018 removed unsOutAll & unsDual
-                if (type == eUnsigType.eUnsOutOne || type == eUnsigType.eUnsOutPho || type == eUnsigType.eUnsConsecut)
+                if (type <= eUnsigType.uAllWay)
                 {
                     if (((TSLaneGroup)Presenter.LaneGroup).UNSHourlyFlowRate > 0)
                     {
                         return true;
                     }
                 }
-                else if (type == eUnsigType.eUnsOpp && Presenter.Direction == Presenter.Approach.FindPrimeDirection())
+                else if (type == eUnsigType.uCircle && Presenter.Direction == Presenter.Approach.FindPrimeDirection())
                 {
                     return true;
                 }
@@ -60,7 +60,7 @@ namespace SynchroStudioPresentation
                 eUnsigType type = Presenter.UnsigNode.UNS_IntType;
                 //24.09.2018 added unsOutAll, unsOutPho -- all non-intersection nodes
                 //04.10.2018 removed unsOutAll & unsDual
-                if (type == eUnsigType.eUnsOutOne || type == eUnsigType.eUnsOutPho || type == eUnsigType.eUnsConsecut)
+                if (type <= eUnsigType.uAllWay)
                 {
                     return true;
                 }
@@ -75,10 +75,10 @@ namespace SynchroStudioPresentation
                 eUnsigType type = Presenter.UnsigNode.UNS_IntType;
                 //24.09.2018 added unsOutPho -- for one way street w approach LOS is displayed similar as for all non-intersection nodes
                 //04.10.2018 removed unsOutAll & unsDual & advanced twsc
-                if (type == eUnsigType.eUnsOutOne || type == eUnsigType.eUnsOutPho || type == eUnsigType.eUnsConsecut)
+                if (type <= eUnsigType.uAllWay)
                 {
-                    if (Presenter.UnsigNode.UNS_IntType == eUnsigType.eUnsConsecut ||
-                        ((TCApproach)((TSLaneGroup)Presenter.LaneGroup).SLaneGroupSApproach()).approachScenario.mApproachUnsigType != SIM_UnsigAproachType.eUnsigStop)
+                    if (Presenter.UnsigNode.UNS_IntType == eUnsigType.uAllWay ||
+                        ((TCApproach)((TSLaneGroup)Presenter.LaneGroup).SLaneGroupSApproach()).approachScenario.mApproachUnsigType != SIM_UnsigAproachType.UNSIGNAL_STOP)
                     {
                         return true;
                     }
@@ -93,7 +93,7 @@ namespace SynchroStudioPresentation
             {
                 eUnsigType type = Presenter.UnsigNode.UNS_IntType;
                 //24.09.2018 removed unsOutall option -- for non-intersection nodes hourly flow rate doesn't work
-                if ((type == eUnsigType.eUnsOutOne || type == eUnsigType.eUnsOutPho) && ((TSLaneGroup)Presenter.LaneGroup).UNSHourlyFlowRate > 0)
+                if ((type <= eUnsigType.uAllWay) && ((TSLaneGroup)Presenter.LaneGroup).UNSHourlyFlowRate > 0)
                 {
                     int mov = ((TSLaneGroup)Presenter.LaneGroup).UNSMovementNumber;
                     if (mov != 2 && mov != 3 && mov != 5 && mov != 6)
@@ -111,7 +111,7 @@ namespace SynchroStudioPresentation
             {
                 eUnsigType type = Presenter.UnsigNode.UNS_IntType;
                 //24.09.2018 removed unsOutall option -- for non-intersection nodes hourly flow rate doesn't work
-                if ((type == eUnsigType.eUnsOutOne || type == eUnsigType.eUnsOutPho) && ((TSLaneGroup)Presenter.LaneGroup).UNSHourlyFlowRate > 0)
+                if ((type <= eUnsigType.uAllWay) && ((TSLaneGroup)Presenter.LaneGroup).UNSHourlyFlowRate > 0)
                 {
                     return true;
                 }
@@ -126,7 +126,7 @@ namespace SynchroStudioPresentation
                 eUnsigType type = Presenter.UnsigNode.UNS_IntType;
                 //24.09.2018 added unsOutPho -- for one way street only hourly flow rate works
                 //04.10.2018 removed advanced TWSC
-                if ((type == eUnsigType.eUnsOutOne || type == eUnsigType.eUnsOutPho || type == eUnsigType.eUnsConsecut) &&
+                if ((type <= eUnsigType.uAllWay) &&
                     ((TSLaneGroup)Presenter.LaneGroup).UNSHourlyFlowRate > 0)
                 {
                     return true;

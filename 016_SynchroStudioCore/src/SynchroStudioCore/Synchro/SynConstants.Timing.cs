@@ -13,7 +13,7 @@ namespace SynchroStudioCore.Synchro.Constants
         public static readonly eTimingRow[] RowLineups =
             Enumerable.Range((int)eTimingRow.rowLabel, (int)eTimingRow.rowDilemma + 1).Select(r => (eTimingRow)r).ToArray();
 
-        public static readonly int[] RowCounts = { RowLineups.Length };
+        public static readonly int[] RowCounts = { RowLineups.Length, 14, 11 }; // mw-props: the signing lineups' last rows
 
         public static readonly int MAX_PHASE = SimConstants.MAX_PHASE;
 

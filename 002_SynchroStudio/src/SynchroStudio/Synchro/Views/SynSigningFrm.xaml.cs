@@ -9,6 +9,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
+using SynchroStudioCore.Synchro.Helpers;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -370,19 +371,19 @@ public partial class SynSigningFrm : PropertyForm
     protected void DisableIfNodeNullOrNotPrimeDir(object sender, SynchroGridUpdateStyleEventArgs e)
     {
         SigningViewModel columnData = e.ColumnData as SigningViewModel;
-        e.IsEnabled = columnData.EventHandler.DisableIfNodeNullOrNotPrimeDir();
+        e.IsEnabled = columnData.EventHandler.DisableIfSignalOrNotPrimeDir();
     }
 
     protected void DisableIfNodeNullOrNotPrimeDirNotCircle(object sender, SynchroGridUpdateStyleEventArgs e)
     {
         SigningViewModel columnData = e.ColumnData as SigningViewModel;
-        e.IsEnabled = columnData.EventHandler.DisableIfNodeNullOrNotPrimeDirNotCircle();
+        e.IsEnabled = columnData.EventHandler.DisableIfSignalOrNotPrimeDirNotCircle();
     }
 
     protected void DisableIfNodeNullOrNotPrimeDirCircle(object sender, SynchroGridUpdateStyleEventArgs e)
     {
         SigningViewModel columnData = e.ColumnData as SigningViewModel;
-        e.IsEnabled = columnData.EventHandler.DisableIfNodeNullOrNotPrimeDirCircle();
+        e.IsEnabled = columnData.EventHandler.DisableIfSignalOrNotPrimeDirCircle();
     }
 
     protected void DisableVolCap(object sender, SynchroGridUpdateStyleEventArgs e)
@@ -435,20 +436,20 @@ public partial class SynSigningFrm : PropertyForm
         this.PropFormProject.ActiveNetwork.CalcNetMOEs(this.PropFormNodeId);
         try
         {
-            this.SynMainFrmModel.frmSynchroMain.DoClearCoords();
+            SynMainFrmModel.frmSynchroMain.DoClearCoords();
             SynUnsignalCalcHelper.PerformHCMCalc((CoreUnsig)coreNode);
             switch (((CoreUnsig)coreNode).UNS_IntType)
             {
                 case eUnsigType.TooManyLegs:
-                    this.SynMainFrmModel.frmSynchroMain.SetStatus("Too many legs for unsignalized analysis.", ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red));
+                    SynMainFrmModel.frmSynchroMain.SetStatus("Too many legs for unsignalized analysis.", ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red));
                     this.PropFormError = true;
                     break;
                 case eUnsigType.BadSignControl:
-                    this.SynMainFrmModel.frmSynchroMain.SetStatus("Invalid sign control for unsignalized analysis.", ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red));
+                    SynMainFrmModel.frmSynchroMain.SetStatus("Invalid sign control for unsignalized analysis.", ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red));
                     this.PropFormError = true;
                     break;
                 case eUnsigType.TooManyLanes:
-                    this.SynMainFrmModel.frmSynchroMain.SetStatus("Too many lanes for unsignalized analysis.", ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red));
+                    SynMainFrmModel.frmSynchroMain.SetStatus("Too many lanes for unsignalized analysis.", ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red));
                     this.PropFormError = true;
                     break;
             }

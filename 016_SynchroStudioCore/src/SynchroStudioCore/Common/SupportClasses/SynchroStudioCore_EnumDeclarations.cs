@@ -860,7 +860,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
         GE_3_ERROR = 4,
         // The MVVM controller's name of the level that stops the program.
-        HALT = elTerminate
+        HALT = elTerminate,
+        // The signing window's level of an error it catches and reports (mw-props).
+        Normal = elError
     }
 
     public enum TFieldType

@@ -1,15 +1,15 @@
 using System;
 using SynchroStudioCore;
-using SynchroStudioCore.Common.CoordinationProject;
+// using SynchroStudioCore.Common.CoordinationProject;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Core.Interfaces;
-using SynchroStudioCore.Opt;
+// using SynchroStudioCore.Models.V12.Core.Interfaces;
+// using SynchroStudioCore.Opt;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SystemExtensions;
+// using SynchroStudioCore.Common.SystemExtensions;
 using SynchroStudioCore.Synchro.Constants;
 using DataModel = System.Double;
 
@@ -77,7 +77,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    return LaneGroup.GetFutureVolume();
+                    return SynTIAIntegrationDMUnit.GetFutureVolume(LaneGroup);
                 }
                 return 0;
             }
@@ -102,7 +102,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value, eAprItem.aprUSType);
+                    Approach.SetData(value, eAprItem.itUnsig);
                     UpdateLanesAndSharingValues();
                     NotifyPropertyChanged("");
                 }
@@ -115,7 +115,7 @@ namespace SynchroStudioPresentation
             get
             {
                 if (SignalNode == null && Node != null && LaneGroup != null
-                    && Direction == Approach.FindPrimeDirection() && Node.nodeScenario.mUnsigNodeType != ControlTypeEnum.unsigRndabn)  // Unsignalized
+                    && Direction == Approach.FindPrimeDirection() && Node.nodeScenario.mUnsigNodeType != ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)  // Unsignalized
                 {
                     return Approach.FMedianWidth;
                 }
@@ -125,7 +125,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value.mDataAndFlag, eAprItem.aprMedianWidth);
+                    Approach.SetData(value.mDataAndFlag, eAprItem.itMedian);
                     NotifyPropertyChanged("");
                 }
             }
@@ -137,13 +137,13 @@ namespace SynchroStudioPresentation
             get
             {
                 return (SignalNode == null && Node != null && LaneGroup != null
-                    && Direction == Approach.FindPrimeDirection() && Node.nodeScenario.mUnsigNodeType != ControlTypeEnum.unsigRndabn && Convert.ToBoolean(Approach.TWLTL));
+                    && Direction == Approach.FindPrimeDirection() && Node.nodeScenario.mUnsigNodeType != ControlTypeEnum.CIRCLE_CONTROLLER_TYPE && Convert.ToBoolean(Approach.TWLTL));
             }
             set
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(Convert.ToInt32(value), eAprItem.aprTwltl);
+                    Approach.SetData(Convert.ToInt32(value), eAprItem.itTWLTL);
                     NotifyPropertyChanged("");
                 }
             }
@@ -165,7 +165,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value, eAprItem.aprRightChannelType);
+                    Approach.SetData(value, eAprItem.itChannel);
                     NotifyPropertyChanged("");
                 }
             }
@@ -179,7 +179,7 @@ namespace SynchroStudioPresentation
                 if (UnsigNode != null && LaneGroup != null)
                 {
                     eUnsigType uNS_IntType = UnsigNode.UNS_IntType;
-                    if (uNS_IntType == eUnsigType.unsigTWSC || uNS_IntType == eUnsigType.unsigAWSC)
+                    if (uNS_IntType <= eUnsigType.uAllWay)
                     {
                         Int32 uNSMovementNumber = ((TSLaneGroup)LaneGroup).UNSMovementNumber;
                         if (uNSMovementNumber != 2 && uNSMovementNumber != 3 && uNSMovementNumber != 5 && uNSMovementNumber != 6)
@@ -194,7 +194,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.lgFTC);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itTC);
                     NotifyPropertyChanged("");
                 }
             }
@@ -208,7 +208,7 @@ namespace SynchroStudioPresentation
                 if (UnsigNode != null && LaneGroup != null)
                 {
                     eUnsigType uNS_IntType = UnsigNode.UNS_IntType;
-                    if (uNS_IntType == eUnsigType.unsigTWSC || uNS_IntType == eUnsigType.unsigAWSC)
+                    if (uNS_IntType <= eUnsigType.uAllWay)
                     {
                         Int32 uNSMovementNumber = ((TSLaneGroup)LaneGroup).UNSMovementNumber;
                         if (uNSMovementNumber != 2 && uNSMovementNumber != 3 && uNSMovementNumber != 5 && uNSMovementNumber != 6)
@@ -223,7 +223,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.lgFTF);
+                    LaneGroup.SetData(value.mDataAndFlag, eLGItem.itTF);
                     NotifyPropertyChanged("");
                 }
             }
@@ -237,7 +237,7 @@ namespace SynchroStudioPresentation
                 if (UnsigNode != null && LaneGroup != null)
                 {
                     eUnsigType uNS_IntType = UnsigNode.UNS_IntType;
-                    if (uNS_IntType <= eUnsigType.unsigIBRT)
+                    if (uNS_IntType <= eUnsigType.uAllWay)
                     {
                         if (((TSLaneGroup)LaneGroup).UNSHourlyFlowRate > 0)
                         {
@@ -248,10 +248,10 @@ namespace SynchroStudioPresentation
                             return Math.Round(((TSLaneGroup)LaneGroup).uns_volCap, 2, MidpointRounding.AwayFromZero).ToString();
                         }
                     }
-                    else if (uNS_IntType == eUnsigType.unsigRoundabout && Direction == Approach.FindPrimeDirection())
+                    else if (uNS_IntType == eUnsigType.uCircle && Direction == Approach.FindPrimeDirection())
                     {
                         var approachPerception = ((TSLaneGroup)LaneGroup).SLaneGroupSApproach();
-                        return Math.Round(approachPerception.UNS_Vc[0], 2, MidpointRounding.AwayFromZero).ToString();
+                        return Math.Round(approachPerception.UNS_Vc, 2, MidpointRounding.AwayFromZero).ToString();
                     }
                 }
                 return string.Empty;
@@ -268,9 +268,9 @@ namespace SynchroStudioPresentation
                 {
                     switch (UnsigNode.UNS_IntType)
                     {
-                        case eUnsigType.unsigTWSC:
-                        case eUnsigType.unsigAWSC:
-                        case eUnsigType.unsigIBRT:
+                        case eUnsigType.u2WayNS: case eUnsigType.u2WayEW:
+                        case eUnsigType.uAllWay:
+                        // case eUnsigType.unsigIBRT: (no such stop in the model)
                             {
                                 if (((TSLaneGroup)LaneGroup).UNSHourlyFlowRate > 0)
                                 {
@@ -298,13 +298,13 @@ namespace SynchroStudioPresentation
                 {
                     switch (UnsigNode.UNS_IntType)
                     {
-                        case eUnsigType.unsigTWSC:
-                        case eUnsigType.unsigAWSC:
-                        case eUnsigType.unsigIBRT:
+                        case eUnsigType.u2WayNS: case eUnsigType.u2WayEW:
+                        case eUnsigType.uAllWay:
+                        // case eUnsigType.unsigIBRT: (no such stop in the model)
                             {
                                 if (((TSLaneGroup)LaneGroup).UNSHourlyFlowRate > 0)
                                 {
-                                    return SynConstants.DoHCMUnsLos(((TSLaneGroup)LaneGroup).UNS_Delay);
+                                    return SynReportUnit.SynReportUnitUnit.DoHCMUnsLos(((TSLaneGroup)LaneGroup).UNS_Delay);
                                 }
                                 break;
                             }
@@ -324,8 +324,8 @@ namespace SynchroStudioPresentation
                 {
                     switch (UnsigNode.UNS_IntType)
                     {
-                        case eUnsigType.unsigTWSC:
-                        case eUnsigType.unsigAWSC:
+                        case eUnsigType.u2WayNS: case eUnsigType.u2WayEW:
+                        case eUnsigType.uAllWay:
                             {
                                 if (((TSLaneGroup)LaneGroup).UNS_Queue > 999.0)
                                     return "Error";
@@ -353,9 +353,9 @@ namespace SynchroStudioPresentation
                 {
                     switch (UnsigNode.UNS_IntType)
                     {
-                        case eUnsigType.unsigTWSC:
-                        case eUnsigType.unsigAWSC:
-                        case eUnsigType.unsigIBRT:
+                        case eUnsigType.u2WayNS: case eUnsigType.u2WayEW:
+                        case eUnsigType.uAllWay:
+                        // case eUnsigType.unsigIBRT: (no such stop in the model)
                             {
                                 var approachPerception = ((TSLaneGroup)LaneGroup).SLaneGroupSApproach();
                                 if (approachPerception.mUnsigApproachDelay < 9999)
@@ -377,7 +377,7 @@ namespace SynchroStudioPresentation
             get
             {
                 if (SignalNode == null && Node != null && LaneGroup != null
-                    && Direction == Approach.FindPrimeDirection() && Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.unsigRndabn)  // Unsignalized
+                    && Direction == Approach.FindPrimeDirection() && Node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)  // Unsignalized
                 {
                     return Approach.mRoundaboutMaxExitLaneId + 1;   // Exits are 0 based
                 }
@@ -387,7 +387,7 @@ namespace SynchroStudioPresentation
             {
                 if (Approach != null)
                 {
-                    Approach.SetData(value, eAprItem.aprMaxExitLaneId);
+                    Approach.SetData(value, eAprItem.itExitlanes);
                     NotifyPropertyChanged("");
                 }
             }
@@ -398,7 +398,7 @@ namespace SynchroStudioPresentation
         #region Public methods
         public Boolean CheckAllowedForLightStatus()
         {
-            return !NetworkUnitUnit.NotAllowedForLightStatus(((TCNetwork)this.Network).project.ProjectModel);
+            return !NetworkUnitUnit.NotAllowedForLightStatus();
         }
         // Updates Dynamic Combo Values for Sign/Control form
         public override void UpdateAllDynamicComboValues()

@@ -1042,6 +1042,18 @@ namespace SynchroStudioCore.Models.V12.Core
                     mInputLinkOffset = dat;
                     break;
                 // end mw-prop2
+                // mw-props (issue 18): the signing window's sign control, right turn channelization and roundabout exits
+                // (the window shows exits 1 based, the approach keeps the last exit lane 0 based)
+                case eAprItem.itUnsig:
+                    approachScenario.mApproachUnsigType = (SIM_UnsigAproachType)dat;
+                    break;
+                case eAprItem.itChannel:
+                    mRightChannelType = (byte)dat;
+                    break;
+                case eAprItem.itExitlanes:
+                    mRoundaboutMaxExitLaneId = (byte)Math.Max(0, dat - 1);
+                    break;
+                // end mw-props
             }
         }
     }

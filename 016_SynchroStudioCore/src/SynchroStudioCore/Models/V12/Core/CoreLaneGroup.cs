@@ -542,6 +542,14 @@ namespace SynchroStudioCore.Models.V12.Core
                     mEnterBlockedIntersection = dat != 0;
                     break;
                 // end mw-tools
+                // mw-props (issue 18): the signing window's critical gap and follow-up time (overridable)
+                case eLGItem.itTC:
+                    laneGroupScenario.FTC.mDataAndFlag = dat;
+                    break;
+                case eLGItem.itTF:
+                    laneGroupScenario.FTF.mDataAndFlag = dat;
+                    break;
+                // end mw-props
             }
         }
 

@@ -259,7 +259,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowExitLanes,
         rowCritGap,
         rowFollowUp,
-        rowNone
+        rowNone,
+        // The signing window's names of its rows (mw-props).
+        Volume = rowFutureVol, SignControl = rowSignControl, MedianWidth = rowMedianWidth, TWLTLMedian = rowTWLTL,
+        Channelization = rowChannel, CriticalGap = rowCritGap, FollowupTime = rowFollowUp, VolumeCapacity = rowVolCap,
+        ControlDelay = rowControlDelay, LevelOfService = rowLOS, Queue95 = rowQueue95, ApproachDelay = rowAppDelay,
+        ExitLanes = rowExitLanes
     };
     #endregion
     public enum eSplitMode {
@@ -464,7 +469,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // The main window's names: the HCM buttons turn away the stops the analysis cannot take (too many legs, invalid
         // signs; a valid two-way stop opens the TWSC window), and open the AWSC window for the all-way stop.
         uiSideStreetStop = uTooMany, uiTWSC = uInvalidSign, uiAWSC = uAllWay, Side_Street_Stop = uTooMany, TWSC = uInvalidSign,
-        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay
+        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay,
+        // The signing window's names of the stops the analysis turns away (mw-props).
+        TooManyLegs = uTooMany, BadSignControl = uInvalidSign, TooManyLanes = uTooManyLanes
     }
     #endregion
 
