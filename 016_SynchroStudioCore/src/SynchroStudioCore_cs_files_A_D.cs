@@ -299,7 +299,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // The main window's name of the first lane group.
         AThru = LN_U_TURN,
         // mw-tools (issue 20): the developer panel's bounds of its loops over an approach's lane groups
-        ND = LN_NONE, EBR = LN_RIGHT_TURN_2
+        ND = LN_NONE, EBR = LN_RIGHT_TURN_2,
+        // mw-props (issue 18): the volume balance window's names: no lane group found, and the bounds of its loop over
+        // an approach's lane groups (the first, the U-turn group, shows only with volume, lanes or U-turns to add)
+        dirAll = LN_NONE, dirLeft = LN_U_TURN, dirThruRight = LN_RIGHT_TURN_2
     }
 
     [Flags]

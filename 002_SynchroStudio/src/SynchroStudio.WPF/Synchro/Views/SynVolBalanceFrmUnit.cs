@@ -5,7 +5,7 @@ namespace SynchroStudio.Synchro.Views
 {
     public class SynVolBalanceFrmUnit
     {
-        public static SynVolBalanceFrm VolumeBalance { get; set; }
+        public static TVolumeBalance VolumeBalance { get; set; }
         public static readonly int CircleIconsOffset = 16;
         public static readonly int ApproachTotalIconsStartIndex = 89;
         public static readonly int UpstreamIconsStartIndex = 97;

@@ -1,13 +1,13 @@
-using CalvoVio.Common.UI.Controls.GarsatoGridRows;
+using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 
-namespace CalvoVio.Common.SupportClasses
+namespace SynchroStudio.Common.SupportClasses
 {
-    public static class GarsatoGridRowHelper
+    public static class SynchroGridRowHelper
     {
         /// <summary>
         ///  Gets the tooltip string based on row IsReadOnly status
         /// </summary>
-        public static string GetRowToolTip(string rowToolTipString, GarsatoGridRow row)
+        public static string GetRowToolTip(string rowToolTipString, SynchroGridRow row)
         {
             if (row.IsReadOnly)
             {

@@ -862,7 +862,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The MVVM controller's name of the level that stops the program.
         HALT = elTerminate,
         // The signing window's level of an error it catches and reports (mw-props).
-        Normal = elError
+        Normal = elError, excNormal = elError
     }
 
     public enum TFieldType

@@ -549,6 +549,16 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.itTF:
                     laneGroupScenario.FTF.mDataAndFlag = dat;
                     break;
+                // the volume window's conflicting bicycles, bus blockages and parking maneuvers (per hour)
+                case eLGItem.itBikes:
+                    laneGroupScenario.mLGConflictingBicycles = dat;
+                    break;
+                case eLGItem.itBusStops:
+                    laneGroupScenario.mBusStops = dat;
+                    break;
+                case eLGItem.itNumParking:
+                    laneGroupScenario.mParkingNumber = dat;
+                    break;
                 // end mw-props
             }
         }

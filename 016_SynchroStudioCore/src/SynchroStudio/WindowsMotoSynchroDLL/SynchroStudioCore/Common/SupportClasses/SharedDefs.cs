@@ -857,7 +857,11 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va7 = 8,
         va8 = 9,
         va9 = 10,
-        pcapLimit = 11
+        pcapLimit = 11,
+        // mw-props (issue 18): the volume balance window asks for the volume as entered (GetVolSpec applies no adjustment
+        // for these), without growth or weights
+        adjVolume = 12,
+        noWtFact = 13
     }
     #endregion
 }
