@@ -320,10 +320,10 @@ namespace SynchroStudio.Synchro.Views
                     case eChildWindow.MPS:
                     case eChildWindow.PHF2DMAN:
                     case eChildWindow.PHF2DSTREETS:
-                        SynMapFrmModel.gMapWnd.PrintMapWindow((object) null, (RoutedEventArgs) null);
+                        SynMapFrmModel.gMapWnd.PrintMapWindow(null, null);
                         break;
                     case eChildWindow.TimePlanPlot:
-                        ((SynTimeSpaceFrm)this.FChildForms[(int) FCurrentFormType]).PrintTimeSpaceWindow((object)null, (RoutedEventArgs)null);
+                        ((SynTimeSpaceFrm)this.FChildForms[(int) FCurrentFormType]).PrintTimeSpaceWindow(null, null);
                         break;
                     case eChildWindow.HCMLanes:
                     case eChildWindow.TimePlan:
@@ -344,7 +344,7 @@ namespace SynchroStudio.Synchro.Views
                     case eChildWindow.HCM7thOutLanes:
                         if (!this.FChildFormIsFullScreen)
                         {
-                            SynMapFrmModel.gMapWnd.PrintMapWindow((object) null, (RoutedEventArgs) null);
+                            SynMapFrmModel.gMapWnd.PrintMapWindow(null, null);
                             break;
                         }
                         TReportInfo report = new TReportInfo((BaseClass) this.LoadedProject.ActiveNetwork,
