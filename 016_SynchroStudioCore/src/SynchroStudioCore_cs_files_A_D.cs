@@ -248,7 +248,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
         AllWayStop = UNSIGNALLED_CONTROLLER_TYPE,
         // mw-vol: the network diagram's name
-        intersection_is_roundabout = CIRCLE_CONTROLLER_TYPE
+        intersection_is_roundabout = CIRCLE_CONTROLLER_TYPE,
+        // The signing window's second row lineup ("Signing Settings", not HCM 2000's stop signing): the roundabout (mw-props).
+        TwlTlStop = CIRCLE_CONTROLLER_TYPE
     }
 
     [Flags]
@@ -309,7 +311,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // mw-tools (issue 20): the developer panel's bounds of its loops over an approach's lane groups
         ND = LN_NONE, EBR = LN_RIGHT_TURN_2,
         // mw-vol: the volume diagram's and the lane pictures' names of the six lane groups (U, L2, L, T, R, R2)
-        WBL = LN_U_TURN, SEL = LN_RIGHT_TURN_2, SBT = LN_THRU, EBT = LN_THRU, Up = LN_NONE, dirLU = LN_U_TURN, dirTL = LN_LEFT_TURN_2, dirLT = LN_LEFT_TURN, dirTH = LN_THRU, dirRT = LN_RIGHT_TURN, dirTR = LN_RIGHT_TURN_2
+        WBL = LN_U_TURN, SEL = LN_RIGHT_TURN_2, SBT = LN_THRU, EBT = LN_THRU, Up = LN_NONE, dirLU = LN_U_TURN, dirTL = LN_LEFT_TURN_2, dirLT = LN_LEFT_TURN, dirTH = LN_THRU, dirRT = LN_RIGHT_TURN, dirTR = LN_RIGHT_TURN_2,
+        // mw-props (issue 18): the volume balance window's names: no lane group found, and the bounds of its loop over
+        // an approach's lane groups (the first, the U-turn group, shows only with volume, lanes or U-turns to add)
+        dirAll = LN_NONE, dirLeft = LN_U_TURN, dirThruRight = LN_RIGHT_TURN_2
     }
 
     [Flags]
