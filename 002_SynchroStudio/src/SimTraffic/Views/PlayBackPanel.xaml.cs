@@ -5,17 +5,13 @@ using System.Windows.Media.Imaging;
 using log4net;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
-using SynchroStudio.Common.UI.Utilities;
 using SynchroStudio.Models;
 using SynchroStudio.SimTraffic.Models;
-using SynchroStudio.UI.MainWindow;
 using Synchro.BingMaps.Com;
 using SynchroStudioCore.Common.AppValidation;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Commands;
-using MapPoint = Synchro.BingMaps.Com.MapPoint;
 namespace SynchroStudio.SimTraffic.Views
 {
 	public partial class PlayBackPanel : UserControl

@@ -185,9 +185,9 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
 
     private int mFrameScaleFactor;
 
-    private readonly TFileListController FRecentDocumentsController = new TFileListController();
+    private TFileListController FRecentDocumentsController = new TFileListController();
 
-    private readonly DispatcherTimer Timer1 = new DispatcherTimer();
+    private DispatcherTimer Timer1 = new DispatcherTimer();
 
     private readonly ILog _log = LogManager.GetLogger(MethodBase.GetCurrentMethod()?.DeclaringType);
 

@@ -421,7 +421,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The trip-generation window's name of the free (demo) mode.
         elFree = amDemo,
         // The developer panel's sample-file mode.
-        Sample = 6
+        Sample = 6,
+        // mw-sim (issue 13): SimTraffic's name of the sample mode (its title says "Sample" for a sample file)
+        VS_MODE = Sample
     }
 
     public enum eAppVersion : int
@@ -1253,7 +1255,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
         // panning, zoom window (its first and second corner), rubber band
         rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
-        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand
+        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand,
+        // mw-sim (issue 13): SimTraffic's window's names: normal, hand and dragging, zoom window (first and second
+        // corner), copy (Ctrl+C), the panel available again when the window is activated
+        ls_Normal = lsReady, lsAvailable = lsReady, ls_Hand = lsPan, ls_HandDrag = lsPanDrag,
+        ls_ZoomIn = lsZoomBox1, lsZoomWin = lsZoomBox1, ls_ZoomOut = lsZoomBox2, ls_EmptyClipboard = lsCopyMode
     }
 
     public enum eMapColors : int
@@ -1284,7 +1290,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdFuel,
         mdQueue,
         mdBackLog,
-        mdQueueLength
+        mdQueueLength,
+        // mw-sim (issue 13): SimTraffic's window's names of no static MOE display (the plain map)
+        mdNothing = mdNormal, MDISPLAY_NONE = mdNormal
     }
     public enum eMapMode : int
     {

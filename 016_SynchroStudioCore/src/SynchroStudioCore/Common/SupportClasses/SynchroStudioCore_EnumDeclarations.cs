@@ -383,7 +383,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_FileMode
     {
         SIM_WRITE_FILE = 0,
-        SIM_READ_FILE = 1
+        SIM_READ_FILE = 1,
+        // mw-sim (issue 13): SimTraffic's window's name (a run's history opened to play it)
+        fmOpenRead = SIM_READ_FILE
     }
 
     public enum SIM_HistoryRecordType : byte
@@ -461,7 +463,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_PaintingPrinting
     {
         SIM_PAINTING = 0,
-        SIM_PRINTING = 1
+        SIM_PRINTING = 1,
+        // mw-sim (issue 13): SimTraffic's map canvas's name
+        stPainting = SIM_PAINTING
     }
 
     public enum SIM_PedHoldEnum
@@ -647,7 +651,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         OFFSET_FROM_CURRENT_TIME = 1,
         OFFSET_NONE_FROM_START_TIME = 2,
         SIM_TIME_OFFSET_ABSOLUTE = 3,
-        SIM_TIME_OFFSET_RELATIVE = 4
+        SIM_TIME_OFFSET_RELATIVE = 4,
+        // mw-sim (issue 13): SimTraffic's window's names: a step from the current time, the history start
+        SeekTime = SIM_TIME_OFFSET_RELATIVE, lotZero = SIM_TIME_OFFSET_ABSOLUTE, sERDay = SIM_TIME_OFFSET_ABSOLUTE
     }
 
     public enum SIM_TrafficSignalEnum
@@ -860,7 +866,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
         GE_3_ERROR = 4,
         // The MVVM controller's name of the level that stops the program.
-        HALT = elTerminate
+        HALT = elTerminate,
+        // mw-sim (issue 13): SimTraffic's window's names
+        plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly
     }
 
     public enum TFieldType

@@ -673,7 +673,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ivReportReady = 3,
         // the history file holds the link information / the statistics (THistoryManager.FlushFile keeps both)
         HIST_LINKINF = 4,
-        HIST_STATS = 5
+        HIST_STATS = 5,
+        // mw-sim (issue 13): SimTraffic's window's names: a history that can be replayed (it holds the link
+        // information), a full one (with its statistics); repeating and playing are states of the play loop
+        sReplayHistory = HIST_LINKINF, hmsFull = HIST_STATS, sRepeatHistory = 6, sPlayingHistory = 7
     }
     #endregion
 
@@ -792,7 +795,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         srSeedDirty = 4,
         sr3dSeedDirty = 5,
         srTimeData = 6,
-        srFileChanged = 7
+        srFileChanged = 7,
+        // mw-sim (issue 13): SimTraffic's window's names: a file opened without history, a network changed since
+        sCreatedNew = srNoFile, sNetworkChanged = srFileChanged
     }
     #endregion
 
