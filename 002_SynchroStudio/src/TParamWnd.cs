@@ -25,6 +25,7 @@ using DevExpress.Xpf.LayoutControl;
 using DevExpress.Xpf.Core;
 using SynchroStudioCore.Models.V12.Core;
 using Tools = SynchroStudio.Common.SupportClasses.FileOperationsUnit;
+using StatsUnit;
 
 namespace SynchroStudio.SimTraffic.Views
 {

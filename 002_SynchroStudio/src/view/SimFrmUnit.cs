@@ -7,6 +7,7 @@ using DevExpress.Xpf.Core;
 
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
 
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
@@ -79,7 +80,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 			{
 				if (fle != String.Empty)
 				{
-					Result lLoadResult = atd.FrameProject.Load(fle);
+					Result lLoadResult = ((SynchroStudioCore.SimTraffic.SimProject)atd.FrameProject).Load(fle);
 					if (lLoadResult.Success)
 					{
 						NetManagerHelper.gNetManager.LoadMapSettingsFromINI(false);

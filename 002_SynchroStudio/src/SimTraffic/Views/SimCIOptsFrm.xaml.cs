@@ -4,7 +4,6 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudio.SimTraffic.ViewModels;
-using SynchroStudio.UI.MainWindow;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using DevExpress.Data;

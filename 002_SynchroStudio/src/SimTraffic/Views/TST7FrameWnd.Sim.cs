@@ -11,10 +11,13 @@ using System.Windows.Media.Imaging;
 using Microsoft.Win32;
 using SharpDX.Mathematics.Interop;
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Models;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.Interfaces;
+using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.SimTraffic;
 
 namespace SynchroStudio.SimTraffic.Views
@@ -123,8 +126,8 @@ namespace SynchroStudio.SimTraffic.Views
             return files;
         }
 
-        // The network's settings file (.sim beside the network file) copied for the scenario's history, so that a
-        // history is played back with the settings (intervals, vehicles, map) it was recorded with.
+        // The network's SimTraffic settings (the .sim file beside the network file) copied for the scenario's history
+        // ("<file>-<scenario>.sim"), so that a history is played back with the settings it was recorded with.
         public void CopySimFile()
         {
             string fileName = FrameSNet()?.project.FileName ?? string.Empty;
@@ -133,18 +136,11 @@ namespace SynchroStudio.SimTraffic.Views
                 return;
             }
 
-            string settings = ((SimProject)FrameProject).GetNetIniFilePath();
-            string copy = SimSchedulerModel.gScheduler.mHistoryManager.MakeScenarioFileName(fileName) + Path.GetExtension(settings);
-            try
+            string copyName = SimSchedulerModel.gScheduler.mHistoryManager.MakeScenarioFileName(fileName) + ".sim";
+            using (ISimSettings settings = ((CoreProject)FrameProject).CreateNetIniFileObject())
+            using (var copy = new IniSimSettings(copyName))
             {
-                if (File.Exists(settings) && !string.Equals(settings, copy, StringComparison.OrdinalIgnoreCase))
-                {
-                    File.Copy(settings, copy, true);
-                }
-            }
-            catch (IOException ex)
-            {
-                _log.Error("SimTraffic - settings not copied for the history: " + ex.Message);
+                (settings as IniSimSettings)?.CopyTo(copy);
             }
         }
 

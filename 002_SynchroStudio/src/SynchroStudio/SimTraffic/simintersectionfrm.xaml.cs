@@ -1,13 +1,7 @@
 using System;
-using CommonConstants;
-using SynchroStudio.Models.V12.Core;
 using AdditionalClasses;
 using System.Windows;
-using statusform;
-using SimMainFrm;
 using Microsoft.Win32;
-using SimNetworksUnit;
-using StDrawUnit;
 using System.Windows.Controls;
 
 namespace SimIntersectionFrm

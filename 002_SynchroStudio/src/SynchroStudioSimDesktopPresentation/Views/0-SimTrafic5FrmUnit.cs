@@ -368,7 +368,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
 
             FrameProject = new SimProject(SynchroDesktopSession.ProjectModel);
 
-            SynchroDesktopSession.ProjectModel.CurrentProject = FrameProject;
+            SynchroDesktopSession.ProjectModel.CurrentProject = (CoreProject)FrameProject;
 
             BingInteractionFrmUnit.frmBing =
                 new TfrmBing((CoreNetwork) FrameProject.ActiveNetwork, this);
@@ -378,7 +378,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
                 SimSchedulerModel.gScheduler.Dispose();
             }
 
-            SimSchedulerModel.gScheduler = new TScheduler(((CoreNetwork)FrameSNet()).project);
+            SimSchedulerModel.gScheduler = new TScheduler((CoreProject)((CoreNetwork)FrameSNet()).project);
 
             _canvas = new SimMapCanvas(SimSchedulerModel.gScheduler);
             if (SimstatusFrmUnit.frmSimStatusWnd != null)

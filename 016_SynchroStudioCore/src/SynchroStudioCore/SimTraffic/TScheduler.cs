@@ -17,7 +17,9 @@ namespace SynchroStudio.SimTraffic.DataModels
     // SimTraffic's scheduler, SimSchedulerModel.gScheduler (declared nowhere in the first commit). Written from its
     // callers in the build: THistoryManager (multiple runs, seeding reasons, controller interface). In 016 while its
     // members need no WPF; it joins 002 with the history manager it holds (mHistoryManager).
-    public class TScheduler : ICheckSummable
+    // It is SimTraffic's network manager (the window's NetManager() answers the scheduler; the map canvas reads its
+    // vehicle colours and layers), so it derives from TNetworkManager.
+    public class TScheduler : TNetworkManager, ICheckSummable
     {
         // the simulation's intervals (TParamWnd's "Intervals and Volumes" page): the first ones seed the network, the
         // others are recorded; each starts where the one before it ends. Times in 0.1 s.
@@ -73,7 +75,7 @@ namespace SynchroStudio.SimTraffic.DataModels
         // the project the window opened (TST7FrameWnd.FormCreate); none: the session's current project
         private readonly CoreProject mProject;
 
-        public TScheduler(CoreProject project)
+        public TScheduler(CoreProject project) : base(project)
         {
             mProject = project;
             LoadIntervals(project == null);

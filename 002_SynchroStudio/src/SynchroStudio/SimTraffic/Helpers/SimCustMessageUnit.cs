@@ -3,7 +3,7 @@ using Microsoft.Win32;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.SimTraffic.Interfaces;
 using SynchroStudio.SimTraffic.Views;
-using Synchro.SimTraffic.Helpers;
+using SynchroStudio.Synchro;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.SimTraffic;

@@ -14,7 +14,7 @@ namespace SynchroStudio.SimTraffic.Models
     /// <summary>
     /// TSimSchedulerModel
     /// </summary>
-    public class SimSchedulerModel
+    public partial class SimSchedulerModel
     {
         [DllImport("SharedDLLs\\testbox_ci.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern void testbox_run();

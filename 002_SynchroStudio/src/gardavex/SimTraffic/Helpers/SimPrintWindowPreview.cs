@@ -4,7 +4,6 @@ using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 using SynchroStudio.SimTraffic.Models;
-using SynchroStudio.SimTraffic.ScaleForm.Model;
 using SynchroStudio.SimTraffic.Views;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.SimTraffic;

@@ -11,5 +11,12 @@ namespace SynchroStudio.SimTraffic.Interfaces
 
         // the folder of the network file
         string GetNetworkFilePath();
+
+        // mw-sim (issue 13): the map's view (centre in 0.1 units, scale) the network settings keep, the network shown
+        SynchroStudioCore.Common.SupportClasses.SynchroPoint GetScreenPoint10();
+
+        int GetScaleFactor();
+
+        SynchroStudioCore.SimTraffic.SimNetwork FrameSNet();
     }
 }

@@ -1,0 +1,11 @@
+namespace SynchroStudio.SimTraffic.Models
+{
+    // State SimTraffic's window and play-back panel share (declared nowhere; written from its callers): a play-back
+    // button was pressed (and when, in ms ticks), so the window's idle loop leaves its timer off meanwhile.
+    public static class SimCommonVariablesModel
+    {
+        public static bool IsPlaybackButtonPressed { get; set; }
+
+        public static ulong pressedTime { get; set; }
+    }
+}
