@@ -305,18 +305,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Initial, New, UpdateOverallBest, OptimizationsMinDelayScore
     }
     public enum DirectionEnum : byte {
-        LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA,
-        // mw-map (issue 14): the map window pieces' names: the first and last lane group of an approach
-        DIR_EB_RIGHT = LN_U_TURN, Right2Left = LN_U_TURN, DIR_NB_ALL = LN_NA,
-        // The main window's name of the first lane group.
-        AThru = LN_U_TURN,
-        // mw-tools (issue 20): the developer panel's bounds of its loops over an approach's lane groups
-        ND = LN_NONE, EBR = LN_RIGHT_TURN_2,
-        // mw-vol: the volume diagram's and the lane pictures' names of the six lane groups (U, L2, L, T, R, R2)
-        WBL = LN_U_TURN, SEL = LN_RIGHT_TURN_2, SBT = LN_THRU, EBT = LN_THRU, Up = LN_NONE, dirLU = LN_U_TURN, dirTL = LN_LEFT_TURN_2, dirLT = LN_LEFT_TURN, dirTH = LN_THRU, dirRT = LN_RIGHT_TURN, dirTR = LN_RIGHT_TURN_2,
-        // mw-props (issue 18): the volume balance window's names: no lane group found, and the bounds of its loop over
-        // an approach's lane groups (the first, the U-turn group, shows only with volume, lanes or U-turns to add)
-        dirAll = LN_NONE, dirLeft = LN_U_TURN, dirThruRight = LN_RIGHT_TURN_2
+        LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA
     }
 
     [Flags]

@@ -229,7 +229,7 @@ namespace SynchroStudio.Synchro.Views
 				{
 					if (node.mApproachs[iapp] != null)
 					{
-						for (DirectionEnum idir = DirectionEnum.AThru; (byte)idir <= 6; ++idir)
+						for (DirectionEnum idir = DirectionEnum.LN_U_TURN; (byte)idir <= 6; ++idir)
 						{
 							TSLaneGroup lg = (TSLaneGroup)node.GetLG(iapp, idir);
 							if (lg != null)

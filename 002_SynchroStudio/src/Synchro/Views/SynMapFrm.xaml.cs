@@ -146,7 +146,7 @@ namespace SynchroStudio.Synchro.Views
         {
             int signallane = 0;
             int rowsel = 0;
-            var dir = DirectionEnum.Right2Left;
+            var dir = DirectionEnum.LN_U_TURN;
             var pSel = new PointInfo();
             var inters = 0;
             var bFound = false;

@@ -114,7 +114,7 @@ namespace SynchroStudio.Graphics
             int offsetX = int.MaxValue;
             int offsetY = int.MaxValue;
 
-            for (var d = DirectionEnum.WBL; d <= DirectionEnum.SEL; d++)
+            for (var d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
             {
                 if(arrowDirections.Contains(d))
                 {
@@ -151,7 +151,7 @@ namespace SynchroStudio.Graphics
             k = 0;
 
 
-            for (dir = DirectionEnum.WBL; dir <= DirectionEnum.SEL; dir++)
+            for (dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
             {
                 mDirVolDiagramOffset[(int)dir] = OFFSET_NOT_DEFINED;
             }
@@ -162,7 +162,7 @@ namespace SynchroStudio.Graphics
                 if (mVolDiagramApproach.mApproachNode is CoreIntersection)
                 {
                     mMapDiagramHeight += (int)MapArrowScale();
-                    for (dir = DirectionEnum.WBL; dir <= DirectionEnum.SEL; dir++)
+                    for (dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
                     {
                         SynLaneGroup l = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)dir];
                         if (l != null && l.mLaneGroupLanesNumber != 0)
@@ -189,17 +189,17 @@ namespace SynchroStudio.Graphics
                     for (i = 0; i <= mVolDiagramApproach.mApproachNode.GetLinkMainLanesNumber(mVolDiagramApproach.mApproachId, false) - 1; i++)
                     {
                         var laneUse = new SetOf<DirectionEnum>();
-                        laneUse.Add(DirectionEnum.SBT);
+                        laneUse.Add(DirectionEnum.LN_THRU);
                         var size = ArrowWidthAndOffset(laneUse);
                         mMapDiagramHeight += size.Size;
                     }
                     mMapDiagramHeight += (int)MapArrowScale();
-                    mDirVolDiagramOffset[(int)DirectionEnum.SBT] = 0;
+                    mDirVolDiagramOffset[(int)DirectionEnum.LN_THRU] = 0;
                 }
             }
             else
             {
-                for (dir = DirectionEnum.WBL; dir <= DirectionEnum.SEL; dir++)
+                for (dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
                 {
                     SynLaneGroup l = (SynLaneGroup)mVolDiagramApproach.lngrps[(byte)dir];
                     if (l != null)
@@ -600,7 +600,7 @@ namespace SynchroStudio.Graphics
             off = DelphiFunctions.MulDiv(-si.offset + mVolDiagramOffsetDr, 1000, mVolDiagramScaleDr) - BorderLength();
             if (station_over_diagram >= 0 && station_over_diagram <= mMapDiagramLength - BorderLength() * 2 && off >= 0 && off <= mMapDiagramHeight - BorderLength() * 2)
             {
-                for (dir = DirectionEnum.SEL; dir >= DirectionEnum.WBL; dir--)
+                for (dir = DirectionEnum.LN_RIGHT_TURN_2; dir >= DirectionEnum.LN_U_TURN; dir--)
                 {
                     if (mDirVolDiagramOffset[(int)dir] >= 0 && off > mDirVolDiagramOffset[(int)dir])
                     {
@@ -685,7 +685,7 @@ namespace SynchroStudio.Graphics
             switch (eHcmType)
             {
                 case HcmTypeCode.HT_SIGNAL:
-                    nPhase = ((SynSignal)@int).mHCM2010.ApproachMovementToNema(ApproachId, DirectionEnum.SBT);
+                    nPhase = ((SynSignal)@int).mHCM2010.ApproachMovementToNema(ApproachId, DirectionEnum.LN_THRU);
                     ControlDelay = ((SynSignal)@int).mHCM2010.IntApproachDelay[1, nPhase];
                     if (ValueCode == eTextType.tkHCMDelay)
                     {
@@ -760,7 +760,7 @@ namespace SynchroStudio.Graphics
 
                 case HcmTypeCode.HT_Roundabout:
                     result = string.Empty;
-                    if (Direction == DirectionEnum.EBT)
+                    if (Direction == DirectionEnum.LN_THRU)
                     {
                         try
                         {
@@ -817,7 +817,7 @@ namespace SynchroStudio.Graphics
             switch (eHcmType)
             {
                 case HcmTypeCode.HT_SIGNAL:
-                    nPhase = ((SynSignal)@int).mHCM6th.ApproachMovementToNema(ApproachId, DirectionEnum.SBT);
+                    nPhase = ((SynSignal)@int).mHCM6th.ApproachMovementToNema(ApproachId, DirectionEnum.LN_THRU);
                     nEffectiveGreen = ((SynSignal)@int).mHCM6th.ApproachMovementToNema(ApproachId, Direction);
                     ControlDelay = ((SynSignal)@int).mHCM6th.IntApproachDelay[1, nPhase];
                     if (ValueCode == eTextType.tkHCM6thDelay)
@@ -893,7 +893,7 @@ namespace SynchroStudio.Graphics
 
                 case HcmTypeCode.HT_Roundabout:
                     result = string.Empty;
-                    if (Direction == DirectionEnum.EBT)
+                    if (Direction == DirectionEnum.LN_THRU)
                     {
                         try
                         {
@@ -939,7 +939,7 @@ namespace SynchroStudio.Graphics
             switch (eHcmType)
             {
                 case HcmTypeCode.HT_SIGNAL:
-                    nPhase = ((SynSignal)@int).mHCM7th.ApproachMovementToNema(ApproachId, DirectionEnum.SBT);
+                    nPhase = ((SynSignal)@int).mHCM7th.ApproachMovementToNema(ApproachId, DirectionEnum.LN_THRU);
                     nEffectiveGreen = ((SynSignal)@int).mHCM7th.ApproachMovementToNema(ApproachId, Direction);
                     ControlDelay = ((SynSignal)@int).mHCM7th.IntApproachDelay[1, nPhase];
                     if (ValueCode == eTextType.HCM7thControlDelay)
@@ -1016,7 +1016,7 @@ namespace SynchroStudio.Graphics
 
                 case HcmTypeCode.HT_Roundabout:
                     result = string.Empty;
-                    if (Direction == DirectionEnum.EBT)
+                    if (Direction == DirectionEnum.LN_THRU)
                     {
                         try
                         {

@@ -74,14 +74,14 @@ namespace SynchroStudio.Synchro.Views
         public void DefaultClick(object Sender, RoutedEventArgs e)
         {
             int apid = 0;
-            DirectionEnum apDir = DirectionEnum.dirAll;
+            DirectionEnum apDir = DirectionEnum.LN_NONE;
             TSApproach approach = (TSApproach) ((TCNetwork)this.PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).mApproachs[PropFormApproachId];
 
             for (apid = 1; apid <= 9; apid++)
             {
                 approach.approachScenario.sinkWtFact[apid] = 100;
 
-                for (apDir = DirectionEnum.dirLeft; (byte)apDir <= (byte)DirectionEnum.dirThruRight; apDir = (DirectionEnum)((byte)apDir + 1))
+                for (apDir = DirectionEnum.LN_U_TURN; (byte)apDir <= (byte)DirectionEnum.LN_RIGHT_TURN_2; apDir = (DirectionEnum)((byte)apDir + 1))
                 {
                     if (approach.lngrps[(byte)apDir] != null)
                     {
@@ -113,7 +113,7 @@ namespace SynchroStudio.Synchro.Views
         private void SetupColumnsD()
         {
             TCNode node = null;
-            DirectionEnum apDir = DirectionEnum.dirAll;
+            DirectionEnum apDir = DirectionEnum.LN_NONE;
             TCLaneGroup LnGrp;
             TCApproach approach;
             int Column = 0;
@@ -129,22 +129,22 @@ namespace SynchroStudio.Synchro.Views
             }
             approach = node.mApproachs[apId];
 
-            this.ob.SetupTypedColumn<VolumeBalanceTotalViewModel>(Column, node, apId, DirectionEnum.dirAll, "Total", -1);
+            this.ob.SetupTypedColumn<VolumeBalanceTotalViewModel>(Column, node, apId, DirectionEnum.LN_NONE, "Total", -1);
             (this.ob.ItemsSource[Column] as VolumeBalanceViewModel).Parent = this;
             Column = Column + 1;
-            this.ob.SetupTypedColumn<VolumeBalanceSinkViewModel>(Column, node, apId, DirectionEnum.dirAll, "Sink", apId > 5 ? SynVolBalanceFrmUnit.SinkIconsStartIndex + apId - 1 : SynVolBalanceFrmUnit.SinkIconsStartIndex + apId);
+            this.ob.SetupTypedColumn<VolumeBalanceSinkViewModel>(Column, node, apId, DirectionEnum.LN_NONE, "Sink", apId > 5 ? SynVolBalanceFrmUnit.SinkIconsStartIndex + apId - 1 : SynVolBalanceFrmUnit.SinkIconsStartIndex + apId);
             (this.ob.ItemsSource[Column] as VolumeBalanceViewModel).Parent = this;
             Column = Column + 1;
-            this.ob.SetupTypedColumn<VolumeBalanceApproachTotalViewModel>(Column, node, apId, DirectionEnum.dirAll, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[apId - 1] + "-Tot", apId > 5 ? SynVolBalanceFrmUnit.ApproachTotalIconsStartIndex + apId - 1 : SynVolBalanceFrmUnit.ApproachTotalIconsStartIndex + apId);
+            this.ob.SetupTypedColumn<VolumeBalanceApproachTotalViewModel>(Column, node, apId, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[apId - 1] + "-Tot", apId > 5 ? SynVolBalanceFrmUnit.ApproachTotalIconsStartIndex + apId - 1 : SynVolBalanceFrmUnit.ApproachTotalIconsStartIndex + apId);
             (this.ob.ItemsSource[Column] as VolumeBalanceViewModel).Parent = this;
             Column = Column + 1;
 
-            for (apDir = DirectionEnum.dirLeft; apDir <= DirectionEnum.dirThruRight; apDir = apDir + 1)
+            for (apDir = DirectionEnum.LN_U_TURN; apDir <= DirectionEnum.LN_RIGHT_TURN_2; apDir = apDir + 1)
             {
                 LnGrp = approach.lngrps[(byte)apDir];
                 if( LnGrp != null)
                 {
-                    if ((apDir == DirectionEnum.dirLeft) && (LnGrp.GetVolSpec(new SetOf<sVolAdjustsEnum>(sVolAdjustsEnum.adjVolume)) == 0) && !approach.IsLaned(apDir) && !ob.ToAddUTurns[apId])
+                    if ((apDir == DirectionEnum.LN_U_TURN) && (LnGrp.GetVolSpec(new SetOf<sVolAdjustsEnum>(sVolAdjustsEnum.adjVolume)) == 0) && !approach.IsLaned(apDir) && !ob.ToAddUTurns[apId])
                     {
                         continue;
                     }
@@ -225,7 +225,7 @@ namespace SynchroStudio.Synchro.Views
         public void Setup()
         {
             TCNode node;
-            DirectionEnum apDir2 = DirectionEnum.dirAll;
+            DirectionEnum apDir2 = DirectionEnum.LN_NONE;
             int r = 0;
             int nextApId = 0;
             TCNode node2;
@@ -262,10 +262,10 @@ namespace SynchroStudio.Synchro.Views
                     if (node2.GetAdjacentNodeId(ap) != 0)
                     {
                         apDir2 = node2.mApproachs[ap].FindDirectionToApproach(nextApId);
-                        if (apDir2 != DirectionEnum.dirAll)
+                        if (apDir2 != DirectionEnum.LN_NONE)
                         {
                             LnGrp = (TSLaneGroup)(node2.GetLG(ap, apDir2));
-                            if ((apDir2 != DirectionEnum.dirLeft) || (LnGrp.laneGroupScenario.mLaneGroupVolume != 0) || node2.mApproachs[ap].IsLaned(apDir2) || ob.ToAddUTurns[PropFormApproachId])
+                            if ((apDir2 != DirectionEnum.LN_U_TURN) || (LnGrp.laneGroupScenario.mLaneGroupVolume != 0) || node2.mApproachs[ap].IsLaned(apDir2) || ob.ToAddUTurns[PropFormApproachId])
                             {
                                 var rowTraffUp = new SynchroStudio.Common.UI.Controls.SynchroGridRows.NumberSynchroGridRow()
                                 {

@@ -933,7 +933,7 @@ namespace SynchroStudio.Synchro
             int j = 0;
             int k = 0;
             tMOE = false;
-            f = DirectionEnum.Up;
+            f = DirectionEnum.LN_NONE;
             volDiag = null;
             pt.x *= 10;
             pt.y *= 10;

@@ -84,7 +84,7 @@ namespace SynchroStudio.Common.SupportClasses
                     {
                         break;
                     }
-                case DirectionEnum.dirLT:
+                case DirectionEnum.LN_LEFT_TURN:
                     {
                         for (i = lanes_number - 1; i >= 0; i += -1)
                         {
@@ -92,8 +92,8 @@ namespace SynchroStudio.Common.SupportClasses
                         }
                         break;
                     }
-                case DirectionEnum.dirTH:
-                case DirectionEnum.dirTR:
+                case DirectionEnum.LN_THRU:
+                case DirectionEnum.LN_RIGHT_TURN_2:
                     {
                         for (i = lanes_number - 1; i >= 0; i += -1)
                         {
@@ -128,7 +128,7 @@ namespace SynchroStudio.Common.SupportClasses
                         }
                         break;
                     }
-                case DirectionEnum.dirRT:
+                case DirectionEnum.LN_RIGHT_TURN:
                     {
                         for (i = lanes_number - 1; i >= 0; i += -1)
                         {
@@ -162,8 +162,8 @@ namespace SynchroStudio.Common.SupportClasses
                         }
                         break;
                     }
-                case DirectionEnum.dirTL:
-                case DirectionEnum.dirLU:
+                case DirectionEnum.LN_LEFT_TURN_2:
+                case DirectionEnum.LN_U_TURN:
                     {
                         for (i = lanes_number - 1; i >= 0; i += -1)
                         {
@@ -220,7 +220,7 @@ namespace SynchroStudio.Common.SupportClasses
                     {
                         break;
                     }
-                case DirectionEnum.dirLT://also dirShrdLT in the `AddWidthAndLeft()`method, same design for private left lane
+                case DirectionEnum.LN_LEFT_TURN://also dirShrdLT in the `AddWidthAndLeft()`method, same design for private left lane
                     {
                         if (lanes_number < 4)
                         {
@@ -235,8 +235,8 @@ namespace SynchroStudio.Common.SupportClasses
                         }
                         break;
                     }
-                case DirectionEnum.dirTH:
-                case DirectionEnum.dirTR://also dirShrdTR in the `AddWidthAndLeft()`method, same design for private thru lane
+                case DirectionEnum.LN_THRU:
+                case DirectionEnum.LN_RIGHT_TURN_2://also dirShrdTR in the `AddWidthAndLeft()`method, same design for private thru lane
                     {
                         for (int i = 0; i < lanes_number; i++)
                         {
@@ -279,7 +279,7 @@ namespace SynchroStudio.Common.SupportClasses
                         }
                         break;
                     }
-                case DirectionEnum.dirRT: //also dirLEFT, dirShrdRT in the `AddWidthAndLeft()`method, same design for private right lane
+                case DirectionEnum.LN_RIGHT_TURN: //also dirLEFT, dirShrdRT in the `AddWidthAndLeft()`method, same design for private right lane
                     {
                         for (int i = 0; i < lanes_number; i++)
                         {
@@ -316,8 +316,8 @@ namespace SynchroStudio.Common.SupportClasses
                         }
                         break;//also dirShrdTL in the `AddWidthAndLeft()`m, same design for private left-thru lane
                     }         //also dirShrdLU in the `AddWidthAndLeft()`m, same design for private left-U-Turn lane
-                case DirectionEnum.dirTL:
-                case DirectionEnum.dirLU:
+                case DirectionEnum.LN_LEFT_TURN_2:
+                case DirectionEnum.LN_U_TURN:
                     {
                         for (int i = 0; i < lanes_number; i++)
                         {

@@ -168,7 +168,7 @@ namespace SynchroStudio.Synchro.Views
                             continue;
                         }
 
-                        for (var lngrp = DirectionEnum.AThru;
+                        for (var lngrp = DirectionEnum.LN_U_TURN;
                             (byte) lngrp <= 6; lngrp = (DirectionEnum) ((byte) lngrp + 1))
                         {
                             if (node.mApproachs[appIndex].lngrps[(byte) lngrp] != null)

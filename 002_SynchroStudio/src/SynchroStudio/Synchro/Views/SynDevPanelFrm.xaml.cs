@@ -93,8 +93,8 @@ namespace SynchroStudio.Synchro.Views {
                 SynSignal signal = (SynSignal)this.oNode;
                 phase = 1;
                 while (phase <= 9) {
-                    direction0 = DirectionEnum.ND;
-                    while (direction0 <= DirectionEnum.EBR) {
+                    direction0 = DirectionEnum.LN_NONE;
+                    while (direction0 <= DirectionEnum.LN_RIGHT_TURN_2) {
                         var cycle = signal.GetTimePlan().timePlanScenario.mTimePlanCycle;
                         SynLaneGroup lg = signal.GetSSignalLaneGroup(phase, direction0);
                         if (lg != null) {
@@ -431,8 +431,8 @@ namespace SynchroStudio.Synchro.Views {
                 SynSignal signal = (SynSignal)this.oNode;
                 phase = 1;
                 while (phase <= 9) {
-                    direction0 = DirectionEnum.ND;
-                    while (direction0 <= DirectionEnum.EBR) {
+                    direction0 = DirectionEnum.LN_NONE;
+                    while (direction0 <= DirectionEnum.LN_RIGHT_TURN_2) {
                         if (this.oNode.GetLG(phase, direction0) != null) {
                             DataRow newRow = memTblVolumePercentile.NewRow();
                             newRow["LaneGroup"] = signal.GetSSignalLaneGroup(phase, direction0).GetMovementString(direction0);
@@ -464,8 +464,8 @@ namespace SynchroStudio.Synchro.Views {
                 SynSignal signal = (SynSignal)this.oNode;
                 phase = 1;
                 while (phase <= 9) {
-                    Direction = DirectionEnum.ND;
-                    while (Direction <= DirectionEnum.EBR) {
+                    Direction = DirectionEnum.LN_NONE;
+                    while (Direction <= DirectionEnum.LN_RIGHT_TURN_2) {
                         if (this.oNode.GetLG(phase, Direction) != null) {
                             DataRow newRow = memTblSatFlowBreakout.NewRow();
                             SynLaneGroup aLaneGroup = signal.GetSSignalLaneGroup(phase, Direction);

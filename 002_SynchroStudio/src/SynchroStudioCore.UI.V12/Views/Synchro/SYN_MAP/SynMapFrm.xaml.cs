@@ -297,9 +297,9 @@ namespace SynchroStudio.Synchro.Views
           {
             int count = -1;
             int offset = -1;
-            if (fSel <= DirectionEnum.DIR_NB_ALL)
+            if (fSel <= DirectionEnum.LN_NA)
             {
-              for (DirectionEnum d = DirectionEnum.DIR_EB_RIGHT; d <= fSel; ++d)
+              for (DirectionEnum d = DirectionEnum.LN_U_TURN; d <= fSel; ++d)
               {
                 if (toApproach.lngrps[(int)d] != null)
                   ++count;
