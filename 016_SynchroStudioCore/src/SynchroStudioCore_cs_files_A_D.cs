@@ -216,13 +216,19 @@ namespace SynchroStudioCore.Common.SupportClasses {
         NODE_CHANGE_PED,
         NODE_CHANGE_BICYCLE,
         NODE_DATA_IS_CHANGED,
+        // mw-map (issue 14): the map window's names of the node changes it redraws for
+        DispPointInserted = dirMapView, DispPointChanged = dirMapView, Coordinates = dirMapView, NetNode = dirNewInt,
+        NodeNumber = dirNewInt, LGDtoYLD = dirSigning, Signal = dirTiming, UseDefaultNode = dirLoad,
+        CriticalLeftTurnStreet = dirPhase, PedStreet = NODE_CHANGE_PED, EffWidth = dirTrivial,
         // mw-tools (issue 20): the time-cluster window's colour of a signal is a change of the map's view
         SignalColors = dirMapView
     }
 
     public enum CompressionType {
         MJpeg = 0, Mpeg4 = 1,
-        Uncompressed = 2
+        Uncompressed = 2,
+        // mw-sim (issue 13): the names SimTraffic's video recorder and CompressionInfo spell
+        MJPEG = MJpeg, VCM = Mpeg4, Codec = Mpeg4, NONE = Uncompressed
     }
 
     public enum ControlTypeEnum : byte {
@@ -236,11 +242,17 @@ namespace SynchroStudioCore.Common.SupportClasses {
         NONE_CONTROLLER_TYPE,
         BEND_CONTROLLER_TYPE,
         NTCIP_CONTROLLER_TYPE,
+        // mw-map (issue 14): the V12 map piece's name of a signal control on a stop-controlled node
+        ctSignalized = PRETIMED_CONTROLLER_TYPE,
         // The main window's names of the roundabout and the unsignalized (stop) control.
         Roundabout = CIRCLE_CONTROLLER_TYPE, ctRoundabout = CIRCLE_CONTROLLER_TYPE, ctRABT = CIRCLE_CONTROLLER_TYPE,
         ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,
         Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
-        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE
+        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE,
+        // mw-vol: the network diagram's name
+        intersection_is_roundabout = CIRCLE_CONTROLLER_TYPE,
+        // The signing window's second row lineup ("Signing Settings", not HCM 2000's stop signing): the roundabout (mw-props).
+        TwlTlStop = CIRCLE_CONTROLLER_TYPE
     }
 
     [Flags]
@@ -293,11 +305,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Initial, New, UpdateOverallBest, OptimizationsMinDelayScore
     }
     public enum DirectionEnum : byte {
-        LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA,
-        // The main window's name of the first lane group.
-        AThru = LN_U_TURN,
-        // mw-tools (issue 20): the developer panel's bounds of its loops over an approach's lane groups
-        ND = LN_NONE, EBR = LN_RIGHT_TURN_2
+        LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA
     }
 
     [Flags]

@@ -46,6 +46,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowSpeed,
         rowColor,
         rowTransparent,
+        // mw-map (issue 14): rows the map window's node info button looks up (not in these row sets: values of their own)
+        HighVolumeVeh = 100, PedBikeVol = 101, Splits = 102, VolBal = 103, ReferenceLines = 104, MinimumGreen = 105,
+        LeftPermission = 106, OtherPermission = 107,
         // The node window's names (SynNodeEditFrm; row 0, the label row, is its border) and the row sets' controller row.
         Undefined = rowLabel, NodeID = rowNode, ATMSId = rowATMSControllerID, ATMSImport = rowATMSImport,
         ATMSExport = rowATMSExport, Zone = rowZone, XCoord = rowX, YCoord = rowY, ZCoord = rowZ, ControlType = rowController,
@@ -151,7 +154,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eReportDisplay {
         rptColor,
         rptBW,
-        rptNoPic
+        rptNoPic,
+        // mw-map (issue 14): the map window's report shown in a window
+        rdWindow = rptColor
     }
     public enum eReportSection {
         sctApp,
@@ -259,7 +264,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowExitLanes,
         rowCritGap,
         rowFollowUp,
-        rowNone
+        rowNone,
+        // The signing window's names of its rows (mw-props).
+        Volume = rowFutureVol, SignControl = rowSignControl, MedianWidth = rowMedianWidth, TWLTLMedian = rowTWLTL,
+        Channelization = rowChannel, CriticalGap = rowCritGap, FollowupTime = rowFollowUp, VolumeCapacity = rowVolCap,
+        ControlDelay = rowControlDelay, LevelOfService = rowLOS, Queue95 = rowQueue95, ApproachDelay = rowAppDelay,
+        ExitLanes = rowExitLanes
     };
     #endregion
     public enum eSplitMode {
@@ -376,6 +386,13 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ttHCM7thLOS,
         ttHCM7thVC,
         ttDevVolumes,
+        // mw-map (issue 14): the V12 map piece's names of the diagram shown (which property row a click opens);
+        // the volume, lane, phase and split diagrams are the ones above, the others values of their own
+        NONE = ttNone, eIntVolumeTitle = ttVolumes, eIntLaneTitle = ttLanes, eLinkPhase = ttPhase, eLinkGSplit = ttSplit,
+        ALPHA_INT_MAINDIR_SIG = 200, eSignalTitle = 201, eIntPropsTitle = 202, eMainMvmtTitle = 203, eIntLaneTitle2 = 204,
+        eIntLaneTitleME = 205, eIntTitle = 206, eIntVol = 207, eDcgTitle = 208, e7thDirTitle = 209,
+        TWO_LAN_TWSC_INT_TITLE = 210, eIntTitle2 = 211, eIntTitle3 = 212, eSignalIndex = 213, eSignalCycle = 214,
+        eSignalOffset = 215, eLinkMove = 216,
         // The map diagram names of the main window's pieces (DiagramChange, SetGridInfoBtns).
         Blank = ttNone, TT_None = ttNone, Arrows = ttLanes, TT_Mvmt_Arrows = ttLanes, Vol = ttVolumes,
         TT_VolDiag = ttVolumes, DevVol = ttDevVolumes, TT_DevVolDiag = ttDevVolumes, AdjFlow = ttFlow,
@@ -387,7 +404,14 @@ namespace SynchroStudioCore.Common.SupportClasses {
         HCM6_VCResults = ttHCM6thVC, HCM1_VCResults = ttHCM2010VC, TT_HCM_Delay_App = ttHCM7thDelay,
         TT_HCM_LOS_App_2010 = ttHCM6thDelay, TT_HCM_Delay_App_2010 = ttHCM2010Delay, TT_HCM_LOS_App = ttHCM7thLOS,
         TT_HCM_LOS_App_2000 = ttHCM6thLOS, TT_HCM_Delay_App_2000 = ttHCM2010LOS, TT_HCM_VC_App = ttHCM7thVC,
-        TT_HCM_VC_App_2000 = ttHCM6thVC, TT_HCM_VC_App_2010 = ttHCM2010VC
+        TT_HCM_VC_App_2000 = ttHCM6thVC, TT_HCM_VC_App_2010 = ttHCM2010VC,
+        // mw-vol: the volume diagram's names; the traffic impact (TIA) diagrams have values of their own after ttDevVolumes
+        View = ttLanes, No_Text = ttNone, tkACVPHourly = ttVolumes, tkHCMDelay = ttHCM2010Delay, tkHCMLOS = ttHCM2010LOS, tkHCMVolume = ttHCM2010VC,
+        tkHCM6thDelay = ttHCM6thDelay, tkHCM6thLOS = ttHCM6thLOS, tkHCM6thVolume = ttHCM6thVC, HCM7thControlDelay = ttHCM7thDelay, HCM7thLOS = ttHCM7thLOS,
+        HCM7thVolumeToCapacity = ttHCM7thVC, TIACapacity = ttDevVolumes + 1, TIACapacityLOS = ttDevVolumes + 2, TIACapacityPhasingNo = ttDevVolumes + 3,
+        TIACapacityStateFlow = ttDevVolumes + 4, TIACapacityIconFlow = ttDevVolumes + 5, TIADevClassification = ttDevVolumes + 6,
+        TIAAdjBarrGroupDevVolNo = ttDevVolumes + 7, TIAAdjBarrGroupFutVolNo = ttDevVolumes + 8, TIAAdjBarrGroupDevLOS = ttDevVolumes + 9,
+        TIAAdjBarrGroupAdjFutLOS = ttDevVolumes + 10
     }
 
     #region eTimingRow enum
@@ -463,10 +487,14 @@ namespace SynchroStudioCore.Common.SupportClasses {
         uInvalidSign,
         uTooManyLanes,
         uCircle,
+        // mw-map (issue 14): the V12 map piece's names: the two-lane two-way stops (up to the older) and R587's
+        OLDER_2LN_TWSC = u2WayEW, R587_2LN_TWSC = 20,
         // The main window's names: the HCM buttons turn away the stops the analysis cannot take (too many legs, invalid
         // signs; a valid two-way stop opens the TWSC window), and open the AWSC window for the all-way stop.
         uiSideStreetStop = uTooMany, uiTWSC = uInvalidSign, uiAWSC = uAllWay, Side_Street_Stop = uTooMany, TWSC = uInvalidSign,
-        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay
+        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay,
+        // The signing window's names of the stops the analysis turns away (mw-props).
+        TooManyLegs = uTooMany, BadSignControl = uInvalidSign, TooManyLanes = uTooManyLanes
     }
     #endregion
 
@@ -662,7 +690,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
     [Flags]
     public enum sHereOrThereEnum {
         SIM_USE_THIS_NODE = 0,
-        SIM_USE_NEXT_NODE = ( 1 << 0)
+        SIM_USE_NEXT_NODE = ( 1 << 0),
+        // mw-vol: the network diagram's names (coordination factor at this node / at the next one)
+        HereEnum = SIM_USE_THIS_NODE, ThereEnum = SIM_USE_NEXT_NODE
     }
     #endregion
 
@@ -675,7 +705,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ivReportReady = 3,
         // the history file holds the link information / the statistics (THistoryManager.FlushFile keeps both)
         HIST_LINKINF = 4,
-        HIST_STATS = 5
+        HIST_STATS = 5,
+        // mw-sim (issue 13): SimTraffic's window's names: a history that can be replayed (it holds the link
+        // information), a full one (with its statistics); repeating and playing are states of the play loop
+        sReplayHistory = HIST_LINKINF, hmsFull = HIST_STATS, sRepeatHistory = 6, sPlayingHistory = 7
     }
     #endregion
 
@@ -688,7 +721,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         moTiming = 3,
         moScenario = 4,
         moTemplate = 5,
-        moScenarioManager = 6
+        moScenarioManager = 6,
+        // mw-map (issue 14): the template merge's names: location and outside data by ID, lanes, volumes, timing
+        moLocationData = moByID, moOutsideData = moByID, moNodeApproachData = moLane, moNodeVolumeData = moVolume,
+        moNodePhasingData = moTiming
     }
     #endregion
 
@@ -794,7 +830,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         srSeedDirty = 4,
         sr3dSeedDirty = 5,
         srTimeData = 6,
-        srFileChanged = 7
+        srFileChanged = 7,
+        // mw-sim (issue 13): SimTraffic's window's names: a file opened without history, a network changed since
+        sCreatedNew = srNoFile, sNetworkChanged = srFileChanged
     }
     #endregion
 
@@ -840,7 +878,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         BLOCKS = ShowBlock, DELAYS = ShowDelays, BANDS = ShowBand, SUPER = ShowSuper, LEGEND = legendOff,
         TSShowBandwidth = ShowBand, TSArterialA = ShowUp, TSArterialP = ShowDown, TSOffsetMvmtA = ShowLeftsUp,
         TSOffsetMvmtP = ShowLeftsDown, TSLinkA = showLinksUp, TSLinkP = showLinksDown, TSStreetOffsets = ShowBlock,
-        BandwidthQ = ShowBlock, showSegsOptPrintNoTSheightAdjust = tsSquashShort, showOptPrintTimeSpaceInColor = tsPrintColor
+        BandwidthQ = ShowBlock, showSegsOptPrintNoTSheightAdjust = tsSquashShort, showOptPrintTimeSpaceInColor = tsPrintColor,
+        // mw-map (issue 14): the scale window's transit options (departures, walk, transfer, berth, aboard,
+        // extended wait) and its cut labels on fixed lines
+        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20
     }
     #endregion
 
@@ -858,7 +899,13 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va7 = 8,
         va8 = 9,
         va9 = 10,
-        pcapLimit = 11
+        pcapLimit = 11,
+        // mw-vol: the volume diagram's hourly volume (growth applied)
+        volACVPHourly = VOL_ADJ_GROWTH,
+        // mw-props (issue 18): the volume balance window asks for the volume as entered (GetVolSpec applies no adjustment
+        // for these), without growth or weights
+        adjVolume = 12,
+        noWtFact = 13
     }
     #endregion
 }
