@@ -70,13 +70,14 @@ namespace SynchroStudio.Synchro.Views
             SetOf<sTSSetOptsEnum> options = GetNet().TSShowOptions;
             if (StyleCombo.Items.Count == 0)
             {
-                foreach (string s in STYLE_NAMES)
+                // the combos show Text and keep Value (their DisplayMember and ValueMember)
+                for (int i = 0; i < STYLE_NAMES.Length; i++)
                 {
-                    StyleCombo.Items.Add(s);
+                    StyleCombo.Items.Add(new { Text = STYLE_NAMES[i], Value = i });
                 }
-                foreach (string s in PERCENT_NAMES)
+                for (int i = 0; i < PERCENT_NAMES.Length; i++)
                 {
-                    PercentCombo.Items.Add(s);
+                    PercentCombo.Items.Add(new { Text = PERCENT_NAMES[i], Value = i });
                 }
             }
             DelayBut.IsChecked = options.Contains(sTSSetOptsEnum.DELAYS);
@@ -148,7 +149,10 @@ namespace SynchroStudio.Synchro.Views
         {
             if (bmpDownWard == null)
             {
+                // the first time: the window's pictures and canvases, and its size and wheel handlers
                 FormCreate(this, EventArgs.Empty);
+                SizeChanged += FormResize;
+                MouseWheel += FormMouseWheel;
             }
             UpdateNetwork();
             SynNetwork network = GetNet();
