@@ -153,6 +153,8 @@ namespace SynchroStudio.Synchro.Views
                 FormCreate(this, EventArgs.Empty);
                 SizeChanged += FormResize;
                 MouseWheel += FormMouseWheel;
+                if (Caption == null)
+                    Caption = "Time-Space Diagram";
             }
             UpdateNetwork();
             SynNetwork network = GetNet();
