@@ -129,7 +129,7 @@ namespace SynchroStudio.Synchro.Views
                     offscreen.PushClip(new RectangleGeometry(frmRct));
                 }
 
-                if (network.TSShowOptions.Contains(sTSSetOptsEnum.TSShowBandwidth))
+                if (network.TSShowOptions.Contains(sTSSetOptsEnum.ShowBand))
                 {
                     // show both up and down bandwidths with their own colors
                     if (r1 >= 0 && r2 >= 0)
@@ -139,11 +139,11 @@ namespace SynchroStudio.Synchro.Views
                             sTSSetOptsEnum option;
                             if (band == 1)
                             {
-                                option = pass == 1 ? sTSSetOptsEnum.TSLinkP : sTSSetOptsEnum.TSLinkA;
+                                option = pass == 1 ? sTSSetOptsEnum.showLinksDown : sTSSetOptsEnum.showLinksUp;
                             }
                             else
                             {
-                                option = pass == 1 ? sTSSetOptsEnum.TSArterialP : sTSSetOptsEnum.TSArterialA;
+                                option = pass == 1 ? sTSSetOptsEnum.ShowDown : sTSSetOptsEnum.ShowUp;
                             }
                             if (OptionSet(option) * network.TSShowOptions == noOptions)
                             {
@@ -164,13 +164,13 @@ namespace SynchroStudio.Synchro.Views
                     SetOf<sTSSetOptsEnum> offsetFlags;
                     if (pass == 1)
                     {
-                        arterialFlags = OptionSet(sTSSetOptsEnum.TSArterialP);
-                        offsetFlags = OptionSet(sTSSetOptsEnum.TSOffsetMvmtP);
+                        arterialFlags = OptionSet(sTSSetOptsEnum.ShowDown);
+                        offsetFlags = OptionSet(sTSSetOptsEnum.ShowLeftsDown);
                     }
                     else
                     {
-                        arterialFlags = OptionSet(sTSSetOptsEnum.TSArterialA);
-                        offsetFlags = OptionSet(sTSSetOptsEnum.TSOffsetMvmtA);
+                        arterialFlags = OptionSet(sTSSetOptsEnum.ShowUp);
+                        offsetFlags = OptionSet(sTSSetOptsEnum.ShowLeftsUp);
                     }
 
                     if (downNode is CoreIntersection)
@@ -286,7 +286,7 @@ namespace SynchroStudio.Synchro.Views
                 GrapHelpUnitUnit.SwapI(ref upNodeId, ref downNodeId);
                 downNode = network.NetNode(downNodeId);
                 upNode = network.NetNode(upNodeId);
-                if (network.TSShowOptions.Contains(sTSSetOptsEnum.TSStreetOffsets))
+                if (network.TSShowOptions.Contains(sTSSetOptsEnum.ShowBlock))
                 {
                     DoBlockingRects(downNodeId, downIdx, canv, dx, dy, bPrinter);
                 }
@@ -349,9 +349,9 @@ namespace SynchroStudio.Synchro.Views
                                 showActuated = false;
                                 if (actuated || nextPlan.IsIntCompatCycle((int)upNode.GetTimePlan().timePlanScenario.mTimePlanCycle))
                                 {
-                                    if (network.TSShowOptions.Contains(sTSSetOptsEnum.TSShowBandwidth))
+                                    if (network.TSShowOptions.Contains(sTSSetOptsEnum.ShowBand))
                                     {
-                                        if (network.TSShowOptions.Contains(sTSSetOptsEnum.TSLinkA))
+                                        if (network.TSShowOptions.Contains(sTSSetOptsEnum.showLinksUp))
                                         {
                                             greenFlow.CalcBandwidth(artlist, upNodeId, upIdx, percentile, false, LocalArt, LocalZne);
                                             label = BandLabel(upIdx, nextPlan, " Link Band ");
@@ -360,7 +360,7 @@ namespace SynchroStudio.Synchro.Views
                                             textY = (int)(dx.Y + 1d);
                                             canv.DrawText(formattedLabel, new Point(textX, textY));
                                         }
-                                        if (network.TSShowOptions.Contains(sTSSetOptsEnum.TSArterialA))
+                                        if (network.TSShowOptions.Contains(sTSSetOptsEnum.ShowUp))
                                         {
                                             greenFlow.CalcBandwidth(artlist, upNodeId, upIdx, percentile, true, LocalArt, LocalZne);
                                             label = BandLabel(upIdx, nextPlan, " Arterial Band ");
@@ -405,9 +405,9 @@ namespace SynchroStudio.Synchro.Views
                                 showActuated = false;
                                 if (actuated || nextPlan.IsIntCompatCycle((int)downNode.GetTimePlan().timePlanScenario.mTimePlanCycle))
                                 {
-                                    if (network.TSShowOptions.Contains(sTSSetOptsEnum.TSShowBandwidth))
+                                    if (network.TSShowOptions.Contains(sTSSetOptsEnum.ShowBand))
                                     {
-                                        if (network.TSShowOptions.Contains(sTSSetOptsEnum.TSLinkP))
+                                        if (network.TSShowOptions.Contains(sTSSetOptsEnum.showLinksDown))
                                         {
                                             greenFlow.CalcBandwidth(artlist, downNodeId, downIdx, percentile, false, LocalArt, LocalZne);
                                             label = BandLabel(downIdx, nextPlan, " Link Band ");
@@ -416,7 +416,7 @@ namespace SynchroStudio.Synchro.Views
                                             textY = (int)(dy.Y - ht - 1d);
                                             canv.DrawText(formattedLabel, new Point(textX, textY));
                                         }
-                                        if (network.TSShowOptions.Contains(sTSSetOptsEnum.TSArterialP))
+                                        if (network.TSShowOptions.Contains(sTSSetOptsEnum.ShowDown))
                                         {
                                             greenFlow.CalcBandwidth(artlist, downNodeId, downIdx, percentile, true, LocalArt, LocalZne);
                                             label = BandLabel(downIdx, nextPlan, " Arterial Band ");
@@ -450,7 +450,7 @@ namespace SynchroStudio.Synchro.Views
                     formattedLabel = MakeText(label);
                     textX = (int)(dx.X + dy.X - formattedLabel.Width) / 2;
                     textY = (int)((dx.Y + dy.Y - ht) / 2d);
-                    if (network.TSShowOptions.Contains(sTSSetOptsEnum.TSShowBandwidth))
+                    if (network.TSShowOptions.Contains(sTSSetOptsEnum.ShowBand))
                     {
                         canv.DrawText(formattedLabel, new Point(textX, textY));
                     }

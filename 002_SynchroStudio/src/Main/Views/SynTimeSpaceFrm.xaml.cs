@@ -73,11 +73,11 @@ public partial class SynTimeSpaceFrm : SynParentChildForm
 
     public void BlockBtnClick(object Sender, RoutedEventArgs e)
     {
-        var result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.BLOCKS };
+        var result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.ShowBlock };
         if (result != new SetOf<sTSSetOptsEnum>())
-            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.BLOCKS });
+            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowBlock });
         else
-            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.BLOCKS });
+            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowBlock });
     }
 
 
@@ -91,11 +91,11 @@ public partial class SynTimeSpaceFrm : SynParentChildForm
 
     public void DelayButClick(object Sender, RoutedEventArgs e)
     {
-        var result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.DELAYS };
+        var result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.ShowDelays };
         if (result != new SetOf<sTSSetOptsEnum>())
-            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.DELAYS });
+            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowDelays });
         else
-            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.DELAYS });
+            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowDelays });
     }
 
 
@@ -205,51 +205,51 @@ public partial class SynTimeSpaceFrm : SynParentChildForm
             {
                 case Key.D1:
                 case Key.NumPad1:
-                    SetFlowPercentile(eTSPercent.P15);
+                    SetFlowPercentile(eTSPercent.ts10);
                     break;
                 case Key.D3:
                 case Key.NumPad3:
-                    SetFlowPercentile(eTSPercent.P50);
+                    SetFlowPercentile(eTSPercent.ts30);
                     break;
                 case Key.D5:
                 case Key.NumPad5:
-                    SetFlowPercentile(eTSPercent.P85);
+                    SetFlowPercentile(eTSPercent.ts50);
                     break;
                 case Key.D7:
                 case Key.NumPad7:
-                    SetFlowPercentile(eTSPercent.P95);
+                    SetFlowPercentile(eTSPercent.ts70);
                     break;
                 case Key.D9:
                 case Key.NumPad9:
-                    SetFlowPercentile(eTSPercent.P100);
+                    SetFlowPercentile(eTSPercent.ts90);
                     break;
                 case Key.M:
-                    var result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.BANDS };
+                    var result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.ShowBand };
                     if (result == new SetOf<sTSSetOptsEnum>())
-                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.BANDS });
-                    SetFlowPercentile(eTSPercent.SPECIFIC);
+                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowBand });
+                    SetFlowPercentile(eTSPercent.tsMax);
                     break;
                 case Key.B:
-                    ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.BANDS });
+                    ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowBand });
                     break;
                 case Key.F:
-                    if (((CoreNetwork)GetNet()).TSPercent == eTSPercent.SPECIFIC)
-                        SetFlowPercentile(eTSPercent.P85);
-                    ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.BANDS });
+                    if (((CoreNetwork)GetNet()).TSPercent == eTSPercent.tsMax)
+                        SetFlowPercentile(eTSPercent.ts50);
+                    ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowBand });
                     break;
                 case Key.S:
-                    result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.SUPER };
+                    result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.ShowSuper };
                     if (result != new SetOf<sTSSetOptsEnum>())
-                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.SUPER });
+                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowSuper });
                     else
-                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.SUPER });
+                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowSuper });
                     break;
                 case Key.D:
-                    result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.DELAYS };
+                    result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.ShowDelays };
                     if (result != new SetOf<sTSSetOptsEnum>())
-                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.DELAYS });
+                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowDelays });
                     else
-                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.DELAYS });
+                        ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.ShowDelays });
                     break;
                 case Key.Up:
                     UpBtnClick(this, e);
@@ -328,10 +328,10 @@ public partial class SynTimeSpaceFrm : SynParentChildForm
 
     public void LegendBtnClick(object Sender, RoutedEventArgs e)
     {
-        var result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.LEGEND };
+        var result = ((CoreNetwork)GetNet()).TSShowOptions * new SetOf<sTSSetOptsEnum> { sTSSetOptsEnum.legendOff };
         if (result != new SetOf<sTSSetOptsEnum>())
-            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.LEGEND });
+            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions - new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.legendOff });
         else
-            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.LEGEND });
+            ChangeOptions(((CoreNetwork)GetNet()).TSShowOptions + new SetOf<sTSSetOptsEnum>() { sTSSetOptsEnum.legendOff });
     }
 }

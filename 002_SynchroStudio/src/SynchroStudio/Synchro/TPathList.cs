@@ -216,7 +216,7 @@ namespace SynchroStudio.Synchro
                 loop = false;
                 if (downCycle10 > 0)
                 {
-                    if (net.TSShowOptions.Contains(sTSSetOptsEnum.BandwidthQ))
+                    if (net.TSShowOptions.Contains(sTSSetOptsEnum.ShowBlock))
                     {
                         if (SynVehPathsUnitUnit.depArray.FindAverageFlowRate() < SynVehPathsUnitUnit.arrArray.FindAverageFlowRate())
                         {

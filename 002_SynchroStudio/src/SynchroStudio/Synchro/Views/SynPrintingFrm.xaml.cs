@@ -65,7 +65,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception exception)
             {
-                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exception.Message, "SynPrintingFrm.PrintSetup1_Click", aExceptionLevel: SynchroStudioCore.Common.SupportClasses.TExceptionLevel.ELWarning);
+                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exception.Message, "SynPrintingFrm.PrintSetup1_Click", aExceptionLevel: SynchroStudioCore.Common.SupportClasses.TExceptionLevel.elLogOnly);
             }
         }
 
@@ -145,8 +145,8 @@ namespace SynchroStudio.Synchro.Views
             TSScale.Visibility = bTimeSpace ? Visibility.Visible : Visibility.Hidden;
             VFit.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleHeight;
             VFixed.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleFixed;
-            VExpand.IsChecked = !net.TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.showSegsOptPrintNoTSheightAdjust);
-            ColorPrint.IsChecked = net.TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.showOptPrintTimeSpaceInColor);
+            VExpand.IsChecked = !net.TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsSquashShort);
+            ColorPrint.IsChecked = net.TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPrintColor);
             Pages.Value = mPrintingSetupPrintInfo.mPagesFitOn;
             VertScale.Decimal = net.MetDec();
             VertScale.Value = net.mTimeSpaceVertScale;
@@ -192,19 +192,19 @@ namespace SynchroStudio.Synchro.Views
                     mPrintingSetupPrintInfo.mPagesFitOn = Pages.Value;
                     if (VExpand.IsChecked == true)
                     {
-                        net.TSShowOptions.Exclude(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.showSegsOptPrintNoTSheightAdjust);
+                        net.TSShowOptions.Exclude(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsSquashShort);
                     }
                     else
                     {
-                        net.TSShowOptions.Include(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.showSegsOptPrintNoTSheightAdjust);
+                        net.TSShowOptions.Include(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsSquashShort);
                     }
                     if (ColorPrint.IsChecked == true)
                     {
-                        net.TSShowOptions.Include(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.showOptPrintTimeSpaceInColor);
+                        net.TSShowOptions.Include(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPrintColor);
                     }
                     else
                     {
-                        net.TSShowOptions.Exclude(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.showOptPrintTimeSpaceInColor);
+                        net.TSShowOptions.Exclude(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPrintColor);
                     }
 
                     net.mTimeSpaceVertScale = (short)VertScale.Value;

@@ -80,20 +80,20 @@ namespace SynchroStudio.Synchro.Views
                     PercentCombo.Items.Add(new { Text = PERCENT_NAMES[i], Value = i });
                 }
             }
-            DelayBut.IsChecked = options.Contains(sTSSetOptsEnum.DELAYS);
-            SuperBut.IsChecked = options.Contains(sTSSetOptsEnum.SUPER);
-            BlockBtn.IsChecked = options.Contains(sTSSetOptsEnum.BLOCKS);
-            StyleCombo.SelectedIndex = options.Contains(sTSSetOptsEnum.BANDS) ? 1 : 0;
+            DelayBut.IsChecked = options.Contains(sTSSetOptsEnum.ShowDelays);
+            SuperBut.IsChecked = options.Contains(sTSSetOptsEnum.ShowSuper);
+            BlockBtn.IsChecked = options.Contains(sTSSetOptsEnum.ShowBlock);
+            StyleCombo.SelectedIndex = options.Contains(sTSSetOptsEnum.ShowBand) ? 1 : 0;
             PercentCombo.SelectedIndex = (int)GetNet().TSPercent;
         }
 
         public void SuperButClick(object Sender, RoutedEventArgs e)
         {
             SetOf<sTSSetOptsEnum> options = GetNet().TSShowOptions;
-            if (options.Contains(sTSSetOptsEnum.SUPER))
-                ChangeOptions(options - new SetOf<sTSSetOptsEnum>(sTSSetOptsEnum.SUPER));
+            if (options.Contains(sTSSetOptsEnum.ShowSuper))
+                ChangeOptions(options - new SetOf<sTSSetOptsEnum>(sTSSetOptsEnum.ShowSuper));
             else
-                ChangeOptions(options + new SetOf<sTSSetOptsEnum>(sTSSetOptsEnum.SUPER));
+                ChangeOptions(options + new SetOf<sTSSetOptsEnum>(sTSSetOptsEnum.ShowSuper));
         }
 
         public void StyleComboClick(object Sender, RoutedEventArgs e)
@@ -105,9 +105,9 @@ namespace SynchroStudio.Synchro.Views
         {
             SetOf<sTSSetOptsEnum> options = GetNet().TSShowOptions;
             bool bands = StyleCombo.SelectedIndex == 1;
-            if (bands != options.Contains(sTSSetOptsEnum.BANDS))
+            if (bands != options.Contains(sTSSetOptsEnum.ShowBand))
             {
-                ChangeOptions(bands ? options + new SetOf<sTSSetOptsEnum>(sTSSetOptsEnum.BANDS) : options - new SetOf<sTSSetOptsEnum>(sTSSetOptsEnum.BANDS));
+                ChangeOptions(bands ? options + new SetOf<sTSSetOptsEnum>(sTSSetOptsEnum.ShowBand) : options - new SetOf<sTSSetOptsEnum>(sTSSetOptsEnum.ShowBand));
             }
         }
 
@@ -301,7 +301,7 @@ namespace SynchroStudio.Synchro.Views
         // the boxes' sizes: the delay box shows with the delays, the diagram takes the rest of the window
         private void SetBoxes()
         {
-            bool delays = GetNet().TSShowOptions.Contains(sTSSetOptsEnum.DELAYS);
+            bool delays = GetNet().TSShowOptions.Contains(sTSSetOptsEnum.ShowDelays);
             DelayBox.Visibility = delays ? Visibility.Visible : Visibility.Collapsed;
             DelayHeaderBoxContainer.Visibility = DelayBox.Visibility;
             double width = RootPanel.ActualWidth - NameBox.Width - (delays ? DelayBox.Width : 0) - TimeSpaceScroll.Width - 8;
@@ -477,7 +477,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 PaintTimingBar(dc, n, vscroll, frmRct);
             }
-            if (!GetNet().TSShowOptions.Contains(sTSSetOptsEnum.LEGEND))
+            if (!GetNet().TSShowOptions.Contains(sTSSetOptsEnum.legendOff))
                 PaintLegend(dc, frmRct);
             dc.Pop();
         }

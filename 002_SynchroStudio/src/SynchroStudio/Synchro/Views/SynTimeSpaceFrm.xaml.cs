@@ -191,7 +191,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception E)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynTimeSpaceFrm.PrintTimeSpaceWindow", SynchroStudioCore.Common.SupportClasses.TExceptionLevel.elPrimaryAlert, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynTimeSpaceFrm.PrintTimeSpaceWindow", SynchroStudioCore.Common.SupportClasses.TExceptionLevel.elError, "Main");
             }
 
             SynMainFrmModel.frmSynchroMain.IsEnabled = true;

@@ -881,8 +881,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         HALT = elTerminate,
         // mw-vol: the volume diagram's name
         Error = elError,
-        // mw-ts (issue 12): the time-space window's (an error shown to the user) and the printing setup's names
-        elPrimaryAlert = elError, ELWarning = elLogOnly,
         // The signing window's level of an error it catches and reports (mw-props).
         Normal = elError, excNormal = elError,
         // mw-sim (issue 13): SimTraffic's window's names

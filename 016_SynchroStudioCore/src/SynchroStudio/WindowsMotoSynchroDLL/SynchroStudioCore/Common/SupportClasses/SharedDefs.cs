@@ -335,9 +335,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ts50,
         ts70,
         ts90,
-        tsMax,
-        // mw-ts (issue 12): the time-space window's names; its keys 1, 3, 5, 7, 9 and M pick them in this order
-        P15 = ts10, P50 = ts30, P85 = ts50, P95 = ts70, P100 = ts90, SPECIFIC = tsMax
+        tsMax
     }
 
     #region eTagType enum
@@ -873,12 +871,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         tsSquashShort = 11,
         ShowBlock = 12, // was showDil
         legendOff = 13,
-        // mw-ts (issue 12): the time-space window's and its printing setup's names (A = up, P = down, as the scale
-        // dialog's colours 0-2 and 3-5); the blocked-overlap button shows the queues that fill a link
-        BLOCKS = ShowBlock, DELAYS = ShowDelays, BANDS = ShowBand, SUPER = ShowSuper, LEGEND = legendOff,
-        TSShowBandwidth = ShowBand, TSArterialA = ShowUp, TSArterialP = ShowDown, TSOffsetMvmtA = ShowLeftsUp,
-        TSOffsetMvmtP = ShowLeftsDown, TSLinkA = showLinksUp, TSLinkP = showLinksDown, TSStreetOffsets = ShowBlock,
-        BandwidthQ = ShowBlock, showSegsOptPrintNoTSheightAdjust = tsSquashShort, showOptPrintTimeSpaceInColor = tsPrintColor,
         // mw-map (issue 14): the scale window's transit options (departures, walk, transfer, berth, aboard,
         // extended wait) and its cut labels on fixed lines
         tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20
