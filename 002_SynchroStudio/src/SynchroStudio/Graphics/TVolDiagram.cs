@@ -64,7 +64,7 @@ namespace SynchroStudio.Graphics
 
         private int VolDiagramTextHeight()
         {
-            return NetManagerHelper.gNetManager.mNetTerrainItemsSizes[14];
+            return (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[14];
         }
 
 
@@ -403,14 +403,14 @@ namespace SynchroStudio.Graphics
             {
                 if (l.PhaseId(SIM_ProtPermPhaseType.Protected, 0) == 0)
                 {
-                    if (ApproachHelper.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Protected)
-                        || ApproachHelper.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Permited))
+                    if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Protected)
+                        || ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Permited))
                     {
                         return result;
                     }
                 }
-                else if (ApproachHelper.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Permited)
-                        && ApproachHelper.EqualPhases(l, SIM_ProtPermPhaseType.Protected, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Protected))
+                else if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Permited)
+                        && ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Protected, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Protected))
                 {
                     return result;
                 }

@@ -488,7 +488,7 @@ namespace SynchroStudio.Synchro
                         if (ProtJ is CoreUnsig)
                         {
                             SynUnsignalCalcHelper.PerformHCMCalc((CoreUnsig)ProtJ);
-                            if (((CoreUnsig)ProtJ).UNS_IntType == eUnsigType.UNS_TYPE_STOP)
+                            if (((CoreUnsig)ProtJ).UNS_IntType <= eUnsigType.uAllWay)
                             {
                                 ProtC = ((CoreUnsig)ProtJ).mNodeDelay;
                                 if (InfoType == eGridInfo.NodeHCM2010LOS)
@@ -672,8 +672,8 @@ namespace SynchroStudio.Synchro
 
                                 case HcmTypeCode.AllWayStop:
                                 {
-                                    aHCM2010 = GraphicsConstants.FillHCM6thData(ProtJ, ref loHCMType);
-                                    Txt1 = System.Convert.ToChar(aHCM2010.PointerAWSC.Value.IntersectionInformation.levelOfService_intersection).ToString();
+                                    var aHCM6th = GraphicsConstants.FillHCM6thData(ProtJ, ref loHCMType);
+                                    Txt1 = System.Convert.ToChar(aHCM6th.PointerAWSC.Value.IntersectionInformation.levelOfService_intersection).ToString();
                                     
 
                                     break;
@@ -783,8 +783,8 @@ namespace SynchroStudio.Synchro
 
                                     case HcmTypeCode.AllWayStop:
                                         {
-                                            aHCM2010 = GraphicsConstants.FillHCM7thData(ProtJ, ref loHCMType);
-                                            Txt1 = System.Convert.ToChar(aHCM2010.PointerAWSC.Value.IntersectionInformation.levelOfService_intersection).ToString();
+                                            var aHCM7th = GraphicsConstants.FillHCM7thData(ProtJ, ref loHCMType);
+                                            Txt1 = System.Convert.ToChar(aHCM7th.PointerAWSC.Value.IntersectionInformation.levelOfService_intersection).ToString();
 
 
                                             break;

@@ -3,7 +3,7 @@ namespace SynchroStudio.Graphics
     // The simulation's shared constants and tables (declared nowhere in the first commit; the program's name for the old
     // VehicleUnitUnit, whose gVehTypes it holds). Only what the built code uses: the vehicle and driver types
     // (TFuelInfoManager's table per vehicle type, TParamWnd, TVehicle).
-    public static class GraphicsConstants
+    public static partial class GraphicsConstants
     {
         public static TVehicleTypes gVehTypes { get; set; } = new TVehicleTypes();
     }

@@ -8,7 +8,7 @@ namespace SynchroStudioCore.Synchro
 {
     // An approach as Synchro computes it: its delay and the approach-wide inputs and results of the ICU and
     // unsignalized (UNS*) methods.
-    public class SynApproach : CoreApproach
+    public partial class SynApproach : CoreApproach
     {
         // ICU (filled by SynNodeSModel.PerformICUCalc).
         public double ICUPedFreq;

@@ -506,6 +506,11 @@ namespace SynchroStudioCore.Synchro
                     info = back;
                 }
             }
+            // mw-vol: the approach keeps the factor for the map's link information
+            if (NetNode(nodeId)?.GetApproach(approachId) is SynApproach kept)
+            {
+                kept.mApproachCoordFactor = info.noCoordination ? 0 : info.coordinatabilityFactor;
+            }
             return info;
         }
 

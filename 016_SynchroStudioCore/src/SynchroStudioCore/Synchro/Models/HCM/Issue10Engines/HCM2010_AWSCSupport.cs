@@ -6,7 +6,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 // engine (HCM2010AWSCSupportUnit.HCM_AllWayStopControl) from a node, built by HCM_AWSCSupportBase.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
-    public class HCM2010_AWSCSupport : HCM_AWSCSupportBase
+    public partial class HCM2010_AWSCSupport : HCM_AWSCSupportBase
     {
         public int InitializeIntersectionData(CoreNode node, ref HCM2010_InStructPtrAWSC hcmInPtrAWSC)
         {

@@ -6,7 +6,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 // engine (HCM6thAWSCSupportUnit.HCM_AllWayStopControl) from a node, built by HCM_AWSCSupportBase.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
-    public class HCM6th_AWSCSupport : HCM_AWSCSupportBase
+    public partial class HCM6th_AWSCSupport : HCM_AWSCSupportBase
     {
         public int InitializeIntersectionData(CoreNode node, ref HCM6th_InStructPtrAWSC hcmInPtrAWSC)
         {

@@ -6,7 +6,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 // engine (HCM7thAWSCSupportUnit.HCM_AllWayStopControl) from a node, built by HCM_AWSCSupportBase.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
-    public class HCM7th_AWSCSupport : HCM_AWSCSupportBase
+    public partial class HCM7th_AWSCSupport : HCM_AWSCSupportBase
     {
         public int InitializeIntersectionData(CoreNode node, ref HCM7th_InStructPtrAWSC hcmInPtrAWSC)
         {

@@ -1,0 +1,58 @@
+using SynchroStudio.Graphics;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Synchro.Constants;
+using SynchroStudioCore.Synchro.Structs;
+using Xunit;
+
+namespace SynchroStudioTests.Maps
+{
+    // The map's volume diagrams: the arrows of each lane of an approach (TVolDiagram's lane view; a four-leg signal whose
+    // eastbound right turn has no lane of its own) and the level of service of an unsignalized node (NetworkVolDiagram).
+    public class VolDiagramTests
+    {
+        [Fact]
+        public void LaneArrowsCarryTheSharedMovements()
+        {
+            var net = new SynNetwork(null, false);
+            var sig = (SynSignal)net.BuildNode(eObjType.OT_SIGNAL, 1);
+            sig.mCNodePoint = new PointInfo { x = 0, y = 0 };
+            int[,] xy = { { -1000, 0 }, { 1000, 0 }, { 0, 1000 }, { 0, -1000 } };
+            for (int i = 0; i < 4; i++)
+            {
+                net.BuildNode(eObjType.OT_NODE, i + 2).mCNodePoint = new PointInfo { x = xy[i, 0], y = xy[i, 1] };
+                sig.AddApproachFromNode(i + 2, 0, true);
+                net.NetNode(i + 2).AddApproachFromNode(1, 0, true);
+            }
+            int eb = sig.FindApproachIdFromNode(2);
+            CoreApproach app = sig.GetApproach(eb);
+            sig.GetLG(eb, DirectionEnum.LN_LEFT_TURN).mLaneGroupLanesNumber = 1;
+            sig.GetLG(eb, DirectionEnum.LN_THRU).mLaneGroupLanesNumber = 2;
+            sig.GetLG(eb, DirectionEnum.LN_RIGHT_TURN).mLaneGroupLanesNumber = 0;
+
+            SetOf<DirectionEnum> left = GraphicsConstants.GetLaneUse(app, DirectionEnum.LN_LEFT_TURN, 0);
+            SetOf<DirectionEnum> inner = GraphicsConstants.GetLaneUse(app, DirectionEnum.LN_THRU, 0);
+            SetOf<DirectionEnum> outer = GraphicsConstants.GetLaneUse(app, DirectionEnum.LN_THRU, 1);
+
+            Assert.True(left.Contains(DirectionEnum.LN_LEFT_TURN));
+            Assert.False(left.Contains(DirectionEnum.LN_THRU));
+            Assert.True(inner.Contains(DirectionEnum.LN_THRU));
+            Assert.False(inner.Contains(DirectionEnum.LN_RIGHT_TURN));
+            Assert.True(outer.Contains(DirectionEnum.LN_THRU));
+            Assert.True(outer.Contains(DirectionEnum.LN_RIGHT_TURN));
+            Assert.False(GraphicsConstants.GetLaneUse(app, DirectionEnum.LN_THRU, 2).Contains(DirectionEnum.LN_THRU));
+        }
+
+        [Fact]
+        public void UnsignalizedLevelOfServiceFollowsTheDelayBands()
+        {
+            Assert.Equal("A", SynConstants.DoHCMUnsLos(10));
+            Assert.Equal("B", SynConstants.DoHCMUnsLos(10.1));
+            Assert.Equal("C", SynConstants.DoHCMUnsLos(25));
+            Assert.Equal("D", SynConstants.DoHCMUnsLos(30));
+            Assert.Equal("E", SynConstants.DoHCMUnsLos(50));
+            Assert.Equal("F", SynConstants.DoHCMUnsLos(9999));
+        }
+    }
+}
