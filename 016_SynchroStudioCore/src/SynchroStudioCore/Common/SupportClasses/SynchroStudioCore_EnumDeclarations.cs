@@ -383,7 +383,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_FileMode
     {
         SIM_WRITE_FILE = 0,
-        SIM_READ_FILE = 1
+        SIM_READ_FILE = 1,
+        // mw-sim (issue 13): SimTraffic's window's name (a run's history opened to play it)
+        fmOpenRead = SIM_READ_FILE
     }
 
     public enum SIM_HistoryRecordType : byte
@@ -463,7 +465,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_PaintingPrinting
     {
         SIM_PAINTING = 0,
-        SIM_PRINTING = 1
+        SIM_PRINTING = 1,
+        // mw-sim (issue 13): SimTraffic's map canvas's name
+        stPainting = SIM_PAINTING
     }
 
     public enum SIM_PedHoldEnum
@@ -509,7 +513,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         ZOOM_100_PERCENT = 3,
         ZOOM_150_PERCENT = 4,
         ZOOM_200_PERCENT = 5,
-        ZOOM_400_PERCENT = 6
+        ZOOM_400_PERCENT = 6,
+        // mw-ts (issue 12): the Synchro print preview's names of its zoom list (fit to page = fit the height)
+        SPZ_Fit_To_Page = ZOOM_TO_HEIGHT, SPZ_Fit_To_Width = ZOOM_TO_WIDTH, SPZ_Percent_50 = ZOOM_50_PERCENT,
+        SPZ_Percent_100 = ZOOM_100_PERCENT, SPZ_Percent_150 = ZOOM_150_PERCENT, SPZ_Percent_200 = ZOOM_200_PERCENT,
+        SPZ_Percent_400 = ZOOM_400_PERCENT
     }
 
     public enum SIM_PriorityEnum
@@ -651,7 +659,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         OFFSET_FROM_CURRENT_TIME = 1,
         OFFSET_NONE_FROM_START_TIME = 2,
         SIM_TIME_OFFSET_ABSOLUTE = 3,
-        SIM_TIME_OFFSET_RELATIVE = 4
+        SIM_TIME_OFFSET_RELATIVE = 4,
+        // mw-sim (issue 13): SimTraffic's window's names: a step from the current time, the history start
+        SeekTime = SIM_TIME_OFFSET_RELATIVE, lotZero = SIM_TIME_OFFSET_ABSOLUTE, sERDay = SIM_TIME_OFFSET_ABSOLUTE
     }
 
     public enum SIM_TrafficSignalEnum
@@ -861,6 +871,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
+        // mw-map (issue 14)
+        LevelError = elError,
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
@@ -868,7 +880,13 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The MVVM controller's name of the level that stops the program.
         HALT = elTerminate,
         // mw-vol: the volume diagram's name
-        Error = elError
+        Error = elError,
+        // mw-ts (issue 12): the time-space window's (an error shown to the user) and the printing setup's names
+        elPrimaryAlert = elError, ELWarning = elLogOnly,
+        // The signing window's level of an error it catches and reports (mw-props).
+        Normal = elError, excNormal = elError,
+        // mw-sim (issue 13): SimTraffic's window's names
+        plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly
     }
 
     public enum TFieldType
@@ -949,6 +967,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         fvUseCurrent = 0,
         fvSidePanel = 1,
         fvFullScreen = 2,
+        // mw-map (issue 14): the map window's names: its clicks keep the current view (fFormFrame), the link menu
+        // opens the regular view, the screen detail its own (full) window
+        fFormFrame = fvUseCurrent, formRegularView = fvSidePanel, formFullScreenView = fvFullScreen, fvNewWindow = fvFullScreen,
         // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
         // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
