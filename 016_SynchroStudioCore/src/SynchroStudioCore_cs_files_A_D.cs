@@ -249,8 +249,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,
         Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
         AllWayStop = UNSIGNALLED_CONTROLLER_TYPE,
-        // mw-vol: the network diagram's name
-        intersection_is_roundabout = CIRCLE_CONTROLLER_TYPE,
         // The signing window's second row lineup ("Signing Settings", not HCM 2000's stop signing): the roundabout (mw-props).
         TwlTlStop = CIRCLE_CONTROLLER_TYPE
     }

@@ -208,7 +208,7 @@ namespace SynchroStudio.Graphics
                         switch (net.mMapDiagramType)
                         {
                             case eTextType.tkACVPHourly:
-                                LaneGroupVolumeSpec = l.GetVolSpec(new SetOf<sVolAdjustsEnum>{ sVolAdjustsEnum.volACVPHourly });
+                                LaneGroupVolumeSpec = l.GetVolSpec(new SetOf<sVolAdjustsEnum>{ sVolAdjustsEnum.VOL_ADJ_GROWTH });
                                 if (LaneGroupVolumeSpec == 0 && !mVolDiagramApproach.IsLaned(dir))
                                 {
                                     continue;
@@ -654,11 +654,11 @@ namespace SynchroStudio.Graphics
             {
                 switch (mVolDiagramApproach.approachScenario.mApproachUnsigType)
                 {
-                    case SIM_UnsigAproachType.SAT_SYN_STOP:
+                    case SIM_UnsigAproachType.UNSIGNAL_STOP:
                         result = "Stop";
                         break;
 
-                    case SIM_UnsigAproachType.SAT_SYN_YIELD:
+                    case SIM_UnsigAproachType.UNSIGNAL_YIELD:
                         result = "Yield";
                         break;
                 }

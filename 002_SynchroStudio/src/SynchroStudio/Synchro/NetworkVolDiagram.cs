@@ -172,7 +172,7 @@ namespace SynchroStudio.Synchro
             }
             else if (aNode is CoreIntersection)
             {
-                if (aNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.intersection_is_roundabout)
+                if (aNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
                 {
                     lHCMType = HcmTypeCode.Roundabout;
                 }
@@ -401,7 +401,7 @@ namespace SynchroStudio.Synchro
                                                             }
                                                             else
                                                             {
-                                                                net.UpdateApproachCoordFactor(k, x, new SetOf<sHereOrThereEnum> { sHereOrThereEnum.HereEnum, sHereOrThereEnum.ThereEnum });
+                                                                net.UpdateApproachCoordFactor(k, x, new SetOf<sHereOrThereEnum> { sHereOrThereEnum.SIM_USE_THIS_NODE, sHereOrThereEnum.SIM_USE_NEXT_NODE });
                                                                 ProtI = ((SynApproach)ProtJ.mApproachs[x]).mApproachCoordFactor;
                                                             }
                                                             AddLinkDiagramText(net, img, Lay, Sty, ProtJ, x, false, infoType, GrapHelpUnitUnit.dStr(ProtI));

@@ -701,9 +701,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         UNSIGNAL_FREE = 0,
         UNSIGNAL_STOP = 1,
-        UNSIGNAL_YIELD = 2,
-        // mw-vol: the volume diagram's names
-        SAT_SYN_STOP = UNSIGNAL_STOP, SAT_SYN_YIELD = UNSIGNAL_YIELD
+        UNSIGNAL_YIELD = 2
     }
 
     public enum SIM_VirtualControllerRowEnum

@@ -690,9 +690,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
     [Flags]
     public enum sHereOrThereEnum {
         SIM_USE_THIS_NODE = 0,
-        SIM_USE_NEXT_NODE = ( 1 << 0),
-        // mw-vol: the network diagram's names (coordination factor at this node / at the next one)
-        HereEnum = SIM_USE_THIS_NODE, ThereEnum = SIM_USE_NEXT_NODE
+        SIM_USE_NEXT_NODE = ( 1 << 0)
     }
     #endregion
 
@@ -900,8 +898,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va8 = 9,
         va9 = 10,
         pcapLimit = 11,
-        // mw-vol: the volume diagram's hourly volume (growth applied)
-        volACVPHourly = VOL_ADJ_GROWTH,
         // mw-props (issue 18): the volume balance window asks for the volume as entered (GetVolSpec applies no adjustment
         // for these), without growth or weights
         adjVolume = 12,
