@@ -1,9 +1,13 @@
 using SynchroStudio.Graphics;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
+using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
+using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using SynchroStudioCore.Synchro.Structs;
+using SynchroStudioTests.HCM;
 using Xunit;
 
 namespace SynchroStudioTests.Maps
@@ -42,6 +46,34 @@ namespace SynchroStudioTests.Maps
             Assert.True(outer.Contains(DirectionEnum.LN_THRU));
             Assert.True(outer.Contains(DirectionEnum.LN_RIGHT_TURN));
             Assert.False(GraphicsConstants.GetLaneUse(app, DirectionEnum.LN_THRU, 2).Contains(DirectionEnum.LN_THRU));
+        }
+
+        // The node information's HCM 7th data of a two-way stop (the four-leg node of the HCM tests, EB/WB free): the
+        // node is taken as a two-way stop and its analysis is the TWSC support's on the same node.
+        [Fact]
+        public void HcmDataOfATwoWayStopNodeIsItsTwoWayStopAnalysis()
+        {
+            var session = new SynchroProjectModel(System.Guid.NewGuid());
+            session.InitSession();
+            var net = new SynNetwork(new CoreProject(session), false);
+            net.networkScenario.mAnalysisPeriodMins = 15;
+            CoreUnsig node = FourLegNode.Build(net);
+            FourLegNode.Volumes(node, FourLegNode.EB, 50, 500, 100);
+            FourLegNode.Volumes(node, FourLegNode.WB, 40, 400, 60);
+            FourLegNode.Volumes(node, FourLegNode.NB, 30, 20, 100);
+            FourLegNode.Volumes(node, FourLegNode.SB, 25, 15, 50);
+            node.GetApproach(FourLegNode.EB).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+            node.GetApproach(FourLegNode.WB).approachScenario.mApproachUnsigType = SIM_UnsigAproachType.UNSIGNAL_FREE;
+
+            HcmTypeCode type = HcmTypeCode.NON_COMPLIANT;
+            HCM7th_AWSC_TWSC_DataPtrs data = GraphicsConstants.FillHCM7thData(node, ref type);
+
+            var ptr = new HCM7th_InStructPtrTWSC();
+            HCM7th_TWSCSupport.CallTwoWayStopDLL(node, ref ptr, HCM7th_TWSCSupport.InitializeIntersectionData(node, ref ptr));
+            Assert.Equal(HcmTypeCode.TWSC, type);
+            Assert.Null(data.PointerAWSC);
+            Assert.True(data.PointerTWSC.Value.IntersectionInformation.controlDelay_intersection > 0);
+            Assert.Equal(ptr.Value.IntersectionInformation.controlDelay_intersection, data.PointerTWSC.Value.IntersectionInformation.controlDelay_intersection);
         }
 
         [Fact]
