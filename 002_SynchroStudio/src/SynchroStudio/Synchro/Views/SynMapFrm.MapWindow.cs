@@ -20,6 +20,33 @@ namespace SynchroStudio.Synchro.Views
             PaintHighlightsAndFinishDraw();
         }
 
+        // The main window passes the map its keys while a side form has the focus: the map panel's own keys (arrows
+        // scroll, +/- zoom, Esc ends a tool); the other keys stay the side form's.
+        public void SideFormKeyDown(object Sender, System.Windows.Input.KeyEventArgs e)
+        {
+            MapPanel1.CheckKeyDown(Sender, ref e);
+        }
+
+        // The intersection list's choice: the map centred on the node, at the same scale.
+        public void ZoomToInt(int nodeId)
+        {
+            CoreNode node = GetNet().NetNode(nodeId);
+            if (node == null)
+            {
+                return;
+            }
+            MapPanel1.ZoomCenter(node.mCNodePoint);
+            InvalidateBackground(true);
+        }
+
+        // The main window's Map Settings: the settings window for the network shown, then the map drawn anew.
+        public void MapSetting(System.Windows.Window owner)
+        {
+            var settings = new SynMapsetFrm { Owner = owner };
+            settings.Show(this, GetNet());
+            InvalidateBackground(true);
+        }
+
         // A point clicked inside a node is taken as that node's point (links start and end on nodes).
         private void AdjustPoint(ref PointInfo pt)
         {
