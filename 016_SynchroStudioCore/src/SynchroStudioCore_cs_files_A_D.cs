@@ -226,7 +226,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
 
     public enum CompressionType {
         MJpeg = 0, Mpeg4 = 1,
-        Uncompressed = 2
+        Uncompressed = 2,
+        // mw-sim (issue 13): the names SimTraffic's video recorder and CompressionInfo spell
+        MJPEG = MJpeg, VCM = Mpeg4, Codec = Mpeg4, NONE = Uncompressed
     }
 
     public enum ControlTypeEnum : byte {
@@ -246,7 +248,11 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Roundabout = CIRCLE_CONTROLLER_TYPE, ctRoundabout = CIRCLE_CONTROLLER_TYPE, ctRABT = CIRCLE_CONTROLLER_TYPE,
         ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,
         Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
-        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE
+        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE,
+        // mw-vol: the network diagram's name
+        intersection_is_roundabout = CIRCLE_CONTROLLER_TYPE,
+        // The signing window's second row lineup ("Signing Settings", not HCM 2000's stop signing): the roundabout (mw-props).
+        TwlTlStop = CIRCLE_CONTROLLER_TYPE
     }
 
     [Flags]
@@ -299,13 +305,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Initial, New, UpdateOverallBest, OptimizationsMinDelayScore
     }
     public enum DirectionEnum : byte {
-        LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA,
-        // mw-map (issue 14): the map window pieces' names: the first and last lane group of an approach
-        DIR_EB_RIGHT = LN_U_TURN, Right2Left = LN_U_TURN, DIR_NB_ALL = LN_NA,
-        // The main window's name of the first lane group.
-        AThru = LN_U_TURN,
-        // mw-tools (issue 20): the developer panel's bounds of its loops over an approach's lane groups
-        ND = LN_NONE, EBR = LN_RIGHT_TURN_2
+        LN_NONE, LN_U_TURN, LN_LEFT_TURN_2, LN_LEFT_TURN, LN_THRU, LN_RIGHT_TURN, LN_RIGHT_TURN_2, LN_MID, LN_EXIT, LN_SINK, LN_NA
     }
 
     [Flags]

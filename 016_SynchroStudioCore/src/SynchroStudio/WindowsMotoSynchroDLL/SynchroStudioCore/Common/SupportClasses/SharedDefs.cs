@@ -264,7 +264,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowExitLanes,
         rowCritGap,
         rowFollowUp,
-        rowNone
+        rowNone,
+        // The signing window's names of its rows (mw-props).
+        Volume = rowFutureVol, SignControl = rowSignControl, MedianWidth = rowMedianWidth, TWLTLMedian = rowTWLTL,
+        Channelization = rowChannel, CriticalGap = rowCritGap, FollowupTime = rowFollowUp, VolumeCapacity = rowVolCap,
+        ControlDelay = rowControlDelay, LevelOfService = rowLOS, Queue95 = rowQueue95, ApproachDelay = rowAppDelay,
+        ExitLanes = rowExitLanes
     };
     #endregion
     public enum eSplitMode {
@@ -399,7 +404,14 @@ namespace SynchroStudioCore.Common.SupportClasses {
         HCM6_VCResults = ttHCM6thVC, HCM1_VCResults = ttHCM2010VC, TT_HCM_Delay_App = ttHCM7thDelay,
         TT_HCM_LOS_App_2010 = ttHCM6thDelay, TT_HCM_Delay_App_2010 = ttHCM2010Delay, TT_HCM_LOS_App = ttHCM7thLOS,
         TT_HCM_LOS_App_2000 = ttHCM6thLOS, TT_HCM_Delay_App_2000 = ttHCM2010LOS, TT_HCM_VC_App = ttHCM7thVC,
-        TT_HCM_VC_App_2000 = ttHCM6thVC, TT_HCM_VC_App_2010 = ttHCM2010VC
+        TT_HCM_VC_App_2000 = ttHCM6thVC, TT_HCM_VC_App_2010 = ttHCM2010VC,
+        // mw-vol: the volume diagram's names; the traffic impact (TIA) diagrams have values of their own after ttDevVolumes
+        View = ttLanes, No_Text = ttNone, tkACVPHourly = ttVolumes, tkHCMDelay = ttHCM2010Delay, tkHCMLOS = ttHCM2010LOS, tkHCMVolume = ttHCM2010VC,
+        tkHCM6thDelay = ttHCM6thDelay, tkHCM6thLOS = ttHCM6thLOS, tkHCM6thVolume = ttHCM6thVC, HCM7thControlDelay = ttHCM7thDelay, HCM7thLOS = ttHCM7thLOS,
+        HCM7thVolumeToCapacity = ttHCM7thVC, TIACapacity = ttDevVolumes + 1, TIACapacityLOS = ttDevVolumes + 2, TIACapacityPhasingNo = ttDevVolumes + 3,
+        TIACapacityStateFlow = ttDevVolumes + 4, TIACapacityIconFlow = ttDevVolumes + 5, TIADevClassification = ttDevVolumes + 6,
+        TIAAdjBarrGroupDevVolNo = ttDevVolumes + 7, TIAAdjBarrGroupFutVolNo = ttDevVolumes + 8, TIAAdjBarrGroupDevLOS = ttDevVolumes + 9,
+        TIAAdjBarrGroupAdjFutLOS = ttDevVolumes + 10
     }
 
     #region eTimingRow enum
@@ -480,7 +492,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // The main window's names: the HCM buttons turn away the stops the analysis cannot take (too many legs, invalid
         // signs; a valid two-way stop opens the TWSC window), and open the AWSC window for the all-way stop.
         uiSideStreetStop = uTooMany, uiTWSC = uInvalidSign, uiAWSC = uAllWay, Side_Street_Stop = uTooMany, TWSC = uInvalidSign,
-        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay
+        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay,
+        // The signing window's names of the stops the analysis turns away (mw-props).
+        TooManyLegs = uTooMany, BadSignControl = uInvalidSign, TooManyLanes = uTooManyLanes
     }
     #endregion
 
@@ -676,7 +690,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
     [Flags]
     public enum sHereOrThereEnum {
         SIM_USE_THIS_NODE = 0,
-        SIM_USE_NEXT_NODE = ( 1 << 0)
+        SIM_USE_NEXT_NODE = ( 1 << 0),
+        // mw-vol: the network diagram's names (coordination factor at this node / at the next one)
+        HereEnum = SIM_USE_THIS_NODE, ThereEnum = SIM_USE_NEXT_NODE
     }
     #endregion
 
@@ -689,7 +705,10 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ivReportReady = 3,
         // the history file holds the link information / the statistics (THistoryManager.FlushFile keeps both)
         HIST_LINKINF = 4,
-        HIST_STATS = 5
+        HIST_STATS = 5,
+        // mw-sim (issue 13): SimTraffic's window's names: a history that can be replayed (it holds the link
+        // information), a full one (with its statistics); repeating and playing are states of the play loop
+        sReplayHistory = HIST_LINKINF, hmsFull = HIST_STATS, sRepeatHistory = 6, sPlayingHistory = 7
     }
     #endregion
 
@@ -811,7 +830,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         srSeedDirty = 4,
         sr3dSeedDirty = 5,
         srTimeData = 6,
-        srFileChanged = 7
+        srFileChanged = 7,
+        // mw-sim (issue 13): SimTraffic's window's names: a file opened without history, a network changed since
+        sCreatedNew = srNoFile, sNetworkChanged = srFileChanged
     }
     #endregion
 
@@ -852,15 +873,15 @@ namespace SynchroStudioCore.Common.SupportClasses {
         tsSquashShort = 11,
         ShowBlock = 12, // was showDil
         legendOff = 13,
-        // mw-map (issue 14): the scale window's transit options (departures, walk, transfer, berth, aboard,
-        // extended wait) and its cut labels on fixed lines
-        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20,
         // mw-ts (issue 12): the time-space window's and its printing setup's names (A = up, P = down, as the scale
         // dialog's colours 0-2 and 3-5); the blocked-overlap button shows the queues that fill a link
         BLOCKS = ShowBlock, DELAYS = ShowDelays, BANDS = ShowBand, SUPER = ShowSuper, LEGEND = legendOff,
         TSShowBandwidth = ShowBand, TSArterialA = ShowUp, TSArterialP = ShowDown, TSOffsetMvmtA = ShowLeftsUp,
         TSOffsetMvmtP = ShowLeftsDown, TSLinkA = showLinksUp, TSLinkP = showLinksDown, TSStreetOffsets = ShowBlock,
-        BandwidthQ = ShowBlock, showSegsOptPrintNoTSheightAdjust = tsSquashShort, showOptPrintTimeSpaceInColor = tsPrintColor
+        BandwidthQ = ShowBlock, showSegsOptPrintNoTSheightAdjust = tsSquashShort, showOptPrintTimeSpaceInColor = tsPrintColor,
+        // mw-map (issue 14): the scale window's transit options (departures, walk, transfer, berth, aboard,
+        // extended wait) and its cut labels on fixed lines
+        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20
     }
     #endregion
 
@@ -878,7 +899,13 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va7 = 8,
         va8 = 9,
         va9 = 10,
-        pcapLimit = 11
+        pcapLimit = 11,
+        // mw-vol: the volume diagram's hourly volume (growth applied)
+        volACVPHourly = VOL_ADJ_GROWTH,
+        // mw-props (issue 18): the volume balance window asks for the volume as entered (GetVolSpec applies no adjustment
+        // for these), without growth or weights
+        adjVolume = 12,
+        noWtFact = 13
     }
     #endregion
 }
