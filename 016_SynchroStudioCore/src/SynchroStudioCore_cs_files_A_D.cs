@@ -242,8 +242,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         NONE_CONTROLLER_TYPE,
         BEND_CONTROLLER_TYPE,
         NTCIP_CONTROLLER_TYPE,
-        // mw-map (issue 14): the V12 map piece's name of a signal control on a stop-controlled node
-        ctSignalized = PRETIMED_CONTROLLER_TYPE,
         // The main window's names of the roundabout and the unsignalized (stop) control.
         Roundabout = CIRCLE_CONTROLLER_TYPE, ctRoundabout = CIRCLE_CONTROLLER_TYPE, ctRABT = CIRCLE_CONTROLLER_TYPE,
         ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,

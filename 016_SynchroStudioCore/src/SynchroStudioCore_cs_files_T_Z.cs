@@ -69,9 +69,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         AF_CURBE_IS_PRESENT,
         AF_BIKE_VEHICLE_PARKED,
         AF_CW_MARKED,
-        AF_CW_RRFB,
-        // mw-map (issue 14): the map window's name of the hidden street name
-        cmNewStreetName = AF_HIDE_STREET_NAME
+        AF_CW_RRFB
     }
     public enum SIM_BingMapZoomEnum {
         BING_ZOOM_HIGH, BING_ZOOM_MED, BING_ZOOM_LOW,

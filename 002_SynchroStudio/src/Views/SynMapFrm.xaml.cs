@@ -154,7 +154,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynMapFrm.PrintMapWindow", TExceptionLevel.LevelError);
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynMapFrm.PrintMapWindow", TExceptionLevel.elError);
             }
             finally
             {

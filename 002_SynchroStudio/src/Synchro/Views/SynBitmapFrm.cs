@@ -450,15 +450,15 @@ namespace SynchroStudio.Synchro.Views
 
 			var backgroundGraphics = SynchroDesktopSession.ProjectModel.BackObjectsManager.GetGraphicsObject(mBitmapBackObj) as WPFBackgroundObject;
 
-			if (backgroundGraphics.BackObjPicture == null && mBitmapBackObj.mBackObjType == eBackType.ebImage)
+			if (backgroundGraphics.BackObjPicture == null && mBitmapBackObj.mBackObjType == eBackType.btJPEG)
 			{
 				backgroundGraphics.LoadBackObjPicture(string.IsNullOrEmpty(net.project.FileName) ? "" : Path.GetDirectoryName(net.project.FileName) + @"\");
 			}
-			else if (mBitmapBackObj.mBackObjType == eBackType.ebDXF)
+			else if (mBitmapBackObj.mBackObjType == eBackType.btDXF)
 			{
 				backgroundGraphics.ReadBackObjFromDXF(NetManagerHelper.gNetManager.NetIsMetric());
 			}
-			else if (mBitmapBackObj.mBackObjType == eBackType.ebSHP)
+			else if (mBitmapBackObj.mBackObjType == eBackType.btSHP)
 			{
 				backgroundGraphics.ReadBackObjFromSHP(NetManagerHelper.gNetManager.NetIsMetric());
 			}
@@ -473,11 +473,11 @@ namespace SynchroStudio.Synchro.Views
 			{
 
 				// A bit of a hack here, the DXF and SHX are CAD units not bitmap pixels, so the display needs to be different
-				if (mBitmapBackObj.mBackObjType == eBackType.ebDXF)
+				if (mBitmapBackObj.mBackObjType == eBackType.btDXF)
 				{
 					UnitsLabel.Content = DXFUnitsLabelText;
 				}
-				else if (mBitmapBackObj.mBackObjType == eBackType.ebSHP)
+				else if (mBitmapBackObj.mBackObjType == eBackType.btSHP)
 				{
 					UnitsLabel.Content = SHPUnitsLabelText;
 				}

@@ -54,7 +54,7 @@ namespace SynchroStudio.Synchro.Views
                         tripInfo.FReportApproachId = ((CoreNetwork)this.GetNet()).NetNode(SelectedNodeID)
                                                          .GetReverseApproachId(mSelectedApproachId);
                     }
-                    tripInfo.Display = eReportDisplay.rdWindow;
+                    tripInfo.Display = eReportDisplay.rptColor;
                     fVolUnitMetric = (int)tripInfo.Display;
                     using (var regKey = Registry.CurrentUser.CreateSubKey(GrapHelpUnitUnit.SIM_SYNCHRO_INI_FOLDER)
                                                 ?.CreateSubKey(GrapHelpUnitUnit.REGKEY_REPORT70))
@@ -351,7 +351,7 @@ namespace SynchroStudio.Synchro.Views
 
                                 if (((CoreNetwork)GetNet()).NetNode(SelectedNodeID)
                                             .GetApproach(mSelectedApproachId)
-                                            .GetApproachFlag(SIM_ApproachFlagEnum.cmNewStreetName) == true)
+                                            .GetApproachFlag(SIM_ApproachFlagEnum.AF_HIDE_STREET_NAME) == true)
                                 {
                                     mHideStreetNameMenu.Header = "Show Street Name";
                                 } else

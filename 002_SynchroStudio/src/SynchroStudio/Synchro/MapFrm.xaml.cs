@@ -339,7 +339,7 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
         mapScene.PaintScene(printWi, output_canvas, 13, Colors.Transparent);
         if (this._volDiagram.IsDiagramCreated)
             this._volDiagram.Paint(printWi, output_canvas, 13, Colors.Transparent);
-        if (LicensingUnit.gAppMode == eAppMode.BaseEducational || LicensingUnit.gAppMode == eAppMode.ConsultantEducational)
+        if (LicensingUnit.gAppMode == eAppMode.amEducation || LicensingUnit.gAppMode == eAppMode.amStudent)
         {
             using (TextLayout textLayout = new TextLayout(output_canvas.DirectWriteFactory, "Educational Use Only", output_canvas.GetFont(new FontParameters("Arial", false, false, 30f)), float.PositiveInfinity, float.PositiveInfinity))
             {

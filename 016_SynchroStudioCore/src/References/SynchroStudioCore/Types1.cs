@@ -416,9 +416,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         amEducation,
         amMakeSample,
         amStudent,
-        // mw-map (issue 14): the map window's names of the educational modes
-        BaseEducational = amEducation, educational_evaluation = amEducation, ConsultantEducational = amStudent,
-        educational_student = amStudent,
         // The main window's name of the demo (Reader) mode.
         AppModeSynchroDemo = amDemo,
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
@@ -511,18 +508,13 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         btDXF = 0,
         btSHP,
-        btJPEG,
-        // mw-map (issue 14): the background windows' names (DXF drawing, shape file, image)
-        bkDXF = btDXF, bkSHP = btSHP, ebDXF = btDXF, ebSHP = btSHP, ebImage = btJPEG, eBackType_Bitmap = btJPEG
+        btJPEG
     }
     public enum eBackgroundMapType : int
     {
         bmtLive = 0,
         bmtOffline,
         bmtNone,
-        // mw-map (issue 14): the quick-access bar's and background windows' names (the road map is the live one;
-        // utm: the offline tiles placed from the anchor)
-        eMapNone = bmtNone, eMapRoad = bmtLive, utm = bmtOffline, eBackgroundMap_Offline = bmtOffline,
         // The main window's names.
         eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
         NoMap = bmtNone,
@@ -962,7 +954,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         // times CDRRT), the diagram items of a hit test, the node info screens; values of their own
         CDR = 40, CDRRT = 41, DGR_Volume = 42, DGR_GRating = 43, DGR_LtOvly = 44, niveh = 45, nipedbike = 46, nitiming = 47,
         ninogeom = 48, nigeom = 49, nilaneapp = 50, nilaneleft = 51, nilaneother = 52, niScreen = 53,
-        VOLUME = giVolBal, CAPACITY = giCFCurrent, LINKDETAIL = giLinkNone, NODEDETAIL = giNone,
         // The link and node information names of the main window's pieces (GridInfoBtn routes the link ones to the links).
         NoInfo = giLinkNone, PrimaryName = giLinkSpeed, LinkNo = giCFCurrent, ApproachVol = giCFNatural,
         InitQueue = giLinkLength, FinalQueue = giVolBal, QueueProgress = giVolBalByType, Stops = giDST,

@@ -87,7 +87,7 @@ namespace SynchroStudio.Graphics
         public void ReadBackObjFromDXF(bool isMetric)
         {
             int lUnits = 0;
-            Model.mBackObjType = eBackType.bkDXF;
+            Model.mBackObjType = eBackType.btDXF;
 
             BackObjScene = new BackScene();
             lUnits = 0;
@@ -101,7 +101,7 @@ namespace SynchroStudio.Graphics
         public void ReadBackObjFromSHP(bool isMetric)
         {
             int lUnits;
-            Model.mBackObjType = eBackType.bkSHP;
+            Model.mBackObjType = eBackType.btSHP;
             BackObjScene = new BackScene();
             lUnits = 1;
             if (isMetric == true)
@@ -113,7 +113,7 @@ namespace SynchroStudio.Graphics
     
         public void ReadDXFObjectFromBuffer(DBufferedFile bf, bool isMetric, string dxfFile)
         {
-            Model.mBackObjType = eBackType.bkDXF;
+            Model.mBackObjType = eBackType.btDXF;
 
             BackObjScene = new BackScene();
             BackObjScene.ReadScene(bf);
@@ -137,7 +137,7 @@ namespace SynchroStudio.Graphics
         public void SetBackObjPosition(double back_obj_left, double back_obj_top, int picture_width, int picture_height,
            double feet_per_pixel_x, double feet_per_pixel_y, bool isMetric)
         {
-            if ((Model.mBackObjType == eBackType.bkDXF) || (Model.mBackObjType == eBackType.bkSHP))
+            if ((Model.mBackObjType == eBackType.btDXF) || (Model.mBackObjType == eBackType.btSHP))
             {
                 BackObjScene.ScaleAndMove(feet_per_pixel_x, new PointInfo {
                      x = (int)(back_obj_left), y = (int)(back_obj_top) },

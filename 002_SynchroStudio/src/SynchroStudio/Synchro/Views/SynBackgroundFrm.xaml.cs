@@ -385,7 +385,7 @@ namespace SynchroStudio.Synchro.Views
             this.Cursor = Cursors.Wait;
             try
             {
-                if (cboMapSelection.SelectedIndex == (int)eBackgroundMapType.eBackgroundMap_Offline)
+                if (cboMapSelection.SelectedIndex == (int)eBackgroundMapType.bmtOffline)
                 {
                     RebuildBackObjectList(false);
                 }
@@ -493,7 +493,7 @@ namespace SynchroStudio.Synchro.Views
 
                 case 8:    //Background color
                     {
-                        if (bkobj.mBackObjType == eBackType.eBackType_Bitmap)
+                        if (bkobj.mBackObjType == eBackType.btJPEG)
                         {
                             colorform = new SynColorSelFrm();
                             newcolor = SynchroStudio.Common.SupportClasses.ColorExtensions.IntToColor(GrapHelpUnitUnit.dVal(Convert.ToString(mBackFilesGrid.CurrentCell.Item)));

@@ -871,8 +871,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
-        // mw-map (issue 14)
-        LevelError = elError,
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,

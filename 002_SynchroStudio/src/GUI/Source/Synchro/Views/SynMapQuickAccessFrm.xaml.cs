@@ -103,7 +103,7 @@ namespace SynchroStudio.Synchro.Views
         private void BtnToggleLiveMapClick(object sender, RoutedEventArgs e)
         {
             SetOf<NetworkChangeEnumsSetEnum> set;
-            if (SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.project.BackgroundMapType == eBackgroundMapType.eMapNone)
+            if (SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.project.BackgroundMapType == eBackgroundMapType.bmtNone)
             {
                 SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.BeginTrans(true);
                 SynMainFrmModel.frmSynchroMain.LoadedProject.SaveForUndo(SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork);
@@ -119,7 +119,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.BeginTrans(true);
                 SynMainFrmModel.frmSynchroMain.LoadedProject.SaveForUndo(SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork);
-                SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.project.BackgroundMapType = eBackgroundMapType.eMapNone;
+                SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.project.BackgroundMapType = eBackgroundMapType.bmtNone;
                 set = new SetOf<NetworkChangeEnumsSetEnum>();
                 set.Add(NetworkChangeEnumsSetEnum.MapVisible);
                 SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(set);
@@ -131,11 +131,11 @@ namespace SynchroStudio.Synchro.Views
 
         private void UpdateLiveMapToggleState()
         {
-            if (SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.project.BackgroundMapType == eBackgroundMapType.eMapNone)
+            if (SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.project.BackgroundMapType == eBackgroundMapType.bmtNone)
             {
                 ImageToggleLiveMap.Source = this.Resources["MapImage"] as ImageSource;
                 BtnToggleLiveMap.ToolTip = "Click to toggle Bing map off";
-                SynMainFrmModel.frmSynchroMain.FBackgroundLiveMapOffType = eBackgroundMapType.eMapRoad;
+                SynMainFrmModel.frmSynchroMain.FBackgroundLiveMapOffType = eBackgroundMapType.bmtLive;
                 return;
             }
             else

@@ -281,7 +281,7 @@ namespace SynchroStudio.Synchro.Views
             propertyType = eChildWindow.eNodeForm;
           }
           break;
-        case eTextType.eIntVolumeTitle:
+        case eTextType.ttVolumes:
           if (fromNode is CoreIntersection)
           {
             currentRow = 9;
@@ -320,7 +320,7 @@ namespace SynchroStudio.Synchro.Views
             }
           }
           break;
-        case eTextType.eIntLaneTitle:
+        case eTextType.ttLanes:
         case eTextType.eIntLaneTitle2:
         case eTextType.eIntLaneTitleME:
           if (fromNode is CoreIntersection)
@@ -337,7 +337,7 @@ namespace SynchroStudio.Synchro.Views
             {
               
               propertyType = eChildWindow.eUnsigForm;
-              if (fromNode.GetControlType() == ControlTypeEnum.ctSignalized)
+              if (fromNode.GetControlType() == ControlTypeEnum.PRETIMED_CONTROLLER_TYPE)
                 showRowZero = true;
               else
                 currentRow = diagramType == eTextType.eIntTitle ? 9 : 10;
@@ -387,7 +387,7 @@ namespace SynchroStudio.Synchro.Views
             CoreUnsig unsigned = fromNode as CoreUnsig;
             if (unsigned != null)
             {
-              if (fromNode.GetControlType() == ControlTypeEnum.ctSignalized)
+              if (fromNode.GetControlType() == ControlTypeEnum.PRETIMED_CONTROLLER_TYPE)
               {
                 switch (diagramType)
                 {
@@ -408,7 +408,7 @@ namespace SynchroStudio.Synchro.Views
                 showRowZero = true;
                 eUnsigType ut = unsigned.UNS_IntType;
                 
-                if (ut <= eUnsigType.OLDER_2LN_TWSC)
+                if (ut <= eUnsigType.u2WayEW)
                   propertyType = eChildWindow.eUncontrolTwoLaneTWSCForm;
                 else if (ut == eUnsigType.R587_2LN_TWSC)
                   propertyType = eChildWindow.eUncontrolTwoLaneTWSC587Form;
@@ -455,7 +455,7 @@ namespace SynchroStudio.Synchro.Views
             propertyType = eChildWindow.eSignalForm;
           }
           break;
-        case eTextType.eLinkPhase:
+        case eTextType.ttPhase:
           if (fromNode is CoreSignal)
           {
             currentRow = 26;
@@ -469,7 +469,7 @@ namespace SynchroStudio.Synchro.Views
             propertyType = eChildWindow.eSignalTimingForm;
           }
           break;
-        case eTextType.eLinkGSplit:
+        case eTextType.ttSplit:
           if (fromNode is CoreSignal)
           {
             currentRow = 28;

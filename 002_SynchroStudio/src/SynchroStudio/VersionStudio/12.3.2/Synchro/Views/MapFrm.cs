@@ -139,7 +139,7 @@ namespace SynchroStudio.Synchro.Views
             output_handleImage.PaintBackObjList(net.project.mNetBackObjList, world_info,
                 net.mIsMetric, string.IsNullOrEmpty(net.project.FileName) ? ""
                 : Path.GetDirectoryName(net.project.FileName) + "\\", net.project.BackgroundMapType
-                == eBackgroundMapType.utm, NetManagerHelper.gNetManager.mNetTerrainBitmapVisible, ref this.mIsUsingBing,
+                == eBackgroundMapType.bmtOffline, NetManagerHelper.gNetManager.mNetTerrainBitmapVisible, ref this.mIsUsingBing,
                 SynchroDesktopSession.ProjectModel.BackObjectsManager as WPFBackObjectsManager);
             if ((NetManagerHelper.gNetManager.NetworkScene == null) || !_volDiagram.IsDiagramCreated)
             {
@@ -197,8 +197,8 @@ namespace SynchroStudio.Synchro.Views
                 _volDiagram.Paint(canvas_world_info, output_handleImage, 13, System.Windows.Media.Colors.Transparent);
             }
 
-            if ((LicensingUnit.gAppMode == eAppMode.educational_student) ||
-                (LicensingUnit.gAppMode == eAppMode.educational_evaluation))
+            if ((LicensingUnit.gAppMode == eAppMode.amStudent) ||
+                (LicensingUnit.gAppMode == eAppMode.amEducation))
             {
                 var str = "Educational Use Only";
                 using (var t_layout =

@@ -154,9 +154,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eReportDisplay {
         rptColor,
         rptBW,
-        rptNoPic,
-        // mw-map (issue 14): the map window's report shown in a window
-        rdWindow = rptColor
+        rptNoPic
     }
     public enum eReportSection {
         sctApp,
@@ -386,9 +384,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ttHCM7thLOS,
         ttHCM7thVC,
         ttDevVolumes,
-        // mw-map (issue 14): the V12 map piece's names of the diagram shown (which property row a click opens);
-        // the volume, lane, phase and split diagrams are the ones above, the others values of their own
-        NONE = ttNone, eIntVolumeTitle = ttVolumes, eIntLaneTitle = ttLanes, eLinkPhase = ttPhase, eLinkGSplit = ttSplit,
+        // mw-map (issue 14): the V12 map piece's names of the diagrams that have none above (which property row a
+        // click opens): values of their own
         ALPHA_INT_MAINDIR_SIG = 200, eSignalTitle = 201, eIntPropsTitle = 202, eMainMvmtTitle = 203, eIntLaneTitle2 = 204,
         eIntLaneTitleME = 205, eIntTitle = 206, eIntVol = 207, eDcgTitle = 208, e7thDirTitle = 209,
         TWO_LAN_TWSC_INT_TITLE = 210, eIntTitle2 = 211, eIntTitle3 = 212, eSignalIndex = 213, eSignalCycle = 214,
@@ -487,8 +484,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         uInvalidSign,
         uTooManyLanes,
         uCircle,
-        // mw-map (issue 14): the V12 map piece's names: the two-lane two-way stops (up to the older) and R587's
-        OLDER_2LN_TWSC = u2WayEW, R587_2LN_TWSC = 20,
+        // mw-map (issue 14): the V12 map piece's name of the R587 two-lane two-way stop (a value of its own)
+        R587_2LN_TWSC = 20,
         // The main window's names: the HCM buttons turn away the stops the analysis cannot take (too many legs, invalid
         // signs; a valid two-way stop opens the TWSC window), and open the AWSC window for the all-way stop.
         uiSideStreetStop = uTooMany, uiTWSC = uInvalidSign, uiAWSC = uAllWay, Side_Street_Stop = uTooMany, TWSC = uInvalidSign,

@@ -164,7 +164,7 @@ namespace SynchroStudio.Synchro.Views
                             InvalidateBackground(true); // (NUDOT) Eliminated True
                             bDiagramRedraw = true;
                         }
-                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.LGDtoYLD, ChangeEnumsSetEnum.Signal, ChangeEnumsSetEnum.UseDefaultNode, ChangeEnumsSetEnum.CriticalLeftTurnStreet, ChangeEnumsSetEnum.PedStreet ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()) && ((CoreNetwork)GetNet()).mMapDiagramType != eTextType.NONE)
+                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.LGDtoYLD, ChangeEnumsSetEnum.Signal, ChangeEnumsSetEnum.UseDefaultNode, ChangeEnumsSetEnum.CriticalLeftTurnStreet, ChangeEnumsSetEnum.PedStreet ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()) && ((CoreNetwork)GetNet()).mMapDiagramType != eTextType.ttNone)
                         {
                             InvalidateBackground(true); // (NUDOT) Eliminated True - for displaying shapes
                         }
@@ -197,11 +197,11 @@ namespace SynchroStudio.Synchro.Views
             }
             if (bIsBackgroundInvalid | bDiagramRedraw)
             {
-                if (bDiagramRedraw && (((CoreNetwork)GetNet()).mMapLinkInfoType == eGridInfo.VOLUME || ((CoreNetwork)GetNet()).mMapLinkInfoType == eGridInfo.CAPACITY))
+                if (bDiagramRedraw && (((CoreNetwork)GetNet()).mMapLinkInfoType == eGridInfo.giVolBal || ((CoreNetwork)GetNet()).mMapLinkInfoType == eGridInfo.giCFCurrent))
                 {
-                    SynMainFrmModel.frmSynchroMain.GridInfoBtn(eGridInfo.LINKDETAIL);
+                    SynMainFrmModel.frmSynchroMain.GridInfoBtn(eGridInfo.giLinkNone);
                 }
-                else if (!(((CoreNetwork)GetNet()).mMapLinkInfoType == eGridInfo.LINKDETAIL && ((CoreNetwork)GetNet()).mMapNodeInfoType == eGridInfo.NODEDETAIL))
+                else if (!(((CoreNetwork)GetNet()).mMapLinkInfoType == eGridInfo.giLinkNone && ((CoreNetwork)GetNet()).mMapNodeInfoType == eGridInfo.giNone))
                 {
                     InvalidateBackground(false); // (NUDOT) Eliminated True
                 }
