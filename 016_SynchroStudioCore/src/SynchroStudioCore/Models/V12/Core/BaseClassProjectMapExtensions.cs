@@ -3,7 +3,7 @@ using SynchroStudioCore.Models.V12.Interfaces;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // `net.project.BingRegions[id]`, `.mNetBackObjList`, `.saveBingAnchorLatLon/Point`, `.FileName`, `.BackgroundMapType`,
+    // `net.project.BingRegions[id]`, `.mNetBackObjList`, `.saveBingAnchorLatLon/Point`, `.BackgroundMapType`,
     // `.LiveBingLabelInvisible` (TfrmBing, the background window), the live map anchor (the map window): the map background of the network's project; an owner that is no project has none.
     public static class BaseClassProjectMapExtensions
     {
@@ -35,17 +35,15 @@ namespace SynchroStudioCore.Models.V12.Core
 
             public void ClearLiveBingAnchor() => (owner as CoreProject)?.ClearLiveBingAnchor();
 
-            // the map settings and background windows: the project's active network, and the undo copy of a network
-            public CoreNetwork ActiveNetwork => (owner as CoreProject)?.ActiveNetwork;
-
+            // the map settings and background windows: the undo copy of a network (the project's ActiveNetwork is
+            // BaseClassSimProjectExtensions')
             public void SaveForUndo(CoreNetwork net)
             {
                 if (owner is SynchroStudioCore.Synchro.SynProject p) p.SaveForUndo(net);
             }
 
-            // the background window's: the project file (for relative image paths) and the background map settings
-            public string FileName => (owner as CoreProject)?.FileName ?? string.Empty;
-
+            // the background window's background map settings (the project file, for relative image paths, is
+            // BaseClassSimProjectExtensions' FileName)
             public eBackgroundMapType BackgroundMapType
             {
                 get => (owner as CoreProject)?.BackgroundMapType ?? default;
