@@ -284,6 +284,9 @@ namespace SynchroStudio.Synchro.Views.TIA
             var client = new System.Windows.Controls.Grid();
             root.Children.Add(client);
             client.Children.Add(Connect(43, new SynchroStudio.Common.SupportClasses.TMapPanel6()));
+            // the map panel asks the window for the network's extent and tells it when the view changes
+            MapPanel1.OnFindExts = MapPanel1FindExts;
+            MapPanel1.OnZoomMap = MapPanel1ZoomMap;
             client.Children.Add(Connect(2, new System.Windows.Controls.Canvas()));
             var e44 = Connect(44, new System.Windows.Controls.Border());
             client.Children.Add(e44);

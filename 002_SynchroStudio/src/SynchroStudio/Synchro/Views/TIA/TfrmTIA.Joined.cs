@@ -1148,10 +1148,10 @@ namespace SynchroStudio.Synchro.Views.TIA
             var volumes = new Dictionary<DataRow, double>();
             foreach (DataRow row in rows)
             {
-                if (Convert.ToBoolean(row["Omit"]))
+                if (row["Omit"] is bool omit ? omit : !(row["Omit"] is DBNull) && Convert.ToInt64(row["Omit"]) != 0)
                     continue;
                 volumes[row] = DmTIA.tblRouting.Select("DevID = " + aDevID + " AND TIA_ID = " + DmTIA.TIAID + " AND Inbound = 1 AND DrivewayID = " + row["DrivewayID"])
-                    .Sum(r => Convert.ToDouble(r["Vol"]));
+                    .Sum(r => r["Vol"] is DBNull ? 0 : Convert.ToDouble(r["Vol"]));
             }
             double total = volumes.Values.Sum();
             foreach (DataRow row in rows)
