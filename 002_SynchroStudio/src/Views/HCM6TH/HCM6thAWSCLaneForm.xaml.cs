@@ -145,7 +145,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.TWSC_LANE_FORM;
+            return eChildWindow.cwHCM6thAWSCLaneForm;
         }
     }
 }

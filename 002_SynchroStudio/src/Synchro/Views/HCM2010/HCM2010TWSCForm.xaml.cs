@@ -246,7 +246,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM_TWSC;
+            return eChildWindow.cwHCM2010TWSCForm;
         }
         #endregion
         #region public override methods

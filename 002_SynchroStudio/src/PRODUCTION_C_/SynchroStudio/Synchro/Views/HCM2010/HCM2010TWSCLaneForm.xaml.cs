@@ -233,7 +233,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         }
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.frmPropLaneLinkHCM;
+            return eChildWindow.cwHCM2010TWSCLaneForm;
         }
     }
 }

@@ -70,7 +70,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         {
             if (sender == this.VehicleModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.frmPropLaneHCM);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM2010TWSCForm);
             }
             if (this.VehicleModeTab != null)
                 this.VehicleModeTab.IsChecked = false;
@@ -225,7 +225,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         }
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.frmPropPedLinkHCM;
+            return eChildWindow.cwHCM2010TWSCPedForm;
         }
         protected void EnableIfThruLaneId(object sender, SynchroGridUpdateStyleEventArgs e)
         {
