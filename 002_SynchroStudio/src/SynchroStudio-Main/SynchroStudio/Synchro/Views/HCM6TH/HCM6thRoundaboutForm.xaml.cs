@@ -119,11 +119,11 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                     if (this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId).GetApproach(RV_APP_ID) != null)
                     {
                         this.PropertyFormViewModel.SetupColumn(iSpace, this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId), RV_APP_ID, DirectionEnum.LN_NONE, string.Empty, -1);
-                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.RB_LEFT_LANE;
+                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.RB_RIGHT_LANE;
                         (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).HCM6thRoundabout = this.mHCM6thRoundaboutNodeForm.HCM6thRoundabout;
                         iSpace++;
                         this.PropertyFormViewModel.SetupColumn(iSpace, this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId), RV_APP_ID, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[RV_APP_ID - 1], -1);
-                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.RB_RIGHT_LANE;
+                        (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).LaneType = HCM6th_RoundaboutLaneType.RB_LEFT_LANE;
                         (this.PropertyFormViewModel.ItemsSource[iSpace] as HCM6thRoundaboutViewModel).HCM6thRoundabout = this.mHCM6thRoundaboutNodeForm.HCM6thRoundabout;
                         iSpace++;
                         this.PropertyFormViewModel.SetupColumn(iSpace, this.PropFormProject.ActiveNetwork.NetNode(this.PropFormNodeId), RV_APP_ID, DirectionEnum.LN_NONE, string.Empty, -1);
