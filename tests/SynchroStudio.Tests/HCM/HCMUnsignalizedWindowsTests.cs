@@ -4,6 +4,7 @@ using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
+using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM2010;
@@ -95,6 +96,30 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(0, HCM6th_TWSCSupport.CallTwoWayStopDLL(node, ref ptr, lanes));
             p.HCMInPtrTWSC = ptr;
             Assert.Equal(2, p.MedianStorageNumber);
+        }
+
+        // The 2010 two-way stop window: the stopped NB approach's row shows the delay and LOS that the 2010 analysis
+        // gives that approach; a free approach's row shows none.
+        [Fact]
+        public void TwoWayStop2010_MovementPresenterShowsTheApproachResults()
+        {
+            SynNetwork net = Node(out CoreUnsig node);
+            var ptr = new SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers.HCM2010_InStructPtrTWSC();
+            int lanes = HCM2010_TWSCSupport.InitializeIntersectionData(node, ref ptr);
+            Assert.Equal(0, HCM2010_TWSCSupport.CallTwoWayStopDLL(node, ref ptr, lanes));
+            var info = ptr.Value.IntersectionInformation;
+            var nb = new[] { info.minorApproach1, info.minorApproach2 }
+                .Single(a => DelphiFunctions.SbyteArrayToString(a.recordName) == GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[NB - 1]);
+            Assert.True(nb.controlDelay_approach > 0);
+
+            var p = new HCM2010TWSCMovementPresenter(new Window())
+                { Network = net, NodeId = 1, ApproachId = NB, Direction = node.GetApproach(NB).FindPrimeDirection(), HCMInPtrTWSC = ptr };
+            Assert.Equal(System.Math.Round(nb.controlDelay_approach, 1, System.MidpointRounding.AwayFromZero).ToString(), p.HCMApprControlDelay);
+            Assert.Equal(nb.levelOfService_approach.ToString(), p.HCMApprLOS);
+
+            p.ApproachId = EB;
+            p.Direction = node.GetApproach(EB).FindPrimeDirection();
+            Assert.Equal(string.Empty, p.HCMApprLOS);
         }
     }
 }
