@@ -199,7 +199,7 @@ public partial class HCM2010RoundaboutForm : PropertyForm
 		{
 			return;
 		}
-		if (!(coreNode is CoreUnsig { nodeScenario: var nodeScenario }) || nodeScenario.mUnsigNodeType != ControlTypeEnum.Roundabout)
+		if (!(coreNode is CoreUnsig { nodeScenario: var nodeScenario }) || nodeScenario.mUnsigNodeType != ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
 		{
 			return;
 		}
