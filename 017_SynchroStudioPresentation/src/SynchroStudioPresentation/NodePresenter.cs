@@ -9,7 +9,7 @@ using SynchroStudioCore.Synchro;
 using System;
 using System.Collections.ObjectModel;
 
-public class NodePresenter : PropFormPresenterBase
+public partial class NodePresenter : PropFormPresenterBase
 {
     public TIntegerValuesList MultipleNodes { get; } = new();
 

@@ -1,3 +1,4 @@
+using SynchroStudio.Synchro.Views;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM6th;
 using SynchroStudioCore.Common.Constants;
@@ -71,9 +72,9 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 
         private void DoForEachSelectedNode(Action<CoreNode, SynTimePlan> action)
         {
-            if (NetworkUnitUnit.NotAllowedForLightStatus(SynchroDesktopSession.ProjectModel)) return;
+            if (NetworkUnitUnit.NotAllowedForLightStatus()) return;
 
-            Project.BeginTrans();
+            Project.BeginTrans(true);
 
             var count = MultipleNodes.Len();
             if (NodeId > 0)
@@ -96,7 +97,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
                 var timingPlan = (SynTimePlan)node.GetTimePlan();
                 action(((CoreNetwork)Project.ActiveNetwork).NetNode(nodeId), timingPlan);
             }
-            Project.EndTrans();
+            Project.EndTrans(default);
         }
     }
 }

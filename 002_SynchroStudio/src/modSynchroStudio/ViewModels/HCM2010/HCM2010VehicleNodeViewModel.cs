@@ -1,3 +1,4 @@
+using SynchroStudio.Synchro.Views;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
@@ -53,7 +54,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
 
                 if (value == Presenter.NetworkNodeId)
                 {
-                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NodeSettings, value, 0, false, TFormView.Normal);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NodeSettings, value, 0, false, TFormView.fvUseCurrent);
                 }
             }
         }
@@ -79,7 +80,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
             {
                 var result = Presenter.TrySetCycle(value, out string error);
 
-                if(result == NodePresenter.SetCycleResult.TIMINGS_LOCKED)
+                if(result == NodePresenter.SetCycleResult.Locked)
                 {
                     System.Windows.MessageBox.Show(CommonConstants.TIMINGS_LOCKED_VALUE_MESSAGE, "Information", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
                 }

@@ -1,3 +1,4 @@
+using SynchroStudio.Synchro.Views;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -33,7 +33,7 @@ namespace SynchroStudio.Synchro.Models
             if (verifyInputFlags) //Perform verifications if true
             {
                 string strHcmIdentificationMessage = 
-                    HCM2010_SignalSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(SynchroDesktopSession.ProjectModel.HCM2010SignalNodeData, SynchroDesktopSession.ProjectModel.PtrGrpProperties, currentNode);
+                    HCM2010_SignalSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(SynchroDesktopSession.ProjectModel.HCM2010SignalNodeData, currentNode);
                 if (strHcmIdentificationMessage != string.Empty)
                 {
                     return strHcmIdentificationMessage;
@@ -61,7 +61,7 @@ namespace SynchroStudio.Synchro.Models
             if (verifyInputFlags) //Perform verifications if true
             {
                 string strHcmIdentificationMessage =
-                    SignalHCM6thSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(SynchroDesktopSession.ProjectModel.PtrNodeProperties, currentNode, SynchroDesktopSession.ProjectModel.HCM6thSignalNodeData);
+                    SignalHCM6thSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(SynchroDesktopSession.ProjectModel.HCM6thSignalNodeData, currentNode);
                 if (strHcmIdentificationMessage != string.Empty)
                 {
                     return strHcmIdentificationMessage;
@@ -89,7 +89,7 @@ namespace SynchroStudio.Synchro.Models
             if (verifyInputFlags) //Perform verifications if true
             {
                 string strHcmIdentificationMessage =
-                    HCM7th_SignalSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(SynchroDesktopSession.ProjectModel.PtrNodeProperties, currentNode, SynchroDesktopSession.ProjectModel.HCM7thSignalNodeData);
+                    HCM7th_SignalSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(SynchroDesktopSession.ProjectModel.HCM7thSignalNodeData, currentNode);
                 if (strHcmIdentificationMessage != string.Empty)
                 {
                     return strHcmIdentificationMessage;

@@ -46,21 +46,9 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
             return currentLaneGroup.GetVolSpec(new SetOf<sVolAdjustsEnum> { sVolAdjustsEnum.VOL_ADJ_GROWTH, sVolAdjustsEnum.VOL_ADJ_PHF });
         }
 
-        // True when a turning movement of the approach has exclusive lanes and also shares the through lanes.
-        public static bool DoesCurrentApproachHaveTurningMovementsSharedPlusExclusive(TCApproach currentApproach)
-        {
-            if (currentApproach == null)
-                return false;
-            TCLaneGroup thru = currentApproach.lngrps[(int)DirectionEnum.LN_THRU];
-            if (thru == null || thru.mLaneGroupLanesNumber == 0)
-                return false;
-            foreach (DirectionEnum turn in new[] { DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_RIGHT_TURN })
-            {
-                TCLaneGroup lg = currentApproach.lngrps[(int)turn];
-                if (lg != null && lg.mLaneGroupLanesNumber > 0 && lg.mIsSharedBySettings)
-                    return true;
-            }
-            return false;
-        }
+        // True when a turning movement of the local approach (1..4) has exclusive lanes and also shares the through lanes
+        // (HCMSignalizedComputation asks it before the shared-lane volume redistribution).
+        public static bool DoesCurrentApproachHaveTurningMovementsSharedPlusExclusive(HCM7th_SignalNodeData nodeData, int currentApproachIndex)
+            => HCM_SharedPlusExclusiveLanes.HasTurnSharedPlusExclusive(nodeData.HCM7th_localApproaches[currentApproachIndex]);
     }
 }

@@ -1,3 +1,4 @@
+using SynchroStudio.Synchro.Views;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 
@@ -93,10 +94,10 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
 
         public void DoForEachSelectedNode(Action<CoreNode, SynTimePlan> action)
         {
-            if (NetworkUnitUnit.NotAllowedForLightStatus(SynchroDesktopSession.ProjectModel))
+            if (NetworkUnitUnit.NotAllowedForLightStatus())
                 return;
 
-            Project.BeginTrans();
+            Project.BeginTrans(true);
             int i = MultipleNodes.Len();
             if (NodeId > 0)
                 i = 1;
@@ -108,9 +109,9 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
                 else
                     nodeId = MultipleNodes.GetListIntegerValue(j);
                 CoreNode node = Project.ActiveNetwork.NetNode(nodeId);
-                action(Project.ActiveNetwork.NetNode(nodeId), node.GetTimePlan());
+                action(Project.ActiveNetwork.NetNode(nodeId), (SynTimePlan)node.GetTimePlan());
             }
-            Project.EndTrans();
+            Project.EndTrans(default);
         }
         #endregion
     }

@@ -1,3 +1,4 @@
+using SynchroStudio.Synchro.Views;
 using Microsoft.Extensions.DependencyInjection;
 
 using SynchroStudio.Common.SupportClasses;

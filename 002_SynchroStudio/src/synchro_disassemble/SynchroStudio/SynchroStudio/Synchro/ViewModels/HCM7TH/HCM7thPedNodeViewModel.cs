@@ -1,3 +1,4 @@
+using SynchroStudio.Synchro.Views;
 using System;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Models.V12.Core;
@@ -72,7 +73,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
         {
         	set 
         	{ 
-        		if (Presenter.TrySetCycle(value, out string _) == NodePresenter.SetCycleResult.TimingLocked)
+        		if (Presenter.TrySetCycle(value, out string _) == NodePresenter.SetCycleResult.Locked)
         		{
         			MessageBox.Show(SynchroStudioCore.Common.Constants.CommonConstants.TIMINGS_LOCKED_VALUE_MESSAGE, "Information", MessageBoxButton.OK, MessageBoxImage.Information);		
         		}
@@ -115,7 +116,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
 
        public void DoForEachSelectedNode(Action<CoreNode, SynTimePlan> action)
        {
-            if (NetworkUnitUnit.NotAllowedForLightStatus(SynchroDesktopSession.ProjectModel))
+            if (NetworkUnitUnit.NotAllowedForLightStatus())
             {
                 return;
             }
@@ -141,7 +142,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
                 }
 
                 CoreNode node = base.Project.ActiveNetwork.NetNode(nodeId);
-                action.Invoke(base.Project.ActiveNetwork.NetNode(nodeId), node.GetTimePlan());
+                action.Invoke(base.Project.ActiveNetwork.NetNode(nodeId), (SynTimePlan)node.GetTimePlan());
             }
 
             if (Node != null)
