@@ -1,7 +1,7 @@
-using SynchroStudio.Synchro.Properties.Resources.Form.HCM6th;
 using SynchroStudioPresentation;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
+using SynchroStudioCore.Models.V12.Core;
 
 using SynchroStudio.Graphics;
 using SynchroStudioPresentation.HCM.HCM6th;
@@ -21,7 +21,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
             _eventHandler = new HCM6thBicycleEventHandler(Presenter);
         }
         public HCM6th_Signal_Bicycle HCM6thBicycle { get => Presenter.HCM6thBicycle; set => Presenter.HCM6thBicycle = value; }
-        public TSignalized SignalizedNode => NetManagerHelper.gNetManager.mNodes[Node.mNodeId] as TSignalized;
+        public CoreSignal SignalizedNode => Node as CoreSignal;
 
         #region Lane Page
         public int BicycleFlowRate { get => Presenter.BicycleFlowRate; set => Presenter.BicycleFlowRate = value; }

@@ -92,7 +92,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     }
                     else
                     {
-                        HCM6thBicycle.mBicycleLanes[ApproachId].mCrossStreetWidth.OverrideIfChanged(value.OverridableToInt());
+                        GrapHelpUnitUnit.OverrideIfChanged(ref HCM6thBicycle.mBicycleLanes[ApproachId].mCrossStreetWidth, value.OverridableToInt());
                     }
                     NotifyPropertyChanged("");
                 }

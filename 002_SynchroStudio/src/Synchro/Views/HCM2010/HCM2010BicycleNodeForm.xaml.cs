@@ -226,10 +226,10 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             viewModel.Node = ((CoreNetwork)viewModel.Project.ActiveNetwork).NetNode(node_id);
 
             // get HCM2010 values
-            if (NetManagerHelper.gNetManager.mNodes[(int)viewModel.NodeId] is TSignalized)
+            if (viewModel.Node is CoreSignal)
             {
-                TSignalized n = (TSignalized)NetManagerHelper.gNetManager.mNodes[viewModel.NodeId];
-                viewModel.HCM2010Bicycle.ReadBikeParameters( n.mCoreNode as CoreSignal);
+                CoreSignal n = (CoreSignal)viewModel.Node;
+                viewModel.HCM2010Bicycle.ReadBikeParameters( n);
             }
 
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref c, ref j, ref r);

@@ -9,7 +9,7 @@ using DevExpress.Xpf.Docking;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
-using SynchroStudio.Graphics; // TSignalized
+using SynchroStudio.Graphics; // CoreSignal
 using SynchroStudio.Synchro.Views;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.ViewModels.HCM6TH;
@@ -201,7 +201,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       for (int index = 1; index <= 9; index++)
       {
         approachId = GrapHelpUnitUnit.ReportColumnApproachId(index);
-        if (NetManagerHelper.gNetManager.mNodes[PropFormNodeId].mNodeLinks[approachId] != null)
+        if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(approachId) != null)
         {
           this.PropertyFormViewModel.SetupColumn(
             localIndex, 
@@ -222,7 +222,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       DoDisableUneededButtons();
       if (PropFormNodeId > 0)
       {
-        if (!(NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized))
+        if (!(((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal))
         {
           return tRet;
         }
@@ -231,9 +231,9 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       {
         return tRet;
       }
-      TSignalized newSignal = ((TSignalized)NetManagerHelper.gNetManager.mNodes[PropFormNodeId]);
+      CoreSignal newSignal = ((CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId));
       mHCM6thBicycleNodeForm.SetLocalI(PropFormNodeId);
-      mHCM6thBicycleNodeForm.HCM6thBicycle.ReadBikeParameters(newSignal.mCoreNode as CoreSignal);
+      mHCM6thBicycleNodeForm.HCM6thBicycle.ReadBikeParameters(newSignal);
       mHCM6thBicycleNodeForm.UpdateData();
 
       UpdateData();
@@ -293,36 +293,36 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       if (node == null)
         return;
 
-      if (!(NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized))
+      if (!(((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal))
         return;
 
-      TSignalized newSignal = ((TSignalized)NetManagerHelper.gNetManager.mNodes[PropFormNodeId]);
+      CoreSignal newSignal = ((CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId));
 
       if (backupData != null)
       {
-        TLink tLink = newSignal.GetLink(backupData.ApproachId);
+        CoreApproach tLink = newSignal.GetApproach(backupData.ApproachId);
         if (tLink == null)
           return;
 
         ((CoreNetwork)PropFormProject.ActiveNetwork).BeginTrans(true);
-        newSignal.mCoreNode.SaveForUndo();
+        newSignal.SaveForUndo();
 
-        backupData.HCM6thBicycle.WriteBikeLaneParameters(tLink.mLinkApproach);
-        newSignal.mCoreNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.ceNodeChange });
+        backupData.HCM6thBicycle.WriteBikeLaneParameters(tLink);
+        newSignal.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.ceNodeChange });
 
         ((CoreNetwork)PropFormProject.ActiveNetwork).EndTrans();
         SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(PropFormProject.ActiveNetwork);
       }
 
       if (PropFormNodeId > 0)
-        if (NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized)
-          newSignal = ((TSignalized)NetManagerHelper.gNetManager.mNodes[PropFormNodeId]);
+        if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal)
+          newSignal = ((CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId));
         else
           return;
       else
         return;
 
-      ((HCM_BicycleBase)mHCM6thBicycleNodeForm.HCM6thBicycle).CalculateHCMBicycle(newSignal.mCoreNode as CoreSignal);
+      ((HCM_BicycleBase)mHCM6thBicycleNodeForm.HCM6thBicycle).CalculateHCMBicycle(newSignal);
     }
 
      public override void UpdateData()

@@ -150,10 +150,10 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }           
             viewModel.Project = project;
             viewModel.Node = viewModel.Project.ActiveNetwork.NetNode(node_id);
-            if (NetManagerHelper.gNetManager.mNodes[viewModel.NodeId] is TSignalized)
+            if (viewModel.Node is CoreSignal)
             {
-                var bike_signal = (TSignalized)NetManagerHelper.gNetManager.mNodes[viewModel.NodeId];
-                viewModel.HCM6thBicycle.ReadBikeParameters(bike_signal.mCoreNode as CoreSignal);
+                var bike_signal = (CoreSignal)viewModel.Node;
+                viewModel.HCM6thBicycle.ReadBikeParameters(bike_signal);
             }
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref cell, ref column, ref row);
             UpdateData();

@@ -1,6 +1,5 @@
 using System;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioPresentation.EditEvents;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM;
@@ -18,27 +17,6 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 	}
     #endregion
 
-    public class HCM2010PedPresenter : PropFormPresenter
-    {
-		#region Properties
-
-		public HCM2010_SignalPed HCM2010Ped { get; set; }
-
-		#endregion
-
-		#region Constructor
-
-		public HCM2010PedPresenter(IInvokeNotifyPropertyChanged parent) : base(parent) {}
-
-        #endregion
-
-        #region Public Methods
-
-        public override void UpdateAllDynamicComboValues()
-        {
-        }
-
-        #endregion
-    }
+    // HCM2010PedPresenter: the repeat that stood here is removed; the built copy is HCM2010PedPresenter.cs (505 lines).
 	#endregion
 }

@@ -191,7 +191,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             for (int k = 1; k <= 9; k++)
             {
                 approachId = SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.ReportColumnApproachId(k);
-                if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId].mNodeLinks[approachId] != null)
+                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(approachId) != null)
                 {
                     PropertyFormViewModel.SetupColumn(innerColumnIndex, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId),
                         approachId, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Down,
@@ -210,13 +210,13 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
             if (PropFormNodeId > 0)
             {
-                if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is SynchroStudio.Graphics.TSignalized)
+                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal)
                 {
-                    SynchroStudio.Graphics.TSignalized node = (SynchroStudio.Graphics.TSignalized)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId];
+                    CoreSignal node = (CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId);
                      
                     mHCM2010BicycleNodeForm.SetLocalI(PropFormNodeId);
 
-                    mHCM2010BicycleNodeForm.HCM2010Bicycle.ReadBikeParameters(node.mCoreNode as SynchroStudioCore.Models.V12.Core.CoreSignal);
+                    mHCM2010BicycleNodeForm.HCM2010Bicycle.ReadBikeParameters(node);
                     mHCM2010BicycleNodeForm.UpdateData();
 
                     UpdateData();
@@ -293,20 +293,20 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             var node = PropFormProject.ActiveNetwork.NetNode(PropFormNodeId);
             if (node == null) { return; }
 
-            if (!(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is SynchroStudio.Graphics.TSignalized)) { return; }
-            SynchroStudio.Graphics.TSignalized gNode = (SynchroStudio.Graphics.TSignalized)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId];
+            if (!(((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal)) { return; }
+            CoreSignal gNode = (CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId);
 
             if (currentVM != null)
             {
-                var link = gNode.GetLink(currentVM.ApproachId);
+                var link = gNode.GetApproach(currentVM.ApproachId);
                 if (link == null) { return; }
 
                 PropFormProject.ActiveNetwork.BeginTrans(true);
-                gNode.mCoreNode.SaveForUndo();
-                currentVM.HCM2010Bicycle.WriteBikeLaneParameters(link.mLinkApproach);
+                gNode.SaveForUndo();
+                currentVM.HCM2010Bicycle.WriteBikeLaneParameters(link);
                 var changes = new SetOf<SynchroStudioCore.Common.SupportClasses.ChangeEnumsSetEnum>();
                 changes.Add(SynchroStudioCore.Common.SupportClasses.ChangeEnumsSetEnum.CeApproachCalculations);
-                gNode.mCoreNode.AddToNodeCurrentChanges(changes);
+                gNode.AddToNodeCurrentChanges(changes);
 
                 PropFormProject.ActiveNetwork.EndTrans(new SetOf<SynchroStudioCore.Common.SupportClasses.EFlagsEnum>());
 
@@ -315,9 +315,9 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
             if (PropFormNodeId > 0)
             {
-                if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is SynchroStudio.Graphics.TSignalized)
+                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal)
                 {
-                    gNode = (SynchroStudio.Graphics.TSignalized)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[PropFormNodeId];
+                    gNode = (CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId);
                 }
                 else
                 {
@@ -329,7 +329,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 return;
             }
 
-            mHCM2010BicycleNodeForm.HCM2010Bicycle.CalculateHCMBicycle(gNode.mCoreNode as SynchroStudioCore.Models.V12.Core.CoreSignal);
+            mHCM2010BicycleNodeForm.HCM2010Bicycle.CalculateHCMBicycle(gNode);
         }
 
         public override void UpdateData()

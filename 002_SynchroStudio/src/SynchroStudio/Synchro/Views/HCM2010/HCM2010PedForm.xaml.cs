@@ -460,7 +460,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 			for (int i = 1; i <= 9; i++)
 			{
 				netNodeApproachId = GrapHelpUnitUnit.ReportColumnApproachId(i);
-				if (gNetManager.mNodes[PropFormNodeId].mNodeLinks[netNodeApproachId] != null)
+				if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(netNodeApproachId) != null)
 				{
 					PropertyFormViewModel.SetupColumn(columnPosition, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), netNodeApproachId, DirectionEnum.Invalid,
 						GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[netNodeApproachId - 1]);
@@ -476,7 +476,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 			if (PropFormNodeId > 0)
 			{
 
-				if (gNetManager.mNodes[PropFormNodeId] is not TSignalized)
+				if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is not CoreSignal)
 				{
 					return result;
 				}
@@ -506,30 +506,30 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 				return;
 			}
 
-			if (gNetManager.mNodes[PropFormNodeId] is not TSignalized)
+			if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is not CoreSignal)
 			{
 				return;
 			}
 
-			var signal = (TSignalized)gNetManager.mNodes[PropFormNodeId];
+			var signal = (CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId);
 			if (hcm2010pedestrianViewModel != null)
 			{
-				if (signal.GetLink(hcm2010pedestrianViewModel.ApproachId) == null)
+				if (signal.GetApproach(hcm2010pedestrianViewModel.ApproachId) == null)
 				{
 					return;
 				}
 
 				PropFormProject.ActiveNetwork.BeginTrans(true);
-				hcm2010pedestrianViewModel.HCM2010Ped.WriteCrosswalkParameters(signal.mCoreNode as CoreSignal, hcm2010pedestrianViewModel.ApproachId);
+				hcm2010pedestrianViewModel.HCM2010Ped.WriteCrosswalkParameters(signal, hcm2010pedestrianViewModel.ApproachId);
 				PropFormProject.ActiveNetwork.EndTrans();
 				SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(PropFormProject.ActiveNetwork);
 			}
 
 			if (PropFormNodeId > 0)
 			{
-				if (gNetManager.mNodes[PropFormNodeId] is TSignalized)
+				if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal)
 				{
-					signal = (TSignalized)gNetManager.mNodes[PropFormNodeId];
+					signal = (CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId);
 				}
 				else
 				{
@@ -541,7 +541,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 				return;
 			}
 
-			mHCM2010PedNodeForm.HCM2010Ped.CalculateHCMPed(signal.mCoreNode as CoreSignal);
+			mHCM2010PedNodeForm.HCM2010Ped.CalculateHCMPed(signal);
 		}
 
 		public override void UpdateData()

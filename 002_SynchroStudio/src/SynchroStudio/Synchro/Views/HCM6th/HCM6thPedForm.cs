@@ -522,7 +522,7 @@ public partial class HCM6thPedForm
         {
             var linkId = GrapHelpUnitUnit.ReportColumnApproachId(i);
 
-            if (NetManagerHelper.gNetManager.mNodes[PropFormNodeId].mNodeLinks[linkId] == null)
+            if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(linkId) == null)
             {
                 continue;
             }
@@ -545,7 +545,7 @@ public partial class HCM6thPedForm
 
         if (PropFormNodeId > 0)
         {
-            if (NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized)
+            if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal)
             {
                 mHCM6thPedNodeForm.SetLocalI(PropFormNodeId);
                 mHCM6thPedNodeForm.UpdateData();
@@ -582,23 +582,23 @@ public partial class HCM6thPedForm
             return;
         }
 
-        if (!(NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized))
+        if (!(((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal))
         {
             return;
         }
 
-        TSignalized signal = (TSignalized)NetManagerHelper.gNetManager.mNodes[PropFormNodeId];
+        CoreSignal signal = (CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId);
 
         if (viewModel != null)
         {
-            if (signal.GetLink(viewModel.ApproachId) == null)
+            if (signal.GetApproach(viewModel.ApproachId) == null)
             {
                 return;
             }
 
             PropFormProject.ActiveNetwork.BeginTrans(true);
 
-            ((HCM_Signal_PedBase)viewModel.HCM6thPed).WriteCrosswalkParameters(signal.mCoreNode as CoreSignal,
+            ((HCM_Signal_PedBase)viewModel.HCM6thPed).WriteCrosswalkParameters(signal,
                 viewModel.ApproachId);
 
             PropFormProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum>());
@@ -607,11 +607,10 @@ public partial class HCM6thPedForm
         }
         if (PropFormNodeId > 0)
         {
-            if (NetManagerHelper.gNetManager.mNodes[PropFormNodeId] is TSignalized)
+            if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) is CoreSignal)
             {
                 signal =
-                    (TSignalized)NetManagerHelper.gNetManager.mNodes[
-                        PropFormNodeId];
+                    (CoreSignal)((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId);
             }
             else
             {
@@ -623,7 +622,7 @@ public partial class HCM6thPedForm
             return;
         }
 
-        mHCM6thPedNodeForm.HCM6thPed.CalculateHCMPed(signal.mCoreNode as CoreSignal);
+        mHCM6thPedNodeForm.HCM6thPed.CalculateHCMPed(signal);
     }
 
     public override void UpdateData()

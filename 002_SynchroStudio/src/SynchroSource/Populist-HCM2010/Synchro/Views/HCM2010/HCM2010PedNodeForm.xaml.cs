@@ -241,10 +241,10 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 node = viewModel.Project.ActiveNetwork.NetNode(viewModel.NodeId);
                 viewModel.HCM2010Ped.WritePedParameters(node);
 
-                if (NetManagerHelper.gNetManager.mNodes[viewModel.NodeId] is TSignalized)
+                if (viewModel.Node is CoreSignal)
                 {
-                    TSignalized signalized = (TSignalized)NetManagerHelper.gNetManager.mNodes[viewModel.NodeId];
-                    viewModel.HCM2010Ped.ReadPedParameters(signalized.mCoreNode as CoreSignal);
+                    CoreSignal signalized = (CoreSignal)viewModel.Node;
+                    viewModel.HCM2010Ped.ReadPedParameters(signalized);
                 }
 
                 // Recalc MOEs.

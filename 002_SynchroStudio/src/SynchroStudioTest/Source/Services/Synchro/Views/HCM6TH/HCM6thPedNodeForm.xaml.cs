@@ -236,10 +236,10 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
                 HCM6thPed.WritePedParameters(nodeCore);
 
-                if (NetManagerHelper.gNetManager.mNodes[viewModel.NodeId] is TSignalized)
+                if (viewModel.Node is CoreSignal)
                 {
-                    TSignalized snNode = (TSignalized)NetManagerHelper.gNetManager.mNodes[viewModel.NodeId];
-                    HCM6thPed.ReadPedParameters(snNode.mCoreNode as CoreSignal);
+                    CoreSignal snNode = (CoreSignal)viewModel.Node;
+                    HCM6thPed.ReadPedParameters(snNode);
                 }
                 if (nodeCore is SynchroStudioCore.Models.V12.Core.CoreIntersection)
                 {
