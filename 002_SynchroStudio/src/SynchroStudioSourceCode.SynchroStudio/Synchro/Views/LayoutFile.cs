@@ -1,6 +1,6 @@
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.MainDLL;
+// using SynchroStudioCore.MainDLL;
 using SynchroStudioCore.Synchro;
 
 namespace SynchroStudio.Synchro.Views
@@ -33,10 +33,10 @@ namespace SynchroStudio.Synchro.Views
                 return;
             }
 
-            if (!groupBy.Contains(eGroupBy.nodes))
-                mFieldUseLevel[(int)SIM_FieldEnum.fiNodeID] = 1;
+            if (!groupBy.Contains(eGroupBy.grpByInt))
+                mFieldUseLevel[(int)SIM_FieldEnum.faIntID] = 1;
             if (bCSV)
-                mFieldUseLevel[(int)SIM_FieldEnum.fiNodeNameEx] = 1;
+                mFieldUseLevel[(int)SIM_FieldEnum.faIntName] = 1;
 
             CoreNode curNode = net.nodes[i];
             if (curNode == null)
@@ -60,24 +60,24 @@ namespace SynchroStudio.Synchro.Views
             if (curNode == null)
                 return;
 
-            SetFieldIntFA(SIM_FieldEnum.fiNodeID, i);
-            SetFieldFA(SIM_FieldEnum.fiNodeNameEx, curNode.GetIntNameEx(false));
+            SetFieldIntFA(SIM_FieldEnum.faIntID, i);
+            SetFieldFA(SIM_FieldEnum.faIntName, curNode.GetIntNameEx(false));
             if (curNode is CoreSignal)
-                SetFieldIntFA(SIM_FieldEnum.fiNodeType, 0);
+                SetFieldIntFA(SIM_FieldEnum.faNodeType, 0);
             else if (curNode.IsIntersection())
             {
-                if (curNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.roundaboutControl)
-                    SetFieldIntFA(SIM_FieldEnum.fiNodeType, 4);
+                if (curNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
+                    SetFieldIntFA(SIM_FieldEnum.faNodeType, 4);
                 else
-                    SetFieldIntFA(SIM_FieldEnum.fiNodeType, 3);
+                    SetFieldIntFA(SIM_FieldEnum.faNodeType, 3);
             }
             else if (curNode.IsBend())
-                SetFieldIntFA(SIM_FieldEnum.fiNodeType, 2);
+                SetFieldIntFA(SIM_FieldEnum.faNodeType, 2);
             else
-                SetFieldIntFA(SIM_FieldEnum.fiNodeType, 1);
+                SetFieldIntFA(SIM_FieldEnum.faNodeType, 1);
 
-            SetFieldFA(SIM_FieldEnum.fiPointX, net.FormatDist(curNode.mCNodePoint.x));
-            SetFieldFA(SIM_FieldEnum.fiPointY, net.FormatDist(curNode.mCNodePoint.y));
+            SetFieldFA(SIM_FieldEnum.faX, net.FormatDist(curNode.mCNodePoint.x));
+            SetFieldFA(SIM_FieldEnum.faY, net.FormatDist(curNode.mCNodePoint.y));
 
             int curAproachI;
             for (int item = 1; item <= 9; item++)
@@ -114,8 +114,8 @@ namespace SynchroStudio.Synchro.Views
             {
                 case 1:
                     {
-                        tempPoint.x = net.GetDist(GetFieldFA(SIM_FieldEnum.fiPointX));
-                        tempPoint.y = net.GetDist(GetFieldFA(SIM_FieldEnum.fiPointY));
+                        tempPoint.x = net.GetDist(GetFieldFA(SIM_FieldEnum.faX));
+                        tempPoint.y = net.GetDist(GetFieldFA(SIM_FieldEnum.faY));
                         if (tempPoint.x > SynDataListFrmUnit.DataAcc.maxX)
                             SynDataListFrmUnit.DataAcc.maxX = tempPoint.x;
                         if (tempPoint.y > SynDataListFrmUnit.DataAcc.maxY)
@@ -139,14 +139,14 @@ namespace SynchroStudio.Synchro.Views
                         if (curNode == null)
                         {
                             net.UndoAddInt(i, true);
-                            curNode = net.BuildNode(eObjType.otNode, i);
+                            curNode = net.BuildNode(eObjType.OT_NODE, i);
                         }
-                        ptInfo.x = net.GetDist(GetFieldFA(SIM_FieldEnum.fiPointX));
-                        ptInfo.y = net.GetDist(GetFieldFA(SIM_FieldEnum.fiPointY));
+                        ptInfo.x = net.GetDist(GetFieldFA(SIM_FieldEnum.faX));
+                        ptInfo.y = net.GetDist(GetFieldFA(SIM_FieldEnum.faY));
                         curNode.SaveForUndo();
                         curNode.MoveBy(ptInfo, curNode.mCNodePoint);
-                        curNode.mCNodePoint.y = net.GetDist(GetFieldFA(SIM_FieldEnum.fiPointY));
-                        curNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.changeLocation });
+                        curNode.mCNodePoint.y = net.GetDist(GetFieldFA(SIM_FieldEnum.faY));
+                        curNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirSetLGs });
                         break;
                     }
                 case 3:
@@ -241,20 +241,20 @@ namespace SynchroStudio.Synchro.Views
                                 }
                             }
 
-                            curNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.changeLocation });
+                            curNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirSetLGs });
 
-                            if (mFieldUseLevel[(int)SIM_FieldEnum.fiNodeType] > 0)
+                            if (mFieldUseLevel[(int)SIM_FieldEnum.faNodeType] > 0)
                             {
-                                int val = GetFieldIntFA(SIM_FieldEnum.fiNodeType);
+                                int val = GetFieldIntFA(SIM_FieldEnum.faNodeType);
                                 if (val == 0)
                                 {
                                     if (curNode is CoreUnsig)
                                         ((SynNetwork)net).ChangeNodeControlType((int)curNode.mNodeId, net.networkScenario.mDefaultControl, false);
                                 }
                                 else if (val == 3)
-                                    ((SynNetwork)net).ChangeNodeControlType((int)curNode.mNodeId, ControlTypeEnum.yieldControl, false);
+                                    ((SynNetwork)net).ChangeNodeControlType((int)curNode.mNodeId, ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE, false);
                                 else if (val == 4)
-                                    ((SynNetwork)net).ChangeNodeControlType((int)curNode.mNodeId, ControlTypeEnum.roundaboutControl, false);
+                                    ((SynNetwork)net).ChangeNodeControlType((int)curNode.mNodeId, ControlTypeEnum.CIRCLE_CONTROLLER_TYPE, false);
                             }
                         }
                         break;
@@ -276,7 +276,7 @@ namespace SynchroStudio.Synchro.Views
                                         {
                                             if (curNode.GetAdjacentNodeId(iter) == fromNode && iter != item)
                                             {
-                                                ((SynApproach)curNode.GetApproach(iter)).SetData(item, eAprItem.anPation);
+                                                ((SynApproach)curNode.GetApproach(iter)).SetData(item, eAprItem.itForceDir);
                                             }
                                         }
                                     }
