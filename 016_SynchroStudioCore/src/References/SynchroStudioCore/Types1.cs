@@ -157,6 +157,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         rptHCM7thAWSCDetail = 45,
         rptHCM7thTWSCDetail = 46,
         rptHCM7thTWSCPedestrians = 47,
+        // mw-map (issue 14): the map window's link report (trip information, with travel times): values of their own
+        RT_IntersectionTripInformationRounded = 90, RT_TravelTimeTrip = 91,
         // issue 12: report types of the report writer's column setup (DoReportSetupColumns) that the list lacked
         LeftTurnTreatment = 48,
         PhaseCapAdj = 49,
@@ -414,6 +416,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         amEducation,
         amMakeSample,
         amStudent,
+        // mw-map (issue 14): the map window's names of the educational modes
+        BaseEducational = amEducation, educational_evaluation = amEducation, ConsultantEducational = amStudent,
+        educational_student = amStudent,
         // The main window's name of the demo (Reader) mode.
         AppModeSynchroDemo = amDemo,
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
@@ -421,7 +426,14 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The trip-generation window's name of the free (demo) mode.
         elFree = amDemo,
         // The developer panel's sample-file mode.
-        Sample = 6
+        Sample = 6,
+        // mw-tia (issue 15): the TIA window's licence modes: the trip-generation-and-assignment-only licence (the
+        // routing method is kept) and the unit-tester's (pass-by kept as the development has it). Modes of their own,
+        // which nothing sets.
+        TIATripGenAssignOnly = 7,
+        gamUnitTester = 8,
+        // mw-sim (issue 13): SimTraffic's name of the sample mode (its title says "Sample" for a sample file)
+        VS_MODE = Sample
     }
 
     public enum eAppVersion : int
@@ -499,13 +511,18 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         btDXF = 0,
         btSHP,
-        btJPEG
+        btJPEG,
+        // mw-map (issue 14): the background windows' names (DXF drawing, shape file, image)
+        bkDXF = btDXF, bkSHP = btSHP, ebDXF = btDXF, ebSHP = btSHP, ebImage = btJPEG, eBackType_Bitmap = btJPEG
     }
     public enum eBackgroundMapType : int
     {
         bmtLive = 0,
         bmtOffline,
         bmtNone,
+        // mw-map (issue 14): the quick-access bar's and background windows' names (the road map is the live one;
+        // utm: the offline tiles placed from the anchor)
+        eMapNone = bmtNone, eMapRoad = bmtLive, utm = bmtOffline, eBackgroundMap_Offline = bmtOffline,
         // The main window's names.
         eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
         NoMap = bmtNone,
@@ -941,6 +958,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         giScore = 21,
         giHCM7thLOSNode = 22,
         giHCM7thIntDelay = 23,
+        // mw-map (issue 14): the map window pieces' names: link info shown as a trip report (CDR, with travel
+        // times CDRRT), the diagram items of a hit test, the node info screens; values of their own
+        CDR = 40, CDRRT = 41, DGR_Volume = 42, DGR_GRating = 43, DGR_LtOvly = 44, niveh = 45, nipedbike = 46, nitiming = 47,
+        ninogeom = 48, nigeom = 49, nilaneapp = 50, nilaneleft = 51, nilaneother = 52, niScreen = 53,
+        VOLUME = giVolBal, CAPACITY = giCFCurrent, LINKDETAIL = giLinkNone, NODEDETAIL = giNone,
         // The link and node information names of the main window's pieces (GridInfoBtn routes the link ones to the links).
         NoInfo = giLinkNone, PrimaryName = giLinkSpeed, LinkNo = giCFCurrent, ApproachVol = giCFNatural,
         InitQueue = giLinkLength, FinalQueue = giVolBal, QueueProgress = giVolBalByType, Stops = giDST,
@@ -959,7 +981,15 @@ namespace SynchroStudioCore.Common.SupportClasses
         GI_HCM_Ints_delay_2010 = giHCM2010IntDelay, GI_HCM_Ints_LOS = giHCM7thLOSNode,
         GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode,
         // The partition dialog's name.
-        gi_overlp_phases = 24
+        gi_overlp_phases = 24,
+        // mw-vol: the network diagram's names of the link and node information
+        LinkSpeedLimit = giLinkSpeed, LinkCoordinationFactor = giCFCurrent, LinkCoordinationFactorRight = giCFNatural, LinkDistance = giLinkLength,
+        NetMainStVal = giVolBal, NetMainStVol = giVolBalByType, LinkDistanceAndSpeed = giDST, LinkNone = giLinkNone, NodeSigNodesLocked = giLocks,
+        NodeNumber = giNodeNumber, NodeZoneNumber = giZones, NodeCycleLength = giCycles, NodeNetNatCycle = giNatCycles, NodeHCM2010Delay = giIntDelay,
+        NodeHCM2010LOS = giLOS, NodeICU = giICU, NodeNone = giNone, PhaseSeq = giScore, NodeHCM6thLOSDelayByAllMovements = giHCM6thLOSNode,
+        NodeHCM6thLOSDelayByCriticalMovements = giHCM6thIntDelay, NodeHCM2010LOSDelayByCriticalMovements = giHCM2010IntDelay,
+        NodeHCM2010LOSDelayByAllMovements = giHCM2010LOSNode, NodeHCM7thLOSDelayByAllMovements = giHCM7thLOSNode,
+        NodeHCM7thLOSDelayByCriticalMovements = giHCM7thIntDelay
     }
 
     public enum eGroupBy : int
@@ -1146,7 +1176,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         ldRU,
         ld6,
         ld7,
-        ld8
+        ld8,
+        // mw-vol: the lane pictures' names (LaneGroupDrawHelper): ld5th is the first of the lane-count pictures (6, 7, 8 lanes)
+        ldLeftTurn = ldL, ldLeft = ldT, ldLeftRt = ldR, ldLeftThru = ldLT, ldThruRight = ldTR, ldLeftThruRt = ldLTR, ldLeftThruSm = ldTS, ldThruSm = ldRS,
+        ldLeftRtSm = ldTR, ldLeftThruRtSm = ldLTR, ldThruRtSm = ldRR, ldLeftU = ldU, ldLeftThruRtU = ldRRU, ldLeftThruU = ldRU, ldThruRightU = ldRU,
+        ldLeftThruLtU = ldLS, ld5th = ld6
     }
     public enum eLaneDirsSVG : int
     {
@@ -1173,7 +1207,12 @@ namespace SynchroStudioCore.Common.SupportClasses
         ld7,
         ld8,
         ldL2,
-        ldR2
+        ldR2,
+        // mw-vol: the SVG lane pictures' names (LaneGroupDrawHelper); ld3..ld8 picture a lane count
+        ldSvg012LeftRt = ldL, ldSvg001Left = ldT, ldSvg004LeftRt = ldR, ldSvg011LeftThru = ldLT, ldSvg013ThruRight = ldTR, ldSvg020LeftThruRt = ldLTR,
+        ldSvg006LeftThruSml = ldTS, ldSvg007LeftThruSml = ldRS, ldSvg005LeftRtSml = ldTR, ldSvg045_3LtRtSmls = ldLTR, ldSvg014ThruRtSml = ldRR,
+        ldSvg019_2LeftU = ldU, ldSvg020_2LeftThruRtU = ldRRU, ldSvg021_2LeftThruU = ldRU, ldSvg025_2ThruRightU = ldRU, ldSvg040_3LeftThruLtU = ldLS,
+        ldSvg043ShrdLeftRt = ld4, ldSvg046_4LeftThru = ld5
     }
     public enum eLegendStyle : int
     {
@@ -1232,6 +1271,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         lsDevBox2,
         // The map window's copy mode (Ctrl+C on the map).
         lsCopyMode,
+        // mw-map (issue 14): the bitmap, viewport and map anchor windows' names of the tool states
+        mstIdle = lsReady, none = lsReady, None = lsReady, mstPan = lsPan, zoom_just_pan = lsPan, Pan = lsPan,
+        zoom_just_pan_statusbar = lsPanDrag, PanData = lsPanDrag, mstZoomWin = lsZoomBox1, zoom_win = lsZoomBox1,
+        ZoomInMap = lsZoomBox1, pan_just_statusbar = lsZoomBox2, SelLaneRectPt1 = lsZoomBox2, pan = lsCopyMode,
+        CopyTo = lsCopyMode,
         // The map window's pieces name the panel's states their own ways (issue 14): the same states.
         START = lsReady, eRLNormal = lsReady, lsOnlyView = lsReady, stSelectNode = lsReady,
         lnADD = lsAddInt,
@@ -1253,7 +1297,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
         // panning, zoom window (its first and second corner), rubber band
         rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
-        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand
+        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand,
+        // mw-sim (issue 13): SimTraffic's window's names: normal, hand and dragging, zoom window (first and second
+        // corner), copy (Ctrl+C), the panel available again when the window is activated
+        ls_Normal = lsReady, lsAvailable = lsReady, ls_Hand = lsPan, ls_HandDrag = lsPanDrag,
+        ls_ZoomIn = lsZoomBox1, lsZoomWin = lsZoomBox1, ls_ZoomOut = lsZoomBox2, ls_EmptyClipboard = lsCopyMode
     }
 
     public enum eMapColors : int
@@ -1284,13 +1332,17 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdFuel,
         mdQueue,
         mdBackLog,
-        mdQueueLength
+        mdQueueLength,
+        // mw-sim (issue 13): SimTraffic's window's names of no static MOE display (the plain map)
+        mdNothing = mdNormal, MDISPLAY_NONE = mdNormal
     }
     public enum eMapMode : int
     {
         mmDrag = 0,
         mmDrawBox,
-        mmDropPin
+        mmDropPin,
+        // mw-map (issue 14): the Bing region window's names of the map modes
+        Drag = mmDrag, Drawing = mmDrawBox, Marker = mmDropPin
     }
     public enum eMapScale : int
     {
@@ -1300,7 +1352,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The map window's print names (issue 14): the screen's scale, the screen's width or height on the page's.
         full_page = msFixed, eNoScale = msFixed,
         fixed_width = msFitHorz, eScaleByPageHeight = msFitHorz,
-        fixed_height = msFitVert, eScaleByPageWidth = msFitVert
+        fixed_height = msFitVert, eScaleByPageWidth = msFitVert,
+        // mw-ts (issue 12): the printing setup's names (fixed, fit width, fit height / the time-space "fit to pages")
+        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert
     }
 
     public enum eMapSel : int
@@ -1329,7 +1383,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         mtWLength1 = 3,
         mtWLength2 = 4,
         mtBLength1 = 5,
-        mtBLength2 = 6
+        mtBLength2 = 6,
+        // mw-map (issue 14): the bitmap window's names: the network (world) and bitmap base point, the two
+        // points of a length on each
+        mode_No = mtNone, mode_SelNetworkPoint = mtWBase, mode_SelBitmapPoint = mtBBase, mode_SelNetworkPt1 = mtWLength1,
+        mode_SelNetworkPt2 = mtWLength2, mode_SelBitmapPt1 = mtBLength1, mode_SelBitmapPt2 = mtBLength2
     }
 
 
