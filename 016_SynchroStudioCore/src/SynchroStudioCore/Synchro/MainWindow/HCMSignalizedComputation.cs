@@ -1,5 +1,6 @@
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 
@@ -13,6 +14,11 @@ namespace SynchroStudio.Synchro.Models
     /// </summary>
     public static partial class HCMSignalizedComputation
     {
+        public static string PerformHCM2010Computation(ref SynSignal node, bool bRecalcNode)
+        {
+            return new SignalHCM2010Support().PerformComputation(Prepare(node, bRecalcNode)?.HCM2010SignalNodeData, ref node);
+        }
+
         public static string PerformHCM6thComputation(ref SynSignal node, bool bRecalcNode)
         {
             return new SignalHCM6thSupport(Prepare(node, bRecalcNode)).PerformComputation(ref node);
