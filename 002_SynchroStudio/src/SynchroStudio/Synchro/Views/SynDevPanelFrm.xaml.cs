@@ -395,7 +395,7 @@ namespace SynchroStudio.Synchro.Views {
 
         public void Button3Click(object Sender, RoutedEventArgs e) {
             String Buffer = String.Empty;
-            Buffer = this.oProject.ActiveNetwork.project.FileName;
+            Buffer = ((CoreProject)this.oProject.ActiveNetwork.project).FileName;
             this.oProject.clear();
             ((SynNetwork)this.oProject.ActiveNetwork).LoadFile(Buffer);
             return;
