@@ -39,6 +39,8 @@ namespace SynchroStudio
             SynchroDesktopSession.ProjectModel.UserSettings = new RegistryUserSettings();
             SynchroDesktopSession.ProjectModel.SimSettingsManager = new IniSimSettingsManager();
             SynchroDesktopSession.ProjectModel.DefaultsProjectProvider = new DefaultsProjectProvider();
+            // The map's background objects (bitmaps, DXF/shape files) are drawn through the WPF manager.
+            SynchroDesktopSession.ProjectModel.BackObjectsManager = new SynchroStudio.Graphics.WPFBackObjectsManager();
 
             if (automationFile != null)
             {

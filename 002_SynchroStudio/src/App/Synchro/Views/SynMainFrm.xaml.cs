@@ -504,12 +504,12 @@ namespace SynchroStudio.Synchro.Views
 
             this.DoFrameSaveData();
 
-            var frm = new SynBackgroundFrm();
+            var frm = new TBackgroundWnd();
             frm.Owner = this;
             frm.Show(this.LoadedProject.ActiveNetwork);
-            if (this.FChildForms[(int)eChildWindow.MapSettings] != null)
+            if (this.FChildForms[(int)eChildWindow.cwMapAccess] != null)
             {
-                ((SynMapSettingsFrm)this.FChildForms[(int)eChildWindow.MapSettings]).UpdateUI();
+                ((SynMapQuickAccessFrm)this.FChildForms[(int)eChildWindow.cwMapAccess]).UpdateUI();
             }
         }
 

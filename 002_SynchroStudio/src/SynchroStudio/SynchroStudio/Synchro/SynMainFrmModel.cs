@@ -12,7 +12,7 @@ namespace SynchroStudio.Synchro.Views
         public static SynMainFrm frmSynchroMain { get; set; }
         public static string sFileFromParameters { get; set; } = string.Empty;
         public static string sScenarioFromParameters { get; set; } = string.Empty;
-        public static readonly Type[] arChildFormTypes = new Type[]{typeof(SynMapFrm), typeof(TMapQuickAccessFrm), typeof(TviewScenarioManagerForm), typeof(TLaneWnd),
+        public static readonly Type[] arChildFormTypes = new Type[]{typeof(SynMapFrm), typeof(SynMapQuickAccessFrm), typeof(TviewScenarioManagerForm), typeof(TLaneWnd),
                                                                         typeof(TVolumeWnd), typeof(SynTimingFrm), typeof(SynSigningFrm), typeof(TPhaseWnd),
                                                                         typeof(HCM2010VehicleForm), typeof(HCM2010VehicleNodeForm),
                                                                         typeof(HCM2010PedForm), typeof(HCM2010.HCM2010PedNodeForm),
