@@ -84,7 +84,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 					if (lLoadResult.Success)
 					{
 						NetManagerHelper.gNetManager.LoadMapSettingsFromINI(false);
-						atd.FrameProject.ActiveNetwork.InitializeActiveNetwork();
+						((SynchroStudioCore.SimTraffic.SimNetwork)atd.FrameProject.ActiveNetwork).InitializeActiveNetwork();
 					}
 					else
 					{

@@ -240,9 +240,9 @@ namespace SynchroStudio.SimTraffic.Views
                     this._frameByteSize = _frameWidth * _frameHeight * (PixelFormats.Pbgra32.BitsPerPixel / 8);
                     this._pixelBuffer1 = new byte[_frameByteSize];
                     this._pixelBuffer2 = new byte[_frameByteSize];
-                    _mapGraphics = Graphics.FromImage(_mapBitmap);
+                    _mapGraphics = System.Drawing.Graphics.FromImage(_mapBitmap);
                     _windowHandle = new WindowInteropHelper(window).EnsureHandle();
-                    _windowGraphics = Graphics.FromHwnd(_windowHandle);
+                    _windowGraphics = System.Drawing.Graphics.FromHwnd(_windowHandle);
                     IsRecording = true;
 
                     _recordTask = Task.Run(() =>

@@ -24,6 +24,8 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.SimTraffic;
 using SynchroStudioCore.Synchro.DataModels;
+using SynchroStudioCore.Synchro.Models;
+using SynchroStudio.Presentation.PresentationUtilities;
 using File = System.IO.File;
 
 namespace SynchroStudio.SimTraffic.Views;

@@ -1292,7 +1292,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdBackLog,
         mdQueueLength,
         // mw-sim (issue 13): SimTraffic's window's names of no static MOE display (the plain map)
-        mdNothing = mdNormal, MDISPLAY_NONE = mdNormal
+        mdNothing = mdNormal, MDISPLAY_NONE = mdNormal, None = mdNormal
     }
     public enum eMapMode : int
     {
@@ -1308,7 +1308,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The map window's print names (issue 14): the screen's scale, the screen's width or height on the page's.
         full_page = msFixed, eNoScale = msFixed,
         fixed_width = msFitHorz, eScaleByPageHeight = msFitHorz,
-        fixed_height = msFitVert, eScaleByPageWidth = msFitVert
+        fixed_height = msFitVert, eScaleByPageWidth = msFitVert,
+        // mw-sim (issue 13): SimTraffic's printing setup's names (a time-space plot fits the pages' width)
+        mpFixed = msFixed, mpFitWidth = msFitHorz, mpFitHeight = msFitVert, mpTimeSpaceFit = msFitHorz
     }
 
     public enum eMapSel : int

@@ -34,7 +34,14 @@ namespace SynchroStudioCore.Common.AppValidation
                     if (net.NetNode(i) == null || !net.IsIntInScope(i, curZone, curI))
                         continue;
                     nodes++;
-                    CheckSynchroNodeForErrors(eChkType.chSynchro, chkAll, net, i, curI, curZone, default);
+                    try
+                    {
+                        CheckSynchroNodeForErrors(eChkType.chSynchro, chkAll, net, i, curI, curZone, default);
+                    }
+                    catch (System.Exception e)
+                    {
+                        AddError("ErrChk", i, e.Message, i);
+                    }
                 }
 
                 if (nodes == 0)

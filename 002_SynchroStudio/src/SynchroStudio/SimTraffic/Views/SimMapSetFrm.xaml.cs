@@ -232,13 +232,13 @@ public partial class TfrmSimMapSettings : Window
         Size13.Decimal = Decimals;
         Size14.Decimal = Decimals;
 
-        size4.Value = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3];
-        size5.Value = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4];
-        size6.Value = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[5];
-        size7.Value = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6];
-        size8.Value = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[7];
-        Size13.Value = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[12];
-        Size14.Value = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
+        size4.Value = (int)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3];
+        size5.Value = (int)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4];
+        size6.Value = (int)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[5];
+        size7.Value = (int)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6];
+        size8.Value = (int)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[7];
+        Size13.Value = (int)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[12];
+        Size14.Value = (int)SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
 
         vs1.Fill = new SolidColorBrush(SynchroStudio.Common.SupportClasses.ColorExtensions.IntToColor(SynchroStudio.Graphics.NetManagerHelper.gNetManager.msVehColors[0, 1]));
         vc1.Fill = new SolidColorBrush(SynchroStudio.Common.SupportClasses.ColorExtensions.IntToColor(SynchroStudio.Graphics.NetManagerHelper.gNetManager.msVehColors[1, 1]));

@@ -511,7 +511,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         ZOOM_100_PERCENT = 3,
         ZOOM_150_PERCENT = 4,
         ZOOM_200_PERCENT = 5,
-        ZOOM_400_PERCENT = 6
+        ZOOM_400_PERCENT = 6,
+        // mw-sim (issue 13): SimTraffic's print preview's names (fit to the page = its height)
+        szFitToPage = ZOOM_TO_HEIGHT, szFitToWidth = ZOOM_TO_WIDTH, szP50 = ZOOM_50_PERCENT, szP100 = ZOOM_100_PERCENT,
+        szP150 = ZOOM_150_PERCENT, szP200 = ZOOM_200_PERCENT, szP400 = ZOOM_400_PERCENT
     }
 
     public enum SIM_PriorityEnum
@@ -868,7 +871,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The MVVM controller's name of the level that stops the program.
         HALT = elTerminate,
         // mw-sim (issue 13): SimTraffic's window's names
-        plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly
+        plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly, Error = elError
     }
 
     public enum TFieldType
@@ -1177,7 +1180,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         mrContinue = 11,
         mrAll = 12,
         mrNoToAll = 13,
-        mrYesToAll = 14
+        mrYesToAll = 14,
+        // mw-sim (issue 13): SimTraffic's printing setup closed with Preview, or switched to the time-space print
+        mrPrintPreview = 15,
+        mrSwitchToTS = 16
     }
 
     public enum TMsgDlgBtn

@@ -17,6 +17,8 @@ namespace SynchroStudio.SimTraffic.Interfaces
 
         int GetScaleFactor();
 
+        int FrameScaleFactor();
+
         SynchroStudioCore.SimTraffic.SimNetwork FrameSNet();
     }
 }

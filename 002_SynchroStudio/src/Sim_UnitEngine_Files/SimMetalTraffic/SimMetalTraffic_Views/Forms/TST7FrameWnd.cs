@@ -11,6 +11,7 @@ using SynchroStudio.Graphics;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Interfaces;
 using SynchroStudio.SimTraffic.Models;
+using SimIntersectionFrm;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;

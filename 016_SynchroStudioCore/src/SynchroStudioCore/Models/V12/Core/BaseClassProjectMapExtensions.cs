@@ -18,7 +18,12 @@ namespace SynchroStudioCore.Models.V12.Core
             public SynchroPoint saveBingAnchorPoint => (owner as CoreProject)?.saveBingAnchorPoint ?? default;
 
             // the background window's: the project file (for relative image paths) and the background map settings
-            public string FileName => (owner as CoreProject)?.FileName ?? string.Empty;
+            public string FileName
+            {
+                get => (owner as CoreProject)?.FileName ?? string.Empty;
+                // mw-sim (issue 13): SimTraffic's window closes a file it cannot simulate (`FrameSNet().project.FileName = ""`)
+                set { if (owner is CoreProject p) p.FileName = value; }
+            }
 
             public eBackgroundMapType BackgroundMapType
             {

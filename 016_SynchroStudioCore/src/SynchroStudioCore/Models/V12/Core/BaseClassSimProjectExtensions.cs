@@ -4,19 +4,13 @@ using SynchroStudioCore.Models.V12.Interfaces;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // SimTraffic's window reaches its project through the network's owner (`FrameSNet().project.FileName`,
-    // `.ActiveNetwork`, `.NetworkScenarios`, `.SetActiveNetwork(guid)`) and through its BaseClass field: the owner is
-    // the CoreProject the network belongs to.
+    // SimTraffic's window reaches its project through the network's owner (`FrameSNet().project.ActiveNetwork`,
+    // `.NetworkScenarios`, `.SetActiveNetwork(guid)`) and through its BaseClass field: the owner is the CoreProject
+    // the network belongs to.
     public static class BaseClassSimProjectExtensions
     {
         extension(IBaseClass owner)
         {
-            public string FileName
-            {
-                get => ((CoreProject)owner).FileName;
-                set => ((CoreProject)owner).FileName = value;
-            }
-
             public CoreNetwork ActiveNetwork => ((CoreProject)owner).ActiveNetwork;
 
             public List<CoreNetwork> NetworkScenarios => ((CoreProject)owner).NetworkScenarios;

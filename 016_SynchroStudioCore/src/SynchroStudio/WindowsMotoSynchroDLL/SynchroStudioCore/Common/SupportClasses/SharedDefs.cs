@@ -797,7 +797,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         srTimeData = 6,
         srFileChanged = 7,
         // mw-sim (issue 13): SimTraffic's window's names: a file opened without history, a network changed since
-        sCreatedNew = srNoFile, sNetworkChanged = srFileChanged
+        sCreatedNew = srNoFile, sNetworkChanged = srFileChanged,
+        // the status window's names of the same reasons (its "Recording Reason" messages): history not found, file
+        // changed, other build, no statistics in the history, dirty seeding, 3D history missing, timing data file in use,
+        // file changed for a quick simulation
+        eHstIsMissing = srNoFile, eSynChanged = srFileCheckSum, eBildNumberChanged = srVersion, eNoStatInHst = srNoStats,
+        ePollutedSeeding = srSeedDirty, eARMHstMissing = sr3dSeedDirty, eSynTimingInUse = srTimeData, eQuickSimulation = srFileChanged
     }
     #endregion
 
@@ -837,7 +842,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         tsPrintColor = 10,
         tsSquashShort = 11,
         ShowBlock = 12, // was showDil
-        legendOff = 13
+        legendOff = 13,
+        // mw-sim (issue 13): SimTraffic's printing setup's names (short phases squashed, colour plots)
+        tsPlotDPSHT = tsSquashShort, tsColorPlots = tsPrintColor
     }
     #endregion
 
