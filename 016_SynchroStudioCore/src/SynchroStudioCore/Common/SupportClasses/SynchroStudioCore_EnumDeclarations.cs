@@ -416,7 +416,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_LeftRightTypeEnum
     {
         SIM_LEFT = 0,
-        SIM_RIGHT = 1
+        SIM_RIGHT = 1,
+        // mw-vol: the volume diagram's name
+        Right = SIM_RIGHT
     }
 
     public enum SIM_MainStreetOrientationEnum
@@ -512,6 +514,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         ZOOM_150_PERCENT = 4,
         ZOOM_200_PERCENT = 5,
         ZOOM_400_PERCENT = 6,
+        // mw-ts (issue 12): the Synchro print preview's names of its zoom list (fit to page = fit the height)
+        SPZ_Fit_To_Page = ZOOM_TO_HEIGHT, SPZ_Fit_To_Width = ZOOM_TO_WIDTH, SPZ_Percent_50 = ZOOM_50_PERCENT,
+        SPZ_Percent_100 = ZOOM_100_PERCENT, SPZ_Percent_150 = ZOOM_150_PERCENT, SPZ_Percent_200 = ZOOM_200_PERCENT,
+        SPZ_Percent_400 = ZOOM_400_PERCENT,
         // mw-sim (issue 13): SimTraffic's print preview's names (fit to the page = its height)
         szFitToPage = ZOOM_TO_HEIGHT, szFitToWidth = ZOOM_TO_WIDTH, szP50 = ZOOM_50_PERCENT, szP100 = ZOOM_100_PERCENT,
         szP150 = ZOOM_150_PERCENT, szP200 = ZOOM_200_PERCENT, szP400 = ZOOM_400_PERCENT
@@ -530,7 +536,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_ProtPermPhaseType
     {
         SIM_PROTECTED = 0,
-        SIM_PERMITTED = 1
+        SIM_PERMITTED = 1,
+        // mw-vol: the volume diagram's names
+        Protected = SIM_PROTECTED, Permited = SIM_PERMITTED
     }
 
     public enum SIM_RecallTypeEnum : byte
@@ -696,7 +704,9 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         UNSIGNAL_FREE = 0,
         UNSIGNAL_STOP = 1,
-        UNSIGNAL_YIELD = 2
+        UNSIGNAL_YIELD = 2,
+        // mw-vol: the volume diagram's names
+        SAT_SYN_STOP = UNSIGNAL_STOP, SAT_SYN_YIELD = UNSIGNAL_YIELD
     }
 
     public enum SIM_VirtualControllerRowEnum
@@ -864,12 +874,20 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
+        // mw-map (issue 14)
+        LevelError = elError,
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
         GE_3_ERROR = 4,
         // The MVVM controller's name of the level that stops the program.
         HALT = elTerminate,
+        // mw-vol: the volume diagram's name
+        Error = elError,
+        // mw-ts (issue 12): the time-space window's (an error shown to the user) and the printing setup's names
+        elPrimaryAlert = elError, ELWarning = elLogOnly,
+        // The signing window's level of an error it catches and reports (mw-props).
+        Normal = elError, excNormal = elError,
         // mw-sim (issue 13): SimTraffic's window's names
         plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly, Error = elError
     }
@@ -952,6 +970,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         fvUseCurrent = 0,
         fvSidePanel = 1,
         fvFullScreen = 2,
+        // mw-map (issue 14): the map window's names: its clicks keep the current view (fFormFrame), the link menu
+        // opens the regular view, the screen detail its own (full) window
+        fFormFrame = fvUseCurrent, formRegularView = fvSidePanel, formFullScreenView = fvFullScreen, fvNewWindow = fvFullScreen,
         // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
         // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,

@@ -454,6 +454,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public virtual void SetData(int dat, eLGItem itm)
         {
+            if (SetHCMUnsignalizedData(dat, itm)) return; // mw-hcmu: the HCM 6th/2010 unsignalized windows' items
             switch (itm)
             {
                 case eLGItem.itVolume:
@@ -542,6 +543,24 @@ namespace SynchroStudioCore.Models.V12.Core
                     mEnterBlockedIntersection = dat != 0;
                     break;
                 // end mw-tools
+                // mw-props (issue 18): the signing window's critical gap and follow-up time (overridable)
+                case eLGItem.itTC:
+                    laneGroupScenario.FTC.mDataAndFlag = dat;
+                    break;
+                case eLGItem.itTF:
+                    laneGroupScenario.FTF.mDataAndFlag = dat;
+                    break;
+                // the volume window's conflicting bicycles, bus blockages and parking maneuvers (per hour)
+                case eLGItem.itBikes:
+                    laneGroupScenario.mLGConflictingBicycles = dat;
+                    break;
+                case eLGItem.itBusStops:
+                    laneGroupScenario.mBusStops = dat;
+                    break;
+                case eLGItem.itNumParking:
+                    laneGroupScenario.mParkingNumber = dat;
+                    break;
+                // end mw-props
             }
         }
 
