@@ -1325,7 +1325,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdBackLog,
         mdQueueLength,
         // mw-sim (issue 13): SimTraffic's window's names of no static MOE display (the plain map)
-        mdNothing = mdNormal, MDISPLAY_NONE = mdNormal
+        mdNothing = mdNormal, MDISPLAY_NONE = mdNormal, None = mdNormal
     }
     public enum eMapMode : int
     {
@@ -1345,7 +1345,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         fixed_width = msFitHorz, eScaleByPageHeight = msFitHorz,
         fixed_height = msFitVert, eScaleByPageWidth = msFitVert,
         // mw-ts (issue 12): the printing setup's names (fixed, fit width, fit height / the time-space "fit to pages")
-        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert
+        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert,
+        // mw-sim (issue 13): SimTraffic's printing setup's names (a time-space plot fits the pages' width)
+        mpFixed = msFixed, mpFitWidth = msFitHorz, mpFitHeight = msFitVert, mpTimeSpaceFit = msFitHorz
     }
 
     public enum eMapSel : int

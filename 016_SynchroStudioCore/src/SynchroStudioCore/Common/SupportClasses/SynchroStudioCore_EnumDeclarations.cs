@@ -517,7 +517,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         // mw-ts (issue 12): the Synchro print preview's names of its zoom list (fit to page = fit the height)
         SPZ_Fit_To_Page = ZOOM_TO_HEIGHT, SPZ_Fit_To_Width = ZOOM_TO_WIDTH, SPZ_Percent_50 = ZOOM_50_PERCENT,
         SPZ_Percent_100 = ZOOM_100_PERCENT, SPZ_Percent_150 = ZOOM_150_PERCENT, SPZ_Percent_200 = ZOOM_200_PERCENT,
-        SPZ_Percent_400 = ZOOM_400_PERCENT
+        SPZ_Percent_400 = ZOOM_400_PERCENT,
+        // mw-sim (issue 13): SimTraffic's print preview's names (fit to the page = its height)
+        szFitToPage = ZOOM_TO_HEIGHT, szFitToWidth = ZOOM_TO_WIDTH, szP50 = ZOOM_50_PERCENT, szP100 = ZOOM_100_PERCENT,
+        szP150 = ZOOM_150_PERCENT, szP200 = ZOOM_200_PERCENT, szP400 = ZOOM_400_PERCENT
     }
 
     public enum SIM_PriorityEnum
@@ -882,7 +885,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The signing window's level of an error it catches and reports (mw-props).
         Normal = elError, excNormal = elError,
         // mw-sim (issue 13): SimTraffic's window's names
-        plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly
+        plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly, Error = elError
     }
 
     public enum TFieldType
@@ -1194,7 +1197,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         mrContinue = 11,
         mrAll = 12,
         mrNoToAll = 13,
-        mrYesToAll = 14
+        mrYesToAll = 14,
+        // mw-sim (issue 13): SimTraffic's printing setup closed with Preview, or switched to the time-space print
+        mrPrintPreview = 15,
+        mrSwitchToTS = 16
     }
 
     public enum TMsgDlgBtn

@@ -42,8 +42,14 @@ namespace SynchroStudioCore.Models.V12.Core
                 if (owner is SynchroStudioCore.Synchro.SynProject p) p.SaveForUndo(net);
             }
 
-            // the background window's background map settings (the project file, for relative image paths, is
-            // BaseClassSimProjectExtensions' FileName)
+            // the background window's: the project file (for relative image paths) and the background map settings
+            public string FileName
+            {
+                get => (owner as CoreProject)?.FileName ?? string.Empty;
+                // mw-sim (issue 13): SimTraffic's window closes a file it cannot simulate (`FrameSNet().project.FileName = ""`)
+                set { if (owner is CoreProject p) p.FileName = value; }
+            }
+
             public eBackgroundMapType BackgroundMapType
             {
                 get => (owner as CoreProject)?.BackgroundMapType ?? default;

@@ -827,7 +827,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         srTimeData = 6,
         srFileChanged = 7,
         // mw-sim (issue 13): SimTraffic's window's names: a file opened without history, a network changed since
-        sCreatedNew = srNoFile, sNetworkChanged = srFileChanged
+        sCreatedNew = srNoFile, sNetworkChanged = srFileChanged,
+        // the status window's names of the same reasons (its "Recording Reason" messages): history not found, file
+        // changed, other build, no statistics in the history, dirty seeding, 3D history missing, timing data file in use,
+        // file changed for a quick simulation
+        eHstIsMissing = srNoFile, eSynChanged = srFileCheckSum, eBildNumberChanged = srVersion, eNoStatInHst = srNoStats,
+        ePollutedSeeding = srSeedDirty, eARMHstMissing = sr3dSeedDirty, eSynTimingInUse = srTimeData, eQuickSimulation = srFileChanged
     }
     #endregion
 
@@ -876,7 +881,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         BandwidthQ = ShowBlock, showSegsOptPrintNoTSheightAdjust = tsSquashShort, showOptPrintTimeSpaceInColor = tsPrintColor,
         // mw-map (issue 14): the scale window's transit options (departures, walk, transfer, berth, aboard,
         // extended wait) and its cut labels on fixed lines
-        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20
+        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20,
+        // mw-sim (issue 13): SimTraffic's printing setup's names (short phases squashed, colour plots)
+        tsPlotDPSHT = tsSquashShort, tsColorPlots = tsPrintColor
     }
     #endregion
 
