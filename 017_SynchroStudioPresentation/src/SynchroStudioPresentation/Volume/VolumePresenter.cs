@@ -114,6 +114,9 @@ namespace SynchroStudioPresentation
             return false;
         }
 
+        /// <summary>The link OD volumes row's button: whether the link's balance is the default or overridden by weights.</summary>
+        public string LinkODVolumes => IsBalanceOverriden() ? "Overridden" : "Balanced";
+
         /// <summary>The approach's link leads from another intersection (the volume balance has an upstream side).</summary>
         public bool HasNextIntersection()
         {

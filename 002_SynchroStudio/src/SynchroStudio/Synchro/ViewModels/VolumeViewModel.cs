@@ -66,6 +66,7 @@ namespace SynchroStudio.Synchro.ViewModels
         }
         public int AdjustedFlow => Presenter.AdjustedFlow;
         public int LaneGroupFlow => Presenter.LaneGroupFlow;
+        public string LinkODVolumes => Presenter.LinkODVolumes;
 
         public bool IsBalanceOverriden()
         {
