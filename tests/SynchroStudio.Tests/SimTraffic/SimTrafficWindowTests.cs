@@ -35,7 +35,8 @@ namespace SynchroStudioTests.SimTraffic
             net.NetNode(1).AddApproachFromNode(2, 0, true);
             net.NetNode(2).AddApproachFromNode(1, 0, true);
             var check = new SimTrafficValidationProcessor();
-            Assert.True(check.CheckSimtrafficForErrors(net, 0, "%any%"));
+            bool ok = check.CheckSimtrafficForErrors(net, 0, "%any%");
+            Assert.True(ok, string.Join("; ", check.GetErrors().SelectMany(e => e.Value.Select(m => e.Key + ": " + m))));
             Assert.DoesNotContain(CommonConstants.SIM_FATAL_ERROR_LOG, check.GetErrors().Keys);
         }
 

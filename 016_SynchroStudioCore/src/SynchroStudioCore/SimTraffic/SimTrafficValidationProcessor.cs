@@ -6,7 +6,7 @@ namespace SynchroStudioCore.Common.AppValidation
 {
     /// <summary>
     /// SimTraffic's error check (declared nowhere; written from its callers, the window's "Check For Errors" and
-    /// the check run when a file is opened): the coding checks of Synchro's error check on every node in scope, plus
+    /// the check run when a file is opened): the coding checks of Synchro's error check on every intersection in scope, plus
     /// what keeps the simulation from running at all, logged as fatal. CheckSimtrafficForErrors answers false when
     /// the check found a fatal error (the callers then close the file).
     /// </summary>
@@ -31,9 +31,12 @@ namespace SynchroStudioCore.Common.AppValidation
                 int nodes = 0;
                 for (int i = 1; i <= net.mMaxNodeId; i++)
                 {
-                    if (net.NetNode(i) == null || !net.IsIntInScope(i, curZone, curI))
+                    if (net.NetNode(i) == null)
                         continue;
                     nodes++;
+                    // the coding checks are the intersections' (in the zone or the one asked for)
+                    if (!net.IsIntInScope(i, curZone, curI))
+                        continue;
                     try
                     {
                         CheckSynchroNodeForErrors(eChkType.chSynchro, chkAll, net, i, curI, curZone, default);

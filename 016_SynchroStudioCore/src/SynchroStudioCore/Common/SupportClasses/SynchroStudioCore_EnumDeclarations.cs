@@ -889,7 +889,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The signing window's level of an error it catches and reports (mw-props).
         Normal = elError, excNormal = elError,
         // mw-sim (issue 13): SimTraffic's window's names
-        plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly, Error = elError
+        plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly
     }
 
     public enum TFieldType
