@@ -517,7 +517,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         // mw-ts (issue 12): the Synchro print preview's names of its zoom list (fit to page = fit the height)
         SPZ_Fit_To_Page = ZOOM_TO_HEIGHT, SPZ_Fit_To_Width = ZOOM_TO_WIDTH, SPZ_Percent_50 = ZOOM_50_PERCENT,
         SPZ_Percent_100 = ZOOM_100_PERCENT, SPZ_Percent_150 = ZOOM_150_PERCENT, SPZ_Percent_200 = ZOOM_200_PERCENT,
-        SPZ_Percent_400 = ZOOM_400_PERCENT
+        SPZ_Percent_400 = ZOOM_400_PERCENT,
+        // mw-sim (issue 13): SimTraffic's print preview's names (fit to the page = its height)
+        szFitToPage = ZOOM_TO_HEIGHT, szFitToWidth = ZOOM_TO_WIDTH, szP50 = ZOOM_50_PERCENT, szP100 = ZOOM_100_PERCENT,
+        szP150 = ZOOM_150_PERCENT, szP200 = ZOOM_200_PERCENT, szP400 = ZOOM_400_PERCENT
     }
 
     public enum SIM_PriorityEnum
@@ -701,9 +704,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         UNSIGNAL_FREE = 0,
         UNSIGNAL_STOP = 1,
-        UNSIGNAL_YIELD = 2,
-        // mw-vol: the volume diagram's names
-        SAT_SYN_STOP = UNSIGNAL_STOP, SAT_SYN_YIELD = UNSIGNAL_YIELD
+        UNSIGNAL_YIELD = 2
     }
 
     public enum SIM_VirtualControllerRowEnum
@@ -871,8 +872,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
-        // mw-map (issue 14)
-        LevelError = elError,
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
@@ -1196,7 +1195,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         mrContinue = 11,
         mrAll = 12,
         mrNoToAll = 13,
-        mrYesToAll = 14
+        mrYesToAll = 14,
+        // mw-sim (issue 13): SimTraffic's printing setup closed with Preview, or switched to the time-space print
+        mrPrintPreview = 15,
+        mrSwitchToTS = 16
     }
 
     public enum TMsgDlgBtn
