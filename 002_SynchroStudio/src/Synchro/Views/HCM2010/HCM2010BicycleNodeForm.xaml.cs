@@ -1,3 +1,4 @@
+using SynchroStudioCore.Synchro.Helpers;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -77,7 +78,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             viewModel.MultipleNodes.Clear();
 
             viewModel.PropertyChanged += DataChanged;
-            viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             SetupGrid(PropertyGrid, false);
 
 
@@ -95,11 +96,11 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
             if (viewModel.MultipleNodes.Count > 0)
             {
-                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
             }
             else
             {
-                SetNodeApproachProject(viewModel.NodeId,SynMainFrmModel.frmSynchroMain.GetCurrentD(),SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(viewModel.NodeId,SynMainFrmModel.frmSynchroMain.GetCurrentD(),(SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
             }
 
             if (!(OwnerForm is HCM2010BicycleForm))
@@ -120,7 +121,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(
                     SynMainFrmModel.frmSynchroMain.DoGetUserFormType(),
                     viewModel.NodeId, Btn, true,
-                    TFormView.fmaNodePropertySheet);
+                    TFormView.fvUseCurrent);
             }
             else
             {
@@ -130,7 +131,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(
                     SynMainFrmModel.frmSynchroMain.DoGetUserFormType(),
                     viewModel.NodeId, Btn, true,
-                    TFormView.fmaApproachPropertySheet);
+                    TFormView.fvUseCurrent);
             }
         }
 
@@ -155,7 +156,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
             SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
 
-            viewModel.Project = a_net.project;
+            viewModel.Project = (SynProject)a_net.project;
 
 
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref col, ref index, ref row);
@@ -260,7 +261,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel,
                     ex.Message, "HCM2010BicycleNodeForm.UpdateData",
-                    TExceptionLevel.elWarn, "Main");
+                    TExceptionLevel.elLogOnly, "Main");
             }
         }
 

@@ -207,7 +207,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             localIndex, 
             ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId),
             approachId, 
-            DirectionEnum.NavigationNone, 
+            DirectionEnum.LN_NONE, 
             GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachId - 1], 
             -1);
 
@@ -308,7 +308,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
         newSignal.SaveForUndo();
 
         backupData.HCM6thBicycle.WriteBikeLaneParameters(tLink);
-        newSignal.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.ceNodeChange });
+        newSignal.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.NODE_CHANGE_BICYCLE });
 
         ((CoreNetwork)PropFormProject.ActiveNetwork).EndTrans();
         SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(PropFormProject.ActiveNetwork);
@@ -339,7 +339,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       }
       catch (Exception exception)
       {
-        CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exception.Message, "HCM6thBicycleForm.UpdateData", TExceptionLevel.AbortCurrentOperation);
+        CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exception.Message, "HCM6thBicycleForm.UpdateData", TExceptionLevel.elError);
       }
 
       mHCM6thBicycleNodeForm.HCM6thBicycle.ReadBikeParameters(((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId) as CoreSignal);

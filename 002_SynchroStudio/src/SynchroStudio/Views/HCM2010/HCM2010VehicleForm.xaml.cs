@@ -62,7 +62,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             } catch (Exception ex) {
                 CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, ex.Message,
                                                                "HCM2010Form.FormCreate",
-                                                               TExceptionLevel.eWarning, "Main");
+                                                               TExceptionLevel.elLogOnly, "Main");
             }
 
             PropFormNodeId = 0;
@@ -73,7 +73,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public void SplitPicImgMouseDown(object Sender, MouseButtonEventArgs e)
         {
-            if (((CorePhaseManager)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan()) == null) {
+            if (((CoreTimePlan)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan()) == null) {
                 return;
             }
             SplitPicImg.CaptureMouse();
@@ -85,7 +85,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public void SplitPicImgMouseMove(object Sender, MouseEventArgs e)
         {
-            if (((CorePhaseManager)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan()) == null) {
+            if (((CoreTimePlan)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan()) == null) {
                 return;
             }
             mHCM2010SplitPic.MouseMove((int) e.GetPosition((IInputElement) Sender).X,
@@ -95,7 +95,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public void SplitPicImgMouseUp(object Sender, MouseButtonEventArgs e)
         {
-            if (((CorePhaseManager)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan()) != null) {
+            if (((CoreTimePlan)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan()) != null) {
                 mHCM2010SplitPic.MouseUp(e.ChangedButton,
                                          (int) e.GetPosition((IInputElement) Sender).X,
                                          (int) e.GetPosition((IInputElement) Sender).Y);
@@ -258,7 +258,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 return;
             }
             DirectionEnum iDirection = viewModel.Direction;
-            if (iDirection <= DirectionEnum.Northbound || iDirection > DirectionEnum.Westbound) {
+            if (iDirection <= DirectionEnum.LN_U_TURN || iDirection > DirectionEnum.LN_RIGHT_TURN_2) {
                 return;
             }
             CoreLaneGroup aLaneGroup = viewModel.LaneGroup;
@@ -282,7 +282,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         private void PermPhaseValueValid(object sender, SynchroGridValueValidEventArgs e)
         {
             HCM2010VehicleViewModel columnViewModel = e.ColumnData as HCM2010VehicleViewModel;
-            e.IsValueValid = columnViewModel.EventHandler.PhaseValueValid(SIM_ProtPermPhaseType.SPP_Permissive);
+            e.IsValueValid = columnViewModel.EventHandler.PhaseValueValid(SIM_ProtPermPhaseType.SIM_PERMITTED);
         }
 
         protected void DisableIfProhibTurnType(object sender, SynchroGridUpdateStyleEventArgs e)
@@ -521,7 +521,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             } catch (Exception ex1) {
                 CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, ex1.Message,
                                                                "HCM2010VehicleForm.UpdateData",
-                                                               TExceptionLevel.eWarning, "Main");
+                                                               TExceptionLevel.elLogOnly, "Main");
             }
             DataChanged(this, null);
             PropertyGrid.ItemsSource = PropertyFormViewModel.ItemsSource;
@@ -575,20 +575,20 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             {
                 bool functionReturnValue = false;
                 int i = 0;
-                DirectionEnum j = DirectionEnum.Unspecified;
+                DirectionEnum j = DirectionEnum.LN_NONE;
                 SynchroStudioCore.Synchro.SynLaneGroup aLaneGroup;
-                SIM_ProtPermPhaseType k = SIM_ProtPermPhaseType.SPP_Protected;
+                SIM_ProtPermPhaseType k = SIM_ProtPermPhaseType.SIM_PROTECTED;
                 int p = 0;
                 functionReturnValue = false;
                 for (i = 1; i <= 9; i++) {
                     if (GetIsConflict_aNode.mApproachs[i] != null) {
-                        for (j = DirectionEnum.Northbound; j <= DirectionEnum.Westbound; j++) {
+                        for (j = DirectionEnum.LN_U_TURN; j <= DirectionEnum.LN_RIGHT_TURN_2; j++) {
                             aLaneGroup = (SynchroStudioCore.Synchro.SynLaneGroup)GetIsConflict_aNode.GetLG(i, j);
                             if (aLaneGroup != null) {
                                 if (!functionReturnValue) {
                                     if (GetIsConflict_aNode.mApproachs[i].IsPhaseable(j)) {
-                                        for (k = SIM_ProtPermPhaseType.SPP_Protected;
-                                             k <= SIM_ProtPermPhaseType.SPP_Permissive;
+                                        for (k = SIM_ProtPermPhaseType.SIM_PROTECTED;
+                                             k <= SIM_ProtPermPhaseType.SIM_PERMITTED;
                                              k++) {
                                             for (p = 0; p <= 3; p++) {
                                                 if (aLaneGroup.laneGroupScenario.mControlPhaseIds[(int)k, p] > 0) {
@@ -623,7 +623,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             if (columnViewModel != null) {
                 SynchroStudioCore.Models.V12.Core.CorePhase aPhase;
                 bool bHasLaggingPhaseCode = false;
-                SIM_ProtPermPhaseType iProtPermIt = SIM_ProtPermPhaseType.SPP_Protected;
+                SIM_ProtPermPhaseType iProtPermIt = SIM_ProtPermPhaseType.SIM_PROTECTED;
                 int[,] iRingPhaseA = new int[2,4];
                 int phaseId = 0;
                 SynchroStudioCore.Synchro.SynLaneGroup pLaneGroup = null;
@@ -710,13 +710,13 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             if (columnViewModel != null && columnViewModel.LaneGroup != null) {
                 SynchroStudioCore.Synchro.SynLaneGroup pPrimeLaneGroup = null;
                 int[,] iRingPhaseA = new int[2,4];
-                SIM_ProtPermPhaseType iProtPermIt = SIM_ProtPermPhaseType.SPP_Protected;
+                SIM_ProtPermPhaseType iProtPermIt = SIM_ProtPermPhaseType.SIM_PROTECTED;
                 bool bHasLeadLag = false;
                 columnViewModel.SignalNode.GetPrimePhaseId(columnViewModel.LaneGroup.mLaneGroupApproachId,
                                                            columnViewModel.LaneGroup.mLaneGroupDirection,
                                                            ref pPrimeLaneGroup, ref iRingPhaseA, ref iProtPermIt,
                                                            ref bHasLeadLag);
-                e.IsValueValid = !columnViewModel.SignalNode.PhaseBlockConflicts(iRingPhaseA.GetRow((int)iProtPermIt), SIM_ProtPermPhaseType.SPP_Protected,
+                e.IsValueValid = !columnViewModel.SignalNode.PhaseBlockConflicts(iRingPhaseA.GetRow((int)iProtPermIt), SIM_ProtPermPhaseType.SIM_PROTECTED,
                                                             columnViewModel.ApproachId, (DirectionEnum)columnViewModel.Direction);
             }
         }

@@ -1,3 +1,4 @@
+using SynchroStudioCore.Synchro.Helpers;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -84,9 +85,9 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             if (Temp > 0 && N.GetAdjacentNodeId(Temp) == 0)
                 return;
             if (Temp == 0)
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, Temp, true, TFormView.visGraph);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, Temp, true, TFormView.fvUseCurrent);
             else if (Temp != 5)
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, Temp, true, TFormView.visData);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, Temp, true, TFormView.fvUseCurrent);
         }
         public void CloseBoxClick(Object Sender, RoutedEventArgs e)
         {
@@ -174,7 +175,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM6thBicycleNodeForm.UpdateData", TExceptionLevel.feeLogOnly, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "HCM6thBicycleNodeForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
         }
         protected override void Loaded()

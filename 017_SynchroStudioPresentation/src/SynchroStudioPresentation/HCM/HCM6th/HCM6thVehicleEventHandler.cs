@@ -10,7 +10,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
     /// <summary>
     /// Summary description for HCM6thVehicleEventHandler.
     /// </summary>
-    public class HCM6thVehicleEventHandler : PropFormEventHandler
+    public partial class HCM6thVehicleEventHandler : PropFormEventHandler
     {
         // ************************************************************
         // **** Properties ********************************************

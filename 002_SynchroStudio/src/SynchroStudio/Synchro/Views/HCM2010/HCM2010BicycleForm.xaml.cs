@@ -7,6 +7,7 @@ using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.ViewModels.HCM2010;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {
@@ -33,7 +34,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             base.FormCreate(Sender, e);
 
             PropertyFormViewModel = new SynchroGridPropViewModel<HCM2010BicycleViewModel, PropFormGroupViewModel>(this, DataChanged);
-            PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             PropFormNodeId = 0;
             PropFormApproachId = 0;
             SetupGrid(PropertyGrid, false);
@@ -194,7 +195,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(approachId) != null)
                 {
                     PropertyFormViewModel.SetupColumn(innerColumnIndex, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId),
-                        approachId, SynchroStudioCore.Common.SupportClasses.DirectionEnum.Down,
+                        approachId, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_NONE,
                         SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachId - 1], -1);
                     (PropertyFormViewModel.ItemsSource[innerColumnIndex] as HCM2010BicycleViewModel).HCM2010Bicycle = mHCM2010BicycleNodeForm.HCM2010Bicycle;
                     innerColumnIndex++;
@@ -305,7 +306,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 gNode.SaveForUndo();
                 currentVM.HCM2010Bicycle.WriteBikeLaneParameters(link);
                 var changes = new SetOf<SynchroStudioCore.Common.SupportClasses.ChangeEnumsSetEnum>();
-                changes.Add(SynchroStudioCore.Common.SupportClasses.ChangeEnumsSetEnum.CeApproachCalculations);
+                changes.Add(SynchroStudioCore.Common.SupportClasses.ChangeEnumsSetEnum.NODE_CHANGE_BICYCLE);
                 gNode.AddToNodeCurrentChanges(changes);
 
                 PropFormProject.ActiveNetwork.EndTrans(new SetOf<SynchroStudioCore.Common.SupportClasses.EFlagsEnum>());
@@ -348,7 +349,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             {
                 SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(
                     SynchroDesktopSession.ProjectModel, ex.Message,
-                    "HCM2010BicycleForm.UpdateData", TExceptionLevel.Warning, "Main");
+                    "HCM2010BicycleForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
 
             mHCM2010BicycleNodeForm.HCM2010Bicycle.ReadBikeParameters(PropFormProject.ActiveNetwork.NetNode(PropFormNodeId) as SynchroStudioCore.Models.V12.Core.CoreSignal);

@@ -462,7 +462,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 				netNodeApproachId = GrapHelpUnitUnit.ReportColumnApproachId(i);
 				if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(netNodeApproachId) != null)
 				{
-					PropertyFormViewModel.SetupColumn(columnPosition, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), netNodeApproachId, DirectionEnum.Invalid,
+					PropertyFormViewModel.SetupColumn(columnPosition, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), netNodeApproachId, DirectionEnum.LN_NONE,
 						GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[netNodeApproachId - 1]);
 
 					(PropertyFormViewModel.ItemsSource[columnPosition] as HCM2010PedViewModel).HCM2010Ped = mHCM2010PedNodeForm.HCM2010Ped;
@@ -558,7 +558,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 			}
 			catch (Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010PedForm.UpdateData", TExceptionLevel.System, "Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010PedForm.UpdateData", TExceptionLevel.elError, "Main");
 			}
 
 			PropertyGrid.ItemsSource = PropertyFormViewModel.ItemsSource;

@@ -529,7 +529,7 @@ public partial class HCM6thPedForm
 
             PropertyFormViewModel.SetupColumn(offset,
                 PropFormProject.ActiveNetwork.NetNode(PropFormNodeId),
-                linkId, DirectionEnum.None,
+                linkId, DirectionEnum.LN_NONE,
                 GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[linkId - 1]);
 
             ((HCM6thPedViewModel)PropertyFormViewModel.ItemsSource[offset]).HCM6thPed =
@@ -640,7 +640,7 @@ public partial class HCM6thPedForm
         catch (Exception e)
         {
             CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message,
-                "HCM6thPedForm.UpdateData", TExceptionLevel.Local);
+                "HCM6thPedForm.UpdateData", TExceptionLevel.elLogOnly);
         }
 
         PropertyGrid.ItemsSource = PropertyFormViewModel.ItemsSource;

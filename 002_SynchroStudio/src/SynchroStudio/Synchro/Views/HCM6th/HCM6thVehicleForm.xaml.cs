@@ -53,7 +53,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
 
             this.PropertyFormViewModel = new SynchroGridPropViewModel<HCM6thVehicleViewModel, PropFormGroupViewModel>(this, new PropertyChangedEventHandler(DataChanged));
-            this.PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             this.PropertyFormViewModel.SetupColumnsFormType = eChildWindow.CWTimingData;
 
 
@@ -100,7 +100,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thForm.FormCreate", TExceptionLevel.Critical, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thForm.FormCreate", TExceptionLevel.elCritical, "Main");
             }
 
             PropFormNodeId = 0;
@@ -169,8 +169,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 _idealRow.InnerRows.Insert(HCM6thRowLaneWidthInnerIndex, new DecimalSynchroGridRow
                 {
                     FieldName = "LaneWidth",
-                    MinValue = (float)24,
-                    MaxValue = (float)48,
+                    MinValue = (int)24,
+                    MaxValue = (int)48,
                     DecimalPlaces = (ushort)1,
                     RowLabel = "Lane Width (m)",
                     RowTooltip = "Editable: Average lane width (2.4 m to 4.8 m)",
@@ -181,8 +181,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 _idealRow.InnerRows.Insert(HCM6thRowLaneWidthInnerIndex, new DecimalSynchroGridRow
                 {
                     FieldName = "LaneWidth",
-                    MinValue = (float)8,
-                    MaxValue = (float)16,
+                    MinValue = (int)8,
+                    MaxValue = (int)16,
                     DecimalPlaces = (ushort)0,
                     RowLabel = "Lane Width (ft)",
                     RowTooltip = "Editable: Average lane width (8 ft to 16 ft)",
@@ -199,8 +199,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 this.PropertyGrid.Rows.Insert(approachWidthRowIndex, new OverridableSynchroGridRow
                 {
                     FieldName = "TotalApproachLaneWidth",
-                    MinValue = (float)0,
-                    MaxValue = (float)1000,
+                    MinValue = (int)0,
+                    MaxValue = (int)1000,
                     DecimalPlaces = (ushort)1,
                     RowLabel = "Total Approach Width (m)",
                     RowTooltip = "Editable: Total Approach Width",
@@ -212,8 +212,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 this.PropertyGrid.Rows.Insert(approachWidthRowIndex, new OverridableSynchroGridRow
                 {
                     FieldName = "TotalApproachLaneWidth",
-                    MinValue = (float)0,
-                    MaxValue = (float)1000,
+                    MinValue = (int)0,
+                    MaxValue = (int)1000,
                     DecimalPlaces = (ushort)0,
                     RowLabel = "Total Approach Width (ft)",
                     RowTooltip = "Editable: Total Approach Width",
@@ -576,7 +576,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thVehicleForm.UpdateData", TExceptionLevel.Critical, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thVehicleForm.UpdateData", TExceptionLevel.elCritical, "Main");
             }
 
             // force an update for use of the HCM calculations
@@ -662,8 +662,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 {
                     if (GetIsConflict_aNode.mApproachs[approachId] != null)
                     {
-                        directionId = DirectionEnum.Left2;
-                        while (directionId <= DirectionEnum.UTurn)
+                        directionId = DirectionEnum.LN_LEFT_TURN_2;
+                        while (directionId <= DirectionEnum.LN_U_TURN)
                         {
                             aLG = (SynLaneGroup)(GetIsConflict_aNode.GetLG(approachId, directionId));
 
@@ -671,9 +671,9 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                             {
                                 if (GetIsConflict_aNode.mApproachs[approachId].IsPhaseable(directionId))
                                 {
-                                    protPermId = SIM_ProtPermPhaseType.eProtected;
+                                    protPermId = SIM_ProtPermPhaseType.SIM_PROTECTED;
 
-                                    while (protPermId <= SIM_ProtPermPhaseType.ePermitted)
+                                    while (protPermId <= SIM_ProtPermPhaseType.SIM_PERMITTED)
                                     {
                                         controllerIndexId = 0;
                                         while (controllerIndexId <= 3)
@@ -801,8 +801,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             returnFunc = 0;
             if (currentLocalApproach != null)
             {
-                directionId = DirectionEnum.Left;
-                while (directionId <= DirectionEnum.UTurn)
+                directionId = DirectionEnum.LN_LEFT_TURN;
+                while (directionId <= DirectionEnum.LN_U_TURN)
                 {
                     if (currentLocalApproach.lngrps[(int)directionId] != null)
                     {
@@ -864,7 +864,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
             DirectionEnum directionId = columnViewModel.Direction;
 
-            if (directionId < DirectionEnum.Left || directionId > DirectionEnum.UTurn)
+            if (directionId < DirectionEnum.LN_LEFT_TURN || directionId > DirectionEnum.LN_U_TURN)
             {
                 return;
             }
@@ -879,11 +879,11 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             {
                 aLaneGroup.laneGroupScenario.mHCM6thFlagDidUserChangeValue = false;
                 Overridable newValue = aLaneGroup.laneGroupScenario.mHCM6thBlockageTimeOrPlatoonRatio;
-                aNode.GetNodeNet().BeginTrans(true);
+                ((CoreNetwork)aNode.GetNodeNet()).BeginTrans(true);
                 aNode.SaveForUndo();
-                aLaneGroup.SetData(newValue.mDataAndFlag, eLGItem.iHCM6thBlockageTimeOrPlatoonRatio);
-                aNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.Signal });
-                aNode.GetNodeNet().EndTrans();
+                aLaneGroup.SetData(newValue.mDataAndFlag, eLGItem.itHCM6thPlatoonRatio);
+                aNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirTiming });
+                ((CoreNetwork)aNode.GetNodeNet()).EndTrans(default);
                 UpdateData();
 
                 e.Handled = true;
@@ -953,7 +953,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
             DirectionEnum directionId = columnViewModel.Direction;
 
-            if (directionId < DirectionEnum.Left || directionId > DirectionEnum.UTurn)
+            if (directionId < DirectionEnum.LN_LEFT_TURN || directionId > DirectionEnum.LN_U_TURN)
             {
                 return;
             }

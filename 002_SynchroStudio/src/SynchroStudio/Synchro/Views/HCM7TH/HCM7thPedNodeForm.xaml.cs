@@ -1,3 +1,4 @@
+using SynchroStudioCore.Synchro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -66,7 +67,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             viewModel.MultipleNodes.Clear();
             viewModel.PropertyChanged += DataChanged;
 
-            viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
 
             SetupGrid(PropertyGrid, false);
             SetHCM7thPedNodeRows();
@@ -84,11 +85,11 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             if (viewModel.MultipleNodes.Count > 0)
             {
                 //multiple nodes selected
-                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
             }
             else
             {
-                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
             }
 
             if (!(OwnerForm is HCM7thPedForm))
@@ -194,7 +195,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             // Resize form
             SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
 
-            viewModel.Project = ((SynNetwork)a_net).project;
+            viewModel.Project = (SynProject)((SynNetwork)a_net).project;
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref col, ref row, ref dir);
             UpdateData();
             UpdateToolBar();

@@ -1,3 +1,4 @@
+using SynchroStudioCore.Synchro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -288,7 +289,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			this.viewModel.MultipleNodes.Clear();
 			SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
 			SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
-			this.viewModel.Project = a_net.project;
+			this.viewModel.Project = (SynProject)a_net.project;
 			SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref aview, ref acol, ref arow);
 			UpdateData();
 			UpdateToolBar();

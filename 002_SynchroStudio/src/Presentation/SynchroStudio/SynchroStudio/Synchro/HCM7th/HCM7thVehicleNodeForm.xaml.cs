@@ -1,3 +1,4 @@
+using SynchroStudioCore.Synchro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -140,7 +141,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             viewModel.MultipleNodes.Clear();
             SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
             SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
-            viewModel.Project = a_net.project;
+            viewModel.Project = (SynProject)a_net.project;
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref num, ref num2, ref num3);
             UpdateData();
             UpdateToolBar();

@@ -133,13 +133,13 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             if (i == 0)
             {
                 SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(),
-                    this.viewModel.NodeId, i, true, TFormView.To);
+                    this.viewModel.NodeId, i, true, TFormView.fvUseCurrent);
                 return;
             }
             else if (i != 5)
             {
                 SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(),
-                    this.viewModel.NodeId, i, true, TFormView.From);
+                    this.viewModel.NodeId, i, true, TFormView.fvUseCurrent);
 
             }
         }
@@ -463,7 +463,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             catch (System.Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message,
-                    "HCM6thVehicleNodeForm.UpdateData", TExceptionLevel.Suppress, "Main");
+                    "HCM6thVehicleNodeForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
 
             }
         }

@@ -1,3 +1,4 @@
+using SynchroStudioCore.Synchro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -90,7 +91,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             viewModel.MultipleNodes.Clear();
             viewModel.PropertyChanged += DataChanged;
 
-            viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             SetupGrid(PropertyGrid, false);
             SetHCM2010PedNodeRows();
             Panel1.Visibility = Visibility.Collapsed;
@@ -107,11 +108,11 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
             if (viewModel.MultipleNodes.Count > 0)
             {
-                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
             }
             else
             {
-                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
             }
 
             if (!(OwnerForm is HCM2010PedForm))
@@ -142,14 +143,14 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             // Exit
             if (lDir == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, lDir, true, TFormView.txNone);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, lDir, true, TFormView.fvUseCurrent);
                 return;
             }
 
             // Link
             if (lDir != 5)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, lDir, true, TFormView.txLink);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, lDir, true, TFormView.fvUseCurrent);
             }
 
         }
@@ -334,7 +335,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                     SynchroDesktopSession.ProjectModel,
                     err.Message,
                     @"HCM2010PedNodeForm.UpdateData",
-                    TExceptionLevel.Recoverable,
+                    TExceptionLevel.elLogOnly,
                     @"Main");
             }
         }

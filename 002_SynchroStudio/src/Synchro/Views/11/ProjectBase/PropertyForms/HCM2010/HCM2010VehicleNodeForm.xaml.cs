@@ -1,3 +1,4 @@
+using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudio.Common.UI.Controls;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.ViewModels.HCM2010;
@@ -91,7 +92,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 
             {
                 var withBlock = PropertyGrid;
-                viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+                viewModel.Project = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
                 SetupGrid(withBlock, false);
             }            
 
@@ -109,9 +110,9 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
             SynMainFrmModel.frmSynchroMain.DoClearCoords();
             if (viewModel.MultipleNodes.Count > 0)
-                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti((SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet);
             else
-                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
 
             if (!(this.OwnerForm is HCM2010VehicleForm))
                 SynMainFrmModel.frmSynchroMain.DoSetCurFormType(PropFormType());
@@ -128,9 +129,9 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             if ((dir > 0) && (nodeToOpen.GetAdjacentNodeId(dir) == 0))
                 return;
             if (dir == 0)
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, dir, true, TFormView.fvDefault);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, dir, true, TFormView.fvUseCurrent);
             else if (dir != 5)
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, dir, true, TFormView.fvVolumes);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), viewModel.NodeId, dir, true, TFormView.fvUseCurrent);
         }
 
         public void CloseBoxClick(System.Object Sender, RoutedEventArgs e)
@@ -153,7 +154,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             viewModel.MultipleNodes.Clear();
             SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
             SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
-            viewModel.Project = a_net.project;
+            viewModel.Project = (SynProject)a_net.project;
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref row, ref col, ref b);
 
             UpdateData();
@@ -457,7 +458,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010VehicleNodeForm.UpdateData", 
-                    TExceptionLevel.elHandled, "Main");
+                    TExceptionLevel.elLogOnly, "Main");
             }
         }
         public override void UpdateUI()

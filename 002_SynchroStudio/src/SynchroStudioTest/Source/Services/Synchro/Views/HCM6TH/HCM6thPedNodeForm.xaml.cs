@@ -1,3 +1,4 @@
+using SynchroStudioCore.Synchro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -133,7 +134,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                                             viewModel.NodeId,
                                             intI,
                                             true,
-                                            TFormView.formview_plan);
+                                            TFormView.fvUseCurrent);
             }
             else if (intI != 5)
             {
@@ -142,7 +143,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                                             viewModel.NodeId,
                                             intI,
                                             true,
-                                            TFormView.formview_diagram);
+                                            TFormView.fvUseCurrent);
             }
         }
 
@@ -319,7 +320,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thPedNodeForm.UpdateData",
-                    TExceptionLevel.level_alert, "Main");
+                    TExceptionLevel.elError, "Main");
             }
         }
 

@@ -1,0 +1,16 @@
+namespace SynchroStudioPresentation.HCM.HCM6th
+{
+    // DisableIfNotRightDirectionAndWorkzone (declared nowhere; the HCM 6th vehicle window's work-zone rows of the right turn
+    // call it): enabled for the approach's rightmost lane group when a work zone is present on the approach, as
+    // DisableIfNotPrimeAndNoWorkzone enables the prime direction's rows.
+    public partial class HCM6thVehicleEventHandler
+    {
+        public bool DisableIfNotRightDirectionAndWorkzone()
+        {
+            return Presenter != null
+                && Presenter.LaneGroup != null
+                && Presenter.Approach.FindRightestDirection() == Presenter.Direction
+                && Presenter.Approach.approachScenario.mHCM6thWorkZonePresentOnIntersectionApproach;
+        }
+    }
+}
