@@ -385,7 +385,7 @@ namespace SynchroStudio.Synchro.Views
             this.Cursor = Cursors.Wait;
             try
             {
-                if (cboMapSelection.SelectedIndex == (int)eBackgroundMapType.eBackgroundMap_Offline)
+                if (cboMapSelection.SelectedIndex == (int)eBackgroundMapType.bmtOffline)
                 {
                     RebuildBackObjectList(false);
                 }
@@ -452,7 +452,7 @@ namespace SynchroStudio.Synchro.Views
                     regions.Add(r);
                 }
             }
-            TBingRegionForm BingRegionForm = new TBingRegionForm(this, regions, NetManagerHelper.gNetManager.mBingMapAnchorLatLon)
+            SynBingRegionFrm BingRegionForm = new SynBingRegionFrm(this, regions, NetManagerHelper.gNetManager.mBingMapAnchorLatLon)
             {
                 Owner = this
             };
@@ -493,7 +493,7 @@ namespace SynchroStudio.Synchro.Views
 
                 case 8:    //Background color
                     {
-                        if (bkobj.mBackObjType == eBackType.eBackType_Bitmap)
+                        if (bkobj.mBackObjType == eBackType.btJPEG)
                         {
                             colorform = new SynColorSelFrm();
                             newcolor = SynchroStudio.Common.SupportClasses.ColorExtensions.IntToColor(GrapHelpUnitUnit.dVal(Convert.ToString(mBackFilesGrid.CurrentCell.Item)));

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudioCore.EventInfo;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Simulation;
@@ -66,7 +65,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception exception)
             {
-                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exception.Message, "SynPrintingFrm.PrintSetup1_Click", ExceptionLevel: SynchroStudioCore.Common.SupportClasses.TExceptionLevel.ELWarning);
+                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exception.Message, "SynPrintingFrm.PrintSetup1_Click", aExceptionLevel: SynchroStudioCore.Common.SupportClasses.TExceptionLevel.ELWarning);
             }
         }
 

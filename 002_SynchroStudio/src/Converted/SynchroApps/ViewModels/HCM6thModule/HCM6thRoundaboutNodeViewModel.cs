@@ -7,6 +7,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM6th;
+using SynchroStudio.Synchro.Views;
 
 namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 {
@@ -49,7 +50,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 
                     Presenter.NetworkNodeId = value;
                     if (value == Presenter.NetworkNodeId)
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.Node, value);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM6thRoundaboutNodeForm, value);
                 }
             }
         }

@@ -21,6 +21,7 @@ using SynchroStudioCore.Synchro.Models;
 using Color = System.Windows.Media.Color;
 
 using viewBase;
+using SynchroStudio.Presentation.PresentationUtilities;
 namespace SynchroStudio.Synchro.Views
 {
   /// <summary>
@@ -280,7 +281,7 @@ namespace SynchroStudio.Synchro.Views
             propertyType = eChildWindow.eNodeForm;
           }
           break;
-        case eTextType.eIntVolumeTitle:
+        case eTextType.ttVolumes:
           if (fromNode is CoreIntersection)
           {
             currentRow = 9;
@@ -296,9 +297,9 @@ namespace SynchroStudio.Synchro.Views
           {
             int count = -1;
             int offset = -1;
-            if (fSel <= DirectionEnum.DIR_NB_ALL)
+            if (fSel <= DirectionEnum.LN_NA)
             {
-              for (DirectionEnum d = DirectionEnum.DIR_EB_RIGHT; d <= fSel; ++d)
+              for (DirectionEnum d = DirectionEnum.LN_U_TURN; d <= fSel; ++d)
               {
                 if (toApproach.lngrps[(int)d] != null)
                   ++count;
@@ -319,7 +320,7 @@ namespace SynchroStudio.Synchro.Views
             }
           }
           break;
-        case eTextType.eIntLaneTitle:
+        case eTextType.ttLanes:
         case eTextType.eIntLaneTitle2:
         case eTextType.eIntLaneTitleME:
           if (fromNode is CoreIntersection)
@@ -336,7 +337,7 @@ namespace SynchroStudio.Synchro.Views
             {
               
               propertyType = eChildWindow.eUnsigForm;
-              if (fromNode.GetControlType() == ControlTypeEnum.ctSignalized)
+              if (fromNode.GetControlType() == ControlTypeEnum.PRETIMED_CONTROLLER_TYPE)
                 showRowZero = true;
               else
                 currentRow = diagramType == eTextType.eIntTitle ? 9 : 10;
@@ -386,7 +387,7 @@ namespace SynchroStudio.Synchro.Views
             CoreUnsig unsigned = fromNode as CoreUnsig;
             if (unsigned != null)
             {
-              if (fromNode.GetControlType() == ControlTypeEnum.ctSignalized)
+              if (fromNode.GetControlType() == ControlTypeEnum.PRETIMED_CONTROLLER_TYPE)
               {
                 switch (diagramType)
                 {
@@ -407,7 +408,7 @@ namespace SynchroStudio.Synchro.Views
                 showRowZero = true;
                 eUnsigType ut = unsigned.UNS_IntType;
                 
-                if (ut <= eUnsigType.OLDER_2LN_TWSC)
+                if (ut <= eUnsigType.u2WayEW)
                   propertyType = eChildWindow.eUncontrolTwoLaneTWSCForm;
                 else if (ut == eUnsigType.R587_2LN_TWSC)
                   propertyType = eChildWindow.eUncontrolTwoLaneTWSC587Form;
@@ -454,7 +455,7 @@ namespace SynchroStudio.Synchro.Views
             propertyType = eChildWindow.eSignalForm;
           }
           break;
-        case eTextType.eLinkPhase:
+        case eTextType.ttPhase:
           if (fromNode is CoreSignal)
           {
             currentRow = 26;
@@ -468,7 +469,7 @@ namespace SynchroStudio.Synchro.Views
             propertyType = eChildWindow.eSignalTimingForm;
           }
           break;
-        case eTextType.eLinkGSplit:
+        case eTextType.ttSplit:
           if (fromNode is CoreSignal)
           {
             currentRow = 28;

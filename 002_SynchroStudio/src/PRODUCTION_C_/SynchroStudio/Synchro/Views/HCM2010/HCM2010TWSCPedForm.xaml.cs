@@ -39,7 +39,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             base.FormCreate(Sender, e);
             var viewModel = new SynchroGridPropViewModel<HCM2010TWSCPedViewModel, PropFormGroupViewModel>(this, DataChanged);
             this.PropertyFormViewModel = viewModel;
-            this.PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
             mHCM2010TWSCPedNodeForm = new HCM2010TWSCPedNodeForm();
             mHCM2010TWSCPedNodeForm.SetOwnerForm(this, this.ChildFormContainer);
             mHCM2010TWSCPedNodeForm.HorizontalAlignment = HorizontalAlignment.Left;
@@ -70,7 +70,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         {
             if (sender == this.VehicleModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.frmPropLaneHCM);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM2010TWSCForm);
             }
             if (this.VehicleModeTab != null)
                 this.VehicleModeTab.IsChecked = false;
@@ -103,7 +103,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                             Column,
                             cNode,
                             cNode.mApproachs[i].mApproachId,
-                            DirectionEnum.dNone,
+                            DirectionEnum.LN_NONE,
                             TWSCCommon.GetApproachDirection(bUsePermLTPhF ? 2:1, j, cNode),
                             -1
                         );
@@ -162,7 +162,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, @"HCM2010PedForm.UpdateData", TExceptionLevel.trivial, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, @"HCM2010PedForm.UpdateData", TExceptionLevel.elLogOnly, "Main");
             }
 
             PropertyGrid.ItemsSource = this.PropertyFormViewModel.ItemsSource;
@@ -225,7 +225,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         }
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.frmPropPedLinkHCM;
+            return eChildWindow.cwHCM2010TWSCPedForm;
         }
         protected void EnableIfThruLaneId(object sender, SynchroGridUpdateStyleEventArgs e)
         {

@@ -139,7 +139,7 @@ namespace SynchroStudio.Synchro.Views
             output_handleImage.PaintBackObjList(net.project.mNetBackObjList, world_info,
                 net.mIsMetric, string.IsNullOrEmpty(net.project.FileName) ? ""
                 : Path.GetDirectoryName(net.project.FileName) + "\\", net.project.BackgroundMapType
-                == eBackgroundMapType.utm, NetManagerHelper.gNetManager.mNetTerrainBitmapVisible, ref this.mIsUsingBing,
+                == eBackgroundMapType.bmtOffline, NetManagerHelper.gNetManager.mNetTerrainBitmapVisible, ref this.mIsUsingBing,
                 SynchroDesktopSession.ProjectModel.BackObjectsManager as WPFBackObjectsManager);
             if ((NetManagerHelper.gNetManager.NetworkScene == null) || !_volDiagram.IsDiagramCreated)
             {
@@ -197,8 +197,8 @@ namespace SynchroStudio.Synchro.Views
                 _volDiagram.Paint(canvas_world_info, output_handleImage, 13, System.Windows.Media.Colors.Transparent);
             }
 
-            if ((LicensingUnit.gAppMode == eAppMode.educational_student) ||
-                (LicensingUnit.gAppMode == eAppMode.educational_evaluation))
+            if ((LicensingUnit.gAppMode == eAppMode.amStudent) ||
+                (LicensingUnit.gAppMode == eAppMode.amEducation))
             {
                 var str = "Educational Use Only";
                 using (var t_layout =
@@ -335,7 +335,7 @@ namespace SynchroStudio.Synchro.Views
         private void ShowICur(WorldInfo wi)
         {
             PointInfo node_point;
-            RectInfo r;
+            RectInfo r = default;
             int ic_width = 0;
 
             ic_width = (int)GetNet().mInrtersectionRadius;
@@ -372,7 +372,7 @@ namespace SynchroStudio.Synchro.Views
 
         private void ShowIMulti(WorldInfo wi)
         {
-            RectInfo r;
+            RectInfo r = default;
             int ic_width = 0;
             int i = 0;
             ic_width = GetNet().mInrtersectionRadius * 3 / 2;
