@@ -8,6 +8,7 @@ using SynchroStudio.Synchro.ViewModels;
 using SynchroStudio.Synchro.ViewModels.HCM2010;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
 
 namespace SynchroStudio.Synchro.Views.HCM2010
 {

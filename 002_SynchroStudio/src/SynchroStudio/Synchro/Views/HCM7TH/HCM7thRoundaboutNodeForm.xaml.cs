@@ -37,7 +37,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			viewModelItems = new ObservableCollection<HCM7thRoundaboutNodeViewModel>();
 
 			viewModel = new HCM7thRoundaboutNodeViewModel();
-			viewModel.Project = SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject;
+			viewModel.Project = (SynProject)SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject;
 			viewModel.CreateHCM7thRoundaboutStruct();
 
 			viewModelItems.Add(viewModel);
@@ -59,9 +59,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
 			SynMainFrmModel.frmSynchroMain.DoClearCoords();
 			if (viewModel.MultipleNodes.Count > 0)
-				SetIMulti(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentNet);
+				SetIMulti((SynNetwork)SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentNet);
 			else
-				SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject);
+				SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), (SynProject)SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject);
 
 			if (!(OwnerForm is HCM7thRoundaboutForm))
 				SynMainFrmModel.frmSynchroMain.DoSetCurFormType(PropFormType());
