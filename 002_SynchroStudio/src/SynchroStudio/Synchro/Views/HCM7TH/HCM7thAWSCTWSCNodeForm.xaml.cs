@@ -642,7 +642,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     }
                 }
             }
-            else if (viewModel.FormType == FormType.Ped)
+            else if (viewModel.FormType == FormType.TWSCPed)
             {
                 if (viewModel.NodeId > 0)
                 {
