@@ -704,9 +704,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         UNSIGNAL_FREE = 0,
         UNSIGNAL_STOP = 1,
-        UNSIGNAL_YIELD = 2,
-        // mw-vol: the volume diagram's names
-        SAT_SYN_STOP = UNSIGNAL_STOP, SAT_SYN_YIELD = UNSIGNAL_YIELD
+        UNSIGNAL_YIELD = 2
     }
 
     public enum SIM_VirtualControllerRowEnum
@@ -874,8 +872,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
-        // mw-map (issue 14)
-        LevelError = elError,
         // The main window's names.
         ERROR = elError, TExceptionUnhandled = elCritical,
         EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,

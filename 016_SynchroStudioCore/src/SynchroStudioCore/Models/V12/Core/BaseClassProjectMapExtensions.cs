@@ -3,7 +3,7 @@ using SynchroStudioCore.Models.V12.Interfaces;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // `net.project.BingRegions[id]`, `.mNetBackObjList`, `.saveBingAnchorLatLon/Point`, `.FileName`, `.BackgroundMapType`,
+    // `net.project.BingRegions[id]`, `.mNetBackObjList`, `.saveBingAnchorLatLon/Point`, `.BackgroundMapType`,
     // `.LiveBingLabelInvisible` (TfrmBing, the background window), the live map anchor (the map window): the map background of the network's project; an owner that is no project has none.
     public static class BaseClassProjectMapExtensions
     {
@@ -35,9 +35,8 @@ namespace SynchroStudioCore.Models.V12.Core
 
             public void ClearLiveBingAnchor() => (owner as CoreProject)?.ClearLiveBingAnchor();
 
-            // the map settings and background windows: the project's active network, and the undo copy of a network
-            public CoreNetwork ActiveNetwork => (owner as CoreProject)?.ActiveNetwork;
-
+            // the map settings and background windows: the undo copy of a network (the project's ActiveNetwork is
+            // BaseClassSimProjectExtensions')
             public void SaveForUndo(CoreNetwork net)
             {
                 if (owner is SynchroStudioCore.Synchro.SynProject p) p.SaveForUndo(net);
