@@ -226,9 +226,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
 
     public enum CompressionType {
         MJpeg = 0, Mpeg4 = 1,
-        Uncompressed = 2,
-        // mw-sim (issue 13): the names SimTraffic's video recorder and CompressionInfo spell
-        MJPEG = MJpeg, VCM = Mpeg4, Codec = Mpeg4, NONE = Uncompressed
+        Uncompressed = 2
     }
 
     public enum ControlTypeEnum : byte {

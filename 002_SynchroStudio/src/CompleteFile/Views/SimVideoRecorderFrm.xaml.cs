@@ -215,13 +215,13 @@ namespace SynchroStudio.SimTraffic.Views
                     };
                     switch (CompressionInfo.CompressionType)
                     {
-                        case CompressionType.NONE:
+                        case CompressionType.Uncompressed:
                             _videoStream = _videoFile.AddUncompressedVideoStream(_frameWidth, _frameHeight);
                             break;
-                        case CompressionType.MJPEG:
+                        case CompressionType.MJpeg:
                             _videoStream = _videoFile.AddMJpegWpfVideoStream(_frameWidth, _frameHeight, 70);
                             break;
-                        case CompressionType.VCM:
+                        case CompressionType.Mpeg4:
                             _videoStream = _videoFile.AddMpeg4VcmVideoStream(_frameWidth, _frameHeight, FPS, quality: 70, codec: CompressionInfo.CodecInfo.Codec);
                             break;
                         default:
@@ -352,11 +352,11 @@ namespace SynchroStudio.SimTraffic.Views
             int i = 0;
             var list = Mpeg4VcmVideoEncoder.GetAvailableCodecs();
             cbVideo.Items.Clear();
-            cbVideo.Items.Add(new CompressionInfo(CompressionType.MJPEG, null));
-            cbVideo.Items.Add(new CompressionInfo(CompressionType.NONE, null));
+            cbVideo.Items.Add(new CompressionInfo(CompressionType.MJpeg, null));
+            cbVideo.Items.Add(new CompressionInfo(CompressionType.Uncompressed, null));
             for (i = 0; i <= list.Length - 1; i++)
             {
-                cbVideo.Items.Add(new CompressionInfo(CompressionType.VCM, list[i]));
+                cbVideo.Items.Add(new CompressionInfo(CompressionType.Mpeg4, list[i]));
             }
 
             cbVideo.SelectedIndex = 0;

@@ -16,7 +16,7 @@ namespace SynchroStudio.SimTraffic.Helpers
            
             CodecInfo = codecInfo;
             CompressionType = compressionType;
-            if(CompressionType == CompressionType.Codec)
+            if(CompressionType == CompressionType.Mpeg4)
                 DisplayName = codecInfo.Name;
             else
                 DisplayName = compressionType.ToString();

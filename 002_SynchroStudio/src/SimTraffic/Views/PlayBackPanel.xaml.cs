@@ -163,7 +163,7 @@ namespace SynchroStudio.SimTraffic.Views
 			}
 			catch (Exception e)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel,e.Message,"PlayBackPanel.SetSpeed",TExceptionLevel.EXCEPT_ERROR,"Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel,e.Message,"PlayBackPanel.SetSpeed",TExceptionLevel.elError,"Main");
 			}
 
 			finally

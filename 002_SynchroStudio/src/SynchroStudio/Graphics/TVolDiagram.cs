@@ -1042,7 +1042,7 @@ namespace SynchroStudio.Graphics
                         }
                         catch (Exception ex)
                         {
-                            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, $"{nameof(TVolDiagram)}.{nameof(GetHCM7thValue)}", TExceptionLevel.Error, "Main");
+                            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, $"{nameof(TVolDiagram)}.{nameof(GetHCM7thValue)}", TExceptionLevel.elError, "Main");
                         }
                     }
                     break;

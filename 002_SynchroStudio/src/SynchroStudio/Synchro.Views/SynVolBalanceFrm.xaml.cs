@@ -314,7 +314,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch ( Exception e )
             {
-                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, e.Message, "TVolumeBalance.Setup", SynchroStudioCore.Common.SupportClasses.TExceptionLevel.excNormal, "Main");
+                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, e.Message, "TVolumeBalance.Setup", SynchroStudioCore.Common.SupportClasses.TExceptionLevel.elError, "Main");
             }
         }
 

@@ -79,7 +79,7 @@ namespace SynchroStudio.Synchro
             }
             catch (Exception e)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "SynPrintWindowPreview.ShowPage", SynchroStudioCore.Common.SupportClasses.TExceptionLevel.ERROR, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "SynPrintWindowPreview.ShowPage", SynchroStudioCore.Common.SupportClasses.TExceptionLevel.elError, "Main");
             }
 
             brush = Brushes.Black;

@@ -491,7 +491,7 @@ namespace SynchroStudio.SimTraffic.Views
                     {
                         CommonExceptions.PrepareAndRaiseException(
                             SynchroDesktopSession.ProjectModel, e.Message, 
-                            "SynNetwork.clear", TExceptionLevel.ERROR_HANDLED, "Main");
+                            "SynNetwork.clear", TExceptionLevel.elError, "Main");
                     }
 
                     (v_ini as IDisposable)?.Dispose();

@@ -65,7 +65,7 @@ namespace SynchroStudio.SimTraffic.Views
 			}
 			catch (Exception ex)
 			{
-				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TfrmPrintingSetup.PrintSetup1_Click", TExceptionLevel.Error, "Main");
+				CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "TfrmPrintingSetup.PrintSetup1_Click", TExceptionLevel.elError, "Main");
 			}
 		}
 

@@ -301,7 +301,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e2.Message, 
                     "SynMainFrm.PrinterSetup1Click", 
-                    TExceptionLevel.EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY, 
+                    TExceptionLevel.elTerminate, 
                     "Main");
             }
         }

@@ -102,7 +102,7 @@ public partial class SynSigningFrm : PropertyForm
                 SynchroDesktopSession.ProjectModel,
                 ex.Message,
                 "SynSigningFrm.FormCreate",
-                TExceptionLevel.Normal,
+                TExceptionLevel.elError,
                 "Main");
         }
         #endregion
@@ -461,7 +461,7 @@ public partial class SynSigningFrm : PropertyForm
                 SynchroDesktopSession.ProjectModel,
                 ex.Message,
                 "SynSigningFrm.DataChanged",
-                TExceptionLevel.Normal,
+                TExceptionLevel.elError,
                 "Main");
         }
         #endregion
@@ -490,7 +490,7 @@ public partial class SynSigningFrm : PropertyForm
                 SynchroDesktopSession.ProjectModel,
                 ex.Message,
                 "SynSigningFrm.UpdateData",
-                TExceptionLevel.Normal,
+                TExceptionLevel.elError,
                 "Main");
         }
         #endregion

@@ -211,7 +211,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message
-                                        , "HCM6thTWSCNodeForm.ComputationHCM6thTWSC", TExceptionLevel.ERROR, "Main");
+                                        , "HCM6thTWSCNodeForm.ComputationHCM6thTWSC", TExceptionLevel.elError, "Main");
             }
 
             if ((ComputeResult == 1)
@@ -240,7 +240,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message
-                                        , "HCM6thTWSCNodeForm.InitializeDataHCM6thTWSC", TExceptionLevel.ERROR, "Main");
+                                        , "HCM6thTWSCNodeForm.InitializeDataHCM6thTWSC", TExceptionLevel.elError, "Main");
             }
 
             return InitializeDataTotalLaneCount;
@@ -534,7 +534,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message
-                                                            , "HCM6thTWSCNodeForm.UpdateData", TExceptionLevel.ERROR, "Main");
+                                                            , "HCM6thTWSCNodeForm.UpdateData", TExceptionLevel.elError, "Main");
             }
         }
         /// <summary>

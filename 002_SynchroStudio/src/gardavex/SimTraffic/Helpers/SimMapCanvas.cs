@@ -81,7 +81,7 @@ namespace SynchroStudio.SimTraffic.Helpers
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message,
-                    "TScheduler.DrawSceneDynamic", TExceptionLevel.elDebugError, "Main");
+                    "TScheduler.DrawSceneDynamic", TExceptionLevel.elLogOnly, "Main");
             }
 
             Scheduler.ClearLayers();

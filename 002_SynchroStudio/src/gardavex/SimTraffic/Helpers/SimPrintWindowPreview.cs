@@ -74,7 +74,7 @@ namespace SynchroStudio.SimTraffic.Helpers
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, 
-                    "SimPrintWindowPreview.ShowPage", TExceptionLevel.elDebugError, "Main");
+                    "SimPrintWindowPreview.ShowPage", TExceptionLevel.elLogOnly, "Main");
             }
 
             brush = Brushes.Black;

@@ -872,18 +872,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
-        // The main window's names.
-        ERROR = elError, TExceptionUnhandled = elCritical,
-        EXCEPTION_LEVEL__EXCEPTION_CRASH_AUTOMATICALLY = elTerminate,
-        GE_3_ERROR = 4,
-        // The MVVM controller's name of the level that stops the program.
-        HALT = elTerminate,
-        // mw-vol: the volume diagram's name
-        Error = elError,
-        // The signing window's level of an error it catches and reports (mw-props).
-        Normal = elError, excNormal = elError,
-        // mw-sim (issue 13): SimTraffic's window's names
-        plProgramFailure = elCritical, EXCEPT_ERROR = elError, ERROR_HANDLED = elError, elDebugError = elLogOnly
+        // The main window's level of its own (its names of the other levels are mended at the call sites: the
+        // exception log prints the level's name).
+        GE_3_ERROR = 4
     }
 
     public enum TFieldType

@@ -699,7 +699,7 @@ namespace SynchroStudio.SimTraffic.Views
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel,
                     e.Message,
                     "TST7FrameWnd.PrintMapWindow",
-                    TExceptionLevel.plProgramFailure, "Main");
+                    TExceptionLevel.elCritical, "Main");
             }
 
             SimMainFrmUnit.ST7FrameWnd.IsEnabled = true;

@@ -374,7 +374,7 @@ namespace SynchroStudio.Synchro.Views
                     catch (Exception e1)
                     {
                         CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e1.Message,
-                            "DoShowPropForm(cwHCM6thTWSCForm) in actionLoadHCM6thExecute", TExceptionLevel.ERROR, "Main");
+                            "DoShowPropForm(cwHCM6thTWSCForm) in actionLoadHCM6thExecute", TExceptionLevel.elError, "Main");
                     }
                 }
             }
@@ -440,7 +440,7 @@ namespace SynchroStudio.Synchro.Views
                     catch (Exception e1)
                     {
                         CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e1.Message,
-                            "DoShowPropForm(cwHCM7thTWSCForm) in actionLoadHCM7thExecute", TExceptionLevel.ERROR, "Main");
+                            "DoShowPropForm(cwHCM7thTWSCForm) in actionLoadHCM7thExecute", TExceptionLevel.elError, "Main");
                     }
                 }
             }

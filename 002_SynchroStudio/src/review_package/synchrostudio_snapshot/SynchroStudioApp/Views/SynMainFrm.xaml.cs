@@ -236,7 +236,7 @@ namespace SynchroStudio.Synchro.Views
          }
          catch (Exception error)
          {
-            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, error.Message, "SynMainFrm.AppIdle", TExceptionLevel.TExceptionUnhandled, "Main");
+            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, error.Message, "SynMainFrm.AppIdle", TExceptionLevel.elCritical, "Main");
             LoadedProject.ActiveNetwork.CancelTrans();
          }
       }

@@ -188,7 +188,7 @@ namespace SynchroStudio.Synchro
         {
 
             SynchroDesktopSession.ProjectModel.ErrorLog.AddError("ATMSIntegration", "Problems encountered while initializing the module.");
-            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, aMessage, aObjectMethod, TExceptionLevel.HALT, "Main");
+            CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, aMessage, aObjectMethod, TExceptionLevel.elTerminate, "Main");
             
         }
         public void AddToUpdateUIChanges(eModelID aModel)
