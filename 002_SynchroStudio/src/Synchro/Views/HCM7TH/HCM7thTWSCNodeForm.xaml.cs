@@ -146,7 +146,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         private int ComputationHCM7thTWSC(int totalLaneCount, bool bShowError = true)
         {
-            int iRes = Synchro.SynConstants.SUCCESSFUL;
+            int iRes = SynchroStudioCore.Synchro.Constants.SynConstants.SUCCESSFUL;
 
             if (totalLaneCount == 0 & bShowError)
             {
@@ -164,7 +164,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSCNodeForm.ComputationHCM7thTWSC", TExceptionLevel.elCritical, "Main");
             }
 
-            if (iRes == Synchro.SynConstants.FAILED)
+            if (iRes == SynchroStudioCore.Synchro.Constants.SynConstants.FAILED)
             {
                 if (bShowError)
                 {

@@ -775,8 +775,8 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 Overridable lv = vLG.laneGroupScenario.mHCM2010BlockageTimeOrPlatoonRatio;
                 ((CoreNetwork)vNode.GetNodeNet()).BeginTrans(true);
                 vNode.SaveForUndo();
-                vLG.SetData(lv.mDataAndFlag, eLGItem.mHCM2010BlockageTimeOrPlatoonRatio);
-                vNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.mHCM2010StaticData });
+                vLG.SetData(lv.mDataAndFlag, eLGItem.itHCM2010PlatoonRatio);
+                vNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirTiming });
                 ((CoreNetwork)vNode.GetNodeNet()).EndTrans(default);
 
                 UpdateData();

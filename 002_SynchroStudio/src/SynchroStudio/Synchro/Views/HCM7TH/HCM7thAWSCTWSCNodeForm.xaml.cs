@@ -578,7 +578,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         }
         public int UpdateDataTWSCPed()
         {
-            viewModel.FormType = FormType.Ped;
+            viewModel.FormType = FormType.TWSCPed;
             UpdateData();
             return _computeResult;
         }
@@ -642,7 +642,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     }
                 }
             }
-            else if (viewModel.FormType == FormType.Ped)
+            else if (viewModel.FormType == FormType.TWSCPed)
             {
                 if (viewModel.NodeId > 0)
                 {

@@ -16,6 +16,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Helpers;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
@@ -66,7 +67,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             viewModel.MultipleNodes.Clear();
             viewModel.PropertyChanged += DataChanged;
 
-            viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject;
+            viewModel.Project = SynchroDesktopSession.ProjectModel.CurrentProject as SynProject;
 
             SetupGrid(PropertyGrid, false);
             SetHCM7thPedNodeRows();
@@ -84,11 +85,11 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             if (viewModel.MultipleNodes.Count > 0)
             {
                 //multiple nodes selected
-                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet);
+                SetIMulti(SynchroDesktopSession.ProjectModel.CurrentNet as SynNetwork);
             }
             else
             {
-                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject);
+                SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroDesktopSession.ProjectModel.CurrentProject as SynProject);
             }
 
             if (!(OwnerForm is HCM7thPedForm))
@@ -194,7 +195,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             // Resize form
             SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
 
-            viewModel.Project = ((SynNetwork)a_net).project;
+            viewModel.Project = ((SynNetwork)a_net).project as SynProject;
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref col, ref row, ref dir);
             UpdateData();
             UpdateToolBar();

@@ -14,6 +14,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
+using SynchroStudioCore.Synchro.Helpers;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
@@ -36,7 +37,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			viewModelItems = new ObservableCollection<HCM7thRoundaboutNodeViewModel>();
 
 			viewModel = new HCM7thRoundaboutNodeViewModel();
-			viewModel.Project = SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject;
+			viewModel.Project = SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject as SynProject;
 			viewModel.CreateHCM7thRoundaboutStruct();
 
 			viewModelItems.Add(viewModel);
@@ -58,9 +59,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
 			SynMainFrmModel.frmSynchroMain.DoClearCoords();
 			if (viewModel.MultipleNodes.Count > 0)
-				SetIMulti(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentNet);
+				SetIMulti(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentNet as SynNetwork);
 			else
-				SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject);
+				SetNodeApproachProject(viewModel.NodeId, SynMainFrmModel.frmSynchroMain.GetCurrentD(), SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject as SynProject);
 
 			if (!(OwnerForm is HCM7thRoundaboutForm))
 				SynMainFrmModel.frmSynchroMain.DoSetCurFormType(PropFormType());
@@ -288,7 +289,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			this.viewModel.MultipleNodes.Clear();
 			SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
 			SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
-			this.viewModel.Project = a_net.project;
+			this.viewModel.Project = a_net.project as SynProject;
 			SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref aview, ref acol, ref arow);
 			UpdateData();
 			UpdateToolBar();

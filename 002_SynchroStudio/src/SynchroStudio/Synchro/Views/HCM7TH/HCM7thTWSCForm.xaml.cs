@@ -46,7 +46,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         {
             base.FormCreate(Sender, e);
             PropertyFormViewModel = new SynchroGridPropViewModel<HCM7thTWSCViewModel, PropFormGroupViewModel>(this, DataChanged);
-            PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject;
+            PropFormProject = SynchroDesktopSession.ProjectModel.CurrentProject as SynProject;
             PropertyFormViewModel.SetupColumnsFormType = eChildWindow.HCMTwoWayStopVehOpen;
 
             mHCM7thTWSCNodeForm = new HCM7thTWSCNodeForm();

@@ -9,7 +9,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
     /// <summary>
     /// Event handler for the presenter associated with the HCM7th vehicle
     /// </summary>
-    public class HCM7thVehicleEventHandler : PropFormEventHandler
+    public partial class HCM7thVehicleEventHandler : PropFormEventHandler
     {
         /// <summary>
         /// The associated <see cref="HCM7thVehiclePresenter"/>

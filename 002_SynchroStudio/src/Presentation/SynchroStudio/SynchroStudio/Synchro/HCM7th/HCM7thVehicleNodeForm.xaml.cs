@@ -12,6 +12,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
+using SynchroStudioCore.Synchro.Helpers;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
@@ -140,7 +141,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             viewModel.MultipleNodes.Clear();
             SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
             SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
-            viewModel.Project = a_net.project;
+            viewModel.Project = a_net.project as SynProject;
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref num, ref num2, ref num3);
             UpdateData();
             UpdateToolBar();

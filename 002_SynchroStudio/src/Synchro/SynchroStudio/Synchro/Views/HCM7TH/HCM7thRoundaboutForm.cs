@@ -176,20 +176,20 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                 if (PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetApproach(approachID) ==
                     null) continue;
 
-                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.LN_NONE);
-                ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).LaneType = HCM7th_RoundaboutLaneType.Entry;
+                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.LN_NONE, "", -1);
+                ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).LaneType = HCM7th_RoundaboutLaneType.RB_LEFT_LANE;
                 ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).HCM7thRoundabout = mHCM7thRoundaboutNodeForm.HCM7thRoundabout;
                 yExtra++;
 
                 // Propagate a separate copy to enable the separate control of Circulating and Exit lane characteristics.
-                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachID - 1]);
-                ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).LaneType = HCM7th_RoundaboutLaneType.Circulating;
+                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachID - 1], -1);
+                ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).LaneType = HCM7th_RoundaboutLaneType.RB_RIGHT_LANE;
                 ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).HCM7thRoundabout = mHCM7thRoundaboutNodeForm.HCM7thRoundabout;
                 yExtra++;
 
                 // Propagate a separate copy to enable the separate control of Circulating and Exit lane characteristics.
-                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.LN_NONE);
-                ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).LaneType = HCM7th_RoundaboutLaneType.Exit;
+                PropertyFormViewModel.SetupColumn(yExtra, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), approachID, DirectionEnum.LN_NONE, "", -1);
+                ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).LaneType = HCM7th_RoundaboutLaneType.RB_BYPASS_LANE;
                 ((PropertyFormViewModel.ItemsSource[yExtra] as HCM7thRoundaboutViewModel)).HCM7thRoundabout = mHCM7thRoundaboutNodeForm.HCM7thRoundabout;
                 yExtra++;
             }
@@ -294,7 +294,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             // This is in Synchro 6 the case that there is an input on an unsignalized intersection.  If the node
             //  is not a RndAbout, then there is nothing to do.
-            if (node is CoreUnsig && node.nodeScenario.mUnsigNodeType == ControlTypeEnum.RNDABT)
+            if (node is CoreUnsig && node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 var mNetNode = PropFormProject.ActiveNetwork.NetNode(PropFormNodeId);
                 mHCM7thRoundaboutNodeForm.HCM7thRoundabout.SetRoundaboutNode(PropFormProject.ActiveNetwork,

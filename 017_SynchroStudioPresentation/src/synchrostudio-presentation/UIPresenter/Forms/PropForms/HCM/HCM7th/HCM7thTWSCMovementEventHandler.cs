@@ -5,7 +5,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 
 namespace SynchroStudioPresentation.HCM.HCM7th
 {
-    public class HCM7thTWSCMovementEventHandler : PropFormEventHandler
+    public partial class HCM7thTWSCMovementEventHandler : PropFormEventHandler
     {
         private HCM7thTWSCMovementPresenter Presenter => (HCM7thTWSCMovementPresenter)_presenter;
         public HCM7thTWSCMovementEventHandler(HCM7thTWSCMovementPresenter presenter) : base(presenter)

@@ -90,7 +90,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			nd.PerformHCM7th_TWSC_PedestrianAnalysis();
 			for(int i = 1; i <= 9; i++)
 			{
-				if((nd.mApproachs[i] != null) && (nd.mApproachs[i].approachScenario.mApproachUnsigType == ApproachsClaMouSig.eAppsp))
+				if((nd.mApproachs[i] != null) && (nd.mApproachs[i].approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE))
 				{
 					for(int j = 0; j <= 2; j++)
 					{
