@@ -1,4 +1,5 @@
 using System;
+using SynchroStudioCore.Common.SupportClasses;
 
 
 namespace HCM7thCompEngineUnit

@@ -20,8 +20,8 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         #region Events
         public void btnLoadCompEngineClick(Object Sender, RoutedEventArgs e)
         {
-            HCM7th_CompEngine cEng = new HCM7th_CompEngine();
-            cEng = new HCM7th_CompEngine();
+            HCM7thCompEngineUnit.THCM7thCompEngine cEng = new HCM7thCompEngineUnit.THCM7thCompEngine();
+            cEng = new HCM7thCompEngineUnit.THCM7thCompEngine();
             try
             {
 
