@@ -3,7 +3,7 @@ using SynchroStudioCore.Models.V12.Interfaces;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // `net.project.BingRegions[id]`, `.mNetBackObjList`, `.saveBingAnchorLatLon/Point`, `.FileName`, `.BackgroundMapType`,
+    // `net.project.BingRegions[id]`, `.mNetBackObjList`, `.saveBingAnchorLatLon/Point`, `.BackgroundMapType`,
     // `.LiveBingLabelInvisible` (TfrmBing, the background window), the live map anchor (the map window): the map background of the network's project; an owner that is no project has none.
     public static class BaseClassProjectMapExtensions
     {
@@ -35,16 +35,20 @@ namespace SynchroStudioCore.Models.V12.Core
 
             public void ClearLiveBingAnchor() => (owner as CoreProject)?.ClearLiveBingAnchor();
 
-            // the map settings and background windows: the project's active network, and the undo copy of a network
-            public CoreNetwork ActiveNetwork => (owner as CoreProject)?.ActiveNetwork;
-
+            // the map settings and background windows: the undo copy of a network (the project's ActiveNetwork is
+            // BaseClassSimProjectExtensions')
             public void SaveForUndo(CoreNetwork net)
             {
                 if (owner is SynchroStudioCore.Synchro.SynProject p) p.SaveForUndo(net);
             }
 
             // the background window's: the project file (for relative image paths) and the background map settings
-            public string FileName => (owner as CoreProject)?.FileName ?? string.Empty;
+            public string FileName
+            {
+                get => (owner as CoreProject)?.FileName ?? string.Empty;
+                // mw-sim (issue 13): SimTraffic's window closes a file it cannot simulate (`FrameSNet().project.FileName = ""`)
+                set { if (owner is CoreProject p) p.FileName = value; }
+            }
 
             public eBackgroundMapType BackgroundMapType
             {
