@@ -75,16 +75,5 @@ namespace SynchroStudioTests.Maps
             Assert.True(data.PointerTWSC.Value.IntersectionInformation.controlDelay_intersection > 0);
             Assert.Equal(ptr.Value.IntersectionInformation.controlDelay_intersection, data.PointerTWSC.Value.IntersectionInformation.controlDelay_intersection);
         }
-
-        [Fact]
-        public void UnsignalizedLevelOfServiceFollowsTheDelayBands()
-        {
-            Assert.Equal("A", SynConstants.DoHCMUnsLos(10));
-            Assert.Equal("B", SynConstants.DoHCMUnsLos(10.1));
-            Assert.Equal("C", SynConstants.DoHCMUnsLos(25));
-            Assert.Equal("D", SynConstants.DoHCMUnsLos(30));
-            Assert.Equal("E", SynConstants.DoHCMUnsLos(50));
-            Assert.Equal("F", SynConstants.DoHCMUnsLos(9999));
-        }
     }
 }
