@@ -76,7 +76,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             {
                 if (HCM2010Bicycle != null)
                     return HCM2010Bicycle.mBicycleLanes[ApproachId].mCrossStreetWidth;
-                return new Overridable(0);
+                return new Overridable();
             }
             set
             {
@@ -84,9 +84,9 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     if (CheckAllowedForLightStatus())
                     {
                         if (value.mDataAndFlag <= 0) //when -1 (not overrideable) returns calculated
-                            HCM2010Bicycle.mBicycleLanes[ApproachId].mCrossStreetWidth = HCM2010Bicycle.GetCrossStreetWidth(Node as CoreSignal, ApproachId).IntToOverridable();
+                            HCM2010Bicycle.mBicycleLanes[ApproachId].mCrossStreetWidth = GrapHelpUnitUnit.IntToOverridable(HCM2010Bicycle.GetCrossStreetWidth(Node as CoreSignal, ApproachId));
                         else //This will manage the Overridable (set mOverridden to false of true) when different
-                            value.OverrideIfChanged(ref HCM2010Bicycle.mBicycleLanes[ApproachId].mCrossStreetWidth, value.OverridableToInt() );
+                            GrapHelpUnitUnit.OverrideIfChanged(ref HCM2010Bicycle.mBicycleLanes[ApproachId].mCrossStreetWidth, value.OverridableToInt() );
                         NotifyPropertyChanged("");
                     }
             }
