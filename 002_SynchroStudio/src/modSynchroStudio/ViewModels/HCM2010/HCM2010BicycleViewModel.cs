@@ -1,10 +1,7 @@
 using SynchroStudio.Graphics;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Synchro.Models.FHWA_Models.Data_Classes;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Modes;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Modes.EventArgs;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM2010;
 using System;
@@ -32,7 +29,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
             set => Presenter.HCM2010Bicycle = value;
         }
 
-        public TSignalized SignalizedNode => NetManagerHelper.gNetManager.mNodes[Node.mNodeId] as TSignalized;
+        public CoreSignal SignalizedNode => Node as CoreSignal;
 
         public int BicycleFlowRate
         {
