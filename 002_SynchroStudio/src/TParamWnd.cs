@@ -26,6 +26,7 @@ using DevExpress.Xpf.Core;
 using SynchroStudioCore.Models.V12.Core;
 using Tools = SynchroStudio.Common.SupportClasses.FileOperationsUnit;
 using StatsUnit;
+using SynchroStudio.Synchro.Views;
 
 namespace SynchroStudio.SimTraffic.Views
 {
@@ -361,7 +362,7 @@ namespace SynchroStudio.SimTraffic.Views
                 String Path = Tools.SplitPath(Directory).Item1;
                 FolderBrowser.SelectedPath = Path;
 
-                if (Options.Contains(TSelectDirOpt.sdCanCreateDirectories))
+                if (Options.Contains(TSelectDirOpt.sdAllowCreate))
                 {
                     FolderBrowser.ShowNewFolderButton = true;
                 }
@@ -376,7 +377,7 @@ namespace SynchroStudio.SimTraffic.Views
             catch (Exception)
             {
                 FolderBrowser.SelectedPath = dir;
-                if (Options.Contains(TSelectDirOpt.sdCanCreateDirectories))
+                if (Options.Contains(TSelectDirOpt.sdAllowCreate))
                 {
                     FolderBrowser.ShowNewFolderButton = true;
                 }
@@ -410,7 +411,7 @@ namespace SynchroStudio.SimTraffic.Views
                         SetOf<TSelectDirOpt> Options = new SetOf<TSelectDirOpt>();
                         Options.Add(TSelectDirOpt.sdNewDialog);
                         Options.Add(TSelectDirOpt.sdPreventFileSystemChanges);
-                        Options.Add(TSelectDirOpt.sdCanCreateDirectories);
+                        Options.Add(TSelectDirOpt.sdAllowCreate);
 
                         result = SelectDirectoryEx(ref xx, ref dir, Options);
 
@@ -427,12 +428,12 @@ namespace SynchroStudio.SimTraffic.Views
                         fn = fn + "TMC*.VOL";
                         break;
                     }
-                case TVolumeStyle.TVF:
+                case TVolumeStyle.vsByDateCSV:
                     {
                         SetOf<TSelectDirOpt> Options = new SetOf<TSelectDirOpt>();
                         Options.Add(TSelectDirOpt.sdNewDialog);
                         Options.Add(TSelectDirOpt.sdPreventFileSystemChanges);
-                        Options.Add(TSelectDirOpt.sdCanCreateDirectories);
+                        Options.Add(TSelectDirOpt.sdAllowCreate);
 
                         result = SelectDirectoryEx(ref xx, ref dir, Options);
 
@@ -449,7 +450,7 @@ namespace SynchroStudio.SimTraffic.Views
                         fn = fn + "V*.CSV";
                         break;
                     }
-                case TVolumeStyle.CSV:
+                case TVolumeStyle.vsCSV:
                     {
                         OpenFileDialog1 = new Microsoft.Win32.OpenFileDialog();
                         OpenFileDialog1.Title = "Select File for Volume Data";

@@ -3,6 +3,10 @@ using AdditionalClasses;
 using System.Windows;
 using Microsoft.Win32;
 using System.Windows.Controls;
+using SynchroStudioCore.Common.Constants;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.SimTraffic.Views;
 
 namespace SimIntersectionFrm
 {
@@ -102,7 +106,7 @@ namespace SimIntersectionFrm
                 if (RadioGroup1.GetRadioSelectedIndex() == 2)
                     filter += new SetOf<SIM_StatTypeEnumSetEnum>(SIM_StatTypeEnumSetEnum.BEND_STAT_TYPE, SIM_StatTypeEnumSetEnum.EXT_STAT_TYPE);
 
-                CommonConstantsUnit.gCurrentNet.FillNodeNamesList(List1, iCur, "%any%", filter, false);
+                SimMainFrmUnit.ST7FrameWnd.FrameSNet().FillNodeNamesList(List1, iCur, "%any%", filter, false);
 
                 iNode = List1.SelectedIndex;
                 List1.SelectedIndex = -1;
@@ -117,7 +121,7 @@ namespace SimIntersectionFrm
             {
                 TStrings ListStrings = new TStrings();
                 List1.Items.Clear();
-                CommonConstantsUnit.gCurrentNet.ListArterials(ListStrings);
+                SimMainFrmUnit.ST7FrameWnd.FrameSNet().ListArterials(ListStrings);
                 foreach (Note item in ListStrings)
                 {
                     List1.Items.Add( new  ListBoxItem{
@@ -149,7 +153,7 @@ namespace SimIntersectionFrm
              bSetup = true;
              iCur = 0;
 
-             Registry = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(SimNetworksUnitUnit.iniSect).CreateSubKey("ListInt60");
+             Registry = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(SimConstants.iniSect).CreateSubKey("ListInt60");
              RadioGroup1.SetRadioSelectedIndex((int)Registry.GetValue("bynum2", 0));
                   
              Registry = null;
@@ -162,9 +166,9 @@ namespace SimIntersectionFrm
 
              if (DialogResult == true)
                 {
-                     Registry = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(SimNetworksUnitUnit.iniSect).CreateSubKey("ListInt60", true);
+                     Registry = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(SimConstants.iniSect).CreateSubKey("ListInt60", true);
                      if (Registry == null)
-                         Registry = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(SimNetworksUnitUnit.iniSect).CreateSubKey("ListInt60", true);
+                         Registry = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(SimConstants.iniSect).CreateSubKey("ListInt60", true);
                     Registry.SetValue("bynum2", RadioGroup1.GetRadioSelectedIndex());
                     Registry = null;
 

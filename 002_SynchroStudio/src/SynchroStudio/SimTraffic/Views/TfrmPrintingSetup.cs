@@ -71,7 +71,7 @@ namespace SynchroStudio.SimTraffic.Views
 
 		public void ZoomScaleClick(object Sender, RoutedEventArgs e)
 		{
-			((ISimMainView)CommonInterfacesInit.MainView).ZoomScaleClick(Sender, e);
+			((TST7FrameWnd)CommonInterfacesInit.MainView).ZoomScaleClick(Sender, e);
 			SetScale();
 		}
 
