@@ -1156,7 +1156,7 @@ namespace SynchroStudio.SimTraffic.Views
                 catch (Exception e)
                 {
                     CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, "TParamWnd.SetupGrid",
-                        TExceptionLevel.LogToFile, "Main");
+                        TExceptionLevel.elLogOnly, "Main");
                 }
             }
         }
@@ -1203,7 +1203,7 @@ namespace SynchroStudio.SimTraffic.Views
                     SimSchedulerModel.gScheduler.mScheduledIntervals[0].randomSeed =
                         (int)GrapHelpUnitUnit.GetLong(Random.Text, 0, -2147483647, int.MaxValue, out valid);
                     SimSchedulerModel.gScheduler.mScheduledIntervals[0].mIntervalStartCondition =
-                        eStartCond.eStartCondFirst;
+                        eStartCond.stClear;
                     if (SimSchedulerModel.gScheduler.bTimeData)
                     {
                         bReRun = true;
