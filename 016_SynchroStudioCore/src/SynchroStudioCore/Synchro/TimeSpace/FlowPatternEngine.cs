@@ -29,15 +29,6 @@ namespace SynchroStudioCore.Synchro.Models
             if (mFlowIntervalsNumber == 0)
                 ClearFlowPattern(0);
         }
-
-        // the flow rate per tenth of a second over cycle10 (the pattern repeats over its own cycle)
-        public double[] GetRates(int cycle10)
-        {
-            var rates = new double[Math.Max(cycle10, 0)];
-            for (int t = 0; t < rates.Length; t++)
-                rates[t] = GetFlowRateAtTime(t);
-            return rates;
-        }
     }
 
     public partial class SynGreenFlowPattern
@@ -126,8 +117,6 @@ namespace SynchroStudioCore.Synchro.Models
         {
             mInpNet = a_net;
         }
-
-        public int InputsCount => mInputs.Count;
 
         /// <summary>
         /// Finds the movements that enter the link of approach app (lane group lg of its node takes its share of
