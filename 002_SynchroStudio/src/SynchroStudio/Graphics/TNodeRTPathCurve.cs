@@ -3,24 +3,10 @@ using SynchroStudio.Common.Structs;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.Data;
-using SynchroStudioCore.Common.DataInterfaces;
-using SynchroStudioCore.Common.Specific3D;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SupportMethods;
-using SynchroStudioCore.Common.SupportMethods.TransferMethods;
-using SynchroStudioCore.Common.UserMessages;
-using SynchroStudioCore.Common.UserMessages.Legacy;
-using SynchroStudioCore.Common.UserMessages.V12_2.Codes;
-using SynchroStudioCore.Common.UserMessages.V12_2.CompositeFormats;
-using SynchroStudioCore.DependencyInjection;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12;
-using SynchroStudioCore.Models.V12.Data;
 using SynchroStudioCore.Models.V12.Geometry;
-using SynchroStudioCore.Models.V12.Geometry.Color;
-using SynchroStudioCore.Models.V12.Geometry.Lane;
-using SynchroStudioCore.Models.V12.Sim;
 using System;
 
 namespace SynchroStudio.Graphics

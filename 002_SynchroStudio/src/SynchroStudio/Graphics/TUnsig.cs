@@ -2,14 +2,9 @@ using SynchroStudio.Common.Constants;
 using SynchroStudio.Common.Structs;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.Originzation;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.UserMessages;
-using SynchroStudioCore.Common.UserMessages.Legacy;
-using SynchroStudioCore.DependencyInjection;
 using SynchroStudioCore.Models.V12;
-using SynchroStudioCore.Models.V12.Sim;
 using System;
 
 namespace SynchroStudio.Graphics

@@ -1,6 +1,5 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioPresentation.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -8,7 +8,7 @@ using SynchroStudioCore.Models.V12.Core;
 // with only those members; computed from the network model's approaches and lane groups.
 namespace SynchroStudioCore.Models.V12.Geometry
 {
-    public class NodeGeometry
+    public partial class NodeGeometry
     {
         protected readonly CoreNode mNode;
 
