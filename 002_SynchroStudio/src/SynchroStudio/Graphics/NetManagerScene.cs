@@ -7,7 +7,7 @@ namespace SynchroStudio.Graphics
     // 016's TNetworkManager cannot hold 002's WPF/Direct2D Scene, so the scene is kept here per manager and reached
     // as extension members. Clearing drops it; the map makes it again when it paints (CreateScene, which draws the
     // graphical nodes into it, comes with those nodes).
-    public static class NetManagerScene
+    public static partial class NetManagerScene
     {
         private static readonly ConditionalWeakTable<TNetworkManager, Scene> sScenes = new ConditionalWeakTable<TNetworkManager, Scene>();
 

@@ -1,12 +1,6 @@
 using Newtonsoft.Json;
 using SharpDX;
 using SynchroStudio.Graphics;
-using SynchroStudio.Graphics.ExtensionMethods;
-using SynchroStudio.Mapping;
-using SynchroStudio.Mapping.Traffic;
-using SynchroStudio.Network;
-using SynchroStudio.Network.SimNetwork;
-using SynchroStudio.Network.SimNetwork.Signals;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
