@@ -1,17 +1,6 @@
-using SynchroStudio.Optimize.Optima.Common.Networks.Interfaces.RT;
 using log4net;
-using SynchroStudio.Common.BusinessRules;
-using SynchroStudio.Common.Core;
-using SynchroStudio.Common.Network;
-using SynchroStudio.Common.Network.Links;
-using SynchroStudio.Common.Network.NetNodes;
-using SynchroStudio.Common.Support;
-using SynchroStudio.Common.Support.SupportClasses;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Desktop;
-using SynchroStudio.Optimize.ATCSBPO.BPO.Common.BCentroid;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.DataInterfaces.Network;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using System;

@@ -1,16 +1,9 @@
 using System;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.GraphicsController;
 using SynchroStudio.SimTraffic.Interfaces;
-using SynchroStudio.TrafficModel;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.Model;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Graphic;
-using SynchroStudioCore.Network.NetManagerModule;
-using SynchroStudioCore.SimTrafficCore.SimAgent;
-using SynchroStudioCore.SimTrafficCore.SimData;
 
 namespace SynchroStudio.Graphics
 {

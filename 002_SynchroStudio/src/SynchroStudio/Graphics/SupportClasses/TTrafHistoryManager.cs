@@ -1,15 +1,12 @@
 using SharpDX;
 using System;
 using SynchroStudio.Graphics;
-using SynchroStudio.Network;
-using SynchroStudio.Network.SimNetwork;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.ErrorHandling;
 using SynchroStudioCore.Models.V12.Core;
 using static SynchroStudio.Graphics.NetManagerHelper;
 using static SynchroStudioCore.Common.Constants.SimConstants;
-using Point = SharpDX.Point;
+using SynchroStudioCore.Models.V12.Simulation.Recorded;
 
 namespace SynchroStudio.Common.SupportClasses
 {

@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.Constants;
 
-using SynchroStudio.Graphics.SupportClasses;
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudio.Common.SupportClasses;
 

@@ -58,7 +58,7 @@ namespace SynchroStudio.Common.SupportClasses
             {
                 TVehInfo tveh = new TVehInfo();
                 tveh.vehID = vehID;
-                tveh.priority = SynchroStudioCore.Common.SupportClasses.SIM_PriorityEnum.PRIORITY_NORMAL;
+                tveh.priority = SynchroStudioCore.Common.SupportClasses.SIM_PriorityEnum.NONE_PRIORITY;
                 tveh.mVehRouteStep = veh_route_step;
                 tveh.mVehDirection = lg;
 
