@@ -1,17 +1,6 @@
 namespace NetManagerUnit
 {
-    public enum eMapColors
-    {
-        clBack, clTraveled, clLaneDelim, clCurb, clCenter, clStopBar, clNames, clNumber, clLaneMark,
-        clIntPath, clDetector, clRTIsland, clSignal, clSignalHd, clDiagram
-    }
-
-    public enum SIM_BingMapZoomEnum
-    {
-        BING_ZOOM_HIGH = 0,
-        BING_ZOOM_MED = 1,
-        BING_ZOOM_LOW = 2
-    }
+    // eMapColors and SIM_BingMapZoomEnum: repeats of the built copies (SynchroStudioCore.Common.SupportClasses)
 
     public struct TCountInfo
     {

@@ -185,5 +185,62 @@ namespace SynchroStudioTests.SimTraffic
                 System.IO.Directory.Delete(dir, true);
             }
         }
+
+        // the simulated network as the clock sees it: each tick one vehicle enters, every second tick one leaves
+        private sealed class CountingNetwork : ISchedulerNetwork
+        {
+            public readonly TScheduler Scheduler;
+            public int Ticks, Cleared;
+            public readonly System.Collections.Generic.List<(int, bool)> Begun = new System.Collections.Generic.List<(int, bool)>();
+
+            public CountingNetwork(TScheduler scheduler) { Scheduler = scheduler; }
+            public void BeginInterval(int interval, bool bClear) => Begun.Add((interval, bClear));
+            public void ClearVehicles() => Cleared++;
+            public void EndRecording() { }
+            public void ShowTime(int t) { }
+
+            public void SimulateTick(int interval)
+            {
+                Ticks++;
+                Scheduler.CountVehicleEntered();
+                if (Ticks % 2 == 0)
+                    Scheduler.CountVehicleExited();
+                Scheduler.CountVehicles(Ticks - Ticks / 2, 0, 0);
+            }
+        }
+
+        [Fact]
+        public void SeedingStepsTheNetworkOnTheClockAndTheStatusWindowCountsEachMinute()
+        {
+            TScheduler scheduler = ShortSchedule();
+            var net = new CountingNetwork(scheduler);
+            scheduler.mSimNetwork = net;
+            scheduler.ClearCountInfo();
+
+            // a file opened without history is seeded: the seeding interval is simulated, then the scheduler waits
+            scheduler.SeedNetwork();
+            Assert.Equal(30, Run(scheduler));
+            Assert.Equal(30, net.Ticks);
+            Assert.Equal(1, net.Cleared);
+            Assert.Equal(new[] { (0, false), (1, false) }, net.Begun);
+            Assert.Equal(scheduler.GetStartHistTime(), scheduler.NetworkTime());
+            Assert.False(scheduler.DataAvailable());
+
+            var ci = new NetManagerUnit.TCountInfo();
+            scheduler.GetCountInfo(ref ci);
+            Assert.Equal((30, 15, 15, 30, 15), (ci.entered, ci.exited, ci.active, ci.enteredMin, ci.exitedMin));
+            Assert.Equal(scheduler.NetworkTime(), ci.curTime);
+            scheduler.NewMinCountInfo();
+            scheduler.GetCountInfo(ref ci);
+            Assert.Equal((30, 0, 0), (ci.entered, ci.enteredMin, ci.exitedMin));
+
+            // Record goes on from the seeded network: no second seeding, the recorded interval is simulated
+            scheduler.StartRecordMode();
+            Assert.Equal(eSchedMode.SCHEDULER_RECORD, scheduler.mSchedMode);
+            Assert.Equal(50, Run(scheduler));
+            Assert.Equal((80, 1), (net.Ticks, net.Cleared));
+            Assert.Equal((1, true), net.Begun[2]);
+            Assert.True(scheduler.DataAvailable());
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 
+using SynchroStudio.Graphics;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Models;
 

@@ -1,4 +1,5 @@
 using System;
+using SynchroStudio.Graphics;
 using SynchroStudio.SimTraffic.Helpers;
 
 namespace SynchroStudioCore.SimTraffic

@@ -19,7 +19,7 @@ namespace SynchroStudio.SimTraffic.DataModels
     // members need no WPF; it joins 002 with the history manager it holds (mHistoryManager).
     // It is SimTraffic's network manager (the window's NetManager() answers the scheduler; the map canvas reads its
     // vehicle colours and layers), so it derives from TNetworkManager.
-    public class TScheduler : TNetworkManager, ICheckSummable
+    public partial class TScheduler : TNetworkManager, ICheckSummable
     {
         // the simulation's intervals (TParamWnd's "Intervals and Volumes" page): the first ones seed the network, the
         // others are recorded; each starts where the one before it ends. Times in 0.1 s.
@@ -285,7 +285,8 @@ namespace SynchroStudio.SimTraffic.DataModels
             {
                 mRecordedEndTime = -1;
                 mNetworkTime = mScheduledIntervals[0].mIntervalStartTime;
-                EnterInterval(0);
+                mSimNetwork?.ClearVehicles();
+                StartInterval(0);
                 mSchedMode = eSchedMode.seed;
                 bRecording = false;
                 if (nSeedIntvls() == 0)
@@ -294,7 +295,7 @@ namespace SynchroStudio.SimTraffic.DataModels
             else
             {
                 mNetworkTime = mRecordedEndTime;
-                EnterInterval(IntervalAt(mNetworkTime));
+                StartInterval(IntervalAt(mNetworkTime));
                 mSchedMode = eSchedMode.SCHEDULER_RECORD;
                 bRecording = true;
                 OpenTrajectoryRecording();
@@ -380,6 +381,7 @@ namespace SynchroStudio.SimTraffic.DataModels
                 case eSchedMode.seed:
                 case eSchedMode.SCHEDULER_RECORD:
                     mNetworkTime++;
+                    mSimNetwork?.SimulateTick(mCurSimulationInterval);
                     if (bRecording)
                     {
                         mRecordedEndTime = mNetworkTime;
@@ -388,12 +390,14 @@ namespace SynchroStudio.SimTraffic.DataModels
                     int i = IntervalAt(mNetworkTime);
                     if (i != mCurSimulationInterval)
                     {
-                        EnterInterval(i);
+                        StartInterval(i);
                         if (mSchedMode == eSchedMode.seed && i >= nSeedIntvls())
                             EndSeeding();
                     }
                     if (mNetworkTime >= ScheduledFinishTime())
                     {
+                        if (bRecording)
+                            mSimNetwork?.EndRecording();
                         bool nextRun = bRecordingMultiple && mCurRunIndex < mLastRunIndex;
                         StopScheduler();
                         if (nextRun)
@@ -420,6 +424,7 @@ namespace SynchroStudio.SimTraffic.DataModels
                         else
                             StopScheduler();
                     }
+                    ShowNetworkTime();
                     break;
                 case eSchedMode.SCHEDULER_REV_PLAY:
                     mNetworkTime = mPlayStartTime - PlayedTicks();
@@ -428,6 +433,7 @@ namespace SynchroStudio.SimTraffic.DataModels
                         mNetworkTime = GetStartHistTime();
                         StopScheduler();
                     }
+                    ShowNetworkTime();
                     break;
             }
         }
@@ -455,6 +461,8 @@ namespace SynchroStudio.SimTraffic.DataModels
         private void EndSeeding()
         {
             clearSeedReason();
+            if (EndSeedOnly())
+                return;
             mSchedMode = eSchedMode.SCHEDULER_RECORD;
             bRecording = true;
             mRecordedEndTime = mNetworkTime;
@@ -506,6 +514,7 @@ namespace SynchroStudio.SimTraffic.DataModels
             int newTime = offsetFrom == SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE ? GetStartHistTime() + t : mNetworkTime + t;
             mNetworkTime = Math.Max(GetStartHistTime(), Math.Min(GetEndHistTime(), newTime));
             EnterInterval(IntervalAt(mNetworkTime));
+            ShowNetworkTime();
         }
 
         // the recorded history is gone (erase): the network has to be seeded again

@@ -37,7 +37,12 @@ namespace SynchroStudio.SimTraffic.Models
 
         extension(TScheduler scheduler)
         {
-            public THistoryManager mHistoryManager => Of(scheduler).History;
+            // MakeNetwork gives the scheduler the traffic history (TTrafHistoryManager) of the network it builds
+            public THistoryManager mHistoryManager
+            {
+                get => Of(scheduler).History;
+                set => Of(scheduler).History = value;
+            }
 
             public T3dHistoryManager m3DHistoryManager => Of(scheduler).History3d;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using NetManagerUnit;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 using SynchroStudio.SimTraffic.Interfaces;
