@@ -1,7 +1,6 @@
-using SimCommonEnumerations;
-using SynchroStudio.Models.V12.Core;
+using SynchroStudioCore.Common.SupportClasses;
 
-namespace SignalControllerUnit
+namespace SynchroStudio.Common.SupportClasses
 {
     public struct TActStat
     {

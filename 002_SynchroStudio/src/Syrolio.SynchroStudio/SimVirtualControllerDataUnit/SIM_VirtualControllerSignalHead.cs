@@ -1,5 +1,4 @@
-using SimSignalsBoxUnit;
-using GrapHelpUnit;
+using SynchroStudioCore.Common.SupportClasses;
 
 namespace SimVirtualControllerDataUnit
 {

@@ -4,9 +4,9 @@ using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common.Structs;
-using SynchroStudioCore.Models.Interfaces.SimTraffic;
+// using SynchroStudioCore.Models.Interfaces.SimTraffic;   (gnet-signal: declared nowhere)
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioPresentation.BingMaps;
+// using SynchroStudioPresentation.BingMaps;   (gnet-signal: declared nowhere)
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;

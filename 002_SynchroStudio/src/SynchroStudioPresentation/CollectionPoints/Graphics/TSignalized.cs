@@ -2,22 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using static SynchroStudio.Common.SupportClasses.SynchroDesktopSession;
-using static SynchroStudioCore.Common.Constants.SimIndicationSignalUnitUnit;
-using static SynchroStudioCore.Common.Constants.SimNetUnitUnit;
+// using static SynchroStudioCore.Common.Constants.SimIndicationSignalUnitUnit;   (gnet-signal: declared nowhere)
+// using static SynchroStudioCore.Common.Constants.SimNetUnitUnit;   (gnet-signal: declared nowhere)
 using static SynchroStudioCore.Common.Constants.SimSignalsBoxUnitUnit;
-using static SynchroStudioCore.Common.Constants.SimTranModelConstUnitUnit;
+// using static SynchroStudioCore.Common.Constants.SimTranModelConstUnitUnit;   (gnet-signal: declared nowhere)
 using SynchroStudio.Common.Constants;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.SimTraffic.Graphics;
+// using SynchroStudio.SimTraffic.Graphics;   (gnet-signal: declared nowhere)
 using SynchroStudio.SimTraffic.Models.VirtualController;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.NetDirection;
-using SynchroStudioCore.TripGeneration.SimulationModel;
-using SynchroStudio.Common.SupportClasses.LaneGroupConstruction;
-using SynchroStudio.Common.SupportClasses.SimTrafficGraphicsFunctions;
+// using SynchroStudioCore.NetDirection;   (gnet-signal: declared nowhere)
+// using SynchroStudioCore.TripGeneration.SimulationModel;   (gnet-signal: declared nowhere)
+// using SynchroStudio.Common.SupportClasses.LaneGroupConstruction;   (gnet-signal: declared nowhere)
+// using SynchroStudio.Common.SupportClasses.SimTrafficGraphicsFunctions;   (gnet-signal: declared nowhere)
 using SynchroStudio.Graphics;
 
 namespace SynchroStudio.Graphics

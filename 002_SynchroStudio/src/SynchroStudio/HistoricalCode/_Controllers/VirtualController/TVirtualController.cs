@@ -4,7 +4,7 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioPresentation.BingMaps;
+// using SynchroStudioPresentation.BingMaps;   (gnet-signal: declared nowhere)
 
 namespace SynchroStudio.SimTraffic.Models.VirtualController
 {
