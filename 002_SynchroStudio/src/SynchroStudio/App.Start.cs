@@ -29,6 +29,7 @@ namespace SynchroStudio
         public static void Main(string[] args)
         {
             App app = new App();
+            app.Resources.MergedDictionaries.Add(new ResourceDictionary { Source = new Uri("/SynchroStudio;component/Resources/AppResources.xaml", UriKind.Relative) });
             bool isSimTraffic = ReadArguments(args);
 
             SynchroDesktopSession.ProjectModel.ErrorLog = new AppValidationHandler(isSimTraffic ? "SimTraffic" : "Synchro")

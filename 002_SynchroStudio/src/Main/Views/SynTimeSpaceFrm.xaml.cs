@@ -68,6 +68,17 @@ public partial class SynTimeSpaceFrm : SynParentChildForm
             mTSRowInfoArray[temp].delaysDn = new int[7];
         }
         InitializeComponent();
+        // the tool buttons' commands (AppResources.xaml): legend and map view run their handlers, the timing scale
+        // opens the diagram style list; the three toggles do their work in their Click handlers
+        CommandBindings.Add(new CommandBinding((ICommand)FindResource("LegendCommand"), LegendBtnClick));
+        CommandBindings.Add(new CommandBinding((ICommand)FindResource("CancelCommand"), CloseClick));
+        CommandBindings.Add(new CommandBinding((ICommand)FindResource("MetricsCommand"), (s, e) => StyleCombo.IsPopupOpen = true));
+        foreach (string toggle in new[] { "TrafficDelayCommand", "SuperscriptCommand", "CurbsideScheduledTimeRestrictionCommand" })
+        {
+            CommandBinding binding = new CommandBinding((ICommand)FindResource(toggle));
+            binding.CanExecute += (s, e) => e.CanExecute = true;
+            CommandBindings.Add(binding);
+        }
     }
 
 
