@@ -1,11 +1,9 @@
 using System;
 using System.Text;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Common.SupportClasses.TripGeneration;
-using SynchroStudio.Common.Utility;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Target.Database.V12;
+using LinkLaneUnit;
 
 
 namespace SynchroStudio.Graphics

@@ -5,6 +5,6 @@ namespace LinkLaneUnit
         public int[] mDetectorExtendPhases;      // single int array for detector Extend phases
         public int mDetectorSwitchPhase;         // single int for detector switch phase
         public int mDetectorsNumber;
-        public GrapHelpUnit.DetectInfo[] mDetectors;
+        public SynchroStudioCore.Common.SupportClasses.DetectInfo[] mDetectors;
     }
 }

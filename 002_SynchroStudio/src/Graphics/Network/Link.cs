@@ -9,6 +9,7 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Models.V12.Core;
 using static SynchroStudio.Common.Constants.ColorConstants;
+using LinkLaneUnit;
 
 namespace SynchroStudio.Graphics
 {

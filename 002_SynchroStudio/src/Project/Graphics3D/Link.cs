@@ -1,19 +1,12 @@
 using System;
 using System.Linq;
 using SynchroStudio.Graphics;
-using SynchroStudio.Graphics.V12;
-using SynchroStudio.BusinessLogic.Services.Simulation.Graphics.Helpers;
-using SynchroStudio.Common.Framework.SupportClasses;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.BusinessLogic.Services.Simulation.Graphics;
-using SynchroStudio.Common.Framework.Mediator;
-using SynchroStudio.Common.SupportClasses.Simulation.MapServices;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Geometry;
-using SynchroStudioCore.Models.V12.Trees;
 
 namespace SynchroStudio.Graphics
 {

@@ -2,28 +2,19 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DevExpress.Xpf.Grid;
-using Synchro.ATMS.Common.Exceptions;
 using SynchroStudio.Common.Constants;
-using SynchroStudio.Common.ExternalObjects.Attributes;
-using SynchroStudio.Common.Localization;
-using SynchroStudio.Common.Model;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.TrafficSim;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.ExternalTools.Attributes;
-using SynchroStudioCore.Common.Localization;
-using SynchroStudioCore.Common.Model;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.Synchro;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Geometry;
-using SynchroStudioPresentation.Models.V12.Entities.Approach;
 using Colors = System.Windows.Media.Colors;
 using GrapHelpUnitUnit = SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit;
 using PathGeometry = System.Windows.Media.PathGeometry;
 using Point = System.Windows.Point;
 using Rect = System.Windows.Rect;
+using StatsUnit;
 
 namespace SynchroStudio.Graphics
 {

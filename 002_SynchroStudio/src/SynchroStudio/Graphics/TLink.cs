@@ -7,6 +7,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Geometry;
 using System;
 using System.Runtime.InteropServices;
+using LinkLaneUnit;
 
 namespace SynchroStudio.Graphics
 {

@@ -3,6 +3,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using StatsUnit;
 
 namespace SynchroStudio.Graphics
 {

@@ -147,9 +147,9 @@ namespace SynchroStudioCore.Models.V12.Geometry
             LaneStorageLength = 0;
             Taper = 0;
 
-            TCNode node = Owner.Owner.Node;
+            CoreNode node = Owner.Owner.Node;
 
-            if (node is TCIntersection && Owner.Approach.mApproachId > 0)
+            if (node is CoreIntersection && Owner.Approach.mApproachId > 0)
             {
                 if (laneId < Owner.LeftStorageLanesNum)
                 {
@@ -177,7 +177,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
                     if (node.GetReverseApproachId(id) == 0)
                         return; // reverse approach id is 0
                 }
-                Width = ((TCNetwork)Owner.Approach.mApproachNet).DefWidth * 10;
+                Width = ((CoreNetwork)Owner.Approach.mApproachNet).DefWidth * 10;
             }
             LaneEntryCurvesNumber = 0;
             LaneExitToCurveEntryNegativeDist = 0;
@@ -216,7 +216,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
         {
             if (direction < 0 || direction > _minDestLaneId.Length - 1)
             {
-                ((TCNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetMinDestLaneId", $"Direction out of range {direction}");
+                ((CoreNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetMinDestLaneId", $"Direction out of range {direction}");
                 return;
             }
             _minDestLaneId[direction] = value;
@@ -225,7 +225,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
         {
             if (direction < 0 || direction > _maxDestLaneId.Length - 1)
             {
-                ((TCNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetMaxDestLaneId", $"Direction out of range {direction}");
+                ((CoreNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetMaxDestLaneId", $"Direction out of range {direction}");
                 return;
             }
             _maxDestLaneId[direction] = value;
@@ -236,12 +236,12 @@ namespace SynchroStudioCore.Models.V12.Geometry
         {
             if ((byte)direction < 0 || (byte)direction > DirectionCount - 1)
             {
-                ((TCNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.GetDestCurveId", $"Direction out of range {direction}");
+                ((CoreNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.GetDestCurveId", $"Direction out of range {direction}");
                 return 0;
             }
             if (lane < 0 || lane > CommonConstants.SIM_MAX_LANE_ID)
             {
-                ((TCNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.GetDestCurveId", $"Lane out of range {lane}");
+                ((CoreNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.GetDestCurveId", $"Lane out of range {lane}");
                 return 0;
             }
             return _destCurveIds[(int)direction, lane];
@@ -250,12 +250,12 @@ namespace SynchroStudioCore.Models.V12.Geometry
         {
             if ((byte)direction < 0 || (byte)direction > DirectionCount - 1)
             {
-                ((TCNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetDestCurveId", $"Direction out of range {direction}");
+                ((CoreNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetDestCurveId", $"Direction out of range {direction}");
                 return;
             }
             if (lane < 0 || lane > CommonConstants.SIM_MAX_LANE_ID)
             {
-                ((TCNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetDestCurveId", $"Lane out of range {lane}");
+                ((CoreNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetDestCurveId", $"Lane out of range {lane}");
                 return;
             }
             _destCurveIds[(int)direction, lane] = value;
@@ -276,7 +276,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
         {
             if (index < 0 || index > CommonConstants.gMaxLaneCurveId)
             {
-                ((TCNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.GetNodePath", $"Index out of range {index}");
+                ((CoreNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.GetNodePath", $"Index out of range {index}");
                 return null;
             }
             return _laneEntryNodePaths[index];
@@ -285,7 +285,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
         {
             if (index < 0 || index > CommonConstants.gMaxLaneCurveId)
             {
-                ((TCNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetNodePath", $"Index out of range {index}");
+                ((CoreNetwork)Owner.Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("LaneGeometry.SetNodePath", $"Index out of range {index}");
                 return;
             }
             _laneEntryNodePaths[index] = value;

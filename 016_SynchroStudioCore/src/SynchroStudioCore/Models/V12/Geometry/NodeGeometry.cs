@@ -8,7 +8,7 @@ using SynchroStudioCore.Models.V12.Core;
 // with only those members; computed from the network model's approaches and lane groups.
 namespace SynchroStudioCore.Models.V12.Geometry
 {
-    public class NodeGeometry
+    public partial class NodeGeometry
     {
         protected readonly CoreNode mNode;
 
@@ -59,10 +59,10 @@ namespace SynchroStudioCore.Models.V12.Geometry
         }
     }
 
-    public class LinkGeometry
+    public partial class LinkGeometry
     {
-        protected readonly CoreApproach Approach;
-        private readonly int mMergeRightAdded;
+        public readonly CoreApproach Approach;
+        private int mMergeRightAdded;
 
         public LinkGeometry(CoreApproach approach, int mergeRightAddedLanes = 0)
         {

@@ -16,7 +16,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
         private PointInfo[] _bezPts = new PointInfo[4];
         private PointInfo[] _draftBaseBezier = new PointInfo[4];
 
-        public CurvedLinkGeometry(NodeGeometry owner, TCApproach approach) : base(owner, approach)
+        public CurvedLinkGeometry(NodeGeometry owner, CoreApproach approach) : base(owner, approach)
         {
 
         }
@@ -123,16 +123,16 @@ namespace SynchroStudioCore.Models.V12.Geometry
             sti.station = DownRTIToNodeDist;
             linecalc6Unit.StationOffsetToPoint(depL, sti, ref _bezPts[3]);
 
-            sti.station = Math.Max(DownRTIToNodeDist + ((TCNetwork)Approach.mApproachNet).project.ProjectModel.ProjectParameters.gMinCurveRad * 2, depL.length);
+            sti.station = Math.Max(DownRTIToNodeDist + ((CoreNetwork)Approach.mApproachNet).project.ProjectModel.ProjectParameters.gMinCurveRad * 2, depL.length);
             linecalc6Unit.StationOffsetToPoint(depL, sti, ref _bezPts[2]);
 
             down_node = Owner.Node.GetAdjacentNodeId(Approach.mApproachId);
             rev_appr = Owner.Node.GetReverseApproachId(Approach.mApproachId);
 
-            li_far = ((TCNetwork)Approach.mApproachNet).nodes[down_node].geometry.GetLink(rev_appr);
+            li_far = ((CoreNetwork)Approach.mApproachNet).nodes[down_node].geometry.GetLink(rev_appr);
             if (li_far is null)
             {
-                ((TCNetwork)Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("Set Geometry",
+                ((CoreNetwork)Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("Set Geometry",
                     "Approach " + GrapHelpUnitUnit.dStr(Approach.mApproachId) + " of node " + GrapHelpUnitUnit.dStr(Owner.Node.mNodeId) +
                     " has no reverse link");
                 return;
@@ -150,12 +150,12 @@ namespace SynchroStudioCore.Models.V12.Geometry
                 linecalc6Unit.StationOffsetToPoint(depL, sti, ref a_geom._bezPts[0]);
                 a_geom._bezPts[0].z = depL.p1.z;
 
-                sti.station = Math.Max(DownRTIToNodeDist + ((TCNetwork)Approach.mApproachNet).project.ProjectModel.ProjectParameters.gMinCurveRad * 2, depL.length);
+                sti.station = Math.Max(DownRTIToNodeDist + ((CoreNetwork)Approach.mApproachNet).project.ProjectModel.ProjectParameters.gMinCurveRad * 2, depL.length);
                 linecalc6Unit.StationOffsetToPoint(depL, sti, ref a_geom._bezPts[1]);
                 return;
             }
 
-            ((TCNetwork)Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("Set Geometry",
+            ((CoreNetwork)Approach.mApproachNet).project.ProjectModel.ErrorLog.AddError("Set Geometry",
                 "Approach " + GrapHelpUnitUnit.dStr(rev_appr) + " of node " + GrapHelpUnitUnit.dStr(down_node) +
                 " is not a curved link");
         }
@@ -172,7 +172,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
 
             np = Owner.NodePoint;
             i = Approach.mAppSourceNodeId;
-            p_from = ((TCNetwork)Approach.mApproachNet).nodes[i].geometry.NodePoint;
+            p_from = ((CoreNetwork)Approach.mApproachNet).nodes[i].geometry.NodePoint;
 
             li.p1.x = Approach.mBezierPoint1.x * 10;
             li.p1.y = Approach.mBezierPoint1.y * 10;
