@@ -1,28 +1,24 @@
 using System;
 using System.Linq;
-using log4net;
-using CommonEnumerations;
-using GrapHelpUnit;
-using CommonConstants;
-using static CommonConstants.CommonConstantsUnit;
-using static NetManagerUnit.NetManagerUnitUnit;
-using static AdditionalClasses.DelphiFunctions;
-using AdditionalClasses;
+using SynchroStudioCore.Common.Structs;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using static SynchroStudio.Graphics.NetManagerHelper;
+using static SynchroStudioCore.Common.SupportClasses.DelphiFunctions;
 using StatsUnit;
-using SimCommonRecords;
-using static SimProbUnit.SimProbUnitUnit;
+using static SynchroStudio.SimTraffic.Helpers.SimMainHelper;
 
-namespace LinkUnit
+namespace SynchroStudio.Graphics
 {
-	public class LinkUnitUnit
+	public class LinkDoctoredVol
 	{
-		public static SIM_PedestrianRecord gPedestrianRecord = new SIM_PedestrianRecord
+		public static SimPedestrianRecord gPedestrianRecord = new SimPedestrianRecord
 		{
 			mLinkPedNodeTag = SIM_HistoryRecordType.SIM_PED_LINK_RECORD,
 			pedPosns = new ushort[6]
 		};
 
-		public static int GetDoctoredVol(SynchroStudio.Models.V12.Core.TCLaneGroup lngrp, eFleet fl, ref TInterval itvl)
+		public static int GetDoctoredVol(CoreLaneGroup lngrp, eFleet fl, ref TInterval itvl)
 		{
 			int result = default;
 			result = lngrp.laneGroupScenario.mLaneGroupVolume;
@@ -45,7 +41,7 @@ namespace LinkUnit
 				result = NormalAdjust(result, itvl.mIntervalPercentile, itvl.mIntvlDuration);
 			}
 
-			if (fl == eFleet.autos)
+			if (fl == eFleet.FL_CAR)
 				result -= MulDiv(result, lngrp.laneGroupScenario.mHeavyVehicles, 100);
 			else
 				result = MulDiv(result, lngrp.laneGroupScenario.mHeavyVehicles, 100);
@@ -53,7 +49,7 @@ namespace LinkUnit
 			return result;
 		}
 
-		public static int UpDoctoredVol(SynchroStudio.Models.V12.Core.TCNode @int, int d, eFleet fl, ref TInterval itvl)
+		public static int UpDoctoredVol(CoreNode @int, int d, eFleet fl, ref TInterval itvl)
 		{
 			int result = 0;
 			DirectionEnum thrudir = default;
@@ -61,11 +57,11 @@ namespace LinkUnit
 			int adjacentNodeId = @int.GetAdjacentNodeId(d);
 			int apprch = 0;
 			int baseRevApprch = 0;
-			SynchroStudio.Models.V12.Core.TCNode thrunode = default;
+			CoreNode thrunode = default;
 			int j = 0;
 			if (adjacentNodeId == 0)
 				return result;
-			thrunode = ((SynchroStudio.Models.V12.Core.TCNetwork)(object)gCurrentNet).nodes[adjacentNodeId];
+			thrunode = gNetManager.GetNet().nodes[adjacentNodeId];
 			apprch = @int.GetReverseApproachId(d);
 			j = 0;
 			while (thrunode.IsBend())
@@ -75,7 +71,7 @@ namespace LinkUnit
 				d = thrunode.FindClassicThruApproachId(apprch);
 				adjacentNodeId = thrunode.GetAdjacentNodeId(d);
 				apprch = thrunode.GetReverseApproachId(d);
-				thrunode = ((SynchroStudio.Models.V12.Core.TCNetwork)(object)gCurrentNet).nodes[adjacentNodeId];
+				thrunode = gNetManager.GetNet().nodes[adjacentNodeId];
 				j++;
 				if (j == 8)
 					return result;
@@ -90,7 +86,7 @@ namespace LinkUnit
 					if (thrunode.GetAdjacentNodeId(apprch) != 0)
 					{
 						thrudir = thrunode.mApproachs[apprch].FindDirectionToApproach(baseRevApprch);
-						if (thrudir != DirectionEnum.undef)
+						if (thrudir != DirectionEnum.LN_NONE)
 							num = num + GetDoctoredVol(thrunode.mApproachs[apprch].lngrps[(int)thrudir], fl, ref itvl);
 					}
 
@@ -106,7 +102,7 @@ namespace LinkUnit
 		{
 			int result = default;
 			int cnt = str.Length;
-			result = gNetManager.mNetTerrainItemsSizes[6] * (cnt + 4) / 2;
+			result = (int)(gNetManager.mNetTerrainItemsSizes[6] * (cnt + 4) / 2);
 			return result;
 		}
 	}
