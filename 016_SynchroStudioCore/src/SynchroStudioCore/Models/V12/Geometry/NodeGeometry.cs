@@ -59,10 +59,10 @@ namespace SynchroStudioCore.Models.V12.Geometry
         }
     }
 
-    public class LinkGeometry
+    public partial class LinkGeometry
     {
-        protected readonly CoreApproach Approach;
-        private readonly int mMergeRightAdded;
+        public readonly CoreApproach Approach;
+        private int mMergeRightAdded;
 
         public LinkGeometry(CoreApproach approach, int mergeRightAddedLanes = 0)
         {
