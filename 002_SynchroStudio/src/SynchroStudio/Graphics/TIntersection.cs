@@ -1,4 +1,5 @@
 using System;
+using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.SimTraffic.DataModels;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;

@@ -18,6 +18,9 @@ namespace SynchroStudio.Common.SupportClasses
 
     public delegate void TZoomMapEvent(object Sender, PointInfo pt, int scle);
 
+    // gnet-node: the view moved at the same scale by (aDx, aDy) pixels (MapPanel6.TNetworkPanningEvent of the older design).
+    public delegate void TNetworkPanningEvent(object aSender, int aDx, int aDy);
+
     public class TMapPanel6 : Canvas
     {
         public const int MIN_SCLE = 1;
@@ -37,6 +40,8 @@ namespace SynchroStudio.Common.SupportClasses
         public PointInfo mLineStart;
         public TFindExtsEvent OnFindExts;
         public TZoomMapEvent OnZoomMap;
+        // gnet-node: the view was panned (same scale): the owner moves what it shows under the network (the live map).
+        public TNetworkPanningEvent OnNetworkPanning;
 
         public TMapPanel6()
         {
@@ -112,10 +117,17 @@ namespace SynchroStudio.Common.SupportClasses
         {
             mPrevViews.Push(new KeyValuePair<PointInfo, int>(mPos, mScle));
             scle = Math.Min(MAX_SCLE, Math.Max(MIN_SCLE, scle));
+            PointInfo oldPos = mPos;
+            bool sameScale = scle == mScle;
             mScle = scle;
             mPos = new PointInfo { x = pt.x - WidthInWorld / 2, y = pt.y - HeightInWorld / 2 };
             Invalid = true;
             OnZoomMap?.Invoke(this, pt, scle);
+            if (sameScale && (oldPos.x != mPos.x || oldPos.y != mPos.y))
+            {
+                // world units to pixels (y down on the screen)
+                OnNetworkPanning?.Invoke(this, DelphiFunctions.MulDiv(oldPos.x - mPos.x, 4, mScle), DelphiFunctions.MulDiv(mPos.y - oldPos.y, 4, mScle));
+            }
         }
 
         public void ZoomCenter(PointInfo pt)
@@ -244,6 +256,42 @@ namespace SynchroStudio.Common.SupportClasses
             finally
             {
                 direct2DCanvas.FinishDrawEffects();
+            }
+        }
+
+        // gnet-node: the panel's own highlights over the drawing: the rubber band of the current edit (from where the
+        // line started to the mouse) or the box being dragged (zoom/selection box), in the map's effect colour.
+        public void PaintHighlights(WorldInfo wi)
+        {
+            PointInfo pt = new PointInfo();
+            GetPoint(ref pt);
+            LineInfo li = new LineInfo();
+            switch (LineStat)
+            {
+                case eLineStat.lsAddLink2:
+                case eLineStat.lsMove2:
+                case eLineStat.lsTrans1:
+                case eLineStat.lsSetCurve2:
+                    li.p1 = mLineStart;
+                    li.p2 = pt;
+                    linecalc6Unit.CalcLineInfo(ref li);
+                    DrawLineXOR2(wi, li, 1);
+                    break;
+                case eLineStat.lsZoomBox2:
+                case eLineStat.lsRubberBand2:
+                case eLineStat.lsDevBox2:
+                    PointInfo[] corners =
+                    {
+                        mLineStart, new PointInfo { x = pt.x, y = mLineStart.y }, pt, new PointInfo { x = mLineStart.x, y = pt.y }
+                    };
+                    for (int i = 0; i < 4; i++)
+                    {
+                        li.p1 = corners[i];
+                        li.p2 = corners[(i + 1) % 4];
+                        linecalc6Unit.CalcLineInfo(ref li);
+                        DrawLineXOR2(wi, li, 1);
+                    }
+                    break;
             }
         }
 
