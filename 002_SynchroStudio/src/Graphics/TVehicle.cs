@@ -94,7 +94,7 @@ namespace SynchroStudio.Graphics
 			for (i = 1; i <= SynchroStudioCore.Common.Constants.CommonConstants.MAX_VEH_ROUTE_STEP; i++)
 			{
 				AssignRouteStepLink(i);
-				if (direction == SynchroStudioCore.Common.SupportClasses.DirectionEnum.UNDEF || i > 1)
+				if (direction == SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_NONE || i > 1)
 					DiceRouteStepDirection(i);
 				else
 					mVehRouteDirections[1] = direction;
@@ -114,7 +114,7 @@ namespace SynchroStudio.Graphics
 			mLastLinkId = link;
 			mLastNodeId = node;
 			mLastApproachId = 0;
-			mLastDir = SynchroStudioCore.Common.SupportClasses.DirectionEnum.UNDEF;
+			mLastDir = SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_NONE;
 			mLastLaneId = -1;
 			mLastMinDestLaneId = -1;
 			mLastMaxDestLaneId = -1;
@@ -250,7 +250,7 @@ namespace SynchroStudio.Graphics
 					mLastDir = mVehRouteDirections[1];
 					mLastLaneId = mCurLaneId;
 					next_link = (TLink)mVehRouteLinks[1];
-					if (mLastDir > SynchroStudioCore.Common.SupportClasses.DirectionEnum.UNDEF && mLastDir < SynchroStudioCore.Common.SupportClasses.DirectionEnum.LR_DIRECTION_NUM)
+					if (mLastDir > SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_NONE && mLastDir < SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_MID)
 					{
 						mLastMinDestLaneId = next_link.mLanes[mCurLaneId].Geometry.MinDestLaneId[(int)mLastDir];
 						mLastMaxDestLaneId = next_link.mLanes[mCurLaneId].Geometry.MaxDestLaneId[(int)mLastDir];
@@ -439,7 +439,7 @@ namespace SynchroStudio.Graphics
 
 
 
-			for (SynchroStudioCore.Common.SupportClasses.SIM_NeighborVehType nT = SynchroStudioCore.Common.SupportClasses.SIM_NeighborVehType.STARTING_TYPE; nT <= SynchroStudioCore.Common.SupportClasses.SIM_NeighborVehType.NUMBER_TYPES; nT++)
+			for (SynchroStudioCore.Common.SupportClasses.SIM_NeighborVehType nT = SynchroStudioCore.Common.SupportClasses.SIM_NeighborVehType.SIM_VEH_AHEAD; nT <= SynchroStudioCore.Common.SupportClasses.SIM_NeighborVehType.SIM_VEH_LEFT; nT++)
 			{
 				if (behind_veh != null)
 				{
@@ -619,8 +619,8 @@ namespace SynchroStudio.Graphics
 		public SynchroStudioCore.Common.SupportClasses.DirectionEnum RouteDirection(int turn)
 		{
 			SynchroStudioCore.Common.SupportClasses.DirectionEnum direction = mVehRouteDirections[turn];
-			if (direction > SynchroStudioCore.Common.SupportClasses.DirectionEnum.R)
-				direction = SynchroStudioCore.Common.SupportClasses.DirectionEnum.TH;
+			if (direction > SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_RIGHT_TURN_2)
+				direction = SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU;
 			return direction;
 		}
 		public bool RouteStepIsApproved(int route_step)

@@ -34,7 +34,7 @@ namespace SynchroStudio.Graphics
                 return;
 
             DirectionEnum dir = mVehRouteDirections[route_step];
-            if ((byte)dir > (byte)DirectionEnum.mUturn)
+            if ((byte)dir > (byte)DirectionEnum.LN_RIGHT_TURN_2)
                 return;
 
             // Get destination lane range for the direction
@@ -108,7 +108,7 @@ namespace SynchroStudio.Graphics
                 if ((TLink)mVehRouteLinks[route_step] == null)
                     break;
                 lastRouteStep = route_step;
-                if ((byte)mVehRouteDirections[route_step] > (byte)DirectionEnum.mUturn)
+                if ((byte)mVehRouteDirections[route_step] > (byte)DirectionEnum.LN_RIGHT_TURN_2)
                     break;
             }
 
@@ -120,7 +120,7 @@ namespace SynchroStudio.Graphics
                 // Initialize change lane distances to zero
                 ZeroChangeLaneDistances(route_step);
 
-                if ((byte)dir <= (byte)DirectionEnum.mUturn)
+                if ((byte)dir <= (byte)DirectionEnum.LN_RIGHT_TURN_2)
                 {
                     // Calculate change lane distances for current step
                     CalcChangeLaneDistances(route_step);
@@ -686,14 +686,14 @@ namespace SynchroStudio.Graphics
                             {
                                 on_RTI = false;
                                 newLane = lane;
-                                if (mVehRouteDirections[1] == DirectionEnum.mRight)
+                                if (mVehRouteDirections[1] == DirectionEnum.LN_RIGHT_TURN)
                                 {
                                     if (lane > 0)
                                     {
                                         newLane = lane - 1;
                                     }
                                 }
-                                else if (mVehRouteDirections[1] == DirectionEnum.mLeft && lane < link.Geometry.LinkLanesNumberAtExit - 2)
+                                else if (mVehRouteDirections[1] == DirectionEnum.LN_LEFT_TURN && lane < link.Geometry.LinkLanesNumberAtExit - 2)
                                 {
                                     newLane = lane + 1;
                                 }
@@ -823,7 +823,7 @@ namespace SynchroStudio.Graphics
         {
             SIM_NeighborVehType NeighborType;
 
-            for (NeighborType = SIM_NeighborVehType.cAhead; NeighborType <= SIM_NeighborVehType.cLaneAheadOfNext; NeighborType++)
+            for (NeighborType = SIM_NeighborVehType.SIM_VEH_AHEAD; NeighborType <= SIM_NeighborVehType.SIM_VEH_LEFT; NeighborType++)
             {
                 if (mRouteNeighborVehs[veh_route_step][(byte)NeighborType] != null &&
                     mRouteNeighborVehs[veh_route_step][(byte)NeighborType].mVehLinkDistance <= maxDist)

@@ -17,7 +17,7 @@ namespace SynchroStudio.Graphics
         private SIM_ChangeLaneDirection MandatoryChangeLaneDirection(int dist)
         {
             SIM_ChangeLaneDirection result;
-            result = SIM_ChangeLaneDirection.SLD_NONE;
+            result = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_NONE;
             TLink link = (TLink)mVehRouteLinks[1];
             if (link != null && dist < mRouteChangeLaneDistances[1, mCurLaneId].mPositMandDist)
             {
@@ -25,21 +25,21 @@ namespace SynchroStudio.Graphics
                 {
                     if (mCurLaneId > 0 && RouteLaneNeedsNoLaneChange(1, mCurLaneId - 1) && mRouteChangeLaneDistances[1, mCurLaneId - 1].mPositMandDist < mRouteChangeLaneDistances[1, mCurLaneId].mPositMandDist)
                     {
-                        result = SIM_ChangeLaneDirection.SLD_LEFT;
+                        result = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT;
                         if (mCurLaneId < link.Geometry.LinkLanesNumberAtExit - 1 && mRouteChangeLaneDistances[1, mCurLaneId + 1].mPositMandDist < mRouteChangeLaneDistances[1, mCurLaneId - 1].mPositMandDist)
-                            result = SIM_ChangeLaneDirection.SLD_RIGHT;
+                            result = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT;
                     }
                     else if (mCurLaneId < link.Geometry.LinkLanesNumberAtExit - 1 && RouteLaneNeedsNoLaneChange(1, mCurLaneId + 1) && mRouteChangeLaneDistances[1, mCurLaneId + 1].mPositMandDist < mRouteChangeLaneDistances[1, mCurLaneId].mPositMandDist)
-                        result = SIM_ChangeLaneDirection.SLD_RIGHT;
+                        result = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT;
                 }
                 else if (mCurLaneId > 0 && mRouteChangeLaneDistances[1, mCurLaneId - 1].mStopBarMandatoryDist <= mRouteChangeLaneDistances[1, mCurLaneId].mStopBarMandatoryDist)
                 {
-                    result = SIM_ChangeLaneDirection.SLD_LEFT;
+                    result = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT;
                     if (mCurLaneId < link.Geometry.LinkLanesNumberAtExit - 1 && mRouteChangeLaneDistances[1, mCurLaneId + 1].mStopBarMandatoryDist < mRouteChangeLaneDistances[1, mCurLaneId - 1].mStopBarMandatoryDist)
-                        result = SIM_ChangeLaneDirection.SLD_RIGHT;
+                        result = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT;
                 }
                 else if (mCurLaneId < link.Geometry.LinkLanesNumberAtExit - 1 && mRouteChangeLaneDistances[1, mCurLaneId + 1].mStopBarMandatoryDist <= mRouteChangeLaneDistances[1, mCurLaneId].mStopBarMandatoryDist)
-                    result = SIM_ChangeLaneDirection.SLD_RIGHT;
+                    result = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT;
             }
             return result;
         }
@@ -210,9 +210,9 @@ namespace SynchroStudio.Graphics
             lookAheadDist = mVehLinkDistance + mVehRouteLinksSpeed[1] * 5.0;
             CountVehsAhead(ref vehsAhead, mCurLaneId - 1, mCurLaneId + 1, mVehLinkDistance, lookAheadDist, 1);
             changeDirection = DesiredChangeLaneDirection((int)Math.Round(s));
-            if (changeDirection != SIM_ChangeLaneDirection.SLD_NONE)
+            if (changeDirection != SIM_ChangeLaneDirection.SIM_CHANGE_LANE_NONE)
             {
-                if (changeDirection == SIM_ChangeLaneDirection.SLD_LEFT)
+                if (changeDirection == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT)
                 {
                     if (vehsAhead[mCurLaneId - 1] - mandQueueDiff <= vehsAhead[mCurLaneId])
                     {
@@ -294,7 +294,7 @@ namespace SynchroStudio.Graphics
                 }
                 else
                 {
-                    for (neighborType = SIM_NeighborVehType.NVT_FOLLOW; neighborType <= SIM_NeighborVehType.NVT_FOLLOW_3; neighborType++)
+                    for (neighborType = SIM_NeighborVehType.SIM_VEH_AHEAD; neighborType <= SIM_NeighborVehType.SIM_VEH_LEFT; neighborType++)
                     {
                         if (mRouteNeighborVehs[1][(int)neighborType] != null && ((mRouteNeighborVehs[1][(int)neighborType].mVehFlags & eVehFlags.VF_POSITION) == eVehFlags.VF_POSITION || mRouteNeighborVehs[1][(int)neighborType].mVehSpeed == 0.0) && ((mRouteNeighborVehs[1][(int)neighborType].mVehFlags & eVehFlags.VF_POSITION) == eVehFlags.VF_POSITION || mVehNodePathId < 0 || !(link.mLanes[mCurLaneId].mLaneEntryNodePaths[mVehNodePathId] is TNodeRTPathCurve)) && (double)mRouteNeighborVehs[1][(int)neighborType].mVehLinkDistance - (double)mRouteNeighborVehs[1][(int)neighborType].mVehLength - (double)SynchroDesktopSession.ProjectModel.ProjectParameters.typLength <= mVehLinkDistance)
                         {
@@ -336,9 +336,9 @@ namespace SynchroStudio.Graphics
                     lastFreeLane = ln;
                 }
             }
-            mandDist = DelphiFunctions.MulDiv(link.mLinkApproach.GetLaneChangeDist(SIM_ChangeLaneDistanceType.EX_LANE_CHANGE_RESERVED_DIST), GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].mandFactor, 10);
+            mandDist = DelphiFunctions.MulDiv(link.mLinkApproach.GetLaneChangeDist(SIM_ChangeLaneDistanceType.CHANGE_LANE_MAND_DIST_2), GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].mandFactor, 10);
             mMand2Dist = mandDist;
-            positDist = DelphiFunctions.MulDiv(link.mLinkApproach.GetLaneChangeDist(SIM_ChangeLaneDistanceType.EX_POSITIONING_RESERVED_DIST), GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].PositFactor, 10);
+            positDist = DelphiFunctions.MulDiv(link.mLinkApproach.GetLaneChangeDist(SIM_ChangeLaneDistanceType.CHANGE_LANE_TRY_DIST_2), GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].PositFactor, 10);
             mPos2Dist = positDist;
             ln = firstFreeLane - 2;
             for (; ln >= 0; ln--)
@@ -451,9 +451,9 @@ namespace SynchroStudio.Graphics
             {
                 if (!link.mLanes[i].Geometry.LaneDirectionsSet.Contains(routeDirection))
                 {
-                    int mandDist = DelphiFunctions.MulDiv(link.mLinkApproach.GetLaneChangeDist(SIM_ChangeLaneDistanceType.EX_LANE_CHANGE_DIST), GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].mandFactor, 10);
+                    int mandDist = DelphiFunctions.MulDiv(link.mLinkApproach.GetLaneChangeDist(SIM_ChangeLaneDistanceType.CHANGE_LANE_MAND_DIST), GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].mandFactor, 10);
                     mMandDist = mandDist;
-                    int positDist = DelphiFunctions.MulDiv(link.mLinkApproach.GetLaneChangeDist(SIM_ChangeLaneDistanceType.EX_POSITIONING_DIST), GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].PositFactor, 10);
+                    int positDist = DelphiFunctions.MulDiv(link.mLinkApproach.GetLaneChangeDist(SIM_ChangeLaneDistanceType.CHANGE_LANE_TRY_DIST), GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].PositFactor, 10);
                     mPosDist = positDist;
                     AssignRouteLaneChangeLaneDistances(route_step, i, mandDist, positDist);
                 }

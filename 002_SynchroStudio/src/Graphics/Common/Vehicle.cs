@@ -141,7 +141,7 @@ namespace SynchroStudio.Graphics
             double offset = this_offset - (lane + lane_offset);
             SynchroStudio.TrafficModel.TLink tlink = NetManagerHelper.gNetManager.mNodes[this.mCurNodeId].GetLink(this.mCurLinkId);
             if ((!use_detail && (Math.Abs(offset) == 0.0 || Math.Abs(offset) == 1.0)) ||
-                (veh_behind && (byte)this.mVehRouteDirections[1] <= (byte)DirectionEnum.cdeDirLeft &&
+                (veh_behind && (byte)this.mVehRouteDirections[1] <= (byte)DirectionEnum.LN_LEFT_TURN &&
                  tlink.mLanes[this.mCurLaneId] != null &&
                  tlink.mLanes[this.mCurLaneId].Geometry.MinDestLaneId[(int)this.mVehRouteDirections[1]] >= lane
                 ))
@@ -586,10 +586,10 @@ namespace SynchroStudio.Graphics
             }
 
             vs.mVehSpeed = this.mVehSpeed;
-            vs.bApproved[0] = (this.mVehFlags & eVehFlags.VF_MU_APPROVED) == eVehFlags.VF_MU_APPROVED;
-            vs.bApproved[1] = (this.mVehFlags & eVehFlags.VF_LT_APPROVED) == eVehFlags.VF_LT_APPROVED;
-            vs.bApproved[2] = (this.mVehFlags & eVehFlags.VF_LU_APPROVED) == eVehFlags.VF_LU_APPROVED;
-            vs.bApproved[3] = (this.mVehFlags & eVehFlags.VF_RT_APPROVED) == eVehFlags.VF_RT_APPROVED;
+            vs.bApproved[0] = (this.mVehFlags & eVehFlags.VF_APPROVED_0) == eVehFlags.VF_APPROVED_0;
+            vs.bApproved[1] = (this.mVehFlags & eVehFlags.VF_APPROVED_1) == eVehFlags.VF_APPROVED_1;
+            vs.bApproved[2] = (this.mVehFlags & eVehFlags.VF_APPROVED_2) == eVehFlags.VF_APPROVED_2;
+            vs.bApproved[3] = (this.mVehFlags & eVehFlags.VF_APPROVED_3) == eVehFlags.VF_APPROVED_3;
             vs.mVehFlags = this.mVehFlags;
             if (this.mPrevNodeId != 0)
                 vs.mVehAccel = (this.mVehSpeed - this.mPrevVehSpeed) / SynchroStudioCore.Common.Constants.CommonConstants.DECSECONDS_PER_SLICE;

@@ -64,7 +64,7 @@ namespace SynchroStudio.Graphics
 
                 // EXIT_NET
                 if (move_to_new_node && mVehRouteDirections[1]
-                                        > DirectionEnum.Right)
+                                        > DirectionEnum.LN_RIGHT_TURN_2)
                 {
                     stat_info.tickExitNet = true;
                 }
@@ -120,16 +120,16 @@ namespace SynchroStudio.Graphics
                 new_direction = RouteDirection(2);
                 direction = RouteDirection(1);
 
-                if (direction < DirectionEnum.Thru)
+                if (direction < DirectionEnum.LN_THRU)
                 {
-	                direction = DirectionEnum.Thru;
+	                direction = DirectionEnum.LN_THRU;
                 }
-                else if (direction == DirectionEnum.Right)
+                else if (direction == DirectionEnum.LN_RIGHT_TURN)
                 {
-	                direction = DirectionEnum.NetRight;
+	                direction = DirectionEnum.LN_RIGHT_TURN;
                 }
                 else
-	                direction = DirectionEnum.NetThru;
+	                direction = DirectionEnum.LN_THRU;
 
                 link.mDirectionsStatInfo[(int)new_direction].IncrementVehicleNumber(interval, false);
                 link.mChangeDirectionsStatInfo[(int)direction, (int)new_direction].IncrementVehicleNumber(interval, false);
@@ -143,7 +143,7 @@ namespace SynchroStudio.Graphics
             TNode node;
             TIntersection thisIntersection;
 
-            if (mVehRouteDirections[veh_route_step] > DirectionEnum.Right)
+            if (mVehRouteDirections[veh_route_step] > DirectionEnum.LN_RIGHT_TURN_2)
             {
                 return;
             }
@@ -181,7 +181,7 @@ namespace SynchroStudio.Graphics
             int CurrentPedExitTime10 = 0;
             int CurrentPedEnterTime10 = 0;
 
-            if (mVehRouteDirections[veh_route_step] > DirectionEnum.Right)
+            if (mVehRouteDirections[veh_route_step] > DirectionEnum.LN_RIGHT_TURN_2)
             {
                 return;
             }

@@ -173,7 +173,7 @@ namespace SynchroStudio.Graphics
                 for (prev_step_path_id = veh_route_step + 1; prev_step_path_id <= veh_route_step + 2; prev_step_path_id++)
                 {
                     to_next_link = false;
-                    if (mVehRouteDirections[prev_step_path_id - 1] > DirectionEnum.dirLastDirection)
+                    if (mVehRouteDirections[prev_step_path_id - 1] > DirectionEnum.LN_RIGHT_TURN_2)
                     {
                         break;
                     }
@@ -225,10 +225,10 @@ namespace SynchroStudio.Graphics
         {
             // Determines direction for a specific step.
             int approach_id = 5;
-            mVehRouteDirections[step] = DirectionEnum.dirStraight;
+            mVehRouteDirections[step] = DirectionEnum.LN_THRU;
             for (int i = 1; i <= step - 1; i++)
             {
-                if (mVehRouteDirections[i] > DirectionEnum.dirLastDirection)
+                if (mVehRouteDirections[i] > DirectionEnum.LN_RIGHT_TURN_2)
                     return;
                 var lnk = (TLink)mVehRouteLinks[i];
                 if (lnk.mOwnerTObject is TIntersection)
@@ -290,9 +290,9 @@ namespace SynchroStudio.Graphics
                     break;
             }
             // Determine vehicle signals
-            di.bLeft = NetManagerHelper.gNetManager.bVehSignal != 0 && ((int)mVehFlags & (int)eVehFlags.VF_LEFT_SIGNAL) == (int)eVehFlags.VF_LEFT_SIGNAL;
-            di.bRight = NetManagerHelper.gNetManager.bVehSignal != 0 && ((int)mVehFlags & (int)eVehFlags.VF_RIGHT_SIGNAL) == (int)eVehFlags.VF_RIGHT_SIGNAL;
-            di.bBreak = NetManagerHelper.gNetManager.bVehSignal != 0 && ((int)mVehFlags & (int)eVehFlags.VF_BRAKING) == (int)eVehFlags.VF_BRAKING;
+            di.bLeft = NetManagerHelper.gNetManager.bVehSignal != 0 && ((int)mVehFlags & (int)eVehFlags.VF_LEFT_SIG) == (int)eVehFlags.VF_LEFT_SIG;
+            di.bRight = NetManagerHelper.gNetManager.bVehSignal != 0 && ((int)mVehFlags & (int)eVehFlags.VF_RIGHT_SIG) == (int)eVehFlags.VF_RIGHT_SIG;
+            di.bBreak = NetManagerHelper.gNetManager.bVehSignal != 0 && ((int)mVehFlags & (int)eVehFlags.VF_BREAK) == (int)eVehFlags.VF_BREAK;
             di.id = mVehicleId;
         }
         private void GetVehicleAhead(ref TVehicle[] neighbor_vehs, SIM_ChangeLaneDirection lane_change_dir, double max_dist, bool in_direction_to_RTI, short lane)
@@ -330,9 +330,9 @@ namespace SynchroStudio.Graphics
                 }
                 if (!to_skip)
                 {
-                    if (lane_change_dir == SIM_ChangeLaneDirection.SIM_Right)
+                    if (lane_change_dir == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT)
                         j = -1;
-                    else if (lane_change_dir == SIM_ChangeLaneDirection.SIM_Left)
+                    else if (lane_change_dir == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT)
                         j = 1;
                     else
                         j = 0;
@@ -431,7 +431,7 @@ namespace SynchroStudio.Graphics
                 mVehRouteLinksSpeed[step] = dest_link.GetLinkSpeed() * GraphicsConstants.gVehTypes.GetSpeedFactor(mDriverType) / 100;
                 // Account for driver turning speed factor
                 mVehRouteTurnSpeed[step] = dest_link.GetTurnSpeed(turn_dir, mDriverType);
-                if (turn_dir > DirectionEnum.dirLastDirection)
+                if (turn_dir > DirectionEnum.LN_RIGHT_TURN_2)
                     break;
             }
             UpdateRouteChangeLaneDistances();
@@ -547,7 +547,7 @@ namespace SynchroStudio.Graphics
             max_speed = mVehRouteLinksSpeed[1];
             DirectionEnum turn_dir = mVehRouteDirections[1];
 
-            if (turn_dir >= DirectionEnum.dirLeftTurn && turn_dir <= DirectionEnum.dirRightTurn2 || turn_dir >= DirectionEnum.dirSouthInternal && turn_dir <= DirectionEnum.dirEastInternal)
+            if (turn_dir >= DirectionEnum.LN_LEFT_TURN && turn_dir <= DirectionEnum.LN_RIGHT_TURN_2 || turn_dir >= DirectionEnum.LN_U_TURN && turn_dir <= DirectionEnum.LN_LEFT_TURN_2)
             {
                 // fit sharp curve into intersections
                 max_speed = Min(max_speed, FindSlowingSpeed(mVehRouteTurnSpeed[1], dist_to));
@@ -568,7 +568,7 @@ namespace SynchroStudio.Graphics
         }
         private SIM_ChangeLaneDirection DesiredChangeLaneDirection(int dist)
         {
-            SIM_ChangeLaneDirection direction = SIM_ChangeLaneDirection.SIM_Through;
+            SIM_ChangeLaneDirection direction = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_NONE;
             TLink Next_lnk = (TLink)mVehRouteLinks[1];
             if (Next_lnk == null)
                 return direction;
@@ -576,9 +576,9 @@ namespace SynchroStudio.Graphics
             {
                 // Determine direction to change based on positioning distance.  The direction should be towards closest non-required lane.
                 if (mCurLaneId > 0 && mRouteChangeLaneDistances[1, mCurLaneId - 1].mPositioningDist < mRouteChangeLaneDistances[1, mCurLaneId].mPositioningDist)
-                    direction = SIM_ChangeLaneDirection.SIM_Right;
+                    direction = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT;
                 else if (mCurLaneId < Next_lnk.Geometry.LinkLanesNumberAtExit - 1 && mRouteChangeLaneDistances[1, mCurLaneId + 1].mPositioningDist < mRouteChangeLaneDistances[1, mCurLaneId].mPositioningDist)
-                    direction = SIM_ChangeLaneDirection.SIM_Left;
+                    direction = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT;
                 else
                 {
                     // No lane has a small positioning distance, so look to the edge lanes to find dremed stop bar mandatory distance.
@@ -587,21 +587,21 @@ namespace SynchroStudio.Graphics
                         if (mRouteChangeLaneDistances[1, i].mPositioningDist == 0)
                         {
                             if (i < mCurLaneId)
-                                direction = SIM_ChangeLaneDirection.SIM_Right;
+                                direction = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT;
                             else
-                                direction = SIM_ChangeLaneDirection.SIM_Left;
+                                direction = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT;
                         }
                     }
                     // Vehicle may not be able to stay between storage lanes while it is forced to exit due to laneusetable.
-                    if (direction == SIM_ChangeLaneDirection.SIM_Left)
+                    if (direction == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT)
                     {
                         if (mRouteChangeLaneDistances[1, mCurLaneId + 1].mStopBarMandatoryDist > mRouteChangeLaneDistances[1, mCurLaneId].mStopBarMandatoryDist)
-                            direction = SIM_ChangeLaneDirection.SIM_Through;
+                            direction = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_NONE;
                     }
-                    else if (direction == SIM_ChangeLaneDirection.SIM_Right)
+                    else if (direction == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT)
                     {
                         if (mRouteChangeLaneDistances[1, mCurLaneId - 1].mStopBarMandatoryDist > mRouteChangeLaneDistances[1, mCurLaneId].mStopBarMandatoryDist)
-                            direction = SIM_ChangeLaneDirection.SIM_Through;
+                            direction = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_NONE;
                     }
                 }
             }

@@ -27,13 +27,13 @@ namespace SynchroStudio.Graphics
             }
 
             if (lnk.Geometry.InputLinkLength > SynchroDesktopSession.ProjectModel.ProjectParameters.availableDistBehindMinLinkLength && RouteStepIsApproved(1) &&
-                mVehRouteDirections[1] != DirectionEnum.DC)
+                mVehRouteDirections[1] != DirectionEnum.LN_EXIT)
             {
                 return (lnk.Geometry.InputLinkLength);
             }
 
             available_dist = lnk.Geometry.InputLinkLength;
-            for (n = SIM_NeighborVehType.STV_LEFT_IN; n <= SIM_NeighborVehType.STV_RIGHT_IN; n++)
+            for (n = SIM_NeighborVehType.SIM_VEH_AHEAD; n <= SIM_NeighborVehType.SIM_VEH_LEFT; n++)
             {
                 if (mRouteNeighborVehs[1][(int)n] != null)
                 {
@@ -44,31 +44,31 @@ namespace SynchroStudio.Graphics
             }
 
             SIM_ChangeLaneDirection changeLaneDirection = MandatoryChangeLaneDirection((int)Math.Round(lnk.Geometry.InputLinkLength - mVehLinkDistance, MidpointRounding.ToEven));
-            if (changeLaneDirection == SIM_ChangeLaneDirection.SCLD_RIGHT && mVehLaneOffset == 0)
+            if (changeLaneDirection == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT && mVehLaneOffset == 0)
             {
-                GetVehicleAhead(ref veh_to_track, SIM_ChangeLaneDirection.SCLD_RIGHT, available_dist, InDirectionToRTI(1), (short)mCurLaneId);
+                GetVehicleAhead(ref veh_to_track, SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT, available_dist, InDirectionToRTI(1), (short)mCurLaneId);
 
-                if (veh_to_track[(int)SIM_NeighborVehType.STV_RIGHT_IN] != null)
+                if (veh_to_track[(int)SIM_NeighborVehType.SIM_VEH_RIGHT] != null)
                 {
                     available_dist = Math.Min(available_dist,
-                        veh_to_track[(int)SIM_NeighborVehType.STV_RIGHT_IN].AvailableDistBehindVehicle(max_needed_dist + mVehLength + SynchroDesktopSession.ProjectModel.ProjectParameters.gIntervalBetweenVehs10, vehs_ahead_number + 1));
+                        veh_to_track[(int)SIM_NeighborVehType.SIM_VEH_RIGHT].AvailableDistBehindVehicle(max_needed_dist + mVehLength + SynchroDesktopSession.ProjectModel.ProjectParameters.gIntervalBetweenVehs10, vehs_ahead_number + 1));
                 }
             }
 
-            if (changeLaneDirection == SIM_ChangeLaneDirection.SCLD_LEFT && mVehLaneOffset == 0)
+            if (changeLaneDirection == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT && mVehLaneOffset == 0)
             {
-                GetVehicleAhead(ref veh_to_track, SIM_ChangeLaneDirection.SCLD_LEFT, available_dist, InDirectionToRTI(1), (short)mCurLaneId);
+                GetVehicleAhead(ref veh_to_track, SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT, available_dist, InDirectionToRTI(1), (short)mCurLaneId);
 
-                if (veh_to_track[(int)SIM_NeighborVehType.STV_LEFT_IN] != null)
+                if (veh_to_track[(int)SIM_NeighborVehType.SIM_VEH_LEFT] != null)
                 {
-                    available_dist = Math.Min(available_dist, veh_to_track[(int)SIM_NeighborVehType.STV_LEFT_IN].
+                    available_dist = Math.Min(available_dist, veh_to_track[(int)SIM_NeighborVehType.SIM_VEH_LEFT].
                         AvailableDistBehindVehicle(max_needed_dist + mVehLength + SynchroDesktopSession.ProjectModel.ProjectParameters.gIntervalBetweenVehs10, vehs_ahead_number + 1));
                 }
             }
 
             result_dist = available_dist - SynchroDesktopSession.ProjectModel.ProjectParameters.gIntervalBetweenVehs10 - mVehLength;
 
-            if (mVehRouteDirections[1] == DirectionEnum.DC && available_dist > lnk.Geometry.InputLinkLength / 2.0)
+            if (mVehRouteDirections[1] == DirectionEnum.LN_EXIT && available_dist > lnk.Geometry.InputLinkLength / 2.0)
                 result_dist = available_dist;
 
             return (result_dist);
@@ -117,7 +117,7 @@ namespace SynchroStudio.Graphics
                 dont_loop = false;
                 lnk.GetLinkVehicleAhead(ref neighbor_vehs, lne, rear_distance, front_distance, mVehicleId, tempLastProcessedVeh, false, -1, 0);
 
-                for (al = SIM_NeighborVehType.STV_LEFT_IN; al <= SIM_NeighborVehType.STV_RIGHT_IN; al++)
+                for (al = SIM_NeighborVehType.SIM_VEH_AHEAD; al <= SIM_NeighborVehType.SIM_VEH_LEFT; al++)
                 {
                     if (neighbor_vehs[(int)al] != null && neighbor_vehs[(int)al] != this)
                     {
@@ -273,7 +273,7 @@ namespace SynchroStudio.Graphics
                 dont_loop = false;
                 lnk.GetLinkVehicleAhead(ref neighbor_vehs, lne, rear_distance, front_distance, 0, tempLastProcessedVeh, false, -1, 0);
 
-                for (al = SIM_NeighborVehType.STV_LEFT_IN; al <= SIM_NeighborVehType.STV_RIGHT_IN; al++)
+                for (al = SIM_NeighborVehType.SIM_VEH_AHEAD; al <= SIM_NeighborVehType.SIM_VEH_LEFT; al++)
                 {
                     if (neighbor_vehs[(int)al] != null)
                     {
@@ -683,7 +683,7 @@ namespace SynchroStudio.Graphics
 
                 ret_link.GetLinkVehicleAhead(ref veh_to_track, dist_lane, -134217727.0000, test_dist, mVehicleId, null, false, -1, 0);
 
-                for (al = SIM_NeighborVehType.STV_LEFT_IN; al <= SIM_NeighborVehType.STV_RIGHT_IN; al++)
+                for (al = SIM_NeighborVehType.SIM_VEH_AHEAD; al <= SIM_NeighborVehType.SIM_VEH_LEFT; al++)
                 {
                     if (veh_to_track[(int)al] != null)
                     {

@@ -23,7 +23,7 @@ namespace SynchroStudio.Common.SupportClasses
     }
     public void EndSlice()
     {
-      AddRecord0(new byte[] { (byte)SIM_HistoryRecordType.SIM_HSTREC_ENDSLICE }, 1);
+      AddRecord0(new byte[] { (byte)SIM_HistoryRecordType.SIM_END_SLICE_RECORD }, 1);
     }
     public int? NextRecordPointer(ref SIM_HistoryRecordType tag, ref int id, out byte[] buffer)
     {
@@ -37,7 +37,7 @@ namespace SynchroStudio.Common.SupportClasses
       }
 
       tag = (SIM_HistoryRecordType)tagChar;
-      if (tag != SIM_HistoryRecordType.SIM_HSTREC_ENDSLICE)
+      if (tag != SIM_HistoryRecordType.SIM_END_SLICE_RECORD)
       {
         id = BitConverter.ToInt16(mReadBuffer, mCurReadPointer + 1);
       }

@@ -112,7 +112,7 @@ namespace SynchroStudio.Graphics
                     neighborVehDist = 1879048192.0;
                     dc_okay = true;
 
-                    for (SIM_NeighborVehType neighborVehIdx = SIM_NeighborVehType.SIM_BN_VEH; neighborVehIdx <= SIM_NeighborVehType.SIM_AHEAD_RIGHT_VEH; neighborVehIdx++)
+                    for (SIM_NeighborVehType neighborVehIdx = SIM_NeighborVehType.SIM_VEH_AHEAD; neighborVehIdx <= SIM_NeighborVehType.SIM_VEH_LEFT; neighborVehIdx++)
                     {
                         if (neighborVehs[(int)neighborVehIdx] != null)
                         {
@@ -343,27 +343,27 @@ namespace SynchroStudio.Graphics
             if (mNewVehSpeed < mVehSpeed - (SynchroDesktopSession.ProjectModel.ProjectParameters.gVehNormalDeceleration / 2) ||
                 mNewVehSpeed < SynchroDesktopSession.ProjectModel.ProjectParameters.gStopMovingSpeed)
             {
-                mNewVehFlags |= eVehFlags.Decel;
+                mNewVehFlags |= eVehFlags.VF_BREAK;
             }
             else
             {
-                mNewVehFlags &= ~eVehFlags.Decel;
+                mNewVehFlags &= ~eVehFlags.VF_BREAK;
             }
 
             if (SimSchedulerModel.gScheduler.bRecording)
             {
                 mMaxVehSpeed = CalcMaxVehSpeed();
 
-                if ((mVehFlags & eVehFlags.QueueFlagSet) != eVehFlags.QueueFlagSet)
+                if ((mVehFlags & eVehFlags.VF_LN_QUEUE) != eVehFlags.VF_LN_QUEUE)
                 {
                     if (VehInQueue())
                     {
-                        mNewVehFlags |= eVehFlags.QueueFlagSet;
+                        mNewVehFlags |= eVehFlags.VF_LN_QUEUE;
                     }
                 }
             }
 
-            if (mVehRouteDirections[1] == DirectionEnum.Exit && mNewLinkDistance > (link.Geometry.InputLinkLength / 2.0))
+            if (mVehRouteDirections[1] == DirectionEnum.LN_EXIT && mNewLinkDistance > (link.Geometry.InputLinkLength / 2.0))
             {
                 mNewNodeId = 0;
             }
@@ -434,7 +434,7 @@ namespace SynchroStudio.Graphics
 
                 if (do_rti)
                 {
-                    GetVehicleAhead(ref mRouteNeighborVehs[1], SIM_ChangeLaneDirection.SIM_EXACT_LANE, 134217727.0, do_rti, (short)mCurLaneId);
+                    GetVehicleAhead(ref mRouteNeighborVehs[1], SIM_ChangeLaneDirection.SIM_CHANGE_LANE_NONE, 134217727.0, do_rti, (short)mCurLaneId);
 
                     if (mRouteNeighborVehs[1][1] == null)
                     {
@@ -472,7 +472,7 @@ namespace SynchroStudio.Graphics
 
                 for (int step = route_step; step <= GraphicsConstants.MAX_ROUTE_STEPS_TO_APROVE + 1; step++)
                 {
-                    for (neighborVehIdx = SIM_NeighborVehType.SIM_BN_VEH; neighborVehIdx <= SIM_NeighborVehType.SIM_AHEAD_RIGHT_VEH; neighborVehIdx++)
+                    for (neighborVehIdx = SIM_NeighborVehType.SIM_VEH_AHEAD; neighborVehIdx <= SIM_NeighborVehType.SIM_VEH_LEFT; neighborVehIdx++)
                     {
                         mRouteNeighborVehs[step][(int)neighborVehIdx] = null;
                     }
@@ -494,7 +494,7 @@ namespace SynchroStudio.Graphics
 
                     if (step == 1)
                     {
-                        GetVehicleAhead(ref mRouteNeighborVehs[1], SIM_ChangeLaneDirection.SIM_EXACT_LANE, 134217727.0, OnRTI, (short)bestLane);
+                        GetVehicleAhead(ref mRouteNeighborVehs[1], SIM_ChangeLaneDirection.SIM_CHANGE_LANE_NONE, 134217727.0, OnRTI, (short)bestLane);
                     }
 
                     else if (do_rti)
@@ -580,12 +580,12 @@ namespace SynchroStudio.Graphics
                             bool AllHaveRight = true;
                             if (!OnRTI)
                             {
-                                neighborVehIdx = SIM_NeighborVehType.SIM_BN_VEH;
-                                while (neighborVehIdx <= SIM_NeighborVehType.SIM_AHEAD_RIGHT_VEH)
+                                neighborVehIdx = SIM_NeighborVehType.SIM_VEH_AHEAD;
+                                while (neighborVehIdx <= SIM_NeighborVehType.SIM_VEH_LEFT)
                                 {
                                     if (mRouteNeighborVehs[step][(int)neighborVehIdx] != null)
                                     {
-                                        if ((mRouteNeighborVehs[step][(int)neighborVehIdx].mVehFlags & eVehFlags.RouteStep1Approved) != eVehFlags.RouteStep1Approved)
+                                        if ((mRouteNeighborVehs[step][(int)neighborVehIdx].mVehFlags & eVehFlags.VF_APPROVED_0) != eVehFlags.VF_APPROVED_0)
                                         {
                                             AllHaveRight = false;
                                         }
@@ -697,7 +697,7 @@ namespace SynchroStudio.Graphics
             valL = new TVehicleBeginLink();
             TVehiclePositionNode val;
             val = new TVehiclePositionNode();
-            if (tag == SIM_HistoryRecordType.LinkVehPos)
+            if (tag == SIM_HistoryRecordType.SIM_VEH_LINK_RECORD)
             {
                 valL = MarshalHelper.BytesToStruct<TVehicleBeginLink>(rawData, ptr);
 
@@ -726,7 +726,7 @@ namespace SynchroStudio.Graphics
                 mPayment = valL.payment;
                 mVehLength = GraphicsConstants.gVehTypes.GetVehicleLength10(mVehicleType);
             }
-            else if (tag == SIM_HistoryRecordType.VehHistoryRecordTag)
+            else if (tag == SIM_HistoryRecordType.SIM_VEH_POSITION_RECORD)
             {
                 val = MarshalHelper.BytesToStruct<TVehiclePositionNode>(rawData, ptr);
 
@@ -781,13 +781,13 @@ namespace SynchroStudio.Graphics
             {
                 GraphicsConstants.vstart.vehID = mVehicleId;
                 val = MarshalHelper.StructToBytes(GraphicsConstants.vstart);
-                hist.AddRecord(val, SIM_HistoryRecordType.VehStartTag);
+                hist.AddRecord(val, SIM_HistoryRecordType.SIM_VEH_START_RECORD);
             }
             if (mPrevNodeId > 0 && mCurNodeId == 0)
             {
                 GraphicsConstants.vRemove.vehID = mVehicleId;
                 val = MarshalHelper.StructToBytes(GraphicsConstants.vRemove);
-                hist.AddRecord(val, SIM_HistoryRecordType.VehRemoveTag);
+                hist.AddRecord(val, SIM_HistoryRecordType.SIM_VEH_REMOVE_RECORD);
             }
             if (mCurNodeId == 0)
             {
@@ -809,7 +809,7 @@ namespace SynchroStudio.Graphics
             GraphicsConstants.vLink.createTime = mVehCreateTime;
 
             val = MarshalHelper.StructToBytes(GraphicsConstants.vLink);
-            hist.AddRecord(val, SIM_HistoryRecordType.LinkVehPos);
+            hist.AddRecord(val, SIM_HistoryRecordType.SIM_VEH_LINK_RECORD);
 
             GraphicsConstants.vPos.vehID = mVehicleId;
             GraphicsConstants.vPos.dist = mVehLinkDistance;
@@ -823,7 +823,7 @@ namespace SynchroStudio.Graphics
             GraphicsConstants.vPos.mHistCurveId = (sbyte)mVehNodePathId;
 
             val = MarshalHelper.StructToBytes(GraphicsConstants.vPos);
-            hist.AddRecord(val, SIM_HistoryRecordType.VehHistoryRecordTag);
+            hist.AddRecord(val, SIM_HistoryRecordType.SIM_VEH_POSITION_RECORD);
         }
 
         #endregion
@@ -856,7 +856,7 @@ namespace SynchroStudio.Graphics
             byte[] val = MarshalHelper.StructToBytes(
                 new VehInitialStateRecord()
                 {
-                    vehInitialStateRecordTag = SIM_HistoryRecordType.VehMaxSpeedTag,
+                    vehInitialStateRecordTag = SIM_HistoryRecordType.SIM_VEH_INIT_STATE_RECORD,
                     vehicleId = mVehicleId,
                     maxSpeed = mMaxVehSpeed,
                     isStopped = mStopped,
@@ -868,7 +868,7 @@ namespace SynchroStudio.Graphics
                     prevVehId = mPrevVeh == null ? (short)0 : mPrevVeh.mVehicleId
                 }
                 );
-            hist.AddRecord(val, SIM_HistoryRecordType.VehMaxSpeedTag);
+            hist.AddRecord(val, SIM_HistoryRecordType.SIM_VEH_INIT_STATE_RECORD);
         }
 
         #endregion

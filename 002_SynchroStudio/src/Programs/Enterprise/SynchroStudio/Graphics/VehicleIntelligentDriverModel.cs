@@ -85,7 +85,7 @@ namespace SynchroStudio.Graphics
                         next_step_speed = Math.Min(next_step_speed, this.MaxSpeedToTarget(0.0, dist_to_rti));
                     }
                 }
-                if ((dist_to_rti < num23 + SynchroDesktopSession.ProjectModel.ProjectParameters.gMaxLength10 + (veh_link.Geometry.DownRTIToNodeDist - veh_link.Geometry.LinkExitToNode)) && (this.mRouteNeighborVehs[route_step][(int)SIM_NeighborVehType.enumNEXTLANE] == null) && (route_step == 1))
+                if ((dist_to_rti < num23 + SynchroDesktopSession.ProjectModel.ProjectParameters.gMaxLength10 + (veh_link.Geometry.DownRTIToNodeDist - veh_link.Geometry.LinkExitToNode)) && (this.mRouteNeighborVehs[route_step][(int)SIM_NeighborVehType.SIM_VEH_AHEAD] == null) && (route_step == 1))
                 {
                     veh_link.mLanes[this.mCurLaneId].GetDownLaneList(this.mVehLinkDistance, ref max_distance, ref dist_to_next_node, ref speedSource, ref down_link_cnt);
                     if (max_distance > 0.0)
@@ -330,7 +330,7 @@ namespace SynchroStudio.Graphics
 
 
                     dist_to_vehicle = veh_link.Geometry.InputLinkLength;
-                    for (SIM_NeighborVehType i = SIM_NeighborVehType.enumCURLANE; i <= SIM_NeighborVehType.enumNEXTLANE; i += 1)
+                    for (SIM_NeighborVehType i = SIM_NeighborVehType.SIM_VEH_AHEAD; i <= SIM_NeighborVehType.SIM_VEH_LEFT; i += 1)
                     {
                         if (this.mRouteNeighborVehs[1][(int)i] != null)
                         {
@@ -388,7 +388,7 @@ namespace SynchroStudio.Graphics
                 vehCommitedToStop = true;
             }
             double ret = maxSpd;
-            for (SIM_NeighborVehType neighbor = SIM_NeighborVehType.enumCURLANE; neighbor <= SIM_NeighborVehType.enumNEXTLANE; neighbor += 1)
+            for (SIM_NeighborVehType neighbor = SIM_NeighborVehType.SIM_VEH_AHEAD; neighbor <= SIM_NeighborVehType.SIM_VEH_LEFT; neighbor += 1)
             {
                 double spd;
                 if ((this.mRouteNeighborVehs[veh_route_step][(int)neighbor] != null) && (this.mRouteNeighborVehs[veh_route_step][(int)neighbor].mVehLinkDistance <= maxDist))
@@ -489,14 +489,14 @@ namespace SynchroStudio.Graphics
             this.mNewVehFlags |= eVehFlags.VEHFLAG_NOT_ENOUGH_SPACE;
             this.mOLC_Requested = false;
             changeDir = this.MandatoryChangeLaneDirection((int)Math.Round(distToLinkEnd));
-            if (changeDir != SIM_ChangeLaneDirection.enumCHANGE_LANE_NOT_NEEDED)
+            if (changeDir != SIM_ChangeLaneDirection.SIM_CHANGE_LANE_NONE)
             {
-                if (changeDir == SIM_ChangeLaneDirection.enumCHANGE_LANE_LEFT_POS)
+                if (changeDir == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT)
                 {
                     this.mNewVehFlags |= eVehFlags.VEHFLAG_YIELD_VALID_CHECK | eVehFlags.VEHFLAG_ATTEMPT_LEFT_CHANGE | eVehFlags.VEHFLAG_POS_CHANGE | eVehFlags.VEHFLAG_RESUMING_LANE_CHANGE;
                     i = this.mCurLaneId + 1;
                 }
-                else if (changeDir == SIM_ChangeLaneDirection.enumCHANGE_LANE_RIGHT_POS)
+                else if (changeDir == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT)
                 {
                     this.mNewVehFlags |= eVehFlags.VEHFLAG_YIELD_POS_CHECK | eVehFlags.VEHFLAG_ATTEMPT_RIGHT_CHANGE | eVehFlags.VEHFLAG_POS_CHANGE | eVehFlags.VEHFLAG_RESUMING_LANE_CHANGE;
                     i = this.mCurLaneId - 1;
@@ -514,25 +514,24 @@ namespace SynchroStudio.Graphics
             {
                 switch (this.mVehRouteDirections[1])
                 {
-                    case DirectionEnum.LEFT:
-                    case DirectionEnum.LEFTREV:
-                    case DirectionEnum.UTURN:
+                    case DirectionEnum.LN_LEFT_TURN:
+                    case DirectionEnum.LN_LEFT_TURN_2:
+                    case DirectionEnum.LN_U_TURN:
                         this.mNewVehFlags = (this.mNewVehFlags | eVehFlags.VEHFLAG_YIELD_POS_CHECK) & ~eVehFlags.VEHFLAG_YIELD_VALID_CHECK;
                         break;
 
-                    case DirectionEnum.THRU:
-                    case DirectionEnum.THRUREV:
+                    case DirectionEnum.LN_THRU:
                         this.mNewVehFlags = (this.mNewVehFlags | eVehFlags.VEHFLAG_YIELD_VALID_CHECK) & ~eVehFlags.VEHFLAG_YIELD_POS_CHECK;
                         break;
                 }
             }
             if ((this.mNewVehFlags & eVehFlags.VEHFLAG_ATTEMPT_LEFT_CHANGE) == eVehFlags.VEHFLAG_ATTEMPT_LEFT_CHANGE)
             {
-                changeDir = SIM_ChangeLaneDirection.enumCHANGE_LANE_LEFT_POS;
+                changeDir = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT;
             }
             else if ((this.mNewVehFlags & eVehFlags.VEHFLAG_ATTEMPT_RIGHT_CHANGE) == eVehFlags.VEHFLAG_ATTEMPT_RIGHT_CHANGE)
             {
-                changeDir = SIM_ChangeLaneDirection.enumCHANGE_LANE_RIGHT_POS;
+                changeDir = SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT;
             }
             else
             {
@@ -541,12 +540,12 @@ namespace SynchroStudio.Graphics
             if ((this.mVehLinkDistance < 0.0) && (veh_link.Geometry.MergeRightAddedLanesNumber > 0))
             {
                 avail_op_lanes = veh_link.Geometry.LinkLanesNumberAtExit - veh_link.Geometry.RightStorageLanesNum - veh_link.Geometry.MergeRightAddedLanesNumber - 1;
-                if ((changeDir == SIM_ChangeLaneDirection.enumCHANGE_LANE_LEFT_POS) && (this.mCurLaneId == avail_op_lanes))
+                if ((changeDir == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_LEFT) && (this.mCurLaneId == avail_op_lanes))
                 {
                     this.mNewVehFlags &= ~(eVehFlags.VEHFLAG_YIELD_POS_CHECK | eVehFlags.VEHFLAG_YIELD_VALID_CHECK | eVehFlags.VEHFLAG_ATTEMPT_LEFT_CHANGE | eVehFlags.VEHFLAG_ATTEMPT_RIGHT_CHANGE | eVehFlags.VEHFLAG_RESUMING_LANE_CHANGE);
                     return;
                 }
-                else if ((changeDir == SIM_ChangeLaneDirection.enumCHANGE_LANE_RIGHT_POS) && (this.mCurLaneId == (avail_op_lanes + 1)))
+                else if ((changeDir == SIM_ChangeLaneDirection.SIM_CHANGE_LANE_TO_RIGHT) && (this.mCurLaneId == (avail_op_lanes + 1)))
                 {
                     this.mNewVehFlags &= ~(eVehFlags.VEHFLAG_YIELD_POS_CHECK | eVehFlags.VEHFLAG_YIELD_VALID_CHECK | eVehFlags.VEHFLAG_ATTEMPT_LEFT_CHANGE | eVehFlags.VEHFLAG_ATTEMPT_RIGHT_CHANGE | eVehFlags.VEHFLAG_RESUMING_LANE_CHANGE);
                     return;
@@ -589,7 +588,7 @@ namespace SynchroStudio.Graphics
                     laneChangeTime = (int)Math.Round((this.mVehSpeed - SynchroDesktopSession.ProjectModel.ProjectParameters.gMinSpeedForLaneChange) / SynchroDesktopSession.ProjectModel.ProjectParameters.gVehHardDeceleration);
                     maxLookahead = (((((this.mVehSpeed + SynchroDesktopSession.ProjectModel.ProjectParameters.gMinSpeedForLaneChange) / 2.0) * laneChangeTime) + ((SynchroDesktopSession.ProjectModel.ProjectParameters.gMinLaneChangeTime - laneChangeTime) * SynchroDesktopSession.ProjectModel.ProjectParameters.gMinSpeedForLaneChange)) / 10.0);
                 }
-                for (neighbor = SIM_NeighborVehType.enumCURLANE; neighbor <= SIM_NeighborVehType.enumNEXTLANE; neighbor += 1)
+                for (neighbor = SIM_NeighborVehType.SIM_VEH_AHEAD; neighbor <= SIM_NeighborVehType.SIM_VEH_LEFT; neighbor += 1)
                 {
                     if ((this.mRouteNeighborVehs[1][(int)neighbor] != null) && (this.mRouteNeighborVehs[1][(int)neighbor].mVehLinkDistance <= (this.mVehLinkDistance + maxLookahead + SynchroDesktopSession.ProjectModel.ProjectParameters.gMaxLength10)))
                     {
@@ -693,8 +692,7 @@ namespace SynchroStudio.Graphics
                     }
                     switch (this.mVehRouteDirections[1])
                     {
-                        case DirectionEnum.THRU:
-                        case DirectionEnum.THRUREV:
+                        case DirectionEnum.LN_THRU:
                             addedLaneMand = true;
                             break;
                     }
@@ -730,8 +728,7 @@ namespace SynchroStudio.Graphics
                 {
                     switch (this.mVehRouteDirections[1])
                     {
-                        case DirectionEnum.THRU:
-                        case DirectionEnum.THRUREV:
+                        case DirectionEnum.LN_THRU:
                             last_entry_lane = max_lane;
                             break;
                     }

@@ -509,7 +509,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
 
     #region eVehFlags enum
     [Flags]
-    public enum eVehFlags {
+    public enum eVehFlags : long {
         VF_LEFT_SIG = (1 << 0),
         VF_RIGHT_SIG = (1 << 1),
         VF_WAIT_SNEAK = (1 << 2),
@@ -534,7 +534,47 @@ namespace SynchroStudioCore.Common.SupportClasses {
         VF_22 = (1 << 21),
         VF_23 = (1 << 22),
         VF_24 = (1 << 23),
-        VF_25 = (1 << 24)
+        VF_25 = (1 << 24),
+        // gnet-veh (issue 13): the states the program's TVehicle (SynchroStudio.Graphics set) and TSignalized set and test,
+        // declared nowhere in the first commit; one bit each after VF_25 (hence the long base type).
+        VEHFLAG_ATTEMPT_LEFT_CHANGE = (1L << 25),
+        VEHFLAG_ATTEMPT_RIGHT_CHANGE = (1L << 26),
+        VEHFLAG_NOT_ENOUGH_SPACE = (1L << 27),
+        VEHFLAG_PLAN_TO_CHANGE_LANES = (1L << 28),
+        VEHFLAG_POS_CHANGE = (1L << 29),
+        VEHFLAG_RESUMING_LANE_CHANGE = (1L << 30),
+        VEHFLAG_YIELD_POS_CHECK = (1L << 31),
+        VEHFLAG_YIELD_VALID_CHECK = (1L << 32),
+        VEH_APPROVED = (1L << 33),
+        VEH_APPROVED_CAV = (1L << 34),
+        VEH_LEFT_WAIT = (1L << 35),
+        VEH_RIGHT_WAIT = (1L << 36),
+        VF_ABORT_CHANGE_LEFT = (1L << 37),
+        VF_ABORT_CHANGE_RIGHT = (1L << 38),
+        VF_ANTIC_LEFT_LC = (1L << 39),
+        VF_ANTIC_RIGHT_LC = (1L << 40),
+        VF_BEING_CHANNELIZED = (1L << 41),
+        VF_CHANGE_LEFT = (1L << 42),
+        VF_CHANGE_RIGHT = (1L << 43),
+        VF_CHANNELIZED_LC = (1L << 44),
+        VF_CHANNELIZED_TO_LANES = (1L << 45),
+        VF_CYCLE_LN_GEOMETRY = (1L << 46),
+        VF_DESIRED_LEFT_LC = (1L << 47),
+        VF_DESIRED_RIGHT_LC = (1L << 48),
+        VF_OLC_LEFT_IS_ALLOWED = (1L << 49),
+        VF_OLC_RIGHT_IS_ALLOWED = (1L << 50),
+        VF_PATH_CHG_PLANNING_COMPLETED = (1L << 51),
+        VF_POSITION = (1L << 52),
+        VF_POSITION_IN_CENTER_LANE = (1L << 53),
+        VF_POSITION_IN_ROUNDABOUT = (1L << 54),
+        VF_TRAFFIC_LIGHT_GREEN = (1L << 55),
+        VF_VEHICLE_ALONGSIDE = (1L << 56),
+        VF_VEHICLE_ALONGSIDE_N3 = (1L << 57),
+        VF_WAITING_ROUND_ABOUT = (1L << 58),
+        VehFlag_WasDelayedAtYellowOrRed = (1L << 59),
+        cLaneChangeLockLeft = (1L << 60),
+        ignores_queue = (1L << 61),
+        vfStopped = (1L << 62)
     }
     #endregion
 
