@@ -334,7 +334,7 @@ namespace SynchroStudio.SimTraffic.Views
 
             iniFile = net.project.CreateNetIniFileObject();
             vs = (TVolumeStyle)VolStyle.SelectedIndex;
-            volDataFile.Text = SimDatacoreHelper.VolumeDataFilename(iniFile, net.project.GetSimINISectionName("Intervals7_", iniFile, true, false), vs);
+            volDataFile.Text = SynchroStudioCore.Synchro.Models.SynDataCoreModel.VolumeDataFilename(iniFile, ((CoreProject)net.project).GetSimINISectionName("Intervals7_", iniFile, true, false), vs);
             iniFile.Dispose();
         }
 
@@ -409,8 +409,8 @@ namespace SynchroStudio.SimTraffic.Views
                 case TVolumeStyle.TMC:
                     {
                         SetOf<TSelectDirOpt> Options = new SetOf<TSelectDirOpt>();
-                        Options.Add(TSelectDirOpt.sdNewDialog);
-                        Options.Add(TSelectDirOpt.sdPreventFileSystemChanges);
+                        Options.Add(TSelectDirOpt.sdPerformCreate);
+                        Options.Add(TSelectDirOpt.sdPrompt);
                         Options.Add(TSelectDirOpt.sdAllowCreate);
 
                         result = SelectDirectoryEx(ref xx, ref dir, Options);
@@ -431,8 +431,8 @@ namespace SynchroStudio.SimTraffic.Views
                 case TVolumeStyle.vsByDateCSV:
                     {
                         SetOf<TSelectDirOpt> Options = new SetOf<TSelectDirOpt>();
-                        Options.Add(TSelectDirOpt.sdNewDialog);
-                        Options.Add(TSelectDirOpt.sdPreventFileSystemChanges);
+                        Options.Add(TSelectDirOpt.sdPerformCreate);
+                        Options.Add(TSelectDirOpt.sdPrompt);
                         Options.Add(TSelectDirOpt.sdAllowCreate);
 
                         result = SelectDirectoryEx(ref xx, ref dir, Options);
@@ -707,8 +707,8 @@ namespace SynchroStudio.SimTraffic.Views
             if (bDataSetup == false)
                 setupData();
 
-            SimDatalistUnitUnit.DataAcc.StopScan(false);
-            SimDatalistUnitUnit.DataAcc.StartScan(false);
+            SimDatalistUnitUnit.DataAcc.StopScan();
+            SimDatalistUnitUnit.DataAcc.StartScan();
         }
 
         private void SetupColumns(SynchroGrid grid)
@@ -797,7 +797,7 @@ namespace SynchroStudio.SimTraffic.Views
         protected void DisableIfNoPercentileOrLastColumn(object sender, SynchroGridUpdateStyleEventArgs e)
         {
             if (e.ColumnData is IntervalViewModel intvl &&
-                SimSchedulerModel.gScheduler.mScheduledIntervals[intvl.ColumnId].mIntervalVolAdjusts.Contains(sVolAdjustsEnum.iapedMedium2)
+                SimSchedulerModel.gScheduler.mScheduledIntervals[intvl.ColumnId].mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaPercentile)
                 && intvl.ColumnId != SimSchedulerModel.gScheduler.mIntervalsNumber)
             {
                 e.IsEnabled = true;
@@ -1248,8 +1248,8 @@ namespace SynchroStudio.SimTraffic.Views
             }
 
             SimParamsFrmUnit.ParamWnd = null;
-            DelphiFunctions.FreeAndNil(ref vehTypesCopy);
-            SimDatalistUnitUnit.DataAcc.StopScan(false);
+            vehTypesCopy = null;
+            SimDatalistUnitUnit.DataAcc.StopScan();
             this.SaveWindowPosition(GrapHelpUnitUnit.REGKEY_PARAMS70);
         }
 

@@ -28,7 +28,7 @@ namespace SynchroStudioCore.SimTraffic
             base.clear();
 
             Options = default(SetOf<sReportOptionsEnum>);
-            section = eReportSection.sect_Other;
+            section = eReportSection.sctMove;
             IntSel = 0;           //Optional Report Num if specified
             curZone = "%any%";
 
@@ -74,7 +74,7 @@ namespace SynchroStudioCore.SimTraffic
             m_nTemp = Options.ToInt32();
             m_nTemp = inf.ReadInteger(sect, "Options", m_nTemp);
             Options = SetOf<sReportOptionsEnum>.FromInt32(m_nTemp);
-            section = (eReportSection)inf.ReadInteger(sect, "section", (int)eReportSection.sect_Other);
+            section = (eReportSection)inf.ReadInteger(sect, "section", (int)eReportSection.sctMove);
             if (!defaults)
             {
                 for (c = 0; c <= Constants.SimConstants.maxArt; c++)

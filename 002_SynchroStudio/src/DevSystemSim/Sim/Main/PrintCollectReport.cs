@@ -182,7 +182,7 @@ public class SimTReportWriter : IDisposable
             sa.AddRowString(sLane);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDelayHours))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptTotDelay))
         {
             if (bByLane && lbl != Constants.SimConstants.SIM_DATA_LABLE__ALL)
             {
@@ -194,7 +194,7 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDelaySeconds))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptDelayVeh))
         {
             if (bByLane && lbl != Constants.SimConstants.SIM_DATA_LABLE__ALL)
             {
@@ -210,12 +210,12 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDelayHours))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptTotDelay))
         {
             sa.AddRowInteger((int)Math.Round(si.mIntvlMaxSpeedDelay / 3600d, MidpointRounding.ToEven), 1);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDelaySeconds))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptDelayVeh))
         {
             if (si.mServedVehsNumber == 0)
             {
@@ -227,12 +227,12 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_StopTimeHours))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptStopDelay))
         {
             sa.AddRowInteger((int)Math.Round(si.mIntvlStopDelay / 3600d, MidpointRounding.ToEven), 1);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_StopTimeSeconds))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptStopDelayVeh))
         {
             if (si.mServedVehsNumber == 0)
             {
@@ -244,12 +244,12 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalStops))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptStops))
         {
             sa.AddRowInteger((int)Math.Round(Convert.ToDouble(si.stops), MidpointRounding.ToEven), 0);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_StopsPerVeh))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptStopsVeh))
         {
             if (si.mServedVehsNumber == 0)
             {
@@ -261,7 +261,7 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TravelDistance))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptDist))
         {
             if (SimTReportInfo.net.mIsMetric)
             {
@@ -273,12 +273,12 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TravelTime))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptTime))
         {
             sa.AddRowInteger((int)Math.Round(si.mIntvlTime / 3600d, MidpointRounding.ToEven), 1);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_AverageSpeed))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptSpeed))
         {
             if (si.mIntvlTime - si.mIntvlWaitToEnterDelay == 0)
             {
@@ -294,7 +294,7 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_FuelUsed))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptFuel))
         {
             if (SimTReportInfo.net.mIsMetric)
             {
@@ -306,7 +306,7 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_FuelEfficiency))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptFuelEcon))
         {
             if (si.fuel == 0)
             {
@@ -322,19 +322,19 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Emissions))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptEmm))
         {
             sa.AddRowInteger((int)Math.Round(si.HC / 10000d, MidpointRounding.ToEven), 0);
             sa.AddRowInteger((int)Math.Round(si.CO / 10000d, MidpointRounding.ToEven), 0);
             sa.AddRowInteger((int)Math.Round(si.NOx / 10000d, MidpointRounding.ToEven), 0);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_VehiclesEntered))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptVehEntered))
         {
             sa.AddRowInteger(si.mEnteredVehsNumber);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_VehiclesExited))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptVehsExited))
         {
             sa.AddRowInteger(si.mExitedVehsNumber);
             if (si.mIntvlStatInfoTimeCounted > 0)
@@ -360,17 +360,17 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedBefore))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingBefore))
         {
             sa.AddRowInteger(si.mInitWaitingToEnterVehsNumber);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedAfter))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingAfter))
         {
             sa.AddRowInteger(si.mWaitingToEnterVehsNumber);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Density))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptDensity))
         {
             if (si.linkDistPlus > 0 && si.mIntvlStatInfoTimeCounted > 0 && (si.mIntvlOnLinkTime / si.mIntvlStatInfoTimeCounted >= 0.5))
             {
@@ -389,7 +389,7 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (!SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Occupancy))
+        if (!SimTReportInfo.Options.Contains(sReportOptionsEnum.rptOccupancy))
         {
             return;
         }
@@ -411,7 +411,7 @@ public class SimTReportWriter : IDisposable
 
         sa.AddTabs6();
         sa.ToSectionTopRow();
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
         {
             sa.AddRowString(str);
         }
@@ -448,12 +448,12 @@ public class SimTReportWriter : IDisposable
         sa.AddRowString(GrapHelpUnitUnit.dStr(netStat.mStatInfoSum.mExitedVehsNumber));
         sa.AddRowString(GrapHelpUnitUnit.dStr(netStat.mStatInfoSum.mInitVehsNumber));
         sa.AddRowString(GrapHelpUnitUnit.dStr(netStat.mStatInfoSum.mCurVehsNumber));
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedBefore))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingBefore))
         {
             sa.AddRowString(GrapHelpUnitUnit.dStr(netStat.mStatInfoSum.mInitWaitingToEnterVehsNumber));
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedAfter))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingAfter))
         {
             sa.AddRowString(GrapHelpUnitUnit.dStr(netStat.mStatInfoSum.mWaitingToEnterVehsNumber));
         }
@@ -486,7 +486,7 @@ public class SimTReportWriter : IDisposable
     {
         sa.AddTabs6();
         sa.ToSectionTopRow();
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
         {
             sa.AddRowString(str);
         }
@@ -496,12 +496,12 @@ public class SimTReportWriter : IDisposable
         sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mExitedVehsNumber);
         sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mInitVehsNumber);
         sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mCurVehsNumber);
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedBefore))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingBefore))
         {
             sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mInitWaitingToEnterVehsNumber);
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedAfter))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingAfter))
         {
             sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mWaitingToEnterVehsNumber);
         }
@@ -595,7 +595,7 @@ public class SimTReportWriter : IDisposable
     private void DoArterialOutput()
     {
         var bFirst = false;
-        var foundIn = new SynchroStudioCore.SimTraffic.Helpers.TArtList((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet());
+        var foundIn = new SynchroStudioCore.Synchro.TArtList((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet());
         var k = 0;
         for (var j = 0; j <= Constants.SimConstants.maxArt; j++)
         {
@@ -741,17 +741,17 @@ public class SimTReportWriter : IDisposable
 
         var intvlPrintStart = 0;
         var intvlPrintEnd = SimSchedulerModel.gScheduler.mIntervalsNumber;
-        if (!(SimTReportInfo.Options.Contains(sReportOptionsEnum.o_MultiRunIntervals) && IsMultiIntvls()))
+        if (!(SimTReportInfo.Options.Contains(sReportOptionsEnum.rptByInterval) && IsMultiIntvls()))
         {
             intvlPrintStart = intvlPrintEnd;
         }
 
         var totalStatInfo = 0;
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
         {
             switch (SimTReportInfo.section)
             {
-                case SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByRun or SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByApproachByRun or SynchroStudioCore.Common.SupportClasses.eReportSection.s_LaneAndMvmtDelayByRun:
+                case SynchroStudioCore.Common.SupportClasses.eReportSection.sctRun or SynchroStudioCore.Common.SupportClasses.eReportSection.sctAppRun or SynchroStudioCore.Common.SupportClasses.eReportSection.sctTotal:
                     totalStatInfo = nRuns;
                     break;
             }
@@ -800,35 +800,35 @@ public class SimTReportWriter : IDisposable
 
             toPrint = SimTReportInfo.section;
 
-            if (!SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs) && toPrint >= SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByRun)
+            if (!SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple) && toPrint >= SynchroStudioCore.Common.SupportClasses.eReportSection.sctRun)
             {
-                toPrint = SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelay;
+                toPrint = SynchroStudioCore.Common.SupportClasses.eReportSection.sctApp;
             }
 
-            if (!node.IsIntersection() && !SimTReportInfo.Options.Contains(sReportOptionsEnum.o_IncludeLinkStat))
+            if (!node.IsIntersection() && !SimTReportInfo.Options.Contains(sReportOptionsEnum.rptShowBend))
             {
                 continue;
             }
 
-            if (node.IsBend() && toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByMvmt)
+            if (node.IsBend() && toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.sctMove)
             {
-                toPrint = SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelay;
+                toPrint = SynchroStudioCore.Common.SupportClasses.eReportSection.sctApp;
             }
 
             if (!node.IsIntersectionOrBend())
             {
-                if (toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByApproachByRun)
+                if (toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.sctAppRun)
                 {
-                    toPrint = SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByRun;
+                    toPrint = SynchroStudioCore.Common.SupportClasses.eReportSection.sctRun;
                 }
 
-                if (toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByMvmt)
+                if (toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.sctMove)
                 {
-                    toPrint = SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelay;
+                    toPrint = SynchroStudioCore.Common.SupportClasses.eReportSection.sctApp;
                 }
             }
 
-            if (toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.s_LaneAndMvmtDelayByRun || !((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).IsIntInScope(nodeID, SimTReportInfo.curZone, SimTReportInfo.IntSel))
+            if (toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.sctTotal || !((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).IsIntInScope(nodeID, SimTReportInfo.curZone, SimTReportInfo.IntSel))
             {
                 continue;
             }
@@ -864,7 +864,7 @@ public class SimTReportWriter : IDisposable
 
                 switch (toPrint)
                 {
-                    case SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelay:
+                    case SynchroStudioCore.Common.SupportClasses.eReportSection.sctApp:
                         SetupRows(false,
                             $"{node.GetIntNameEx(true)} Performance by approach",
                             II2, "Approach", false);
@@ -891,7 +891,7 @@ public class SimTReportWriter : IDisposable
                         sa.Render(pc, SimTReportInfo);
 
                         break;
-                    case SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByMvmt:
+                    case SynchroStudioCore.Common.SupportClasses.eReportSection.sctMove:
                         SetupRows(false,
                             $"{node.GetIntNameEx(true)} Performance by movement",
                             II2, "Movement", false);
@@ -924,7 +924,7 @@ public class SimTReportWriter : IDisposable
                         sa.Render(pc, SimTReportInfo);
 
                         break;
-                    case SynchroStudioCore.Common.SupportClasses.eReportSection.s_LaneAndMvmtDelay:
+                    case SynchroStudioCore.Common.SupportClasses.eReportSection.sctLane:
                         SetupRows(false,
                             $"{node.GetIntNameEx(true)} Performance by lane",
                             II2, "Lane", true);
@@ -959,7 +959,7 @@ public class SimTReportWriter : IDisposable
                         sa.Render(pc, SimTReportInfo);
 
                         break;
-                    case SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByRun:
+                    case SynchroStudioCore.Common.SupportClasses.eReportSection.sctRun:
                         SetupRows(false,
                             $"{node.GetIntNameEx(true)} Performance by run number",
                             II2, "Run Number", false);
@@ -974,7 +974,7 @@ public class SimTReportWriter : IDisposable
                         sa.Render(pc, SimTReportInfo);
 
                         break;
-                    case SynchroStudioCore.Common.SupportClasses.eReportSection.s_VolumeDelayByApproachByRun:
+                    case SynchroStudioCore.Common.SupportClasses.eReportSection.sctAppRun:
                         for (j = 1; j <= 9; j++)
                         {
                             var jj  = GrapHelpUnitUnit.ReportColumnApproachId(j);
@@ -1237,7 +1237,7 @@ public class SimTReportWriter : IDisposable
         sa.NoColumnHeader();
         sa.title = "Summary of All Intervals";
         sa.StartNewSection();
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
         {
             sa.AddCurRowFormat(eLineFormat.lfHeader3);
             sa.AddRowString("Run Number");
@@ -1261,12 +1261,12 @@ public class SimTReportWriter : IDisposable
         sa.AddRowString("Vehs Exited");
         sa.AddRowString("Starting Vehs");
         sa.AddRowString("Ending Vehs");
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedBefore))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingBefore))
         {
             sa.AddRowString("Denied Entry Before");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedAfter))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingAfter))
         {
             sa.AddRowString("Denied Entry After");
         }
@@ -1294,7 +1294,7 @@ public class SimTReportWriter : IDisposable
 
         sa.SetSectionBottom();
         sa.AddTabs6();
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
         {
             for (var r = 1; r <= nRuns; r++)
             {
@@ -1379,7 +1379,7 @@ public class SimTReportWriter : IDisposable
             else
             {
                 sa.StartNewSection();
-                if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs))
+                if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
                 {
                     sa.AddRowString("Run Number");
                 }
@@ -1388,12 +1388,12 @@ public class SimTReportWriter : IDisposable
                 sa.AddRowString("Vehs Exited");
                 sa.AddRowString("Starting Vehs");
                 sa.AddRowString("Ending Vehs");
-                if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedBefore))
+                if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingBefore))
                 {
                     sa.AddRowString("Denied Entry Before");
                 }
 
-                if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedAfter))
+                if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingAfter))
                 {
                     sa.AddRowString("Denied Entry After");
                 }
@@ -1421,7 +1421,7 @@ public class SimTReportWriter : IDisposable
 
                 sa.SetSectionBottom();
                 sa.AddTabs6();
-                if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs))
+                if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
                 {
                     for (var r = 1; r <= nRuns; r++)
                     {
@@ -1460,7 +1460,7 @@ public class SimTReportWriter : IDisposable
         TLink lp;
         int i, ij;
         int startIntvl = SimSchedulerModel.gScheduler.mIntervalsNumber;
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_MultiRunIntervals) && IsMultiIntvls())
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptByInterval) && IsMultiIntvls())
         {
             startIntvl = SimSchedulerModel.gScheduler.nSeedIntvls();
         }
@@ -1668,7 +1668,7 @@ public class SimTReportWriter : IDisposable
         bFirst = false;
         pc.StdTabs();
         startIntvl = SimSchedulerModel.gScheduler.mIntervalsNumber;
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_MultiRunIntervals) && IsMultiIntvls())
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptByInterval) && IsMultiIntvls())
         {
             startIntvl = 0;
         }
@@ -1818,47 +1818,47 @@ public class SimTReportWriter : IDisposable
             sa.AddRowString("Movements Served");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDelayHours))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptTotDelay))
         {
             sa.AddRowString("Denied Delay (hr)");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDelaySeconds))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptDelayVeh))
         {
             sa.AddRowString("Denied Del/Veh (s)");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDelayHours))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptTotDelay))
         {
             sa.AddRowString("Total Delay (hr)");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDelaySeconds))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptDelayVeh))
         {
             sa.AddRowString("Total Del/Veh (s)");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_StopTimeHours))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptStopDelay))
         {
             sa.AddRowString("Stop Delay (hr)");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_StopTimeSeconds))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptStopDelayVeh))
         {
             sa.AddRowString("Stop Del/Veh (s)");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalStops))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptStops))
         {
             sa.AddRowString("Total Stops");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_StopsPerVeh))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptStopsVeh))
         {
             sa.AddRowString("Stop/Veh");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TravelDistance))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptDist))
         {
             if (SimTReportInfo.net.mIsMetric)
             {
@@ -1870,12 +1870,12 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TravelTime))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptTime))
         {
             sa.AddRowString("Travel Time (hr)");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_AverageSpeed))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptSpeed))
         {
             if (SimTReportInfo.net.mIsMetric)
             {
@@ -1887,7 +1887,7 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_FuelUsed))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptFuel))
         {
             if (SimTReportInfo.net.mIsMetric)
             {
@@ -1899,7 +1899,7 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_FuelEfficiency))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptFuelEcon))
         {
             if (SimTReportInfo.net.mIsMetric)
             {
@@ -1911,19 +1911,19 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Emissions))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptEmm))
         {
             sa.AddRowString("HC Emissions (g)");
             sa.AddRowString("CO Emissions (g)");
             sa.AddRowString("NOx Emissions (g)");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_VehiclesEntered))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptVehEntered))
         {
             sa.AddRowString("Vehicles Entered");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_VehiclesExited))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptVehsExited))
         {
             sa.AddRowString("Vehicles Exited");
             sa.AddRowString("Hourly Exit Rate");
@@ -1934,17 +1934,17 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedBefore))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingBefore))
         {
             sa.AddRowString("Denied Entry Before");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_TotalDeniedAfter))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptWaitingAfter))
         {
             sa.AddRowString("Denied Entry After");
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Density))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptDensity))
         {
             if (SimTReportInfo.net.mIsMetric)
             {
@@ -1956,7 +1956,7 @@ public class SimTReportWriter : IDisposable
             }
         }
 
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Occupancy))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptOccupancy))
         {
             sa.AddRowString("Occupancy (veh)");
         }
@@ -2018,7 +2018,7 @@ public class SimTReportWriter : IDisposable
         return pc.mCurOutputPage;
     }
 
-    public void DoArterial(string arterial_name, TArtList arterial_list,
+    public void DoArterial(string arterial_name, SynchroStudioCore.Synchro.TArtList arterial_list,
                            bool bReverse,
                            int approach_id)
     {
@@ -2035,7 +2035,7 @@ public class SimTReportWriter : IDisposable
         var zArtLOS = new SimTArtLOSInfo();
         startIntvl = 0;
         var endIntvl = SimSchedulerModel.gScheduler.mIntervalsNumber;
-        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_MultiRunIntervals))
+        if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptByInterval))
         {
             keep_going = IsMultiIntvls();
         }
@@ -2073,7 +2073,7 @@ public class SimTReportWriter : IDisposable
             sAll = ((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric ? "Cross Street\t\u0006Node\u0006(s/veh)\u0006time (s)\u0006(km)\u0006Speed" :
                                                "Cross Street\t\u0006Node\u0006(s/veh)\u0006time (s)\u0006(mi)\u0006Speed";
             var runs = 0;
-            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs) &&
+            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple) &&
                 SimTReportInfo.Options.Contains(sReportOptionsEnum
                                                     .o_IncludeArterialStat))
             {
@@ -2181,7 +2181,7 @@ public class SimTReportWriter : IDisposable
 
     public void DoDoneMultiRunStats()
     {
-        if (!SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs))
+        if (!SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
         {
             return;
         }
@@ -2201,7 +2201,7 @@ public class SimTReportWriter : IDisposable
     {
         var j = 0;
         nRuns = 0;
-        if (!SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Runs))
+        if (!SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
         {
             return;
         }
@@ -2273,27 +2273,27 @@ public class SimTReportWriter : IDisposable
 
         try
         {
-            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Overall))
+            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptOverall))
             {
                 DooverallOutput();
             }
 
-            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_MOE))
+            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMOE))
             {
                 DoMOEOutput();
             }
 
-            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Arterial))
+            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptArterial))
             {
                 DoArterialOutput();
             }
 
-            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Queue))
+            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptQueue))
             {
                 DoqueueOutput();
             }
 
-            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.o_Timings))
+            if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptActuated))
             {
                 DotimingsOutput();
             }

@@ -983,7 +983,7 @@ namespace SynchroStudio.Synchro.Views
             Panel1.Content = str;
         }
 
-        private void StartScan()
+        internal void StartScan()
         {
             StopScan();
             bScanMulti = false;
@@ -1119,7 +1119,7 @@ namespace SynchroStudio.Synchro.Views
             bCombosDirty = true;
         }
 
-        private void StopScan()
+        internal void StopScan()
         {
             if (!bScanning) return;
             bScanning = false;

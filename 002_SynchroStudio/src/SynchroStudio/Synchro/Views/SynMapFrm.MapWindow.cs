@@ -70,7 +70,7 @@ namespace SynchroStudio.Synchro.Views
         }
 
         // The Bing copyright line under a printed live map, at the picture's lower-left corner (as PaintMap on screen).
-        private void PrintBingCopyrights(Direct2DImage output_canvas, TPrinterObject printer_object)
+        internal static void PrintBingCopyrights(Direct2DImage output_canvas, TPrinterObject printer_object)
         {
             using (var layout = new TextLayout(output_canvas.DirectWriteFactory, GrapHelpUnitUnit.BING_COPYRIGHT_STRING,
                 output_canvas.GetFont(new FontParameters("Arial", false, false, (float)GrapHelpUnitUnit.BING_TEXT_SIZE)),

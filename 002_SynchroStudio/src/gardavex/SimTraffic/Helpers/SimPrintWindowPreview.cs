@@ -89,7 +89,7 @@ namespace SynchroStudio.SimTraffic.Helpers
             mReportPreviewImage.InvalidateVisual();
             moveClientBox((int)mReportPreviewImage.Margin.Left, (int)mReportPreviewImage.Margin.Top);
             SetOf<EFlagsEnum> flags = default(SetOf<EFlagsEnum>);
-            flags.Add(EFlagsEnum.efPreviewAction);
+            flags.Add(EFlagsEnum.efInUndo);
             mPreviewNet.EndTrans(flags);
 
             NextPage.IsEnabled = mCurShowPage < mPreviewMaxShowPage;

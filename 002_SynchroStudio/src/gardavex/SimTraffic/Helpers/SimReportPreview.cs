@@ -75,7 +75,7 @@ namespace SynchroStudio.SimTraffic.Helpers
                     ShowPage(mPreviewMaxShowPage);
             }
             SetOf<EFlagsEnum> flags = default(SetOf<EFlagsEnum>);
-            flags.Add(EFlagsEnum.efPreviewAction);
+            flags.Add(EFlagsEnum.efInUndo);
             mPreviewNet.EndTrans(flags);
             NextPage.IsEnabled = mCurShowPage < mPreviewMaxShowPage;
             LastPage.IsEnabled = mCurShowPage < mPreviewMaxShowPage;

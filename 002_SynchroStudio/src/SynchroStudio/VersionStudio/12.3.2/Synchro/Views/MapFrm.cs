@@ -304,7 +304,7 @@ namespace SynchroStudio.Synchro.Views
         }
 
         //Print paint                                             
-        private void PrintWorldInfoToCanvasWorlInfo(WorldInfo printInfo, ref WorldInfo canvasInfo)
+        internal static void PrintWorldInfoToCanvasWorlInfo(WorldInfo printInfo, ref WorldInfo canvasInfo)
         {
             canvasInfo = printInfo;
             canvasInfo.mWorldToOutputMul = 1;
