@@ -256,7 +256,7 @@ namespace SynchroStudioCore.SimTraffic
         {
             bool isChild = false;
             isChild = false;
-            if (ot == eObType.tobVeh && id == vehID)
+            if (ot == eObType.otVeh && id == vehID)
             {
                 isChild = true;
             }
