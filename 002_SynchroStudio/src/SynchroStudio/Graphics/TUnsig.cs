@@ -54,7 +54,7 @@ namespace SynchroStudio.Graphics
         {
             TUnsigHist h;
 
-            if (SIM_HistoryRecordType.HIST_UNSIG_CURAPP == tag)
+            if (SIM_HistoryRecordType.SIM_UNSIG_NODE_RECORD == tag)
             {
                 h = SynchroStudioCore.Common.SupportClasses.MarshalHelper.BytesToStruct<TUnsigHist>(rawData, ptr);
                 mCurApproachToApprove = h.mUnsigHistCurApproachToApprove;
@@ -76,13 +76,13 @@ namespace SynchroStudio.Graphics
             mAllWaysStop = true;
             for (i = 1; i <= 9; i++)
             {
-                mUnsigApproachType[i] = SIM_UnsigAproachType.UNSIG_APPROACH_STOP;
+                mUnsigApproachType[i] = SIM_UnsigAproachType.UNSIGNAL_STOP;
                 if (mCoreNode.GetAdjacentNodeId(i) <= 0)
                 {
                     continue;
                 }
                 mUnsigApproachType[i] = mCoreNode.GetApproach(i).approachScenario.mApproachUnsigType;
-                if (SIM_UnsigAproachType.UNSIG_APPROACH_FREE == mUnsigApproachType[i])
+                if (SIM_UnsigAproachType.UNSIGNAL_FREE == mUnsigApproachType[i])
                 {
                     mAllWaysStop = false;
                 }
@@ -96,8 +96,8 @@ namespace SynchroStudio.Graphics
                 GraphicsConstants.sigHist.node = (short)mNodeId;
                 GraphicsConstants.sigHist.mUnsigHistCurApproachToApprove = Convert.ToByte(mCurApproachToApprove);
                 byte[] ba = SynchroStudioCore.Common.SupportClasses.MarshalHelper.StructToBytes(GraphicsConstants.sigHist);
-                Array.Resize<byte>(ref ba, SimConstants.SIM_HIST_RECORD_SIZES[(int)SIM_HistoryRecordType.HIST_UNSIG_CURAPP]);
-                hist.AddRecord(ba, SIM_HistoryRecordType.HIST_UNSIG_CURAPP);
+                Array.Resize<byte>(ref ba, SimConstants.SIM_HIST_RECORD_SIZES[(int)SIM_HistoryRecordType.SIM_UNSIG_NODE_RECORD]);
+                hist.AddRecord(ba, SIM_HistoryRecordType.SIM_UNSIG_NODE_RECORD);
             }
             AddToHistory2(hist, b3d);
         }
@@ -137,7 +137,7 @@ namespace SynchroStudio.Graphics
                 m = 0;
                 i3 = GrapHelpUnitUnit.LeftApproachByEights(mCurApproachToApprove, i2);
                 //  mCurApproachToApprove is in eights
-                if (mNodeLinks[i3] != null && mUnsigApproachType[i3] != SIM_UnsigAproachType.UNSIG_APPROACH_FREE)
+                if (mNodeLinks[i3] != null && mUnsigApproachType[i3] != SIM_UnsigAproachType.UNSIGNAL_FREE)
                 {
                     link = GetLink(i3);
                     for (n = 0; n <= link.mPendingVehList.Count - 1; n++)
@@ -149,7 +149,7 @@ namespace SynchroStudio.Graphics
                             continue;
                         }
                         approachDist = v.mDistToStopBar[p.mVehRouteStep] - Math.Round(v.mVehSpeed / 10.0, MidpointRounding.ToEven);
-                        if (mUnsigApproachType[i3] == SIM_UnsigAproachType.UNSIG_APPROACH_YIELD)
+                        if (mUnsigApproachType[i3] == SIM_UnsigAproachType.UNSIGNAL_YIELD)
                         {
                             if (approachDist > SynchroDesktopSession.ProjectModel.ProjectParameters.gYieldApproveDist10)
                             {
@@ -163,25 +163,25 @@ namespace SynchroStudio.Graphics
                         // recall that unsig moves to gone are represented by left/thru/right turn with feet of 0
                         switch (v.mVehRouteDirections[1])
                         {
-                            case DirectionEnum.Left:
-                            case DirectionEnum.SoftLeft:
-                            case DirectionEnum.HardLeft:
-                                gapType = eGapType.mGapFromLeft;
+                            case DirectionEnum.LN_LEFT_TURN:
+                            case DirectionEnum.LN_LEFT_TURN_2:
+                            case DirectionEnum.LN_U_TURN:
+                                gapType = eGapType.LEFT_GAP_TYPE;
                                 break;
-                            case DirectionEnum.Right:
-                                gapType = eGapType.mGapFromRight;
+                            case DirectionEnum.LN_RIGHT_TURN:
+                                gapType = eGapType.RIGHT_GAP_TYPE;
                                 break;
                             default:
                                 // off/gone/thru all use the same gap type
-                                gapType = eGapType.mGapFromStop;
+                                gapType = eGapType.THRU_GAP_TYPE;
                                 break;
                         }
                         mTimeToStopBar = v.mTimeToStopBar[p.mVehRouteStep];
                         // the priority will already have been set to fixed if gone or off prev called from OperationPriority
                         // pretty sure it doesn't hurt to set it here also
-                        p.priority = SIM_PriorityEnum.PRI_FIXED;
+                        p.priority = SIM_PriorityEnum.MINOR_PRIORITY;
                         m++;
-                        if (VehHasConflict(v, p.mVehRouteStep, mTimeToStopBar + GetGap(v, gapType), SIM_PriorityEnum.PRI_FIXED, bPedApproved, true, ref b))
+                        if (VehHasConflict(v, p.mVehRouteStep, mTimeToStopBar + GetGap(v, gapType), SIM_PriorityEnum.MINOR_PRIORITY, bPedApproved, true, ref b))
                         {
                             continue;
                         }
@@ -192,7 +192,7 @@ namespace SynchroStudio.Graphics
                         }
                         else
                         {
-                            p.priority = SIM_PriorityEnum.PRI_NONE;
+                            p.priority = SIM_PriorityEnum.NONE_PRIORITY;
                         }
                         i1 = 7;
                     }
@@ -222,12 +222,12 @@ namespace SynchroStudio.Graphics
             double approachDist;
             bool b = true;
 
-            for (wallPri = SIM_PriorityEnum.PRI_HIGHEST; wallPri >= SIM_PriorityEnum.PRI_UPPER; wallPri--)
+            for (wallPri = SIM_PriorityEnum.MAIN_PRIORITY; wallPri >= SIM_PriorityEnum.MAIN_LEFT_PRIORITY; wallPri--)
             {
                 for (i1 = 1; i1 <= 9; i1++)
                 {
                     link = mNodeLinks[i1];
-                    if ((link == null) || (mUnsigApproachType[i1] != SIM_UnsigAproachType.UNSIG_APPROACH_FREE))
+                    if ((link == null) || (mUnsigApproachType[i1] != SIM_UnsigAproachType.UNSIGNAL_FREE))
                     {
                         continue;
                     }
@@ -239,9 +239,9 @@ namespace SynchroStudio.Graphics
                         {
                             continue;
                         }
-                        if ((byte)p.mVehDirection >= (byte)DirectionEnum.Right)
+                        if ((byte)p.mVehDirection >= (byte)DirectionEnum.LN_RIGHT_TURN)
                         {
-                            if (wallPri != SIM_PriorityEnum.PRI_UPPER)
+                            if (wallPri != SIM_PriorityEnum.MAIN_LEFT_PRIORITY)
                             {
                                 // approve these with the highest pri possible
                                 p.priority = wallPri;
@@ -255,22 +255,22 @@ namespace SynchroStudio.Graphics
                                     Result = true;
                                     continue;
                                 }
-                                p.priority = SIM_PriorityEnum.PRI_NONE;
+                                p.priority = SIM_PriorityEnum.NONE_PRIORITY;
                             }
                             continue;
                         }
                         // in a free flowing stream, ie forward motion, which we want to let keep going
-                        if (wallPri != SIM_PriorityEnum.PRI_HIGHEST)
+                        if (wallPri != SIM_PriorityEnum.MAIN_PRIORITY)
                         {
                             p.priority = wallPri;
                             mTimeToStopBar = v.mTimeToStopBar[p.mVehRouteStep];
                             approachDist = v.mDistToStopBar[p.mVehRouteStep];
                             approachId = mCoreNode.FindClassicThruApproachId(i1);
-                            if (approachId > 0 && mUnsigApproachType[approachId] == SIM_UnsigAproachType.UNSIG_APPROACH_FREE && approachDist > SynchroDesktopSession.ProjectModel.ProjectParameters.gYieldApproveDist10)
+                            if (approachId > 0 && mUnsigApproachType[approachId] == SIM_UnsigAproachType.UNSIGNAL_FREE && approachDist > SynchroDesktopSession.ProjectModel.ProjectParameters.gYieldApproveDist10)
                             {
                                 continue;
                             }
-                            if (VehHasConflict(v, p.mVehRouteStep, mTimeToStopBar + GetGap(v, eGapType.mGapFromThru), wallPri, false, true, ref b))
+                            if (VehHasConflict(v, p.mVehRouteStep, mTimeToStopBar + GetGap(v, eGapType.LEFT_MAIN_GAP_TYPE), wallPri, false, true, ref b))
                             {
                                 continue;
                             }
@@ -280,7 +280,7 @@ namespace SynchroStudio.Graphics
                                 Result = true;
                                 continue;
                             }
-                            p.priority = SIM_PriorityEnum.PRI_NONE;
+                            p.priority = SIM_PriorityEnum.NONE_PRIORITY;
                         }
                     }
                 }  /*approach*/
@@ -333,7 +333,7 @@ namespace SynchroStudio.Graphics
                 //  mCurApproachToApprove is in eights
                 if (mNodeLinks[app] != null)
                 {
-                    if (mUnsigApproachType[app] != SIM_UnsigAproachType.UNSIG_APPROACH_FREE)
+                    if (mUnsigApproachType[app] != SIM_UnsigAproachType.UNSIGNAL_FREE)
                     {
                         link = GetLink(app);
                         n = 0;
@@ -346,7 +346,7 @@ namespace SynchroStudio.Graphics
                                 continue;
                             }
                             approachDist = v.mDistToStopBar[p.mVehRouteStep] - Math.Round(v.mVehSpeed / 10.0, MidpointRounding.ToEven);
-                            if (mUnsigApproachType[app] == SIM_UnsigAproachType.UNSIG_APPROACH_YIELD)
+                            if (mUnsigApproachType[app] == SIM_UnsigAproachType.UNSIGNAL_YIELD)
                             {
                                 if (approachDist > SynchroDesktopSession.ProjectModel.ProjectParameters.gYieldApproveDist10)
                                 {
