@@ -58,8 +58,8 @@ public class SimTReportWriter : IDisposable
         sa.AddTabs6();
         sa.SetCurFirstRow();
         sa.AddRowString(lbl);
-        sa.AddCol(lnk.mLinkNodeId, lnk.mLinkApproachId, DirectionEnum._NOT_DEFINED, l);
-        for (var d = DirectionEnum.DirectionThruNL; d <= DirectionEnum.DirectionUNL; d++)
+        sa.AddCol(lnk.mLinkNodeId, lnk.mLinkApproachId, DirectionEnum.LN_NONE, l);
+        for (var d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
         {
             if (lnk.mLanes[l].Geometry.LaneDirectionsSet.Contains(d))
             {
@@ -167,11 +167,11 @@ public class SimTReportWriter : IDisposable
         sa.AddTabs6();
         sa.SetCurFirstRow();
         sa.AddRowString(lbl);
-        sa.AddCol(0, 0, DirectionEnum._NOT_DEFINED, 0);
+        sa.AddCol(0, 0, DirectionEnum.LN_NONE, 0);
         if (bByLane)
         {
             var sLane = string.Empty;
-            for (var d = DirectionEnum.DirectionThruNL; d <= DirectionEnum.DirectionUNL; d++)
+            for (var d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
             {
                 if (mLaneDirectionsSet.Contains(d))
                 {
@@ -416,7 +416,7 @@ public class SimTReportWriter : IDisposable
             sa.AddRowString(str);
         }
 
-        sa.AddCol(0, 0, DirectionEnum._NOT_DEFINED, 0);
+        sa.AddCol(0, 0, DirectionEnum.LN_NONE, 0);
 
         var start = SimSchedulerModel.gScheduler.mScheduledIntervals[0].mIntervalStartTime;
         sa.AddRowString(GrapHelpUnitUnit.FormatTime(string.Empty, start));
@@ -491,7 +491,7 @@ public class SimTReportWriter : IDisposable
             sa.AddRowString(str);
         }
 
-        sa.AddCol(0, 0, DirectionEnum._NOT_DEFINED, 0);
+        sa.AddCol(0, 0, DirectionEnum.LN_NONE, 0);
         sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mEnteredVehsNumber);
         sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mExitedVehsNumber);
         sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mInitVehsNumber);
@@ -535,7 +535,7 @@ public class SimTReportWriter : IDisposable
         var lbl = 0;
         sa.AddTabs6();
         sa.SetCurFirstRow();
-        sa.AddCol(0, 0, DirectionEnum._NOT_DEFINED, p + 1);
+        sa.AddCol(0, 0, DirectionEnum.LN_NONE, p + 1);
         sa.AddRowString(GrapHelpUnitUnit.dStr(p + 1));
         sa.AddRowString(tp.PhaseStr(p + 1, ref lbl));
         if (si.phaseStats[p].maxGreen < 0)
@@ -556,7 +556,7 @@ public class SimTReportWriter : IDisposable
             sa.AddRowInteger(si.phaseStats[p].minGreen, 1);
         }
 
-        if (si.phaseStats[p].recall == SIM_RecallTypeEnum.recallMixed)
+        if (si.phaseStats[p].recall == SIM_RecallTypeEnum.VERIED_RECALL)
         {
             sa.AddRowString("Varies");
         }
@@ -728,7 +728,7 @@ public class SimTReportWriter : IDisposable
         var nNet = new TStatInfo();
         var zAllIntvls = new TStatInfo();
         var zNet = new TStatInfo();
-        var dBlank = DirectionEnum._NOT_DEFINED;
+        var dBlank = DirectionEnum.LN_NONE;
         SynchroStudioCore.Common.SupportClasses.eReportSection toPrint;
 
         pc.StartNewPage();
@@ -774,7 +774,7 @@ public class SimTReportWriter : IDisposable
                     continue;
                 }
 
-                for (var d = DirectionEnum.DirectionThruNL; d <= DirectionEnum.DirectionUNL; d++)
+                for (var d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
                 {
                     if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[nodeID].mNodeLinks[j].mDirectionsStatInfo[(int)d] != null)
                     {
@@ -903,8 +903,8 @@ public class SimTReportWriter : IDisposable
                                 continue;
                             }
 
-                            for (dBlank = DirectionEnum.DirectionThruNL;
-                                 dBlank <= DirectionEnum.DirectionUNL;
+                            for (dBlank = DirectionEnum.LN_U_TURN;
+                                 dBlank <= DirectionEnum.LN_RIGHT_TURN_2;
                                  dBlank++)
                             {
                                 zAllIntvls = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[nodeID].mNodeLinks[jj].mDirectionsStatInfo[(int)dBlank];
@@ -1210,8 +1210,8 @@ public class SimTReportWriter : IDisposable
                         continue;
                     }
 
-                    for (var d = DirectionEnum.DirectionThruNL;
-                         d <= DirectionEnum.DirectionUNL; d++)
+                    for (var d = DirectionEnum.LN_U_TURN;
+                         d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
                     {
                         if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d] == null)
                         {
@@ -1323,33 +1323,33 @@ public class SimTReportWriter : IDisposable
             {
                 var withExpr = SimSchedulerModel.gScheduler.mScheduledIntervals[i].mIntervalVolAdjusts;
                 var withExpr2 = new SetOf<sVolAdjustsEnum>();
-                withExpr2.Add(sVolAdjustsEnum.a_APHF);
-                withExpr2.Add(sVolAdjustsEnum.a_Growth);
-                withExpr2.Add(sVolAdjustsEnum.a_Anti);
-                withExpr2.Add(sVolAdjustsEnum.a_Percentile);
+                withExpr2.Add(sVolAdjustsEnum.vaPHF);
+                withExpr2.Add(sVolAdjustsEnum.vaGrowth);
+                withExpr2.Add(sVolAdjustsEnum.vaAntiPHF);
+                withExpr2.Add(sVolAdjustsEnum.vaPercentile);
                 if (withExpr * withExpr2 != new SetOf<sVolAdjustsEnum>())
                 {
                     l = "Volumes adjusted by";
                     if (SimSchedulerModel.gScheduler.mScheduledIntervals[i]
-                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.a_APHF))
+                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaPHF))
                     {
                         l += " PHF,";
                     }
 
                     if (SimSchedulerModel.gScheduler.mScheduledIntervals[i]
-                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.a_Growth))
+                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaGrowth))
                     {
                         l += " Growth Factors,";
                     }
 
                     if (SimSchedulerModel.gScheduler.mScheduledIntervals[i]
-                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.a_Anti))
+                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaAntiPHF))
                     {
                         l += " Anti PHF,";
                     }
 
                     if (SimSchedulerModel.gScheduler.mScheduledIntervals[i]
-                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.a_Percentile))
+                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaPercentile))
                     {
                         l +=
                             $"{GrapHelpUnitUnit.dStr(SimSchedulerModel.gScheduler.mScheduledIntervals[i].mIntervalPercentile)}%ile Adjustment,";
@@ -2139,7 +2139,7 @@ public class SimTReportWriter : IDisposable
                         continue;
                     }
 
-                    da = DirectionEnum.DirectionThru;
+                    da = DirectionEnum.LN_THRU;
                 }
                 else if (node is SynchroStudioCore.Models.V12.Core.CoreIntersection)
                 {
@@ -2154,7 +2154,7 @@ public class SimTReportWriter : IDisposable
                     continue;
                 }
 
-                dp = DirectionEnum._NOT_DEFINED;
+                dp = DirectionEnum.LN_NONE;
                 if (pNode != null)
                 {
                     dp = pNode.GetArterialDirection(pAppPrev, arterial_name);
@@ -2162,7 +2162,7 @@ public class SimTReportWriter : IDisposable
 
                 if (dp == 0)
                 {
-                    dp = DirectionEnum.DirectionThru;
+                    dp = DirectionEnum.LN_THRU;
                 }
 
                 ArtLOS.ArtLOSInfoSetData(((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric, node,
@@ -2188,7 +2188,7 @@ public class SimTReportWriter : IDisposable
 
         try
         {
-            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.sfm_HistoryRead,
+            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.SIM_READ_FILE,
                 _currentHistoryFileName);
         }
         catch (SimHistoryLoadException)
@@ -2218,8 +2218,8 @@ public class SimTReportWriter : IDisposable
 
             j++;
             runNums[j] = SimSchedulerModel.gScheduler.mHistoryManager.GetRunNumber(SimTReportInfo.fileNames[i]);
-            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.sfm_HistoryRead, SimTReportInfo.fileNames[i], j);
-            if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.kSaHisReading))
+            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.SIM_READ_FILE, SimTReportInfo.fileNames[i], j);
+            if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.HIST_STATS))
             {
                 j--;
             }
@@ -2259,8 +2259,7 @@ public class SimTReportWriter : IDisposable
 
         pc.SetHeaderVars((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet(),
                          SimTReportInfo.page1,
-                         SimTReportInfo.graphOptions.Contains(
-                             sGraphOptionsEnum.kShowTopInformation));
+                         true); // the header's top lines shown, as Synchro's report writer (no graph option names them)
         pc.bNoPic = false;
         pc.mIsPreview = IsPreview;
         pc.mCurPreviewPage = PreviewPage;
@@ -2302,7 +2301,7 @@ public class SimTReportWriter : IDisposable
         {
             CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, ex.Message,
                 "SimTReportWriter.DoReport",
-                TExceptionLevel.EDATAPROCESSING, "Main");
+                TExceptionLevel.elError, "Main");
         }
 
         pc.FinishReport();

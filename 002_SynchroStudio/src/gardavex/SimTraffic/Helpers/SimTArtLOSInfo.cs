@@ -1,5 +1,6 @@
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
+using SynchroStudio.Synchro;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 
