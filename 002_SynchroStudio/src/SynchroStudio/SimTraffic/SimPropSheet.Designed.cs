@@ -14,7 +14,8 @@ using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro;
 using SynchroStudio.Synchro.Views;
-using SynchroStudio.SimTraffic.Delegates;
+using SimPropUnit;
+using SynDelphiCustomGridUnit;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudioCore.Common.Constants;
@@ -25,12 +26,13 @@ using static SynchroStudio.Common.SupportClasses.ColorExtensions;
 using static SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit;
 using eCellStat = SynchroStudioCore.Common.SupportClasses.eCellStat;
 using eRowType = SynchroStudioCore.Common.SupportClasses.eRowType;
-using TGridDrawInfo = SynchroStudio.Synchro.Structs.TGridDrawInfo;
+using TGridDrawInfo = SynDelphiCustomGridUnit.TGridDrawInfo;
+using eInputMode = SynchroStudioCore.Common.SupportClasses.eInputMode;
 
 namespace SynchroStudioCore.SimTraffic;
 #pragma warning disable CS0472
 
-public class TPropSheet : TStringGrid2
+public partial class TPropSheet : TStringGrid2
 {
     #region Fields
 

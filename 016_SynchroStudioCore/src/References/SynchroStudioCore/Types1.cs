@@ -538,7 +538,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         csDisabled = 0,
         csNormal,
         csOutput,
-        csOverride
+        csOverride,
+        // propgrid (issue 18): the names the property sheet (TPropSheet) and its windows give these states: a cell
+        // typed in (good), calculated (read only), overridden, enabled or disabled
+        csGood = csNormal, csCalculated = csOutput, csOverridden = csOverride,
+        cENABLE = csNormal, cDISABLE = csDisabled, CELL_READONLY = csOutput
     }
 
     public enum eChildWindow : int
@@ -1072,7 +1076,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         imEdit,
         imMulti,
         imComboEx,
-        imComboDyn
+        imComboDyn,
+        // propgrid (issue 18): the names the property sheet (TPropSheet) gives these modes
+        imPassiveMode = imNone, imPickList = imCombo, imEditBox = imEdit, imPickListWithObjectDatas = imComboEx, imPickListAsText = imComboDyn
     }
     public enum eLGItem : int
     {

@@ -1023,7 +1023,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         goTabs = 11,
         goRowSelect = 12,
         goAlwaysShowEditor = 13,
-        goThumbTracking = 14
+        goThumbTracking = 14,
+        // propgrid (issue 18): the property sheet's options: Tab moves between cells; each cell's drawing is clipped to it
+        goTab = goTabs,
+        goColClipping = 15
     }
 
     public enum TGridOrdering

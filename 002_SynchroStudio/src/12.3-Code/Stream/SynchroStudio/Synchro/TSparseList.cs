@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SynchroStudio.Main;
 using SynchroStudioCore.Common.SupportClasses;
 using System.Linq;
 

@@ -9,6 +9,10 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using static SynDelphiCustomGridUnit.TStringGridStrings2;
+using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Synchro;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Synchro.Structs;
 
 namespace SynDelphiCustomGridUnit
 {

@@ -1,4 +1,4 @@
-using AdditionalClasses;
+using SynchroStudioCore.Common.SupportClasses;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;

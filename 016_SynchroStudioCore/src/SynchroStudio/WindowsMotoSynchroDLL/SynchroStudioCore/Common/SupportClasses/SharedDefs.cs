@@ -171,6 +171,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rdsNetwork,
         rdsScenario,
         rdsMixedControlType,
+        // propgrid (issue 18): rows whose data the window reads and writes itself (the virtual controller windows)
+        rdsCUSTOM,
+        CLASS = rdsCUSTOM,
     }
 
     #region eRowType enum
@@ -192,7 +195,18 @@ namespace SynchroStudioCore.Common.SupportClasses {
         riCheck,
         riLongString,
         riMemo, // has button to open a memo dialog
-        riColor
+        riColor,
+        // propgrid (issue 18): the names the property sheet (TPropSheet, its editor TInplaceEditD) gives these rows
+        HeaderText = riString, HeaderInteger = riNumber, HeaderDecimal = riDecimal, HeaderList = riCombo,
+        HeaderData = riOutput, HeaderLong = riDisabled, HeaderOverRideInteger = riOverride, HeaderOverRideList = riOverDec,
+        HeaderListObject = riComboEx, HeaderDataDecimal = riPercentOK, HeaderStringList = riComboDyn,
+        HeaderDefines = riStringErr, HeaderSectionDivider = riButton, HeaderYesNo = riCheck,
+        HeaderLongString = riLongString, HeaderTimeString = riMemo, HeaderDataOutput = riColor,
+        ltMultilineText = riLongString, ltMultilineTextEdit = riMemo,
+        // and the virtual controller windows (SynVirtualControllerFrm, SynOverlapFrm)
+        SPIN = riNumber, COMBO = riCombo, CHANNEL = riNumber,
+        rtLABEL = riOutput, rtINT = riNumber, rtBOOL = riCheck, rtCHOICE = riComboDyn, rtMEMO = riMemo,
+        rtBLANK = riDisabled, rtCOMBO = riNumber
     }
     #endregion
     #region eRptAlign enum
