@@ -1,11 +1,5 @@
-namespace SynOverlapFrm
+namespace SynchroStudio.Synchro.Views
 {
-    using System.Diagnostics.CodeAnalysis;
-    using AdditionalClasses;
-    using Ispirer.Delphi;
-    using SynchroStudio.Models.V12.Core;
-    using static SynchroStudio.Models.V12.Core.SIM_DataTypeEnum;
-    using static SynchroStudio.Models.V12.Core.TNetNodes;
 
     public class SynOverlapFrmUnit
     {

@@ -5,7 +5,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    public static class DrawingHelper
+    public static partial class DrawingHelper
     {
         public static Point CalculateTextAlign(Point offset, Rect alignRect, TextAlign alignment, FormattedText text)
         {
@@ -45,6 +45,7 @@ namespace SynchroStudio.Common.SupportClasses
 
         public static void DrawEdge(DrawingContext canvas, RectangleGeometry rectGeometry, EdgesType edgesType, BorderType borderType)
         {
+            if (DrawSides(canvas, rectGeometry.Rect, edgesType, borderType)) return;
             if (borderType.HasFlag(BorderType.BDR_INNER) || borderType.HasFlag(BorderType.BDR_OUTER) || borderType.HasFlag(BorderType.BDR_RAISED) || borderType.HasFlag(BorderType.BDR_RAISEDINNER) || borderType.HasFlag(BorderType.BDR_SUNKEN))
             {
                 throw new NotSupportedException();

@@ -525,7 +525,7 @@ namespace SynchroStudio.Synchro.Views
                     // Overlap stuff
                     mPropSheet.SetCellLong(Aid, 24, Aid, eCellStat.cENABLE); // Overlap ID
                     mPropSheet.SetCellLong(Aid, 25, VCData.mVirtualControllerOverlaps[Aid].mOverlapType, eCellStat.cENABLE); // Overlap Type
-                    if (VCData.mVirtualControllerOverlaps[Aid].mOverlapType != SynConstants.VC_OVERLAP_TYPE_NONE)
+                    if (VCData.mVirtualControllerOverlaps[Aid].mOverlapType != SimConstants.VC_OVERLAP_TYPE_NONE)
                     {
                         mPropSheet.SetCellString(Aid, 26, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapIncludedPhases, " "), eCellStat.cENABLE);
                         mPropSheet.SetCellString(Aid, 27, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapModifierPhases, " "), eCellStat.cENABLE);
@@ -545,7 +545,7 @@ namespace SynchroStudio.Synchro.Views
                     // Channel Stuff
                     mPropSheet.SetCellLong(Aid, 29, Aid, eCellStat.cENABLE); // Channel ID
                     mPropSheet.SetCellLong(Aid, 30, VCData.mVirtualControllerChannels[Aid].mChannelType, eCellStat.cENABLE); // Channel Type
-                    if (VCData.mVirtualControllerChannels[Aid].mChannelType != SynConstants.VC_CHANNEL_TYPE_NONE)
+                    if (VCData.mVirtualControllerChannels[Aid].mChannelType != SimConstants.VC_CHANNEL_TYPE_NONE)
                     {
                         mPropSheet.SetCellLong(Aid, 31, VCData.mVirtualControllerChannels[Aid].mChannelSource, eCellStat.cENABLE); // Channel Source
                     }

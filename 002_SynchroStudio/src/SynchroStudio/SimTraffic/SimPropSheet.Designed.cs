@@ -16,6 +16,7 @@ using SynchroStudio.Synchro;
 using SynchroStudio.Synchro.Views;
 using SimPropUnit;
 using SynDelphiCustomGridUnit;
+using SynchroStudio.Presentation.PresentationUtilities;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudioCore.Common.Constants;

@@ -1,5 +1,7 @@
-// propgrid (issue 18): the column member of TPropSheet (SimPropSheet.Designed.cs) that the overlap window calls and
+// propgrid (issue 18): members of TPropSheet (SimPropSheet.Designed.cs) that its code and the overlap window call and
 // the first commit declares nowhere.
+using System.Windows.Media;
+using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro;
 
 namespace SynchroStudioCore.SimTraffic;
@@ -11,4 +13,7 @@ public partial class TPropSheet
     {
         return mColInfos[Col]?.mColApproachId ?? 0;
     }
+
+    // The sheet calls the colour conversion by its simple name; `using static` does not bring extension methods in.
+    private static Color IntToColor(int value) => ColorExtensions.IntToColor(value);
 }

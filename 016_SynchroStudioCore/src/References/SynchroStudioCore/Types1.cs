@@ -313,7 +313,12 @@ namespace SynchroStudioCore.Common.SupportClasses
         TA_RIGHT = 32,
         TA_NOUPDATECP = 64,
         TA_RTLREADING = 128,
-        TA_UPDATECP = 256
+        TA_UPDATECP = 256,
+        // propgrid (issue 18): the property sheet's names (Delphi DrawText's): top and left are the default; vertical
+        // centering keeps the text at the left unless right is asked; horizontal centering keeps it at the top unless
+        // bottom is asked; FormattedText draws one line anyway
+        taTop = 0, taSingleLine = 0, taLeftJustify = TA_LEFT, taRight = TA_RIGHT, taBottom = TA_BOTTOM,
+        taVerJustify = TA_CENTER | TA_LEFT, taVerticalCenter = TA_CENTER | TA_LEFT, taHorJustify = TA_CENTER | TA_TOP
     }
     public enum TTypeKind : int
     {

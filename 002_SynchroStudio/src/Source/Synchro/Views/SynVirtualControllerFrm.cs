@@ -11,6 +11,7 @@ namespace SynchroStudio.Synchro.Views
     using SynchroStudioCore.Common.SupportClasses;
     using SynchroStudioCore.Synchro.Constants;
     using SynchroStudioCore.Synchro;
+    using SynchroStudioCore.Common.Constants;
 
     public partial class SynVirtualControllerFrm : SynPropForm
     {
@@ -159,7 +160,7 @@ namespace SynchroStudio.Synchro.Views
 
                 mPropSheet.SetCellString(i, 1, val, eCellStat.CELL_READONLY);
                 mPropSheet.SetCellLong(i, 2, signalHead.mNodeId, eCellStat.CELL_READONLY);
-                mPropSheet.SetCellString(i, 3, SynConstants.SIM_SIGNAL_BOX_TYPE_STRINGS[(int)signalHead.mSignalsBoxType], eCellStat.CELL_READONLY);
+                mPropSheet.SetCellString(i, 3, SimSignalsBoxUnitUnit.SIM_SIGNAL_BOX_TYPE_STRINGS[(int)signalHead.mSignalsBoxType], eCellStat.CELL_READONLY);
                 if (signalHead.mToDraw)
                 {
                     mPropSheet.SetCellString(i, 4, "Shown", eCellStat.CELL_READONLY);

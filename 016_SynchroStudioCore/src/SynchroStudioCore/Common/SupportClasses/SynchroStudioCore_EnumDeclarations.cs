@@ -549,7 +549,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         MAX_RECALL = 3,
         COORD_RECALL = 4,
         COORD_MIN_RECALL = 5,
-        VERIED_RECALL = 6
+        VERIED_RECALL = 6,
+        // propgrid (issue 18): the overlap window's names: the plain modes run from None to Max, the coordinated
+        // ones (C-Max, C-Min) follow
+        srtMIN = NO_RECALL, srtMAX = MAX_RECALL, srtPedMin = COORD_RECALL, srtPedMax = COORD_MIN_RECALL,
+        srtRed = COORD_RECALL, srtMin_Max = COORD_MIN_RECALL
     }
 
     public enum SIM_ReferenceSign
@@ -872,6 +876,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
+        // propgrid (issue 18): the overlap window's name
+        exERROR = elError,
         // The main window's level of its own (its names of the other levels are mended at the call sites: the
         // exception log prints the level's name).
         GE_3_ERROR = 4
@@ -966,7 +972,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         ViewFull = fvFullScreen, isFullScreen = fvFullScreen,
         // mw-tools (issue 20): the partition dialog opens the intersection diagram, the time-cluster window the
         // node's first form, in the current view
-        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent
+        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent,
+        // propgrid (issue 18): the overlap window opens the node's timing (whole node) in the full view, an approach's
+        // street data beside the map
+        vTime = fvFullScreen, vStreet = fvSidePanel
     }
 
     [Flags]
@@ -1036,7 +1045,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         go13x24 = 2,
         go25x48 = 3,
         // mw-tools (issue 20): the time-cluster window's colour grid (its older copy, SynchroStudio/Synchro/SynTimeClusterFrm.cs, asks go13x24)
-        goAutomeasure = go13x24
+        goAutomeasure = go13x24,
+        // propgrid (issue 18): the property sheet's colour cells pick from the full grid
+        goYMajor = go13x24
     }
 
     [Flags]

@@ -11,6 +11,7 @@ using System.Windows.Media;
 using static SynDelphiCustomGridUnit.TStringGridStrings2;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro;
+using SynchroStudio.Presentation.PresentationUtilities;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Structs;
 

@@ -6,6 +6,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.SimTraffic;
@@ -25,7 +26,7 @@ namespace SynchroStudio.Synchro.Views
             mPropSheet = new TPropSheet { Name = "mPropSheet" };
             mPropSheet.OnPostChange = DataChanged;
             mPropSheet.OnRevert = DataChanged;
-            Loaded += (sender, e) => mPropSheet.ownerWnd = Window.GetWindow(this);
+            ((FrameworkElement)this).Loaded += (sender, e) => mPropSheet.ownerWnd = Window.GetWindow(this);
         }
 
         /// <summary>

@@ -126,7 +126,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         itDontWalkTime,
         itNumPeds,
         itDualEntry,
-        itInhibitMax
+        itInhibitMax,
+        // propgrid (issue 18): the overlap window's names
+        PH_MIN = itMinGreen, PH_MINSPLIT = itMinSplit, PH_MAXSPLIT = itmaxSplit, PH_YELLOW = ityellowTime,
+        PH_ALLRED = itAllRedTime, PH_LAG = itLagging, PH_WEIGHTDELAY = itPhaseWeightDelay, PH_VEHEXT = itMaxExt10,
+        PH_MINGAP = itMinExt10, PH_TIMBREDUCE = itTimeBeforeReduce, PH_TIMETOREDUCE = itTimeToReduce, PH_RECALL = itRecall,
+        PH_WALKTIME = itWalkTime, PH_FLASHTIME = itDontWalkTime, PH_DUALENTRY = itDualEntry, PH_FIXEDFO = itInhibitMax
     };
     #endregion
 
