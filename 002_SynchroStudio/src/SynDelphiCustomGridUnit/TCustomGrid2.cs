@@ -571,19 +571,19 @@ namespace SynDelphiCustomGridUnit
             return start;
         }
 
-        /// <summary>Client rectangle of a cell; empty when the cell is not in view.</summary>
+        /// <summary>Client rectangle of a cell; a zero rectangle at the origin when the cell is not in view (as Delphi's).</summary>
         public Rect CellRect(int ACol, int ARow)
         {
             if (ACol < 0 || ARow < 0 || ACol >= FColCount || ARow >= FRowCount)
             {
-                return Rect.Empty;
+                return new Rect();
             }
 
             var x = CellStart(FColWidths, ACol, FFixedCols, FTopLeft.X);
             var y = CellStart(FRowHeights, ARow, FFixedRows, FTopLeft.Y);
             if (x < 0 || y < 0)
             {
-                return Rect.Empty;
+                return new Rect();
             }
 
             return new Rect(x, y, FColWidths[ACol], FRowHeights[ARow]);
@@ -633,7 +633,7 @@ namespace SynDelphiCustomGridUnit
 
         public void InvalidateCell(int ACol, int ARow)
         {
-            if (!CellRect(ACol, ARow).IsEmpty)
+            if (CellRect(ACol, ARow).Width > 0)
             {
                 InvalidateVisual();
             }
@@ -665,7 +665,7 @@ namespace SynDelphiCustomGridUnit
                 foreach (var col in VisibleCells(FFixedCols, FTopLeft.X, info.Horz.FirstGridCell + info.Horz.GridCellCount))
                 {
                     var rect = CellRect(col, row);
-                    if (rect.IsEmpty)
+                    if (rect.Width <= 0 || rect.Height <= 0)
                     {
                         continue;
                     }
