@@ -1,4 +1,5 @@
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Graphics;
 using SynchroStudio.SimTraffic.DataModels;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
@@ -251,7 +252,14 @@ namespace SynchroStudio.Graphics
                 return false;
             }
         }
+    }
+}
 
+namespace SynchroStudio.SimTraffic.Models
+{
+    // The scheduler's scene (in the namespace of SimTraffic's windows, which call it).
+    public static class SchedulerScene
+    {
         extension(TScheduler scheduler)
         {
             // SimTraffic's static background: the network at its lowest elevation (the higher ones are drawn over the
