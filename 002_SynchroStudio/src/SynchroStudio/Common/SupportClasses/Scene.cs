@@ -8,7 +8,7 @@ namespace SynchroStudio.Common.SupportClasses
 
     using ListNode = SynchroStudioCore.Common.SupportClasses.ListNode;
 
-    public class Scene
+    public partial class Scene
     {
         protected ListNode activeLayer;
         public bool b16Bit;
