@@ -3,7 +3,7 @@ using System.Text;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.Constants;
-using LinkLaneUnit;
+using SynchroStudioCore.Common.SupportClasses;
 
 
 namespace SynchroStudio.Graphics

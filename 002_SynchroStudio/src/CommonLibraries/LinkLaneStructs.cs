@@ -1,10 +1,10 @@
-namespace LinkLaneUnit
+namespace SynchroStudioCore.Common.SupportClasses
 {
     public struct LaneDetectInfo
     {
         public int[] mDetectorExtendPhases;      // single int array for detector Extend phases
         public int mDetectorSwitchPhase;         // single int for detector switch phase
         public int mDetectorsNumber;
-        public SynchroStudioCore.Common.SupportClasses.DetectInfo[] mDetectors;
+        public DetectInfo[] mDetectors;
     }
 }

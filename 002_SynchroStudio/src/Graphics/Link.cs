@@ -4,6 +4,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using StatsUnit;
 
 namespace SynchroStudio.Graphics
 {
@@ -71,32 +72,32 @@ namespace SynchroStudio.Graphics
 				{
 					if (reverseLink != null)
 					{
-						shift = -(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6] + reverseLink.Geometry.LinkExitRightCurbeOffset);
+						shift = -((int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6] + reverseLink.Geometry.LinkExitRightCurbeOffset);
 					}
 					else
 					{
-						shift = -NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6];
+						shift = -(int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6];
 					}
 				}
 				else
 				{
-					shift = -(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6] + this.Geometry.LinkExitRightCurbeOffset);
+					shift = -((int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6] + this.Geometry.LinkExitRightCurbeOffset);
 				}
 			}
 			else if (is_reverse)
 			{
 				if (reverseLink != null)
 				{
-					shift = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6] + reverseLink.Geometry.LinkExitRightCurbeOffset;
+					shift = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6] + reverseLink.Geometry.LinkExitRightCurbeOffset;
 				}
 				else
 				{
-					shift = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6];
+					shift = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6];
 				}
 			}
 			else
 			{
-				shift = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6] + this.Geometry.LinkExitRightCurbeOffset;
+				shift = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[6] + this.Geometry.LinkExitRightCurbeOffset;
 			}
 			StationInfo sinfo = default(StationInfo);
 			sinfo.station = 0;
@@ -151,7 +152,7 @@ namespace SynchroStudio.Graphics
 			{
 				is_reverse = false;
 			}
-			int shift = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[14] / 4;
+			int shift = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[14] / 4;
 			int distoturn;
 			if (this.mLinkApproach.mVolDiagramSwitchPosition)
 			{
@@ -248,7 +249,7 @@ namespace SynchroStudio.Graphics
 			int remain_life = this.mPedestrianRemainLife[(int)n, (int)j];
 			if (is_reverse_link)
 			{
-				if (j == SIM_PedestrianDirection.SIMPED_CROSSWALK)
+				if (j == SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT)
 				{
 					clear_entry_time = remain_life - (this.Geometry.PedestrianWalkDuration - this.Geometry.PedEnterReverceLaneTime[lane_id]);
 					clear_exit_time = remain_life - (this.Geometry.PedestrianWalkDuration - this.Geometry.PedExitReverceLaneTime[lane_id]);
@@ -259,7 +260,7 @@ namespace SynchroStudio.Graphics
 					clear_exit_time = remain_life - this.Geometry.PedEnterReverceLaneTime[lane_id];
 				}
 			}
-			else if (j == SIM_PedestrianDirection.SIMPED_CROSSWALK)
+			else if (j == SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT)
 			{
 				clear_entry_time = remain_life - this.Geometry.PedExitLaneTime[lane_id];
 				clear_exit_time = remain_life - this.Geometry.PedEnterLaneTime[lane_id];
@@ -269,7 +270,7 @@ namespace SynchroStudio.Graphics
 				clear_entry_time = remain_life - (this.Geometry.PedestrianWalkDuration - this.Geometry.PedEnterLaneTime[lane_id]);
 				clear_exit_time = remain_life - (this.Geometry.PedestrianWalkDuration - this.Geometry.PedExitLaneTime[lane_id]);
 			}
-			if (!check_start && n == SIM_PedestrianType.SIMPED_TELEVAL_GUARD5)
+			if (!check_start && n == SIM_PedestrianType.SIM_READY_PED)
 			{
 				if (this.mPedestrianIsWaiting[(int)j])
 				{
@@ -353,9 +354,9 @@ namespace SynchroStudio.Graphics
 			vPed.pts = new PointInfoF[2];
 			if (NetManagerHelper.gNetManager.vehColors != 4)
 			{
-				for (SIM_PedestrianType i = SIM_PedestrianType.SIMPED_AUDIBLE; i <= SIM_PedestrianType.SIMPED_TELEVAL_GUARD5; ++i)
+				for (SIM_PedestrianType i = SIM_PedestrianType.SIM_FIRST_PED; i <= SIM_PedestrianType.SIM_READY_PED; ++i)
 				{
-					for (SIM_PedestrianDirection j = SIM_PedestrianDirection.SIMPED_CROSSWALK; j <= SIM_PedestrianDirection.SIMPED_SIDEWALK; ++j)
+					for (SIM_PedestrianDirection j = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; j <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; ++j)
 					{
 						if (this.mPedestrianRemainLife[(int)i, (int)j] > 0)
 						{
@@ -373,9 +374,9 @@ namespace SynchroStudio.Graphics
 			vPed.pts = new PointInfoF[2];
 			if (NetManagerHelper.gNetManager.vehColors != 4)
 			{
-				for (SIM_PedestrianType i = SIM_PedestrianType.SIMPED_AUDIBLE; i <= SIM_PedestrianType.SIMPED_TELEVAL_GUARD5; ++i)
+				for (SIM_PedestrianType i = SIM_PedestrianType.SIM_FIRST_PED; i <= SIM_PedestrianType.SIM_READY_PED; ++i)
 				{
-					for (SIM_PedestrianDirection j = SIM_PedestrianDirection.SIMPED_CROSSWALK; j <= SIM_PedestrianDirection.SIMPED_SIDEWALK; ++j)
+					for (SIM_PedestrianDirection j = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; j <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; ++j)
 					{
 						if (this.mPedestrianRemainLife[(int)i, (int)j] > 0)
 						{
@@ -393,9 +394,9 @@ namespace SynchroStudio.Graphics
 
 		public void ReadLinkHistoryRecord(SimPedestrianRecord vPed)
 		{
-			for (SIM_PedestrianType i = SIM_PedestrianType.SIMPED_AUDIBLE; i <= SIM_PedestrianType.SIMPED_TELEVAL_GUARD5; ++i)
+			for (SIM_PedestrianType i = SIM_PedestrianType.SIM_FIRST_PED; i <= SIM_PedestrianType.SIM_READY_PED; ++i)
 			{
-				for (SIM_PedestrianDirection j = SIM_PedestrianDirection.SIMPED_CROSSWALK; j <= SIM_PedestrianDirection.SIMPED_SIDEWALK; ++j)
+				for (SIM_PedestrianDirection j = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; j <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; ++j)
 				{
 					this.mPedestrianRemainLife[(int)i, (int)j] = vPed.pedPosns[(int)i * 2 + (int)j];
 					if (this.mPedestrianRemainLife[0, 0] != 0 || this.mPedestrianRemainLife[0, 1] != 0)
@@ -408,7 +409,7 @@ namespace SynchroStudio.Graphics
 
 		public void ReadStats(FileStream bf, int run)
 		{
-			for (DirectionEnum iMovesRead = DirectionEnum.DirectionLeft; iMovesRead <= DirectionEnum.DirectionThru; iMovesRead += 1)
+			for (DirectionEnum iMovesRead = DirectionEnum.LN_U_TURN; iMovesRead <= DirectionEnum.LN_RIGHT_TURN_2; iMovesRead += 1)
 			{
 				if (this.mDirectionsStatInfo[(int)iMovesRead] != null)
 				{
@@ -454,7 +455,7 @@ namespace SynchroStudio.Graphics
 		{
 			int lanes_counter = 0;
 			this.clearDetectorInfo();
-			for (DirectionEnum i = DirectionEnum.DirectionLeft; i <= DirectionEnum.DirectionThru; i += 1)
+			for (DirectionEnum i = DirectionEnum.LN_U_TURN; i <= DirectionEnum.LN_RIGHT_TURN_2; i += 1)
 			{
 				CoreLaneGroup lngrp = this.mLinkApproach.lngrps[(int)i];
 				if (lngrp != null)
@@ -469,7 +470,7 @@ namespace SynchroStudio.Graphics
 							this.mLanes[k].mLDI.mDetectorsNumber = lngrp.mDetectsNumber;
 							for (int l = 0; l <= lngrp.mDetectsNumber - 1; l++)
 							{
-								this.mLanes[k].mLDI.mDetectors[l] = lngrp.mLaneGroupDetects[l].Clone();
+								this.mLanes[k].mLDI.mDetectors[l] = (DetectInfo)lngrp.mLaneGroupDetects[l].Clone();
 								this.mLanes[k].mLDI.mDetectors[l].mDetectorSize = (short)(this.mLanes[k].mLDI.mDetectors[l].mDetectorSize * 10);
 								this.mLanes[k].mLDI.mDetectors[l].mDetectorPosition = (short)(this.mLanes[k].mLDI.mDetectors[l].mDetectorPosition * 10);
 								this.mLanes[k].mLDI.mDetectors[l].channels[0] = lngrp.mLaneGroupDetects[l].channels[Math.Min(3, k - lanes_counter)];
@@ -483,7 +484,7 @@ namespace SynchroStudio.Graphics
 
 		public void SetPedestrianReadiness()
 		{
-			for (SIM_PedestrianDirection j = SIM_PedestrianDirection.SIMPED_CROSSWALK; j <= SIM_PedestrianDirection.SIMPED_SIDEWALK; ++j)
+			for (SIM_PedestrianDirection j = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; j <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; ++j)
 			{
 				this.mPedestrianIsReady[(int)j] = ((this.mPedestrianRemainLife[2, (int)j] > 0) ? true : false);
 			}
@@ -499,7 +500,7 @@ namespace SynchroStudio.Graphics
 			CoreNode curnode = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(this.mLinkNodeId);
 			TInterval intvl = NetManagerHelper.gNetManager.GetCurIntvl();
 			this.mUseOD = false;
-			for (eFleet j = eFleet.fleetPassengerCar; j <= eFleet.fleetTruck; j++)
+			for (eFleet j = eFleet.FL_CAR; j <= eFleet.FL_HV; j++)
 			{
 				this.mVolAdd[(int)j] = 0;
 				this.mVolAddTop[(int)j] = 0;
@@ -516,7 +517,7 @@ namespace SynchroStudio.Graphics
 					int adjacent_nodeid = curnode.GetAdjacentNodeId(this.mLinkApproachId);
 					CoreNode adjacent_node = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(adjacent_nodeid);
 					this.mVolDown[(int)j] = 0;
-					for (DirectionEnum i = DirectionEnum.DirectionLeft; i <= DirectionEnum.DirectionThru; i += 1)
+					for (DirectionEnum i = DirectionEnum.LN_U_TURN; i <= DirectionEnum.LN_RIGHT_TURN_2; i += 1)
 					{
 						this.mVolDest[(int)j, (int)i] = 0;
 						if (this.mLinkApproach.lngrps[(int)i] != null)
@@ -578,7 +579,7 @@ namespace SynchroStudio.Graphics
 								if (bendnext is CoreIntersection)
 								{
 									this.mVolDown[(int)j] = 0;
-									for (DirectionEnum i = DirectionEnum.DirectionLeft; i <= DirectionEnum.DirectionThru; i += 1)
+									for (DirectionEnum i = DirectionEnum.LN_U_TURN; i <= DirectionEnum.LN_RIGHT_TURN_2; i += 1)
 									{
 										if (bendnext.GetLG(approach_index, i) != null)
 										{

@@ -79,7 +79,7 @@ namespace SynchroStudio.Graphics
 				remainlen = (double)this.Geometry.PedestrianPathLength;
 			}
 
-			bool flag3 = j == SIM_PedestrianDirection.LeftToRight;
+			bool flag3 = j == SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT;
 			if (flag3)
 			{
 				si_ped.station = (double)this.Geometry.PedestrianPathLength - remainlen;
@@ -141,13 +141,13 @@ namespace SynchroStudio.Graphics
 			{
 				remainlen2 = (double)this.Geometry.PedestrianPathLength;
 			}
-			bool flag5 = j == SIM_PedestrianDirection.LeftToRight;
+			bool flag5 = j == SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT;
             if (flag5)
 			{
 				si_sideWalk.offset = SynchroDesktopSession.ProjectModel.ProjectParameters.gPedOffset;
 				si_sideWalk.station = (double)this.Geometry.PedestrianPathLength - remainlen;
 				LineCalcFloatUnitUnit.StationOffsetToPointIF(li_ped, si_sideWalk, ref pedi.pts[0]);
-				bool flag6 = n == SIM_PedestrianType.Bicycle || remainlen == remainlen2;
+				bool flag6 = n == SIM_PedestrianType.SIM_READY_PED || remainlen == remainlen2;
                 if (flag6)
 				{
                     pedi.speed = 0;
@@ -164,7 +164,7 @@ namespace SynchroStudio.Graphics
 				si_sideWalk.offset = -SynchroDesktopSession.ProjectModel.ProjectParameters.gPedOffset;
 				si_sideWalk.station = remainlen;
 				LineCalcFloatUnitUnit.StationOffsetToPointIF(li_ped, si_sideWalk, ref pedi.pts[0]);
-				bool flag7 = n == SIM_PedestrianType.Bicycle || remainlen == remainlen2;
+				bool flag7 = n == SIM_PedestrianType.SIM_READY_PED || remainlen == remainlen2;
                 if (flag7)
 				{
 					pedi.speed = 0;
@@ -199,7 +199,7 @@ namespace SynchroStudio.Graphics
             bool flag2 = isSimTrafficLaunch;
 			if (!flag2)
 			{
-                this.VolDiagram = new TVolDiagram(this.mLinkApproach, this.mLinkApproach.mApproachNet);
+                this.VolDiagram = new TVolDiagram(this.mLinkApproach, (CoreNetwork)this.mLinkApproach.mApproachNet);
 				li_draw = this.FindVolDiagramLineInfo(ref flag, -1.0);
 				linecalc6Unit.CalcLineInfo(ref li_draw);
 				this.VolDiagram.SetVolDiagramPosition(li_draw, flag, this.mLinkApproach.mVolDiagramSwitchPosition);
@@ -377,7 +377,7 @@ namespace SynchroStudio.Graphics
 							}
 							linecalc6Unit.CalcLineInfo(ref liA);
 							linecalc6Unit.PointToStationOffset(liA, SpPTs[0], ref si_ext);
-							si_ext.station = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[5];
+							si_ext.station = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[5];
 							linecalc6Unit.StationOffsetToPoint(liA, si_ext, ref SpPTs[3]);
 							si_ext.offset = 0;
 							linecalc6Unit.StationOffsetToPoint(liA, si_ext, ref SpPTs[2]);

@@ -9,7 +9,7 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Models.V12.Core;
 using static SynchroStudio.Common.Constants.ColorConstants;
-using LinkLaneUnit;
+using SynchroStudioCore.Models.V12.Geometry;
 
 namespace SynchroStudio.Graphics
 {
@@ -180,10 +180,10 @@ namespace SynchroStudio.Graphics
             if (b3d)
             {
                 //write ped pos history
-                for (SIM_PedestrianType pedTp = SIM_PedestrianType.SIM_PED_VEH_CONFLICT; pedTp <= SIM_PedestrianType.SIM_PED_NO_CONFLICT; pedTp++)
+                for (SIM_PedestrianType pedTp = SIM_PedestrianType.SIM_FIRST_PED; pedTp <= SIM_PedestrianType.SIM_READY_PED; pedTp++)
                 {
-                    for (SIM_PedestrianDirection pedDir = SIM_PedestrianDirection.SIM_PED_DIR_LEFT;
-                        pedDir <= SIM_PedestrianDirection.SIM_PED_DIR_RIGHT;
+                    for (SIM_PedestrianDirection pedDir = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT;
+                        pedDir <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT;
                         pedDir++)
                     {
                         if (mPedestrianRemainLife[(int)pedTp, (int)pedDir] > 0)
@@ -195,26 +195,26 @@ namespace SynchroStudio.Graphics
                             r.mPedInfoTag = (byte)'D';
                             r.size = (short)(Marshal.SizeOf<double>() - 4);      //temp remember this length!
 
-                            if (pedTp == SIM_PedestrianType.SIM_PED_CROSSTOP)
+                            if (pedTp == SIM_PedestrianType.SIM_LAST_PED)
                             {
-                                if (mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_PED_CROSSTOP, (int)pedDir] == -1)
+                                if (mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_LAST_PED, (int)pedDir] == -1)
                                 {
                                     hist.mCurrentPedId = hist.mCurrentPedId + 1;
-                                    mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_PED_CROSSTOP, (int)pedDir] = hist.mCurrentPedId;
+                                    mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_LAST_PED, (int)pedDir] = hist.mCurrentPedId;
                                 }
 
-                                r.id = mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_PED_CROSSTOP, (int)pedDir];
+                                r.id = (short)mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_LAST_PED, (int)pedDir];
                             }
                             else
                             {
-                                if (mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_PED_VEH_CONFLICT, (int)pedDir] == -1
-                                    && mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_PED_CROSSTOP, (int)pedDir] == -1)
+                                if (mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_FIRST_PED, (int)pedDir] == -1
+                                    && mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_LAST_PED, (int)pedDir] == -1)
                                 {
                                     hist.mCurrentPedId = hist.mCurrentPedId + 1;
-                                    mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_PED_VEH_CONFLICT, (int)pedDir] = hist.mCurrentPedId;
+                                    mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_FIRST_PED, (int)pedDir] = hist.mCurrentPedId;
                                 }
 
-                                r.id = mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_PED_VEH_CONFLICT, (int)pedDir];
+                                r.id = (short)mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_FIRST_PED, (int)pedDir];
                             }
 
                             r.node = (short)mLinkNodeId;
@@ -223,14 +223,14 @@ namespace SynchroStudio.Graphics
                         }
                         else
                         {
-                            if (pedTp == SIM_PedestrianType.SIM_PED_CROSSTOP)
+                            if (pedTp == SIM_PedestrianType.SIM_LAST_PED)
                             {
-                                mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_PED_CROSSTOP, (int)pedDir] = -1;
+                                mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_LAST_PED, (int)pedDir] = -1;
                             }
-                            else if (mPedestrianRemainLife[(int)SIM_PedestrianType.SIM_PED_VEH_CONFLICT, (int)pedDir] <= 0
-                                && mPedestrianRemainLife[(int)SIM_PedestrianType.SIM_PED_NO_CONFLICT, (int)pedDir] <= 0)
+                            else if (mPedestrianRemainLife[(int)SIM_PedestrianType.SIM_FIRST_PED, (int)pedDir] <= 0
+                                && mPedestrianRemainLife[(int)SIM_PedestrianType.SIM_READY_PED, (int)pedDir] <= 0)
                             {
-                                mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_PED_VEH_CONFLICT, (int)pedDir] = -1;
+                                mLinkPedestrianIndex[(int)SIM_PedestrianType.SIM_FIRST_PED, (int)pedDir] = -1;
                             }
                         }
                     }
@@ -245,17 +245,17 @@ namespace SynchroStudio.Graphics
                 }
                 LinkDoctoredVol.gPedestrianRecord.node = (short)mLinkNodeId;
                 LinkDoctoredVol.gPedestrianRecord.link = Convert.ToByte(mLinkApproachId);
-                for (SIM_PedestrianType pedTp = SIM_PedestrianType.SIM_PED_VEH_CONFLICT; pedTp <= SIM_PedestrianType.SIM_PED_NO_CONFLICT; pedTp++)
+                for (SIM_PedestrianType pedTp = SIM_PedestrianType.SIM_FIRST_PED; pedTp <= SIM_PedestrianType.SIM_READY_PED; pedTp++)
                 {
-                    for (SIM_PedestrianDirection pedDir = SIM_PedestrianDirection.SIM_PED_DIR_LEFT;
-                        pedDir <= SIM_PedestrianDirection.SIM_PED_DIR_RIGHT;
+                    for (SIM_PedestrianDirection pedDir = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT;
+                        pedDir <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT;
                         pedDir++)
                     {
                         LinkDoctoredVol.gPedestrianRecord.pedPosns[(int)pedTp * 2 + (int)pedDir] = (ushort)mPedestrianRemainLife[(int)pedTp, (int)pedDir];
                     }
                 }
                 buffer = MarshalHelper.StructToBytes(LinkDoctoredVol.gPedestrianRecord);
-                hist.AddRecord(buffer, SIM_HistoryRecordType.HR_PedestrianGroup);
+                hist.AddRecord(buffer, SIM_HistoryRecordType.SIM_PED_LINK_RECORD);
             }
         }
         #endregion Write Data en U /TtraHistoryManager
@@ -285,13 +285,13 @@ namespace SynchroStudio.Graphics
 
         public void WriteStats(FileStream bf)
         {
-            for (DirectionEnum j = DirectionEnum.DIR_UTURN; j <= DirectionEnum.DIR_LEFTLLEFT + 1; j++)
+            for (DirectionEnum j = DirectionEnum.LN_U_TURN; j <= DirectionEnum.LN_RIGHT_TURN + 1; j++)
             {
                 if (mDirectionsStatInfo[(int)j] != null)
                 {
                     mDirectionsStatInfo[(int)j].WriteStatInfo(bf);
                 }
-                for (DirectionEnum k = DirectionEnum.DIR_RIGHTLRIGHT; k <= DirectionEnum.DIR_LEFTLLEFT; k++)
+                for (DirectionEnum k = DirectionEnum.LN_LEFT_TURN; k <= DirectionEnum.LN_RIGHT_TURN; k++)
                 {
                     if (mChangeDirectionsStatInfo[(int)k, (int)j] != null)
                     {
@@ -442,13 +442,13 @@ namespace SynchroStudio.Graphics
             }
 
             //调整岛的右转岛弧线
-            img.AddArc(NetManagerHelper.gNetManager.mLayers[3], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3],
+            img.AddArc(NetManagerHelper.gNetManager.mLayers[3], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3],
                             Geometry.RTOutRightCurbRadius, Geometry.RTRadiusCenterPoint, Geometry.RTOutFinishRightPoint, Geometry.RTOutStartRightPoint);
-            img.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3],
+            img.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3],
                                 Geometry.RTOutStartLeftPoint, Geometry.RTOutRoadJuncturePoint);
-            img.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3],
+            img.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3],
                                 Geometry.RTOutRoadJuncturePoint, Geometry.RTOutFinishLeftPoint);
-            img.AddArc(NetManagerHelper.gNetManager.mLayers[3], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3],
+            img.AddArc(NetManagerHelper.gNetManager.mLayers[3], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3],
                             Geometry.RTOutLeftCurbRadius, Geometry.RTRadiusCenterPoint, Geometry.RTOutFinishLeftPoint, Geometry.RTOutStartLeftPoint);
 
 
@@ -466,7 +466,7 @@ namespace SynchroStudio.Graphics
                     refPt = Geometry.RTRadiusCenterPoint;
                     refPt.x = refPt.x + DelphiFunctions.MulDiv(Geometry.RTOutFinishRightPoint.x - Geometry.RTRadiusCenterPoint.x, lstep, Geometry.RTOutRightCurbRadius);
                     refPt.y = refPt.y + DelphiFunctions.MulDiv(Geometry.RTOutFinishRightPoint.y - Geometry.RTRadiusCenterPoint.y, lstep, Geometry.RTOutRightCurbRadius);
-                    img.AddArc(NetManagerHelper.gNetManager.mLayers[2], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2],
+                    img.AddArc(NetManagerHelper.gNetManager.mLayers[2], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2],
                         lstep, Geometry.RTRadiusCenterPoint, refPt, startPt);
                 }
             }

@@ -35,9 +35,9 @@ namespace SynchroStudio.Graphics
                     if (img is SimSceneFile)
                     {
                         station.offset +=
-                            NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
+                            (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
                         station.station -=
-                            NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
+                            (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
                     }
                     else
                     {
@@ -50,8 +50,8 @@ namespace SynchroStudio.Graphics
                     if (img is SimSceneFile)
                     {
                         station.offset = Geometry.LinkExitRightCurbeOffset +
-                                         NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
-                        station.station = Math.Min(station2, station.station) - NetManagerHelper.gNetManager
+                                         (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
+                        station.station = Math.Min(station2, station.station) - (int)NetManagerHelper.gNetManager
                                               .mNetTerrainItemsSizes[13];
                     }
                     else
@@ -75,12 +75,12 @@ namespace SynchroStudio.Graphics
                 }
 
                 if (nd.mApproachs[mLinkApproachId].approachScenario.mApproachUnsigType ==
-                    SIM_UnsigAproachType.sgTypeIndependent)
+                    SIM_UnsigAproachType.UNSIGNAL_STOP)
                 {
                     MakeSign(pnt, angle, line2, true, img);
                 }
                 else if (nd.mApproachs[mLinkApproachId].approachScenario.mApproachUnsigType ==
-                         SIM_UnsigAproachType.sgTypeDependent)
+                         SIM_UnsigAproachType.UNSIGNAL_YIELD)
                 {
                     MakeSign(pnt, angle, line2, false, img);
                 }
@@ -94,7 +94,7 @@ namespace SynchroStudio.Graphics
                 if (img is SimSceneFile)
                 {
                     station.station = Geometry.RTOutRightCurbRadius -
-                                      NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
+                                      (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[13];
                 }
                 else
                 {
@@ -133,11 +133,11 @@ namespace SynchroStudio.Graphics
             TStatInfo sharedInfo = new TStatInfo();
             switch (md)
                 {
-                    case eMapDisplay.mdDelay_100veh:
-                    case eMapDisplay.mdDelay_Stops:
-                    case eMapDisplay.mdStops_100veh:
+                    case eMapDisplay.mdDelay:
+                    case eMapDisplay.mdStopDelay:
+                    case eMapDisplay.mdStops:
                     case eMapDisplay.mdSpeed:
-                    case eMapDisplay.mdFuelConsumption:
+                    case eMapDisplay.mdFuel:
                         {
                             for (int i = 0; i <= Geometry.LinkLanesNumberAtExit - 1; i++)
                             {
@@ -151,7 +151,7 @@ namespace SynchroStudio.Graphics
                                         {
                                             switch (md)
                                             {
-                                                case eMapDisplay.mdDelay_100veh:
+                                                case eMapDisplay.mdDelay:
                                                 {
                                                     if (curIntervalStatInfo.mServedVehsNumber == 0)
                                                     {
@@ -186,7 +186,7 @@ namespace SynchroStudio.Graphics
                                                 }
                                                     break;
 
-                                                case eMapDisplay.mdDelay_Stops:
+                                                case eMapDisplay.mdStopDelay:
                                                 {
                                                     if (curIntervalStatInfo.mServedVehsNumber == 0)
                                                     {
@@ -222,7 +222,7 @@ namespace SynchroStudio.Graphics
                                                 }
                                                     break;
 
-                                                case eMapDisplay.mdStops_100veh:
+                                                case eMapDisplay.mdStops:
                                                 {
                                                     if (curIntervalStatInfo.mServedVehsNumber == 0)
                                                     {
@@ -334,7 +334,7 @@ namespace SynchroStudio.Graphics
                                                 }
                                                     break;
 
-                                                case eMapDisplay.mdFuelConsumption:
+                                                case eMapDisplay.mdFuel:
                                                 {
                                                     if (curIntervalStatInfo.fuel == 0)
                                                     {
@@ -418,7 +418,7 @@ namespace SynchroStudio.Graphics
                         }
                         break; // mapstats done
 
-                    case eMapDisplay.mdHotSpotStorage:
+                    case eMapDisplay.mdQueue:
                         for (int i = 0; i <= Geometry.LinkLanesNumberAtExit - 1; i++)
                         {
                             curIntervalStatInfo = mLanesStatInfo[i].GetInterval(iv);
@@ -503,10 +503,10 @@ namespace SynchroStudio.Graphics
 
                         break;
 
-                    case eMapDisplay.mdHotSpotTmc:
+                    case eMapDisplay.mdBackLog:
                     {
                         sharedInfo = new TStatInfo();
-                        for (DirectionEnum iCol = DirectionEnum.dirLeft;iCol <= DirectionEnum.dirThru; iCol++ )
+                        for (DirectionEnum iCol = DirectionEnum.LN_U_TURN;iCol <= DirectionEnum.LN_RIGHT_TURN_2; iCol++ )
                         {
                             if (mDirectionsStatInfo[(int)iCol] != null)
                             {
@@ -567,7 +567,7 @@ namespace SynchroStudio.Graphics
                     }
                         break;
 
-                    case eMapDisplay.mdHotSpotStddev:
+                    case eMapDisplay.mdQueueLength:
                         for (int i = 0; i <= Geometry.LinkLanesNumberAtExit - 1; i++)
                         {
                             curIntervalStatInfo = mLanesStatInfo[i].GetInterval(iv);
@@ -623,7 +623,7 @@ namespace SynchroStudio.Graphics
                 tempLaneIntVehNum[i] = 0;
             }
 
-            for (DirectionEnum j = DirectionEnum.dirLeft; j <= DirectionEnum.dirThru; j++)
+            for (DirectionEnum j = DirectionEnum.LN_U_TURN; j <= DirectionEnum.LN_RIGHT_TURN_2; j++)
             {
                 tempIntVehNum[(int)j] = 0;
                 tempIntWaitVehNum[(int)j] = 0;
@@ -655,13 +655,13 @@ namespace SynchroStudio.Graphics
                 DirectionEnum key;
                 while (v != null)
                 {
-                    if (v.mVehRouteDirections[1] <= DirectionEnum.dirThru)
+                    if (v.mVehRouteDirections[1] <= DirectionEnum.LN_RIGHT_TURN_2)
                     {
                         key = v.mVehRouteDirections[1];
                     }
                     else
                     {
-                        key = DirectionEnum.dirThru;
+                        key = DirectionEnum.LN_THRU;
                     }
 
                     if (v.mCurLaneId < 0)
@@ -680,7 +680,7 @@ namespace SynchroStudio.Graphics
 
             firstIntervalFlag = (interval == NetManagerHelper.gNetManager.nSeedIntvls());
 
-            for (DirectionEnum j = DirectionEnum.dirLeft; j <= DirectionEnum.dirThru; j++)
+            for (DirectionEnum j = DirectionEnum.LN_U_TURN; j <= DirectionEnum.LN_RIGHT_TURN_2; j++)
             {
                 if (mDirectionsStatInfo[(int)j] != null)
                 {
@@ -692,8 +692,8 @@ namespace SynchroStudio.Graphics
                     sumWaitDelays += record.mIntvlWaitToEnterDelay;
                     sumStops += record.mIntvlStopDelay;
                     // make sure change directions are empty
-                    for (DirectionEnum d2 = DirectionEnum.dirRightChange;
-                         d2 <= DirectionEnum.dirThruChange;
+                    for (DirectionEnum d2 = DirectionEnum.LN_LEFT_TURN;
+                         d2 <= DirectionEnum.LN_RIGHT_TURN;
                          d2++)
                     {
                         mChangeDirectionsStatInfo[(int)d2, (int)j].AddCurIntervalStatInfo(interval,
@@ -715,12 +715,12 @@ namespace SynchroStudio.Graphics
 
         public void EndLinkTick(int interval)
         {
-            for (DirectionEnum i = DirectionEnum.dirLeft; i <= DirectionEnum.dirThru; i++)
+            for (DirectionEnum i = DirectionEnum.LN_U_TURN; i <= DirectionEnum.LN_RIGHT_TURN_2; i++)
             {
                 if (mDirectionsStatInfo[(int)i] != null)
                 {
                     mDirectionsStatInfo[(int)i].EndStatInfoTick(interval);
-                    for (DirectionEnum j = DirectionEnum.dirRightChange; j <= DirectionEnum.dirThruChange; j++)
+                    for (DirectionEnum j = DirectionEnum.LN_LEFT_TURN; j <= DirectionEnum.LN_RIGHT_TURN; j++)
                     {
                         mChangeDirectionsStatInfo[(int)j, (int)i].EndStatInfoTick(interval);
                     }

@@ -140,7 +140,7 @@ namespace SynchroStudioCore.SimTraffic
                             outp_num = 0;
                             Geometry.AddLinkBezierOutline(ref outline_pts, ref outp_num);
 
-                            scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[3], -2, outline_pts, outp_num, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3]);
+                            scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[3], -2, outline_pts, outp_num, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3], false);
                             if (mLinkApproach.TWLTL > 0)
                             {
                                 if (Geometry.LeftStorageLanesNum > 0)
@@ -170,7 +170,7 @@ namespace SynchroStudioCore.SimTraffic
                                     Geometry.AddBezSegmentEx(ref outline_pts, ref outp_num, Geometry.BezPts,
                                         Geometry.LeftSideSIs[11], Geometry.LeftSideSIs[8]);
                                 }
-                                scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[4], -2, outline_pts, outp_num, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4]);
+                                scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[4], -2, outline_pts, outp_num, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], false);
                             }
 
                             first = 0;
@@ -198,7 +198,7 @@ namespace SynchroStudioCore.SimTraffic
                                 }
                                 outp_num = 0;
                                 Geometry.AddBezSegmentEx(ref outline_pts, ref outp_num, Geometry.BezPts, si2, si1);
-                                scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[2], -2, outline_pts, outp_num, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2]);
+                                scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[2], -2, outline_pts, outp_num, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2], false);
 
                             }
 
@@ -222,7 +222,7 @@ namespace SynchroStudioCore.SimTraffic
                                     }
                                     outp_num = 0;
                                     Geometry.AddBezSegmentEx(ref outline_pts, ref outp_num, Geometry.BezPts, si1, si2);
-                                    scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[2], -2, outline_pts, outp_num, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2]);
+                                    scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[2], -2, outline_pts, outp_num, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2], false);
                                 }
                                 si2.station = si2.station - SynchroDesktopSession.ProjectModel.ProjectParameters.mDashIntv;
                                 while (si2.station >= dist)
@@ -231,7 +231,7 @@ namespace SynchroStudioCore.SimTraffic
                                     si2.station = si2.station + SynchroDesktopSession.ProjectModel.ProjectParameters.mDashLength;
                                     outp_num = 0;
                                     Geometry.AddBezSegmentEx(ref outline_pts, ref outp_num, Geometry.BezPts, si1, si2);
-                                    scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[2], -2, outline_pts, outp_num, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2]);
+                                    scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[2], -2, outline_pts, outp_num, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2], false);
                                     si2.station = si2.station - SynchroDesktopSession.ProjectModel.ProjectParameters.mDashIntv - SynchroDesktopSession.ProjectModel.ProjectParameters.mDashLength;
                                 }
                             }
@@ -258,7 +258,7 @@ namespace SynchroStudioCore.SimTraffic
                                 }
                                 outp_num = 0;
                                 Geometry.AddBezSegmentEx(ref outline_pts, ref outp_num, Geometry.BezPts, si1, si2);
-                                scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[2], -2, outline_pts, outp_num, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2]);
+                                scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[2], -2, outline_pts, outp_num, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[2], false);
                             }
                         }
                         return;
@@ -274,7 +274,7 @@ namespace SynchroStudioCore.SimTraffic
                         }
                         else
                         {
-                            scene.AddBezier(NetManagerHelper.gNetManager.mLayers[4], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.BezPts);
+                            scene.AddBezier(NetManagerHelper.gNetManager.mLayers[4], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.BezPts);
                         }
                     }
                 }
@@ -519,7 +519,7 @@ namespace SynchroStudioCore.SimTraffic
             neo_pts_n = 0;
             Geometry.AddBezSegmentEx(ref neo_pts, ref neo_pts_n, Geometry.BezPts, si1, si2);
 
-            img.AddPolyline(NetManagerHelper.gNetManager.mLayers[4], -2, neo_pts, neo_pts_n, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4]);
+            img.AddPolyline(NetManagerHelper.gNetManager.mLayers[4], -2, neo_pts, neo_pts_n, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], false);
             si1.offset = si1.offset - 2 * dash_width;
             si2.offset = si2.offset - 2 * dash_width;
 
@@ -535,7 +535,7 @@ namespace SynchroStudioCore.SimTraffic
                 mm1.offset = (int)(si1.offset + Math.Round((double)((si2.offset - si1.offset) * (mm1.station - si1.station)) / (double)(si2.station - si1.station), MidpointRounding.ToEven));
                 neo_pts_n = 0;
                 Geometry.AddBezSegmentEx(ref neo_pts, ref neo_pts_n, Geometry.BezPts, si, mm1);
-                img.AddPolyline(NetManagerHelper.gNetManager.mLayers[4], -2, neo_pts, neo_pts_n, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4]);
+                img.AddPolyline(NetManagerHelper.gNetManager.mLayers[4], -2, neo_pts, neo_pts_n, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], false);
             }
 
         }

@@ -44,15 +44,15 @@ namespace SynchroStudio.Graphics
             {
                 lineInfo2.p1 = pt;
                 lineInfo2.p2 = lineInfo2.p1;
-                lineInfo2.p2.z += CommonConstants.gSignHeight * NetManagerHelper.gNetManager.adjust / 2;
-                img.AddLine(NetManagerHelper.gNetManager.mLayers[(int)TerrainItems.MainStopPole], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.MainStopPole] / 2, lineInfo2.p1, lineInfo2.p2);
+                lineInfo2.p2.z += (int)(CommonConstants.gSignHeight * NetManagerHelper.gNetManager.adjust / 2);
+                img.AddLine(NetManagerHelper.gNetManager.mLayers[(int)TerrainItems.MainStopPole], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.MainStopPole] / 2, lineInfo2.p1, lineInfo2.p2);
             }
 
             if (bStop)
             {
                 if (flag3)
                 {
-                    stopYieldSignSize = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.StopYieldSign];
+                    stopYieldSignSize = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.StopYieldSign];
                     var stopSignPoleThickness = NetManagerHelper.gNetManager
                                                 .mNetTerrainItemsSizes[(int)TerrainItems.MainStopPole] / 2;
                     for (i = 0; i <= 7; i++)
@@ -108,8 +108,8 @@ namespace SynchroStudio.Graphics
 
             if (flag3)
             {
-                stopYieldSignSize = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.StopYieldSign];
-                size = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.MainStopPole] / 2;
+                stopYieldSignSize = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.StopYieldSign];
+                size = (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.MainStopPole] / 2;
                 for (i = 0; i <= 1; i++)
                 {
                     if (i == 1)
@@ -298,7 +298,7 @@ namespace SynchroStudio.Graphics
         {
             DirectionEnum num = 0;
             num = 0;
-            for (DirectionEnum num2 = DirectionEnum.RightApproach - 1; num2 >= DirectionEnum.Left; num2 -= 1)
+            for (DirectionEnum num2 = DirectionEnum.LN_RIGHT_TURN - 1; num2 >= DirectionEnum.LN_U_TURN; num2 -= 1)
             {
                 if (mLanes[ln].Geometry.LaneDirectionsSet.Contains(num2))
                 {
@@ -307,7 +307,7 @@ namespace SynchroStudio.Graphics
                 }
             }
 
-            for (DirectionEnum num3 = DirectionEnum.RightApproach; num3 <= DirectionEnum.ThroughApproach; num3 += 1)
+            for (DirectionEnum num3 = DirectionEnum.LN_RIGHT_TURN; num3 <= DirectionEnum.LN_RIGHT_TURN_2; num3 += 1)
             {
                 if (mLanes[ln].Geometry.LaneDirectionsSet.Contains(num3))
                 {
@@ -328,7 +328,7 @@ namespace SynchroStudio.Graphics
                 int num2;
                 TNode mOwnerTObject = this.mOwnerTObject;
 
-                for (DirectionEnum num4 = DirectionEnum.Left; num4 <= DirectionEnum.ThroughApproach; num4 += 1)
+                for (DirectionEnum num4 = DirectionEnum.LN_U_TURN; num4 <= DirectionEnum.LN_RIGHT_TURN_2; num4 += 1)
                 {
                     if (DirectionLanesExist(num4))
                     {
@@ -341,7 +341,7 @@ namespace SynchroStudio.Graphics
                             num3 = mOwnerTObject.mCoreNode.FindClassicThruApproachId(mLinkApproachId);
                         }
 
-                        if (num4 == DirectionEnum.Left)
+                        if (num4 == DirectionEnum.LN_U_TURN)
                         {
                             num3 = 0;
                         }
@@ -366,7 +366,7 @@ namespace SynchroStudio.Graphics
 
                         if (mNodeLink != null)
                         {
-                            for (var direction = DirectionEnum.Left; direction <= DirectionEnum.ThroughApproach;
+                            for (var direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2;
                                  direction += 1)
                             {
                                 if (!mNodeLink.DirectionLanesExist(direction) ||
@@ -416,7 +416,7 @@ namespace SynchroStudio.Graphics
 
             var num3 = default(double);
             TLink tlink2;
-            DirectionEnum rtThroughDirection = DirectionEnum.DirOff;
+            DirectionEnum rtThroughDirection = DirectionEnum.LN_NONE;
             rtThroughDirection = mLinkApproach.FindRightestDirection();
 
             tlink2 = NextLinkByDirection(rtThroughDirection);
@@ -472,7 +472,7 @@ namespace SynchroStudio.Graphics
 
             linecalc6Unit.OffsetLine(ref lineInfo2, maxLineLengthToDrawDash);
             img.AddLine(NetManagerHelper.gNetManager.mLayers[(int)TerrainItems.LaneInternalLines], -2,
-                        NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.LaneInternalLines],
+                        (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.LaneInternalLines],
                         lineInfo2.p1, lineInfo2.p2);
             linecalc6Unit.OffsetLine(ref lineInfo2, (-maxLineLengthToDrawDash) * 2);
 
@@ -493,7 +493,7 @@ namespace SynchroStudio.Graphics
 
                 linecalc6Unit.StationOffsetToPoint(lineInfo2, stationInfo, ref point2);
                 img.AddLine(NetManagerHelper.gNetManager.mLayers[(int)TerrainItems.LaneInternalLines], -2,
-                            NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.LaneInternalLines],
+                            (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.LaneInternalLines],
                             point1, point2);
             }
         }
@@ -504,7 +504,7 @@ namespace SynchroStudio.Graphics
             int lnApproachId = 0, scen, lgIncomingFlow, mTotalMovVol, mThruIncomingFlow;
             DirectionEnum approachDirection;
 
-            var approachNode = mLinkApproach.mApproachNode;
+            var approachNode = (CoreNode)mLinkApproach.mApproachNode;
             
             var adjacentNodeId = approachNode.FindNextIntersection(mLinkApproachId, ref lnApproachId, true);
             if (adjacentNodeId == 0)
@@ -533,7 +533,7 @@ namespace SynchroStudio.Graphics
                         continue;
 
                     approachDirection = adjacentNode.mApproachs[scen].FindDirectionToApproach(lnApproachId);
-                    if (approachDirection == DirectionEnum.DirOff)
+                    if (approachDirection == DirectionEnum.LN_NONE)
                         continue;
 
                     approachVolumes[scen] = LinkDoctoredVol.GetDoctoredVol(adjacentNode.GetLG(scen, approachDirection),
@@ -550,11 +550,11 @@ namespace SynchroStudio.Graphics
             for (scen = 1; scen <= 9; scen++)
             {
                 mThruIncomingFlow = approachVolumes[scen];
-                for (var direction = DirectionEnum.Left;
+                for (var direction = DirectionEnum.LN_U_TURN;
                      direction <= MaxVolumeDirection; direction += 1)
                 {
                     int num8 = mVolDest[(int)fl, (int)direction];
-                    if (direction <= DirectionEnum.ThroughApproach)
+                    if (direction <= DirectionEnum.LN_RIGHT_TURN_2)
                     {
                         if (mLinkApproach.lngrps[(int)direction] == null)
                         {
@@ -580,7 +580,7 @@ namespace SynchroStudio.Graphics
             for (int i = 1; i <= 5; i++)
             {
                 var num4 = 0;
-                for (var direction = DirectionEnum.Left; direction <= MaxVolumeDirection; direction += 1)
+                for (var direction = DirectionEnum.LN_U_TURN; direction <= MaxVolumeDirection; direction += 1)
                 {
                     var tempCheckSum = 0;
                     var volumeInDirection = mVolDest[(int)fl, (int)direction];
@@ -628,7 +628,7 @@ namespace SynchroStudio.Graphics
                     }
 
                     var num5 = 0;
-                    for (var direction = DirectionEnum.Left;
+                    for (var direction = DirectionEnum.LN_U_TURN;
                         direction <= MaxVolumeDirection;
                         direction += 1)
                     {
@@ -646,7 +646,7 @@ namespace SynchroStudio.Graphics
                         num5 = 1;
                     }
 
-                    for (DirectionEnum direction = DirectionEnum.Left;
+                    for (DirectionEnum direction = DirectionEnum.LN_U_TURN;
                          direction <= MaxVolumeDirection;
                          direction += 1)
                     {
@@ -667,7 +667,7 @@ namespace SynchroStudio.Graphics
                 if (num8 != 0)
                 {
                     var num5 = 0;
-                    for (var direction = DirectionEnum.Left;
+                    for (var direction = DirectionEnum.LN_U_TURN;
                          direction <= MaxVolumeDirection;
                          direction += 1)
                     {
@@ -680,7 +680,7 @@ namespace SynchroStudio.Graphics
 
             if (approachVolumes[5] < 10)
             {
-                for (var direction = DirectionEnum.Left;
+                for (var direction = DirectionEnum.LN_U_TURN;
                      direction <= MaxVolumeDirection;
                      direction += 1)
                 {
@@ -758,7 +758,7 @@ namespace SynchroStudio.Graphics
             int num2 = 33;
             img.AddText(NetManagerHelper.gNetManager.mLayers[(int)TerrainItems.LinkName],
                         NetManagerHelper.gNetManager.mStreetNameTextStyle, -2, pSt, num, text,
-                        NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.LinkName], num2,
+                        (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)TerrainItems.LinkName], num2,
                         SynchroColor.Transparent);
         }
         private void EnterTraffic()

@@ -7,7 +7,6 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Geometry;
 using System;
 using System.Runtime.InteropServices;
-using LinkLaneUnit;
 
 namespace SynchroStudio.Graphics
 {
@@ -128,13 +127,13 @@ namespace SynchroStudio.Graphics
 
             Geometry = mOwnerTObject.Geometry.GetLink(app_id);
 
-            for (i = DirectionEnum.Alight; i <= DirectionEnum.Channelized; i++)
+            for (i = DirectionEnum.LN_U_TURN; i <= DirectionEnum.LN_RIGHT_TURN_2; i++)
             {
                 mDirectionsStatInfo[(int)i] = null;
-                if (mLinkApproach != null && mLinkApproach.lngrps[(int)i] != null || i == DirectionEnum.Back)
+                if (mLinkApproach != null && mLinkApproach.lngrps[(int)i] != null || i == DirectionEnum.LN_THRU)
                 {
                     mDirectionsStatInfo[(int)i] = new TStatInfo();
-                    for (j = (int)DirectionEnum.LeftTurn; j <= (int)DirectionEnum.RightTurn; j++)
+                    for (j = (int)DirectionEnum.LN_LEFT_TURN; j <= (int)DirectionEnum.LN_RIGHT_TURN; j++)
                         mChangeDirectionsStatInfo[j, (int)i] = new TStatInfo();
                 }
             }
@@ -145,9 +144,9 @@ namespace SynchroStudio.Graphics
             mLinkPedestrianPhase = 0;
             SIM_PedestrianType k;
             SIM_PedestrianDirection l;
-            for (k = SIM_PedestrianType.Crosswalk; k <= SIM_PedestrianType.PedPrefix; k++)
+            for (k = SIM_PedestrianType.SIM_FIRST_PED; k <= SIM_PedestrianType.SIM_READY_PED; k++)
             {
-                for (l = SIM_PedestrianDirection.Oneway; l <= SIM_PedestrianDirection.Passive; l++)
+                for (l = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; l <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; l++)
                     mPedestrianRemainLife[(int)k, (int)l] = 0;
             }
 
@@ -161,8 +160,8 @@ namespace SynchroStudio.Graphics
             mPorkChopVehList = new TVehInfoList();
             if (mLinkApproachId == 0)
             {
-                mDestinationApproachIds[(int)DirectionEnum.Back] = 0;
-                mDestinationNodeIds[(int)DirectionEnum.Back] = 0;
+                mDestinationApproachIds[(int)DirectionEnum.LN_THRU] = 0;
+                mDestinationNodeIds[(int)DirectionEnum.LN_THRU] = 0;
             }
             else
             {
@@ -180,23 +179,23 @@ namespace SynchroStudio.Graphics
             if (rev_app_id == 0)
                 return;
             for (dir_app_id = 1; dir_app_id <= 9; dir_app_id++)
-                mOrigDirections[dir_app_id] = DirectionEnum.Back;
-            if (adj_node.mApproachs[rev_app_id].lngrps[(int)DirectionEnum.LeftTurn] != null)
-                mOrigDirections[adj_node.mApproachs[rev_app_id].lngrps[(int)DirectionEnum.LeftTurn].mDestinationApproachId] = DirectionEnum.LeftTurn;
-            if (adj_node.mApproachs[rev_app_id].lngrps[(int)DirectionEnum.RightTurn] != null)
-                mOrigDirections[adj_node.mApproachs[rev_app_id].lngrps[(int)DirectionEnum.RightTurn].mDestinationApproachId] = DirectionEnum.RightTurn;
+                mOrigDirections[dir_app_id] = DirectionEnum.LN_THRU;
+            if (adj_node.mApproachs[rev_app_id].lngrps[(int)DirectionEnum.LN_LEFT_TURN] != null)
+                mOrigDirections[adj_node.mApproachs[rev_app_id].lngrps[(int)DirectionEnum.LN_LEFT_TURN].mDestinationApproachId] = DirectionEnum.LN_LEFT_TURN;
+            if (adj_node.mApproachs[rev_app_id].lngrps[(int)DirectionEnum.LN_RIGHT_TURN] != null)
+                mOrigDirections[adj_node.mApproachs[rev_app_id].lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mDestinationApproachId] = DirectionEnum.LN_RIGHT_TURN;
 
             SIM_PedestrianType pedType;
             SIM_PedestrianDirection pedDir;
-            for (pedType = SIM_PedestrianType.Crosswalk; pedType <= SIM_PedestrianType.PedPrefix; pedType++)
+            for (pedType = SIM_PedestrianType.SIM_FIRST_PED; pedType <= SIM_PedestrianType.SIM_READY_PED; pedType++)
             {
-                for (pedDir = SIM_PedestrianDirection.Oneway; pedDir <= SIM_PedestrianDirection.Passive; pedDir++)
+                for (pedDir = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; pedDir <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; pedDir++)
                     mPedestrianRemainLife[(int)pedType, (int)pedDir] = 0;
             }
 
-            for (pedType = SIM_PedestrianType.Crosswalk; pedType < SIM_PedestrianType.PedPrefix; pedType++)
+            for (pedType = SIM_PedestrianType.SIM_FIRST_PED; pedType < SIM_PedestrianType.SIM_READY_PED; pedType++)
             {
-                for (pedDir = SIM_PedestrianDirection.Oneway; pedDir <= SIM_PedestrianDirection.Passive; pedDir++)
+                for (pedDir = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; pedDir <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; pedDir++)
                     mLinkPedestrianIndex[(int)pedType, (int)pedDir] = -1;
             }
         }
@@ -210,11 +209,11 @@ namespace SynchroStudio.Graphics
         public bool ConflictingWithPedestrian(int tVehMin, int tVehMax, int lane, bool bReceive, bool bCheckNew)
         {
             int enter_time = 0, clear_time = 0;
-            for (var i = SIM_PedestrianType.Crosswalk; i <= SIM_PedestrianType.PedPrefix; i++)
+            for (var i = SIM_PedestrianType.SIM_FIRST_PED; i <= SIM_PedestrianType.SIM_READY_PED; i++)
             {
-                if (i == SIM_PedestrianType.PedPrefix && !bCheckNew)
+                if (i == SIM_PedestrianType.SIM_READY_PED && !bCheckNew)
                     continue;
-                for (var j = SIM_PedestrianDirection.Oneway; j <= SIM_PedestrianDirection.Passive; j++)
+                for (var j = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; j <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; j++)
                 {
                     GetPedEnterExitLaneTime(j, i, lane, bReceive, false, ref enter_time, ref clear_time);
                     if (clear_time > tVehMin && enter_time < tVehMax)
@@ -237,7 +236,7 @@ namespace SynchroStudio.Graphics
                         random_value2 = mVolTotOD[(int)fleet_enum, origin] - 1;
                     if (random_value2 < 0)
                         random_value2 = 0;
-                    for (var i = DirectionEnum.Alight; i <= DirectionEnum.Channelized9; i++)
+                    for (var i = DirectionEnum.LN_U_TURN; i <= DirectionEnum.LN_SINK; i++)
                     {
                         if (random_value2 < mVolDestOD[(int)fleet_enum, (int)i, origin])
                             return i;
@@ -252,7 +251,7 @@ namespace SynchroStudio.Graphics
                     random_value2 = mVolTot[(int)fleet_enum] - 1;
                 if (random_value2 < 0)
                     random_value2 = 0;
-                for (var i = DirectionEnum.Alight; i <= DirectionEnum.Channelized9; i++)
+                for (var i = DirectionEnum.LN_U_TURN; i <= DirectionEnum.LN_SINK; i++)
                 {
                     if (random_value2 < mVolDest[(int)fleet_enum, (int)i])
                         return i;
@@ -260,7 +259,7 @@ namespace SynchroStudio.Graphics
                 }
             }
 
-            return DirectionEnum.Max;
+            return DirectionEnum.LN_NA;
         }
 
         public bool DirectionLanesExist(DirectionEnum direction)
@@ -357,7 +356,7 @@ namespace SynchroStudio.Graphics
             double speed;
             if (mOwnerTObject is TCircle)
                 speed = ((TCircle)mOwnerTObject).speedLimit;
-            else if (direction == DirectionEnum.Alight || direction == DirectionEnum.LeftTurn2 || direction == DirectionEnum.LeftTurn || direction == DirectionEnum.RightTurn || direction == DirectionEnum.Channelized)
+            else if (direction == DirectionEnum.LN_U_TURN || direction == DirectionEnum.LN_LEFT_TURN_2 || direction == DirectionEnum.LN_LEFT_TURN || direction == DirectionEnum.LN_RIGHT_TURN || direction == DirectionEnum.LN_RIGHT_TURN_2)
             {
                 speed = mLinkApproach.lngrps[(int)direction].laneGroupScenario.mTurnSpeed * 10;
                 if (speed == 0)
@@ -391,12 +390,12 @@ namespace SynchroStudio.Graphics
 
         public bool newPedApproved()
         {
-            if (mPedestrianRemainLife[(int)SIM_PedestrianType.Crosswalk, (int)SIM_PedestrianDirection.Oneway] >= Geometry.PedestrianWalkDuration)
+            if (mPedestrianRemainLife[(int)SIM_PedestrianType.SIM_FIRST_PED, (int)SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT] >= Geometry.PedestrianWalkDuration)
             {
                 return true;
             }
 
-            if (mPedestrianRemainLife[(int)SIM_PedestrianType.Crosswalk, (int)SIM_PedestrianDirection.Passive] >= Geometry.PedestrianWalkDuration)
+            if (mPedestrianRemainLife[(int)SIM_PedestrianType.SIM_FIRST_PED, (int)SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT] >= Geometry.PedestrianWalkDuration)
             {
                 return true;
             }
@@ -496,7 +495,7 @@ namespace SynchroStudio.Graphics
                 AddRTIslandToScene(scene, bBack);
                 if (revLink.Geometry.ReverseLinkHasIncomingRTI)
                 {
-                    rev_app = NetManagerHelper.gNetManager.mNodes[adj_node].mCoreNode.FindNeighborApproachId(rev_app, SIM_LeftRightTypeEnum.mtLeft);
+                    rev_app = NetManagerHelper.gNetManager.mNodes[adj_node].mCoreNode.FindNeighborApproachId(rev_app, SIM_LeftRightTypeEnum.SIM_LEFT);
                     NetManagerHelper.gNetManager.mNodes[adj_node].GetLink(rev_app).AddRTIslandToScene(scene, bBack);
                 }
             }
@@ -529,7 +528,7 @@ namespace SynchroStudio.Graphics
                     linecalc6Unit.OffsetLine(ref medDraftL, so.offset);
                     medPoints[3] = pLink.Geometry.OutlinePnts[11];
                     linecalc6Unit.CalcBezPoints(ref medPoints, medLine, medDraftL, SynchroDesktopSession.ProjectModel.ProjectParameters.gMinCurveRad / 3);
-                    scene.AddBezier(NetManagerHelper.gNetManager.mLayers[(int)NetLayers.Median], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.LaneMarking], medPoints);
+                    scene.AddBezier(NetManagerHelper.gNetManager.mLayers[(int)NetLayers.Median], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.LaneMarking], medPoints);
                 }
             }
 
@@ -556,7 +555,7 @@ namespace SynchroStudio.Graphics
 
                 if (NetManagerHelper.gNetManager.mNetTerrainItemsVisible[(int)NetTerrainItems.StreetName])
                 {
-                    if (!mLinkApproach.GetApproachFlag(SIM_ApproachFlagEnum.IsDetached))
+                    if (!mLinkApproach.GetApproachFlag(SIM_ApproachFlagEnum.AF_HIDE_STREET_NAME))
                         DrawStreetName(scene);
                 }
 
@@ -564,7 +563,7 @@ namespace SynchroStudio.Graphics
 
                 if (mLinkApproach.TWLTL == (byte)0 && pNode.IsIntersectionOrBend() && revLink.Geometry.LinkLanesNumberAtExit > 0 && Geometry.LinkLanesNumberAtExit > 0)
                 {
-                    scene.AddLine(NetManagerHelper.gNetManager.mLayers[(int)NetLayers.Median], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.LaneMarking], Geometry.OutlinePnts[8], revLink.Geometry.OutlinePnts[11]);
+                    scene.AddLine(NetManagerHelper.gNetManager.mLayers[(int)NetLayers.Median], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.LaneMarking], Geometry.OutlinePnts[8], revLink.Geometry.OutlinePnts[11]);
                 }
 
                 if (pNode is CoreIntersection && NetManagerHelper.gNetManager.mNetTerrainItemsVisible[(int)NetTerrainItems.Stopbar])
@@ -577,10 +576,10 @@ namespace SynchroStudio.Graphics
                             stopPoints[0] = Geometry.OutlinePnts[7];
                             stopPoints[3] = Geometry.LeftSidePnts[8];
                             linecalc6Unit.PointToStationOffset(detLine, stopPoints[0], ref so);
-                            so.station -= NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.Stopbar];
+                            so.station -= (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.Stopbar];
                             linecalc6Unit.StationOffsetToPoint(detLine, so, ref stopPoints[1]);
                             linecalc6Unit.PointToStationOffset(detLine, stopPoints[3], ref so);
-                            so.station -= NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.Stopbar];
+                            so.station -= (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.Stopbar];
                             linecalc6Unit.StationOffsetToPoint(detLine, so, ref stopPoints[2]);
                             stopPoints[0].z += 2;
                             stopPoints[1].z += 2;
@@ -611,8 +610,8 @@ namespace SynchroStudio.Graphics
                                     || mLinkApproach.mRightChannelType != Convert.ToByte(SIM_ChannelTypeEnum.cYieldControl))
                                 {
                                     GetLanePoint(i, 0, 1d, ref stopPoints[0]);
-                                    GetLanePoint(i, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.Stopbar], 1d, ref stopPoints[1]);
-                                    GetLanePoint(i, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.Stopbar], 0d, ref stopPoints[2]);
+                                    GetLanePoint(i, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.Stopbar], 1d, ref stopPoints[1]);
+                                    GetLanePoint(i, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTerrainItems.Stopbar], 0d, ref stopPoints[2]);
                                     GetLanePoint(i, 0, 0d, ref stopPoints[3]);
                                     if (stopPoints[0].z != 0 || stopPoints[1].z != 0 || stopPoints[2].z != 0 || stopPoints[3].z != 0)
                                     {

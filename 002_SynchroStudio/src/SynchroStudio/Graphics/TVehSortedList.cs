@@ -7,8 +7,8 @@ namespace SynchroStudio.Graphics
     // AddCreateTime keeps a queue of vehicles waiting to enter sorted by creation time (first = oldest).
     public class TVehSortedList
     {
-        private TVehicle mFirstVeh;
-        private TVehicle mLastVeh;
+        protected TVehicle mFirstVeh;
+        protected TVehicle mLastVeh;
         private int mVehCount;
 
         public TVehicle FirstSortedVeh()

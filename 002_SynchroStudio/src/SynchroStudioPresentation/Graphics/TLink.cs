@@ -43,13 +43,13 @@ namespace SynchroStudio.Graphics
                     if (Geometry.RightStorageLanesNum > 0)
                     {
 
-                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3], Geometry.OutlinePnts[2 ], Geometry.OutlinePnts[3]);
-                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3], Geometry.OutlinePnts[3 ], Geometry.OutlinePnts[4]);
-                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3], Geometry.OutlinePnts[4], Geometry.OutlinePnts[5 ]);
+                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3], Geometry.OutlinePnts[2 ], Geometry.OutlinePnts[3]);
+                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3], Geometry.OutlinePnts[3 ], Geometry.OutlinePnts[4]);
+                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3], Geometry.OutlinePnts[4], Geometry.OutlinePnts[5 ]);
                     }
                     else
                     {
-                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3], Geometry.OutlinePnts[ 2 ], Geometry.OutlinePnts[5 ]);
+                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[3], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3], Geometry.OutlinePnts[ 2 ], Geometry.OutlinePnts[5 ]);
                     }
                     
                     if (mLinkApproach.TWLTL > 0)
@@ -66,13 +66,13 @@ namespace SynchroStudio.Graphics
                     }
                     else if (Geometry.LeftStorageLanesNum > 0)
                     {
-                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[4], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.LeftSidePnts[8], Geometry.LeftSidePnts[9]);
-                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[4], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.LeftSidePnts[9], Geometry.LeftSidePnts[10]);
-                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[4], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.LeftSidePnts[10], Geometry.LeftSidePnts[11]);
+                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[4], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.LeftSidePnts[8], Geometry.LeftSidePnts[9]);
+                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[4], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.LeftSidePnts[9], Geometry.LeftSidePnts[10]);
+                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[4], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.LeftSidePnts[10], Geometry.LeftSidePnts[11]);
                     }
                     else
                     {
-                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[4], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.LeftSidePnts[8], Geometry.LeftSidePnts[11]);
+                        scene.AddLine(NetManagerHelper.gNetManager.mLayers[4], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4], Geometry.LeftSidePnts[8], Geometry.LeftSidePnts[11]);
                     }
 
                     int widthSum = 0;
@@ -183,7 +183,7 @@ namespace SynchroStudio.Graphics
                         return;
                     }
 
-                    scene.AddLine( NetManagerHelper.gNetManager.mLayers[ 4 ], -2, NetManagerHelper.gNetManager.mNetTerrainItemsSizes[ 4 ], line.p1, line.p2 );
+                    scene.AddLine( NetManagerHelper.gNetManager.mLayers[ 4 ], -2, (int)NetManagerHelper.gNetManager.mNetTerrainItemsSizes[ 4 ], line.p1, line.p2 );
                 }
             }
         }
@@ -194,12 +194,12 @@ namespace SynchroStudio.Graphics
             TVehicle vehicle;
             SIM_PedestrianDirection directionId;
             
-            for( eFleet index = eFleet.CAR; index <= eFleet.TRUCK; index++ )
+            for( eFleet index = eFleet.FL_CAR; index <= eFleet.FL_HV; index++ )
             {
                 if( this.mVolAddTop[ (int)index ] > 0
                     && NetManagerHelper.gNetManager.random36000( ) < this.mVolAddTop[ (int)index ] )
                 {
-                    vehicle = new TVehicle( this.mLinkNodeId, this.mLinkApproachId, -1, (double)( mLinkApproach.GetAdjSpeed( ) * 10 ), 0.0, DirectionEnum.NONE, index );
+                    vehicle = new TVehicle( this.mLinkNodeId, this.mLinkApproachId, -1, (double)( mLinkApproach.GetAdjSpeed( ) * 10 ), 0.0, DirectionEnum.LN_NONE, index );
 
                     if( vehicle == null )
                     {
@@ -210,17 +210,17 @@ namespace SynchroStudio.Graphics
                     if( NetManagerHelper.gNetManager.bRecording )
                     {
                         DirectionEnum directionID;
-                        if( vehicle.mVehRouteDirections[ 1 ] <= DirectionEnum.LEFT_REAR)
+                        if( vehicle.mVehRouteDirections[ 1 ] <= DirectionEnum.LN_RIGHT_TURN_2)
                         {
                             directionID = vehicle.mVehRouteDirections[ 1 ];
                         }
                         else
                         {
-                            directionID = DirectionEnum.LINK_SOUTH;
+                            directionID = DirectionEnum.LN_THRU;
                         }
 
                         this.mDirectionsStatInfo[ (int)directionID ].IncrementVehicleNumber( interval, true );
-                        this.mChangeDirectionsStatInfo[ (int)DirectionEnum.LINK_SOUTH, (int)directionID ].IncrementVehicleNumber( interval, true );
+                        this.mChangeDirectionsStatInfo[ (int)DirectionEnum.LN_THRU, (int)directionID ].IncrementVehicleNumber( interval, true );
 
                         vehicle.mStopped = true;
                     }
@@ -231,7 +231,7 @@ namespace SynchroStudio.Graphics
                 if(this.mVolAdd[ (int)index ] > 0 
                     && NetManagerHelper.gNetManager.random36000( ) < this.mVolAdd[ (int)index ] )
                 {
-                    vehicle = new TVehicle( this.mLinkNodeId, this.mLinkApproachId, -2, (double)( mLinkApproach.GetAdjSpeed( ) * 10 ), Geometry.InputLinkLength / 2.0, DirectionEnum.NONE, index );
+                    vehicle = new TVehicle( this.mLinkNodeId, this.mLinkApproachId, -2, (double)( mLinkApproach.GetAdjSpeed( ) * 10 ), Geometry.InputLinkLength / 2.0, DirectionEnum.LN_NONE, index );
 
                     if( vehicle == null )
                     {
@@ -242,17 +242,17 @@ namespace SynchroStudio.Graphics
                     if( NetManagerHelper.gNetManager.bRecording )
                     {
                         DirectionEnum directionID;
-                        if( vehicle.mVehRouteDirections[ 1 ] <= DirectionEnum.LEFT_REAR)
+                        if( vehicle.mVehRouteDirections[ 1 ] <= DirectionEnum.LN_RIGHT_TURN_2)
                         {
                             directionID = vehicle.mVehRouteDirections[ 1 ];
                         }
                         else
                         {
-                            directionID = DirectionEnum.LINK_SOUTH;
+                            directionID = DirectionEnum.LN_THRU;
                         }
 
                         this.mDirectionsStatInfo[ (int)directionID].IncrementVehicleNumber( interval, true );
-                        this.mChangeDirectionsStatInfo[ (int)DirectionEnum.LINK_SOUTH, (int)directionID ].IncrementVehicleNumber( interval, true );
+                        this.mChangeDirectionsStatInfo[ (int)DirectionEnum.LN_THRU, (int)directionID ].IncrementVehicleNumber( interval, true );
 
                         vehicle.mStopped = true;
                     }
@@ -261,25 +261,25 @@ namespace SynchroStudio.Graphics
                 }
             }
             
-            for( directionId = SIM_PedestrianDirection.LANEID_UPPER; directionId <= SIM_PedestrianDirection.LANEID_LOWER; directionId++ )
+            for( directionId = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; directionId <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; directionId++ )
             {
                 this.mPedestrianIsWaiting[ (int)directionId ] = false;
 
-                if( this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_WALK, (int)directionId ] > 0
+                if( this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_READY_PED, (int)directionId ] > 0
                     && this.mOwnerTObject.LinkPedestrianWalkSignal( this.mLinkApproachId ) )
                 {
                     if( this.mPedestrianIsReady[ (int)directionId ] )
                     {
-                        if( this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_CROSS1, (int)directionId ] == 0 )
+                        if( this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_FIRST_PED, (int)directionId ] == 0 )
                         {
-                            this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_CROSS1, (int)directionId ] = this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_WALK, (int)directionId ];
+                            this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_FIRST_PED, (int)directionId ] = this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_READY_PED, (int)directionId ];
                         }
-                        else if( this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_CROSS2, (int)directionId ] == 0 )
+                        else if( this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_LAST_PED, (int)directionId ] == 0 )
                         {
-                            this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_CROSS2, (int)directionId ] = this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_WALK, (int)directionId ];
+                            this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_LAST_PED, (int)directionId ] = this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_READY_PED, (int)directionId ];
                         }
 
-                        this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_WALK, (int)directionId ] = 0;
+                        this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_READY_PED, (int)directionId ] = 0;
                     }
                     else
                     {
@@ -287,7 +287,7 @@ namespace SynchroStudio.Graphics
                     }
                 }
                 
-                for( laneId = SIM_PedestrianType.PEDESTRIAN_CROSS1; laneId <= SIM_PedestrianType.PEDESTRIAN_CROSS2; laneId++ )
+                for( laneId = SIM_PedestrianType.SIM_FIRST_PED; laneId <= SIM_PedestrianType.SIM_LAST_PED; laneId++ )
                 {
                     if( this.mPedestrianRemainLife[ (int)laneId, (int)directionId ] > 0 )
                     {
@@ -298,18 +298,18 @@ namespace SynchroStudio.Graphics
 
             if( ( NetManagerHelper.gNetManager.NetworkTime() & 1 ) == 0 )
             {
-                directionId = SIM_PedestrianDirection.LANEID_UPPER;
+                directionId = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT;
             }
             else
             {
-                directionId = SIM_PedestrianDirection.LANEID_LOWER;
+                directionId = SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT;
             }
             
-            if( this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_WALK, (int)directionId ] == 0
+            if( this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_READY_PED, (int)directionId ] == 0
                 && this.mLinkPedestrianNumber > 0
                 && NetManagerHelper.gNetManager.random36000() < this.mLinkPedestrianNumber )
             {
-                this.mPedestrianRemainLife[ (int)SIM_PedestrianType.PEDESTRIAN_WALK, (int)directionId ] = Geometry.PedestrianWalkDuration;
+                this.mPedestrianRemainLife[ (int)SIM_PedestrianType.SIM_READY_PED, (int)directionId ] = Geometry.PedestrianWalkDuration;
             }
             
             EnterTraffic();
@@ -349,13 +349,13 @@ namespace SynchroStudio.Graphics
 		
 		public void AverageRuns(int run)
 		{
-			for (DirectionEnum direction = DirectionEnum.LINK_EAST; direction <= DirectionEnum.LEFT_REAR; direction++)
+			for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
 			{
 				if (mDirectionsStatInfo[(int)direction] != null)
 				{
 					mDirectionsStatInfo[(int)direction ].AverageRuns(run);
 				}
-				for (DirectionEnum orig_direction = DirectionEnum.RIGHT; orig_direction <= DirectionEnum.U_TURN; orig_direction++)
+				for (DirectionEnum orig_direction = DirectionEnum.LN_LEFT_TURN; orig_direction <= DirectionEnum.LN_RIGHT_TURN; orig_direction++)
 				{
 					if (mChangeDirectionsStatInfo[ (int)orig_direction, (int)direction ] != null)
 					{
@@ -381,12 +381,12 @@ namespace SynchroStudio.Graphics
 			
 			if (bClear)
 			{
-				for (DirectionEnum direction = DirectionEnum.LINK_EAST; direction <= DirectionEnum.LEFT_REAR; direction++)
+				for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
 				{
 					if (mDirectionsStatInfo[(int)direction] != null)
 					{
 						mDirectionsStatInfo[(int)direction ].Clear(interval == 0);
-						for (DirectionEnum orig_direction = DirectionEnum.RIGHT; orig_direction <= DirectionEnum.U_TURN; orig_direction++)
+						for (DirectionEnum orig_direction = DirectionEnum.LN_LEFT_TURN; orig_direction <= DirectionEnum.LN_RIGHT_TURN; orig_direction++)
 						{
 							mChangeDirectionsStatInfo[(int)orig_direction, (int)direction ].Clear(interval == 0);
 						}
@@ -399,21 +399,21 @@ namespace SynchroStudio.Graphics
 			}
 			CoreNode oldTNode = ((TNode)mOwnerTObject).mCoreNode;
 		
-			for (DirectionEnum direction = DirectionEnum.LINK_EAST; direction <= DirectionEnum.LEFT_REAR; direction++)
+			for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
 			{
 				if (mDirectionsStatInfo [(int)direction] != null)
 				{
 					mDirectionsStatInfo[(int)direction ].BeginStatInfoInterval(interval);
 					num3 = (mVolDest[0, (int)direction ] + mVolDest[1, (int)direction ]);
 					
-					if (direction == DirectionEnum.LINK_SOUTH)
+					if (direction == DirectionEnum.LN_THRU)
 					{
 						num3 += mVolDest[0, 9] + mVolDest[0, 8] + mVolDest[1, 9] + mVolDest[1, 8];
 					}
 					
 					mDirectionsStatInfo[(int)direction ].mIntvlStatInfoArray[interval].inputVol = num3;
 					
-					for (DirectionEnum orig_direction = DirectionEnum.RIGHT; orig_direction <= DirectionEnum.U_TURN; orig_direction++)
+					for (DirectionEnum orig_direction = DirectionEnum.LN_LEFT_TURN; orig_direction <= DirectionEnum.LN_RIGHT_TURN; orig_direction++)
 					{
 						mChangeDirectionsStatInfo[ (int)orig_direction, (int)direction ].BeginStatInfoInterval(interval);
 					}
@@ -431,7 +431,7 @@ namespace SynchroStudio.Graphics
 				{
 					numArray[ki] = 0;
 		
-					for (DirectionEnum direction = DirectionEnum.LINK_EAST; direction <= DirectionEnum.LEFT_REAR; direction++)
+					for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
 					{
 						if (mLanes[ki].Geometry.LaneDirectionsSet.Contains(direction) )
 						{
@@ -538,12 +538,12 @@ namespace SynchroStudio.Graphics
 		
 		public void BeginLinkTick(int interval)
 		{
-			for (DirectionEnum direction = DirectionEnum.LINK_EAST; direction <= DirectionEnum.LEFT_REAR; direction++)
+			for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
 			{
 				if (mDirectionsStatInfo[ (int)direction] != null)
 				{
 					mDirectionsStatInfo[(int)direction].BeginStatInfoTick(interval);
-					for (DirectionEnum orig_direction = DirectionEnum.RIGHT; orig_direction <= DirectionEnum.U_TURN; orig_direction++)
+					for (DirectionEnum orig_direction = DirectionEnum.LN_LEFT_TURN; orig_direction <= DirectionEnum.LN_RIGHT_TURN; orig_direction++)
 					{
 						mChangeDirectionsStatInfo[(int)orig_direction, (int)direction ].BeginStatInfoTick(interval);
 					}
@@ -561,7 +561,7 @@ namespace SynchroStudio.Graphics
             {
                 mLanes[i].mLDI.mDetectors = new DetectInfo[5];
                 mLanes[i].mLDI.mDetectorsNumber = 0;
-                mLanes[i].mLDI.mDetectorExtendPhases = (int[])ApproachHelper.BLANK_PHASE_IDS_BLOCK.Clone();
+                mLanes[i].mLDI.mDetectorExtendPhases = (int[])ApproachUnitUnit.BLANK_PHASE_IDS_BLOCK.Clone();
                 mLanes[i].mLDI.mDetectorSwitchPhase = 0;
             }
         }
@@ -584,9 +584,9 @@ namespace SynchroStudio.Graphics
 
 		public void ClearPeds()
 		{
-			for (SIM_PedestrianType lane = SIM_PedestrianType.PEDESTRIAN_CROSS1; lane <= SIM_PedestrianType.PEDESTRIAN_WALK; lane++)
+			for (SIM_PedestrianType lane = SIM_PedestrianType.SIM_FIRST_PED; lane <= SIM_PedestrianType.SIM_READY_PED; lane++)
 			{
-				for (SIM_PedestrianDirection direction = SIM_PedestrianDirection.LANEID_UPPER; direction <= SIM_PedestrianDirection.LANEID_LOWER; direction++)
+				for (SIM_PedestrianDirection direction = SIM_PedestrianDirection.SIM_LEFT_TO_RIGHT; direction <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; direction++)
 				{
 					mPedestrianRemainLife[ (int)lane, (int)direction ] = 0;
 				}

@@ -44,7 +44,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
             for (int d = 0; d < _directionsLanesNumber.Length && d < approach.lngrps.Length; d++)
                 _directionsLanesNumber[d] = approach.lngrps[d]?.mLaneGroupLanesNumber ?? 0;
             InputLinkLength = approach.InputApproachLinkDistance() * 10;
-            LinkLength = InputLinkLength;
+            LinkLength = (int)InputLinkLength;
             LinkElevation = owner?.NodeElevation ?? 0;
         }
 
@@ -72,6 +72,13 @@ namespace SynchroStudioCore.Models.V12.Geometry
         public int RightestSourceApproachId { get; private set; }
         public int RightestSourceLanesNumber { get; private set; }
 
+        // The lane at the exit that an entry lane (a main lane, counted from the left at the link's entry) runs into:
+        // the left pockets take the first lane ids at the exit.
+        public int LaneIdFromEntryId(int entryId)
+        {
+            return entryId + LeftStorageLanesNum;
+        }
+
         // The lane geometry, made on first use (the lanes need the lane groups' movements and widths).
         public LaneGeometry GetLane(int laneId)
         {
@@ -89,7 +96,8 @@ namespace SynchroStudioCore.Models.V12.Geometry
 
         #region Lengths and points
         public int LinkLength { get; protected set; }
-        public int InputLinkLength { get; protected set; }
+        // The length entered for the link (what the volumes and the vehicles' distances scale to).
+        public double InputLinkLength { get; protected set; }
         public int NodeToLinkEntry { get; set; }
         public int LinkExitToNode { get; set; }
         public int UpNodeToRTIDist { get; set; }
@@ -134,6 +142,13 @@ namespace SynchroStudioCore.Models.V12.Geometry
         public double PorkchopAngleStretch { get; set; }
         public double PorkchopZcoef { get; set; }
         public int PorkchopStartZ { get; set; }
+        // The node path through the outgoing island that the vehicles take (set from the lane's node path when a
+        // vehicle turns onto it): where it leads, its length and its ends.
+        public int RTIDestNodeId { get; set; }
+        public int RTIDestApproachId { get; set; }
+        public int RTICurveLength { get; set; }
+        public int RTINodePathExitToLaneEntry { get; set; }
+        public int RTIRTLaneStopFromLaneEntry { get; set; }
         #endregion
 
         #region Pedestrians
@@ -487,7 +502,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
                 st.offset = 0;
                 linecalc6Unit.StationOffsetToPoint(lane_exit_line, st, ref curve_entry_point);
                 lane_exit_to_curve_dist = st.station - lane_exit_line.length;
-                lane_enter_to_curve_dist = InputLinkLength + lane_exit_to_curve_dist;
+                lane_enter_to_curve_dist = (int)Math.Round(InputLinkLength, MidpointRounding.ToEven) + lane_exit_to_curve_dist;
                 return;
             }
             curve_entry_line.p1 = StopL;
@@ -496,7 +511,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
             linecalc6Unit.CrossLines(lane_exit_line, curve_entry_line, ref curve_entry_point);
             linecalc6Unit.PointToStationOffset(lane_exit_line, curve_entry_point, ref st);
             lane_exit_to_curve_dist = st.station - lane_exit_line.length;
-            lane_enter_to_curve_dist = InputLinkLength + lane_exit_to_curve_dist;
+            lane_enter_to_curve_dist = (int)Math.Round(InputLinkLength, MidpointRounding.ToEven) + lane_exit_to_curve_dist;
             if (lane_exit_to_curve_dist < 0)
                 lane_exit_to_curve_dist = 0;
         }

@@ -21,8 +21,21 @@ namespace SynchroStudioCore.Models.V12.Geometry
         public LinkGeometry GetLink(int approachId)
         {
             CoreApproach app = mNode?.GetApproach(approachId);
-            return app == null ? null : new LinkGeometry(app);
+            if (app == null)
+                return null;
+            // gnet-link: one geometry per leg, kept while the approach stays the same (the simulation computes it
+            // in steps); a curved leg has a curved link's geometry.
+            LinkGeometry link = approachId < mLinks.Length ? mLinks[approachId] : null;
+            if (link == null || link.Approach != app || link is CurvedLinkGeometry != app.mApproachIsCurved)
+            {
+                link = app.mApproachIsCurved ? new CurvedLinkGeometry(this, app) : new LinkGeometry(this, app);
+                if (approachId < mLinks.Length)
+                    mLinks[approachId] = link;
+            }
+            return link;
         }
+
+        private readonly LinkGeometry[] mLinks = new LinkGeometry[10];
 
         // The link that leaves the node on the same leg: the adjacent node's approach that points back here.
         public LinkGeometry GetReverseLink(int approachId)
