@@ -1,7 +1,7 @@
-using AdditionalClasses;
-using CommonConstants;
-using GrapHelpUnit;
-using LineCalcFloatUnit;
+using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Graphics;
+using SynchroStudio.SimTraffic.Helpers;
+using SynchroStudioCore.Common.Structs; using SynchroStudioCore.Common.SupportClasses;
 using System;
 using System.Windows;
 
@@ -31,14 +31,14 @@ namespace SimVehShapesUnit
         {
         }
 
-        private void AddPoly(int pt1, int nPts, int clr, DXFUnit.SIM_Scene img, ref TDrawInfo di)
+        private void AddPoly(int pt1, int nPts, int clr, Scene img, ref TDrawInfo di)
         {
             int nc = 0;
-            LineCalcFloatUnit.StationInfoF sta = new LineCalcFloatUnit.StationInfoF();
+            StationInfoF sta = new StationInfoF();
             int pt = 0;
-            LineCalcFloatUnit.PointInfoF ptf = new LineCalcFloatUnit.PointInfoF();
-            linecalc6.PointInfo[] draw = new linecalc6.PointInfo[100];
-            VehicleUnit.TVehTypeInfo tvt = (VehicleUnit.TVehTypeInfo)(owner);
+            PointInfoF ptf = new PointInfoF();
+            PointInfo[] draw = new PointInfo[100];
+            TVehTypeInfo tvt = (TVehTypeInfo)(owner);
 
             for (pt = pt1; pt <= pt1 + nPts - 1; pt++)
             {
@@ -53,7 +53,7 @@ namespace SimVehShapesUnit
             {
                 if (mRounds[pt + pt1] > 0)
                 {
-                    SimVehShapesUnitUnit.roundCorner(ref draw, pt, DelphiFunctions.MulDiv(mRounds[pt + pt1], tvt.width10, width), ref nc);
+                    SimVehShapesHelper.roundCorner(ref draw, pt, DelphiFunctions.MulDiv(mRounds[pt + pt1], tvt.width10, width), ref nc);
                 }
             }
 
@@ -63,11 +63,11 @@ namespace SimVehShapesUnit
         private void AddPolyDynamic(int pt1, int nPts, int clr, SynchroStudio.Graphics.VehicleGeometryCache img, ref TDrawInfo di)
         {
             int nc = 0;
-            LineCalcFloatUnit.StationInfoF sta = new LineCalcFloatUnit.StationInfoF();
+            StationInfoF sta = new StationInfoF();
             int pt = 0;
-            LineCalcFloatUnit.PointInfoF ptf = new LineCalcFloatUnit.PointInfoF();
-            linecalc6.PointInfo[] draw = new linecalc6.PointInfo[100];
-            VehicleUnit.TVehTypeInfo tvt = (VehicleUnit.TVehTypeInfo)(owner);
+            PointInfoF ptf = new PointInfoF();
+            PointInfo[] draw = new PointInfo[100];
+            TVehTypeInfo tvt = (TVehTypeInfo)(owner);
 
             for (pt = pt1; pt <= pt1 + nPts - 1; pt++)
             {
@@ -82,13 +82,13 @@ namespace SimVehShapesUnit
             {
                 if (mRounds[pt + pt1] > 0)
                 {
-                    SimVehShapesUnitUnit.roundCorner(ref draw, pt, DelphiFunctions.MulDiv(mRounds[pt + pt1], tvt.width10, width), ref nc);
+                    SimVehShapesHelper.roundCorner(ref draw, pt, DelphiFunctions.MulDiv(mRounds[pt + pt1], tvt.width10, width), ref nc);
                 }
             }
 
-            linecalc6.PointInfo[] truncated = new linecalc6.PointInfo[nc];
+            PointInfo[] truncated = new PointInfo[nc];
             Array.Copy(draw, truncated, nc);
-            img.Polygon(truncated, DelphiFunctions.IntToColor(clr));
+            img.Polygon(truncated, ColorExtensions.IntToColor(clr));
         }
 
         private int PointCount(double value, int first)
@@ -128,8 +128,8 @@ namespace SimVehShapesUnit
 
             for (pt = 0; pt <= 27; pt++)
             {
-                mPoints[pt].X = SimVehShapesUnitUnit.defX[pt];
-                mPoints[pt].Y = SimVehShapesUnitUnit.defY[pt];
+                mPoints[pt].X = SimVehShapesHelper.defX[pt];
+                mPoints[pt].Y = SimVehShapesHelper.defY[pt];
                 mRounds[pt] = 0;
                 if (pt < 4) mRounds[pt] = 1;
             }
@@ -149,7 +149,7 @@ namespace SimVehShapesUnit
             bg = 0;
             while (strm.Position < strm.Length)
             {
-                NetManagerUnit.TNetworkManager.parseLine(ref str, strm);
+                TNetworkManager.parseLine(ref str, strm);
                 if (string.Compare(str[0], "begin", StringComparison.OrdinalIgnoreCase) == 0) { bg++; }
                 else if (string.Compare(str[0], "end", StringComparison.OrdinalIgnoreCase) == 0)
                 {
@@ -158,11 +158,11 @@ namespace SimVehShapesUnit
                 }
                 else if (string.Compare(str[0], "width", StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    width = (int)GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, false);
+                    width = (int)GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, out _);
                 }
                 else if (string.Compare(str[0], "length", StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    length = (int)GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, false);
+                    length = (int)GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, out _);
                 }
                 else if (string.Compare(str[0], "shape", StringComparison.OrdinalIgnoreCase) == 0)
                 {
@@ -175,16 +175,16 @@ namespace SimVehShapesUnit
                     }
                     else
                     {
-                        mShapeColors[nShapes] = DelphiFunctions.ColorToInt(System.Windows.Media.Color.FromRgb((byte)GrapHelpUnitUnit.dVal(str[2]), (byte)GrapHelpUnitUnit.dVal(str[3]), (byte)GrapHelpUnitUnit.dVal(str[4])));
+                        mShapeColors[nShapes] = ColorExtensions.ColorToInt(System.Windows.Media.Color.FromRgb((byte)GrapHelpUnitUnit.dVal(str[2]), (byte)GrapHelpUnitUnit.dVal(str[3]), (byte)GrapHelpUnitUnit.dVal(str[4])));
                     }
                     nShapes++;
                 }
                 else if (string.Compare(str[0], "point", StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     if (pt >= mPoints.Length) { continue; }
-                    mPoints[pt].X = GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, false);
-                    mPoints[pt].Y = GrapHelpUnitUnit.GetLong(str[2], 1, -9999, 9999, false);
-                    mRounds[pt] = (int)GrapHelpUnitUnit.GetLong(str[3], 1, -9999, 9999, false);
+                    mPoints[pt].X = GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, out _);
+                    mPoints[pt].Y = GrapHelpUnitUnit.GetLong(str[2], 1, -9999, 9999, out _);
+                    mRounds[pt] = (int)GrapHelpUnitUnit.GetLong(str[3], 1, -9999, 9999, out _);
                     pt++;
                 }
                 else if (string.Compare(str[0], "lsignal", StringComparison.OrdinalIgnoreCase) == 0)
@@ -217,21 +217,21 @@ namespace SimVehShapesUnit
             DelphiFunctions.FieldsMove(this, src, "nShapes", "owner");
         }
 
-        public void AddPolyPed(int pt1, int nPts, int clr, DXFUnit.SIM_Scene img, ref TPedInfo pi)
+        public void AddPolyPed(int pt1, int nPts, int clr, Scene img, ref TPedInfo pi)
         {
-            LineCalcFloatUnit.PointInfoF ptf = new LineCalcFloatUnit.PointInfoF();
-            LineCalcFloatUnit.LineInfoF li = new LineCalcFloatUnit.LineInfoF();
+            PointInfoF ptf = new PointInfoF();
+            LineInfoF li = new LineInfoF();
             int nc = 0;
-            LineCalcFloatUnit.StationInfoF sta = new LineCalcFloatUnit.StationInfoF();
+            StationInfoF sta = new StationInfoF();
             int pt = 0;
-            linecalc6.PointInfo[] draw = new linecalc6.PointInfo[100];
+            PointInfo[] draw = new PointInfo[100];
             li.p1 = pi.pts[0];
             li.p2 = pi.pts[1];
             LineCalcFloatUnitUnit.CalcLineInfoF(ref li);
             for (pt = pt1; pt <= pt1 + nPts - 1; pt++)
             {
-                sta.offset = DelphiFunctions.MulDiv((int)mPoints[pt].X, CommonConstantsUnit.gPedOffset * 2, length);
-                sta.station = DelphiFunctions.MulDiv((int)mPoints[pt].Y, CommonConstantsUnit.gPedOffset, width);
+                sta.offset = DelphiFunctions.MulDiv((int)mPoints[pt].X, SynchroDesktopSession.ProjectModel.ProjectParameters.gPedOffset * 2, length);
+                sta.station = DelphiFunctions.MulDiv((int)mPoints[pt].Y, SynchroDesktopSession.ProjectModel.ProjectParameters.gPedOffset, width);
                 LineCalcFloatUnitUnit.StationOffsetToPointF(li, sta, ref ptf);
                 LineCalcFloatUnitUnit.IntPoint(ptf, ref draw[pt - pt1]);
             }
@@ -240,27 +240,27 @@ namespace SimVehShapesUnit
             {
                 if (mRounds[pt + pt1] > 0)
                 {
-                    SimVehShapesUnitUnit.roundCorner(ref draw, pt, DelphiFunctions.MulDiv(mRounds[pt + pt1], CommonConstantsUnit.gPedOffset, width), ref nc);
+                    SimVehShapesHelper.roundCorner(ref draw, pt, DelphiFunctions.MulDiv(mRounds[pt + pt1], SynchroDesktopSession.ProjectModel.ProjectParameters.gPedOffset, width), ref nc);
                 }
             }
             img.AddPolygon(null, clr, draw, nc);
         }
 
-        public void AddPolyPedDynamic(int pt1, int nPts, int clr, CanvasUnit.SIM_Canvas img, ref TPedInfo pi)
+        public void AddPolyPedDynamic(int pt1, int nPts, int clr, SimCanvas img, ref TPedInfo pi)
         {
-            LineCalcFloatUnit.PointInfoF ptf = new LineCalcFloatUnit.PointInfoF();
-            LineCalcFloatUnit.LineInfoF li = new LineCalcFloatUnit.LineInfoF();
+            PointInfoF ptf = new PointInfoF();
+            LineInfoF li = new LineInfoF();
             int nc = 0;
-            LineCalcFloatUnit.StationInfoF sta = new LineCalcFloatUnit.StationInfoF();
+            StationInfoF sta = new StationInfoF();
             int pt = 0;
-            linecalc6.PointInfo[] draw = new linecalc6.PointInfo[100];
+            PointInfo[] draw = new PointInfo[100];
             li.p1 = pi.pts[0];
             li.p2 = pi.pts[1];
             LineCalcFloatUnitUnit.CalcLineInfoF(ref li);
             for (pt = pt1; pt <= pt1 + nPts - 1; pt++)
             {
-                sta.offset = DelphiFunctions.MulDiv((int)mPoints[pt].X, CommonConstantsUnit.gPedOffset * 2, length);
-                sta.station = DelphiFunctions.MulDiv((int)mPoints[pt].Y, CommonConstantsUnit.gPedOffset, width);
+                sta.offset = DelphiFunctions.MulDiv((int)mPoints[pt].X, SynchroDesktopSession.ProjectModel.ProjectParameters.gPedOffset * 2, length);
+                sta.station = DelphiFunctions.MulDiv((int)mPoints[pt].Y, SynchroDesktopSession.ProjectModel.ProjectParameters.gPedOffset, width);
                 LineCalcFloatUnitUnit.StationOffsetToPointF(li, sta, ref ptf);
                 LineCalcFloatUnitUnit.IntPoint(ptf, ref draw[pt - pt1]);
             }
@@ -269,13 +269,13 @@ namespace SimVehShapesUnit
             {
                 if (mRounds[pt + pt1] > 0)
                 {
-                    SimVehShapesUnitUnit.roundCorner(ref draw, pt, DelphiFunctions.MulDiv(mRounds[pt + pt1], CommonConstantsUnit.gPedOffset, width), ref nc);
+                    SimVehShapesHelper.roundCorner(ref draw, pt, DelphiFunctions.MulDiv(mRounds[pt + pt1], SynchroDesktopSession.ProjectModel.ProjectParameters.gPedOffset, width), ref nc);
                 }
             }
-            img.Polygon(draw, nc, DelphiFunctions.IntToColor(clr));
+            img.Polygon(draw, nc, ColorExtensions.IntToColor(clr));
         }
 
-        public void DrawPed(DXFUnit.SIM_Scene img, ref TPedInfo pi, SIM_PaintingPrinting prn)
+        public void DrawPed(Scene img, ref TPedInfo pi, SIM_PaintingPrinting prn)
         {
             int cr = 0;
             int st = 0;
@@ -285,13 +285,13 @@ namespace SimVehShapesUnit
                 cr = mShapeColors[st];
                 if (cr < 0)
                 {
-                    cr = NetManagerUnit.NetManagerUnitUnit.gNetManager.msVehColors[(int)prn, 12];
+                    cr = NetManagerHelper.gNetManager.msVehColors[(int)prn, 12];
                 }
                 AddPolyPed(mShapeIndex[st], mShapePoints[st], cr, img, ref pi);
             }
         }
 
-        public void DrawPedDynamic(CanvasUnit.SIM_Canvas img, ref TPedInfo pi, SIM_PaintingPrinting prn)
+        public void DrawPedDynamic(SimCanvas img, ref TPedInfo pi, SIM_PaintingPrinting prn)
         {
             int cr = 0;
             int st = 0;
@@ -301,13 +301,13 @@ namespace SimVehShapesUnit
                 cr = mShapeColors[st];
                 if (cr < 0)
                 {
-                    cr = NetManagerUnit.NetManagerUnitUnit.gNetManager.msVehColors[(int)prn, 12];
+                    cr = NetManagerHelper.gNetManager.msVehColors[(int)prn, 12];
                 }
                 AddPolyPedDynamic(mShapeIndex[st], mShapePoints[st], cr, img, ref pi);
             }
         }
 
-        public void Draw(DXFUnit.SIM_Scene img, ref TDrawInfo di, bool bFlash)
+        public void Draw(Scene img, ref TDrawInfo di, bool bFlash)
         {
             int sgnl = 0;
             int cr = 0;
@@ -327,8 +327,8 @@ namespace SimVehShapesUnit
                 else if (sgnl == 1) { if (!bFlash) continue; if (!di.bRight) continue; }
                 else { if (!di.bBreak) continue; }
 
-                cr = NetManagerUnit.NetManagerUnitUnit.gNetManager.msVehColors[0, 11];
-                if (sgnl == 2) cr = DelphiFunctions.ColorToInt(System.Windows.Media.Colors.Red);
+                cr = NetManagerHelper.gNetManager.msVehColors[0, 11];
+                if (sgnl == 2) cr = ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red);
                 for (st = 0; st <= nSignals[sgnl] - 1; st++)
                 {
                     AddPoly(SignalIndex[sgnl, st], nSignalPoints[sgnl, st], cr, img, ref di);
@@ -356,8 +356,8 @@ namespace SimVehShapesUnit
                 else if (sgnl == 1) { if (!bFlash) continue; if (!di.bRight) continue; }
                 else { if (!di.bBreak) continue; }
 
-                cr = NetManagerUnit.NetManagerUnitUnit.gNetManager.msVehColors[0, 11];
-                if (sgnl == 2) cr = DelphiFunctions.ColorToInt(System.Windows.Media.Colors.Red);
+                cr = NetManagerHelper.gNetManager.msVehColors[0, 11];
+                if (sgnl == 2) cr = ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red);
                 for (st = 0; st <= nSignals[sgnl] - 1; st++)
                 {
                     AddPolyDynamic(SignalIndex[sgnl, st], nSignalPoints[sgnl, st], cr, img, ref di);

@@ -91,7 +91,7 @@ namespace SynchroStudio.Graphics
             if (this.mDestLanesChoiceIndex != old_index)
             {
                 TIntersection intersection = NetManagerHelper.gNetManager.mNodes[mCurNodeId] as TIntersection;
-                if (intersection != null && intersection.VehHasConflict(this, 1, 60, SIM_PriorityEnum.SIM_PRIORITY_WIDE, false, false, ref bConflict))
+                if (intersection != null && intersection.VehHasConflict(this, 1, 60, SIM_PriorityEnum.NONE_PRIORITY, false, false, ref bConflict))
                 {
                     this.mDestLanesChoiceIndex = old_index;
                     return -1;
@@ -289,7 +289,7 @@ namespace SynchroStudio.Graphics
             GraphicsConstants.gVehTypes.vehTypes[this.mVehicleType].vehShape.Draw(image, ref di, bFlash);
 
             if (CommonInterfacesInit.MainView != null && CommonInterfacesInit.MainView is ISimMainView &&
-                ((ISimMainView)CommonInterfacesInit.MainView).IsChild(eObType.SYN_VEHICLE, this.mVehicleId))
+                ((ISimMainView)CommonInterfacesInit.MainView).IsChild(eObType.otVeh, this.mVehicleId))
             {
                 nWid = (int)(GraphicsConstants.gVehTypes.GetWidth(this.mVehicleType) / 4);
                 stn_ofst.station = di.li.length / 2;
@@ -360,7 +360,7 @@ namespace SynchroStudio.Graphics
             GraphicsConstants.gVehTypes.vehTypes[this.mVehicleType].vehShape.DrawDynamic(vehicleCache, ref di, bFlash);
 
             if (CommonInterfacesInit.MainView != null && CommonInterfacesInit.MainView is ISimMainView &&
-                ((ISimMainView)CommonInterfacesInit.MainView).IsChild(eObType.SYN_VEHICLE, this.mVehicleId))
+                ((ISimMainView)CommonInterfacesInit.MainView).IsChild(eObType.otVeh, this.mVehicleId))
             {
                 nWid = (int)(GraphicsConstants.gVehTypes.GetWidth(this.mVehicleType) / 4);
                 stn_ofst.station = di.li.length / 2;

@@ -216,7 +216,7 @@ namespace SynchroStudio.Graphics
 
 		            GetPassPedCrossingTimes(isCrosswalk, false, veh_route_step, ref fromLink_t10, ref start_t10, ref end_t10);
 
-		            for (ped_direction = 0; (ped_direction <= SIM_PedestrianDirection.Forward); ped_direction++)
+		            for (ped_direction = 0; (ped_direction <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT); ped_direction++)
                     {
 			            if (!workingLink.mPedestrianIsReady[(int)ped_direction])
                         {
@@ -224,7 +224,7 @@ namespace SynchroStudio.Graphics
                         }
 			            workingLink.GetPedEnterExitLaneTime(
 				            ped_direction,
-				            SynchroStudioCore.Common.SupportClasses.SIM_PedestrianType.PersonOnRecallButton,
+				            SynchroStudioCore.Common.SupportClasses.SIM_PedestrianType.SIM_READY_PED,
 				            end_t10,
 				            isCrosswalk, true,
 				            ref CurrentPedEnterTime10,
@@ -353,7 +353,7 @@ namespace SynchroStudio.Graphics
 
 		            GetPassPedCrossingTimes(isCrosswalk, true, 1, ref desiredPedExitTime_t10, ref startTime_t10, ref endTime_t10);
 
-		            for (ped_direction = 0; ped_direction <= SIM_PedestrianDirection.Forward; ped_direction++)
+		            for (ped_direction = 0; ped_direction <= SIM_PedestrianDirection.SIM_RIGHT_TO_LEFT; ped_direction++)
                     {
 			            if (!link.mPedestrianIsReady[(int)ped_direction])
 				            continue;
@@ -362,7 +362,7 @@ namespace SynchroStudio.Graphics
                         {
 				            link.GetPedEnterExitLaneTime(
 					            ped_direction,
-					            SIM_PedestrianType.PersonOnRecallButton,
+					            SIM_PedestrianType.SIM_READY_PED,
 					            endTime_t10,
 					            isCrosswalk, true,
 					            ref currentPedEnterTime_t10,

@@ -32,7 +32,7 @@ namespace SynchroStudio.Common.SupportClasses
       var tagChar = (char)mCurReadBuffer[mCurReadPointer];
       if ((byte)tagChar <= 0 || (int)tagChar >= (int)GrapHelpUnitUnit.SIM_HISTORY_RECORD_TYPES_NUMBER)
       {
-        SynchroDesktopSession.ProjectModel.ErrorLog.AddError(ErrorType.Error, $"Unrecognized History Record {Convert.ToString((byte)tagChar)}({tagChar})");
+        SynchroDesktopSession.ProjectModel.ErrorLog.AddError("Error", $"Unrecognized History Record {Convert.ToString((byte)tagChar)}({tagChar})");
         lastReadIx = null;
       }
 
@@ -57,7 +57,7 @@ namespace SynchroStudio.Common.SupportClasses
       if (!HistoryFileIsOpened())
         return;
 
-      if (SetOf<sHistStateEnum>.FromInt32((int)histInfo.histState).Contains(sHistStateEnum.hsStats))
+      if (SetOf<sHistStateEnum>.FromInt32((int)histInfo.histState).Contains(sHistStateEnum.HIST_STATS))
       {
         Seek(histInfo.StatOffset);
         NetManagerHelper.gNetManager.WriteStats(mHistoryFileStream);
@@ -73,7 +73,7 @@ namespace SynchroStudio.Common.SupportClasses
       if (!HistoryFileIsOpened())
         return;
 
-      if (SetOf<sHistStateEnum>.FromInt32((int)histInfo.histState).Contains(sHistStateEnum.hsStats))
+      if (SetOf<sHistStateEnum>.FromInt32((int)histInfo.histState).Contains(sHistStateEnum.HIST_STATS))
       {
         Seek(histInfo.StatOffset);
         NetManagerHelper.gNetManager.ReadStats(mHistoryFileStream, run);

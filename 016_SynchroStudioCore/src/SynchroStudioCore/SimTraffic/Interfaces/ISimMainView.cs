@@ -20,5 +20,9 @@ namespace SynchroStudio.SimTraffic.Interfaces
         int FrameScaleFactor();
 
         SynchroStudioCore.SimTraffic.SimNetwork FrameSNet();
+
+        // gnet-veh (issue 13): whether the window shows an info box of the object (a vehicle draws its id label then);
+        // the member of the older ISimMainView (SimMainViewInterface.cs), the window's IsChild
+        bool IsChild(SynchroStudioCore.Common.SupportClasses.eObType ot, int id, bool bDel = false);
     }
 }
