@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
-using SynchroStudio.SimTraffic.Controls;
+// using SynchroStudio.SimTraffic.Controls; (declared nowhere)
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudio.SimTraffic.Views;
 using SynchroStudioCore.Common.SupportClasses;
@@ -75,7 +75,7 @@ namespace SynchroStudio.SimTraffic.Helpers
                     ShowPage(mPreviewMaxShowPage);
             }
             SetOf<EFlagsEnum> flags = default(SetOf<EFlagsEnum>);
-            flags.Add(EFlagsEnum.efPreviewAction);
+            flags.Add(EFlagsEnum.efInUndo);
             mPreviewNet.EndTrans(flags);
             NextPage.IsEnabled = mCurShowPage < mPreviewMaxShowPage;
             LastPage.IsEnabled = mCurShowPage < mPreviewMaxShowPage;
