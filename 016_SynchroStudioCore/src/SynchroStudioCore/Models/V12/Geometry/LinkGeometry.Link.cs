@@ -37,6 +37,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
         public LinkGeometry(NodeGeometry owner, CoreApproach approach) : this(approach)
         {
             Owner = owner;
+            ApproachCheckSum = approach.CheckSum();
             LanesNumberInfo info = approach.CalcNumlanes();
             LinkLanesNumberAtExit = Math.Min(info.linkLanesNumberAtExit, CommonConstants.SIM_MAX_LANE_ID + 1);
             LeftStorageLanesNum = info.leftStorageLanesNum;
@@ -50,6 +51,9 @@ namespace SynchroStudioCore.Models.V12.Geometry
 
         // The node the link ends at.
         public NodeGeometry Owner { get; }
+
+        // The approach's check sum when the geometry was made (lanes, volumes, length): a changed approach gets a new one.
+        public int ApproachCheckSum { get; }
 
         #region Lanes
         public int LinkLanesNumberAtExit { get; protected set; }

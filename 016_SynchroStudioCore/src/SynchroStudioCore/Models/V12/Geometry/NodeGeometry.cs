@@ -24,9 +24,9 @@ namespace SynchroStudioCore.Models.V12.Geometry
             if (app == null)
                 return null;
             // gnet-link: one geometry per leg, kept while the approach stays the same (the simulation computes it
-            // in steps); a curved leg has a curved link's geometry.
+            // in steps; a changed approach gets a new one); a curved leg has a curved link's geometry.
             LinkGeometry link = approachId < mLinks.Length ? mLinks[approachId] : null;
-            if (link == null || link.Approach != app || link is CurvedLinkGeometry != app.mApproachIsCurved)
+            if (link == null || link.Approach != app || link.ApproachCheckSum != app.CheckSum() || link is CurvedLinkGeometry != app.mApproachIsCurved)
             {
                 link = app.mApproachIsCurved ? new CurvedLinkGeometry(this, app) : new LinkGeometry(this, app);
                 if (approachId < mLinks.Length)
