@@ -139,7 +139,7 @@ namespace SynchroStudio.Graphics
             bool result = false;
             double this_offset = this.mCurLaneId + this.mVehLaneOffset;
             double offset = this_offset - (lane + lane_offset);
-            SynchroStudio.TrafficModel.TLink tlink = NetManagerHelper.gNetManager.mNodes[this.mCurNodeId].GetLink(this.mCurLinkId);
+            TLink tlink = NetManagerHelper.gNetManager.mNodes[this.mCurNodeId].GetLink(this.mCurLinkId);
             if ((!use_detail && (Math.Abs(offset) == 0.0 || Math.Abs(offset) == 1.0)) ||
                 (veh_behind && (byte)this.mVehRouteDirections[1] <= (byte)DirectionEnum.LN_LEFT_TURN &&
                  tlink.mLanes[this.mCurLaneId] != null &&
@@ -252,7 +252,7 @@ namespace SynchroStudio.Graphics
             di.pts = new SynchroStudioCore.Common.SupportClasses.PointInfoF[4];
             int x;
             int elevation;
-            SynchroStudio.TrafficModel.TLink link = null;
+            TLink link = null;
             SynchroStudioCore.Common.SupportClasses.PointInfoF ptf = new SynchroStudioCore.Common.SupportClasses.PointInfoF();
             SynchroStudioCore.Common.SupportClasses.PointInfo[] pt = new SynchroStudioCore.Common.SupportClasses.PointInfo[4];
             int nWid;
@@ -305,8 +305,8 @@ namespace SynchroStudio.Graphics
                 stn_ofst.offset = link.Geometry.LinkExitRightCurbeOffset + (NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 4);
                 SynchroStudio.Common.SupportClasses.LineCalcFloatUnitUnit.StationOffsetToPointF(di.li, stn_ofst, ref ptf);
                 SynchroStudio.Common.SupportClasses.LineCalcFloatUnitUnit.IntPoint(ptf, ref pt[2]);
-                pt[2].y -= NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 4;
-                image.AddText(null, sty, di.color, pt[2], 0, SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.dStr(this.mVehicleId), NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 2, 1, SynchroStudioCore.Common.SynchroColor.Transparent);
+                pt[2].y -= (int)(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 4);
+                image.AddText(null, sty, di.color, pt[2], 0, SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.dStr(this.mVehicleId), (int)(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 2), 1, SynchroStudioCore.Common.SynchroColor.Transparent);
             }
 
         }
@@ -322,7 +322,7 @@ namespace SynchroStudio.Graphics
             di.pts = new SynchroStudioCore.Common.SupportClasses.PointInfoF[4];
             int x = 0;
             int elevation = 0;
-            SynchroStudio.TrafficModel.TLink link = null;
+            TLink link = null;
             SynchroStudioCore.Common.SupportClasses.PointInfoF ptf = new SynchroStudioCore.Common.SupportClasses.PointInfoF();
             SynchroStudioCore.Common.SupportClasses.PointInfo[] pt = new SynchroStudioCore.Common.SupportClasses.PointInfo[4];
             int nWid = 0;
@@ -376,9 +376,9 @@ namespace SynchroStudio.Graphics
                 stn_ofst.offset = link.Geometry.LinkExitRightCurbeOffset + (NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 4);
                 SynchroStudio.Common.SupportClasses.LineCalcFloatUnitUnit.StationOffsetToPointF(di.li, stn_ofst, ref ptf);
                 SynchroStudio.Common.SupportClasses.LineCalcFloatUnitUnit.IntPoint(ptf, ref pt[2]);
-                pt[2].y -= NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 4;
+                pt[2].y -= (int)(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 4);
                 SynchroStudio.Common.SupportClasses.DText drawingText = DText.Create2(null, SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.dStr(this.mVehicleId), (DTextStyle)sty,
-                    pt[2], NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 2, 0, 1, SynchroStudioCore.Common.SynchroColor.Transparent);
+                    pt[2], (int)(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)NetTextBasics.NET_IL_SIGID_BASE] / 2), 0, 1, SynchroStudioCore.Common.SynchroColor.Transparent);
                 drawingText.SetColor(di.color);
                 drawingText.Paint(image);
             }

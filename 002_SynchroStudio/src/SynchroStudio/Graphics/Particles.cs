@@ -1,4 +1,4 @@
-using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Common.SupportClasses; using StatsUnit;
 
 namespace SynchroStudio.Graphics
 {

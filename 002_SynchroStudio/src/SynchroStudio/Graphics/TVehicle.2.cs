@@ -411,7 +411,7 @@ namespace SynchroStudio.Graphics
                 }
                 else
                 {
-                    mHWFactor = dest_link.mLinkApproach.lngrps[(int)turn_dir].mFheadwayFact.OverridableToInt();
+                    mHWFactor = dest_link.mLinkApproach.lngrps[(int)turn_dir].mFheadwayFact;
                 }
             }
             else

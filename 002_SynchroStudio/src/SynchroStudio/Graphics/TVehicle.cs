@@ -570,7 +570,7 @@ namespace SynchroStudio.Graphics
                 return (available);
             }
 
-            if (lngrp.mEnterBlockedIntersection == 1)
+            if (Convert.ToInt32(lngrp.mEnterBlockedIntersection) == 1)
             {
                 return (available);
             }
@@ -579,12 +579,12 @@ namespace SynchroStudio.Graphics
 
             lane_turn_dist = ret_link.mLanes[pv_lane].mLaneEntryNodePaths[exit_nodepath_id].Geometry.NodePathExitToLaneEntry;
 
-            if (lngrp.mEnterBlockedIntersection == 2)
+            if (Convert.ToInt32(lngrp.mEnterBlockedIntersection) == 2)
             {
                 lane_turn_dist += blocking_node_gap_cm;
             }
 
-            if (lngrp.mEnterBlockedIntersection == 3)
+            if (Convert.ToInt32(lngrp.mEnterBlockedIntersection) == 3)
             {
                 lane_turn_dist += blocking_node_gap_cm * 2;
             }
