@@ -124,7 +124,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
     }
     public enum SIM_DefaultsCategoryEnum { SIM_NET_DEFAULTS, SIM_DETECTOR_TEMPLATES }
     [Flags]
-    public enum SIM_DynamicPhaseStateEnum : byte {
+    public enum SIM_DynamicPhaseStateEnum : int {
         dpPedCall = 0x1,
         dpVehCall = 0x2,
         dpSkipLag = 0x4,
@@ -132,7 +132,14 @@ namespace SynchroStudioCore.Common.SupportClasses {
         dpDoingPed = 0x10,
         dpGapOut = 0x20,
         dpYield = 0x40,
-        dpDelayCall = 0x80
+        dpDelayCall = 0x80,
+        // gnet-signal: the actuated controller's phase states (TActuatedController, TActPhase; the history file keeps the
+        // low byte) and the controller interface's detector states (TActuatedCI: in = vehicle call, out = ped call)
+        psNone = 0, psPedCall = dpPedCall, psDLocked = dpVehCall, psSkipLag = dpSkipLag, psServedSet = dpDone,
+        psPedActive = dpDoingPed, psDelayed = dpDelayCall, psLockedInCycleDC = 0x100, psPhaseMaxOpen = 0x200,
+        psApplyMinRecall = 0x400, psForceOff = 0x800, psNoLag = 0x1000, psPedConfl = 0x2000, psPedRecall = 0x4000,
+        psTerminate = 0x8000,
+        SIM_DYNA_PHASE_STATE_NONE = 0, SIM_DYNA_PHASE_STATE_IN = dpVehCall, SIM_DYNA_PHASE_STATE_OUT = dpPedCall
     }
     public enum SIM_FeetMetric { SIM_FEET, SIM_METRIC }
 }

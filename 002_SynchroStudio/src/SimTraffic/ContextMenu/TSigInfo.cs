@@ -61,7 +61,7 @@ namespace SynchroStudioCore.SimTraffic
         {
             bool result = false;
             result = false;
-            if (ot == eObType.ot_nodeOrIntClass && id == nodeID)
+            if (ot == eObType.otSig && id == nodeID)
             {
                 result = true;
             }

@@ -1,11 +1,11 @@
 using System;
 using System.Windows.Media;
-using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Graphics;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 
-namespace SynchroStudio.Graphics
+namespace SynchroStudio.Common.SupportClasses
 {
     /// <summary>
     /// One signal head of a signalized node, hung over one lane of an approach (SimTraffic map). It knows its type
@@ -31,6 +31,8 @@ namespace SynchroStudio.Graphics
         /// <summary>Lit color of the main (ball or through) section and of the arrow section (BULB_BLACK: dark).</summary>
         public SIM_SignalBulbColorEnum mMainBulbColor = SIM_SignalBulbColorEnum.BULB_RED;
         public SIM_SignalBulbColorEnum mArrowBulbColor = SIM_SignalBulbColorEnum.BULB_BLACK;
+        /// <summary>The signals of the head's movements 1..3 as last lit.</summary>
+        public SetOf<SIM_TrafficSignalEnum>[] mDirectionSignals = new SetOf<SIM_TrafficSignalEnum>[4];
 
         public SignalsBox(SIM_SignalsBoxType box_type, LineInfo box_line)
         {
@@ -81,14 +83,17 @@ namespace SynchroStudio.Graphics
         }
 
         /// <summary>
-        /// Lights the bulbs from the signals of the head's movements (main, second, third); returns the lit color of the
-        /// main section (SIM_SignalBulbColorEnum), which the vehicles of the lane read.
+        /// Lights the bulbs from the signals of the head's movements (main, second, third); returns the indication of the
+        /// main section (SIM_SignalIndicationEnum), which the vehicles of the lane read.
         /// </summary>
         public int LightBulbsByIndication(int node_id, int approach_id, int link_id,
             SetOf<SIM_TrafficSignalEnum> main_signals, SetOf<SIM_TrafficSignalEnum> second_signals, SetOf<SIM_TrafficSignalEnum> third_signals,
             DirectionEnum[] directions, CoreTimePlan time_plan)
         {
             SetOf<SIM_TrafficSignalEnum> all = main_signals + second_signals + third_signals;
+            mDirectionSignals[1] = main_signals;
+            mDirectionSignals[2] = second_signals;
+            mDirectionSignals[3] = third_signals;
 
             // main section: the most permissive indication of the movements it shows
             if (all.Contains(SIM_TrafficSignalEnum.PROT_GREEN_TRAFFIC_SIGNAL) || all.Contains(SIM_TrafficSignalEnum.PERM_GREEN_TRAFFIC_SIGNAL))
@@ -130,12 +135,28 @@ namespace SynchroStudio.Graphics
                 }
             }
 
-            return (int)mMainBulbColor;
+            return (int)MainIndication();
+        }
+
+        /// <summary>The indication the main section shows (what a vehicle of the lane sees, mCurLaneDirIndStatus).</summary>
+        public SIM_SignalIndicationEnum MainIndication()
+        {
+            switch (mMainBulbColor)
+            {
+                case SIM_SignalBulbColorEnum.BULB_GREEN:
+                    return SIM_SignalIndicationEnum.INDICATION_GREEN;
+                case SIM_SignalBulbColorEnum.BULB_YELLOW:
+                    return SIM_SignalIndicationEnum.INDICATION_YELLOW;
+                case SIM_SignalBulbColorEnum.BULB_RED:
+                    return SIM_SignalIndicationEnum.INDICATION_RED;
+                default:
+                    return SIM_SignalIndicationEnum.INDICATION_NA;
+            }
         }
 
         /// <summary>
         /// Lights the bulbs from the virtual controller's channel values of the head's movements (channel_values[1..3],
-        /// CH_BIT_* bits); returns the lit color of the main section.
+        /// CH_BIT_* bits); returns the indication of the main section.
         /// </summary>
         public int LightBulbsByChannels(int node_id, int approach_id, int link_id, byte[] channel_values, DirectionEnum[] directions, CoreTimePlan time_plan)
         {
@@ -168,6 +189,38 @@ namespace SynchroStudio.Graphics
             }
             return LightBulbsByIndication(node_id, approach_id, link_id, signals[1], signals[2], signals[3], directions, time_plan);
         }
+
+        /// <summary>
+        /// The signal the head shows to a movement, as last lit: the most permissive one of its signals (green before
+        /// yellow before red; protected before permitted), NA when the head does not show the movement.
+        /// </summary>
+        public SIM_TrafficSignalEnum GetTrafficSignal(DirectionEnum direction)
+        {
+            for (int k = 1; k <= 3; k++)
+            {
+                if (direction == 0 || mBoxDirections[k] != direction)
+                {
+                    continue;
+                }
+                SetOf<SIM_TrafficSignalEnum> signals = mDirectionSignals[k];
+                foreach (SIM_TrafficSignalEnum signal in SignalsByPriority)
+                {
+                    if (signals.Contains(signal))
+                    {
+                        return signal;
+                    }
+                }
+            }
+            return SIM_TrafficSignalEnum.NA_TRAFFIC_SIGNAL;
+        }
+
+        private static readonly SIM_TrafficSignalEnum[] SignalsByPriority =
+        {
+            SIM_TrafficSignalEnum.PROT_GREEN_TRAFFIC_SIGNAL, SIM_TrafficSignalEnum.PERM_GREEN_TRAFFIC_SIGNAL,
+            SIM_TrafficSignalEnum.PROT_YELLOW_TRAFFIC_SIGNAL, SIM_TrafficSignalEnum.PERM_YELLOW_TRAFFIC_SIGNAL,
+            SIM_TrafficSignalEnum.PERM_RED_TRAFFIC_SIGNAL, SIM_TrafficSignalEnum.PROT_RED_TRAFFIC_SIGNAL,
+            SIM_TrafficSignalEnum.STOP_TRAFFIC_SIGNAL
+        };
 
         /// <summary>Centers of the head's bulbs along the arm: the main section's red, yellow, green, then the arrows.</summary>
         public PointInfo[] BulbCenters()

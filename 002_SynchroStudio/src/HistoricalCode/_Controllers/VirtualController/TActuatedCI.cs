@@ -1,4 +1,5 @@
 using SynchroStudio.Common.SupportClasses;
+using LinkLaneUnit;
 using SynchroStudio.Graphics;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudioCore.Common.Constants;

@@ -1,4 +1,6 @@
 using System;
+using LinkLaneUnit;
+using SimHistoryUnit;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudio.Graphics;

@@ -164,7 +164,7 @@ namespace SynchroStudio.Graphics
                     continue;
                 }
 
-                for (DirectionEnum direction = DirectionEnum.dirEastBound; direction <= DirectionEnum.dirSouthBound; direction++)
+                for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
                 {
                     CoreLaneGroup currentLaneGroup = approach.lngrps[(int)direction];
 
@@ -325,9 +325,9 @@ namespace SynchroStudio.Graphics
                             continue;
                         }
 
-                        for (DirectionEnum direction = DirectionEnum.dirNorthBound; direction <= DirectionEnum.dirSouthBound; ++direction)
+                        for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; ++direction)
                         {
-                            if (!(is_conflict[lg_type]) || direction == DirectionEnum.dirNorthEastBound)
+                            if (!(is_conflict[lg_type]) || direction == DirectionEnum.LN_RIGHT_TURN_2)
                             {
                                 other_lg = mCoreNode.GetLG(who_id, direction);
 
@@ -491,14 +491,14 @@ namespace SynchroStudio.Graphics
                     {
                         current_signal = mSignalController.GetIndicationForLights(phase_id, ref phase_duration, ref gap_out);
 
-                        if (current_signal < new_signal)
+                        if (current_signal > new_signal)
                         {
                             new_signal = current_signal;
                             duration = phase_duration;
                         }
 
                         if (current_signal == new_signal
-                        && current_signal < SIM_SignalIndicationEnum._siGreen)
+                        && current_signal > SIM_SignalIndicationEnum._siGreen)
                         {
                             duration = Math.Min(duration, phase_duration);
                         }
@@ -673,7 +673,7 @@ namespace SynchroStudio.Graphics
                 if (mCoreNode.GetAdjacentNodeId(approach_id) > 0)
                 {
                     SigDirs = new SetOf<DirectionEnum>();
-                    for (direction = DirectionEnum.dirEastBound; direction <= DirectionEnum.dirSouthBound; direction++)
+                    for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
                     {
                         if (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsAmber
                         || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsFlashingDontWalk)
@@ -734,7 +734,7 @@ namespace SynchroStudio.Graphics
                         {
                             case SIM_PriorityEnum._ptApproveDangerous:
                                 SigDirs = new SetOf<DirectionEnum>();
-                                for (direction = DirectionEnum.dirEastBound; direction <= DirectionEnum.dirWestBound; direction++)
+                                for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN; direction++)
                                 {
                                     if (approach_inst.lngrps[(int)direction] != null)
                                     {
@@ -753,7 +753,7 @@ namespace SynchroStudio.Graphics
 
                             case SIM_PriorityEnum._ptApproveForGreen:
                                 SigDirs = new SetOf<DirectionEnum>();
-                                for (direction = DirectionEnum.dirNorthEastBound; direction <= DirectionEnum.dirSouthBound; direction++)
+                                for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
                                 {
                                     if (approach_inst.lngrps[(int)direction] != null)
                                     {
@@ -768,14 +768,14 @@ namespace SynchroStudio.Graphics
 
                             case SIM_PriorityEnum._ptApproveForYellow:
                                 SigDirs = new SetOf<DirectionEnum>();
-                                for (direction = DirectionEnum.dirEastBound; direction <= DirectionEnum.dirWestBound; direction++)
+                                for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN; direction++)
                                 {
                                     if (approach_inst.lngrps[(int)direction] != null
                                     && mNodeTrafficSignals[approach_id, (int)direction] != SIM_TrafficSignalEnum._tsRed)
                                     {
                                         if
                                             (mNodeTrafficSignals[approach_id, (int)direction] != SIM_TrafficSignalEnum._tsDontWalk ||
-                                            direction == DirectionEnum.dirWestBound)
+                                            direction == DirectionEnum.LN_RIGHT_TURN)
                                         {
                                             SigDirs += direction;
                                         }
@@ -786,7 +786,7 @@ namespace SynchroStudio.Graphics
                             case SIM_PriorityEnum._ptApproveForUnprotectedToExit:
 
                                 SigDirs = new SetOf<DirectionEnum>();
-                                for (direction = DirectionEnum.dirNorthBound; direction <= DirectionEnum.dirSouthBound; direction++)
+                                for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
                                 {
                                     if (approach_inst.lngrps[(int)direction] != null)
                                     {
@@ -824,7 +824,7 @@ namespace SynchroStudio.Graphics
                                 {
                                     proceed_time = vehicle.mTimeToStopBar[vehInfo.mVehRouteStep];
                                     direction = vehicle.mVehRouteDirections[vehInfo.mVehRouteStep];
-                                    if (direction <= DirectionEnum.dirSouthBound
+                                    if (direction <= DirectionEnum.LN_RIGHT_TURN_2
                                     && SigDirs.Contains(direction))
                                     {
                                         if (iAppPriority > SIM_PriorityEnum._ptApproveForUnprotectedToExit)
@@ -896,7 +896,7 @@ namespace SynchroStudio.Graphics
                                                 == SIM_TrafficSignalEnum._tsWalk
                                                 || (mNodeTrafficSignals[approach_id, (int)direction]
                                                 == SIM_TrafficSignalEnum._tsDontWalk
-                                                && direction == DirectionEnum.dirWestBound))
+                                                && direction == DirectionEnum.LN_RIGHT_TURN))
                                                 {
                                                     if (mNodeSignalsDuration[approach_id, (int)direction]
                                                     < GraphicsConstants.gVehTypes.mDriverTypes[vehicle.mDriverType].greenReact10)
@@ -909,7 +909,7 @@ namespace SynchroStudio.Graphics
                                                     (veh_distance > ProjectModel.ProjectParameters.gYieldApproveDist10
                                                     ||
                                                     ((mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsDontWalk)
-                                                    && direction == DirectionEnum.dirWestBound
+                                                    && direction == DirectionEnum.LN_RIGHT_TURN
                                                     && vehicle.mCurLaneDirIndStatus != (int)SIM_SignalIndicationEnum._siGreen))
                                                     {
                                                         continue;
@@ -1189,10 +1189,10 @@ namespace SynchroStudio.Graphics
         {
             no_RTOR = false;
 
-            for (SIM_SignalBulbType bulb_type = SIM_SignalBulbType._sbtProtectedRight; bulb_type <= SIM_SignalBulbType._sbtProtectedLeft; ++bulb_type)
+            for (SIM_SignalBulbType bulb_type = SIM_SignalBulbType.BALL_BULB_TYPE; bulb_type <= SIM_SignalBulbType.RIGHT_BULB_TYPE; ++bulb_type)
             {
                 bulb_types[(int)bulb_type] = false;
-                bulb_directions[(int)bulb_type] = DirectionEnum.dirUnknownBound;
+                bulb_directions[(int)bulb_type] = DirectionEnum.LN_NONE;
             }
 
             TLink link = mNodeLinks[link_id];
@@ -1203,11 +1203,11 @@ namespace SynchroStudio.Graphics
 
             CoreApproach approach = link.mLinkApproach;
 
-            DirectionEnum direction_to_check = DirectionEnum.dirNorthBound;
+            DirectionEnum direction_to_check = DirectionEnum.LN_NONE;
             CoreLaneGroup lane_group;
 
             //Right
-            direction_to_check = DirectionEnum.dirNorthEastBound;
+            direction_to_check = DirectionEnum.LN_RIGHT_TURN_2;
             if (directions_set.Contains(direction_to_check))
             {
                 lane_group = approach.lngrps[(int)direction_to_check];
@@ -1218,8 +1218,8 @@ namespace SynchroStudio.Graphics
                 }
             }
 
-            direction_to_check = DirectionEnum.dirWestBound;
-            for (; direction_to_check >= DirectionEnum.dirEastBound; direction_to_check--)
+            direction_to_check = DirectionEnum.LN_RIGHT_TURN;
+            for (; direction_to_check >= DirectionEnum.LN_THRU; direction_to_check--)
             {
                 if (directions_set.Contains(direction_to_check))
                 {
@@ -1237,14 +1237,14 @@ namespace SynchroStudio.Graphics
                     }
 
                     bulb_types[(int)SIM_SignalBulbType._sbtProtectedRight] = true;
-                    bulb_directions[(int)SIM_SignalBulbType._sbtProtectedRight] = DirectionEnum.dirNorthEastBound;
+                    bulb_directions[(int)SIM_SignalBulbType._sbtProtectedRight] = DirectionEnum.LN_RIGHT_TURN_2;
                     break;
                 }
             }
 
             //Then Left
-            direction_to_check = DirectionEnum.dirSouthEastBound;
-            for (; direction_to_check <= DirectionEnum.dirSouthBound; direction_to_check++)
+            direction_to_check = DirectionEnum.LN_U_TURN;
+            for (; direction_to_check <= DirectionEnum.LN_LEFT_TURN; direction_to_check++)
             {
                 if (directions_set.Contains(direction_to_check))
                 {
@@ -1259,8 +1259,8 @@ namespace SynchroStudio.Graphics
                 }
             }
 
-            direction_to_check = DirectionEnum.dirWestBound;
-            for (; direction_to_check >= DirectionEnum.dirEastBound; direction_to_check--)
+            direction_to_check = DirectionEnum.LN_LEFT_TURN;
+            for (; direction_to_check >= DirectionEnum.LN_U_TURN; direction_to_check--)
             {
                 if (directions_set.Contains(direction_to_check))
                 {
@@ -1286,8 +1286,8 @@ namespace SynchroStudio.Graphics
 
             //Then Receiving
 
-            direction_to_check = DirectionEnum.dirSouthEastBound;
-            for (; direction_to_check <= DirectionEnum.dirSouthBound; direction_to_check++)
+            direction_to_check = DirectionEnum.LN_RIGHT_TURN;
+            for (; direction_to_check <= DirectionEnum.LN_RIGHT_TURN_2; direction_to_check++)
             {
                 if (directions_set.Contains(direction_to_check))
                 {
@@ -1331,7 +1331,7 @@ namespace SynchroStudio.Graphics
         {
             for (int link_id = 1; link_id <= 9; ++link_id)
             {
-                for (DirectionEnum direction = DirectionEnum.dirEastBound; direction <= DirectionEnum.dirSouthBound; ++direction)
+                for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; ++direction)
                 {
                     mNodeTrafficSignals[link_id, (int)direction] = SIM_TrafficSignalEnum._tsNone;
                     mNodeSignalsDuration[link_id, (int)direction] = 0;
@@ -1358,7 +1358,7 @@ namespace SynchroStudio.Graphics
                 link = mNodeLinks[link_id];
                 if (link != null)
                 {
-                    for (direction = DirectionEnum.dirEastBound; direction <= DirectionEnum.dirSouthBound; ++direction)
+                    for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; ++direction)
                     {
                         direction_mask[(int)direction] = false;
                     }
@@ -1543,7 +1543,7 @@ namespace SynchroStudio.Graphics
             if (node_to_point.length <= ProjectModel.CurrentNet.mInrtersectionRadius * 10)
             {
                 result = true;
-                obType = eObType.otNode;
+                obType = eObType.otSig;
                 id = mNodeId;
             }
             else
@@ -1982,7 +1982,7 @@ namespace SynchroStudio.Graphics
                     }
 
                     GetLinkDirectionsSignalBulbs(iLink, directions_set, ref directions_bulb_types, ref directions_bulb_directions, ref no_RTOR);
-                    for (SIM_SignalBulbType i = SIM_SignalBulbType._sbtProtectedRight; i <= SIM_SignalBulbType._sbtProtectedLeft; i++)
+                    for (SIM_SignalBulbType i = SIM_SignalBulbType.BALL_BULB_TYPE; i <= SIM_SignalBulbType.RIGHT_BULB_TYPE; i++)
                     {
                         if (directions_bulb_types[(int)i])
                         {
@@ -2026,7 +2026,7 @@ namespace SynchroStudio.Graphics
                             directions_set += porkchop_direction;
 
                             GetLinkDirectionsSignalBulbs(iLink, directions_set, ref directions_bulb_types, ref directions_bulb_directions, ref no_RTOR);
-                            for (SIM_SignalBulbType i = SIM_SignalBulbType._sbtProtectedRight; i <= SIM_SignalBulbType._sbtProtectedLeft; i++)
+                            for (SIM_SignalBulbType i = SIM_SignalBulbType.BALL_BULB_TYPE; i <= SIM_SignalBulbType.RIGHT_BULB_TYPE; i++)
                             {
                                 if (directions_bulb_types[(int)i])
                                 {

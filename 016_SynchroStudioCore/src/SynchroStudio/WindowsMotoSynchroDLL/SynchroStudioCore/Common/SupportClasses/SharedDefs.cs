@@ -579,7 +579,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eYieldPoint : byte {
         ypSingle,
         ypFlexible,
-        ypLate
+        ypLate,
+        // gnet-signal: the actuated controller's names (single yield point; yield at the previous barrier, at the current one)
+        yNone = ypSingle, yPrevBarr = ypFlexible, yCurBarr = ypLate
     }
 
     #region sActTermCodeEnum enum
@@ -588,7 +590,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         tcMax = ( 1 << 0),
         tcMin = (1 << 1),
         tcPed = (1 << 2),
-        tcCoord = (1 << 3)
+        tcCoord = (1 << 3),
+        // gnet-signal: the actuated controller's names (a green ended at its maximum, or at its minimum on a gap)
+        tcMaxOut = tcMax, tcGapOut = tcMin, maxOut = tcMax, gapOut = tcMin
     }
     #endregion
 
@@ -625,7 +629,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
             dtYellowLock = 5,
             dtRedLock = 6,
             dtPassage = 7,
-            dtAddedInitial = 8
+            dtAddedInitial = 8,
+            // gnet-signal: the actuated controller's names
+            dctCall = dtCall, dctExtension = dtExtend
     }
     #endregion
 
