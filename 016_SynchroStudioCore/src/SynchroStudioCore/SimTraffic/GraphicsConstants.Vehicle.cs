@@ -22,6 +22,9 @@ namespace SynchroStudio.Graphics
         public static readonly eVehFlags vfInLL = eVehFlags.VEHFLAG_ATTEMPT_RIGHT_CHANGE;
 
         public static readonly int AGGRESSIVE_DRIVER_TYPE = 6;
+        // the red ticks a sneaker waits in the node at most, and the default red ticks it waits, by driver type
+        public static readonly int MAX_VEH_SNEAK_WAIT_RED_TICKS = 10;
+        public static readonly int[] DEFAULT_SNEAK_MAX_WAIT_TIME = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 };
         // a vehicle that is not approved yet asks for a gap when it is less than this (tenths of a second) from the stop bar
         public static readonly int MAX_GAP_TIME_TO_APPROVE = 100;
 
