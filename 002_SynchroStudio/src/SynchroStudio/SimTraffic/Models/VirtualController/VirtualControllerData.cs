@@ -172,7 +172,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
                 switch (parts[0])
                 {
                     case HEAD_TAG:
-                        if (parts.Length >= 12 && f[1] >= 1 && f[1] <= mSignalsHeadsNumber)
+                        if (parts.Length >= 11 && f[1] >= 1 && f[1] <= mSignalsHeadsNumber)
                         {
                             SIM_VirtualControllerSignalHead head = mSignalsHeads[f[1]];
                             if (head.mSignalHeadApproachId == f[4] && (int)head.mSignalHeadDirections[1] == f[5]
