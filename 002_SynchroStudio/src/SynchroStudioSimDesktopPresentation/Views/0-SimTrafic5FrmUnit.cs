@@ -12,6 +12,7 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Core;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
+using SynchroStudio.Graphics;
 using SynchroStudio.SimTraffic.DataModels;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudio.SimTraffic.Interfaces;

@@ -12,6 +12,7 @@ using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.SimTraffic.Helpers;
+using Constants = SynchroStudioCore.Common.Constants;
 
 public class SimTReportWriter : IDisposable
 {
@@ -111,7 +112,7 @@ public class SimTReportWriter : IDisposable
 
         if (si.upBlock > 0)
         {
-            sa.AddRowFloat(si.upPenalty);
+            sa.AddRowFloat(si.upPenalty, 1);
         }
         else
         {
@@ -139,7 +140,7 @@ public class SimTReportWriter : IDisposable
 
         if (si.storeBlock > 0)
         {
-            sa.AddRowFloat(si.storePenalty);
+            sa.AddRowFloat(si.storePenalty, 1);
             return pen;
         }
 
@@ -376,11 +377,11 @@ public class SimTReportWriter : IDisposable
             {
                 if (SimTReportInfo.net.mIsMetric)
                 {
-                    sa.AddRowFloat(si.linkDistPlus / 100.0 * (si.mIntvlStatInfoTimeCounted / si.mIntvlOnLinkTime));
+                    sa.AddRowFloat(si.linkDistPlus / 100.0 * (si.mIntvlStatInfoTimeCounted / si.mIntvlOnLinkTime), 1);
                 }
                 else
                 {
-                    sa.AddRowFloat(si.linkDistPlus / 10.0 * (si.mIntvlStatInfoTimeCounted / si.mIntvlOnLinkTime));
+                    sa.AddRowFloat(si.linkDistPlus / 10.0 * (si.mIntvlStatInfoTimeCounted / si.mIntvlOnLinkTime), 1);
                 }
             }
             else
@@ -396,7 +397,7 @@ public class SimTReportWriter : IDisposable
 
         if (si.mIntvlStatInfoTimeCounted > 0)
         {
-            sa.AddRowFloat(si.mIntvlOnLinkTime / si.mIntvlStatInfoTimeCounted);
+            sa.AddRowFloat(si.mIntvlOnLinkTime / si.mIntvlStatInfoTimeCounted, 1);
         }
         else
         {
@@ -508,11 +509,11 @@ public class SimTReportWriter : IDisposable
 
         if (SimTReportInfo.net.mIsMetric)
         {
-            sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlDist / 100000d);
+            sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlDist / 100000d, 1);
         }
         else
         {
-            sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlDist / 52800d);
+            sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlDist / 52800d, 1);
         }
 
         sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlTime / 36000d, 1);
@@ -1220,11 +1221,11 @@ public class SimTReportWriter : IDisposable
 
                         if (r > 0)
                         {
-                            nStat[r].AddStatInfo(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d].runStats[r], true);
+                            nStat[r].AddStatInfo(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d].runStats[r], true, 0);
                         }
                         else
                         {
-                            nStat[r].AddStatInfo(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d], true);
+                            nStat[r].AddStatInfo(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d], true, 0);
                         }
                     }
                 }
@@ -1239,7 +1240,7 @@ public class SimTReportWriter : IDisposable
         sa.StartNewSection();
         if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
         {
-            sa.AddCurRowFormat(eLineFormat.lfHeader3);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection2);
             sa.AddRowString("Run Number");
         }
 
@@ -1488,7 +1489,7 @@ public class SimTReportWriter : IDisposable
                         continue;
                     }
 
-                    if (node.FindNextIntersection(j, ref bend_id) != 0)
+                    if (node.FindNextIntersection(j, ref bend_id, true) != 0)
                     {
                         continue;
                     }
@@ -1555,7 +1556,7 @@ public class SimTReportWriter : IDisposable
                     if (node is SynchroStudioCore.Models.V12.Core.CoreBend)
                     {
                         bend_id = node.FindClassicThruApproachId(ii);
-                        if (node.FindNextIntersection(bend_id, ref bend_id) > 0)
+                        if (node.FindNextIntersection(bend_id, ref bend_id, true) > 0)
                         {
                             continue;
                         }
@@ -1643,7 +1644,7 @@ public class SimTReportWriter : IDisposable
                 }
 
                 sa.AddRowString(
-                    $"{lbl} wide Queuing Penalty{l}: {GrapHelpUnitUnit.FormatFloatE(qPenByInterval[k])}");
+                    $"{lbl} wide Queuing Penalty{l}: {GrapHelpUnitUnit.FormatFloatE(qPenByInterval[k], 1)}");
             }
 
             sa.Render(pc, SimTReportInfo);
@@ -1752,7 +1753,7 @@ public class SimTReportWriter : IDisposable
 
                 sa.Render(pc, SimTReportInfo);
 
-                pc.PrintLine(string.Empty, eRptAlign.J_DOWN,
+                pc.PrintLine(string.Empty, eRptAlign.left,
                     0);
             }
         }
@@ -1762,7 +1763,7 @@ public class SimTReportWriter : IDisposable
     {
         pc.StdTabs();
         sa.clear();
-        sa.AddCurRowFormat(eLineFormat.lfHeader3);
+        sa.AddCurRowFormat(TLineFormat.lfNewSection2);
         sa.AddRowString("Movement");
         sa.AddRowString("Directions Served");
         if (SimTReportInfo.net.mIsMetric)
@@ -1811,7 +1812,7 @@ public class SimTReportWriter : IDisposable
         }
 
         sa.clear();
-        sa.AddCurRowFormat(eLineFormat.lfHeader3);
+        sa.AddCurRowFormat(TLineFormat.lfNewSection2);
         sa.AddRowString(colLbl);
         if (bByLane)
         {
@@ -1970,7 +1971,7 @@ public class SimTReportWriter : IDisposable
     {
         pc.StdTabs();
         sa.clear();
-        sa.AddCurRowFormat(eLineFormat.lfHeader3);
+        sa.AddCurRowFormat(TLineFormat.lfNewSection2);
         sa.AddRowString("Phase");
         sa.AddRowString("Movement(s) Served");
         sa.AddRowString("Maximum Green (s)");
@@ -1986,7 +1987,7 @@ public class SimTReportWriter : IDisposable
         sa.AddTabs6();
         if (ftr.GetLowerBound(0) <= ftr.GetUpperBound(0))
         {
-            sa.AddCurRowFormat(eLineFormat.lfHeader3);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection2);
             sa.AddRowString("Controller Summary");
             for (var r = ftr.GetLowerBound(0); r <= ftr.GetUpperBound(0); r++)
             {
@@ -2068,14 +2069,14 @@ public class SimTReportWriter : IDisposable
             sa.title =
                 $"Arterial Level of Service: {GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approach_id - 1]} {arterial_name}{sCrStr}";
             sa.NoColumnHeader();
-            sa.AddCurRowFormat(eLineFormat.lfHeaderOverbar);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection);
             sAsArt = "\t\u0006\u0006Delay\u0006Travel\u0006Dist\u0006Arterial";
             sAll = ((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric ? "Cross Street\t\u0006Node\u0006(s/veh)\u0006time (s)\u0006(km)\u0006Speed" :
                                                "Cross Street\t\u0006Node\u0006(s/veh)\u0006time (s)\u0006(mi)\u0006Speed";
             var runs = 0;
             if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple) &&
                 SimTReportInfo.Options.Contains(sReportOptionsEnum
-                                                    .o_IncludeArterialStat))
+                                                    .rptArterialRuns))
             {
                 runs = nRuns;
                 for (var r = 1; r <= runs; r++)
@@ -2088,9 +2089,9 @@ public class SimTReportWriter : IDisposable
             sa.mReportImageColNum = 4 + 2 * runs;
 
             sa.StartNewSection();
-            sa.AddCurRowFormat(eLineFormat.lfHeaderOverbar);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection);
             sa.AddRowString(sAsArt);
-            sa.AddCurRowFormat(eLineFormat.lfHeaderUnder);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection2);
             sa.AddRowString(sAll);
             ArtLOS.clear(((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric);
             zArtLOS.clear(((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric);
@@ -2172,7 +2173,7 @@ public class SimTReportWriter : IDisposable
                 zArtLOS.Add(ArtLOS);
             }
 
-            sa.AddCurRowFormat(eLineFormat.lfOverbar);
+            sa.AddCurRowFormat(TLineFormat.lfLine);
             zArtLOS.outputLine(sa, runs);
             sa.SetSectionBottom();
             sa.Render(pc, SimTReportInfo);
@@ -2193,7 +2194,7 @@ public class SimTReportWriter : IDisposable
         }
         catch (SimHistoryLoadException)
         {
-            SimSchedulerModel.gScheduler.CloseHistoryFile();
+            SimSchedulerModel.gScheduler.CloseHistoryFile(false);
         }
     }
 

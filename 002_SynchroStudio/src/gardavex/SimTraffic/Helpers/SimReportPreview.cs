@@ -50,7 +50,7 @@ namespace SynchroStudio.SimTraffic.Helpers
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message,
-                    "SimReportPreview.ShowPage", TExceptionLevel.elDebugError, "Main");
+                    "SimReportPreview.ShowPage", TExceptionLevel.elLogOnly, "Main");
             }
             brush = Brushes.Black;
             rect.X = 0;
@@ -119,7 +119,7 @@ namespace SynchroStudio.SimTraffic.Helpers
                     this.SimTReportWriter.DoLoadMultiRunStats();
 
                     ShowDialog();
-                    if (ModalResult == TModalResult.mrOK)
+                    if (ModalResult == TModalResult.mrOk)
                         Result = true;
                 }
                 catch (SimHistoryLoadException exc)
