@@ -126,7 +126,12 @@ namespace SynchroStudioCore.Common.SupportClasses {
         itDontWalkTime,
         itNumPeds,
         itDualEntry,
-        itInhibitMax
+        itInhibitMax,
+        // propgrid (issue 18): the overlap window's names
+        PH_MIN = itMinGreen, PH_MINSPLIT = itMinSplit, PH_MAXSPLIT = itmaxSplit, PH_YELLOW = ityellowTime,
+        PH_ALLRED = itAllRedTime, PH_LAG = itLagging, PH_WEIGHTDELAY = itPhaseWeightDelay, PH_VEHEXT = itMaxExt10,
+        PH_MINGAP = itMinExt10, PH_TIMBREDUCE = itTimeBeforeReduce, PH_TIMETOREDUCE = itTimeToReduce, PH_RECALL = itRecall,
+        PH_WALKTIME = itWalkTime, PH_FLASHTIME = itDontWalkTime, PH_DUALENTRY = itDualEntry, PH_FIXEDFO = itInhibitMax
     };
     #endregion
 
@@ -171,6 +176,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rdsNetwork,
         rdsScenario,
         rdsMixedControlType,
+        // propgrid (issue 18): rows whose data the window reads and writes itself (the virtual controller windows)
+        rdsCUSTOM,
+        CLASS = rdsCUSTOM,
     }
 
     #region eRowType enum
@@ -192,7 +200,18 @@ namespace SynchroStudioCore.Common.SupportClasses {
         riCheck,
         riLongString,
         riMemo, // has button to open a memo dialog
-        riColor
+        riColor,
+        // propgrid (issue 18): the names the property sheet (TPropSheet, its editor TInplaceEditD) gives these rows
+        HeaderText = riString, HeaderInteger = riNumber, HeaderDecimal = riDecimal, HeaderList = riCombo,
+        HeaderData = riOutput, HeaderLong = riDisabled, HeaderOverRideInteger = riOverride, HeaderOverRideList = riOverDec,
+        HeaderListObject = riComboEx, HeaderDataDecimal = riPercentOK, HeaderStringList = riComboDyn,
+        HeaderDefines = riStringErr, HeaderSectionDivider = riButton, HeaderYesNo = riCheck,
+        HeaderLongString = riLongString, HeaderTimeString = riMemo, HeaderDataOutput = riColor,
+        ltMultilineText = riLongString, ltMultilineTextEdit = riMemo,
+        // and the virtual controller windows (SynVirtualControllerFrm, SynOverlapFrm)
+        SPIN = riNumber, COMBO = riCombo, CHANNEL = riNumber,
+        rtLABEL = riOutput, rtINT = riNumber, rtBOOL = riCheck, rtCHOICE = riComboDyn, rtMEMO = riMemo,
+        rtBLANK = riDisabled, rtCOMBO = riNumber
     }
     #endregion
     #region eRptAlign enum
@@ -619,7 +638,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eYieldPoint : byte {
         ypSingle,
         ypFlexible,
-        ypLate
+        ypLate,
+        // gnet-signal: the actuated controller's names (single yield point; yield at the previous barrier, at the current one)
+        yNone = ypSingle, yPrevBarr = ypFlexible, yCurBarr = ypLate
     }
 
     #region sActTermCodeEnum enum
@@ -628,7 +649,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         tcMax = ( 1 << 0),
         tcMin = (1 << 1),
         tcPed = (1 << 2),
-        tcCoord = (1 << 3)
+        tcCoord = (1 << 3),
+        // gnet-signal: the actuated controller's names (a green ended at its maximum, or at its minimum on a gap)
+        tcMaxOut = tcMax, tcGapOut = tcMin, maxOut = tcMax, gapOut = tcMin
     }
     #endregion
 
@@ -665,7 +688,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
             dtYellowLock = 5,
             dtRedLock = 6,
             dtPassage = 7,
-            dtAddedInitial = 8
+            dtAddedInitial = 8,
+            // gnet-signal: the actuated controller's names
+            dctCall = dtCall, dctExtension = dtExtend
     }
     #endregion
 
