@@ -375,7 +375,7 @@ namespace SynchroStudio.Synchro.Views
                 case 18: // Compatible Phase
                     int[] Col = ArrayExtensions.GetRow(VCData.mCompatiblePhases, c);
                     GrapHelpUnitUnit.DecodePhaseStr(data, ref Col);
-                    ArrayExtensions.SetRow(VCData.mCompatiblePhases, c, Col);
+                    ArrayRowExtensions.SetRow(VCData.mCompatiblePhases, c, Col);
                     break;
 
                 case 25: // Overlap Type
