@@ -12,6 +12,7 @@ using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.SimTraffic.Helpers;
+using Constants = SynchroStudioCore.Common.Constants;
 
 public class SimTReportWriter : IDisposable
 {
@@ -58,8 +59,8 @@ public class SimTReportWriter : IDisposable
         sa.AddTabs6();
         sa.SetCurFirstRow();
         sa.AddRowString(lbl);
-        sa.AddCol(lnk.mLinkNodeId, lnk.mLinkApproachId, DirectionEnum._NOT_DEFINED, l);
-        for (var d = DirectionEnum.DirectionThruNL; d <= DirectionEnum.DirectionUNL; d++)
+        sa.AddCol(lnk.mLinkNodeId, lnk.mLinkApproachId, DirectionEnum.LN_NONE, l);
+        for (var d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
         {
             if (lnk.mLanes[l].Geometry.LaneDirectionsSet.Contains(d))
             {
@@ -111,7 +112,7 @@ public class SimTReportWriter : IDisposable
 
         if (si.upBlock > 0)
         {
-            sa.AddRowFloat(si.upPenalty);
+            sa.AddRowFloat(si.upPenalty, 1);
         }
         else
         {
@@ -139,7 +140,7 @@ public class SimTReportWriter : IDisposable
 
         if (si.storeBlock > 0)
         {
-            sa.AddRowFloat(si.storePenalty);
+            sa.AddRowFloat(si.storePenalty, 1);
             return pen;
         }
 
@@ -167,11 +168,11 @@ public class SimTReportWriter : IDisposable
         sa.AddTabs6();
         sa.SetCurFirstRow();
         sa.AddRowString(lbl);
-        sa.AddCol(0, 0, DirectionEnum._NOT_DEFINED, 0);
+        sa.AddCol(0, 0, DirectionEnum.LN_NONE, 0);
         if (bByLane)
         {
             var sLane = string.Empty;
-            for (var d = DirectionEnum.DirectionThruNL; d <= DirectionEnum.DirectionUNL; d++)
+            for (var d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
             {
                 if (mLaneDirectionsSet.Contains(d))
                 {
@@ -376,11 +377,11 @@ public class SimTReportWriter : IDisposable
             {
                 if (SimTReportInfo.net.mIsMetric)
                 {
-                    sa.AddRowFloat(si.linkDistPlus / 100.0 * (si.mIntvlStatInfoTimeCounted / si.mIntvlOnLinkTime));
+                    sa.AddRowFloat(si.linkDistPlus / 100.0 * (si.mIntvlStatInfoTimeCounted / si.mIntvlOnLinkTime), 1);
                 }
                 else
                 {
-                    sa.AddRowFloat(si.linkDistPlus / 10.0 * (si.mIntvlStatInfoTimeCounted / si.mIntvlOnLinkTime));
+                    sa.AddRowFloat(si.linkDistPlus / 10.0 * (si.mIntvlStatInfoTimeCounted / si.mIntvlOnLinkTime), 1);
                 }
             }
             else
@@ -396,7 +397,7 @@ public class SimTReportWriter : IDisposable
 
         if (si.mIntvlStatInfoTimeCounted > 0)
         {
-            sa.AddRowFloat(si.mIntvlOnLinkTime / si.mIntvlStatInfoTimeCounted);
+            sa.AddRowFloat(si.mIntvlOnLinkTime / si.mIntvlStatInfoTimeCounted, 1);
         }
         else
         {
@@ -416,7 +417,7 @@ public class SimTReportWriter : IDisposable
             sa.AddRowString(str);
         }
 
-        sa.AddCol(0, 0, DirectionEnum._NOT_DEFINED, 0);
+        sa.AddCol(0, 0, DirectionEnum.LN_NONE, 0);
 
         var start = SimSchedulerModel.gScheduler.mScheduledIntervals[0].mIntervalStartTime;
         sa.AddRowString(GrapHelpUnitUnit.FormatTime(string.Empty, start));
@@ -491,7 +492,7 @@ public class SimTReportWriter : IDisposable
             sa.AddRowString(str);
         }
 
-        sa.AddCol(0, 0, DirectionEnum._NOT_DEFINED, 0);
+        sa.AddCol(0, 0, DirectionEnum.LN_NONE, 0);
         sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mEnteredVehsNumber);
         sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mExitedVehsNumber);
         sa.AddRowInteger(netStat.mIntvlStatInfoArray[iv].mInitVehsNumber);
@@ -508,11 +509,11 @@ public class SimTReportWriter : IDisposable
 
         if (SimTReportInfo.net.mIsMetric)
         {
-            sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlDist / 100000d);
+            sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlDist / 100000d, 1);
         }
         else
         {
-            sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlDist / 52800d);
+            sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlDist / 52800d, 1);
         }
 
         sa.AddRowFloat(netStat.mIntvlStatInfoArray[iv].mIntvlTime / 36000d, 1);
@@ -535,7 +536,7 @@ public class SimTReportWriter : IDisposable
         var lbl = 0;
         sa.AddTabs6();
         sa.SetCurFirstRow();
-        sa.AddCol(0, 0, DirectionEnum._NOT_DEFINED, p + 1);
+        sa.AddCol(0, 0, DirectionEnum.LN_NONE, p + 1);
         sa.AddRowString(GrapHelpUnitUnit.dStr(p + 1));
         sa.AddRowString(tp.PhaseStr(p + 1, ref lbl));
         if (si.phaseStats[p].maxGreen < 0)
@@ -556,7 +557,7 @@ public class SimTReportWriter : IDisposable
             sa.AddRowInteger(si.phaseStats[p].minGreen, 1);
         }
 
-        if (si.phaseStats[p].recall == SIM_RecallTypeEnum.recallMixed)
+        if (si.phaseStats[p].recall == SIM_RecallTypeEnum.VERIED_RECALL)
         {
             sa.AddRowString("Varies");
         }
@@ -728,7 +729,7 @@ public class SimTReportWriter : IDisposable
         var nNet = new TStatInfo();
         var zAllIntvls = new TStatInfo();
         var zNet = new TStatInfo();
-        var dBlank = DirectionEnum._NOT_DEFINED;
+        var dBlank = DirectionEnum.LN_NONE;
         SynchroStudioCore.Common.SupportClasses.eReportSection toPrint;
 
         pc.StartNewPage();
@@ -774,7 +775,7 @@ public class SimTReportWriter : IDisposable
                     continue;
                 }
 
-                for (var d = DirectionEnum.DirectionThruNL; d <= DirectionEnum.DirectionUNL; d++)
+                for (var d = DirectionEnum.LN_U_TURN; d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
                 {
                     if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[nodeID].mNodeLinks[j].mDirectionsStatInfo[(int)d] != null)
                     {
@@ -903,8 +904,8 @@ public class SimTReportWriter : IDisposable
                                 continue;
                             }
 
-                            for (dBlank = DirectionEnum.DirectionThruNL;
-                                 dBlank <= DirectionEnum.DirectionUNL;
+                            for (dBlank = DirectionEnum.LN_U_TURN;
+                                 dBlank <= DirectionEnum.LN_RIGHT_TURN_2;
                                  dBlank++)
                             {
                                 zAllIntvls = SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[nodeID].mNodeLinks[jj].mDirectionsStatInfo[(int)dBlank];
@@ -1210,8 +1211,8 @@ public class SimTReportWriter : IDisposable
                         continue;
                     }
 
-                    for (var d = DirectionEnum.DirectionThruNL;
-                         d <= DirectionEnum.DirectionUNL; d++)
+                    for (var d = DirectionEnum.LN_U_TURN;
+                         d <= DirectionEnum.LN_RIGHT_TURN_2; d++)
                     {
                         if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d] == null)
                         {
@@ -1220,11 +1221,11 @@ public class SimTReportWriter : IDisposable
 
                         if (r > 0)
                         {
-                            nStat[r].AddStatInfo(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d].runStats[r], true);
+                            nStat[r].AddStatInfo(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d].runStats[r], true, 0);
                         }
                         else
                         {
-                            nStat[r].AddStatInfo(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d], true);
+                            nStat[r].AddStatInfo(SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[i].mNodeLinks[j].mDirectionsStatInfo[(int)d], true, 0);
                         }
                     }
                 }
@@ -1239,7 +1240,7 @@ public class SimTReportWriter : IDisposable
         sa.StartNewSection();
         if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple))
         {
-            sa.AddCurRowFormat(eLineFormat.lfHeader3);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection2);
             sa.AddRowString("Run Number");
         }
 
@@ -1323,33 +1324,33 @@ public class SimTReportWriter : IDisposable
             {
                 var withExpr = SimSchedulerModel.gScheduler.mScheduledIntervals[i].mIntervalVolAdjusts;
                 var withExpr2 = new SetOf<sVolAdjustsEnum>();
-                withExpr2.Add(sVolAdjustsEnum.a_APHF);
-                withExpr2.Add(sVolAdjustsEnum.a_Growth);
-                withExpr2.Add(sVolAdjustsEnum.a_Anti);
-                withExpr2.Add(sVolAdjustsEnum.a_Percentile);
+                withExpr2.Add(sVolAdjustsEnum.vaPHF);
+                withExpr2.Add(sVolAdjustsEnum.vaGrowth);
+                withExpr2.Add(sVolAdjustsEnum.vaAntiPHF);
+                withExpr2.Add(sVolAdjustsEnum.vaPercentile);
                 if (withExpr * withExpr2 != new SetOf<sVolAdjustsEnum>())
                 {
                     l = "Volumes adjusted by";
                     if (SimSchedulerModel.gScheduler.mScheduledIntervals[i]
-                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.a_APHF))
+                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaPHF))
                     {
                         l += " PHF,";
                     }
 
                     if (SimSchedulerModel.gScheduler.mScheduledIntervals[i]
-                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.a_Growth))
+                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaGrowth))
                     {
                         l += " Growth Factors,";
                     }
 
                     if (SimSchedulerModel.gScheduler.mScheduledIntervals[i]
-                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.a_Anti))
+                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaAntiPHF))
                     {
                         l += " Anti PHF,";
                     }
 
                     if (SimSchedulerModel.gScheduler.mScheduledIntervals[i]
-                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.a_Percentile))
+                          .mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaPercentile))
                     {
                         l +=
                             $"{GrapHelpUnitUnit.dStr(SimSchedulerModel.gScheduler.mScheduledIntervals[i].mIntervalPercentile)}%ile Adjustment,";
@@ -1488,7 +1489,7 @@ public class SimTReportWriter : IDisposable
                         continue;
                     }
 
-                    if (node.FindNextIntersection(j, ref bend_id) != 0)
+                    if (node.FindNextIntersection(j, ref bend_id, true) != 0)
                     {
                         continue;
                     }
@@ -1555,7 +1556,7 @@ public class SimTReportWriter : IDisposable
                     if (node is SynchroStudioCore.Models.V12.Core.CoreBend)
                     {
                         bend_id = node.FindClassicThruApproachId(ii);
-                        if (node.FindNextIntersection(bend_id, ref bend_id) > 0)
+                        if (node.FindNextIntersection(bend_id, ref bend_id, true) > 0)
                         {
                             continue;
                         }
@@ -1643,7 +1644,7 @@ public class SimTReportWriter : IDisposable
                 }
 
                 sa.AddRowString(
-                    $"{lbl} wide Queuing Penalty{l}: {GrapHelpUnitUnit.FormatFloatE(qPenByInterval[k])}");
+                    $"{lbl} wide Queuing Penalty{l}: {GrapHelpUnitUnit.FormatFloatE(qPenByInterval[k], 1)}");
             }
 
             sa.Render(pc, SimTReportInfo);
@@ -1752,7 +1753,7 @@ public class SimTReportWriter : IDisposable
 
                 sa.Render(pc, SimTReportInfo);
 
-                pc.PrintLine(string.Empty, eRptAlign.J_DOWN,
+                pc.PrintLine(string.Empty, eRptAlign.left,
                     0);
             }
         }
@@ -1762,7 +1763,7 @@ public class SimTReportWriter : IDisposable
     {
         pc.StdTabs();
         sa.clear();
-        sa.AddCurRowFormat(eLineFormat.lfHeader3);
+        sa.AddCurRowFormat(TLineFormat.lfNewSection2);
         sa.AddRowString("Movement");
         sa.AddRowString("Directions Served");
         if (SimTReportInfo.net.mIsMetric)
@@ -1811,7 +1812,7 @@ public class SimTReportWriter : IDisposable
         }
 
         sa.clear();
-        sa.AddCurRowFormat(eLineFormat.lfHeader3);
+        sa.AddCurRowFormat(TLineFormat.lfNewSection2);
         sa.AddRowString(colLbl);
         if (bByLane)
         {
@@ -1970,7 +1971,7 @@ public class SimTReportWriter : IDisposable
     {
         pc.StdTabs();
         sa.clear();
-        sa.AddCurRowFormat(eLineFormat.lfHeader3);
+        sa.AddCurRowFormat(TLineFormat.lfNewSection2);
         sa.AddRowString("Phase");
         sa.AddRowString("Movement(s) Served");
         sa.AddRowString("Maximum Green (s)");
@@ -1986,7 +1987,7 @@ public class SimTReportWriter : IDisposable
         sa.AddTabs6();
         if (ftr.GetLowerBound(0) <= ftr.GetUpperBound(0))
         {
-            sa.AddCurRowFormat(eLineFormat.lfHeader3);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection2);
             sa.AddRowString("Controller Summary");
             for (var r = ftr.GetLowerBound(0); r <= ftr.GetUpperBound(0); r++)
             {
@@ -2068,14 +2069,14 @@ public class SimTReportWriter : IDisposable
             sa.title =
                 $"Arterial Level of Service: {GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approach_id - 1]} {arterial_name}{sCrStr}";
             sa.NoColumnHeader();
-            sa.AddCurRowFormat(eLineFormat.lfHeaderOverbar);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection);
             sAsArt = "\t\u0006\u0006Delay\u0006Travel\u0006Dist\u0006Arterial";
             sAll = ((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric ? "Cross Street\t\u0006Node\u0006(s/veh)\u0006time (s)\u0006(km)\u0006Speed" :
                                                "Cross Street\t\u0006Node\u0006(s/veh)\u0006time (s)\u0006(mi)\u0006Speed";
             var runs = 0;
             if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple) &&
                 SimTReportInfo.Options.Contains(sReportOptionsEnum
-                                                    .o_IncludeArterialStat))
+                                                    .rptArterialRuns))
             {
                 runs = nRuns;
                 for (var r = 1; r <= runs; r++)
@@ -2088,9 +2089,9 @@ public class SimTReportWriter : IDisposable
             sa.mReportImageColNum = 4 + 2 * runs;
 
             sa.StartNewSection();
-            sa.AddCurRowFormat(eLineFormat.lfHeaderOverbar);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection);
             sa.AddRowString(sAsArt);
-            sa.AddCurRowFormat(eLineFormat.lfHeaderUnder);
+            sa.AddCurRowFormat(TLineFormat.lfNewSection2);
             sa.AddRowString(sAll);
             ArtLOS.clear(((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric);
             zArtLOS.clear(((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric);
@@ -2139,7 +2140,7 @@ public class SimTReportWriter : IDisposable
                         continue;
                     }
 
-                    da = DirectionEnum.DirectionThru;
+                    da = DirectionEnum.LN_THRU;
                 }
                 else if (node is SynchroStudioCore.Models.V12.Core.CoreIntersection)
                 {
@@ -2154,7 +2155,7 @@ public class SimTReportWriter : IDisposable
                     continue;
                 }
 
-                dp = DirectionEnum._NOT_DEFINED;
+                dp = DirectionEnum.LN_NONE;
                 if (pNode != null)
                 {
                     dp = pNode.GetArterialDirection(pAppPrev, arterial_name);
@@ -2162,7 +2163,7 @@ public class SimTReportWriter : IDisposable
 
                 if (dp == 0)
                 {
-                    dp = DirectionEnum.DirectionThru;
+                    dp = DirectionEnum.LN_THRU;
                 }
 
                 ArtLOS.ArtLOSInfoSetData(((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric, node,
@@ -2172,7 +2173,7 @@ public class SimTReportWriter : IDisposable
                 zArtLOS.Add(ArtLOS);
             }
 
-            sa.AddCurRowFormat(eLineFormat.lfOverbar);
+            sa.AddCurRowFormat(TLineFormat.lfLine);
             zArtLOS.outputLine(sa, runs);
             sa.SetSectionBottom();
             sa.Render(pc, SimTReportInfo);
@@ -2188,12 +2189,12 @@ public class SimTReportWriter : IDisposable
 
         try
         {
-            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.sfm_HistoryRead,
+            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.SIM_READ_FILE,
                 _currentHistoryFileName);
         }
         catch (SimHistoryLoadException)
         {
-            SimSchedulerModel.gScheduler.CloseHistoryFile();
+            SimSchedulerModel.gScheduler.CloseHistoryFile(false);
         }
     }
 
@@ -2218,8 +2219,8 @@ public class SimTReportWriter : IDisposable
 
             j++;
             runNums[j] = SimSchedulerModel.gScheduler.mHistoryManager.GetRunNumber(SimTReportInfo.fileNames[i]);
-            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.sfm_HistoryRead, SimTReportInfo.fileNames[i], j);
-            if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.kSaHisReading))
+            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.SIM_READ_FILE, SimTReportInfo.fileNames[i], j);
+            if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.HIST_STATS))
             {
                 j--;
             }
@@ -2259,8 +2260,7 @@ public class SimTReportWriter : IDisposable
 
         pc.SetHeaderVars((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet(),
                          SimTReportInfo.page1,
-                         SimTReportInfo.graphOptions.Contains(
-                             sGraphOptionsEnum.kShowTopInformation));
+                         true); // the header's top lines shown, as Synchro's report writer (no graph option names them)
         pc.bNoPic = false;
         pc.mIsPreview = IsPreview;
         pc.mCurPreviewPage = PreviewPage;
@@ -2302,7 +2302,7 @@ public class SimTReportWriter : IDisposable
         {
             CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, ex.Message,
                 "SimTReportWriter.DoReport",
-                TExceptionLevel.EDATAPROCESSING, "Main");
+                TExceptionLevel.elError, "Main");
         }
 
         pc.FinishReport();

@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
-using SynchroStudio.SimTraffic.Controls;
+// using SynchroStudio.SimTraffic.Controls; (declared nowhere)
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudio.SimTraffic.Views;
 using SynchroStudioCore.Common.SupportClasses;
@@ -50,7 +50,7 @@ namespace SynchroStudio.SimTraffic.Helpers
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message,
-                    "SimReportPreview.ShowPage", TExceptionLevel.elDebugError, "Main");
+                    "SimReportPreview.ShowPage", TExceptionLevel.elLogOnly, "Main");
             }
             brush = Brushes.Black;
             rect.X = 0;
@@ -119,7 +119,7 @@ namespace SynchroStudio.SimTraffic.Helpers
                     this.SimTReportWriter.DoLoadMultiRunStats();
 
                     ShowDialog();
-                    if (ModalResult == TModalResult.mrOK)
+                    if (ModalResult == TModalResult.mrOk)
                         Result = true;
                 }
                 catch (SimHistoryLoadException exc)
