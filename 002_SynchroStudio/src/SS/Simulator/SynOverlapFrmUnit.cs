@@ -170,7 +170,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception E)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynOverlapFrm.FormCreate", TExceptionLevel.exERROR, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynOverlapFrm.FormCreate", TExceptionLevel.elError, "Main");
             }
 
             // Done with setting values, turn back on OnData along with any other thing that might be turned off for this procedure
@@ -562,7 +562,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception E)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynOverlapFrm.UpdateData", TExceptionLevel.exERROR, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynOverlapFrm.UpdateData", TExceptionLevel.elError, "Main");
             }
             mPropSheet.SettingUp(false);
         }

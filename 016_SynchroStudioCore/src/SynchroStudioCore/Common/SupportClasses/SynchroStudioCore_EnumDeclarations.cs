@@ -905,8 +905,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
-        // propgrid (issue 18): the overlap window's name
-        exERROR = elError,
         // The main window's level of its own (its names of the other levels are mended at the call sites: the
         // exception log prints the level's name).
         GE_3_ERROR = 4
