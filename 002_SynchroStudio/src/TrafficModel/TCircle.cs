@@ -86,10 +86,10 @@ namespace SynchroStudio.Graphics
 					int n = GrapHelpUnitUnit.LeftApproachByEights(1, nn);
 					if (mNodeLinks[n] != null && mNodeLinks[n].Geometry.LinkEntryRightCurbeOffset + mNodeLinks[n].Geometry.LinkExitRightCurbeOffset != 0)
 					{
-						int i = Geometry.FindNeighborLinkId(n, SIM_LeftRightTypeEnum.LeftApproach);
+						int i = Geometry.FindNeighborLinkId(n, SIM_LeftRightTypeEnum.SIM_LEFT);
 						while (mNodeLinks[i].Geometry.LinkEntryRightCurbeOffset + mNodeLinks[i].Geometry.LinkExitRightCurbeOffset == 0)
 						{
-							i = Geometry.FindNeighborLinkId(i, SIM_LeftRightTypeEnum.LeftApproach);
+							i = Geometry.FindNeighborLinkId(i, SIM_LeftRightTypeEnum.SIM_LEFT);
 							if (i == n) break;
 						}
 
@@ -506,21 +506,21 @@ namespace SynchroStudio.Graphics
 						v = NetManagerHelper.gNetManager.GetNetworkVehicle(vi.vehID);
 						int stop_time = v.mTimeToStopBar[vi.mVehRouteStep];
 						double stop_dist = v.mDistToStopBar[vi.mVehRouteStep];
-						if (mUnsigApproachType[i] == SIM_UnsigAproachType.Yield &&
+						if (mUnsigApproachType[i] == SIM_UnsigAproachType.UNSIGNAL_YIELD &&
 							(stop_dist > SynchroDesktopSession.ProjectModel.ProjectParameters.gYieldApproveDist10 ||
 							(stop_dist > SynchroDesktopSession.ProjectModel.ProjectParameters.gStopApproveDist10 &&
 							 (stop_time > 20 || v.mVehSpeed < SynchroDesktopSession.ProjectModel.ProjectParameters.gStopMovingSpeed))))
 							continue;
 
-						if (mUnsigApproachType[i] == SIM_UnsigAproachType.Stop &&
+						if (mUnsigApproachType[i] == SIM_UnsigAproachType.UNSIGNAL_STOP &&
 						 stop_dist > SynchroDesktopSession.ProjectModel.ProjectParameters.gStopApproveDist10)
 							continue;
 
-						if (mUnsigApproachType[i] != SIM_UnsigAproachType.NoneX &&
+						if (mUnsigApproachType[i] != SIM_UnsigAproachType.UNSIGNAL_FREE &&
 							CircleConflictingVehs(v, vi.mVehRouteStep, stop_dist, stop_time))
 							continue;
 
-						if (!v.ApproveVeh(vi.mVehRouteStep)) vi.priority = SIM_PriorityEnum.NotSet;
+						if (!v.ApproveVeh(vi.mVehRouteStep)) vi.priority = SIM_PriorityEnum.NONE_PRIORITY;
 					}
 				}
 			}
