@@ -18,7 +18,7 @@ namespace SynchroStudio.Graphics
 		public int mLastMaxDestLaneId;
 		public int mLastMinDestLaneId;
 		public int mLastNodeId;
-		public SignalsBox mLastPCSignalBox;
+		public SynchroStudio.Common.SupportClasses.SignalsBox mLastPCSignalBox;
 		public double mMaxVehSpeed;
 		public int mMand2Dist;
 		public int mMandDist;
