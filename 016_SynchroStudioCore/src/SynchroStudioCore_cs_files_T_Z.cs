@@ -69,7 +69,9 @@ namespace SynchroStudioCore.Common.SupportClasses {
         AF_CURBE_IS_PRESENT,
         AF_BIKE_VEHICLE_PARKED,
         AF_CW_MARKED,
-        AF_CW_RRFB
+        AF_CW_RRFB,
+        // gnet-signal: TSignalized's name (a hidden link draws no signal arm)
+        IsBar = AF_HIDE_LINK
     }
     public enum SIM_BingMapZoomEnum {
         BING_ZOOM_HIGH, BING_ZOOM_MED, BING_ZOOM_LOW,

@@ -1,5 +1,4 @@
 using SynchroStudio.Common.SupportClasses;
-using LinkLaneUnit;
 using SynchroStudio.Graphics;
 using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudioCore.Common.Constants;

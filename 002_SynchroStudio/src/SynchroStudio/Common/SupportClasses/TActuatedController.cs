@@ -1,5 +1,4 @@
 using System;
-using LinkLaneUnit;
 using SimHistoryUnit;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;

@@ -644,7 +644,7 @@ namespace SynchroStudio.Graphics
             }
 
             if (link_inst.Geometry.BuiltOutgoingRTIsland &&
-                link_inst.mLinkApproach.mRightChannelType == Convert.ToByte(ChannelType.ctPorkchop))
+                link_inst.mLinkApproach.mRightChannelType == Convert.ToByte(SynchroStudioCore.Common.Constants.CommonConstants.RIGHT_CHANNEL_TYPE_SIGNALIZED))
             {
                 return true;
             }
@@ -1069,7 +1069,7 @@ namespace SynchroStudio.Graphics
             }
 
             link.Geometry.GetLinkDraftExitLine(ref draft_li);
-            draft_li.OffsetLine(link.Geometry.LinkExitRightCurbeOffset / 2);
+            linecalc6Unit.OffsetLine(ref draft_li, link.Geometry.LinkExitRightCurbeOffset / 2);
 
             if (ProjectModel.CurrentNet.mIsMetric)
             {
@@ -1094,24 +1094,24 @@ namespace SynchroStudio.Graphics
 
                 other_link.Geometry.GetLinkDraftExitLine(ref ext_draft_li);
 
-                ext_draft_li.PointToStationOffset(other_link.Geometry.StopR, ref min_ahead_si);
+                linecalc6Unit.PointToStationOffset(ext_draft_li, other_link.Geometry.StopR, ref min_ahead_si);
                 min_ahead_si.offset = min_ahead_si.offset + GraphicsConstants.setBack * lengthMul;
 
-                ext_draft_li.StationOffsetToPoint(min_ahead_si, ref pt);
+                linecalc6Unit.StationOffsetToPoint(ext_draft_li, min_ahead_si, ref pt);
                 if (other_link.Geometry.BuiltOutgoingRTIsland)
                 {
                     center_to_projection.p1 = pt;
                     center_to_projection.p2 = other_link.Geometry.RTRadiusCenterPoint;
-                    center_to_projection.CalcLineInfo();
+                    linecalc6Unit.CalcLineInfo(ref center_to_projection);
                     if (center_to_projection.length < other_link.Geometry.RTOutLeftCurbRadius &&
                     center_to_projection.length > other_link.Geometry.RTOutRightCurbRadius)
                     {
                         min_ahead_si.station = (center_to_projection.length - Math.Max(0, other_link.Geometry.RTOutRightCurbRadius - GraphicsConstants.setBack * lengthMul));
                         min_ahead_si.offset = 0;
-                        center_to_projection.StationOffsetToPoint(min_ahead_si, ref pt);
+                        linecalc6Unit.StationOffsetToPoint(center_to_projection, min_ahead_si, ref pt);
                     }
                 }
-                draft_li.PointToStationOffset(pt, ref min_ahead_si);
+                linecalc6Unit.PointToStationOffset(draft_li, pt, ref min_ahead_si);
                 if (min_ahead_si.station - draft_li.length >= GraphicsConstants.minAhead * lengthMul)
                 {
                     double dist = Math.Pow(min_ahead_si.station - draft_li.length - GraphicsConstants.targetAhead * lengthMul, 2) + Math.Pow(min_ahead_si.offset, 2);
@@ -1122,26 +1122,26 @@ namespace SynchroStudio.Graphics
                     }
                 }
 
-                ext_draft_li.PointToStationOffset(other_link.Geometry.StopL, ref min_ahead_si);
+                linecalc6Unit.PointToStationOffset(ext_draft_li, other_link.Geometry.StopL, ref min_ahead_si);
                 min_ahead_si.offset = min_ahead_si.offset - GraphicsConstants.setBack * lengthMul;
-                ext_draft_li.StationOffsetToPoint(min_ahead_si, ref pt);
+                linecalc6Unit.StationOffsetToPoint(ext_draft_li, min_ahead_si, ref pt);
 
                 minimal_ahead_link = mNodeLinks[mCoreNode.FindNeighborApproachId(other_link_id, SIM_LeftRightTypeEnum.Left)];
                 if (minimal_ahead_link.Geometry.BuiltOutgoingRTIsland)
                 {
                     center_to_projection.p1 = pt;
                     center_to_projection.p2 = minimal_ahead_link.Geometry.RTRadiusCenterPoint;
-                    center_to_projection.CalcLineInfo();
+                    linecalc6Unit.CalcLineInfo(ref center_to_projection);
                     if (center_to_projection.length < minimal_ahead_link.Geometry.RTOutLeftCurbRadius &&
                     center_to_projection.length > minimal_ahead_link.Geometry.RTOutRightCurbRadius)
                     {
                         min_ahead_si.station = (center_to_projection.length - Math.Max(0, minimal_ahead_link.Geometry.RTOutRightCurbRadius - GraphicsConstants.setBack * lengthMul));
                         min_ahead_si.offset = 0;
-                        center_to_projection.StationOffsetToPoint(min_ahead_si, ref pt);
+                        linecalc6Unit.StationOffsetToPoint(center_to_projection, min_ahead_si, ref pt);
                     }
                 }
 
-                draft_li.PointToStationOffset(pt, ref min_ahead_si);
+                linecalc6Unit.PointToStationOffset(draft_li, pt, ref min_ahead_si);
                 if (min_ahead_si.station - draft_li.length >= GraphicsConstants.minAhead * lengthMul)
                 {
                     double dist = Math.Pow(min_ahead_si.station - draft_li.length - GraphicsConstants.targetAhead * lengthMul, 2) + Math.Pow(min_ahead_si.offset, 2);
@@ -1157,29 +1157,29 @@ namespace SynchroStudio.Graphics
             {
                 min_ahead_si.station = GraphicsConstants.targetAhead * lengthMul + draft_li.length;
                 min_ahead_si.offset = link.Geometry.LinkExitRightCurbeOffset;
-                draft_li.StationOffsetToPoint(min_ahead_si, ref ptMin);
+                linecalc6Unit.StationOffsetToPoint(draft_li, min_ahead_si, ref ptMin);
             }
 
             arm_li.p1 = ptMin;
-            draft_li.PointToStationOffset(ptMin, ref min_ahead_si);
+            linecalc6Unit.PointToStationOffset(draft_li, ptMin, ref min_ahead_si);
             if (min_ahead_si.offset >= 0 && min_ahead_si.offset < (NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] / 2))
             {
-                min_ahead_si.offset = -NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] / 2;
+                min_ahead_si.offset = (int)(-NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] / 2);
             }
             else if (min_ahead_si.offset < 0 && min_ahead_si.offset > -(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] / 2))
             {
-                min_ahead_si.offset = NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] / 2;
+                min_ahead_si.offset = (int)(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] / 2);
             }
             else
             {
                 min_ahead_si.offset = 0;
             }
-            draft_li.StationOffsetToPoint(min_ahead_si, ref arm_li.p2);
+            linecalc6Unit.StationOffsetToPoint(draft_li, min_ahead_si, ref arm_li.p2);
 
             arm_li.p1.z = this.Geometry.NodePoint.z;
             arm_li.p2.z = arm_li.p1.z;
 
-            arm_li.CalcLineInfo();
+            linecalc6Unit.CalcLineInfo(ref arm_li);
         }
 
         /// <summary>
@@ -1502,7 +1502,7 @@ namespace SynchroStudio.Graphics
             }
 
             FindLinkSignalArmProjection(link_id, ref arm_line);
-            arm_line.PointToStationOffset(pt, ref pt_si);
+            linecalc6Unit.PointToStationOffset(arm_line, pt, ref pt_si);
 
             if (pt_si.offset > NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] * 2
             || pt_si.offset < -NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] * 4)
@@ -1511,7 +1511,7 @@ namespace SynchroStudio.Graphics
             }
 
             link_inst.Geometry.GetLaneExitLine(0, ref lane_line);
-            arm_line.PointToStationOffset(lane_line.p2, ref lane_si);
+            linecalc6Unit.PointToStationOffset(arm_line, lane_line.p2, ref lane_si);
             if (pt_si.station > lane_si.station + NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] * 2
             && pt_si.station > 0)
             {
@@ -1519,7 +1519,7 @@ namespace SynchroStudio.Graphics
             }
 
             link_inst.Geometry.GetLaneExitLine(link_inst.Geometry.LinkLanesNumberAtExit - 1, ref lane_line);
-            arm_line.PointToStationOffset(lane_line.p2, ref lane_si);
+            linecalc6Unit.PointToStationOffset(arm_line, lane_line.p2, ref lane_si);
             if (pt_si.station < lane_si.station - NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] * 2
             && pt_si.station < 0)
             {
@@ -1538,7 +1538,7 @@ namespace SynchroStudio.Graphics
             LineInfo node_to_point = new LineInfo();
             node_to_point.p1 = Geometry.NodePoint;
             node_to_point.p2 = pi;
-            node_to_point.CalcLineInfo();
+            linecalc6Unit.CalcLineInfo(ref node_to_point);
 
             if (node_to_point.length <= ProjectModel.CurrentNet.mInrtersectionRadius * 10)
             {
@@ -1578,7 +1578,7 @@ namespace SynchroStudio.Graphics
         {
             base.AddElevation();
 
-            ((TIntegerValuesList)NetManagerHelper.gNetManager.mElevationsList).AddIfNew(mCoreNode.geometry.NodeElevation + gArmHeight * NetManagerHelper.gNetManager.adjust);
+            ((TIntegerValuesList)NetManagerHelper.gNetManager.mElevationsList).AddIfNew((int)(mCoreNode.geometry.NodeElevation + gArmHeight * NetManagerHelper.gNetManager.adjust));
         }
 
 
@@ -1870,7 +1870,7 @@ namespace SynchroStudio.Graphics
 
                 if (time_plan_inst_1.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ptPretimed60Veh30Ped)
                 {
-                    mSignalController = new TPretimedController(mCoreNode);
+                    mSignalController = new SynchroStudio.Synchro.TPretimedController(mCoreNode);
                 }
                 else if (time_plan_inst_1.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ptVirtualController)
                 {
@@ -2013,9 +2013,9 @@ namespace SynchroStudio.Graphics
 
                                 si.station = (-20 * mul);
                                 si.offset = 0;
-                                arm_line.StationOffsetToPoint(si, ref arm_line.p1);
+                                linecalc6Unit.StationOffsetToPoint(arm_line, si, ref arm_line.p1);
 
-                                arm_line.CalcLineInfo();
+                                linecalc6Unit.CalcLineInfo(ref arm_line);
 
                                 mPorkchopSignalsBoxesArms[iLink] = SignalsBoxesArm.CreateSignalsBoxesArm(arm_line, cross_line, cross_line);
 
@@ -2165,24 +2165,24 @@ namespace SynchroStudio.Graphics
 
             link_inst.Geometry.GetLaneExitLine(0, ref out_lane);
 
-            arm_line.PointToStationOffset(out_lane.p2, ref si);
+            linecalc6Unit.PointToStationOffset(arm_line, out_lane.p2, ref si);
 
             si.offset = 0;
-            arm_line.StationOffsetToPoint(si, ref exit_line.p1);
+            linecalc6Unit.StationOffsetToPoint(arm_line, si, ref exit_line.p1);
 
             link_inst.Geometry.GetLaneExitLine(link_inst.Geometry.LinkLanesNumberAtExit - 1, ref out_lane);
 
-            arm_line.PointToStationOffset(out_lane.p2, ref si);
+            linecalc6Unit.PointToStationOffset(arm_line, out_lane.p2, ref si);
 
             si.offset = 0;
-            arm_line.StationOffsetToPoint(si, ref exit_line.p2);
+            linecalc6Unit.StationOffsetToPoint(arm_line, si, ref exit_line.p2);
 
             exit_line.x1 = exit_line.x1 / 10;
             exit_line.x2 = exit_line.x2 / 10;
             exit_line.y1 = exit_line.y1 / 10;
             exit_line.y2 = exit_line.y2 / 10;
 
-            exit_line.CalcLineInfo();
+            linecalc6Unit.CalcLineInfo(ref exit_line);
 
             LineCalcGraphics.DrawWorldLine(wi, exit_line);
         }

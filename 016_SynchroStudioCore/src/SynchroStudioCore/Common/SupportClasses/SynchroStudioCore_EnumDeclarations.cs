@@ -421,7 +421,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         SIM_LEFT = 0,
         SIM_RIGHT = 1,
         // mw-vol: the volume diagram's name
-        Right = SIM_RIGHT
+        Right = SIM_RIGHT,
+        // gnet-signal: TSignalized's name
+        Left = SIM_LEFT
     }
 
     public enum SIM_MainStreetOrientationEnum
@@ -533,7 +535,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         MINOR_PRIORITY = 2,
         MAIN_LEFT_PRIORITY = 3,
         MAIN_PRIORITY = 4,
-        SNEAK_LEFT_RED_PRIORITY = 5
+        SNEAK_LEFT_RED_PRIORITY = 5,
+        // gnet-signal: TSignalized's approval rounds, highest first (sneakers on red, green, yellow, turn on red)
+        _ptApproveDangerous = SNEAK_LEFT_RED_PRIORITY, _ptApproveForGreen = MAIN_PRIORITY, _ptApproveForYellow = MAIN_LEFT_PRIORITY,
+        _ptApproveForUnprotectedToExit = RTOR_PRIORITY, _ptDontApprove = NONE_PRIORITY
     }
 
     public enum SIM_ProtPermPhaseType
