@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Media;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudio.Graphics;
 
 namespace SynchroStudioCore.SimTraffic
 {
