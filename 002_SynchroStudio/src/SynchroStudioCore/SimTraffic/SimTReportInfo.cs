@@ -2,6 +2,8 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
 using System;
+using SynchroStudioCore.Models.V12.Core;
+using Constants = SynchroStudioCore.Common.Constants;
 
 namespace SynchroStudioCore.SimTraffic
 {
@@ -109,7 +111,7 @@ namespace SynchroStudioCore.SimTraffic
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, $"{nameof(SimTReportInfo)}.{nameof(WriteToIni)}", TExceptionLevel.Level_Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, $"{nameof(SimTReportInfo)}.{nameof(WriteToIni)}", TExceptionLevel.elError, "Main");
             }
         }
     }

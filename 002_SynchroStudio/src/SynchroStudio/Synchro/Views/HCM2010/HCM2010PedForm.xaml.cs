@@ -463,13 +463,13 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 				if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(netNodeApproachId) != null)
 				{
 					PropertyFormViewModel.SetupColumn(columnPosition, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), netNodeApproachId, DirectionEnum.LN_NONE,
-						GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[netNodeApproachId - 1]);
+						GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[netNodeApproachId - 1], -1);
 
 					(PropertyFormViewModel.ItemsSource[columnPosition] as HCM2010PedViewModel).HCM2010Ped = mHCM2010PedNodeForm.HCM2010Ped;
 					columnPosition++;
 				}
 			}
-			PropertyFormViewModel.RemoveUnusedColumns(columnPosition);
+			PropertyFormViewModel.RemoveUnusedColumns(columnPosition, 0);
 			base.SetNodeApproachProject(node_id, approach_id, project);
 			DoDisableUneededButtons();
 

@@ -530,7 +530,7 @@ public partial class HCM6thPedForm
             PropertyFormViewModel.SetupColumn(offset,
                 PropFormProject.ActiveNetwork.NetNode(PropFormNodeId),
                 linkId, DirectionEnum.LN_NONE,
-                GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[linkId - 1]);
+                GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[linkId - 1], -1);
 
             ((HCM6thPedViewModel)PropertyFormViewModel.ItemsSource[offset]).HCM6thPed =
                 mHCM6thPedNodeForm.HCM6thPed;
