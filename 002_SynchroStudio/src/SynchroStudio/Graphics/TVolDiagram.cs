@@ -581,6 +581,424 @@ namespace SynchroStudio.Graphics
         }
 
         private delegate void DrawVolDiagram_DrawMovementData(DirectionEnum dir);
+        // issue 14: joined from the older copy (Synchro2 VolDiagramUnit.cs DrawVolDiagram), names mapped to the program's.
+        public void DrawVolDiagram(Scene scene, ListNode diagram_layer, ListNode diagram_text_style, ListNode background_layer, bool draw_background)
+        {
+            StationInfo si = new StationInfo();
+            PointInfo pi = new PointInfo(), follow_out = new PointInfo();
+            bool left_moved = false, right_moved = false;
+            DirectionEnum primed_dir = DirectionEnum.LN_NONE;
+            DirectionEnum i;
+            DirectionEnum ii;
+            int len;
+            int lenh;
+            int stepsyn;
+            int angle_degree = 0;
+            string strn = string.Empty;
+            PointInfo[] vol_diagram_pts = new PointInfo[4];
+            SIM_ProtPermPhaseType ppp;
+            SynchroStudioCore.Synchro.Structs.DelayInfo di = new SynchroStudioCore.Synchro.Structs.DelayInfo();
+            double dDel = 0;
+            SynchroStudioCore.Synchro.Models.SynGreenFlowPattern pGreenFlowPatternForLane;
+            CoreNode pNode;
+            SynLaneGroup tsLaneGroup;
+            HCM2010_AWSC_TWSC_DataPtrs HCM2010Node = null;
+            HCM6th_AWSC_TWSC_DataPtrs HCM6thNode = null;
+            HCM7th_AWSC_TWSC_DataPtrs HCM7thNode = null;
+            HcmTypeCode eHcmType = HcmTypeCode.NON_COMPLIANT;
+            int currentLaneCount = 0;
+
+            DrawVolDiagram_DrawMovementData DrawMovementData = (dir) =>
+            {
+                si.offset = mVolDiagramOffsetDr - DelphiFunctions.MulDiv(BorderLength() + mDirVolDiagramOffset[(int)primed_dir], mVolDiagramScaleDr, 1000);
+                si.station = mVolDiagramSetBackDr + DelphiFunctions.MulDiv(ArrowLength() + BorderLength(), mVolDiagramScaleDr, 1000);
+                angle_degree = linecalc6Unit.LineAngle(mVolDiagramLineInfo);
+                int angle_hcm = angle_degree;
+                angle_degree = -angle_degree + 90;
+                angle_degree = GrapHelpUnitUnit.ModulateToBottom(angle_degree, 360);
+                var nAlign = 0;
+                if (angle_degree > 90 && angle_degree < 270)
+                {
+                    nAlign = 32;
+                    angle_degree = angle_degree - 180;
+                }
+                else
+                {
+                    nAlign = 34;
+                }
+                si.offset = mVolDiagramOffsetDr - DelphiFunctions.MulDiv(BorderLength() + mDirVolDiagramOffset[(int)dir] + VolDiagramTextHeight() / 2, mVolDiagramScaleDr, 1000);
+                linecalc6Unit.StationOffsetToPoint(mVolDiagramLineInfo, si, ref pi);
+                scene.AddText(diagram_layer, diagram_text_style, -2, pi, angle_degree, strn, DelphiFunctions.MulDiv(VolDiagramTextHeight(), 11 * Math.Abs(mVolDiagramScaleDr), 10000), nAlign, SynchroStudioCore.Common.SynchroColor.Transparent);
+                DrawVolDiagramArrow(scene, (DLayer)diagram_layer, dir, angle_hcm, mDirVolDiagramOffset[(int)dir] + VolDiagramTextHeight() / 2);
+                return;
+            };
+
+            if (!DiagramActive())
+                return;
+            if (draw_background)
+            {
+                GetVolDiagramPolygon(mVolDiagramLineInfo, mVolDiagramOffsetDr, ref vol_diagram_pts);
+                scene.AddBackgroundPolygon(background_layer, -2, vol_diagram_pts, 4);
+            }
+
+            if (net.mMapDiagramType == eTextType.ttVolumes)
+            {
+                len = 0;
+                stepsyn = linecalc6Unit.LineAngle(mVolDiagramLineInfo);
+                if (mVolDiagramApproach.mApproachNode is CoreIntersection)
+                {
+                    for (i = DirectionEnum.LN_U_TURN; i <= DirectionEnum.LN_RIGHT_TURN_2; i++)
+                    {
+                        tsLaneGroup = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)i];
+                        if (tsLaneGroup != null && tsLaneGroup.mLaneGroupLanesNumber != 0)
+                        {
+                            for (lenh = 0; lenh <= tsLaneGroup.mLaneGroupLanesNumber - 1; lenh++)
+                            {
+                                var at = GraphicsConstants.GetLaneUse(mVolDiagramApproach, i, lenh);
+                                var ee = ArrowWidthAndOffset(at).Size / 2;
+                                len += ee;
+                                for (ii = DirectionEnum.LN_U_TURN; ii <= DirectionEnum.LN_RIGHT_TURN_2; ii++)
+                                {
+                                    if (at.Contains(ii))
+                                    {
+                                        DrawArrowPart(scene, (DLayer)diagram_layer, ii, stepsyn, len);
+                                    }
+                                }
+                                len += ee;
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    for (lenh = 0; lenh <= mVolDiagramApproach.mApproachNode.GetLinkMainLanesNumber(mVolDiagramApproach.mApproachId, false) - 1; lenh++)
+                    {
+                        var at = new SetOf<DirectionEnum> { DirectionEnum.LN_THRU };
+                        var ee = ArrowWidthAndOffset(at).Size / 2;
+                        len += ee;
+                        DrawArrowPart(scene, (DLayer)diagram_layer, DirectionEnum.LN_THRU, stepsyn, len);
+                        len += ee;
+                    }
+                }
+            }
+            else if (net.mMapDiagramType != eTextType.ttNone)
+            {
+                pNode = (CoreNode)mVolDiagramApproach.mApproachNode;
+                if (new[] { eTextType.ttHCM2010Delay, eTextType.ttHCM2010LOS, eTextType.ttHCM2010VC }.Contains(net.mMapDiagramType))
+                {
+                    HCM2010Node = GraphicsConstants.FillHCM2010Data(pNode, ref eHcmType);
+                }
+                if (new[] { eTextType.ttHCM6thDelay, eTextType.ttHCM6thLOS, eTextType.ttHCM6thVC }.Contains(net.mMapDiagramType))
+                {
+                    HCM6thNode = GraphicsConstants.FillHCM6thData(pNode, ref eHcmType);
+                }
+                if (new[] { eTextType.ttHCM7thDelay, eTextType.ttHCM7thLOS, eTextType.ttHCM7thVC }.Contains(net.mMapDiagramType))
+                {
+                    HCM7thNode = GraphicsConstants.FillHCM7thData(pNode, ref eHcmType);
+                }
+                for (primed_dir = DirectionEnum.LN_U_TURN; primed_dir <= DirectionEnum.LN_RIGHT_TURN_2; primed_dir++)
+                {
+                    if (mDirVolDiagramOffset[(int)primed_dir] >= 0 && mVolDiagramApproach.lngrps[(int)primed_dir] != null)
+                    {
+                        switch (net.mMapDiagramType)
+                        {
+                            case eTextType.ttVolumes: //VOLUMES;
+                                strn = GrapHelpUnitUnit.dStr(mVolDiagramApproach.lngrps[(int)primed_dir].GetVolSpec(new SetOf<sVolAdjustsEnum> { sVolAdjustsEnum.VOL_ADJ_GROWTH }));
+                                break;
+                            case eTextType.ttFlow:
+                                tsLaneGroup = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir];
+                                if (tsLaneGroup == null || tsLaneGroup.mLaneGroupLanesNumber == 0)
+                                {
+                                    continue;
+                                }
+                                for (lenh = 0; lenh <= tsLaneGroup.mLaneGroupLanesNumber - 1; lenh++)
+                                {
+                                    var at = GraphicsConstants.GetLaneUse(mVolDiagramApproach, primed_dir, lenh);
+                                    for (ii = DirectionEnum.LN_U_TURN; ii <= DirectionEnum.LN_RIGHT_TURN_2; ii++)
+                                    {
+                                        if (at.Contains(ii))
+                                        {
+                                            strn = Convert.ToString(SynTIAIntegrationDMUnit.GetFutureAdjustedFlowRate(mVolDiagramApproach.lngrps[(int)ii]));
+                                            DrawMovementData(ii);
+                                        }
+                                    }
+                                }
+                                continue;
+                            case eTextType.ttLanes:
+                                strn = string.Empty;
+                                break;
+                            case eTextType.ttGreen:
+                            case eTextType.ttYellow:
+                            case eTextType.ttSplit:
+                                if (mVolDiagramApproach.mApproachNode is CoreSignal)
+                                {
+                                    pGreenFlowPatternForLane = new SynchroStudioCore.Synchro.Models.SynGreenFlowPattern(SynchroDesktopSession.ProjectModel);
+                                    ((SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir]).MakeGreenArrayAct(pGreenFlowPatternForLane, SIM_ActuatedPercentile.SIM_50_TH_PERCENTILE, SIM_RecallTypeEnum.MIN_RECALL);
+                                    switch (net.mMapDiagramType)
+                                    {
+                                        case eTextType.ttGreen:
+                                            strn = GrapHelpUnitUnit.formatDec10(pGreenFlowPatternForLane.FindBeginPulse());
+                                            break;
+                                        case eTextType.ttYellow:
+                                            strn = GrapHelpUnitUnit.formatDec10(pGreenFlowPatternForLane.FindEndPulse());
+                                            break;
+                                        case eTextType.ttSplit:
+                                            strn = GrapHelpUnitUnit.formatDec10(pGreenFlowPatternForLane.FindFlowPatternTotalVolume());
+                                            break;
+                                    }
+                                    pGreenFlowPatternForLane = null;
+                                }
+                                break;
+                            case eTextType.ttPhase:
+                                if (pNode is CoreSignal)
+                                {
+                                    tsLaneGroup = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir];
+                                    strn = string.Empty;
+                                    for (ppp = SIM_ProtPermPhaseType.SIM_PROTECTED; ppp <= SIM_ProtPermPhaseType.SIM_PERMITTED; ppp++)
+                                    {
+                                        for (lenh = 0; lenh <= 3; lenh++)
+                                        {
+                                            if (tsLaneGroup.laneGroupScenario.mControlPhaseIds[(int)ppp, lenh] > 0)
+                                            {
+                                                if (ppp == SIM_ProtPermPhaseType.SIM_PERMITTED)
+                                                    strn = strn + ",(" + GrapHelpUnitUnit.dStr(tsLaneGroup.laneGroupScenario.mControlPhaseIds[(int)ppp, lenh]) + ")";
+                                                else
+                                                    strn = strn + "," + GrapHelpUnitUnit.dStr(tsLaneGroup.laneGroupScenario.mControlPhaseIds[(int)ppp, lenh]);
+                                            }
+                                            if (tsLaneGroup.laneGroupScenario.mControlPhaseIds[(int)ppp, lenh] < 0)
+                                            {
+                                                strn += " Free";
+                                            }
+                                        }
+                                    }
+                                    if (strn.Length > 0)
+                                    {
+                                        strn = strn.Remove(0, 1);
+                                    }
+                                }
+                                else if (pNode is CoreUnsig)
+                                {
+                                    switch (mVolDiagramApproach.approachScenario.mApproachUnsigType)
+                                    {
+                                        case SIM_UnsigAproachType.UNSIGNAL_STOP:
+                                            strn = "Stop";
+                                            break;
+                                        case SIM_UnsigAproachType.UNSIGNAL_YIELD:
+                                            strn = "Yield";
+                                            break;
+                                        default:
+                                            strn = string.Empty;
+                                            break;
+                                    }
+                                }
+                                break;
+                            case eTextType.ttDelay:
+                                if (pNode is CoreSignal)
+                                {
+                                    ((SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir]).CalcLGDelays(ref di);
+                                    dDel = di.mTotalDelay;
+                                    if (dDel >= 0 && dDel < 1000)
+                                    {
+                                        strn = GrapHelpUnitUnit.dStr((int)Math.Round(dDel, MidpointRounding.ToEven));
+                                    }
+                                    else
+                                    {
+                                        strn = "Err";
+                                    }
+                                }
+                                else if (pNode is CoreUnsig)
+                                {
+                                    SynchroStudioCore.Synchro.Helpers.SynUnsignalCalcHelper.PerformHCMCalc((CoreUnsig)pNode);
+                                    switch (((CoreUnsig)pNode).UNS_IntType)
+                                    {
+                                        case eUnsigType.u2WayNS:
+                                        case eUnsigType.u2WayEW:
+                                        case eUnsigType.uAllWay:
+                                            dDel = ((SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir]).UNS_Delay;
+                                            if (dDel >= 0 && dDel < 1000)
+                                            {
+                                                strn = GrapHelpUnitUnit.FormatFloatE(dDel, 1);
+                                            }
+                                            else
+                                            {
+                                                strn = "Err";
+                                            }
+                                            break;
+                                    }
+
+                                }
+                                break;
+                            case eTextType.ttLOS:
+                                if (pNode is CoreSignal)
+                                {
+                                    ((SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir]).CalcLGDelays(ref di);
+                                    dDel = di.mTotalDelay;
+                                    if (dDel >= 0 && dDel < 1000)
+                                    {
+                                        strn = GrapHelpUnitUnit.losStr(dDel);
+                                    }
+                                    else
+                                    {
+                                        strn = "Err";
+                                    }
+                                }
+                                break;
+                            case eTextType.ttHCM2010Delay:
+                            case eTextType.ttHCM2010LOS:
+                            case eTextType.ttHCM2010VC:
+                                tsLaneGroup = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir];
+                                if (eHcmType == HcmTypeCode.NON_COMPLIANT || tsLaneGroup == null || tsLaneGroup.mLaneGroupLanesNumber <= 0)
+                                {
+                                    continue;
+                                }
+                                for (lenh = 0; lenh <= tsLaneGroup.mLaneGroupLanesNumber - 1; lenh++)
+                                {
+                                    var at = GraphicsConstants.GetLaneUse(mVolDiagramApproach, primed_dir, lenh);
+                                    currentLaneCount = 0;
+                                    for (ii = DirectionEnum.LN_U_TURN; ii <= DirectionEnum.LN_RIGHT_TURN_2; ii++)
+                                    {
+                                        if (at.Contains(ii))
+                                        {
+                                            strn = GetHCM2010Value(pNode, mVolDiagramApproach.mApproachId, ii, net.mMapDiagramType, HCM2010Node, eHcmType, currentLaneCount);
+                                            currentLaneCount++;
+                                            DrawMovementData(ii);
+                                        }
+                                    }
+                                }
+                                continue;
+                            case eTextType.ttHCM6thDelay:
+                            case eTextType.ttHCM6thLOS:
+                            case eTextType.ttHCM6thVC:
+                                if (pNode is SynSignal)
+                                {
+                                    tsLaneGroup = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir];
+                                    if (eHcmType == HcmTypeCode.NON_COMPLIANT || tsLaneGroup == null || tsLaneGroup.mLaneGroupLanesNumber <= 0)
+                                    {
+                                        continue;
+                                    }
+                                    for (lenh = 0; lenh <= tsLaneGroup.mLaneGroupLanesNumber - 1; lenh++)
+                                    {
+                                        var at = GraphicsConstants.GetLaneUse(mVolDiagramApproach, primed_dir, lenh);
+                                        currentLaneCount = 0;
+                                        for (ii = DirectionEnum.LN_U_TURN; ii <= DirectionEnum.LN_RIGHT_TURN_2; ii++)
+                                        {
+                                            if (at.Contains(ii))
+                                            {
+                                                strn = GetHCM6thValue(pNode, mVolDiagramApproach.mApproachId, ii, net.mMapDiagramType, HCM6thNode, eHcmType, currentLaneCount);
+                                                currentLaneCount++;
+                                                DrawMovementData(ii);
+                                            }
+                                        }
+                                    }
+                                }
+                                continue;
+                            case eTextType.ttHCM7thDelay:
+                            case eTextType.ttHCM7thLOS:
+                            case eTextType.ttHCM7thVC:
+                                if (pNode is SynSignal)
+                                {
+                                    tsLaneGroup = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir];
+                                    if (eHcmType == HcmTypeCode.NON_COMPLIANT || tsLaneGroup == null || tsLaneGroup.mLaneGroupLanesNumber <= 0)
+                                    {
+                                        continue;
+                                    }
+                                    for (lenh = 0; lenh <= tsLaneGroup.mLaneGroupLanesNumber - 1; lenh++)
+                                    {
+                                        var at = GraphicsConstants.GetLaneUse(mVolDiagramApproach, primed_dir, lenh);
+                                        currentLaneCount = 0;
+                                        for (ii = DirectionEnum.LN_U_TURN; ii <= DirectionEnum.LN_RIGHT_TURN_2; ii++)
+                                        {
+                                            if (at.Contains(ii))
+                                            {
+                                                strn = GetHCM7thValue(pNode, mVolDiagramApproach.mApproachId, ii, net.mMapDiagramType, HCM7thNode, eHcmType, currentLaneCount);
+                                                currentLaneCount++;
+                                                DrawMovementData(ii);
+                                            }
+                                        }
+                                    }
+                                }
+                                continue;
+                            case eTextType.ttVC:
+                                if (mVolDiagramApproach.mApproachNode is CoreSignal)
+                                {
+                                    ((SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir]).CalcLGDelays(ref di);
+                                    ((SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir]).CalcVCRatioAct(ref di);
+                                    if (di.x >= 0)
+                                    {
+                                        lenh = ((SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir]).CheckForDefactoLane(ref left_moved, ref right_moved);
+                                        if (left_moved | right_moved)
+                                        {
+                                            strn = GrapHelpUnitUnit.formatDecL(lenh, 2);
+                                            if (left_moved)
+                                                strn += "dl";
+                                            else
+                                                strn += "dr";
+                                        }
+                                        else
+                                        {
+                                            strn = GrapHelpUnitUnit.formatDecL((int)Math.Round(Convert.ToDouble(100 * di.x), MidpointRounding.ToEven), 2);
+                                        }
+                                    }
+                                    else
+                                    {
+                                        strn = "Err";
+                                    }
+                                }
+                                else if (mVolDiagramApproach.mApproachNode is CoreUnsig)
+                                {
+                                    SynchroStudioCore.Synchro.Helpers.SynUnsignalCalcHelper.PerformHCMCalc((CoreUnsig)pNode);
+                                    switch (((CoreUnsig)pNode).UNS_IntType)
+                                    {
+                                        case eUnsigType.u2WayNS:
+                                        case eUnsigType.u2WayEW:
+                                        case eUnsigType.uAllWay:
+                                            dDel = ((SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir]).uns_volCap;
+                                            if (dDel >= 0 && dDel < 9999)
+                                            {
+                                                strn = GrapHelpUnitUnit.FormatFloatE(dDel, 2);
+                                            }
+                                            else
+                                            {
+                                                strn = "Err";
+                                            }
+                                            break;
+                                        case eUnsigType.uCircle:
+                                            if (primed_dir == mVolDiagramApproach.FindPrimeDirection())
+                                            {
+                                                dDel = ((SynApproach)mVolDiagramApproach).UNS_Vc;
+                                                strn = GrapHelpUnitUnit.FormatFloatE(dDel, 2);
+                                                if (((SynApproach)mVolDiagramApproach).UNS_VolCrossing > 1200)
+                                                {
+                                                    strn = strn + "*";
+                                                }
+                                            }
+                                            break;
+                                    }
+                                }
+                                break;
+                        }
+                        DrawMovementData(primed_dir);
+                    }
+                }
+            }
+
+            if (HCM2010Node != null) HCM2010Node = null;
+            if (HCM6thNode != null) HCM6thNode = null;
+            if (HCM7thNode != null) HCM7thNode = null;
+
+            // show vol. diag. origin for moved diag.
+            if (mVolDiagramApproach.bvolDiagMoved)
+            {
+                si.offset = mVolDiagramOffsetDr;
+                si.station = mVolDiagramSetBackDr;
+                linecalc6Unit.StationOffsetToPoint(mVolDiagramLineInfo, si, ref pi);
+                si.offset = 0;
+                si.station = BorderLength();
+                linecalc6Unit.StationOffsetToPoint(mVolDiagramLineInfo, si, ref follow_out);
+                scene.AddLine(diagram_layer, -2, DelphiFunctions.MulDiv(VolDiagramTextHeight(), mVolDiagramScaleDr, 15000), pi, follow_out);
+            }
+        }
+
         public bool HitTest(PointInfo pt, ref DirectionEnum lg)
         {
             bool result = false;
