@@ -7,7 +7,7 @@ namespace SynchroStudio.Graphics
     // AddCreateTime keeps a queue of vehicles waiting to enter sorted by creation time (first = oldest).
     public class TVehSortedList
     {
-        protected TVehicle mFirstVeh;
+        public TVehicle mFirstVeh;
         protected TVehicle mLastVeh;
         private int mVehCount;
 

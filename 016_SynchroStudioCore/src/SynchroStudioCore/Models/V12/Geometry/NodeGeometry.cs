@@ -59,7 +59,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
         }
     }
 
-    public class RoundaboutGeometry : NodeGeometry
+    public partial class RoundaboutGeometry : NodeGeometry
     {
         public RoundaboutGeometry(CoreNode node) : base(node)
         {

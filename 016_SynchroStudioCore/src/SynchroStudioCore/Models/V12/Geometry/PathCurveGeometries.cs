@@ -50,6 +50,8 @@ namespace SynchroStudioCore.Models.V12.Geometry
         public int CircleDistance { get; set; }
         public int LaneChanges { get; set; }
         public int ExitApproachId { get; set; }
+        // rbgeom: the roundabout the path runs round (TCircleNodePathCurve reads its radii and angles).
+        public new RoundaboutGeometry Owner => (RoundaboutGeometry)base.Owner;
         public PointInfo[] EntryBezPts => _entryBezPts;
         public TCirclePathPoint[] CirclePathPoints { get; } = new TCirclePathPoint[6];
     }
