@@ -615,6 +615,15 @@ namespace SynchroStudio.Synchro.Views
             pnlNodeIntersection.Children.Add(pnlIntersection);
             pnlNodeIntersectionBorder.Child = pnlNodeIntersection;
             RootPanel.Children.Add(pnlNodeIntersectionBorder);
+
+            // The data access window's tab that each UTDF item opens (UTDFItemClickHelper reads it from the Tag).
+            miData.Tag = 0;
+            miUTDFWriteVolumes.Tag = 1;
+            miUTDFTiming.Tag = 2;
+            miUTDFPhasing.Tag = 3;
+            miUTDFLane.Tag = 4;
+            miUTDFLayout.Tag = 5;
+            NameElements();
             EndInit();
         }
     }

@@ -317,11 +317,13 @@ namespace SynchroStudio.Synchro.Views
                 this.DoFrameSaveData();
                 switch (this.FCurrentFormType)
                 {
+                    case eChildWindow.cwMap:
                     case eChildWindow.MPS:
                     case eChildWindow.PHF2DMAN:
                     case eChildWindow.PHF2DSTREETS:
                         SynMapFrmModel.gMapWnd.PrintMapWindow(null, null);
                         break;
+                    case eChildWindow.cwTimeSpace:
                     case eChildWindow.TimePlanPlot:
                         ((SynTimeSpaceFrm)this.FChildForms[(int) FCurrentFormType]).PrintTimeSpaceWindow(null, null);
                         break;

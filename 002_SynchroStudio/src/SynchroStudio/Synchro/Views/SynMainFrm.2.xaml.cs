@@ -34,7 +34,7 @@ namespace SynchroStudio.Synchro.Views
                 {
                     //Network
                     case 0:
-                        DoOpenPropertyForm(eChildWindow.frmNetworkSettings, -1, 0, false, TFormView.fvManualNonModalEdit);
+                        NetworkSettings1Click(Sender, null);
                         break;
                     //Scenario
                     case 1:
@@ -94,7 +94,7 @@ namespace SynchroStudio.Synchro.Views
                 DoSetCurrentI(0);
                 DoSetCurrentD(0);
 
-                for (eChildWindow i = eChildWindow.frmNetEdit; i <= eChildWindow.frmViewPortEdit; i++)
+                for (eChildWindow i = eChildWindow.cwMap; i <= eChildWindow.cwVolBalance; i++)
                 {
                     if (SynMainFrmModel.frmSynchroMain.FChildForms[(int)i] != null)  //had some problems where field was null when exiting during startup
                     {

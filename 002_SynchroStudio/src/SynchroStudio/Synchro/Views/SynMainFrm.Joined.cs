@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Reflection;
+using System.Windows;
 using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Ribbon;
 using SynchroStudio.Common.SupportClasses;
@@ -27,7 +29,6 @@ namespace SynchroStudio.Synchro.Views
                 DoCopySplitButton(aSplitButton, aActualButton, ref aFSplitButton, aOnlyIfChecked);
         }
 
-        /// <summary>The item just clicked in the split button's popup becomes its face (or the default face when it was unchecked).</summary>
         /// <summary>
         /// Checks the network for errors and warnings (after the older main window's ErrorCheckClick, on the program's
         /// SynchroValidationProcessor) and lists what it found in a log window of its own.
@@ -58,6 +59,24 @@ namespace SynchroStudio.Synchro.Views
         private void SetSplitButtonSelection(BarSplitCheckItem aSplitButton, BarCheckItem aSender, ref BarCheckItem aFSplitButton, bool aOnlyIfChecked)
         {
             DoCopySplitButton(aSplitButton, aSender, ref aFSplitButton, aOnlyIfChecked);
+        }
+
+        /// <summary>
+        /// Each element of the window takes the name of its field, as x:Name gives it in a window's XAML: the handlers
+        /// tell the report, template and combined-file items apart by their Name.
+        /// </summary>
+        private void NameElements()
+        {
+            foreach (FieldInfo field in typeof(SynMainFrm).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (field.Name.Contains('<'))
+                    continue; // a property's backing field, not an element of the window
+                object element = field.GetValue(this);
+                if (element is FrameworkElement frameworkElement && string.IsNullOrEmpty(frameworkElement.Name))
+                    frameworkElement.Name = field.Name;
+                else if (element is FrameworkContentElement contentElement && string.IsNullOrEmpty(contentElement.Name))
+                    contentElement.Name = field.Name;
+            }
         }
 
         /// <summary>

@@ -230,7 +230,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void dxbHelpClick(object Sender, RoutedEventArgs e)
         {
-            Process.Start(CommonConstants.HELP_URL);
+            Process.Start(new ProcessStartInfo(CommonConstants.HELP_URL) { UseShellExecute = true });
         }
 
         public void bvgcRecentDocumentsItemClick(object Sender, GalleryItemEventArgs e)
@@ -325,7 +325,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (fNode is SynSignal)
             {
-                DoShowPropForm(eChildWindow.cwHCMSignalResultsForm);
+                DoShowPropForm(eChildWindow.cwHCM6thVehicleForm);
             }
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.ctRoundabout)
             {
@@ -391,7 +391,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (fNode is SynSignal)
             {
-                DoShowPropForm(eChildWindow.cwHCM7thSignalResultsForm);
+                DoShowPropForm(eChildWindow.cwHCM7thVehicleForm);
             }
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.ctRoundabout)
             {
@@ -458,7 +458,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void dxbHelpUserGuideClick(object Sender, ItemClickEventArgs e)
         {
-            Process.Start(CommonConstants.USER_GUIDE_URL);
+            Process.Start(new ProcessStartInfo(CommonConstants.USER_GUIDE_URL) { UseShellExecute = true });
         }
 
 
@@ -598,7 +598,7 @@ namespace SynchroStudio.Synchro.Views
                 var args = "SIMTRAFFIC" + 
                            " /SCENARIO:" + LoadedProject.ActiveNetwork.NetworkID.ToString("B") +
                            " \"" + LoadedProject.FileName +  "\"";
-                Process.Start(Assembly.GetExecutingAssembly().Location, args);
+                Process.Start(Environment.ProcessPath, args);
 
             }
             finally

@@ -139,7 +139,7 @@ namespace SynchroStudio.Synchro.Views
       };
       internal TStrings slProcessTimeList = new TStrings();
       public int PixelsPerInch { get; internal set; } = 96;
-      internal SynParentChildForm[] FChildForms = new SynParentChildForm[64];
+      internal SynParentChildForm[] FChildForms = new SynParentChildForm[(int)eChildWindow.wReportCopy + 1];
       internal string FCurrentArt = string.Empty;
       internal string FCurrentZne = string.Empty;
       internal TAnchorPoint FTmpBingAnchorPoint = new TAnchorPoint();
