@@ -33,6 +33,8 @@ namespace SynchroStudio.Synchro
         {
             FormPrepared = false;
             this.Visibility = Visibility.Hidden;
+            // The child windows read the program's style (SynchroDataBlueColor, SynchroDialogStyle) from their own resources.
+            Resources.MergedDictionaries.Add(SynchroStudio.Common.UI.Controls.SynchroGridRows.SynchroGridRow.StyleResources);
         }
         public void Close()
         {
