@@ -263,7 +263,7 @@ namespace SynchroStudio.Synchro.Views
         {
             var viewPort = new SynViewportFrm();
             int idx = 0;
-            if (FViewPorts.Find(Convert.ToString(i), ref idx))
+            if (FViewPorts != null && FViewPorts.Find(Convert.ToString(i), ref idx))
             {
                 var frm = (SynViewportFrm)FViewPorts.Objects[idx].Value;
                 frm.Activate();
