@@ -522,7 +522,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM2010AWSC;
+            return eChildWindow.cwHCM2010AWSCTWSCNodeForm;
         }
 
         public int UpdateDataAWSC()

@@ -359,7 +359,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
     protected override eChildWindow PropFormType() 
     {
-      return eChildWindow.frmHCM6thSignalCapacityBicycle;
+      return eChildWindow.cwHCM6thBicycleForm;
     }
 
     void DoDisableUneededButtons()

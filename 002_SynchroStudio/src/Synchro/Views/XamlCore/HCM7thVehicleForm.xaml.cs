@@ -675,7 +675,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM_VEHICLE_FORM;
+            return eChildWindow.cwHCM7thVehicleForm;
         }
 
         private int GetMinMax(HCM7thVehicleViewModel columnViewModel)

@@ -594,7 +594,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.twHCM6AllWayStop;
+            return eChildWindow.cwHCM6thAWSCTWSCNodeForm;
         }
 
         public int UpdateDataAWSC()

@@ -561,7 +561,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.eChildHCM7thAWSCForm;
+            return eChildWindow.cwHCM7thAWSCTWSCNodeForm;
         }
 
         public int UpdateDataAWSC()

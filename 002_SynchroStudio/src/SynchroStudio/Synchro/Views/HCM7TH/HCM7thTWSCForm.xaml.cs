@@ -189,7 +189,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCMTwoWayStopVeh;
+            return eChildWindow.cwHCM7thTWSCForm;
         }
 
         public override void DataChanged(object sender, PropertyChangedEventArgs e)

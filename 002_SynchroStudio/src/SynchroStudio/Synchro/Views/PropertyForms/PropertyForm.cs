@@ -108,6 +108,10 @@ namespace SynchroStudio.Synchro.Views
         {
             PropFormProject ??= SynchroDesktopSession.ProjectModel.CurrentProject as SynProject;
             UpdateData();
+            // The window becomes the main window's current child window (as the node windows announce themselves), so that
+            // DoOpenPropertyForm keeps it shown and points it at the frame's node.
+            if (PropFormType() != eChildWindow.cwNone)
+                SynMainFrmModel.frmSynchroMain?.DoSetCurFormType(PropFormType());
         }
 
         public override void UpdateUI()

@@ -375,6 +375,7 @@ namespace SynchroStudio.Synchro.Views.Scenario
         protected override void FormPrepare()
         {
             UpdateUI();
+            SynMainFrmModel.frmSynchroMain?.DoSetCurFormType(PropFormType()); // the main window keeps it shown
         }
 
         public override eChildWindow PropFormType()
