@@ -51,6 +51,10 @@ namespace SynchroStudio
                 return;
             }
 
+            // The program's folder in the public documents (the installer's; the main window keeps its ribbon layout there).
+            if (CommonFolders.SynchroCommonDocumentsFolder() != string.Empty)
+                Directory.CreateDirectory(CommonFolders.SynchroCommonDocumentsFolder());
+
             // The main windows use the splash while they load (FormCreate), so it exists before them.
             SynSplashFrmUnit.frmSplash = new SynSplashFrm();
             Window mainWindow;

@@ -335,7 +335,8 @@ namespace SynchroStudio.Synchro.Views
 
                 SynchroDesktopSession.ProjectModel.DatabaseTIA = new TdmTIA(SynchroDesktopSession.ProjectModel);
 
-                dxRibbonMain.RestoreLayout(SynchroStudio.Common.SupportClasses.CommonFolders.SynchroCommonDocumentsFolder() + "SynchroRibbon.xml");
+                if (File.Exists(SynchroStudio.Common.SupportClasses.CommonFolders.SynchroCommonDocumentsFolder() + "SynchroRibbon.xml")) // saved at the last close
+                    dxRibbonMain.RestoreLayout(SynchroStudio.Common.SupportClasses.CommonFolders.SynchroCommonDocumentsFolder() + "SynchroRibbon.xml");
             }), DispatcherPriority.Background);
             bw.ReportProgress(2);
 
