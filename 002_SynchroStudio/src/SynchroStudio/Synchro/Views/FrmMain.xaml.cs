@@ -328,8 +328,10 @@ namespace SynchroStudio.Synchro.Views
                         ((SynTimeSpaceFrm)this.FChildForms[(int) FCurrentFormType]).PrintTimeSpaceWindow(null, null);
                         break;
                     case eChildWindow.HCMLanes:
+                    case eChildWindow.cwTiming:
                     case eChildWindow.TimePlan:
                     case eChildWindow.MEA:
+                    case eChildWindow.cwLane:
                     case eChildWindow.LaneDes:
                     case eChildWindow.HCSettingsPhaseTimes:
                     case eChildWindow.ProtRoute:
@@ -356,6 +358,7 @@ namespace SynchroStudio.Synchro.Views
                         report.FReportApproachId = this.FFrameApproachId;
                         switch (this.FCurrentFormType)
                         {
+                            case eChildWindow.cwTiming:
                             case eChildWindow.TimePlan:
                                 report.FReportTypeSet =
                                     new SetOf<SynchroStudioCore.Common.SupportClasses.TReportType>
@@ -377,6 +380,7 @@ namespace SynchroStudio.Synchro.Views
                                         SynchroStudioCore.Common.SupportClasses.TReportType.TYPE__LANE_SCREEN__MEA
                                     };
                                 break;
+                            case eChildWindow.cwLane:
                             case eChildWindow.LaneDes:
                                 report.FReportTypeSet =
                                     new SetOf<SynchroStudioCore.Common.SupportClasses.TReportType>
