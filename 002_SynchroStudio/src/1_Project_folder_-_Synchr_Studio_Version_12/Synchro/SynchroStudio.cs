@@ -623,6 +623,22 @@ namespace SynchroStudio.Synchro.Views
             miUTDFPhasing.Tag = 3;
             miUTDFLane.Tag = 4;
             miUTDFLayout.Tag = 5;
+            // Options > units: the meter and feet radio buttons of FeetMetricRadioGroup, which the window finds as they
+            // initialize and whose check converts the network's units (MetricFeetChanged; SetFeetMetricRadio shows the unit).
+            var meterRadio = new System.Windows.Controls.RadioButton { Content = "Meters", GroupName = "FeetMetric" };
+            var feetRadio = new System.Windows.Controls.RadioButton { Content = "Feet", GroupName = "FeetMetric" };
+            meterRadio.Initialized += MeterRadioInitialized;
+            feetRadio.Initialized += FeetRadioInitialized;
+            meterRadio.BeginInit();
+            meterRadio.EndInit();
+            feetRadio.BeginInit();
+            feetRadio.EndInit();
+            meterRadio.Checked += MetricFeetChanged;
+            feetRadio.Checked += MetricFeetChanged;
+            FeetMetricRadioGroup.Content = new System.Windows.Controls.StackPanel { Children = { meterRadio, feetRadio } };
+            // The scenario manager item and the ATMS drop-down (which clears its notification icon) have handlers of their own.
+            miScenarioMgr.ItemClick += dxbScenarioManagerClick;
+            dxbATMSDropDown.ItemClick += dxbATMSClick;
             NameElements();
             EndInit();
         }
