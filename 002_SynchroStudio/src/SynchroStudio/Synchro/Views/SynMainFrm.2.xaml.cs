@@ -333,7 +333,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 if (FSelectedNodeIdList.Count == 1)
                 {
-                    DoOpenPropertyForm(eChildWindow.frmNetEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NetEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.frmNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NetEdit form before calling setimulti
                 }
             }
 
@@ -348,7 +348,7 @@ namespace SynchroStudio.Synchro.Views
             try
             {
                 bool intersectionNull = ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) == null;
-                dxbViewPort.IsEnabled = FCurrentFormType == eChildWindow.frmNetEdit;
+                dxbViewPort.IsEnabled = FCurrentFormType == eChildWindow.cwMap;
                 dxbViewPortSplit.IsEnabled = dxbViewPort.IsEnabled;
                 IsMapAnchored = LoadedProject.IsLiveBingAnchorValid();
 
