@@ -2,7 +2,6 @@ using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Synchro.Views.HCM7TH;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.HCM;
-using SynchroStudioCore.Common.Math;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
@@ -87,7 +86,7 @@ namespace SynchroStudio.Synchro
             FReportImage.AddRowString("Intersection LOS");
             FReportImage.AddRowString(string.Empty);
 
-            FReportImage.AddCurRowFormat(TLineFormat.lfBottomNoPage);
+            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
             FReportImage.AddRowString("Movement");
             FReportImage.laneConfigRow = FReportImage.UsedRows();
 
@@ -100,7 +99,7 @@ namespace SynchroStudio.Synchro
             FReportImage.AddRowString("Mvmt Flow");
             FReportImage.AddRowString("Number of Lanes");
 
-            FReportImage.AddCurRowFormat(TLineFormat.lfBottomNoPage);
+            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
             FReportImage.AddRowString("Approach");
 
             FReportImage.AddRowString("Opposing Approach");
@@ -115,7 +114,7 @@ namespace SynchroStudio.Synchro
             FReportImage.SetSectionBottom();
             FReportImage.FinishFirstColumn();
 
-            this.DoReportSetupColumns(SynchroStudioCore.Common.SupportClasses.TReportType.MovementResults, (new SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>()), node);
+            this.DoReportSetupColumns(SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM7thAWSCDetail, (new SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum>()), node);
             col = this.FReportImage.mReportImageColNum - 1;
             for (int col_itr = 0, delphiLoopEnd = col; col_itr <= delphiLoopEnd; col_itr++)
             {
@@ -261,7 +260,7 @@ namespace SynchroStudio.Synchro
             FReportImage.SetCurAfterLastRow();
             FReportImage.StartNewSection();
 
-            FReportImage.AddCurRowFormat(TLineFormat.lfBottomNoPage);
+            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
             FReportImage.AddRowString("Lane");
             FReportImage.AddRowString("Vol Left, %");
             FReportImage.AddRowString("Vol Thru, %");
@@ -354,7 +353,7 @@ namespace SynchroStudio.Synchro
                     else if (controlDelayLane > 0) 
                     {
                         vcRatio = valueToBeRounded / controlDelayLane;
-                        FReportImage.AddRowString(Convert.ToString(Round.roundDouble(ref vcRatio,3)));
+                        FReportImage.AddRowString(Convert.ToString(Math.Round(vcRatio, 3)));
                     }
                     else
                     {
@@ -385,7 +384,7 @@ namespace SynchroStudio.Synchro
             FReportImage.ToSectionBottomRow();
             if (result == 3)
             {
-                FReportImage.AddCurRowFormat(TLineFormat.lfBottomNoPage);
+                FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 FReportImage.AddRowString("Notes");
                 FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString(Ptr.Value.errorMessage));
             }

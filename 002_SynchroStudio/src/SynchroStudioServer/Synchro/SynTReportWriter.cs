@@ -23,10 +23,10 @@ namespace SynchroStudio.Synchro
                 string errorMessage = string.Empty;
                 int columnCount = 0;
                 int column = 0;
-                DirectionEnum direction = DirectionEnum.deNONE;
-                DirectionEnum sharedRightDirection = DirectionEnum.deNONE;
-                DirectionEnum sharedLeftDirection = DirectionEnum.deNONE;
-                DirectionEnum primeDirection = DirectionEnum.deNONE;
+                DirectionEnum direction = DirectionEnum.LN_NONE;
+                DirectionEnum sharedRightDirection = DirectionEnum.LN_NONE;
+                DirectionEnum sharedLeftDirection = DirectionEnum.LN_NONE;
+                DirectionEnum primeDirection = DirectionEnum.LN_NONE;
                 int approachId = 0;
                 int timerIndex = 0;
                 int timerLane = 0;
@@ -92,7 +92,7 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.AddRowString("Cap, veh/h");
                 abo.FReportImage.AddRowString("Arrive On Green");
                 abo.FReportImage.AddRowString("Sat Flow, veh/h");
-                abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_BOT);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 abo.FReportImage.AddRowString("Grp Volume(v), veh/h");
                 abo.FReportImage.AddRowString("Grp Sat Flow(s),veh/h/ln");
                 abo.FReportImage.AddRowString("Q Serve(g_s), s");
@@ -111,15 +111,15 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.AddRowString("Unsig. Movement Delay, s/veh");
                 abo.FReportImage.AddRowString("LnGrp Delay(d), s/veh");
                 abo.FReportImage.AddRowString("LnGrp LOS");
-                abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_BOT);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 abo.FReportImage.AddRowString("Approach Vol, veh/h");
                 abo.FReportImage.AddRowString("Approach Delay, s/veh");
                 abo.FReportImage.AddRowString("Approach LOS");
                 abo.FReportImage.SetSectionBottom();
                 abo.FReportImage.FinishFirstColumn();
                 SetOf<TReportOptionsEnum> options = default(SetOf<TReportOptionsEnum>);
-                options.Add(TReportOptionsEnum.ROEIsMainReport);
-                abo.DoReportSetupColumns(TReportType.SGL_POSITIVE_HCM_RPT, options, synSignal);
+                options.Add(TReportOptionsEnum.irVolumeInputs);
+                abo.DoReportSetupColumns(TReportType.rptHCM7thSignalizedSummary, options, synSignal);
                 columnCount = abo.FReportImage.mReportImageColNum;
                 abo.FFootNotes = default(SetOf<TFootNotesEnum>);
                 SynchroDesktopSession.ProjectModel.IsAnyReportValueOverridden = false;
@@ -156,7 +156,7 @@ namespace SynchroStudio.Synchro
                     }
                     primeDirection = approach.FindPrimeDirection();
                     primeNema = synSignal.mHCM7th.ApproachMovementToNema(approachId, primeDirection);
-                    approachNema = synSignal.mHCM7th.ApproachMovementToNema(approachId, DirectionEnum.deALL);
+                    approachNema = synSignal.mHCM7th.ApproachMovementToNema(approachId, DirectionEnum.LN_NONE);
                     abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(synSignal.mHCM7th.IntInitialQueN[1, nema]), MidpointRounding.AwayFromZero));
                     if (abo.FReportWriterNet.mCAVProportion <= 0)
                     {
@@ -226,7 +226,7 @@ namespace SynchroStudio.Synchro
                     {
                         capacity = CommonConstants.HCM7th_MAX_CAPACITY;
                     }
-                    if (new DirectionEnum[2] { DirectionEnum.deBA, DirectionEnum.deBT }.Contains(synLaneGroup.mLaneGroupDirection) && synLaneGroup.IsUnsigVolumeApplicable())
+                    if (new DirectionEnum[2] { DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2 }.Contains(synLaneGroup.mLaneGroupDirection) && synLaneGroup.IsUnsigVolumeApplicable())
                     {
                         abo.FReportImage.AddRowString(string.Empty);
                     }
@@ -270,7 +270,7 @@ namespace SynchroStudio.Synchro
                                     abo.FReportImage.AddRowFloat(synSignal.mHCM7th.TimerPortionRightsOutsideLane[1, timerIndex], 2);
                                     break;
                             }
-                            if (new DirectionEnum[2] { DirectionEnum.deBA, DirectionEnum.deBT }.Contains(synLaneGroup.mLaneGroupDirection) && synLaneGroup.IsUnsigVolumeApplicable())
+                            if (new DirectionEnum[2] { DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2 }.Contains(synLaneGroup.mLaneGroupDirection) && synLaneGroup.IsUnsigVolumeApplicable())
                             {
                                 abo.FReportImage.AddRowString(string.Empty);
                                 abo.FReportImage.AddRowString(string.Empty);
@@ -387,7 +387,7 @@ namespace SynchroStudio.Synchro
                     }
                 }
                 abo.FReportImage.ToSectionBottomRow();
-                abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_BOT2);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 abo.FReportImage.AddRowString("Intersection Summary");
                 abo.FReportImage.AddRowString("HCM 7th Control Delay, s/veh\t\t\t\u0006" + synSignal.mHCM7th.NodeDelay().ToString("F1"));
                 abo.FReportImage.AddRowString("HCM 7th LOS\t\t\t\u0006" + synSignal.mHCM7th.LOSByDelay(synSignal.mHCM7th.NodeDelay()));
@@ -422,7 +422,7 @@ namespace SynchroStudio.Synchro
                 }
                 if (abo.DoAreAnyNotesApplicableToSignalHCM7thReport(synSignal) || includedMovements != string.Empty || excludedMovements != string.Empty)
                 {
-                    abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_BOT2);
+                    abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                     abo.FReportImage.AddRowString("Notes");
                     if (synSignal.nodeScenario.mHCM7th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen)
                     {
@@ -465,7 +465,7 @@ namespace SynchroStudio.Synchro
                     }
                 }
                 abo.FReportImage.bDoColumnPic = true;
-                abo.FReportImage.SetReportImageNode(synSignal, (SynTimePlan)synSignal.GetTimePlan(), abo.FReportInfo.Display == eReportDisplay.DISPLAY_TIMES);
+                abo.FReportImage.SetReportImageNode(synSignal, (SynTimePlan)synSignal.GetTimePlan(), abo.FReportInfo.Display == eReportDisplay.rptColor);
                 abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
             }
         }

@@ -1,50 +1,19 @@
 using System;
 
-using Synchro.Command.Base;
-using Synchro.Report;
 using System.Drawing.Printing;
 using System.Drawing;
 
-using Synchro.Model;
-using Synchro.Model.BaseMap;
-using Synchro.Command;
-using Synchro.Global;
 
-using Synchro.GlobalObject;
-using Synchro.GlobalObject.Configuration;
-using Synchro.Document;
-using Synchro.Option.TemplateManager;
 
-using Synchro.Tools;
-using Synchro.Report.Normalization;
-using Synchro.Model.Arcview;
-using Synchro.Method.CDOT2010;
-using Synchro.Method.ITE6th;
-using Synchro.Method.HCM2010;
-using Synchro.Method.HCM2010.Signal;
-using Synchro.Option.CommunicationProtocol.Type170E;
 using System.Windows;
-using Synchro.Option.CommunicationProtocol.Type170E.Packages;
-using Synchro.Option;
-using Synchro.Report.Output;
-using Synchro.Model.Sigg;
-using Synchro.Report.Normalization.Ped;
-using Synchro.Report.Normalization.ParkData_Unit;
-using Synchro.Report.Normalization.Timing_Unit;
-using SynchroStudio.Synchro.Models.HCM.HCM7th;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Models.V12.Core;
 using System.Reflection.Emit;
 using System.Security.Policy;
-using SynchroStudioCore.Models.V12.Core.Enumerations.ElementType;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
-using SynchroStudioCore.Models.V12.Core.Enumerations;
-using SynchroStudioCore.Models.V12.Core.Enumerations.Approach;
-using SynchroStudioCore.Models.V12.Core.Enumerations.ProjectOption;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Signal;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Graphics;
 
@@ -117,7 +86,7 @@ namespace SynchroStudio.Synchro
             this.FReportImage.FinishFirstColumn();
 
             this.FReportImage.AddTabs6();
-            this.DoReportSetupColumns(TReportType.rptHCM7SigBicycle, new SetOf<TReportOptionsEnum>(), node);
+            this.DoReportSetupColumns(TReportType.rptHCM7thSignalizedBicycles, new SetOf<TReportOptionsEnum>(), node);
 
             try
             {
@@ -159,7 +128,7 @@ namespace SynchroStudio.Synchro
             }
             catch (Exception E)
             {
-                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynTReportWriter.DoCreateReportHCM7thBicycle", TExceptionLevel.ErrorException, "Main");
+                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynTReportWriter.DoCreateReportHCM7thBicycle", TExceptionLevel.elError, "Main");
             }
 
             this.FReportImage.Render(this.FPrintContext, this.FReportInfo);
@@ -245,7 +214,7 @@ namespace SynchroStudio.Synchro
             this.FReportImage.FinishFirstColumn();
 
             this.FReportImage.AddTabs6();
-            this.DoReportSetupColumns(TReportType.rptHCM7SigPed, new SetOf<TReportOptionsEnum>(), node);
+            this.DoReportSetupColumns(TReportType.rptHCM7thSignalizedPedestrians, new SetOf<TReportOptionsEnum>(), node);
 
             try
             {
@@ -292,7 +261,7 @@ namespace SynchroStudio.Synchro
             }
             catch (Exception E)
             {
-                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynTReportWriter.DoCreateReportHCM7thPed", TExceptionLevel.ErrorException, "Main");
+                SynchroStudioCore.Common.SupportClasses.CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, E.Message, "SynTReportWriter.DoCreateReportHCM7thPed", TExceptionLevel.elError, "Main");
             }
 
             this.FReportImage.Render(this.FPrintContext, this.FReportInfo);

@@ -1,45 +1,21 @@
 using  System;
 using  System.Windows;
-using  SynchroStudio.Synchro.Base;
-using  Miro.Graphics.Interfaces;
-using  Miro.Graphics.Compatibility;
-using  Miro.Graphics.Helpers;
-using  Miro.Graphics.Common.Structs;
 using  SynchroStudio.Synchro.Interfaces;
-using  SynchroStudio.Synchro.UI.Support;
 using  SynchroStudio.Graphics;
-using  SynchroStudio.Synchro.Constants;
-using  SynchroStudio.Log;
-using  SynchroStudio.Synchro.Dialog.Reports.Match;
-using  SynchroStudioCore.Models.Step;
-using  SynchroStudioCore.Models.V12.ProjectModel;
 using  SynchroStudioCore.Common.Constants;
-using  SynchroStudioCore.Common.Helpers;
 using  SynchroStudioCore.Common.SupportClasses;
-using  SynchroStudioCore.Common.Utils;
 using  SynchroStudio.Common.SupportClasses;
 using  SynchroStudioCore.Models;
-using  SynchroStudioCore.Models.Core;
 using  SynchroStudioCore.Models.Interfaces;
-using  SynchroStudioCore.Models.V11.Plugins;
 using  SynchroStudioCore.Models.V12.Core;
-using  SynchroStudioCore.Models.V12.Selections;
-using  SynchroStudioCore.Models.V3.Trafficict;
-using  SynchroStudioCore.Swim;
 using  SynchroStudioCore.Synchro;
 using  SynchroStudioCore.Synchro.Models.HCM;
-using  SynchroStudioCore.Synchro.Models.HCM.HCM2000;
-using  SynchroStudioCore.Synchro.Models.HCM.HCM2000.Structs;
 using  SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using  SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 using  SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using  SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
-using  SynchroStudioCore.Synchro.Models.HCM.HCM6thRoundAbout;
 using  SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using  SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
-using  SynchroStudioPresentation__Presentation;
-using  Map.Drawing;
-using  MiroExcel.Reports.Settings;
 
 namespace  SynchroStudio.Synchro
 {
@@ -72,7 +48,7 @@ namespace  SynchroStudio.Synchro
                 return;
             }
 
-            FPrintContext.SetTitle2(oCNode.GetIntNameEx(displayGeoName: true));
+            FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
             if (NetManagerHelper.gNetManager.NetIsMetric())
             {
                 sUnit = " (m)";
@@ -107,7 +83,7 @@ namespace  SynchroStudio.Synchro
             FReportImage.FinishFirstColumn();
             FReportImage.AddTabs6();
 
-            DoReportSetupColumns(TReportType.eHCM6thSgnBicycle, default, node);
+            DoReportSetupColumns(TReportType.rptHCM6thSignalizedBicycles, default, node);
 
             // set report content
             try
@@ -158,7 +134,7 @@ namespace  SynchroStudio.Synchro
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(dctmProject: SynchroDesktopSession.ProjectModel, ex.Message, location: "SynTReportWriter.DoCreateReportHCM6thBicycle", level: TExceptionLevel.eNone, module: "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynTReportWriter.DoCreateReportHCM6thBicycle", TExceptionLevel.elLogOnly, "Main");
             }
 
             FReportImage.Render(FPrintContext, FReportInfo);
@@ -189,7 +165,7 @@ namespace  SynchroStudio.Synchro
                 return;
             }
             
-            FPrintContext.SetTitle2(oCNode.GetIntNameEx(displayGeoName: true));
+            FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
             if (NetManagerHelper.gNetManager.NetIsMetric())
             {
                 sUnit = "(m)";
@@ -238,7 +214,7 @@ namespace  SynchroStudio.Synchro
             FReportImage.FinishFirstColumn();
             FReportImage.AddTabs6();
 
-            DoReportSetupColumns(TReportType.eHCM6thSgnPed, default, node);
+            DoReportSetupColumns(TReportType.rptHCM6thSignalizedPedestrians, default, node);
 
             // set report content
             try
@@ -285,7 +261,7 @@ namespace  SynchroStudio.Synchro
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(dctmProject: SynchroDesktopSession.ProjectModel, ex.Message, location: "SynTReportWriter.DoCreateReportHCM6thPed", level: TExceptionLevel.eNone, module: "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynTReportWriter.DoCreateReportHCM6thPed", TExceptionLevel.elLogOnly, "Main");
             }
       
             FReportImage.Render(FPrintContext, FReportInfo);

@@ -12,12 +12,25 @@ namespace SynchroStudio.Synchro;
 // from its callers: the report setup windows, the preview, the node pop-up reports and the ExportReports action).
 public partial class SynTReportWriter
 {
+    // the node of the report being written (the report pieces title their page with it)
+    internal CoreNode oCNode;
+
     // the closure classes of the report pieces reach the writer through these fields
     private sealed partial class bt
     {
         internal SynTReportWriter abo;
 
         internal bt(SynTReportWriter writer)
+        {
+            abo = writer;
+        }
+    }
+
+    private sealed partial class ReportBuilder
+    {
+        internal SynTReportWriter abo;
+
+        internal ReportBuilder(SynTReportWriter writer)
         {
             abo = writer;
         }
@@ -88,14 +101,21 @@ public partial class SynTReportWriter
                     continue;
                 }
 
-                if (IsIntersectionColumnReport(rpt))
+                for (int nodeId = 1; nodeId <= FReportWriterNet.mMaxNodeId; nodeId++)
                 {
-                    for (int nodeId = 1; nodeId <= FReportWriterNet.mMaxNodeId; nodeId++)
+                    if (!FReportWriterNet.IsIntInScope(nodeId, FReportInfo.FCurZone, FReportInfo.FReportNodeId))
                     {
-                        if (FReportWriterNet.IsIntInScope(nodeId, FReportInfo.FCurZone, FReportInfo.FReportNodeId))
-                        {
-                            DoRunReport(rpt, FReportWriterNet.NetNode(nodeId));
-                        }
+                        continue;
+                    }
+
+                    oCNode = FReportWriterNet.NetNode(nodeId);
+                    if (IsIntersectionColumnReport(rpt))
+                    {
+                        DoRunReport(rpt, oCNode);
+                    }
+                    else if (oCNode is CoreIntersection intersection)
+                    {
+                        DoRunNodeReport(rpt, intersection);
                     }
                 }
             }
@@ -103,6 +123,39 @@ public partial class SynTReportWriter
         finally
         {
             FPrintContext.FinishReport();
+        }
+    }
+
+    // the reports of one intersection each that have a routine of their own (each routine skips the nodes it does
+    // not apply to: signals, all-way stops ...)
+    private void DoRunNodeReport(TReportType rpt, CoreIntersection node)
+    {
+        switch (rpt)
+        {
+            case TReportType.rptHCM2010SignalizedPedestrians:
+                new bt(this).acd(node);
+                break;
+            case TReportType.rptHCM6thSignalizedPedestrians:
+                DoCreateReportHCM6thPed(node, node);
+                break;
+            case TReportType.rptHCM6thSignalizedBicycles:
+                DoCreateReportHCM6thBicycle(node, node);
+                break;
+            case TReportType.rptHCM7thSignalizedSummary:
+                new ReportBuilder(this).WriteHCM7thSignalizedSummary(node);
+                break;
+            case TReportType.rptHCM7thSignalizedDetail:
+                new bt(this).WriteHCM7thSignalizedReport(node);
+                break;
+            case TReportType.rptHCM7thSignalizedPedestrians:
+                DoCreateReportHCM7thPed(node);
+                break;
+            case TReportType.rptHCM7thSignalizedBicycles:
+                DoCreateReportHCM7thBicycle(node);
+                break;
+            case TReportType.rptHCM7thAWSCDetail:
+                DoAWSCResults(node, node);
+                break;
         }
     }
 

@@ -36,5 +36,10 @@ namespace SynchroStudioCore.Synchro.Constants
         {
             return SynReportUnitUnit.DoHCM7thIsClearanceTimesChanged(mHCM7th);
         }
+
+        public static bool DoHCM7thIsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(int currentPhaseIndex, HCM7th_Signal mHCM7th)
+        {
+            return SynReportUnitUnit.DoHCM7thIsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(currentPhaseIndex, mHCM7th);
+        }
     }
 }

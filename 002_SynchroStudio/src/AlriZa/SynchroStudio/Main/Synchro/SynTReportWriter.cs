@@ -40,7 +40,7 @@ namespace SynchroStudio.Synchro
 				{
 					return;
 				}
-				abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+				abo.FPrintContext.SetTitle2(node.GetIntNameEx(true));
 				if (NetManagerHelper.gNetManager.NetIsMetric())
 				{
 					lengthUnit = "(m)";
@@ -87,7 +87,7 @@ namespace SynchroStudio.Synchro
 				abo.FReportImage.SetSectionBottom();
 				abo.FReportImage.FinishFirstColumn();
 				abo.FReportImage.AddTabs6();
-				abo.DoReportSetupColumns(TReportType.HCM2010Ped, default(SetOf<TReportOptionsEnum>), node);
+				abo.DoReportSetupColumns(TReportType.rptHCM2010SignalizedPedestrians, default(SetOf<TReportOptionsEnum>), node);
 				try
 				{
 					colIndex = 0;
@@ -132,7 +132,7 @@ namespace SynchroStudio.Synchro
 				}
 				catch (Exception ex)
 				{
-					CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynTReportWriter.DoCreateReportHCM2010Ped", TExceptionLevel.eRegular, "Main");
+					CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynTReportWriter.DoCreateReportHCM2010Ped", TExceptionLevel.elError, "Main");
 				}
 				abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
 				pedModel = null;

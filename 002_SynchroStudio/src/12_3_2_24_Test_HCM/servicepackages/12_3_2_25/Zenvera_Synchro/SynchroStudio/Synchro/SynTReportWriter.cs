@@ -26,7 +26,7 @@ namespace SynchroStudio.Synchro
                     return;
                 }
 
-                abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+                abo.FPrintContext.SetTitle2(node.GetIntNameEx(true));
                 SynSignal signal = (SynSignal)node;
                 String errorMessage = HCMSignalizedComputation.PerformHCM7thComputation(ref signal, true);
                 if (errorMessage != string.Empty)
@@ -79,8 +79,8 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.SetSectionBottom();
                 abo.FReportImage.FinishFirstColumn();
                 SetOf<TReportOptionsEnum> reportOptions = new SetOf<TReportOptionsEnum>();
-                reportOptions.Add(TReportOptionsEnum.ropOneApproachPerReportColum);
-                abo.DoReportSetupColumns(TReportType.rep_SynchroHCM7thSignalized, reportOptions, signal);
+                reportOptions.Add(TReportOptionsEnum.irVolumeInputs);
+                abo.DoReportSetupColumns(TReportType.rptHCM7thSignalizedDetail, reportOptions, signal);
                 int column = 0;
                 while (column <= abo.FReportImage.mReportImageColNum - 1)
                 {
@@ -94,12 +94,12 @@ namespace SynchroStudio.Synchro
                         abo.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(approachId, direction));
                         SynApproach approach = laneGroup.SLaneGroupSApproach();
                         string laneConfig = GrapHelpUnitUnit.dStr(laneGroup.mLaneGroupLanesNumber);
-                        DirectionEnum rightShareDirection = DirectionEnum.Unknown;
-                        DirectionEnum leftShareDirection = DirectionEnum.Unknown;
+                        DirectionEnum rightShareDirection = DirectionEnum.LN_NONE;
+                        DirectionEnum leftShareDirection = DirectionEnum.LN_NONE;
                         laneGroup.SLaneGroupSApproach().GetShareDirections(direction, ref rightShareDirection, ref leftShareDirection);
-                        if (leftShareDirection != DirectionEnum.Unknown && approach.lngrps[(int)leftShareDirection].mIsSharedBySettings)
+                        if (leftShareDirection != DirectionEnum.LN_NONE && approach.lngrps[(int)leftShareDirection].mIsSharedBySettings)
                             laneConfig = "<" + laneConfig;
-                        if (rightShareDirection != DirectionEnum.Unknown && approach.lngrps[(int)rightShareDirection].mIsSharedBySettings)
+                        if (rightShareDirection != DirectionEnum.LN_NONE && approach.lngrps[(int)rightShareDirection].mIsSharedBySettings)
                             laneConfig += ">";
                         abo.FReportImage.AddRowString(laneConfig);
                         abo.FReportImage.AddRowInteger(laneGroup.laneGroupScenario.mLaneGroupVolume, 0);
@@ -127,7 +127,7 @@ namespace SynchroStudio.Synchro
                         {
                             DirectionEnum primeDirection = approach.FindPrimeDirection();
                             int primeNema = signal.mHCM7th.ApproachMovementToNema(approachId, primeDirection);
-                            int approachNema = signal.mHCM7th.ApproachMovementToNema(approachId, DirectionEnum.Intersection);
+                            int approachNema = signal.mHCM7th.ApproachMovementToNema(approachId, DirectionEnum.LN_NONE);
                             abo.FReportImage.AddRowInteger(nemaMovement, 0);
                             abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(signal.mHCM7th.IntInitialQueN[1, nemaMovement]), MidpointRounding.AwayFromZero), 0);
                             if (((SynchroStudioCore.Models.V12.Core.CoreNetwork)abo.FReportWriterNet).mCAVProportion <= 0)
@@ -172,7 +172,7 @@ namespace SynchroStudio.Synchro
                             else
                                 abo.FReportImage.AddRowString(string.Empty);
 
-                            if (((new DirectionEnum[] { DirectionEnum.Crosswalk, DirectionEnum.Train }).Contains(laneGroup.mLaneGroupDirection)) ||
+                            if (((new DirectionEnum[] { DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2 }).Contains(laneGroup.mLaneGroupDirection)) ||
                                 ((laneGroup.LaneGroupApproach().approachScenario.mHCM7thWorkZonePresentOnIntersectionApproach == false)) ||
                                 (laneGroup.LaneGroupApproach().approachScenario.mHCM7thWorkZonePresentOnIntersectionApproach == true && laneGroup.mLaneGroupLanesNumber == 0))
                                 abo.FReportImage.AddRowString(string.Empty);
@@ -202,7 +202,7 @@ namespace SynchroStudio.Synchro
                             if (capacity > SynchroStudioCore.Common.Constants.CommonConstants.HCM7th_MAX_CAPACITY)
                                 capacity = SynchroStudioCore.Common.Constants.CommonConstants.HCM7th_MAX_CAPACITY;
 
-                            if ((new DirectionEnum[] { DirectionEnum.Crosswalk, DirectionEnum.Train }).Contains(laneGroup.mLaneGroupDirection) &&
+                            if ((new DirectionEnum[] { DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2 }).Contains(laneGroup.mLaneGroupDirection) &&
                                 laneGroup.IsUnsigVolumeApplicable())
                             {
                                 abo.FReportImage.AddRowString(string.Empty);
@@ -275,7 +275,7 @@ namespace SynchroStudio.Synchro
                 int rowGroup = 1;
                 while (rowGroup <= 3)
                 {
-                    abo.FReportImage.AddCurRowFormat(TLineFormat.frmBold);
+                    abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                     rowKind = rowGroup;
                     if (rowKind == 1)
                         abo.FReportImage.AddRowString("Left-Turn Movement Data");
@@ -293,7 +293,7 @@ namespace SynchroStudio.Synchro
                 rowGroup = 1;
                 while (rowGroup <= 3)
                 {
-                    abo.FReportImage.AddCurRowFormat(TLineFormat.frmBold);
+                    abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                     rowKind = rowGroup;
                     if (rowKind == 1)
                         abo.FReportImage.AddRowString("Left Lane Group Data");
@@ -312,7 +312,7 @@ namespace SynchroStudio.Synchro
                     abo.FReportImage.AddRowString("Cycle Q Clear Time (g_c), s");
                     if (rowKind == 1)
                     {
-                        abo.FReportImage.AddCurRowFormat(TLineFormat.frmBoldTop);
+                        abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                         abo.FReportImage.AddRowString("Perm LT Sat Flow (s_l), veh/h/ln");
                         abo.FReportImage.AddRowString("Shared LT Sat Flow (s_sh), veh/h/ln");
                         abo.FReportImage.AddRowString("Perm LT Eff Green (g_p), s");
@@ -321,16 +321,16 @@ namespace SynchroStudio.Synchro
                         abo.FReportImage.AddRowString("Time to First Blk (g_f), s");
                         abo.FReportImage.AddRowString("Serve Time pre Blk (g_fs), s");
                         abo.FReportImage.AddRowString("Prop LT Inside Lane (P_L)");
-                        abo.FReportImage.AddCurRowFormat(TLineFormat.frmBoldTop);
+                        abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                     }
                     else
                             if (rowKind == 3)
                     {
-                        abo.FReportImage.AddCurRowFormat(TLineFormat.frmBoldTop);
+                        abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                         abo.FReportImage.AddRowString("Prot RT Sat Flow (s_R), veh/h/ln");
                         abo.FReportImage.AddRowString("Prot RT Eff Green (g_R), s");
                         abo.FReportImage.AddRowString("Prop RT Outside Lane (P_R)");
-                        abo.FReportImage.AddCurRowFormat(TLineFormat.frmBoldTop);
+                        abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                     }
                     abo.FReportImage.AddRowString("Lane Grp Cap (c), veh/h");
                     abo.FReportImage.AddRowString("V/C Ratio (X)");
@@ -360,8 +360,8 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.FinishFirstColumn();
                 abo.FReportImage.AddTabs6();
                 reportOptions = new SetOf<TReportOptionsEnum>();
-                reportOptions.Add(TReportOptionsEnum.ropOneApproachPerReportColum);
-                abo.DoReportSetupColumns(TReportType.rep_SynchroHCM7thSignalized, reportOptions, signal);
+                reportOptions.Add(TReportOptionsEnum.irVolumeInputs);
+                abo.DoReportSetupColumns(TReportType.rptHCM7thSignalizedDetail, reportOptions, signal);
                 abo.FFootNotes = new SetOf<TFootNotesEnum>();
                 SynchroDesktopSession.ProjectModel.IsAnyReportValueOverridden = false;
                 int timerIndex = 0;
@@ -429,7 +429,7 @@ namespace SynchroStudio.Synchro
                             abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerQueClearTime[1, timer, i], 1);
                             if (i == 1)
                             {
-                                abo.FReportImage.AddCurRowFormat(TLineFormat.frmBoldTop);
+                                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                                 abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerPermSatFlow[1, timer], 0);
                                 abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerGdiffSatFlow[1, timer], 0);
                                 abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerPermEffGreen[1, timer], 1);
@@ -438,16 +438,16 @@ namespace SynchroStudio.Synchro
                                 abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerTimeToFirstBlk[1, timer], 1);
                                 abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerQueServeTimeBeforeBlk[1, timer], 1);
                                 abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerPortionLeftsInsideLane[1, timer], 2);
-                                abo.FReportImage.AddCurRowFormat(TLineFormat.frmBoldTop);
+                                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                             }
                             else
                                     if (i == 3)
                             {
-                                abo.FReportImage.AddCurRowFormat(TLineFormat.frmBoldTop);
+                                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                                 abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerProtRTSatFlow[1, timer], 1);
                                 abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerProtRTEffGreen[1, timer], 1);
                                 abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerPortionRightsOutsideLane[1, timer], 2);
-                                abo.FReportImage.AddCurRowFormat(TLineFormat.frmBoldTop);
+                                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                             }
 
                             abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerGroupCapacity[1, timer, i], 0);
@@ -478,7 +478,7 @@ namespace SynchroStudio.Synchro
                     timerIndex++;
                 }
                 abo.FReportImage.ToSectionBottomRow();
-                abo.FReportImage.AddCurRowFormat(TLineFormat.frmBold);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 abo.FReportImage.AddRowString("Intersection Summary");
                 abo.FReportImage.AddRowString("HCM 7th Control Delay, s/veh\t\t\t\u0006" + signal.mHCM7th.NodeDelay().ToString("F1"));
                 abo.FReportImage.AddRowString("HCM 7th LOS\t\t\t\u0006" + signal.mHCM7th.LOSByDelay(signal.mHCM7th.NodeDelay()));
@@ -509,7 +509,7 @@ namespace SynchroStudio.Synchro
                 if (abo.DoAreAnyNotesApplicableToSignalHCM7thReport(signal) ||
                     (includedMovements != string.Empty) || (excludedMovements != string.Empty))
                 {
-                    abo.FReportImage.AddCurRowFormat(TLineFormat.frmBold);
+                    abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                     abo.FReportImage.AddRowString("Notes");
                     if (signal.nodeScenario.mHCM7th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen)
                         abo.FReportImage.AddRowString("User approved pedestrian interval to be less than phase max green.");
@@ -534,7 +534,7 @@ namespace SynchroStudio.Synchro
                 }
                 abo.FPrintContext.StdTabs(false);
                 abo.FReportImage.bDoColumnPic = true;
-                abo.FReportImage.SetReportImageNode(signal, (SynTimePlan)signal.GetTimePlan(), abo.FReportInfo.Display == eReportDisplay.rpdScreen);
+                abo.FReportImage.SetReportImageNode(signal, (SynTimePlan)signal.GetTimePlan(), abo.FReportInfo.Display == eReportDisplay.rptColor);
                 abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
             }
         }
