@@ -5,6 +5,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Helpers;
+using SynMOECalcUnit;
 
 namespace SynchroStudio.Synchro
 {
@@ -26,7 +27,7 @@ namespace SynchroStudio.Synchro
                 int c;
                 int d;
                 int e;
-                DirectionEnum lgD = DirectionEnum.Unknown;
+                DirectionEnum lgD = DirectionEnum.LN_NONE;
 
                 CoreNode NetNod;
                 bool PrintNetMOE;
@@ -41,9 +42,9 @@ namespace SynchroStudio.Synchro
 
                 a = abo.FReportInfo.FReportNodeId;
                 detailSet = new SetOf<TMOEReportDetailEnum>();
-                detailSet.Add(TMOEReportDetailEnum.moIntersectionMoes);
-                detailSet.Add(TMOEReportDetailEnum.moApproachMoes);
-                detailSet.Add(TMOEReportDetailEnum.moLaneGroupMoes);
+                detailSet.Add(TMOEReportDetailEnum.rdLaneGroup);
+                detailSet.Add(TMOEReportDetailEnum.rdApproach);
+                detailSet.Add(TMOEReportDetailEnum.rdIntersection);
                 if (detailSet * abo.FReportInfo.FMOEReportDetail[(int)rpt] == new SetOf<TMOEReportDetailEnum>())
                 {
                     a = 0;
@@ -57,18 +58,18 @@ namespace SynchroStudio.Synchro
                 PrintNetMOE = false;
                 PrintApprMOE = false;
                 detailSet = new SetOf<TMOEReportDetailEnum>();
-                detailSet.Add(TMOEReportDetailEnum.moIntersectionMoes);
+                detailSet.Add(TMOEReportDetailEnum.rdLaneGroup);
                 if ((detailSet * abo.FReportInfo.FMOEReportDetail[(int)rpt]) != new SetOf<TMOEReportDetailEnum>())
                 {
                     PrintNetMOE = true;
                 }
 
                 detailSet = new SetOf<TMOEReportDetailEnum>();
-                detailSet.Add(TMOEReportDetailEnum.moLaneGroupMoes);
-                detailSet.Add(TMOEReportDetailEnum.moApproachMoes);
+                detailSet.Add(TMOEReportDetailEnum.rdIntersection);
+                detailSet.Add(TMOEReportDetailEnum.rdApproach);
                 if ((detailSet * abo.FReportInfo.FMOEReportDetail[(int)rpt]) != new SetOf<TMOEReportDetailEnum>())
                 {
-                    if (!(PrintNetMOE) || (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.moApproachMoes)))
+                    if (!(PrintNetMOE) || (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdApproach)))
                     {
                         PrintApprMOE = true;
                     }
@@ -128,7 +129,7 @@ namespace SynchroStudio.Synchro
 
                             if (PrintNetMOE)
                             {
-                                abo.DoSetupMOERows(rpt, TMOELevel.moIntersectionLevel);
+                                abo.DoSetupMOERows(rpt, TMOELevel.mlLG);
                             }
 
                             apI = 1;
@@ -138,8 +139,8 @@ namespace SynchroStudio.Synchro
                                 if (NetNod.GetAdjacentNodeId(v) != 0)
                                 {
                                     TotalApprMOE[v].ClearMOEReportInfo();
-                                    t = (int)DirectionEnum.Right;
-                                    while (t <= (int)DirectionEnum.Diagonal)
+                                    t = (int)DirectionEnum.LN_U_TURN;
+                                    while (t <= (int)DirectionEnum.LN_RIGHT_TURN_2)
                                     {
                                         lgD = (DirectionEnum)t;
                                         lg = (SynLaneGroup)NetNod.GetLG(v, lgD);
@@ -149,7 +150,7 @@ namespace SynchroStudio.Synchro
                                             lg.UpdateMoeReportInfo(TempMOE2, false, true);
                                             if (TempMOE2.unVolume > 0 & PrintNetMOE)
                                             {
-                                                abo.DoAddMOEData(rpt, TMOELevel.moIntersectionLevel, TempMOE2, GrapHelpUnitUnit.MovementStr(v, lgD));
+                                                abo.DoAddMOEData(rpt, TMOELevel.mlLG, TempMOE2, GrapHelpUnitUnit.MovementStr(v, lgD));
                                             }
 
                                             TotalApprMOE[v].AddMOEReportInfo(TempMOE2);
@@ -158,7 +159,7 @@ namespace SynchroStudio.Synchro
                                         ++t;
                                     }
 
-                                    if (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.moArterials))
+                                    if (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdArterial))
                                     {
                                         d = 0;
                                         while (d <= CommonConstants.MAX_ARTERIAL)
@@ -181,9 +182,9 @@ namespace SynchroStudio.Synchro
                                 ++apI;
                             }
 
-                            if ((abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.moLaneGroupMoes)) && !(PrintApprMOE))
+                            if ((abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdIntersection)) && !(PrintApprMOE))
                             {
-                                abo.DoAddMOEData(rpt, TMOELevel.moIntersectionLevel, TempMOE, "All");
+                                abo.DoAddMOEData(rpt, TMOELevel.mlLG, TempMOE, "All");
                             }
 
                             if (PrintNetMOE)
@@ -195,22 +196,22 @@ namespace SynchroStudio.Synchro
                             abo.FPrintContext.WideTabs(false);
                             if (PrintApprMOE)
                             {
-                                abo.DoSetupMOERows(rpt, TMOELevel.moApproachLevel);
+                                abo.DoSetupMOERows(rpt, TMOELevel.mlApp);
                                 apI = 1;
                                 while (apI <= 9)
                                 {
                                     v = GrapHelpUnitUnit.ReportColumnApproachId(apI);
-                                    if ((NetNod.GetAdjacentNodeId(v) != 0 && TotalApprMOE[v].unVolume > 0) && abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.moApproachMoes))
+                                    if ((NetNod.GetAdjacentNodeId(v) != 0 && TotalApprMOE[v].unVolume > 0) && abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdApproach))
                                     {
-                                        abo.DoAddMOEData(rpt, TMOELevel.moApproachLevel, TotalApprMOE[v], GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[v - 1]);
+                                        abo.DoAddMOEData(rpt, TMOELevel.mlApp, TotalApprMOE[v], GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[v - 1]);
                                     }
 
                                     ++apI;
                                 }
 
-                                if (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.moLaneGroupMoes))
+                                if (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdIntersection))
                                 {
-                                    abo.DoAddMOEData(rpt, TMOELevel.moApproachLevel, TempMOE, "All");
+                                    abo.DoAddMOEData(rpt, TMOELevel.mlApp, TempMOE, "All");
                                 }
 
                                 abo.DoOutputMOERows(NetNod.GetIntNameEx(true));
@@ -222,7 +223,7 @@ namespace SynchroStudio.Synchro
                 }
 
                 abo.FPrintContext.WideTabs(false);
-                if (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.moArterials))
+                if (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdArterial))
                 {
                     d = 0;
                     while (d <= CommonConstants.MAX_ARTERIAL)
@@ -259,21 +260,21 @@ namespace SynchroStudio.Synchro
                                 ++u;
                             }
 
-                            abo.DoSetupMOERows(rpt, TMOELevel.moArterialLevel);
+                            abo.DoSetupMOERows(rpt, TMOELevel.mlArt);
                             apI = 1;
                             while (apI <= 9)
                             {
                                 v = GrapHelpUnitUnit.ReportColumnApproachId(apI);
                                 if (TotalArtMOE[d, v].unVolume > 0)
                                 {
-                                    abo.DoAddMOEData(rpt, TMOELevel.moArterialLevel, TotalArtMOE[d, v], GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[v - 1]);
+                                    abo.DoAddMOEData(rpt, TMOELevel.mlArt, TotalArtMOE[d, v], GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[v - 1]);
                                     TempMOE.AddMOEReportInfo(TotalArtMOE[d, v]);
                                 }
 
                                 ++apI;
                             }
 
-                            abo.DoAddMOEData(rpt, TMOELevel.moArterialLevel, TempMOE, "All");
+                            abo.DoAddMOEData(rpt, TMOELevel.mlArt, TempMOE, "All");
                             abo.DoOutputMOERows(abo.FReportInfo.FArterials[(int)rpt, d]);
                         }
 
@@ -281,10 +282,10 @@ namespace SynchroStudio.Synchro
                     }
                 }
 
-                if ((abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.moNetworkTotals)) && a == 0)
+                if ((abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdNetwork)) && a == 0)
                 {
-                    abo.DoSetupMOERows(rpt, TMOELevel.moNetworkLevel);
-                    abo.DoAddMOEData(rpt, TMOELevel.moNetworkLevel, TotalNetMOE, string.Empty, STracker);
+                    abo.DoSetupMOERows(rpt, TMOELevel.mlNetwork);
+                    abo.DoAddMOEData(rpt, TMOELevel.mlNetwork, TotalNetMOE, string.Empty, STracker);
                     s = "Network Totals";
                     if (abo.FReportInfo.FCurZone != "%any%")
                     {
@@ -346,16 +347,16 @@ namespace SynchroStudio.Synchro
                     }
                 }
 
-                abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+                abo.FPrintContext.SetTitle2(Int.GetIntNameEx(true));
                 abo.FReportImage.clear();
                 abo.FReportImage.bPhaseReport = true;
                 abo.FPrintContext.SetTitle("Timing Report, Sorted By Phase");
                 abo.FPrintContext.reportTitle2 = Int.GetIntNameEx(true);
                 abo.FReportImage.title = " ";
-                abo.DoReportSetupColumns(TReportType.ByPhaseRPT, new SetOf<TReportOptionsEnum>(), Int);
+                abo.DoReportSetupColumns(TReportType.PhaseSequence, new SetOf<TReportOptionsEnum>(), Int);
                 abo.FPrintContext.StdTabs(false);
                 abo.FReportImage.bDoColumnPic = true;
-                abo.FReportImage.SetReportImageNode(Int, timePlan, abo.FReportInfo.Display == eReportDisplay.Classic);
+                abo.FReportImage.SetReportImageNode(Int, timePlan, abo.FReportInfo.Display == eReportDisplay.rptColor);
                 abo.FReportImage.AddRowString("Phase Number");
 
                 if (timePlan.FNodeCount > 1)
@@ -479,7 +480,7 @@ namespace SynchroStudio.Synchro
                     abo.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom((phase.GetExtendedSplitFinishTime() - PhaseRed), (int)timePlan.timePlanScenario.mTimePlanCycle));
                     if (phase.mIsPedestrianPhase)
                     {
-                        if ((timePlan.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ctTrafficActuated && timePlan.timePlanScenario.IsRefPhase(phaseId)) || phase.mPhaseRecall != SIM_RecallTypeEnum.srRest)
+                        if ((timePlan.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ACTUATED_CONTROLLER_TYPE && timePlan.timePlanScenario.IsRefPhase(phaseId)) || phase.mPhaseRecall != SIM_RecallTypeEnum.NO_RECALL)
                         {
                             PhaseRed = PhaseRed + phase.mFlashDontWalkTime;
                         }
@@ -492,7 +493,7 @@ namespace SynchroStudio.Synchro
                     abo.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom(phase.GetExtendedSplitFinishTime() - PhaseRed - offset, (int)timePlan.timePlanScenario.mTimePlanCycle));
                     if (phase.mIsPedestrianPhase)
                     {
-                        if ((timePlan.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ctTrafficActuated && timePlan.timePlanScenario.IsRefPhase(phaseId)) || phase.mPhaseRecall != SIM_RecallTypeEnum.srRest)
+                        if ((timePlan.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ACTUATED_CONTROLLER_TYPE && timePlan.timePlanScenario.IsRefPhase(phaseId)) || phase.mPhaseRecall != SIM_RecallTypeEnum.NO_RECALL)
                         {
                             PhaseRed = PhaseRed + phase.mFlashDontWalkTime;
                         }
@@ -503,7 +504,7 @@ namespace SynchroStudio.Synchro
                     ++apI;
                 }
 
-                abo.FReportImage.AddCurRowFormat(TLineFormat.lThinTop);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 abo.FReportImage.EndColumn();
 
                 abo.FReportImage.AddRowString("Intersection Summary");

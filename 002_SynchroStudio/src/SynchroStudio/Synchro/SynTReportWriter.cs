@@ -322,7 +322,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		return text;
 	}
 
-	private void DoAddMOEData(TReportType rpt, TMOELevel lvl, TMOEReportInfo moe, string lbl, TStatTracker st)
+	private void DoAddMOEData(TReportType rpt, TMOELevel lvl, TMOEReportInfo moe, string lbl, TStatTracker st = null)
 	{
 		SetOf<TMOEReportOptionsEnum> setOf = default(SetOf<TMOEReportOptionsEnum>);
 		setOf = FReportInfo.FMOEReportOptions[(int)rpt];

@@ -101,6 +101,19 @@ public partial class SynTReportWriter
                     continue;
                 }
 
+                // the network's reports: measures of effectiveness (over the nodes in scope) and scenario comparisons
+                if (rpt == TReportType.rptNet1 || rpt == TReportType.rptNet2)
+                {
+                    new bt(this).DoMOEReports(rpt);
+                    continue;
+                }
+
+                if (rpt == TReportType.rptFile1 || rpt == TReportType.rptFile2)
+                {
+                    DoScenarioCompare(rpt);
+                    continue;
+                }
+
                 for (int nodeId = 1; nodeId <= FReportWriterNet.mMaxNodeId; nodeId++)
                 {
                     if (!FReportWriterNet.IsIntInScope(nodeId, FReportInfo.FCurZone, FReportInfo.FReportNodeId))
@@ -132,6 +145,9 @@ public partial class SynTReportWriter
     {
         switch (rpt)
         {
+            case TReportType.rptPhase:
+                new bt(this).ClassicPlanPicture(node);
+                break;
             case TReportType.rptHCM2010SignalizedPedestrians:
                 new bt(this).acd(node);
                 break;
