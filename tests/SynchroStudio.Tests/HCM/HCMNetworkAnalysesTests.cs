@@ -174,7 +174,34 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(11.0, walk);
             double delay = (cycle - walk) * (cycle - walk) / (2 * cycle);
             Assert.Equal((int)System.Math.Round(delay * 10, System.MidpointRounding.AwayFromZero), p.PedestrianDelay);
+            // the crosswalk LOS the window shows is the analysis' own for the same signal
+            var engine = new HCM7th_SignalPed();
+            engine.CalculateHCMPed(m.Sig);
             Assert.False(string.IsNullOrEmpty(p.PedestrianCrosswalkLOS));
+            Assert.Equal(engine.mCrosswalks[m.NB].mPedestrianCrosswalkLOS.ToString(), p.PedestrianCrosswalkLOS);
+        }
+
+        // The bicycle window on a signal: the presenter reads the signal's bicycle lane (EB, 100 bicycles/h) and
+        // runs HCM7th_Signal_Bicycle; it shows the capacity, delay and LOS of that analysis run on the same signal.
+        [Fact]
+        public void Bicycle_PresenterRunsTheAnalysisAndShowsTheEngineResults()
+        {
+            HCM7thSignalSupportTests.Model m = Signal();
+            m.Sig.GetApproach(m.EB).approachScenario.mBicycleFlowRate = 100;
+            var p = new HCM7thBicyclePresenter(new Window())
+                { Network = m.Net, NodeId = 1, ApproachId = m.EB, HCM7thBicycle = new HCM7th_Signal_Bicycle() };
+            p.UpdateHCMCalcs();
+
+            var engine = new HCM7th_Signal_Bicycle();
+            Assert.True(engine.ReadBikeParameters(m.Sig));
+            Assert.True(engine.CalculateHCMBicycle(m.Sig));
+            HCM7th_Signal_BicycleLane lane = engine.mBicycleLanes[m.EB];
+            Assert.Equal(100, p.BicycleFlowRate);
+            Assert.True(lane.mBicycleDelay > 0);
+            Assert.Equal(lane.mBicycleLaneCapacity, p.BicycleLaneCapacity);
+            Assert.Equal(lane.mBicycleDelay, p.BicycleDelay);
+            Assert.Equal(lane.mBicycleLOS, p.BicycleLOS);
+            Assert.Equal(lane.mBicycleCompliance, p.BicycleCompliance);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
                     Presenter.NetworkNodeId = value;
                     if (value == Presenter.NetworkNodeId)
                     {
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.CONTROLLER_2070_TIMING, value, 0);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM6thBicycleNodeForm, value, 0);
                     }
                 }
             }

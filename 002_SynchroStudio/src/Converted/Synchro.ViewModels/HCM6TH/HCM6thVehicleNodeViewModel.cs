@@ -42,7 +42,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 
                     Presenter.NetworkNodeId = value;
                     if (value == Presenter.NetworkNodeId)
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.Node, value);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM6thVehicleNodeForm, value);
                 }
             }
         }

@@ -75,7 +75,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
 		public void CloseBoxClick(object Sender, RoutedEventArgs e)
 		{
-			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.PropertyForm, -1, 0, true, TFormView.fvUseCurrent);
+			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
 		}
 
 		protected override void FormPrepare()
@@ -522,7 +522,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM2010AWSC;
+            return eChildWindow.cwHCM2010AWSCTWSCNodeForm;
         }
 
         public int UpdateDataAWSC()

@@ -172,7 +172,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.awHCMBicycleNodePropertySheet;
+            return eChildWindow.cwHCM2010BicycleNodeForm;
         }
 
         public override void DataChanged(object sender, PropertyChangedEventArgs e)

@@ -451,7 +451,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
     protected override eChildWindow PropFormType()
     {
-      return eChildWindow.wtPropHCM2010Node;
+      return eChildWindow.cwHCM2010TWSCForm;
     }
 
     public int UpdateDataTWSC()

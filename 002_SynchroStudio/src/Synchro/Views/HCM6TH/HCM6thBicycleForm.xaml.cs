@@ -177,9 +177,9 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
     public void HCM6thModeTabControlChange(object sender, RoutedEventArgs e)
     {
       if (sender == VehicleModeTab)
-        SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.frmHCM6thSignalCapacityVehicle);
+        SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thVehicleForm);
       else if (sender == PedestrianModeTab)
-        SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.frmHCM6thSignalCapacityPedestrian);
+        SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thPedForm);
     }
 
     public void FormShow(object Sender, DependencyPropertyChangedEventArgs e)
@@ -359,7 +359,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
     protected override eChildWindow PropFormType() 
     {
-      return eChildWindow.frmHCM6thSignalCapacityBicycle;
+      return eChildWindow.cwHCM6thBicycleForm;
     }
 
     void DoDisableUneededButtons()

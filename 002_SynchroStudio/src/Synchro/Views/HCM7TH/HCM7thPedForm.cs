@@ -134,7 +134,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         public void HCM7thModeTabControlChange(object sender, RoutedEventArgs e)
         {
             if (sender == this.VehicleModeTab)
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.ChildWindowHCM7thUnsignalized);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thVehicleForm);
             else if (sender == this.BicycleModeTab)
                 SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.ChildWindowHCM7thOnStreetBike);
         }

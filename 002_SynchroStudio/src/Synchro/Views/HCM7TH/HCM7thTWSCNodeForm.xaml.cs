@@ -408,7 +408,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.frmHCM7thTWSCNode;
+            return eChildWindow.cwHCM7thTWSCForm;
         }
 
         public int UpdateDataTWSC()

@@ -398,23 +398,23 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         public void PedsSpeedButtonClick(Object Sender)
         {
-            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.PED_FORM);
+            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thPedForm);
         }
 
         public void mBicycleModeSpeedButtonClick(Object Sender)
         {
-            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.BIKE_FORM);
+            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thBicycleForm);
         }
 
         public void HCM7thModeTabControlChange(Object sender, RoutedEventArgs e)
         {
             if (sender == PedestrianModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.PED_FORM);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thPedForm);
             }
             else if (sender == BicycleModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.BIKE_FORM);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thBicycleForm);
             }
         }
 
@@ -675,7 +675,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM_VEHICLE_FORM;
+            return eChildWindow.cwHCM7thVehicleForm;
         }
 
         private int GetMinMax(HCM7thVehicleViewModel columnViewModel)

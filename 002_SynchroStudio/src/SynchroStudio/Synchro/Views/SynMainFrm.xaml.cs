@@ -77,7 +77,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 else
                 {
-                    DoShowPropForm(eChildWindow.wHCM2010TSPropForm);
+                    DoShowPropForm(eChildWindow.cwHCM2010VehicleForm);
                 }
             }
             else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.Roundabout))
@@ -89,7 +89,7 @@ namespace SynchroStudio.Synchro.Views
                     if (Check != string.Empty)
                         SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM2010_TYP, Check);
                     else
-                        DoShowPropForm(eChildWindow.wHCM2010RABPropForm);
+                        DoShowPropForm(eChildWindow.cwHCM2010RoundaboutForm);
                 }
             }
             else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.Unsignalized))
@@ -110,11 +110,11 @@ namespace SynchroStudio.Synchro.Views
                 }
                 if (((CoreUnsig)thisNode).UNS_IntType == eUnsigType.All_way)
                 {
-                    DoShowPropForm(eChildWindow.wHCM2010AWSCFourWayPropForm);
+                    DoShowPropForm(eChildWindow.cwHCM2010AWSCForm);
                 }
                 else
                 {
-                    DoShowPropForm(eChildWindow.wHCM2010AWSCThreeWayPropForm);
+                    DoShowPropForm(eChildWindow.cwHCM2010TWSCForm);
                 }
             }
         }

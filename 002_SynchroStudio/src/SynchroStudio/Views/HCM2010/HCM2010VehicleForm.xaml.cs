@@ -614,7 +614,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM2010VehicleNodeForm;
+            return eChildWindow.cwHCM2010VehicleForm;
         }
 
         int GetMinMax(HCM2010VehicleViewModel columnViewModel)

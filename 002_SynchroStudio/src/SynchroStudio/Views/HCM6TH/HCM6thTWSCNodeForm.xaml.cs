@@ -495,7 +495,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
         /// <returns></returns>
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM_TWSC_INTERSECTION_FORM;
+            return eChildWindow.cwHCM6thTWSCForm;
         }
 
         /// <summary>

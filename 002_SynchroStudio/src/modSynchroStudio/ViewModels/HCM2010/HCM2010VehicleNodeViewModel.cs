@@ -54,7 +54,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
 
                 if (value == Presenter.NetworkNodeId)
                 {
-                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NodeSettings, value, 0, false, TFormView.fvUseCurrent);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM2010VehicleNodeForm, value, 0, false, TFormView.fvUseCurrent);
                 }
             }
         }

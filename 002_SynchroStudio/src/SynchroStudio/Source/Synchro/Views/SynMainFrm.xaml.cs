@@ -325,7 +325,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (fNode is SynSignal)
             {
-                DoShowPropForm(eChildWindow.cwHCMSignalResultsForm);
+                DoShowPropForm(eChildWindow.cwHCM6thVehicleForm);
             }
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.ctRoundabout)
             {
@@ -391,7 +391,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (fNode is SynSignal)
             {
-                DoShowPropForm(eChildWindow.cwHCM7thSignalResultsForm);
+                DoShowPropForm(eChildWindow.cwHCM7thVehicleForm);
             }
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.ctRoundabout)
             {

@@ -54,7 +54,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
 
                         Node = Project.ActiveNetwork.NetNode(value);
 
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.frmNodeData_NodeData, value);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM2010AWSCTWSCNodeForm, value);
                     }
                 });
 

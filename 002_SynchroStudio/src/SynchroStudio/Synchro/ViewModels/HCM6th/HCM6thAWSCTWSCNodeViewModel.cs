@@ -52,7 +52,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 
                         Node = Project.ActiveNetwork.NetNode(value);
 
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.frmNodeData_NodeData, value);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM6thAWSCTWSCNodeForm, value);
                     }
                 });
 

@@ -54,7 +54,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
 
                         Node = Project.ActiveNetwork.NetNode(value);
 
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.frmNodeData_NodeData, value);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM7thAWSCTWSCNodeForm, value);
                     }
                 });
 

@@ -65,7 +65,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
                     Presenter.NetworkNodeId = value;
                     if (value == Presenter.NetworkNodeId)
                     {
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NodeAWSCForm, value, 0, false, TFormView.fvUseCurrent);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM7thTWSCPedForm, value, 0, false, TFormView.fvUseCurrent);
                     }
                 }
             }

@@ -89,7 +89,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 		{
 			if (sender == VehicleModeTab)
 			{
-				SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM2010LaneForm);
+				SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM2010VehicleForm);
 			}
 			else if (sender == BicycleModeTab)
 			{

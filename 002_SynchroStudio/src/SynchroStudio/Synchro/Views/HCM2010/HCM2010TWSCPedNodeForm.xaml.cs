@@ -350,7 +350,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public SynchroGrid GetPropSheet() => PropertyGrid;
 
-        protected override eChildWindow PropFormType() => eChildWindow.tWSC_PED;
+        protected override eChildWindow PropFormType() => eChildWindow.cwHCM2010TWSCPedForm;
 
         public int UpdateDataTWSCPed()
         {

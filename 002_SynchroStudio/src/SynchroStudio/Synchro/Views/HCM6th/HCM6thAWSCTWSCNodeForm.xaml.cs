@@ -86,7 +86,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public void CloseBoxClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.twPropForm, -1, 0, true, TFormView.fvUseCurrent);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         protected override void FormPrepare()
@@ -594,7 +594,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.twHCM6AllWayStop;
+            return eChildWindow.cwHCM6thAWSCTWSCNodeForm;
         }
 
         public int UpdateDataAWSC()

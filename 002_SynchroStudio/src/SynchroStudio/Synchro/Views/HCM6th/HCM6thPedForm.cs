@@ -137,7 +137,7 @@ public partial class HCM6thPedForm
     {
         if (sender == VehicleModeTab)
         {
-            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM6thSignalForm);
+            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thVehicleForm);
         }
         else if (sender == BicycleModeTab)
         {

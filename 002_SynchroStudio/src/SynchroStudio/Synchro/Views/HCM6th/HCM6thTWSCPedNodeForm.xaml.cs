@@ -393,7 +393,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.VIEW_HCM6THTWSCPEDNODE;
+            return eChildWindow.cwHCM6thTWSCPedForm;
         }
 
         public int UpdateDataTWSCPed()

@@ -317,7 +317,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
     public SynchroGrid GetPropSheet() => this.PropertyGrid;
 
-    protected override eChildWindow PropFormType() => eChildWindow.T_HCM7thAWSCNodeForm;
+    protected override eChildWindow PropFormType() => eChildWindow.cwHCM7thAWSCForm;
 
     public int UpdateDataAWSC()
     {

@@ -83,7 +83,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         #region FrameWork Form Events
         public void CloseBoxClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.eChildNetDataForm, -1, 0, true, TFormView.fvUseCurrent);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         protected override void FormPrepare()
@@ -561,7 +561,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.eChildHCM7thAWSCForm;
+            return eChildWindow.cwHCM7thAWSCTWSCNodeForm;
         }
 
         public int UpdateDataAWSC()

@@ -107,7 +107,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     MessageBox.Show("Debug message: Not a valid intersection.", "Error", MessageBoxButton.OKCancel, MessageBoxImage.Error);
                 }
 
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCMTwoWayPedestrian);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thTWSCPedForm);
             }
             if (PedestrianModeTab != null)
             {
@@ -189,7 +189,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCMTwoWayStopVeh;
+            return eChildWindow.cwHCM7thTWSCForm;
         }
 
         public override void DataChanged(object sender, PropertyChangedEventArgs e)

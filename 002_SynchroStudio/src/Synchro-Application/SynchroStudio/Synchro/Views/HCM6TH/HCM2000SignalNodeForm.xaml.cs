@@ -365,7 +365,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return (eChildWindow)HCM6thRowStopThresholdSpeedIndex;
+            return eChildWindow.cwHCM6thVehicleNodeForm;
         }
 
         public override void DataChanged(object sender, PropertyChangedEventArgs e)

@@ -52,7 +52,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
                     ((NodePresenter)Presenter).NetworkNodeId = value; 
 
                     if (value == NodeId)
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NodeWindow, value, 0, false, TFormView.fvUseCurrent);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM7thVehicleNodeForm, value, 0, false, TFormView.fvUseCurrent);
                 }
             }
         }

@@ -326,7 +326,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.eChldPropCrossWalk;
+            return eChildWindow.cwHCM6thPedNodeForm;
         }
     }
 }

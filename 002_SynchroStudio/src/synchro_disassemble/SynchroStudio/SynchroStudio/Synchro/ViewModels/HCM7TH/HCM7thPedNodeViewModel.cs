@@ -51,7 +51,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
 
                     if (value == Presenter.NetworkNodeId)
                     {
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.NODE_SHIFT_INT_DELAY_SETTINGS, value, 0, false, default(TFormView));
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM7thPedNodeForm, value, 0, false, default(TFormView));
                     }
                 }
             }

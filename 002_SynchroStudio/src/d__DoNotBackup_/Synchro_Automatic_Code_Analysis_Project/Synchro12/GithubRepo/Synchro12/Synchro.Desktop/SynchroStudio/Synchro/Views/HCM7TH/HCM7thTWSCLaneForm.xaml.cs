@@ -195,7 +195,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
 		protected override eChildWindow PropFormType()
 		{
-			return eChildWindow.HCM7TH_TWSC_Link_Lanes;
+			return eChildWindow.cwHCM7thTWSCLaneForm;
 		}
 	}
 }
