@@ -47,7 +47,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6th
 
                 Presenter.NetworkNodeId = value;
                 if (value == Presenter.NetworkNodeId)
-                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.HCM6thNodePropertyForm, value);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwHCM6thTWSCForm, value);
             } 
         }
 
