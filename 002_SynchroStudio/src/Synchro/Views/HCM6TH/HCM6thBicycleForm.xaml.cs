@@ -177,9 +177,9 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
     public void HCM6thModeTabControlChange(object sender, RoutedEventArgs e)
     {
       if (sender == VehicleModeTab)
-        SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.frmHCM6thSignalCapacityVehicle);
+        SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thVehicleForm);
       else if (sender == PedestrianModeTab)
-        SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.frmHCM6thSignalCapacityPedestrian);
+        SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thPedForm);
     }
 
     public void FormShow(object Sender, DependencyPropertyChangedEventArgs e)

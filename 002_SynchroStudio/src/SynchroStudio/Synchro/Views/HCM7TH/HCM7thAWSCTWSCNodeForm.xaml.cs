@@ -83,7 +83,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         #region FrameWork Form Events
         public void CloseBoxClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.eChildNetDataForm, -1, 0, true, TFormView.fvUseCurrent);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         protected override void FormPrepare()
