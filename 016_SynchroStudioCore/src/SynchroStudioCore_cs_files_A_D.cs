@@ -250,10 +250,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
         AllWayStop = UNSIGNALLED_CONTROLLER_TYPE,
         // The signing window's second row lineup ("Signing Settings", not HCM 2000's stop signing): the roundabout (mw-props).
-        TwlTlStop = CIRCLE_CONTROLLER_TYPE,
-        // gnet-signal: the signal controllers' names (TActuatedController, TSignalized)
-        ctActCoord = ACT_COORDINATED_CONTROLLER_TYPE, ctActUnCoord = ACTUATED_CONTROLLER_TYPE, ctSemiAct = SEMI_CONTROLLER_TYPE,
-        ptPretimed60Veh30Ped = PRETIMED_CONTROLLER_TYPE, ptActuated = ACTUATED_CONTROLLER_TYPE, ptVirtualController = NTCIP_CONTROLLER_TYPE
+        TwlTlStop = CIRCLE_CONTROLLER_TYPE
     }
 
     [Flags]

@@ -69,9 +69,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         AF_CURBE_IS_PRESENT,
         AF_BIKE_VEHICLE_PARKED,
         AF_CW_MARKED,
-        AF_CW_RRFB,
-        // gnet-signal: TSignalized's name (a hidden link draws no signal arm)
-        IsBar = AF_HIDE_LINK
+        AF_CW_RRFB
     }
     public enum SIM_BingMapZoomEnum {
         BING_ZOOM_HIGH, BING_ZOOM_MED, BING_ZOOM_LOW,
@@ -135,13 +133,11 @@ namespace SynchroStudioCore.Common.SupportClasses {
         dpGapOut = 0x20,
         dpYield = 0x40,
         dpDelayCall = 0x80,
-        // gnet-signal: the actuated controller's phase states (TActuatedController, TActPhase; the history file keeps the
-        // low byte) and the controller interface's detector states (TActuatedCI: in = vehicle call, out = ped call)
-        psNone = 0, psPedCall = dpPedCall, psDLocked = dpVehCall, psSkipLag = dpSkipLag, psServedSet = dpDone,
-        psPedActive = dpDoingPed, psDelayed = dpDelayCall, psLockedInCycleDC = 0x100, psPhaseMaxOpen = 0x200,
+        // gnet-signal: the actuated controller's phase states of its own (TActuatedController, TActPhase; the history file
+        // keeps the low byte)
+        psNone = 0, psLockedInCycleDC = 0x100, psPhaseMaxOpen = 0x200,
         psApplyMinRecall = 0x400, psForceOff = 0x800, psNoLag = 0x1000, psPedConfl = 0x2000, psPedRecall = 0x4000,
-        psTerminate = 0x8000,
-        SIM_DYNA_PHASE_STATE_NONE = 0, SIM_DYNA_PHASE_STATE_IN = dpVehCall, SIM_DYNA_PHASE_STATE_OUT = dpPedCall
+        psTerminate = 0x8000
     }
     public enum SIM_FeetMetric { SIM_FEET, SIM_METRIC }
 }

@@ -38,17 +38,17 @@ namespace SynchroStudio.Common.SupportClasses
 			int ret = 0;
 			switch (dynamicInfo.mSignalIndication)
 			{
-				case SIM_SignalIndicationEnum.signalGreen:
+				case SIM_SignalIndicationEnum.INDICATION_GREEN:
 				{
 					ret = offset10 + dynamicInfo.nMaxTimer10;
 				}
 				break;
-				case SIM_SignalIndicationEnum.signalYellow:
+				case SIM_SignalIndicationEnum.INDICATION_YELLOW:
 				{
 					ret = forceOff10 + dynamicInfo.nGreenTime10;
 				}
 				break;
-				case SIM_SignalIndicationEnum.signalRed:
+				case SIM_SignalIndicationEnum.INDICATION_RED:
 				{
 					ret = forceOff10 + yellow10 + dynamicInfo.nGreenTime10;
 				}
@@ -67,7 +67,7 @@ namespace SynchroStudio.Common.SupportClasses
 		public int RemainingTime()
 		{
 			int aux = 0, res = 0;
-			if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.signalGreen)
+			if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN)
 			{
 				res = yellow10 + allred10;
 				if ((dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psTerminate) != SIM_DynamicPhaseStateEnum.psTerminate)
@@ -84,11 +84,11 @@ namespace SynchroStudio.Common.SupportClasses
 					}
 				}
 			}
-			else if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.signalYellow)
+			else if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_YELLOW)
 			{
 				res = yellow10 + allred10 - dynamicInfo.nGreenTime10;
 			}
-			else if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.signalRed)
+			else if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_RED)
 			{
 				res = allred10 - dynamicInfo.nGreenTime10;
 			}
@@ -97,7 +97,7 @@ namespace SynchroStudio.Common.SupportClasses
 
 		public void ClearDynInfo()
 		{
-			dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.signalDark;
+			dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.INDICATION_BLANK_RED;
 			dynamicInfo.mPhaseState = SIM_DynamicPhaseStateEnum.psNone;
 			dynamicInfo.GapTimer10 = 0;
 			dynamicInfo.mPhaseExtendTicks = 0;
@@ -115,21 +115,21 @@ namespace SynchroStudio.Common.SupportClasses
 			{
 				dynamicInfo.nGreenTime10 = 30000;
 			}
-			if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.signalYellow && dynamicInfo.nGreenTime10 >= yellow10)
+			if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_YELLOW && dynamicInfo.nGreenTime10 >= yellow10)
 			{
-				dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.signalRed;
+				dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.INDICATION_RED;
 				dynamicInfo.nGreenTime10 = 0;
 			}
-			if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.signalRed && dynamicInfo.nGreenTime10 >= allred10)
+			if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_RED && dynamicInfo.nGreenTime10 >= allred10)
 			{
 				phsReady = true;
 				if (next_barrier == 0 || dynamicInfo.nGreenTime10 >= allred10 + 30)
 				{
-					dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.signalDark;
+					dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.INDICATION_BLANK_RED;
 					activePhs = 0;
 				}
 			}
-			if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.signalGreen)
+			if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN)
 			{
 				dynamicInfo.nMaxTimer10++;
 				if (dynamicInfo.nMaxTimer10 > 30000)
@@ -145,7 +145,7 @@ namespace SynchroStudio.Common.SupportClasses
 				{
 					dynamicInfo.GapTimer10--;
 				}
-				if (((dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psApplyMinRecall) == SIM_DynamicPhaseStateEnum.psApplyMinRecall) && ((dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psSkipLag) != SIM_DynamicPhaseStateEnum.psSkipLag))
+				if (((dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psApplyMinRecall) == SIM_DynamicPhaseStateEnum.psApplyMinRecall) && ((dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.dpSkipLag) != SIM_DynamicPhaseStateEnum.dpSkipLag))
 				{
 					if (TimeBefore10 + TimeTo10 == 0)
 					{
@@ -166,7 +166,7 @@ namespace SynchroStudio.Common.SupportClasses
 				}
 				if (dynamicInfo.GapTimer10 == 0 && dynamicInfo.nGreenTime10 >= minGreen10 && dynamicInfo.nMaxTimer10 >= minGreen10 && dynamicInfo.nGreenTime10 >= minInterval10)
 				{
-					dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psSkipLag;
+					dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpSkipLag;
 				}
 				if ((dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psPedConfl) == SIM_DynamicPhaseStateEnum.psPedConfl)
 				{
@@ -178,7 +178,7 @@ namespace SynchroStudio.Common.SupportClasses
 					{
 						dynamicInfo.mPhaseState &= ~SIM_DynamicPhaseStateEnum.psPedConfl;
 					}
-					termCode |= sActTermCodeEnum.gapOut;
+					termCode |= sActTermCodeEnum.tcMin;
 				}
 				if (bCoordinated())
 				{
@@ -211,12 +211,12 @@ namespace SynchroStudio.Common.SupportClasses
 						if (pedAdv)
 						{
 							dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psTerminate;
-							termCode |= sActTermCodeEnum.maxOut;
+							termCode |= sActTermCodeEnum.tcMax;
 						}
 					}
-					if (mRecallType < SIM_RecallTypeEnum.recallMin || mRecallType == SIM_RecallTypeEnum.recallAdvMin)
+					if (mRecallType < SIM_RecallTypeEnum.MIN_RECALL || mRecallType == SIM_RecallTypeEnum.COORD_MIN_RECALL)
 					{
-						if ((dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psSkipLag) == SIM_DynamicPhaseStateEnum.psSkipLag)
+						if ((dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.dpSkipLag) == SIM_DynamicPhaseStateEnum.dpSkipLag)
 						{
 							dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psTerminate;
 						}
@@ -227,21 +227,21 @@ namespace SynchroStudio.Common.SupportClasses
 
 		public void ResetCounters()
 		{
-			if (mRecallType == SIM_RecallTypeEnum.recallPed || (dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psPedRecall) == SIM_DynamicPhaseStateEnum.psPedRecall)
+			if (mRecallType == SIM_RecallTypeEnum.PED_RECALL || (dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psPedRecall) == SIM_DynamicPhaseStateEnum.psPedRecall)
 			{
 				if (bPedPhase && ((dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psPedConfl) != SIM_DynamicPhaseStateEnum.psPedConfl))
 				{
 					dynamicInfo.nPedTimer10 = 0;
 					dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psPedConfl;
-					dynamicInfo.mPhaseState &= ~SIM_DynamicPhaseStateEnum.psSkipLag;
+					dynamicInfo.mPhaseState &= ~SIM_DynamicPhaseStateEnum.dpSkipLag;
 					dynamicInfo.mPhaseState &= ~SIM_DynamicPhaseStateEnum.psTerminate;
 					dynamicInfo.nMaxTimer10 = 0;
 					return;
 				}
 			}
-			if (mRecallType <= SIM_RecallTypeEnum.recallCoord || mRecallType == SIM_RecallTypeEnum.recallAdvMin)
+			if (mRecallType <= SIM_RecallTypeEnum.COORD_RECALL || mRecallType == SIM_RecallTypeEnum.COORD_MIN_RECALL)
 			{
-				dynamicInfo.mPhaseState &= ~SIM_DynamicPhaseStateEnum.psSkipLag;
+				dynamicInfo.mPhaseState &= ~SIM_DynamicPhaseStateEnum.dpSkipLag;
 				dynamicInfo.mPhaseState &= ~SIM_DynamicPhaseStateEnum.psTerminate;
 				dynamicInfo.nMaxTimer10 = 0;
 			}
@@ -254,7 +254,7 @@ namespace SynchroStudio.Common.SupportClasses
 
 		public void StartActPhase()
 		{
-			if ((mRecallType == SIM_RecallTypeEnum.recallPed || (dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psPedRecall) == SIM_DynamicPhaseStateEnum.psPedRecall) && bPedPhase)
+			if ((mRecallType == SIM_RecallTypeEnum.PED_RECALL || (dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psPedRecall) == SIM_DynamicPhaseStateEnum.psPedRecall) && bPedPhase)
 			{
 				dynamicInfo.mPhaseState = dynamicInfo.mPhaseState & SIM_DynamicPhaseStateEnum.psApplyMinRecall | SIM_DynamicPhaseStateEnum.psPedConfl;
 			}
@@ -266,28 +266,28 @@ namespace SynchroStudio.Common.SupportClasses
 			dynamicInfo.nGreenTime10 = 0;
 			dynamicInfo.nMaxTimer10 = 0;
 			dynamicInfo.nPedTimer10 = 0;
-			dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.signalGreen;
+			dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.INDICATION_GREEN;
 		}
 
 		public void TerminateActPhase()
 		{
-			dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.signalYellow;
+			dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.INDICATION_YELLOW;
 			dynamicInfo.nGreenTime10 = 0;
 		}
 
 		public void UpdatePhaseState()
 		{
-			dynamicInfo.mPhaseState &= ~(SIM_DynamicPhaseStateEnum.psServedSet | SIM_DynamicPhaseStateEnum.psApplyMinRecall);
+			dynamicInfo.mPhaseState &= ~(SIM_DynamicPhaseStateEnum.dpDone | SIM_DynamicPhaseStateEnum.psApplyMinRecall);
 			if (mActPhaseIsActive)
 			{
 				if (mRecallType > 0)
 				{
-					if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.signalDark || mRecallType == SIM_RecallTypeEnum.recallMin || mRecallType == SIM_RecallTypeEnum.recallMax)
+					if (dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_BLANK_RED || mRecallType == SIM_RecallTypeEnum.MIN_RECALL || mRecallType == SIM_RecallTypeEnum.MAX_RECALL)
 					{
 						dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psApplyMinRecall;
 					}
 
-					if (mRecallType == SIM_RecallTypeEnum.recallPed)
+					if (mRecallType == SIM_RecallTypeEnum.PED_RECALL)
 					{
 						dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psPedRecall;
 					}

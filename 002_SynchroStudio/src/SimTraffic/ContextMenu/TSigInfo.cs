@@ -318,7 +318,7 @@ namespace SynchroStudioCore.SimTraffic
                                 tmpStr = SimConstants.recallstr[(byte)signalStatus.recalls[i]];
                                 break;
                             case 6:
-                                if ((byte)signalStatus.recalls[i] >= (byte)SIM_RecallTypeEnum.CarryOver && signalStatus.recalls[i] != SIM_RecallTypeEnum.Ped) break;
+                                if ((byte)signalStatus.recalls[i] >= (byte)SIM_RecallTypeEnum.COORD_RECALL && signalStatus.recalls[i] != SIM_RecallTypeEnum.PED_RECALL) break;
                                 if (signalStatus.gap10s[i] >= 0)
                                 {
                                     tmpStr = SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.formatDecL(signalStatus.gap10s[i], 1);

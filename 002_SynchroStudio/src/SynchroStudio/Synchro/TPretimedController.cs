@@ -60,7 +60,7 @@ public class TPretimedController : TSignalController, IDisposable
     /// <returns></returns>
     public override SIM_SignalIndicationEnum GetIndicationForLights(int p, ref int tDur, ref bool bNextUp)
     {
-        return SIM_SignalIndicationEnum.sdOff;
+        return SIM_SignalIndicationEnum.INDICATION_NA;
     }
 
     /// <summary>

@@ -921,9 +921,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         LEFT_MAIN_GAP_TYPE = 0,
         LEFT_GAP_TYPE = 1,
         THRU_GAP_TYPE = 2,
-        RIGHT_GAP_TYPE = 3,
-        // gnet-signal: TSignalized's names (a permitted left after the opposing traffic; a merge into the intersection)
-        _iGapAfterPriorityOtherLeft = LEFT_GAP_TYPE, _iGapAfterPriorityIntoBox = RIGHT_GAP_TYPE
+        RIGHT_GAP_TYPE = 3
     }
     public enum eGetVolFootNote : int
     {

@@ -55,15 +55,15 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
         {
             for (int i = 0; i < priorityCalls.Length; i++)
             {
-                priorityCalls[i] = SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_NONE;
+                priorityCalls[i] = SIM_DynamicPhaseStateEnum.psNone;
             }
 
             for (int i = 0; i < mControllerDetectors.Length; i++)
             {
                 mControllerDetectors[i] = new DetectData
                 {
-                    mDetectorCalls = SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_NONE,
-                    mPrevDetectorCalls = SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_NONE
+                    mDetectorCalls = SIM_DynamicPhaseStateEnum.psNone,
+                    mPrevDetectorCalls = SIM_DynamicPhaseStateEnum.psNone
                 };
             }
         }
@@ -93,7 +93,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
                 if (ldi.mDetectors[j].channels[0] > 0)
                 {
                     detectorChannel = (int)ldi.mDetectors[j].channels[0];
-                    if ((mControllerDetectors[detectorChannel].mDetectorCalls & SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN) == SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN)
+                    if ((mControllerDetectors[detectorChannel].mDetectorCalls & SIM_DynamicPhaseStateEnum.dpVehCall) == SIM_DynamicPhaseStateEnum.dpVehCall)
                     {
                         break;
                     }
@@ -113,7 +113,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
                         }
                         else
                         {
-                            if ((mControllerDetectors[detectorChannel].mDetectorCalls & SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN) != SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN)
+                            if ((mControllerDetectors[detectorChannel].mDetectorCalls & SIM_DynamicPhaseStateEnum.dpVehCall) != SIM_DynamicPhaseStateEnum.dpVehCall)
                             {
                                 return result;
                             }
@@ -166,17 +166,17 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
             if (mActuatedCIData.mChannelsState[phase_id - 1] == 0)
             {
                 duration = mActuatedControllerPhaseClocks[phase_id];
-                return SIM_SignalIndicationEnum.SIM_GREEN_INDICATION;
+                return SIM_SignalIndicationEnum.INDICATION_GREEN;
             }
 
             if (mActuatedCIData.mChannelsState[phase_id - 1] == 1)
             {
                 duration = mActuatedControllerPhaseClocks[phase_id];
-                return SIM_SignalIndicationEnum.SIM_YELLOW_INDICATION;
+                return SIM_SignalIndicationEnum.INDICATION_YELLOW;
             }
 
             duration = 0;
-            return SIM_SignalIndicationEnum.SIM_RED_INDICATION;
+            return SIM_SignalIndicationEnum.INDICATION_RED;
         }
 
         public override SIM_SignalIndicationEnum GetIndicationForVehicles
@@ -185,17 +185,17 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
             if (mActuatedCIData.mChannelsState[phase_id - 1] == 0)
             {
                 duration = mActuatedControllerPhaseClocks[phase_id];
-                return SIM_SignalIndicationEnum.SIM_GREEN_INDICATION;
+                return SIM_SignalIndicationEnum.INDICATION_GREEN;
             }
 
             if (mActuatedCIData.mChannelsState[phase_id - 1] == 1)
             {
                 duration = mActuatedControllerPhaseClocks[phase_id];
-                return SIM_SignalIndicationEnum.SIM_YELLOW_INDICATION;
+                return SIM_SignalIndicationEnum.INDICATION_YELLOW;
             }
 
             duration = 0;
-            return SIM_SignalIndicationEnum.SIM_RED_INDICATION;
+            return SIM_SignalIndicationEnum.INDICATION_RED;
         }
 
         public override bool PlaceDetectorCall(LaneDetectInfo ldi, int dt)
@@ -206,7 +206,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
             {
                 detectorChannel = (int)ldi.mDetectors[dt].channels[0];
                 mControllerDetectors[detectorChannel].mDetectorCalls |=
-                    SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN;
+                    SIM_DynamicPhaseStateEnum.dpVehCall;
 
                 result = CallsPlaced(ldi);
                 return result;
@@ -221,7 +221,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
                 }
 
                 mControllerDetectors[detectorChannel].mDetectorCalls |=
-                    SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN;
+                    SIM_DynamicPhaseStateEnum.dpVehCall;
 
                 result = CallsPlaced(ldi);
             }
@@ -282,14 +282,14 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
 
         public override void PedCall(int p)
         {
-            mControllerDetectors[p].mDetectorCalls |= SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_OUT;
+            mControllerDetectors[p].mDetectorCalls |= SIM_DynamicPhaseStateEnum.dpPedCall;
         }
 
         public override void ReadControllerHistoryRecord(SIM_HistoryRecordType tag, byte[] rawData, int ptr)
         {
             var phase_number = 0;
 
-            if (tag == SIM_HistoryRecordType.SIM_HIST_VIRTUAL_CONTROLLER)
+            if (tag == SIM_HistoryRecordType.SIM_CI_CONTROLLER_RECORD)
             {
                 TActuatedCIHist hist_record = MarshalHelper.BytesToStruct<TActuatedCIHist>(rawData, ptr);
                 for (phase_number = 1; phase_number <= MAX_SUPPORTED_PHASES; phase_number++)
@@ -319,13 +319,13 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
             var controller_index = 0;
             for (detector_index = 1; detector_index <= CommonConstants.maxDetect; detector_index++)
             {
-                mControllerDetectors[detector_index].mDetectorCalls &= ~SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN &
-                                                            ~SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_OUT;
+                mControllerDetectors[detector_index].mDetectorCalls &= ~SIM_DynamicPhaseStateEnum.dpVehCall &
+                                                            ~SIM_DynamicPhaseStateEnum.dpPedCall;
             }
 
             for (detector_index = 1; detector_index <= CommonConstants.maxPriorityCall; detector_index++)
             {
-                priorityCalls[detector_index] &= ~SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN;
+                priorityCalls[detector_index] &= ~SIM_DynamicPhaseStateEnum.dpVehCall;
             }
 
             for (controller_index = 0; controller_index <= mControllerNodeNumber - 1; controller_index++)
@@ -339,8 +339,8 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
             for (detector_index = 1; detector_index <= CommonConstants.maxDetect; detector_index++)
             {
                 if ((mControllerDetectors[detector_index].mDetectorCalls &
-                     SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN) ==
-                    SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_IN)
+                     SIM_DynamicPhaseStateEnum.dpVehCall) ==
+                    SIM_DynamicPhaseStateEnum.dpVehCall)
                 {
                     Marshal.WriteByte(mExternalCIData, 88 + (detector_index - 1), 1);
                 }
@@ -353,8 +353,8 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
             for (detector_index = 1; detector_index <= CommonConstants.maxDetect; detector_index++)
             {
                 if ((mControllerDetectors[detector_index].mDetectorCalls &
-                     SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_OUT) ==
-                    SIM_DynamicPhaseStateEnum.SIM_DYNA_PHASE_STATE_OUT)
+                     SIM_DynamicPhaseStateEnum.dpPedCall) ==
+                    SIM_DynamicPhaseStateEnum.dpPedCall)
                 {
                     Marshal.WriteByte(mExternalCIData, 152 + (detector_index - 1), 1);
                 }
@@ -386,7 +386,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
             }
 
             var raw = MarshalHelper.StructToBytes(SimMainHelper.sigHist);
-            hist.AddRecord(raw, SIM_HistoryRecordType.SIM_HIST_VIRTUAL_CONTROLLER);
+            hist.AddRecord(raw, SIM_HistoryRecordType.SIM_CI_CONTROLLER_RECORD);
         }
     }
 }

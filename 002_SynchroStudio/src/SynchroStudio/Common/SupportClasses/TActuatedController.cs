@@ -99,7 +99,7 @@ namespace SynchroStudio.Common.SupportClasses
                         ryt[n] = yelRed(ph);
                         start_order[n] = GrapHelpUnitUnit.ModulateToBottom(mActPhases[ph].offset10 + mControllerTimePlan.GetCPhaseObject(ph).mExtendedSplit, mSignalControllerCycle);
 
-                        if (mActPhases[ph].mRecallType == SIM_RecallTypeEnum.rtMax && mControllerTimePlan.timePlanScenario.YieldPoint != eYieldPoint.yNone)
+                        if (mActPhases[ph].mRecallType == SIM_RecallTypeEnum.COORD_RECALL && mControllerTimePlan.timePlanScenario.YieldPoint != eYieldPoint.ypSingle)
                             red_starts[n] = GrapHelpUnitUnit.ModulateToBottom(mActPhases[ph].offset10 + mActPhases[ph].minGreen10 + yelRed(ph), mSignalControllerCycle);
                         else
                             red_starts[n] = start_order[n];
@@ -150,11 +150,11 @@ namespace SynchroStudio.Common.SupportClasses
             }
             switch (mControllerTimePlan.timePlanScenario.YieldPoint)
             {
-                case eYieldPoint.yPrevBarr:
+                case eYieldPoint.ypFlexible:
                     tcy_yel = start;
                     tcy_red = barrtcy_start[rg];
                     break;
-                case eYieldPoint.yCurBarr:
+                case eYieldPoint.ypLate:
                     tcy_yel = start;
                     tcy_red = barrtcy_start[mControllerTimePlan.timePlanScenario.mTimePlanBarriers[p]];
                     break;
@@ -310,7 +310,7 @@ namespace SynchroStudio.Common.SupportClasses
 
                             if (ph == mActivePhase[rg])
                             {
-                                if (mActPhases[ph].dynamicInfo.mSignalIndication > SIM_SignalIndicationEnum.siNone && IsPhaseCalling(ph))
+                                if (mActPhases[ph].dynamicInfo.mSignalIndication > SIM_SignalIndicationEnum.INDICATION_GREEN && IsPhaseCalling(ph))
                                 {
                                     result = bg;
                                     break;
@@ -325,7 +325,7 @@ namespace SynchroStudio.Common.SupportClasses
                             {
                                 if (IsPhaseCalling(ph))
                                 {
-                                    if (!hdd || mActPhases[ph].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psSkipLag))
+                                    if (!hdd || mActPhases[ph].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpSkipLag))
                                     {
                                         if (!bChkYield || CanStartNow(ph))
                                         {
@@ -419,13 +419,13 @@ namespace SynchroStudio.Common.SupportClasses
                                     {
                                         if (IsPhaseCalling(result))
                                         {
-                                            if (!mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psSkipLag))
+                                            if (!mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpSkipLag))
                                             {
                                                 return result;
                                             }
                                         }
                                         else if (bSetSkip)
-                                            mActPhases[result].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psSkipLag;
+                                            mActPhases[result].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpSkipLag;
                                     }
                                 }
                             }
@@ -443,7 +443,7 @@ namespace SynchroStudio.Common.SupportClasses
                         {
                             if (IsPhaseCalling(result))
                             {
-                                if (!mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psSkipLag))
+                                if (!mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpSkipLag))
                                 {
                                     return result;
                                 }
@@ -468,12 +468,12 @@ namespace SynchroStudio.Common.SupportClasses
                 if (mActivePhase[rg] > 0)
                 {
                     result = true;
-                    if (mActPhases[mActivePhase[rg]].mRecallType < SIM_RecallTypeEnum.rtNonLocking)
+                    if (mActPhases[mActivePhase[rg]].mRecallType < SIM_RecallTypeEnum.COORD_RECALL)
                     {
                         return false;
                     }
 
-                    if (mActPhases[mActivePhase[rg]].dynamicInfo.mSignalIndication != SIM_SignalIndicationEnum.siNone)
+                    if (mActPhases[mActivePhase[rg]].dynamicInfo.mSignalIndication != SIM_SignalIndicationEnum.INDICATION_GREEN)
                     {
                         result = false;
                     }
@@ -519,7 +519,7 @@ namespace SynchroStudio.Common.SupportClasses
                 {
                     maxylen = Math.Max(maxylen, yelRed(p));
 
-                    if ((mActPhases[p].dynamicInfo.mSignalIndication != SIM_SignalIndicationEnum.siNone) || (mNextBarrier != mCurrentBarrier) || (p != mNextPhase[rg]))
+                    if ((mActPhases[p].dynamicInfo.mSignalIndication != SIM_SignalIndicationEnum.INDICATION_GREEN) || (mNextBarrier != mCurrentBarrier) || (p != mNextPhase[rg]))
                     {
                         w = mActPhases[p].RemainingTime();
                         result = Math.Max(result, w);
@@ -612,13 +612,13 @@ namespace SynchroStudio.Common.SupportClasses
                 }
                 cycLen = NetManagerHelper.gNetManager.NetworkTime() - recordPhases[p].stTime;
                 recordPhases[p].stTime = NetManagerHelper.gNetManager.NetworkTime();
-                if (mActPhases[p].mRecallType >= SIM_RecallTypeEnum.rtNonLocking)
+                if (mActPhases[p].mRecallType >= SIM_RecallTypeEnum.COORD_RECALL)
                 {
-                    recordPhases[p].tc = recordPhases[p].tc | sActTermCodeEnum.tcMaxOut;
+                    recordPhases[p].tc = recordPhases[p].tc | sActTermCodeEnum.tcMax;
                 }
                 if (cycLen == mActPhases[p].minGreen10)
                 {
-                    recordPhases[p].tc = recordPhases[p].tc | sActTermCodeEnum.tcGapOut;
+                    recordPhases[p].tc = recordPhases[p].tc | sActTermCodeEnum.tcMin;
                 }
                 stats.AddPhase(p, cycLen, recordPhases[p].tc);
             }
@@ -643,7 +643,7 @@ namespace SynchroStudio.Common.SupportClasses
                     if (mNextPhase[rg] == 0)
                     {
                         mNextPhase[rg] = CommonConstants.PHASE_COMMITED_TO_AMBIGUOUS;
-                        if ((mActivePhase[rg] <= 0) || (mActPhases[mActivePhase[rg]].dynamicInfo.mSignalIndication <= SIM_SignalIndicationEnum.siNone))
+                        if ((mActivePhase[rg] <= 0) || (mActPhases[mActivePhase[rg]].dynamicInfo.mSignalIndication <= SIM_SignalIndicationEnum.INDICATION_GREEN))
                         {
                             found = false;
                             for (int ps = 1; ps <= 4; ps++)
@@ -700,11 +700,11 @@ namespace SynchroStudio.Common.SupportClasses
         private void StartActControllerPhase(int r, int p)
         {
             mNextPhase[r] = 0;
-            if ((mActivePhase[r] != p) || (p <= 0) || (mActPhases[mActivePhase[r]].dynamicInfo.mSignalIndication != SIM_SignalIndicationEnum.siNone))
+            if ((mActivePhase[r] != p) || (p <= 0) || (mActPhases[mActivePhase[r]].dynamicInfo.mSignalIndication != SIM_SignalIndicationEnum.INDICATION_GREEN))
             {
                 if (mActivePhase[r] > 0)
                 {
-                    mActPhases[mActivePhase[r]].dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.siOff;
+                    mActPhases[mActivePhase[r]].dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.INDICATION_BLANK_RED;
                 }
 
                 mActivePhase[r] = p;
@@ -819,12 +819,12 @@ namespace SynchroStudio.Common.SupportClasses
 
                 if (mActPhases[p] != null)
                 {
-                    if (mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone)
+                    if (mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN)
                     {
                         res = true;
                         if (cyc == 0)
                         {
-                            if (mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psDLocked) || mActPhases[p].dynamicInfo.mPhaseExtendTicks > 0)
+                            if (mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpVehCall) || mActPhases[p].dynamicInfo.mPhaseExtendTicks > 0)
                             {
                                 cans = true;
                             }
@@ -839,14 +839,14 @@ namespace SynchroStudio.Common.SupportClasses
                     }
                     else
                     {
-                        if ((flg > 0) && (mActPhases[flg].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone))
+                        if ((flg > 0) && (mActPhases[flg].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN))
                         {
                             cans = true;
                         }
 
                         if (cyc == 0)
                         {
-                            if (mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psDLocked) || mActPhases[p].dynamicInfo.mPhaseExtendTicks > 0)
+                            if (mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpVehCall) || mActPhases[p].dynamicInfo.mPhaseExtendTicks > 0)
                             {
                                 cans = true;
                             }
@@ -864,11 +864,11 @@ namespace SynchroStudio.Common.SupportClasses
                 }
             }
 
-            if (!res && (flg > 0) && (mActPhases[flg].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone))
+            if (!res && (flg > 0) && (mActPhases[flg].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN))
             {
                 if (cyc == 0)
                 {
-                    if (mActPhases[flg].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psDLocked) || mActPhases[flg].dynamicInfo.mPhaseExtendTicks > 0)
+                    if (mActPhases[flg].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpVehCall) || mActPhases[flg].dynamicInfo.mPhaseExtendTicks > 0)
                     {
                         return true;
                     }
@@ -894,7 +894,7 @@ namespace SynchroStudio.Common.SupportClasses
                 {
                     if (mActivePhase[rg] == p)
                     {
-                        if ((mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone) && (mActPhases[p].dynamicInfo.nPedTimer10 <= mActPhases[p].WalkTime10))
+                        if ((mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN) && (mActPhases[p].dynamicInfo.nPedTimer10 <= mActPhases[p].WalkTime10))
                         {
                             return true;
                         }
@@ -906,7 +906,7 @@ namespace SynchroStudio.Common.SupportClasses
 
         public override SIM_SignalIndicationEnum GetIndicationForLights(int phase_id, ref int duration, ref bool is_next)
         {
-            SIM_SignalIndicationEnum result = SIM_SignalIndicationEnum.siOff;
+            SIM_SignalIndicationEnum result = SIM_SignalIndicationEnum.INDICATION_BLANK_RED;
             duration = 0;
             var phase = this.mControllerTimePlan.timePlanScenario.mTimePlanRings[phase_id];
             if (phase > 0)
@@ -948,10 +948,10 @@ namespace SynchroStudio.Common.SupportClasses
                 }
                 if (mActPhases[p] != null)
                 {
-                    if (mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone)
+                    if (mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN)
                     {
                         res = true;
-                        if (!ldi.mDetectors[dt].mDetectorType.Contains(sDetcTypeEnum.dctCall))
+                        if (!ldi.mDetectors[dt].mDetectorType.Contains(sDetcTypeEnum.dtCall))
                         {
                             return result;
                         }
@@ -959,23 +959,23 @@ namespace SynchroStudio.Common.SupportClasses
                         {
                             return result;
                         }
-                        mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psDLocked;
+                        mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpVehCall;
                         mActPhases[p].dynamicInfo.mPhaseExtendTicks = Math.Max(mActPhases[p].dynamicInfo.mPhaseExtendTicks, ldi.mDetectors[dt].mDetectorExtendTicks);
                         result = CallsPlaced(ldi);
                     }
-                    else if (ldi.mDetectors[dt].mDetectorType.Contains(sDetcTypeEnum.dctExtension))
+                    else if (ldi.mDetectors[dt].mDetectorType.Contains(sDetcTypeEnum.dtExtend))
                     {
-                        if ((Flg <= 0) || (mActPhases[Flg].dynamicInfo.mSignalIndication != SIM_SignalIndicationEnum.siNone))
+                        if ((Flg <= 0) || (mActPhases[Flg].dynamicInfo.mSignalIndication != SIM_SignalIndicationEnum.INDICATION_GREEN))
                         {
                             if ((dt == 0) && (ldi.mDetectors[dt].Delay > 0))
                             {
-                                mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psDelayed;
+                                mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpDelayCall;
                                 if (mActPhases[p].dynamicInfo.mPhaseDelayTicks < ldi.mDetectors[dt].Delay)
                                 {
                                     continue;
                                 }
                             }
-                            mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psDLocked;
+                            mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpVehCall;
                             mActPhases[p].dynamicInfo.mPhaseExtendTicks = Math.Max(mActPhases[p].dynamicInfo.mPhaseExtendTicks, ldi.mDetectors[dt].mDetectorExtendTicks);
                             result = CallsPlaced(ldi);
                         }
@@ -983,9 +983,9 @@ namespace SynchroStudio.Common.SupportClasses
                 }
             }
 
-            if (!res && (Flg > 0) && (mActPhases[Flg].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone))
+            if (!res && (Flg > 0) && (mActPhases[Flg].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN))
             {
-                if (!ldi.mDetectors[dt].mDetectorType.Contains(sDetcTypeEnum.dctCall))
+                if (!ldi.mDetectors[dt].mDetectorType.Contains(sDetcTypeEnum.dtCall))
                 {
                     return result;
                 }
@@ -994,7 +994,7 @@ namespace SynchroStudio.Common.SupportClasses
                 {
                     return result;
                 }
-                mActPhases[Flg].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psDLocked;
+                mActPhases[Flg].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpVehCall;
                 mActPhases[Flg].dynamicInfo.mPhaseExtendTicks = Math.Max(mActPhases[Flg].dynamicInfo.mPhaseExtendTicks, ldi.mDetectors[dt].mDetectorExtendTicks);
                 result = CallsPlaced(ldi);
             }
@@ -1129,7 +1129,7 @@ namespace SynchroStudio.Common.SupportClasses
                     }
                     ss.pedItvl[rg] = 0;
 
-                    if (mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psPedActive))
+                    if (mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpDoingPed))
                     {
                         ss.pedItvl[rg] = 1;
                         if (mActPhases[result].dynamicInfo.nPedTimer10 <= mActPhases[result].WalkTime10)
@@ -1144,10 +1144,10 @@ namespace SynchroStudio.Common.SupportClasses
                     }
                     switch (mActPhases[result].dynamicInfo.mSignalIndication)
                     {
-                        case SIM_SignalIndicationEnum.siNone: ss.ind[rg] = 0; break;
-                        case SIM_SignalIndicationEnum.siYellow: ss.ind[rg] = 1; break;
-                        case SIM_SignalIndicationEnum.siRed: ss.ind[rg] = 2; break;
-                        case SIM_SignalIndicationEnum.siOff: ss.ind[rg] = 3; break;
+                        case SIM_SignalIndicationEnum.INDICATION_GREEN: ss.ind[rg] = 0; break;
+                        case SIM_SignalIndicationEnum.INDICATION_YELLOW: ss.ind[rg] = 1; break;
+                        case SIM_SignalIndicationEnum.INDICATION_RED: ss.ind[rg] = 2; break;
+                        case SIM_SignalIndicationEnum.INDICATION_BLANK_RED: ss.ind[rg] = 3; break;
                     }
                 }
             }
@@ -1155,11 +1155,11 @@ namespace SynchroStudio.Common.SupportClasses
             ss.pedCalls = 0;
             for (result = 1; result <= 32; result++)
             {
-                if (mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psDLocked))
+                if (mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpVehCall))
                 {
                     ss.calls = ss.calls | 1 << (result - 1);
                 }
-                if (mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psPedCall))
+                if (mActPhases[result].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpPedCall))
                 {
                     ss.pedCalls = ss.pedCalls | 1 << (result - 1);
                 }
@@ -1273,7 +1273,7 @@ namespace SynchroStudio.Common.SupportClasses
                     p = mActivePhase[rg];
                     if (p != 0)
                     {
-                        if ((mActPhases[p].mRecallType >= SIM_RecallTypeEnum.rtNonLocking) && (mActPhases[p].offset10 == mControllerCycleTime))
+                        if ((mActPhases[p].mRecallType >= SIM_RecallTypeEnum.COORD_RECALL) && (mActPhases[p].offset10 == mControllerCycleTime))
                         {
                             mActPhases[p].ResetCounters();
                         }
@@ -1287,7 +1287,7 @@ namespace SynchroStudio.Common.SupportClasses
                 {
                     p = mActivePhase[rg];
                     if (p != 0 &&
-                        ((mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone) && (mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psLockedInCycleDC))))
+                        ((mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN) && (mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psLockedInCycleDC))))
                     {
                         //switch the active phase to the other phase in the ring,  when
                         //an out of coordination mode phase is green and is on recall,  only if
@@ -1325,7 +1325,7 @@ namespace SynchroStudio.Common.SupportClasses
                         {
                             p = mActivePhase[rg];
                             if (p != 0 &&
-                                (mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone) &&
+                                (mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN) &&
                                 (mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psLockedInCycleDC)) &&
                                 (yelRed(p) >= fcy_2) && (p != mNextPhase[rg]))
                             {
@@ -1351,7 +1351,7 @@ namespace SynchroStudio.Common.SupportClasses
                 for (int rg = 1; rg <= maxRing; rg++)
                 {
                     p = mActivePhase[rg];
-                    if (p != 0 && mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone)
+                    if (p != 0 && mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN)
                     {
                         if (mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psLockedInCycleDC))
                         {
@@ -1394,7 +1394,7 @@ namespace SynchroStudio.Common.SupportClasses
                         {
                             p = mActivePhase[rg];
                             if (p  != 0 && 
-                                (mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.siNone) &&
+                                (mActPhases[p].dynamicInfo.mSignalIndication == SIM_SignalIndicationEnum.INDICATION_GREEN) &&
                                 (mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psLockedInCycleDC)) &&
                                 yelRed(p) >= fcy_2 && p != mNextPhase [rg])
                             {
@@ -1443,12 +1443,12 @@ namespace SynchroStudio.Common.SupportClasses
 
         public virtual void PedCall(int p)
         {
-            this.mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psPedCall;
+            this.mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpPedCall;
         }
 
         public override void ReadControllerHistoryRecord(SIM_HistoryRecordType tag, byte[] rawData, int ptr)
         {
-            if (tag == SIM_HistoryRecordType.rtActuated)
+            if (tag == SIM_HistoryRecordType.SIM_ACTUATED_NODE_RECORD)
             {
                 var hist = MarshalHelper.BytesToStruct<TActuatedHist>(rawData, ptr);
                 {
@@ -1461,15 +1461,15 @@ namespace SynchroStudio.Common.SupportClasses
                         this.mActPhases[p].dynamicInfo.mPhaseState = 0;
                         if ((hist.calls & 1 << (p - 1)) != 0)
                         {
-                            this.mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psDLocked;
+                            this.mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpVehCall;
                         }
                         if (((1 << (p - 1)) & hist.pedCalls) != 0)
                         {
-                            this.mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psPedCall;
+                            this.mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpPedCall;
                         }
                         if ((hist.skipLag & 1 << (p - 1)) != 0)
                         {
-                            this.mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psSkipLag;
+                            this.mActPhases[p].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpSkipLag;
                         }
                     }
                     for (int rg = 1; rg <= 4; rg++)
@@ -1529,19 +1529,19 @@ namespace SynchroStudio.Common.SupportClasses
                                 this.mCurrentBarrier = this.mControllerTimePlan.timePlanScenario.mTimePlanBarriers[ph];
                                 rg = this.mControllerTimePlan.timePlanScenario.mTimePlanRings[ph];
                                 this.mActivePhase[rg] = ph;
-                                this.mActPhases[ph].dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.siNone;
+                                this.mActPhases[ph].dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.INDICATION_GREEN;
                                 this.mActPhases[ph].dynamicInfo.nGreenTime10 = (short)a;
                                 if (a >= this.mControllerTimePlan.timePlanScenario.mTimePlanPhases[ph].mExtendedSplit - this.mActPhases[ph].allred10)
                                 {
-                                    this.mActPhases[ph].dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.siRed;
+                                    this.mActPhases[ph].dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.INDICATION_RED;
                                     this.mActPhases[ph].dynamicInfo.nGreenTime10 = (short)(a - (this.mControllerTimePlan.timePlanScenario.mTimePlanPhases[ph].mExtendedSplit - this.mActPhases[ph].allred10));
                                 }
                                 else if (a >= (this.mControllerTimePlan.timePlanScenario.mTimePlanPhases[ph].mExtendedSplit - this.yelRed(ph)))
                                 {
-                                    this.mActPhases[ph].dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.siYellow;
+                                    this.mActPhases[ph].dynamicInfo.mSignalIndication = SIM_SignalIndicationEnum.INDICATION_YELLOW;
                                     this.mActPhases[ph].dynamicInfo.nGreenTime10 = (short)(a - (this.mControllerTimePlan.timePlanScenario.mTimePlanPhases[ph].mExtendedSplit - this.yelRed(ph)));
                                 }
-                                if (this.mActPhases[ph].dynamicInfo.mSignalIndication > SIM_SignalIndicationEnum.siNone)
+                                if (this.mActPhases[ph].dynamicInfo.mSignalIndication > SIM_SignalIndicationEnum.INDICATION_GREEN)
                                 {
                                     p = GrapHelpUnitUnit.ModulateToBottom(this.mControllerTimePlan.timePlanScenario.mTimePlanPhases[ph].mPhaseOffset + this.mControllerTimePlan.timePlanScenario.mTimePlanPhases[ph].mExtendedSplit,
                                             mSignalControllerCycle);
@@ -1564,8 +1564,8 @@ namespace SynchroStudio.Common.SupportClasses
                                 this.mActPhases[ph].dynamicInfo.GapTimer10 = (short)this.mActPhases[ph].maxGap10;
                                 this.mActPhases[ph].dynamicInfo.mPhaseExtendTicks = 0;
                                 this.mActPhases[ph].dynamicInfo.mPhaseState = this.mActPhases[ph].dynamicInfo.mPhaseState & ~(
-                                    SIM_DynamicPhaseStateEnum.psSkipLag | SIM_DynamicPhaseStateEnum.psLockedInCycleDC |
-                                    SIM_DynamicPhaseStateEnum.psPedActive | SIM_DynamicPhaseStateEnum.psPhaseMaxOpen);
+                                    SIM_DynamicPhaseStateEnum.dpSkipLag | SIM_DynamicPhaseStateEnum.psLockedInCycleDC |
+                                    SIM_DynamicPhaseStateEnum.dpDoingPed | SIM_DynamicPhaseStateEnum.psPhaseMaxOpen);
                                 this.mActPhases[ph].dynamicInfo.nMaxTimer10 = this.mActPhases[ph].dynamicInfo.nGreenTime10;
                                 this.mActPhases[ph].dynamicInfo.nPedTimer10 = this.mActPhases[ph].dynamicInfo.nGreenTime10;
                             }
@@ -1588,11 +1588,11 @@ namespace SynchroStudio.Common.SupportClasses
             CorePhase cpo;
             switch (this.mControllerTimePlan.timePlanScenario.mTimePlanControlType)
             {
-                case ControlTypeEnum.ctActUnCoord:
-                case ControlTypeEnum.ctSemiAct:
+                case ControlTypeEnum.ACTUATED_CONTROLLER_TYPE:
+                case ControlTypeEnum.SEMI_CONTROLLER_TYPE:
                     this.bCoordinated = false;
                     break;
-                case ControlTypeEnum.ctActCoord:
+                case ControlTypeEnum.ACT_COORDINATED_CONTROLLER_TYPE:
                     this.bCoordinated = true;
                     break;
             }
@@ -1637,7 +1637,7 @@ namespace SynchroStudio.Common.SupportClasses
             {
                 this.mActPhases[p].nemaPhase = p;
                 this.mActPhases[p].mActPhaseIsActive = false;
-                this.mActPhases[p].mRecallType = SIM_RecallTypeEnum.rtNone;
+                this.mActPhases[p].mRecallType = SIM_RecallTypeEnum.NO_RECALL;
                 if (this.mControllerTimePlan.timePlanScenario.mTimePlanPhases[p] != null)
                 {
                     cpo = this.mControllerTimePlan.timePlanScenario.mTimePlanPhases[p];
@@ -1672,7 +1672,7 @@ namespace SynchroStudio.Common.SupportClasses
                 this.cycleStart = this.mSignalControllerCycle;
                 for (p = 1; p <= 32; p++)
                 {
-                    if (this.mActPhases[p].mActPhaseIsActive && (this.mActPhases[p].mRecallType >= SIM_RecallTypeEnum.rtNonLocking))
+                    if (this.mActPhases[p].mActPhaseIsActive && (this.mActPhases[p].mRecallType >= SIM_RecallTypeEnum.COORD_RECALL))
                     {
                         this.cycleStart = Math.Min(this.cycleStart, GrapHelpUnitUnit.ModulateToBottom(this.mActPhases[p].offset10 - tmn, this.mSignalControllerCycle));
                     }
@@ -1701,10 +1701,10 @@ namespace SynchroStudio.Common.SupportClasses
                     if (mActPhases[n].dynamicInfo.mPhaseExtendTicks > 0)
                     {
                         mActPhases[n].dynamicInfo.mPhaseExtendTicks--;
-                        mActPhases[n].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.psDLocked;
+                        mActPhases[n].dynamicInfo.mPhaseState |= SIM_DynamicPhaseStateEnum.dpVehCall;
                     }
 
-                    if (mActPhases[n].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psDelayed))
+                    if (mActPhases[n].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpDelayCall))
                         mActPhases[n].dynamicInfo.mPhaseDelayTicks++;
                     else
                         mActPhases[n].dynamicInfo.mPhaseDelayTicks = 0;
@@ -1743,17 +1743,17 @@ namespace SynchroStudio.Common.SupportClasses
 
             for (int p = 1; p <= 32; p++)
             {
-                if (this.mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psDLocked))
+                if (this.mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpVehCall))
                 {
                     SimMainHelper.actuatedSigHist.calls = SimMainHelper.actuatedSigHist.calls | 1 << (p - 1);
                 }
 
-                if (this.mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psPedCall))
+                if (this.mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpPedCall))
                 {
                     SimMainHelper.actuatedSigHist.pedCalls = SimMainHelper.actuatedSigHist.pedCalls | 1 << (p - 1);
                 }
 
-                if (this.mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.psSkipLag))
+                if (this.mActPhases[p].dynamicInfo.mPhaseState.HasFlag(SIM_DynamicPhaseStateEnum.dpSkipLag))
                 {
                     SimMainHelper.actuatedSigHist.skipLag = SimMainHelper.actuatedSigHist.skipLag | 1 << (p - 1);
                 }
@@ -1773,7 +1773,7 @@ namespace SynchroStudio.Common.SupportClasses
             SimMainHelper.actuatedSigHist.bShort = this.bTransShort;
             SimMainHelper.actuatedSigHist.reserviceLeading = this.reserviceLeading;
             var w_dat = MarshalHelper.StructToBytes<TActuatedHist>(SimMainHelper.actuatedSigHist);
-            hist.AddRecord(w_dat, SIM_HistoryRecordType.rtActuated);
+            hist.AddRecord(w_dat, SIM_HistoryRecordType.SIM_ACTUATED_NODE_RECORD);
         }
 
         public override void WriteStats(FileStream bf)

@@ -105,11 +105,11 @@ namespace SynchroStudio.Graphics
             for (int link_id = 1; link_id <= 9; link_id++)
             {
 
-                for (SIM_SignalsArmType arm_type = SIM_SignalsArmType._satUpstreamPart; arm_type <= SIM_SignalsArmType._satPorkchopPart; ++arm_type)
+                for (SIM_SignalsArmType arm_type = SIM_SignalsArmType.SIM_STANDARD_SIGNALS_ARM; arm_type <= SIM_SignalsArmType.SIM_PORKCHOP_SIGNALS_ARM; ++arm_type)
                 {
 
                     SignalsBoxesArm arm;
-                    if (arm_type == SIM_SignalsArmType._satUpstreamPart)
+                    if (arm_type == SIM_SignalsArmType.SIM_STANDARD_SIGNALS_ARM)
                     {
                         arm = mSignalsBoxesArms[link_id];
                     }
@@ -173,7 +173,7 @@ namespace SynchroStudio.Graphics
                         continue;
                     }
 
-                    for (SIM_ProtPermPhaseType protperm = SIM_ProtPermPhaseType._nvbpProtected; protperm <= SIM_ProtPermPhaseType._nvbpPermissive; ++protperm)
+                    for (SIM_ProtPermPhaseType protperm = SIM_ProtPermPhaseType.SIM_PROTECTED; protperm <= SIM_ProtPermPhaseType.SIM_PERMITTED; ++protperm)
                     {
                         for (int control_phase_id = 0; control_phase_id <= 2; ++control_phase_id)
                         {
@@ -318,7 +318,7 @@ namespace SynchroStudio.Graphics
                     case 2: /* Through */
                     case 4: /* Right */
                     case 5: /* Receiving */
-                        who_id = Geometry.FindNeighborLinkId(approach_id, SIM_LeftRightTypeEnum.Left);
+                        who_id = Geometry.FindNeighborLinkId(approach_id, SIM_LeftRightTypeEnum.SIM_LEFT);
 
                         if (mNodeLinks[who_id] == null)
                         {
@@ -337,7 +337,7 @@ namespace SynchroStudio.Graphics
                                 &&  other_lg.mDestinationApproachId != approach_id
                                 &&  mNodeLinks[who_id].mLinkApproach.IsPhaseable(direction))
                                 {
-                                    for (SIM_ProtPermPhaseType protperm = SIM_ProtPermPhaseType._nvbpProtected; protperm <= SIM_ProtPermPhaseType._nvbpPermissive; ++protperm)
+                                    for (SIM_ProtPermPhaseType protperm = SIM_ProtPermPhaseType.SIM_PROTECTED; protperm <= SIM_ProtPermPhaseType.SIM_PERMITTED; ++protperm)
                                     {
                                         for (int control_phase = 0; control_phase <= 3; ++control_phase)
                                         {
@@ -449,7 +449,7 @@ namespace SynchroStudio.Graphics
             }
             if (approach_inst.lngrps[(int)direction] == null) // default if nothing found
             {
-                result.Add(SIM_TrafficSignalEnum._tsNone);
+                result.Add(SIM_TrafficSignalEnum.NA_TRAFFIC_SIGNAL);
                 return result;
             }
 
@@ -473,15 +473,15 @@ namespace SynchroStudio.Graphics
 
             if (approach_inst.lngrps[(int)direction] == null)
             {
-                result.Add(SIM_TrafficSignalEnum._tsNone);
+                result.Add(SIM_TrafficSignalEnum.NA_TRAFFIC_SIGNAL);
                 return result;
             }
 
-            for (SIM_ProtPermPhaseType protperm = SIM_ProtPermPhaseType._nvbpPermissive; protperm >= 0; --protperm)
+            for (SIM_ProtPermPhaseType protperm = SIM_ProtPermPhaseType.SIM_PERMITTED; protperm >= 0; --protperm)
             {
                 gap_out = false;
 
-                new_signal = SIM_SignalIndicationEnum._siGreen;
+                new_signal = SIM_SignalIndicationEnum.INDICATION_GREEN;
                 for (int control_phase = 0; control_phase <= 3; ++control_phase)
                 {
                     phase_id = approach_inst.lngrps[(int)direction].laneGroupScenario.mControlPhaseIds[
@@ -498,7 +498,7 @@ namespace SynchroStudio.Graphics
                         }
 
                         if (current_signal == new_signal
-                        && current_signal > SIM_SignalIndicationEnum._siGreen)
+                        && current_signal > SIM_SignalIndicationEnum.INDICATION_GREEN)
                         {
                             duration = Math.Min(duration, phase_duration);
                         }
@@ -511,15 +511,15 @@ namespace SynchroStudio.Graphics
                         }
                         else
                         {
-                            new_signal = SIM_SignalIndicationEnum._siRed;
+                            new_signal = SIM_SignalIndicationEnum.INDICATION_RED;
                         }
                     }
                 }
 
-                if ((new_signal == SIM_SignalIndicationEnum._siAmber || new_signal == SIM_SignalIndicationEnum._siFlashingDontWalk)
+                if ((new_signal == SIM_SignalIndicationEnum.INDICATION_YELLOW || new_signal == SIM_SignalIndicationEnum.INDICATION_BLANK_RED)
                 && gap_out)
                 {
-                    new_signal = SIM_SignalIndicationEnum._siRed;
+                    new_signal = SIM_SignalIndicationEnum.INDICATION_RED;
                     duration = ProjectModel.ProjectParameters.maxReactTime;
                 }
 
@@ -546,7 +546,7 @@ namespace SynchroStudio.Graphics
         /// <param name="arm_type">upstream or porkchop arm type
         /// </param>
         /// <returns></returns>
-        private int LightSignalsBox(TLink link, int link_id, int lane_id, CoreTimePlan time_plan, ref SignalsBox pc_signal_box, SIM_SignalsArmType arm_type = SIM_SignalsArmType._satUpstreamPart)
+        private int LightSignalsBox(TLink link, int link_id, int lane_id, CoreTimePlan time_plan, ref SignalsBox pc_signal_box, SIM_SignalsArmType arm_type = SIM_SignalsArmType.SIM_STANDARD_SIGNALS_ARM)
         {
             int result = 0;
             SignalsBox current_signal_box = null;
@@ -555,7 +555,7 @@ namespace SynchroStudio.Graphics
             SetOf<SIM_TrafficSignalEnum> signal_bulb_abb, signal_bulb_sbb, signal_bulb_pbb;
             int duration = 0;
 
-            if (arm_type == SIM_SignalsArmType._satUpstreamPart)
+            if (arm_type == SIM_SignalsArmType.SIM_STANDARD_SIGNALS_ARM)
             {
                 current_signal_box = mSignalsBoxesArms[link_id].mSignalsBoxes[lane_id];
                 pc_signal_box = null;
@@ -675,8 +675,8 @@ namespace SynchroStudio.Graphics
                     SigDirs = new SetOf<DirectionEnum>();
                     for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
                     {
-                        if (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsAmber
-                        || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsFlashingDontWalk)
+                        if (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PROT_YELLOW_TRAFFIC_SIGNAL
+                        || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PERM_YELLOW_TRAFFIC_SIGNAL)
                         {
                             if (mNodeSignalsDuration[approach_id, (int)direction] >= GraphicsConstants.gVehTypes.minYellowReact
                             && mNodeSignalsDuration[approach_id, (int)direction] <= GraphicsConstants.gVehTypes.maxYellowReact)
@@ -721,7 +721,7 @@ namespace SynchroStudio.Graphics
             ApproveVehsOnPorkchops();
             ManageVehiclesOnRTI();
 
-            for (iAppPriority = SIM_PriorityEnum._ptApproveDangerous; iAppPriority >= SIM_PriorityEnum._ptApproveForUnprotectedToExit; iAppPriority--)
+            for (iAppPriority = SIM_PriorityEnum.SNEAK_LEFT_RED_PRIORITY; iAppPriority >= SIM_PriorityEnum.RTOR_PRIORITY; iAppPriority--)
             {
                 for (approach_id = 1; approach_id <= 9; approach_id++)
                 {
@@ -732,15 +732,15 @@ namespace SynchroStudio.Graphics
                         // Approving list of direction should be approved
                         switch (iAppPriority)
                         {
-                            case SIM_PriorityEnum._ptApproveDangerous:
+                            case SIM_PriorityEnum.SNEAK_LEFT_RED_PRIORITY:
                                 SigDirs = new SetOf<DirectionEnum>();
                                 for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN; direction++)
                                 {
                                     if (approach_inst.lngrps[(int)direction] != null)
                                     {
                                         if
-                                        (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsRed ||
-                                            mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsDontWalk)
+                                        (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PROT_RED_TRAFFIC_SIGNAL ||
+                                            mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PERM_RED_TRAFFIC_SIGNAL)
                                         {
                                             if (mNodeSignalsDuration[approach_id, (int)direction] < GraphicsConstants.MAX_VEH_SNEAK_WAIT_RED_TICKS)
                                             {
@@ -751,14 +751,14 @@ namespace SynchroStudio.Graphics
                                 }
                                 break;
 
-                            case SIM_PriorityEnum._ptApproveForGreen:
+                            case SIM_PriorityEnum.MAIN_PRIORITY:
                                 SigDirs = new SetOf<DirectionEnum>();
                                 for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
                                 {
                                     if (approach_inst.lngrps[(int)direction] != null)
                                     {
                                         if
-                                        (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsGreen || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsWalk)
+                                        (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PROT_GREEN_TRAFFIC_SIGNAL || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PERM_GREEN_TRAFFIC_SIGNAL)
                                         {
                                             SigDirs += direction;
                                         }
@@ -766,15 +766,15 @@ namespace SynchroStudio.Graphics
                                 }
                                 break;
 
-                            case SIM_PriorityEnum._ptApproveForYellow:
+                            case SIM_PriorityEnum.MAIN_LEFT_PRIORITY:
                                 SigDirs = new SetOf<DirectionEnum>();
                                 for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN; direction++)
                                 {
                                     if (approach_inst.lngrps[(int)direction] != null
-                                    && mNodeTrafficSignals[approach_id, (int)direction] != SIM_TrafficSignalEnum._tsRed)
+                                    && mNodeTrafficSignals[approach_id, (int)direction] != SIM_TrafficSignalEnum.PROT_RED_TRAFFIC_SIGNAL)
                                     {
                                         if
-                                            (mNodeTrafficSignals[approach_id, (int)direction] != SIM_TrafficSignalEnum._tsDontWalk ||
+                                            (mNodeTrafficSignals[approach_id, (int)direction] != SIM_TrafficSignalEnum.PERM_RED_TRAFFIC_SIGNAL ||
                                             direction == DirectionEnum.LN_RIGHT_TURN)
                                         {
                                             SigDirs += direction;
@@ -783,7 +783,7 @@ namespace SynchroStudio.Graphics
                                 }
                                 break;
 
-                            case SIM_PriorityEnum._ptApproveForUnprotectedToExit:
+                            case SIM_PriorityEnum.RTOR_PRIORITY:
 
                                 SigDirs = new SetOf<DirectionEnum>();
                                 for (direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
@@ -795,8 +795,8 @@ namespace SynchroStudio.Graphics
                                             && approach_inst.lngrps[(int)direction].mNoRTOR == false)
                                         {
                                             if
-                                                (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsDontWalk ||
-                                                mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsFlashingRed)
+                                                (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PERM_RED_TRAFFIC_SIGNAL ||
+                                                mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.STOP_TRAFFIC_SIGNAL)
                                             {
                                                 SigDirs += direction;
                                             }
@@ -827,10 +827,10 @@ namespace SynchroStudio.Graphics
                                     if (direction <= DirectionEnum.LN_RIGHT_TURN_2
                                     && SigDirs.Contains(direction))
                                     {
-                                        if (iAppPriority > SIM_PriorityEnum._ptApproveForUnprotectedToExit)
+                                        if (iAppPriority > SIM_PriorityEnum.RTOR_PRIORITY)
                                         {
-                                            if (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsGreen
-                                            || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsWalk)
+                                            if (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PROT_GREEN_TRAFFIC_SIGNAL
+                                            || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PERM_GREEN_TRAFFIC_SIGNAL)
                                             {
                                                 if (mNodeSignalsDuration[approach_id, (int)direction] < GraphicsConstants.gVehTypes.mDriverTypes[vehicle.mDriverType].greenReact10)
                                                 {
@@ -844,7 +844,7 @@ namespace SynchroStudio.Graphics
 
                                         switch (iAppPriority)
                                         {
-                                            case SIM_PriorityEnum._ptApproveForGreen:
+                                            case SIM_PriorityEnum.MAIN_PRIORITY:
 
                                                 if (mNodeSignalsDuration[approach_id, (int)direction]
                                                 < GraphicsConstants.gVehTypes.mDriverTypes[vehicle.mDriverType].greenReact10)
@@ -863,12 +863,12 @@ namespace SynchroStudio.Graphics
                                                 }
                                                 break;
 
-                                            case SIM_PriorityEnum._ptApproveForYellow:
-                                            case SIM_PriorityEnum._ptApproveDangerous:
+                                            case SIM_PriorityEnum.MAIN_LEFT_PRIORITY:
+                                            case SIM_PriorityEnum.SNEAK_LEFT_RED_PRIORITY:
 
 
                                                 if (mNodeTrafficSignals[approach_id, (int)direction]
-                                                == SIM_TrafficSignalEnum._tsGreen)
+                                                == SIM_TrafficSignalEnum.PROT_GREEN_TRAFFIC_SIGNAL)
                                                 {
                                                     if (mNodeSignalsDuration[approach_id, (int)direction]
                                                     < GraphicsConstants.gVehTypes.mDriverTypes[vehicle.mDriverType].greenReact10)
@@ -880,7 +880,7 @@ namespace SynchroStudio.Graphics
                                                     if (!VehHasConflict
                                                     (vehicle,
                                                     vehInfo.mVehRouteStep,
-                                                    proceed_time + GetGap(vehicle, eGapType._iGapAfterPriorityOtherLeft, null),
+                                                    proceed_time + GetGap(vehicle, eGapType.LEFT_GAP_TYPE, null),
                                                     iAppPriority,
                                                     false,
                                                     true,
@@ -893,9 +893,9 @@ namespace SynchroStudio.Graphics
                                                 }
 
                                                 if (mNodeTrafficSignals[approach_id, (int)direction]
-                                                == SIM_TrafficSignalEnum._tsWalk
+                                                == SIM_TrafficSignalEnum.PERM_GREEN_TRAFFIC_SIGNAL
                                                 || (mNodeTrafficSignals[approach_id, (int)direction]
-                                                == SIM_TrafficSignalEnum._tsDontWalk
+                                                == SIM_TrafficSignalEnum.PERM_RED_TRAFFIC_SIGNAL
                                                 && direction == DirectionEnum.LN_RIGHT_TURN))
                                                 {
                                                     if (mNodeSignalsDuration[approach_id, (int)direction]
@@ -908,9 +908,9 @@ namespace SynchroStudio.Graphics
                                                     if
                                                     (veh_distance > ProjectModel.ProjectParameters.gYieldApproveDist10
                                                     ||
-                                                    ((mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsDontWalk)
+                                                    ((mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PERM_RED_TRAFFIC_SIGNAL)
                                                     && direction == DirectionEnum.LN_RIGHT_TURN
-                                                    && vehicle.mCurLaneDirIndStatus != (int)SIM_SignalIndicationEnum._siGreen))
+                                                    && vehicle.mCurLaneDirIndStatus != (int)SIM_SignalIndicationEnum.INDICATION_GREEN))
                                                     {
                                                         continue;
                                                     }
@@ -920,7 +920,7 @@ namespace SynchroStudio.Graphics
                                                     if (VehHasConflict(
                                                         vehicle,
                                                         vehInfo.mVehRouteStep,
-                                                        proceed_time + GetGap(vehicle, eGapType._iGapAfterPriorityOtherLeft, null),
+                                                        proceed_time + GetGap(vehicle, eGapType.LEFT_GAP_TYPE, null),
                                                         iAppPriority,
                                                         false,
                                                         true,
@@ -967,9 +967,9 @@ namespace SynchroStudio.Graphics
                                                     continue;
                                                 }
 
-                                                priority = SIM_PriorityEnum._ptApproveForYellow;
+                                                priority = SIM_PriorityEnum.MAIN_LEFT_PRIORITY;
                                                 if (mNodeTrafficSignals[approach_id, (int)direction]
-                                                == SIM_TrafficSignalEnum._tsDontWalk)
+                                                == SIM_TrafficSignalEnum.PERM_RED_TRAFFIC_SIGNAL)
                                                 {
                                                     if (GraphicsConstants.DEFAULT_SNEAK_MAX_WAIT_TIME[vehicle.mDriverType] - vehicle.mSneakWaitRedTimeCounter
                                                     <= mNodeSignalsDuration[approach_id, (int)direction])
@@ -977,13 +977,13 @@ namespace SynchroStudio.Graphics
                                                         vehicle.mVehFlags &= ~eVehFlags.VehFlag_WasDelayedAtYellowOrRed;
                                                         continue;
                                                     }
-                                                    priority = SIM_PriorityEnum._ptApproveDangerous;
+                                                    priority = SIM_PriorityEnum.SNEAK_LEFT_RED_PRIORITY;
                                                 }
 
                                                 vehInfo.priority = iAppPriority;
                                                 if
                                                     (VehHasConflict(vehicle, vehInfo.mVehRouteStep,
-                                                    proceed_time + GetGap(vehicle, eGapType._iGapAfterPriorityOtherLeft, null),
+                                                    proceed_time + GetGap(vehicle, eGapType.LEFT_GAP_TYPE, null),
                                                     priority, false, true, ref no_vehs_approved))
                                                 {
                                                     continue;
@@ -992,7 +992,7 @@ namespace SynchroStudio.Graphics
                                                 vehicle.mVehFlags &= ~eVehFlags.VehFlag_WasDelayedAtYellowOrRed;
                                                 break;
 
-                                            case SIM_PriorityEnum._ptApproveForUnprotectedToExit: // To Exit // Priority as Not Dangerous (For porkchops)
+                                            case SIM_PriorityEnum.RTOR_PRIORITY: // To Exit // Priority as Not Dangerous (For porkchops)
 
                                                 veh_distance = vehicle.mDistToStopBar[vehInfo.mVehRouteStep];
                                                 if (approach_inst.lngrps[(int)direction].IsFree())
@@ -1008,17 +1008,17 @@ namespace SynchroStudio.Graphics
                                                     continue;
                                                 }
 
-                                                priority = SIM_PriorityEnum._ptApproveForUnprotectedToExit;
-                                                if (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsGreen
-                                                || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsWalk)
+                                                priority = SIM_PriorityEnum.RTOR_PRIORITY;
+                                                if (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PROT_GREEN_TRAFFIC_SIGNAL
+                                                || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PERM_GREEN_TRAFFIC_SIGNAL)
                                                 {
-                                                    priority = SIM_PriorityEnum._ptApproveForYellow;
+                                                    priority = SIM_PriorityEnum.MAIN_LEFT_PRIORITY;
                                                 }
 
                                                 vehInfo.priority = priority;
 
                                                 if (VehHasConflict(vehicle, vehInfo.mVehRouteStep,
-                                                    proceed_time + GetGap(vehicle, eGapType._iGapAfterPriorityIntoBox, null),
+                                                    proceed_time + GetGap(vehicle, eGapType.RIGHT_GAP_TYPE, null),
                                                     priority, false, true, ref no_vehs_approved))
                                                 {
                                                     continue;
@@ -1034,7 +1034,7 @@ namespace SynchroStudio.Graphics
                                         }
                                         else
                                         {
-                                            vehInfo.priority = SIM_PriorityEnum._ptDontApprove;
+                                            vehInfo.priority = SIM_PriorityEnum.NONE_PRIORITY;
                                         }
                                     }
                                 }
@@ -1126,7 +1126,7 @@ namespace SynchroStudio.Graphics
                 min_ahead_si.offset = min_ahead_si.offset - GraphicsConstants.setBack * lengthMul;
                 linecalc6Unit.StationOffsetToPoint(ext_draft_li, min_ahead_si, ref pt);
 
-                minimal_ahead_link = mNodeLinks[mCoreNode.FindNeighborApproachId(other_link_id, SIM_LeftRightTypeEnum.Left)];
+                minimal_ahead_link = mNodeLinks[mCoreNode.FindNeighborApproachId(other_link_id, SIM_LeftRightTypeEnum.SIM_LEFT)];
                 if (minimal_ahead_link.Geometry.BuiltOutgoingRTIsland)
                 {
                     center_to_projection.p1 = pt;
@@ -1211,10 +1211,10 @@ namespace SynchroStudio.Graphics
             if (directions_set.Contains(direction_to_check))
             {
                 lane_group = approach.lngrps[(int)direction_to_check];
-                if (lane_group.PhaseId(SIM_ProtPermPhaseType._nvbpProtected, 0) != 0)
+                if (lane_group.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0) != 0)
                 {
-                    bulb_types[(int)SIM_SignalBulbType._sbtProtectedRight] = true;
-                    bulb_directions[(int)SIM_SignalBulbType._sbtProtectedRight] = direction_to_check;
+                    bulb_types[(int)SIM_SignalBulbType.RIGHT_BULB_TYPE] = true;
+                    bulb_directions[(int)SIM_SignalBulbType.RIGHT_BULB_TYPE] = direction_to_check;
                 }
             }
 
@@ -1224,20 +1224,20 @@ namespace SynchroStudio.Graphics
                 if (directions_set.Contains(direction_to_check))
                 {
                     lane_group = approach.lngrps[(int)direction_to_check];
-                    if (lane_group.PhaseId(SIM_ProtPermPhaseType._nvbpProtected, 0) == 0)
+                    if (lane_group.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0) == 0)
                     {
                         break;
                     }
-                    bulb_types[(int)SIM_SignalBulbType._sbtPermissibleRight] = true;
-                    bulb_directions[(int)SIM_SignalBulbType._sbtPermissibleRight] = direction_to_check;
+                    bulb_types[(int)SIM_SignalBulbType.BALL_BULB_TYPE] = true;
+                    bulb_directions[(int)SIM_SignalBulbType.BALL_BULB_TYPE] = direction_to_check;
 
-                    if (((CoreSignal)mCoreNode).GetLaneGroupTurnType(link_id, direction_to_check) != SIM_TurnTypeEnum.Right)
+                    if (((CoreSignal)mCoreNode).GetLaneGroupTurnType(link_id, direction_to_check) != SIM_TurnTypeEnum.R_PROT_TURN_TYPE)
                     {
                         break;
                     }
 
-                    bulb_types[(int)SIM_SignalBulbType._sbtProtectedRight] = true;
-                    bulb_directions[(int)SIM_SignalBulbType._sbtProtectedRight] = DirectionEnum.LN_RIGHT_TURN_2;
+                    bulb_types[(int)SIM_SignalBulbType.RIGHT_BULB_TYPE] = true;
+                    bulb_directions[(int)SIM_SignalBulbType.RIGHT_BULB_TYPE] = DirectionEnum.LN_RIGHT_TURN_2;
                     break;
                 }
             }
@@ -1249,12 +1249,12 @@ namespace SynchroStudio.Graphics
                 if (directions_set.Contains(direction_to_check))
                 {
                     lane_group = approach.lngrps[(int)direction_to_check];
-                    if (lane_group.PhaseId(SIM_ProtPermPhaseType._nvbpProtected, 0) == 0)
+                    if (lane_group.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0) == 0)
                     {
                         break;
                     }
-                    bulb_types[(int)SIM_SignalBulbType._sbtProtectedLeft] = true;
-                    bulb_directions[(int)SIM_SignalBulbType._sbtProtectedLeft] = direction_to_check;
+                    bulb_types[(int)SIM_SignalBulbType.LEFT_BULB_TYPE] = true;
+                    bulb_directions[(int)SIM_SignalBulbType.LEFT_BULB_TYPE] = direction_to_check;
                     break;
                 }
             }
@@ -1265,21 +1265,21 @@ namespace SynchroStudio.Graphics
                 if (directions_set.Contains(direction_to_check))
                 {
                     lane_group = approach.lngrps[(int)direction_to_check];
-                    if (lane_group.PhaseId(SIM_ProtPermPhaseType._nvbpPermissive, 0) == 0)
+                    if (lane_group.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED, 0) == 0)
                     {
                         break;
                     }
 
                     if (((CoreSignal)mCoreNode).GetLaneGroupTurnType
-                    (link_id, direction_to_check) == SIM_TurnTypeEnum.LeftCircular)
+                    (link_id, direction_to_check) == SIM_TurnTypeEnum.L_FLASH_YELLOW_ARROW_TURN_TYPE)
                     {
-                        bulb_types[(int)SIM_SignalBulbType._sbtPermissibleLeftCircular] = true;
-                        bulb_directions[(int)SIM_SignalBulbType._sbtPermissibleLeftCircular] = direction_to_check;
+                        bulb_types[(int)SIM_SignalBulbType.FYA_LEFT_BULB_TYPE] = true;
+                        bulb_directions[(int)SIM_SignalBulbType.FYA_LEFT_BULB_TYPE] = direction_to_check;
                         break;
                     }
 
-                    bulb_types[(int)SIM_SignalBulbType._sbtPermissibleLeft] = true;
-                    bulb_directions[(int)SIM_SignalBulbType._sbtPermissibleLeft] = direction_to_check;
+                    bulb_types[(int)SIM_SignalBulbType.PERM_LEFT_BULB_TYPE] = true;
+                    bulb_directions[(int)SIM_SignalBulbType.PERM_LEFT_BULB_TYPE] = direction_to_check;
                     break;
                 }
             }
@@ -1299,26 +1299,26 @@ namespace SynchroStudio.Graphics
 
                     if (!approach.IsPhaseable(direction_to_check))
                     {
-                        bulb_types[(int)SIM_SignalBulbType._sbtReceiving] = true;
-                        bulb_directions[(int)SIM_SignalBulbType._sbtReceiving] = direction_to_check;
+                        bulb_types[(int)SIM_SignalBulbType.PERM_RIGHT_BULB_TYPE] = true;
+                        bulb_directions[(int)SIM_SignalBulbType.PERM_RIGHT_BULB_TYPE] = direction_to_check;
                         return;
                     }
 
-                    if (lane_group.PhaseId(SIM_ProtPermPhaseType._nvbpPermissive, 0) == 0)
+                    if (lane_group.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED, 0) == 0)
                     {
                         break;
                     }
 
                     if (((CoreSignal)mCoreNode).GetLaneGroupTurnType
-                    (link_id, direction_to_check) == SIM_TurnTypeEnum.RightCircular)
+                    (link_id, direction_to_check) == SIM_TurnTypeEnum.R_FLASH_YELLOW_ARROW_TURN_TYPE)
                     {
-                        bulb_types[(int)SIM_SignalBulbType._sbtPermissibleRightCircular] = true;
-                        bulb_directions[(int)SIM_SignalBulbType._sbtPermissibleRightCircular] = direction_to_check;
+                        bulb_types[(int)SIM_SignalBulbType.FYA_RIGHT_BULB_TYPE] = true;
+                        bulb_directions[(int)SIM_SignalBulbType.FYA_RIGHT_BULB_TYPE] = direction_to_check;
                         return;
                     }
 
-                    bulb_types[(int)SIM_SignalBulbType._sbtReceiving] = true;
-                    bulb_directions[(int)SIM_SignalBulbType._sbtReceiving] = direction_to_check;
+                    bulb_types[(int)SIM_SignalBulbType.PERM_RIGHT_BULB_TYPE] = true;
+                    bulb_directions[(int)SIM_SignalBulbType.PERM_RIGHT_BULB_TYPE] = direction_to_check;
                     return;
                 }
             }
@@ -1333,7 +1333,7 @@ namespace SynchroStudio.Graphics
             {
                 for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; ++direction)
                 {
-                    mNodeTrafficSignals[link_id, (int)direction] = SIM_TrafficSignalEnum._tsNone;
+                    mNodeTrafficSignals[link_id, (int)direction] = SIM_TrafficSignalEnum.NA_TRAFFIC_SIGNAL;
                     mNodeSignalsDuration[link_id, (int)direction] = 0;
                 }
             }
@@ -1559,7 +1559,7 @@ namespace SynchroStudio.Graphics
         public bool VehNoticesGreen(TVehicle veh, int approach_id, DirectionEnum direction)
         {
             bool result = false;
-            if (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsGreen || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum._tsWalk)
+            if (mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PROT_GREEN_TRAFFIC_SIGNAL || mNodeTrafficSignals[approach_id, (int)direction] == SIM_TrafficSignalEnum.PERM_GREEN_TRAFFIC_SIGNAL)
             {
                 result = true;
             }
@@ -1615,7 +1615,7 @@ namespace SynchroStudio.Graphics
                 LinkInst = mNodeLinks[iLink];
                 if (LinkInst != null)
                 {
-                    if (!LinkInst.mLinkApproach.GetApproachFlag(SynchroStudioCore.Common.SupportClasses.SIM_ApproachFlagEnum.IsBar))
+                    if (!LinkInst.mLinkApproach.GetApproachFlag(SynchroStudioCore.Common.SupportClasses.SIM_ApproachFlagEnum.AF_HIDE_LINK))
                     {
                         if (mSignalsBoxesArms[iLink] != null)
                         {
@@ -1640,7 +1640,7 @@ namespace SynchroStudio.Graphics
                 LinkInst = mNodeLinks[iLink];
                 if (LinkInst != null)
                 {
-                    if (!LinkInst.mLinkApproach.GetApproachFlag(SynchroStudioCore.Common.SupportClasses.SIM_ApproachFlagEnum.IsBar))
+                    if (!LinkInst.mLinkApproach.GetApproachFlag(SynchroStudioCore.Common.SupportClasses.SIM_ApproachFlagEnum.AF_HIDE_LINK))
                     {
                         if (mSignalsBoxesArms[iLink] != null)
                         {
@@ -1666,7 +1666,7 @@ namespace SynchroStudio.Graphics
                 LinkInst = mNodeLinks[iLink];
                 if (LinkInst != null)
                 {
-                    if (!LinkInst.mLinkApproach.GetApproachFlag(SynchroStudioCore.Common.SupportClasses.SIM_ApproachFlagEnum.IsBar))
+                    if (!LinkInst.mLinkApproach.GetApproachFlag(SynchroStudioCore.Common.SupportClasses.SIM_ApproachFlagEnum.AF_HIDE_LINK))
                     {
                         if (mSignalsBoxesArms[iLink] != null)
                         {
@@ -1736,7 +1736,7 @@ namespace SynchroStudio.Graphics
                         for (int lane_id = 0; lane_id <= link_inst.Geometry.LinkLanesNumberAtExit - 1; ++lane_id)
                         {
                             pVeh = link_inst.FirstSortedVeh();
-                            signal_index = LightSignalsBox(link_inst, link_id, lane_id, time_plan_inst, ref current_sbox, SIM_SignalsArmType._satUpstreamPart);
+                            signal_index = LightSignalsBox(link_inst, link_id, lane_id, time_plan_inst, ref current_sbox, SIM_SignalsArmType.SIM_STANDARD_SIGNALS_ARM);
                             while (pVeh != null)
                             {
                                 if (pVeh.mCurLaneId == lane_id)
@@ -1798,7 +1798,7 @@ namespace SynchroStudio.Graphics
                         for (int lane_id = 0; lane_id <= link_inst.Geometry.LinkLanesNumberAtExit - 1; ++lane_id)
                         {
                             pVeh = link_inst.FirstSortedVeh();
-                            signal_index = LightSignalsBox(link_inst, link_id, lane_id, time_plan_inst, ref current_sbox, SIM_SignalsArmType._satPorkchopPart);
+                            signal_index = LightSignalsBox(link_inst, link_id, lane_id, time_plan_inst, ref current_sbox, SIM_SignalsArmType.SIM_PORKCHOP_SIGNALS_ARM);
                             while (pVeh != null)
                             {
                                 if (pVeh.mCurLaneId == lane_id)
@@ -1868,11 +1868,11 @@ namespace SynchroStudio.Graphics
                 }
                 mSignalController = null;
 
-                if (time_plan_inst_1.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ptPretimed60Veh30Ped)
+                if (time_plan_inst_1.timePlanScenario.mTimePlanControlType == ControlTypeEnum.PRETIMED_CONTROLLER_TYPE)
                 {
                     mSignalController = new SynchroStudio.Synchro.TPretimedController(mCoreNode);
                 }
-                else if (time_plan_inst_1.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ptVirtualController)
+                else if (time_plan_inst_1.timePlanScenario.mTimePlanControlType == ControlTypeEnum.NTCIP_CONTROLLER_TYPE)
                 {
                     mSignalController = new TVirtualController(mCoreNode);
 
@@ -1880,7 +1880,7 @@ namespace SynchroStudio.Graphics
 
                     ((TVirtualController)mSignalController).ReadVirtualController(ProjectModel.CurrentProject.FileName);
                 }
-                else if (time_plan_inst_1.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ptActuated)
+                else if (time_plan_inst_1.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ACTUATED_CONTROLLER_TYPE)
                 {
                     int cidRecId = NetManagerHelper.gNetManager.NodeCIRecordId(mCoreNode.mNodeId, ref tmpProtNum, ref tmpPermNum);
 
@@ -1990,7 +1990,7 @@ namespace SynchroStudio.Graphics
                         }
                         else
                         {
-                            directions_turn_types[(int)i] = SIM_TurnTypeEnum.Thru;
+                            directions_turn_types[(int)i] = SIM_TurnTypeEnum.SPLIT_TURN_TYPE;
                         }
 
                     }
@@ -2034,7 +2034,7 @@ namespace SynchroStudio.Graphics
                                 }
                                 else
                                 {
-                                    directions_turn_types[(int)i] = SIM_TurnTypeEnum.Thru;
+                                    directions_turn_types[(int)i] = SIM_TurnTypeEnum.SPLIT_TURN_TYPE;
                                 }
                             }
 
@@ -2116,7 +2116,7 @@ namespace SynchroStudio.Graphics
 
             SignalInitialStateRecord NodeInitialStateRecord = new SignalInitialStateRecord();
 
-            NodeInitialStateRecord.nodeInitialStateRecordTag = SIM_HistoryRecordType._shrtSignalInitialData;
+            NodeInitialStateRecord.nodeInitialStateRecordTag = SIM_HistoryRecordType.SIM_NODE_INIT_STATE_RECORD;
             NodeInitialStateRecord.nodeId = mNodeId;
 
             int numApp = mNodeSignalsDuration.GetLength(0);
@@ -2135,7 +2135,7 @@ namespace SynchroStudio.Graphics
 
             byte[] rawData = MarshalHelper.StructToBytes(NodeInitialStateRecord);
 
-            hist.AddRecord(rawData, SIM_HistoryRecordType._shrtSignalInitialData);
+            hist.AddRecord(rawData, SIM_HistoryRecordType.SIM_NODE_INIT_STATE_RECORD);
         }
 
         // 3D - draw

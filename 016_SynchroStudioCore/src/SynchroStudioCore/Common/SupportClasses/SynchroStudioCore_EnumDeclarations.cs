@@ -403,10 +403,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         SIM_CI_CONTROLLER_RECORD = 10,
         SIM_TOLL_PLAZA_RECORD = 11,
         SIM_VEH_INIT_STATE_RECORD = 12,
-        SIM_NODE_INIT_STATE_RECORD = 13,
-        // gnet-signal: the signal controllers' and TSignalized's names
-        rtActuated = SIM_ACTUATED_NODE_RECORD, SIM_HIST_VIRTUAL_CONTROLLER = SIM_CI_CONTROLLER_RECORD,
-        _shrtSignalInitialData = SIM_NODE_INIT_STATE_RECORD
+        SIM_NODE_INIT_STATE_RECORD = 13
     }
 
     public enum SIM_LastUndoAction
@@ -421,9 +418,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         SIM_LEFT = 0,
         SIM_RIGHT = 1,
         // mw-vol: the volume diagram's name
-        Right = SIM_RIGHT,
-        // gnet-signal: TSignalized's name
-        Left = SIM_LEFT
+        Right = SIM_RIGHT
     }
 
     public enum SIM_MainStreetOrientationEnum
@@ -535,10 +530,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         MINOR_PRIORITY = 2,
         MAIN_LEFT_PRIORITY = 3,
         MAIN_PRIORITY = 4,
-        SNEAK_LEFT_RED_PRIORITY = 5,
-        // gnet-signal: TSignalized's approval rounds, highest first (sneakers on red, green, yellow, turn on red)
-        _ptApproveDangerous = SNEAK_LEFT_RED_PRIORITY, _ptApproveForGreen = MAIN_PRIORITY, _ptApproveForYellow = MAIN_LEFT_PRIORITY,
-        _ptApproveForUnprotectedToExit = RTOR_PRIORITY, _ptDontApprove = NONE_PRIORITY
+        SNEAK_LEFT_RED_PRIORITY = 5
     }
 
     public enum SIM_ProtPermPhaseType
@@ -546,16 +538,11 @@ namespace SynchroStudioCore.Common.SupportClasses
         SIM_PROTECTED = 0,
         SIM_PERMITTED = 1,
         // mw-vol: the volume diagram's names
-        Protected = SIM_PROTECTED, Permited = SIM_PERMITTED,
-        // gnet-signal: TSignalized's names
-        _nvbpProtected = SIM_PROTECTED, _nvbpPermissive = SIM_PERMITTED
+        Protected = SIM_PROTECTED, Permited = SIM_PERMITTED
     }
 
     public enum SIM_RecallTypeEnum : byte
     {
-        // gnet-signal: the actuated controller's names (coordinated: C-Max and up; advanced min: C-Min; mixed: varies)
-        rtNone = 0, rtNonLocking = 4, rtMax = 4, recallMin = 1, recallPed = 2, recallMax = 3, recallCoord = 4,
-        recallAdvMin = 5, recallMixed = 6, CarryOver = 4, Ped = 2,
         NO_RECALL = 0,
         MIN_RECALL = 1,
         PED_RECALL = 2,
@@ -593,12 +580,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         THRU_BULB_TYPE = 4,
         PERM_RIGHT_BULB_TYPE = 5,
         FYA_RIGHT_BULB_TYPE = 6,
-        RIGHT_BULB_TYPE = 7,
-        // gnet-signal: TSignalized's names of the bulbs it gives a lane's head (the main movement's ball, the protected
-        // arrows, the permitted and flashing-yellow turn arrows)
-        _sbtPermissibleRight = BALL_BULB_TYPE, _sbtPermissibleLeft = PERM_LEFT_BULB_TYPE, _sbtPermissibleLeftCircular = FYA_LEFT_BULB_TYPE,
-        _sbtProtectedLeft = LEFT_BULB_TYPE, _sbtReceiving = PERM_RIGHT_BULB_TYPE, _sbtPermissibleRightCircular = FYA_RIGHT_BULB_TYPE,
-        _sbtProtectedRight = RIGHT_BULB_TYPE
+        RIGHT_BULB_TYPE = 7
     }
 
     public enum SIM_SignalHeadsRowEnum
@@ -619,22 +601,13 @@ namespace SynchroStudioCore.Common.SupportClasses
         INDICATION_YELLOW = 1,
         INDICATION_RED = 2,
         INDICATION_BLANK_RED = 3,
-        INDICATION_NA = 4,
-        // gnet-signal: the signal controllers' names (TActuatedController, TActPhase, TActuatedCI, TPretimedController,
-        // TSignalized): green, yellow, red, and the phase that is not timing (off, dark)
-        siNone = INDICATION_GREEN, siYellow = INDICATION_YELLOW, siRed = INDICATION_RED, siOff = INDICATION_BLANK_RED,
-        signalGreen = INDICATION_GREEN, signalYellow = INDICATION_YELLOW, signalRed = INDICATION_RED, signalDark = INDICATION_BLANK_RED,
-        SIM_GREEN_INDICATION = INDICATION_GREEN, SIM_YELLOW_INDICATION = INDICATION_YELLOW, SIM_RED_INDICATION = INDICATION_RED,
-        _siGreen = INDICATION_GREEN, _siAmber = INDICATION_YELLOW, _siRed = INDICATION_RED, _siFlashingDontWalk = INDICATION_BLANK_RED,
-        sdOff = INDICATION_NA
+        INDICATION_NA = 4
     }
 
     public enum SIM_SignalsArmType
     {
         SIM_STANDARD_SIGNALS_ARM = 0,
-        SIM_PORKCHOP_SIGNALS_ARM = 1,
-        // gnet-signal: TSignalized's names (the arm over the approach's lanes, the arm of its right-turn island)
-        _satUpstreamPart = SIM_STANDARD_SIGNALS_ARM, _satPorkchopPart = SIM_PORKCHOP_SIGNALS_ARM
+        SIM_PORKCHOP_SIGNALS_ARM = 1
     }
 
     public enum SIM_SignalsBoxType
@@ -707,11 +680,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         PERM_GREEN_TRAFFIC_SIGNAL = 4,
         PERM_YELLOW_TRAFFIC_SIGNAL = 5,
         PERM_RED_TRAFFIC_SIGNAL = 6,
-        STOP_TRAFFIC_SIGNAL = 7,
-        // gnet-signal: TSignalized's names of the signals its vehicles react to
-        _tsNone = NA_TRAFFIC_SIGNAL, _tsGreen = PROT_GREEN_TRAFFIC_SIGNAL, _tsAmber = PROT_YELLOW_TRAFFIC_SIGNAL,
-        _tsRed = PROT_RED_TRAFFIC_SIGNAL, _tsWalk = PERM_GREEN_TRAFFIC_SIGNAL, _tsFlashingDontWalk = PERM_YELLOW_TRAFFIC_SIGNAL,
-        _tsDontWalk = PERM_RED_TRAFFIC_SIGNAL, _tsFlashingRed = STOP_TRAFFIC_SIGNAL
+        STOP_TRAFFIC_SIGNAL = 7
     }
 
     public enum SIM_TurnTypeEnum
@@ -732,10 +701,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         R_PROHIB_TURN_TYPE = 13,
         R_CUSTOM_TURN_TYPE = 14,
         L_FLASH_YELLOW_ARROW_TURN_TYPE = 15,
-        R_FLASH_YELLOW_ARROW_TURN_TYPE = 16,
-        // gnet-signal: TSignalized's names (no turn phasing, protected right, flashing yellow arrows)
-        Thru = SPLIT_TURN_TYPE, Right = R_PROT_TURN_TYPE, LeftCircular = L_FLASH_YELLOW_ARROW_TURN_TYPE,
-        RightCircular = R_FLASH_YELLOW_ARROW_TURN_TYPE
+        R_FLASH_YELLOW_ARROW_TURN_TYPE = 16
     }
 
     public enum SIM_UnsigAproachType : byte

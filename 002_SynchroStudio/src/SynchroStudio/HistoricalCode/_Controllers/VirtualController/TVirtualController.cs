@@ -82,7 +82,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
         {
             var vc_ch_number = 0;
 
-            if (tag == SIM_HistoryRecordType.SIM_HIST_VIRTUAL_CONTROLLER)
+            if (tag == SIM_HistoryRecordType.SIM_CI_CONTROLLER_RECORD)
             {
                 TActuatedCIHist hist_record = MarshalHelper.BytesToStruct<TActuatedCIHist>(rawData, ptr);
                 for (vc_ch_number = 1; vc_ch_number <= SimConstants.VC_MAX_CHANNELS_NUMBER; vc_ch_number++)
@@ -106,7 +106,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
 
             TActuatedCIHist sigHist = new TActuatedCIHist()
             {
-                mActuatedCIHistTag = SIM_HistoryRecordType.SIM_HIST_VIRTUAL_CONTROLLER,
+                mActuatedCIHistTag = SIM_HistoryRecordType.SIM_CI_CONTROLLER_RECORD,
                 node = (short)mVirtualControllerNodeId,
                 mPhasesState = new byte[16],
                 clks = new short[16],
@@ -120,7 +120,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
             }
 
             var raw = MarshalHelper.StructToBytes(sigHist);
-            hist.AddRecord(raw, SIM_HistoryRecordType.SIM_HIST_VIRTUAL_CONTROLLER);
+            hist.AddRecord(raw, SIM_HistoryRecordType.SIM_CI_CONTROLLER_RECORD);
         }
 
         public override void UpdateControlDetectors()

@@ -638,9 +638,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
     public enum eYieldPoint : byte {
         ypSingle,
         ypFlexible,
-        ypLate,
-        // gnet-signal: the actuated controller's names (single yield point; yield at the previous barrier, at the current one)
-        yNone = ypSingle, yPrevBarr = ypFlexible, yCurBarr = ypLate
+        ypLate
     }
 
     #region sActTermCodeEnum enum
@@ -649,9 +647,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         tcMax = ( 1 << 0),
         tcMin = (1 << 1),
         tcPed = (1 << 2),
-        tcCoord = (1 << 3),
-        // gnet-signal: the actuated controller's names (a green ended at its maximum, or at its minimum on a gap)
-        tcMaxOut = tcMax, tcGapOut = tcMin, maxOut = tcMax, gapOut = tcMin
+        tcCoord = (1 << 3)
     }
     #endregion
 
@@ -688,9 +684,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
             dtYellowLock = 5,
             dtRedLock = 6,
             dtPassage = 7,
-            dtAddedInitial = 8,
-            // gnet-signal: the actuated controller's names
-            dctCall = dtCall, dctExtension = dtExtend
+            dtAddedInitial = 8
     }
     #endregion
 
