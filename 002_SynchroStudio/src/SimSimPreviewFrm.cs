@@ -251,31 +251,31 @@ namespace SynchroStudio.SimTraffic.Views
             int index = ((ComboBox)Sender).SelectedIndex;
             if (index == 0)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.szFitToPage;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_TO_HEIGHT;
             }
             else if (index == 1)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.szFitToWidth;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_TO_WIDTH;
             }
             else if (index == 2)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.szP50;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_50_PERCENT;
             }
             else if (index == 3)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.szP100;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_100_PERCENT;
             }
             else if (index == 4)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.szP150;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_150_PERCENT;
             }
             else if (index == 5)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.szP200;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_200_PERCENT;
             }
             else if (index == 6)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.szP400;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_400_PERCENT;
             }
 
             SetPreviewImage();
@@ -345,27 +345,27 @@ namespace SynchroStudio.SimTraffic.Views
 
             newPreviewWidth = (int)Math.Round(pageWidth * physicalDpiX / vXdpi, MidpointRounding.ToEven);
             newPreviewHeight = (int)Math.Round(pageHeight * physicalDpiY / vYdpi, MidpointRounding.ToEven);
-            if (mPreviewZoom == SIM_PrintPreviewZoom.szP50)
+            if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_50_PERCENT)
             {
                 newZoom = 0.5;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.szP100)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_100_PERCENT)
             {
                 newZoom = 1;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.szP150)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_150_PERCENT)
             {
                 newZoom = 1.5;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.szP200)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_200_PERCENT)
             {
                 newZoom = 2;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.szP400)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_400_PERCENT)
             {
                 newZoom = 4;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.szFitToPage)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_TO_HEIGHT)
             {
                 if (newPreviewHeight > 0 && rootPanel.ActualHeight > 0)
                 {
@@ -373,7 +373,7 @@ namespace SynchroStudio.SimTraffic.Views
                               PrintHelper.Printer.PageZoom;
                 }
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.szFitToWidth)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_TO_WIDTH)
             {
                 if (newPreviewWidth > 0 && rootPanel.ActualWidth > 0)
                 {

@@ -243,14 +243,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         MULTIPLE_CONTROLLER_TYPE,
         NONE_CONTROLLER_TYPE,
         BEND_CONTROLLER_TYPE,
-        NTCIP_CONTROLLER_TYPE,
-        // The main window's names of the roundabout and the unsignalized (stop) control.
-        Roundabout = CIRCLE_CONTROLLER_TYPE, ctRoundabout = CIRCLE_CONTROLLER_TYPE, ctRABT = CIRCLE_CONTROLLER_TYPE,
-        ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,
-        Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
-        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE,
-        // The signing window's second row lineup ("Signing Settings", not HCM 2000's stop signing): the roundabout (mw-props).
-        TwlTlStop = CIRCLE_CONTROLLER_TYPE
+        NTCIP_CONTROLLER_TYPE
     }
 
     [Flags]

@@ -72,8 +72,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         AF_CW_RRFB
     }
     public enum SIM_BingMapZoomEnum {
-        BING_ZOOM_HIGH, BING_ZOOM_MED, BING_ZOOM_LOW,
-        eBingMapZoomHigh = BING_ZOOM_HIGH, eBingMapZoomMed = BING_ZOOM_MED, eBingMapZoomLow = BING_ZOOM_LOW
+        BING_ZOOM_HIGH, BING_ZOOM_MED, BING_ZOOM_LOW
     }
     public enum SIM_ChangeLaneDirection {
         SIM_CHANGE_LANE_TO_LEFT,
@@ -118,9 +117,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         itStopInWalk,
         itNoReactionDelayOnYellow,
         itSneakersPerCycle,
-        itCoordinationMode,
-        // The main window's name of the value 3.
-        const_SimDataTypeEnum3 = itMaxCycle
+        itCoordinationMode
     }
     public enum SIM_DefaultsCategoryEnum { SIM_NET_DEFAULTS, SIM_DETECTOR_TEMPLATES }
     [Flags]

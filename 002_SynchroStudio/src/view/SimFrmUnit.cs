@@ -189,7 +189,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 					else if (!SimSchedulerModel.gScheduler.DataAvailable())
 					{
 						SimSchedulerModel.gScheduler.SeedReason(new SetOf<sSeedReasonsEnum> { sSeedReasonsEnum.sNetworkChanged });
-						SimSchedulerModel.gScheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.sERDay, 0);
+						SimSchedulerModel.gScheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 0);
 					}
 					else
 					{
@@ -199,7 +199,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 							SimstatusFrmUnit.frmSimStatusWnd = null;
 						}
 
-						SimSchedulerModel.gScheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.sERDay, 0);
+						SimSchedulerModel.gScheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 0);
 						SimSchedulerModel.gScheduler.StartPlayMode(SimSchedulerModel.gScheduler.mTicksPerPlayDecaSecond);
 						aPlayingDoOpenFile = true;
 					}

@@ -16,13 +16,13 @@ namespace SynchroStudioTests.Start
         public void IntersectionOffsetStepMovesTheOffsetAndEndsTheLoop()
         {
             var a = new ArterialNetwork(new[] { 0, 1000, 2000 });
-            a.Net.mNetOptimizationState = SIM_NetOptimizationState.OptIntOffset;
+            a.Net.mNetOptimizationState = SIM_NetOptimizationState.ioIncr;
             double before = a.Net.NodeOffsetDelay(3, out double _);
 
             a.Plan(3).RunIntOffsetOpt2(new BackgroundWorker { WorkerReportsProgress = true }, 0);
 
             Assert.True(a.Net.NodeOffsetDelay(3, out double _) < before);
-            Assert.Equal(SIM_NetOptimizationState.OptNetStep, a.Net.mNetOptimizationState);
+            Assert.Equal(SIM_NetOptimizationState.ioOpt, a.Net.mNetOptimizationState);
         }
 
         [Fact]
@@ -36,7 +36,7 @@ namespace SynchroStudioTests.Start
             a.Plan(3).RunIntOffsetOpt2(worker, 0);
 
             Assert.Equal(offset, a.Plan(3).GetTimePlanOffset());
-            Assert.Equal(SIM_NetOptimizationState.OptNetStep, a.Net.mNetOptimizationState);
+            Assert.Equal(SIM_NetOptimizationState.ioOpt, a.Net.mNetOptimizationState);
         }
 
         // An unsignalized node 1 with legs to nodes 2 (north), 3 (south), 4 (east), 5 (west).

@@ -330,7 +330,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
             string fileName = SimSchedulerModel.gScheduler.mHistoryManager.MakeHistoryFileName(mScenarioName, mRunNumber);
             SimSchedulerModel.gScheduler.StopScheduler();
             SimSchedulerModel.gScheduler.CloseTrajectoryRecording();
-            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.fmOpenRead, fileName);
+            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.SIM_READ_FILE, fileName);
             if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.hmsFull))
             {
                 SimSchedulerModel.gScheduler.SeedNetwork();
@@ -338,7 +338,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
             }
             if (!SimSchedulerModel.gScheduler.IsSeedingOrRecording())
             {
-                SimSchedulerModel.gScheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.lotZero, 0);
+                SimSchedulerModel.gScheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 0);
                 _playbackPanel.PlayClick();
             }
         }

@@ -273,31 +273,31 @@ namespace SynchroStudio.Synchro.Views
             int curSel = ((ComboBox)Sender).SelectedIndex;
             if (curSel == 0)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.SPZ_Fit_To_Page;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_TO_HEIGHT;
             }
             else if (curSel == 1)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.SPZ_Fit_To_Width;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_TO_WIDTH;
             }
             else if (curSel == 2)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.SPZ_Percent_50;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_50_PERCENT;
             }
             else if (curSel == 3)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.SPZ_Percent_100;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_100_PERCENT;
             }
             else if (curSel == 4)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.SPZ_Percent_150;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_150_PERCENT;
             }
             else if (curSel == 5)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.SPZ_Percent_200;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_200_PERCENT;
             }
             else if (curSel == 6)
             {
-                mPreviewZoom = SIM_PrintPreviewZoom.SPZ_Percent_400;
+                mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_400_PERCENT;
             }
 
             SetPreviewImage();
@@ -371,34 +371,34 @@ namespace SynchroStudio.Synchro.Views
 
             nPreviewScale = 0;
 
-            if (mPreviewZoom == SIM_PrintPreviewZoom.SPZ_Percent_50)
+            if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_50_PERCENT)
             {
                 nPreviewScale = 0.5;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.SPZ_Percent_100)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_100_PERCENT)
             {
                 nPreviewScale = 1;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.SPZ_Percent_150)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_150_PERCENT)
             {
                 nPreviewScale = 1.5;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.SPZ_Percent_200)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_200_PERCENT)
             {
                 nPreviewScale = 2;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.SPZ_Percent_400)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_400_PERCENT)
             {
                 nPreviewScale = 4;
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.SPZ_Fit_To_Page)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_TO_HEIGHT)
             {
                 if (nPrevAutoHeight > 0 && rootPanel.ActualHeight > 0)
                 {
                     nPreviewScale = ((rootPanel.ActualHeight - TopPanel.Height) / nPrevAutoHeight) * SynchroStudio.Common.SupportClasses.PrintHelper.Printer.PageZoom;
                 }
             }
-            else if (mPreviewZoom == SIM_PrintPreviewZoom.SPZ_Fit_To_Width)
+            else if (mPreviewZoom == SIM_PrintPreviewZoom.ZOOM_TO_WIDTH)
             {
                 if (nPrevAutoWidth > 0 && rootPanel.ActualWidth > 0)
                 {

@@ -393,7 +393,7 @@ namespace SynchroStudio.Graphics
                 return result;
             }
 
-            if (l.PhaseId(SIM_ProtPermPhaseType.Protected, 0) == 0 && l.PhaseId(SIM_ProtPermPhaseType.Permited, 0) == 0)
+            if (l.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0) == 0 && l.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED, 0) == 0)
             {
                 return result;
             }
@@ -401,16 +401,16 @@ namespace SynchroStudio.Graphics
             d = l.LaneGroupApproach().FindPrimeDirection();
             if (d != l.mLaneGroupDirection)
             {
-                if (l.PhaseId(SIM_ProtPermPhaseType.Protected, 0) == 0)
+                if (l.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0) == 0)
                 {
-                    if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Protected)
-                        || ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Permited))
+                    if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.SIM_PERMITTED, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.SIM_PROTECTED)
+                        || ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.SIM_PERMITTED, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.SIM_PERMITTED))
                     {
                         return result;
                     }
                 }
-                else if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Permited)
-                        && ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Protected, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Protected))
+                else if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.SIM_PERMITTED, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.SIM_PERMITTED)
+                        && ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.SIM_PROTECTED, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.SIM_PROTECTED))
                 {
                     return result;
                 }
@@ -546,7 +546,7 @@ namespace SynchroStudio.Graphics
                 station_over_diagram = Math.Min(station_over_diagram, l * 10 / 2);
             }
 
-            int k = mVolDiagramApproach.mApproachNode.FindNeighborApproachId(mVolDiagramApproach.mApproachId, SIM_LeftRightTypeEnum.Right);
+            int k = mVolDiagramApproach.mApproachNode.FindNeighborApproachId(mVolDiagramApproach.mApproachId, SIM_LeftRightTypeEnum.SIM_RIGHT);
             if (k != mVolDiagramApproach.mApproachId && net.NetNode(mVolDiagramApproach.mApproachNode.GetAdjacentNodeId(k)).IsIntersectionOrBend() && !net.NetNode(mVolDiagramApproach.mApproachNode.GetAdjacentNodeId(k)).IsBend())
             {
                 if (off_offs < mMapDiagramLength * 2)
@@ -1039,13 +1039,13 @@ namespace SynchroStudio.Graphics
             if (node is CoreSignal)
             {
                 SynLaneGroup l = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)direction];
-                for (var i = SIM_ProtPermPhaseType.Protected; i <= SIM_ProtPermPhaseType.Permited; i++)
+                for (var i = SIM_ProtPermPhaseType.SIM_PROTECTED; i <= SIM_ProtPermPhaseType.SIM_PERMITTED; i++)
                 {
                     for (int j = 0; j <= 3; j++)
                     {
                         if (l.laneGroupScenario.mControlPhaseIds[(int)i, j] > 0)
                         {
-                            if (i == SIM_ProtPermPhaseType.Permited)
+                            if (i == SIM_ProtPermPhaseType.SIM_PERMITTED)
                             {
                                 result = result
                                     + ",(" + GrapHelpUnitUnit.dStr(l.laneGroupScenario.mControlPhaseIds[(int)i, j]) + ")";

@@ -194,11 +194,11 @@ namespace SynchroStudio.Synchro.Views
             }
 
             CoreIntersection pnode = (CoreIntersection)(LoadedProject.ActiveNetwork).NetNode(FFrameNodeId);
-            SIM_MainStreetOrientationEnum orientation = SIM_MainStreetOrientationEnum.MainStreetNorthSouth;
+            SIM_MainStreetOrientationEnum orientation = SIM_MainStreetOrientationEnum.MAIN_NORTH_SOUTH;
 
             if (Sender == miIntEW)
             {
-                orientation = SIM_MainStreetOrientationEnum.MainStreetEastWest;
+                orientation = SIM_MainStreetOrientationEnum.MAIN_EAST_WEST;
             }
 
             if (pnode is CoreSignal)
@@ -242,7 +242,7 @@ namespace SynchroStudio.Synchro.Views
                 }
 
                 this.SetStatus("Optimizing Intersection", 0);
-                LoadedProject.ActiveNetwork.mNetOptimizationState = SIM_NetOptimizationState.OptIntOffset;
+                LoadedProject.ActiveNetwork.mNetOptimizationState = SIM_NetOptimizationState.ioIncr;
                 SynProgressWindow progress =
                     new SynProgressWindow(ain);
 
@@ -254,7 +254,7 @@ namespace SynchroStudio.Synchro.Views
                 progress.MinDelay = (int)LoadedProject.ActiveNetwork.SumOfNetworkNodesDelay();
                 LoadedProject.ActiveNetwork.BeginTrans(true);
                 progress.RunInDialog();
-                LoadedProject.ActiveNetwork.mNetOptimizationState = SIM_NetOptimizationState.None;
+                LoadedProject.ActiveNetwork.mNetOptimizationState = SIM_NetOptimizationState.ioOff;
                 LoadedProject.ActiveNetwork.RecalcFlows();
                 LoadedProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum>(EFlagsEnum.BinaryFormat));
 
@@ -268,7 +268,7 @@ namespace SynchroStudio.Synchro.Views
                             time_plan.RunIntOffsetOpt2((BackgroundWorker)S, dum);
                             SynTimePlan.AddLogMessage(TimingLogBuilder.Instance.
                                 AddOffsetOptimization());
-                        } while (LoadedProject.ActiveNetwork.mNetOptimizationState != SIM_NetOptimizationState.OptNetStep);
+                        } while (LoadedProject.ActiveNetwork.mNetOptimizationState != SIM_NetOptimizationState.ioOpt);
                     }
                 }
             }

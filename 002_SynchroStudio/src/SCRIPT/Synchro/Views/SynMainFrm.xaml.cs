@@ -155,7 +155,7 @@ namespace SynchroStudio.Synchro.Views
                                 {
                                     aFormType = eChildWindow.NodeForm;
                                 }
-                                else if (node.nodeScenario.mUnsigNodeType != ControlTypeEnum.Roundabout)
+                                else if (node.nodeScenario.mUnsigNodeType != ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
                                 {
                                     if (node is CoreUnsig)
                                     {
@@ -183,9 +183,9 @@ namespace SynchroStudio.Synchro.Views
                                 {
                                     aFormType = eChildWindow.NodeForm;
                                 }
-                                else if (!((node is CoreUnsig) && (node.nodeScenario.mUnsigNodeType == ControlTypeEnum.AllWayStop)))
+                                else if (!((node is CoreUnsig) && (node.nodeScenario.mUnsigNodeType == ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)))
                                 {
-                                    if (node.nodeScenario.mUnsigNodeType == ControlTypeEnum.Roundabout)
+                                    if (node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
                                     {
                                         aFormType = eChildWindow.UnsigForm;
                                     }

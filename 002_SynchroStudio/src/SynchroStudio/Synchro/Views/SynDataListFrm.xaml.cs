@@ -1356,8 +1356,8 @@ namespace SynchroStudio.Synchro.Views
             else if (GetNet().mNetworkCurZone != string.Empty) ZoneRad.IsChecked = true;
             else NetRad.IsChecked = true;
             GetNet().FillNodeNamesList(IntList, curI, "%any%",  
-                new SetOf<SIM_StatTypeEnumSetEnum>(SIM_StatTypeEnumSetEnum.soDataReadVolumes,
-                    SIM_StatTypeEnumSetEnum.soDataWriteVolumes));
+                new SetOf<SIM_StatTypeEnumSetEnum>(SIM_StatTypeEnumSetEnum.SIG_STAT_TYPE,
+                    SIM_StatTypeEnumSetEnum.UNSIG_STAT_TYPE));
             refreshCtls(null);
         }
 

@@ -400,8 +400,8 @@ namespace SynchroStudio.Synchro.Views
                 dxbHCMList.IsEnabled = (((intersectionSelected || approachSelected) && !intersectionNull &&
                     (
                     (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreSignal)
-                    || (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreUnsig && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).nodeScenario.mUnsigNodeType == ControlTypeEnum.ltStop)
-                    || ((((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreUnsig && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).nodeScenario.mUnsigNodeType == ControlTypeEnum.ltRoundabout)))));
+                    || (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreUnsig && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).nodeScenario.mUnsigNodeType == ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
+                    || ((((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreUnsig && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)))));
 
                 dxbReportHCM2000.IsEnabled = dxbHCMList.IsEnabled || !nodeSelected;
                 dxbReportHCM2010.IsEnabled = dxbHCMList.IsEnabled || !nodeSelected;

@@ -80,7 +80,7 @@ namespace SynchroStudio.Synchro.Views
                     DoShowPropForm(eChildWindow.wHCM2010TSPropForm);
                 }
             }
-            else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.Roundabout))
+            else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE))
             {
                 var roundabout = new HCM2010_Roundabout(LoadedProject.ActiveNetwork);
                 if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, thisNode.mNodeId))
@@ -92,7 +92,7 @@ namespace SynchroStudio.Synchro.Views
                         DoShowPropForm(eChildWindow.wHCM2010RABPropForm);
                 }
             }
-            else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.Unsignalized))
+            else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE))
             {
                 analysis.IsAllWayCheck((CoreUnsig)thisNode);
                 if ((((CoreUnsig)thisNode).UNS_IntType == eUnsigType.TWSC) ||

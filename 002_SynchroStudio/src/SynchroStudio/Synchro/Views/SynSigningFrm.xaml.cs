@@ -124,7 +124,7 @@ public partial class SynSigningFrm : PropertyForm
         {
             throw new Exception("Signing Settings - node is Signalized");
         }
-        if ((System.Object)coreNode is CoreUnsig && coreNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.TwlTlStop)
+        if ((System.Object)coreNode is CoreUnsig && coreNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
         {
             result = 1;
         }

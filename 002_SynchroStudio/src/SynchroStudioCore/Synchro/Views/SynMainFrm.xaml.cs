@@ -466,7 +466,7 @@ namespace SynchroStudio.Synchro.Views
                                 }
                             case IntersectionType.Roundabout:
                                 {
-                                    if (unsig.GetControlType() == ControlTypeEnum.ctRABT)
+                                    if (unsig.GetControlType() == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
                                     {
                                         return currentWindow;
                                     }

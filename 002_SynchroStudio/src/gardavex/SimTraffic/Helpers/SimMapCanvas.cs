@@ -36,7 +36,7 @@ namespace SynchroStudio.SimTraffic.Helpers
             int p = 0;
             int p1 = 0;
             int temp2 = 0;
-            SIM_PaintingPrinting paintingPrinting = SIM_PaintingPrinting.stPainting;
+            SIM_PaintingPrinting paintingPrinting = SIM_PaintingPrinting.SIM_PAINTING;
             if (Scheduler.GetSpd() != 5)
                 bflash = (Scheduler.NetworkTime() / 5 & 1) == 0;
             else

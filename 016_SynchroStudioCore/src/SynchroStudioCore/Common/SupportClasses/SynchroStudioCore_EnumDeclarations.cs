@@ -383,9 +383,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_FileMode
     {
         SIM_WRITE_FILE = 0,
-        SIM_READ_FILE = 1,
-        // mw-sim (issue 13): SimTraffic's window's name (a run's history opened to play it)
-        fmOpenRead = SIM_READ_FILE
+        SIM_READ_FILE = 1
     }
 
     public enum SIM_HistoryRecordType : byte
@@ -416,17 +414,13 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_LeftRightTypeEnum
     {
         SIM_LEFT = 0,
-        SIM_RIGHT = 1,
-        // mw-vol: the volume diagram's name
-        Right = SIM_RIGHT
+        SIM_RIGHT = 1
     }
 
     public enum SIM_MainStreetOrientationEnum
     {
         MAIN_NORTH_SOUTH = 0,
-        MAIN_EAST_WEST = 1,
-        // The main window's names.
-        MainStreetNorthSouth = MAIN_NORTH_SOUTH, MainStreetEastWest = MAIN_EAST_WEST
+        MAIN_EAST_WEST = 1
     }
 
     public enum SIM_MovementEnum
@@ -448,9 +442,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         ioOff = 0,
         ioIncr = 1,
-        ioOpt = 2,
-        // The main window's names.
-        None = ioOff, OptIntOffset = ioIncr, OptNetStep = ioOpt
+        ioOpt = 2
     }
 
     public enum SIM_NodeMOEType
@@ -465,9 +457,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_PaintingPrinting
     {
         SIM_PAINTING = 0,
-        SIM_PRINTING = 1,
-        // mw-sim (issue 13): SimTraffic's map canvas's name
-        stPainting = SIM_PAINTING
+        SIM_PRINTING = 1
     }
 
     public enum SIM_PedHoldEnum
@@ -513,14 +503,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ZOOM_100_PERCENT = 3,
         ZOOM_150_PERCENT = 4,
         ZOOM_200_PERCENT = 5,
-        ZOOM_400_PERCENT = 6,
-        // mw-ts (issue 12): the Synchro print preview's names of its zoom list (fit to page = fit the height)
-        SPZ_Fit_To_Page = ZOOM_TO_HEIGHT, SPZ_Fit_To_Width = ZOOM_TO_WIDTH, SPZ_Percent_50 = ZOOM_50_PERCENT,
-        SPZ_Percent_100 = ZOOM_100_PERCENT, SPZ_Percent_150 = ZOOM_150_PERCENT, SPZ_Percent_200 = ZOOM_200_PERCENT,
-        SPZ_Percent_400 = ZOOM_400_PERCENT,
-        // mw-sim (issue 13): SimTraffic's print preview's names (fit to the page = its height)
-        szFitToPage = ZOOM_TO_HEIGHT, szFitToWidth = ZOOM_TO_WIDTH, szP50 = ZOOM_50_PERCENT, szP100 = ZOOM_100_PERCENT,
-        szP150 = ZOOM_150_PERCENT, szP200 = ZOOM_200_PERCENT, szP400 = ZOOM_400_PERCENT
+        ZOOM_400_PERCENT = 6
     }
 
     public enum SIM_PriorityEnum
@@ -536,9 +519,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_ProtPermPhaseType
     {
         SIM_PROTECTED = 0,
-        SIM_PERMITTED = 1,
-        // mw-vol: the volume diagram's names
-        Protected = SIM_PROTECTED, Permited = SIM_PERMITTED
+        SIM_PERMITTED = 1
     }
 
     public enum SIM_RecallTypeEnum : byte
@@ -640,10 +621,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         MULTI_STAT_TYPE = 4,
         NODE_NUM_STAT_TYPE = 5,
         eAdd = 6,
-        eOnlyWarmup = 7,
-        // mw-tools (issue 20): the data access window's intersections whose volumes are read and written: the
-        // signalized and the unsignalized ones (its SynchroStudioPresentation copy lists epSigned, epUnsignedOnly)
-        soDataReadVolumes = SIG_STAT_TYPE, soDataWriteVolumes = UNSIG_STAT_TYPE
+        eOnlyWarmup = 7
     }
 
     public enum SIM_StationOffsetEnum
@@ -666,9 +644,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         OFFSET_FROM_CURRENT_TIME = 1,
         OFFSET_NONE_FROM_START_TIME = 2,
         SIM_TIME_OFFSET_ABSOLUTE = 3,
-        SIM_TIME_OFFSET_RELATIVE = 4,
-        // mw-sim (issue 13): SimTraffic's window's names: a step from the current time, the history start
-        SeekTime = SIM_TIME_OFFSET_RELATIVE, lotZero = SIM_TIME_OFFSET_ABSOLUTE, sERDay = SIM_TIME_OFFSET_ABSOLUTE
+        SIM_TIME_OFFSET_RELATIVE = 4
     }
 
     public enum SIM_TrafficSignalEnum

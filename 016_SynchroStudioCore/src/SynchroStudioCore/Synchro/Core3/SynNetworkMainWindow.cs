@@ -153,7 +153,7 @@ namespace SynchroStudioCore.Synchro
             }
             if (synNet != null)
             {
-                synNet.mNetOptimizationState = SIM_NetOptimizationState.OptNetStep;
+                synNet.mNetOptimizationState = SIM_NetOptimizationState.ioOpt;
             }
         }
     }

@@ -69,7 +69,7 @@ namespace SynchroStudio.SimTraffic.Views
                         SimSchedulerModel.gScheduler.nSeedIntvls();
                     PaintDynamic(100, true);
                     SimSchedulerModel.gScheduler.SeekSchedulerTime(
-                        SIM_TimeOffsetEnum.SeekTime, 5);
+                        SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, 5);
 
                     break;
                 case Key.F7:
@@ -185,14 +185,14 @@ namespace SynchroStudio.SimTraffic.Views
                     break;
                 case Key.OemMinus:
                     SimSchedulerModel.gScheduler.SeekSchedulerTime(
-                        SIM_TimeOffsetEnum.SeekTime, -5);
+                        SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, -5);
                     break;
                 case Key.OemTilde:
                     SimSchedulerModel.gScheduler.StopScheduler();
                     break;
                 case Key.OemPlus:
                     SimSchedulerModel.gScheduler.SeekSchedulerTime(
-                        SIM_TimeOffsetEnum.SeekTime, 5);
+                        SIM_TimeOffsetEnum.SIM_TIME_OFFSET_RELATIVE, 5);
                     break;
             }
         }

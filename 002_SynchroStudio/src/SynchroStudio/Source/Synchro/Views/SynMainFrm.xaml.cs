@@ -327,7 +327,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 DoShowPropForm(eChildWindow.cwHCMSignalResultsForm);
             }
-            else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.ctRoundabout)
+            else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 var roundabout = new HCM6th_Roundabout(LoadedProject.ActiveNetwork);
                 if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, (int)fNode.mNodeId))
@@ -343,7 +343,7 @@ namespace SynchroStudio.Synchro.Views
                 }
             }
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType ==
-                     ControlTypeEnum.ctUnsignControl)
+                     ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
             {
                 fDlg.IsAllWayCheck((CoreUnsig)fNode);
                 if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiSideStreetStop ||
@@ -393,7 +393,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 DoShowPropForm(eChildWindow.cwHCM7thSignalResultsForm);
             }
-            else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.ctRoundabout)
+            else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 var roundabout = new HCM7th_Roundabout(LoadedProject.ActiveNetwork);
                 if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, (int)fNode.mNodeId))
@@ -409,7 +409,7 @@ namespace SynchroStudio.Synchro.Views
                 }
             }
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType ==
-                     ControlTypeEnum.ctUnsignControl)
+                     ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
             {
                 fDlg.IsAllWayCheck((CoreUnsig)fNode);
                 if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiSideStreetStop ||

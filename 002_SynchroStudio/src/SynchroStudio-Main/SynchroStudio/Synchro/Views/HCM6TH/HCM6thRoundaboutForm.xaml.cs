@@ -195,7 +195,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             }
 
             coreUnsig = coreNode as CoreUnsig;
-            if (coreUnsig == null || coreUnsig.nodeScenario.mUnsigNodeType != ControlTypeEnum.Roundabout)
+            if (coreUnsig == null || coreUnsig.nodeScenario.mUnsigNodeType != ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 return;
             }
