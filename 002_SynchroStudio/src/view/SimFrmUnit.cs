@@ -61,7 +61,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 				lSimProject.ActiveNetwork.SetCheckSum((SynchroStudioCore.Common.Interfaces.ICheckSummable)SimSchedulerModel.gScheduler);
 				if (atd.FrameSNet().GetCheckSum() == lSimProject.ActiveNetwork.GetCheckSum())
 				{
-					if ((SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState * new SetOf<sHistStateEnum> { sHistStateEnum.sReplayHistory, sHistStateEnum.sRepeatHistory, sHistStateEnum.sPlayingHistory }) == new SetOf<sHistStateEnum> { sHistStateEnum.sReplayHistory })
+					if ((SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState * new SetOf<sHistStateEnum> { sHistStateEnum.HIST_LINKINF, sHistStateEnum.sRepeatHistory, sHistStateEnum.sPlayingHistory }) == new SetOf<sHistStateEnum> { sHistStateEnum.HIST_LINKINF })
 					{
 						lBCompatibleVersion = false;
 					}
@@ -179,16 +179,16 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 				//// must come after CheckNet
 				if (!lBFatalError && !lBHistoryLoadFailed)
 				{
-					if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.sReplayHistory))
+					if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.HIST_LINKINF))
 					{
-						SimSchedulerModel.gScheduler.SeedReason(new SetOf<sSeedReasonsEnum> { sSeedReasonsEnum.sCreatedNew });
+						SimSchedulerModel.gScheduler.SeedReason(new SetOf<sSeedReasonsEnum> { sSeedReasonsEnum.srNoFile });
 						SimSchedulerModel.gScheduler.SeedNetwork();
 
 						atd.CopySimFile();
 					}
 					else if (!SimSchedulerModel.gScheduler.DataAvailable())
 					{
-						SimSchedulerModel.gScheduler.SeedReason(new SetOf<sSeedReasonsEnum> { sSeedReasonsEnum.sNetworkChanged });
+						SimSchedulerModel.gScheduler.SeedReason(new SetOf<sSeedReasonsEnum> { sSeedReasonsEnum.srFileChanged });
 						SimSchedulerModel.gScheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 0);
 					}
 					else
@@ -240,7 +240,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 				atd.MapPanel1.SetRange(lXrect);
 				SimSchedulerModel.gScheduler.mFileIsReady = true;
 
-				if (SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.sReplayHistory))
+				if (SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.HIST_LINKINF))
 				{
 					// PaintDynamic
 					atd.PaintDynamic(100, true);

@@ -185,7 +185,7 @@ namespace SynchroStudio.SimTraffic.Views
         // No static MOE graphics: the plain map again.
         public void clearMapDisplay()
         {
-            mapDisplay = eMapDisplay.mdNothing;
+            mapDisplay = eMapDisplay.mdNormal;
             ivDisplay = -1;
             mTerrainScene = null;
             FillBack();

@@ -331,7 +331,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
             SimSchedulerModel.gScheduler.StopScheduler();
             SimSchedulerModel.gScheduler.CloseTrajectoryRecording();
             SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.SIM_READ_FILE, fileName);
-            if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.hmsFull))
+            if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.HIST_STATS))
             {
                 SimSchedulerModel.gScheduler.SeedNetwork();
                 CopySimFile();
@@ -421,7 +421,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
 
     public void FormActivate(object? Sender)
     {
-        MapPanel1.SetLineStat(eLineStat.lsAvailable, SimMainHelper.zeroPt);
+        MapPanel1.SetLineStat(eLineStat.lsReady, SimMainHelper.zeroPt);
     }
 
     public void FormClose(object? Sender, CancelEventArgs e)

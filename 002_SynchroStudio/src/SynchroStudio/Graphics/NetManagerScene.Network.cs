@@ -187,7 +187,7 @@ namespace SynchroStudio.Graphics
             // SimTraffic's static MOE graphics (delays, stops, speeds, queues... of interval iv) over the map.
             public void DrawStatics(Scene scene, eMapDisplay md, int iv, bool bPrint)
             {
-                if (md == eMapDisplay.mdNothing)
+                if (md == eMapDisplay.mdNormal)
                 {
                     return;
                 }

@@ -124,7 +124,7 @@ namespace SynchroStudio.SimTraffic.Models
                 var history = new TTrafHistoryManager(scheduler.GetNet()?.project as CoreProject);
                 scheduler.mHistoryManager = history;
                 history.OpenHistoryFile(SIM_FileMode.SIM_READ_FILE);
-                if (history.mHistoryManagerState.Contains(sHistStateEnum.sReplayHistory) && history.GetNumSlices() > 0)
+                if (history.mHistoryManagerState.Contains(sHistStateEnum.HIST_LINKINF) && history.GetNumSlices() > 0)
                     scheduler.SetRecordedHistory(history.LastSliceTime());
                 else
                     scheduler.SetForNoFile();

@@ -77,7 +77,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
             mdDisplayData = mapDisplay;
 
             ivDisplayData = ivDisplay;
-            if (tStaticWnd.Show(ref mdDisplayData, ref ivDisplayData) && mdDisplayData != eMapDisplay.mdNothing)
+            if (tStaticWnd.Show(ref mdDisplayData, ref ivDisplayData) && mdDisplayData != eMapDisplay.mdNormal)
             {
                 if (SimSchedulerModel.gScheduler.IsSeedingOrRecording())
                 {
@@ -242,7 +242,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
 
     public void Timer1Timer(object Sender, EventArgs e)
     {
-        if (mapDisplay == eMapDisplay.mdNothing && IsVisible)
+        if (mapDisplay == eMapDisplay.mdNormal && IsVisible)
         {
             PaintDynamic(100, true);
         }
@@ -332,7 +332,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
 
     public void ZoomWinClick(object Sender, RoutedEventArgs e)
     {
-        MapPanel1.SetLineStat(eLineStat.lsZoomWin, SimMainHelper.zeroPt);
+        MapPanel1.SetLineStat(eLineStat.lsZoomBox1, SimMainHelper.zeroPt);
     }
 
     public void FormCreate(object Sender, RoutedEventArgs e)
@@ -431,7 +431,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
 
             {
 
-                mapDisplay = eMapDisplay.mdNothing;
+                mapDisplay = eMapDisplay.mdNormal;
                 ivDisplay = -1;
                 spdDrag = false;
                 mUnusedSimtrafficFrameCanvas = new System.Windows.Controls.UserControl();

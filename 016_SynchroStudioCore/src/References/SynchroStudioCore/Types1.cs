@@ -433,9 +433,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         // routing method is kept) and the unit-tester's (pass-by kept as the development has it). Modes of their own,
         // which nothing sets.
         TIATripGenAssignOnly = 7,
-        gamUnitTester = 8,
-        // mw-sim (issue 13): SimTraffic's name of the sample mode (its title says "Sample" for a sample file)
-        VS_MODE = Sample
+        gamUnitTester = 8
     }
 
     public enum eAppVersion : int
@@ -1299,11 +1297,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
         // panning, zoom window (its first and second corner), rubber band
         rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
-        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand,
-        // mw-sim (issue 13): SimTraffic's window's names: normal, hand and dragging, zoom window (first and second
-        // corner), copy (Ctrl+C), the panel available again when the window is activated
-        ls_Normal = lsReady, lsAvailable = lsReady, ls_Hand = lsPan, ls_HandDrag = lsPanDrag,
-        ls_ZoomIn = lsZoomBox1, lsZoomWin = lsZoomBox1, ls_ZoomOut = lsZoomBox2, ls_EmptyClipboard = lsCopyMode
+        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand
     }
 
     public enum eMapColors : int
@@ -1334,9 +1328,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdFuel,
         mdQueue,
         mdBackLog,
-        mdQueueLength,
-        // mw-sim (issue 13): SimTraffic's window's names of no static MOE display (the plain map)
-        mdNothing = mdNormal, MDISPLAY_NONE = mdNormal, None = mdNormal
+        mdQueueLength
     }
     public enum eMapMode : int
     {
@@ -1356,9 +1348,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         fixed_width = msFitHorz, eScaleByPageHeight = msFitHorz,
         fixed_height = msFitVert, eScaleByPageWidth = msFitVert,
         // mw-ts (issue 12): the printing setup's names (fixed, fit width, fit height / the time-space "fit to pages")
-        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert,
-        // mw-sim (issue 13): SimTraffic's printing setup's names (a time-space plot fits the pages' width)
-        mpFixed = msFixed, mpFitWidth = msFitHorz, mpFitHeight = msFitVert, mpTimeSpaceFit = msFitHorz
+        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert
     }
 
     public enum eMapSel : int

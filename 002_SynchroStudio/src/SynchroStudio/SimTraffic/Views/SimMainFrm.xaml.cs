@@ -61,7 +61,7 @@ namespace SynchroStudio.SimTraffic.Views
                     FileTitle = FileTitle.Insert(9, "...");
                 }
 
-                if (LicensingUnit.gAppMode == eAppMode.VS_MODE &&
+                if (LicensingUnit.gAppMode == eAppMode.Sample &&
                     FrameCNet().project.mSampleFileFlag == NetworkUnitUnit.SIM_SAMPLE_FILE_FLAG)
                 {
                     Title = $"{SimNetworksModel.AppTitle} Sample - {FileTitle}";
@@ -346,7 +346,7 @@ namespace SynchroStudio.SimTraffic.Views
 
         public void UpdatePaintMap(BitmapSource veh_scene, bool clearDisplay)
         {
-            if (clearDisplay && mapDisplay != eMapDisplay.MDISPLAY_NONE) clearMapDisplay();
+            if (clearDisplay && mapDisplay != eMapDisplay.mdNormal) clearMapDisplay();
 
             mVehiclesScene = veh_scene;
             PaintMap();

@@ -145,10 +145,10 @@ namespace SynchroStudio.SimTraffic.Views
 			ColorPrint.Visibility = (bTimeSpace ? Visibility.Visible : Visibility.Hidden);
 			mapscale.Visibility = (bTimeSpace ? Visibility.Hidden : Visibility.Visible);
 			TSScale.Visibility = (bTimeSpace ? Visibility.Visible : Visibility.Hidden);
-			VFit.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == eMapScale.mpTimeSpaceFit;
-			VFixed.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == eMapScale.mpFixed;
-			VExpand.IsChecked = !((CoreNetwork)net).TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPlotDPSHT);
-			ColorPrint.IsChecked = ((CoreNetwork)net).TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsColorPlots);
+			VFit.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == eMapScale.msFitHorz;
+			VFixed.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == eMapScale.msFixed;
+			VExpand.IsChecked = !((CoreNetwork)net).TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsSquashShort);
+			ColorPrint.IsChecked = ((CoreNetwork)net).TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPrintColor);
 			Pages.Value = mPrintingSetupPrintInfo.mPagesFitOn;
 			VertScale.Decimal = ((CoreNetwork)net).MetDec();
 			VertScale.Value = ((CoreNetwork)net).mTimeSpaceVertScale;
@@ -156,9 +156,9 @@ namespace SynchroStudio.SimTraffic.Views
 			{
 				Label2.Content = "m / in";
 			}
-			SFixed.IsChecked = mPrintingSetupPrintInfo.mMapScale == eMapScale.mpFixed;
-			SWidth.IsChecked = mPrintingSetupPrintInfo.mMapScale == eMapScale.mpFitWidth;
-			SHeight.IsChecked = mPrintingSetupPrintInfo.mMapScale == eMapScale.mpFitHeight;
+			SFixed.IsChecked = mPrintingSetupPrintInfo.mMapScale == eMapScale.msFixed;
+			SWidth.IsChecked = mPrintingSetupPrintInfo.mMapScale == eMapScale.msFitHorz;
+			SHeight.IsChecked = mPrintingSetupPrintInfo.mMapScale == eMapScale.msFitVert;
 			SetScale();
 			ShowDialog();
 			if (ModalResult == TModalResult.mrOk || ModalResult == TModalResult.mrPrintPreview || ModalResult == TModalResult.mrSwitchToTS)
@@ -183,42 +183,42 @@ namespace SynchroStudio.SimTraffic.Views
 				{
 					if (VFit.IsChecked == true)
 					{
-						mPrintingSetupPrintInfo.mTimeSpaceMapScale = eMapScale.mpTimeSpaceFit;
+						mPrintingSetupPrintInfo.mTimeSpaceMapScale = eMapScale.msFitHorz;
 					}
 					else if (VFixed.IsChecked == true)
 					{
-						mPrintingSetupPrintInfo.mTimeSpaceMapScale = eMapScale.mpFixed;
+						mPrintingSetupPrintInfo.mTimeSpaceMapScale = eMapScale.msFixed;
 					}
 					mPrintingSetupPrintInfo.mPagesFitOn = Pages.Value;
 					if (VExpand.IsChecked == true)
 					{
-						((CoreNetwork)net).TSShowOptions.Exclude(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPlotDPSHT);
+						((CoreNetwork)net).TSShowOptions.Exclude(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsSquashShort);
 					}
 					else
 					{
-						((CoreNetwork)net).TSShowOptions.Include(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPlotDPSHT);
+						((CoreNetwork)net).TSShowOptions.Include(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsSquashShort);
 					}
 					if (ColorPrint.IsChecked == true)
 					{
-						((CoreNetwork)net).TSShowOptions.Include(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsColorPlots);
+						((CoreNetwork)net).TSShowOptions.Include(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPrintColor);
 					}
 					else
 					{
-						((CoreNetwork)net).TSShowOptions.Exclude(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsColorPlots);
+						((CoreNetwork)net).TSShowOptions.Exclude(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPrintColor);
 					}
 					((CoreNetwork)net).mTimeSpaceVertScale = (short)VertScale.Value;
 				}
 				else if (SHeight.IsChecked == true)
 				{
-					mPrintingSetupPrintInfo.mMapScale = eMapScale.mpFitHeight;
+					mPrintingSetupPrintInfo.mMapScale = eMapScale.msFitVert;
 				}
 				else if (SWidth.IsChecked == true)
 				{
-					mPrintingSetupPrintInfo.mMapScale = eMapScale.mpFitWidth;
+					mPrintingSetupPrintInfo.mMapScale = eMapScale.msFitHorz;
 				}
 				else if (SFixed.IsChecked == true)
 				{
-					mPrintingSetupPrintInfo.mMapScale = eMapScale.mpFixed;
+					mPrintingSetupPrintInfo.mMapScale = eMapScale.msFixed;
 				}
 				result = true;
 				mPrintingSetupPrintInfo.WriteToIni(net);

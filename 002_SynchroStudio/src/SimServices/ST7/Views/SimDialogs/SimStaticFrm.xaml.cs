@@ -27,7 +27,7 @@ public partial class TStaticWnd : Window
         MOEList.SelectedIndex = (int)md;
 
         // initialize interval combo
-        if (md == eMapDisplay.None)
+        if (md == eMapDisplay.mdNormal)
             iv = -1;
         
         this.IntervalCombo.Items.Clear();

@@ -51,35 +51,35 @@ public partial class TfrmSimStatusWnd : Window, ISimStatusView
 
     public void Button1Click(object Sender, RoutedEventArgs e)
     {
-        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.eHstIsMissing))
+        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.srNoFile))
         {
             SynchroDesktopSession.ProjectModel.ErrorLog.AddError(String.Empty, "Recording Reason: HST file not found.");
         }
-        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.eSynChanged))
+        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.srFileCheckSum))
         {
             SynchroDesktopSession.ProjectModel.ErrorLog.AddError(String.Empty, "Recording Reason: Synchro file changed after recording.");
         }
-        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.eBildNumberChanged))
+        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.srVersion))
         {
             SynchroDesktopSession.ProjectModel.ErrorLog.AddError(String.Empty, "Recording Reason: Recorded with different build number.");
         }
-        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.eNoStatInHst))
+        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.srNoStats))
         {
             SynchroDesktopSession.ProjectModel.ErrorLog.AddError(String.Empty, "Recording Reason: No statistics in history, maybe recording is partial.");
         }
-        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.ePollutedSeeding))
+        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.srSeedDirty))
         {
             SynchroDesktopSession.ProjectModel.ErrorLog.AddError(String.Empty, "Recording Reason: Dirty Seeding in history, file maybe changed.");
         }
-        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.eARMHstMissing))
+        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.sr3dSeedDirty))
         {
             SynchroDesktopSession.ProjectModel.ErrorLog.AddError(String.Empty, "Recording Reason: 3d history file is missing or old.");
         }
-        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.eSynTimingInUse))
+        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.srTimeData))
         {
             SynchroDesktopSession.ProjectModel.ErrorLog.AddError(String.Empty, "Recording Reason: simulation uses SynTimingFrm data file.");
         }
-        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.eQuickSimulation))
+        if (SimSchedulerModel.gScheduler.sdReason.Contains(sSeedReasonsEnum.srFileChanged))
         {
             SynchroDesktopSession.ProjectModel.ErrorLog.AddError(String.Empty, "Recording Reason: Synchro file changed for quick simulation.");
         }

@@ -37,7 +37,7 @@ namespace SynchroStudio.SimTraffic.Views
             switch (e.Key)
             {
                 case Key.Escape:
-                    MapPanel1.SetLineStat(eLineStat.ls_Normal, SimMainHelper.zeroPt);
+                    MapPanel1.SetLineStat(eLineStat.lsReady, SimMainHelper.zeroPt);
 
                     break;
                 case Key.F2:
@@ -88,7 +88,7 @@ namespace SynchroStudio.SimTraffic.Views
                 case Key.C:
                     if ((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
                     {
-                        MapPanel1.SetLineStat(eLineStat.ls_EmptyClipboard, SimMainHelper.zeroPt);
+                        MapPanel1.SetLineStat(eLineStat.lsCopyMode, SimMainHelper.zeroPt);
                         e.Handled = true;
                     }
 
@@ -260,13 +260,13 @@ namespace SynchroStudio.SimTraffic.Views
 
         public void HandToolClick(object Sender, RoutedEventArgs e)
         {
-            if (MapPanel1.LineStat == eLineStat.ls_Hand)
+            if (MapPanel1.LineStat == eLineStat.lsPan)
             {
-                MapPanel1.SetLineStat(eLineStat.ls_Normal, SimMainHelper.zeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsReady, SimMainHelper.zeroPt);
             }
             else
             {
-                MapPanel1.SetLineStat(eLineStat.ls_Hand, SimMainHelper.zeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsPan, SimMainHelper.zeroPt);
             }
         }
 
@@ -322,7 +322,7 @@ namespace SynchroStudio.SimTraffic.Views
             {
                 HandToolClick(Sender, null);
             }
-            else if (e == MouseButton.Left && ls == eLineStat.ls_Normal)
+            else if (e == MouseButton.Left && ls == eLineStat.lsReady)
             {
                 SimSchedulerModel.gScheduler.MouseDown(ref pt);
             }
@@ -332,7 +332,7 @@ namespace SynchroStudio.SimTraffic.Views
         {
             SimMainFrmUnit.ST7FrameWnd.SetStatus(stat, ColorExtensions.ColorToInt(clr));
 
-            if (ls == eLineStat.ls_ZoomIn || ls == eLineStat.ls_ZoomOut)
+            if (ls == eLineStat.lsZoomBox1 || ls == eLineStat.lsZoomBox2)
             {
                 dxbZoomWin.IsChecked = true;
             }
@@ -343,12 +343,12 @@ namespace SynchroStudio.SimTraffic.Views
 
             switch (ls)
             {
-                case eLineStat.ls_ZoomIn:
-                case eLineStat.ls_ZoomOut:
+                case eLineStat.lsZoomBox1:
+                case eLineStat.lsZoomBox2:
                     dxbZoomWin.IsChecked = true;
                     break;
-                case eLineStat.ls_Hand:
-                case eLineStat.ls_HandDrag:
+                case eLineStat.lsPan:
+                case eLineStat.lsPanDrag:
                     dxbHand.IsChecked = true;
                     break;
                 default:

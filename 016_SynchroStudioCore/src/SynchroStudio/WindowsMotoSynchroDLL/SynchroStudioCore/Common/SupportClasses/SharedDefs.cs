@@ -758,9 +758,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // the history file holds the link information / the statistics (THistoryManager.FlushFile keeps both)
         HIST_LINKINF = 4,
         HIST_STATS = 5,
-        // mw-sim (issue 13): SimTraffic's window's names: a history that can be replayed (it holds the link
-        // information), a full one (with its statistics); repeating and playing are states of the play loop
-        sReplayHistory = HIST_LINKINF, hmsFull = HIST_STATS, sRepeatHistory = 6, sPlayingHistory = 7
+        // mw-sim (issue 13): SimTraffic's window's states of the play loop: repeating and playing
+        sRepeatHistory = 6, sPlayingHistory = 7
     }
     #endregion
 
@@ -882,14 +881,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         srSeedDirty = 4,
         sr3dSeedDirty = 5,
         srTimeData = 6,
-        srFileChanged = 7,
-        // mw-sim (issue 13): SimTraffic's window's names: a file opened without history, a network changed since
-        sCreatedNew = srNoFile, sNetworkChanged = srFileChanged,
-        // the status window's names of the same reasons (its "Recording Reason" messages): history not found, file
-        // changed, other build, no statistics in the history, dirty seeding, 3D history missing, timing data file in use,
-        // file changed for a quick simulation
-        eHstIsMissing = srNoFile, eSynChanged = srFileCheckSum, eBildNumberChanged = srVersion, eNoStatInHst = srNoStats,
-        ePollutedSeeding = srSeedDirty, eARMHstMissing = sr3dSeedDirty, eSynTimingInUse = srTimeData, eQuickSimulation = srFileChanged
+        srFileChanged = 7
     }
     #endregion
 
@@ -932,9 +924,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         legendOff = 13,
         // mw-map (issue 14): the scale window's transit options (departures, walk, transfer, berth, aboard,
         // extended wait) and its cut labels on fixed lines
-        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20,
-        // mw-sim (issue 13): SimTraffic's printing setup's names (short phases squashed, colour plots)
-        tsPlotDPSHT = tsSquashShort, tsColorPlots = tsPrintColor
+        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20
     }
     #endregion
 
