@@ -38,7 +38,7 @@ namespace SynchroStudio.Graphics
                 return;
             }
 
-            ListNode mainStopLayer = NetManagerHelper.gNetManager.mLayers[(int)TerrainItems.MainStop];
+            ListNode mainStopLayer = NetManagerHelper.gNetManager.mLayers[(int)TerrainItems.Background];
             bool flag3 = img is SimSceneFile;
             if (flag3)
             {

@@ -8,7 +8,6 @@ namespace SynchroStudio.Graphics
     public enum TerrainItems
     {
         Background = 0,
-        MainStop = 0,
         LaneInternalLines = 4,
         LinkName = 6,
         MainStopPole = 12,
