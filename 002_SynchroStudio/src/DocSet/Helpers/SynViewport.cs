@@ -19,6 +19,8 @@ namespace SynchroStudio.Synchro.Views
 		public SynViewportFrm()
 		{
 			InitializeComponent();
+			MapPanel.OnFindExts = MapPanelFindExts;
+			MapPanel.OnZoomMap = MapPanelZoomMap;
 		}
 
 		public void MapPanelFindExts(object Sender, ref RectInfo r, ref int unView)

@@ -38,6 +38,10 @@ namespace SynchroStudio.Synchro.Views
 		public SynBitmapFrm()
 		{
 			this.InitializeComponent();
+			MapPanel1.OnFindExts = MapPanel1FindExts;
+			MapPanel1.OnZoomMap = MapPanel1ZoomMap;
+			MapPanel1.OnSetStatus = MapPanel1SetStatus;
+			MapPanel1.OnMapMouseDown = MapPanel1MouseDown;
 		}
 
 		public void MapPanel1FindExts(object Sender, ref RectInfo r, ref int unView)

@@ -21,7 +21,18 @@ namespace SynchroStudio.Common.SupportClasses
     // gnet-node: the view moved at the same scale by (aDx, aDy) pixels (MapPanel6.TNetworkPanningEvent of the older design).
     public delegate void TNetworkPanningEvent(object aSender, int aDx, int aDy);
 
-    public class TMapPanel6 : Canvas
+    // h-maps (issue 14): the panel's mouse events to its owner (the Delphi panel's OnMouseDown, OnLineStatus,
+    // OnXORHighlights, OnRubber, OnSetStatus, OnShowCoords, OnHotSpot, as the map, anchor, bitmap and viewport windows
+    // write their handlers): world points in network units, devPt in the panel's pixels.
+    public delegate void TMapMouseDownEvent(object Sender, eLineStat ls, MouseButton Button, PointInfo pt, Point devPt);
+    public delegate void TLineStatusEvent(object Sender, WorldInfo wi, eLineStat ls, LineInfo li);
+    public delegate void TXORHighlightsEvent(object Sender, WorldInfo wi, eLineStat ls, LineInfo liAdding);
+    public delegate void TOnRubberEvent(object Sender, LineInfo liAdding);
+    public delegate void TSetStatusEvent(object Sender, eLineStat ls, string stat, Color clr, bool bSetStat);
+    public delegate void TShowCoordsEvent(object Sender, PointInfo pt);
+    public delegate void THotSpotEvent(object Sender, PointInfo pt, ref eLineStat ls, bool bOff, ref string stat);
+
+    public partial class TMapPanel6 : Canvas
     {
         public const int MIN_SCLE = 1;
         public const int MAX_SCLE = 1000000;
@@ -234,10 +245,12 @@ namespace SynchroStudio.Common.SupportClasses
 
         public void SetLineStat(eLineStat aStat, PointInfo pt)
         {
+            bool wasDragging = IsDragState(LineStat);
             LineStat = aStat;
             mLineStart = pt;
             Cursor = aStat == eLineStat.lsPan || aStat == eLineStat.lsPanDrag ? Cursors.Hand
                 : aStat == eLineStat.lsReady ? null : Cursors.Cross;
+            LineStatChanged(wasDragging);
         }
 
         // The rubber-band line of an edit (add link, move node) drawn over the map; wid is the line's width in world

@@ -11,6 +11,21 @@ namespace SynchroStudio.Synchro.Views
 {
     public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
     {
+        // h-maps: the panel's events to the window's handlers (the Delphi form's panel events), set by the constructor.
+        private void ConnectMapPanel()
+        {
+            MapPanel1.OnFindExts = MapPanel1FindExts;
+            MapPanel1.OnZoomMap = MapPanel1ZoomMap;
+            MapPanel1.OnMapMouseDown = MapPanel1MouseDown;
+            MapPanel1.OnLineStatus = MapPanel1LineStatus;
+            MapPanel1.OnXORHighlights = MapPanel1XORHighLights;
+            MapPanel1.OnRubber = MapPanel1Rubber;
+            MapPanel1.OnSetStatus = MapPanel1SetStatus;
+            MapPanel1.OnShowCoords = MapPanel1ShowCoords;
+            MapPanel1.OnCheckHotSpot = MapPanel1CheckHotSpot;
+            MapPanel1.OnMapDblClick = Image1DblClick;
+        }
+
         // The main window's multiple selection becomes the map's (highlighted as a multi-selection).
         public void SetIMulti(TIntegerValuesList aNodeIds)
         {

@@ -110,6 +110,7 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
         }
 
         MapPanel1.OnNetworkPanning = MapPanel1NetworkPanning;
+        ConnectMapPanel();
     }
 
     private void MapUnloaded(object sender, EventArgs e)

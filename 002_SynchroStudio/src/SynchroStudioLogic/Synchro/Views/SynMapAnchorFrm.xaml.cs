@@ -30,6 +30,10 @@ namespace SynchroStudio.Synchro.Views
         public SynMapAnchorFrm()
         {
             InitializeComponent();
+            MapPanel1.OnFindExts = MapPanel1FindExts;
+            MapPanel1.OnZoomMap = MapPanel1ZoomMap;
+            MapPanel1.OnSetStatus = MapPanel1SetStatus;
+            MapPanel1.OnMapMouseDown = MapPanel1MouseDown;
         }
 
         public void MapPanel1FindExts(object Sender, ref RectInfo r, ref int unView)
