@@ -27,6 +27,20 @@ namespace SynchroStudioTests.Maps
         }
 
         [Fact]
+        public void GetDistanceToAnchor_TakesALatLonBackToTheNetworkPoint()
+        {
+            // the way back, as TfrmBing places a tile's corner: km north and west of the anchor, then decimeters
+            TAnchorPoint anchor = new TAnchorPoint(2000, 3000, 39.6746586193304, -105.05156993866);
+            LatLon point = TGeoMath.DestLatLon(At(anchor.Latitude, anchor.Longitude), anchor.X, anchor.Y, -5000, 9000, TMeasureUnit.muMetricDm);
+
+            double latDist = 0, lonDist = 0;
+            GrapHelpUnitUnit.GetDistanceToAnchor(point, At(anchor.Latitude, anchor.Longitude), ref latDist, ref lonDist);
+
+            Assert.Equal(-5000, anchor.X - lonDist * 1000 * 10, 0);
+            Assert.Equal(9000, anchor.Y + latDist * 1000 * 10, 0);
+        }
+
+        [Fact]
         public void DestLatLon_GivesTheSamePlaceAfterTheAnchorIsConvertedToMetric()
         {
             TAnchorPoint anchor = new TAnchorPoint(1000, -500, 51.5, -0.12);

@@ -16,7 +16,6 @@ using DevExpress.Xpf.Map;
 
 using Newtonsoft.Json.Linq;
 
-using static linecalc6.linecalc6Unit;
 
 namespace LiveBackgroundControl
 {
