@@ -138,7 +138,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 result = true;
                 GetNet().SaveCommonSettings();
-                GetNet().AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum._NChg_NetworkState_));
+                GetNet().AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS));
                 GetNet().EndTrans();
             }
             Close();

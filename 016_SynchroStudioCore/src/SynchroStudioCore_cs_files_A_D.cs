@@ -220,10 +220,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         NODE_CHANGE_PED,
         NODE_CHANGE_BICYCLE,
         NODE_DATA_IS_CHANGED,
-        // mw-map (issue 14): the map window's names of the node changes it redraws for
-        DispPointInserted = dirMapView, DispPointChanged = dirMapView, Coordinates = dirMapView, NetNode = dirNewInt,
-        NodeNumber = dirNewInt, LGDtoYLD = dirSigning, Signal = dirTiming, UseDefaultNode = dirLoad,
-        CriticalLeftTurnStreet = dirPhase, PedStreet = NODE_CHANGE_PED, EffWidth = dirTrivial,
         // mw-tools (issue 20): the time-cluster window's colour of a signal is a change of the map's view
         SignalColors = dirMapView
     }

@@ -21,16 +21,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         NET_DONT_SET_DIRTY,
         NET_CHANGED_ACTIVE_SCENARIO,
         NET_CHANGED_SCENARIO_HEADER,
-        // mw-map (issue 14): the map window pieces' names of the changes they redraw for
-        New = NET_CHANGED_NEW_OR_OLD, Loaded = NET_CHANGED_NEW_OR_OLD, eAllNetworkData = NET_CHANGED_NEW_OR_OLD,
-        NetworkDataChange = NET_CHANGED_NEW_OR_OLD, LoadedScenarioOnly = NET_CHANGED_ACTIVE_SCENARIO,
-        CloneScenraio = NET_CHANGED_SCENARIO_HEADER, MergeScenarios = NET_CHANGED_SCENARIO_HEADER,
-        ScenarioDataChangeRun = NET_CHANGED_SCENARIO_HEADER, UpdatedTablePosition = NET_CHANGED_ZOOM,
-        MapVisible = NET_CHANGED_MAP_SETTINGS, eNetworkChange_AppOptions = NET_CHANGED_NET_SETTINGS,
-        _NChg_NetworkState_ = NET_CHANGED_NET_SETTINGS, eNetworkChange_BackObjects = NET_CHANGED_BMP,
-        msAddTrafficControl = NET_CHANGED_NEW_OR_OLD, msInsertTrafficControl = NET_CHANGED_NEW_OR_OLD,
-        msChangeTrafficControl = NET_CHANGED_DELETED_NODE, msDeleteTrafficControl = NET_CHANGED_DELETED_NODE,
-        NetworkGeometryChange = NET_CHANGED_DELETED_NODE, PhasingTimingChange = NET_CHANGED_DET_TEMP,
         // The main window's names of the network changes it reacts to.
         Grouping = NET_CHANGED_MAP_SETTINGS, changed_RedundantNodes = NET_CHANGED_DELETED_NODE,
         changed_AlteredNetwork = NET_CHANGED_NEW_OR_OLD, reset_signalgroups = NET_CHANGED_SCENARIO_HEADER,

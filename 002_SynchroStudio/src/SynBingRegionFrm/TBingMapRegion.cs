@@ -1,6 +1,6 @@
-using linecalc6;
+using SIM_LatLon = SynchroStudioCore.Common.SupportClasses.LatLon;
 
-namespace SynBingRegionFrm
+namespace SynchroStudio.Synchro.Views
 {
     public struct TBingMapRegion
     {

@@ -97,15 +97,15 @@ namespace SynchroStudio.Synchro.Views
 		
 		public void sbHandClick(object Sender, RoutedEventArgs e)
 		{
-			if (MapPanel.LineStat == eLineStat.mstPan)
+			if (MapPanel.LineStat == eLineStat.lsPan)
 			{
 				// Became a pointer
-				MapPanel.SetLineStat(eLineStat.mstIdle, SynViewportFrmUnit.zeroPt);
+				MapPanel.SetLineStat(eLineStat.lsReady, SynViewportFrmUnit.zeroPt);
 			}
 			else
 			{
 				// Became a hand
-				MapPanel.SetLineStat(eLineStat.mstPan, SynViewportFrmUnit.zeroPt);
+				MapPanel.SetLineStat(eLineStat.lsPan, SynViewportFrmUnit.zeroPt);
 			}
 			
 		}
@@ -117,7 +117,7 @@ namespace SynchroStudio.Synchro.Views
 		
 		public void sbZoomWinClick(object Sender, RoutedEventArgs e)
 		{
-			MapPanel.SetLineStat(eLineStat.mstZoomWin, SynViewportFrmUnit.zeroPt);
+			MapPanel.SetLineStat(eLineStat.lsZoomBox1, SynViewportFrmUnit.zeroPt);
 		}
 		
 		public void sbZoomScaleClick(object Sender, RoutedEventArgs e)

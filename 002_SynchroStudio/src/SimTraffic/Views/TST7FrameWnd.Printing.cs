@@ -140,7 +140,7 @@ namespace SynchroStudio.SimTraffic.Views
                 string fileName = net.project.FileName;
                 output_canvas.PaintBackObjList(net.project.mNetBackObjList, wi, net.mIsMetric,
                     string.IsNullOrEmpty(fileName) ? string.Empty : Path.GetDirectoryName(fileName) + "\\",
-                    net.project.BackgroundMapType == eBackgroundMapType.eLive,
+                    net.project.BackgroundMapType == eBackgroundMapType.bmtLive,
                     NetManagerHelper.gNetManager.mNetTerrainBitmapVisible, ref mIsUsingBing,
                     SynchroDesktopSession.ProjectModel.BackObjectsManager as WPFBackObjectsManager);
                 mSchedulerScene?.PaintScene(wi, output_canvas, 13, Colors.Transparent);

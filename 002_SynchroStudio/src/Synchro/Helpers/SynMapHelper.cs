@@ -23,21 +23,21 @@ namespace SynchroStudio.Synchro.Helpers
             if (fOptions.ShowDialog().GetValueOrDefault())
             {
                 var eMergeOptions = new SetOf<sMergeOptionsEnum>(
-                                            sMergeOptionsEnum.moLocationData,
-                                            sMergeOptionsEnum.moOutsideData);
+                                            sMergeOptionsEnum.moByID,
+                                            sMergeOptionsEnum.moByID);
                 if (fOptions.IsLanes)
                 {
-                    eMergeOptions += new SetOf<sMergeOptionsEnum>(sMergeOptionsEnum.moNodeApproachData);
+                    eMergeOptions += new SetOf<sMergeOptionsEnum>(sMergeOptionsEnum.moLane);
                 }
 
                 if (fOptions.IsVolumes)
                 {
-                    eMergeOptions += new SetOf<sMergeOptionsEnum>(sMergeOptionsEnum.moNodeVolumeData);
+                    eMergeOptions += new SetOf<sMergeOptionsEnum>(sMergeOptionsEnum.moVolume);
                 }
 
                 if (fOptions.IsTimings)
                 {
-                    eMergeOptions += new SetOf<sMergeOptionsEnum>(sMergeOptionsEnum.moNodePhasingData);
+                    eMergeOptions += new SetOf<sMergeOptionsEnum>(sMergeOptionsEnum.moTiming);
                 }
 
                 var tmpNodeIlst = new TIntegerValuesList();

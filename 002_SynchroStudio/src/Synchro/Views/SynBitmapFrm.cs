@@ -144,7 +144,7 @@ namespace SynchroStudio.Synchro.Views
 
 		public void ZoomWinClick(object Sender, RoutedEventArgs e)
 		{
-			MapPanel1.SetLineStat(eLineStat.zoom_win, SynBitmapFrmUnit.zeroPt);
+			MapPanel1.SetLineStat(eLineStat.lsZoomBox1, SynBitmapFrmUnit.zeroPt);
 		}
 
 		public void ZoomScaleClick(object Sender, RoutedEventArgs e)
@@ -186,13 +186,13 @@ namespace SynchroStudio.Synchro.Views
 		{
 			switch (ls)
 			{
-				case eLineStat.pan_just_statusbar: 
-				case eLineStat.zoom_win:
+				case eLineStat.lsZoomBox2: 
+				case eLineStat.lsZoomBox1:
 					ZoomWin.IsChecked = true;
 					return;
 
-				case eLineStat.zoom_just_pan:
-				case eLineStat.zoom_just_pan_statusbar:
+				case eLineStat.lsPan:
+				case eLineStat.lsPanDrag:
 					HandTool.IsChecked = true;
 					return;
 
@@ -207,7 +207,7 @@ namespace SynchroStudio.Synchro.Views
 		{
 			Panel1.Content = "Select basepoint on Synchro network.";
 			ShowSynchro();
-			mode = eMode.mode_SelNetworkPoint;
+			mode = eMode.mtWBase;
 		}
 
 		public void Button2Click(object Sender, RoutedEventArgs e)
@@ -215,7 +215,7 @@ namespace SynchroStudio.Synchro.Views
 			Panel1.Content = "Select basepoint on Bitmap.";
 
 			ShowBitmap();
-			mode = eMode.mode_SelBitmapPoint;
+			mode = eMode.mtBBase;
 		}
 
 		public void MapPanel1MouseDown(object Sender, eLineStat ls, MouseButton Button, PointInfo pt, System.Windows.Point devPt)
@@ -235,30 +235,30 @@ namespace SynchroStudio.Synchro.Views
 
 			switch (mode)
 			{
-				case eMode.mode_SelNetworkPoint:
+				case eMode.mtWBase:
 					mWorldXEdit.Value = pt.x * 10;
 					mWorldYEdit.Value = pt.y * 10;
 					break;
 
-				case eMode.mode_SelBitmapPoint:
+				case eMode.mtBBase:
 					mBitmapXEdit.Value = pt.x;
 					mBitmapYEdit.Value = pt.y;
 					break;
 
-				case eMode.mode_SelBitmapPt1:
+				case eMode.mtBLength1:
 					pnt1 = pt;
 					Panel1.Content = "Select point 2 of 2.";
-					mode = eMode.mode_SelBitmapPt2;
+					mode = eMode.mtBLength2;
 					break;
 
-				case eMode.mode_SelNetworkPt1:
+				case eMode.mtWLength1:
 					pnt1 = pt;
 					Panel1.Content = "Select point 2 of 2.";
 
-					mode = eMode.mode_SelNetworkPt2;
+					mode = eMode.mtWLength2;
 					break;
 
-				case eMode.mode_SelBitmapPt2:
+				case eMode.mtBLength2:
 					dx = Math.Abs(pt.x - pnt1.x);
 					dy = Math.Abs(pt.y - pnt1.y);
 
@@ -274,10 +274,10 @@ namespace SynchroStudio.Synchro.Views
 					mScalePixelsEdit.Value = (int)Math.Round(pixels, MidpointRounding.ToEven);
 
 					Panel1.Content = string.Empty;
-					mode = eMode.mode_No;
+					mode = eMode.mtNone;
 					break;
 
-				case eMode.mode_SelNetworkPt2:
+				case eMode.mtWLength2:
 					dx = Math.Abs(pt.x - pnt1.x);
 					dy = Math.Abs(pt.y - pnt1.y);
 
@@ -293,7 +293,7 @@ namespace SynchroStudio.Synchro.Views
 					mScaleFeetEdit.Value = (int)Math.Round(pixels * 10, MidpointRounding.ToEven);
 
 					Panel1.Content = string.Empty;
-					mode = eMode.mode_No;
+					mode = eMode.mtNone;
 					break;
 			}
 
@@ -306,7 +306,7 @@ namespace SynchroStudio.Synchro.Views
 				case Key.C:
 					if ((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
 					{
-						MapPanel1.SetLineStat(eLineStat.pan, SynBitmapFrmUnit.zeroPt);
+						MapPanel1.SetLineStat(eLineStat.lsCopyMode, SynBitmapFrmUnit.zeroPt);
 					}
 					break;
 
@@ -331,7 +331,7 @@ namespace SynchroStudio.Synchro.Views
 			Panel1.Content = "Select point 1 of 2.";
 
 			ShowSynchro();
-			mode = eMode.mode_SelNetworkPt1;
+			mode = eMode.mtWLength1;
 
 		}
 
@@ -340,20 +340,20 @@ namespace SynchroStudio.Synchro.Views
 			Panel1.Content = "Select point 1 of 2.";
 
 			ShowBitmap();
-			mode = eMode.mode_SelBitmapPt1;
+			mode = eMode.mtBLength1;
 
 		}
 
 		public void HandToolClick(object Sender, RoutedEventArgs e)
 		{
 
-			if (MapPanel1.LineStat == eLineStat.zoom_just_pan)
+			if (MapPanel1.LineStat == eLineStat.lsPan)
 			{
-				MapPanel1.SetLineStat(eLineStat.none, SynBitmapFrmUnit.zeroPt);
+				MapPanel1.SetLineStat(eLineStat.lsReady, SynBitmapFrmUnit.zeroPt);
 			}
 			else
 			{
-				MapPanel1.SetLineStat(eLineStat.zoom_just_pan, SynBitmapFrmUnit.zeroPt);
+				MapPanel1.SetLineStat(eLineStat.lsPan, SynBitmapFrmUnit.zeroPt);
 			}
 
 		}

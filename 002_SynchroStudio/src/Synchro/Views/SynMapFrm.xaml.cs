@@ -74,12 +74,12 @@ namespace SynchroStudio.Synchro.Views
                     tripInfo = null;
                 } else if ((object)Sender == SynMainFrmModel.frmSynchroMain.dxbLinkName)
                 {
-                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildLinksIntInfo, SelectedNodeID, mSelectedApproachId, true, TFormView.fFormFrame);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildLinksIntInfo, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
                 } else
                 {
                     switch (mapSel)
                     {
-                        case eMapSel.signallane:
+                        case eMapSel.msDetector:
                             if (rowSel > 0)
                             {
                                 SynMainFrmModel.frmSynchroMain.DoSetCurrentCell(mSelectedApproachId, (byte)fSel, 12 + (rowSel * 5), false);
@@ -87,16 +87,16 @@ namespace SynchroStudio.Synchro.Views
                             {
                                 SynMainFrmModel.frmSynchroMain.DoSetCurrentCell(mSelectedApproachId, (byte)fSel, 10 + (rowSel * 5), false);
                             }
-                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildVIEWER, SelectedNodeID, mSelectedApproachId, true, TFormView.fFormFrame);
+                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildVIEWER, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
                             break;
-                        case eMapSel.signalsign:
-                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildDisplay, SelectedNodeID, mSelectedApproachId, true, TFormView.fFormFrame);
+                        case eMapSel.msSignal:
+                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildDisplay, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
                             break;
-                        case eMapSel.diagram:
+                        case eMapSel.msDiagram:
                             this.DiagramSelect();
                             break;
                         default:
-                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), SelectedNodeID, mSelectedApproachId, true, TFormView.fFormFrame);
+                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
                             break;
                     }
                 }
@@ -124,7 +124,7 @@ namespace SynchroStudio.Synchro.Views
             int len;
             int angle;
 
-            if (ls != eLineStat.lnLINE)
+            if (ls != eLineStat.lsAddLink2)
             {
                 return;
             }
@@ -163,32 +163,32 @@ namespace SynchroStudio.Synchro.Views
             PointInfo[] pExt = new PointInfo[4];
             try
             {
-                if (LineStat == eLineStat.START || LineStat == eLineStat.lnVOLDIAGRAM)
+                if (LineStat == eLineStat.lsReady || LineStat == eLineStat.lsHotSpot)
                 {
                     if (this.bAddToViewport)
                     {
                         if (Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.lnADD_PREVENT_INERSECT, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsRubberBand2, pt);
                         } else
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.lnADD_ALLOW_INERSECT, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsRubberBand, pt);
                         }
                     } else
                     {
                         bFound = false;
 
-                        if (mapSel == eMapSel.approch && Button == MouseButton.Left)
+                        if (mapSel == eMapSel.msLink && Button == MouseButton.Left)
                         {
                             GetCurvePoints(ref pExt, ref isEndPoint);
                             inters = ((CoreNetwork)this.GetNet()).mInrtersectionRadius;
                             if (Math.Abs(pt.x - pExt[1].x) < inters && Math.Abs(pt.y - pExt[1].y) < inters)
                             {
-                                this.MapPanel1.SetLineStat(eLineStat.lnSTART_CURVE, pExt[1]);
+                                this.MapPanel1.SetLineStat(eLineStat.lsSetCurve1, pExt[1]);
                                 bFound = true;
                             } else if (Math.Abs(pt.x - pExt[2].x) < inters && Math.Abs(pt.y - pExt[2].y) < inters)
                             {
-                                this.MapPanel1.SetLineStat(eLineStat.lnEND_CURVE, pExt[2]);
+                                this.MapPanel1.SetLineStat(eLineStat.lsSetCurve2, pExt[2]);
                                 bFound = true;
                             }
                         }
@@ -210,10 +210,10 @@ namespace SynchroStudio.Synchro.Views
                                     this.DiagramSelect();
                                 } else
                                 {
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, SelectedNodeID, 0, true, TFormView.fFormFrame);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, SelectedNodeID, 0, true, TFormView.fvUseCurrent);
                                     mSelectedApproachId = iApproachId;
                                 }
-                                this.mapSel = eMapSel.diagram;
+                                this.mapSel = eMapSel.msDiagram;
                                 this.PaintHighlightsAndFinishDraw();
                             } else if (NetManagerHelper.gNetManager.PointOnSignal(pSel, ref iNodeSel, ref iApproachId))
                             {
@@ -221,13 +221,13 @@ namespace SynchroStudio.Synchro.Views
                                 mSelectedApproachId = iApproachId;
                                 if (!(CurFormID == eChildWindow.fChildNodeInfo || CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames))
                                 {
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildDisplay, iNodeSel, iApproachId, true, TFormView.fFormFrame);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildDisplay, iNodeSel, iApproachId, true, TFormView.fvUseCurrent);
                                 } else
                                 {
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, SelectedNodeID, 0, true, TFormView.fFormFrame);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, SelectedNodeID, 0, true, TFormView.fvUseCurrent);
                                     mSelectedApproachId = iApproachId;
                                 }
-                                this.mapSel = eMapSel.signalsign;
+                                this.mapSel = eMapSel.msSignal;
                                 this.PaintHighlightsAndFinishDraw();
                             } else if (NetManagerHelper.gNetManager.PointOnDetector(pSel, ref iNodeSel, ref iApproachId, ref signallane, ref rowsel, ref dir))
                             {
@@ -245,13 +245,13 @@ namespace SynchroStudio.Synchro.Views
                                     {
                                         SynMainFrmModel.frmSynchroMain.DoSetCurrentCell(iApproachId, (byte)fSel, 10 + (this.rowSel * 5), false);
                                     }
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildVIEWER, iNodeSel, iApproachId, true, TFormView.fFormFrame);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildVIEWER, iNodeSel, iApproachId, true, TFormView.fvUseCurrent);
                                 } else
                                 {
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, SelectedNodeID, 0, true, TFormView.fFormFrame);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, SelectedNodeID, 0, true, TFormView.fvUseCurrent);
                                     mSelectedApproachId = iApproachId;
                                 }
-                                this.mapSel = eMapSel.signallane;
+                                this.mapSel = eMapSel.msDetector;
                                 this.PaintHighlightsAndFinishDraw();
                             } else
                             {
@@ -261,31 +261,31 @@ namespace SynchroStudio.Synchro.Views
                                     if (Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
                                     {
                                         SynMainFrmModel.frmSynchroMain.DoToggleInt(iNodeSel);
-                                    } else if (mapSel != eMapSel.multisel || imultiSels.IntegerValueListIndex(iNodeSel) < 0)
+                                    } else if (mapSel != eMapSel.msMulti || imultiSels.IntegerValueListIndex(iNodeSel) < 0)
                                     {
                                         if (CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames)
                                         {
                                             SynMainFrmModel.frmSynchroMain.DoUpdateMapNodeApproach(iNodeSel, 0);
                                         } else if (CurFormID == eChildWindow.fChildNodeInfo)
                                         {
-                                            mapSel = eMapSel.node;
-                                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, iNodeSel, 0, true, TFormView.fFormFrame);
+                                            mapSel = eMapSel.msNode;
+                                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, iNodeSel, 0, true, TFormView.fvUseCurrent);
                                         } else
                                         {
-                                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildIntSummary, iNodeSel, 0, true, TFormView.fFormFrame);
+                                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildIntSummary, iNodeSel, 0, true, TFormView.fvUseCurrent);
                                         }
                                     }
                                 } else if (GetNet().IsPointOnLink(pt, ref inersect, ref iApproachId, ref pSel))
                                 {
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(CurFormID, inersect, iApproachId, true, TFormView.fFormFrame);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(CurFormID, inersect, iApproachId, true, TFormView.fvUseCurrent);
                                 } else if (Button == MouseButton.Left)
                                 {
                                     if (Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
                                     {
-                                        this.MapPanel1.SetLineStat(eLineStat.lnADD_PREVENT_INERSECT, pt);
+                                        this.MapPanel1.SetLineStat(eLineStat.lsRubberBand2, pt);
                                     } else
                                     {
-                                        this.MapPanel1.SetLineStat(eLineStat.lnADD_ALLOW_INERSECT, pt);
+                                        this.MapPanel1.SetLineStat(eLineStat.lsRubberBand, pt);
                                     }
 
                                 }
@@ -299,7 +299,7 @@ namespace SynchroStudio.Synchro.Views
                         pMouse = this.MapPanel1.DPIPointToScreen(cPt, VisualTreeHelper.GetDpi(this.NodePopup));
                         switch (mapSel)
                         {
-                            case eMapSel.node:
+                            case eMapSel.msNode:
                                 var ifInter = ((CoreNetwork)GetNet()).NetNode(SelectedNodeID).IsIntersection() ? Visibility.Visible : Visibility.Collapsed;
                                 if (ifInter == Visibility.Visible && ((CoreNetwork)GetNet()).NetNode(SelectedNodeID) is CoreUnsig)
                                 {
@@ -327,10 +327,10 @@ namespace SynchroStudio.Synchro.Views
                                 this.NodePopup.VerticalOffset = pMouse.Y;
                                 this.NodePopup.IsOpen = true;
                                 break;
-                            case eMapSel.approch:
-                            case eMapSel.signalsign:
-                            case eMapSel.signallane:
-                            case eMapSel.diagram:
+                            case eMapSel.msLink:
+                            case eMapSel.msSignal:
+                            case eMapSel.msDetector:
+                            case eMapSel.msDiagram:
                                 this.TimeSpace2.Visibility = Visibility.Visible;
                                 this.RemoveCurvature1.Visibility = Visibility.Visible;
                                 if (((CoreNetwork)GetNet()).NetNode(SelectedNodeID).GetApproach(mSelectedApproachId).mApproachIsCurved == true)
@@ -363,7 +363,7 @@ namespace SynchroStudio.Synchro.Views
                                 this.LinkPopup.VerticalOffset = pMouse.Y;
                                 this.LinkPopup.IsOpen = true;
                                 break;
-                            case eMapSel.multisel:
+                            case eMapSel.msMulti:
                                 this.Lanes1.Visibility = Visibility.Collapsed;
                                 this.Volumes1.Visibility = Visibility.Collapsed;
                                 this.Timings1.Visibility = Visibility.Collapsed;
@@ -378,8 +378,8 @@ namespace SynchroStudio.Synchro.Views
                                 this.NodePopup.VerticalOffset = pMouse.Y;
                                 this.NodePopup.IsOpen = true;
                                 break;
-                            case eMapSel.empty:
-                                if (LineStat == eLineStat.START)
+                            case eMapSel.msNone:
+                                if (LineStat == eLineStat.lsReady)
                                 {
                                     HandToolClick(Sender);
                                 }
@@ -396,23 +396,23 @@ namespace SynchroStudio.Synchro.Views
 
                 switch (LineStat)
                 {
-                    case eLineStat.lnADD_LINK:
-                    case eLineStat.lnADD_LINK_PREVENT:
+                    case eLineStat.lsAddLink:
+                    case eLineStat.lsAddLinkb:
                         if (CommonLicensingUnit.NotAllowedForLightMessage(true))
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                             return;
                         }
                         this.AdjustPoint(ref pt);
 
                         this.liAdd.x1 = pt.x;
                         this.liAdd.y1 = pt.y;
-                        this.MapPanel1.SetLineStat(eLineStat.lnLINE, pt);
+                        this.MapPanel1.SetLineStat(eLineStat.lsAddLink2, pt);
                         break;
-                    case eLineStat.lnLINE:
+                    case eLineStat.lsAddLink2:
                         if (CommonLicensingUnit.NotAllowedForLightMessage(true))
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                             return;
                         }
                         this.AdjustPoint(ref pt);
@@ -420,60 +420,60 @@ namespace SynchroStudio.Synchro.Views
                         this.liAdd.x2 = pt.x;
                         this.liAdd.y2 = pt.y;
                         linecalc6Unit.CalcLineInfo(ref this.liAdd);
-                        this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                        this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                         if (this.liAdd.length >= ((CoreNetwork)this.GetNet()).mInrtersectionRadius * 3 / 2)
                         {
                             this.GetNet().AddLine(this.liAdd, Keyboard.Modifiers.HasFlag(ModifierKeys.Control));
                         }
                         break;
-                    case eLineStat.lnMOVEINTERSECTPROPORTIONALLY:
-                    case eLineStat.lnMOVEINTERSECT:
+                    case eLineStat.lsMove1b:
+                    case eLineStat.lsMove1:
                         if (CommonLicensingUnit.NotAllowedForLightMessage(true))
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                             return;
                         }
                         iNodeSel = GetNet().NodeInPoint(pt);
                         if (iNodeSel > 0)
                         {
                             this.mMoveNodeId = iNodeSel;
-                            this.MapPanel1.SetLineStat(eLineStat.lnMOVE_NODE, ((CoreNetwork)GetNet()).NetNode(iNodeSel)
+                            this.MapPanel1.SetLineStat(eLineStat.lsMove2, ((CoreNetwork)GetNet()).NetNode(iNodeSel)
                                                                                 .mCNodePoint);
                         } else
                         {
                             SystemSounds.Beep.Play();
                         }
                         break;
-                    case eLineStat.lnMOVE_NODE:
+                    case eLineStat.lsMove2:
                         if (CommonLicensingUnit.NotAllowedForLightMessage(true))
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                             return;
                         }
-                        this.MapPanel1.SetLineStat(eLineStat.START, pt);
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, 0, 0, true, TFormView.fFormFrame);
+                        this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, 0, 0, true, TFormView.fvUseCurrent);
                         this.GetNet().MoveNetworkNode(this.mMoveNodeId, pt);
                         break;
-                    case eLineStat.lnMoveStreetName:
+                    case eLineStat.lsMoveStreetName:
                         if (CommonLicensingUnit.NotAllowedForLightMessage(true))
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                             return;
                         }
-                        this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                        this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                         this.mInDragStreetNameMode = false;
                         ((CoreNetwork)this.GetNet()).BeginTrans(true);
 
                         NetManagerHelper.gNetManager.SetLinkNameRelStation(SelectedNodeID, mSelectedApproachId, this.mNewNameRelStation);
                         ((CoreNetwork)this.GetNet()).EndTrans(new SetOf<EFlagsEnum>());
                         break;
-                    case eLineStat.lnMoveVolDiagram:
+                    case eLineStat.lsMoveVolDiagram:
                         if (CommonLicensingUnit.NotAllowedForLightMessage(true))
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                             return;
                         }
-                        this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                        this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                         this.mInDragVolDiagramMode = false;
                         ((CoreNetwork)this.GetNet()).BeginTrans(true);
 
@@ -482,10 +482,10 @@ namespace SynchroStudio.Synchro.Views
 
                         ((CoreNetwork)GetNet()).EndTrans(new SetOf<EFlagsEnum>());
                         break;
-                    case eLineStat.lnADD:
+                    case eLineStat.lsAddInt:
                         if (CommonLicensingUnit.NotAllowedForLightMessage(true))
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                             return;
                         }
                         this.AdjustPoint(ref pt);
@@ -495,28 +495,28 @@ namespace SynchroStudio.Synchro.Views
                             GetNet().CreateNodeInPoint(pt, false);
                         }
 
-                        this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                        this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                         break;
-                    case eLineStat.Measure:
+                    case eLineStat.lsTrans1:
                         if (CommonLicensingUnit.NotAllowedForLightMessage(true))
                         {
-                            this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                            this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                             return;
                         }
                         this.AdjustPoint(ref pt);
                         vFormView.Show(this.GetNet(), this, ref pt);
-                        this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                        this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                         break;
-                    case eLineStat.lnSTART_CURVE:
-                    case eLineStat.lnEND_CURVE:
-                        this.MapPanel1.SetLineStat(eLineStat.START, pt);
+                    case eLineStat.lsSetCurve1:
+                    case eLineStat.lsSetCurve2:
+                        this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
                         iNodeSel = (int)this.SelectedNodeID;
                         iApproachId = (int)this.mSelectedApproachId;
                         inters = ((CoreNetwork)GetNet()).NetNode(SelectedNodeID).GetAdjacentNodeId(iApproachId);
                         SynMainFrmModel.frmSynchroMain.DoFrameSaveData();
-                        ((CoreNetwork)GetNet()).NetNode(SelectedNodeID).GetApproach(mSelectedApproachId).SetCurvePoint(pt, LineStat == eLineStat.lnEND_CURVE);
+                        ((CoreNetwork)GetNet()).NetNode(SelectedNodeID).GetApproach(mSelectedApproachId).SetCurvePoint(pt, LineStat == eLineStat.lsSetCurve2);
                         iApproachId = ((CoreNetwork)GetNet()).NetNode(iNodeSel).FindApproachIdFromNode(inters);
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), (int)iNodeSel, (int)iApproachId, true, TFormView.fFormFrame);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), (int)iNodeSel, (int)iApproachId, true, TFormView.fvUseCurrent);
                         break;
                 }
 
@@ -538,21 +538,21 @@ namespace SynchroStudio.Synchro.Views
                 PaintHighlightsWithoutMapPanelUpdate(wi);
                 switch (ls)
                 {
-                    case eLineStat.lnLINE:
+                    case eLineStat.lsAddLink2:
                         this.DrawLineXOR2(wi, liAdding, false);
                         break;
-                    case eLineStat.lnMOVE_NODE:
+                    case eLineStat.lsMove2:
                         this.DrawMoveLinesXOR2(wi, liAdding);
                         break;
 
-                    case eLineStat.lnSTART_CURVE:
-                    case eLineStat.lnEND_CURVE:
-                        this.XORLineCurve(wi, liAdding, ls == eLineStat.lnEND_CURVE);
+                    case eLineStat.lsSetCurve1:
+                    case eLineStat.lsSetCurve2:
+                        this.XORLineCurve(wi, liAdding, ls == eLineStat.lsSetCurve2);
                         break;
-                    case eLineStat.lnMoveStreetName:
+                    case eLineStat.lsMoveStreetName:
                         this.DrawMoveStreetNameXOR(wi, liAdding);
                         break;
-                    case eLineStat.lnMoveVolDiagram:
+                    case eLineStat.lsMoveVolDiagram:
                         this.DrawMoveVolDiagramXOR(wi, liAdding);
                         break;
                 }

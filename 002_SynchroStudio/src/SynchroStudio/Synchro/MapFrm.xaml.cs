@@ -312,14 +312,14 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
             rect.Bottom = (float)(printer_object.mImagePrintRect.Bottom - printer_object.mImagePrintRect.Top);
             output_canvas.D2dContext.DrawRectangle(rect, output_canvas.GetBrush(NetManagerHelper.gNetManager.mNetTerrainItemsColors[1, 0].IntToColor()));
         }
-        output_canvas.PaintBackObjList(((CoreNetwork)cnetwork).project.mNetBackObjList, wi, ((CoreNetwork)cnetwork).mIsMetric, string.IsNullOrEmpty(((CoreNetwork)cnetwork).project.FileName) ? "" : Path.GetDirectoryName(((CoreNetwork)cnetwork).project.FileName) + "\\", ((CoreNetwork)cnetwork).project.BackgroundMapType == eBackgroundMapType.eLive, NetManagerHelper.gNetManager.mNetTerrainBitmapVisible, ref this.mIsUsingBing, SynchroDesktopSession.ProjectModel.BackObjectsManager as WPFBackObjectsManager);
+        output_canvas.PaintBackObjList(((CoreNetwork)cnetwork).project.mNetBackObjList, wi, ((CoreNetwork)cnetwork).mIsMetric, string.IsNullOrEmpty(((CoreNetwork)cnetwork).project.FileName) ? "" : Path.GetDirectoryName(((CoreNetwork)cnetwork).project.FileName) + "\\", ((CoreNetwork)cnetwork).project.BackgroundMapType == eBackgroundMapType.bmtLive, NetManagerHelper.gNetManager.mNetTerrainBitmapVisible, ref this.mIsUsingBing, SynchroDesktopSession.ProjectModel.BackObjectsManager as WPFBackObjectsManager);
         if (NetManagerHelper.gNetManager.NetworkScene == null || !this._volDiagram.IsDiagramCreated)
         {
             SetOf<NetworkChangeEnumsSetEnum> rebuildFlags = new SetOf<NetworkChangeEnumsSetEnum>();
-            rebuildFlags.Add(NetworkChangeEnumsSetEnum.NetworkDataChange);
-            rebuildFlags.Add(NetworkChangeEnumsSetEnum.NetworkGeometryChange);
-            rebuildFlags.Add(NetworkChangeEnumsSetEnum.PhasingTimingChange);
-            rebuildFlags.Add(NetworkChangeEnumsSetEnum.ScenarioDataChangeRun);
+            rebuildFlags.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD);
+            rebuildFlags.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE);
+            rebuildFlags.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_DET_TEMP);
+            rebuildFlags.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER);
             if (((CoreNetwork)cnetwork).networkScenario.mNetworkChangedFlags * rebuildFlags != new SetOf<NetworkChangeEnumsSetEnum>())
                 NetManagerHelper.gNetManager.MakeTerrainFromNetwork(false);
             else
@@ -366,15 +366,15 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
         int size2;
         switch (printer_object.mPrintInfo.mMapScale)
         {
-            case eMapScale.eNoScale:
+            case eMapScale.msFixed:
                 size1 = (int)printer_object.mImagePrintScreenSize.X;
                 size2 = (int)printer_object.mImagePrintScreenSize.Y;
                 break;
-            case eMapScale.eScaleByPageWidth:
+            case eMapScale.msFitVert:
                 size2 = (int)this.MapPanel1.mMapPanelImage.Height;
                 size1 = DelphiFunctions.MulDiv((int)this.MapPanel1.mMapPanelImage.Height, (int)printer_object.mImagePrintPixelSize.X, (int)printer_object.mImagePrintPixelSize.Y);
                 break;
-            case eMapScale.eScaleByPageHeight:
+            case eMapScale.msFitHorz:
                 size1 = (int)this.MapPanel1.mMapPanelImage.Width;
                 size2 = DelphiFunctions.MulDiv((int)this.MapPanel1.mMapPanelImage.Width, (int)printer_object.mImagePrintPixelSize.Y, (int)printer_object.mImagePrintPixelSize.X);
                 break;
@@ -420,19 +420,19 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
         RawRectangleF rect = new RawRectangleF();
         switch (printer_object.mPrintInfo.mMapScale)
         {
-            case eMapScale.eNoScale:
+            case eMapScale.msFixed:
                 rect.Left = (float)Math.Round((printer_object.mImagePrintScreenSize.X - bmp.Width) / 2.0, MidpointRounding.ToEven);
                 rect.Top = (float)Math.Round((printer_object.mImagePrintScreenSize.Y - bmp.Height) / 2.0, MidpointRounding.ToEven);
                 rect.Right = rect.Left + (float)bmp.Width;
                 rect.Bottom = rect.Top + (float)bmp.Height;
                 break;
-            case eMapScale.eScaleByPageWidth:
+            case eMapScale.msFitVert:
                 rect.Left = (float)Math.Round((printer_object.mImagePrintPixelSize.X - bmp.Width / bmp.Height * printer_object.mImagePrintPixelSize.Y) / 2.0, MidpointRounding.ToEven);
                 rect.Top = 0.0f;
                 rect.Right = (float)Math.Round((printer_object.mImagePrintPixelSize.X + bmp.Width / bmp.Height * printer_object.mImagePrintPixelSize.Y) / 2.0, MidpointRounding.ToEven);
                 rect.Bottom = (float)printer_object.mImagePrintPixelSize.Y;
                 break;
-            case eMapScale.eScaleByPageHeight:
+            case eMapScale.msFitHorz:
                 rect.Left = 0.0f;
                 rect.Top = (float)Math.Round((printer_object.mImagePrintPixelSize.Y - bmp.Height / bmp.Width * printer_object.mImagePrintPixelSize.X) / 2.0, MidpointRounding.ToEven);
                 rect.Right = (float)printer_object.mImagePrintPixelSize.X;

@@ -523,8 +523,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The main window's names.
         eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
         NoMap = bmtNone,
-        // The map window's names of the live Bing map (issue 14).
-        Integrated = bmtLive, eLive = bmtLive
     }
     public enum eBlockType : byte
     {
@@ -1275,29 +1273,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         lsDevBox2,
         // The map window's copy mode (Ctrl+C on the map).
         lsCopyMode,
-        // mw-map (issue 14): the bitmap, viewport and map anchor windows' names of the tool states
-        mstIdle = lsReady, none = lsReady, None = lsReady, mstPan = lsPan, zoom_just_pan = lsPan, Pan = lsPan,
-        zoom_just_pan_statusbar = lsPanDrag, PanData = lsPanDrag, mstZoomWin = lsZoomBox1, zoom_win = lsZoomBox1,
-        ZoomInMap = lsZoomBox1, pan_just_statusbar = lsZoomBox2, SelLaneRectPt1 = lsZoomBox2, pan = lsCopyMode,
-        CopyTo = lsCopyMode,
-        // The map window's pieces name the panel's states their own ways (issue 14): the same states.
-        START = lsReady, eRLNormal = lsReady, lsOnlyView = lsReady, stSelectNode = lsReady,
-        lnADD = lsAddInt,
-        lnADD_LINK = lsAddLink, lsNewLine0 = lsAddLink, eABNormal = lsAddLink,
-        lnLINE = lsAddLink2, lsNewLine1 = lsAddLink2, eRLABNormal = lsAddLink2,
-        lnADD_LINK_PREVENT = lsAddLinkb, eMultiSelEndOp = lsAddLinkb,
-        lnMOVEINTERSECT = lsMove1, lsMoveNode0 = lsMove1, eMNNormal = lsMove1,
-        lnMOVEINTERSECTPROPORTIONALLY = lsMove1b, lsMoveNode2 = lsMove1b, eMNNormalEndOp = lsMove1b,
-        lnMOVE_NODE = lsMove2, lsMoveNode1 = lsMove2, eMNLinkNode = lsMove2,
-        Measure = lsTrans1, eMAPNormal = lsTrans1, lsDragNetwork = lsTrans1,
-        eZMNormal = lsZoomBox1, eZMZoomIn = lsZoomBox2,
-        lnADD_ALLOW_INERSECT = lsRubberBand, lnADD_PREVENT_INERSECT = lsRubberBand2,
-        lnVOLDIAGRAM = lsHotSpot, eSAMNormal = lsHotSpot,
-        lnSTART_CURVE = lsSetCurve1, lsNewCurve1 = lsSetCurve1, lnEND_CURVE = lsSetCurve2,
-        eHandNormal = lsPan, eHandDown = lsPanDrag,
-        lnMoveStreetName = lsMoveStreetName, lsSetStreetNamePos = lsMoveStreetName,
-        lnMoveVolDiagram = lsMoveVolDiagram, lsSetDiagramPos = lsMoveVolDiagram,
-        eMVStarting = lsDevBox1, eMVMoving = lsDevBox2,
         // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
         // panning, zoom window (its first and second corner), rubber band
         rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
@@ -1345,18 +1320,12 @@ namespace SynchroStudioCore.Common.SupportClasses
         mmDrag = 0,
         mmDrawBox,
         mmDropPin,
-        // mw-map (issue 14): the Bing region window's names of the map modes
-        Drag = mmDrag, Drawing = mmDrawBox, Marker = mmDropPin
     }
     public enum eMapScale : int
     {
         msFixed = 0,
         msFitHorz,
         msFitVert,
-        // The map window's print names (issue 14): the screen's scale, the screen's width or height on the page's.
-        full_page = msFixed, eNoScale = msFixed,
-        fixed_width = msFitHorz, eScaleByPageHeight = msFitHorz,
-        fixed_height = msFitVert, eScaleByPageWidth = msFitVert,
         // mw-ts (issue 12): the printing setup's names (fixed, fit width, fit height / the time-space "fit to pages")
         MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert,
         // mw-sim (issue 13): SimTraffic's printing setup's names (a time-space plot fits the pages' width)
@@ -1372,14 +1341,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         msDiagram,
         msSignal,
         msDetector,
-        // The map window's pieces name the selection their own ways (issue 14): the same selections.
-        NOTHING = msNone, empty = msNone,
-        node = msNode, eOption = msNode, FORLINK = msNode,
-        multisel = msMulti, eLanes = msMulti,
-        approch = msLink, eCurve = msLink, msLink0 = msLink, msLinkLabel = msLink, msLinkName = msLink, LOW = msLink,
-        diagram = msDiagram, eTiming = msDiagram, LOWCOLOR = msDiagram,
-        signalsign = msSignal, ePhase = msSignal, LOWPED = msSignal,
-        signallane = msDetector, ePerife = msDetector, LOWPEDCOLOR = msDetector
     }
     public enum eMode : int
     {
@@ -1390,10 +1351,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         mtWLength2 = 4,
         mtBLength1 = 5,
         mtBLength2 = 6,
-        // mw-map (issue 14): the bitmap window's names: the network (world) and bitmap base point, the two
-        // points of a length on each
-        mode_No = mtNone, mode_SelNetworkPoint = mtWBase, mode_SelBitmapPoint = mtBBase, mode_SelNetworkPt1 = mtWLength1,
-        mode_SelNetworkPt2 = mtWLength2, mode_SelBitmapPt1 = mtBLength1, mode_SelBitmapPt2 = mtBLength2
     }
 
 

@@ -862,21 +862,21 @@ namespace SynchroStudio.Synchro.Views
             {
                 if (_isBackgroundImageChanged)
                 {
-                    mBackgroundWndNet.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.eNetworkChange_BackObjects });
+                    mBackgroundWndNet.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_BMP });
                 }
 
                 if ((int)this.mBackgroundWndNet.project.BackgroundMapType != this.cboMapSelection.SelectedIndex)
                 {
                     mBackgroundWndNet.project.SaveForUndo(mBackgroundWndNet);
                     mBackgroundWndNet.project.BackgroundMapType = (eBackgroundMapType)this.cboMapSelection.SelectedIndex;
-                    mBackgroundWndNet.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.eNetworkChange_AppOptions, NetworkChangeEnumsSetEnum.eNetworkChange_BackObjects });
+                    mBackgroundWndNet.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS, NetworkChangeEnumsSetEnum.NET_CHANGED_BMP });
                 }
 
                 if (this.chkShowMapLabel.IsChecked == this.mBackgroundWndNet.project.LiveBingLabelInvisible)
                 {
                     mBackgroundWndNet.project.SaveForUndo(mBackgroundWndNet);
                     mBackgroundWndNet.project.LiveBingLabelInvisible = !this.chkShowMapLabel.IsChecked.GetValueOrDefault();
-                    mBackgroundWndNet.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.eNetworkChange_AppOptions });
+                    mBackgroundWndNet.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                 }
 
                 result = true;

@@ -215,11 +215,11 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
 
         if (mapSel == eMapSel.msNode)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwScreenDetail, (int) eViewportIndex.vpdLink, 0, true, TFormView.fvNewWindow);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwScreenDetail, (int) eViewportIndex.vpdLink, 0, true, TFormView.fvFullScreen);
         }
         else
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwScreenDetail, (int) eViewportIndex.vpdApproach, 0, true, TFormView.fvNewWindow);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwScreenDetail, (int) eViewportIndex.vpdApproach, 0, true, TFormView.fvFullScreen);
         }
     }
 
@@ -240,7 +240,7 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
         }
             
         SynMainFrmModel.frmSynchroMain.DoSetCurFormType(eChildWindow.cwViewMap);
-        MapPanel1.SetLineStat(eLineStat.lsOnlyView, SynMapFrmModel.ptZero);
+        MapPanel1.SetLineStat(eLineStat.lsReady, SynMapFrmModel.ptZero);
         if ( MapPanel1.Invalid )
         {
             GetNet().BeginTrans(true);
@@ -275,16 +275,16 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
                 _nodeContextMenuViewModel.Delete.Execute(null);
                 break;
             case Key.Escape:
-                MapPanel1.SetLineStat(eLineStat.lsOnlyView, SynViewportFrmUnit.zeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsReady, SynViewportFrmUnit.zeroPt);
                 break;
             case Key.A:
                 SynMainFrmModel.frmSynchroMain.dxbAddLink.IsChecked = true;
-                MapPanel1.SetLineStat(eLineStat.lsOnlyView, SynViewportFrmUnit.zeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsReady, SynViewportFrmUnit.zeroPt);
                 AddLinkClick(SynMainFrmModel.frmSynchroMain.dxbAddLink, new RoutedEventArgs());
                 break;
             case Key.M:
                 SynMainFrmModel.frmSynchroMain.dxbMoveNode.IsChecked = true;
-                MapPanel1.SetLineStat(eLineStat.lsOnlyView, SynViewportFrmUnit.zeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsReady, SynViewportFrmUnit.zeroPt);
                 MoveNodeClick(SynMainFrmModel.frmSynchroMain.dxbMoveNode, new RoutedEventArgs());
                 break;
             case Key.W:
@@ -318,7 +318,7 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
                 {
                     SynMainFrmModel.frmSynchroMain.dxbNoText.PerformClick();
                 }
-                MapPanel1.SetLineStat(eLineStat.lsOnlyView, SynViewportFrmUnit.zeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsReady, SynViewportFrmUnit.zeroPt);
                 break;
             default:
                 e.Handled = false;
@@ -459,13 +459,13 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
     {
         
         eLineStat l = MapPanel1.LineStat;
-        if ( (l==eLineStat.lsNewLine0) || (l==eLineStat.lsNewLine1) || (l==eLineStat.lsNewCurve1) )
+        if ( (l==eLineStat.lsAddLink) || (l==eLineStat.lsAddLink2) || (l==eLineStat.lsSetCurve1) )
         {
-            MapPanel1.SetLineStat(eLineStat.lsOnlyView, SynViewportFrmUnit.zeroPt);
+            MapPanel1.SetLineStat(eLineStat.lsReady, SynViewportFrmUnit.zeroPt);
         }
         else
         {
-            MapPanel1.SetLineStat(eLineStat.lsNewLine0, SynViewportFrmUnit.zeroPt);
+            MapPanel1.SetLineStat(eLineStat.lsAddLink, SynViewportFrmUnit.zeroPt);
         }
     }
 
@@ -473,13 +473,13 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
     {
         switch ( MapPanel1.LineStat )
         {
-            case eLineStat.lsMoveNode0:
-            case eLineStat.lsMoveNode1:
-            case eLineStat.lsMoveNode2:
-                MapPanel1.SetLineStat(eLineStat.lsOnlyView, SynViewportFrmUnit.zeroPt);
+            case eLineStat.lsMove1:
+            case eLineStat.lsMove2:
+            case eLineStat.lsMove1b:
+                MapPanel1.SetLineStat(eLineStat.lsReady, SynViewportFrmUnit.zeroPt);
                 break;
             default:
-                MapPanel1.SetLineStat(eLineStat.lsMoveNode0, SynViewportFrmUnit.zeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsMove1, SynViewportFrmUnit.zeroPt);
                 break;
         }
     }
@@ -489,11 +489,11 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
         
         if ((((BarCheckItem)Sender).IsChecked) != true)
         {
-            MapPanel1.SetLineStat(eLineStat.lsOnlyView, SynViewportFrmUnit.zeroPt);
+            MapPanel1.SetLineStat(eLineStat.lsReady, SynViewportFrmUnit.zeroPt);
         }
         else
         {
-            MapPanel1.SetLineStat(eLineStat.lsDragNetwork, SynViewportFrmUnit.zeroPt);
+            MapPanel1.SetLineStat(eLineStat.lsTrans1, SynViewportFrmUnit.zeroPt);
         }
     }
 
@@ -529,7 +529,7 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
     public void mDeleteLinkButtonClick(object Sender, RoutedEventArgs e)
     {
         eMapSel ms = this.mapSel;
-        if ( (ms!=eMapSel.msLink) && (ms!=eMapSel.msLink0) && (ms!=eMapSel.msLinkLabel) && (ms!=eMapSel.msLinkName) )
+        if ( (ms!=eMapSel.msLink) && (ms!=eMapSel.msLink) && (ms!=eMapSel.msLink) && (ms!=eMapSel.msLink) )
         {
             return;
         }

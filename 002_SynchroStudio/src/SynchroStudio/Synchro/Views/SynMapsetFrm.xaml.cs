@@ -189,7 +189,7 @@ namespace SynchroStudio.Synchro.Views
                 ((SynchroStudioCore.Synchro.SynProject)net.project).SaveForUndo(a_net.project.ActiveNetwork);
 
                 SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.NetworkChangeEnumsSetEnum> enums = new SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.NetworkChangeEnumsSetEnum>();
-                enums.Add(SynchroStudioCore.Common.SupportClasses.NetworkChangeEnumsSetEnum.eAllNetworkData);
+                enums.Add(SynchroStudioCore.Common.SupportClasses.NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD);
 
                 c.AddToNetworkCurChanges(enums);
                 NetManagerHelper.gNetManager.SetDirty();

@@ -113,7 +113,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void ZoomWinClick(object Sender, System.Windows.RoutedEventArgs e)
         {
-            MapPanel1.SetLineStat(eLineStat.ZoomInMap, SynMapAnchorFrmUnit.zeroPt);
+            MapPanel1.SetLineStat(eLineStat.lsZoomBox1, SynMapAnchorFrmUnit.zeroPt);
         }
 
         public void ZoomScaleClick(object Sender, System.Windows.RoutedEventArgs e)
@@ -162,12 +162,12 @@ namespace SynchroStudio.Synchro.Views
                     ZoomWin.IsChecked = false;
                     HandTool.IsChecked = false;
                     break;
-                case eLineStat.ZoomInMap:
-                case eLineStat.SelLaneRectPt1:
+                case eLineStat.lsZoomBox1:
+                case eLineStat.lsZoomBox2:
                     ZoomWin.IsChecked = true;
                     break;
-                case eLineStat.Pan:
-                case eLineStat.PanData:
+                case eLineStat.lsPan:
+                case eLineStat.lsPanDrag:
                     HandTool.IsChecked = true;
                     break;
             }
@@ -198,7 +198,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 if (Keyboard.Modifiers.HasFlag(ModifierKeys.Control))
                 {
-                    MapPanel1.SetLineStat(eLineStat.CopyTo, SynMapAnchorFrmUnit.zeroPt);
+                    MapPanel1.SetLineStat(eLineStat.lsCopyMode, SynMapAnchorFrmUnit.zeroPt);
                 }
             }
             else if (key == Key.S)
@@ -218,13 +218,13 @@ namespace SynchroStudio.Synchro.Views
 
         public void HandToolClick(object Sender, System.Windows.RoutedEventArgs e)
         {
-            if (MapPanel1.LineStat == eLineStat.Pan)
+            if (MapPanel1.LineStat == eLineStat.lsPan)
             {
-                MapPanel1.SetLineStat(eLineStat.None, SynMapAnchorFrmUnit.zeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsReady, SynMapAnchorFrmUnit.zeroPt);
             }
             else
             {
-                MapPanel1.SetLineStat(eLineStat.Pan, SynMapAnchorFrmUnit.zeroPt);
+                MapPanel1.SetLineStat(eLineStat.lsPan, SynMapAnchorFrmUnit.zeroPt);
             }
         }
 

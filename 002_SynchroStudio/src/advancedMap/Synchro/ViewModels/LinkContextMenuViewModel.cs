@@ -47,7 +47,7 @@ namespace SynchroStudio.Synchro.ViewModels
                 SynMainFrmModel.frmSynchroMain.DoFrameSaveData();
                 tNet.NetNode(tmpNode).GetApproach(tmpAppr).AddRemoveCurve();
                 tmpAppr = tNet.NetNode(tmpNode).FindApproachIdFromNode(tmpFirstNode);
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), tmpNode, tmpAppr, false, TFormView.formRegularView);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), tmpNode, tmpAppr, false, TFormView.fvSidePanel);
             }
         }
 
@@ -64,7 +64,7 @@ namespace SynchroStudio.Synchro.ViewModels
         {
             IsMenuOpen = false;
             var net = (SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet;
-            ParentView.MapPanel1.SetLineStat(eLineStat.lsSetStreetNamePos, net.NetNode(ParentView.SelectedNodeID).mCNodePoint);
+            ParentView.MapPanel1.SetLineStat(eLineStat.lsMoveStreetName, net.NetNode(ParentView.SelectedNodeID).mCNodePoint);
         }
 
 
@@ -81,7 +81,7 @@ namespace SynchroStudio.Synchro.ViewModels
         {
             IsMenuOpen = false;
             var net = (SynNetwork)SynchroDesktopSession.ProjectModel.CurrentNet;
-            ParentView.MapPanel1.SetLineStat(eLineStat.lsSetDiagramPos, net.NetNode(ParentView.SelectedNodeID).mCNodePoint);
+            ParentView.MapPanel1.SetLineStat(eLineStat.lsMoveVolDiagram, net.NetNode(ParentView.SelectedNodeID).mCNodePoint);
         }
 
         private void ShowHideStreetNameExecute()

@@ -993,9 +993,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         fvUseCurrent = 0,
         fvSidePanel = 1,
         fvFullScreen = 2,
-        // mw-map (issue 14): the map window's names: its clicks keep the current view (fFormFrame), the link menu
-        // opens the regular view, the screen detail its own (full) window
-        fFormFrame = fvUseCurrent, formRegularView = fvSidePanel, formFullScreenView = fvFullScreen, fvNewWindow = fvFullScreen,
         // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
         // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
@@ -1207,8 +1204,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         muMetricM = 2,
         muMetricDm = 3,
         muMetricCm = 4,
-        // The map window's names (issue 14): feet, and the metric network's decimeters.
-        english = muImperialFt, metric = muMetricDm
     }
     public enum TMetricType
     {

@@ -179,7 +179,7 @@ namespace SynchroStudioCore.Synchro
                 }
                 SaveForUndo(i);
                 node.MoveBy(from, to);
-                node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.Coordinates });
+                node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirMapView });
             }
             mNetworkIsChanged = true;
             EndTrans();

@@ -109,7 +109,7 @@ namespace SynchroStudio.Synchro.Views
                 SynMainFrmModel.frmSynchroMain.LoadedProject.SaveForUndo(SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork);
                 SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.project.BackgroundMapType = SynMainFrmModel.frmSynchroMain.FBackgroundLiveMapOffType;
                 set = new SetOf<NetworkChangeEnumsSetEnum>();
-                set.Add(NetworkChangeEnumsSetEnum.MapVisible);
+                set.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_MAP_SETTINGS);
                 SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(set);
                 SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum>());
                 ImageToggleLiveMap.Source = this.Resources["MapDisabledImage"] as ImageSource;
@@ -121,7 +121,7 @@ namespace SynchroStudio.Synchro.Views
                 SynMainFrmModel.frmSynchroMain.LoadedProject.SaveForUndo(SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork);
                 SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.project.BackgroundMapType = eBackgroundMapType.bmtNone;
                 set = new SetOf<NetworkChangeEnumsSetEnum>();
-                set.Add(NetworkChangeEnumsSetEnum.MapVisible);
+                set.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_MAP_SETTINGS);
                 SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(set);
                 SynMainFrmModel.frmSynchroMain.LoadedProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum>());
                 ImageToggleLiveMap.Source = this.Resources["MapImage"] as ImageSource;

@@ -79,7 +79,7 @@ namespace SynchroStudio.Synchro.Views
             point.X = System.Windows.Input.Mouse.GetPosition(MapControl).X;
             point.Y = System.Windows.Input.Mouse.GetPosition(MapControl).Y;
             if (e.ChangedButton == MouseButton.Left) {
-                if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.Drawing) {
+                if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrawBox) {
                     pnlNext.Visibility = Visibility.Hidden;
                     MapControl.ZoomTrackbarOptions.Visible = true;
                     MapControl.ScrollButtonsOptions.Visible = true;
@@ -92,7 +92,7 @@ namespace SynchroStudio.Synchro.Views
                     FDrawingBox = true;
                     FDrawSourceCoords.Latitude = BingRegionLayer.ScreenToGeoPoint(point).Latitude;
                     FDrawSourceCoords.Longitude = BingRegionLayer.ScreenToGeoPoint(point).Longitude;
-                } else if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.Marker) {
+                } else if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDropPin) {
                     ClearMapItems();
                     FNewPin = true;
                     geopoint.Latitude = BingRegionLayer.ScreenToGeoPoint(point).Latitude;
@@ -114,7 +114,7 @@ namespace SynchroStudio.Synchro.Views
                 lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, lblStatus1.Margin.Top + 10.0, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom);
             }
             if (e.ChangedButton == MouseButton.Left) {
-                if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.Drawing) {
+                if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrawBox) {
                     var imageLayer = (BingTileLayer.DataProvider as DevExpress.Xpf.Map.BingMapDataProvider);
                     imageLayer.Kind = BingMapKind.Area;
                     pnlNext.Visibility = System.Windows.Visibility.Visible;
@@ -129,19 +129,19 @@ namespace SynchroStudio.Synchro.Views
                 return;
             } else {
                 if (e.ChangedButton == MouseButton.Right) {
-                    if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.Drawing) {
+                    if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrawBox) {
                         cxbPanClick(cxbPan, new System.Windows.RoutedEventArgs());
                         cxbPan.IsChecked = true;
-                    } else if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.Drag) {
+                    } else if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrag) {
                         if (PageControl.TabIndex == 0) {
                             cxbDrawBoxClick(cxbDrawBox, new System.Windows.RoutedEventArgs());
                             cxbDrawBox.IsChecked = true;
                         } else if (PageControl.TabIndex == 1) {
-                            MapMode = SynchroStudioCore.Common.SupportClasses.eMapMode.Marker;
+                            MapMode = SynchroStudioCore.Common.SupportClasses.eMapMode.mmDropPin;
                             cxbPan.IsChecked = false;
                         }
                     }
-                } else if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.Marker) {
+                } else if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDropPin) {
                     cxbPanClick(cxbPan, new System.Windows.RoutedEventArgs());
                     cxbPan.IsChecked = true;
                 }
@@ -151,7 +151,7 @@ namespace SynchroStudio.Synchro.Views
         public void dxMapControl1MouseMove(object Sender, System.Windows.Input.MouseEventArgs e) {
             System.Windows.Point point;
             point = new System.Windows.Point();
-            if (this.MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.Drawing && FDrawingBox == true) {
+            if (this.MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrawBox && FDrawingBox == true) {
                 point.X = System.Windows.Input.Mouse.GetPosition(MapControl).X;
                 point.Y = System.Windows.Input.Mouse.GetPosition(MapControl).Y;
                 if (point.X < 0.0 || point.X > MapControl.Width || point.Y < 0.0 || point.Y > MapControl.Height) {
@@ -175,7 +175,7 @@ namespace SynchroStudio.Synchro.Views
             }
         }
         public void cxbPanClick(object Sender, System.Windows.RoutedEventArgs e) {
-            MapMode = SynchroStudioCore.Common.SupportClasses.eMapMode.Drag;
+            MapMode = SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrag;
         }
         public void cxButton1Click(object Sender, System.Windows.RoutedEventArgs e) {
             MapControl.ZoomLevel = MapControl.ZoomLevel + 1.0;
@@ -192,7 +192,7 @@ namespace SynchroStudio.Synchro.Views
             this.Width = (int)Math.Truncate((this.Owner.Width * 0.8));
             this.Height = (int)Math.Truncate((this.Owner.Height * 0.9));
             this.MapControl.Cursor = System.Windows.Input.Cursors.Hand;
-            this.FMapMode = SynchroStudioCore.Common.SupportClasses.eMapMode.Drag;
+            this.FMapMode = SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrag;
             this.FInitialSearch = true;
             if (SynchroDesktopSession.ProjectModel.UserSettings.IsProxyEnabled()) {
                 _proxy = new WebProxy(SynchroDesktopSession.ProjectModel.UserSettings.GetProxyServer(), SynchroDesktopSession.ProjectModel.UserSettings.GetProxyPort());
@@ -248,7 +248,7 @@ namespace SynchroStudio.Synchro.Views
             }
         }
         public void cxbDrawBoxClick(object Sender, System.Windows.RoutedEventArgs e) {
-            this.MapMode = eMapMode.Drawing;
+            this.MapMode = eMapMode.mmDrawBox;
             this.MapControl.ZoomTrackbarOptions.Visible = false;
             this.MapControl.ScrollButtonsOptions.Visible = false;
             this.MapControl.ZoomTrackbarOptions.Visible = false;
@@ -275,7 +275,7 @@ namespace SynchroStudio.Synchro.Views
             if (this.PageControl.TabIndex == 0) {
                 if (this.ValidBoxCoords()) {
                     this.PageControl.TabIndex = 1;
-                    this.MapMode = eMapMode.Marker;
+                    this.MapMode = eMapMode.mmDropPin;
                     if (this.BingMapReferencePoint == null || this.BingMapReferencePoint.Latitude == 0.0 && this.BingMapReferencePoint.Longitude == 0.0) {
                         lblStatus1.Content = "Set a reference point.";
                         lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, 12.0, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom);
@@ -329,7 +329,7 @@ namespace SynchroStudio.Synchro.Views
                     this.cxbDrawBox.IsEnabled = true;
                     this.PageControl.TabIndex = 0;
                     this.MapControl.Cursor = Cursors.Arrow;
-                    this.MapMode = eMapMode.Drawing;
+                    this.MapMode = eMapMode.mmDrawBox;
                     ClearBoxCoords();
                     Next.IsEnabled = false;
                     Back.IsEnabled = false;
@@ -503,14 +503,14 @@ namespace SynchroStudio.Synchro.Views
             return this.FMapMode;
         }
         private void SetMapMode(SynchroStudioCore.Common.SupportClasses.eMapMode aValue) {
-            if (aValue == SynchroStudioCore.Common.SupportClasses.eMapMode.Drag) {
-                this.FMapMode = eMapMode.Drag;
+            if (aValue == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrag) {
+                this.FMapMode = eMapMode.mmDrag;
                 this.MapControl.EnableScrolling = true;
                 this.MapControl.Cursor = Cursors.Hand;
                 var imageLayer = (BingTileLayer.DataProvider as DevExpress.Xpf.Map.BingMapDataProvider);
                 imageLayer.Kind = BingMapKind.Road;
-            } else if (aValue == SynchroStudioCore.Common.SupportClasses.eMapMode.Drawing) {
-                this.FMapMode = eMapMode.Drawing;
+            } else if (aValue == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrawBox) {
+                this.FMapMode = eMapMode.mmDrawBox;
                 this.MapControl.EnableScrolling = false;
                 this.MapControl.Cursor = System.Windows.Input.Cursors.Cross;
                 var imageLayer = (BingTileLayer.DataProvider as DevExpress.Xpf.Map.BingMapDataProvider);
@@ -520,8 +520,8 @@ namespace SynchroStudio.Synchro.Views
                 this.UpdateBox(this.FDrawSourceCoords, this.FDrawDestCoords);
                 pnlNext.Visibility = Visibility.Hidden;
                 MapControl.Visibility = Visibility.Visible;
-            } else if (aValue == SynchroStudioCore.Common.SupportClasses.eMapMode.Marker) {
-                this.FMapMode = eMapMode.Marker;
+            } else if (aValue == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDropPin) {
+                this.FMapMode = eMapMode.mmDropPin;
                 this.MapControl.EnableScrolling = false;
                 var imageLayer = (BingTileLayer.DataProvider as DevExpress.Xpf.Map.BingMapDataProvider);
                 imageLayer.Kind = BingMapKind.Area;

@@ -32,7 +32,7 @@ namespace SynchroStudio.Synchro.Views
     public void MapPanel1Rubber(object Sender, LineInfo liAdding)
     {
       
-      MapPanel1.SetLineStat(eLineStat.eRLNormal, SynMapFrmModel.ptZero);
+      MapPanel1.SetLineStat(eLineStat.lsReady, SynMapFrmModel.ptZero);
       if (bAddToViewport)
       {
         this.bAddToViewport = false;
@@ -51,14 +51,14 @@ namespace SynchroStudio.Synchro.Views
       {
         switch (mapSel)
         {
-          case eMapSel.eOption:
-          case eMapSel.eLanes:
+          case eMapSel.msNode:
+          case eMapSel.msMulti:
             IntPropsClick(Sender, null);
             break;
-          case eMapSel.eCurve:
-          case eMapSel.eTiming:
-          case eMapSel.ePhase:
-          case eMapSel.ePerife:
+          case eMapSel.msLink:
+          case eMapSel.msDiagram:
+          case eMapSel.msSignal:
+          case eMapSel.msDetector:
             LinkNameClick(Sender, null);
             break;
         }
@@ -117,25 +117,25 @@ namespace SynchroStudio.Synchro.Views
         SynMainFrmModel.frmSynchroMain.SetStatus(stat, clr.ColorToInt());
       switch (ls)
       {
-        case eLineStat.eABNormal:
-        case eLineStat.eRLABNormal:
-        case eLineStat.eMultiSelEndOp:
+        case eLineStat.lsAddLink:
+        case eLineStat.lsAddLink2:
+        case eLineStat.lsAddLinkb:
           SynMainFrmModel.frmSynchroMain.dxbAddLink.IsChecked = true;
           break;
-        case eLineStat.eMNNormal:
-        case eLineStat.eMNNormalEndOp:
-        case eLineStat.eMNLinkNode:
+        case eLineStat.lsMove1:
+        case eLineStat.lsMove1b:
+        case eLineStat.lsMove2:
           SynMainFrmModel.frmSynchroMain.dxbMoveNode.IsChecked = true;
           break;
-        case eLineStat.eMAPNormal:
+        case eLineStat.lsTrans1:
           SynMainFrmModel.frmSynchroMain.dxbTransformMap.IsChecked = true;
           break;
-        case eLineStat.eZMNormal:
-        case eLineStat.eZMZoomIn:
+        case eLineStat.lsZoomBox1:
+        case eLineStat.lsZoomBox2:
           SynMainFrmModel.frmSynchroMain.dxButtonZoomWin.IsChecked = true;
           break;
-        case eLineStat.eHandDown:
-        case eLineStat.eHandNormal:
+        case eLineStat.lsPanDrag:
+        case eLineStat.lsPan:
           SynMainFrmModel.frmSynchroMain.dxbHand.IsChecked = true;
           break;
         default:
@@ -144,7 +144,7 @@ namespace SynchroStudio.Synchro.Views
           SynMainFrmModel.frmSynchroMain.dxbMoveNode.IsChecked = false;
           SynMainFrmModel.frmSynchroMain.dxbTransformMap.IsChecked = false;
           SynMainFrmModel.frmSynchroMain.dxButtonZoomWin.IsChecked = false;
-          if (ls != eLineStat.eMVStarting && ls != eLineStat.eMVMoving)
+          if (ls != eLineStat.lsDevBox1 && ls != eLineStat.lsDevBox2)
           {
             SynMainFrmModel.frmSynchroMain.dxbViewPort.IsChecked = false;
             SynMainFrmModel.frmSynchroMain.dxbViewPortSplit.IsChecked = false;
@@ -157,7 +157,7 @@ namespace SynchroStudio.Synchro.Views
 
     public void ZoomWinClick(object Sender)
     {
-      MapPanel1.SetLineStat(eLineStat.eZMNormal, SynViewportFrmUnit.zeroPt);
+      MapPanel1.SetLineStat(eLineStat.lsZoomBox1, SynViewportFrmUnit.zeroPt);
     }
 
     public void MapPanel1ShowCoords(object Sender, PointInfo pt)
@@ -175,10 +175,10 @@ namespace SynchroStudio.Synchro.Views
 
     public void HandToolClick(object Sender)
     {
-      if (MapPanel1.LineStat == eLineStat.eHandNormal)
-        MapPanel1.SetLineStat(eLineStat.eRLNormal, SynViewportFrmUnit.zeroPt);
+      if (MapPanel1.LineStat == eLineStat.lsPan)
+        MapPanel1.SetLineStat(eLineStat.lsReady, SynViewportFrmUnit.zeroPt);
       else
-        MapPanel1.SetLineStat(eLineStat.eHandNormal, SynViewportFrmUnit.zeroPt);
+        MapPanel1.SetLineStat(eLineStat.lsPan, SynViewportFrmUnit.zeroPt);
     }
 
     public void ZoomAllClick(object Sender)
@@ -231,7 +231,7 @@ namespace SynchroStudio.Synchro.Views
       int l = 0;
       bool bCurved = false;
       PointInfo[] pts = new PointInfo[4];
-      if (mapSel == eMapSel.eCurve)
+      if (mapSel == eMapSel.msLink)
       {
         GetCurvePoints(ref pts, ref bCurved);
         if (bCurved)
@@ -240,12 +240,12 @@ namespace SynchroStudio.Synchro.Views
           if (Math.Abs(pt.x - pts[2].x) < l && Math.Abs(pt.y - pts[2].y) < l)
           {
             stat = "Click here to change line curvature.";
-            ls = eLineStat.eSAMNormal;
+            ls = eLineStat.lsHotSpot;
           }
           else if (Math.Abs(pt.x - pts[1].x) < l && Math.Abs(pt.y - pts[1].y) < l)
           {
             stat = "Click here to change line curvature.";
-            ls = eLineStat.eSAMNormal;
+            ls = eLineStat.lsHotSpot;
           }
         }
       }
@@ -511,16 +511,16 @@ namespace SynchroStudio.Synchro.Views
     {
       switch (mapSel)
       {
-        case eMapSel.eCurve:
+        case eMapSel.msLink:
           ShowLCur(wi);
           break;
-        case eMapSel.eOption:
+        case eMapSel.msNode:
           ShowICur(wi);
           break;
-        case eMapSel.eLanes:
+        case eMapSel.msMulti:
           ShowIMulti(wi);
           break;
-        case eMapSel.eTiming:
+        case eMapSel.msDiagram:
           TNode node1 = NetManagerHelper.gNetManager.mNodes[FSelectedNodeId];
           if (node1 != null)
           {
@@ -544,7 +544,7 @@ namespace SynchroStudio.Synchro.Views
             }
           }
           break;
-        case eMapSel.ePhase:
+        case eMapSel.msSignal:
           TSignalized node2 = NetManagerHelper.gNetManager.mNodes[FSelectedNodeId] as TSignalized;
           if (node2 != null)
           {
@@ -564,7 +564,7 @@ namespace SynchroStudio.Synchro.Views
               MapPanel1.mMapPanelImage.Opacity = 1;
           }
           break;
-        case eMapSel.ePerife:
+        case eMapSel.msDetector:
           TNode node3 = NetManagerHelper.gNetManager.mNodes[FSelectedNodeId];
           if (node3 != null)
           {

@@ -56,14 +56,14 @@ namespace SynchroStudio.Synchro.Views
             bool isBingMap = MapPanel1.LiveBackgroundEnabled;
             if (isBingMap)
             {
-                TMeasureUnit meassure_unit = TMeasureUnit.english;
+                TMeasureUnit meassure_unit = TMeasureUnit.muImperialFt;
 
                 double geoCenterX = 0.0, geoCenterY = 0.0;
                 geoCenterX = (world_info.mWorldRight + world_info.mWorldLeft) / 2.0;
                 geoCenterY = (world_info.mWorldTop + world_info.mWorldBottom) / 2.0;
                 if (net.mIsMetric)
                 {
-                    meassure_unit = TMeasureUnit.metric;
+                    meassure_unit = TMeasureUnit.muMetricDm;
                 }
 
                 //Map position
@@ -118,7 +118,7 @@ namespace SynchroStudio.Synchro.Views
                 MapPanel1.LiveBackground.ZoomLevel = zoomLevel;
 
                 if (GetNet().project.IsLiveBingAnchorSet() || (GetNet().mMaxNodeId == 0) ||
-                    (MapPanel1.LineStat != eLineStat.stSelectNode))
+                    (MapPanel1.LineStat != eLineStat.lsReady))
                 {
                     MapPanel1.LiveBackground.CenterPoint = new DevExpress.Xpf.Map.GeoPoint(centerof_map_position.Latitude,
                         centerof_map_position.Longitude);
@@ -146,10 +146,10 @@ namespace SynchroStudio.Synchro.Views
                 SynMainFrmModel.frmSynchroMain.SetStatus("Generating Links", SynchroStudioCore.Common.Constants.CommonConstants.TEMP_BLUE_COLOR.ToInt());
                 if ((net.networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>
                         {
-                            NetworkChangeEnumsSetEnum.msAddTrafficControl,
-                            NetworkChangeEnumsSetEnum.msChangeTrafficControl,
-                            NetworkChangeEnumsSetEnum.msDeleteTrafficControl,
-                            NetworkChangeEnumsSetEnum.msInsertTrafficControl
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD,
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE,
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE,
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD
                         }) !=
                         new SetOf<NetworkChangeEnumsSetEnum>())
                 {
@@ -270,15 +270,15 @@ namespace SynchroStudio.Synchro.Views
               (int)screen_image.Height, (int)GetNet().mFeetPer4Points, 8);
             switch (printer_object.mPrintInfo.mMapScale)
             {
-                case eMapScale.full_page:
+                case eMapScale.msFixed:
                     wi.mWorldToOutputDiv = net.mFeetPer4Points * 96;
                     wi.mWorldToOutputMul = 384;
                     break;
-                case eMapScale.fixed_height:
+                case eMapScale.msFitVert:
                     wi.mWorldToOutputDiv = (int)(net.mFeetPer4Points * screen_image.Height);
                     wi.mWorldToOutputMul = (int)(printer_object.mImagePrintPixelSize.Y * 4.0);
                     break;
-                case eMapScale.fixed_width:
+                case eMapScale.msFitHorz:
                     wi.mWorldToOutputDiv = (int)(net.mFeetPer4Points * screen_image.Width);
                     wi.mWorldToOutputMul = (int)(printer_object.mImagePrintPixelSize.X * 4.0);
                     break;

@@ -780,9 +780,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         moScenario = 4,
         moTemplate = 5,
         moScenarioManager = 6,
-        // mw-map (issue 14): the template merge's names: location and outside data by ID, lanes, volumes, timing
-        moLocationData = moByID, moOutsideData = moByID, moNodeApproachData = moLane, moNodeVolumeData = moVolume,
-        moNodePhasingData = moTiming
     }
     #endregion
 

@@ -46,7 +46,7 @@ namespace SynchroStudio.Synchro.Views
             bool bDiagramRedraw = false;
             if (SynMainFrmModel.frmSynchroMain.IsSupportValid == true && CommonLicensingUnit.NotAllowedForLightMessage(false) == false)
             {
-                if (((CoreNetwork)GetNet()).project.BackgroundMapType == eBackgroundMapType.Integrated)
+                if (((CoreNetwork)GetNet()).project.BackgroundMapType == eBackgroundMapType.bmtLive)
                 {
                     if (MapPanel1.LiveBackgroundEnabled)
                     {
@@ -87,23 +87,23 @@ namespace SynchroStudio.Synchro.Views
             {
                 tEC = 10000;
             }
-            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.New, NetworkChangeEnumsSetEnum.Loaded, NetworkChangeEnumsSetEnum.CloneScenraio, NetworkChangeEnumsSetEnum.MergeScenarios)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER, NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
             {
-                mapSel = eMapSel.NOTHING;
+                mapSel = eMapSel.msNone;
                 SelectedNodeID = 0;
                 imultiSels.Clear();
                 SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.MAP, 0, 0, false, default(TFormView));
             }
-            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.Loaded, NetworkChangeEnumsSetEnum.LoadedScenarioOnly)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_ACTIVE_SCENARIO)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
             {
                 NetManager gNetManager = NetManagerHelper.gNetManager;
                 gNetManager.LoadMapSettingsFromINI(false);
             }
-            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.Loaded, NetworkChangeEnumsSetEnum.New, NetworkChangeEnumsSetEnum.LoadedScenarioOnly)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_ACTIVE_SCENARIO)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
             {
                 InvalidateBackground(true); // (NUDOT) Eliminated True
                 bDiagramRedraw = true;
-                if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.Loaded, NetworkChangeEnumsSetEnum.LoadedScenarioOnly)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+                if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_ACTIVE_SCENARIO)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
                 {
                     bNetSizeChanged = true;
                     bDiagramRedraw = false;
@@ -112,11 +112,11 @@ namespace SynchroStudio.Synchro.Views
             }
             else
             {
-                if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.MergeScenarios, NetworkChangeEnumsSetEnum.CloneScenraio)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+                if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER, NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
                 {
                     mISupRefresh = true;
                 }
-                if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.UpdatedTablePosition)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+                if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.NET_CHANGED_ZOOM)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
                 {
                     InvalidateBackground(true);
                 }
@@ -125,7 +125,7 @@ namespace SynchroStudio.Synchro.Views
                     tnode = ((CoreNetwork)GetNet()).NetNode(inode);
                     if (!(tnode == null))
                     {
-                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.DispPointInserted, ChangeEnumsSetEnum.DispPointChanged ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
+                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.dirMapView, ChangeEnumsSetEnum.dirMapView ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
                         {
                             bPositionChanged = false;
                             if (tnode.mCNodePoint.x < ((CoreNetwork)GetNet()).mNetMinX + tEC)
@@ -159,16 +159,16 @@ namespace SynchroStudio.Synchro.Views
                             InvalidateBackground(true); // (NUDOT) Eliminated True
                             bDiagramRedraw = true;
                         }
-                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.Coordinates, ChangeEnumsSetEnum.NetNode, ChangeEnumsSetEnum.NodeNumber ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
+                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.dirMapView, ChangeEnumsSetEnum.dirNewInt, ChangeEnumsSetEnum.dirNewInt ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
                         {
                             InvalidateBackground(true); // (NUDOT) Eliminated True
                             bDiagramRedraw = true;
                         }
-                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.LGDtoYLD, ChangeEnumsSetEnum.Signal, ChangeEnumsSetEnum.UseDefaultNode, ChangeEnumsSetEnum.CriticalLeftTurnStreet, ChangeEnumsSetEnum.PedStreet ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()) && ((CoreNetwork)GetNet()).mMapDiagramType != eTextType.ttNone)
+                        if (tnode.nodeScenario.mNodeChangedFlags * new SetOf<ChangeEnumsSetEnum>( ChangeEnumsSetEnum.dirSigning, ChangeEnumsSetEnum.dirTiming, ChangeEnumsSetEnum.dirLoad, ChangeEnumsSetEnum.dirPhase, ChangeEnumsSetEnum.NODE_CHANGE_PED ) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()) && ((CoreNetwork)GetNet()).mMapDiagramType != eTextType.ttNone)
                         {
                             InvalidateBackground(true); // (NUDOT) Eliminated True - for displaying shapes
                         }
-                        if (tnode.nodeScenario.mNodeChangedFlags - new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.EffWidth) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
+                        if (tnode.nodeScenario.mNodeChangedFlags - new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirTrivial) != (tNodeEmpty = new SetOf<ChangeEnumsSetEnum>()))
                         {
                             InvalidateBackground(true); // (NUDOT) Eliminated True - for displaying the ints in the diagram
                         }
@@ -179,7 +179,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                 }
             }
-            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.MergeScenarios ) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
+            if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>( NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER ) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
             {
                 mISupRefresh = true;
             }
@@ -210,20 +210,20 @@ namespace SynchroStudio.Synchro.Views
             {
                 MapPanel1.ZoomAll();
             }
-            if (mapSel == eMapSel.FORLINK)
+            if (mapSel == eMapSel.msNode)
             {
                 if (((CoreNetwork)GetNet()).NetNode(SelectedNodeID) == null)
                 {
-                    mapSel = eMapSel.NOTHING;
+                    mapSel = eMapSel.msNone;
                 }
             }
             else
             {
-                if (mapSel == eMapSel.LOW || mapSel == eMapSel.LOWCOLOR || mapSel == eMapSel.LOWPED || mapSel == eMapSel.LOWPEDCOLOR)
+                if (mapSel == eMapSel.msLink || mapSel == eMapSel.msDiagram || mapSel == eMapSel.msSignal || mapSel == eMapSel.msDetector)
                 {
                     if (((CoreNetwork)GetNet()).NetNode(SelectedNodeID) == null || ((CoreNetwork)GetNet()).NetNode(SelectedNodeID).GetAdjacentNodeId(mSelectedApproachId) == 0)
                     {
-                        mapSel = eMapSel.NOTHING;
+                        mapSel = eMapSel.msNone;
                     }
                 }
             }
