@@ -25,19 +25,19 @@ namespace SynchroStudio.Synchro.Helpers
         {
             TModelDef ModelDef = default(TModelDef);
 
-            ModelDef.ModelID = eModelID.synATMSIntegration;
+            ModelDef.ModelID = eModelID.mdlATMSIntegration;
             ModelDef.ModelClass = typeof(SynATMSIntegration).GetTypeInfo();
             ModelDef.IsSingleton = false;
-            ModelDef.ModelIDs = new SetOf<eModelID>(eModelID.synNetModelFacade);
+            ModelDef.ModelIDs = new SetOf<eModelID>(eModelID.mdlNetwork);
             aModelClasses.Add(ModelDef);
 
-            ModelDef.ModelID = eModelID.scenarioManagerModel;
+            ModelDef.ModelID = eModelID.mdlScenarioManager;
             ModelDef.ModelClass = typeof(ScenarioManagerModel).GetTypeInfo();
             ModelDef.IsSingleton = false;
             ModelDef.ModelIDs = new SetOf<eModelID>();
             aModelClasses.Add(ModelDef);
 
-            ModelDef.ModelID = eModelID.synNetModelFacade;
+            ModelDef.ModelID = eModelID.mdlNetwork;
             ModelDef.ModelClass = typeof(CoreNetworkModelFacade).GetTypeInfo();
             ModelDef.IsSingleton = true;
             ModelDef.ModelIDs = new SetOf<eModelID>();
@@ -48,26 +48,26 @@ namespace SynchroStudio.Synchro.Helpers
         {
             TViewModelDef ViewModelDef = default(TViewModelDef);          
 
-            ViewModelDef.ViewModelID = eViewModelID.synATMSImportViewModel;
+            ViewModelDef.ViewModelID = eViewModelID.vmATMSImport;
             ViewModelDef.ViewModelClass = typeof(TviewModelATMSImport).GetTypeInfo();
-            var ModelIDs1 = new SetOf<eModelID>(eModelID.synATMSIntegration);
+            var ModelIDs1 = new SetOf<eModelID>(eModelID.mdlATMSIntegration);
             ViewModelDef.ModelIDs= ModelIDs1;
             aViewModelClasses.Add(ViewModelDef);
 
-            ViewModelDef.ViewModelID = eViewModelID.synATMSExportViewModel;
+            ViewModelDef.ViewModelID = eViewModelID.vmATMSExport;
             ViewModelDef.ViewModelClass = typeof(TviewModelATMSExport).GetTypeInfo();
-            var ModelIDs2 = new SetOf<eModelID>(eModelID.synATMSIntegration);
+            var ModelIDs2 = new SetOf<eModelID>(eModelID.mdlATMSIntegration);
             ViewModelDef.ModelIDs = ModelIDs2;
             aViewModelClasses.Add(ViewModelDef);
 
-            ViewModelDef.ViewModelID = eViewModelID.synATMSManageViewModel;
+            ViewModelDef.ViewModelID = eViewModelID.vmATMSManage;
             ViewModelDef.ViewModelClass = typeof(TviewModelATMSManage).GetTypeInfo();
-            var ModelIDs = new SetOf<eModelID>(eModelID.synATMSIntegration);
+            var ModelIDs = new SetOf<eModelID>(eModelID.mdlATMSIntegration);
             ViewModelDef.ModelIDs = ModelIDs;
             aViewModelClasses.Add(ViewModelDef);
-            ViewModelDef.ViewModelID = eViewModelID.scenarioManagerViewModel;
+            ViewModelDef.ViewModelID = eViewModelID.vmScenarioManager;
             ViewModelDef.ViewModelClass = typeof(ScenarioManagerViewModel).GetTypeInfo();
-            var ModelIDs3 = new SetOf<eModelID>(eModelID.scenarioManagerModel);
+            var ModelIDs3 = new SetOf<eModelID>(eModelID.mdlScenarioManager);
             ViewModelDef.ModelIDs = ModelIDs3;
             aViewModelClasses.Add(ViewModelDef);
         }
@@ -76,27 +76,27 @@ namespace SynchroStudio.Synchro.Helpers
         {
             TViewDef ViewDef = default(TViewDef);
 
-            ViewDef.ViewID = eViewId.viewATMSImport;
+            ViewDef.ViewID = eViewId.vATMSImport;
             ViewDef.ViewClass = typeof(SynATMSImportFrm).GetTypeInfo();
-            ViewDef.ViewModelID = eViewModelID.synATMSImportViewModel;         
+            ViewDef.ViewModelID = eViewModelID.vmATMSImport;         
             ViewDef.ViewName = "ATMS Int.";
             aViewClasses.Add(ViewDef);
 
-            ViewDef.ViewID = eViewId.viewATMSExport;
+            ViewDef.ViewID = eViewId.vATMSExport;
             ViewDef.ViewClass = typeof(SynATMSExportFrm).GetTypeInfo();
-            ViewDef.ViewModelID = eViewModelID.synATMSExportViewModel;
+            ViewDef.ViewModelID = eViewModelID.vmATMSExport;
             ViewDef.ViewName = "ATMS Int.";
             aViewClasses.Add(ViewDef);
 
-            ViewDef.ViewID = eViewId.viewATMSManage;
+            ViewDef.ViewID = eViewId.vATMSManage;
             ViewDef.ViewClass = typeof(SynATMSManageFrm).GetTypeInfo();
-            ViewDef.ViewModelID = eViewModelID.synATMSManageViewModel;
+            ViewDef.ViewModelID = eViewModelID.vmATMSManage;
             ViewDef.ViewName = "ATMS Int.";
             aViewClasses.Add(ViewDef);
 
-            ViewDef.ViewID = eViewId.viewScenarioManagerMain;
+            ViewDef.ViewID = eViewId.vScenarioManager;
             ViewDef.ViewClass = typeof(SynScenarioManagerMainFrm).GetTypeInfo();
-            ViewDef.ViewModelID = eViewModelID.scenarioManagerViewModel;
+            ViewDef.ViewModelID = eViewModelID.vmScenarioManager;
             ViewDef.ViewName = "Scenario Manager";
             aViewClasses.Add(ViewDef);
         }
@@ -107,9 +107,9 @@ namespace SynchroStudio.Synchro.Helpers
             if (MVVMOverlayController != null)
             {
                 // check if already open, and close
-                if (MVVMOverlayController.IsFormOccupyingPosition(eViewPosition.vpOverlayRight))
+                if (MVVMOverlayController.IsFormOccupyingPosition(eViewPosition.vpRight))
                 {
-                    LayoutPanel mformToBeClosed = MVVMOverlayController.GetFormAtPosition(eViewPosition.vpOverlayRight);
+                    LayoutPanel mformToBeClosed = MVVMOverlayController.GetFormAtPosition(eViewPosition.vpRight);
                     if (calledFrom == "Node screen")
                     {
                         if (mformToBeClosed.Caption.ToString() == "viewATMSImport")

@@ -1401,12 +1401,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         mdlATMSIntegration = 0,
         mdlNetwork,
-        mdlScenarioManager,
-        // The main window's names of the ATMS model (its publications and live pages).
-        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration,
-        // The MVVM definitions' names (MVVMDefinitionsHelper) and the ATMS views' change notices.
-        synATMSIntegration = mdlATMSIntegration, synNetModelFacade = mdlNetwork, scenarioManagerModel = mdlScenarioManager,
-        ATMSImport = mdlATMSIntegration, kidATMSNotification = mdlATMSIntegration
+        mdlScenarioManager
     }
 
 }

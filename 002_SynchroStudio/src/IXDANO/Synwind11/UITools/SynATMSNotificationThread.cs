@@ -61,7 +61,7 @@ namespace SynATMSNotificationThread
 
         private void DoCheckNotifications()
         {
-          var ATMSIntegration = new TATMSIntegration();
+          var ATMSIntegration = new SynchroStudioCore.Synchro.Models.SynATMSIntegration();
             try
             {
                 ATMSIntegration.Init(false);

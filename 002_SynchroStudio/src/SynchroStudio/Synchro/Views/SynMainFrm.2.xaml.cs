@@ -421,7 +421,7 @@ namespace SynchroStudio.Synchro.Views
                 miTimeSpaceDiag.IsEnabled = FCurrentFormType == eChildWindow.frmTimeSpaceDiagram;
 
 
-                if (MVVMOverlayController.UIChangeSet.Contains(eModelID.LivePages))
+                if (MVVMOverlayController.UIChangeSet.Contains(eModelID.mdlATMSIntegration))
                 {
                     if (!fInATMSNotificationThread)
                     {
@@ -430,7 +430,7 @@ namespace SynchroStudio.Synchro.Views
                         FATMSNotificationThread.OnTerminate = ATMSNotificationThreadFinished;
                         FATMSNotificationThread.Start();
                     }
-                    MVVMOverlayController.RemoveFromUpdateUIChanges(eModelID.LivePages);
+                    MVVMOverlayController.RemoveFromUpdateUIChanges(eModelID.mdlATMSIntegration);
                 }
 
                 // Update Scenario Dropdown List, Feet/Meter buttons, CAV toggle

@@ -183,7 +183,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 else
                 {
-                    SynMainFrmModel.frmSynchroMain.SetupATMSForms("Node Settings", eViewId.ImportView, null);
+                    SynMainFrmModel.frmSynchroMain.SetupATMSForms("Node Settings", eViewId.vATMSImport, null);
                 }
             }
         }
@@ -195,7 +195,7 @@ namespace SynchroStudio.Synchro.Views
         /// <param name="e"></param>
         private void ATMSExportClick(object sender, SynchroGridCellEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.SetupATMSForms("Node Settings", eViewId.ExportView, null);
+            SynMainFrmModel.frmSynchroMain.SetupATMSForms("Node Settings", eViewId.vATMSExport, null);
         }
 
 

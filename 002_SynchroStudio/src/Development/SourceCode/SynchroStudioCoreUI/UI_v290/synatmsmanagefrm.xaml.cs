@@ -50,7 +50,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
         public SynATMSManageFrm()
         {
             InitializeComponent();
-            SetPosition(eViewPosition.kvpDocked);
+            SetPosition(eViewPosition.vpRight);
             frameDrawerPanel.AnimateFromLeft = false;
             fWidthInitialized = false;
             cxLabel1.Text = "You are subscribed to the following Exchange Folders. Select an Exchange Folder to view contents or upload an intersection.\r\n\r\nItems in gray were uploaded by Synchro and cannot be imported. Items in bold have not yet been imported.";
@@ -184,7 +184,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
                 {
                     vm.SetDefaultBucket(((System.Data.DataRowView)cxgManageFolders.SelectedItem).Row["BucketGUID"].ValueOrDefault<string>());
                 }
-                SynMainFrmModel.frmSynchroMain.SetupATMSForms("Manage Exchange Folders", eViewId.kvidATMSManageExport, null);
+                SynMainFrmModel.frmSynchroMain.SetupATMSForms("Manage Exchange Folders", eViewId.vATMSExport, null);
                 this.StatusLabel.Content = String.Empty;
             }
             else
@@ -200,7 +200,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
                 DataRowCollection bucketCollection = vm.dsBucketsAndFiles.Table.Rows;                
                 vm.SetDefaultBucket(((System.Data.DataRowView)cxgManageFolders.SelectedItem).Row["BucketGUID"].ValueOrDefault<string>());
 
-                SynMainFrmModel.frmSynchroMain.SetupATMSForms("Manage Exchange Folders", eViewId.kvidATMSManageImport, ((System.Data.DataRowView)cxgManageFolders.SelectedItem).Row["FileGUID"].ValueOrDefault<string>());                
+                SynMainFrmModel.frmSynchroMain.SetupATMSForms("Manage Exchange Folders", eViewId.vATMSImport, ((System.Data.DataRowView)cxgManageFolders.SelectedItem).Row["FileGUID"].ValueOrDefault<string>());                
                 this.StatusLabel.Content = String.Empty;
             }
             else
@@ -286,7 +286,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
         public void cxgManageFoldersDBTableViewGroupRowExpanded(object Sender, RowEventArgs e)
         {
             vm.SetBucketFilesAsViewed(((System.Data.DataRowView)e.Row)["BucketGUID"].ToString());
-            TMVVMController.GetInstance().AddToUpdateUIChanges(eModelID.kidATMSNotification);
+            TMVVMController.GetInstance().AddToUpdateUIChanges(eModelID.mdlATMSIntegration);
         }
 
         public void ButtonUnsubscribeFromFolderClick(object Sender, RoutedEventArgs e)

@@ -502,7 +502,7 @@ namespace SynchroStudio.Synchro.Views
                     return;
                 }
 
-                SetupATMSForms("Ribbon Bar", eViewId.viewATMS_Import, null);
+                SetupATMSForms("Ribbon Bar", eViewId.vATMSImport, null);
             }
             else
             {
@@ -517,7 +517,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (FFrameNodeId != 0 && LoadedProject.ActiveNetwork.NetNode(FFrameNodeId).IsIntersection())
             {
-                SetupATMSForms("Ribbon Bar", eViewId.viewATMS_Export, null);
+                SetupATMSForms("Ribbon Bar", eViewId.vATMSExport, null);
             }
             else
             {
@@ -528,7 +528,7 @@ namespace SynchroStudio.Synchro.Views
         public void actionATMSManageExecute(object Sender, ItemClickEventArgs e)
         {
             _log.Info("ATMS Manage Exchange Folders");
-            SetupATMSForms("Ribbon Bar", eViewId.viewATMS_Manage, null);
+            SetupATMSForms("Ribbon Bar", eViewId.vATMSManage, null);
         }
 
         public void UpdateUIATMSCallback()
@@ -544,10 +544,10 @@ namespace SynchroStudio.Synchro.Views
         public void SetupATMSForms(string clickedFromScreen, eViewId formToOpen, string bucketId = null)
         {
             MVVMOverlayController = TMVVMController.GetInstance();
-            if (formToOpen == eViewId.viewATMS_Manage)
+            if (formToOpen == eViewId.vATMSManage)
             {
                 MVVMOverlayController.SetUpdateUICallback(UpdateUIATMSCallback);
-                MVVMOverlayController.AddToUpdateUIChanges(eModelID.ATMS_PUB);
+                MVVMOverlayController.AddToUpdateUIChanges(eModelID.mdlATMSIntegration);
                 MVVMOverlayController.CreateFormView(formToOpen, ChildFormPanel, clickedFromScreen, bucketId);
             }
             else
@@ -557,7 +557,7 @@ namespace SynchroStudio.Synchro.Views
                     if (LoadedProject.ActiveNetwork.NetNode(FFrameNodeId) is CoreSignal)
                     {
                         MVVMOverlayController.SetUpdateUICallback(UpdateUIATMSCallback);
-                        MVVMOverlayController.AddToUpdateUIChanges(eModelID.ATMS_PUB);
+                        MVVMOverlayController.AddToUpdateUIChanges(eModelID.mdlATMSIntegration);
                         MVVMOverlayController.CreateFormView(formToOpen, ChildFormPanel, clickedFromScreen, bucketId);
                     }
                     else
@@ -610,7 +610,7 @@ namespace SynchroStudio.Synchro.Views
         public void dxbScenarioManagerClick(object Sender, ItemClickEventArgs e)
         {
             _log.Info("Scenario Manager");
-            MVVMOverlayController.CreateFormView(eViewId.viewScenario, ChildFormPanel, "Ribbon Bar", null);
+            MVVMOverlayController.CreateFormView(eViewId.vScenarioManager, ChildFormPanel, "Ribbon Bar", null);
         }
 
         public void BackstagedxlbSaveScenarioClick(object Sender, EventArgs e)

@@ -26,7 +26,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
         {
             InitializeComponent();
             fWidthInitialized = false;
-            SetPosition(eViewPosition.left);
+            SetPosition(eViewPosition.vpRight);
             frameDrawerPanel.AnimateFromLeft = false;
             DatePicker.SelectedDate = DateTime.Now;
             DatePickerScroll.EditValue = DatePicker.SelectedDate.Value.ToString("d");
@@ -209,7 +209,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
                     pc.SelectedItem = tsSelectBucket;
                     break;
                 case eStep.selectFile:
-                    TMVVMController.GetInstance().AddToUpdateUIChanges(eModelID.ATMSImport);
+                    TMVVMController.GetInstance().AddToUpdateUIChanges(eModelID.mdlATMSIntegration);
                     if (cxgBuckets.VisibleRowCount == 0)
                     {
                         SetupFileGrid();

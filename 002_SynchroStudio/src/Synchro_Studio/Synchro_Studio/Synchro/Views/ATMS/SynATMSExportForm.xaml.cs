@@ -60,7 +60,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
         public void FormCreate(object Sender, EventArgs e)
         {
             FormCreate(Sender);
-            SetPosition(eViewPosition.LEFT);
+            SetPosition(eViewPosition.vpRight);
             frameDrawerPanel.AnimateFromLeft = false;
             fWidthInitialized = false;
         }

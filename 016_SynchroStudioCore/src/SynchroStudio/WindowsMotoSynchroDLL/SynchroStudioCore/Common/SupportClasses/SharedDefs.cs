@@ -603,14 +603,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vATMSExport,
         vATMSManage,
         vScenarioManager,
-        // The main window's names of the ATMS and scenario views.
-        viewATMS_Import = vATMSImport, viewATMS_Export = vATMSExport, viewATMS_Manage = vATMSManage,
-        viewScenario = vScenarioManager,
-        // The MVVM definitions' names (MVVMDefinitionsHelper) and the names the ATMS manage view and the node
-        // window give the views they open.
-        viewATMSImport = vATMSImport, viewATMSExport = vATMSExport, viewATMSManage = vATMSManage,
-        viewScenarioManagerMain = vScenarioManager, kvidATMSManageImport = vATMSImport, kvidATMSManageExport = vATMSExport,
-        ImportView = vATMSImport, ExportView = vATMSExport
     }
 
     public enum eViewModelID
@@ -619,9 +611,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vmATMSExport,
         vmATMSManage,
         vmScenarioManager,
-        // The MVVM definitions' names (MVVMDefinitionsHelper).
-        synATMSImportViewModel = vmATMSImport, synATMSExportViewModel = vmATMSExport, synATMSManageViewModel = vmATMSManage,
-        scenarioManagerViewModel = vmScenarioManager
     }
 
     public enum eViewPosition
@@ -629,10 +618,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vpLeft,
         vpRight,
         // The main window's names: the left and right drawers; Center, before them, is where no drawer is.
-        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1,
-        // Where the ATMS views sit: the right overlay (vpRight in the older copies of the three views; the program's
-        // copies spell it left/LEFT/kvpDocked, MVVMDefinitionsHelper vpOverlayRight).
-        vpOverlayRight = vpRight, left = vpRight, LEFT = vpRight, kvpDocked = vpRight
+        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1
     }
 
     public enum eYieldPoint : byte {
