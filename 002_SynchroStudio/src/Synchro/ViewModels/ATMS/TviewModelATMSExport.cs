@@ -86,7 +86,8 @@ namespace SynchroStudio.Synchro.ViewModels
             string lastBucket = Model.Integration.GetLastBucketGUID();
             string bucket = FBuckets.AsEnumerable().Select(r => r.Field<string>("BucketGUID")).Contains(lastBucket)
                 ? lastBucket : FBuckets.Rows[0].Field<string>("BucketGUID");
-            string result = Model.Integration.UploadFile(staging.ToJSON(), name, NodeID.ToString(), PatternLabel, Notes, bucket, NodeID.ToString());
+            // the ATMS controller of the intersection is the one set in its node window (mATMSControllerID)
+            string result = Model.Integration.UploadFile(staging.ToJSON(), name, NodeID.ToString(), PatternLabel, Notes, bucket, net.NetNode(NodeID).mATMSControllerID.ToString());
             FValidate.Rows.Add(result == string.Empty ? 1 : 0, result == string.Empty ? "Exported to exchange folder " + bucket + "." : result);
         }
     }

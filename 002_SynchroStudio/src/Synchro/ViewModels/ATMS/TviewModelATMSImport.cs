@@ -160,7 +160,7 @@ namespace SynchroStudio.Synchro.ViewModels
             Model.Integration.SetLastBucketGUID(BucketGuid);
             foreach (var file in Model.Integration.GetAllFilesMetadataByBucketId(BucketGuid))
             {
-                FFiles.Rows.Add(file.Id, file.ATMSControllerId, file.IntersectionName, file.NoteInfo, file.CreatedByName,
+                FFiles.Rows.Add(file.Id, file.ATMSControllerId, file.IntersectionName, file.NoteInfo, file.CreatedByApp,
                     (object)file.LastModified ?? DBNull.Value);
             }
         }
@@ -176,7 +176,8 @@ namespace SynchroStudio.Synchro.ViewModels
                 FValidate.Rows.Add(0, "No timing file is selected.");
                 return;
             }
-            string when = (Date.Date + Time.TimeOfDay).ToString("s");
+            // the wrapper reads the date and time as "MM/dd/yyyy HH:mm:ss"
+            string when = (Date.Date + Time.TimeOfDay).ToString("MM/dd/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             string check = Model.Integration.ValidateStagingData(FileGuid, BucketGuid, when);
             if (!string.IsNullOrEmpty(check))
             {

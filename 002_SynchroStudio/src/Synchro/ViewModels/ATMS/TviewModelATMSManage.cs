@@ -24,7 +24,9 @@ namespace SynchroStudio.Synchro.ViewModels
             FBucketsAndFiles.Columns.Add("UploadedOn", typeof(DateTime));
         }
 
-        /// <summary>One row per file of each subscribed folder (a folder without files has one row without file).</summary>
+        /// <summary>One row per file of each subscribed folder (a folder without files has one row without file, "No files
+        /// in bucket."); UploadedBy is the application that put the file there ("Synchro" or the ATMS): the view greys
+        /// Synchro's own files and does not import them.</summary>
         public DataView dsBucketsAndFiles => FBucketsAndFiles.DefaultView;
 
         public List<string> fBucketsThatContainNewFiles { get; private set; } = new List<string>();
@@ -49,12 +51,12 @@ namespace SynchroStudio.Synchro.ViewModels
                 string agency = parts.Length > 3 ? parts[2] + " - " + parts[3] : parts[0];
                 if (files.Count == 0)
                 {
-                    FBucketsAndFiles.Rows.Add(parts[0], agency, null, null, null, "Empty", null, null);
+                    FBucketsAndFiles.Rows.Add(parts[0], agency, null, "No files in bucket.", null, "Empty", null, null);
                 }
                 foreach (var file in files)
                 {
                     FBucketsAndFiles.Rows.Add(parts[0], agency, file.Id, file.ATMSControllerId, file.NoteInfo,
-                        Model.BucketsThatContainNewFiles.Contains(parts[0]) ? "New" : "Viewed", file.CreatedByName,
+                        Model.BucketsThatContainNewFiles.Contains(parts[0]) ? "New" : "Viewed", file.CreatedByApp,
                         (object)file.LastModified ?? DBNull.Value);
                 }
             }
