@@ -425,8 +425,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         AppModeSynchroDemo = amDemo,
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
         isLab = amEducation,
-        // The trip-generation window's name of the free (demo) mode.
-        elFree = amDemo,
         // The developer panel's sample-file mode.
         Sample = 6,
         // mw-tia (issue 15): the TIA window's licence modes: the trip-generation-and-assignment-only licence (the

@@ -80,7 +80,7 @@ namespace SynchroStudio.viewModels.TIA
         public ICommand CloseCommand { get; }
         public ICommand IteRedirectCommand { get; }
         public string DevelopmentName => _development.Name + ":";
-        public bool IsDemoLicense => LicensingUnit.gAppMode == eAppMode.elFree;
+        public bool IsDemoLicense => LicensingUnit.gAppMode == eAppMode.amDemo;
 
         public bool IsItePanelVisible
         {

@@ -38,14 +38,14 @@ namespace SynchroStudio.Synchro.Views
         }
 
         /// <summary>
-        /// The view's start, which each view's own FormCreate calls first: the view starts on the left side of the
-        /// main window with no view model (the controller sets its model and its side afterwards).
+        /// The view's start, which each view's own FormCreate calls first (the export view's XAML calls it when the
+        /// view is loaded, after the controller gave it its view model): the view starts on the left side of the main
+        /// window (the view's own FormCreate then sets its side) and is bound to its view model.
         /// </summary>
         public virtual void FormCreate(object Sender)
         {
             _position = eViewPosition.vpLeft;
-            ViewModel = null;
-            DataContext = null;
+            DataContext = ViewModel;
         }
 
         public void SetPosition(eViewPosition aPosition)

@@ -23,6 +23,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
         public SynATMSExportFrm()
         {
             InitializeComponent();
+            SetPosition(eViewPosition.vpRight);
         }
 
         public void cxImage2Click(object Sender, MouseButtonEventArgs e)
