@@ -29,7 +29,7 @@ namespace SynchroStudio.Synchro.ViewModels
             FValidate.Columns.Add("Message", typeof(string));
         }
 
-        public eStep Step { get; private set; } = eStep.Start;
+        public eStep Step { get; private set; } = eStep.stepSelectBucket;
         public string Notes { get; set; } = string.Empty;
         public string PatternLabel { get; set; } = string.Empty;
         public int NodeID { get; set; }
@@ -46,7 +46,7 @@ namespace SynchroStudio.Synchro.ViewModels
                 string[] parts = bucket.Split('|');
                 FBuckets.Rows.Add(parts[0], parts.Length > 2 ? parts[2] : string.Empty, parts.Length > 3 ? parts[3] : string.Empty);
             }
-            StepTo(eStep.Start);
+            StepTo(eStep.stepSelectBucket);
         }
 
         public string GetNodeIntersectionLabel()
@@ -56,7 +56,7 @@ namespace SynchroStudio.Synchro.ViewModels
 
         public void StepTo(eStep aStep)
         {
-            if (aStep == eStep.Complete)
+            if (aStep == eStep.stepExport)
             {
                 Export();
             }

@@ -21,8 +21,8 @@ namespace SynchroStudio.Synchro.ViewModels
     {
         private static readonly eStep[] Steps =
         {
-            eStep.selectBucket, eStep.selectFile, eStep.selectDate, eStep.selectIntersection, eStep.validate,
-            eStep.preview, eStep.results, eStep.done
+            eStep.stepSelectBucket, eStep.stepSelectFile, eStep.stepSelectDate, eStep.stepSelectIntersection, eStep.stepValidate,
+            eStep.stepPreview, eStep.stepImport, eStep.stepClose
         };
 
         private readonly DataTable FBuckets = new DataTable();
@@ -45,7 +45,7 @@ namespace SynchroStudio.Synchro.ViewModels
             FValidate.Columns.Add("Message", typeof(string));
         }
 
-        public eStep Step { get; private set; } = eStep.selectBucket;
+        public eStep Step { get; private set; } = eStep.stepSelectBucket;
         public DateTime Date { get; set; } = DateTime.Today;
         public DateTime Time { get; set; } = DateTime.Today;
         public int NodeID { get; set; }
@@ -64,17 +64,17 @@ namespace SynchroStudio.Synchro.ViewModels
 
         public string StepLabel => Step switch
         {
-            eStep.selectBucket => "Select an exchange folder",
-            eStep.selectFile => "Select a timing file",
-            eStep.selectDate => "Select the date and time of the plan",
-            eStep.selectIntersection => "Select the intersection",
-            eStep.validate => "Validation",
-            eStep.preview => "Preview",
+            eStep.stepSelectBucket => "Select an exchange folder",
+            eStep.stepSelectFile => "Select a timing file",
+            eStep.stepSelectDate => "Select the date and time of the plan",
+            eStep.stepSelectIntersection => "Select the intersection",
+            eStep.stepValidate => "Validation",
+            eStep.stepPreview => "Preview",
             _ => "Import"
         };
 
-        public string NextLabel => Step == eStep.preview ? "Import" : Step == eStep.results ? "Close" : Step == eStep.validate && FValidate.Rows.Count > 0 ? string.Empty : "Next";
-        public string PreviousLabel => Step == eStep.selectBucket ? string.Empty : Step == eStep.results ? "Import Another" : "Back";
+        public string NextLabel => Step == eStep.stepPreview ? "Import" : Step == eStep.stepImport ? "Close" : Step == eStep.stepValidate && FValidate.Rows.Count > 0 ? string.Empty : "Next";
+        public string PreviousLabel => Step == eStep.stepSelectBucket ? string.Empty : Step == eStep.stepImport ? "Import Another" : "Back";
 
         private SynATMSIntegration Model => GetModel<SynATMSIntegration>();
 
@@ -101,7 +101,7 @@ namespace SynchroStudio.Synchro.ViewModels
             }
             string last = Model.Integration.GetLastBucketGUID();
             SelectedBucket = dsBuckets.Cast<DataRowView>().FirstOrDefault(r => r["BucketGUID"] as string == last);
-            Step = eStep.selectBucket;
+            Step = eStep.stepSelectBucket;
             UpdateView();
         }
 
@@ -112,9 +112,9 @@ namespace SynchroStudio.Synchro.ViewModels
 
         public void RequestNextStep()
         {
-            if (Step == eStep.results)
+            if (Step == eStep.stepImport)
             {
-                StepTo(eStep.done);
+                StepTo(eStep.stepClose);
                 return;
             }
             int next = Array.IndexOf(Steps, Step) + 1;
@@ -123,9 +123,9 @@ namespace SynchroStudio.Synchro.ViewModels
 
         public void RequestPriorStep()
         {
-            if (Step == eStep.results)
+            if (Step == eStep.stepImport)
             {
-                StepTo(eStep.selectBucket);
+                StepTo(eStep.stepSelectBucket);
                 return;
             }
             StepTo(Steps[Math.Max(Array.IndexOf(Steps, Step) - 1, 0)]);
@@ -133,15 +133,15 @@ namespace SynchroStudio.Synchro.ViewModels
 
         private void StepTo(eStep aStep)
         {
-            if (aStep == eStep.selectFile && Step == eStep.selectBucket)
+            if (aStep == eStep.stepSelectFile && Step == eStep.stepSelectBucket)
             {
                 LoadFiles();
             }
-            else if (aStep == eStep.validate && Step != eStep.preview)
+            else if (aStep == eStep.stepValidate && Step != eStep.stepPreview)
             {
                 ReadStaging();
             }
-            else if (aStep == eStep.results)
+            else if (aStep == eStep.stepImport)
             {
                 Import();
             }

@@ -203,12 +203,12 @@ namespace SynchroStudio.Synchro.Views.ATMS
 
             switch (vm.Step)
             {
-                case eStep.selectBucket:
+                case eStep.stepSelectBucket:
                     lblNext.IsEnabled = vm.dsBuckets.Count > 0;
                     imgNext.IsEnabled = lblNext.IsEnabled; 
                     pc.SelectedItem = tsSelectBucket;
                     break;
-                case eStep.selectFile:
+                case eStep.stepSelectFile:
                     TMVVMController.GetInstance().AddToUpdateUIChanges(eModelID.mdlATMSIntegration);
                     if (cxgBuckets.VisibleRowCount == 0)
                     {
@@ -217,19 +217,19 @@ namespace SynchroStudio.Synchro.Views.ATMS
 
                     pc.SelectedItem = tsSelectFile;
                     break;
-                case eStep.selectIntersection:
+                case eStep.stepSelectIntersection:
                     pc.SelectedItem = tsSelectIntersection;
                     break;
-                case eStep.selectDate:
+                case eStep.stepSelectDate:
                     pc.SelectedItem = tsSelectDate;
                     break;
-                case eStep.validate:
+                case eStep.stepValidate:
                     lblPreviewNodeLabel.Content = "Importing data for node " + vm.GetNodeLabelCaption();
                     lblValidateNodeLabel.Content = lblPreviewNodeLabel.Content;
                     lblMainMessage.Visibility = (cxgValidate.VisibleRowCount == 0 ? Visibility.Visible : Visibility.Hidden);
                     pc.SelectedItem = tsValidate;
                     break;
-                case eStep.preview:
+                case eStep.stepPreview:
                     memNodeBlock.Text = "";
                     memNodeBlock.Text += string.Join(System.Environment.NewLine, vm.NodeInfoBlock);
                     if (cxvTiming.VisibleRowCount == 0)
@@ -251,7 +251,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
                     SetTimingGridSize();
                     pc.SelectedItem = tsPreview;
                     break;
-                case eStep.results:
+                case eStep.stepImport:
                     memFinal.Text = vm.ImportResult;
                     pc.SelectedItem = tsImport;
                     lblNext.Visibility = Visibility.Visible;
@@ -261,13 +261,13 @@ namespace SynchroStudio.Synchro.Views.ATMS
                     imgBack.Visibility = Visibility.Visible;
                     lblBack.Content = "Import Another";
                     break;
-                case eStep.done:
+                case eStep.stepClose:
                     Close();
                     break;
             }
             vm.NodeID = SynMainFrmModel.frmSynchroMain.FFrameNodeId;
 
-            if(vm.Step == eStep.results)
+            if(vm.Step == eStep.stepImport)
             {
                 lblNext.IsEnabled = true;
                 imgNext.IsEnabled = true;
@@ -286,7 +286,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
                 lblSelectIntersection.Visibility = Visibility.Hidden;
             }
             UpdateUICallback.Invoke();
-            if (vm.Step != eStep.done) this.Show();
+            if (vm.Step != eStep.stepClose) this.Show();
         }
 
         public override void SetViewModel(IViewModelBase aViewModel)

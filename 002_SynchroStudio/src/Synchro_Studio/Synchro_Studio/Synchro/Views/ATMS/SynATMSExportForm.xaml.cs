@@ -36,14 +36,14 @@ namespace SynchroStudio.Synchro.Views.ATMS
         {
             if (lblExport.IsEnabled == true)
             {
-                if (vm.Step == eStep.Start)
+                if (vm.Step == eStep.stepSelectBucket)
                 {
-                    vm.StepTo(eStep.Complete);
+                    vm.StepTo(eStep.stepExport);
                 }
-                else if(vm.Step == eStep.Complete)
+                else if(vm.Step == eStep.stepExport)
                 {
                     UpdateUICallback();
-                    vm.StepTo(eStep.Start);
+                    vm.StepTo(eStep.stepSelectBucket);
                 }
             }
         }
@@ -68,7 +68,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
 
         public void lblBackClick(object Sender, MouseButtonEventArgs e)
         {
-            vm.StepTo(eStep.Start);
+            vm.StepTo(eStep.stepSelectBucket);
         }
 
         public void edTimingPlanIDPropertiesChange(object Sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e)
@@ -92,7 +92,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
                 return cnt;
             }
 
-            if (vm.Step == eStep.Start)
+            if (vm.Step == eStep.stepSelectBucket)
             {
                 var numBuckets = vm.dsBuckets.Count;
                 edTimingPlanID.Text = vm.PatternLabel;

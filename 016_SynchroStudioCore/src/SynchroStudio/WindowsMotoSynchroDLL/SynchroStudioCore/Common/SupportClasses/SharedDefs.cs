@@ -310,13 +310,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         stepPreview,
         stepImport,
         stepClose,
-        stepExport,
-        // the names of the ATMS export view (SynATMSExportFrm)
-        Start = stepSelectBucket, Complete = stepExport,
-        // the names of the ATMS import view (SynATMSImportFrm)
-        selectBucket = stepSelectBucket, selectFile = stepSelectFile, selectDate = stepSelectDate,
-        selectIntersection = stepSelectIntersection, validate = stepValidate, preview = stepPreview,
-        results = stepImport, done = stepClose
+        stepExport
     };
 
     #region eSupportedFileVersions enum
