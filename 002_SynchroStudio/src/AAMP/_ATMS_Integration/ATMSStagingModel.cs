@@ -59,37 +59,37 @@ namespace SynchroStudio.Models
             string jsonString = string.Empty;
 
             string funcResult = "{" +
-                "\"Coordination_Modes_Plus_ForceOffMode\": " + JSONManualSerializerUnit.GetJSONFromVar(Coordination_Modes_Plus_ForceOffMode, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Pattern_Tran_CoorPhs_Off_Ref\": " + JSONManualSerializerUnit.GetJSONFromVar(Pattern_Tran_CoorPhs_Off_Ref, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Enable_P\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Enable_P, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Min_Recall\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Min_Recall, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Max_Recall\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Max_Recall, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Ped_Recall\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Ped_Recall, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Dual_Entry\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Dual_Entry, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Min_Grn\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Min_Grn, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Max_Split\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Max_Split, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
+                "\"Coordination_Modes_Plus_ForceOffMode\": " + JSONManualSerializerUnit.GetJSONFromVar(Coordination_Modes_Plus_ForceOffMode, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Pattern_Tran_CoorPhs_Off_Ref\": " + JSONManualSerializerUnit.GetJSONFromVar(Pattern_Tran_CoorPhs_Off_Ref, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Phase_Times_And_Options_Enable_P\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Enable_P, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Phase_Times_And_Options_Min_Recall\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Min_Recall, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Phase_Times_And_Options_Max_Recall\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Max_Recall, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Phase_Times_And_Options_Ped_Recall\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Ped_Recall, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Phase_Times_And_Options_Dual_Entry\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Dual_Entry, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Phase_Times_And_Options_Min_Grn\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Min_Grn, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Phase_Times_And_Options_Max_Split\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Max_Split, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
                 "\"Phase_Times_And_Options_Yel_Clr\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Yel_Clr, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble) + ",\r\n" +
                 "\"Phase_Times_And_Options_Red_Clr\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Red_Clr, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble) + ",\r\n" +
                 "\"Phase_Times_And_Options_Gap_Ext\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Ext, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble) + ",\r\n" +
                 "\"Phase_Times_And_Options_Gap_Reduce_Min_Gap\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Reduce_Min_Gap, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble) + ",\r\n" +
 
-                "\"Phase_Times_And_Options_Gap_Reduce_Time_B4\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Reduce_Time_B4, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Gap_Reduce_Time_To\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Reduce_Time_To, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
+                "\"Phase_Times_And_Options_Gap_Reduce_Time_B4\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Reduce_Time_B4, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Phase_Times_And_Options_Gap_Reduce_Time_To\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Gap_Reduce_Time_To, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
 
-                "\"Phase_Times_And_Options_Walk\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Walk, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Phase_Times_And_Options_Ped_Clr\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Ped_Clr, "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Overlap_Programming_Inc\": " + JSONManualSerializerUnit.GetJSONFromVar(Overlap_Programming_Inc, "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
+                "\"Phase_Times_And_Options_Walk\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Walk, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Phase_Times_And_Options_Ped_Clr\": " + JSONManualSerializerUnit.GetJSONFromVar(Phase_Times_And_Options_Ped_Clr, "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Overlap_Programming_Inc\": " + JSONManualSerializerUnit.GetJSONFromVar(Overlap_Programming_Inc, "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
 
-                "\"Patterns_Number\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Number, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Patterns_Cycle\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Cycle, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Patterns_Offset\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Offset, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Patterns_Split\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Split, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Patterns_Seqnc\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Seqnc, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
+                "\"Patterns_Number\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Number, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Patterns_Cycle\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Cycle, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Patterns_Offset\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Offset, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Patterns_Split\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Split, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Patterns_Seqnc\": " + JSONManualSerializerUnit.GetJSONFromVar(Patterns_Seqnc, string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
 
-                "\"Splits_Expanded_Coord_Phase\": " + JSONManualSerializerUnit.GetJSONFromVar(Splits_Expanded_Coord_Phase, "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
-                "\"Splits_Expanded_Time\": " + JSONManualSerializerUnit.GetJSONFromVar(Splits_Expanded_Time, "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer) + ",\r\n" +
+                "\"Splits_Expanded_Coord_Phase\": " + JSONManualSerializerUnit.GetJSONFromVar(Splits_Expanded_Coord_Phase, "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
+                "\"Splits_Expanded_Time\": " + JSONManualSerializerUnit.GetJSONFromVar(Splits_Expanded_Time, "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger) + ",\r\n" +
 
-                "\"SynchroRingAndBarrier\": " + JSONManualSerializerUnit.GetJSONFromVar(SynchroRingAndBarrier, "4,4,4", SynchroStudioCore.Common.SupportClasses.TDataType.SmallInteger) + "\r\n" +
+                "\"SynchroRingAndBarrier\": " + JSONManualSerializerUnit.GetJSONFromVar(SynchroRingAndBarrier, "4,4,4", SynchroStudioCore.Common.SupportClasses.TDataType.jdtSmallInt) + "\r\n" +
 
 
 
@@ -117,40 +117,40 @@ namespace SynchroStudio.Models
 
                 aJOBjtest = JObject.Parse(JsonString);
 
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Coordination_Modes_Plus_ForceOffMode, nameof(Coordination_Modes_Plus_ForceOffMode), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Pattern_Tran_CoorPhs_Off_Ref, nameof(Pattern_Tran_CoorPhs_Off_Ref), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Coordination_Modes_Plus_ForceOffMode, nameof(Coordination_Modes_Plus_ForceOffMode), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Pattern_Tran_CoorPhs_Off_Ref, nameof(Pattern_Tran_CoorPhs_Off_Ref), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
                 
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Enable_P, nameof(Phase_Times_And_Options_Enable_P), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Min_Recall, nameof(Phase_Times_And_Options_Min_Recall), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Max_Recall, nameof(Phase_Times_And_Options_Max_Recall), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Ped_Recall, nameof(Phase_Times_And_Options_Ped_Recall), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Dual_Entry, nameof(Phase_Times_And_Options_Dual_Entry), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Min_Grn, nameof(Phase_Times_And_Options_Min_Grn), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Max_Split, nameof(Phase_Times_And_Options_Max_Split), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Enable_P, nameof(Phase_Times_And_Options_Enable_P), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Min_Recall, nameof(Phase_Times_And_Options_Min_Recall), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Max_Recall, nameof(Phase_Times_And_Options_Max_Recall), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Ped_Recall, nameof(Phase_Times_And_Options_Ped_Recall), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Dual_Entry, nameof(Phase_Times_And_Options_Dual_Entry), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Min_Grn, nameof(Phase_Times_And_Options_Min_Grn), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Max_Split, nameof(Phase_Times_And_Options_Max_Split), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
                 JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Yel_Clr, nameof(Phase_Times_And_Options_Yel_Clr), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble, aJOBjtest);
                 JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Red_Clr, nameof(Phase_Times_And_Options_Red_Clr), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble, aJOBjtest);
                 JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Ext, nameof(Phase_Times_And_Options_Gap_Ext), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble, aJOBjtest);
                 JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Reduce_Min_Gap, nameof(Phase_Times_And_Options_Gap_Reduce_Min_Gap), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtDouble, aJOBjtest);
 
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Reduce_Time_B4, nameof(Phase_Times_And_Options_Gap_Reduce_Time_B4), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Reduce_Time_To, nameof(Phase_Times_And_Options_Gap_Reduce_Time_To), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Reduce_Time_B4, nameof(Phase_Times_And_Options_Gap_Reduce_Time_B4), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Gap_Reduce_Time_To, nameof(Phase_Times_And_Options_Gap_Reduce_Time_To), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
 
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Walk, nameof(Phase_Times_And_Options_Walk), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Ped_Clr, nameof(Phase_Times_And_Options_Ped_Clr), "32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Overlap_Programming_Inc, nameof(Overlap_Programming_Inc), "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Walk, nameof(Phase_Times_And_Options_Walk), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Phase_Times_And_Options_Ped_Clr, nameof(Phase_Times_And_Options_Ped_Clr), "32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Overlap_Programming_Inc, nameof(Overlap_Programming_Inc), "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
 
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Number, nameof(Patterns_Number), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Cycle, nameof(Patterns_Cycle), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Offset, nameof(Patterns_Offset), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Split, nameof(Patterns_Split), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Seqnc, nameof(Patterns_Seqnc), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Number, nameof(Patterns_Number), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Cycle, nameof(Patterns_Cycle), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Offset, nameof(Patterns_Offset), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Split, nameof(Patterns_Split), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Patterns_Seqnc, nameof(Patterns_Seqnc), string.Empty, SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
 
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Splits_Expanded_Coord_Phase, nameof(Splits_Expanded_Coord_Phase), "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Splits_Expanded_Mode, nameof(Splits_Expanded_Mode), "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
-                JSONManualSerializerUnit.SetJSONToVar(this, this.Splits_Expanded_Time, nameof(Splits_Expanded_Time), "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.Integer, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Splits_Expanded_Coord_Phase, nameof(Splits_Expanded_Coord_Phase), "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Splits_Expanded_Mode, nameof(Splits_Expanded_Mode), "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.Splits_Expanded_Time, nameof(Splits_Expanded_Time), "32,32", SynchroStudioCore.Common.SupportClasses.TDataType.jdtInteger, aJOBjtest);
 
 
-                JSONManualSerializerUnit.SetJSONToVar(this, this.SynchroRingAndBarrier, nameof(SynchroRingAndBarrier), "4,4,4", SynchroStudioCore.Common.SupportClasses.TDataType.SmallInteger, aJOBjtest);
+                JSONManualSerializerUnit.SetJSONToVar(this, this.SynchroRingAndBarrier, nameof(SynchroRingAndBarrier), "4,4,4", SynchroStudioCore.Common.SupportClasses.TDataType.jdtSmallInt, aJOBjtest);
 
                 funcSuccess = true;
             }

@@ -891,10 +891,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         jdtString = 2,
         jdtDouble = 3,
         jdtSingle = 4,
-        jdtBoolean = 5,
-        // the names that ATMSStagingModel uses
-        Integer = jdtInteger,
-        SmallInteger = jdtSmallInt
+        jdtBoolean = 5
     }
 
     public enum TEditState
