@@ -1,5 +1,4 @@
 using SynchroStudio.Synchro.Interfaces;
-using SynchroStudio.Synchro.Views.Controllers;
 using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Synchro.Views.ATMS
