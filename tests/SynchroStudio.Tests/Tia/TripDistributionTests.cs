@@ -8,6 +8,7 @@ using Synchro.TripGenerationData.Models.Requests;
 using Synchro.TripGenerationData.Services.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
+using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.DataModels;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.DataModels.TIA.ITEModels;
@@ -42,19 +43,25 @@ namespace SynchroStudioTests.Tia
             tia.DoAddOrigin(1, devId, 10, "West", 0);
             tia.DoAddOrigin(2, devId, 11, "East", 0);
             tia.DoAddDriveway(1, devId, 20, "Driveway 1", "NB");
-            // The window's route map: the movements at signal 1.
-            tia.PossMove = new[]
-            {
-                Move(10, 20, 4, DirectionEnum.LN_RIGHT_TURN), Move(11, 20, 6, DirectionEnum.LN_LEFT_TURN),
-                Move(20, 10, 2, DirectionEnum.LN_LEFT_TURN), Move(20, 11, 2, DirectionEnum.LN_RIGHT_TURN),
-                Move(10, 11, 4, DirectionEnum.LN_THRU),
-            };
+            // The window's route map (DoBuildRouteMap): the movements of the network at signal 1.
+            tia.BuildPossibleMovements(SmallNetwork());
         }
 
         public void Dispose() => model.Dispose();
 
-        private static PossibleMovements Move(long from, long to, long appr, DirectionEnum move) =>
-            new PossibleMovements { FromNode = from, ThruNode = 1, ToNode = to, Appr = appr, Move = move, PHFVol = 500 };
+        private static CoreNetwork SmallNetwork()
+        {
+            var net = new CoreNetwork(null);
+            int[,] nodes = { { 1, 0, 0 }, { 10, -1000, 0 }, { 11, 1000, 0 }, { 20, 0, -1000 } };
+            for (int i = 0; i < nodes.GetLength(0); i++)
+                net.BuildNode(i == 0 ? eObjType.OT_SIGNAL : eObjType.OT_NODE, nodes[i, 0]).mCNodePoint = new PointInfo { x = nodes[i, 1], y = nodes[i, 2] };
+            foreach (int node in new[] { 10, 11, 20 })
+            {
+                net.NetNode(1).AddApproachFromNode(node, 0, true);
+                net.NetNode(node).AddApproachFromNode(1, 0, true);
+            }
+            return net;
+        }
 
         // As the window's DoCreateRoute saves a route: the route, then its path node by node.
         private void AddRoute(long originId, bool inbound, int vol, bool hide, params long[] path)
