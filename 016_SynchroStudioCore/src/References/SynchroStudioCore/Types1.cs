@@ -425,8 +425,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         AppModeSynchroDemo = amDemo,
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
         isLab = amEducation,
-        // The trip-generation window's name of the free (demo) mode.
-        elFree = amDemo,
         // The developer panel's sample-file mode.
         Sample = 6,
         // mw-tia (issue 15): the TIA window's licence modes: the trip-generation-and-assignment-only licence (the
@@ -1346,12 +1344,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         mdlATMSIntegration = 0,
         mdlNetwork,
-        mdlScenarioManager,
-        // The main window's names of the ATMS model (its publications and live pages).
-        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration,
-        // The MVVM definitions' names (MVVMDefinitionsHelper) and the ATMS views' change notices.
-        synATMSIntegration = mdlATMSIntegration, synNetModelFacade = mdlNetwork, scenarioManagerModel = mdlScenarioManager,
-        ATMSImport = mdlATMSIntegration, kidATMSNotification = mdlATMSIntegration
+        mdlScenarioManager
     }
 
 }
