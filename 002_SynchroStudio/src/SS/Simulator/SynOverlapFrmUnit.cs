@@ -69,103 +69,103 @@ namespace SynchroStudio.Synchro.Views
                 mPropSheet.RowCount = SynOverlapFrmUnit.VC_ROWS_NUMBER;
 
                 // setup rows
-                rowInfoToInsert = new TRowInfo(eRowType.rtLABEL, 0, 32, 0, "Phase ID", "Phase ID", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riOutput, 0, 32, 0, "Phase ID", "Phase ID", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 1);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 10, 8400, 1, "Minimum Initial Green Time, also called Minimum Green Time", "Minimum Initial (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 10, 8400, 1, "Minimum Initial Green Time, also called Minimum Green Time", "Minimum Initial (s)", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 2);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 30, 8400, 1, "Minimum Split (min green + Y + AR, or W + FDW + Y + AR) (3 to 840 s)", "Minimum Split (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 30, 8400, 1, "Minimum Split (min green + Y + AR, or W + FDW + Y + AR) (3 to 840 s)", "Minimum Split (s)", eRowDataSource.rdsCUSTOM);
                 rowInfoToInsert.bMinMaxRed = true;
                 mPropSheet.SetRowInfo(rowInfoToInsert, 3);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 30, 30000, 1, "Maximum Split, includes Green+Y+AR", "Maximum Split (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 30, 30000, 1, "Maximum Split, includes Green+Y+AR", "Maximum Split (s)", eRowDataSource.rdsCUSTOM);
                 rowInfoToInsert.bMinMaxRed = true;
                 mPropSheet.SetRowInfo(rowInfoToInsert, 4);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 20, 100, 1, "Yellow time for phase(s). (2 to 10 s)", "Yellow Time (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 20, 100, 1, "Yellow time for phase(s). (2 to 10 s)", "Yellow Time (s)", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 5);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 0, 1200, 1, "All-Red time for phase(s). (0 to 120 s)", "All-Red Time (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 1200, 1, "All-Red time for phase(s). (0 to 120 s)", "All-Red Time (s)", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 6);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtBOOL, 0, 2, 0, "Check On to have this phase come after its phase partner.", "Lagging Phase?", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riCheck, 0, 2, 0, "Check On to have this phase come after its phase partner.", "Lagging Phase?", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 7);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 1, 20, 1, "Optimize Phase Weight (Delays).", "Optimize Phs Weights - Delays", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 1, 20, 1, "Optimize Phase Weight (Delays).", "Optimize Phs Weights - Delays", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 8);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 2, 80, 1, "Vehicle Extension or Maximum Gap (Time Detector extends green.)", "Vehicle Extension (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 2, 80, 1, "Vehicle Extension or Maximum Gap (Time Detector extends green.)", "Vehicle Extension (s)", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 9);
                 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 2, 80, 1, "The gap time after reduction. Used with Volume-Density operation.", "Minimum Gap (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 2, 80, 1, "The gap time after reduction. Used with Volume-Density operation.", "Minimum Gap (s)", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 10);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 0, 1200, 1, "Time before gap time is reduced. Volume-Density operation", "Time Before Reduce (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 1200, 1, "Time before gap time is reduced. Volume-Density operation", "Time Before Reduce (s)", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 11);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 0, 1200, 1, "Time to reduce gap to minimum. Volume-Density operation", "Time To Reduce (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 1200, 1, "Time to reduce gap to minimum. Volume-Density operation", "Time To Reduce (s)", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 12);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtCHOICE, 0, 4, 0, "Determines if the phase will appear every cycle and for how long.", "Recall Mode", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riComboDyn, 0, 4, 0, "Determines if the phase will appear every cycle and for how long.", "Recall Mode", eRowDataSource.rdsCUSTOM);
                 for (RecallType = SIM_RecallTypeEnum.srtMIN; (byte)RecallType <= (byte)SIM_RecallTypeEnum.srtMAX; RecallType = RecallType.Next())
                 {
                     rowInfoToInsert.SetComboValue((byte)RecallType, PhaseUnitUnit.RecallStrings[(byte)RecallType]);
                 }
                 mPropSheet.SetRowInfo(rowInfoToInsert, 13);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 0, 900, 1, "The time required for a pedestrian walk interval.", "Walk Time (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 900, 1, "The time required for a pedestrian walk interval.", "Walk Time (s)", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 14);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtINT, 0, 900, 1, "The time required for a pedestrian flashing don't walk interval.", "Flash Don't Walk (s)", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 900, 1, "The time required for a pedestrian flashing don't walk interval.", "Flash Don't Walk (s)", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 15);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtBOOL, 0, 2, 0, "Check On, for this phase come on when servicing other ring.", "Dual Entry?", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riCheck, 0, 2, 0, "Check On, for this phase come on when servicing other ring.", "Dual Entry?", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 16);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtBOOL, 0, 2, 0, "Check if Force Off is fixed and uncheck if Force Off Floats.", "Fixed Force Off?", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riCheck, 0, 2, 0, "Check if Force Off is fixed and uncheck if Force Off Floats.", "Fixed Force Off?", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 17);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtMEMO, 0, 8, 0, "Phase Compatibility", "Phase Compatibility", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riMemo, 0, 8, 0, "Phase Compatibility", "Phase Compatibility", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 18);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtBLANK, 0, 99, 0, string.Empty, string.Empty);
+                rowInfoToInsert = new TRowInfo(eRowType.riDisabled, 0, 99, 0, string.Empty, string.Empty);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 19);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtLABEL, 0, 32, 0, "Ring Position", "Ring Position", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riOutput, 0, 32, 0, "Ring Position", "Ring Position", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 20);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtCOMBO, 0, 16, 0, "Ring 1 Phase Sequence", "Ring 1 Phase Sequence", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 16, 0, "Ring 1 Phase Sequence", "Ring 1 Phase Sequence", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 21);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtCOMBO, 0, 16, 0, "Ring 2 Phase Sequence", "Ring 2 Phase Sequence", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 16, 0, "Ring 2 Phase Sequence", "Ring 2 Phase Sequence", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 22);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtBLANK, 0, 99, 0, string.Empty, string.Empty);
+                rowInfoToInsert = new TRowInfo(eRowType.riDisabled, 0, 99, 0, string.Empty, string.Empty);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 23);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtLABEL, 0, 32, 0, "Overlap ID", "Overlap ID", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riOutput, 0, 32, 0, "Overlap ID", "Overlap ID", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 24);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtCOMBO, 0, 99, 0, "Overlap Type", "Overlap Type", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 99, 0, "Overlap Type", "Overlap Type", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 25);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtMEMO, 0, 8, 0, "Overlap Included Phase(s)", "Overlap Included Phases", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riMemo, 0, 8, 0, "Overlap Included Phase(s)", "Overlap Included Phases", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 26);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtMEMO, 0, 8, 0, "Overlap Modifier Phase(s)", "Overlap Modifier Phases", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riMemo, 0, 8, 0, "Overlap Modifier Phase(s)", "Overlap Modifier Phases", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 27);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtBLANK, 0, 99, 0, string.Empty, string.Empty);
+                rowInfoToInsert = new TRowInfo(eRowType.riDisabled, 0, 99, 0, string.Empty, string.Empty);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 28);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtLABEL, 0, 32, 0, "Channel ID", "Channel ID", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riOutput, 0, 32, 0, "Channel ID", "Channel ID", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 29);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtCOMBO, 0, 99, 0, "Channel Source Type", "Channel Type", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 99, 0, "Channel Source Type", "Channel Type", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 30);
 
-                rowInfoToInsert = new TRowInfo(eRowType.rtCOMBO, 0, 99, 0, "Channel Source ID", "Channel Source", eRowDataSource.rdsCUSTOM);
+                rowInfoToInsert = new TRowInfo(eRowType.riNumber, 0, 99, 0, "Channel Source ID", "Channel Source", eRowDataSource.rdsCUSTOM);
                 mPropSheet.SetRowInfo(rowInfoToInsert, 31);
             }
             catch (Exception E)
@@ -197,11 +197,11 @@ namespace SynchroStudio.Synchro.Views
 
             if (ArmId == 0)
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), mPropFormNodeId, ArmId, true, TFormView.vTime);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), mPropFormNodeId, ArmId, true, TFormView.fvFullScreen);
             }
             else if (ArmId != 5) // open provisions for arms, not individually
             {
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), mPropFormNodeId, ArmId, true, TFormView.vStreet);
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetUserFormType(), mPropFormNodeId, ArmId, true, TFormView.fvSidePanel);
             }
         }
 
@@ -291,59 +291,59 @@ namespace SynchroStudio.Synchro.Views
             switch (r)
             {
                 case 2: // Initial Green
-                    Phase.SetPhaseData(ldata, ePhItem.PH_MIN, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itMinGreen, false);
                     break;
                 case 3: // Minimum Split
-                    Phase.SetPhaseData(ldata, ePhItem.PH_MINSPLIT, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itMinSplit, false);
                     break;
                 case 4: // Maximum Split (green + yellow + AR)
-                    Phase.SetPhaseData(ldata, ePhItem.PH_MAXSPLIT, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itmaxSplit, false);
                     break;
                 case 5: // Yellow Time
-                    Phase.SetPhaseData(ldata, ePhItem.PH_YELLOW, false);
+                    Phase.SetPhaseData(ldata, ePhItem.ityellowTime, false);
                     break;
                 case 6: // All Red Time
-                    Phase.SetPhaseData(ldata, ePhItem.PH_ALLRED, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itAllRedTime, false);
                     break;
                 case 7: // Lag phase?
-                    Phase.SetPhaseData(ldata, ePhItem.PH_LAG, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itLagging, false);
                     break;
                 case 8: // Weight Delay
-                    Phase.SetPhaseData(ldata, ePhItem.PH_WEIGHTDELAY, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itPhaseWeightDelay, false);
                     break;
                 case 9: // Vehicle Extension
-                    Phase.SetPhaseData(ldata, ePhItem.PH_VEHEXT, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itMaxExt10, false);
                     break;
                 case 10: // Minimum Gap
-                    Phase.SetPhaseData(ldata, ePhItem.PH_MINGAP, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itMinExt10, false);
                     break;
                 case 11: // Time before reduce
-                    Phase.SetPhaseData(ldata, ePhItem.PH_TIMBREDUCE, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itTimeBeforeReduce, false);
                     break;
                 case 12: // Time to Reduce
-                    Phase.SetPhaseData(ldata, ePhItem.PH_TIMETOREDUCE, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itTimeToReduce, false);
                     break;
                 case 13: // Recall Mode
                     for (RecallType = SIM_RecallTypeEnum.srtMIN; (byte)RecallType <= (byte)SIM_RecallTypeEnum.srtPedMax; RecallType = RecallType.Next())
                     {
                         if (data == PhaseUnitUnit.RecallStrings[(byte)RecallType])
                         {
-                            Phase.SetPhaseData((byte)RecallType, ePhItem.PH_RECALL, false);
+                            Phase.SetPhaseData((byte)RecallType, ePhItem.itRecall, false);
                             break;
                         }
                     }
                     break;
                 case 14: // Walk time
-                    Phase.SetPhaseData(ldata, ePhItem.PH_WALKTIME, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itWalkTime, false);
                     break;
                 case 15: // Flashing Don't Walk
-                    Phase.SetPhaseData(ldata, ePhItem.PH_FLASHTIME, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itDontWalkTime, false);
                     break;
                 case 16: // Dual Entry?
-                    Phase.SetPhaseData(ldata, ePhItem.PH_DUALENTRY, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itDualEntry, false);
                     break;
                 case 17: // Fixed Force Off?
-                    Phase.SetPhaseData(ldata, ePhItem.PH_FIXEDFO, false);
+                    Phase.SetPhaseData(ldata, ePhItem.itInhibitMax, false);
                     break;
             }
         }
@@ -472,86 +472,86 @@ namespace SynchroStudio.Synchro.Views
                     {
                         for (r = 1; r <= 19; r++)
                         {
-                            mPropSheet.SetCellLong(Aid, r, 0, eCellStat.cDISABLE);
+                            mPropSheet.SetCellLong(Aid, r, 0, eCellStat.csDisabled);
                         }
                     }
                     else
                     {
-                        mPropSheet.SetCellLong(Aid, 1, c, eCellStat.cENABLE); // Phase ID
-                        mPropSheet.SetCellLong(Aid, 2, Phase.mPhaseMinGreen, eCellStat.cENABLE); // Initial Green
-                        mPropSheet.SetCellLong(Aid, 3, Phase.fminSplit, eCellStat.cENABLE); // Minimum Split
-                        mPropSheet.SetCellLong(Aid, 4, Phase.fmaxSplit, eCellStat.cENABLE); // Max Split (green + yellow + AR)
-                        mPropSheet.SetCellLong(Aid, 5, Phase.mPhaseYellowTime, eCellStat.cENABLE); // Yellow Time
-                        mPropSheet.SetCellLong(Aid, 6, Phase.mPhaseAllRedtime, eCellStat.cENABLE); // All Red Time
+                        mPropSheet.SetCellLong(Aid, 1, c, eCellStat.csNormal); // Phase ID
+                        mPropSheet.SetCellLong(Aid, 2, Phase.mPhaseMinGreen, eCellStat.csNormal); // Initial Green
+                        mPropSheet.SetCellLong(Aid, 3, Phase.fminSplit, eCellStat.csNormal); // Minimum Split
+                        mPropSheet.SetCellLong(Aid, 4, Phase.fmaxSplit, eCellStat.csNormal); // Max Split (green + yellow + AR)
+                        mPropSheet.SetCellLong(Aid, 5, Phase.mPhaseYellowTime, eCellStat.csNormal); // Yellow Time
+                        mPropSheet.SetCellLong(Aid, 6, Phase.mPhaseAllRedtime, eCellStat.csNormal); // All Red Time
                         // this was missing and caused check lag phase to refresh the value for Recall Mode.
                         TP.SwappedPositionPhaseId(c);
 
 
-                        mPropSheet.SetCellLong(Aid, 8, Phase.mPhaseWeightDelay, eCellStat.cENABLE); // Weight Delay
-                        mPropSheet.SetCellLong(Aid, 9, Phase.mVehicleExtension10, eCellStat.cENABLE); // Vehicle Extension
-                        mPropSheet.SetCellLong(Aid, 10, Phase.mMinimumGap10, eCellStat.cENABLE); // Gap
-                        mPropSheet.SetCellLong(Aid, 11, Phase.mTimeBeforeReduce, eCellStat.cENABLE); // Time Before Reduce
-                        mPropSheet.SetCellLong(Aid, 12, Phase.mTimeToReduce, eCellStat.cENABLE); // Time to Reduce
+                        mPropSheet.SetCellLong(Aid, 8, Phase.mPhaseWeightDelay, eCellStat.csNormal); // Weight Delay
+                        mPropSheet.SetCellLong(Aid, 9, Phase.mVehicleExtension10, eCellStat.csNormal); // Vehicle Extension
+                        mPropSheet.SetCellLong(Aid, 10, Phase.mMinimumGap10, eCellStat.csNormal); // Gap
+                        mPropSheet.SetCellLong(Aid, 11, Phase.mTimeBeforeReduce, eCellStat.csNormal); // Time Before Reduce
+                        mPropSheet.SetCellLong(Aid, 12, Phase.mTimeToReduce, eCellStat.csNormal); // Time to Reduce
                         if ((byte)TP.GetRecall(c) >= (byte)SIM_RecallTypeEnum.srtRed)
                         {
                             if (Phase.mPhaseRecall == SIM_RecallTypeEnum.srtMin_Max)
                             {
-                                mPropSheet.SetCellString(Aid, 13, PhaseUnitUnit.RecallStrings[5], eCellStat.cENABLE);
+                                mPropSheet.SetCellString(Aid, 13, PhaseUnitUnit.RecallStrings[5], eCellStat.csNormal);
                             }
                             else
                             {
-                                mPropSheet.SetCellString(Aid, 13, PhaseUnitUnit.RecallStrings[4], eCellStat.cENABLE);
+                                mPropSheet.SetCellString(Aid, 13, PhaseUnitUnit.RecallStrings[4], eCellStat.csNormal);
                             }
                         }
                         else
                         {
-                            mPropSheet.SetCellString(Aid, 13, PhaseUnitUnit.RecallStrings[(byte)Phase.mPhaseRecall], eCellStat.cENABLE); //recallmode
+                            mPropSheet.SetCellString(Aid, 13, PhaseUnitUnit.RecallStrings[(byte)Phase.mPhaseRecall], eCellStat.csNormal); //recallmode
                         }
                         if (Phase.mIsPedestrianPhase)
                         {
-                            mPropSheet.SetCellLong(Aid, 14, Phase.mWalkTime, eCellStat.cENABLE); // Walk Time
-                            mPropSheet.SetCellLong(Aid, 15, Phase.mFlashDontWalkTime, eCellStat.cENABLE); // FDW Time
+                            mPropSheet.SetCellLong(Aid, 14, Phase.mWalkTime, eCellStat.csNormal); // Walk Time
+                            mPropSheet.SetCellLong(Aid, 15, Phase.mFlashDontWalkTime, eCellStat.csNormal); // FDW Time
                         }
                         else
                         {
-                            mPropSheet.SetCellLong(Aid, 14, 0, eCellStat.cDISABLE); // ped plase info not used
-                            mPropSheet.SetCellLong(Aid, 15, 0, eCellStat.cDISABLE); // ped plase info not used
+                            mPropSheet.SetCellLong(Aid, 14, 0, eCellStat.csDisabled); // ped plase info not used
+                            mPropSheet.SetCellLong(Aid, 15, 0, eCellStat.csDisabled); // ped plase info not used
                         }
-                        mPropSheet.SetCellLong(Aid, 16, Convert.ToInt32(Phase.mPhaseDualEntry), eCellStat.cENABLE); // dual entry
-                        mPropSheet.SetCellLong(Aid, 17, Convert.ToInt32(Phase.mPhaseInhibitMax), eCellStat.cENABLE); // fixed force off
+                        mPropSheet.SetCellLong(Aid, 16, Convert.ToInt32(Phase.mPhaseDualEntry), eCellStat.csNormal); // dual entry
+                        mPropSheet.SetCellLong(Aid, 17, Convert.ToInt32(Phase.mPhaseInhibitMax), eCellStat.csNormal); // fixed force off
                         // Compatible Phase
-                        mPropSheet.SetCellString(Aid, 18, GrapHelpUnitUnit.EncodePhaseStr(ArrayExtensions.GetRow(VCData.mCompatiblePhases, Aid), " "), eCellStat.cENABLE);
+                        mPropSheet.SetCellString(Aid, 18, GrapHelpUnitUnit.EncodePhaseStr(ArrayExtensions.GetRow(VCData.mCompatiblePhases, Aid), " "), eCellStat.csNormal);
                     }
                     // Overlap stuff
-                    mPropSheet.SetCellLong(Aid, 24, Aid, eCellStat.cENABLE); // Overlap ID
-                    mPropSheet.SetCellLong(Aid, 25, VCData.mVirtualControllerOverlaps[Aid].mOverlapType, eCellStat.cENABLE); // Overlap Type
+                    mPropSheet.SetCellLong(Aid, 24, Aid, eCellStat.csNormal); // Overlap ID
+                    mPropSheet.SetCellLong(Aid, 25, VCData.mVirtualControllerOverlaps[Aid].mOverlapType, eCellStat.csNormal); // Overlap Type
                     if (VCData.mVirtualControllerOverlaps[Aid].mOverlapType != SimConstants.VC_OVERLAP_TYPE_NONE)
                     {
-                        mPropSheet.SetCellString(Aid, 26, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapIncludedPhases, " "), eCellStat.cENABLE);
-                        mPropSheet.SetCellString(Aid, 27, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapModifierPhases, " "), eCellStat.cENABLE);
+                        mPropSheet.SetCellString(Aid, 26, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapIncludedPhases, " "), eCellStat.csNormal);
+                        mPropSheet.SetCellString(Aid, 27, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapModifierPhases, " "), eCellStat.csNormal);
                     }
                     else
                     {
-                        mPropSheet.SetCellString(Aid, 26, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapIncludedPhases, " "), eCellStat.cDISABLE);
-                        mPropSheet.SetCellString(Aid, 27, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapModifierPhases, " "), eCellStat.cDISABLE);
+                        mPropSheet.SetCellString(Aid, 26, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapIncludedPhases, " "), eCellStat.csDisabled);
+                        mPropSheet.SetCellString(Aid, 27, GrapHelpUnitUnit.EncodePhaseStr(VCData.mVirtualControllerOverlaps[Aid].mOverlapModifierPhases, " "), eCellStat.csDisabled);
                     }
 
 
                     // Ring Position Stuff
-                    mPropSheet.SetCellLong(Aid, 20, Aid, eCellStat.cENABLE); // Ring Position
-                    mPropSheet.SetCellLong(Aid, 21, VCData.mVirtualControllerRing1[Aid], eCellStat.cENABLE); // Ring 1
-                    mPropSheet.SetCellLong(Aid, 22, VCData.mVirtualControllerRing2[Aid], eCellStat.cENABLE); // Ring 2
+                    mPropSheet.SetCellLong(Aid, 20, Aid, eCellStat.csNormal); // Ring Position
+                    mPropSheet.SetCellLong(Aid, 21, VCData.mVirtualControllerRing1[Aid], eCellStat.csNormal); // Ring 1
+                    mPropSheet.SetCellLong(Aid, 22, VCData.mVirtualControllerRing2[Aid], eCellStat.csNormal); // Ring 2
 
                     // Channel Stuff
-                    mPropSheet.SetCellLong(Aid, 29, Aid, eCellStat.cENABLE); // Channel ID
-                    mPropSheet.SetCellLong(Aid, 30, VCData.mVirtualControllerChannels[Aid].mChannelType, eCellStat.cENABLE); // Channel Type
+                    mPropSheet.SetCellLong(Aid, 29, Aid, eCellStat.csNormal); // Channel ID
+                    mPropSheet.SetCellLong(Aid, 30, VCData.mVirtualControllerChannels[Aid].mChannelType, eCellStat.csNormal); // Channel Type
                     if (VCData.mVirtualControllerChannels[Aid].mChannelType != SimConstants.VC_CHANNEL_TYPE_NONE)
                     {
-                        mPropSheet.SetCellLong(Aid, 31, VCData.mVirtualControllerChannels[Aid].mChannelSource, eCellStat.cENABLE); // Channel Source
+                        mPropSheet.SetCellLong(Aid, 31, VCData.mVirtualControllerChannels[Aid].mChannelSource, eCellStat.csNormal); // Channel Source
                     }
                     else
                     {
-                        mPropSheet.SetCellLong(Aid, 31, VCData.mVirtualControllerChannels[Aid].mChannelSource, eCellStat.cDISABLE); // Channel Source
+                        mPropSheet.SetCellLong(Aid, 31, VCData.mVirtualControllerChannels[Aid].mChannelSource, eCellStat.csDisabled); // Channel Source
                     }
                 }
 

@@ -94,7 +94,7 @@ public partial class TPropSheet : TStringGrid2
         options.Add(TGridOption.goColSizing);
         options.Add(TGridOption.goRowSizing);
         options.Add(TGridOption.goRowMoving);
-        options.Add(TGridOption.goTab);
+        options.Add(TGridOption.goTabs);
         options.Add(TGridOption.goColClipping);
         Options = options;
 
@@ -193,9 +193,9 @@ public partial class TPropSheet : TStringGrid2
                 Focus();
             }
         }
-        else if (mCellState[Col, Row] != eCellStat.csGood && mCellState[Col, Row] != eCellStat.csOverridden)
+        else if (mCellState[Col, Row] != eCellStat.csNormal && mCellState[Col, Row] != eCellStat.csOverride)
         {
-            InputMode = eInputMode.imPassiveMode;
+            InputMode = eInputMode.imNone;
             var hwndSource = PresentationSource.FromVisual(this) as HwndSource;
             if (hwndSource != null && DesktopExternal.IsWindowVisible(hwndSource.Handle) && VisualExtensions.GetParentForm(this).IsEnabled && HasFocus)
             {
@@ -206,18 +206,18 @@ public partial class TPropSheet : TStringGrid2
         {
             switch (mRowInfos[Row].RowType)
             {
-                case eRowType.HeaderText:
-                case eRowType.HeaderInteger:
-                case eRowType.HeaderDecimal:
-                case eRowType.HeaderOverRideInteger:
-                case eRowType.HeaderOverRideList:
-                case eRowType.HeaderDataDecimal:
-                case eRowType.HeaderDefines:
-                case eRowType.HeaderLongString:
-                case eRowType.HeaderTimeString:
+                case eRowType.riString:
+                case eRowType.riNumber:
+                case eRowType.riDecimal:
+                case eRowType.riOverride:
+                case eRowType.riOverDec:
+                case eRowType.riPercentOK:
+                case eRowType.riStringErr:
+                case eRowType.riLongString:
+                case eRowType.riMemo:
                     inpCol = Col;
                     inpRow = Row;
-                    InputMode = eInputMode.imEditBox;
+                    InputMode = eInputMode.imEdit;
                     if (FInplaceEdit.TextAlignment != TextAlignment.Right)
                     {
                         FInplaceEdit.Recreate();
@@ -225,14 +225,14 @@ public partial class TPropSheet : TStringGrid2
 
                     switch (mRowInfos[Row].RowType)
                     {
-                        case eRowType.HeaderLongString:
+                        case eRowType.riLongString:
                             if (FInplaceEdit.AcceptsReturn && FInplaceEdit.TextAlignment == TextAlignment.Right)
                             {
                                 FInplaceEdit.Recreate();
                             }
 
                             break;
-                        case eRowType.HeaderTimeString:
+                        case eRowType.riMemo:
                             if (!FInplaceEdit.AcceptsReturn || FInplaceEdit.TextAlignment != TextAlignment.Left)
                             {
                                 FInplaceEdit.Recreate();
@@ -248,10 +248,10 @@ public partial class TPropSheet : TStringGrid2
                             break;
                     }
 
-                    if (mRowInfos[Row].RowType == eRowType.HeaderOverRideInteger || mRowInfos[Row].RowType == eRowType.HeaderOverRideList || mRowInfos[Row].RowType == eRowType.HeaderDefines)
+                    if (mRowInfos[Row].RowType == eRowType.riOverride || mRowInfos[Row].RowType == eRowType.riOverDec || mRowInfos[Row].RowType == eRowType.riStringErr)
                     {
                         FInplaceEdit.bOverride = true;
-                        if (mCellState[Col, Row] == eCellStat.csOverridden)
+                        if (mCellState[Col, Row] == eCellStat.csOverride)
                         {
                             FInplaceEdit.Foreground = new SolidColorBrush(FOveriddenCol);
                             FInplaceEdit.calcedVal = string.Empty;
@@ -270,12 +270,12 @@ public partial class TPropSheet : TStringGrid2
 
                     FInplaceEdit.Text = GetEditText(Col, Row);
                     FInplaceEdit.SelectAll();
-                    if (mRowInfos[Row].RowType == eRowType.HeaderLongString)
+                    if (mRowInfos[Row].RowType == eRowType.riLongString)
                     {
                         rc = GetLongStringEditRect(Col, Row);
                         FInplaceEdit.Move(rc);
                     }
-                    else if (mRowInfos[Row].RowType == eRowType.HeaderTimeString)
+                    else if (mRowInfos[Row].RowType == eRowType.riMemo)
                     {
                         rc = CellRect(Col, Row);
                         extraWidth = (int)(rc.Right - rc.X);
@@ -301,8 +301,8 @@ public partial class TPropSheet : TStringGrid2
 
                     break;
 
-                case eRowType.HeaderStringList:
-                    if (inpRow != Row || inpCol != Col || InputMode != eInputMode.imPickListAsText)
+                case eRowType.riComboDyn:
+                    if (inpRow != Row || inpCol != Col || InputMode != eInputMode.imComboDyn)
                     {
                         FInplaceCombo.Items.Clear();
                         if (FOnGetStrings != null)
@@ -316,7 +316,7 @@ public partial class TPropSheet : TStringGrid2
                         }
                     }
 
-                    InputMode = eInputMode.imPickListAsText;
+                    InputMode = eInputMode.imComboDyn;
                     inpCol = Col;
                     inpRow = Row;
                     editText = GetEditText(Col, Row);
@@ -341,8 +341,8 @@ public partial class TPropSheet : TStringGrid2
 
                     break;
 
-                case eRowType.HeaderList:
-                    if (inpRow != Row || InputMode != eInputMode.imPickList)
+                case eRowType.riCombo:
+                    if (inpRow != Row || InputMode != eInputMode.imCombo)
                     {
                         FInplaceCombo.Items.Clear();
                         for (index = 0; index <= mRowInfos[Row].lMax - 1; index++)
@@ -351,7 +351,7 @@ public partial class TPropSheet : TStringGrid2
                         }
                     }
 
-                    InputMode = eInputMode.imPickList;
+                    InputMode = eInputMode.imCombo;
                     inpCol = Col;
                     inpRow = Row;
                     editText = GetEditText(Col, Row);
@@ -374,7 +374,7 @@ public partial class TPropSheet : TStringGrid2
 
                     break;
 
-                case eRowType.HeaderListObject:
+                case eRowType.riComboEx:
                     if (FInplaceComboOD.Items.Count != mRowInfos[Row].ComboEXChoices[Col])
                     {
                         FInplaceComboOD.Items.Clear();
@@ -386,7 +386,7 @@ public partial class TPropSheet : TStringGrid2
                         }
                     }
 
-                    InputMode = eInputMode.imPickListWithObjectDatas;
+                    InputMode = eInputMode.imComboEx;
                     inpCol = Col;
                     inpRow = Row;
                     editText = GetEditText(Col, Row);
@@ -401,11 +401,11 @@ public partial class TPropSheet : TStringGrid2
 
                     break;
 
-                case eRowType.HeaderData:
-                case eRowType.HeaderSectionDivider:
-                case eRowType.HeaderYesNo:
-                case eRowType.HeaderDataOutput:
-                    InputMode = eInputMode.imPassiveMode;
+                case eRowType.riOutput:
+                case eRowType.riButton:
+                case eRowType.riCheck:
+                case eRowType.riColor:
+                    InputMode = eInputMode.imNone;
                     if (HasFocus && Focusable)
                     {
                         Focus();
@@ -415,17 +415,17 @@ public partial class TPropSheet : TStringGrid2
             }
         }
 
-        if (InputMode != eInputMode.imEditBox)
+        if (InputMode != eInputMode.imEdit)
         {
             FInplaceEdit.Hide();
         }
 
-        if (InputMode != eInputMode.imPickList && InputMode != eInputMode.imPickListAsText)
+        if (InputMode != eInputMode.imCombo && InputMode != eInputMode.imComboDyn)
         {
             FInplaceCombo.Hide();
         }
 
-        if (InputMode != eInputMode.imPickListWithObjectDatas)
+        if (InputMode != eInputMode.imComboEx)
         {
             FInplaceComboOD.Hide();
         }
@@ -441,13 +441,13 @@ public partial class TPropSheet : TStringGrid2
     protected override bool CellEditable(int c, int r)
     {
         var editable = false;
-        if (mCellState[c, r] != eCellStat.csGood && mCellState[c, r] != eCellStat.csOverridden)
+        if (mCellState[c, r] != eCellStat.csNormal && mCellState[c, r] != eCellStat.csOverride)
         {
             return editable;
         }
 
         var rowType = mRowInfos[r].RowType;
-        if (rowType == eRowType.HeaderData || rowType == eRowType.HeaderLong)
+        if (rowType == eRowType.riOutput || rowType == eRowType.riDisabled)
         {
             return editable;
         }
@@ -522,10 +522,10 @@ public partial class TPropSheet : TStringGrid2
                 allowScale = true;
                 switch (mRowInfos[DrawCellText_ARow].RowType)
                 {
-                    case eRowType.HeaderSectionDivider:
-                    case eRowType.HeaderYesNo:
-                    case eRowType.HeaderLongString:
-                    case eRowType.HeaderTimeString:
+                    case eRowType.riButton:
+                    case eRowType.riCheck:
+                    case eRowType.riLongString:
+                    case eRowType.riMemo:
                         allowScale = false;
                         break;
                 }
@@ -533,36 +533,36 @@ public partial class TPropSheet : TStringGrid2
 
             var tmpStr = new FormattedText(Text ?? "", CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize, foregroundBrush, VisualTreeHelper.GetDpi(this).PixelsPerDip);
 
-            if (mRowInfos[DrawCellText_ARow].RowType == eRowType.HeaderSectionDivider && DrawCellText_ACol > 0)
+            if (mRowInfos[DrawCellText_ARow].RowType == eRowType.riButton && DrawCellText_ACol > 0)
             {
-                var point = DrawingHelper.CalculateTextAlign(new Point(2, 0), DrawCellText_ARect.Rect, TextAlign.taTop | TextAlign.taVerJustify, tmpStr);
+                var point = DrawingHelper.CalculateTextAlign(new Point(2, 0), DrawCellText_ARect.Rect, TextAlign.TA_LEFT | TextAlign.TA_CENTER, tmpStr);
                 DrawingHelper.TextOut(DrawCellText_ARect, drawingContext, brush, tmpStr, point);
                 return;
             }
 
             if (allowScale)
             {
-                var point = DrawingHelper.CalculateTextAlign(new Point(-2, 2), DrawCellText_ARect.Rect, TextAlign.taRight | TextAlign.taVerJustify, tmpStr);
+                var point = DrawingHelper.CalculateTextAlign(new Point(-2, 2), DrawCellText_ARect.Rect, TextAlign.TA_RIGHT | TextAlign.TA_CENTER, tmpStr);
                 DrawingHelper.TextOut(DrawCellText_ARect, drawingContext, brush, tmpStr, point);
                 return;
             }
 
-            if (DrawCellText_ACol > 0 && mRowInfos[DrawCellText_ARow].RowType == eRowType.HeaderLongString)
+            if (DrawCellText_ACol > 0 && mRowInfos[DrawCellText_ARow].RowType == eRowType.riLongString)
             {
                 var tmpRect = new RectangleGeometry(GetLongStringEditRect(DrawCellText_ACol, DrawCellText_ARow));
-                var point = DrawingHelper.CalculateTextAlign(new Point(2, 2), tmpRect.Rect, TextAlign.taTop | TextAlign.taVerJustify, tmpStr);
+                var point = DrawingHelper.CalculateTextAlign(new Point(2, 2), tmpRect.Rect, TextAlign.TA_LEFT | TextAlign.TA_CENTER, tmpStr);
                 DrawingHelper.TextOut(tmpRect, drawingContext, brush, tmpStr, point);
                 return;
             }
 
             if (DrawCellText_ACol == 0)
             {
-                var point = DrawingHelper.CalculateTextAlign(new Point(2 + CommonConstants.SCENARIO_MARKER_WIDTH, 2), DrawCellText_ARect.Rect, TextAlign.taTop | TextAlign.taVerJustify, tmpStr);
+                var point = DrawingHelper.CalculateTextAlign(new Point(2 + CommonConstants.SCENARIO_MARKER_WIDTH, 2), DrawCellText_ARect.Rect, TextAlign.TA_LEFT | TextAlign.TA_CENTER, tmpStr);
                 DrawingHelper.TextOut(DrawCellText_ARect, drawingContext, brush, tmpStr, point);
             }
             else
             {
-                var point = DrawingHelper.CalculateTextAlign(new Point(2, 2), DrawCellText_ARect.Rect, TextAlign.taTop | TextAlign.taVerJustify, tmpStr);
+                var point = DrawingHelper.CalculateTextAlign(new Point(2, 2), DrawCellText_ARect.Rect, TextAlign.TA_LEFT | TextAlign.TA_CENTER, tmpStr);
                 DrawingHelper.TextOut(DrawCellText_ARect, drawingContext, brush, tmpStr, point);
             }
         };
@@ -574,7 +574,7 @@ public partial class TPropSheet : TStringGrid2
 
         if (ARow > 0 && mRowInfos[ARow] == null) return;
         if (ACol > 0 && mColInfos[ACol] == null) return;
-        if (!AState.Contains(TGridDrawStateEnum.gdSelected) || mRowInfos[ARow].RowType == eRowType.HeaderSectionDivider)
+        if (!AState.Contains(TGridDrawStateEnum.gdSelected) || mRowInfos[ARow].RowType == eRowType.riButton)
         {
             if (!bColor)
             {
@@ -604,18 +604,18 @@ public partial class TPropSheet : TStringGrid2
         bReplaceColor = false;
         if (ARow > 0 && ACol > 0)
         {
-            if (!AState.Contains(TGridDrawStateEnum.gdSelected) || mRowInfos[ARow].RowType == eRowType.HeaderSectionDivider || mRowInfos[ARow].RowType == eRowType.HeaderYesNo || mRowInfos[ARow].RowType == eRowType.HeaderDataOutput)
+            if (!AState.Contains(TGridDrawStateEnum.gdSelected) || mRowInfos[ARow].RowType == eRowType.riButton || mRowInfos[ARow].RowType == eRowType.riCheck || mRowInfos[ARow].RowType == eRowType.riColor)
             {
                 if (mCellState[ACol, ARow] == eCellStat.csDisabled)
                 {
                     switch (mRowInfos[ARow].RowType)
                     {
-                        case eRowType.HeaderYesNo:
-                        case eRowType.HeaderDataOutput:
+                        case eRowType.riCheck:
+                        case eRowType.riColor:
                             drawingContext.DrawGeometry(brush, null, ARect);
                             bReplaceColor = true;
                             break;
-                        case eRowType.HeaderSectionDivider:
+                        case eRowType.riButton:
                             if (Cells[ACol, ARow] != string.Empty)
                             {
                                 brush = new SolidColorBrush(IntToColor(16776176));
@@ -627,7 +627,7 @@ public partial class TPropSheet : TStringGrid2
                             break;
                     }
                 }
-                else if (mCellState[ACol, ARow] == eCellStat.csCalculated)
+                else if (mCellState[ACol, ARow] == eCellStat.csOutput)
                 {
                     foregroundBrush = new SolidColorBrush(FCalcedCol);
                 }
@@ -635,12 +635,12 @@ public partial class TPropSheet : TStringGrid2
                 {
                     switch (mRowInfos[ARow].RowType)
                     {
-                        case eRowType.HeaderData:
+                        case eRowType.riOutput:
                             foregroundBrush = new SolidColorBrush(FCalcedCol);
                             break;
-                        case eRowType.HeaderSectionDivider:
+                        case eRowType.riButton:
                             brush = SystemColors.ControlBrush;
-                            if (mCellState[ACol, ARow] == eCellStat.csOverridden)
+                            if (mCellState[ACol, ARow] == eCellStat.csOverride)
                             {
                                 foregroundBrush = new SolidColorBrush(FOveriddenCol);
                             }
@@ -652,7 +652,7 @@ public partial class TPropSheet : TStringGrid2
                             DrawingHelper.DrawEdge(drawingContext, ARect, EdgesType.eLeft | EdgesType.eTop | EdgesType.eRight,
                                 BorderType.btStyleSolid | BorderType.btColorGray | BorderType.btWidth1 | BorderType.btNosideSize);
                             break;
-                        case eRowType.HeaderDataOutput:
+                        case eRowType.riColor:
                         {
                             brush = new SolidColorBrush(IntToColor(dVal(Cells[ACol, ARow])));
                             DrawingHelper.DrawEdge(drawingContext, ARect, EdgesType.eLeft | EdgesType.eTop | EdgesType.eRight,
@@ -664,7 +664,7 @@ public partial class TPropSheet : TStringGrid2
                             break;
                         }
 
-                        case eRowType.HeaderYesNo:
+                        case eRowType.riCheck:
                         {
                             myPen = new Pen(new SolidColorBrush(IntToColor(0x404000)), 1);
                             drawingContext.DrawGeometry(brush, null, ARect);
@@ -695,9 +695,9 @@ public partial class TPropSheet : TStringGrid2
                             break;
                         }
 
-                        case eRowType.HeaderOverRideInteger:
-                        case eRowType.HeaderOverRideList:
-                            if (mCellState[ACol, ARow] == eCellStat.csOverridden)
+                        case eRowType.riOverride:
+                        case eRowType.riOverDec:
+                            if (mCellState[ACol, ARow] == eCellStat.csOverride)
                             {
                                 foregroundBrush = new SolidColorBrush(FOveriddenCol);
                             }
@@ -707,8 +707,8 @@ public partial class TPropSheet : TStringGrid2
                             }
 
                             break;
-                        case eRowType.HeaderDefines:
-                            if (mCellState[ACol, ARow] == eCellStat.csOverridden)
+                        case eRowType.riStringErr:
+                            if (mCellState[ACol, ARow] == eCellStat.csOverride)
                             {
                                 foregroundBrush = new SolidColorBrush(FOveriddenCol);
                             }
@@ -740,7 +740,7 @@ public partial class TPropSheet : TStringGrid2
             }
 
             Text = Cells[ACol, ARow];
-            if (mRowInfos[ARow].RowType == eRowType.HeaderListObject)
+            if (mRowInfos[ARow].RowType == eRowType.riComboEx)
             {
                 if (FOnDrawCell != null)
                 {
@@ -766,7 +766,7 @@ public partial class TPropSheet : TStringGrid2
 
             if (mCellState[ACol, ARow] == eCellStat.csDisabled)
             {
-                if (mRowInfos[ARow].RowType != eRowType.HeaderSectionDivider || !(Cells[ACol, ARow] != string.Empty))
+                if (mRowInfos[ARow].RowType != eRowType.riButton || !(Cells[ACol, ARow] != string.Empty))
                 {
                     myPen = new Pen(Brushes.Gray, 1);
                     drawingContext.DrawLine(myPen, new Point(ARect.Rect.Right - 5, (ARect.Rect.Y + ARect.Rect.Bottom) / 2), new Point(ARect.Rect.Right - 15, (ARect.Rect.Y + ARect.Rect.Bottom) / 2));
@@ -780,7 +780,7 @@ public partial class TPropSheet : TStringGrid2
             {
                 Text = Cells[0, 0];
                 var tmpStr = new FormattedText(Text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize, foregroundBrush, VisualTreeHelper.GetDpi(this).PixelsPerDip);
-                var point = DrawingHelper.CalculateTextAlign(new Point(0, 0), ARect.Rect, TextAlign.taTop | TextAlign.taVerJustify, tmpStr);
+                var point = DrawingHelper.CalculateTextAlign(new Point(0, 0), ARect.Rect, TextAlign.TA_LEFT | TextAlign.TA_CENTER, tmpStr);
                 point.X += (ARect.Rect.Right + ARect.Rect.X - tmpStr.Width) / 2;
                 point.Y += (ARect.Rect.Y + ARect.Rect.Bottom - tmpStr.Height) / 2;
                 DrawingHelper.TextOut(ARect, drawingContext, brush, tmpStr, point);
@@ -789,7 +789,7 @@ public partial class TPropSheet : TStringGrid2
             {
                 Text = mColInfos[ACol].mColLabel;
                 var tmpStr = new FormattedText(Text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface(FontFamily, FontStyle, FontWeight, FontStretch), FontSize, foregroundBrush, VisualTreeHelper.GetDpi(this).PixelsPerDip);
-                var point = DrawingHelper.CalculateTextAlign(new Point(0, PicHeight + 1), ARect.Rect, TextAlign.taBottom | TextAlign.taHorJustify, tmpStr);
+                var point = DrawingHelper.CalculateTextAlign(new Point(0, PicHeight + 1), ARect.Rect, TextAlign.TA_BOTTOM | TextAlign.TA_CENTER, tmpStr);
                 DrawingHelper.TextOut(ARect, drawingContext, brush, tmpStr, point);
                 FOnCopyPic?.Invoke(this, ARect.Rect, drawingContext, mColInfos[ACol].mColPictureId);
             }
@@ -933,8 +933,8 @@ public partial class TPropSheet : TStringGrid2
     {
         switch (InputMode)
         {
-            case eInputMode.imEditBox:
-                if (mRowInfos[Row].RowType == eRowType.HeaderLongString)
+            case eInputMode.imEdit:
+                if (mRowInfos[Row].RowType == eRowType.riLongString)
                 {
                     FInplaceEdit.UpdateLoc(GetLongStringEditRect(Col, Row));
                 }
@@ -944,15 +944,15 @@ public partial class TPropSheet : TStringGrid2
                 }
                 break;
             
-            case eInputMode.imPickList:
+            case eInputMode.imCombo:
                 FInplaceCombo.UpdateLoc(CellRect(Col, Row));
                 break;
             
-            case eInputMode.imPickListAsText:
+            case eInputMode.imComboDyn:
                 FInplaceCombo.UpdateLoc(CellRect(Col, Row));
                 break;
             
-            case eInputMode.imPickListWithObjectDatas:
+            case eInputMode.imComboEx:
                 FInplaceComboOD.UpdateLoc(CellRect(Col, Row));
                 break;
         }
@@ -964,19 +964,19 @@ public partial class TPropSheet : TStringGrid2
     {
         switch (InputMode)
         {
-            case eInputMode.imEditBox:
+            case eInputMode.imEdit:
                 FInplaceEdit.Invalidate();
                 break;
             
-            case eInputMode.imPickList:
+            case eInputMode.imCombo:
                 FInplaceCombo.Invalidate();
                 break;
             
-            case eInputMode.imPickListAsText:
+            case eInputMode.imComboDyn:
                 FInplaceCombo.Invalidate();
                 break;
             
-            case eInputMode.imPickListWithObjectDatas:
+            case eInputMode.imComboEx:
                 FInplaceComboOD.Invalidate();
                 break;
         }
@@ -1018,7 +1018,7 @@ public partial class TPropSheet : TStringGrid2
             case Key.Tab:
             case Key.Left:
             case Key.Right:
-                if (mRowInfos[Row].RowType == eRowType.HeaderLongString)
+                if (mRowInfos[Row].RowType == eRowType.riLongString)
                 {
                     previousApproachId = mColInfos[Col].mColApproachId;
                     denoughtTimesMustLoopThrough = mColInfos[Col].mColDirection;
@@ -1052,14 +1052,14 @@ public partial class TPropSheet : TStringGrid2
                 break;
             
             case Key.Space:
-                if (mRowInfos[Row].RowType == eRowType.HeaderSectionDivider)
+                if (mRowInfos[Row].RowType == eRowType.riButton)
                 {
                     if (mCellState[Col, Row] != eCellStat.csDisabled)
                     {
                         PostChange(Col, Row, 0, string.Empty);
                     }
                 }
-                else if (mRowInfos[Row].RowType == eRowType.HeaderYesNo)
+                else if (mRowInfos[Row].RowType == eRowType.riCheck)
                 {
                     if (mCellState[Col, Row] != eCellStat.csDisabled)
                     {
@@ -1067,7 +1067,7 @@ public partial class TPropSheet : TStringGrid2
                         PostChange(Col, Row, Convert.ToInt32(tmpBool), dStr(Convert.ToInt32(tmpBool)));
                     }
                 }
-                else if (mRowInfos[Row].RowType == eRowType.HeaderDataOutput)
+                else if (mRowInfos[Row].RowType == eRowType.riColor)
                 {
                     if (mCellState[Col, Row] != eCellStat.csDisabled)
                     {
@@ -1187,7 +1187,7 @@ public partial class TPropSheet : TStringGrid2
             {
                 switch (mRowInfos[coord.Y].RowType)
                 {
-                    case eRowType.HeaderSectionDivider:
+                    case eRowType.riButton:
                         if (mCellState[coord.X, coord.Y] != eCellStat.csDisabled)
                         {
                             PostChange(coord.X, coord.Y, 0, string.Empty);
@@ -1195,7 +1195,7 @@ public partial class TPropSheet : TStringGrid2
 
                         break;
                     
-                    case eRowType.HeaderYesNo:
+                    case eRowType.riCheck:
                         if (mCellState[coord.X, coord.Y] != eCellStat.csDisabled)
                         {
                             tf = dVal(Cells[coord.X, coord.Y]) == 0;
@@ -1203,7 +1203,7 @@ public partial class TPropSheet : TStringGrid2
                         }
 
                         break;
-                    case eRowType.HeaderDataOutput:
+                    case eRowType.riColor:
                         if (mCellState[coord.X, coord.Y] != eCellStat.csDisabled)
                         {
                             SelectColor(coord.X, coord.Y);
@@ -1230,22 +1230,22 @@ public partial class TPropSheet : TStringGrid2
             return;
         }
 
-        if (InputMode == eInputMode.imPassiveMode || InputMode == eInputMode.imMulti)
+        if (InputMode == eInputMode.imNone || InputMode == eInputMode.imMulti)
         {
             return;
         }
 
         SimPropModel.bInPost = true;
-        if (InputMode == eInputMode.imEditBox)
+        if (InputMode == eInputMode.imEdit)
         {
             s1 = FInplaceEdit.Text;
             opt = 0;
             switch (mRowInfos[inpRow].RowType)
             {
-                case eRowType.HeaderText:
-                case eRowType.HeaderDefines:
-                case eRowType.HeaderLongString:
-                case eRowType.HeaderTimeString:
+                case eRowType.riString:
+                case eRowType.riStringErr:
+                case eRowType.riLongString:
+                case eRowType.riMemo:
                     if (s1.Length > mRowInfos[inpRow].lMax)
                     {
                         s1 = s1.Remove(mRowInfos[inpRow].lMax + 1 - 1, s1.Length - mRowInfos[inpRow].lMax);
@@ -1254,11 +1254,11 @@ public partial class TPropSheet : TStringGrid2
 
                     opt = 0;
                     break;
-                case eRowType.HeaderInteger:
-                case eRowType.HeaderDecimal:
-                case eRowType.HeaderOverRideInteger:
-                case eRowType.HeaderOverRideList:
-                case eRowType.HeaderDataDecimal:
+                case eRowType.riNumber:
+                case eRowType.riDecimal:
+                case eRowType.riOverride:
+                case eRowType.riOverDec:
+                case eRowType.riPercentOK:
                     if (mRowInfos[inpRow].bMinMaxRed && s1 == string.Empty)
                     {
                         RevertOverride(inpCol, inpRow);
@@ -1266,7 +1266,7 @@ public partial class TPropSheet : TStringGrid2
                         return;
                     }
 
-                    if (mRowInfos[inpRow].RowType == eRowType.HeaderOverRideInteger || mRowInfos[inpRow].RowType == eRowType.HeaderOverRideList)
+                    if (mRowInfos[inpRow].RowType == eRowType.riOverride || mRowInfos[inpRow].RowType == eRowType.riOverDec)
                     {
                         if (s1 == string.Empty)
                         {
@@ -1299,7 +1299,7 @@ public partial class TPropSheet : TStringGrid2
                         System.Media.SystemSounds.Beep.Play();
                     }
 
-                    if (mRowInfos[inpRow].RowType != eRowType.HeaderDataDecimal)
+                    if (mRowInfos[inpRow].RowType != eRowType.riPercentOK)
                     {
                         s1 = formatDecL(opt, mRowInfos[inpRow].nDecimals);
                     }
@@ -1321,7 +1321,7 @@ public partial class TPropSheet : TStringGrid2
             }
         }
 
-        if (InputMode == eInputMode.imPickList)
+        if (InputMode == eInputMode.imCombo)
         {
             s1 = FInplaceCombo.Text;
             if (s1 != Cells[inpCol, inpRow])
@@ -1332,7 +1332,7 @@ public partial class TPropSheet : TStringGrid2
             }
         }
 
-        if (InputMode == eInputMode.imPickListAsText)
+        if (InputMode == eInputMode.imComboDyn)
         {
             s1 = FInplaceCombo.Text;
             if (s1 != Cells[inpCol, inpRow])
@@ -1342,7 +1342,7 @@ public partial class TPropSheet : TStringGrid2
             }
         }
 
-        if (InputMode == eInputMode.imPickListWithObjectDatas)
+        if (InputMode == eInputMode.imComboEx)
         {
             s1 = FInplaceComboOD.Text;
             if (s1 != Cells[inpCol, inpRow])
@@ -1364,7 +1364,7 @@ public partial class TPropSheet : TStringGrid2
         ColorSelFrm = new SynColorSelFrm();
         var tmpColor = IntToColor(dVal(Cells[Col, Row]));
         rc = CellRect(Col, Row);
-        ColorSelFrm.SetGridOrdering(TGridOrdering.goYMajor);
+        ColorSelFrm.SetGridOrdering(TGridOrdering.go13x24);
         pt.X = rc.Right;
         pt.Y = rc.Y - ColorSelFrm.Height / 2;
         pt = PointToScreen(pt);
@@ -1375,7 +1375,7 @@ public partial class TPropSheet : TStringGrid2
             pt = PointToScreen(pt);
         }
 
-        if (ColorSelFrm.Show2(ref tmpColor, TGridOrdering.goYMajor, pt))
+        if (ColorSelFrm.Show2(ref tmpColor, TGridOrdering.go13x24, pt))
         {
             Cells[Col, Row] = dStr(ColorExtensions.ColorToInt(tmpColor));
             PostChange(Col, Row, ColorExtensions.ColorToInt(tmpColor), Cells[Col, Row]);
@@ -1394,54 +1394,54 @@ public partial class TPropSheet : TStringGrid2
         mCellState[c, r] = cellStat;
         if (cellStat == eCellStat.csDisabled)
         {
-            tType = eRowType.HeaderLong;
+            tType = eRowType.riDisabled;
         }
-        else if (cellStat == eCellStat.csCalculated)
+        else if (cellStat == eCellStat.csOutput)
         {
-            tType = eRowType.HeaderData;
+            tType = eRowType.riOutput;
         }
 
         switch (tType)
         {
-            case eRowType.HeaderInteger:
-            case eRowType.HeaderYesNo:
-            case eRowType.HeaderDataOutput:
+            case eRowType.riNumber:
+            case eRowType.riCheck:
+            case eRowType.riColor:
                 str = dStr(ldata);
                 break;
             
-            case eRowType.HeaderDecimal:
-            case eRowType.HeaderDataDecimal:
+            case eRowType.riDecimal:
+            case eRowType.riPercentOK:
                 str = formatDecL(ldata, mRowInfos[r].nDecimals);
                 break;
             
-            case eRowType.HeaderOverRideInteger:
-            case eRowType.HeaderOverRideList:
+            case eRowType.riOverride:
+            case eRowType.riOverDec:
                 Overridable ov = IntToOverridable(ldata);
                 str = formatDecL(OverridableToInt(ov), mRowInfos[r].nDecimals);
-                if (DataIsOverridden(ov) || cellStat == eCellStat.csOverridden)
+                if (DataIsOverridden(ov) || cellStat == eCellStat.csOverride)
                 {
-                    mCellState[c, r] = eCellStat.csOverridden;
+                    mCellState[c, r] = eCellStat.csOverride;
                 }
                 else
                 {
-                    mCellState[c, r] = eCellStat.csGood;
+                    mCellState[c, r] = eCellStat.csNormal;
                 }
 
                 break;
             
-            case eRowType.HeaderList:
+            case eRowType.riCombo:
                 str = mRowInfos[r].ComboValues[ldata];
                 break;
             
-            case eRowType.HeaderListObject:
+            case eRowType.riComboEx:
                 str = dStr(ldata);
                 break;
             
-            case eRowType.HeaderData:
+            case eRowType.riOutput:
                 str = formatDecL(ldata, mRowInfos[r].nDecimals);
                 break;
             
-            case eRowType.HeaderLong:
+            case eRowType.riDisabled:
                 str = string.Empty;
                 break;
         }
@@ -1449,7 +1449,7 @@ public partial class TPropSheet : TStringGrid2
         if ((Cells[c, r] != str || mRowInfos[r].bMinMaxRed) | bChanged)
         {
             Cells[c, r] = str;
-            if (nSetup == 0 && InputMode != eInputMode.imPassiveMode)
+            if (nSetup == 0 && InputMode != eInputMode.imNone)
             {
                 if (r == inpRow)
                 {
@@ -1468,7 +1468,7 @@ public partial class TPropSheet : TStringGrid2
         mCellState[c, r] = cellStat;
         str = strData;
         Cells[c, r] = str;
-        if (nSetup == 0 && InputMode != eInputMode.imPassiveMode)
+        if (nSetup == 0 && InputMode != eInputMode.imNone)
         {
             if (r == inpRow)
             {
@@ -1515,7 +1515,7 @@ public partial class TPropSheet : TStringGrid2
         mRowInfos[Row] = null;
         mRowInfos[Row] = rowinfo;
         InvalidateCell(0, Row);
-        if (inpRow == Row && InputMode == eInputMode.imPickList)
+        if (inpRow == Row && InputMode == eInputMode.imCombo)
         {
             FInplaceCombo.Items.Clear();
             for (i = 0; i <= mRowInfos[Row].lMax - 1; i++)
@@ -1535,7 +1535,7 @@ public partial class TPropSheet : TStringGrid2
             }
         }
 
-        if (inpRow == Row && InputMode == eInputMode.imPickListWithObjectDatas)
+        if (inpRow == Row && InputMode == eInputMode.imComboEx)
         {
             FInplaceComboOD.Items.Clear();
             for (i = 0; i <= mRowInfos[Row].ComboEXChoices[inpCol] - 1; i++)

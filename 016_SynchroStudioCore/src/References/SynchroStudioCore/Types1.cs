@@ -313,12 +313,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         TA_RIGHT = 32,
         TA_NOUPDATECP = 64,
         TA_RTLREADING = 128,
-        TA_UPDATECP = 256,
-        // propgrid (issue 18): the property sheet's names (Delphi DrawText's): top and left are the default; vertical
-        // centering keeps the text at the left unless right is asked; horizontal centering keeps it at the top unless
-        // bottom is asked; FormattedText draws one line anyway
-        taTop = 0, taSingleLine = 0, taLeftJustify = TA_LEFT, taRight = TA_RIGHT, taBottom = TA_BOTTOM,
-        taVerJustify = TA_CENTER | TA_LEFT, taVerticalCenter = TA_CENTER | TA_LEFT, taHorJustify = TA_CENTER | TA_TOP
+        TA_UPDATECP = 256
     }
     public enum TTypeKind : int
     {
@@ -543,11 +538,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         csDisabled = 0,
         csNormal,
         csOutput,
-        csOverride,
-        // propgrid (issue 18): the names the property sheet (TPropSheet) and its windows give these states: a cell
-        // typed in (good), calculated (read only), overridden, enabled or disabled
-        csGood = csNormal, csCalculated = csOutput, csOverridden = csOverride,
-        cENABLE = csNormal, cDISABLE = csDisabled, CELL_READONLY = csOutput
+        csOverride
     }
 
     public enum eChildWindow : int
@@ -1083,9 +1074,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         imEdit,
         imMulti,
         imComboEx,
-        imComboDyn,
-        // propgrid (issue 18): the names the property sheet (TPropSheet) gives these modes
-        imPassiveMode = imNone, imPickList = imCombo, imEditBox = imEdit, imPickListWithObjectDatas = imComboEx, imPickListAsText = imComboDyn
+        imComboDyn
     }
     public enum eLGItem : int
     {

@@ -50,7 +50,7 @@ namespace SynchroStudioCore.SimTraffic
                     if (index < t.Items.Count)
                     {
                         FormattedText ft = new FormattedText(this.Content.ToString(), CultureInfo.CurrentCulture, System.Windows.FlowDirection.LeftToRight, new Typeface(this.FontFamily, this.FontStyle, this.FontWeight, this.FontStretch), this.FontSize, this.Foreground, VisualTreeHelper.GetDpi(this).PixelsPerDip);
-                        Point pt = DrawingHelper.CalculateTextAlign(new System.Windows.Point(2, 0), rg.Rect, TextAlign.taLeftJustify | TextAlign.taVerticalCenter | TextAlign.taSingleLine, ft);
+                        Point pt = DrawingHelper.CalculateTextAlign(new System.Windows.Point(2, 0), rg.Rect, TextAlign.TA_LEFT | TextAlign.TA_CENTER, ft);
                         DrawingHelper.TextOut(rg, drawingContext, this.Background, ft, pt);
                     }
                 }

@@ -87,11 +87,11 @@ namespace SynchroStudioCore.SimTraffic
             if (Grid.mRowInfos[Grid.inpRow] == null) return;
             switch (Grid.mRowInfos[Grid.inpRow].RowType)
             {
-                case eRowType.ltMultilineText:
+                case eRowType.riLongString:
                     TextAlignment = TextAlignment.Left;
                     AcceptsReturn = false;
                     break;
-                case eRowType.ltMultilineTextEdit:
+                case eRowType.riMemo:
                     TextAlignment = TextAlignment.Left;
                     AcceptsReturn = true;
                     break;

@@ -74,25 +74,25 @@ namespace SynchroStudio.Synchro.Views
 
             mPropSheet.RowCount = SynVirtualControllerFrmUnit.SIGNAL_HEAD_ROWS_NUMBER;
 
-            row = new TRowInfo(eRowType.SPIN, 0, 32, 0, "Signal Head ID", "Signal Head ID", eRowDataSource.CLASS);
+            row = new TRowInfo(eRowType.riNumber, 0, 32, 0, "Signal Head ID", "Signal Head ID", eRowDataSource.rdsCUSTOM);
             mPropSheet.SetRowInfo(row, 0);
 
-            row = new TRowInfo(eRowType.COMBO, 0, 12, 0, "Controlled Movements", "Controlled Movements", eRowDataSource.CLASS);
+            row = new TRowInfo(eRowType.riCombo, 0, 12, 0, "Controlled Movements", "Controlled Movements", eRowDataSource.rdsCUSTOM);
             mPropSheet.SetRowInfo(row, 1);
 
-            row = new TRowInfo(eRowType.SPIN, 0, 32, 0, "Node ID", "Node ID", eRowDataSource.CLASS);
+            row = new TRowInfo(eRowType.riNumber, 0, 32, 0, "Node ID", "Node ID", eRowDataSource.rdsCUSTOM);
             mPropSheet.SetRowInfo(row, 2);
 
-            row = new TRowInfo(eRowType.SPIN, 0, 32, 0, "Signal Head Type", "Signal Head Type", eRowDataSource.CLASS);
+            row = new TRowInfo(eRowType.riNumber, 0, 32, 0, "Signal Head Type", "Signal Head Type", eRowDataSource.rdsCUSTOM);
             mPropSheet.SetRowInfo(row, 3);
 
-            row = new TRowInfo(eRowType.COMBO, 0, 12, 0, "Signal Head Is Shown or Hidden", "Shown or Hidden", eRowDataSource.CLASS);
+            row = new TRowInfo(eRowType.riCombo, 0, 12, 0, "Signal Head Is Shown or Hidden", "Shown or Hidden", eRowDataSource.rdsCUSTOM);
             mPropSheet.SetRowInfo(row, 4);
 
-            row = new TRowInfo(eRowType.CHANNEL, 0, 16, 0, "Signal Head Channel 1", "Signal Head Channel 1", eRowDataSource.CLASS);
+            row = new TRowInfo(eRowType.riNumber, 0, 16, 0, "Signal Head Channel 1", "Signal Head Channel 1", eRowDataSource.rdsCUSTOM);
             mPropSheet.SetRowInfo(row, 5);
 
-            row = new TRowInfo(eRowType.CHANNEL, 0, 16, 0, "Signal Head Channel 2", "Signal Head Channel 2", eRowDataSource.CLASS);
+            row = new TRowInfo(eRowType.riNumber, 0, 16, 0, "Signal Head Channel 2", "Signal Head Channel 2", eRowDataSource.rdsCUSTOM);
             mPropSheet.SetRowInfo(row, 6);
         }
 
@@ -158,19 +158,19 @@ namespace SynchroStudio.Synchro.Views
                         val += GrapHelpUnitUnit.SIM_DIRECTION_STRINGS[(byte)signalHead.mSignalHeadDirections[j] - 1];
                 }
 
-                mPropSheet.SetCellString(i, 1, val, eCellStat.CELL_READONLY);
-                mPropSheet.SetCellLong(i, 2, signalHead.mNodeId, eCellStat.CELL_READONLY);
-                mPropSheet.SetCellString(i, 3, SimSignalsBoxUnitUnit.SIM_SIGNAL_BOX_TYPE_STRINGS[(int)signalHead.mSignalsBoxType], eCellStat.CELL_READONLY);
+                mPropSheet.SetCellString(i, 1, val, eCellStat.csOutput);
+                mPropSheet.SetCellLong(i, 2, signalHead.mNodeId, eCellStat.csOutput);
+                mPropSheet.SetCellString(i, 3, SimSignalsBoxUnitUnit.SIM_SIGNAL_BOX_TYPE_STRINGS[(int)signalHead.mSignalsBoxType], eCellStat.csOutput);
                 if (signalHead.mToDraw)
                 {
-                    mPropSheet.SetCellString(i, 4, "Shown", eCellStat.CELL_READONLY);
+                    mPropSheet.SetCellString(i, 4, "Shown", eCellStat.csOutput);
                 }
                 else
                 {
-                    mPropSheet.SetCellString(i, 4, "Hidden", eCellStat.CELL_READONLY);
+                    mPropSheet.SetCellString(i, 4, "Hidden", eCellStat.csOutput);
                 }
-                mPropSheet.SetCellLong(i, 5, signalHead.mSignalHeadChannels[1], eCellStat.CELL_READONLY);
-                mPropSheet.SetCellLong(i, 6, signalHead.mSignalHeadChannels[2], eCellStat.CELL_READONLY);
+                mPropSheet.SetCellLong(i, 5, signalHead.mSignalHeadChannels[1], eCellStat.csOutput);
+                mPropSheet.SetCellLong(i, 6, signalHead.mSignalHeadChannels[2], eCellStat.csOutput);
             }
 
             this.mPhaseOverlapsWnd.UpdateData();

@@ -1004,10 +1004,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ViewFull = fvFullScreen, isFullScreen = fvFullScreen,
         // mw-tools (issue 20): the partition dialog opens the intersection diagram, the time-cluster window the
         // node's first form, in the current view
-        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent,
-        // propgrid (issue 18): the overlap window opens the node's timing (whole node) in the full view, an approach's
-        // street data beside the map
-        vTime = fvFullScreen, vStreet = fvSidePanel
+        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent
     }
 
     [Flags]
@@ -1065,8 +1062,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         goRowSelect = 12,
         goAlwaysShowEditor = 13,
         goThumbTracking = 14,
-        // propgrid (issue 18): the property sheet's options: Tab moves between cells; each cell's drawing is clipped to it
-        goTab = goTabs,
+        // propgrid (issue 18): the property sheet's option: each cell's drawing is clipped to it
         goColClipping = 15
     }
 
@@ -1077,9 +1073,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         go13x24 = 2,
         go25x48 = 3,
         // mw-tools (issue 20): the time-cluster window's colour grid (its older copy, SynchroStudio/Synchro/SynTimeClusterFrm.cs, asks go13x24)
-        goAutomeasure = go13x24,
-        // propgrid (issue 18): the property sheet's colour cells pick from the full grid
-        goYMajor = go13x24
+        goAutomeasure = go13x24
     }
 
     [Flags]

@@ -126,12 +126,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         itDontWalkTime,
         itNumPeds,
         itDualEntry,
-        itInhibitMax,
-        // propgrid (issue 18): the overlap window's names
-        PH_MIN = itMinGreen, PH_MINSPLIT = itMinSplit, PH_MAXSPLIT = itmaxSplit, PH_YELLOW = ityellowTime,
-        PH_ALLRED = itAllRedTime, PH_LAG = itLagging, PH_WEIGHTDELAY = itPhaseWeightDelay, PH_VEHEXT = itMaxExt10,
-        PH_MINGAP = itMinExt10, PH_TIMBREDUCE = itTimeBeforeReduce, PH_TIMETOREDUCE = itTimeToReduce, PH_RECALL = itRecall,
-        PH_WALKTIME = itWalkTime, PH_FLASHTIME = itDontWalkTime, PH_DUALENTRY = itDualEntry, PH_FIXEDFO = itInhibitMax
+        itInhibitMax
     };
     #endregion
 
@@ -178,7 +173,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rdsMixedControlType,
         // propgrid (issue 18): rows whose data the window reads and writes itself (the virtual controller windows)
         rdsCUSTOM,
-        CLASS = rdsCUSTOM,
     }
 
     #region eRowType enum
@@ -200,18 +194,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         riCheck,
         riLongString,
         riMemo, // has button to open a memo dialog
-        riColor,
-        // propgrid (issue 18): the names the property sheet (TPropSheet, its editor TInplaceEditD) gives these rows
-        HeaderText = riString, HeaderInteger = riNumber, HeaderDecimal = riDecimal, HeaderList = riCombo,
-        HeaderData = riOutput, HeaderLong = riDisabled, HeaderOverRideInteger = riOverride, HeaderOverRideList = riOverDec,
-        HeaderListObject = riComboEx, HeaderDataDecimal = riPercentOK, HeaderStringList = riComboDyn,
-        HeaderDefines = riStringErr, HeaderSectionDivider = riButton, HeaderYesNo = riCheck,
-        HeaderLongString = riLongString, HeaderTimeString = riMemo, HeaderDataOutput = riColor,
-        ltMultilineText = riLongString, ltMultilineTextEdit = riMemo,
-        // and the virtual controller windows (SynVirtualControllerFrm, SynOverlapFrm)
-        SPIN = riNumber, COMBO = riCombo, CHANNEL = riNumber,
-        rtLABEL = riOutput, rtINT = riNumber, rtBOOL = riCheck, rtCHOICE = riComboDyn, rtMEMO = riMemo,
-        rtBLANK = riDisabled, rtCOMBO = riNumber
+        riColor
     }
     #endregion
     #region eRptAlign enum
