@@ -2,7 +2,7 @@ using SynchroStudioCore.Synchro;
 
 namespace SynchroStudioPresentation
 {
-    public class PropFormPresenterBase
+    public partial class PropFormPresenterBase
     {
         protected IInvokeNotifyPropertyChanged _parent;
 

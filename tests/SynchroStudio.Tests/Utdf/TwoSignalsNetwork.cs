@@ -9,10 +9,12 @@ namespace SynchroStudioTests.Utdf
     // With secondSignalized false, intersection 2 is unsignalized.
     public sealed class TwoSignalsNetwork
     {
-        public readonly SynNetwork Net = new SynNetwork(null, false);
+        public readonly SynNetwork Net;
 
-        public TwoSignalsNetwork(bool secondSignalized = true)
+        // net: a project's network to build on (the property window undo tests); else a network of its own
+        public TwoSignalsNetwork(bool secondSignalized = true, SynNetwork net = null)
         {
+            Net = net ?? new SynNetwork(null, false);
             int[,] nodes = { { 1, 0, 0 }, { 2, 1000, 0 }, { 3, -1000, 0 }, { 4, 2000, 0 }, { 5, 0, 1000 }, { 6, 0, -1000 }, { 7, 1000, 1000 }, { 8, 1000, -1000 } };
             for (int k = 0; k < nodes.GetLength(0); k++)
             {

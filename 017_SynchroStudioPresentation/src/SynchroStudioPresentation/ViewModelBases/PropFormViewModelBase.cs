@@ -32,6 +32,19 @@ namespace SynchroStudio.Synchro.ViewModels
             }
         }
 
+        /// <summary>Writes one cell of the column as one undo step (PropFormPresenterBase.EditCell).</summary>
+        public void EditCell(System.Action write)
+        {
+            if (_presenter != null)
+            {
+                _presenter.EditCell(write);
+            }
+            else
+            {
+                write();
+            }
+        }
+
         public virtual void NotifyPropertyChanged(string propertyName = "")
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));

@@ -369,6 +369,7 @@ namespace SynchroStudio.Synchro.Views
             dxbZoomOut.ItemClick += dxbZoomOutcClick;
             dxbIntSel.ItemClick += IntSelBtnClick;
             miNetworkSettings.ItemClick += NetworkSettings1Click;
+            miScenarioMgr.ItemClick += dxbScenarioManagerClick;
             miMapSettings.ItemClick += MapSettings1Click;
             miResetAllToolbars.ItemClick += miResetAllToolbarscClick;
             miDisableTimeTracker.EditValueChanged += miDisableTimeTrackerPropertiesEditValueChanged;

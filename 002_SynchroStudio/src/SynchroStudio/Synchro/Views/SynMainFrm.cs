@@ -682,7 +682,7 @@ public partial class SynMainFrm : ISynMainView
             }
             else
             {
-                ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).SetNodeData(0, SIM_DataTypeEnum.const_SimDataTypeEnum3);
+                (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).GetTimePlan() as SynTimePlan)?.OptimizeSplits(((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).GetTimePlan().timePlanScenario.mTimePlanCycle);
             }
         }
         SetStatus(string.Empty, (int)0);

@@ -154,7 +154,14 @@ namespace SynchroStudio.Common.UI.Controls
             RowData.PerformValueValid(Grid, ColumnData, Value, ref isValueValid);
             if (isValueValid)
             {
-                expression.UpdateSource();
+                if (ColumnData is SynchroStudio.Synchro.ViewModels.PropFormViewModelBase column)
+                {
+                    column.EditCell(expression.UpdateSource);   // one undo step
+                }
+                else
+                {
+                    expression.UpdateSource();
+                }
             }
 
             expression.UpdateTarget();
