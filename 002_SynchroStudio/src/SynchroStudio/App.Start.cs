@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows;
 using SynchroStudio.Automation;
+using SynchroStudio.Automation.Handlers;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Models;
 using SynchroStudio.SimTraffic.Helpers;
@@ -47,7 +48,10 @@ namespace SynchroStudio
             {
                 // The project that SynMainFrm creates as it loads (FormCreateBackground), for the actions to work on.
                 SynchroDesktopSession.ProjectModel.CurrentProject = new SynchroStudioCore.Synchro.SynProject(SynchroDesktopSession.ProjectModel, true, false);
-                new AutomationBroker().Execute(File.ReadAllText(automationFile));
+                // The broker (016) registers the handlers that need no WPF; ExportReports runs the report writer (002).
+                var broker = new AutomationBroker();
+                broker.AddActionHandler(new ExportReportsHandler());
+                broker.Execute(File.ReadAllText(automationFile));
                 return;
             }
 

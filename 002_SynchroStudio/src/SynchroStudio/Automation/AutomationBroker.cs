@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using SynchroStudio.Automation.Handlers;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Automation;
 using SynchroStudioCore.Automation.Handlers;
@@ -16,7 +15,6 @@ public class AutomationBroker
     {
         handlers = new Dictionary<string, IAutoActionHandler>();
 
-        AddActionHandler(new ExportReportsHandler());
         AddActionHandler(new ExportNetworkHandler());
         AddActionHandler(new ExportAvailableActionsHandler(handlers));
         AddActionHandler(new LoadFileHandler());
@@ -36,7 +34,7 @@ public class AutomationBroker
         }
     }
 
-    private void AddActionHandler(IAutoActionHandler handler)
+    public void AddActionHandler(IAutoActionHandler handler)
     {
         handlers.Add(handler.GetName(), handler);
     }
