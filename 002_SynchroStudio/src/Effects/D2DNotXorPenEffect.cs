@@ -64,7 +64,7 @@ namespace SynchroStudio.Effects
             this.drawInformation = drawInformation;
             drawInformation.SetPixelShader(D2DNotXorPenEffectGUID, PixelOptions.None);
             drawInformation.SetOutputBuffer(BufferPrecision.PerChannel32Float, ChannelDepth.Four);
-            drawInformation.SetInputDescription(0, new InputDescription(Filter.MinMagMipPoint, 0));
+            drawInformation.SetInputDescription(0, new InputDescription(Filter.MinimumMagMipPoint, 0));
         }
 
         public override void SetGraph(TransformGraph transformGraph)

@@ -65,12 +65,12 @@ namespace SynchroStudioPresentation
             }
         }
 
-        public short Phase => TimePlan.timePlanScenario.mTimePlaneBarRingPosPhases[BarrierIndex, RingIndex, PhaseIndex];
+        public short Phase => (short)TimePlan.timePlanScenario.mTimePlaneBarRingPosPhases[BarrierIndex, RingIndex, PhaseIndex];
 
-        public bool IsAutoUpdateSequencePlan => TimePlan.timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.eAutoUpdatingSequancePlan);
-        public bool IsNonStandardSequencePlan => TimePlan.timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.eNonStandardSequancePlan);
-        public bool Is1256SequencePlan => TimePlan.timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.e1256SequancePlan);
-        public bool Is3478SequencePlan => TimePlan.timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.e3478SequancePlan);
+        public bool IsAutoUpdateSequencePlan => TimePlan.timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.spAuto);
+        public bool IsNonStandardSequencePlan => TimePlan.timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.spNonStandard);
+        public bool Is1256SequencePlan => TimePlan.timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.sp1256);
+        public bool Is3478SequencePlan => TimePlan.timePlanScenario.SequencePlan.Contains(sSequencePlanEnum.sp3478);
         public bool IsManualSequencePlan => !IsAutoUpdateSequencePlan && !IsNonStandardSequencePlan;
     }
 }

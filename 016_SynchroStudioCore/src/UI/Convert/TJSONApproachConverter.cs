@@ -3,7 +3,6 @@ using Newtonsoft.Json.Linq;
 
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Models.V11_TCView;
 using SynchroStudioCore.Models.V12.Core;
 using static SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit;
 
@@ -70,7 +69,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             children = new JArray();
             for (SIM_LeftRightTypeEnum l =(SIM_LeftRightTypeEnum) vApproach.mFStorageLanes.GetLowerBound(0); (Int32)l <= vApproach.mFStorageLanes.GetUpperBound(0); l++) 
             {
-                children.Add(vApproach.mFStorageLanes[(Int32)l].mDataAndFlag);
+                children.Add(vApproach.mFStorageLanes[(Int32)l]);
             }
 
             aJSONObject.Add("mFStorageLanes",children);
@@ -79,7 +78,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             children = new JArray();
             for (SIM_ChangeLaneDistanceType c = (SIM_ChangeLaneDistanceType)vApproach.mLaneChangeDists.GetLowerBound(0); (Int32)c <= vApproach.mLaneChangeDists.GetUpperBound(0); c++)
             {
-                children.Add(vApproach.mLaneChangeDists[(Int32)c].mDataAndFlag);
+                children.Add(vApproach.mLaneChangeDists[(Int32)c]);
             }
 
             aJSONObject.Add("mLaneChangeDists",children);
@@ -98,7 +97,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             children = new JArray();
             for (SIM_StorageType s = (SIM_StorageType) vApproach.mHCM2010BaySegmentLength.GetLowerBound(0); (Int32) s <= vApproach.mHCM2010BaySegmentLength.GetUpperBound(0); s++)
             {
-                children.Add(vApproach.mHCM2010BaySegmentLength[(Int32)s].mDataAndFlag);
+                children.Add(vApproach.mHCM2010BaySegmentLength[(Int32)s]);
             }
 
             aJSONObject.Add("mHCM2010BaySegmentLength",children);
@@ -107,7 +106,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             children = new JArray();
             for (SIM_StorageType s = (SIM_StorageType) vApproach.mHCM6thBaySegmentLength.GetLowerBound(0); (Int32) s <= vApproach.mHCM6thBaySegmentLength.GetUpperBound(0); s++)
             {
-                children.Add(vApproach.mHCM6thBaySegmentLength[(Int32)s].mDataAndFlag);
+                children.Add(vApproach.mHCM6thBaySegmentLength[(Int32)s]);
             }
 
             aJSONObject.Add("mHCM6thBaySegmentLength",children);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SynchroModel;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Interfaces;
 
@@ -359,7 +357,7 @@ namespace SynchroStudioCore.Synchro.Models
                 };
 
                 linecalc6Unit.CalcLineInfo(ref lineInfo);
-                _destNet.AddLine(lineInfo);
+                _destNet.AddLine(lineInfo, false);
             }
         }
 
@@ -428,7 +426,7 @@ namespace SynchroStudioCore.Synchro.Models
                     }
 
                     linecalc6Unit.CalcLineInfo(ref lineInfo);
-                    _destNet.AddLine(lineInfo);
+                    _destNet.AddLine(lineInfo, false);
                 }
             }
 

@@ -1,4 +1,5 @@
 using System;
+using SynchroStudio.Synchro.Views;
 
 namespace SynchroStudio.Synchro.Models
 {
