@@ -48,7 +48,7 @@ namespace SynchroStudioTests.Automation
             SynchroDesktopSession.ProjectModel.UserSettings = new UserSettings();
         }
 
-        // Runs the actions as App.Main does for /AUTOMATION: and returns what the broker printed.
+        // Runs the actions as App.Main does for /AUTOMATION:"file" (the file's text) and returns what the broker printed.
         private static string Run(string actions)
         {
             var printed = new StringWriter();
@@ -89,10 +89,12 @@ namespace SynchroStudioTests.Automation
             Assert.True(saved.SaveFile(synFile, synFile, false, (int)FileTypeNames.ftNETx, Guid.Empty, false).Success);
 
             SynchroDesktopSession.ProjectModel.CurrentProject = new SynProject(SynchroDesktopSession.ProjectModel, true, false);
-            string printed = Run(new JArray(
+            string automationFile = Path.Combine(dir, "actions.json");
+            File.WriteAllText(automationFile, new JArray(
                 new JObject { ["Name"] = "LoadFile", ["Properties"] = new JObject { ["SynchroFile"] = synFile } },
                 new JObject { ["Name"] = "ExportNetwork", ["Properties"] = new JObject { ["OutFile"] = netFile } },
                 new JObject { ["Name"] = "AvailableActions", ["Properties"] = new JObject { ["OutFile"] = actionsFile } }).ToString());
+            string printed = Run(File.ReadAllText(automationFile));
 
             Assert.Equal(3, printed.Split("Completed.").Length - 1);
             JToken network = JObject.Parse(File.ReadAllText(netFile))["Networks"][0];
