@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Interfaces;
 using SynchroStudioCore.Synchro.Models;
 
 namespace SynchroStudioCore.Synchro
@@ -64,7 +65,11 @@ namespace SynchroStudioCore.Synchro
                 from = (scenarioId != Guid.Empty ? source.GetNetworkById(scenarioId) as SynNetwork : null) ?? source.ActiveNetwork;
             }
 
-            var merger = new IdNetworkMerger(from, this) { TemplatedNodeId = templatedNodeId, TemplatedApproachId = templatedApproachId };
+            // the merge dialog's "by location" (no moByID) matches the nodes by their place (LocationNetworkMerger);
+            // "by ID" and the templates (renumbered onto templatedNodeId) by id
+            ISynNetworkMerger merger = opts.Contains(sMergeOptionsEnum.moByID) || opts.Contains(sMergeOptionsEnum.moTemplate)
+                ? new IdNetworkMerger(from, this) { TemplatedNodeId = templatedNodeId, TemplatedApproachId = templatedApproachId }
+                : new LocationNetworkMerger(from, this);
             BeginTrans(true);
             try
             {
