@@ -86,7 +86,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public void CloseBoxClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.twPropForm, -1, 0, true, TFormView.fvUseCurrent);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         protected override void FormPrepare()
