@@ -636,8 +636,7 @@ namespace SynchroStudio.Synchro.Views
             meterRadio.Checked += MetricFeetChanged;
             feetRadio.Checked += MetricFeetChanged;
             FeetMetricRadioGroup.Content = new System.Windows.Controls.StackPanel { Children = { meterRadio, feetRadio } };
-            // The scenario manager item and the ATMS drop-down (which clears its notification icon) have handlers of their own.
-            miScenarioMgr.ItemClick += dxbScenarioManagerClick;
+            // The ATMS drop-down clears its notification icon (dxbATMSClick).
             dxbATMSDropDown.ItemClick += dxbATMSClick;
             NameElements();
             EndInit();
