@@ -108,9 +108,9 @@ namespace SynchroStudio.Synchro.Views
         {
             PropFormProject ??= SynchroDesktopSession.ProjectModel.CurrentProject as SynProject;
             UpdateData();
-            // The window becomes the main window's current child window (as the node windows announce themselves), so that
-            // DoOpenPropertyForm keeps it shown and points it at the frame's node.
-            if (PropFormType() != eChildWindow.cwNone)
+            // The window (not one held inside another window) becomes the main window's current child window, as the node
+            // windows announce themselves, so that DoOpenPropertyForm keeps it shown and points it at the frame's node.
+            if (OwnerForm == null && PropFormType() != eChildWindow.cwNone)
                 SynMainFrmModel.frmSynchroMain?.DoSetCurFormType(PropFormType());
         }
 
