@@ -187,7 +187,7 @@ namespace DevExpress.Xpf.Bars
         private static void OnEditValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var item = (BarEditItem)d;
-            item.EditValueChanged?.Invoke(item, new EditValueChangedEventArgs(e.OldValue, e.NewValue));
+            item.EditValueChanged?.Invoke(item, new EditValueChangedEventArgs(item, e.OldValue, e.NewValue));
         }
     }
 
