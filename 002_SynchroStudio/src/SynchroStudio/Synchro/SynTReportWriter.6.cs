@@ -10,13 +10,10 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.Interfaces;
-using SynchroStudioCore.Synchro.Models.BlobData.Layout;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
-using SynchroStudioCore.Synchro.Utilities.Converter;
 using System;
 using System.Linq;
-using SynchroStudioCore.Synchro.Utilities;
 using System.Windows;
 
 namespace SynchroStudio.Synchro
@@ -87,9 +84,9 @@ namespace SynchroStudio.Synchro
             FReportImage.AddRowString("Approach LOS");
             FReportImage.SetSectionBottom();
             FReportImage.FinishFirstColumn();
-            DoReportSetupColumns(TReportType.truSignalHCM2010_1, new SetOf<TReportOptionsEnum>()
+            DoReportSetupColumns(TReportType.rptHCM2010SignalizedDetail, new SetOf<TReportOptionsEnum>()
                               {
-                                TReportOptionsEnum.ropHCM2010ExcludeMoves
+                                TReportOptionsEnum.irVolumeInputs
                               }, synSignal);
             for (int index = 0; index <= FReportImage.mReportImageColNum - 1; ++index)
             {
@@ -135,7 +132,7 @@ namespace SynchroStudio.Synchro
                     {
                         DirectionEnum primeDirection = synApproach.FindPrimeDirection();
                         int nemaPrimeDirection = synSignal.mHCM2010.ApproachMovementToNema(appId, primeDirection);
-                        int nemaThroughDirection = synSignal.mHCM2010.ApproachMovementToNema(appId, DirectionEnum.dirThrough);
+                        int nemaThroughDirection = synSignal.mHCM2010.ApproachMovementToNema(appId, DirectionEnum.LN_THRU);
 
                         FReportImage.AddRowInteger(curNema);
                         FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(synSignal.mHCM2010.IntInitialQueN[1, curNema]), MidpointRounding.AwayFromZero));
@@ -210,7 +207,7 @@ namespace SynchroStudio.Synchro
             FReportImage.AddRowString("Prob of Max Out (p_x)");
             for (i = 1; i <= 3; ++i)
             {
-                FReportImage.AddCurRowFormat(TLineFormat.lfmtHeading);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 if (i == 1)
                     FReportImage.AddRowString("Left-Turn Movement Data");
                 else if (i == 2)
@@ -222,7 +219,7 @@ namespace SynchroStudio.Synchro
             }
             for (i = 1; i <= 3; ++i)
             {
-                FReportImage.AddCurRowFormat(TLineFormat.lfmtHeading);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 if (i == 1)
                     FReportImage.AddRowString("Left Lane Group Data");
                 else if (i == 2)
@@ -238,7 +235,7 @@ namespace SynchroStudio.Synchro
                 FReportImage.AddRowString("Cycle Q Clear Time (g_c), s");
                 if (i == 1)
                 {
-                    FReportImage.AddCurRowFormat(TLineFormat.lfmtCol2);
+                    FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                     FReportImage.AddRowString("Perm LT Sat Flow (s_l), veh/h/ln");
                     FReportImage.AddRowString("Shared LT Sat Flow (s_sh), veh/h/ln");
                     FReportImage.AddRowString("Perm LT Eff Green (g_p), s");
@@ -247,15 +244,15 @@ namespace SynchroStudio.Synchro
                     FReportImage.AddRowString("Time to First Blk (g_f), s");
                     FReportImage.AddRowString("Serve Time pre Blk (g_fs), s");
                     FReportImage.AddRowString("Prop LT Inside Lane (P_L)");
-                    FReportImage.AddCurRowFormat(TLineFormat.lfmtCol2);
+                    FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 }
                 else if (i == 3)
                 {
-                    FReportImage.AddCurRowFormat(TLineFormat.lfmtCol2);
+                    FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                     FReportImage.AddRowString("Prot RT Sat Flow (s_R), veh/h/ln");
                     FReportImage.AddRowString("Prot RT Eff Green (g_R), s");
                     FReportImage.AddRowString("Prop RT Outside Lane (P_R)");
-                    FReportImage.AddCurRowFormat(TLineFormat.lfmtCol2);
+                    FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 }
                 FReportImage.AddRowString("Lane Grp Cap (c), veh/h");
                 FReportImage.AddRowString("V/C Ratio (X)");
@@ -282,9 +279,9 @@ namespace SynchroStudio.Synchro
             FReportImage.SetSectionBottom();
             FReportImage.FinishFirstColumn();
             FReportImage.AddTabs6();
-            DoReportSetupColumns(TReportType.truSignalHCM2010_1, new SetOf<TReportOptionsEnum>()
+            DoReportSetupColumns(TReportType.rptHCM2010SignalizedDetail, new SetOf<TReportOptionsEnum>()
                               {
-                                TReportOptionsEnum.ropHCM2010ExcludeMoves
+                                TReportOptionsEnum.irVolumeInputs
                               }, synSignal);
             FFootNotes = new SetOf<TFootNotesEnum>();
             SynchroDesktopSession.ProjectModel.IsAnyReportValueOverridden = false;
@@ -346,7 +343,7 @@ namespace SynchroStudio.Synchro
                         FReportImage.AddRowFloat(synSignal.mHCM2010.TimerQueClearTime[1, j, multiGroup], 1);
                         if (multiGroup == 1)
                         {
-                            FReportImage.AddCurRowFormat(TLineFormat.lfmtCol2);
+                            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                             FReportImage.AddRowFloat(synSignal.mHCM2010.TimerPermSatFlow[1, j], 0);
                             FReportImage.AddRowFloat(synSignal.mHCM2010.TimerGdiffSatFlow[1, j], 0);
                             FReportImage.AddRowFloat(synSignal.mHCM2010.TimerPermEffGreen[1, j], 1);
@@ -355,15 +352,15 @@ namespace SynchroStudio.Synchro
                             FReportImage.AddRowFloat(synSignal.mHCM2010.TimerTimeToFirstBlk[1, j], 1);
                             FReportImage.AddRowFloat(synSignal.mHCM2010.TimerQueServeTimeBeforeBlk[1, j], 1);
                             FReportImage.AddRowFloat(synSignal.mHCM2010.TimerPortionLeftsInsideLane[1, j], 2);
-                            FReportImage.AddCurRowFormat(TLineFormat.lfmtCol2);
+                            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                         }
                         else if (multiGroup == 3)
                         {
-                            FReportImage.AddCurRowFormat(TLineFormat.lfmtCol2);
+                            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                             FReportImage.AddRowFloat(synSignal.mHCM2010.TimerProtRTSatFlow[1, j], 1);
                             FReportImage.AddRowFloat(synSignal.mHCM2010.TimerProtRTEffGreen[1, j], 1);
                             FReportImage.AddRowFloat(synSignal.mHCM2010.TimerPortionRightsOutsideLane[1, j], 2);
-                            FReportImage.AddCurRowFormat(TLineFormat.lfmtCol2);
+                            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                         }
                         FReportImage.AddRowFloat(synSignal.mHCM2010.TimerGroupCapacity[1, j, multiGroup], 0);
                         FReportImage.AddRowFloat(synSignal.mHCM2010.TimerVolumeToCapacity(j, multiGroup), 2);
@@ -394,7 +391,7 @@ namespace SynchroStudio.Synchro
                 }
             }
             FReportImage.ToSectionBottomRow();
-            FReportImage.AddCurRowFormat(TLineFormat.lfmtHeading);
+            FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
             FReportImage.AddRowString("Intersection Summary");
             FReportImage.AddRowString("HCM 2010 Ctrl Delay, s/veh" + "\t\t\t" + "\x0006" +
               synSignal.mHCM2010.NodeDelay().ToString("F1"));
@@ -403,7 +400,7 @@ namespace SynchroStudio.Synchro
   
             if (DoAreAnyNotesApplicableToSignalHCM2010Report(synSignal))
             {
-                FReportImage.AddCurRowFormat(TLineFormat.lfmtHeading);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 FReportImage.AddRowString("Notes");
                 if (synSignal.nodeScenario.mHCM2010_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen)
                 {
@@ -441,7 +438,7 @@ namespace SynchroStudio.Synchro
 
             FPrintContext.StdTabs(false);
             FReportImage.bDoColumnPic = true;
-            FReportImage.SetReportImageNode(synSignal, (SynTimePlan)synSignal.GetTimePlan(), FReportInfo.Display == eReportDisplay.erpGrid);
+            FReportImage.SetReportImageNode(synSignal, (SynTimePlan)synSignal.GetTimePlan(), FReportInfo.Display == eReportDisplay.rptColor);
             FReportImage.Render(FPrintContext, FReportInfo);
         }
 

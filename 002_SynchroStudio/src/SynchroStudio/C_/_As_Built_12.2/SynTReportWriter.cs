@@ -38,11 +38,11 @@ namespace SynchroStudio.Synchro
 
                 SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_AWSCSupport hcm2010_AWSCSupport = new();
 
-                if (!hcm2010_AWSCSupport.IsCurrentIntersectionAllWayStop(node))
+                if (!SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_AWSCSupport.IsCurrentIntersectionAllWayStop(node))
                     return;
 
 
-                abo.FPrintContext.SetTitle2(((CoreNode)oCNode).GetIntNameEx(true));
+                abo.FPrintContext.SetTitle2(((CoreNode)abo.oCNode).GetIntNameEx(true));
                 HCM2010_InStructPtrAWSC hcm2010AWSCInStructure = null;
                 int flag = 0;
 
@@ -72,7 +72,7 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.AddRowString("Intersection Delay, s/veh");
                 abo.FReportImage.AddRowString("Intersection LOS");
                 abo.FReportImage.AddRowString(string.Empty);
-                abo.FReportImage.AddCurRowFormat(TLineFormat.boldline);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 abo.FReportImage.AddRowString("Movement");
                 abo.FReportImage.laneConfigRow = abo.FReportImage.UsedRows();
                 abo.FReportImage.AddRowString("Lane Configurations");
@@ -82,7 +82,7 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.AddRowString("Heavy Vehicles, %");
                 abo.FReportImage.AddRowString("Mvmt Flow");
                 abo.FReportImage.AddRowString("Number of Lanes");
-                abo.FReportImage.AddCurRowFormat(TLineFormat.boldline);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 abo.FReportImage.AddRowString("Approach");
                 abo.FReportImage.AddRowString("Opposing Approach");
                 abo.FReportImage.AddRowString("Opposing Lanes");
@@ -96,7 +96,7 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.AddRowString("HCM LOS");
                 abo.FReportImage.SetSectionBottom();
                 abo.FReportImage.FinishFirstColumn();
-                abo.DoReportSetupColumns(TReportType.ReportHCM2010AWSC, default(SetOf<TReportOptionsEnum>), node);
+                abo.DoReportSetupColumns(TReportType.rptHCM2010AWSCDetail, default(SetOf<TReportOptionsEnum>), node);
 
                 colNumber = abo.FReportImage.mReportImageColNum - 1;
                 Ni = 0;
@@ -177,25 +177,25 @@ namespace SynchroStudio.Synchro
                         Mi = 0;
                         for (Mj = 0; Mj < Nj; Mj++)
                         {
-                            oppositeApproach = SbyteArrayToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].recordName);
+                            oppositeApproach = DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].recordName);
 
                             if (appName == oppositeApproach)
                             {
                                 laneCount = hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes;
                                 for (Mi = 0; Mi < laneCount; Mi++)
                                 {
-                                    if( SbyteArrayToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].movementsAtIntersection[Mi].recordName) == approachName)
+                                    if( DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].movementsAtIntersection[Mi].recordName) == approachName)
                                     {
                                         if(Mi == 0)
                                         {
                                             abo.FReportImage.AddRowString(appName);
-                                            abo.FReportImage.AddRowString(SbyteArrayToString(
+                                            abo.FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString(
                                                 hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].ApproachRecordName_Opposing));
                                             abo.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes_Opposing));
-                                            abo.FReportImage.AddRowString(SbyteArrayToString
+                                            abo.FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString
                                                 (hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].ApproachRecordName_conflictingLeft));
                                             abo.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes_ConflictingLeft));
-                                            abo.FReportImage.AddRowString(SbyteArrayToString
+                                            abo.FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString
                                                 (hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].ApproachRecordName_conflictingRight));
                                             abo.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes_ConflictingRight));
 
@@ -251,7 +251,7 @@ namespace SynchroStudio.Synchro
 
                 abo.FReportImage.SetCurAfterLastRow();
                 abo.FReportImage.StartNewSection();
-                abo.FReportImage.AddCurRowFormat(TLineFormat.boldline);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 abo.FReportImage.AddRowString("Lane");
                 abo.FReportImage.AddRowString("Vol Left, %");
                 abo.FReportImage.AddRowString("Vol Thru, %");
@@ -286,7 +286,7 @@ namespace SynchroStudio.Synchro
                 Mi = 0;
                 for (Mj = 0; Mj < Nj; Mj++)
                 {
-                    appName = SbyteArrayToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].recordName);
+                    appName = DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].recordName);
                     Ni = hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes;
 
                     // inner loop
@@ -296,7 +296,7 @@ namespace SynchroStudio.Synchro
                         abo.FReportImage.ToSectionTopRow();
 
                         abo.FReportImage.StartColumn();
-                        approachName = SbyteArrayToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].movementsAtIntersection[Mi].recordName);
+                        approachName = DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].movementsAtIntersection[Mi].recordName);
                         abo.FReportImage.AddRowString(appName + "Ln" + Convert.ToString(Mi + 1));
                         abo.FReportImage.AddRowString(Convert.ToString(System.Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfLeftTurningVehicles * 100), MidpointRounding.AwayFromZero)) + "%");
                         abo.FReportImage.AddRowString(Convert.ToString(System.Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfThruVehicles * 100), MidpointRounding.AwayFromZero)) + "%");
@@ -373,7 +373,7 @@ namespace SynchroStudio.Synchro
 
                 if (flag == 3)
                 {
-                    abo.FReportImage.AddCurRowFormat(TLineFormat.boldline);
+                    abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                     abo.FReportImage.AddRowString("Notes");
                     abo.FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.errorMessage));
                 }
@@ -415,7 +415,7 @@ namespace SynchroStudio.Synchro
                 if (!((HCM_BicycleBase)signalBicycle).CalculateHCMBicycle(lSignal))
                     return;
 
-                abo.FPrintContext.SetTitle2(((CoreNode)oCNode).GetIntNameEx(true));
+                abo.FPrintContext.SetTitle2(((CoreNode)abo.oCNode).GetIntNameEx(true));
 
                 if (Graphics.NetManagerHelper.gNetManager.NetIsMetric())
                 {
@@ -450,7 +450,7 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.FinishFirstColumn();
                 abo.FReportImage.AddTabs6();
 
-                abo.DoReportSetupColumns(TReportType.ReportHCM2010SignalsBicycles, default(SetOf<TReportOptionsEnum>), node);
+                abo.DoReportSetupColumns(TReportType.rptHCM2010SignalizedBicycles, default(SetOf<TReportOptionsEnum>), node);
 
                 try
                 {
@@ -494,7 +494,7 @@ namespace SynchroStudio.Synchro
                         SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel,
                         E.Message,
                         "SynTReportWriter.DoCreateReportHCM2010Bicycle",
-                        TExceptionLevel.ERROR,
+                        TExceptionLevel.elError,
                         "Main");
                 }
 

@@ -15,6 +15,12 @@ public partial class SynTReportWriter
     // the node of the report being written (the report pieces title their page with it)
     internal CoreNode oCNode;
 
+    // a value rounded to the nearest whole number (the report pieces print rounded ratios with it)
+    private static int RoundDoubleToInt(double value)
+    {
+        return (int)Math.Round(value, MidpointRounding.AwayFromZero);
+    }
+
     // the closure classes of the report pieces reach the writer through these fields
     private sealed partial class bt
     {
@@ -147,6 +153,15 @@ public partial class SynTReportWriter
         {
             case TReportType.rptPhase:
                 new bt(this).ClassicPlanPicture(node);
+                break;
+            case TReportType.rptHCM2010SignalizedDetail:
+                DoSignalizedHCM2010(node);
+                break;
+            case TReportType.rptHCM2010SignalizedBicycles:
+                new bt(this).DoCreateReportHCM2010Bicycle(node);
+                break;
+            case TReportType.rptHCM2010AWSCDetail:
+                new bt(this).DoCreateReportHCM2010AWSC(node);
                 break;
             case TReportType.rptHCM2010SignalizedPedestrians:
                 new bt(this).acd(node);

@@ -37,6 +37,11 @@ namespace SynchroStudioCore.Synchro.Constants
             return SynReportUnitUnit.DoHCM7thIsClearanceTimesChanged(mHCM7th);
         }
 
+        public static bool DoHCM2010IsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(int currentPhaseIndex, HCM2010_Signal mHCM2010)
+        {
+            return SynReportUnitUnit.DoHCM2010IsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(currentPhaseIndex, mHCM2010);
+        }
+
         public static bool DoHCM7thIsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(int currentPhaseIndex, HCM7th_Signal mHCM7th)
         {
             return SynReportUnitUnit.DoHCM7thIsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(currentPhaseIndex, mHCM7th);
