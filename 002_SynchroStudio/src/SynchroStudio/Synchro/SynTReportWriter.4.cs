@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Threading;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Interfaces;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Synchro;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudio.Synchro.Interfaces;
@@ -17,7 +15,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		internal void acm(CoreIntersection @int)
 		{
 			SynTReportWriter.DoRunReport_DoICUDReport doICUDReport = acn;
-			abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+			abo.FPrintContext.SetTitle2(@int.GetIntNameEx(true));
 			SynNodeSModel.PerformICUCalc(@int);
 			if (@int.ICUDiamondI > 0)
 			{
@@ -40,18 +38,18 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			abo.FReportImage.AddRowString("Lost Time (s)");
 			abo.FReportImage.AddRowString("Minimum Green (s)");
 			abo.FReportImage.AddRowString("Refr Cycle Length (s)");
-			abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_FORMAT_NORMAL_L1ABOVE);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.AddRowString("Volume Combined (vph)");
 			abo.FReportImage.AddRowString("Lane Utilization Factor");
 			abo.FReportImage.AddRowString("Turning Factor (vph)");
 			abo.FReportImage.AddRowString("Saturated Flow (vph)");
 			abo.FReportImage.AddRowString("Ped Intf Time (s)");
 			abo.FReportImage.AddRowString("Pedestrian Frequency (%)");
-			abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_FORMAT_NORMAL_L1ABOVE);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.AddRowString("Protected Option Allowed");
 			abo.FReportImage.AddRowString("Reference Time (s)");
 			abo.FReportImage.AddRowString("Adj Reference Time (s)");
-			abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_FORMAT_NORMAL_L1ABOVE);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.AddRowString("Permitted Option");
 			abo.FReportImage.AddRowString("Adj Saturation A (vph)");
 			abo.FReportImage.AddRowString("Reference Time A (s)");
@@ -59,7 +57,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			abo.FReportImage.AddRowString("Reference Time B (s)");
 			abo.FReportImage.AddRowString("Reference Time (s)");
 			abo.FReportImage.AddRowString("Adj Reference Time (s)");
-			abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_FORMAT_NORMAL_L1ABOVE);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.AddRowString("Split Option");
 			abo.FReportImage.AddRowString("Ref Time Combined (s)");
 			abo.FReportImage.AddRowString("Ref Time Seperate (s)");
@@ -68,9 +66,9 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			abo.FReportImage.SetSectionBottom();
 			abo.FReportImage.FinishFirstColumn();
 			SynTReportWriter reportWriter = abo;
-			TReportType reportType = TReportType.REPORT_TYPE_INTERSECTION_INTERSECTION_CAPACITY_UTILIZATION;
+			TReportType reportType = TReportType.rptICU;
 			SetOf<TReportOptionsEnum> reportOptions = default(SetOf<TReportOptionsEnum>);
-			reportOptions.Add(TReportOptionsEnum.REPORT_OPTION_LANE_GROUP_LETTER);
+			reportOptions.Add(TReportOptionsEnum.irVolumeInputs);
 			reportWriter.DoReportSetupColumns(reportType, reportOptions, @int);
 			SynTimePlan timePlan = (SynTimePlan)@int.GetTimePlan();
 			for (int i = 0; i <= abo.FReportImage.mReportImageColNum - 1; i++)
@@ -104,7 +102,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 					}
 					abo.FReportImage.AddRowString(startText);
 					abo.FReportImage.AddRowFloat(lgt.ICUVolAdjusted, 0);
-					if (reportColumnDir != DirectionEnum.DirRight && lgt.laneGroupScenario.mLaneGroupConflictPeds > 0)
+					if (reportColumnDir != DirectionEnum.LN_THRU && lgt.laneGroupScenario.mLaneGroupConflictPeds > 0)
 					{
 						abo.FReportImage.AddRowInteger(lgt.laneGroupScenario.mLaneGroupConflictPeds, 0);
 					}
@@ -134,7 +132,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 						abo.FReportImage.AddRowString(string.Empty);
 						abo.FReportImage.AddRowString(string.Empty);
 					}
-					if (reportColumnDir >= DirectionEnum.DirFreeRight)
+					if (reportColumnDir >= DirectionEnum.LN_RIGHT_TURN)
 					{
 						if (lgt.IsFree())
 						{
@@ -186,7 +184,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 					{
 						abo.FReportImage.AddRowString(string.Empty);
 					}
-					if (synApproach.ICUProtAllowed || reportColumnDir >= DirectionEnum.DirFreeRight)
+					if (synApproach.ICUProtAllowed || reportColumnDir >= DirectionEnum.LN_RIGHT_TURN)
 					{
 						abo.FReportImage.AddRowFloatErr(lgt.ICUProtRefTime, 1);
 						abo.FReportImage.AddRowFloatErr(lgt.ICUProtAdjRef, 1);
@@ -197,7 +195,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 						abo.FReportImage.AddRowString(string.Empty);
 					}
 					abo.FReportImage.AddRowString(string.Empty);
-					if (reportColumnDir < DirectionEnum.DirFreeRight)
+					if (reportColumnDir < DirectionEnum.LN_RIGHT_TURN)
 					{
 						abo.FReportImage.AddRowFloatErr(lgt.ICUAdjSatA, 0);
 						abo.FReportImage.AddRowFloatErr(lgt.ICUPermRefTimeA, 1);
@@ -211,7 +209,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 							abo.FReportImage.AddRowString("NA");
 							abo.FReportImage.AddRowString("NA");
 						}
-						if (reportColumnDir == DirectionEnum.DirRight)
+						if (reportColumnDir == DirectionEnum.LN_THRU)
 						{
 							abo.FReportImage.AddRowFloatErr(lgt.ICUPermRefTime, 1);
 							abo.FReportImage.AddRowFloatErr(lgt.ICUPermAdjRef, 1);
@@ -232,7 +230,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 						abo.FReportImage.AddRowString(string.Empty);
 					}
 					abo.FReportImage.AddRowString(string.Empty);
-					if (reportColumnDir >= DirectionEnum.DirFreeRight)
+					if (reportColumnDir >= DirectionEnum.LN_RIGHT_TURN)
 					{
 						abo.FReportImage.AddRowString(string.Empty);
 						abo.FReportImage.AddRowString(string.Empty);
@@ -249,7 +247,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				}
 			}
 			abo.FReportImage.ToSectionBottomRow();
-			abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_FORMAT_NORMAL_L1BELOW);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.StartNewSection();
 			abo.FReportImage.AddRowString("Summary");
 			abo.FReportImage.AddRowString("Protected Option (s)");
@@ -295,7 +293,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			abo.FReportImage.AddRowString(string.Empty);
 			abo.FReportImage.AddRowString(string.Empty);
 			abo.FReportImage.AddRowFloatErr(@int.ICUCombined, 1);
-			abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_FORMAT_NORMAL_L1BELOW);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.StartNewSection();
 			abo.FReportImage.AddRowString("Right Turns");
 			abo.FReportImage.AddRowString("Adj Reference Time (s)");
@@ -312,7 +310,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				{
 					continue;
 				}
-				for (DirectionEnum k = DirectionEnum.DirFreeRight; k <= DirectionEnum.DirFreeRight + 1; k++)
+				for (DirectionEnum k = DirectionEnum.LN_RIGHT_TURN; k <= DirectionEnum.LN_RIGHT_TURN + 1; k++)
 				{
 					SynLaneGroup rightLaneGroup = (SynLaneGroup)@int.GetLG(approachId, k);
 					if (rightLaneGroup != null && rightLaneGroup.ICUProtAdjRef != 0.0)
@@ -327,14 +325,14 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 					}
 				}
 			}
-			abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_FORMAT_NORMAL_L1BELOW);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.StartNewSection();
 			abo.FReportImage.AddRowString("Intersection Summary");
 			abo.FReportImage.AddRowString("Intersection Capacity Utilization \t\u0006\u0006\u0006" + GrapHelpUnitUnit.FormatFloatE(@int.ICUTotal * 100.0, 1) + "%\tICU Level of Service \u0006\u0006\u0006\u0006\u0006" + SynNodeSModel.ICULos(@int.ICUTotal));
-			abo.FReportImage.AddCurRowFormat(TLineFormat.LINE_FORMAT_NOTE_FR_IMAGE);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfNone);
 			abo.FReportImage.AddRowString("Reference Times and Phasing Options do not represent an optimized timing plan.");
-			abo.FPrintContext.StdTabs(reduced: false);
-			abo.FReportImage.SetReportImageNode(@int, (SynTimePlan)@int.GetTimePlan(), abo.FReportInfo.Display == SynchroStudioCore.Common.SupportClasses.eReportDisplay.eReportDisplay_Console);
+			abo.FPrintContext.StdTabs(false);
+			abo.FReportImage.SetReportImageNode(@int, (SynTimePlan)@int.GetTimePlan(), abo.FReportInfo.Display == SynchroStudioCore.Common.SupportClasses.eReportDisplay.rptColor);
 			abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
 		}
 	}

@@ -22,6 +22,9 @@ public partial class SynTReportWriter
     }
 
     // the closure classes of the report pieces reach the writer through these fields
+    // the diamond interchange report, which the capacity (ICU) report hands a diamond's node to
+    private delegate void DoRunReport_DoICUDReport(CoreIntersection node);
+
     private sealed partial class bt
     {
         internal SynTReportWriter abo;
@@ -29,6 +32,11 @@ public partial class SynTReportWriter
         internal bt(SynTReportWriter writer)
         {
             abo = writer;
+        }
+
+        internal void acn(CoreIntersection node)
+        {
+            abo.DoICUDReport(node);
         }
     }
 
@@ -151,6 +159,9 @@ public partial class SynTReportWriter
     {
         switch (rpt)
         {
+            case TReportType.rptICU:
+                new bt(this).acm(node);
+                break;
             case TReportType.rptPhase:
                 new bt(this).ClassicPlanPicture(node);
                 break;
