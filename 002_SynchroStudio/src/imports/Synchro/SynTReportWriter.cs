@@ -1,36 +1,24 @@
 using DevExpress.XtraReports.Native.BrickTables;
 using Newtonsoft.Json;
-using Synchro.ATMS.ComWrapper;
 using Synchro.ATMS.Integration;
-using Synchro.T25;
-using Synchro.TripGenData;
 using SynchroStudio.Common;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Synchro.Views;
 using SynchroStudio.Synchro.Views.HCM6TH;
 using SynchroStudioCore.Common;
-using SynchroStudioCore.Common.Core;
-using SynchroStudioCore.Common.DataModel.Option;
-using SynchroStudioCore.Common.Enums;
 using SynchroStudioCore.Common.HCM;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SupportClasses.DataClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Noise38.Reporting;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
-using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Enums;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
-using SynchroStudioCore.Synchro.Models.HCM.Helpers;
-using SynchroStudioCore.Synchro.Models.HCM.VehicleHelpers;
 using System;
 using System.Security.Cryptography;
-using System.Web.UI.WebControls;
 using System.Windows;
 
 namespace SynchroStudio.Synchro
@@ -76,7 +64,7 @@ namespace SynchroStudio.Synchro
             FReportImage.AddRowString("Intersection Delay, s/veh");
             FReportImage.AddRowString("Intersection LOS");
             FReportImage.AddRowString("");
-            FReportImage.AddCurRowFormat(TLineFormat.lfDouble);
+            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
             FReportImage.AddRowString("Movement");
 
             FReportImage.laneConfigRow = FReportImage.UsedRows();
@@ -87,7 +75,7 @@ namespace SynchroStudio.Synchro
             FReportImage.AddRowString("Heavy Vehicles, %");
             FReportImage.AddRowString("Mvmt Flow");
             FReportImage.AddRowString("Number of Lanes");
-            FReportImage.AddCurRowFormat(TLineFormat.lfDouble);
+            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 
             FReportImage.AddRowString("Approach");
             FReportImage.AddRowString("Opposing Approach");
@@ -102,7 +90,7 @@ namespace SynchroStudio.Synchro
             FReportImage.SetSectionBottom();
             FReportImage.FinishFirstColumn();
 
-            DoReportSetupColumns(TReportType.rptHCM6thAWSC, new SetOf<TReportOptionsEnum>(), node);
+            DoReportSetupColumns(TReportType.rptHCM6thAWSCDetail, new SetOf<TReportOptionsEnum>(), node);
 
             int numOfColumns = FReportImage.mReportImageColNum;
             for (int col = 0; col <= numOfColumns - 1; col++)
@@ -135,12 +123,13 @@ namespace SynchroStudio.Synchro
                     FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.MovementStr(approachIDID, simDir2));
                     var approach = lg.SLaneGroupSApproach();
                     var str = GrapHelpUnitUnit.dStr(lg.mLaneGroupLanesNumber);
-                    ((CoreApproach)lg.SLaneGroupSApproach()).GetShareDirections(simDir2, out var shared, out var shared2);
+                    DirectionEnum shared = DirectionEnum.LN_NONE, shared2 = DirectionEnum.LN_NONE;
+                    ((CoreApproach)lg.SLaneGroupSApproach()).GetShareDirections(simDir2, ref shared, ref shared2);
 
-                    if (shared2 != DirectionEnum.SimDirection_NONE && approach.lngrps[(int)shared2].mIsSharedBySettings)
+                    if (shared2 != DirectionEnum.LN_NONE && approach.lngrps[(int)shared2].mIsSharedBySettings)
                         str = "<" + str;
 
-                    if (shared != DirectionEnum.SimDirection_NONE && approach.lngrps[(int)shared].mIsSharedBySettings)
+                    if (shared != DirectionEnum.LN_NONE && approach.lngrps[(int)shared].mIsSharedBySettings)
                         str += ">";
 
                     FReportImage.AddRowString(str);
@@ -237,7 +226,7 @@ namespace SynchroStudio.Synchro
             FReportImage.StartNewSection();
 
             //second Column
-            FReportImage.AddCurRowFormat(TLineFormat.lfDouble);
+            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
             FReportImage.AddRowString("Lane");
             FReportImage.AddRowString("Vol Left, %");
             FReportImage.AddRowString("Vol Thru, %");
@@ -291,8 +280,8 @@ namespace SynchroStudio.Synchro
                     FReportImage.AddRowString($"{Convert.ToString(Math.Round(Convert.ToDouble(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].laneFlowRate), MidpointRounding.AwayFromZero))}");  //Lane_flowrate
                     FReportImage.AddRowString($"{AWSCCommon.GetGeometryCodeString(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].GeometryGroupCode)}");  
                     //Degree_of_util
-                    FReportImage.AddRowString(AWSCCommon.CheckForNegHeadway(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].degreeOfUtilization));
-                    FReportImage.AddRowString(AWSCCommon.CheckForNegHeadway(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway));  //Initial_dDeparture_headway
+                    FReportImage.AddRowString(AWSCCommon.CheckForNegHeadway(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].degreeOfUtilization, 3));
+                    FReportImage.AddRowString(AWSCCommon.CheckForNegHeadway(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, 3));  //Initial_dDeparture_headway
                     if (awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway < 0) //Conv4
                     {
                         FReportImage.AddRowString("-");
@@ -307,7 +296,7 @@ namespace SynchroStudio.Synchro
                     }
                     double val_capacity_lane = awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].capacity;
                     FReportImage.AddRowString(AWSCCommon.CheckForNegHeadway(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].capacity, 0, false)); //cap
-                    FReportImage.AddRowString(AWSCCommon.CheckForNegHeadway(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].serviceTime));  //Service_time
+                    FReportImage.AddRowString(AWSCCommon.CheckForNegHeadway(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].serviceTime, 3));  //Service_time
                     if (awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway < 0)  //Conv6
                     {
                         FReportImage.AddRowString("-");
@@ -335,14 +324,14 @@ namespace SynchroStudio.Synchro
                     {
                         FReportImage.AddRowString(Convert.ToString(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].levelOfService_lane)); //LOS_lane
                     }
-                    FReportImage.AddRowString(AWSCCommon.CheckForNegHeadway(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].queueLength)); //95_Qlength
+                    FReportImage.AddRowString(AWSCCommon.CheckForNegHeadway(awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].initialDepartureHeadway, awsc_intersectionPtr.Value.IntersectionInformation.approachesAtIntersection[approachCounter].lanesAtIntersection[laneCounter].queueLength, 3)); //95_Qlength
                 }
             }
 
             FReportImage.ToSectionBottomRow();
             if (outStatus == (int)eHCM6thAWSCOutputStatus.PARTIAL_SUCCESS)
             {
-                FReportImage.AddCurRowFormat(TLineFormat.lfDouble);
+                FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 FReportImage.AddRowString("Notes");
                 FReportImage.AddRowString(awsc_intersectionPtr.Value.errorMessage.SbyteArrayToString());
             }            

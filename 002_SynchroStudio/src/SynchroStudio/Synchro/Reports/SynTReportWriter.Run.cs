@@ -21,6 +21,14 @@ public partial class SynTReportWriter
         return (int)Math.Round(value, MidpointRounding.AwayFromZero);
     }
 
+    // a value rounded to decimalpos decimals, halves away from zero (the HCM 6th AWSC report's v/c ratios)
+    private delegate double DoRunReport_DoRounder(ref double val, int decimalpos);
+
+    private static double DoRounder(double val, int decimalpos)
+    {
+        return Math.Round(val, decimalpos, MidpointRounding.AwayFromZero);
+    }
+
     // the closure classes of the report pieces reach the writer through these fields
     // the diamond interchange report, which the capacity (ICU) report hands a diamond's node to
     private delegate void DoRunReport_DoICUDReport(CoreIntersection node);
@@ -182,6 +190,9 @@ public partial class SynTReportWriter
                 break;
             case TReportType.rptHCM6thSignalizedBicycles:
                 DoCreateReportHCM6thBicycle(node, node);
+                break;
+            case TReportType.rptHCM6thAWSCDetail:
+                DoRunReport(node);
                 break;
             case TReportType.rptHCM7thSignalizedSummary:
                 new ReportBuilder(this).WriteHCM7thSignalizedSummary(node);
