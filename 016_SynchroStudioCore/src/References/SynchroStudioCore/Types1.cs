@@ -313,12 +313,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         TA_RIGHT = 32,
         TA_NOUPDATECP = 64,
         TA_RTLREADING = 128,
-        TA_UPDATECP = 256,
-        // propgrid (issue 18): the property sheet's names (Delphi DrawText's): top and left are the default; vertical
-        // centering keeps the text at the left unless right is asked; horizontal centering keeps it at the top unless
-        // bottom is asked; FormattedText draws one line anyway
-        taTop = 0, taSingleLine = 0, taLeftJustify = TA_LEFT, taRight = TA_RIGHT, taBottom = TA_BOTTOM,
-        taVerJustify = TA_CENTER | TA_LEFT, taVerticalCenter = TA_CENTER | TA_LEFT, taHorJustify = TA_CENTER | TA_TOP
+        TA_UPDATECP = 256
     }
     public enum TTypeKind : int
     {
@@ -425,17 +420,13 @@ namespace SynchroStudioCore.Common.SupportClasses
         AppModeSynchroDemo = amDemo,
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
         isLab = amEducation,
-        // The trip-generation window's name of the free (demo) mode.
-        elFree = amDemo,
         // The developer panel's sample-file mode.
         Sample = 6,
         // mw-tia (issue 15): the TIA window's licence modes: the trip-generation-and-assignment-only licence (the
         // routing method is kept) and the unit-tester's (pass-by kept as the development has it). Modes of their own,
         // which nothing sets.
         TIATripGenAssignOnly = 7,
-        gamUnitTester = 8,
-        // mw-sim (issue 13): SimTraffic's name of the sample mode (its title says "Sample" for a sample file)
-        VS_MODE = Sample
+        gamUnitTester = 8
     }
 
     public enum eAppVersion : int
@@ -523,8 +514,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         // The main window's names.
         eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
         NoMap = bmtNone,
-        // The map window's names of the live Bing map (issue 14).
-        Integrated = bmtLive, eLive = bmtLive
     }
     public enum eBlockType : byte
     {
@@ -543,11 +532,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         csDisabled = 0,
         csNormal,
         csOutput,
-        csOverride,
-        // propgrid (issue 18): the names the property sheet (TPropSheet) and its windows give these states: a cell
-        // typed in (good), calculated (read only), overridden, enabled or disabled
-        csGood = csNormal, csCalculated = csOutput, csOverridden = csOverride,
-        cENABLE = csNormal, cDISABLE = csDisabled, CELL_READONLY = csOutput
+        csOverride
     }
 
     public enum eChildWindow : int
@@ -921,9 +906,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         LEFT_MAIN_GAP_TYPE = 0,
         LEFT_GAP_TYPE = 1,
         THRU_GAP_TYPE = 2,
-        RIGHT_GAP_TYPE = 3,
-        // gnet-signal: TSignalized's names (a permitted left after the opposing traffic; a merge into the intersection)
-        _iGapAfterPriorityOtherLeft = LEFT_GAP_TYPE, _iGapAfterPriorityIntoBox = RIGHT_GAP_TYPE
+        RIGHT_GAP_TYPE = 3
     }
     public enum eGetVolFootNote : int
     {
@@ -1083,9 +1066,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         imEdit,
         imMulti,
         imComboEx,
-        imComboDyn,
-        // propgrid (issue 18): the names the property sheet (TPropSheet) gives these modes
-        imPassiveMode = imNone, imPickList = imCombo, imEditBox = imEdit, imPickListWithObjectDatas = imComboEx, imPickListAsText = imComboDyn
+        imComboDyn
     }
     public enum eLGItem : int
     {
@@ -1275,37 +1256,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         lsDevBox2,
         // The map window's copy mode (Ctrl+C on the map).
         lsCopyMode,
-        // mw-map (issue 14): the bitmap, viewport and map anchor windows' names of the tool states
-        mstIdle = lsReady, none = lsReady, None = lsReady, mstPan = lsPan, zoom_just_pan = lsPan, Pan = lsPan,
-        zoom_just_pan_statusbar = lsPanDrag, PanData = lsPanDrag, mstZoomWin = lsZoomBox1, zoom_win = lsZoomBox1,
-        ZoomInMap = lsZoomBox1, pan_just_statusbar = lsZoomBox2, SelLaneRectPt1 = lsZoomBox2, pan = lsCopyMode,
-        CopyTo = lsCopyMode,
-        // The map window's pieces name the panel's states their own ways (issue 14): the same states.
-        START = lsReady, eRLNormal = lsReady, lsOnlyView = lsReady, stSelectNode = lsReady,
-        lnADD = lsAddInt,
-        lnADD_LINK = lsAddLink, lsNewLine0 = lsAddLink, eABNormal = lsAddLink,
-        lnLINE = lsAddLink2, lsNewLine1 = lsAddLink2, eRLABNormal = lsAddLink2,
-        lnADD_LINK_PREVENT = lsAddLinkb, eMultiSelEndOp = lsAddLinkb,
-        lnMOVEINTERSECT = lsMove1, lsMoveNode0 = lsMove1, eMNNormal = lsMove1,
-        lnMOVEINTERSECTPROPORTIONALLY = lsMove1b, lsMoveNode2 = lsMove1b, eMNNormalEndOp = lsMove1b,
-        lnMOVE_NODE = lsMove2, lsMoveNode1 = lsMove2, eMNLinkNode = lsMove2,
-        Measure = lsTrans1, eMAPNormal = lsTrans1, lsDragNetwork = lsTrans1,
-        eZMNormal = lsZoomBox1, eZMZoomIn = lsZoomBox2,
-        lnADD_ALLOW_INERSECT = lsRubberBand, lnADD_PREVENT_INERSECT = lsRubberBand2,
-        lnVOLDIAGRAM = lsHotSpot, eSAMNormal = lsHotSpot,
-        lnSTART_CURVE = lsSetCurve1, lsNewCurve1 = lsSetCurve1, lnEND_CURVE = lsSetCurve2,
-        eHandNormal = lsPan, eHandDown = lsPanDrag,
-        lnMoveStreetName = lsMoveStreetName, lsSetStreetNamePos = lsMoveStreetName,
-        lnMoveVolDiagram = lsMoveVolDiagram, lsSetDiagramPos = lsMoveVolDiagram,
-        eMVStarting = lsDevBox1, eMVMoving = lsDevBox2,
         // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
         // panning, zoom window (its first and second corner), rubber band
         rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
-        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand,
-        // mw-sim (issue 13): SimTraffic's window's names: normal, hand and dragging, zoom window (first and second
-        // corner), copy (Ctrl+C), the panel available again when the window is activated
-        ls_Normal = lsReady, lsAvailable = lsReady, ls_Hand = lsPan, ls_HandDrag = lsPanDrag,
-        ls_ZoomIn = lsZoomBox1, lsZoomWin = lsZoomBox1, ls_ZoomOut = lsZoomBox2, ls_EmptyClipboard = lsCopyMode
+        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand
     }
 
     public enum eMapColors : int
@@ -1336,31 +1290,21 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdFuel,
         mdQueue,
         mdBackLog,
-        mdQueueLength,
-        // mw-sim (issue 13): SimTraffic's window's names of no static MOE display (the plain map)
-        mdNothing = mdNormal, MDISPLAY_NONE = mdNormal, None = mdNormal
+        mdQueueLength
     }
     public enum eMapMode : int
     {
         mmDrag = 0,
         mmDrawBox,
         mmDropPin,
-        // mw-map (issue 14): the Bing region window's names of the map modes
-        Drag = mmDrag, Drawing = mmDrawBox, Marker = mmDropPin
     }
     public enum eMapScale : int
     {
         msFixed = 0,
         msFitHorz,
         msFitVert,
-        // The map window's print names (issue 14): the screen's scale, the screen's width or height on the page's.
-        full_page = msFixed, eNoScale = msFixed,
-        fixed_width = msFitHorz, eScaleByPageHeight = msFitHorz,
-        fixed_height = msFitVert, eScaleByPageWidth = msFitVert,
         // mw-ts (issue 12): the printing setup's names (fixed, fit width, fit height / the time-space "fit to pages")
-        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert,
-        // mw-sim (issue 13): SimTraffic's printing setup's names (a time-space plot fits the pages' width)
-        mpFixed = msFixed, mpFitWidth = msFitHorz, mpFitHeight = msFitVert, mpTimeSpaceFit = msFitHorz
+        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert
     }
 
     public enum eMapSel : int
@@ -1372,14 +1316,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         msDiagram,
         msSignal,
         msDetector,
-        // The map window's pieces name the selection their own ways (issue 14): the same selections.
-        NOTHING = msNone, empty = msNone,
-        node = msNode, eOption = msNode, FORLINK = msNode,
-        multisel = msMulti, eLanes = msMulti,
-        approch = msLink, eCurve = msLink, msLink0 = msLink, msLinkLabel = msLink, msLinkName = msLink, LOW = msLink,
-        diagram = msDiagram, eTiming = msDiagram, LOWCOLOR = msDiagram,
-        signalsign = msSignal, ePhase = msSignal, LOWPED = msSignal,
-        signallane = msDetector, ePerife = msDetector, LOWPEDCOLOR = msDetector
     }
     public enum eMode : int
     {
@@ -1390,10 +1326,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         mtWLength2 = 4,
         mtBLength1 = 5,
         mtBLength2 = 6,
-        // mw-map (issue 14): the bitmap window's names: the network (world) and bitmap base point, the two
-        // points of a length on each
-        mode_No = mtNone, mode_SelNetworkPoint = mtWBase, mode_SelBitmapPoint = mtBBase, mode_SelNetworkPt1 = mtWLength1,
-        mode_SelNetworkPt2 = mtWLength2, mode_SelBitmapPt1 = mtBLength1, mode_SelBitmapPt2 = mtBLength2
     }
 
 
@@ -1401,12 +1333,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         mdlATMSIntegration = 0,
         mdlNetwork,
-        mdlScenarioManager,
-        // The main window's names of the ATMS model (its publications and live pages).
-        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration,
-        // The MVVM definitions' names (MVVMDefinitionsHelper) and the ATMS views' change notices.
-        synATMSIntegration = mdlATMSIntegration, synNetModelFacade = mdlNetwork, scenarioManagerModel = mdlScenarioManager,
-        ATMSImport = mdlATMSIntegration, kidATMSNotification = mdlATMSIntegration
+        mdlScenarioManager
     }
 
 }

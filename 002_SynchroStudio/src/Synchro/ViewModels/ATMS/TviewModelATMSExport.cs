@@ -29,7 +29,7 @@ namespace SynchroStudio.Synchro.ViewModels
             FValidate.Columns.Add("Message", typeof(string));
         }
 
-        public eStep Step { get; private set; } = eStep.Start;
+        public eStep Step { get; private set; } = eStep.stepSelectBucket;
         public string Notes { get; set; } = string.Empty;
         public string PatternLabel { get; set; } = string.Empty;
         public int NodeID { get; set; }
@@ -46,7 +46,7 @@ namespace SynchroStudio.Synchro.ViewModels
                 string[] parts = bucket.Split('|');
                 FBuckets.Rows.Add(parts[0], parts.Length > 2 ? parts[2] : string.Empty, parts.Length > 3 ? parts[3] : string.Empty);
             }
-            StepTo(eStep.Start);
+            StepTo(eStep.stepSelectBucket);
         }
 
         public string GetNodeIntersectionLabel()
@@ -56,7 +56,7 @@ namespace SynchroStudio.Synchro.ViewModels
 
         public void StepTo(eStep aStep)
         {
-            if (aStep == eStep.Complete)
+            if (aStep == eStep.stepExport)
             {
                 Export();
             }
@@ -86,7 +86,8 @@ namespace SynchroStudio.Synchro.ViewModels
             string lastBucket = Model.Integration.GetLastBucketGUID();
             string bucket = FBuckets.AsEnumerable().Select(r => r.Field<string>("BucketGUID")).Contains(lastBucket)
                 ? lastBucket : FBuckets.Rows[0].Field<string>("BucketGUID");
-            string result = Model.Integration.UploadFile(staging.ToJSON(), name, NodeID.ToString(), PatternLabel, Notes, bucket, NodeID.ToString());
+            // the ATMS controller of the intersection is the one set in its node window (mATMSControllerID)
+            string result = Model.Integration.UploadFile(staging.ToJSON(), name, NodeID.ToString(), PatternLabel, Notes, bucket, net.NetNode(NodeID).mATMSControllerID.ToString());
             FValidate.Rows.Add(result == string.Empty ? 1 : 0, result == string.Empty ? "Exported to exchange folder " + bucket + "." : result);
         }
     }
