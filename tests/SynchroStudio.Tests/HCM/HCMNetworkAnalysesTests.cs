@@ -156,6 +156,27 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(sig.mHCM7th.LOSByDelay(p.HCMLaneGroupDelay / 10f), p.HCMLaneGroupLOS);
         }
 
+        // The vehicle window's platoon ratio typed by the user (x100) is what the next analysis takes for that movement
+        // (the traffic-characteristics reader reads the lane group's value once the user changed it).
+        [Fact]
+        public void Signalized_UserPlatoonRatioReachesTheEngine()
+        {
+            HCM7thSignalSupportTests.Model m = Signal();
+            SynSignal sig = m.Sig;
+            var support = new SignalHCM7thSupport(m.Session);
+            Assert.Equal(string.Empty, support.PerformComputation(ref sig));
+            var p = new HCM7thVehiclePresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.EB, Direction = DirectionEnum.LN_THRU };
+            Assert.Equal(100, p.HCMPlatoonRatio.mDataAndFlag);
+            int delay = p.HCMLaneGroupDelay;
+
+            p.HCMPlatoonRatio = GrapHelpUnitUnit.OverrideData(150);
+            Assert.Equal(string.Empty, support.PerformComputation(ref sig));
+
+            Assert.Equal(150, GrapHelpUnitUnit.OverridableToInt(p.HCMPlatoonRatio));
+            Assert.True(GrapHelpUnitUnit.DataIsOverridden(p.HCMPlatoonRatio));
+            Assert.True(p.HCMLaneGroupDelay < delay);
+        }
+
         // The pedestrian window on a signal: HCM pedestrian delay at the crosswalk, d_p = (C - g_walk)^2 / (2 C).
         [Fact]
         public void Pedestrian_PresenterRunsTheAnalysisAndShowsTheDelay()
