@@ -61,6 +61,31 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(want.actualCapacity_Lane[0], ptr.Value.IntersectionInformation.minorApproach1.actualCapacity_Lane[0], 3);
         }
 
+        // The TWSC window's critical headway typed by the user (tenths of a second) is the engine's for that movement
+        // on the next run; the default (0) gives the engine's own back.
+        [Fact]
+        public void TwoWayStop_UserCriticalHeadwayReachesTheEngine()
+        {
+            SynNetwork net = TwoWayStop();
+            var node = (CoreUnsig)net.NetNode(1);
+            var ptr = new HCM7th_InStructPtrTWSC();
+            int lanes = HCM7th_TWSCSupport.InitializeIntersectionData(node, ref ptr);
+            Assert.Equal(0, HCM7th_TWSCSupport.CallTwoWayStopDLL(node, ref ptr, lanes));
+            var p = new HCM7thTWSCMovementPresenter(new Window())
+                { Network = net, NodeId = 1, ApproachId = NB, Direction = DirectionEnum.LN_THRU, HCMInPtrTWSC = ptr };
+            int engineDefault = p.CriticalHeadway.mDataAndFlag;
+            double delay = ptr.Value.IntersectionInformation.minorApproach1.controlDelay_approach;
+
+            p.CriticalHeadway = GrapHelpUnitUnit.OverrideData(engineDefault + 10);
+            lanes = HCM7th_TWSCSupport.InitializeIntersectionData(node, ref ptr);
+            Assert.Equal(0, HCM7th_TWSCSupport.CallTwoWayStopDLL(node, ref ptr, lanes));
+            p.HCMInPtrTWSC = ptr;
+
+            Assert.Equal(engineDefault + 10, GrapHelpUnitUnit.OverridableToInt(p.CriticalHeadway));
+            Assert.True(GrapHelpUnitUnit.DataIsOverridden(p.CriticalHeadway));
+            Assert.True(ptr.Value.IntersectionInformation.minorApproach1.controlDelay_approach > delay);
+        }
+
         // A node with stop signs on every leg is no two-way stop: the support's own message, and no results.
         [Fact]
         public void TwoWayStop_AllWayStopNodeGetsTheComplianceMessage()
@@ -156,10 +181,10 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(sig.mHCM7th.LOSByDelay(p.HCMLaneGroupDelay / 10f), p.HCMLaneGroupLOS);
         }
 
-        // The vehicle window's platoon ratio typed by the user (x100) is what the next analysis takes for that movement
-        // (the traffic-characteristics reader reads the lane group's value once the user changed it).
+        // The vehicle window's lane group inputs typed by the user (platoon ratio x100, start-up lost time in tenths,
+        // initial queue) are what the next analysis takes for that movement (the traffic-characteristics reader).
         [Fact]
-        public void Signalized_UserPlatoonRatioReachesTheEngine()
+        public void Signalized_VehicleWindowInputsReachTheEngine()
         {
             HCM7thSignalSupportTests.Model m = Signal();
             SynSignal sig = m.Sig;
@@ -170,11 +195,18 @@ namespace SynchroStudioTests.HCM
             int delay = p.HCMLaneGroupDelay;
 
             p.HCMPlatoonRatio = GrapHelpUnitUnit.OverrideData(150);
+            p.StartupLostTime = 30;
+            p.InitialQueue = 5;
             Assert.Equal(string.Empty, support.PerformComputation(ref sig));
 
+            int nema = sig.mHCM7th.ApproachMovementToNema(m.EB, DirectionEnum.LN_THRU);
+            Assert.Equal(1.5f, sig.mHCM7th.IntPlatoonRatioN[1, nema], 3);
+            Assert.Equal(3f, sig.mHCM7th.IntStartUpLostTimeN[1, nema], 3);
+            Assert.Equal(5f, sig.mHCM7th.IntInitialQueN[1, nema], 3);
             Assert.Equal(150, GrapHelpUnitUnit.OverridableToInt(p.HCMPlatoonRatio));
             Assert.True(GrapHelpUnitUnit.DataIsOverridden(p.HCMPlatoonRatio));
-            Assert.True(p.HCMLaneGroupDelay < delay);
+            Assert.Equal(30, p.StartupLostTime);
+            Assert.NotEqual(delay, p.HCMLaneGroupDelay);
         }
 
         // The pedestrian window on a signal: HCM pedestrian delay at the crosswalk, d_p = (C - g_walk)^2 / (2 C).

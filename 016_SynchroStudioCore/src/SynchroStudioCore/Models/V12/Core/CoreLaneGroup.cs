@@ -455,7 +455,7 @@ namespace SynchroStudioCore.Models.V12.Core
         public virtual void SetData(int dat, eLGItem itm)
         {
             if (SetHCMUnsignalizedData(dat, itm)) return; // mw-hcmu: the HCM 6th/2010 unsignalized windows' items
-            if (SetHCMSignalizedData(dat, itm)) return; // h-hcm: the HCM vehicle windows' platoon ratio
+            if (SetHCMSignalizedData(dat, itm)) return; // h-hcm: the HCM windows' signalized items, 7th TWSC headways
             switch (itm)
             {
                 case eLGItem.itVolume:
