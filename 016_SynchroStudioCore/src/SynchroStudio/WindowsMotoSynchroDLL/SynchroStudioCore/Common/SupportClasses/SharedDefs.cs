@@ -126,12 +126,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         itDontWalkTime,
         itNumPeds,
         itDualEntry,
-        itInhibitMax,
-        // propgrid (issue 18): the overlap window's names
-        PH_MIN = itMinGreen, PH_MINSPLIT = itMinSplit, PH_MAXSPLIT = itmaxSplit, PH_YELLOW = ityellowTime,
-        PH_ALLRED = itAllRedTime, PH_LAG = itLagging, PH_WEIGHTDELAY = itPhaseWeightDelay, PH_VEHEXT = itMaxExt10,
-        PH_MINGAP = itMinExt10, PH_TIMBREDUCE = itTimeBeforeReduce, PH_TIMETOREDUCE = itTimeToReduce, PH_RECALL = itRecall,
-        PH_WALKTIME = itWalkTime, PH_FLASHTIME = itDontWalkTime, PH_DUALENTRY = itDualEntry, PH_FIXEDFO = itInhibitMax
+        itInhibitMax
     };
     #endregion
 
@@ -178,7 +173,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rdsMixedControlType,
         // propgrid (issue 18): rows whose data the window reads and writes itself (the virtual controller windows)
         rdsCUSTOM,
-        CLASS = rdsCUSTOM,
     }
 
     #region eRowType enum
@@ -200,18 +194,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         riCheck,
         riLongString,
         riMemo, // has button to open a memo dialog
-        riColor,
-        // propgrid (issue 18): the names the property sheet (TPropSheet, its editor TInplaceEditD) gives these rows
-        HeaderText = riString, HeaderInteger = riNumber, HeaderDecimal = riDecimal, HeaderList = riCombo,
-        HeaderData = riOutput, HeaderLong = riDisabled, HeaderOverRideInteger = riOverride, HeaderOverRideList = riOverDec,
-        HeaderListObject = riComboEx, HeaderDataDecimal = riPercentOK, HeaderStringList = riComboDyn,
-        HeaderDefines = riStringErr, HeaderSectionDivider = riButton, HeaderYesNo = riCheck,
-        HeaderLongString = riLongString, HeaderTimeString = riMemo, HeaderDataOutput = riColor,
-        ltMultilineText = riLongString, ltMultilineTextEdit = riMemo,
-        // and the virtual controller windows (SynVirtualControllerFrm, SynOverlapFrm)
-        SPIN = riNumber, COMBO = riCombo, CHANNEL = riNumber,
-        rtLABEL = riOutput, rtINT = riNumber, rtBOOL = riCheck, rtCHOICE = riComboDyn, rtMEMO = riMemo,
-        rtBLANK = riDisabled, rtCOMBO = riNumber
+        riColor
     }
     #endregion
     #region eRptAlign enum
@@ -310,13 +293,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         stepPreview,
         stepImport,
         stepClose,
-        stepExport,
-        // the names of the ATMS export view (SynATMSExportFrm)
-        Start = stepSelectBucket, Complete = stepExport,
-        // the names of the ATMS import view (SynATMSImportFrm)
-        selectBucket = stepSelectBucket, selectFile = stepSelectFile, selectDate = stepSelectDate,
-        selectIntersection = stepSelectIntersection, validate = stepValidate, preview = stepPreview,
-        results = stepImport, done = stepClose
+        stepExport
     };
 
     #region eSupportedFileVersions enum
@@ -603,14 +580,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vATMSExport,
         vATMSManage,
         vScenarioManager,
-        // The main window's names of the ATMS and scenario views.
-        viewATMS_Import = vATMSImport, viewATMS_Export = vATMSExport, viewATMS_Manage = vATMSManage,
-        viewScenario = vScenarioManager,
-        // The MVVM definitions' names (MVVMDefinitionsHelper) and the names the ATMS manage view and the node
-        // window give the views they open.
-        viewATMSImport = vATMSImport, viewATMSExport = vATMSExport, viewATMSManage = vATMSManage,
-        viewScenarioManagerMain = vScenarioManager, kvidATMSManageImport = vATMSImport, kvidATMSManageExport = vATMSExport,
-        ImportView = vATMSImport, ExportView = vATMSExport
     }
 
     public enum eViewModelID
@@ -619,9 +588,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vmATMSExport,
         vmATMSManage,
         vmScenarioManager,
-        // The MVVM definitions' names (MVVMDefinitionsHelper).
-        synATMSImportViewModel = vmATMSImport, synATMSExportViewModel = vmATMSExport, synATMSManageViewModel = vmATMSManage,
-        scenarioManagerViewModel = vmScenarioManager
     }
 
     public enum eViewPosition
@@ -629,18 +595,13 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vpLeft,
         vpRight,
         // The main window's names: the left and right drawers; Center, before them, is where no drawer is.
-        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1,
-        // Where the ATMS views sit: the right overlay (vpRight in the older copies of the three views; the program's
-        // copies spell it left/LEFT/kvpDocked, MVVMDefinitionsHelper vpOverlayRight).
-        vpOverlayRight = vpRight, left = vpRight, LEFT = vpRight, kvpDocked = vpRight
+        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1
     }
 
     public enum eYieldPoint : byte {
         ypSingle,
         ypFlexible,
-        ypLate,
-        // gnet-signal: the actuated controller's names (single yield point; yield at the previous barrier, at the current one)
-        yNone = ypSingle, yPrevBarr = ypFlexible, yCurBarr = ypLate
+        ypLate
     }
 
     #region sActTermCodeEnum enum
@@ -649,9 +610,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         tcMax = ( 1 << 0),
         tcMin = (1 << 1),
         tcPed = (1 << 2),
-        tcCoord = (1 << 3),
-        // gnet-signal: the actuated controller's names (a green ended at its maximum, or at its minimum on a gap)
-        tcMaxOut = tcMax, tcGapOut = tcMin, maxOut = tcMax, gapOut = tcMin
+        tcCoord = (1 << 3)
     }
     #endregion
 
@@ -688,9 +647,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
             dtYellowLock = 5,
             dtRedLock = 6,
             dtPassage = 7,
-            dtAddedInitial = 8,
-            // gnet-signal: the actuated controller's names
-            dctCall = dtCall, dctExtension = dtExtend
+            dtAddedInitial = 8
     }
     #endregion
 
@@ -764,9 +721,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // the history file holds the link information / the statistics (THistoryManager.FlushFile keeps both)
         HIST_LINKINF = 4,
         HIST_STATS = 5,
-        // mw-sim (issue 13): SimTraffic's window's names: a history that can be replayed (it holds the link
-        // information), a full one (with its statistics); repeating and playing are states of the play loop
-        sReplayHistory = HIST_LINKINF, hmsFull = HIST_STATS, sRepeatHistory = 6, sPlayingHistory = 7
+        // mw-sim (issue 13): SimTraffic's window's states of the play loop: repeating and playing
+        sRepeatHistory = 6, sPlayingHistory = 7
     }
     #endregion
 
@@ -780,9 +736,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         moScenario = 4,
         moTemplate = 5,
         moScenarioManager = 6,
-        // mw-map (issue 14): the template merge's names: location and outside data by ID, lanes, volumes, timing
-        moLocationData = moByID, moOutsideData = moByID, moNodeApproachData = moLane, moNodeVolumeData = moVolume,
-        moNodePhasingData = moTiming
     }
     #endregion
 
@@ -888,14 +841,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         srSeedDirty = 4,
         sr3dSeedDirty = 5,
         srTimeData = 6,
-        srFileChanged = 7,
-        // mw-sim (issue 13): SimTraffic's window's names: a file opened without history, a network changed since
-        sCreatedNew = srNoFile, sNetworkChanged = srFileChanged,
-        // the status window's names of the same reasons (its "Recording Reason" messages): history not found, file
-        // changed, other build, no statistics in the history, dirty seeding, 3D history missing, timing data file in use,
-        // file changed for a quick simulation
-        eHstIsMissing = srNoFile, eSynChanged = srFileCheckSum, eBildNumberChanged = srVersion, eNoStatInHst = srNoStats,
-        ePollutedSeeding = srSeedDirty, eARMHstMissing = sr3dSeedDirty, eSynTimingInUse = srTimeData, eQuickSimulation = srFileChanged
+        srFileChanged = 7
     }
     #endregion
 
@@ -938,9 +884,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         legendOff = 13,
         // mw-map (issue 14): the scale window's transit options (departures, walk, transfer, berth, aboard,
         // extended wait) and its cut labels on fixed lines
-        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20,
-        // mw-sim (issue 13): SimTraffic's printing setup's names (short phases squashed, colour plots)
-        tsPlotDPSHT = tsSquashShort, tsColorPlots = tsPrintColor
+        tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20
     }
     #endregion
 
