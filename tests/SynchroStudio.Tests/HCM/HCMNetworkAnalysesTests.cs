@@ -154,6 +154,34 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(0, p.ControlDelay);
         }
 
+        // The roundabout window's critical headway typed by the user (ms) is the analysis' headway for that entry lane;
+        // the default (0) gives the capacity model's back.
+        [Fact]
+        public void Roundabout_TypedCriticalHeadwayIsTheAnalysisHeadway()
+        {
+            SynNetwork net = TwoWayStop();
+            var node = (CoreUnsig)net.NetNode(1);
+            node.UNS_IntType = eUnsigType.uCircle;
+            node.mCircleLanesNumber = 1;
+            var p = new HCM7thRoundaboutPresenter(new Window()) { Network = net, NodeId = 1, ApproachId = NB };
+            p.LaneType = HCM7th_RoundaboutLaneType.RB_LEFT_LANE;
+            p.CreateHCM7thRoundaboutStruct(net);
+            Assert.True(p.HCM7thRoundabout.SetRoundaboutNode(net, 1));
+            p.HCM7thRoundabout.CalculateLegs();
+            int modelTc = p.RoundaboutCriticalHeadway.mDataAndFlag;
+            int delay = p.ControlDelay;
+
+            p.RoundaboutCriticalHeadway = GrapHelpUnitUnit.OverrideData(modelTc + 1000);
+            p.HCM7thRoundabout.CalculateLegs();
+            Assert.Equal(modelTc + 1000, GrapHelpUnitUnit.OverridableToInt(p.RoundaboutCriticalHeadway));
+            Assert.True(GrapHelpUnitUnit.DataIsOverridden(p.RoundaboutCriticalHeadway));
+            Assert.True(p.ControlDelay > delay);
+
+            p.RoundaboutCriticalHeadway = new Overridable();
+            p.HCM7thRoundabout.CalculateLegs();
+            Assert.Equal(modelTc, p.RoundaboutCriticalHeadway.mDataAndFlag);
+        }
+
         // The signal of HCM7thSignalSupportTests (EB/WB 500, NB/SB 400 splits) with its volumes.
         private static HCM7thSignalSupportTests.Model Signal()
         {

@@ -990,6 +990,7 @@ namespace SynchroStudioCore.Models.V12.Core
         public virtual void SetData(int dat, eAprItem itm)
         {
             if (SetHCMUnsignalizedData(dat, itm)) return; // mw-hcmu: the HCM 6th/2010 unsignalized windows' items
+            if (SetHCM7thData(dat, itm)) return; // h-hcm: the HCM 7th TWSC and roundabout windows' items
             switch (itm)
             {
                 case eAprItem.itSpeed:
