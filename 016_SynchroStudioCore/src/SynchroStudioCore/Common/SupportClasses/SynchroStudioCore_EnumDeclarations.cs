@@ -833,10 +833,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         jdtString = 2,
         jdtDouble = 3,
         jdtSingle = 4,
-        jdtBoolean = 5,
-        // the names that ATMSStagingModel uses
-        Integer = jdtInteger,
-        SmallInteger = jdtSmallInt
+        jdtBoolean = 5
     }
 
     public enum TEditState
@@ -935,9 +932,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         fvUseCurrent = 0,
         fvSidePanel = 1,
         fvFullScreen = 2,
-        // mw-map (issue 14): the map window's names: its clicks keep the current view (fFormFrame), the link menu
-        // opens the regular view, the screen detail its own (full) window
-        fFormFrame = fvUseCurrent, formRegularView = fvSidePanel, formFullScreenView = fvFullScreen, fvNewWindow = fvFullScreen,
         // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
         // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
@@ -946,10 +940,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ViewFull = fvFullScreen, isFullScreen = fvFullScreen,
         // mw-tools (issue 20): the partition dialog opens the intersection diagram, the time-cluster window the
         // node's first form, in the current view
-        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent,
-        // propgrid (issue 18): the overlap window opens the node's timing (whole node) in the full view, an approach's
-        // street data beside the map
-        vTime = fvFullScreen, vStreet = fvSidePanel
+        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent
     }
 
     [Flags]
@@ -1007,8 +998,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         goRowSelect = 12,
         goAlwaysShowEditor = 13,
         goThumbTracking = 14,
-        // propgrid (issue 18): the property sheet's options: Tab moves between cells; each cell's drawing is clipped to it
-        goTab = goTabs,
+        // propgrid (issue 18): the property sheet's option: each cell's drawing is clipped to it
         goColClipping = 15
     }
 
@@ -1019,9 +1009,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         go13x24 = 2,
         go25x48 = 3,
         // mw-tools (issue 20): the time-cluster window's colour grid (its older copy, SynchroStudio/Synchro/SynTimeClusterFrm.cs, asks go13x24)
-        goAutomeasure = go13x24,
-        // propgrid (issue 18): the property sheet's colour cells pick from the full grid
-        goYMajor = go13x24
+        goAutomeasure = go13x24
     }
 
     [Flags]
@@ -1149,8 +1137,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         muMetricM = 2,
         muMetricDm = 3,
         muMetricCm = 4,
-        // The map window's names (issue 14): feet, and the metric network's decimeters.
-        english = muImperialFt, metric = muMetricDm
     }
     public enum TMetricType
     {

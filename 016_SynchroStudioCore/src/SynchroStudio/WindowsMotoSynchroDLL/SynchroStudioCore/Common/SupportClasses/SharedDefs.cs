@@ -126,12 +126,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         itDontWalkTime,
         itNumPeds,
         itDualEntry,
-        itInhibitMax,
-        // propgrid (issue 18): the overlap window's names
-        PH_MIN = itMinGreen, PH_MINSPLIT = itMinSplit, PH_MAXSPLIT = itmaxSplit, PH_YELLOW = ityellowTime,
-        PH_ALLRED = itAllRedTime, PH_LAG = itLagging, PH_WEIGHTDELAY = itPhaseWeightDelay, PH_VEHEXT = itMaxExt10,
-        PH_MINGAP = itMinExt10, PH_TIMBREDUCE = itTimeBeforeReduce, PH_TIMETOREDUCE = itTimeToReduce, PH_RECALL = itRecall,
-        PH_WALKTIME = itWalkTime, PH_FLASHTIME = itDontWalkTime, PH_DUALENTRY = itDualEntry, PH_FIXEDFO = itInhibitMax
+        itInhibitMax
     };
     #endregion
 
@@ -178,7 +173,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rdsMixedControlType,
         // propgrid (issue 18): rows whose data the window reads and writes itself (the virtual controller windows)
         rdsCUSTOM,
-        CLASS = rdsCUSTOM,
     }
 
     #region eRowType enum
@@ -200,18 +194,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         riCheck,
         riLongString,
         riMemo, // has button to open a memo dialog
-        riColor,
-        // propgrid (issue 18): the names the property sheet (TPropSheet, its editor TInplaceEditD) gives these rows
-        HeaderText = riString, HeaderInteger = riNumber, HeaderDecimal = riDecimal, HeaderList = riCombo,
-        HeaderData = riOutput, HeaderLong = riDisabled, HeaderOverRideInteger = riOverride, HeaderOverRideList = riOverDec,
-        HeaderListObject = riComboEx, HeaderDataDecimal = riPercentOK, HeaderStringList = riComboDyn,
-        HeaderDefines = riStringErr, HeaderSectionDivider = riButton, HeaderYesNo = riCheck,
-        HeaderLongString = riLongString, HeaderTimeString = riMemo, HeaderDataOutput = riColor,
-        ltMultilineText = riLongString, ltMultilineTextEdit = riMemo,
-        // and the virtual controller windows (SynVirtualControllerFrm, SynOverlapFrm)
-        SPIN = riNumber, COMBO = riCombo, CHANNEL = riNumber,
-        rtLABEL = riOutput, rtINT = riNumber, rtBOOL = riCheck, rtCHOICE = riComboDyn, rtMEMO = riMemo,
-        rtBLANK = riDisabled, rtCOMBO = riNumber
+        riColor
     }
     #endregion
     #region eRptAlign enum
@@ -310,13 +293,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         stepPreview,
         stepImport,
         stepClose,
-        stepExport,
-        // the names of the ATMS export view (SynATMSExportFrm)
-        Start = stepSelectBucket, Complete = stepExport,
-        // the names of the ATMS import view (SynATMSImportFrm)
-        selectBucket = stepSelectBucket, selectFile = stepSelectFile, selectDate = stepSelectDate,
-        selectIntersection = stepSelectIntersection, validate = stepValidate, preview = stepPreview,
-        results = stepImport, done = stepClose
+        stepExport
     };
 
     #region eSupportedFileVersions enum
@@ -603,14 +580,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vATMSExport,
         vATMSManage,
         vScenarioManager,
-        // The main window's names of the ATMS and scenario views.
-        viewATMS_Import = vATMSImport, viewATMS_Export = vATMSExport, viewATMS_Manage = vATMSManage,
-        viewScenario = vScenarioManager,
-        // The MVVM definitions' names (MVVMDefinitionsHelper) and the names the ATMS manage view and the node
-        // window give the views they open.
-        viewATMSImport = vATMSImport, viewATMSExport = vATMSExport, viewATMSManage = vATMSManage,
-        viewScenarioManagerMain = vScenarioManager, kvidATMSManageImport = vATMSImport, kvidATMSManageExport = vATMSExport,
-        ImportView = vATMSImport, ExportView = vATMSExport
     }
 
     public enum eViewModelID
@@ -619,9 +588,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vmATMSExport,
         vmATMSManage,
         vmScenarioManager,
-        // The MVVM definitions' names (MVVMDefinitionsHelper).
-        synATMSImportViewModel = vmATMSImport, synATMSExportViewModel = vmATMSExport, synATMSManageViewModel = vmATMSManage,
-        scenarioManagerViewModel = vmScenarioManager
     }
 
     public enum eViewPosition
@@ -629,10 +595,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         vpLeft,
         vpRight,
         // The main window's names: the left and right drawers; Center, before them, is where no drawer is.
-        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1,
-        // Where the ATMS views sit: the right overlay (vpRight in the older copies of the three views; the program's
-        // copies spell it left/LEFT/kvpDocked, MVVMDefinitionsHelper vpOverlayRight).
-        vpOverlayRight = vpRight, left = vpRight, LEFT = vpRight, kvpDocked = vpRight
+        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1
     }
 
     public enum eYieldPoint : byte {
@@ -773,9 +736,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         moScenario = 4,
         moTemplate = 5,
         moScenarioManager = 6,
-        // mw-map (issue 14): the template merge's names: location and outside data by ID, lanes, volumes, timing
-        moLocationData = moByID, moOutsideData = moByID, moNodeApproachData = moLane, moNodeVolumeData = moVolume,
-        moNodePhasingData = moTiming
     }
     #endregion
 
