@@ -108,7 +108,7 @@ namespace SynchroStudio.Synchro.Views
                 mPropSheet.SetRowInfo(rowInfoToInsert, 12);
 
                 rowInfoToInsert = new TRowInfo(eRowType.riComboDyn, 0, 4, 0, "Determines if the phase will appear every cycle and for how long.", "Recall Mode", eRowDataSource.rdsCUSTOM);
-                for (RecallType = SIM_RecallTypeEnum.srtMIN; (byte)RecallType <= (byte)SIM_RecallTypeEnum.srtMAX; RecallType = RecallType.Next())
+                for (RecallType = SIM_RecallTypeEnum.NO_RECALL; (byte)RecallType <= (byte)SIM_RecallTypeEnum.MAX_RECALL; RecallType = RecallType.Next())
                 {
                     rowInfoToInsert.SetComboValue((byte)RecallType, PhaseUnitUnit.RecallStrings[(byte)RecallType]);
                 }
@@ -232,14 +232,14 @@ namespace SynchroStudio.Synchro.Views
                 }
                 if (cond)
                 {
-                    for (RecallType = SIM_RecallTypeEnum.srtPedMin; (byte)RecallType <= (byte)SIM_RecallTypeEnum.srtPedMax; RecallType = RecallType.Next())
+                    for (RecallType = SIM_RecallTypeEnum.COORD_RECALL; (byte)RecallType <= (byte)SIM_RecallTypeEnum.COORD_MIN_RECALL; RecallType = RecallType.Next())
                     {
                         strns.Add(PhaseUnitUnit.RecallStrings[(byte)RecallType], null);
                     }
                 }
                 else
                 {
-                    for (RecallType = SIM_RecallTypeEnum.srtMIN; (byte)RecallType <= (byte)SIM_RecallTypeEnum.srtMAX; RecallType = RecallType.Next())
+                    for (RecallType = SIM_RecallTypeEnum.NO_RECALL; (byte)RecallType <= (byte)SIM_RecallTypeEnum.MAX_RECALL; RecallType = RecallType.Next())
                     {
                         strns.Add(PhaseUnitUnit.RecallStrings[(byte)RecallType], null);
                     }
@@ -251,7 +251,7 @@ namespace SynchroStudio.Synchro.Views
         {
             SynSignal Node;
             SynTimePlan TP;
-            SIM_RecallTypeEnum RecallType = SIM_RecallTypeEnum.srtMIN;
+            SIM_RecallTypeEnum RecallType = SIM_RecallTypeEnum.NO_RECALL;
             SynPhase Phase;
             // c and r returns column and row, of only one cell
             int phaseID = 0;
@@ -324,7 +324,7 @@ namespace SynchroStudio.Synchro.Views
                     Phase.SetPhaseData(ldata, ePhItem.itTimeToReduce, false);
                     break;
                 case 13: // Recall Mode
-                    for (RecallType = SIM_RecallTypeEnum.srtMIN; (byte)RecallType <= (byte)SIM_RecallTypeEnum.srtPedMax; RecallType = RecallType.Next())
+                    for (RecallType = SIM_RecallTypeEnum.NO_RECALL; (byte)RecallType <= (byte)SIM_RecallTypeEnum.COORD_MIN_RECALL; RecallType = RecallType.Next())
                     {
                         if (data == PhaseUnitUnit.RecallStrings[(byte)RecallType])
                         {
@@ -492,9 +492,9 @@ namespace SynchroStudio.Synchro.Views
                         mPropSheet.SetCellLong(Aid, 10, Phase.mMinimumGap10, eCellStat.csNormal); // Gap
                         mPropSheet.SetCellLong(Aid, 11, Phase.mTimeBeforeReduce, eCellStat.csNormal); // Time Before Reduce
                         mPropSheet.SetCellLong(Aid, 12, Phase.mTimeToReduce, eCellStat.csNormal); // Time to Reduce
-                        if ((byte)TP.GetRecall(c) >= (byte)SIM_RecallTypeEnum.srtRed)
+                        if ((byte)TP.GetRecall(c) >= (byte)SIM_RecallTypeEnum.COORD_RECALL)
                         {
-                            if (Phase.mPhaseRecall == SIM_RecallTypeEnum.srtMin_Max)
+                            if (Phase.mPhaseRecall == SIM_RecallTypeEnum.COORD_MIN_RECALL)
                             {
                                 mPropSheet.SetCellString(Aid, 13, PhaseUnitUnit.RecallStrings[5], eCellStat.csNormal);
                             }

@@ -530,11 +530,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         MAX_RECALL = 3,
         COORD_RECALL = 4,
         COORD_MIN_RECALL = 5,
-        VERIED_RECALL = 6,
-        // propgrid (issue 18): the overlap window's names: the plain modes run from None to Max, the coordinated
-        // ones (C-Max, C-Min) follow
-        srtMIN = NO_RECALL, srtMAX = MAX_RECALL, srtPedMin = COORD_RECALL, srtPedMax = COORD_MIN_RECALL,
-        srtRed = COORD_RECALL, srtMin_Max = COORD_MIN_RECALL
+        VERIED_RECALL = 6
     }
 
     public enum SIM_ReferenceSign
