@@ -83,8 +83,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ROUND_ABOUT = 4,
         // The main window's name.
         Roundabout = ROUND_ABOUT,
-        // mw-vol: the volume diagrams' names
-        HT_SIGNAL = SIGNAL, HT_AWSC = AWSC, HT_TWSC = TWSC, HT_Roundabout = ROUND_ABOUT, None = NON_COMPLIANT, Signal = SIGNAL, AllWayStop = AWSC, TwoWayStop = TWSC
     }
 
     public enum IniTokenType {

@@ -100,7 +100,7 @@ namespace SynchroStudio.Graphics
             {
                 result = true;
             }
-            else if (net.mMapDiagramType == eTextType.View)
+            else if (net.mMapDiagramType == eTextType.ttLanes)
             {
                 result = true;
             }
@@ -156,7 +156,7 @@ namespace SynchroStudio.Graphics
                 mDirVolDiagramOffset[(int)dir] = OFFSET_NOT_DEFINED;
             }
 
-            if (net.mMapDiagramType == eTextType.View)
+            if (net.mMapDiagramType == eTextType.ttLanes)
             {
                 mMapDiagramLength = ArrowLength();
                 if (mVolDiagramApproach.mApproachNode is CoreIntersection)
@@ -207,7 +207,7 @@ namespace SynchroStudio.Graphics
                         int LaneGroupVolumeSpec = 0;
                         switch (net.mMapDiagramType)
                         {
-                            case eTextType.tkACVPHourly:
+                            case eTextType.ttVolumes:
                                 LaneGroupVolumeSpec = l.GetVolSpec(new SetOf<sVolAdjustsEnum>{ sVolAdjustsEnum.VOL_ADJ_GROWTH });
                                 if (LaneGroupVolumeSpec == 0 && !mVolDiagramApproach.IsLaned(dir))
                                 {
@@ -266,12 +266,12 @@ namespace SynchroStudio.Graphics
                                 }
                                 mMapDiagramLength = TextWidth("00.00");
                                 break;
-                            case eTextType.tkHCMDelay:
-                            case eTextType.tkHCMVolume:
-                            case eTextType.tkHCM6thDelay:
-                            case eTextType.tkHCM6thVolume:
-                            case eTextType.HCM7thControlDelay:
-                            case eTextType.HCM7thVolumeToCapacity:
+                            case eTextType.ttHCM2010Delay:
+                            case eTextType.ttHCM2010VC:
+                            case eTextType.ttHCM6thDelay:
+                            case eTextType.ttHCM6thVC:
+                            case eTextType.ttHCM7thDelay:
+                            case eTextType.ttHCM7thVC:
                                 if (!(net.NetNode(l.mLaneGroupNodeId) is CoreIntersection) || l.laneGroupScenario.mLaneGroupVolume == 0)
                                 {
                                     continue;
@@ -331,9 +331,9 @@ namespace SynchroStudio.Graphics
                                 }
 
                                 continue;
-                            case eTextType.tkHCMLOS:
-                            case eTextType.tkHCM6thLOS:
-                            case eTextType.HCM7thLOS:
+                            case eTextType.ttHCM2010LOS:
+                            case eTextType.ttHCM6thLOS:
+                            case eTextType.ttHCM7thLOS:
                                 if (!((net.NetNode(l.mLaneGroupNodeId) is CoreIntersection)) || l.laneGroupScenario.mLaneGroupVolume == 0)
                                 {
                                     continue;
@@ -393,7 +393,7 @@ namespace SynchroStudio.Graphics
                 return result;
             }
 
-            if (l.PhaseId(SIM_ProtPermPhaseType.Protected, 0) == 0 && l.PhaseId(SIM_ProtPermPhaseType.Permited, 0) == 0)
+            if (l.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0) == 0 && l.PhaseId(SIM_ProtPermPhaseType.SIM_PERMITTED, 0) == 0)
             {
                 return result;
             }
@@ -401,16 +401,16 @@ namespace SynchroStudio.Graphics
             d = l.LaneGroupApproach().FindPrimeDirection();
             if (d != l.mLaneGroupDirection)
             {
-                if (l.PhaseId(SIM_ProtPermPhaseType.Protected, 0) == 0)
+                if (l.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0) == 0)
                 {
-                    if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Protected)
-                        || ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Permited))
+                    if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.SIM_PERMITTED, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.SIM_PROTECTED)
+                        || ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.SIM_PERMITTED, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.SIM_PERMITTED))
                     {
                         return result;
                     }
                 }
-                else if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Permited, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Permited)
-                        && ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.Protected, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.Protected))
+                else if (ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.SIM_PERMITTED, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.SIM_PERMITTED)
+                        && ApproachUnitUnit.EqualPhases(l, SIM_ProtPermPhaseType.SIM_PROTECTED, l.LaneGroupApproach().lngrps[(int)d], SIM_ProtPermPhaseType.SIM_PROTECTED))
                 {
                     return result;
                 }
@@ -546,7 +546,7 @@ namespace SynchroStudio.Graphics
                 station_over_diagram = Math.Min(station_over_diagram, l * 10 / 2);
             }
 
-            int k = mVolDiagramApproach.mApproachNode.FindNeighborApproachId(mVolDiagramApproach.mApproachId, SIM_LeftRightTypeEnum.Right);
+            int k = mVolDiagramApproach.mApproachNode.FindNeighborApproachId(mVolDiagramApproach.mApproachId, SIM_LeftRightTypeEnum.SIM_RIGHT);
             if (k != mVolDiagramApproach.mApproachId && net.NetNode(mVolDiagramApproach.mApproachNode.GetAdjacentNodeId(k)).IsIntersectionOrBend() && !net.NetNode(mVolDiagramApproach.mApproachNode.GetAdjacentNodeId(k)).IsBend())
             {
                 if (off_offs < mMapDiagramLength * 2)
@@ -1039,13 +1039,13 @@ namespace SynchroStudio.Graphics
             if (node is CoreSignal)
             {
                 SynLaneGroup l = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)direction];
-                for (var i = SIM_ProtPermPhaseType.Protected; i <= SIM_ProtPermPhaseType.Permited; i++)
+                for (var i = SIM_ProtPermPhaseType.SIM_PROTECTED; i <= SIM_ProtPermPhaseType.SIM_PERMITTED; i++)
                 {
                     for (int j = 0; j <= 3; j++)
                     {
                         if (l.laneGroupScenario.mControlPhaseIds[(int)i, j] > 0)
                         {
-                            if (i == SIM_ProtPermPhaseType.Permited)
+                            if (i == SIM_ProtPermPhaseType.SIM_PERMITTED)
                             {
                                 result = result
                                     + ",(" + GrapHelpUnitUnit.dStr(l.laneGroupScenario.mControlPhaseIds[(int)i, j]) + ")";
@@ -1102,10 +1102,10 @@ namespace SynchroStudio.Graphics
             handleAWSC = new HCM2010_AWSCSupport();
             switch (eHcmType)
             {
-                case HcmTypeCode.HT_SIGNAL:
+                case HcmTypeCode.SIGNAL:
                     nPhase = ((SynSignal)@int).mHCM2010.ApproachMovementToNema(ApproachId, DirectionEnum.LN_THRU);
                     ControlDelay = ((SynSignal)@int).mHCM2010.IntApproachDelay[1, nPhase];
-                    if (ValueCode == eTextType.tkHCMDelay)
+                    if (ValueCode == eTextType.ttHCM2010Delay)
                     {
                         if (ControlDelay * 10 > CommonConstants.HCM2010_MAX_APP_DELAY_TWSC)
                         {
@@ -1116,7 +1116,7 @@ namespace SynchroStudio.Graphics
                             result = GrapHelpUnitUnit.formatDecL((int)Math.Round(Convert.ToDouble(((SynSignal)@int).mHCM2010.MovementControlDelay(ApproachId, Direction) * 10), MidpointRounding.AwayFromZero), 1);
                         }
                     }
-                    else if ((ValueCode == eTextType.tkHCMLOS))
+                    else if ((ValueCode == eTextType.ttHCM2010LOS))
                     {
                         if (ControlDelay * 10 > CommonConstants.HCM2010_MAX_APP_DELAY_TWSC)
                         {
@@ -1131,7 +1131,7 @@ namespace SynchroStudio.Graphics
                             result = ((SynSignal)@int).mHCM2010.MovementLOS(ApproachId, Direction);
                         }
                     }
-                    else if ((ValueCode == eTextType.tkHCMVolume))
+                    else if ((ValueCode == eTextType.ttHCM2010VC))
                     {
                         dVolToCapRat = ((SynSignal)@int).mHCM2010.MovementVolumeToCapacity(ApproachId, Direction);
                         if (dVolToCapRat >= 0)
@@ -1142,41 +1142,41 @@ namespace SynchroStudio.Graphics
 
                     break;
 
-                case HcmTypeCode.HT_TWSC:
+                case HcmTypeCode.TWSC:
                     tCApp = HCM2010_TWSCSupport.GetCorrespondingApproach(ApproachId, handleHCM2010SC.PointerTWSC);
-                    if (ValueCode == eTextType.tkHCMDelay)
+                    if (ValueCode == eTextType.ttHCM2010Delay)
                     {
                         result = HCM2010_TWSCSupport.GetDataToBeDisplayedForCurrentLaneGroup(tCApp, currentLaneCount, Direction, 0, @int, ApproachId);
                     }
-                    else if (ValueCode == eTextType.tkHCMLOS)
+                    else if (ValueCode == eTextType.ttHCM2010LOS)
                     {
                         result = HCM2010_TWSCSupport.GetDataToBeDisplayedForCurrentLaneGroup(tCApp, currentLaneCount, Direction, 1, @int, ApproachId);
                     }
-                    else if (ValueCode == eTextType.tkHCMVolume)
+                    else if (ValueCode == eTextType.ttHCM2010VC)
                     {
                         result = HCM2010_TWSCSupport.GetDataToBeDisplayedForCurrentLaneGroup(tCApp, currentLaneCount, Direction, 2, @int, ApproachId);
                     }
 
                     break;
 
-                case HcmTypeCode.HT_AWSC:
+                case HcmTypeCode.AWSC:
                     currentApproach = handleAWSC.GetCurrentApproach(@int, ApproachId, handleHCM2010SC.PointerAWSC);
-                    if (ValueCode == eTextType.tkHCMDelay)
+                    if (ValueCode == eTextType.ttHCM2010Delay)
                     {
                         result = handleAWSC.GetDataToBeDisplayedForCurrentLane(currentApproach, currentLaneCount, 0);
                     }
-                    else if (ValueCode == eTextType.tkHCMLOS)
+                    else if (ValueCode == eTextType.ttHCM2010LOS)
                     {
                         result = handleAWSC.GetDataToBeDisplayedForCurrentLane(currentApproach, currentLaneCount, 1);
                     }
-                    else if (ValueCode == eTextType.tkHCMVolume)
+                    else if (ValueCode == eTextType.ttHCM2010VC)
                     {
                         result = handleAWSC.GetDataToBeDisplayedForCurrentLane(currentApproach, currentLaneCount, 2);
                     }
 
                     break;
 
-                case HcmTypeCode.HT_Roundabout:
+                case HcmTypeCode.ROUND_ABOUT:
                     result = string.Empty;
                     if (Direction == DirectionEnum.LN_THRU)
                     {
@@ -1189,15 +1189,15 @@ namespace SynchroStudio.Graphics
                             }
 
                             roundabout.CalculateLegs();
-                            if (ValueCode == eTextType.tkHCMDelay)
+                            if (ValueCode == eTextType.ttHCM2010Delay)
                             {
                                 result = GrapHelpUnitUnit.FormatFloatE((double)roundabout.mRoundaboutLegs[ApproachId].mApproachDelay, 1);
                             }
-                            else if (ValueCode == eTextType.tkHCMLOS)
+                            else if (ValueCode == eTextType.ttHCM2010LOS)
                             {
                                 result = roundabout.mRoundaboutLegs[ApproachId].mApproachLOS;
                             }
-                            else if (ValueCode == eTextType.tkHCMVolume)
+                            else if (ValueCode == eTextType.ttHCM2010VC)
                             {
                                 result = GrapHelpUnitUnit.FormatFloatE((double)roundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[0].mVolumeToCapacity, 3);
                             }
@@ -1234,11 +1234,11 @@ namespace SynchroStudio.Graphics
             handleAWSC = new HCM6th_AWSCSupport();
             switch (eHcmType)
             {
-                case HcmTypeCode.HT_SIGNAL:
+                case HcmTypeCode.SIGNAL:
                     nPhase = ((SynSignal)@int).mHCM6th.ApproachMovementToNema(ApproachId, DirectionEnum.LN_THRU);
                     nEffectiveGreen = ((SynSignal)@int).mHCM6th.ApproachMovementToNema(ApproachId, Direction);
                     ControlDelay = ((SynSignal)@int).mHCM6th.IntApproachDelay[1, nPhase];
-                    if (ValueCode == eTextType.tkHCM6thDelay)
+                    if (ValueCode == eTextType.ttHCM6thDelay)
                     {
                         if (ControlDelay * 10 > CommonConstants.HCM6th_MAX_APP_DELAY_TWSC)
                         {
@@ -1249,7 +1249,7 @@ namespace SynchroStudio.Graphics
                             result = GrapHelpUnitUnit.formatDecL((int)Math.Round(Convert.ToDouble(((SynSignal)@int).mHCM6th.MovementControlDelay(ApproachId, Direction) * 10), MidpointRounding.AwayFromZero), 1);
                         }
                     }
-                    else if ((ValueCode == eTextType.tkHCM6thLOS))
+                    else if ((ValueCode == eTextType.ttHCM6thLOS))
                     {
                         if (((SynSignal)@int).mHCM6th.IntCapacityN[1, nEffectiveGreen] == 0)
                         {
@@ -1264,7 +1264,7 @@ namespace SynchroStudio.Graphics
                             result = ((SynSignal)@int).mHCM6th.MovementLOS(ApproachId, Direction);
                         }
                     }
-                    else if ((ValueCode == eTextType.tkHCM6thVolume))
+                    else if ((ValueCode == eTextType.ttHCM6thVC))
                     {
                         dVolToCapRat = ((SynSignal)@int).mHCM6th.MovementVolumeToCapacity(ApproachId, Direction);
                         if (dVolToCapRat >= 0)
@@ -1275,41 +1275,41 @@ namespace SynchroStudio.Graphics
 
                     break;
 
-                case HcmTypeCode.HT_TWSC:
+                case HcmTypeCode.TWSC:
                     tCApp = HCM6th_TWSCSupport.GetCorrespondingApproach(ApproachId, handleHCM6thSC.PointerTWSC);
-                    if ((ValueCode == eTextType.tkHCM6thDelay))
+                    if ((ValueCode == eTextType.ttHCM6thDelay))
                     {
                         result = HCM6th_TWSCSupport.GetDataToBeDisplayedForCurrentLaneGroup(tCApp, currentLaneCount, Direction, 0, @int, ApproachId);
                     }
-                    else if ((ValueCode == eTextType.tkHCM6thLOS))
+                    else if ((ValueCode == eTextType.ttHCM6thLOS))
                     {
                         result = HCM6th_TWSCSupport.GetDataToBeDisplayedForCurrentLaneGroup(tCApp, currentLaneCount, Direction, 1, @int, ApproachId);
                     }
-                    else if ((ValueCode == eTextType.tkHCM6thVolume))
+                    else if ((ValueCode == eTextType.ttHCM6thVC))
                     {
                         result = HCM6th_TWSCSupport.GetDataToBeDisplayedForCurrentLaneGroup(tCApp, currentLaneCount, Direction, 2, @int, ApproachId);
                     }
 
                     break;
 
-                case HcmTypeCode.HT_AWSC:
+                case HcmTypeCode.AWSC:
                     currentApproach = handleAWSC.GetCurrentApproach(@int, ApproachId, handleHCM6thSC.PointerAWSC);
-                    if (ValueCode == eTextType.tkHCM6thDelay)
+                    if (ValueCode == eTextType.ttHCM6thDelay)
                     {
                         result = handleAWSC.GetDataToBeDisplayedForCurrentLane(currentApproach, currentLaneCount, 0);
                     }
-                    else if (ValueCode == eTextType.tkHCM6thLOS)
+                    else if (ValueCode == eTextType.ttHCM6thLOS)
                     {
                         result = handleAWSC.GetDataToBeDisplayedForCurrentLane(currentApproach, currentLaneCount, 1);
                     }
-                    else if (ValueCode == eTextType.tkHCM6thVolume)
+                    else if (ValueCode == eTextType.ttHCM6thVC)
                     {
                         result = handleAWSC.GetDataToBeDisplayedForCurrentLane(currentApproach, currentLaneCount, 2);
                     }
 
                     break;
 
-                case HcmTypeCode.HT_Roundabout:
+                case HcmTypeCode.ROUND_ABOUT:
                     result = string.Empty;
                     if (Direction == DirectionEnum.LN_THRU)
                     {
@@ -1319,15 +1319,15 @@ namespace SynchroStudio.Graphics
                             if (!roundabout.SetRoundaboutNode(net, (int)@int.mNodeId))
                                 return result;
                             roundabout.CalculateLegs();
-                            if (ValueCode == eTextType.tkHCM6thDelay)
+                            if (ValueCode == eTextType.ttHCM6thDelay)
                             {
                                 result = GrapHelpUnitUnit.FormatFloatE((double)roundabout.mRoundaboutLegs[ApproachId].mApproachDelay, 1);
                             }
-                            else if (ValueCode == eTextType.tkHCM6thLOS)
+                            else if (ValueCode == eTextType.ttHCM6thLOS)
                             {
                                 result = roundabout.mRoundaboutLegs[ApproachId].mApproachLOS;
                             }
-                            else if (ValueCode == eTextType.tkHCM6thVolume)
+                            else if (ValueCode == eTextType.ttHCM6thVC)
                             {
                                 result = GrapHelpUnitUnit.FormatFloatE((double)roundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[0].mVolumeToCapacity, 3);
                             }
@@ -1356,11 +1356,11 @@ namespace SynchroStudio.Graphics
 
             switch (eHcmType)
             {
-                case HcmTypeCode.HT_SIGNAL:
+                case HcmTypeCode.SIGNAL:
                     nPhase = ((SynSignal)@int).mHCM7th.ApproachMovementToNema(ApproachId, DirectionEnum.LN_THRU);
                     nEffectiveGreen = ((SynSignal)@int).mHCM7th.ApproachMovementToNema(ApproachId, Direction);
                     ControlDelay = ((SynSignal)@int).mHCM7th.IntApproachDelay[1, nPhase];
-                    if (ValueCode == eTextType.HCM7thControlDelay)
+                    if (ValueCode == eTextType.ttHCM7thDelay)
                     {
                         if (ControlDelay * 10 > CommonConstants.HCM7th_MAX_APP_DELAY_TWSC)
                         {
@@ -1371,7 +1371,7 @@ namespace SynchroStudio.Graphics
                             result = GrapHelpUnitUnit.formatDecL((int)Math.Round(Convert.ToDouble(((SynSignal)@int).mHCM7th.MovementControlDelay(ApproachId, Direction) * 10), MidpointRounding.AwayFromZero), 1);
                         }
                     }
-                    else if ((ValueCode == eTextType.HCM7thLOS))
+                    else if ((ValueCode == eTextType.ttHCM7thLOS))
                     {
                         if (((SynSignal)@int).mHCM7th.IntCapacityN[1, nEffectiveGreen] == 0)
                         {
@@ -1386,7 +1386,7 @@ namespace SynchroStudio.Graphics
                             result = ((SynSignal)@int).mHCM7th.MovementLOS(ApproachId, Direction);
                         }
                     }
-                    else if ((ValueCode == eTextType.HCM7thVolumeToCapacity))
+                    else if ((ValueCode == eTextType.ttHCM7thVC))
                     {
                         dVolToCapRat = ((SynSignal)@int).mHCM7th.MovementVolumeToCapacity(ApproachId, Direction);
                         if (dVolToCapRat >= 0)
@@ -1397,42 +1397,42 @@ namespace SynchroStudio.Graphics
 
                     break;
 
-                case HcmTypeCode.HT_TWSC:
+                case HcmTypeCode.TWSC:
                     var tCApp = HCM7th_TWSCSupport.GetCorrespondingApproach(ApproachId, handleHCM7thSC.PointerTWSC);
-                    if ((ValueCode == eTextType.HCM7thControlDelay))
+                    if ((ValueCode == eTextType.ttHCM7thDelay))
                     {
                         result = HCM7th_TWSCSupport.GetDataToBeDisplayedForCurrentLaneGroup(tCApp, currentLaneCount, Direction, 0, @int, ApproachId);
                     }
-                    else if ((ValueCode == eTextType.HCM7thLOS))
+                    else if ((ValueCode == eTextType.ttHCM7thLOS))
                     {
                         result = HCM7th_TWSCSupport.GetDataToBeDisplayedForCurrentLaneGroup(tCApp, currentLaneCount, Direction, 1, @int, ApproachId);
                     }
-                    else if ((ValueCode == eTextType.HCM7thVolumeToCapacity))
+                    else if ((ValueCode == eTextType.ttHCM7thVC))
                     {
                         result = HCM7th_TWSCSupport.GetDataToBeDisplayedForCurrentLaneGroup(tCApp, currentLaneCount, Direction, 2, @int, ApproachId);
                     }
 
                     break;
 
-                case HcmTypeCode.HT_AWSC:
+                case HcmTypeCode.AWSC:
                     HCM7th_AWSCSupport handleAWSC = new HCM7th_AWSCSupport();
                     var currentApproach = handleAWSC.GetCurrentApproach(@int, ApproachId, handleHCM7thSC.PointerAWSC);
-                    if (ValueCode == eTextType.HCM7thControlDelay)
+                    if (ValueCode == eTextType.ttHCM7thDelay)
                     {
                         result = handleAWSC.GetDataToBeDisplayedForCurrentLane(currentApproach, currentLaneCount, 0);
                     }
-                    else if (ValueCode == eTextType.HCM7thLOS)
+                    else if (ValueCode == eTextType.ttHCM7thLOS)
                     {
                         result = handleAWSC.GetDataToBeDisplayedForCurrentLane(currentApproach, currentLaneCount, 1);
                     }
-                    else if (ValueCode == eTextType.HCM7thVolumeToCapacity)
+                    else if (ValueCode == eTextType.ttHCM7thVC)
                     {
                         result = handleAWSC.GetDataToBeDisplayedForCurrentLane(currentApproach, currentLaneCount, 2);
                     }
 
                     break;
 
-                case HcmTypeCode.HT_Roundabout:
+                case HcmTypeCode.ROUND_ABOUT:
                     result = string.Empty;
                     if (Direction == DirectionEnum.LN_THRU)
                     {
@@ -1445,15 +1445,15 @@ namespace SynchroStudio.Graphics
                             }
 
                             roundabout.CalculateLegs();
-                            if (ValueCode == eTextType.HCM7thControlDelay)
+                            if (ValueCode == eTextType.ttHCM7thDelay)
                             {
                                 result = GrapHelpUnitUnit.FormatFloatE((double)roundabout.mRoundaboutLegs[ApproachId].mApproachDelay, 1);
                             }
-                            else if (ValueCode == eTextType.HCM7thLOS)
+                            else if (ValueCode == eTextType.ttHCM7thLOS)
                             {
                                 result = roundabout.mRoundaboutLegs[ApproachId].mApproachLOS;
                             }
-                            else if (ValueCode == eTextType.HCM7thVolumeToCapacity)
+                            else if (ValueCode == eTextType.ttHCM7thVC)
                             {
                                 result = GrapHelpUnitUnit.FormatFloatE((double)roundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[0].mVolumeToCapacity, 3);
                             }

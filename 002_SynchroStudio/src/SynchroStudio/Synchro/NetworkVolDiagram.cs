@@ -74,27 +74,27 @@ namespace SynchroStudio.Synchro
             if (txtBox != string.Empty)
             {
                 var txtBounds = DText.MeasureTextBounds(pt, text, LnWidth * 10, (DTextStyle)Sty, 33, angle);
-                if (linkInfoType == eGridInfo.LinkDistanceAndSpeed)
+                if (linkInfoType == eGridInfo.giDST)
                 {
                     _hitTestItems.Add(new LinkDiagramHitTestInfo() 
                     { 
                         NodeId = int0.mNodeId,
                         ApproachId = d,
-                        DiagramItemType = eGridInfo.LinkDistance,
+                        DiagramItemType = eGridInfo.giLinkLength,
                         ItemBounds = txtBounds[0],
                     });
                     _hitTestItems.Add(new LinkDiagramHitTestInfo()
                     {
                         NodeId = int0.mNodeId,
                         ApproachId = d,
-                        DiagramItemType = eGridInfo.LinkSpeedLimit,
+                        DiagramItemType = eGridInfo.giLinkSpeed,
                         ItemBounds = txtBounds[1],
                     });
                     _hitTestItems.Add(new LinkDiagramHitTestInfo()
                     {
                         NodeId = int0.mNodeId,
                         ApproachId = d,
-                        DiagramItemType = eGridInfo.LinkDistanceAndSpeed,
+                        DiagramItemType = eGridInfo.giDST,
                         ItemBounds = txtBounds[2],
                     });
                 }
@@ -164,11 +164,11 @@ namespace SynchroStudio.Synchro
 
         public HcmTypeCode GetHCMType(CoreNode aNode)
         {
-            HcmTypeCode lHCMType = HcmTypeCode.None;
+            HcmTypeCode lHCMType = HcmTypeCode.NON_COMPLIANT;
 
             if (aNode is SynSignal)
             {
-                lHCMType = HcmTypeCode.Signal;
+                lHCMType = HcmTypeCode.SIGNAL;
             }
             else if (aNode is CoreIntersection)
             {
@@ -178,19 +178,19 @@ namespace SynchroStudio.Synchro
                 }
                 else if (HCM6th_AWSCSupport.IsCurrentIntersectionAllWayStop((CoreIntersection)aNode))
                 {
-                    lHCMType = HcmTypeCode.AllWayStop;
+                    lHCMType = HcmTypeCode.AWSC;
                 }
                 else if (HCM6th_TWSCSupport.IsCurrentIntersectionTwoWayStop((CoreIntersection)aNode) == string.Empty)
                 {
-                    lHCMType = HcmTypeCode.TwoWayStop;
+                    lHCMType = HcmTypeCode.TWSC;
                 }
                 else if (HCM7th_AWSCSupport.IsCurrentIntersectionAllWayStop((CoreIntersection)aNode))
                 {
-                    lHCMType = HcmTypeCode.AllWayStop;
+                    lHCMType = HcmTypeCode.AWSC;
                 }
                 else if (HCM7th_TWSCSupport.IsCurrentIntersectionTwoWayStop((CoreIntersection)aNode) == string.Empty)
                 {
-                    lHCMType = HcmTypeCode.TwoWayStop;
+                    lHCMType = HcmTypeCode.TWSC;
                 }
             }
             return lHCMType;
@@ -212,7 +212,7 @@ namespace SynchroStudio.Synchro
             CoreNode ProtJ = null;
             CoreNode ProtJ2 = null;
             int ProtH = 0;
-            HcmTypeCode loHCMType = HcmTypeCode.None;
+            HcmTypeCode loHCMType = HcmTypeCode.NON_COMPLIANT;
             HCM2010_AWSC_TWSC_DataPtrs aHCM2010;
             HCM2010_Roundabout Rndbt2010;
             HCM6th_Roundabout Rndbt6th;
@@ -220,13 +220,13 @@ namespace SynchroStudio.Synchro
 
             infoType = net.mMapLinkInfoType;
             InfoType = net.mMapNodeInfoType;
-            if (InfoType == eGridInfo.PhaseSeq)
+            if (InfoType == eGridInfo.giScore)
             {
                 net.BeginTrans(true);
                 net.EndTrans(default);
             }
             L = 0;
-            if (infoType == eGridInfo.NetMainStVal || infoType == eGridInfo.NetMainStVol)
+            if (infoType == eGridInfo.giVolBal || infoType == eGridInfo.giVolBalByType)
             {
                 k = 1;
                 while (k <= net.mMaxNodeId)
@@ -243,7 +243,7 @@ namespace SynchroStudio.Synchro
                                 ProtJ2 = net.NetNode(ProtH);
                                 if (ProtJ2.IsIntersection())
                                 {
-                                    if (infoType == eGridInfo.NetMainStVal)
+                                    if (infoType == eGridInfo.giVolBal)
                                     {
                                         ProtI = DelphiFunctions.MulDiv(ProtJ.mApproachs[x].ApproachExitVolume(false), 100 - ProtJ.mApproachs[x].approachScenario.PercMidBlock, 100);
                                         ProtK = ProtJ.mApproachs[x].ApproachEntryVolume(false);
@@ -270,13 +270,13 @@ namespace SynchroStudio.Synchro
             {
                 switch (infoType)
                 {
-                    case eGridInfo.LinkSpeedLimit:
-                    case eGridInfo.LinkDistance:
-                    case eGridInfo.LinkDistanceAndSpeed:
+                    case eGridInfo.giLinkSpeed:
+                    case eGridInfo.giLinkLength:
+                    case eGridInfo.giDST:
                         {
                             net.CalcNetMOEs(CommonConstants.ALL_NODES);
                             net.CalcNatCycs(CommonConstants.ALL_NODES);
-                            bool linkLabelRotate = infoType == eGridInfo.LinkSpeedLimit || infoType == eGridInfo.LinkDistanceAndSpeed;
+                            bool linkLabelRotate = infoType == eGridInfo.giLinkSpeed || infoType == eGridInfo.giDST;
                             k = 1;
                             while (k <= net.mMaxNodeId)
                             {
@@ -289,7 +289,7 @@ namespace SynchroStudio.Synchro
                                         {
                                             string EntSPD = string.Empty;
                                             string EntDIST = string.Empty;
-                                            if (infoType == eGridInfo.LinkDistance || infoType == eGridInfo.LinkDistanceAndSpeed)
+                                            if (infoType == eGridInfo.giLinkLength || infoType == eGridInfo.giDST)
                                             {
                                                 ProtI = GrapHelpUnitUnit.OverridableToInt(((CoreApproach)ProtJ.mApproachs[x]).mInputApproachLinkDistance);
                                                 if (net.mIsMetric)
@@ -300,16 +300,16 @@ namespace SynchroStudio.Synchro
                                                 {
                                                     EntDIST = GrapHelpUnitUnit.dStr(ProtI) + "'";
                                                 }
-                                                if (infoType == eGridInfo.LinkDistance)
+                                                if (infoType == eGridInfo.giLinkLength)
                                                 {
                                                     AddLinkDiagramText(net, img, Lay, Sty, ProtJ, x, linkLabelRotate, infoType, EntDIST);
                                                     continue;
                                                 }
                                             }
-                                            if (infoType == eGridInfo.LinkSpeedLimit || infoType == eGridInfo.LinkDistanceAndSpeed)
+                                            if (infoType == eGridInfo.giLinkSpeed || infoType == eGridInfo.giDST)
                                             {
                                                 ProtI = ((CoreApproach)ProtJ.mApproachs[x]).approachScenario.mApproachSpeed;
-                                                if (infoType == eGridInfo.LinkSpeedLimit)
+                                                if (infoType == eGridInfo.giLinkSpeed)
                                                 {
                                                     EntSPD = GrapHelpUnitUnit.dStr(ProtI);
                                                     AddLinkDiagramText(net, img, Lay, Sty, ProtJ, x, linkLabelRotate, infoType, EntSPD);
@@ -317,7 +317,7 @@ namespace SynchroStudio.Synchro
                                                 }
                                                 EntSPD = ", " + GrapHelpUnitUnit.dStr(ProtI);
                                             }
-                                            if (infoType == eGridInfo.LinkDistanceAndSpeed)
+                                            if (infoType == eGridInfo.giDST)
                                             {
                                                 string EntTT = ", " + GrapHelpUnitUnit.formatDec10(GrapHelpUnitUnit.OverridableToInt(((CoreApproach)ProtJ.mApproachs[x]).approachScenario.FTravelTime)) + "s";
                                                 AddLinkDiagramText(net, img, Lay, Sty, ProtJ, x, linkLabelRotate, infoType, EntDIST, EntSPD, EntTT);
@@ -330,8 +330,8 @@ namespace SynchroStudio.Synchro
                         }
                         break;
                     /* 'LinkCF: Begin --------------------------------------------------------------------------------- */
-                    case eGridInfo.LinkCoordinationFactor:
-                    case eGridInfo.LinkCoordinationFactorRight:
+                    case eGridInfo.giCFCurrent:
+                    case eGridInfo.giCFNatural:
                         {
                             net.CalcNetMOEs(CommonConstants.ALL_NODES);
                             net.CalcNatCycs(CommonConstants.ALL_NODES);
@@ -394,7 +394,7 @@ namespace SynchroStudio.Synchro
                                                                 CommonInterfacesInit.MainView.SetStatus("Calculating CFs," + GrapHelpUnitUnit.dStr(L) + " Left", 0);
                                                             }
                                                             L -= 1;
-                                                            if (infoType == eGridInfo.LinkCoordinationFactor)
+                                                            if (infoType == eGridInfo.giCFCurrent)
                                                             {
                                                                 net.UpdateApproachCoordFactor(k, x, default(SetOf<sHereOrThereEnum>));
                                                                 ProtI = ((SynApproach)ProtJ.mApproachs[x]).mApproachCoordFactor;
@@ -422,15 +422,15 @@ namespace SynchroStudio.Synchro
                         break;
                 } // eof-select
             }
-            if (InfoType == eGridInfo.NodeNetNatCycle)
+            if (InfoType == eGridInfo.giNatCycles)
             {
                 net.CalcNatCycs(CommonConstants.ALL_NODES);
             }
             else
             {
-                if (InfoType == eGridInfo.NodeHCM2010Delay ||
-                  InfoType == eGridInfo.NodeHCM2010LOS ||
-                  InfoType == eGridInfo.PhaseSeq)
+                if (InfoType == eGridInfo.giIntDelay ||
+                  InfoType == eGridInfo.giLOS ||
+                  InfoType == eGridInfo.giScore)
                 {
                     net.CalcNetMOEs(CommonConstants.ALL_NODES);
                 }
@@ -443,19 +443,19 @@ namespace SynchroStudio.Synchro
                 {
                     switch (InfoType)
                     {
-                        case eGridInfo.NodeNumber:
+                        case eGridInfo.giNodeNumber:
                         {
                             Txt1 = GrapHelpUnitUnit.dStr(k);
                             AddNodeDiagramText(net, img, Lay, Sty, ProtJ, Txt1);
                             break;
                         }
-                        case eGridInfo.NodeZoneNumber:
+                        case eGridInfo.giZones:
                         {
                             Txt1 = ProtJ.mNodeZone;
                         AddNodeDiagramText(net, img, Lay, Sty, ProtJ, Txt1);
                         break;
                     }
-                        case eGridInfo.NodeSigNodesLocked:
+                        case eGridInfo.giLocks:
                     {
                         if (ProtJ is CoreSignal)
                         {
@@ -470,7 +470,7 @@ namespace SynchroStudio.Synchro
                         }
                         break;
                     }
-                        case eGridInfo.NodeICU:
+                        case eGridInfo.giICU:
                     {
                         if (ProtJ is CoreIntersection only)
                         {
@@ -481,9 +481,9 @@ namespace SynchroStudio.Synchro
 
                         break;
                     }
-                        case eGridInfo.NodeHCM2010Delay:
-                        case eGridInfo.NodeHCM2010LOS:
-                        case eGridInfo.PhaseSeq:
+                        case eGridInfo.giIntDelay:
+                        case eGridInfo.giLOS:
+                        case eGridInfo.giScore:
                         {
                         if (ProtJ is CoreUnsig)
                         {
@@ -491,7 +491,7 @@ namespace SynchroStudio.Synchro
                             if (((CoreUnsig)ProtJ).UNS_IntType <= eUnsigType.uAllWay)
                             {
                                 ProtC = ((CoreUnsig)ProtJ).mNodeDelay;
-                                if (InfoType == eGridInfo.NodeHCM2010LOS)
+                                if (InfoType == eGridInfo.giLOS)
                                 {
                                     Txt1 = SynConstants.DoHCMUnsLos(((CoreUnsig)ProtJ).mNodeDelay);
                                 }
@@ -518,11 +518,11 @@ namespace SynchroStudio.Synchro
                         if (ProtJ is CoreSignal)
                         {
                             {
-                                if (InfoType == eGridInfo.NodeHCM2010LOS)
+                                if (InfoType == eGridInfo.giLOS)
                                 {
                                     Txt1 = ((SynSignal)ProtJ).GetIntLOS(ref ProtC);
                                 }
-                                else if (InfoType == eGridInfo.NodeHCM2010Delay)
+                                else if (InfoType == eGridInfo.giIntDelay)
                                 {
                                     ((SynSignal)ProtJ).GetIntLOS(ref ProtC);
                                     if (ProtC != 9999)
@@ -553,29 +553,29 @@ namespace SynchroStudio.Synchro
 
                         break;
                     }
-                        case eGridInfo.NodeHCM2010LOSDelayByCriticalMovements:
-                        case eGridInfo.NodeHCM2010LOSDelayByAllMovements:
+                        case eGridInfo.giHCM2010IntDelay:
+                        case eGridInfo.giHCM2010LOSNode:
                     {
                         aHCM2010 = GraphicsConstants.FillHCM2010Data(ProtJ, ref loHCMType);
                         Txt1 = string.Empty;
-                        if (InfoType == eGridInfo.NodeHCM2010LOSDelayByAllMovements)
+                        if (InfoType == eGridInfo.giHCM2010LOSNode)
                         {
                             switch (loHCMType)
                             {
-                                case HcmTypeCode.Signal:
+                                case HcmTypeCode.SIGNAL:
                                 {
                                     Txt1 = ((SynSignal)ProtJ).mHCM2010.LOSByDelay(((SynSignal)ProtJ).mHCM2010.NodeDelay());
                                     break;
                                 }
 
-                                case HcmTypeCode.AllWayStop:
+                                case HcmTypeCode.AWSC:
                                 {
                                     Txt1 = System.Convert.ToChar(aHCM2010.PointerAWSC.Value.IntersectionInformation.levelOfService_intersection).ToString();
                                     
                                     break;
                                 }
 
-                                case HcmTypeCode.TwoWayStop:
+                                case HcmTypeCode.TWSC:
                                 {
                                     Txt1 = string.Empty;
                                     
@@ -607,19 +607,19 @@ namespace SynchroStudio.Synchro
                         {
                             switch (loHCMType)
                             {
-                                case HcmTypeCode.Signal:
+                                case HcmTypeCode.SIGNAL:
                                 {
                                     Txt1 = GrapHelpUnitUnit.FormatFloatE(((SynSignal)ProtJ).mHCM2010.NodeDelay(), 1);
                                     break;
                                 }
 
-                                case HcmTypeCode.AllWayStop:
+                                case HcmTypeCode.AWSC:
                                 {
                                     Txt1 = GrapHelpUnitUnit.FormatFloatE(aHCM2010.PointerAWSC.Value.IntersectionInformation.controlDelay_intersection, 1);
                                     break;
                                 }
 
-                                case HcmTypeCode.TwoWayStop:
+                                case HcmTypeCode.TWSC:
                                 {
                                     Txt1 = GrapHelpUnitUnit.FormatFloatE(aHCM2010.PointerTWSC.Value.IntersectionInformation.controlDelay_intersection, 1);
                                     break;
@@ -650,16 +650,16 @@ namespace SynchroStudio.Synchro
                         AddNodeDiagramText(net, img, Lay, Sty, ProtJ, Txt1);
                         break;
                     }
-                        case eGridInfo.NodeHCM6thLOSDelayByCriticalMovements:
-                        case eGridInfo.NodeHCM6thLOSDelayByAllMovements:
+                        case eGridInfo.giHCM6thIntDelay:
+                        case eGridInfo.giHCM6thLOSNode:
                     {
                         Txt1 = string.Empty;
                         loHCMType = GetHCMType(ProtJ);
-                        if (InfoType == eGridInfo.NodeHCM6thLOSDelayByAllMovements)
+                        if (InfoType == eGridInfo.giHCM6thLOSNode)
                         {
                             switch (loHCMType)
                             {
-                                case HcmTypeCode.Signal:
+                                case HcmTypeCode.SIGNAL:
                                 {
                                     var ProtU1 = (SynSignal)ProtJ;
                                     if (string.IsNullOrEmpty(HCMSignalizedComputation.PerformHCM6thComputation(ref ProtU1, true)))
@@ -670,7 +670,7 @@ namespace SynchroStudio.Synchro
                                     break;
                                 }
 
-                                case HcmTypeCode.AllWayStop:
+                                case HcmTypeCode.AWSC:
                                 {
                                     var aHCM6th = GraphicsConstants.FillHCM6thData(ProtJ, ref loHCMType);
                                     Txt1 = System.Convert.ToChar(aHCM6th.PointerAWSC.Value.IntersectionInformation.levelOfService_intersection).ToString();
@@ -679,7 +679,7 @@ namespace SynchroStudio.Synchro
                                     break;
                                 }
 
-                                case HcmTypeCode.TwoWayStop:
+                                case HcmTypeCode.TWSC:
                                 {
                                     Txt1 = string.Empty;
                                    
@@ -712,7 +712,7 @@ namespace SynchroStudio.Synchro
                         {
                             switch (loHCMType)
                             {
-                                case HcmTypeCode.Signal:
+                                case HcmTypeCode.SIGNAL:
                                 {
                                     var ProtU2 = (SynSignal)ProtJ;
                                     if (string.IsNullOrEmpty(HCMSignalizedComputation.PerformHCM6thComputation(ref ProtU2, true)))
@@ -723,13 +723,13 @@ namespace SynchroStudio.Synchro
                                     break;
                                 }
 
-                                case HcmTypeCode.AllWayStop:
+                                case HcmTypeCode.AWSC:
                                 {
                                     Txt1 = GrapHelpUnitUnit.FormatFloatE(GraphicsConstants.FillHCM6thData(ProtJ, ref loHCMType).PointerAWSC.Value.IntersectionInformation.controlDelay_intersection, 1);
                                     break;
                                 }
 
-                                case HcmTypeCode.TwoWayStop:
+                                case HcmTypeCode.TWSC:
                                 {
                                     Txt1 = GrapHelpUnitUnit.FormatFloatE(GraphicsConstants.FillHCM6thData(ProtJ, ref loHCMType).PointerTWSC.Value.IntersectionInformation.controlDelay_intersection, 1);
                                     break;
@@ -761,16 +761,16 @@ namespace SynchroStudio.Synchro
                         AddNodeDiagramText(net, img, Lay, Sty, ProtJ, Txt1);
                         break;
                         }
-                        case eGridInfo.NodeHCM7thLOSDelayByCriticalMovements:
-                    case eGridInfo.NodeHCM7thLOSDelayByAllMovements:
+                        case eGridInfo.giHCM7thIntDelay:
+                    case eGridInfo.giHCM7thLOSNode:
                         {
                             Txt1 = string.Empty;
                             loHCMType = GetHCMType(ProtJ);
-                            if (InfoType == eGridInfo.NodeHCM7thLOSDelayByAllMovements)
+                            if (InfoType == eGridInfo.giHCM7thLOSNode)
                             {
                                 switch (loHCMType)
                                 {
-                                    case HcmTypeCode.Signal:
+                                    case HcmTypeCode.SIGNAL:
                                         {
                                             var ProtU3 = (SynSignal)ProtJ;
                                             if (string.IsNullOrEmpty(HCMSignalizedComputation.PerformHCM7thComputation(ref ProtU3, true)))
@@ -781,7 +781,7 @@ namespace SynchroStudio.Synchro
                                             break;
                                         }
 
-                                    case HcmTypeCode.AllWayStop:
+                                    case HcmTypeCode.AWSC:
                                         {
                                             var aHCM7th = GraphicsConstants.FillHCM7thData(ProtJ, ref loHCMType);
                                             Txt1 = System.Convert.ToChar(aHCM7th.PointerAWSC.Value.IntersectionInformation.levelOfService_intersection).ToString();
@@ -790,7 +790,7 @@ namespace SynchroStudio.Synchro
                                             break;
                                         }
 
-                                    case HcmTypeCode.TwoWayStop:
+                                    case HcmTypeCode.TWSC:
                                         {
                                             Txt1 = string.Empty;
 
@@ -823,7 +823,7 @@ namespace SynchroStudio.Synchro
                             {
                                 switch (loHCMType)
                                 {
-                                    case HcmTypeCode.Signal:
+                                    case HcmTypeCode.SIGNAL:
                                         {
                                             var ProtU4 = (SynSignal)ProtJ;
                                             if (string.IsNullOrEmpty(HCMSignalizedComputation.PerformHCM7thComputation(ref ProtU4, true)))
@@ -834,13 +834,13 @@ namespace SynchroStudio.Synchro
                                             break;
                                         }
 
-                                    case HcmTypeCode.AllWayStop:
+                                    case HcmTypeCode.AWSC:
                                         {
                                             Txt1 = GrapHelpUnitUnit.FormatFloatE(GraphicsConstants.FillHCM7thData(ProtJ, ref loHCMType).PointerAWSC.Value.IntersectionInformation.controlDelay_intersection, 1);
                                             break;
                                         }
 
-                                    case HcmTypeCode.TwoWayStop:
+                                    case HcmTypeCode.TWSC:
                                         {
                                             Txt1 = GrapHelpUnitUnit.FormatFloatE(GraphicsConstants.FillHCM7thData(ProtJ, ref loHCMType).PointerTWSC.Value.IntersectionInformation.controlDelay_intersection, 1);
                                             break;
@@ -872,7 +872,7 @@ namespace SynchroStudio.Synchro
                             AddNodeDiagramText(net, img, Lay, Sty, ProtJ, Txt1);
                             break;
                         }
-                        case eGridInfo.NodeCycleLength:
+                        case eGridInfo.giCycles:
                         {
                             if (ProtJ is CoreIntersection)
                             {
@@ -898,7 +898,7 @@ namespace SynchroStudio.Synchro
                             }
                                 break;
                         }
-                        case eGridInfo.NodeNetNatCycle:
+                        case eGridInfo.giNatCycles:
                         {
                             if (ProtJ is CoreIntersection)
                             {
@@ -939,7 +939,7 @@ namespace SynchroStudio.Synchro
             pt.y *= 10;
             if (NetManagerHelper.gNetManager is null || net is null)
                 return false;
-            if (net.mMapDiagramType != eTextType.No_Text)
+            if (net.mMapDiagramType != eTextType.ttNone)
             {
                 k = 1;
                 while (k <= net.mMaxNodeId)
@@ -995,7 +995,7 @@ namespace SynchroStudio.Synchro
             }
             var layer = _diagramScene.CreateAddLayer("Name", NetManagerHelper.gNetManager.mNetTerrainItemsColors[0, 14]);
             var style = _diagramScene.CreateAddStyle("Names", 0, "Arial Narrow", false, false);
-            if (net.mMapLinkInfoType != eGridInfo.LinkNone || net.mMapNodeInfoType != eGridInfo.NodeNone)
+            if (net.mMapLinkInfoType != eGridInfo.giLinkNone || net.mMapNodeInfoType != eGridInfo.giNone)
             {
                 GridInfo(net, _diagramScene, layer, style);
             }

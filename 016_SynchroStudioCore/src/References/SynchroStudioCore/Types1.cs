@@ -982,14 +982,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode,
         // The partition dialog's name.
         gi_overlp_phases = 24,
-        // mw-vol: the network diagram's names of the link and node information
-        LinkSpeedLimit = giLinkSpeed, LinkCoordinationFactor = giCFCurrent, LinkCoordinationFactorRight = giCFNatural, LinkDistance = giLinkLength,
-        NetMainStVal = giVolBal, NetMainStVol = giVolBalByType, LinkDistanceAndSpeed = giDST, LinkNone = giLinkNone, NodeSigNodesLocked = giLocks,
-        NodeNumber = giNodeNumber, NodeZoneNumber = giZones, NodeCycleLength = giCycles, NodeNetNatCycle = giNatCycles, NodeHCM2010Delay = giIntDelay,
-        NodeHCM2010LOS = giLOS, NodeICU = giICU, NodeNone = giNone, PhaseSeq = giScore, NodeHCM6thLOSDelayByAllMovements = giHCM6thLOSNode,
-        NodeHCM6thLOSDelayByCriticalMovements = giHCM6thIntDelay, NodeHCM2010LOSDelayByCriticalMovements = giHCM2010IntDelay,
-        NodeHCM2010LOSDelayByAllMovements = giHCM2010LOSNode, NodeHCM7thLOSDelayByAllMovements = giHCM7thLOSNode,
-        NodeHCM7thLOSDelayByCriticalMovements = giHCM7thIntDelay
     }
 
     public enum eGroupBy : int
@@ -1179,10 +1171,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         ld6,
         ld7,
         ld8,
-        // mw-vol: the lane pictures' names (LaneGroupDrawHelper): ld5th is the first of the lane-count pictures (6, 7, 8 lanes)
-        ldLeftTurn = ldL, ldLeft = ldT, ldLeftRt = ldR, ldLeftThru = ldLT, ldThruRight = ldTR, ldLeftThruRt = ldLTR, ldLeftThruSm = ldTS, ldThruSm = ldRS,
-        ldLeftRtSm = ldTR, ldLeftThruRtSm = ldLTR, ldThruRtSm = ldRR, ldLeftU = ldU, ldLeftThruRtU = ldRRU, ldLeftThruU = ldRU, ldThruRightU = ldRU,
-        ldLeftThruLtU = ldLS, ld5th = ld6
     }
     public enum eLaneDirsSVG : int
     {
@@ -1210,11 +1198,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         ld8,
         ldL2,
         ldR2,
-        // mw-vol: the SVG lane pictures' names (LaneGroupDrawHelper); ld3..ld8 picture a lane count
-        ldSvg012LeftRt = ldL, ldSvg001Left = ldT, ldSvg004LeftRt = ldR, ldSvg011LeftThru = ldLT, ldSvg013ThruRight = ldTR, ldSvg020LeftThruRt = ldLTR,
-        ldSvg006LeftThruSml = ldTS, ldSvg007LeftThruSml = ldRS, ldSvg005LeftRtSml = ldTR, ldSvg045_3LtRtSmls = ldLTR, ldSvg014ThruRtSml = ldRR,
-        ldSvg019_2LeftU = ldU, ldSvg020_2LeftThruRtU = ldRRU, ldSvg021_2LeftThruU = ldRU, ldSvg025_2ThruRightU = ldRU, ldSvg040_3LeftThruLtU = ldLS,
-        ldSvg043ShrdLeftRt = ld4, ldSvg046_4LeftThru = ld5
     }
     public enum eLegendStyle : int
     {

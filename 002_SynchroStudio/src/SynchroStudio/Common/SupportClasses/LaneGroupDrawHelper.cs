@@ -76,7 +76,7 @@ namespace SynchroStudio.Common.SupportClasses
         public static void DrawLGLanesCell(int x, int y, BitmapSource source_image, DrawingContext ACanvas, bool bSel, DirectionEnum lgrp, int lanes_number, bool bRt, bool bLt)
         {
             bool biglanes = false;
-            var ld = eLaneDirs.ldLeft;
+            var ld = eLaneDirs.ldT;
             int i = 0;
             switch (lgrp)
             {
@@ -88,7 +88,7 @@ namespace SynchroStudio.Common.SupportClasses
                     {
                         for (i = lanes_number - 1; i >= 0; i += -1)
                         {
-                            LaneCopyPic(ref x, ref y, eLaneDirs.ldLeftTurn, source_image, ACanvas, bSel);
+                            LaneCopyPic(ref x, ref y, eLaneDirs.ldL, source_image, ACanvas, bSel);
                         }
                         break;
                     }
@@ -101,28 +101,28 @@ namespace SynchroStudio.Common.SupportClasses
                             {
                                 if (i == (lanes_number - 1) && bRt)
                                 {
-                                    LaneCopyPic(ref x, ref y, eLaneDirs.ldLeftThruRt, source_image, ACanvas, bSel);
+                                    LaneCopyPic(ref x, ref y, eLaneDirs.ldLTR, source_image, ACanvas, bSel);
                                 }
                                 else
                                 {
-                                    LaneCopyPic(ref x, ref y, eLaneDirs.ldLeftThru, source_image, ACanvas, bSel);
+                                    LaneCopyPic(ref x, ref y, eLaneDirs.ldLT, source_image, ACanvas, bSel);
                                 }
                             }
                             else if (i == (lanes_number - 1) && bRt)
                             {
-                                LaneCopyPic(ref x, ref y, eLaneDirs.ldThruRight, source_image, ACanvas, bSel);
+                                LaneCopyPic(ref x, ref y, eLaneDirs.ldTR, source_image, ACanvas, bSel);
                             }
                             else if (lanes_number <= 3)
                             {
-                                LaneCopyPic(ref x, ref y, eLaneDirs.ldLeft, source_image, ACanvas, bSel);
+                                LaneCopyPic(ref x, ref y, eLaneDirs.ldT, source_image, ACanvas, bSel);
                             }
                             else if (lanes_number <= 5)
                             {
-                                LaneCopyPic(ref x, ref y, eLaneDirs.ldLeftThruSm, source_image, ACanvas, bSel);
+                                LaneCopyPic(ref x, ref y, eLaneDirs.ldTS, source_image, ACanvas, bSel);
                             }
                             else if (!biglanes)
                             {
-                                LaneCopyPic(ref x, ref y, (eLaneDirs)((int)eLaneDirs.ld5th + lanes_number - 6), source_image, ACanvas, bSel);
+                                LaneCopyPic(ref x, ref y, (eLaneDirs)((int)eLaneDirs.ld6 + lanes_number - 6), source_image, ACanvas, bSel);
                                 biglanes = true;
                             }
                         }
@@ -132,30 +132,30 @@ namespace SynchroStudio.Common.SupportClasses
                     {
                         for (i = lanes_number - 1; i >= 0; i += -1)
                         {
-                            ld = eLaneDirs.ldLeftRt;
+                            ld = eLaneDirs.ldR;
                             if (lanes_number > 3)
                             {
-                                ld = eLaneDirs.ldThruSm;
+                                ld = eLaneDirs.ldRS;
                             }
                             if (i == 0 && bLt)
                             {
-                                ld = eLaneDirs.ldLeftRtSm;
+                                ld = eLaneDirs.ldTR;
                                 if (i == (lanes_number - 1) && bRt)
                                 {
-                                    ld = eLaneDirs.ldLeftThruRtSm;
+                                    ld = eLaneDirs.ldLTR;
                                 }
                             }
                             else if (i == (lanes_number - 1) && bRt)
                             {
-                                ld = eLaneDirs.ldThruRtSm;
+                                ld = eLaneDirs.ldRR;
                             }
-                            if (ld == eLaneDirs.ldThruSm && lanes_number > 5)
+                            if (ld == eLaneDirs.ldRS && lanes_number > 5)
                             {
                                 if (biglanes)
                                 {
                                     continue;
                                 }
-                                ld = (eLaneDirs)((int)eLaneDirs.ld5th + lanes_number - 6);
+                                ld = (eLaneDirs)((int)eLaneDirs.ld6 + lanes_number - 6);
                                 biglanes = true;
                             }
                             LaneCopyPic(ref x, ref y, ld, source_image, ACanvas, bSel);
@@ -171,32 +171,32 @@ namespace SynchroStudio.Common.SupportClasses
                             {
                                 if (i == (lanes_number - 1) && bRt)
                                 {
-                                    ld = eLaneDirs.ldLeftThruRtU;
+                                    ld = eLaneDirs.ldRRU;
                                 }
                                 else
                                 {
-                                    ld = eLaneDirs.ldLeftThruU;
+                                    ld = eLaneDirs.ldRU;
                                 }
                             }
                             else if (i == (lanes_number - 1) && bRt)
                             {
-                                ld = eLaneDirs.ldThruRightU;
+                                ld = eLaneDirs.ldRU;
                             }
                             else if (lanes_number > 3)
                             {
-                                ld = eLaneDirs.ldLeftThruLtU;
+                                ld = eLaneDirs.ldLS;
                             }
                             else
                             {
-                                ld = eLaneDirs.ldLeftU;
+                                ld = eLaneDirs.ldU;
                             }
-                            if (ld == eLaneDirs.ldLeftThruLtU && lanes_number > 5)
+                            if (ld == eLaneDirs.ldLS && lanes_number > 5)
                             {
                                 if (biglanes)
                                 {
                                     continue;
                                 }
-                                ld = (eLaneDirs)((int)eLaneDirs.ld5th + lanes_number - 6);
+                                ld = (eLaneDirs)((int)eLaneDirs.ld6 + lanes_number - 6);
                                 biglanes = true;
                             }
                             LaneCopyPic(ref x, ref y, ld, source_image, ACanvas, bSel);
@@ -226,12 +226,12 @@ namespace SynchroStudio.Common.SupportClasses
                         {
                             for (int i = 0; i < lanes_number; i++)
                             {
-                                LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldSvg012LeftRt, ACanvas, foregroundBrush);
+                                LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldL, ACanvas, foregroundBrush);
                             }
                         }
                         else
                         {
-                            LaneMeasureAndCopyPicSvgPath(ref x, ref y, (eLaneDirsSVG)((int)eLaneDirsSVG.ldSvg043ShrdLeftRt + lanes_number - 4), ACanvas, foregroundBrush);
+                            LaneMeasureAndCopyPicSvgPath(ref x, ref y, (eLaneDirsSVG)((int)eLaneDirsSVG.ld4 + lanes_number - 4), ACanvas, foregroundBrush);
                         }
                         break;
                     }
@@ -244,36 +244,36 @@ namespace SynchroStudio.Common.SupportClasses
                             {
                                 if (i == (lanes_number - 1) && bRt)
                                 {
-                                    LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldSvg020LeftThruRt, ACanvas, foregroundBrush);
+                                    LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldLTR, ACanvas, foregroundBrush);
                                 }
                                 else
                                 {
-                                    LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldSvg011LeftThru, ACanvas, foregroundBrush);
+                                    LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldLT, ACanvas, foregroundBrush);
                                 }
                             }
                             else if (i == (lanes_number - 1) && bRt)
                             {
-                                LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldSvg013ThruRight, ACanvas, foregroundBrush);
+                                LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldTR, ACanvas, foregroundBrush);
                             }
                             else if (lanes_number <= 3)
                             {
-                                LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldSvg001Left, ACanvas, foregroundBrush);
+                                LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldT, ACanvas, foregroundBrush);
                             }
                             else if (lanes_number <= 4 && !biglanes)
                             {
                                 if (bLt && bRt)
                                 {
-                                    LaneMeasureAndCopyPicSvgPath(ref x, ref y, (eLaneDirsSVG)((int)eLaneDirsSVG.ldSvg046_4LeftThru + lanes_number - 5), ACanvas, foregroundBrush);
+                                    LaneMeasureAndCopyPicSvgPath(ref x, ref y, (eLaneDirsSVG)((int)eLaneDirsSVG.ld5 + lanes_number - 5), ACanvas, foregroundBrush);
                                     biglanes = true;
                                 }
                                 else
                                 {
-                                    LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldSvg006LeftThruSml, ACanvas, foregroundBrush);
+                                    LaneMeasureAndCopyPicSvgPath(ref x, ref y, eLaneDirsSVG.ldTS, ACanvas, foregroundBrush);
                                 }
                             }
                             else if (!biglanes)
                             {
-                                LaneMeasureAndCopyPicSvgPath(ref x, ref y, (eLaneDirsSVG)((int)eLaneDirsSVG.ldSvg046_4LeftThru + lanes_number - 5), ACanvas, foregroundBrush);
+                                LaneMeasureAndCopyPicSvgPath(ref x, ref y, (eLaneDirsSVG)((int)eLaneDirsSVG.ld5 + lanes_number - 5), ACanvas, foregroundBrush);
                                 biglanes = true;
                             }
                         }
@@ -283,33 +283,33 @@ namespace SynchroStudio.Common.SupportClasses
                     {
                         for (int i = 0; i < lanes_number; i++)
                         {
-                            ld = eLaneDirsSVG.ldSvg004LeftRt;  //eLaneDirsSVG.ldSvg001Left can also be a natural option here, as this icon is not popular in US
+                            ld = eLaneDirsSVG.ldR;  //eLaneDirsSVG.ldT can also be a natural option here, as this icon is not popular in US
 
                             if (lanes_number > 3)
                             {
 
-                                ld = eLaneDirsSVG.ldSvg007LeftThruSml;
+                                ld = eLaneDirsSVG.ldRS;
                             }
 
                             if (i == 0 && bLt)
                             {
-                                ld = eLaneDirsSVG.ldSvg005LeftRtSml;
+                                ld = eLaneDirsSVG.ldTR;
                                 if (i == (lanes_number - 1) && bRt)
                                 {
-                                    ld = eLaneDirsSVG.ldSvg045_3LtRtSmls;
+                                    ld = eLaneDirsSVG.ldLTR;
                                 }
                             }
                             else if (i == (lanes_number - 1) && bRt)
                             {
-                                ld = eLaneDirsSVG.ldSvg014ThruRtSml;
+                                ld = eLaneDirsSVG.ldRR;
                             }
-                            if (ld == eLaneDirsSVG.ldSvg007LeftThruSml && lanes_number > 4 || ((i != 0 && i != (lanes_number - 1) && lanes_number == 4) && (bLt && bRt)))
+                            if (ld == eLaneDirsSVG.ldRS && lanes_number > 4 || ((i != 0 && i != (lanes_number - 1) && lanes_number == 4) && (bLt && bRt)))
                             {
                                 if (biglanes)
                                 {
                                     continue;
                                 }
-                                ld = (eLaneDirsSVG)((int)eLaneDirsSVG.ldSvg043ShrdLeftRt + lanes_number - 4);
+                                ld = (eLaneDirsSVG)((int)eLaneDirsSVG.ld4 + lanes_number - 4);
                                 biglanes = true;
                             }
                             LaneMeasureAndCopyPicSvgPath(ref x, ref y, ld, ACanvas, foregroundBrush);
@@ -325,32 +325,32 @@ namespace SynchroStudio.Common.SupportClasses
                             {
                                 if (i == (lanes_number - 1) && bRt)
                                 {
-                                    ld = eLaneDirsSVG.ldSvg020_2LeftThruRtU;
+                                    ld = eLaneDirsSVG.ldRRU;
                                 }
                                 else
                                 {
-                                    ld = eLaneDirsSVG.ldSvg021_2LeftThruU;
+                                    ld = eLaneDirsSVG.ldRU;
                                 }
                             }
                             else if (i == (lanes_number - 1) && bRt)
                             {
-                                ld = eLaneDirsSVG.ldSvg025_2ThruRightU;
+                                ld = eLaneDirsSVG.ldRU;
                             }
                             else if (lanes_number > 3)
                             {
-                                ld = eLaneDirsSVG.ldSvg040_3LeftThruLtU;
+                                ld = eLaneDirsSVG.ldLS;
                             }
                             else
                             {
-                                ld = eLaneDirsSVG.ldSvg019_2LeftU;
+                                ld = eLaneDirsSVG.ldU;
                             }
-                            if (ld == eLaneDirsSVG.ldSvg040_3LeftThruLtU && lanes_number > 4 || ((i != 0 && i != (lanes_number - 1) && lanes_number == 4) && (bLt && bRt)))
+                            if (ld == eLaneDirsSVG.ldLS && lanes_number > 4 || ((i != 0 && i != (lanes_number - 1) && lanes_number == 4) && (bLt && bRt)))
                             {
                                 if (biglanes)
                                 {
                                     continue;
                                 }
-                                ld = (eLaneDirsSVG)((int)eLaneDirsSVG.ldSvg043ShrdLeftRt + lanes_number - 4);
+                                ld = (eLaneDirsSVG)((int)eLaneDirsSVG.ld4 + lanes_number - 4);
                                 biglanes = true;
                             }
                             LaneMeasureAndCopyPicSvgPath(ref x, ref y, ld, ACanvas, foregroundBrush);

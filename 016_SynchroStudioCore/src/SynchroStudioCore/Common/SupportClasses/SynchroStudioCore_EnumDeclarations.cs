@@ -420,8 +420,6 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         SIM_LEFT = 0,
         SIM_RIGHT = 1,
-        // mw-vol: the volume diagram's name
-        Right = SIM_RIGHT,
         // gnet-signal: TSignalized's name
         Left = SIM_LEFT
     }
@@ -545,8 +543,6 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         SIM_PROTECTED = 0,
         SIM_PERMITTED = 1,
-        // mw-vol: the volume diagram's names
-        Protected = SIM_PROTECTED, Permited = SIM_PERMITTED,
         // gnet-signal: TSignalized's names
         _nvbpProtected = SIM_PROTECTED, _nvbpPermissive = SIM_PERMITTED
     }

@@ -419,12 +419,11 @@ namespace SynchroStudioCore.Common.SupportClasses {
         TT_HCM_LOS_App_2010 = ttHCM6thDelay, TT_HCM_Delay_App_2010 = ttHCM2010Delay, TT_HCM_LOS_App = ttHCM7thLOS,
         TT_HCM_LOS_App_2000 = ttHCM6thLOS, TT_HCM_Delay_App_2000 = ttHCM2010LOS, TT_HCM_VC_App = ttHCM7thVC,
         TT_HCM_VC_App_2000 = ttHCM6thVC, TT_HCM_VC_App_2010 = ttHCM2010VC,
-        // mw-vol: the volume diagram's names; the traffic impact (TIA) diagrams have values of their own after ttDevVolumes
-        View = ttLanes, No_Text = ttNone, tkACVPHourly = ttVolumes, tkHCMDelay = ttHCM2010Delay, tkHCMLOS = ttHCM2010LOS, tkHCMVolume = ttHCM2010VC,
-        tkHCM6thDelay = ttHCM6thDelay, tkHCM6thLOS = ttHCM6thLOS, tkHCM6thVolume = ttHCM6thVC, HCM7thControlDelay = ttHCM7thDelay, HCM7thLOS = ttHCM7thLOS,
-        HCM7thVolumeToCapacity = ttHCM7thVC, TIACapacity = ttDevVolumes + 1, TIACapacityLOS = ttDevVolumes + 2, TIACapacityPhasingNo = ttDevVolumes + 3,
-        TIACapacityStateFlow = ttDevVolumes + 4, TIACapacityIconFlow = ttDevVolumes + 5, TIADevClassification = ttDevVolumes + 6,
-        TIAAdjBarrGroupDevVolNo = ttDevVolumes + 7, TIAAdjBarrGroupFutVolNo = ttDevVolumes + 8, TIAAdjBarrGroupDevLOS = ttDevVolumes + 9,
+        // mw-vol: the traffic impact (TIA) diagrams of the volume diagram have values of their own after ttDevVolumes
+        TIACapacity = ttDevVolumes + 1, TIACapacityLOS = ttDevVolumes + 2, TIACapacityPhasingNo = ttDevVolumes + 3,
+        TIACapacityStateFlow = ttDevVolumes + 4, TIACapacityIconFlow = ttDevVolumes + 5,
+        TIADevClassification = ttDevVolumes + 6, TIAAdjBarrGroupDevVolNo = ttDevVolumes + 7,
+        TIAAdjBarrGroupFutVolNo = ttDevVolumes + 8, TIAAdjBarrGroupDevLOS = ttDevVolumes + 9,
         TIAAdjBarrGroupAdjFutLOS = ttDevVolumes + 10
     }
 
