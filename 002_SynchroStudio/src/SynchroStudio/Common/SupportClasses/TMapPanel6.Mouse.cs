@@ -103,7 +103,10 @@ namespace SynchroStudio.Common.SupportClasses
             direct2DCanvas.D2dContext.Clear(new RawColor4(0f, 0f, 0f, 0f));
             using (var bitmap = direct2DCanvas.WPFToDirect2DBitmap(mUnderRubber))
             {
-                direct2DCanvas.D2dContext.DrawBitmap(bitmap, 1f, SharpDX.Direct2D1.BitmapInterpolationMode.NearestNeighbor);
+                // over the whole target (its size in DIPs: the bitmap's pixels at the screen's DPI)
+                var size = direct2DCanvas.D2dContext.Size;
+                direct2DCanvas.D2dContext.DrawBitmap(bitmap, new RawRectangleF(0f, 0f, size.Width, size.Height), 1f,
+                    SharpDX.Direct2D1.BitmapInterpolationMode.NearestNeighbor);
             }
         }
 
