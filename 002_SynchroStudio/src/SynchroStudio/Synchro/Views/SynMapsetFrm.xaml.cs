@@ -57,6 +57,7 @@ namespace SynchroStudio.Synchro.Views
 
             this.ctl3.Fill = new System.Windows.Media.SolidColorBrush(NetManagerHelper.gNetManager.mNetTerrainItemsColors[0, 2].IntToColor());
             this.prn3.Fill = new System.Windows.Media.SolidColorBrush(NetManagerHelper.gNetManager.mNetTerrainItemsColors[1, 2].IntToColor());
+            this.SetupOtherItems();
 
             this.ctl4.Fill = new System.Windows.Media.SolidColorBrush(NetManagerHelper.gNetManager.mNetTerrainItemsColors[0, 3].IntToColor());
             this.prn4.Fill = new System.Windows.Media.SolidColorBrush(NetManagerHelper.gNetManager.mNetTerrainItemsColors[1, 3].IntToColor());
