@@ -75,7 +75,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
     }
     public enum SIM_BingMapZoomEnum {
         BING_ZOOM_HIGH, BING_ZOOM_MED, BING_ZOOM_LOW,
-        eBingMapZoomHigh = BING_ZOOM_HIGH, eBingMapZoomMed = BING_ZOOM_MED, eBingMapZoomLow = BING_ZOOM_LOW
     }
     public enum SIM_ChangeLaneDirection {
         SIM_CHANGE_LANE_TO_LEFT,

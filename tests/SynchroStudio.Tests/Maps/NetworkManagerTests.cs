@@ -30,7 +30,7 @@ namespace SynchroStudioTests.Maps
             manager.mNetTerrainItemsSizes[4] = 3.5;
             manager.mNetTerrainItemsVisible[6] = false;
             manager.IntRad = 40;
-            manager.mBingMapZoomLevel = SIM_BingMapZoomEnum.eBingMapZoomHigh;
+            manager.mBingMapZoomLevel = SIM_BingMapZoomEnum.BING_ZOOM_HIGH;
 
             manager.SaveMapSettings();
             var reopened = new TNetworkManager(project);
@@ -40,7 +40,7 @@ namespace SynchroStudioTests.Maps
             Assert.Equal(3.5, reopened.mNetTerrainItemsSizes[4]);
             Assert.False(reopened.mNetTerrainItemsVisible[6]);
             Assert.Equal(40, reopened.IntRad);
-            Assert.Equal(SIM_BingMapZoomEnum.eBingMapZoomHigh, reopened.mBingMapZoomLevel);
+            Assert.Equal(SIM_BingMapZoomEnum.BING_ZOOM_HIGH, reopened.mBingMapZoomLevel);
         }
 
         // Defaults are given in feet: a metric network (decimeters) gets them scaled; the classic colours change

@@ -111,11 +111,11 @@ namespace SynchroStudio.Synchro.Views
             Show13.IsChecked = NetManagerHelper.gNetManager.mNetTerrainItemsVisible[12];
             Show14.IsChecked = NetManagerHelper.gNetManager.mNetTerrainItemsVisible[13];
             ShowBitmapCheckBox.IsChecked = NetManagerHelper.gNetManager.mNetTerrainBitmapVisible;
-            if (NetManagerHelper.gNetManager.mBingMapZoomLevel == SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.eBingMapZoomLow)
+            if (NetManagerHelper.gNetManager.mBingMapZoomLevel == SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.BING_ZOOM_LOW)
             {
                 this.mBingZoomComboBox.Text = "Low";
             }
-            else if (NetManagerHelper.gNetManager.mBingMapZoomLevel == SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.eBingMapZoomMed)
+            else if (NetManagerHelper.gNetManager.mBingMapZoomLevel == SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.BING_ZOOM_MED)
             {
                 this.mBingZoomComboBox.Text = "Med";
             }
@@ -247,15 +247,15 @@ namespace SynchroStudio.Synchro.Views
                 string z = this.mBingZoomComboBox.Text;
                 if(z == "Low")
                 {
-                    NetManagerHelper.gNetManager.mBingMapZoomLevel = SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.eBingMapZoomLow;
+                    NetManagerHelper.gNetManager.mBingMapZoomLevel = SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.BING_ZOOM_LOW;
                 }
                 else if(z == "Med")
                 {
-                    NetManagerHelper.gNetManager.mBingMapZoomLevel = SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.eBingMapZoomMed;
+                    NetManagerHelper.gNetManager.mBingMapZoomLevel = SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.BING_ZOOM_MED;
                 }
                 else
                 {
-                    NetManagerHelper.gNetManager.mBingMapZoomLevel = SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.eBingMapZoomHigh;
+                    NetManagerHelper.gNetManager.mBingMapZoomLevel = SynchroStudioCore.Common.SupportClasses.SIM_BingMapZoomEnum.BING_ZOOM_HIGH;
                 }
                 NetManagerHelper.gNetManager.mNetTerrainItemsSizes[3] = this.size4.OutputValue;
                 NetManagerHelper.gNetManager.mNetTerrainItemsSizes[4] = this.size5.OutputValue;
