@@ -96,6 +96,28 @@ namespace SynchroStudio.Common.SupportClasses
             OnSetStatus?.Invoke(this, LineStat, stat, Colors.Black, true);
         }
 
+        // The view moved or zoomed: the owner draws the map anew (OnZoomMap). During a drag tool that drawing, without the
+        // rubber band, is what the band is drawn over from now on.
+        private bool mRepaintingUnderRubber;
+
+        private void ZoomMapChanged(PointInfo pt, int scle)
+        {
+            bool dragging = IsDragState(LineStat);
+            mRepaintingUnderRubber = dragging;
+            try
+            {
+                OnZoomMap?.Invoke(this, pt, scle);
+            }
+            finally
+            {
+                mRepaintingUnderRubber = false;
+            }
+            if (dragging)
+            {
+                mUnderRubber = direct2DCanvas?.CanvasImage?.Clone();
+            }
+        }
+
         private void RestoreUnderRubber()
         {
             if (mUnderRubber == null || direct2DCanvas == null) return;
@@ -129,10 +151,11 @@ namespace SynchroStudio.Common.SupportClasses
             Point devPt = e.GetPosition(this);
             PointInfo pt = WorldPoint(devPt);
             Focus();
-            CaptureMouse();
             e.Handled = true;
             if (e.ChangedButton == MouseButton.Left)
             {
+                // the drag tools follow the mouse outside the panel (a right click may open the owner's menu instead)
+                CaptureMouse();
                 switch (LineStat)
                 {
                     case eLineStat.lsZoomBox1:

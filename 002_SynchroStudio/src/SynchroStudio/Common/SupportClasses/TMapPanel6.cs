@@ -133,7 +133,7 @@ namespace SynchroStudio.Common.SupportClasses
             mScle = scle;
             mPos = new PointInfo { x = pt.x - WidthInWorld / 2, y = pt.y - HeightInWorld / 2 };
             Invalid = true;
-            OnZoomMap?.Invoke(this, pt, scle);
+            ZoomMapChanged(pt, scle);
             if (sameScale && (oldPos.x != mPos.x || oldPos.y != mPos.y))
             {
                 // world units to pixels (y down on the screen)
@@ -178,7 +178,7 @@ namespace SynchroStudio.Common.SupportClasses
             mPos = prev.Key;
             mScle = prev.Value;
             Invalid = true;
-            OnZoomMap?.Invoke(this, Center(), mScle);
+            ZoomMapChanged(Center(), mScle);
         }
 
         // The owner's extent of what is shown and the smallest view (world units).
@@ -276,6 +276,7 @@ namespace SynchroStudio.Common.SupportClasses
         // line started to the mouse) or the box being dragged (zoom/selection box), in the map's effect colour.
         public void PaintHighlights(WorldInfo wi)
         {
+            if (mRepaintingUnderRubber) return;
             PointInfo pt = new PointInfo();
             GetPoint(ref pt);
             LineInfo li = new LineInfo();
