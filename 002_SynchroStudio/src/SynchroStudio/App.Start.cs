@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Windows;
 using SynchroStudio.Automation;
+using SynchroStudio.Automation.Handlers;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Models;
 using SynchroStudio.SimTraffic.Helpers;
@@ -47,9 +48,16 @@ namespace SynchroStudio
             {
                 // The project that SynMainFrm creates as it loads (FormCreateBackground), for the actions to work on.
                 SynchroDesktopSession.ProjectModel.CurrentProject = new SynchroStudioCore.Synchro.SynProject(SynchroDesktopSession.ProjectModel, true, false);
-                new AutomationBroker().Execute(File.ReadAllText(automationFile));
+                // The broker (016) registers the handlers that need no WPF; ExportReports runs the report writer (002).
+                var broker = new AutomationBroker();
+                broker.AddActionHandler(new ExportReportsHandler());
+                broker.Execute(File.ReadAllText(automationFile));
                 return;
             }
+
+            // The program's folder in the public documents (the installer's; the main window keeps its ribbon layout there).
+            if (CommonFolders.SynchroCommonDocumentsFolder() != string.Empty)
+                Directory.CreateDirectory(CommonFolders.SynchroCommonDocumentsFolder());
 
             // The main windows use the splash while they load (FormCreate), so it exists before them.
             SynSplashFrmUnit.frmSplash = new SynSplashFrm();

@@ -313,12 +313,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         TA_RIGHT = 32,
         TA_NOUPDATECP = 64,
         TA_RTLREADING = 128,
-        TA_UPDATECP = 256,
-        // propgrid (issue 18): the property sheet's names (Delphi DrawText's): top and left are the default; vertical
-        // centering keeps the text at the left unless right is asked; horizontal centering keeps it at the top unless
-        // bottom is asked; FormattedText draws one line anyway
-        taTop = 0, taSingleLine = 0, taLeftJustify = TA_LEFT, taRight = TA_RIGHT, taBottom = TA_BOTTOM,
-        taVerJustify = TA_CENTER | TA_LEFT, taVerticalCenter = TA_CENTER | TA_LEFT, taHorJustify = TA_CENTER | TA_TOP
+        TA_UPDATECP = 256
     }
     public enum TTypeKind : int
     {
@@ -425,17 +420,13 @@ namespace SynchroStudioCore.Common.SupportClasses
         AppModeSynchroDemo = amDemo,
         // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
         isLab = amEducation,
-        // The trip-generation window's name of the free (demo) mode.
-        elFree = amDemo,
         // The developer panel's sample-file mode.
         Sample = 6,
         // mw-tia (issue 15): the TIA window's licence modes: the trip-generation-and-assignment-only licence (the
         // routing method is kept) and the unit-tester's (pass-by kept as the development has it). Modes of their own,
         // which nothing sets.
         TIATripGenAssignOnly = 7,
-        gamUnitTester = 8,
-        // mw-sim (issue 13): SimTraffic's name of the sample mode (its title says "Sample" for a sample file)
-        VS_MODE = Sample
+        gamUnitTester = 8
     }
 
     public enum eAppVersion : int
@@ -541,11 +532,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         csDisabled = 0,
         csNormal,
         csOutput,
-        csOverride,
-        // propgrid (issue 18): the names the property sheet (TPropSheet) and its windows give these states: a cell
-        // typed in (good), calculated (read only), overridden, enabled or disabled
-        csGood = csNormal, csCalculated = csOutput, csOverridden = csOverride,
-        cENABLE = csNormal, cDISABLE = csDisabled, CELL_READONLY = csOutput
+        csOverride
     }
 
     public enum eChildWindow : int
@@ -919,9 +906,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         LEFT_MAIN_GAP_TYPE = 0,
         LEFT_GAP_TYPE = 1,
         THRU_GAP_TYPE = 2,
-        RIGHT_GAP_TYPE = 3,
-        // gnet-signal: TSignalized's names (a permitted left after the opposing traffic; a merge into the intersection)
-        _iGapAfterPriorityOtherLeft = LEFT_GAP_TYPE, _iGapAfterPriorityIntoBox = RIGHT_GAP_TYPE
+        RIGHT_GAP_TYPE = 3
     }
     public enum eGetVolFootNote : int
     {
@@ -1073,9 +1058,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         imEdit,
         imMulti,
         imComboEx,
-        imComboDyn,
-        // propgrid (issue 18): the names the property sheet (TPropSheet) gives these modes
-        imPassiveMode = imNone, imPickList = imCombo, imEditBox = imEdit, imPickListWithObjectDatas = imComboEx, imPickListAsText = imComboDyn
+        imComboDyn
     }
     public enum eLGItem : int
     {
@@ -1259,11 +1242,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
         // panning, zoom window (its first and second corner), rubber band
         rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
-        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand,
-        // mw-sim (issue 13): SimTraffic's window's names: normal, hand and dragging, zoom window (first and second
-        // corner), copy (Ctrl+C), the panel available again when the window is activated
-        ls_Normal = lsReady, lsAvailable = lsReady, ls_Hand = lsPan, ls_HandDrag = lsPanDrag,
-        ls_ZoomIn = lsZoomBox1, lsZoomWin = lsZoomBox1, ls_ZoomOut = lsZoomBox2, ls_EmptyClipboard = lsCopyMode
+        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand
     }
 
     public enum eMapColors : int
@@ -1294,9 +1273,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         mdFuel,
         mdQueue,
         mdBackLog,
-        mdQueueLength,
-        // mw-sim (issue 13): SimTraffic's window's names of no static MOE display (the plain map)
-        mdNothing = mdNormal, MDISPLAY_NONE = mdNormal, None = mdNormal
+        mdQueueLength
     }
     public enum eMapMode : int
     {
@@ -1310,9 +1287,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         msFitHorz,
         msFitVert,
         // mw-ts (issue 12): the printing setup's names (fixed, fit width, fit height / the time-space "fit to pages")
-        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert,
-        // mw-sim (issue 13): SimTraffic's printing setup's names (a time-space plot fits the pages' width)
-        mpFixed = msFixed, mpFitWidth = msFitHorz, mpFitHeight = msFitVert, mpTimeSpaceFit = msFitHorz
+        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert
     }
 
     public enum eMapSel : int
@@ -1341,12 +1316,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         mdlATMSIntegration = 0,
         mdlNetwork,
-        mdlScenarioManager,
-        // The main window's names of the ATMS model (its publications and live pages).
-        ATMS_PUB = mdlATMSIntegration, LivePages = mdlATMSIntegration,
-        // The MVVM definitions' names (MVVMDefinitionsHelper) and the ATMS views' change notices.
-        synATMSIntegration = mdlATMSIntegration, synNetModelFacade = mdlNetwork, scenarioManagerModel = mdlScenarioManager,
-        ATMSImport = mdlATMSIntegration, kidATMSNotification = mdlATMSIntegration
+        mdlScenarioManager
     }
 
 }

@@ -77,10 +77,10 @@ namespace SynchroStudio.Synchro.Views
                 }
                 else
                 {
-                    DoShowPropForm(eChildWindow.wHCM2010TSPropForm);
+                    DoShowPropForm(eChildWindow.cwHCM2010VehicleForm);
                 }
             }
-            else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.Roundabout))
+            else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE))
             {
                 var roundabout = new HCM2010_Roundabout(LoadedProject.ActiveNetwork);
                 if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, thisNode.mNodeId))
@@ -89,10 +89,10 @@ namespace SynchroStudio.Synchro.Views
                     if (Check != string.Empty)
                         SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM2010_TYP, Check);
                     else
-                        DoShowPropForm(eChildWindow.wHCM2010RABPropForm);
+                        DoShowPropForm(eChildWindow.cwHCM2010RoundaboutForm);
                 }
             }
-            else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.Unsignalized))
+            else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE))
             {
                 analysis.IsAllWayCheck((CoreUnsig)thisNode);
                 if ((((CoreUnsig)thisNode).UNS_IntType == eUnsigType.TWSC) ||
@@ -110,11 +110,11 @@ namespace SynchroStudio.Synchro.Views
                 }
                 if (((CoreUnsig)thisNode).UNS_IntType == eUnsigType.All_way)
                 {
-                    DoShowPropForm(eChildWindow.wHCM2010AWSCFourWayPropForm);
+                    DoShowPropForm(eChildWindow.cwHCM2010AWSCForm);
                 }
                 else
                 {
-                    DoShowPropForm(eChildWindow.wHCM2010AWSCThreeWayPropForm);
+                    DoShowPropForm(eChildWindow.cwHCM2010TWSCForm);
                 }
             }
         }
@@ -335,7 +335,8 @@ namespace SynchroStudio.Synchro.Views
 
                 SynchroDesktopSession.ProjectModel.DatabaseTIA = new TdmTIA(SynchroDesktopSession.ProjectModel);
 
-                dxRibbonMain.RestoreLayout(SynchroStudio.Common.SupportClasses.CommonFolders.SynchroCommonDocumentsFolder() + "SynchroRibbon.xml");
+                if (File.Exists(SynchroStudio.Common.SupportClasses.CommonFolders.SynchroCommonDocumentsFolder() + "SynchroRibbon.xml")) // saved at the last close
+                    dxRibbonMain.RestoreLayout(SynchroStudio.Common.SupportClasses.CommonFolders.SynchroCommonDocumentsFolder() + "SynchroRibbon.xml");
             }), DispatcherPriority.Background);
             bw.ReportProgress(2);
 
