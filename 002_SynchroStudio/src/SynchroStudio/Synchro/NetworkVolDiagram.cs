@@ -174,7 +174,7 @@ namespace SynchroStudio.Synchro
             {
                 if (aNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
                 {
-                    lHCMType = HcmTypeCode.Roundabout;
+                    lHCMType = HcmTypeCode.ROUND_ABOUT;
                 }
                 else if (HCM6th_AWSCSupport.IsCurrentIntersectionAllWayStop((CoreIntersection)aNode))
                 {
@@ -582,7 +582,7 @@ namespace SynchroStudio.Synchro
                                     break;
                                 }
 
-                                case HcmTypeCode.Roundabout:
+                                case HcmTypeCode.ROUND_ABOUT:
                                 {
                                     try
                                     {
@@ -625,7 +625,7 @@ namespace SynchroStudio.Synchro
                                     break;
                                 }
 
-                                case HcmTypeCode.Roundabout:
+                                case HcmTypeCode.ROUND_ABOUT:
                                 {
                                     try
                                     {
@@ -686,7 +686,7 @@ namespace SynchroStudio.Synchro
                                     break;
                                 }
 
-                                case HcmTypeCode.Roundabout:
+                                case HcmTypeCode.ROUND_ABOUT:
                                 {
                                     try
                                     {
@@ -735,7 +735,7 @@ namespace SynchroStudio.Synchro
                                     break;
                                 }
 
-                                case HcmTypeCode.Roundabout:
+                                case HcmTypeCode.ROUND_ABOUT:
                                 {
                                     try
                                     {
@@ -797,7 +797,7 @@ namespace SynchroStudio.Synchro
                                             break;
                                         }
 
-                                    case HcmTypeCode.Roundabout:
+                                    case HcmTypeCode.ROUND_ABOUT:
                                         {
                                             try
                                             {
@@ -846,7 +846,7 @@ namespace SynchroStudio.Synchro
                                             break;
                                         }
 
-                                    case HcmTypeCode.Roundabout:
+                                    case HcmTypeCode.ROUND_ABOUT:
                                         {
                                             try
                                             {

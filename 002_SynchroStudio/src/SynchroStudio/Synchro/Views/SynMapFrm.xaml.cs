@@ -239,7 +239,7 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
             SetNodeApproachProject(loc, lanes, (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject);
         }
             
-        SynMainFrmModel.frmSynchroMain.DoSetCurFormType(eChildWindow.cwViewMap);
+        SynMainFrmModel.frmSynchroMain.DoSetCurFormType(eChildWindow.cwMap);
         MapPanel1.SetLineStat(eLineStat.lsReady, SynMapFrmModel.ptZero);
         if ( MapPanel1.Invalid )
         {

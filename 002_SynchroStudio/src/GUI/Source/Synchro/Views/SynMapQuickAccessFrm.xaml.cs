@@ -73,7 +73,7 @@ namespace SynchroStudio.Synchro.Views
 
         protected override void FormPrepare()
         {
-            SynMainFrmModel.frmSynchroMain.DoSetCurFormType(eChildWindow.FormMap);
+            SynMainFrmModel.frmSynchroMain.DoSetCurFormType(eChildWindow.cwMap);
             SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
             UpdateUI();
             this.BtnEditSearch.Focus();

@@ -93,9 +93,9 @@ namespace SynchroStudio.Synchro.Views
                     }
                     if (lnSel != null)
                     {
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.eVolumeForm, hit.NodeId, hit.ApproachId);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwVolume, hit.NodeId, hit.ApproachId);
                         SynMainFrmModel.frmSynchroMain.DoSetCurrentCell(hit.ApproachId, (byte)app.FindMainDirection(), (int)lnSel, false);
-                        ((PropertyForm)SynMainFrmModel.frmSynchroMain.FChildForms[(int)eChildWindow.eVolumeForm]).SetActiveCellToCurrent(false);
+                        ((PropertyForm)SynMainFrmModel.frmSynchroMain.FChildForms[(int)eChildWindow.cwVolume]).SetActiveCellToCurrent(false);
                     }
                 }
                 
@@ -259,7 +259,7 @@ namespace SynchroStudio.Synchro.Views
       CoreApproach toApproach = fromNode.GetApproach(mSelectedApproachId);
       if (toApproach == null)
         return;
-      eChildWindow propertyType = eChildWindow.eNoForm;
+      eChildWindow propertyType = eChildWindow.cwNone;
       bool showRowZero = false;
       int currentAppId = mSelectedApproachId;
       int currentDirection = (int)fSel;
@@ -290,7 +290,7 @@ namespace SynchroStudio.Synchro.Views
           break;
         case eTextType.eIntPropsTitle:
           if (fromNode is CoreIntersection)
-            propertyType = eChildWindow.eVolumeForm;
+            propertyType = eChildWindow.cwVolume;
           break;
         case eTextType.eMainMvmtTitle:
           if (fromNode is CoreIntersection)
@@ -315,7 +315,7 @@ namespace SynchroStudio.Synchro.Views
                 
                 currentDirection = (int)toApproach.FindMainDirection();
                 currentRow = offset;
-                propertyType = eChildWindow.eVolumeForm;
+                propertyType = eChildWindow.cwVolume;
               }
             }
           }
@@ -459,25 +459,25 @@ namespace SynchroStudio.Synchro.Views
           if (fromNode is CoreSignal)
           {
             currentRow = 26;
-            propertyType = eChildWindow.eSignalTimingForm;
+            propertyType = eChildWindow.cwTiming;
           }
           break;
         case eTextType.eLinkMove:
           if (fromNode is CoreSignal)
           {
             currentRow = 27;
-            propertyType = eChildWindow.eSignalTimingForm;
+            propertyType = eChildWindow.cwTiming;
           }
           break;
         case eTextType.ttSplit:
           if (fromNode is CoreSignal)
           {
             currentRow = 28;
-            propertyType = eChildWindow.eSignalTimingForm;
+            propertyType = eChildWindow.cwTiming;
           }
           break;
       }
-      if (propertyType == eChildWindow.eNoForm)
+      if (propertyType == eChildWindow.cwNone)
         return;
       SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(propertyType, SelectedNodeID, mSelectedApproachId);
       if (!showRowZero)

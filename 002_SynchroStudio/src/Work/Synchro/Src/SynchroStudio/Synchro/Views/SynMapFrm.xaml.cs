@@ -92,7 +92,7 @@ namespace SynchroStudio.Synchro.Views
                 mapSel = eMapSel.msNone;
                 SelectedNodeID = 0;
                 imultiSels.Clear();
-                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.MAP, 0, 0, false, default(TFormView));
+                SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, false, default(TFormView));
             }
             if (((CoreNetwork)GetNet()).networkScenario.mNetworkChangedFlags * (new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_ACTIVE_SCENARIO)) != (tEmpty = new SetOf<NetworkChangeEnumsSetEnum>()))
             {
