@@ -421,6 +421,8 @@ namespace SynchroStudio.Common
             {
                 return locString;
             }
+            // the window's FormCreate (Loaded) has not run when it was never shown before
+            TileLst ??= new TStringList();
             if (TileLst != null)
             {
                 TileLst.Clear();
