@@ -9,6 +9,7 @@ using Synchro.TripGenerationData.Services.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.DataModels;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.DataModels.TIA.ITEModels;
@@ -31,6 +32,7 @@ namespace SynchroStudioTests.Tia
         private readonly SynchroProjectModel model = new SynchroProjectModel(Guid.NewGuid());
         private readonly TdmTIA tia;
         private readonly long devId;
+        private readonly SynNetwork net;
 
         public TripDistributionTests(LocalTripGenerationFixture aFixture)
         {
@@ -44,14 +46,14 @@ namespace SynchroStudioTests.Tia
             tia.DoAddOrigin(2, devId, 11, "East", 0);
             tia.DoAddDriveway(1, devId, 20, "Driveway 1", "NB");
             // The window's route map (DoBuildRouteMap): the movements of the network at signal 1.
-            tia.BuildPossibleMovements(SmallNetwork());
+            tia.BuildPossibleMovements(net = SmallNetwork(model));
         }
 
         public void Dispose() => model.Dispose();
 
-        private static CoreNetwork SmallNetwork()
+        private static SynNetwork SmallNetwork(SynchroProjectModel model)
         {
-            var net = new CoreNetwork(null);
+            var net = new SynNetwork(new CoreProject(model), false);
             int[,] nodes = { { 1, 0, 0 }, { 10, -1000, 0 }, { 11, 1000, 0 }, { 20, 0, -1000 } };
             for (int i = 0; i < nodes.GetLength(0); i++)
                 net.BuildNode(i == 0 ? eObjType.OT_SIGNAL : eObjType.OT_NODE, nodes[i, 0]).mCNodePoint = new PointInfo { x = nodes[i, 1], y = nodes[i, 2] };
@@ -131,6 +133,12 @@ namespace SynchroStudioTests.Tia
             // Node, approach, left, through, right.
             Assert.Equal(new[] { "1 2 37 0 37", "1 4 0 0 84", "1 6 42 0 0" },
                 Rows("SELECT NodeID, ApprID, LeftTIA, ThruTIA, RightTIA FROM TIATotalVolume ORDER BY ApprID").ConvertAll(r => string.Join(" ", r)));
+
+            // As the window closes (FormCloseQuery): the volumes go back to the network's lane groups.
+            net.SetFutureVolumes(true, false);
+            int Added(int appr, DirectionEnum move) => net.NetNode(1).mApproachs[appr].lngrps[(int)move].laneGroupScenario.iTIADevelopmentVolume;
+            Assert.Equal(new[] { 37, 37, 84, 42, 0 }, new[] { Added(2, DirectionEnum.LN_LEFT_TURN), Added(2, DirectionEnum.LN_RIGHT_TURN),
+                Added(4, DirectionEnum.LN_RIGHT_TURN), Added(6, DirectionEnum.LN_LEFT_TURN), Added(4, DirectionEnum.LN_THRU) });
         }
 
         // The window's pass-by grid: the entering pass-by trips go to the driveways by their share; an omitted one gets none.

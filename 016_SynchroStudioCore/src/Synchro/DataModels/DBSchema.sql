@@ -56,3 +56,7 @@ CREATE TABLE Unadjusted ([AlternativeID], [PhaseID], [TimeFrameID], [Entering], 
 CREATE TABLE TIAData_InternalCapture ([AlternativeID], [PhaseID], [TimeFrameID], [Entering], [Exiting], [Total], [DevID], [TIA_ID]);
 CREATE TABLE TotalVolume ([AlternativeID], [PhaseID], [TimeFrameID], [Entering], [Exiting], [Total], [DevID], [TIA_ID]);
 CREATE TABLE TimeFrame ([TIA_ID]);
+-- The TIA volumes of each approach, which SynTIAIntegrationDMUnit.GetDevelopmentVolumeFromDatabase reads (TDataModule2.qryGetTIAVolume).
+CREATE VIEW vw_TIAVolume AS SELECT [TIA_ID], [NodeID], [ApprID], IFNULL(SUM([UTurnTIA]), 0) AS [UTurnVol], IFNULL(SUM([L2TIA]), 0) AS [L2Vol],
+    IFNULL(SUM([LeftTIA]), 0) AS [LeftVol], IFNULL(SUM([ThruTIA]), 0) AS [ThruVol], IFNULL(SUM([RightTIA]), 0) AS [RightVol], IFNULL(SUM([R2TIA]), 0) AS [R2Vol]
+    FROM TIATotalVolume GROUP BY [TIA_ID], [NodeID], [ApprID];

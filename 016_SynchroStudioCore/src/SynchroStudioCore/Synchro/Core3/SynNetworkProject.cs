@@ -52,7 +52,8 @@ namespace SynchroStudioCore.Synchro
         }
 
         // The lane groups' growth factors follow the scenario's TIA growth rate over its future years (percent,
-        // compounded); with bForce also when the scenario sets no future years (back to 100%). bRecalc recalculates.
+        // compounded), and their development volumes are the ones the session's TIA adds (the TIA window's result,
+        // TIATotalVolume); with bForce also when the scenario sets no future years (back to 100%). bRecalc recalculates.
         public void SetFutureVolumes(bool bForce, bool bRecalc)
         {
             int years = networkScenario.FTIAFutureYears;
@@ -79,6 +80,11 @@ namespace SynchroStudioCore.Synchro
                         if (lg != null)
                         {
                             lg.laneGroupScenario.growthFactor = growth;
+                            // the volume that the session's TIA adds to the lane group (TIATotalVolume, vw_TIAVolume)
+                            if (Project?.ProjectModel?.DatabaseTIA != null)
+                            {
+                                lg.laneGroupScenario.iTIADevelopmentVolume = SynchroStudioCore.Synchro.DataModels.TIA.SynTIAIntegrationDMUnit.GetDevelopmentVolumeFromDatabase(lg);
+                            }
                         }
                     }
                 }
