@@ -103,7 +103,7 @@ namespace SynchroStudio.Synchro.Views
                 // check to see which position the focused Form is in
                 SetOf<eViewPosition> positionsFilled = new SetOf<eViewPosition>();
 
-                for (eViewPosition ePosition = eViewPosition.Center; ePosition <= eViewPosition.Left; ePosition++)
+                for (eViewPosition ePosition = eViewPosition.Center; ePosition <= eViewPosition.vpLeft; ePosition++)
                 {
                     if (MVVMOverlayController.IsFormOccupyingPosition(ePosition) && MVVMOverlayController.GetFormAtPosition(ePosition).IsKeyboardFocusWithin)
                     {
@@ -113,9 +113,9 @@ namespace SynchroStudio.Synchro.Views
 
                 if (positionsFilled != default(SetOf<eViewPosition>))
                 {
-                    if (positionsFilled.Contains(eViewPosition.Left))
+                    if (positionsFilled.Contains(eViewPosition.vpLeft))
                     {
-                        this.MVVMOverlayController.DoFormKeyDownAtPosition(eViewPosition.Left, e);
+                        this.MVVMOverlayController.DoFormKeyDownAtPosition(eViewPosition.vpLeft, e);
                     }
                     else
                     {
@@ -165,7 +165,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                 }
 
-                for (eViewPosition ePosition = eViewPosition.Center; ePosition <= eViewPosition.Left; ePosition++)
+                for (eViewPosition ePosition = eViewPosition.Center; ePosition <= eViewPosition.vpLeft; ePosition++)
                 {
                     if (MVVMOverlayController.IsFormOccupyingPosition(ePosition) && MVVMOverlayController.GetFormAtPosition(ePosition).IsKeyboardFocusWithin)
                     {

@@ -239,9 +239,9 @@ namespace SynchroStudio.Synchro.Views
 
         private void UpdateDrawerViews()
         {
-            if (MVVMOverlayController != null && MVVMOverlayController.IsFormOccupyingPosition(eViewPosition.RIGHT_DRAWER))
+            if (MVVMOverlayController != null && MVVMOverlayController.IsFormOccupyingPosition(eViewPosition.vpRight))
             {   
-                LayoutPanel formAtRightDrawer = MVVMOverlayController.GetFormAtPosition(eViewPosition.RIGHT_DRAWER);
+                LayoutPanel formAtRightDrawer = MVVMOverlayController.GetFormAtPosition(eViewPosition.vpRight);
 
                 if (((SynParentViewFormBase)formAtRightDrawer).OwnerForm == null)
                 {

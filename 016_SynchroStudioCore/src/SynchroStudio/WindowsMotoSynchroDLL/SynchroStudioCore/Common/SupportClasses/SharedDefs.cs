@@ -594,8 +594,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
     {
         vpLeft,
         vpRight,
-        // The main window's names: the left and right drawers; Center, before them, is where no drawer is.
-        Left = vpLeft, RIGHT_DRAWER = vpRight, Center = vpLeft - 1
+        // The main window's name of the place before the drawers (vpLeft, vpRight), where no drawer is.
+        Center = vpLeft - 1
     }
 
     public enum eYieldPoint : byte {
