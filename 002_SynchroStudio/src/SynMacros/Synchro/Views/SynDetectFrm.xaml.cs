@@ -271,7 +271,7 @@ namespace SynchroStudio.Synchro.Views
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.DetectorForm;
+            return eChildWindow.cwDetector;
         }
 
         public override void UpdateData()

@@ -283,7 +283,7 @@ namespace SynchroStudio.Synchro.Views
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.EPT_CLASSIC_LANE;
+            return eChildWindow.cwLane;
         }
 
         public override void UpdateData()

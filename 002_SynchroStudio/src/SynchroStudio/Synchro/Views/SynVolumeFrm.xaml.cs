@@ -118,7 +118,7 @@ namespace SynchroStudio.Synchro.Views
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.TSV;
+            return eChildWindow.cwVolume;
         }
 
         void Balance_Click(object sender, SynchroGridCellEventArgs e)

@@ -81,6 +81,11 @@ namespace SynchroStudio.Synchro.Views
         {
             mPropFormProject ??= SynchroDesktopSession.ProjectModel.CurrentProject as SynProject;
             UpdateData();
+            // as PropertyForm: a window the main window shows becomes its current window
+            if (OwnerForm == null && PropFormType() != eChildWindow.cwNone)
+            {
+                SynMainFrmModel.frmSynchroMain?.DoSetCurFormType(PropFormType());
+            }
         }
 
         public override void UpdateUI()

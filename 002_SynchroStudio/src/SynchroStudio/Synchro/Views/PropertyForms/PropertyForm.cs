@@ -108,6 +108,12 @@ namespace SynchroStudio.Synchro.Views
         {
             PropFormProject ??= SynchroDesktopSession.ProjectModel.CurrentProject as SynProject;
             UpdateData();
+            // a window the main window shows (not one inside another window) becomes its current window, as the
+            // node windows' FormPrepare tells it (DoOpenPropertyForm hides the others and points it at the node)
+            if (OwnerForm == null && PropFormType() != eChildWindow.cwNone)
+            {
+                SynMainFrmModel.frmSynchroMain?.DoSetCurFormType(PropFormType());
+            }
         }
 
         public override void UpdateUI()
