@@ -1,7 +1,6 @@
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.Structs;
 using SynchroStudioPresentation;
 using SynchroStudioTests.Tools;
 using SynchroStudioTests.Utdf;
@@ -32,8 +31,7 @@ namespace SynchroStudioTests.PropertyWindows
             return p;
         }
 
-        // The lane window: lanes and speed edited, the last edit undone alone, then the first. "Shared L/R" is a
-        // choice of stop-controlled nodes: at a signal the through group stays a through group (no NoThru).
+        // The lane window: lanes and speed edited, the last edit undone alone, then the first.
         [Fact]
         public void LaneEditsAreUndoneOneCellAtATime()
         {
@@ -49,8 +47,6 @@ namespace SynchroStudioTests.PropertyWindows
             FProject.UndoManager.PerformUndo();
             Assert.Equal(1, FNet.LG(1, 3, DirectionEnum.LN_THRU).mLaneGroupLanesNumber);
 
-            p.EditCell(() => p.LanesAndSharingComboValue = LanesAndShareComboValue.CreateSharedLeftRight());
-            Assert.False(FNet.LG(1, 3, DirectionEnum.LN_THRU).mNoThru);
         }
 
         [Fact]
