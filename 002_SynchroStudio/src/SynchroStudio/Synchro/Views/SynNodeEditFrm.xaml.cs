@@ -237,6 +237,7 @@ namespace SynchroStudio.Synchro.Views
                         {
                             if (!selectedNode.GetTimePlan().timePlanScenario.mTimePlanIsLocked)
                             {
+                                viewModel.Project.ActiveNetwork.CalcNatCycs(nodeId);   // the natural cycle as it is now
                                 ((SynTimePlan)selectedNode.GetTimePlan()).OptimizeSplits((int)selectedNode.GetTimePlan().timePlanScenario.mNaturalCycle);
                             }
                             else

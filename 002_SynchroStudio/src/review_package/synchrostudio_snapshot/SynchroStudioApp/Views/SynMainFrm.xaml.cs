@@ -505,6 +505,7 @@ namespace SynchroStudio.Synchro.Views
                return;
             }
 
+            LoadedProject.ActiveNetwork.CalcNatCycs(FFrameNodeId);   // the natural cycle of the signal as it is now
             ((SynTimePlan)node.GetTimePlan()).OptimizeSplits((int)node.GetTimePlan().timePlanScenario.mNaturalCycle);
          }
 
