@@ -10,15 +10,15 @@ namespace SynchroStudioCore.Synchro.Constants
         public static readonly eSigningRow[,] SigningRowLineups =
         {
             {
-                eSigningRow.rowLabel, eSigningRow.rowLane, eSigningRow.rowVolume, eSigningRow.Volume, eSigningRow.SignControl,
-                eSigningRow.MedianWidth, eSigningRow.TWLTLMedian, eSigningRow.Channelization, eSigningRow.CriticalGap,
-                eSigningRow.FollowupTime, eSigningRow.VolumeCapacity, eSigningRow.ControlDelay, eSigningRow.LevelOfService,
-                eSigningRow.Queue95, eSigningRow.ApproachDelay
+                eSigningRow.rowLabel, eSigningRow.rowLane, eSigningRow.rowVolume, eSigningRow.rowFutureVol, eSigningRow.rowSignControl,
+                eSigningRow.rowMedianWidth, eSigningRow.rowTWLTL, eSigningRow.rowChannel, eSigningRow.rowCritGap,
+                eSigningRow.rowFollowUp, eSigningRow.rowVolCap, eSigningRow.rowControlDelay, eSigningRow.rowLOS,
+                eSigningRow.rowQueue95, eSigningRow.rowAppDelay
             },
             {
-                eSigningRow.rowLabel, eSigningRow.rowLane, eSigningRow.rowVolume, eSigningRow.Volume, eSigningRow.SignControl,
-                eSigningRow.Channelization, eSigningRow.ExitLanes, eSigningRow.VolumeCapacity, eSigningRow.ControlDelay,
-                eSigningRow.LevelOfService, eSigningRow.Queue95, eSigningRow.ApproachDelay, eSigningRow.rowNone,
+                eSigningRow.rowLabel, eSigningRow.rowLane, eSigningRow.rowVolume, eSigningRow.rowFutureVol, eSigningRow.rowSignControl,
+                eSigningRow.rowChannel, eSigningRow.rowExitLanes, eSigningRow.rowVolCap, eSigningRow.rowControlDelay,
+                eSigningRow.rowLOS, eSigningRow.rowQueue95, eSigningRow.rowAppDelay, eSigningRow.rowNone,
                 eSigningRow.rowNone, eSigningRow.rowNone
             }
         };

@@ -327,7 +327,7 @@ namespace SynchroStudio.Synchro.Views
         private void SetNodeRows()
         {
             var r = new SynchroGridRow();
-            var rowType = eNodeRow.Undefined;
+            var rowType = eNodeRow.rowLabel;
 
             _bMetric = ((CoreNetwork)NodeFormViewModel.Project.ActiveNetwork).mIsMetric;
             foreach (var row in PropertyGrid.Rows)
@@ -342,11 +342,11 @@ namespace SynchroStudio.Synchro.Views
                 rowType = eNodeRow;
                 switch (rowType)
                 {
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Undefined:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowLabel:
                         //Row 0 border, not used
                         continue;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.NodeID:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowNode:
                         //Row 1 Node Id
                         r = new NumberSynchroGridRow()
                         {
@@ -359,7 +359,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ATMSId:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowATMSControllerID:
                         // Controller ID of signal
                         r = new NumberSynchroGridRow()
                         {
@@ -374,7 +374,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotSynSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ATMSImport:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowATMSImport:
                         //Row 3 ATMS Import
                         r = new ButtonSynchroGridRow()
                         {
@@ -386,7 +386,7 @@ namespace SynchroStudio.Synchro.Views
                         ((ButtonSynchroGridRow)r).Click += ATMSImportClick;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ATMSExport:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowATMSExport:
                         //Row 4 ATMS Export
                         r = new ButtonSynchroGridRow()
                         {
@@ -398,7 +398,7 @@ namespace SynchroStudio.Synchro.Views
                         ((ButtonSynchroGridRow)r).Click += ATMSExportClick;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Zone:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowZone:
                         //Row 5 Zone Type
                         r = new TextSynchroGridRow
                         {
@@ -409,7 +409,7 @@ namespace SynchroStudio.Synchro.Views
                         };
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.XCoord:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowX:
                         //Row 6 X Coordinate
                         if (_bMetric)
                         {
@@ -438,7 +438,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.YCoord:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowY:
                         //Row 7 Y Coordinate
                         if (_bMetric)
                         {
@@ -467,7 +467,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ZCoord:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowZ:
                         //Row 8 Z Coordinate
                         if (_bMetric)
                         {
@@ -496,7 +496,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ControlType:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowController:
                         //Row 9 Control Type
                         r = new ComboSynchroGridRow
                         {
@@ -510,7 +510,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableController;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Description:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowMemo:
                         // Row 10 Description
                         r = new MultilineSynchroGridRow()
                         {
@@ -522,7 +522,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.CycleText:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowCycle:
                         //Row 12 Cycle Length
                         r = new TextSynchroGridRow
                         {
@@ -533,7 +533,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableCycle;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Locked:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowLock:
                         //Row 13, Lock the timings
                         r = new CheckSynchroGridRow
                         {
@@ -544,7 +544,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableTimings;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.OptCycle:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowOptCycle:
                         //Row 14 Cycle Optimization
                         r = new ButtonSynchroGridRow
                         {
@@ -555,7 +555,7 @@ namespace SynchroStudio.Synchro.Views
                         ((ButtonSynchroGridRow)r).Click += OptCyclesClick;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.OptSplits:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowOptSplits:
                         //Row 15 Split Optimization
                         r = new ButtonSynchroGridRow
                         {
@@ -566,7 +566,7 @@ namespace SynchroStudio.Synchro.Views
                         ((ButtonSynchroGridRow)r).Click += OptSplitsClick;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ActCycle:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowActCycle:
                         //Row 16 Actuated Cycle
                         r = new DecimalSynchroGridRow
                         {
@@ -582,7 +582,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.NaturalCycle:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowNatCycle:
                         //Row 17 Natural Cycle
                         r = new DecimalSynchroGridRow
                         {
@@ -598,7 +598,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Vc:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowMaxVC:
                         //Row 18 V/C Ratio
                         r = new TextSynchroGridRow()
                         {
@@ -611,7 +611,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellValueValid += NodeValueValid;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Delay:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.RowIntDelay:
                         //Row 19 Delay
                         r = new TextSynchroGridRow()
                         {
@@ -625,7 +625,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellValueValid += NodeValueValid;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Los:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowIntLOS:
                         //Row 20 Level Of Service
                         r = new DecimalSynchroGridRow
                         {
@@ -641,7 +641,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableDelayAndLos;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Icu:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.RowICU:
                         r = new TextSynchroGridRow()
                         {
                             FieldName = "ICU",
@@ -654,7 +654,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellValueValid += NodeValueValid;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Icu_Los:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.RowICULOS:
                         //Row 22 ICU LOS
                         r = new TextSynchroGridRow()
                         {
@@ -667,7 +667,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotIntersection;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Offset:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowOffset:
                         //Row 23 Intersection Offset
                         r = new DecimalSynchroGridRow
                         {
@@ -681,7 +681,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfActuatedControl;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.RefTo:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowRefTo:
                         //Row 24 Referenced to
                         r = new ComboSynchroGridRow
                         {
@@ -695,7 +695,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfActuatedControl;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.RefPhase:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowRefPhase:
                         //Row 25 Reference phase
                         r = new ComboSynchroGridRow
                         {
@@ -709,7 +709,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfActuatedControl;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.CoordMode:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowCoordinationmode:
                         //Row 26 Coordination Mode
                         r = new ComboSynchroGridRow
                         {
@@ -723,7 +723,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNoCoordinationMode;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Master:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowMaster:
                         //Row 27 Master Intersection
                         r = new CheckSynchroGridRow
                         {
@@ -734,7 +734,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfActuatedControl;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Yield:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowYield:
                         //Row 28 Yield
                         r = new ComboSynchroGridRow
                         {
@@ -748,7 +748,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfActuatedControl;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Fdw:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowFlashDontWalk:
                         //Row 29 Flashing Don't Walk
                         r = new CheckSynchroGridRow
                         {
@@ -759,7 +759,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.StopInWalk:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowStopInWalk:
                         //Row 30 Stop In Walk
                         r = new CheckSynchroGridRow
                         {
@@ -770,7 +770,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.MandatoryStop:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowNoReactionDelayOnYellow:
                         //Row 31 Mandatory Stop
                         r = new CheckSynchroGridRow
                         {
@@ -781,7 +781,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ActCycle90:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowActCycle90:
                         //Row 32 Actuated 90th Cycle
                         r = new DecimalSynchroGridRow
                         {
@@ -797,7 +797,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ActCycle70:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowActCycle70:
                         //Row 33 Actuated 70th Cycle
                         r = new DecimalSynchroGridRow
                         {
@@ -813,7 +813,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ActCycle50:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowActCycle50:
                         //Row 34 Actuated 50th Cycle
                         r = new DecimalSynchroGridRow
                         {
@@ -829,7 +829,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ActCycle30:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowActCycle30:
                         //Row 35 Actuated 30th Cycle
                         r = new DecimalSynchroGridRow
                         {
@@ -845,7 +845,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.ActCycle10:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowActCycle10:
                         //Row 36 Actuated 10th Cycle
                         r = new DecimalSynchroGridRow
                         {
@@ -861,7 +861,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeNotCoreSignal;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.InRadius:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowInRadius:
                         //Row 37 Inside Radius
                         if (_bMetric)
                         {
@@ -890,7 +890,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.OutRadius:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowOutRadius:
                         //Row 38 Outside Radius
                         if (_bMetric)
                         {
@@ -919,7 +919,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.CircLanes:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowCircLanes:
                         //Row 39 Circle Lanes
                         r = new NumberSynchroGridRow
                         {
@@ -932,7 +932,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Speed:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowSpeed:
                         //Row 40 Circle Speed
                         if (_bMetric)
                         {
@@ -961,7 +961,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.InColor:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowColor:
                         //Row 41 Circle Color
                         r = new ColorSynchroGridRow()
                         {
@@ -972,7 +972,7 @@ namespace SynchroStudio.Synchro.Views
                         r.CellUpdateStyle += DisableIfNodeIsNull;
                         break;
 
-                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.Transparent:
+                    case SynchroStudioCore.Common.SupportClasses.eNodeRow.rowTransparent:
                         //Row 42 Transparent
                         r = new CheckSynchroGridRow
                         {
@@ -1221,7 +1221,7 @@ namespace SynchroStudio.Synchro.Views
 
         bool GetNodeRowByIndex(eNodeRow[] aRowSet, int aNodeRowIndex, out eNodeRow aFoundNodeRow)
         {
-            aFoundNodeRow = eNodeRow.Undefined;
+            aFoundNodeRow = eNodeRow.rowLabel;
             if (aNodeRowIndex >= 0 && aNodeRowIndex < aRowSet.Length)
             {
                 aFoundNodeRow = aRowSet[aNodeRowIndex];

@@ -186,7 +186,7 @@ public partial class SynSigningFrm : PropertyForm
         {
             switch (SynConstants.SigningRowLineups[currentOption, num])
             {
-                case eSigningRow.Volume:
+                case eSigningRow.rowFutureVol:
                     synchroGridRow = new NumberSynchroGridRow
                     {
                         FieldName = "FutureVolume",
@@ -199,7 +199,7 @@ public partial class SynSigningFrm : PropertyForm
                     };
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(base.DisableIfLaneGroupIsNull);
                     break;
-                case eSigningRow.SignControl:
+                case eSigningRow.rowSignControl:
                     synchroGridRow = new ComboSynchroGridRow
                     {
                         FieldName = "SignControl",
@@ -211,7 +211,7 @@ public partial class SynSigningFrm : PropertyForm
                     };
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableIfNodeNullOrNotPrimeDir);
                     break;
-                case eSigningRow.MedianWidth:
+                case eSigningRow.rowMedianWidth:
                     if (this.PropFormProject.ActiveNetwork.mIsMetric)
                     {
                         synchroGridRow = new OverridableSynchroGridRow
@@ -240,7 +240,7 @@ public partial class SynSigningFrm : PropertyForm
                     }
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableIfNodeNullOrNotPrimeDirCircle);
                     break;
-                case eSigningRow.TWLTLMedian:
+                case eSigningRow.rowTWLTL:
                     synchroGridRow = new CheckSynchroGridRow
                     {
                         FieldName = "TWLTL",
@@ -249,7 +249,7 @@ public partial class SynSigningFrm : PropertyForm
                     };
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableIfNodeNullOrNotPrimeDirCircle);
                     break;
-                case eSigningRow.Channelization:
+                case eSigningRow.rowChannel:
                     synchroGridRow = new ComboSynchroGridRow
                     {
                         FieldName = "Channelized",
@@ -261,7 +261,7 @@ public partial class SynSigningFrm : PropertyForm
                     };
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(base.DisableIfNotRightestDirection);
                     break;
-                case eSigningRow.CriticalGap:
+                case eSigningRow.rowCritGap:
                     synchroGridRow = new OverridableSynchroGridRow
                     {
                         FieldName = "CritGap",
@@ -274,7 +274,7 @@ public partial class SynSigningFrm : PropertyForm
                     };
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableTFTC);
                     break;
-                case eSigningRow.FollowupTime:
+                case eSigningRow.rowFollowUp:
                     synchroGridRow = new OverridableSynchroGridRow
                     {
                         FieldName = "FollowUp",
@@ -287,7 +287,7 @@ public partial class SynSigningFrm : PropertyForm
                     };
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableTFTC);
                     break;
-                case eSigningRow.VolumeCapacity:
+                case eSigningRow.rowVolCap:
                     synchroGridRow = new TextSynchroGridRow
                     {
                         FieldName = "VolCap",
@@ -299,7 +299,7 @@ public partial class SynSigningFrm : PropertyForm
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableVolCap);
                     synchroGridRow.CellValueValid += new SynchroGridValueValidEventHandler(this.ErrorTextValueValid);
                     break;
-                case eSigningRow.ControlDelay:
+                case eSigningRow.rowControlDelay:
                     synchroGridRow = new TextSynchroGridRow
                     {
                         FieldName = "ControlDelay",
@@ -311,7 +311,7 @@ public partial class SynSigningFrm : PropertyForm
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableDelayLOS);
                     synchroGridRow.CellValueValid += new SynchroGridValueValidEventHandler(this.ErrorTextValueValid);
                     break;
-                case eSigningRow.LevelOfService:
+                case eSigningRow.rowLOS:
                     synchroGridRow = new DecimalSynchroGridRow
                     {
                         FieldName = "LOS",
@@ -325,7 +325,7 @@ public partial class SynSigningFrm : PropertyForm
                     };
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableDelayLOS);
                     break;
-                case eSigningRow.Queue95:
+                case eSigningRow.rowQueue95:
                     synchroGridRow = new TextSynchroGridRow
                     {
                         FieldName = "Queue95",
@@ -337,7 +337,7 @@ public partial class SynSigningFrm : PropertyForm
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableQueue95);
                     synchroGridRow.CellValueValid += new SynchroGridValueValidEventHandler(this.ErrorTextValueValid);
                     break;
-                case eSigningRow.ApproachDelay:
+                case eSigningRow.rowAppDelay:
                     synchroGridRow = new TextSynchroGridRow
                     {
                         FieldName = "AppDelay",
@@ -349,7 +349,7 @@ public partial class SynSigningFrm : PropertyForm
                     synchroGridRow.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableAppDelay);
                     synchroGridRow.CellValueValid += new SynchroGridValueValidEventHandler(this.ErrorTextValueValid);
                     break;
-                case eSigningRow.ExitLanes:
+                case eSigningRow.rowExitLanes:
                     synchroGridRow = new NumberSynchroGridRow
                     {
                         FieldName = "ExitLanes",

@@ -238,7 +238,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 switch (SynConstants.RowLineups[RowIndex])
                 {
-                    case eTimingRow.ROW_FUTURE_VOLUME:
+                    case eTimingRow.rowFutureVol:
                         Row = new NumberSynchroGridRow
                         {
                             FieldName = "FutureVolume",
@@ -252,7 +252,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfLaneGroupIsNull;    
                         break;
-                    case eTimingRow.ROW_TURN_TYPE:
+                    case eTimingRow.rowTurnType:
                         Row = new ComboSynchroGridRow
                         {
                             FieldName = "TurnType",
@@ -265,7 +265,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNotSignalOrProhibTurn;
                         break;
-                    case eTimingRow.ROW_PROT_PHASE:
+                    case eTimingRow.rowPhase:
                         Row = new TextSynchroGridRow
                         {
                             FieldName = "ProtectedPhase",
@@ -279,7 +279,7 @@ namespace SynchroStudio.Synchro.Views
                         Row.CellValueValid += ProtPhaseValueValid;
                         
                         break;
-                    case eTimingRow.ROW_PERMIT_PHASE:
+                    case eTimingRow.rowPermPhase:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "PermittedPhase",
@@ -293,7 +293,7 @@ namespace SynchroStudio.Synchro.Views
                         Row.CellValueValid += PermPhaseValueValid;
                         
                         break;
-                    case eTimingRow.ROW_FLASH_YEL:
+                    case eTimingRow.rowAllowFlashYel:
                         Row = new CheckSynchroGridRow
                                   {
                                       FieldName = "AllowFlashYel",
@@ -304,7 +304,7 @@ namespace SynchroStudio.Synchro.Views
                         Row.CellUpdateStyle += DisableFlashYellow;
 
                         break;
-                    case eTimingRow.ROW_EXT_PHASE:
+                    case eTimingRow.rowExtendPhase:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "ExtendPhase",
@@ -317,7 +317,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellValueValid += ExtendSwitchPhaseValueValid;
                         break;
-                    case eTimingRow.ROW_SWITCH:
+                    case eTimingRow.rowSwitchPhase:
                         Row = new OverridableSynchroGridRow
                                   {
                                       FieldName = "SwitchPhase",
@@ -333,7 +333,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellValueValid += ExtendSwitchPhaseValueValid;
                         break;
-                    case eTimingRow.ROW_LEAD_ADD:
+                    case eTimingRow.rowLeading:
                         if (PropFormProject.ActiveNetwork.mIsMetric)
                         {
                             Row = new DecimalSynchroGridRow
@@ -359,7 +359,7 @@ namespace SynchroStudio.Synchro.Views
                         }
                         Row.CellUpdateStyle += DisableIfNotPhasableOrPedAppOrNoLanes;
                         break;
-                    case eTimingRow.ROW_LAG_ADD:
+                    case eTimingRow.rowTrailing:
                         if (PropFormProject.ActiveNetwork.mIsMetric)
                         {
                             Row = new DecimalSynchroGridRow
@@ -385,7 +385,7 @@ namespace SynchroStudio.Synchro.Views
                         }
                         Row.CellUpdateStyle += DisableIfNotPhasableOrPedAppOrNoLanes;
                         break;
-                    case eTimingRow.ROW_TOT_SPLIT:
+                    case eTimingRow.rowTotSplit:
                         Row = new DecimalSynchroGridRow
                                   {
                                       FieldName = "TotSplit",
@@ -402,7 +402,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellGetDefaultValue += GetDefaultSplit;
                         break;
-                    case eTimingRow.ROW_MIN_GREEN:
+                    case eTimingRow.rowMinGreen:
                         Row = new DecimalSynchroGridRow
                                   {
                                       FieldName = "MinGreen",
@@ -415,7 +415,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNoPrimePhase;
                         break;
-                    case eTimingRow.ROW_MIN_SPLIT:
+                    case eTimingRow.rowMinSplit:
                         Row = new DecimalSynchroGridRow
                                   {
                                       FieldName = "MinSplit",
@@ -433,7 +433,7 @@ namespace SynchroStudio.Synchro.Views
                         Row.CellGetDefaultValue += GetDefaultSplit;
 
                         break;
-                    case eTimingRow.ROW_YELLOW:
+                    case eTimingRow.rowYellow:
                         Row = new DecimalSynchroGridRow
                                   {
                                       FieldName = "Yellow",
@@ -446,7 +446,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNoPrimePhase;
                         break;
-                    case eTimingRow.ROW_ALL_RED:
+                    case eTimingRow.rowAllRed:
                         Row = new DecimalSynchroGridRow
                                   {
                                       FieldName = "AllRed",
@@ -459,7 +459,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNoPrimePhase;
                         break;
-                    case eTimingRow.ROW_LOST_TIME:
+                    case eTimingRow.rowLostAdjust:
                         Row = new DecimalSynchroGridRow
                                   {
                                       FieldName = "LostAdjust",
@@ -472,7 +472,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNotPhasableOrPedAppOrNoLanes;
                         break;
-                    case eTimingRow.ROW_LEAD:
+                    case eTimingRow.rowLeadLag:
                         Row = new CheckSynchroGridRow
                                   {
                                       FieldName = "LeadLag",
@@ -483,7 +483,7 @@ namespace SynchroStudio.Synchro.Views
                         Row.CellUpdateStyle += DisableIfNoSwap;
                         break;
 
-                    case eTimingRow.ROW_ALLOW_LEAD:
+                    case eTimingRow.rowAllowLeadLag:
                         Row = new CheckSynchroGridRow
                                   {
                                       FieldName = "AllowLeadLag",
@@ -494,7 +494,7 @@ namespace SynchroStudio.Synchro.Views
                         Row.CellUpdateStyle += DisableIfNoSwap;
 
                         break;
-                    case eTimingRow.ROW_RECALL:
+                    case eTimingRow.rowRecall:
                         Row = new ComboSynchroGridRow
                                   {
                                       FieldName = "RecallMode",
@@ -507,7 +507,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNoPrimePhase;
                         break;
-                    case eTimingRow.ROW_SPEED:
+                    case eTimingRow.rowSpeed:
                         if (PropFormProject.ActiveNetwork.mIsMetric)
                         {
                             Row = new DecimalSynchroGridRow
@@ -535,7 +535,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNotPrimeDirOrNotWayUnsig;
                         break;
-                    case eTimingRow.ROW_ACT_GR:
+                    case eTimingRow.rowActGr:
                         Row = new DecimalSynchroGridRow
                                   {
                                       FieldName = "ActGr",
@@ -550,7 +550,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNotPhasableOrPedAppOrNoLanes;
                         break;
-                    case eTimingRow.ROW_VC_RATIO:
+                    case eTimingRow.rowActGrCyc:
                         Row = new DecimalSynchroGridRow
                                   {
                                       FieldName = "ActGrCyc",
@@ -566,7 +566,7 @@ namespace SynchroStudio.Synchro.Views
                         Row.CellUpdateStyle += DisableIfNotPhasableOrPedAppOrNoLanes;
                         
                         break;
-                    case eTimingRow.ROW_ACT_VOL_CAP:
+                    case eTimingRow.rowActVolCap:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "ActVolCap",
@@ -580,7 +580,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellValueValid += ErrorTextValueValid;
                         break;
-                    case eTimingRow.ROW_PCTL_DELAY:
+                    case eTimingRow.rowPDelay:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "PDelay",
@@ -594,7 +594,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellValueValid += ErrorTextValueValid;
                         break;
-                    case eTimingRow.ROW_LOS:
+                    case eTimingRow.rowPLOS:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "PLOS",
@@ -606,7 +606,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisablePDelayPLos;
                         break;
-                    case eTimingRow.ROW_FUEL:
+                    case eTimingRow.rowFuel:
                         Row = new DecimalSynchroGridRow
                                   {
                                       FieldName = "Fuel",
@@ -621,7 +621,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNotPhasableOrPedAppOrNoLanes;
                         break;
-                    case eTimingRow.ROW_QUEUE_50_TH:
+                    case eTimingRow.rowQueue50:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "Queue50",
@@ -633,7 +633,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNotPhasableOrPedAppOrNoLanes;
                         break;
-                    case eTimingRow.ROW_QUEUE_95_TH:
+                    case eTimingRow.rowQueue95:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "Queue95",
@@ -647,7 +647,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellValueValid += ErrorTextValueValid;
                         break;
-                    case eTimingRow.ROW_BLOCK_TIME:
+                    case eTimingRow.rowBlockDelay:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "BlockDelay",
@@ -661,7 +661,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellValueValid += ErrorTextValueValid;
                         break;
-                    case eTimingRow.ROW_TOT_DEL:
+                    case eTimingRow.rowTotalDelay:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "TotalDelay",
@@ -675,7 +675,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellValueValid += ErrorTextValueValid;
                         break;
-                    case eTimingRow.ROW_STOPS:
+                    case eTimingRow.rowStop:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "Stop",
@@ -689,7 +689,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellValueValid += ErrorTextValueValid;
                         break;
-                    case eTimingRow.ROW_DILEMMA:
+                    case eTimingRow.rowDilemma:
 
                         Row = new DecimalSynchroGridRow
                                   {
@@ -705,7 +705,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellUpdateStyle += DisableIfNotPhasableOrPedAppOrNoLanes;
                         break;
-                    case eTimingRow.ROW_APP_DELAY:
+                    case eTimingRow.rowAppDelay:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "AppDelay",
@@ -719,7 +719,7 @@ namespace SynchroStudio.Synchro.Views
 
                         Row.CellValueValid += ErrorTextValueValid;
                         break;
-                    case eTimingRow.ROW_APP_LOS:
+                    case eTimingRow.rowAppLOS:
                         Row = new TextSynchroGridRow
                                   {
                                       FieldName = "AppLOS",

@@ -49,17 +49,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // mw-map (issue 14): rows the map window's node info button looks up (not in these row sets: values of their own)
         HighVolumeVeh = 100, PedBikeVol = 101, Splits = 102, VolBal = 103, ReferenceLines = 104, MinimumGreen = 105,
         LeftPermission = 106, OtherPermission = 107,
-        // The node window's names (SynNodeEditFrm; row 0, the label row, is its border) and the row sets' controller row.
-        Undefined = rowLabel, NodeID = rowNode, ATMSId = rowATMSControllerID, ATMSImport = rowATMSImport,
-        ATMSExport = rowATMSExport, Zone = rowZone, XCoord = rowX, YCoord = rowY, ZCoord = rowZ, ControlType = rowController,
-        Description = rowMemo, CycleText = rowCycle, Locked = rowLock, OptCycle = rowOptCycle, OptSplits = rowOptSplits,
-        ActCycle = rowActCycle, NaturalCycle = rowNatCycle, Vc = rowMaxVC, Delay = RowIntDelay, Los = rowIntLOS, Icu = RowICU,
-        Icu_Los = RowICULOS, Offset = rowOffset, RefTo = rowRefTo, RefPhase = rowRefPhase, CoordMode = rowCoordinationmode,
-        Master = rowMaster, Yield = rowYield, Fdw = rowFlashDontWalk, StopInWalk = rowStopInWalk,
-        MandatoryStop = rowNoReactionDelayOnYellow, ActCycle90 = rowActCycle90, ActCycle70 = rowActCycle70,
-        ActCycle50 = rowActCycle50, ActCycle30 = rowActCycle30, ActCycle10 = rowActCycle10, InRadius = rowInRadius,
-        OutRadius = rowOutRadius, CircLanes = rowCircLanes, Speed = rowSpeed, InColor = rowColor, Transparent = rowTransparent,
-        CONTROLLER_NODE_ROW = rowController
     };
     #endregion
 
@@ -265,11 +254,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowCritGap,
         rowFollowUp,
         rowNone,
-        // The signing window's names of its rows (mw-props).
-        Volume = rowFutureVol, SignControl = rowSignControl, MedianWidth = rowMedianWidth, TWLTLMedian = rowTWLTL,
-        Channelization = rowChannel, CriticalGap = rowCritGap, FollowupTime = rowFollowUp, VolumeCapacity = rowVolCap,
-        ControlDelay = rowControlDelay, LevelOfService = rowLOS, Queue95 = rowQueue95, ApproachDelay = rowAppDelay,
-        ExitLanes = rowExitLanes
     };
     #endregion
     public enum eSplitMode {
@@ -443,15 +427,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowStop,
         rowFuel,
         rowDilemma,
-        // mw-prop2 (issue 18): the timing window's names of its rows
-        ROW_FUTURE_VOLUME = rowFutureVol, ROW_TURN_TYPE = rowTurnType, ROW_PROT_PHASE = rowPhase, ROW_PERMIT_PHASE = rowPermPhase,
-        ROW_FLASH_YEL = rowAllowFlashYel, ROW_EXT_PHASE = rowExtendPhase, ROW_SWITCH = rowSwitchPhase, ROW_LEAD_ADD = rowLeading,
-        ROW_LAG_ADD = rowTrailing, ROW_TOT_SPLIT = rowTotSplit, ROW_MIN_GREEN = rowMinGreen, ROW_MIN_SPLIT = rowMinSplit,
-        ROW_YELLOW = rowYellow, ROW_ALL_RED = rowAllRed, ROW_LOST_TIME = rowLostAdjust, ROW_LEAD = rowLeadLag,
-        ROW_ALLOW_LEAD = rowAllowLeadLag, ROW_RECALL = rowRecall, ROW_SPEED = rowSpeed, ROW_ACT_GR = rowActGr, ROW_VC_RATIO = rowActGrCyc,
-        ROW_ACT_VOL_CAP = rowActVolCap, ROW_PCTL_DELAY = rowPDelay, ROW_BLOCK_TIME = rowBlockDelay, ROW_TOT_DEL = rowTotalDelay,
-        ROW_LOS = rowPLOS, ROW_APP_DELAY = rowAppDelay, ROW_APP_LOS = rowAppLOS, ROW_QUEUE_50_TH = rowQueue50,
-        ROW_QUEUE_95_TH = rowQueue95, ROW_STOPS = rowStop, ROW_FUEL = rowFuel, ROW_DILEMMA = rowDilemma
     };
     #endregion
 
