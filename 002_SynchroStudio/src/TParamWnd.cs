@@ -406,7 +406,7 @@ namespace SynchroStudio.SimTraffic.Views
             String xx = fn;
             switch (volStyle)
             {
-                case TVolumeStyle.TMC:
+                case TVolumeStyle.vsTMC:
                     {
                         SetOf<TSelectDirOpt> Options = new SetOf<TSelectDirOpt>();
                         Options.Add(TSelectDirOpt.sdPerformCreate);

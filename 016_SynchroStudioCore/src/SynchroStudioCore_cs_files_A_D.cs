@@ -219,9 +219,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         DIR_READ_UTDF_PHASE,
         NODE_CHANGE_PED,
         NODE_CHANGE_BICYCLE,
-        NODE_DATA_IS_CHANGED,
-        // mw-tools (issue 20): the time-cluster window's colour of a signal is a change of the map's view
-        SignalColors = dirMapView
+        NODE_DATA_IS_CHANGED
     }
 
     public enum CompressionType {
@@ -248,9 +246,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Volumes = 2,
         NetSettings = 4,
         Geometry = 8,
-        // mw-tools (issue 20): the scenario manager's names: no data chosen, and the network settings
-        None = 0,
-        NetworkSettings = NetSettings
+        // mw-tools (issue 20): the scenario manager's "no data chosen"
+        None = 0
     }
     public enum DBFFieldType {
         FTString, FTInteger,

@@ -24,8 +24,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // The main window's names of the network changes it reacts to.
         Grouping = NET_CHANGED_MAP_SETTINGS, changed_RedundantNodes = NET_CHANGED_DELETED_NODE,
         changed_AlteredNetwork = NET_CHANGED_NEW_OR_OLD, reset_signalgroups = NET_CHANGED_SCENARIO_HEADER,
-        // mw-tools (issue 20): the data access window's layout read adds and moves nodes
-        _nceNodeType = NET_CHANGED_NEW_OR_OLD
     }
 }
 

@@ -226,9 +226,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         sdAllowCreate = 0,
         sdPerformCreate = 1,
         sdPrompt = 2,
-        // mw-tools (issue 20): the data access window's folder choice: the new-folder button (the same as allowing a
-        // folder to be made), and whether the folder is written or read
-        NewFolderOption = sdAllowCreate, ForWrite = 3, ForRead = 4
+        // mw-tools (issue 20): the data access window's choice of whether the folder is written or read
+        ForWrite = 3, ForRead = 4
     }
     public enum TSupportedExportType : int
     {
@@ -355,9 +354,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         vsCSV = 0, // "Volume (CSV)" Original Synchro CSV file
         vsByDateCSV = 1, // "Volume (ByDate)".csv file
-        vsTMC = 2, // "Volume (TMS)" Traffic Monitoring System .CSV file
-        // mw-tools (issue 20): the data access window's names of the same three styles
-        CSV_NODE = vsCSV, CSV_DATE = vsByDateCSV, TMC = vsTMC
+        vsTMC = 2 // "Volume (TMS)" Traffic Monitoring System .CSV file
     }
     public enum TempScale : int
     {
@@ -986,9 +983,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         grpByRec = 4,
         grpByPlan = 5,
         grpByDuration = 6, // hhmm format
-        // mw-tools (issue 20): the data access window writes turning movement counts by intersection (its
-        // SynchroStudioPresentation copy groups them by eGroupBy.Int)
-        tmc = grpByInt
     }
     public enum eHCM6thRow : int
     {

@@ -254,7 +254,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                 }
 
-                GetNet().AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum._nceNodeType));
+                GetNet().AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD));
                 GetNet().EndTrans();
                 if (n1 > 0)
                     Panel1.Content = ("Read Layout, " + GrapHelpUnitUnit.dStr(n1) + " Records Read.");
@@ -601,7 +601,7 @@ namespace SynchroStudio.Synchro.Views
                 for (int n = 1; n <= GrapHelpUnitUnit.MAX_NODE_ID; n++) TxFile.VolDat[n] = null;
                 fn = VolumeFileRd.Content.ToString();
                 GetNet().BeginTrans(true);
-                if (volStyle == TVolumeStyle.TMC)
+                if (volStyle == TVolumeStyle.vsTMC)
                 {
                     somethingWasRead = true;
                     TxFile.ReadData(fn, 0);
@@ -622,7 +622,7 @@ namespace SynchroStudio.Synchro.Views
                             somethingWasRead = true;
                             int nodeNum = 0;
                             long dayDateAsTicks = 0;
-                            if (volStyle == TVolumeStyle.CSV_DATE)
+                            if (volStyle == TVolumeStyle.vsByDateCSV)
                             {
                                 dayDateAsTicks = TextDataUnitUnit.GetDateTicksFromFileName(Path.GetFileName(folderFile));
                                 if (dayDateAsTicks < 0) include = false;
@@ -636,7 +636,7 @@ namespace SynchroStudio.Synchro.Views
                                         include = false;
                                 }
                             }
-                            else if (volStyle == TVolumeStyle.CSV_NODE)
+                            else if (volStyle == TVolumeStyle.vsCSV)
                             {
                                 nodeNum = TextDataUnitUnit.IntFromFileName(Path.GetFileName(folderFile));
                                 if (!TxFile.mNodeIsSelected[nodeNum]) include = false;
@@ -743,7 +743,7 @@ namespace SynchroStudio.Synchro.Views
                 filt.duration = 60;
                 TxFile.SetFilter(filt);
                 string fn = VolWrFileLbl.Content.ToString();
-                TxFile.WriteData(fn, 0, new(eGroupBy.tmc));
+                TxFile.WriteData(fn, 0, new(eGroupBy.grpByInt));
                 n = TxFile.recsDone;
                 TxFile.Dispose();
             }
@@ -763,10 +763,10 @@ namespace SynchroStudio.Synchro.Views
         public void wrVolClickClick(object Sender, RoutedEventArgs e)
         {
             string fn = VolWrFileLbl.Content.ToString();
-            if (SelectVolumeFile(ref fn, TVolumeStyle.TMC))
+            if (SelectVolumeFile(ref fn, TVolumeStyle.vsTMC))
             {
                 ISimSettings Ini = GetNet().project.CreateNetIniFileObject();
-                SynDataCoreModel.VolumeSaveDataFilename(Ini, SynDataListFrmUnit.DataSect, TVolumeStyle.TMC, fn);
+                SynDataCoreModel.VolumeSaveDataFilename(Ini, SynDataListFrmUnit.DataSect, TVolumeStyle.vsTMC, fn);
                 Ini.Dispose();
                 refreshCtls(null);
             }
@@ -1023,8 +1023,8 @@ namespace SynchroStudio.Synchro.Views
                 long datatIcks;
                 switch (volStyle)
                 {
-                    case TVolumeStyle.CSV_NODE:
-                    case TVolumeStyle.CSV_DATE:
+                    case TVolumeStyle.vsCSV:
+                    case TVolumeStyle.vsByDateCSV:
                         bScanMulti = true;
                         try
                         {
@@ -1045,7 +1045,7 @@ namespace SynchroStudio.Synchro.Views
                             {
                                 startupScan();
                                 scanPage = (TabbedNotebook1.SelectedItem as TabItem);
-                                if (volStyle == TVolumeStyle.CSV_DATE)
+                                if (volStyle == TVolumeStyle.vsByDateCSV)
                                 {
                                     datatIcks = TextDataUnitUnit.GetDateTicksFromFileName(
                                         Path.GetFileName(searchHandle.Current));
@@ -1148,7 +1148,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 var (directory, dir2) = FileOperationsUnit.SplitPath(Directory);
                 FolderBrowserDialog1.SelectedPath = directory;
-                if (Options.Contains(TSelectDirOpt.NewFolderOption))
+                if (Options.Contains(TSelectDirOpt.sdAllowCreate))
                     FolderBrowserDialog1.ShowNewFolderButton = true;
                 else FolderBrowserDialog1.ShowNewFolderButton = false;
                 result = FolderBrowserDialog1.ShowDialog().GetValueOrDefault();
@@ -1157,7 +1157,7 @@ namespace SynchroStudio.Synchro.Views
             catch (Exception e)
             {
                 FolderBrowserDialog1.SelectedPath = dir;
-                if (Options.Contains(TSelectDirOpt.NewFolderOption))
+                if (Options.Contains(TSelectDirOpt.sdAllowCreate))
                     FolderBrowserDialog1.ShowNewFolderButton = true;
                 else FolderBrowserDialog1.ShowNewFolderButton = false;
                 result = FolderBrowserDialog1.ShowDialog().GetValueOrDefault();
@@ -1177,8 +1177,8 @@ namespace SynchroStudio.Synchro.Views
             SetOf<TSelectDirOpt> Options;
             switch (volStyle)
             {
-                case TVolumeStyle.CSV_NODE:
-                    Options = new SetOf<TSelectDirOpt>(TSelectDirOpt.NewFolderOption,
+                case TVolumeStyle.vsCSV:
+                    Options = new SetOf<TSelectDirOpt>(TSelectDirOpt.sdAllowCreate,
                         TSelectDirOpt.ForWrite, TSelectDirOpt.ForRead);
                     result = SelectDirectoryEx(ref dir, ref initialFolder, Options);
                     fn = dir;
@@ -1186,8 +1186,8 @@ namespace SynchroStudio.Synchro.Views
                         fn = fn + "\\";
                     fn = fn + "TMC*.VOL";
                     break;
-                case TVolumeStyle.CSV_DATE:
-                    Options = new SetOf<TSelectDirOpt>(TSelectDirOpt.NewFolderOption,
+                case TVolumeStyle.vsByDateCSV:
+                    Options = new SetOf<TSelectDirOpt>(TSelectDirOpt.sdAllowCreate,
                         TSelectDirOpt.ForWrite, TSelectDirOpt.ForRead);
                     result = SelectDirectoryEx(ref dir, ref initialFolder, Options);
                     fn = dir;
@@ -1195,7 +1195,7 @@ namespace SynchroStudio.Synchro.Views
                         fn = fn + "\\";
                     fn = fn + "V*.CSV";
                     break;
-                case TVolumeStyle.TMC:
+                case TVolumeStyle.vsTMC:
                     var OpenDialog = new Microsoft.Win32.OpenFileDialog();
                     OpenDialog.Title = "Select File for Volume Data";
                     OpenDialog.FileName = fn;
@@ -1390,7 +1390,7 @@ namespace SynchroStudio.Synchro.Views
                         string fileName = Path.GetFileName(searchHandle.Current);
                         if (dataFile.OpenRead(scanPath + fileName))
                         {
-                            if (volStyle == TVolumeStyle.CSV_DATE)
+                            if (volStyle == TVolumeStyle.vsByDateCSV)
                             {
                                 dt = TextDataUnitUnit.GetDateTicksFromFileName(fileName);
                                 if (dt >= 0)

@@ -325,7 +325,7 @@ namespace SynchroStudio.Synchro.Views
                             nd.SaveForUndo();
                             nd.reprColor = SynTimeClusterFrmUnit.pastels[j];
                             SetOf<ChangeEnumsSetEnum> changes = default(SetOf<ChangeEnumsSetEnum>);
-                            changes.Add(ChangeEnumsSetEnum.SignalColors);
+                            changes.Add(ChangeEnumsSetEnum.dirMapView);
                             nd.AddToNodeCurrentChanges(changes);
                             this.net.EndTrans();
                             break;
@@ -423,13 +423,13 @@ namespace SynchroStudio.Synchro.Views
 
             newColor = nd.reprColor.ToWindowsMediaColor();
             this.colsel = new SynColorSelFrm();
-            if (this.colsel.Show2(ref newColor, TGridOrdering.goAutomeasure, pt))
+            if (this.colsel.Show2(ref newColor, TGridOrdering.go13x24, pt))
             {
                 this.net.BeginTrans(true);
                 nd.SaveForUndo();
                 nd.reprColor = new SynchroColor(newColor.A, newColor.R, newColor.G, newColor.B);
                 SetOf<ChangeEnumsSetEnum> changes = default(SetOf<ChangeEnumsSetEnum>);
-                changes.Add(ChangeEnumsSetEnum.SignalColors);
+                changes.Add(ChangeEnumsSetEnum.dirMapView);
                 nd.AddToNodeCurrentChanges(changes);
                 this.net.EndTrans();
                 this.PaintTimingClusterMap();
@@ -600,7 +600,7 @@ namespace SynchroStudio.Synchro.Views
                 this.net.EndTrans();
                 if (this.jumpNode > 0)
                 {
-                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), this.jumpNode, 0, false, TFormView.fvFirstForm);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), this.jumpNode, 0, false, TFormView.fvUseCurrent);
                 }
             }
             Close();

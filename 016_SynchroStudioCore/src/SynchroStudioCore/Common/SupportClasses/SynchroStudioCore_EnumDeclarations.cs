@@ -937,10 +937,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
         fvSpaceTimeOptions = fvUseCurrent, FORM_VIEW_SYNCHRO_MODEL = fvUseCurrent,
         ViewNormal = fvSidePanel, isBasicView = fvSidePanel, isExtended = fvSidePanel, fv1A = fvSidePanel,
-        ViewFull = fvFullScreen, isFullScreen = fvFullScreen,
-        // mw-tools (issue 20): the partition dialog opens the intersection diagram, the time-cluster window the
-        // node's first form, in the current view
-        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent
+        ViewFull = fvFullScreen, isFullScreen = fvFullScreen
     }
 
     [Flags]
@@ -1007,9 +1004,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         go8x2 = 0,
         go8x6 = 1,
         go13x24 = 2,
-        go25x48 = 3,
-        // mw-tools (issue 20): the time-cluster window's colour grid (its older copy, SynchroStudio/Synchro/SynTimeClusterFrm.cs, asks go13x24)
-        goAutomeasure = go13x24
+        go25x48 = 3
     }
 
     [Flags]

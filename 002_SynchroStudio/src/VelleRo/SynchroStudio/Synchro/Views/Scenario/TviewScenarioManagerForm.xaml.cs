@@ -118,7 +118,7 @@ namespace SynchroStudio.Synchro.Views.Scenario
 
             if (copyOverlay.CopyNetworkSettings)
             {
-                copyOptions |= CopyScenarioDataOption.NetworkSettings;
+                copyOptions |= CopyScenarioDataOption.NetSettings;
             }
 
             if (copyOverlay.CopyGeometry)
