@@ -440,15 +440,15 @@ public partial class SynSigningFrm : PropertyForm
             SynUnsignalCalcHelper.PerformHCMCalc((CoreUnsig)coreNode);
             switch (((CoreUnsig)coreNode).UNS_IntType)
             {
-                case eUnsigType.TooManyLegs:
+                case eUnsigType.uTooMany:
                     SynMainFrmModel.frmSynchroMain.SetStatus("Too many legs for unsignalized analysis.", ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red));
                     this.PropFormError = true;
                     break;
-                case eUnsigType.BadSignControl:
+                case eUnsigType.uInvalidSign:
                     SynMainFrmModel.frmSynchroMain.SetStatus("Invalid sign control for unsignalized analysis.", ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red));
                     this.PropFormError = true;
                     break;
-                case eUnsigType.TooManyLanes:
+                case eUnsigType.uTooManyLanes:
                     SynMainFrmModel.frmSynchroMain.SetStatus("Too many lanes for unsignalized analysis.", ColorExtensions.ColorToInt(System.Windows.Media.Colors.Red));
                     this.PropFormError = true;
                     break;

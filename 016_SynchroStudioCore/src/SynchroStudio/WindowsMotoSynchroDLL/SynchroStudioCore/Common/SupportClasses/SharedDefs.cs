@@ -458,9 +458,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // The main window's names: the HCM buttons turn away the stops the analysis cannot take (too many legs, invalid
         // signs; a valid two-way stop opens the TWSC window), and open the AWSC window for the all-way stop.
         uiSideStreetStop = uTooMany, uiTWSC = uInvalidSign, uiAWSC = uAllWay, Side_Street_Stop = uTooMany, TWSC = uInvalidSign,
-        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay,
-        // The signing window's names of the stops the analysis turns away (mw-props).
-        TooManyLegs = uTooMany, BadSignControl = uInvalidSign, TooManyLanes = uTooManyLanes
+        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay
     }
     #endregion
 
