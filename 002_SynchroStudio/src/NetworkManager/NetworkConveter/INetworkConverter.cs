@@ -1,4 +1,4 @@
-using SynchroStudio.Models.V12.Core;
+using SynchroStudioCore.Models.V12.Core;
 
 namespace NetworkConverter
 {
