@@ -78,7 +78,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             children = new JArray();
             for (SIM_ChangeLaneDistanceType c = (SIM_ChangeLaneDistanceType)vApproach.mLaneChangeDists.GetLowerBound(0); (Int32)c <= vApproach.mLaneChangeDists.GetUpperBound(0); c++)
             {
-                children.Add(vApproach.mLaneChangeDists[(Int32)c]);
+                children.Add(vApproach.mLaneChangeDists[(Int32)c].mDataAndFlag);
             }
 
             aJSONObject.Add("mLaneChangeDists",children);
@@ -97,7 +97,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             children = new JArray();
             for (SIM_StorageType s = (SIM_StorageType) vApproach.mHCM2010BaySegmentLength.GetLowerBound(0); (Int32) s <= vApproach.mHCM2010BaySegmentLength.GetUpperBound(0); s++)
             {
-                children.Add(vApproach.mHCM2010BaySegmentLength[(Int32)s]);
+                children.Add(vApproach.mHCM2010BaySegmentLength[(Int32)s].mDataAndFlag);
             }
 
             aJSONObject.Add("mHCM2010BaySegmentLength",children);
@@ -106,7 +106,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             children = new JArray();
             for (SIM_StorageType s = (SIM_StorageType) vApproach.mHCM6thBaySegmentLength.GetLowerBound(0); (Int32) s <= vApproach.mHCM6thBaySegmentLength.GetUpperBound(0); s++)
             {
-                children.Add(vApproach.mHCM6thBaySegmentLength[(Int32)s]);
+                children.Add(vApproach.mHCM6thBaySegmentLength[(Int32)s].mDataAndFlag);
             }
 
             aJSONObject.Add("mHCM6thBaySegmentLength",children);

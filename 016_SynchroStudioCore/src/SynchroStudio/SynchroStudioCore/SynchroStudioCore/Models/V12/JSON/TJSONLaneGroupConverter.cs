@@ -46,8 +46,8 @@ namespace SynchroStudioCore.Models.V12.JSON
             aJSONObject.Add("mLaneUtilFactorOv", new JValue(vLaneGroup.mLaneUtilFactorOv));
             aJSONObject.Add("mFfRT1000", new JValue(vLaneGroup.mFfRT1000));
             aJSONObject.Add("FFRT1000Perm", new JValue(vLaneGroup.FFRT1000Perm));
-            aJSONObject.Add("mSatFlowRateProt", new JValue(vLaneGroup.laneGroupScenario.FSatFlowRateProt));
-            aJSONObject.Add("mSatFlowRatePerm", new JValue(vLaneGroup.laneGroupScenario.FSatFlowRatePerm));
+            aJSONObject.Add("mSatFlowRateProt", new JValue(vLaneGroup.laneGroupScenario.FSatFlowRateProt.mDataAndFlag));
+            aJSONObject.Add("mSatFlowRatePerm", new JValue(vLaneGroup.laneGroupScenario.FSatFlowRatePerm.mDataAndFlag));
             aJSONObject.Add("mSatFlowRateRTOR", new JValue(vLaneGroup.mSatFlowRateRTOR));
             aJSONObject.Add("mFheadwayFact", new JValue(vLaneGroup.mFheadwayFact));
             aJSONObject.Add("scenarios.Selected().mLGTotalVolume", new JValue(vLaneGroup.laneGroupScenario.mLGTotalVolume));
@@ -55,20 +55,20 @@ namespace SynchroStudioCore.Models.V12.JSON
             aJSONObject.Add("cOldRightChannel", new JValue(vLaneGroup.cOldRightChannel));
             aJSONObject.Add("FRPB", new JValue(vLaneGroup.FRPB));
             aJSONObject.Add("FLPB", new JValue(vLaneGroup.FLPB));
-            aJSONObject.Add("scenarios.Selected().FTC", new JValue(vLaneGroup.laneGroupScenario.FTC));
-            aJSONObject.Add("scenarios.Selected().FTF", new JValue(vLaneGroup.laneGroupScenario.FTF));
+            aJSONObject.Add("scenarios.Selected().FTC", new JValue(vLaneGroup.laneGroupScenario.FTC.mDataAndFlag));
+            aJSONObject.Add("scenarios.Selected().FTF", new JValue(vLaneGroup.laneGroupScenario.FTF.mDataAndFlag));
             aJSONObject.Add("blockDelay", new JValue(vLaneGroup.blockDelay));
             aJSONObject.Add("mLaneGroupAlignment", new JValue(vLaneGroup.mLaneGroupAlignment));
             aJSONObject.Add("mEnterBlockedIntersection", new JValue(vLaneGroup.mEnterBlockedIntersection));
-            aJSONObject.Add("FPercShared", new JValue(vLaneGroup.laneGroupScenario.FPercShared));
+            aJSONObject.Add("FPercShared", new JValue(vLaneGroup.laneGroupScenario.FPercShared.mDataAndFlag));
             aJSONObject.Add("mDetectsNumber", new JValue(vLaneGroup.mDetectsNumber));
             aJSONObject.Add("DetectTemplate", new JValue(vLaneGroup.DetectTemplate));
             aJSONObject.Add("scenarios.Selected().mLostTimeAdjust", new JValue(vLaneGroup.laneGroupScenario.mLostTimeAdjust));
             aJSONObject.Add("mIsFlashingYellowArrow", new JValue(vLaneGroup.mIsFlashingYellowArrow));
             aJSONObject.Add("scenarios.Selected().mInitialQueue", new JValue(vLaneGroup.laneGroupScenario.mInitialQueue));
             aJSONObject.Add("scenarios.Selected().mHCMPlatoonRatioDiff", new JValue(vLaneGroup.laneGroupScenario.mHCMPlatoonRatioDiff));
-            aJSONObject.Add("scenarios.Selected().mHCM2010RTORVolume", new JValue(vLaneGroup.laneGroupScenario.mHCM2010RTORVolume));
-            aJSONObject.Add("scenarios.Selected().mHCM2010BlockageTimeOrPlatoonRatio", new JValue(vLaneGroup.laneGroupScenario.mHCM2010BlockageTimeOrPlatoonRatio));
+            aJSONObject.Add("scenarios.Selected().mHCM2010RTORVolume", new JValue(vLaneGroup.laneGroupScenario.mHCM2010RTORVolume.mDataAndFlag));
+            aJSONObject.Add("scenarios.Selected().mHCM2010BlockageTimeOrPlatoonRatio", new JValue(vLaneGroup.laneGroupScenario.mHCM2010BlockageTimeOrPlatoonRatio.mDataAndFlag));
             aJSONObject.Add("scenarios.Selected().mHCM2010FlagDidUserChangeValue", new JValue(vLaneGroup.laneGroupScenario.mHCM2010FlagDidUserChangeValue));
             aJSONObject.Add("scenarios.Selected().mUpstreamFilteringFactor", new JValue(vLaneGroup.laneGroupScenario.mUpstreamFilteringFactor));
             aJSONObject.Add("scenarios.Selected().mStartUpLostTimeDiff", new JValue(vLaneGroup.laneGroupScenario.mStartUpLostTimeDiff));
@@ -84,8 +84,8 @@ namespace SynchroStudioCore.Models.V12.JSON
             aJSONObject.Add("scenarios.Selected().mHCM2010TWSC_UserChangedFollowUpHeadway", new JValue(vLaneGroup.laneGroupScenario.mHCM2010TWSC_UserChangedFollowUpHeadway));
             aJSONObject.Add("scenarios.Selected().mHCM6thInitialQueue", new JValue(vLaneGroup.laneGroupScenario.mHCM6thInitialQueue));
             aJSONObject.Add("scenarios.Selected().mHCM6thPlatoonRatioDiff", new JValue(vLaneGroup.laneGroupScenario.mHCM6thPlatoonRatioDiff));
-            aJSONObject.Add("scenarios.Selected().mHCM6thRTORVolume", new JValue(vLaneGroup.laneGroupScenario.mHCM6thRTORVolume));
-            aJSONObject.Add("scenarios.Selected().mHCM6thBlockageTimeOrPlatoonRatio", new JValue(vLaneGroup.laneGroupScenario.mHCM6thBlockageTimeOrPlatoonRatio));
+            aJSONObject.Add("scenarios.Selected().mHCM6thRTORVolume", new JValue(vLaneGroup.laneGroupScenario.mHCM6thRTORVolume.mDataAndFlag));
+            aJSONObject.Add("scenarios.Selected().mHCM6thBlockageTimeOrPlatoonRatio", new JValue(vLaneGroup.laneGroupScenario.mHCM6thBlockageTimeOrPlatoonRatio.mDataAndFlag));
             aJSONObject.Add("scenarios.Selected().mHCM6thFlagDidUserChangeValue", new JValue(vLaneGroup.laneGroupScenario.mHCM6thFlagDidUserChangeValue));
             aJSONObject.Add("scenarios.Selected().mHCM6thUpstreamFilteringFactor", new JValue(vLaneGroup.laneGroupScenario.mHCM6thUpstreamFilteringFactor));
             aJSONObject.Add("scenarios.Selected().mHCM6thStartUpLostTimeDiff", new JValue(vLaneGroup.laneGroupScenario.mHCM6thStartUpLostTimeDiff));
@@ -101,12 +101,12 @@ namespace SynchroStudioCore.Models.V12.JSON
             aJSONObject.Add("scenarios.Selected().mHCM6thTWSC_UserChangedFollowUpHeadway", new JValue(vLaneGroup.laneGroupScenario.mHCM6thTWSC_UserChangedFollowUpHeadway));
             aJSONObject.Add("scenarios.Selected().mHCM6thUnsigDelayChooseToInclude", new JValue(vLaneGroup.laneGroupScenario.mHCM6thUnsigDelayChooseToInclude));
             aJSONObject.Add("scenarios.Selected().mHCM6thIntUnsigDelayN", new JValue(vLaneGroup.laneGroupScenario.mHCM6thIntUnsigDelayN));
-            aJSONObject.Add("scenarios.Selected().mHCM6thNumberOfLanesOpenDuringWorkZone", new JValue(vLaneGroup.laneGroupScenario.mHCM6thNumberOfLanesOpenDuringWorkZone));
+            aJSONObject.Add("scenarios.Selected().mHCM6thNumberOfLanesOpenDuringWorkZone", new JValue(vLaneGroup.laneGroupScenario.mHCM6thNumberOfLanesOpenDuringWorkZone.mDataAndFlag));
             aJSONObject.Add("iTIADevelopmentVolume", new JValue(vLaneGroup.laneGroupScenario.iTIADevelopmentVolume));
             aJSONObject.Add("scenarios.Selected().mHCM7thInitialQueue", new JValue(vLaneGroup.laneGroupScenario.mHCM7thInitialQueue));
             aJSONObject.Add("scenarios.Selected().mHCM7thPlatoonRatioDiff", new JValue(vLaneGroup.laneGroupScenario.mHCM7thPlatoonRatioDiff));
-            aJSONObject.Add("scenarios.Selected().mHCM7thRTORVolume", new JValue(vLaneGroup.laneGroupScenario.mHCM7thRTORVolume));
-            aJSONObject.Add("scenarios.Selected().mHCM7thBlockageTimeOrPlatoonRatio", new JValue(vLaneGroup.laneGroupScenario.mHCM7thBlockageTimeOrPlatoonRatio));
+            aJSONObject.Add("scenarios.Selected().mHCM7thRTORVolume", new JValue(vLaneGroup.laneGroupScenario.mHCM7thRTORVolume.mDataAndFlag));
+            aJSONObject.Add("scenarios.Selected().mHCM7thBlockageTimeOrPlatoonRatio", new JValue(vLaneGroup.laneGroupScenario.mHCM7thBlockageTimeOrPlatoonRatio.mDataAndFlag));
             aJSONObject.Add("scenarios.Selected().mHCM7thFlagDidUserChangeValue", new JValue(vLaneGroup.laneGroupScenario.mHCM7thFlagDidUserChangeValue));
             aJSONObject.Add("scenarios.Selected().mHCM7thUpstreamFilteringFactor", new JValue(vLaneGroup.laneGroupScenario.mHCM7thUpstreamFilteringFactor));
             aJSONObject.Add("scenarios.Selected().mHCM7thStartUpLostTimeDiff", new JValue(vLaneGroup.laneGroupScenario.mHCM7thStartUpLostTimeDiff));
@@ -122,7 +122,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             aJSONObject.Add("scenarios.Selected().mHCM7thTWSC_UserChangedFollowUpHeadway", new JValue(vLaneGroup.laneGroupScenario.mHCM7thTWSC_UserChangedFollowUpHeadway));
             aJSONObject.Add("scenarios.Selected().mHCM7thUnsigDelayChooseToInclude", new JValue(vLaneGroup.laneGroupScenario.mHCM7thUnsigDelayChooseToInclude));
             aJSONObject.Add("scenarios.Selected().mHCM7thIntUnsigDelayN", new JValue(vLaneGroup.laneGroupScenario.mHCM7thIntUnsigDelayN));
-            aJSONObject.Add("scenarios.Selected().mHCM7thNumberOfLanesOpenDuringWorkZone", new JValue(vLaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone));
+            aJSONObject.Add("scenarios.Selected().mHCM7thNumberOfLanesOpenDuringWorkZone", new JValue(vLaneGroup.laneGroupScenario.mHCM7thNumberOfLanesOpenDuringWorkZone.mDataAndFlag));
         }
 
         protected override void ExportChildren(TBaseClass aObject, ref JObject aJSONObject)
@@ -198,7 +198,7 @@ namespace SynchroStudioCore.Models.V12.JSON
                 vSubArray.Add(vLaneGroup.mLaneGroupDetects[vCount].channels[2]);
                 vSubArray.Add(vLaneGroup.mLaneGroupDetects[vCount].channels[3]);
                 vChildJObject.Add("channels", vSubArray);
-                vChildJObject.Add("mDetectorType", new JValue(vLaneGroup.mLaneGroupDetects[vCount].mDetectorType));
+                vChildJObject.Add("mDetectorType", new JValue(vLaneGroup.mLaneGroupDetects[vCount].mDetectorType.ToInt32()));
                 vChildJObject.Add("mDetectorExtendTicks", new JValue(vLaneGroup.mLaneGroupDetects[vCount].mDetectorExtendTicks));
                 vChildJObject.Add("Delay", new JValue(vLaneGroup.mLaneGroupDetects[vCount].Delay));
                 vChildJObject.Add("queue", new JValue(vLaneGroup.mLaneGroupDetects[vCount].queue));
