@@ -220,10 +220,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         NODE_CHANGE_PED,
         NODE_CHANGE_BICYCLE,
         NODE_DATA_IS_CHANGED,
-        // mw-map (issue 14): the map window's names of the node changes it redraws for
-        DispPointInserted = dirMapView, DispPointChanged = dirMapView, Coordinates = dirMapView, NetNode = dirNewInt,
-        NodeNumber = dirNewInt, LGDtoYLD = dirSigning, Signal = dirTiming, UseDefaultNode = dirLoad,
-        CriticalLeftTurnStreet = dirPhase, PedStreet = NODE_CHANGE_PED, EffWidth = dirTrivial,
         // mw-tools (issue 20): the time-cluster window's colour of a signal is a change of the map's view
         SignalColors = dirMapView
     }
@@ -243,17 +239,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         MULTIPLE_CONTROLLER_TYPE,
         NONE_CONTROLLER_TYPE,
         BEND_CONTROLLER_TYPE,
-        NTCIP_CONTROLLER_TYPE,
-        // The main window's names of the roundabout and the unsignalized (stop) control.
-        Roundabout = CIRCLE_CONTROLLER_TYPE, ctRoundabout = CIRCLE_CONTROLLER_TYPE, ctRABT = CIRCLE_CONTROLLER_TYPE,
-        ltRoundabout = CIRCLE_CONTROLLER_TYPE, ctUnsignControl = UNSIGNALLED_CONTROLLER_TYPE,
-        Unsignalized = UNSIGNALLED_CONTROLLER_TYPE, ltStop = UNSIGNALLED_CONTROLLER_TYPE,
-        AllWayStop = UNSIGNALLED_CONTROLLER_TYPE,
-        // The signing window's second row lineup ("Signing Settings", not HCM 2000's stop signing): the roundabout (mw-props).
-        TwlTlStop = CIRCLE_CONTROLLER_TYPE,
-        // gnet-signal: the signal controllers' names (TActuatedController, TSignalized)
-        ctActCoord = ACT_COORDINATED_CONTROLLER_TYPE, ctActUnCoord = ACTUATED_CONTROLLER_TYPE, ctSemiAct = SEMI_CONTROLLER_TYPE,
-        ptPretimed60Veh30Ped = PRETIMED_CONTROLLER_TYPE, ptActuated = ACTUATED_CONTROLLER_TYPE, ptVirtualController = NTCIP_CONTROLLER_TYPE
+        NTCIP_CONTROLLER_TYPE
     }
 
     [Flags]

@@ -330,15 +330,15 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
             string fileName = SimSchedulerModel.gScheduler.mHistoryManager.MakeHistoryFileName(mScenarioName, mRunNumber);
             SimSchedulerModel.gScheduler.StopScheduler();
             SimSchedulerModel.gScheduler.CloseTrajectoryRecording();
-            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.fmOpenRead, fileName);
-            if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.hmsFull))
+            SimSchedulerModel.gScheduler.mHistoryManager.OpenHistoryFile(SIM_FileMode.SIM_READ_FILE, fileName);
+            if (!SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.HIST_STATS))
             {
                 SimSchedulerModel.gScheduler.SeedNetwork();
                 CopySimFile();
             }
             if (!SimSchedulerModel.gScheduler.IsSeedingOrRecording())
             {
-                SimSchedulerModel.gScheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.lotZero, 0);
+                SimSchedulerModel.gScheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 0);
                 _playbackPanel.PlayClick();
             }
         }
@@ -421,7 +421,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
 
     public void FormActivate(object? Sender)
     {
-        MapPanel1.SetLineStat(eLineStat.lsAvailable, SimMainHelper.zeroPt);
+        MapPanel1.SetLineStat(eLineStat.lsReady, SimMainHelper.zeroPt);
     }
 
     public void FormClose(object? Sender, CancelEventArgs e)

@@ -34,7 +34,7 @@ namespace SynchroStudio.Synchro.Views
                 {
                     //Network
                     case 0:
-                        DoOpenPropertyForm(eChildWindow.frmNetworkSettings, -1, 0, false, TFormView.fvManualNonModalEdit);
+                        NetworkSettings1Click(Sender, null);
                         break;
                     //Scenario
                     case 1:
@@ -94,7 +94,7 @@ namespace SynchroStudio.Synchro.Views
                 DoSetCurrentI(0);
                 DoSetCurrentD(0);
 
-                for (eChildWindow i = eChildWindow.frmNetEdit; i <= eChildWindow.frmViewPortEdit; i++)
+                for (eChildWindow i = eChildWindow.cwMap; i <= eChildWindow.cwVolBalance; i++)
                 {
                     if (SynMainFrmModel.frmSynchroMain.FChildForms[(int)i] != null)  //had some problems where field was null when exiting during startup
                     {
@@ -263,7 +263,7 @@ namespace SynchroStudio.Synchro.Views
         {
             var viewPort = new SynViewportFrm();
             int idx = 0;
-            if (FViewPorts.Find(Convert.ToString(i), ref idx))
+            if (FViewPorts != null && FViewPorts.Find(Convert.ToString(i), ref idx))
             {
                 var frm = (SynViewportFrm)FViewPorts.Objects[idx].Value;
                 frm.Activate();
@@ -400,8 +400,8 @@ namespace SynchroStudio.Synchro.Views
                 dxbHCMList.IsEnabled = (((intersectionSelected || approachSelected) && !intersectionNull &&
                     (
                     (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreSignal)
-                    || (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreUnsig && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).nodeScenario.mUnsigNodeType == ControlTypeEnum.ltStop)
-                    || ((((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreUnsig && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).nodeScenario.mUnsigNodeType == ControlTypeEnum.ltRoundabout)))));
+                    || (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreUnsig && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).nodeScenario.mUnsigNodeType == ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
+                    || ((((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreUnsig && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)))));
 
                 dxbReportHCM2000.IsEnabled = dxbHCMList.IsEnabled || !nodeSelected;
                 dxbReportHCM2010.IsEnabled = dxbHCMList.IsEnabled || !nodeSelected;
@@ -421,7 +421,7 @@ namespace SynchroStudio.Synchro.Views
                 miTimeSpaceDiag.IsEnabled = FCurrentFormType == eChildWindow.frmTimeSpaceDiagram;
 
 
-                if (MVVMOverlayController.UIChangeSet.Contains(eModelID.LivePages))
+                if (MVVMOverlayController.UIChangeSet.Contains(eModelID.mdlATMSIntegration))
                 {
                     if (!fInATMSNotificationThread)
                     {
@@ -430,7 +430,7 @@ namespace SynchroStudio.Synchro.Views
                         FATMSNotificationThread.OnTerminate = ATMSNotificationThreadFinished;
                         FATMSNotificationThread.Start();
                     }
-                    MVVMOverlayController.RemoveFromUpdateUIChanges(eModelID.LivePages);
+                    MVVMOverlayController.RemoveFromUpdateUIChanges(eModelID.mdlATMSIntegration);
                 }
 
                 // Update Scenario Dropdown List, Feet/Meter buttons, CAV toggle

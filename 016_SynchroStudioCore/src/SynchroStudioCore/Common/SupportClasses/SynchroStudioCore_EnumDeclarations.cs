@@ -383,9 +383,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_FileMode
     {
         SIM_WRITE_FILE = 0,
-        SIM_READ_FILE = 1,
-        // mw-sim (issue 13): SimTraffic's window's name (a run's history opened to play it)
-        fmOpenRead = SIM_READ_FILE
+        SIM_READ_FILE = 1
     }
 
     public enum SIM_HistoryRecordType : byte
@@ -403,10 +401,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         SIM_CI_CONTROLLER_RECORD = 10,
         SIM_TOLL_PLAZA_RECORD = 11,
         SIM_VEH_INIT_STATE_RECORD = 12,
-        SIM_NODE_INIT_STATE_RECORD = 13,
-        // gnet-signal: the signal controllers' and TSignalized's names
-        rtActuated = SIM_ACTUATED_NODE_RECORD, SIM_HIST_VIRTUAL_CONTROLLER = SIM_CI_CONTROLLER_RECORD,
-        _shrtSignalInitialData = SIM_NODE_INIT_STATE_RECORD
+        SIM_NODE_INIT_STATE_RECORD = 13
     }
 
     public enum SIM_LastUndoAction
@@ -419,19 +414,13 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_LeftRightTypeEnum
     {
         SIM_LEFT = 0,
-        SIM_RIGHT = 1,
-        // mw-vol: the volume diagram's name
-        Right = SIM_RIGHT,
-        // gnet-signal: TSignalized's name
-        Left = SIM_LEFT
+        SIM_RIGHT = 1
     }
 
     public enum SIM_MainStreetOrientationEnum
     {
         MAIN_NORTH_SOUTH = 0,
-        MAIN_EAST_WEST = 1,
-        // The main window's names.
-        MainStreetNorthSouth = MAIN_NORTH_SOUTH, MainStreetEastWest = MAIN_EAST_WEST
+        MAIN_EAST_WEST = 1
     }
 
     public enum SIM_MovementEnum
@@ -453,9 +442,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         ioOff = 0,
         ioIncr = 1,
-        ioOpt = 2,
-        // The main window's names.
-        None = ioOff, OptIntOffset = ioIncr, OptNetStep = ioOpt
+        ioOpt = 2
     }
 
     public enum SIM_NodeMOEType
@@ -470,9 +457,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     public enum SIM_PaintingPrinting
     {
         SIM_PAINTING = 0,
-        SIM_PRINTING = 1,
-        // mw-sim (issue 13): SimTraffic's map canvas's name
-        stPainting = SIM_PAINTING
+        SIM_PRINTING = 1
     }
 
     public enum SIM_PedHoldEnum
@@ -518,14 +503,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ZOOM_100_PERCENT = 3,
         ZOOM_150_PERCENT = 4,
         ZOOM_200_PERCENT = 5,
-        ZOOM_400_PERCENT = 6,
-        // mw-ts (issue 12): the Synchro print preview's names of its zoom list (fit to page = fit the height)
-        SPZ_Fit_To_Page = ZOOM_TO_HEIGHT, SPZ_Fit_To_Width = ZOOM_TO_WIDTH, SPZ_Percent_50 = ZOOM_50_PERCENT,
-        SPZ_Percent_100 = ZOOM_100_PERCENT, SPZ_Percent_150 = ZOOM_150_PERCENT, SPZ_Percent_200 = ZOOM_200_PERCENT,
-        SPZ_Percent_400 = ZOOM_400_PERCENT,
-        // mw-sim (issue 13): SimTraffic's print preview's names (fit to the page = its height)
-        szFitToPage = ZOOM_TO_HEIGHT, szFitToWidth = ZOOM_TO_WIDTH, szP50 = ZOOM_50_PERCENT, szP100 = ZOOM_100_PERCENT,
-        szP150 = ZOOM_150_PERCENT, szP200 = ZOOM_200_PERCENT, szP400 = ZOOM_400_PERCENT
+        ZOOM_400_PERCENT = 6
     }
 
     public enum SIM_PriorityEnum
@@ -535,27 +513,17 @@ namespace SynchroStudioCore.Common.SupportClasses
         MINOR_PRIORITY = 2,
         MAIN_LEFT_PRIORITY = 3,
         MAIN_PRIORITY = 4,
-        SNEAK_LEFT_RED_PRIORITY = 5,
-        // gnet-signal: TSignalized's approval rounds, highest first (sneakers on red, green, yellow, turn on red)
-        _ptApproveDangerous = SNEAK_LEFT_RED_PRIORITY, _ptApproveForGreen = MAIN_PRIORITY, _ptApproveForYellow = MAIN_LEFT_PRIORITY,
-        _ptApproveForUnprotectedToExit = RTOR_PRIORITY, _ptDontApprove = NONE_PRIORITY
+        SNEAK_LEFT_RED_PRIORITY = 5
     }
 
     public enum SIM_ProtPermPhaseType
     {
         SIM_PROTECTED = 0,
-        SIM_PERMITTED = 1,
-        // mw-vol: the volume diagram's names
-        Protected = SIM_PROTECTED, Permited = SIM_PERMITTED,
-        // gnet-signal: TSignalized's names
-        _nvbpProtected = SIM_PROTECTED, _nvbpPermissive = SIM_PERMITTED
+        SIM_PERMITTED = 1
     }
 
     public enum SIM_RecallTypeEnum : byte
     {
-        // gnet-signal: the actuated controller's names (coordinated: C-Max and up; advanced min: C-Min; mixed: varies)
-        rtNone = 0, rtNonLocking = 4, rtMax = 4, recallMin = 1, recallPed = 2, recallMax = 3, recallCoord = 4,
-        recallAdvMin = 5, recallMixed = 6, CarryOver = 4, Ped = 2,
         NO_RECALL = 0,
         MIN_RECALL = 1,
         PED_RECALL = 2,
@@ -593,12 +561,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         THRU_BULB_TYPE = 4,
         PERM_RIGHT_BULB_TYPE = 5,
         FYA_RIGHT_BULB_TYPE = 6,
-        RIGHT_BULB_TYPE = 7,
-        // gnet-signal: TSignalized's names of the bulbs it gives a lane's head (the main movement's ball, the protected
-        // arrows, the permitted and flashing-yellow turn arrows)
-        _sbtPermissibleRight = BALL_BULB_TYPE, _sbtPermissibleLeft = PERM_LEFT_BULB_TYPE, _sbtPermissibleLeftCircular = FYA_LEFT_BULB_TYPE,
-        _sbtProtectedLeft = LEFT_BULB_TYPE, _sbtReceiving = PERM_RIGHT_BULB_TYPE, _sbtPermissibleRightCircular = FYA_RIGHT_BULB_TYPE,
-        _sbtProtectedRight = RIGHT_BULB_TYPE
+        RIGHT_BULB_TYPE = 7
     }
 
     public enum SIM_SignalHeadsRowEnum
@@ -619,22 +582,13 @@ namespace SynchroStudioCore.Common.SupportClasses
         INDICATION_YELLOW = 1,
         INDICATION_RED = 2,
         INDICATION_BLANK_RED = 3,
-        INDICATION_NA = 4,
-        // gnet-signal: the signal controllers' names (TActuatedController, TActPhase, TActuatedCI, TPretimedController,
-        // TSignalized): green, yellow, red, and the phase that is not timing (off, dark)
-        siNone = INDICATION_GREEN, siYellow = INDICATION_YELLOW, siRed = INDICATION_RED, siOff = INDICATION_BLANK_RED,
-        signalGreen = INDICATION_GREEN, signalYellow = INDICATION_YELLOW, signalRed = INDICATION_RED, signalDark = INDICATION_BLANK_RED,
-        SIM_GREEN_INDICATION = INDICATION_GREEN, SIM_YELLOW_INDICATION = INDICATION_YELLOW, SIM_RED_INDICATION = INDICATION_RED,
-        _siGreen = INDICATION_GREEN, _siAmber = INDICATION_YELLOW, _siRed = INDICATION_RED, _siFlashingDontWalk = INDICATION_BLANK_RED,
-        sdOff = INDICATION_NA
+        INDICATION_NA = 4
     }
 
     public enum SIM_SignalsArmType
     {
         SIM_STANDARD_SIGNALS_ARM = 0,
-        SIM_PORKCHOP_SIGNALS_ARM = 1,
-        // gnet-signal: TSignalized's names (the arm over the approach's lanes, the arm of its right-turn island)
-        _satUpstreamPart = SIM_STANDARD_SIGNALS_ARM, _satPorkchopPart = SIM_PORKCHOP_SIGNALS_ARM
+        SIM_PORKCHOP_SIGNALS_ARM = 1
     }
 
     public enum SIM_SignalsBoxType
@@ -667,10 +621,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         MULTI_STAT_TYPE = 4,
         NODE_NUM_STAT_TYPE = 5,
         eAdd = 6,
-        eOnlyWarmup = 7,
-        // mw-tools (issue 20): the data access window's intersections whose volumes are read and written: the
-        // signalized and the unsignalized ones (its SynchroStudioPresentation copy lists epSigned, epUnsignedOnly)
-        soDataReadVolumes = SIG_STAT_TYPE, soDataWriteVolumes = UNSIG_STAT_TYPE
+        eOnlyWarmup = 7
     }
 
     public enum SIM_StationOffsetEnum
@@ -693,9 +644,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         OFFSET_FROM_CURRENT_TIME = 1,
         OFFSET_NONE_FROM_START_TIME = 2,
         SIM_TIME_OFFSET_ABSOLUTE = 3,
-        SIM_TIME_OFFSET_RELATIVE = 4,
-        // mw-sim (issue 13): SimTraffic's window's names: a step from the current time, the history start
-        SeekTime = SIM_TIME_OFFSET_RELATIVE, lotZero = SIM_TIME_OFFSET_ABSOLUTE, sERDay = SIM_TIME_OFFSET_ABSOLUTE
+        SIM_TIME_OFFSET_RELATIVE = 4
     }
 
     public enum SIM_TrafficSignalEnum
@@ -707,11 +656,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         PERM_GREEN_TRAFFIC_SIGNAL = 4,
         PERM_YELLOW_TRAFFIC_SIGNAL = 5,
         PERM_RED_TRAFFIC_SIGNAL = 6,
-        STOP_TRAFFIC_SIGNAL = 7,
-        // gnet-signal: TSignalized's names of the signals its vehicles react to
-        _tsNone = NA_TRAFFIC_SIGNAL, _tsGreen = PROT_GREEN_TRAFFIC_SIGNAL, _tsAmber = PROT_YELLOW_TRAFFIC_SIGNAL,
-        _tsRed = PROT_RED_TRAFFIC_SIGNAL, _tsWalk = PERM_GREEN_TRAFFIC_SIGNAL, _tsFlashingDontWalk = PERM_YELLOW_TRAFFIC_SIGNAL,
-        _tsDontWalk = PERM_RED_TRAFFIC_SIGNAL, _tsFlashingRed = STOP_TRAFFIC_SIGNAL
+        STOP_TRAFFIC_SIGNAL = 7
     }
 
     public enum SIM_TurnTypeEnum
@@ -732,10 +677,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         R_PROHIB_TURN_TYPE = 13,
         R_CUSTOM_TURN_TYPE = 14,
         L_FLASH_YELLOW_ARROW_TURN_TYPE = 15,
-        R_FLASH_YELLOW_ARROW_TURN_TYPE = 16,
-        // gnet-signal: TSignalized's names (no turn phasing, protected right, flashing yellow arrows)
-        Thru = SPLIT_TURN_TYPE, Right = R_PROT_TURN_TYPE, LeftCircular = L_FLASH_YELLOW_ARROW_TURN_TYPE,
-        RightCircular = R_FLASH_YELLOW_ARROW_TURN_TYPE
+        R_FLASH_YELLOW_ARROW_TURN_TYPE = 16
     }
 
     public enum SIM_UnsigAproachType : byte
@@ -891,10 +833,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         jdtString = 2,
         jdtDouble = 3,
         jdtSingle = 4,
-        jdtBoolean = 5,
-        // the names that ATMSStagingModel uses
-        Integer = jdtInteger,
-        SmallInteger = jdtSmallInt
+        jdtBoolean = 5
     }
 
     public enum TEditState
@@ -993,9 +932,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         fvUseCurrent = 0,
         fvSidePanel = 1,
         fvFullScreen = 2,
-        // mw-map (issue 14): the map window's names: its clicks keep the current view (fFormFrame), the link menu
-        // opens the regular view, the screen detail its own (full) window
-        fFormFrame = fvUseCurrent, formRegularView = fvSidePanel, formFullScreenView = fvFullScreen, fvNewWindow = fvFullScreen,
         // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
         // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
@@ -1004,10 +940,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ViewFull = fvFullScreen, isFullScreen = fvFullScreen,
         // mw-tools (issue 20): the partition dialog opens the intersection diagram, the time-cluster window the
         // node's first form, in the current view
-        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent,
-        // propgrid (issue 18): the overlap window opens the node's timing (whole node) in the full view, an approach's
-        // street data beside the map
-        vTime = fvFullScreen, vStreet = fvSidePanel
+        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent
     }
 
     [Flags]
@@ -1065,8 +998,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         goRowSelect = 12,
         goAlwaysShowEditor = 13,
         goThumbTracking = 14,
-        // propgrid (issue 18): the property sheet's options: Tab moves between cells; each cell's drawing is clipped to it
-        goTab = goTabs,
+        // propgrid (issue 18): the property sheet's option: each cell's drawing is clipped to it
         goColClipping = 15
     }
 
@@ -1077,9 +1009,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         go13x24 = 2,
         go25x48 = 3,
         // mw-tools (issue 20): the time-cluster window's colour grid (its older copy, SynchroStudio/Synchro/SynTimeClusterFrm.cs, asks go13x24)
-        goAutomeasure = go13x24,
-        // propgrid (issue 18): the property sheet's colour cells pick from the full grid
-        goYMajor = go13x24
+        goAutomeasure = go13x24
     }
 
     [Flags]
@@ -1207,8 +1137,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         muMetricM = 2,
         muMetricDm = 3,
         muMetricCm = 4,
-        // The map window's names (issue 14): feet, and the metric network's decimeters.
-        english = muImperialFt, metric = muMetricDm
     }
     public enum TMetricType
     {

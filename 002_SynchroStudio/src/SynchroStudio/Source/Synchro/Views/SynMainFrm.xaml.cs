@@ -230,7 +230,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void dxbHelpClick(object Sender, RoutedEventArgs e)
         {
-            Process.Start(CommonConstants.HELP_URL);
+            Process.Start(new ProcessStartInfo(CommonConstants.HELP_URL) { UseShellExecute = true });
         }
 
         public void bvgcRecentDocumentsItemClick(object Sender, GalleryItemEventArgs e)
@@ -325,9 +325,9 @@ namespace SynchroStudio.Synchro.Views
 
             if (fNode is SynSignal)
             {
-                DoShowPropForm(eChildWindow.cwHCMSignalResultsForm);
+                DoShowPropForm(eChildWindow.cwHCM6thVehicleForm);
             }
-            else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.ctRoundabout)
+            else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 var roundabout = new HCM6th_Roundabout(LoadedProject.ActiveNetwork);
                 if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, (int)fNode.mNodeId))
@@ -343,7 +343,7 @@ namespace SynchroStudio.Synchro.Views
                 }
             }
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType ==
-                     ControlTypeEnum.ctUnsignControl)
+                     ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
             {
                 fDlg.IsAllWayCheck((CoreUnsig)fNode);
                 if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiSideStreetStop ||
@@ -391,9 +391,9 @@ namespace SynchroStudio.Synchro.Views
 
             if (fNode is SynSignal)
             {
-                DoShowPropForm(eChildWindow.cwHCM7thSignalResultsForm);
+                DoShowPropForm(eChildWindow.cwHCM7thVehicleForm);
             }
-            else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.ctRoundabout)
+            else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 var roundabout = new HCM7th_Roundabout(LoadedProject.ActiveNetwork);
                 if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, (int)fNode.mNodeId))
@@ -409,7 +409,7 @@ namespace SynchroStudio.Synchro.Views
                 }
             }
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType ==
-                     ControlTypeEnum.ctUnsignControl)
+                     ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
             {
                 fDlg.IsAllWayCheck((CoreUnsig)fNode);
                 if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiSideStreetStop ||
@@ -458,7 +458,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void dxbHelpUserGuideClick(object Sender, ItemClickEventArgs e)
         {
-            Process.Start(CommonConstants.USER_GUIDE_URL);
+            Process.Start(new ProcessStartInfo(CommonConstants.USER_GUIDE_URL) { UseShellExecute = true });
         }
 
 
@@ -502,7 +502,7 @@ namespace SynchroStudio.Synchro.Views
                     return;
                 }
 
-                SetupATMSForms("Ribbon Bar", eViewId.viewATMS_Import, null);
+                SetupATMSForms("Ribbon Bar", eViewId.vATMSImport, null);
             }
             else
             {
@@ -517,7 +517,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (FFrameNodeId != 0 && LoadedProject.ActiveNetwork.NetNode(FFrameNodeId).IsIntersection())
             {
-                SetupATMSForms("Ribbon Bar", eViewId.viewATMS_Export, null);
+                SetupATMSForms("Ribbon Bar", eViewId.vATMSExport, null);
             }
             else
             {
@@ -528,7 +528,7 @@ namespace SynchroStudio.Synchro.Views
         public void actionATMSManageExecute(object Sender, ItemClickEventArgs e)
         {
             _log.Info("ATMS Manage Exchange Folders");
-            SetupATMSForms("Ribbon Bar", eViewId.viewATMS_Manage, null);
+            SetupATMSForms("Ribbon Bar", eViewId.vATMSManage, null);
         }
 
         public void UpdateUIATMSCallback()
@@ -544,10 +544,10 @@ namespace SynchroStudio.Synchro.Views
         public void SetupATMSForms(string clickedFromScreen, eViewId formToOpen, string bucketId = null)
         {
             MVVMOverlayController = TMVVMController.GetInstance();
-            if (formToOpen == eViewId.viewATMS_Manage)
+            if (formToOpen == eViewId.vATMSManage)
             {
                 MVVMOverlayController.SetUpdateUICallback(UpdateUIATMSCallback);
-                MVVMOverlayController.AddToUpdateUIChanges(eModelID.ATMS_PUB);
+                MVVMOverlayController.AddToUpdateUIChanges(eModelID.mdlATMSIntegration);
                 MVVMOverlayController.CreateFormView(formToOpen, ChildFormPanel, clickedFromScreen, bucketId);
             }
             else
@@ -557,7 +557,7 @@ namespace SynchroStudio.Synchro.Views
                     if (LoadedProject.ActiveNetwork.NetNode(FFrameNodeId) is CoreSignal)
                     {
                         MVVMOverlayController.SetUpdateUICallback(UpdateUIATMSCallback);
-                        MVVMOverlayController.AddToUpdateUIChanges(eModelID.ATMS_PUB);
+                        MVVMOverlayController.AddToUpdateUIChanges(eModelID.mdlATMSIntegration);
                         MVVMOverlayController.CreateFormView(formToOpen, ChildFormPanel, clickedFromScreen, bucketId);
                     }
                     else
@@ -598,7 +598,7 @@ namespace SynchroStudio.Synchro.Views
                 var args = "SIMTRAFFIC" + 
                            " /SCENARIO:" + LoadedProject.ActiveNetwork.NetworkID.ToString("B") +
                            " \"" + LoadedProject.FileName +  "\"";
-                Process.Start(Assembly.GetExecutingAssembly().Location, args);
+                Process.Start(Environment.ProcessPath, args);
 
             }
             finally
@@ -610,7 +610,7 @@ namespace SynchroStudio.Synchro.Views
         public void dxbScenarioManagerClick(object Sender, ItemClickEventArgs e)
         {
             _log.Info("Scenario Manager");
-            MVVMOverlayController.CreateFormView(eViewId.viewScenario, ChildFormPanel, "Ribbon Bar", null);
+            MVVMOverlayController.CreateFormView(eViewId.vScenarioManager, ChildFormPanel, "Ribbon Bar", null);
         }
 
         public void BackstagedxlbSaveScenarioClick(object Sender, EventArgs e)
