@@ -61,6 +61,31 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(want.actualCapacity_Lane[0], ptr.Value.IntersectionInformation.minorApproach1.actualCapacity_Lane[0], 3);
         }
 
+        // The TWSC window's critical headway typed by the user (tenths of a second) is the engine's for that movement
+        // on the next run; the default (0) gives the engine's own back.
+        [Fact]
+        public void TwoWayStop_UserCriticalHeadwayReachesTheEngine()
+        {
+            SynNetwork net = TwoWayStop();
+            var node = (CoreUnsig)net.NetNode(1);
+            var ptr = new HCM7th_InStructPtrTWSC();
+            int lanes = HCM7th_TWSCSupport.InitializeIntersectionData(node, ref ptr);
+            Assert.Equal(0, HCM7th_TWSCSupport.CallTwoWayStopDLL(node, ref ptr, lanes));
+            var p = new HCM7thTWSCMovementPresenter(new Window())
+                { Network = net, NodeId = 1, ApproachId = NB, Direction = DirectionEnum.LN_THRU, HCMInPtrTWSC = ptr };
+            int engineDefault = p.CriticalHeadway.mDataAndFlag;
+            double delay = ptr.Value.IntersectionInformation.minorApproach1.controlDelay_approach;
+
+            p.CriticalHeadway = GrapHelpUnitUnit.OverrideData(engineDefault + 10);
+            lanes = HCM7th_TWSCSupport.InitializeIntersectionData(node, ref ptr);
+            Assert.Equal(0, HCM7th_TWSCSupport.CallTwoWayStopDLL(node, ref ptr, lanes));
+            p.HCMInPtrTWSC = ptr;
+
+            Assert.Equal(engineDefault + 10, GrapHelpUnitUnit.OverridableToInt(p.CriticalHeadway));
+            Assert.True(GrapHelpUnitUnit.DataIsOverridden(p.CriticalHeadway));
+            Assert.True(ptr.Value.IntersectionInformation.minorApproach1.controlDelay_approach > delay);
+        }
+
         // A node with stop signs on every leg is no two-way stop: the support's own message, and no results.
         [Fact]
         public void TwoWayStop_AllWayStopNodeGetsTheComplianceMessage()
@@ -129,6 +154,34 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(0, p.ControlDelay);
         }
 
+        // The roundabout window's critical headway typed by the user (ms) is the analysis' headway for that entry lane;
+        // the default (0) gives the capacity model's back.
+        [Fact]
+        public void Roundabout_TypedCriticalHeadwayIsTheAnalysisHeadway()
+        {
+            SynNetwork net = TwoWayStop();
+            var node = (CoreUnsig)net.NetNode(1);
+            node.UNS_IntType = eUnsigType.uCircle;
+            node.mCircleLanesNumber = 1;
+            var p = new HCM7thRoundaboutPresenter(new Window()) { Network = net, NodeId = 1, ApproachId = NB };
+            p.LaneType = HCM7th_RoundaboutLaneType.RB_LEFT_LANE;
+            p.CreateHCM7thRoundaboutStruct(net);
+            Assert.True(p.HCM7thRoundabout.SetRoundaboutNode(net, 1));
+            p.HCM7thRoundabout.CalculateLegs();
+            int modelTc = p.RoundaboutCriticalHeadway.mDataAndFlag;
+            int delay = p.ControlDelay;
+
+            p.RoundaboutCriticalHeadway = GrapHelpUnitUnit.OverrideData(modelTc + 1000);
+            p.HCM7thRoundabout.CalculateLegs();
+            Assert.Equal(modelTc + 1000, GrapHelpUnitUnit.OverridableToInt(p.RoundaboutCriticalHeadway));
+            Assert.True(GrapHelpUnitUnit.DataIsOverridden(p.RoundaboutCriticalHeadway));
+            Assert.True(p.ControlDelay > delay);
+
+            p.RoundaboutCriticalHeadway = new Overridable();
+            p.HCM7thRoundabout.CalculateLegs();
+            Assert.Equal(modelTc, p.RoundaboutCriticalHeadway.mDataAndFlag);
+        }
+
         // The signal of HCM7thSignalSupportTests (EB/WB 500, NB/SB 400 splits) with its volumes.
         private static HCM7thSignalSupportTests.Model Signal()
         {
@@ -154,6 +207,34 @@ namespace SynchroStudioTests.HCM
             Assert.True(delay > 0);
             Assert.Equal((int)System.Math.Round(10f * delay, System.MidpointRounding.AwayFromZero), p.HCMLaneGroupDelay);
             Assert.Equal(sig.mHCM7th.LOSByDelay(p.HCMLaneGroupDelay / 10f), p.HCMLaneGroupLOS);
+        }
+
+        // The vehicle window's lane group inputs typed by the user (platoon ratio x100, start-up lost time in tenths,
+        // initial queue) are what the next analysis takes for that movement (the traffic-characteristics reader).
+        [Fact]
+        public void Signalized_VehicleWindowInputsReachTheEngine()
+        {
+            HCM7thSignalSupportTests.Model m = Signal();
+            SynSignal sig = m.Sig;
+            var support = new SignalHCM7thSupport(m.Session);
+            Assert.Equal(string.Empty, support.PerformComputation(ref sig));
+            var p = new HCM7thVehiclePresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.EB, Direction = DirectionEnum.LN_THRU };
+            Assert.Equal(100, p.HCMPlatoonRatio.mDataAndFlag);
+            int delay = p.HCMLaneGroupDelay;
+
+            p.HCMPlatoonRatio = GrapHelpUnitUnit.OverrideData(150);
+            p.StartupLostTime = 30;
+            p.InitialQueue = 5;
+            Assert.Equal(string.Empty, support.PerformComputation(ref sig));
+
+            int nema = sig.mHCM7th.ApproachMovementToNema(m.EB, DirectionEnum.LN_THRU);
+            Assert.Equal(1.5f, sig.mHCM7th.IntPlatoonRatioN[1, nema], 3);
+            Assert.Equal(3f, sig.mHCM7th.IntStartUpLostTimeN[1, nema], 3);
+            Assert.Equal(5f, sig.mHCM7th.IntInitialQueN[1, nema], 3);
+            Assert.Equal(150, GrapHelpUnitUnit.OverridableToInt(p.HCMPlatoonRatio));
+            Assert.True(GrapHelpUnitUnit.DataIsOverridden(p.HCMPlatoonRatio));
+            Assert.Equal(30, p.StartupLostTime);
+            Assert.NotEqual(delay, p.HCMLaneGroupDelay);
         }
 
         // The pedestrian window on a signal: HCM pedestrian delay at the crosswalk, d_p = (C - g_walk)^2 / (2 C).

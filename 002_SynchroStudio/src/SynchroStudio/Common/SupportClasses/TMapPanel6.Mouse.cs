@@ -96,6 +96,28 @@ namespace SynchroStudio.Common.SupportClasses
             OnSetStatus?.Invoke(this, LineStat, stat, Colors.Black, true);
         }
 
+        // The view moved or zoomed: the owner draws the map anew (OnZoomMap). During a drag tool that drawing, without the
+        // rubber band, is what the band is drawn over from now on.
+        private bool mRepaintingUnderRubber;
+
+        private void ZoomMapChanged(PointInfo pt, int scle)
+        {
+            bool dragging = IsDragState(LineStat);
+            mRepaintingUnderRubber = dragging;
+            try
+            {
+                OnZoomMap?.Invoke(this, pt, scle);
+            }
+            finally
+            {
+                mRepaintingUnderRubber = false;
+            }
+            if (dragging)
+            {
+                mUnderRubber = direct2DCanvas?.CanvasImage?.Clone();
+            }
+        }
+
         private void RestoreUnderRubber()
         {
             if (mUnderRubber == null || direct2DCanvas == null) return;
@@ -103,7 +125,10 @@ namespace SynchroStudio.Common.SupportClasses
             direct2DCanvas.D2dContext.Clear(new RawColor4(0f, 0f, 0f, 0f));
             using (var bitmap = direct2DCanvas.WPFToDirect2DBitmap(mUnderRubber))
             {
-                direct2DCanvas.D2dContext.DrawBitmap(bitmap, 1f, SharpDX.Direct2D1.BitmapInterpolationMode.NearestNeighbor);
+                // over the whole target (its size in DIPs: the bitmap's pixels at the screen's DPI)
+                var size = direct2DCanvas.D2dContext.Size;
+                direct2DCanvas.D2dContext.DrawBitmap(bitmap, new RawRectangleF(0f, 0f, size.Width, size.Height), 1f,
+                    SharpDX.Direct2D1.BitmapInterpolationMode.NearestNeighbor);
             }
         }
 
@@ -126,10 +151,11 @@ namespace SynchroStudio.Common.SupportClasses
             Point devPt = e.GetPosition(this);
             PointInfo pt = WorldPoint(devPt);
             Focus();
-            CaptureMouse();
             e.Handled = true;
             if (e.ChangedButton == MouseButton.Left)
             {
+                // the drag tools follow the mouse outside the panel (a right click may open the owner's menu instead)
+                CaptureMouse();
                 switch (LineStat)
                 {
                     case eLineStat.lsZoomBox1:

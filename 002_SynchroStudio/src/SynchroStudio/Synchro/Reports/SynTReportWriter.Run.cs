@@ -15,7 +15,24 @@ public partial class SynTReportWriter
     // the node of the report being written (the report pieces title their page with it)
     internal CoreNode oCNode;
 
+    // a value rounded to the nearest whole number (the report pieces print rounded ratios with it)
+    private static int RoundDoubleToInt(double value)
+    {
+        return (int)Math.Round(value, MidpointRounding.AwayFromZero);
+    }
+
+    // a value rounded to decimalpos decimals, halves away from zero (the HCM 6th AWSC report's v/c ratios)
+    private delegate double DoRunReport_DoRounder(ref double val, int decimalpos);
+
+    private static double DoRounder(double val, int decimalpos)
+    {
+        return Math.Round(val, decimalpos, MidpointRounding.AwayFromZero);
+    }
+
     // the closure classes of the report pieces reach the writer through these fields
+    // the diamond interchange report, which the capacity (ICU) report hands a diamond's node to
+    private delegate void DoRunReport_DoICUDReport(CoreIntersection node);
+
     private sealed partial class bt
     {
         internal SynTReportWriter abo;
@@ -23,6 +40,11 @@ public partial class SynTReportWriter
         internal bt(SynTReportWriter writer)
         {
             abo = writer;
+        }
+
+        internal void acn(CoreIntersection node)
+        {
+            abo.DoICUDReport(node);
         }
     }
 
@@ -145,8 +167,20 @@ public partial class SynTReportWriter
     {
         switch (rpt)
         {
+            case TReportType.rptICU:
+                new bt(this).acm(node);
+                break;
             case TReportType.rptPhase:
                 new bt(this).ClassicPlanPicture(node);
+                break;
+            case TReportType.rptHCM2010SignalizedDetail:
+                DoSignalizedHCM2010(node);
+                break;
+            case TReportType.rptHCM2010SignalizedBicycles:
+                new bt(this).DoCreateReportHCM2010Bicycle(node);
+                break;
+            case TReportType.rptHCM2010AWSCDetail:
+                new bt(this).DoCreateReportHCM2010AWSC(node);
                 break;
             case TReportType.rptHCM2010SignalizedPedestrians:
                 new bt(this).acd(node);
@@ -156,6 +190,9 @@ public partial class SynTReportWriter
                 break;
             case TReportType.rptHCM6thSignalizedBicycles:
                 DoCreateReportHCM6thBicycle(node, node);
+                break;
+            case TReportType.rptHCM6thAWSCDetail:
+                DoRunReport(node);
                 break;
             case TReportType.rptHCM7thSignalizedSummary:
                 new ReportBuilder(this).WriteHCM7thSignalizedSummary(node);

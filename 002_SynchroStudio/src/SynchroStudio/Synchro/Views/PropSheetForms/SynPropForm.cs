@@ -81,10 +81,11 @@ namespace SynchroStudio.Synchro.Views
         {
             mPropFormProject ??= SynchroDesktopSession.ProjectModel.CurrentProject as SynProject;
             UpdateData();
-            // The window (not one held inside another window) becomes the main window's current child window, as the node
-            // windows announce themselves, so that DoOpenPropertyForm keeps it shown and points it at the frame's node.
+            // as PropertyForm: a window the main window shows becomes its current window
             if (OwnerForm == null && PropFormType() != eChildWindow.cwNone)
+            {
                 SynMainFrmModel.frmSynchroMain?.DoSetCurFormType(PropFormType());
+            }
         }
 
         public override void UpdateUI()
