@@ -226,9 +226,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         sdAllowCreate = 0,
         sdPerformCreate = 1,
         sdPrompt = 2,
-        // mw-tools (issue 20): the data access window's folder choice: the new-folder button (the same as allowing a
-        // folder to be made), and whether the folder is written or read
-        NewFolderOption = sdAllowCreate, ForWrite = 3, ForRead = 4
+        // mw-tools (issue 20): the data access window's choice of whether the folder is written or read
+        ForWrite = 3, ForRead = 4
     }
     public enum TSupportedExportType : int
     {
@@ -355,9 +354,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         vsCSV = 0, // "Volume (CSV)" Original Synchro CSV file
         vsByDateCSV = 1, // "Volume (ByDate)".csv file
-        vsTMC = 2, // "Volume (TMS)" Traffic Monitoring System .CSV file
-        // mw-tools (issue 20): the data access window's names of the same three styles
-        CSV_NODE = vsCSV, CSV_DATE = vsByDateCSV, TMC = vsTMC
+        vsTMC = 2 // "Volume (TMS)" Traffic Monitoring System .CSV file
     }
     public enum TempScale : int
     {
@@ -967,14 +964,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode,
         // The partition dialog's name.
         gi_overlp_phases = 24,
-        // mw-vol: the network diagram's names of the link and node information
-        LinkSpeedLimit = giLinkSpeed, LinkCoordinationFactor = giCFCurrent, LinkCoordinationFactorRight = giCFNatural, LinkDistance = giLinkLength,
-        NetMainStVal = giVolBal, NetMainStVol = giVolBalByType, LinkDistanceAndSpeed = giDST, LinkNone = giLinkNone, NodeSigNodesLocked = giLocks,
-        NodeNumber = giNodeNumber, NodeZoneNumber = giZones, NodeCycleLength = giCycles, NodeNetNatCycle = giNatCycles, NodeHCM2010Delay = giIntDelay,
-        NodeHCM2010LOS = giLOS, NodeICU = giICU, NodeNone = giNone, PhaseSeq = giScore, NodeHCM6thLOSDelayByAllMovements = giHCM6thLOSNode,
-        NodeHCM6thLOSDelayByCriticalMovements = giHCM6thIntDelay, NodeHCM2010LOSDelayByCriticalMovements = giHCM2010IntDelay,
-        NodeHCM2010LOSDelayByAllMovements = giHCM2010LOSNode, NodeHCM7thLOSDelayByAllMovements = giHCM7thLOSNode,
-        NodeHCM7thLOSDelayByCriticalMovements = giHCM7thIntDelay
     }
 
     public enum eGroupBy : int
@@ -986,9 +975,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         grpByRec = 4,
         grpByPlan = 5,
         grpByDuration = 6, // hhmm format
-        // mw-tools (issue 20): the data access window writes turning movement counts by intersection (its
-        // SynchroStudioPresentation copy groups them by eGroupBy.Int)
-        tmc = grpByInt
     }
     public enum eHCM6thRow : int
     {
@@ -1162,10 +1148,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         ld6,
         ld7,
         ld8,
-        // mw-vol: the lane pictures' names (LaneGroupDrawHelper): ld5th is the first of the lane-count pictures (6, 7, 8 lanes)
-        ldLeftTurn = ldL, ldLeft = ldT, ldLeftRt = ldR, ldLeftThru = ldLT, ldThruRight = ldTR, ldLeftThruRt = ldLTR, ldLeftThruSm = ldTS, ldThruSm = ldRS,
-        ldLeftRtSm = ldTR, ldLeftThruRtSm = ldLTR, ldThruRtSm = ldRR, ldLeftU = ldU, ldLeftThruRtU = ldRRU, ldLeftThruU = ldRU, ldThruRightU = ldRU,
-        ldLeftThruLtU = ldLS, ld5th = ld6
     }
     public enum eLaneDirsSVG : int
     {
@@ -1193,11 +1175,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         ld8,
         ldL2,
         ldR2,
-        // mw-vol: the SVG lane pictures' names (LaneGroupDrawHelper); ld3..ld8 picture a lane count
-        ldSvg012LeftRt = ldL, ldSvg001Left = ldT, ldSvg004LeftRt = ldR, ldSvg011LeftThru = ldLT, ldSvg013ThruRight = ldTR, ldSvg020LeftThruRt = ldLTR,
-        ldSvg006LeftThruSml = ldTS, ldSvg007LeftThruSml = ldRS, ldSvg005LeftRtSml = ldTR, ldSvg045_3LtRtSmls = ldLTR, ldSvg014ThruRtSml = ldRR,
-        ldSvg019_2LeftU = ldU, ldSvg020_2LeftThruRtU = ldRRU, ldSvg021_2LeftThruU = ldRU, ldSvg025_2ThruRightU = ldRU, ldSvg040_3LeftThruLtU = ldLS,
-        ldSvg043ShrdLeftRt = ld4, ldSvg046_4LeftThru = ld5
     }
     public enum eLegendStyle : int
     {

@@ -530,11 +530,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         MAX_RECALL = 3,
         COORD_RECALL = 4,
         COORD_MIN_RECALL = 5,
-        VERIED_RECALL = 6,
-        // propgrid (issue 18): the overlap window's names: the plain modes run from None to Max, the coordinated
-        // ones (C-Max, C-Min) follow
-        srtMIN = NO_RECALL, srtMAX = MAX_RECALL, srtPedMin = COORD_RECALL, srtPedMax = COORD_MIN_RECALL,
-        srtRed = COORD_RECALL, srtMin_Max = COORD_MIN_RECALL
+        VERIED_RECALL = 6
     }
 
     public enum SIM_ReferenceSign
@@ -937,10 +933,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
         fvSpaceTimeOptions = fvUseCurrent, FORM_VIEW_SYNCHRO_MODEL = fvUseCurrent,
         ViewNormal = fvSidePanel, isBasicView = fvSidePanel, isExtended = fvSidePanel, fv1A = fvSidePanel,
-        ViewFull = fvFullScreen, isFullScreen = fvFullScreen,
-        // mw-tools (issue 20): the partition dialog opens the intersection diagram, the time-cluster window the
-        // node's first form, in the current view
-        IntersectionTemplate = fvUseCurrent, fvFirstForm = fvUseCurrent
+        ViewFull = fvFullScreen, isFullScreen = fvFullScreen
     }
 
     [Flags]
@@ -1007,9 +1000,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         go8x2 = 0,
         go8x6 = 1,
         go13x24 = 2,
-        go25x48 = 3,
-        // mw-tools (issue 20): the time-cluster window's colour grid (its older copy, SynchroStudio/Synchro/SynTimeClusterFrm.cs, asks go13x24)
-        goAutomeasure = go13x24
+        go25x48 = 3
     }
 
     [Flags]
