@@ -36,5 +36,29 @@ namespace SynchroStudioTests.PropertyWindows
             Assert.Equal(120, lg.mLaneGroupDetects[1].mDetectorPosition);
             Assert.Equal(6, lg.mLaneGroupDetects[1].mDetectorSize);
         }
+
+        // The detector type combo (DetectorTypeComboValues: 0 Extend, 1 Call, 2 Cl+Ex) writes the type it reads back.
+        [Fact]
+        public void DetectorTypeComboValuesRoundTrip()
+        {
+            var t = new TwoSignalsNetwork();
+            var p = new DetectorPresenter(new PropFormViewModelBase())
+            {
+                Network = t.Net,
+                NodeId = 1,
+                ApproachId = t.Net.NetNode(1).FindApproachIdFromNode(3),
+                Direction = DirectionEnum.LN_THRU
+            };
+            p.NumDects = 3;
+            p.UpdateCollections();
+            p.DetectorTypes[0] = 0;
+            p.DetectorTypes[1] = 1;
+            p.DetectorTypes[2] = 2;
+
+            SetOf<sDetcTypeEnum> extend = p.LaneGroup.mLaneGroupDetects[0].mDetectorType;
+            Assert.True(extend.Contains(sDetcTypeEnum.dtExtend) && !extend.Contains(sDetcTypeEnum.dtCall));
+            p.UpdateCollections();
+            Assert.Equal(new[] { 0, 1, 2 }, new[] { p.DetectorTypes[0], p.DetectorTypes[1], p.DetectorTypes[2] });
+        }
     }
 }

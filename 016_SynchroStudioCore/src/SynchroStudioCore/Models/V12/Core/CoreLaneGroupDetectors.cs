@@ -45,7 +45,17 @@ namespace SynchroStudioCore.Models.V12.Core
             {
                 return;
             }
-            mLaneGroupDetects[n].mDetectorType = SetOf<sDetcTypeEnum>.FromInt32(ldata);
+            // ldata is the detector window's type as DetectorPresenter reads it back: 0 extend, 1 call, 2 call and extend
+            var t = new SetOf<sDetcTypeEnum>();
+            if (ldata >= 1)
+            {
+                t.Include(sDetcTypeEnum.dtCall);
+            }
+            if (ldata != 1)
+            {
+                t.Include(sDetcTypeEnum.dtExtend);
+            }
+            mLaneGroupDetects[n].mDetectorType = t;
             AdjustLeadTrailDetectPositions();
         }
 
