@@ -27,7 +27,7 @@ using LayoutItem = DevExpress.Xpf.Docking.LayoutItem;
 
 namespace SynchroStudio.Synchro.Views.HCM7TH
 {
-    public class HCM7thPedForm : PropertyForm, IComponentConnector
+    public partial class HCM7thPedForm : PropertyForm, IComponentConnector
     {
         public const int HCM7thRowCrosswalkLengthIndex = 0;
         public const int HCM7thRowCrosswalkWidthIndex = 1;
@@ -41,44 +41,6 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         internal bool mIsMetric;
         public HCM7thPedNodeForm mHCM7thPedNodeForm;
         private delegate float DataChanged_GetInputLengthInFeet(int aInput);
-
-        internal StackPanel Panel1;
-
-        internal ExtendedButton SB5;
-
-        internal ExtendedButton SB4;
-
-        internal ExtendedButton SB6;
-
-        internal ExtendedButton SB2;
-
-        internal ExtendedButton SB8;
-
-        internal ExtendedButton SB7;
-
-        internal ExtendedButton SB3;
-
-        internal ExtendedButton SB1;
-
-        internal ExtendedButton SB9;
-
-        internal ExtendedButton SB0;
-
-        internal ExtendedButton CloseBox;
-
-        internal StackPanel HCM7thModeTabControl;
-
-        internal CheckBox VehicleModeTab;
-
-        internal CheckBox PedestrianModeTab;
-
-        internal CheckBox BicycleModeTab;
-
-        internal LayoutGroup ChildFormContainer;
-
-        internal SynchroGrid PropertyGrid;
-
-        private bool _contentLoaded;
 
         private List<SynchroGridRow> _codeCreatedRows
         = new List<SynchroGridRow>();
@@ -607,100 +569,6 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
                     control1 = (Control)this.Panel1.FindName("SB" + GrapHelpUnitUnit.dStr(column_index1));
                     control1.Visibility = Visibility.Collapsed;
                 }
-            }
-        }
-
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent()
-        {
-            if (this._contentLoaded)
-                return;
-            this._contentLoaded = true;
-            Uri resourceLocator = new Uri("/SynchroStudio;component/synchro/views/hcm7th/hcm7thpedform.xaml", UriKind.Relative);
-            Application.LoadComponent((object)this, resourceLocator);
-        }
-
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        internal Delegate _CreateDelegate(Type delegateType, string handler)
-        {
-            return Delegate.CreateDelegate(delegateType, (object)this, handler);
-        }
-
-        /// <summary>
-        /// Connect
-        /// </summary>
-        [DebuggerNonUserCode]
-        [GeneratedCode("PresentationBuildTasks", "4.0.0.0")]
-        [EditorBrowsable(EditorBrowsableState.Never)]
-        void IComponentConnector.Connect(int connectionId, object target)
-        {
-            switch (connectionId)
-            {
-                case 1:
-                    this.Panel1 = (StackPanel)target;
-                    break;
-                case 2:
-                    this.SB5 = (ExtendedButton)target;
-                    break;
-                case 3:
-                    this.SB4 = (ExtendedButton)target;
-                    break;
-                case 4:
-                    this.SB6 = (ExtendedButton)target;
-                    break;
-                case 5:
-                    this.SB2 = (ExtendedButton)target;
-                    break;
-                case 6:
-                    this.SB8 = (ExtendedButton)target;
-                    break;
-                case 7:
-                    this.SB7 = (ExtendedButton)target;
-                    break;
-                case 8:
-                    this.SB3 = (ExtendedButton)target;
-                    break;
-                case 9:
-                    this.SB1 = (ExtendedButton)target;
-                    break;
-                case 10:
-                    this.SB9 = (ExtendedButton)target;
-                    break;
-                case 11:
-                    this.SB0 = (ExtendedButton)target;
-                    break;
-                case 12:
-                    this.CloseBox = (ExtendedButton)target;
-                    break;
-                case 13:
-                    this.HCM7thModeTabControl = (StackPanel)target;
-                    break;
-                case 14:
-                    this.VehicleModeTab = (CheckBox)target;
-                    VehicleModeTab.Checked += HCM7thModeTabControlChange;
-                    break;
-                case 15:
-                    this.PedestrianModeTab = (CheckBox)target;
-                    PedestrianModeTab.Checked += HCM7thModeTabControlChange;
-                    break;
-                case 16:
-                    this.BicycleModeTab = (CheckBox)target;
-                    BicycleModeTab.Checked += HCM7thModeTabControlChange;
-                    break;
-                case 17:
-                    this.ChildFormContainer = (LayoutGroup)target;
-                    break;
-                case 18:
-                    this.PropertyGrid = (SynchroGrid)target;
-                    break;
-                default:
-                    this._contentLoaded = true;
-                    break;
             }
         }
     }
