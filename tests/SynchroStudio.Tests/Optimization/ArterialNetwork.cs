@@ -8,12 +8,14 @@ namespace SynchroStudioTests.Optimization
     // ends (11 west, 12 east) and on the cross streets (21.. north, 31.. south), built by SynNetwork's
     // SynchroNetworkFactory. At every signal phase 2 serves eastbound, 6 westbound (barrier 1), 4 northbound
     // and 8 southbound (barrier 2); 3.5 s yellow, 0.5 s all red; offsets 0, referenced to phases 2 and 6.
+    // Built into `net` when given (e.g. a project's active network), else into a network of its own.
     internal sealed class ArterialNetwork
     {
-        public readonly SynNetwork Net = new SynNetwork(null, false);
+        public readonly SynNetwork Net;
 
-        public ArterialNetwork(int[] xs, short ewSplit = 600, short nsSplit = 300)
+        public ArterialNetwork(int[] xs, short ewSplit = 600, short nsSplit = 300, SynNetwork net = null)
         {
+            Net = net ?? new SynNetwork(null, false);
             for (int k = 0; k < 3; k++)
             {
                 Node(eObjType.OT_SIGNAL, k + 1, xs[k], 0);

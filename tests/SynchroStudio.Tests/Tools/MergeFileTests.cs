@@ -4,6 +4,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models;
+using SynchroStudioTests.Optimization;
 using Xunit;
 
 namespace SynchroStudioTests.Tools
@@ -23,30 +24,30 @@ namespace SynchroStudioTests.Tools
             Directory.Delete(FDir, true);
         }
 
-        // Nodes along an east-west street (id, x), signals first, each joined to the next.
-        private static void Street(CoreNetwork net, params (eObjType ot, int id, int x)[] nodes)
+        // A template intersection: signal 7 with four legs (to nodes 8 west, 9 east, 40 north, 41 south), the
+        // geometry of the arterial's signals.
+        private static void Crossing(CoreNetwork net)
         {
-            foreach (var (ot, id, x) in nodes)
+            net.BuildNode(eObjType.OT_SIGNAL, 7).mCNodePoint = new PointInfo { x = 0, y = 0 };
+            foreach (var (id, x, y) in new[] { (8, -1000, 0), (9, 1000, 0), (40, 0, 1000), (41, 0, -1000) })
             {
-                net.BuildNode(ot, id).mCNodePoint = new PointInfo { x = x, y = 0 };
-            }
-            for (int i = 0; i + 1 < nodes.Length; i++)
-            {
-                net.NetNode(nodes[i].id).AddApproachFromNode(nodes[i + 1].id, 0, true);
-                net.NetNode(nodes[i + 1].id).AddApproachFromNode(nodes[i].id, 0, true);
+                net.BuildNode(eObjType.OT_NODE, id).mCNodePoint = new PointInfo { x = x, y = y };
+                net.NetNode(7).AddApproachFromNode(id, 0, true);
+                net.NetNode(id).AddApproachFromNode(7, 0, true);
             }
         }
 
-        // A template of one intersection (node 7), offered by its scenario (the merge dialog's list) and merged onto
-        // node 2 of the network: the template's node is renumbered 2 and its eastbound lanes and volume land on the
-        // network's node 2; node 1 keeps its own. The merge is undone as one step. A file that cannot be read
-        // merges nothing.
+        // A template of one four-leg intersection (node 7), offered by its scenario (the merge dialog's list) and
+        // merged onto signal 2 of the three-signal arterial: the template's node is renumbered 2 and its eastbound
+        // lanes and volume land on the arterial's signal 2; signal 1 keeps its own. The merge is undone as one step.
+        // A file that cannot be read merges nothing.
         [Fact]
         public void TemplateIsRenumberedOntoTheChosenIntersection()
         {
             SynProject template = ScenarioManagerTests.NewProject();
-            Street(template.ActiveNetwork, (eObjType.OT_NODE, 8, -1000), (eObjType.OT_SIGNAL, 7, 0), (eObjType.OT_NODE, 9, 1000));
-            CoreLaneGroup eb = template.ActiveNetwork.NetNode(7).GetLG(4, DirectionEnum.LN_THRU);
+            Crossing(template.ActiveNetwork);
+            CoreNode t = template.ActiveNetwork.NetNode(7);
+            CoreLaneGroup eb = t.GetLG(t.FindApproachIdFromNode(8), DirectionEnum.LN_THRU);
             eb.mLaneGroupLanesNumber = 3;
             eb.laneGroupScenario.mLaneGroupVolume = 750;
             string file = Path.Combine(FDir, "template.syn");
@@ -54,8 +55,7 @@ namespace SynchroStudioTests.Tools
 
             SynProject project = ScenarioManagerTests.NewProject(undo: true);
             SynNetwork net = project.ActiveNetwork;
-            Street(net, (eObjType.OT_NODE, 3, -1000), (eObjType.OT_SIGNAL, 1, 0), (eObjType.OT_SIGNAL, 2, 1000), (eObjType.OT_NODE, 4, 2000));
-            net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 300;
+            var a = new ArterialNetwork(new[] { 0, 1000, 2000 }, net: net);
             var opts = new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moTemplate, sMergeOptionsEnum.moLane, sMergeOptionsEnum.moVolume };
             var scenarios = new TStringList();
             net.GetScenarioListFromNetworkFile(file, ref scenarios);
@@ -64,19 +64,18 @@ namespace SynchroStudioTests.Tools
             NetworkMergeResult result = net.MergeFile(file, opts, Guid.Empty, 2, 0);
 
             Assert.True(result.Success);
-            CoreLaneGroup merged = net.NetNode(2).GetLG(4, DirectionEnum.LN_THRU);
-            Assert.Equal(3, merged.mLaneGroupLanesNumber);
-            Assert.Equal(750, merged.laneGroupScenario.mLaneGroupVolume);
-            Assert.Equal(300, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            Assert.Equal(3, a.Thru(2, 1).mLaneGroupLanesNumber);
+            Assert.Equal(750, a.Thru(2, 1).laneGroupScenario.mLaneGroupVolume);
+            Assert.Equal(900, a.Thru(1, 11).laneGroupScenario.mLaneGroupVolume);
             Assert.Null(net.NetNode(7));
 
             project.UndoManager.PerformUndo();
-            Assert.Equal(0, net.NetNode(2).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            Assert.Equal(900, a.Thru(2, 1).laneGroupScenario.mLaneGroupVolume);
 
             string bad = Path.Combine(FDir, "bad.syn");
             File.WriteAllText(bad, "no network");
             Assert.False(net.MergeFile(bad, opts, Guid.Empty, 1, 0).Success);
-            Assert.Equal(300, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            Assert.Equal(900, a.Thru(1, 11).laneGroupScenario.mLaneGroupVolume);
         }
     }
 }

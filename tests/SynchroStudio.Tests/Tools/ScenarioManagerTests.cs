@@ -8,6 +8,7 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.DataModels;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioTests.Files;
+using SynchroStudioTests.Optimization;
 using Xunit;
 
 namespace SynchroStudioTests.Tools
@@ -53,13 +54,13 @@ namespace SynchroStudioTests.Tools
             return project;
         }
 
-        // A scenario is added as a copy of the active one, renamed, made active and removed once it is no
-        // longer active; the active one cannot be removed.
+        // On the three-signal arterial, a scenario is added as a copy of the active one (its signals and
+        // volumes), renamed, made active and removed once it is no longer active; the active one cannot be removed.
         [Fact]
         public void AddRenameSwitchAndRemoveAScenario()
         {
             SynProject project = NewProject();
-            project.ActiveNetwork.BuildNode(eObjType.OT_SIGNAL, 5);
+            new ArterialNetwork(new[] { 0, 1000, 2000 }, net: project.ActiveNetwork);
             ScenarioManagerModel manager = project.ScenarioManagerModel;
             manager.UpdateScenariosList();
             Guid first = manager.ActiveScenarioID;
@@ -68,7 +69,9 @@ namespace SynchroStudioTests.Tools
             Assert.True(added.Success);
             Guid second = added.Value.ScenarioId;
             Assert.Equal(2, manager.ProjectScenarios.Count);
-            Assert.IsType<SynSignal>(project.GetNetworkById(second).NetNode(5));
+            var copy = project.GetNetworkById(second);
+            Assert.All(new[] { 1, 2, 3 }, k => Assert.IsType<SynSignal>(copy.NetNode(k)));
+            Assert.Equal(900, copy.NetNode(2).GetLG(copy.NetNode(2).FindApproachIdFromNode(1), DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
             Assert.Equal("PM peak", project.GetNetworkById(second).networkScenario.ScenarioName);
 
             var renamed = new ScenarioModel { ScenarioId = second, ScenarioMetadata = new ScenarioMetadataModel { Name = "PM peak 2027" } };
