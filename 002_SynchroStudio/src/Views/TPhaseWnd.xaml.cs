@@ -53,7 +53,7 @@ namespace SynchroStudio.Synchro.Views
 
 		public void CloseBoxClick(object Sender, RoutedEventArgs e)
 		{
-			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.EChildProjNet_, -1, 0, true);
+			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.cwMap, -1, 0, true);
 		}
 
 		public void SB4Click(object Sender, RoutedEventArgs e)
@@ -116,7 +116,7 @@ namespace SynchroStudio.Synchro.Views
 				mPhaseWndTimePlan = (SynTimePlan)mSSignal.GetTimePlan();
 				if (mPhaseWndTimePlan == null)
 				{
-					SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.EChildPropnode_, -1, 0, false);
+					SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwNodeEdit, -1, 0, false);
 
 					return;
 				}
@@ -333,11 +333,11 @@ namespace SynchroStudio.Synchro.Views
 		{
 			if ((PropFormProject.ActiveNetwork.networkScenario.mNetworkChangedFlags * new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD, NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE)) != new SetOf<NetworkChangeEnumsSetEnum>())
 			{
-				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.EChildProjNet_, 0, 0, false);
+				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, false);
 			}
 
 			else if (!(PropFormProject.ActiveNetwork.NetNode(PropFormNodeId) is TCSignal))
-				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.EChildProjNet_, -1, 0, false);
+				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, false);
 
 			else
 			{

@@ -74,7 +74,7 @@ namespace SynchroStudio.Synchro.Views
                     tripInfo = null;
                 } else if ((object)Sender == SynMainFrmModel.frmSynchroMain.dxbLinkName)
                 {
-                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildLinksIntInfo, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
+                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwLane, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
                 } else
                 {
                     switch (mapSel)
@@ -87,10 +87,10 @@ namespace SynchroStudio.Synchro.Views
                             {
                                 SynMainFrmModel.frmSynchroMain.DoSetCurrentCell(mSelectedApproachId, (byte)fSel, 10 + (rowSel * 5), false);
                             }
-                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildVIEWER, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
+                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwDetector, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
                             break;
                         case eMapSel.msSignal:
-                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildDisplay, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
+                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwTiming, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
                             break;
                         case eMapSel.msDiagram:
                             this.DiagramSelect();
@@ -205,12 +205,12 @@ namespace SynchroStudio.Synchro.Views
                                 iApproachId = volDiag.GetApp().mApproachId;
                                 mSelectedApproachId = iApproachId;
                                 this.fSel = dir;
-                                if (!(CurFormID == eChildWindow.fChildNodeInfo || CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames))
+                                if (!(CurFormID == eChildWindow.cwNodeEdit || CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames))
                                 {
                                     this.DiagramSelect();
                                 } else
                                 {
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, SelectedNodeID, 0, true, TFormView.fvUseCurrent);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwNodeEdit, SelectedNodeID, 0, true, TFormView.fvUseCurrent);
                                     mSelectedApproachId = iApproachId;
                                 }
                                 this.mapSel = eMapSel.msDiagram;
@@ -219,12 +219,12 @@ namespace SynchroStudio.Synchro.Views
                             {
                                 SelectedNodeID = iNodeSel;
                                 mSelectedApproachId = iApproachId;
-                                if (!(CurFormID == eChildWindow.fChildNodeInfo || CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames))
+                                if (!(CurFormID == eChildWindow.cwNodeEdit || CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames))
                                 {
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildDisplay, iNodeSel, iApproachId, true, TFormView.fvUseCurrent);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwTiming, iNodeSel, iApproachId, true, TFormView.fvUseCurrent);
                                 } else
                                 {
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, SelectedNodeID, 0, true, TFormView.fvUseCurrent);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwNodeEdit, SelectedNodeID, 0, true, TFormView.fvUseCurrent);
                                     mSelectedApproachId = iApproachId;
                                 }
                                 this.mapSel = eMapSel.msSignal;
@@ -236,7 +236,7 @@ namespace SynchroStudio.Synchro.Views
                                 this.rowSel = rowsel;
                                 this.fSel = dir;
                                 this.lnSel = (int)signallane;
-                                if (!(CurFormID == eChildWindow.fChildNodeInfo || CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames))
+                                if (!(CurFormID == eChildWindow.cwNodeEdit || CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames))
                                 {
                                     if (this.rowSel > 0)
                                     {
@@ -245,10 +245,10 @@ namespace SynchroStudio.Synchro.Views
                                     {
                                         SynMainFrmModel.frmSynchroMain.DoSetCurrentCell(iApproachId, (byte)fSel, 10 + (this.rowSel * 5), false);
                                     }
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildVIEWER, iNodeSel, iApproachId, true, TFormView.fvUseCurrent);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwDetector, iNodeSel, iApproachId, true, TFormView.fvUseCurrent);
                                 } else
                                 {
-                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, SelectedNodeID, 0, true, TFormView.fvUseCurrent);
+                                    SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwNodeEdit, SelectedNodeID, 0, true, TFormView.fvUseCurrent);
                                     mSelectedApproachId = iApproachId;
                                 }
                                 this.mapSel = eMapSel.msDetector;
@@ -266,13 +266,13 @@ namespace SynchroStudio.Synchro.Views
                                         if (CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames)
                                         {
                                             SynMainFrmModel.frmSynchroMain.DoUpdateMapNodeApproach(iNodeSel, 0);
-                                        } else if (CurFormID == eChildWindow.fChildNodeInfo)
+                                        } else if (CurFormID == eChildWindow.cwNodeEdit)
                                         {
                                             mapSel = eMapSel.msNode;
-                                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, iNodeSel, 0, true, TFormView.fvUseCurrent);
+                                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwNodeEdit, iNodeSel, 0, true, TFormView.fvUseCurrent);
                                         } else
                                         {
-                                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildIntSummary, iNodeSel, 0, true, TFormView.fvUseCurrent);
+                                            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwNodeEdit, iNodeSel, 0, true, TFormView.fvUseCurrent);
                                         }
                                     }
                                 } else if (GetNet().IsPointOnLink(pt, ref inersect, ref iApproachId, ref pSel))
@@ -451,7 +451,7 @@ namespace SynchroStudio.Synchro.Views
                             return;
                         }
                         this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.fChildNodeInfo, 0, 0, true, TFormView.fvUseCurrent);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwNodeEdit, 0, 0, true, TFormView.fvUseCurrent);
                         this.GetNet().MoveNetworkNode(this.mMoveNodeId, pt);
                         break;
                     case eLineStat.lsMoveStreetName:

@@ -53,7 +53,7 @@ namespace SynchroStudio.Synchro.Views
             }
             .RunInDialog();
 
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.intersectionDiagram, 0, 0, false, TFormView.fvUseCurrent);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, false, TFormView.fvUseCurrent);
             SynMainFrmModel.frmSynchroMain.GridInfoBtn(eGridInfo.gi_overlp_phases);
         }
 

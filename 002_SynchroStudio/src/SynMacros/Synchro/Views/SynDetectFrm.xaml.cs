@@ -27,7 +27,7 @@ namespace SynchroStudio.Synchro.Views
 
 		public void CloseBoxClick(object Sender, System.Windows.RoutedEventArgs e)
 		{
-			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.ChartsForm, -1, 0, true, SynchroStudioCore.Common.SupportClasses.TFormView.fvUseCurrent);
+			SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.cwMap, -1, 0, true, SynchroStudioCore.Common.SupportClasses.TFormView.fvUseCurrent);
 		}
 
 		public void FormCreate(object Sender, System.EventArgs e)

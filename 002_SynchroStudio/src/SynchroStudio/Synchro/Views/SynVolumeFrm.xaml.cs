@@ -67,7 +67,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void CloseBoxClick(Object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.TSP, -1, 0, true, default(TFormView));
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, default(TFormView));
         }
 
         public override void DataChanged(Object sender, PropertyChangedEventArgs e)

@@ -52,7 +52,7 @@ namespace SynchroStudio.Synchro.ViewModels
 
                     if (value == Presenter.NetworkNodeId)
                     {
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.eNCFOrm, value, 0, false);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwNodeEdit, value, 0, false);
                     }
                 }
             }

@@ -261,7 +261,7 @@ namespace SynchroStudio.Synchro.Views.Scenario
 
         public void btnCloseClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.DataWindow, -1, 0);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0);
             SynMainFrmModel.frmSynchroMain.isScenarioActivated = false;
         }
 
