@@ -274,10 +274,6 @@ namespace SynchroStudio.Synchro.Views
                     this.ChildLeftDockContainer.ClearValue(FrameworkElement.HeightProperty);
                 }
                 DoValidateFormType();
-                if ((aFormType < eChildWindow.cwMap) || (aFormType > eChildWindow.cwVolBalance))
-                {
-                    return; // a window this program does not have (arChildFormTypes holds its windows): nothing to open
-                }
                 if ((aFormType >= eChildWindow.NodeForm) && (aFormType <= eChildWindow.Axis3dForm))
                 {
                     this.FUserFormType = aFormType;
