@@ -209,6 +209,9 @@ public partial class SynTReportWriter
             case TReportType.rptHCM7thAWSCDetail:
                 DoAWSCResults(node, node);
                 break;
+            case TReportType.rptHCM7thRoundaboutDetail:
+                new bt(this).ads(node);
+                break;
         }
     }
 

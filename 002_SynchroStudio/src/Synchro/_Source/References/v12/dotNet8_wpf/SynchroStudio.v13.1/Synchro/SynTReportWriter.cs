@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Interfaces;
-using SynchroStudio.PresentationModel.Collections;
-using SynchroStudio.PresentationModel.CommandModel.Commands;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
@@ -23,13 +20,13 @@ namespace SynchroStudio.Synchro
                 HCM7th_RoundaboutLane roundaboutLane;
                 int columnCount, laneIndex, appId;
 
-                var dir = DirectionEnum.back;
+                var dir = DirectionEnum.LN_NONE;
                 abo.FReportImage.clear();
 
                 if (!(node is CoreUnsig unsig))
                     return;
 
-                if (node.nodeScenario.mUnsigNodeType != ControlTypeEnum.ctroundabout)
+                if (node.nodeScenario.mUnsigNodeType != ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
                     return;
 
                 var uHCM7thRoundabout = new HCM7th_Roundabout(abo.FReportWriterNet);
@@ -45,14 +42,14 @@ namespace SynchroStudio.Synchro
                 if (abo.IsRoundaboutInvalid(pRoundaboutErrorMsg))
                     return;
 
-                abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+                abo.FPrintContext.SetTitle2(node.GetIntNameEx(true));
                 uHCM7thRoundabout.CalculateLegs();
 
                 // Row Settings.
                 abo.FReportImage.AddRowString("Intersection");
                 abo.FReportImage.AddRowString("Intersection Delay, s/veh");
                 abo.FReportImage.AddRowString("Intersection LOS");
-                abo.FReportImage.AddCurRowFormat(TLineFormat.tldouble);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 abo.FReportImage.AddRowString("Approach");
                 abo.FReportImage.AddRowString("Entry Lanes");
                 abo.FReportImage.AddRowString("Conflicting Circle Lanes");
@@ -64,7 +61,7 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.AddRowString("Ped Cap Adj");
                 abo.FReportImage.AddRowString("Approach Delay, s/veh");
                 abo.FReportImage.AddRowString("Approach LOS");
-                abo.FReportImage.AddCurRowFormat(TLineFormat.tldouble);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 abo.FReportImage.AddRowString("Lane");
                 abo.FReportImage.AddRowString("Designated Moves");
                 abo.FReportImage.AddRowString("Assumed Moves");
@@ -99,7 +96,7 @@ namespace SynchroStudio.Synchro
 
                 abo.FReportImage.FinishFirstColumn();
 
-                abo.DoReportSetupColumns(TReportType.rtHCM7thRoundabouts,
+                abo.DoReportSetupColumns(TReportType.rptHCM7thRoundaboutDetail,
                                          new SetOf<TReportOptionsEnum>(),
                                          node);
 
@@ -129,7 +126,7 @@ namespace SynchroStudio.Synchro
                             abo.FReportImage.AddRowString(string.Empty);
                         }
 
-                        if (dir == DirectionEnum.east)
+                        if (dir == DirectionEnum.LN_THRU)
                         {
                             abo.FReportImage.AddRowString(GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[appId - 1]);
                             abo.FReportImage.AddRowInteger(uHCM7thRoundabout.mRoundaboutLegs[appId].mRoundaboutEntryLanes, 0);
@@ -160,7 +157,7 @@ namespace SynchroStudio.Synchro
                             abo.FReportImage.AddRowString(string.Empty);
                         }
 
-                        if (dir == DirectionEnum.west)
+                        if (dir == DirectionEnum.LN_LEFT_TURN)
                         {
                             // Left
                             roundaboutLane = uHCM7thRoundabout.mRoundaboutLegs[appId].mRoundaboutLanes[0];
@@ -170,7 +167,7 @@ namespace SynchroStudio.Synchro
 
                             if (laneMoveValues != HCM_CommonConstantsBase.HCM_RB_NONE_MOVE)
                             {
-                                var laneType = HCM7th_RoundaboutLaneType.L;
+                                var laneType = HCM7th_RoundaboutLaneType.RB_LEFT_LANE;
 
                                 abo.FReportImage.AddRowString(HCM_CommonConstantsBase.HCM_RB_LANE_TYPE_NAME[(int)laneType]);
 
@@ -251,7 +248,7 @@ namespace SynchroStudio.Synchro
                                 abo.FReportImage.AddRowString(string.Empty);
                             }
                         }
-                        else if (dir == DirectionEnum.east)
+                        else if (dir == DirectionEnum.LN_THRU)
                         {
                             roundaboutLane = uHCM7thRoundabout.mRoundaboutLegs[appId].mRoundaboutLanes[1];
 
@@ -260,7 +257,7 @@ namespace SynchroStudio.Synchro
 
                             if (laneMoveValues != HCM_CommonConstantsBase.HCM_RB_NONE_MOVE)
                             {
-                                var laneType = HCM7th_RoundaboutLaneType.T;
+                                var laneType = HCM7th_RoundaboutLaneType.RB_RIGHT_LANE;
 
                                 abo.FReportImage.AddRowString(HCM_CommonConstantsBase.HCM_RB_LANE_TYPE_NAME[(int)laneType]);
 
@@ -340,7 +337,7 @@ namespace SynchroStudio.Synchro
                                 abo.FReportImage.AddRowString(string.Empty);
                             }
                         }
-                        else if (dir == DirectionEnum.right)
+                        else if (dir == DirectionEnum.LN_RIGHT_TURN)
                         {
                             // Right
                             roundaboutLane = uHCM7thRoundabout.mRoundaboutLegs[appId].mRoundaboutLanes[2];
@@ -349,7 +346,7 @@ namespace SynchroStudio.Synchro
 
                             if (laneMoveValues == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                             {
-                                var laneType = HCM7th_RoundaboutLaneType.Right;
+                                var laneType = HCM7th_RoundaboutLaneType.RB_BYPASS_LANE;
                                 abo.FReportImage.AddRowString(HCM_CommonConstantsBase.HCM_RB_LANE_TYPE_NAME[(int)laneType]);
                                 abo.FReportImage.AddRowString("R");
                                 abo.FReportImage.AddRowString(string.Empty);
@@ -424,7 +421,7 @@ namespace SynchroStudio.Synchro
                     CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel,
                                                               exception.Message,
                                                               "SynTReportWriter.DoCreateReportHCM7thRoundabout",
-                                                              TExceptionLevel.Low,
+                                                              TExceptionLevel.elError,
                                                               "Main");
                 }
                 abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
