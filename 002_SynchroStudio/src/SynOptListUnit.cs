@@ -1,7 +1,6 @@
 namespace SynOptListUnit
 {
     using System.Diagnostics.CodeAnalysis;
-    using Ispirer.Delphi;
 
     public class SynOptListUnitUnit
     {

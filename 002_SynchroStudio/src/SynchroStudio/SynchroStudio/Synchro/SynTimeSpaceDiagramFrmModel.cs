@@ -1,5 +1,6 @@
 using SynchroStudio.Synchro.Models;
 using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Synchro.Models;
 using System;
 using System.Windows;
 using System.Windows.Media;

@@ -31,7 +31,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
 			signal = fNode;
 			if (d == 5)
 			{
-				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.childSignalForm, signal.mNodeId, 0, true, TFormView.formRegularView);
+				SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.childSignalForm, signal.mNodeId, 0, true, TFormView.fvSidePanel);
 			}
 
 			if (d > 0 && signal.GetAdjacentNodeId(d) == 0)
@@ -39,15 +39,15 @@ namespace SynchroStudio.Synchro.Views.ATMS
 				return;
 			}
 
-			viewKind = TFormView.formRegularView;
+			viewKind = TFormView.fvSidePanel;
 			if (d == 0)
 			{
 				if (SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen)
 				{
-					viewKind = TFormView.formRegularView;
+					viewKind = TFormView.fvSidePanel;
 				} else
 				{
-					viewKind = TFormView.formFullScreenView;
+					viewKind = TFormView.fvFullScreen;
 				}
 			}
 
