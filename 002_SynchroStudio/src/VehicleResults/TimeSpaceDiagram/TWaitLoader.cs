@@ -1,8 +1,7 @@
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Synchro.Controls.WaitAnimation;
 using SynchroStudio.Synchro.Views;
 using System;
-using System.Messaging;
+using TProcedureOfObject = System.Action;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
@@ -53,7 +52,6 @@ namespace SynchroStudio.Synchro
 
 		private void StartMessagePump()
 		{
-			new Message();
 			try
 			{
 			}
