@@ -5,7 +5,7 @@ using SynchroStudioCore.Synchro.Structs;
 
 namespace SynchroStudio.Synchro;
 
-internal static class SynDelphiCustomGridHelper
+internal static partial class SynDelphiCustomGridHelper
 {
     public static TStrItem NewStrItem(string AString, object AObject)
     {

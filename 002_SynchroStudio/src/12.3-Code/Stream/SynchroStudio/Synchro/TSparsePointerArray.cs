@@ -1,4 +1,3 @@
-using SynchroStudio.Main;
 using SynchroStudioCore.Common.SupportClasses;
 using System;
 using System.Runtime.CompilerServices;
