@@ -23,11 +23,11 @@ public static bool Compare(double d1, double d2, double amt)
 /// <remarks>
 ///  Function Polar(ByVal p1 As TPointInfo, ByVal ang As Double, ByVal dist As Integer) As TPointInfo
 /// </remarks>
-public static linecalc6.PointInfo Polar(linecalc6.PointInfo p1, double ang, int dist)
+public static SynchroStudioCore.Common.SupportClasses.PointInfo Polar(SynchroStudioCore.Common.SupportClasses.PointInfo p1, double ang, int dist)
 {
-  linecalc6.PointInfo result = new linecalc6.PointInfo();
-  result.x = ((int) (p1.x + Math.Round(Convert.ToDouble((Math.Cos(Convert.ToDouble(GrapHelpUnit.GrapHelpUnitUnit.DegToRad(ang))) * dist)), MidpointRounding.ToEven)));
-  result.y = ((int) (p1.y + Math.Round(Convert.ToDouble((Math.Sin(Convert.ToDouble(GrapHelpUnit.GrapHelpUnitUnit.DegToRad(ang))) * dist)), MidpointRounding.ToEven)));
+  SynchroStudioCore.Common.SupportClasses.PointInfo result = new SynchroStudioCore.Common.SupportClasses.PointInfo();
+  result.x = ((int) (p1.x + Math.Round(Convert.ToDouble((Math.Cos(Convert.ToDouble(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.DegToRad(ang))) * dist)), MidpointRounding.ToEven)));
+  result.y = ((int) (p1.y + Math.Round(Convert.ToDouble((Math.Sin(Convert.ToDouble(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.DegToRad(ang))) * dist)), MidpointRounding.ToEven)));
   return result;
 }
 
@@ -39,7 +39,7 @@ public static string GetSpecialFolderPath(int folder)
   string result = string.Empty;
   char[] linkIn = new char[260 + 1]; // bug 3682 for more then 12 chars it does not work so changing 128 to 260 which is board
   System.Text.StringBuilder path = new System.Text.StringBuilder(linkIn.Length);
-  if ((AdditionalClasses.External.SHGetFolderPath(((IntPtr) (0)), folder, ((IntPtr) (0)), ((uint) (0)), path) == 0))
+  if ((SynchroStudio.Common.SupportClasses.External.SHGetFolderPath(((IntPtr) (0)), folder, ((IntPtr) (0)), ((uint) (0)), path) == 0))
   {
     result = path.ToString();
   }

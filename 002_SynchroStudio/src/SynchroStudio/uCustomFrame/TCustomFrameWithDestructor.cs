@@ -1,5 +1,6 @@
 using AdditionalClasses;
 using System.Windows.Controls;
+using SynchroStudioCore.Common.SupportClasses;
 
 namespace uCustomFrame
 {
