@@ -1,13 +1,11 @@
-using System.Windows;
-using System.Windows.Controls;
-using linecalc6;
+using SynchroStudioCore.Common.SupportClasses;
 
 namespace SimSignalsBoxUnit
 {
     public class SIM_SignalBulb
     {
         public SIM_SignalBulbType mBulbType;
-        public linecalc6.PointInfo[] mBulbPoints = new linecalc6.PointInfo[9];
+        public PointInfo[] mBulbPoints = new PointInfo[9];
         public SIM_SignalBulbColorEnum mBulbColor;
         public bool mIsLighted;
 
