@@ -1,5 +1,4 @@
 using System;
-using SynchroStudioCore.Common.SupportClasses.Models;
 
 namespace SynchroStudio.SimTraffic.Models
 {
