@@ -262,7 +262,7 @@ namespace SynchroStudio.Synchro.Views
 
 		protected override eChildWindow PropFormType()
 		{
-			return eChildWindow.EChildPhase;
+			return eChildWindow.cwPhase;
 		}
 
 		public override string SetNodeApproachProject(int node_id, int approach_id, TSProject project)

@@ -128,7 +128,7 @@ public partial class SynTimeSpaceFrm : SynParentChildForm
         if (LocalI > 0)
             LocalZne = "%any%";
         SetAll();
-        SynMainFrmModel.frmSynchroMain.DoSetCurFormType(eChildWindow.TIMESPACE);
+        SynMainFrmModel.frmSynchroMain.DoSetCurFormType(eChildWindow.cwTimeSpace);
         SynMainFrmModel.frmSynchroMain.DoClearCoords();
         SynMainFrmModel.frmSynchroMain.ClearStatus();
         NameBox.Focus();

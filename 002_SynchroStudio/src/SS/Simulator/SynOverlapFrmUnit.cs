@@ -406,7 +406,7 @@ namespace SynchroStudio.Synchro.Views
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.cwOverlapFrm;
+            return eChildWindow.cwOverlaps;
         }
 
         protected override void DataChanged(object Sender, int c, int r, int ldata, string data)

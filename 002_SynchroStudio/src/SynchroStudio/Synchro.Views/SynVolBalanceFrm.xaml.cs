@@ -380,7 +380,7 @@ namespace SynchroStudio.Synchro.Views
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.chldWndVolumeBalance;
+            return eChildWindow.cwVolBalance;
         }
 
         public void show(TSNetwork a_net, TSApproach apprch, System.Windows.Window owner)

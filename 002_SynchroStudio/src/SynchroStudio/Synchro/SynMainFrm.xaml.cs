@@ -295,7 +295,7 @@ namespace SynchroStudio.Synchro.Views
         {
             _log.Info(string.Format("Lane Settings - node: {0} scenario: {1}", FFrameNodeId,
                 (LoadedProject.ActiveNetwork).networkScenario.ScenarioName));
-            this.DoShowPropForm(eChildWindow.Lane);
+            this.DoShowPropForm(eChildWindow.cwLane);
         }
 
         public void LicenseKey1Click(object Sender, ItemClickEventArgs e)
@@ -306,7 +306,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void MapBtnClick(object Sender, ItemClickEventArgs e)
         {
-            DoOpenPropertyForm(eChildWindow.MapWindow, -1, 0, true, TFormView.EMap);
+            DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.EMap);
         }
 
         public void MapSettings1Click(object Sender, ItemClickEventArgs e)

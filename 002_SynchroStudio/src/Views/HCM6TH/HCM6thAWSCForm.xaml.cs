@@ -106,7 +106,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM6thAWSC_FORM;
+            return eChildWindow.cwHCM6thAWSCForm;
         }
 
         public override void DataChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -421,7 +421,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
     protected override eChildWindow PropFormType()
     {
-      return eChildWindow.HCM6thRoundaboutNodeForm;
+      return eChildWindow.cwHCM6thRoundaboutNodeForm;
     }
 
 

@@ -41,7 +41,7 @@ public partial class SynSimulateFrm : PropertyForm
 
         PropertyFormViewModel = new SynchroGridPropViewModel<SimulationViewModel, PropFormGroupViewModel>(this, this.DataChanged);
         PropFormProject = (SynchroStudioCore.Synchro.SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-        PropertyFormViewModel.SetupColumnsFormType = eChildWindow.SynSIMULATE;
+        PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwSimulate;
         try
         {
             SetupGrid(PropertyGrid, true);
@@ -75,7 +75,7 @@ public partial class SynSimulateFrm : PropertyForm
 
     protected override eChildWindow PropFormType()
     {
-        return eChildWindow.SynSIMULATE;
+        return eChildWindow.cwSimulate;
     }
 
     public override void DataChanged(object sender, PropertyChangedEventArgs e)

@@ -26,7 +26,7 @@ namespace SynchroStudio.Synchro.Views
                     switch (e.Key)
                     {
                         case Key.F2:
-                            this.DoOpenPropertyForm(eChildWindow.Map, -1, 0, true, TFormView.fvMap);
+                            this.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvMap);
                             e.Handled = true;
                             break;
                         case Key.F5:
@@ -89,7 +89,7 @@ namespace SynchroStudio.Synchro.Views
                             LoadedProject.ActiveNetwork.CheckLinks(true);
                             break;
                         case Key.F4:
-                            DoOpenPropertyForm(eChildWindow.Map, -1, 0, true, TFormView.fvMap);
+                            DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvMap);
                             break;
                     }
                 }
@@ -124,9 +124,9 @@ namespace SynchroStudio.Synchro.Views
                 }
                 else if ((FChildForms != null))
                 {
-                    if (!this.FChildFormIsFullScreen && FChildForms[(int)eChildWindow.SynMap] != null)
+                    if (!this.FChildFormIsFullScreen && FChildForms[(int)eChildWindow.cwMap] != null)
                     {
-                        ((SynMapFrm)FChildForms[(int)eChildWindow.SynMap]).SideFormKeyDown(Sender, e);
+                        ((SynMapFrm)FChildForms[(int)eChildWindow.cwMap]).SideFormKeyDown(Sender, e);
                     };
 
                     if (FChildForms[(int)FCurrentFormType] != null)

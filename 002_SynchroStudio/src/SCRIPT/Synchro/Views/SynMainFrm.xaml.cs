@@ -37,7 +37,7 @@ namespace SynchroStudio.Synchro.Views
                 {
                     var childForm = (SynParentChildForm)Activator.CreateInstance(SynMainFrmModel.arChildFormTypes[(int)cw - 1]);
                     this.FChildForms[(int)cw] = childForm;
-                    if (cw == eChildWindow.MapForm)
+                    if (cw == eChildWindow.cwMap)
                     {
                         childForm.SetOwnerForm(null, this.ChildCenterDock);
                         childForm.Margin = new Thickness(0d);
@@ -201,11 +201,11 @@ namespace SynchroStudio.Synchro.Views
                             {
                                 if (node_id == 0)
                                 {
-                                    aFormType = eChildWindow.MapForm;
+                                    aFormType = eChildWindow.cwMap;
                                 }
                                 if (!this.LoadedProject.ActiveNetwork.NetNode(node_id).IsIntersection() && (approach_id == 0))
                                 {
-                                    aFormType = eChildWindow.MapForm;
+                                    aFormType = eChildWindow.cwMap;
                                 }
                             }
                             break;
@@ -238,7 +238,7 @@ namespace SynchroStudio.Synchro.Views
                 {
                     if (((((aFormType != eChildWindow.ProjectForm) && (aFormType != eChildWindow.SystemForm)) && ((aFormType != eChildWindow.CoordForm) && (aFormType != eChildWindow.PlanningForm))) && ((aFormType != eChildWindow.TripGenForm) && (aFormType != eChildWindow.SynBuildModeForm)) && ((aFormType != eChildWindow.CorridorForm) && (aFormType != eChildWindow.ScenarioForm))) || (this.FSelectedNodeIdList.Count <= 0))
                     {
-                        aFormType = eChildWindow.MapForm;
+                        aFormType = eChildWindow.cwMap;
                     }
                 }
                 if ((((aFormType == eChildWindow.ProjectForm) || (aFormType == eChildWindow.SystemForm)) || ((aFormType == eChildWindow.CoordForm) || (aFormType == eChildWindow.PlanningForm))) || ((aFormType == eChildWindow.TripGenForm) || (aFormType == eChildWindow.SynBuildModeForm)) || ((aFormType == eChildWindow.CorridorForm) || (aFormType == eChildWindow.ScenarioForm)))
@@ -249,7 +249,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                     aFormView = TFormView.ViewNormal;
                 }
-                if ((aFormView == TFormView.ViewFull) && (aFormType != eChildWindow.MapForm))
+                if ((aFormView == TFormView.ViewFull) && (aFormType != eChildWindow.cwMap))
                 {
                     var actualWidthBinding = new Binding("ActualWidth")
                     {
@@ -280,7 +280,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 if (this.FChildForms[1] == null)
                 {
-                    DoInitChild(eChildWindow.MapForm);
+                    DoInitChild(eChildWindow.cwMap);
                     this.ConnectMapWithQuickAccessFrm();
                     this.FChildForms[1].Show();
                     this.FChildForms[1].ChildFormPrepare();
@@ -289,7 +289,7 @@ namespace SynchroStudio.Synchro.Views
                 if (this.FChildForms[(int)aFormType] == null)
                 {
                     DoInitChild(aFormType);
-                    if ((aFormType == eChildWindow.MapForm) || (aFormType == eChildWindow.FrameForm))
+                    if ((aFormType == eChildWindow.cwMap) || (aFormType == eChildWindow.FrameForm))
                     {
                         this.ConnectMapWithQuickAccessFrm();
                     }
@@ -373,7 +373,7 @@ namespace SynchroStudio.Synchro.Views
                         this.FCurrentRow = 1;
                     }
                 }
-                if (this.FCurrentFormType != eChildWindow.MapForm)
+                if (this.FCurrentFormType != eChildWindow.cwMap)
                 {
                     if (this.FSelectedNodeIdList.Count > 0)
                     {
@@ -386,9 +386,9 @@ namespace SynchroStudio.Synchro.Views
                 }
                 if (p)
                 {
-                    for (eChildWindow t = eChildWindow.MapForm; t <= eChildWindow.ProjectForm; t++)
+                    for (eChildWindow t = eChildWindow.cwMap; t <= eChildWindow.ProjectForm; t++)
                     {
-                        if ((t != this.FCurrentFormType) && ((t != eChildWindow.MapForm) && (this.FChildForms[(int)t] != null)))
+                        if ((t != this.FCurrentFormType) && ((t != eChildWindow.cwMap) && (this.FChildForms[(int)t] != null)))
                         {
                             this.FChildForms[(int)t].Hide();
                         }
@@ -440,7 +440,7 @@ namespace SynchroStudio.Synchro.Views
         /// </summary>
         public void OpenMapView()
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.MapForm, -1, 0, true, TFormView.ViewNone);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.ViewNone);
         }
 
         /// <summary>

@@ -98,7 +98,7 @@ namespace SynchroStudio.Synchro.Views
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.VIRTUAL_CONTROLLER_FORM;
+            return eChildWindow.cwVirtualController;
         }
 
         public override string SetNodeApproachProject(int node_id, int approach_id, SynProject project)

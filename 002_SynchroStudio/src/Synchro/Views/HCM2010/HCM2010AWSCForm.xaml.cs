@@ -29,7 +29,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010 {
 
             PropertyFormViewModel = new SynchroGridPropViewModel<HCM2010AWSCViewModel, PropFormGroupViewModel>(this, this.DataChanged);
             PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwHCM2010AWSC;
+            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwHCM2010AWSCForm;
 
             this.mHCM2010AWSCNodeForm = new HCM2010AWSCNodeForm();
             this.mHCM2010AWSCNodeForm.SetOwnerForm(this, this.ChildFormContainer1);

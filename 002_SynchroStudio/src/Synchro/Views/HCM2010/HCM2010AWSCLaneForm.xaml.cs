@@ -25,7 +25,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010 {
 
             PropertyFormViewModel = new SynchroGridPropViewModel<HCM2010AWSCLaneViewModel, PropFormGroupViewModel>(this, this.DataChanged);
             PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwHCM2010AWSC;
+            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwHCM2010AWSCForm;
 
             SetupGrid(this.PropertyGrid, false);
 
@@ -130,7 +130,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010 {
         }
 
         protected override eChildWindow PropFormType() {
-            return eChildWindow.cwHCM2010AWSCLane;
+            return eChildWindow.cwHCM2010AWSCLaneForm;
         }
     }
 }

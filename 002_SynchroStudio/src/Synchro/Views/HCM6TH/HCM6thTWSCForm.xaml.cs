@@ -112,7 +112,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 {
                     MessageBox.Show("Debug message: Not a valid intersection.", "Error", MessageBoxButton.OKCancel, MessageBoxImage.Error);
                 }
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM6thTwoWayPED);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thTWSCPedForm);
             }
             if (PedestrianModeTab != null)
             {
@@ -181,7 +181,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM6thTwoWaySTOP;
+            return eChildWindow.cwHCM6thTWSCForm;
         }
 
         public override void DataChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -145,7 +145,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override SynchroStudioCore.Common.SupportClasses.eChildWindow PropFormType()
         {
-            return SynchroStudioCore.Common.SupportClasses.eChildWindow.cwHCM7thBicycleNodeOld;
+            return SynchroStudioCore.Common.SupportClasses.eChildWindow.cwHCM7thBicycleNodeForm;
         }
         #endregion local methods
 

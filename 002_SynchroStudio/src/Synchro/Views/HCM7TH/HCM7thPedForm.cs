@@ -98,7 +98,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             if (sender == this.VehicleModeTab)
                 SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thVehicleForm);
             else if (sender == this.BicycleModeTab)
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.ChildWindowHCM7thOnStreetBike);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thBicycleForm);
         }
 
         public void PropEnterGrid(object Sender)
@@ -482,7 +482,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             return str;
         }
 
-        protected override eChildWindow PropFormType() => eChildWindow.ChildWindowHCM7thPed;
+        protected override eChildWindow PropFormType() => eChildWindow.cwHCM7thPedForm;
 
         public override void DataChanged(object sender, PropertyChangedEventArgs e)
         {

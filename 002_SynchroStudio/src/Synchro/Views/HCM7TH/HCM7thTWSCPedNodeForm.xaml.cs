@@ -377,7 +377,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.frmHCM7thTWSCPedPropSheet;
+            return eChildWindow.cwHCM7thTWSCPedForm;
         }
 
         public int UpdateDataTWSCPed()

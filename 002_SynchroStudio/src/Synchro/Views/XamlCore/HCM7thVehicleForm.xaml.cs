@@ -52,7 +52,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             PropertyFormViewModel =
                 new SynchroGridPropViewModel<HCM7thVehicleViewModel, PropFormGroupViewModel>(this, DataChanged);
             PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.LANE_FORM;
+            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwLane;
 
             mHCM7thVehicleNodeForm = new HCM7thVehicleNodeForm();
             mHCM7thVehicleNodeForm.SetOwnerForm(this, ChildFormContainer);

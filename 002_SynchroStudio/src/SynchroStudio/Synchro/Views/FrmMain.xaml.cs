@@ -282,7 +282,7 @@ namespace SynchroStudio.Synchro.Views
         public void PhaseBtnClick(object Sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)
         {
             this._log.Info((object)string.Format("Phase Settings - node: {0} scenario: {1}", (object)this.FFrameNodeId, (object)this.LoadedProject.ActiveNetwork.networkScenario.ScenarioName));
-            this.DoShowPropForm(eChildWindow.HCSettingsPhaseTimes);
+            this.DoShowPropForm(eChildWindow.cwPhase);
         }
 
         public void pnlWarningDblClick(object Sender, MouseButtonEventArgs e)
@@ -333,7 +333,7 @@ namespace SynchroStudio.Synchro.Views
                     case eChildWindow.MEA:
                     case eChildWindow.cwLane:
                     case eChildWindow.LaneDes:
-                    case eChildWindow.HCSettingsPhaseTimes:
+                    case eChildWindow.cwPhase:
                     case eChildWindow.ProtRoute:
                     case eChildWindow.HCMBICE:
                     case eChildWindow.HCMIntersectionSummary:
@@ -388,7 +388,7 @@ namespace SynchroStudio.Synchro.Views
                                         SynchroStudioCore.Common.SupportClasses.TReportType.TYPE__LANE_SCREEN__LANE_DESIGN
                                     };
                                 break;
-                            case eChildWindow.HCSettingsPhaseTimes:
+                            case eChildWindow.cwPhase:
                                 report.FReportTypeSet =
                                     new SetOf<SynchroStudioCore.Common.SupportClasses.TReportType>
                                     {

@@ -31,7 +31,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void CloseBoxClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.EPT_NO_CHILD);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwNone);
         }
 
         public void FormCreate(object Sender, EventArgs e)

@@ -38,7 +38,7 @@ namespace SynchroStudio.Synchro.Views
                         break;
                     //Scenario
                     case 1:
-                        DoOpenPropertyForm(eChildWindow.frmScenarioEdit, -1, 0, false, TFormView.fvManualNonModalEdit);
+                        DoOpenPropertyForm(eChildWindow.cwScenarioManager, -1, 0, false, TFormView.fvManualNonModalEdit);
                         break;
                 }
                 isScenarioActivated = true;
@@ -309,31 +309,31 @@ namespace SynchroStudio.Synchro.Views
 
             SynMapFrmModel.gMapWnd.SetIMulti(FSelectedNodeIdList);
 
-            if (!(FCurrentFormType == eChildWindow.frmNetEdit || FCurrentFormType == eChildWindow.frmNetworkSettings || FCurrentFormType == eChildWindow.frmScenarioEdit))
+            if (!(FCurrentFormType == eChildWindow.frmNetEdit || FCurrentFormType == eChildWindow.frmNetworkSettings || FCurrentFormType == eChildWindow.cwScenarioManager))
             {
                 if (FSelectedNodeIdList.Count == 1)
                 {
-                    DoOpenPropertyForm(eChildWindow.frmNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NodeEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NodeEdit form before calling setimulti
                 }
                 else
                 {
-                    if (FCurrentFormType == eChildWindow.frmNodeEdit)
+                    if (FCurrentFormType == eChildWindow.cwNodeEdit)
                     {
-                        ((SynNodeEditFrm)FChildForms[(int)eChildWindow.frmNodeEdit]).SetIMulti(LoadedProject.ActiveNetwork);
+                        ((SynNodeEditFrm)FChildForms[(int)eChildWindow.cwNodeEdit]).SetIMulti(LoadedProject.ActiveNetwork);
                     }
 
                     FCurrentArt = string.Empty;
                     FCurrentZne = string.Empty;
                     FFrameNodeId = 0;
 
-                    DoOpenPropertyForm(eChildWindow.frmNodeEdit, 0, 0, false, TFormView.fvManualNonModalEdit);  //must open NodeEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, 0, 0, false, TFormView.fvManualNonModalEdit);  //must open NodeEdit form before calling setimulti
                 }
             }
             else
             {
                 if (FSelectedNodeIdList.Count == 1)
                 {
-                    DoOpenPropertyForm(eChildWindow.frmNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NetEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NetEdit form before calling setimulti
                 }
             }
 
@@ -418,7 +418,7 @@ namespace SynchroStudio.Synchro.Views
                 miOptIntOffset.IsEnabled = (intersectionSelected || approachSelected) &&
                     !intersectionNull && (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreSignal);
 
-                miTimeSpaceDiag.IsEnabled = FCurrentFormType == eChildWindow.frmTimeSpaceDiagram;
+                miTimeSpaceDiag.IsEnabled = FCurrentFormType == eChildWindow.cwTimeSpace;
 
 
                 if (MVVMOverlayController.UIChangeSet.Contains(eModelID.mdlATMSIntegration))

@@ -665,7 +665,7 @@ public partial class SynMainFrm : ISynMainView
     public void SimulateBtnClick(object Sender, ItemClickEventArgs e)
     {
         _log.Info(string.Format("Simulation Settings - node: {0} scenario: {1}", FFrameNodeId, ((CoreNetwork)LoadedProject.ActiveNetwork).networkScenario.ScenarioName));
-        DoShowPropForm(eChildWindow.const_SimTrafficVolData);
+        DoShowPropForm(eChildWindow.cwSimulate);
     }
     public void SplitOptClick(object Sender, ItemClickEventArgs e)
     {
@@ -695,6 +695,6 @@ public partial class SynMainFrm : ISynMainView
     public void TimingBtnClick(object Sender, ItemClickEventArgs e)
     {
         _log.Info(string.Format("Timing Settings - node: {0} scenario: {1}", FFrameNodeId, ((CoreNetwork)LoadedProject.ActiveNetwork).networkScenario.ScenarioName));
-        DoShowPropForm(eChildWindow.const_frmSignalTimings);
+        DoShowPropForm(eChildWindow.cwTiming);
     }
 }

@@ -1182,7 +1182,7 @@ namespace SynchroStudio.Synchro.Views
                 if (node is CoreSignal)
                 {
                     rowSet = SynNodeEditGridDefinitions.SignalRowSet;
-                    if (isPhaseGridShown || SynMainFrmModel.frmSynchroMain.DoGetUserFormType() == eChildWindow.cw_PhaseWind)
+                    if (isPhaseGridShown || SynMainFrmModel.frmSynchroMain.DoGetUserFormType() == eChildWindow.cwPhase)
                     {
                         rowSet = SynNodeEditGridDefinitions.SignalPhaseWindowRowSet;
                     }
@@ -1383,7 +1383,7 @@ namespace SynchroStudio.Synchro.Views
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.cw_NodeEdit;
+            return eChildWindow.cwNodeEdit;
         }
     }
 }

@@ -55,7 +55,7 @@ public partial class SynSigningFrm : PropertyForm
         base.FormCreate(Sender, e);
         this.PropertyFormViewModel = new SynchroGridPropViewModel<SigningViewModel, PropFormGroupViewModel>(this, new PropertyChangedEventHandler(this.DataChanged));
         this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-        this.PropertyFormViewModel.SetupColumnsFormType = eChildWindow.Signing;
+        this.PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwSigning;
         this.nodewnd = new SynNodeEditFrm();
         this.nodewnd.SetOwnerForm(this, this.ChildFormContainer);
         this.nodewnd.HorizontalAlignment = HorizontalAlignment.Left;
@@ -425,7 +425,7 @@ public partial class SynSigningFrm : PropertyForm
 
     protected override eChildWindow PropFormType()
     {
-        return eChildWindow.Signing;
+        return eChildWindow.cwSigning;
     }
 
     public override void DataChanged(object sender, PropertyChangedEventArgs e)

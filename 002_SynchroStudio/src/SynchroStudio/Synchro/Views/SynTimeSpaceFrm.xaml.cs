@@ -281,7 +281,7 @@ namespace SynchroStudio.Synchro.Views
         private void HideDiagram()
         {
             LocalI = 0;
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.cwBlank, 0, 0);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.cwNone, 0, 0);
         }
 
         private void TimeSpaceScrollEvent(object sender, System.Windows.Controls.Primitives.ScrollEventArgs e)

@@ -66,7 +66,7 @@ namespace SynchroStudio.Synchro.Views
             PropertyFormViewModel = new SynchroGridPropViewModel<TimingViewModel, PropFormGroupViewModel>(
                                                     this, DataChanged);
             PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.TIMING_FRM;
+            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwTiming;
             nodewnd = new SynNodeEditFrm();
             nodewnd.SetOwnerForm(this,ChildFormContainer);
             nodewnd.HorizontalAlignment = HorizontalAlignment.Left;
@@ -845,7 +845,7 @@ namespace SynchroStudio.Synchro.Views
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.TIMING_FRM;
+            return eChildWindow.cwTiming;
         }
 
         public override void DataChanged(object sender, PropertyChangedEventArgs e)

@@ -49,7 +49,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             PropertyFormViewModel = new SynchroGridPropViewModel<HCM2010VehicleViewModel, PropFormGroupViewModel>(this,
                                                                                                                    DataChanged);
             PropFormProject = (SynProject) SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.CurrentProject;
-            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.HCM2010VehicleForm;
+            PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwHCM2010VehicleForm;
 
             mHCM2010VehicleNodeForm = new HCM2010VehicleNodeForm();
             mHCM2010VehicleNodeForm.SetOwnerForm(this, this.ChildFormContainer);
@@ -408,20 +408,20 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public void PedsSpeedButtonClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM2010PedsForm);
+            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM2010PedForm);
         }
 
         public void mBicycleModeSpeedButtonClick(object Sender, RoutedEventArgs e)
         {
-            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM2010BikeForm);
+            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM2010BicycleForm);
         }
 
         public void HCM2010ModeTabControlChange(object sender, RoutedEventArgs e)
         {
             if (sender == PedestrianModeTab) {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM2010PedsForm);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM2010PedForm);
             } else if (sender == BicycleModeTab) {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM2010BikeForm);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM2010BicycleForm);
             }
         }
 

@@ -112,7 +112,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             UpdateToolBar();
         }
         public SynchroGrid GetPropSheet() => PropertyGrid;     
-        protected override eChildWindow PropFormType() => eChildWindow.HCM6thBicycleNodeForm;
+        protected override eChildWindow PropFormType() => eChildWindow.cwHCM6thBicycleNodeForm;
         public override void DataChanged(object sender, PropertyChangedEventArgs e)
         {
             CoreNode TempNode = null;

@@ -191,7 +191,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                 }
 
-                FChildForms[(int)eChildWindow.wNetwork].ChildFormPrepare();
+                FChildForms[(int)eChildWindow.cwMap].ChildFormPrepare();
             }
             finally { DesktopExternal.LockWindowUpdate((IntPtr)0); }
         }
@@ -373,14 +373,14 @@ namespace SynchroStudio.Synchro.Views
                     ClearLocalNodeApproachSelection(true);
 
                     eChildWindow _returnToWindow = _curWindow;
-                    DoOpenPropertyForm(eChildWindow.wNetwork, 0, 0, false, TFormView.isExtended);
+                    DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, false, TFormView.isExtended);
                     if (_curWindow == eChildWindow.wIntersection ||
                         _curWindow == eChildWindow.wATMSSetups)
                         DoOpenPropertyForm(_returnToWindow, 0, 0, false, TFormView.isExtended);
                     else
                     {
-                        DoSetCurFormType(eChildWindow.wNetwork);
-                        _curWindow = eChildWindow.wNetwork;
+                        DoSetCurFormType(eChildWindow.cwMap);
+                        _curWindow = eChildWindow.cwMap;
                     }
                 }
 
@@ -394,16 +394,16 @@ namespace SynchroStudio.Synchro.Views
 
                 _curWindow = ManageControllerTypes(_curWindow);
 
-                if (_curWindow != eChildWindow.wNetwork && FChildForms[(int)eChildWindow.wNetwork] != null)
+                if (_curWindow != eChildWindow.cwMap && FChildForms[(int)eChildWindow.cwMap] != null)
                 {
                     if (HasNetworkChange(NetworkChangeEnumsSetEnum.reset_signalgroups,
                             NetworkChangeEnumsSetEnum.changed_AlteredNetwork,
                             NetworkChangeEnumsSetEnum.changed_RedundantNodes))
-                        FChildForms[(int)eChildWindow.wNetwork].UpdateUI();
+                        FChildForms[(int)eChildWindow.cwMap].UpdateUI();
                 }
 
-                if (_curWindow != eChildWindow.wNetwork && FChildForms[(int)eChildWindow.wNetwork] != null)
-                    FChildForms[(int)eChildWindow.wNetwork].UpdateUI();
+                if (_curWindow != eChildWindow.cwMap && FChildForms[(int)eChildWindow.cwMap] != null)
+                    FChildForms[(int)eChildWindow.cwMap].UpdateUI();
 
                 switch (_curWindow)
                 {
@@ -442,7 +442,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 case CoreUnsig unsig:
                     {
-                        FChildForms[(int)eChildWindow.wSignalControl]?.Hide();
+                        FChildForms[(int)eChildWindow.cwTiming]?.Hide();
                         switch (_controllerTypeRelatedWindows[currentWindow])
                         {
                             case IntersectionType.TWSC:
@@ -480,19 +480,19 @@ namespace SynchroStudio.Synchro.Views
                         }
 
                         // Either no unsignalized controller is selected or the selected type is different from incoming window.
-                        DoOpenPropertyForm(eChildWindow.wTWSC, activeNode.mNodeId, FrameApproachId, false, TFormView.isExtended);
-                        return eChildWindow.wTWSC;
+                        DoOpenPropertyForm(eChildWindow.cwSigning, activeNode.mNodeId, FrameApproachId, false, TFormView.isExtended);
+                        return eChildWindow.cwSigning;
                     }
                 case CoreSignal _:
                     {
-                        this.FChildForms[(int)eChildWindow.wTWSC]?.Hide();
+                        this.FChildForms[(int)eChildWindow.cwSigning]?.Hide();
                         if (_controllerTypeRelatedWindows[currentWindow] == IntersectionType.Signal)
                         {
                             return currentWindow;
                         }
 
-                        DoOpenPropertyForm(eChildWindow.wSignalControl, activeNode.mNodeId, FrameApproachId, false, TFormView.isExtended);
-                        return eChildWindow.wSignalControl;
+                        DoOpenPropertyForm(eChildWindow.cwTiming, activeNode.mNodeId, FrameApproachId, false, TFormView.isExtended);
+                        return eChildWindow.cwTiming;
                     }
                 default:
                     return currentWindow;

@@ -212,7 +212,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM6th_TWSC_LaneForm;
+            return eChildWindow.cwHCM6thTWSCLaneForm;
         }
     }
 }

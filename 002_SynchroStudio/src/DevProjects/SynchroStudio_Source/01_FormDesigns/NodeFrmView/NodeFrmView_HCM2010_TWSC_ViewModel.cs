@@ -69,7 +69,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
                     Presenter.NetworkNodeId = value;
                     if (value == Presenter.NetworkNodeId)
                     {
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.PHASING, value, 0);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwPhase, value, 0);
                     }
                 }
             }

@@ -59,7 +59,7 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
 
                 ((NodePresenter) Presenter).NetworkNodeId = value;
                 if (value == ((NodePresenter) Presenter).NetworkNodeId)
-                    SynchroStudio.Synchro.Views.SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.eChildWindow_HCM2010RoundaboutNode, value);
+                    SynchroStudio.Synchro.Views.SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.cwHCM2010RoundaboutNodeForm, value);
             }
         }
         /// <inheritdoc/>

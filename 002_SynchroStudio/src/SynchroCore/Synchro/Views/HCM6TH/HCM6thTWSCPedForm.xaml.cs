@@ -83,7 +83,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
         {
             if (sender == this.VehicleModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM6th_TWSC_Form);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thTWSCForm);
             }
 
             if (this.VehicleModeTab != null)
@@ -248,7 +248,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM6th_TWSC_PedForm;
+            return eChildWindow.cwHCM6thTWSCPedForm;
         }
 
         protected void EnableIfThruLaneId(object sender, SynchroGridUpdateStyleEventArgs e)

@@ -48,7 +48,7 @@ namespace SynchroStudio.Synchro.Views
         {
             _log.Info("Signing Settings - node: " + FFrameNodeId + " scenario: " +
                            LoadedProject.ActiveNetwork.networkScenario.ScenarioName);
-            DoShowPropForm(eChildWindow.cwSigningForm);
+            DoShowPropForm(eChildWindow.cwSigning);
         }
 
         public void TimeSpaceOptionsClick(object Sender, ItemClickEventArgs e)
@@ -62,7 +62,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void TimeSpBtnClick(object Sender, ItemClickEventArgs e)
         {
-            DoOpenPropertyForm(eChildWindow.cwTimeSpaceOptions, -1, 0, true, TFormView.fvSpaceTimeOptions);
+            DoOpenPropertyForm(eChildWindow.cwTimeSpace, -1, 0, true, TFormView.fvSpaceTimeOptions);
         }
 
         public void tmrTimeTrackerTimer(object Sender, EventArgs e)
@@ -94,14 +94,14 @@ namespace SynchroStudio.Synchro.Views
 
         public void VirtualControllerBtnClick(object Sender, ItemClickEventArgs e)
         {
-            DoShowPropForm(eChildWindow.cwVirtualControllerForm);
+            DoShowPropForm(eChildWindow.cwVirtualController);
         }
 
         public void VolBtnClick(object Sender, ItemClickEventArgs e)
         {
             _log.Info("Volume Settings - node: " + FFrameNodeId + " scenario: " +
                            LoadedProject.ActiveNetwork.networkScenario.ScenarioName);
-            DoShowPropForm(eChildWindow.cwVolumesForm);
+            DoShowPropForm(eChildWindow.cwVolume);
         }
 
         public void WarrantsClick(object Sender, ItemClickEventArgs e)

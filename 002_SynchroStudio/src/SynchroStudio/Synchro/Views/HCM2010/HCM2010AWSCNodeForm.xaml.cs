@@ -350,7 +350,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.sbfHCM2010AWSC;
+            return eChildWindow.cwHCM2010AWSCForm;
         }
 
         public int UpdateDataAWSC()

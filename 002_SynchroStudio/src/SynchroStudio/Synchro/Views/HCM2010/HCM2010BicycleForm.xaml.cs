@@ -167,11 +167,11 @@ namespace SynchroStudio.Synchro.Views.HCM2010
         {
             if (sender == VehicleModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.HCM2010VehicleMode);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.cwHCM2010VehicleForm);
             }
             else if (sender == PedestrianModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.HCM2010Pedestrian);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(SynchroStudioCore.Common.SupportClasses.eChildWindow.cwHCM2010PedForm);
             }
         }
 
@@ -369,7 +369,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override SynchroStudioCore.Common.SupportClasses.eChildWindow PropFormType()
         {
-            return SynchroStudioCore.Common.SupportClasses.eChildWindow.HCM2010Bicycle;
+            return SynchroStudioCore.Common.SupportClasses.eChildWindow.cwHCM2010BicycleForm;
         }
 
         private void DoDisableUneededButtons()

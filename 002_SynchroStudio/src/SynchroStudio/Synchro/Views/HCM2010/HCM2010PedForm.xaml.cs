@@ -93,7 +93,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 			}
 			else if (sender == BicycleModeTab)
 			{
-				SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM2010BikeForm);
+				SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM2010BicycleForm);
 			}
 		}
 
@@ -495,7 +495,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
 		protected override eChildWindow PropFormType()
 		{
-			return eChildWindow.HCM2010PedestrianForm;
+			return eChildWindow.cwHCM2010PedForm;
 		}
 
 		public override void DataChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -161,7 +161,7 @@ public partial class HCM2010RoundaboutForm : PropertyForm
 
 	protected override eChildWindow PropFormType()
 	{
-		return eChildWindow.ChildHCM2010RoundaboutForm;
+		return eChildWindow.cwHCM2010RoundaboutForm;
 	}
 
 	private void DisableIfNotRightRoundLane(object sender, SynchroGridUpdateStyleEventArgs e)

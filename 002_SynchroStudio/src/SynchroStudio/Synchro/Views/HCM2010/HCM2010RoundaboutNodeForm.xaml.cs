@@ -423,7 +423,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow._HCM2010_ROUNDABOUT_NODE;
+            return eChildWindow.cwHCM2010RoundaboutNodeForm;
         }
 
         protected override void Loaded()

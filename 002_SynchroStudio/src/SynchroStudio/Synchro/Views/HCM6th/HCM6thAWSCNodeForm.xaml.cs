@@ -267,7 +267,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM6th_AWSC;
+            return eChildWindow.cwHCM6thAWSCForm;
         }
 
         public int UpdateDataAWSC()

@@ -141,7 +141,7 @@ public partial class HCM6thPedForm
         }
         else if (sender == BicycleModeTab)
         {
-            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM6thBikeForm);
+            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thBicycleForm);
         }
     }
 
@@ -569,7 +569,7 @@ public partial class HCM6thPedForm
     #region private implementation
     protected override eChildWindow PropFormType()
     {
-        return eChildWindow.HCM6thPedestrianForm;
+        return eChildWindow.cwHCM6thPedForm;
     }
     private readonly List<SynchroGridRow> _codeCreatedRows = new List<SynchroGridRow>();
 

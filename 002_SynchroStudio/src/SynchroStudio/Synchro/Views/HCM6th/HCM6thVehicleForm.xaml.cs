@@ -54,7 +54,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
             this.PropertyFormViewModel = new SynchroGridPropViewModel<HCM6thVehicleViewModel, PropFormGroupViewModel>(this, new PropertyChangedEventHandler(DataChanged));
             this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-            this.PropertyFormViewModel.SetupColumnsFormType = eChildWindow.CWTimingData;
+            this.PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwTiming;
 
 
             mHCM6thVehicleNodeForm = new HCM6thVehicleNodeForm();
@@ -408,23 +408,23 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public void PedsSpeedButtonClick(System.Object Sender)
         {
-            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.CWHCM6thPedestriansData);
+            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thPedForm);
         }
 
         public void mBicycleModeSpeedButtonClick(System.Object Sender)
         {
-            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.CWHCM6thBikesData);
+            SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thBicycleForm);
         }
 
         public void HCM6thModeTabControlChange(System.Object sender, System.Windows.RoutedEventArgs e)
         {
             if (sender == PedestrianModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.CWHCM6thPedestriansData);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thPedForm);
             }
             else if (sender == BicycleModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.CWHCM6thBikesData);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM6thBicycleForm);
             }
          }
 
@@ -707,7 +707,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.CWHCM6thVehiclesData;
+            return eChildWindow.cwHCM6thVehicleForm;
         }
 
         private int GetMinMax(HCM6thVehicleViewModel columnViewModel)

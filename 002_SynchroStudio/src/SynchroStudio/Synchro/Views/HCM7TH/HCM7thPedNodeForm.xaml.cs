@@ -311,7 +311,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM7thPedNodeForm;
+            return eChildWindow.cwHCM7thPedNodeForm;
         }
     }
 }

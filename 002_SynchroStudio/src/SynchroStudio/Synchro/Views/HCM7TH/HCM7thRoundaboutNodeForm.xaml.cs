@@ -377,7 +377,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
 		protected override eChildWindow PropFormType()
 		{
-			return eChildWindow.HCM7thRoundaboutNodeForm;
+			return eChildWindow.cwHCM7thRoundaboutNodeForm;
 		}
 
 		protected override void Loaded()

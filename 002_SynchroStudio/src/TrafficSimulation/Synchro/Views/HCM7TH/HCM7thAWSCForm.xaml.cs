@@ -129,7 +129,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
 		protected override eChildWindow PropFormType()
 		{
-			return eChildWindow.HCM7thAWSCForm;
+			return eChildWindow.cwHCM7thAWSCForm;
 		}
 
 		public override void DataChanged(object sender, PropertyChangedEventArgs e)

@@ -150,7 +150,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 		}
     protected override eChildWindow PropFormType()
 		{
-			return eChildWindow.HCM7thAWSCLaneForm;
+			return eChildWindow.cwHCM7thAWSCLaneForm;
 		}
     #endregion Utility Methods
 

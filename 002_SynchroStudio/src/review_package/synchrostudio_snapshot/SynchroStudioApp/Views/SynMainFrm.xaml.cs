@@ -82,7 +82,7 @@ namespace SynchroStudio.Synchro.Views
                 { eChildWindow.SIG_Ped, SynchroStudio.Common.SupportClasses.IntersectionType.Signalized },
                 { eChildWindow.SIG_DetectQ, SynchroStudio.Common.SupportClasses.IntersectionType.Signalized },
                 { eChildWindow.SIG_Checks, SynchroStudio.Common.SupportClasses.IntersectionType.Signalized },
-                { eChildWindow.SIG_SpecialDetEnt, SynchroStudio.Common.SupportClasses.IntersectionType.Signalized },
+                { eChildWindow.cwDetector, SynchroStudio.Common.SupportClasses.IntersectionType.Signalized },
                 { eChildWindow.SIG_VehActs, SynchroStudio.Common.SupportClasses.IntersectionType.Signalized },
                 { eChildWindow.SIG_Timings, SynchroStudio.Common.SupportClasses.IntersectionType.Signalized },
                 { eChildWindow.SIG_Sequence, SynchroStudio.Common.SupportClasses.IntersectionType.Signalized },
@@ -226,7 +226,7 @@ namespace SynchroStudio.Synchro.Views
                return;
             }
 
-            for (var windowId = eChildWindow.Approach; windowId <= eChildWindow.Last; ++windowId)
+            for (var windowId = eChildWindow.cwMap; windowId <= eChildWindow.cwVolBalance; ++windowId)
             {
                if (FChildForms[(int)windowId] != null)
                {
@@ -524,7 +524,7 @@ namespace SynchroStudio.Synchro.Views
       {
          this._log.Info($"Detector Settings - node: {FFrameNodeId} scenario: {LoadedProject.ActiveNetwork.networkScenario.ScenarioName}");
 
-         this.DoShowPropForm(eChildWindow.SIG_SpecialDetEnt);
+         this.DoShowPropForm(eChildWindow.cwDetector);
       }
 
       public void DetectorTemplates1Click(object Sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)

@@ -32,7 +32,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             var viewModel = new SynchroGridPropViewModel<HCM2010TWSCLaneViewModel, PropFormGroupViewModel>(this, DataChanged);
             this.PropertyFormViewModel = viewModel;
             this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-            this.PropertyFormViewModel.SetupColumnsFormType = eChildWindow.frmPropLane;
+            this.PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwLane;
             SetupGrid(this.PropertyGrid);
 
             PropFormNodeId = 0;

@@ -335,7 +335,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.winVehNode7th;
+            return eChildWindow.cwHCM7thVehicleNodeForm;
         }
 
         public override void DataChanged(object sender, PropertyChangedEventArgs e)

@@ -339,7 +339,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         #region PropFormType
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM7thRoundabout;
+            return eChildWindow.cwHCM7thRoundaboutForm;
         }
         #endregion
     }

@@ -342,7 +342,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.cHCM2010PedNodeEditor;
+            return eChildWindow.cwHCM2010PedNodeForm;
         }
     }
 }

@@ -148,7 +148,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM6RoundaboutForm;
+            return eChildWindow.cwHCM6thRoundaboutForm;
         }
 
         private void DisableIfNotRightRoundLane(object sender, SynchroGridUpdateStyleEventArgs e)

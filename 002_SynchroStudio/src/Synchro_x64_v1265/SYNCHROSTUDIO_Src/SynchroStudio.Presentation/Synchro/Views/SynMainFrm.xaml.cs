@@ -328,16 +328,16 @@ namespace SynchroStudio.Synchro.Views
 
         private void UpdateMapQuickAccessFrm()
         {
-            if (DoGetCurFormType() == eChildWindow.FRM_MAP_QUICK_ACCESS_PANEL)
+            if (DoGetCurFormType() == eChildWindow.cwMapAccess)
             {
-                FChildForms[(int)eChildWindow.FRM_MAP_QUICK_ACCESS_PANEL].UpdateUI();
+                FChildForms[(int)eChildWindow.cwMapAccess].UpdateUI();
             }
         }
 
         private void ConnectMapWithQuickAccessFrm()
         {
-            SynMapQuickAccessFrm SynMapQuickAccessFrmObj = FChildForms[(int)eChildWindow.FRM_MAP_QUICK_ACCESS_PANEL] as SynMapQuickAccessFrm;
-            SynMapFrm SynMapFormObj = FChildForms[(int)eChildWindow.FRM_MAP] as SynMapFrm;
+            SynMapQuickAccessFrm SynMapQuickAccessFrmObj = FChildForms[(int)eChildWindow.cwMapAccess] as SynMapQuickAccessFrm;
+            SynMapFrm SynMapFormObj = FChildForms[(int)eChildWindow.cwMap] as SynMapFrm;
 
             if (SynMapQuickAccessFrmObj != null && SynMapFormObj != null && SynMapQuickAccessFrmObj.OnSearch == null)
             {
@@ -347,9 +347,9 @@ namespace SynchroStudio.Synchro.Views
 
         private void RefreshMapWnd()
         {
-            if (FChildForms[(int)eChildWindow.FRM_MAP] != null)
+            if (FChildForms[(int)eChildWindow.cwMap] != null)
             {
-                ((SynMapFrm)FChildForms[(int)eChildWindow.FRM_MAP]).PaintHighlightsAndFinishDraw();
+                ((SynMapFrm)FChildForms[(int)eChildWindow.cwMap]).PaintHighlightsAndFinishDraw();
             }
         }
 

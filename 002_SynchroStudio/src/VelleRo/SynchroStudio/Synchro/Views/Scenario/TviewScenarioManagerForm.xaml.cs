@@ -380,7 +380,7 @@ namespace SynchroStudio.Synchro.Views.Scenario
 
         public override eChildWindow PropFormType()
         {
-            return eChildWindow.ScenarioManager;
+            return eChildWindow.cwScenarioManager;
         }
 
         public bool IsAllCardsExpanded()

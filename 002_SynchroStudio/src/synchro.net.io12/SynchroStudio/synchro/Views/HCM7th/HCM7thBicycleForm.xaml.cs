@@ -197,11 +197,11 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             // We check for the sender and open other form's window accordingly
             if (sender == VehicleModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM7thVehicle);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thVehicleForm);
             }
             else if (sender == PedestrianModeTab)
             {
-                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM7thPedestrian);
+                SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thPedForm);
             }
         }
 
@@ -383,7 +383,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         }
         protected override eChildWindow PropFormType()
         {
-            return eChildWindow.HCM7thBicycle;
+            return eChildWindow.cwHCM7thBicycleForm;
         }
         private void DoDisableUneededButtons()
         {

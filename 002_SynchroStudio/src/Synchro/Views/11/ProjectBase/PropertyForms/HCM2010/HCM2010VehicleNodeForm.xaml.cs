@@ -359,7 +359,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override SynchroStudioCore.Common.SupportClasses.eChildWindow PropFormType()
         {
-            return SynchroStudioCore.Common.SupportClasses.eChildWindow.cmHCM2010VehicleNodeForm;
+            return SynchroStudioCore.Common.SupportClasses.eChildWindow.cwHCM2010VehicleNodeForm;
         }
 
         public override void DataChanged(object sender, PropertyChangedEventArgs e)

@@ -29,7 +29,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			base.FormCreate(Sender, e);
 			PropertyFormViewModel = new SynchroGridPropViewModel<HCM7thTWSCLaneViewModel, PropFormGroupViewModel>(this, DataChanged);
 			this.PropFormProject = (SynProject)SynchroDesktopSession.ProjectModel.CurrentProject;
-			PropertyFormViewModel.SetupColumnsFormType = eChildWindow.HCM7TH_TWSC_Lanes;
+			PropertyFormViewModel.SetupColumnsFormType = eChildWindow.cwHCM7thTWSCLaneForm;
 			SetupGrid(PropertyGrid, false);
 			PropFormNodeId = 0;
 			PropFormApproachId = 0;

@@ -68,7 +68,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 		{
 			if(sender == (object)VehicleModeTab)
 			{
-				SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.HCM7TH_TWSC_Vehicle);
+				SynMainFrmModel.frmSynchroMain.DoShowPropForm(eChildWindow.cwHCM7thTWSCForm);
 			}
 			if(VehicleModeTab != null) VehicleModeTab.IsChecked = false;
 		}
@@ -217,7 +217,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
 		protected override eChildWindow PropFormType()
 		{
-			return eChildWindow.HCM7TH_TWSC_Pedestrian;
+			return eChildWindow.cwHCM7thTWSCPedForm;
 		}
 
 		protected void EnableIfThruLaneId(object sender, SynchroGridUpdateStyleEventArgs e)
