@@ -306,7 +306,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void MapBtnClick(object Sender, ItemClickEventArgs e)
         {
-            DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.EMap);
+            DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         public void MapSettings1Click(object Sender, ItemClickEventArgs e)

@@ -26,7 +26,7 @@ namespace SynchroStudio.Synchro.Views
                     switch (e.Key)
                     {
                         case Key.F2:
-                            this.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvMap);
+                            this.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
                             e.Handled = true;
                             break;
                         case Key.F5:
@@ -89,7 +89,7 @@ namespace SynchroStudio.Synchro.Views
                             LoadedProject.ActiveNetwork.CheckLinks(true);
                             break;
                         case Key.F4:
-                            DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvMap);
+                            DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
                             break;
                     }
                 }

@@ -29,7 +29,7 @@ namespace SynchroStudio.Synchro.Views
 {
     public partial class SynMainFrm
     {
-        public void DoOpenPropertyForm(eChildWindow aFormType, int node_id = -1, int approach_id = 0, bool save_frame = true, TFormView aFormView = TFormView.ViewNone)
+        public void DoOpenPropertyForm(eChildWindow aFormType, int node_id = -1, int approach_id = 0, bool save_frame = true, TFormView aFormView = TFormView.fvUseCurrent)
         {
             try
             {
@@ -80,7 +80,7 @@ namespace SynchroStudio.Synchro.Views
                             {
                                 aFormType = eChildWindow.ProjectForm;
                             }
-                            if (aFormView == TFormView.ViewNormal)
+                            if (aFormView == TFormView.fvSidePanel)
                             {
                                 if (approach_id == 0)
                                 {
@@ -92,7 +92,7 @@ namespace SynchroStudio.Synchro.Views
                                     }
                                 }
                             }
-                            else if ((aFormView == TFormView.ViewFull) && (approach_id > 0))
+                            else if ((aFormView == TFormView.fvFullScreen) && (approach_id > 0))
                             {
                                 this.FCurColApproachId = approach_id;
                                 approach_id = 0;
@@ -219,15 +219,15 @@ namespace SynchroStudio.Synchro.Views
                     node_id = this.FFrameNodeId;
                     approach_id = this.FFrameApproachId;
                 }
-                if (aFormView == TFormView.ViewNone)
+                if (aFormView == TFormView.fvUseCurrent)
                 {
                     if (this.FChildFormIsFullScreen)
                     {
-                        aFormView = TFormView.ViewFull;
+                        aFormView = TFormView.fvFullScreen;
                     }
                     else
                     {
-                        aFormView = TFormView.ViewNormal;
+                        aFormView = TFormView.fvSidePanel;
                     }
                 }
                 if (save_frame)
@@ -247,9 +247,9 @@ namespace SynchroStudio.Synchro.Views
                     {
                         aFormType = this.FUserFormType;
                     }
-                    aFormView = TFormView.ViewNormal;
+                    aFormView = TFormView.fvSidePanel;
                 }
-                if ((aFormView == TFormView.ViewFull) && (aFormType != eChildWindow.cwMap))
+                if ((aFormView == TFormView.fvFullScreen) && (aFormType != eChildWindow.cwMap))
                 {
                     var actualWidthBinding = new Binding("ActualWidth")
                     {
@@ -393,7 +393,7 @@ namespace SynchroStudio.Synchro.Views
                             this.FChildForms[(int)t].Hide();
                         }
                     }
-                    if (aFormView == TFormView.ViewNormal)
+                    if (aFormView == TFormView.fvSidePanel)
                     {
                         if ((this.FChildForms[(int)this.FCurrentFormType] is PropertyForm) || (this.FCurrentFormType == eChildWindow.FrameForm))
                         {
@@ -411,7 +411,7 @@ namespace SynchroStudio.Synchro.Views
                             this.ChildLeftDockContainer.SetBinding(FrameworkElement.HeightProperty, actualHeightBinding);
                         }
                     }
-                    else if ((aFormView == TFormView.ViewFull) && (this.FChildForms[(int)this.FCurrentFormType] is PropertyForm))
+                    else if ((aFormView == TFormView.fvFullScreen) && (this.FChildForms[(int)this.FCurrentFormType] is PropertyForm))
                     {
                         this.FChildForms[(int)this.FCurrentFormType].VerticalAlignment = VerticalAlignment.Stretch;
                         (this.FChildForms[(int)this.FCurrentFormType] as PropertyForm).GetGrid()
@@ -440,7 +440,7 @@ namespace SynchroStudio.Synchro.Views
         /// </summary>
         public void OpenMapView()
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.ViewNone);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         /// <summary>

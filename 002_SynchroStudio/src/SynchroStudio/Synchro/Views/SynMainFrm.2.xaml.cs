@@ -38,7 +38,7 @@ namespace SynchroStudio.Synchro.Views
                         break;
                     //Scenario
                     case 1:
-                        DoOpenPropertyForm(eChildWindow.cwScenarioManager, -1, 0, false, TFormView.fvManualNonModalEdit);
+                        DoOpenPropertyForm(eChildWindow.cwScenarioManager, -1, 0, false, TFormView.fvUseCurrent);
                         break;
                 }
                 isScenarioActivated = true;
@@ -313,7 +313,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 if (FSelectedNodeIdList.Count == 1)
                 {
-                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NodeEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvUseCurrent);  //must open NodeEdit form before calling setimulti
                 }
                 else
                 {
@@ -326,14 +326,14 @@ namespace SynchroStudio.Synchro.Views
                     FCurrentZne = string.Empty;
                     FFrameNodeId = 0;
 
-                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, 0, 0, false, TFormView.fvManualNonModalEdit);  //must open NodeEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, 0, 0, false, TFormView.fvUseCurrent);  //must open NodeEdit form before calling setimulti
                 }
             }
             else
             {
                 if (FSelectedNodeIdList.Count == 1)
                 {
-                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NetEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvUseCurrent);  //must open NetEdit form before calling setimulti
                 }
             }
 
@@ -495,7 +495,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (LoadedProject.BackgroundMapType == eBackgroundMapType.eBackgroundMapLiveRenderOn && !LoadedProject.IsLiveBingAnchorValid() && IsSupportValid == true)
             {
-                DoOpenPropertyForm(eChildWindow.frmNetworkSettings, 0, 0, false, TFormView.fvManualNonModalEdit);  //prompt to setup live data
+                DoOpenPropertyForm(eChildWindow.frmNetworkSettings, 0, 0, false, TFormView.fvUseCurrent);  //prompt to setup live data
             }
         }
         #region Scenario

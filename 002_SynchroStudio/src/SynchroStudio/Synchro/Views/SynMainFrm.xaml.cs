@@ -404,7 +404,7 @@ namespace SynchroStudio.Synchro.Views
                 DoUpdateSampleFilesList(FSampleFilesController);
 
                 ChildFormPanel.Visibility = Visibility.Visible;
-                DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, false, TFormView.fv1A);
+                DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, false, TFormView.fvSidePanel);
 
                 LoadedProject.ActiveNetwork.InitTimeTracker = false;
 

@@ -112,14 +112,14 @@ namespace SynchroStudio.Synchro.Views
             if (this.FCurrentFormType == cw)
             {
                 if (this.FChildFormIsFullScreen == true)
-                    DoOpenPropertyForm(cw, -1, 0, true, TFormView.isBasicView); // Bascs
+                    DoOpenPropertyForm(cw, -1, 0, true, TFormView.fvSidePanel); // Bascs
                 else
-                    DoOpenPropertyForm(cw, -1, 0, true, TFormView.isFullScreen);
+                    DoOpenPropertyForm(cw, -1, 0, true, TFormView.fvFullScreen);
             }
             else if (SynMainFrmModel.frmSynchroMain.FFrameApproachId > 0)
-                DoOpenPropertyForm(cw, -1, 0, true, TFormView.isExtended); // Extd
+                DoOpenPropertyForm(cw, -1, 0, true, TFormView.fvSidePanel); // Extd
             else
-                DoOpenPropertyForm(cw, -1, 0, true, TFormView.isFullScreen);
+                DoOpenPropertyForm(cw, -1, 0, true, TFormView.fvFullScreen);
         }
 
         public void DoToggleInt(int i)
@@ -373,10 +373,10 @@ namespace SynchroStudio.Synchro.Views
                     ClearLocalNodeApproachSelection(true);
 
                     eChildWindow _returnToWindow = _curWindow;
-                    DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, false, TFormView.isExtended);
+                    DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, false, TFormView.fvSidePanel);
                     if (_curWindow == eChildWindow.wIntersection ||
                         _curWindow == eChildWindow.wATMSSetups)
-                        DoOpenPropertyForm(_returnToWindow, 0, 0, false, TFormView.isExtended);
+                        DoOpenPropertyForm(_returnToWindow, 0, 0, false, TFormView.fvSidePanel);
                     else
                     {
                         DoSetCurFormType(eChildWindow.cwMap);
@@ -480,7 +480,7 @@ namespace SynchroStudio.Synchro.Views
                         }
 
                         // Either no unsignalized controller is selected or the selected type is different from incoming window.
-                        DoOpenPropertyForm(eChildWindow.cwSigning, activeNode.mNodeId, FrameApproachId, false, TFormView.isExtended);
+                        DoOpenPropertyForm(eChildWindow.cwSigning, activeNode.mNodeId, FrameApproachId, false, TFormView.fvSidePanel);
                         return eChildWindow.cwSigning;
                     }
                 case CoreSignal _:
@@ -491,7 +491,7 @@ namespace SynchroStudio.Synchro.Views
                             return currentWindow;
                         }
 
-                        DoOpenPropertyForm(eChildWindow.cwTiming, activeNode.mNodeId, FrameApproachId, false, TFormView.isExtended);
+                        DoOpenPropertyForm(eChildWindow.cwTiming, activeNode.mNodeId, FrameApproachId, false, TFormView.fvSidePanel);
                         return eChildWindow.cwTiming;
                     }
                 default:

@@ -927,13 +927,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         fvUseCurrent = 0,
         fvSidePanel = 1,
-        fvFullScreen = 2,
-        // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
-        // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
-        ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
-        fvSpaceTimeOptions = fvUseCurrent, FORM_VIEW_SYNCHRO_MODEL = fvUseCurrent,
-        ViewNormal = fvSidePanel, isBasicView = fvSidePanel, isExtended = fvSidePanel, fv1A = fvSidePanel,
-        ViewFull = fvFullScreen, isFullScreen = fvFullScreen
+        fvFullScreen = 2
     }
 
     [Flags]

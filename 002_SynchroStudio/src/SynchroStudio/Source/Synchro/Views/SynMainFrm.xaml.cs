@@ -62,7 +62,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void TimeSpBtnClick(object Sender, ItemClickEventArgs e)
         {
-            DoOpenPropertyForm(eChildWindow.cwTimeSpace, -1, 0, true, TFormView.fvSpaceTimeOptions);
+            DoOpenPropertyForm(eChildWindow.cwTimeSpace, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         public void tmrTimeTrackerTimer(object Sender, EventArgs e)

@@ -707,7 +707,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (art != string.Empty)
             {
-                DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, true, TFormView.FORM_VIEW_SYNCHRO_MODEL);
+                DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, true, TFormView.fvUseCurrent);
             }
 
             FCurColApproachId = 1;
