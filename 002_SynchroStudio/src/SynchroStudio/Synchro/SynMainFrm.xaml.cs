@@ -55,11 +55,11 @@ namespace SynchroStudio.Synchro.Views
                         Sender == dxbLinkLength || Sender == dxbVolBalance || Sender == dxbVolBalanceByType ||
                         Sender == dxbLinkDistance)
                     {
-                        GridInfoBtn(eGridInfo.eDistCap);
+                        GridInfoBtn(eGridInfo.giDST);
                     }
                     else
                     {
-                        GridInfoBtn(eGridInfo.NoInfo);
+                        GridInfoBtn(eGridInfo.giLinkNone);
                     }
 
                     DoUpdateSplitButton((BarCheckItem)Sender);
@@ -69,77 +69,77 @@ namespace SynchroStudio.Synchro.Views
 
                 if (Sender == dxbLinkSpeed)
                 {
-                    GridInfoBtn(eGridInfo.Speed);
+                    GridInfoBtn(eGridInfo.giLinkSpeed);
                 }
                 else if (Sender == dxbCF)
                 {
-                    GridInfoBtn(eGridInfo.CritFlow);
+                    GridInfoBtn(eGridInfo.giCFCurrent);
                 }
                 else if (Sender == dxbNCF)
                 {
-                    GridInfoBtn(eGridInfo.NearCritFlow);
+                    GridInfoBtn(eGridInfo.giCFNatural);
                 }
                 else if (Sender == dxbLinkLength)
                 {
-                    GridInfoBtn(eGridInfo.Length);
+                    GridInfoBtn(eGridInfo.giLinkLength);
                 }
                 else if (Sender == dxbVolBalance)
                 {
-                    GridInfoBtn(eGridInfo.VolBalance);
+                    GridInfoBtn(eGridInfo.giVolBal);
                 }
                 else if (Sender == dxbVolBalanceByType)
                 {
-                    GridInfoBtn(eGridInfo.VolBalByType);
+                    GridInfoBtn(eGridInfo.giVolBalByType);
                 }
                 else if (Sender == dxbLinkDistance)
                 {
-                    GridInfoBtn(eGridInfo.DistCap);
+                    GridInfoBtn(eGridInfo.giDST);
                 }
                 else if (Sender == dxbLocks)
                 {
-                    GridInfoBtn(eGridInfo.LockCol);
+                    GridInfoBtn(eGridInfo.giLocks);
                 }
                 else if (Sender == dxbNodeNumbers)
                 {
-                    GridInfoBtn(eGridInfo.Node);
+                    GridInfoBtn(eGridInfo.giNodeNumber);
                 }
                 else if (Sender == dxbZones)
                 {
-                    GridInfoBtn(eGridInfo.ZoneCol);
+                    GridInfoBtn(eGridInfo.giZones);
                 }
                 else if (Sender == dxbCyclesGI)
                 {
-                    GridInfoBtn(eGridInfo.CycF);
+                    GridInfoBtn(eGridInfo.giCycles);
                 }
                 else if (Sender == dxbNCyclesGI)
                 {
-                    GridInfoBtn(eGridInfo.NearCycF);
+                    GridInfoBtn(eGridInfo.giNatCycles);
                 }
                 else if (Sender == dxbDelaysGI)
                 {
-                    GridInfoBtn(eGridInfo.Delay);
+                    GridInfoBtn(eGridInfo.giIntDelay);
                 }
 
 
                 if (Sender == dxbLOSInfo)
                 {
-                    GridInfoBtn(eGridInfo.LOS);
+                    GridInfoBtn(eGridInfo.giLOS);
                 }
                 else if (Sender == dxbShowICU)
                 {
-                    GridInfoBtn(eGridInfo.ICU);
+                    GridInfoBtn(eGridInfo.giICU);
                 }
                 else if (Sender == dxbNodeNone || Sender == dxbHCMIntNone)
                 {
-                    GridInfoBtn(eGridInfo.NoInfo);
+                    GridInfoBtn(eGridInfo.giLinkNone);
                 }
                 else if (Sender == dxbScoreBtn)
                 {
-                    GridInfoBtn(eGridInfo.Score);
+                    GridInfoBtn(eGridInfo.giScore);
                 }
                 else if (Sender == dxbNoInfo)
                 {
-                    GridInfoBtn(eGridInfo.NoInfo);
+                    GridInfoBtn(eGridInfo.giLinkNone);
                 }
 
                 if (Sender == dxbHCMIntDelay)
@@ -147,13 +147,13 @@ namespace SynchroStudio.Synchro.Views
                     switch (_selectedHCMType)
                     {
                         case HCMType.TwoToXXXX:
-                            GridInfoBtn(eGridInfo.HcmIntDelayTwoToXXXX);
+                            GridInfoBtn(eGridInfo.giHCM2010IntDelay);
                             break;
                         case HCMType.OneToXXXX:
-                            GridInfoBtn(eGridInfo.HcmIntDelayOneToXXXX);
+                            GridInfoBtn(eGridInfo.giHCM7thIntDelay);
                             break;
                         case HCMType.SixteenToXXXX:
-                            GridInfoBtn(eGridInfo.HcmIntDelaySixteenToXXXX);
+                            GridInfoBtn(eGridInfo.giHCM6thIntDelay);
                             break;
                     }
                 }
@@ -162,13 +162,13 @@ namespace SynchroStudio.Synchro.Views
                     switch (_selectedHCMType)
                     {
                         case HCMType.TwoToXXXX:
-                            GridInfoBtn(eGridInfo.HcmIntLOSNodeTwoToXXXX);
+                            GridInfoBtn(eGridInfo.giHCM2010LOSNode);
                             break;
                         case HCMType.OneToXXXX:
-                            GridInfoBtn(eGridInfo.HcmIntLOSNodeOneToXXXX);
+                            GridInfoBtn(eGridInfo.giHCM7thLOSNode);
                             break;
                         case HCMType.SixteenToXXXX:
-                            GridInfoBtn(eGridInfo.HcmIntLOSNodeSixteenToXXXX);
+                            GridInfoBtn(eGridInfo.giHCM6thLOSNode);
                             break;
                     }
                 }

@@ -888,23 +888,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         // times CDRRT), the diagram items of a hit test, the node info screens; values of their own
         CDR = 40, CDRRT = 41, DGR_Volume = 42, DGR_GRating = 43, DGR_LtOvly = 44, niveh = 45, nipedbike = 46, nitiming = 47,
         ninogeom = 48, nigeom = 49, nilaneapp = 50, nilaneleft = 51, nilaneother = 52, niScreen = 53,
-        // The link and node information names of the main window's pieces (GridInfoBtn routes the link ones to the links).
-        NoInfo = giLinkNone, PrimaryName = giLinkSpeed, LinkNo = giCFCurrent, ApproachVol = giCFNatural,
-        InitQueue = giLinkLength, FinalQueue = giVolBal, QueueProgress = giVolBalByType, Stops = giDST,
-        Speed = giLinkSpeed, CritFlow = giCFCurrent, NearCritFlow = giCFNatural, Length = giLinkLength,
-        VolBalance = giVolBal, VolBalByType = giVolBalByType, DistCap = giDST, eDistCap = giDST, LockCol = giLocks,
-        Node = giNodeNumber, ZoneCol = giZones, CycF = giCycles, NearCycF = giNatCycles, Delay = giIntDelay,
-        IntDelay = giIntDelay, LOS = giLOS, TxtLOS = giLOS, ICU = giICU, Score = giScore, HCMTitle = giNone,
-        HcmIntDelayOneToXXXX = giHCM7thIntDelay, HcmIntDelaySixteenToXXXX = giHCM6thIntDelay,
-        HcmIntDelayTwoToXXXX = giHCM2010IntDelay, HcmIntLOSNodeOneToXXXX = giHCM7thLOSNode,
-        HcmIntLOSNodeSixteenToXXXX = giHCM6thLOSNode, HcmIntLOSNodeTwoToXXXX = giHCM2010LOSNode, GI_Link = giLinkSpeed,
-        GI_Capacity = giCFCurrent, GI_NCapacity = giCFNatural, GI_Length = giLinkLength, GI_VolBal = giVolBal,
-        GI_VolBalByType = giVolBalByType, GI_LinkDistance = giDST, GI_None = giLinkNone, GI_Locks = giLocks,
-        GI_NodeNumbers = giNodeNumber, GI_Zones = giZones, GI_Cycles = giCycles, GI_NCycles = giNatCycles,
-        GI_Delays = giIntDelay, GI_LOS = giLOS, GI_ShowICU = giICU, GI_NoneNode = giNone,
-        GI_HCM_Ints_delay = giHCM7thIntDelay, GI_HCM_Ints_delay_2000 = giHCM6thIntDelay,
-        GI_HCM_Ints_delay_2010 = giHCM2010IntDelay, GI_HCM_Ints_LOS = giHCM7thLOSNode,
-        GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode,
         // The partition dialog's name.
         gi_overlp_phases = 24,
     }

@@ -202,14 +202,14 @@ namespace SynchroStudio.Synchro.Views
                 switch (tg)
                 {
 
-                    case eGridInfo.NoInfo:
-                    case eGridInfo.PrimaryName:
-                    case eGridInfo.LinkNo:
-                    case eGridInfo.ApproachVol:
-                    case eGridInfo.InitQueue:
-                    case eGridInfo.FinalQueue:
-                    case eGridInfo.QueueProgress:
-                    case eGridInfo.Stops:
+                    case eGridInfo.giLinkNone:
+                    case eGridInfo.giLinkSpeed:
+                    case eGridInfo.giCFCurrent:
+                    case eGridInfo.giCFNatural:
+                    case eGridInfo.giLinkLength:
+                    case eGridInfo.giVolBal:
+                    case eGridInfo.giVolBalByType:
+                    case eGridInfo.giDST:
                         LoadedProject.ActiveNetwork.mMapLinkInfoType = aTG;
                         break;
                     default:
@@ -246,8 +246,8 @@ namespace SynchroStudio.Synchro.Views
             {
 
 
-                case eGridInfo.ApproachVol:
-                case eGridInfo.InitQueue:
+                case eGridInfo.giCFNatural:
+                case eGridInfo.giLinkLength:
                     if (CommonLicensingUnit.NotAllowedForVersionMessage(true))
                     {
                         return;
@@ -469,13 +469,13 @@ namespace SynchroStudio.Synchro.Views
                     case eTextType.Green:
                     case eTextType.Yellow:
                         {
-                            this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.IntDelay;
+                            this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.giIntDelay;
                             break;
                         }
 
                     case eTextType.Delay:
                         {
-                            this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.TxtLOS;
+                            this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.giLOS;
                             break;
                         }
 
@@ -547,7 +547,7 @@ namespace SynchroStudio.Synchro.Views
             }
             else if (Sender ==  dxbLinkNone)
             {
-                GridInfoBtn(eGridInfo.NoInfo);
+                GridInfoBtn(eGridInfo.giLinkNone);
                 DoUpdateSplitButton((BarCheckItem)Sender);
             }
             else if (Sender ==  dxbNode)
@@ -557,7 +557,7 @@ namespace SynchroStudio.Synchro.Views
             else if (Sender ==  dxbNodeNone || Sender ==  dxbHCMIntNone)
             {
                 DoInvokeSplitButtonClick(FSplitButtonHCMIntersectionResults);
-                GridInfoBtn(eGridInfo.HCMTitle);
+                GridInfoBtn(eGridInfo.giNone);
                 DoUpdateSplitButton((BarCheckItem)Sender);
             }
             else if (Sender ==  dxbLaneMovement ||  Sender ==  dxbLaneMovementNone ||  Sender ==  dxbHCMMvmtNone)

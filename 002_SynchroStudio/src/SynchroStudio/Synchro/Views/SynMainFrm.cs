@@ -499,28 +499,28 @@ public partial class SynMainFrm : ISynMainView
         BarCheckItem? actual;
         switch (((CoreNetwork)LoadedProject.ActiveNetwork).mMapLinkInfoType)
         {
-            case eGridInfo.GI_Link:
+            case eGridInfo.giLinkSpeed:
                 actual = dxbLinkSpeed;
                 break;
-            case eGridInfo.GI_Capacity:
+            case eGridInfo.giCFCurrent:
                 actual = dxbCF;
                 break;
-            case eGridInfo.GI_NCapacity:
+            case eGridInfo.giCFNatural:
                 actual = dxbNCF;
                 break;
-            case eGridInfo.GI_Length:
+            case eGridInfo.giLinkLength:
                 actual = dxbLinkLength;
                 break;
-            case eGridInfo.GI_VolBal:
+            case eGridInfo.giVolBal:
                 actual = dxbVolBalance;
                 break;
-            case eGridInfo.GI_VolBalByType:
+            case eGridInfo.giVolBalByType:
                 actual = dxbVolBalanceByType;
                 break;
-            case eGridInfo.GI_LinkDistance:
+            case eGridInfo.giDST:
                 actual = dxbLinkDistance;
                 break;
-            case eGridInfo.GI_None:
+            case eGridInfo.giLinkNone:
                 actual = dxbNoInfo;
                 ResetSplitButton(linkButton, ref FSplitButtonLink);
                 break;
@@ -536,42 +536,42 @@ public partial class SynMainFrm : ISynMainView
 
         switch (((CoreNetwork)LoadedProject.ActiveNetwork).mMapNodeInfoType)
         {
-            case eGridInfo.GI_Locks:
+            case eGridInfo.giLocks:
                 actual = dxbLocks;
                 break;
-            case eGridInfo.GI_NodeNumbers:
+            case eGridInfo.giNodeNumber:
                 actual = dxbNodeNumbers;
                 break;
-            case eGridInfo.GI_Zones:
+            case eGridInfo.giZones:
                 actual = dxbZones;
                 break;
-            case eGridInfo.GI_Cycles:
+            case eGridInfo.giCycles:
                 actual = dxbCyclesGI;
                 break;
-            case eGridInfo.GI_NCycles:
+            case eGridInfo.giNatCycles:
                 actual = dxbNCyclesGI;
                 break;
-            case eGridInfo.GI_Delays:
+            case eGridInfo.giIntDelay:
                 actual = dxbDelaysGI;
                 break;
-            case eGridInfo.GI_LOS:
+            case eGridInfo.giLOS:
                 actual = dxbLOSInfo;
                 break;
-            case eGridInfo.GI_ShowICU:
+            case eGridInfo.giICU:
                 actual = dxbShowICU;
                 break;
-            case eGridInfo.GI_NoneNode:
+            case eGridInfo.giNone:
                 actual = dxbNoInfo;
                 ResetSplitButton(nodeButton, ref FSplitButtonNode);
                 break;
-            case eGridInfo.GI_HCM_Ints_delay:
-            case eGridInfo.GI_HCM_Ints_delay_2010:
-            case eGridInfo.GI_HCM_Ints_delay_2000:
+            case eGridInfo.giHCM7thIntDelay:
+            case eGridInfo.giHCM2010IntDelay:
+            case eGridInfo.giHCM6thIntDelay:
                 actual = dxbHCMIntDelay;
                 break;
-            case eGridInfo.GI_HCM_Ints_LOS:
-            case eGridInfo.GI_HCM_Ints_LOS_2010:
-            case eGridInfo.GI_HCM_Ints_LOS_2000:
+            case eGridInfo.giHCM7thLOSNode:
+            case eGridInfo.giHCM2010LOSNode:
+            case eGridInfo.giHCM6thLOSNode:
                 actual = dxbHCMLOSNode;
                 break;
             default:
