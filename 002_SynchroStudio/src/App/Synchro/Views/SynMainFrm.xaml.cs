@@ -307,7 +307,7 @@ namespace SynchroStudio.Synchro.Views
 
                 if (((BarCheckItem)Sender).IsChecked == !true)
                 {
-                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Blank;
+                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttNone;
                     this.DoUpdateSplitButton(this.dxbLaneMovementNone);
                 }
                 else
@@ -334,51 +334,51 @@ namespace SynchroStudio.Synchro.Views
 
                     if (Sender == dxbMovementArrows)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Arrows;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttLanes;
                     }
                     else if (Sender == dxbVolDiagBtn)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Vol;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttVolumes;
                     }
                     else if (Sender == dxbDevVolBtn)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.DevVol;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttDevVolumes;
                     }
                     else if (Sender == dxbAdjFlow)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.AdjFlow;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttFlow;
                     }
                     else if (Sender == dxbSOG)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Green;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttGreen;
                     }
                     else if (Sender == dxbSOY)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Yellow;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttYellow;
                     }
                     else if (Sender == dxbShowSplits)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Splits;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttSplit;
                     }
                     else if (Sender == dxbShowVC)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.VC;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttVC;
                     }
                     else if (Sender == dxbDelayLG)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Delay;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttDelay;
                     }
                     else if (Sender == dxbTextLOS)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.LOSTxt;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttLOS;
                     }
                     else if (Sender == dxbPhaseBtn)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Phase;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttPhase;
                     }
                     else if (Sender == dxbDSTMovementBtn)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.S0YG;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttDST;
                     }
                     else if (Sender == dxbHCMDelayApp)
                     {
@@ -387,19 +387,19 @@ namespace SynchroStudio.Synchro.Views
 
                             case HCMType.CM7:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM7_Delay;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM7thDelay;
                                     break;
                                 }
 
                             case HCMType.CM2000:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM6_Delay;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM6thDelay;
                                     break;
                                 }
 
                             case HCMType.CM2010:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM1_Delay;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM2010Delay;
                                     break;
                                 }
 
@@ -412,19 +412,19 @@ namespace SynchroStudio.Synchro.Views
 
                             case HCMType.CM7:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM7_LOS;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM7thLOS;
                                     break;
                                 }
 
                             case HCMType.CM2000:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM6_LOS;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM6thLOS;
                                     break;
                                 }
 
                             case HCMType.CM2010:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM1_LOS;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM2010LOS;
                                     break;
                                 }
 
@@ -437,19 +437,19 @@ namespace SynchroStudio.Synchro.Views
 
                             case HCMType.CM7:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM7_VCResults;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM7thVC;
                                     break;
                                 }
 
                             case HCMType.CM2000:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM6_VCResults;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM6thVC;
                                     break;
                                 }
 
                             case HCMType.CM2010:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM1_VCResults;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM2010VC;
                                     break;
                                 }
 
@@ -457,7 +457,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                     else if (Sender == dxbNoText)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Blank;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttNone;
                     }
 
                     this.DoUpdateSplitButton((BarCheckItem)Sender);
@@ -465,15 +465,15 @@ namespace SynchroStudio.Synchro.Views
 
                 switch (this.LoadedProject.ActiveNetwork.mMapDiagramType)
                 {
-                    case eTextType.Splits:
-                    case eTextType.Green:
-                    case eTextType.Yellow:
+                    case eTextType.ttSplit:
+                    case eTextType.ttGreen:
+                    case eTextType.ttYellow:
                         {
                             this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.giIntDelay;
                             break;
                         }
 
-                    case eTextType.Delay:
+                    case eTextType.ttDelay:
                         {
                             this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.giLOS;
                             break;

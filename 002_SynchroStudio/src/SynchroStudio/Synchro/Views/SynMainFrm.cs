@@ -591,59 +591,59 @@ public partial class SynMainFrm : ISynMainView
 
         switch (((CoreNetwork)LoadedProject.ActiveNetwork).mMapDiagramType)
         {
-            case eTextType.TT_None:
+            case eTextType.ttNone:
                 actual = SynMainFrmModel.frmSynchroMain.dxbNoText;
                 ResetSplitButton(laneButton, ref FSplitButtonLaneMovement);
                 break;
-            case eTextType.TT_Mvmt_Arrows:
+            case eTextType.ttLanes:
                 actual = SynMainFrmModel.frmSynchroMain.dxbMovementArrows;
                 break;
-            case eTextType.TT_VolDiag:
+            case eTextType.ttVolumes:
                 actual = SynMainFrmModel.frmSynchroMain.dxbVolDiagBtn;
                 break;
-            case eTextType.TT_DevVolDiag:
+            case eTextType.ttDevVolumes:
                 actual = SynMainFrmModel.frmSynchroMain.dxbDevVolBtn;
                 break;
-            case eTextType.TT_AdjFlow:
+            case eTextType.ttFlow:
                 actual = SynMainFrmModel.frmSynchroMain.dxbAdjFlow;
                 break;
-            case eTextType.TT_SOG:
+            case eTextType.ttGreen:
                 actual = SynMainFrmModel.frmSynchroMain.dxbSOG;
                 break;
-            case eTextType.TT_SignalColor:
+            case eTextType.ttYellow:
                 actual = SynMainFrmModel.frmSynchroMain.dxbSOY;
                 break;
-            case eTextType.TT_Split:
+            case eTextType.ttSplit:
                 actual = SynMainFrmModel.frmSynchroMain.dxbShowSplits;
                 break;
-            case eTextType.TT_VC:
+            case eTextType.ttVC:
                 actual = SynMainFrmModel.frmSynchroMain.dxbShowVC;
                 break;
-            case eTextType.TT_Delay:
+            case eTextType.ttDelay:
                 actual = SynMainFrmModel.frmSynchroMain.dxbDelayLG;
                 break;
-            case eTextType.TT_Text_LOS:
+            case eTextType.ttLOS:
                 actual = SynMainFrmModel.frmSynchroMain.dxbTextLOS;
                 break;
-            case eTextType.TT_PhaseNum:
+            case eTextType.ttPhase:
                 actual = SynMainFrmModel.frmSynchroMain.dxbPhaseBtn;
                 break;
-            case eTextType.TT_DSTMovement:
+            case eTextType.ttDST:
                 actual = SynMainFrmModel.frmSynchroMain.dxbDSTMovementBtn;
                 break;
-            case eTextType.TT_HCM_Delay_App:
-            case eTextType.TT_HCM_LOS_App_2010:
-            case eTextType.TT_HCM_Delay_App_2010:
+            case eTextType.ttHCM7thDelay:
+            case eTextType.ttHCM6thDelay:
+            case eTextType.ttHCM2010Delay:
                 actual = SynMainFrmModel.frmSynchroMain.dxbHCMDelayApp;
                 break;
-            case eTextType.TT_HCM_LOS_App:
-            case eTextType.TT_HCM_LOS_App_2000:
-            case eTextType.TT_HCM_Delay_App_2000:
+            case eTextType.ttHCM7thLOS:
+            case eTextType.ttHCM6thLOS:
+            case eTextType.ttHCM2010LOS:
                 actual = SynMainFrmModel.frmSynchroMain.dxbHCMLosApp;
                 break;
-            case eTextType.TT_HCM_VC_App:
-            case eTextType.TT_HCM_VC_App_2000:
-            case eTextType.TT_HCM_VC_App_2010:
+            case eTextType.ttHCM7thVC:
+            case eTextType.ttHCM6thVC:
+            case eTextType.ttHCM2010VC:
                 actual = SynMainFrmModel.frmSynchroMain.dxbHCMVC;
                 break;
             default:

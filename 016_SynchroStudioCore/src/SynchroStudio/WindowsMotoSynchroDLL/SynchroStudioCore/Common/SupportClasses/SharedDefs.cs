@@ -368,18 +368,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         eIntLaneTitleME = 205, eIntTitle = 206, eIntVol = 207, eDcgTitle = 208, e7thDirTitle = 209,
         TWO_LAN_TWSC_INT_TITLE = 210, eIntTitle2 = 211, eIntTitle3 = 212, eSignalIndex = 213, eSignalCycle = 214,
         eSignalOffset = 215, eLinkMove = 216,
-        // The map diagram names of the main window's pieces (DiagramChange, SetGridInfoBtns).
-        Blank = ttNone, TT_None = ttNone, Arrows = ttLanes, TT_Mvmt_Arrows = ttLanes, Vol = ttVolumes,
-        TT_VolDiag = ttVolumes, DevVol = ttDevVolumes, TT_DevVolDiag = ttDevVolumes, AdjFlow = ttFlow,
-        TT_AdjFlow = ttFlow, Green = ttGreen, TT_SOG = ttGreen, Yellow = ttYellow, TT_SignalColor = ttYellow,
-        Splits = ttSplit, TT_Split = ttSplit, VC = ttVC, TT_VC = ttVC, Delay = ttDelay, TT_Delay = ttDelay,
-        LOSTxt = ttLOS, TT_Text_LOS = ttLOS, Phase = ttPhase, TT_PhaseNum = ttPhase, S0YG = ttDST,
-        TT_DSTMovement = ttDST, HCM7_Delay = ttHCM7thDelay, HCM6_Delay = ttHCM6thDelay, HCM1_Delay = ttHCM2010Delay,
-        HCM7_LOS = ttHCM7thLOS, HCM6_LOS = ttHCM6thLOS, HCM1_LOS = ttHCM2010LOS, HCM7_VCResults = ttHCM7thVC,
-        HCM6_VCResults = ttHCM6thVC, HCM1_VCResults = ttHCM2010VC, TT_HCM_Delay_App = ttHCM7thDelay,
-        TT_HCM_LOS_App_2010 = ttHCM6thDelay, TT_HCM_Delay_App_2010 = ttHCM2010Delay, TT_HCM_LOS_App = ttHCM7thLOS,
-        TT_HCM_LOS_App_2000 = ttHCM6thLOS, TT_HCM_Delay_App_2000 = ttHCM2010LOS, TT_HCM_VC_App = ttHCM7thVC,
-        TT_HCM_VC_App_2000 = ttHCM6thVC, TT_HCM_VC_App_2010 = ttHCM2010VC,
         // mw-vol: the traffic impact (TIA) diagrams of the volume diagram have values of their own after ttDevVolumes
         TIACapacity = ttDevVolumes + 1, TIACapacityLOS = ttDevVolumes + 2, TIACapacityPhasingNo = ttDevVolumes + 3,
         TIACapacityStateFlow = ttDevVolumes + 4, TIACapacityIconFlow = ttDevVolumes + 5,
