@@ -65,14 +65,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         RB_RIGHT_LANE,
         RB_BYPASS_LANE
     }
-    public enum HCMType
-    {
-        HCM7th, HCM6th, HCM2010,
-        // The names the main window's pieces give the three editions (the HCM 7th, 6th and 2010 ribbon buttons).
-        CM7 = HCM7th, HCM2000 = HCM7th, OneToXXXX = HCM7th,
-        CM2000 = HCM6th, HCM95 = HCM6th, SixteenToXXXX = HCM6th,
-        CM2010 = HCM2010, TwoToXXXX = HCM2010
-    }
+    public enum HCMType { HCM7th, HCM6th, HCM2010 }
     public enum HcmMovementType { HCM_MAJOR, HCM_MINOR, HCM_NA }
 
     public enum HcmTypeCode {

@@ -146,13 +146,13 @@ namespace SynchroStudio.Synchro.Views
                 {
                     switch (_selectedHCMType)
                     {
-                        case HCMType.TwoToXXXX:
+                        case HCMType.HCM2010:
                             GridInfoBtn(eGridInfo.giHCM2010IntDelay);
                             break;
-                        case HCMType.OneToXXXX:
+                        case HCMType.HCM7th:
                             GridInfoBtn(eGridInfo.giHCM7thIntDelay);
                             break;
-                        case HCMType.SixteenToXXXX:
+                        case HCMType.HCM6th:
                             GridInfoBtn(eGridInfo.giHCM6thIntDelay);
                             break;
                     }
@@ -161,13 +161,13 @@ namespace SynchroStudio.Synchro.Views
                 {
                     switch (_selectedHCMType)
                     {
-                        case HCMType.TwoToXXXX:
+                        case HCMType.HCM2010:
                             GridInfoBtn(eGridInfo.giHCM2010LOSNode);
                             break;
-                        case HCMType.OneToXXXX:
+                        case HCMType.HCM7th:
                             GridInfoBtn(eGridInfo.giHCM7thLOSNode);
                             break;
-                        case HCMType.SixteenToXXXX:
+                        case HCMType.HCM6th:
                             GridInfoBtn(eGridInfo.giHCM6thLOSNode);
                             break;
                     }

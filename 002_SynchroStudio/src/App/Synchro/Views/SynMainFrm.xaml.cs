@@ -267,15 +267,15 @@ namespace SynchroStudio.Synchro.Views
 
             if (Sender == dxbHCM7thEdition)
             {
-                _selectedHCMType = HCMType.CM7;
+                _selectedHCMType = HCMType.HCM7th;
             }
             else if (Sender == this.dxbHCM6thEdition)
             {
-                _selectedHCMType = HCMType.CM2000;
+                _selectedHCMType = HCMType.HCM6th;
             }
             else if (Sender == this.dxbHCM2010)
             {
-                _selectedHCMType = HCMType.CM2010;
+                _selectedHCMType = HCMType.HCM2010;
             }
 
             var sender = (BarCheckItem)Sender;
@@ -385,19 +385,19 @@ namespace SynchroStudio.Synchro.Views
                         switch (_selectedHCMType)
                         {
 
-                            case HCMType.CM7:
+                            case HCMType.HCM7th:
                                 {
                                     this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM7thDelay;
                                     break;
                                 }
 
-                            case HCMType.CM2000:
+                            case HCMType.HCM6th:
                                 {
                                     this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM6thDelay;
                                     break;
                                 }
 
-                            case HCMType.CM2010:
+                            case HCMType.HCM2010:
                                 {
                                     this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM2010Delay;
                                     break;
@@ -410,19 +410,19 @@ namespace SynchroStudio.Synchro.Views
                         switch (_selectedHCMType)
                         {
 
-                            case HCMType.CM7:
+                            case HCMType.HCM7th:
                                 {
                                     this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM7thLOS;
                                     break;
                                 }
 
-                            case HCMType.CM2000:
+                            case HCMType.HCM6th:
                                 {
                                     this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM6thLOS;
                                     break;
                                 }
 
-                            case HCMType.CM2010:
+                            case HCMType.HCM2010:
                                 {
                                     this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM2010LOS;
                                     break;
@@ -435,19 +435,19 @@ namespace SynchroStudio.Synchro.Views
                         switch (_selectedHCMType)
                         {
 
-                            case HCMType.CM7:
+                            case HCMType.HCM7th:
                                 {
                                     this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM7thVC;
                                     break;
                                 }
 
-                            case HCMType.CM2000:
+                            case HCMType.HCM6th:
                                 {
                                     this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM6thVC;
                                     break;
                                 }
 
-                            case HCMType.CM2010:
+                            case HCMType.HCM2010:
                                 {
                                     this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM2010VC;
                                     break;

@@ -479,10 +479,10 @@ public partial class SynMainFrm : ISynMainView
         var hcmType = _selectedHCMType;
         switch (hcmType)
         {
-            case HCMType.HCM2000:
+            case HCMType.HCM7th:
                 hcmActualButton = dxbHCM7thEdition;
                 break;
-            case HCMType.HCM95:
+            case HCMType.HCM6th:
                 hcmActualButton = dxbHCM6thEdition;
                 break;
             case HCMType.HCM2010:
