@@ -1159,10 +1159,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         lsDevBox2,
         // The map window's copy mode (Ctrl+C on the map).
         lsCopyMode,
-        // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
-        // panning, zoom window (its first and second corner), rubber band
-        rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
-        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand
     }
 
     public enum eMapColors : int

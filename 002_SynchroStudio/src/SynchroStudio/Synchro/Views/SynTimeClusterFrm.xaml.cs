@@ -62,7 +62,7 @@ namespace SynchroStudio.Synchro.Views
                 case Key.C:
                     if (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl))
                     {
-                        this.MapPanel1.SetLineStat(eLineStat.rsPointer, SynTimeClusterFrmUnit.zeroPt);
+                        this.MapPanel1.SetLineStat(eLineStat.lsReady, SynTimeClusterFrmUnit.zeroPt);
                     }
                     else
                     {
@@ -76,13 +76,13 @@ namespace SynchroStudio.Synchro.Views
 
         public void HandToolClick(object Sender, RoutedEventArgs e)
         {
-            if (this.MapPanel1.LineStat == SynchroStudioCore.Common.SupportClasses.eLineStat.rsPan)
+            if (this.MapPanel1.LineStat == SynchroStudioCore.Common.SupportClasses.eLineStat.lsPan)
             {
-                this.MapPanel1.SetLineStat(eLineStat.rsNull, SynTimeClusterFrmUnit.zeroPt);
+                this.MapPanel1.SetLineStat(eLineStat.lsReady, SynTimeClusterFrmUnit.zeroPt);
             }
             else
             {
-                this.MapPanel1.SetLineStat(eLineStat.rsPan, SynTimeClusterFrmUnit.zeroPt);
+                this.MapPanel1.SetLineStat(eLineStat.lsPan, SynTimeClusterFrmUnit.zeroPt);
             }
         }
 
@@ -168,7 +168,7 @@ namespace SynchroStudio.Synchro.Views
             }
             else
             {
-                this.MapPanel1.SetLineStat(eLineStat.rsRubber, pt);
+                this.MapPanel1.SetLineStat(eLineStat.lsRubberBand, pt);
             }
         }
 
@@ -176,7 +176,7 @@ namespace SynchroStudio.Synchro.Views
         {
             CoreNode nd;
             int i = 0;
-            this.MapPanel1.SetLineStat(eLineStat.rsNull, SynTimeClusterFrmUnit.zeroPt);
+            this.MapPanel1.SetLineStat(eLineStat.lsReady, SynTimeClusterFrmUnit.zeroPt);
             if (li.x1 > li.x2)
             {
                 GrapHelpUnitUnit.SwapI(ref li.x1, ref li.x2);
@@ -199,12 +199,12 @@ namespace SynchroStudio.Synchro.Views
         {
             switch (ls)
             {
-                case eLineStat.rsZoomOut:
-                case eLineStat.rsZoomWin:
+                case eLineStat.lsZoomBox2:
+                case eLineStat.lsZoomBox1:
                     this.ZoomWin.IsChecked = true;
                     break;
-                case eLineStat.rsPan:
-                case eLineStat.rsPanning:
+                case eLineStat.lsPan:
+                case eLineStat.lsPanDrag:
                     this.HandTool.IsChecked = true;
                     break;
                 default:
@@ -262,7 +262,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void ZoomWinClick(object Sender, RoutedEventArgs e)
         {
-            this.MapPanel1.SetLineStat(eLineStat.rsZoomWin, SynTimeClusterFrmUnit.zeroPt);
+            this.MapPanel1.SetLineStat(eLineStat.lsZoomBox1, SynTimeClusterFrmUnit.zeroPt);
         }
 
         #endregion  //control events
