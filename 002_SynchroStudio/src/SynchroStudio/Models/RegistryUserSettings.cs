@@ -802,7 +802,7 @@ namespace SynchroStudio.Models
         // Registry methods ***********************************************************************************
         public string GetLicenseKey(string aProductRegistryKey)
         {
-            if (LicensingUnit.gAppMode == eAppMode.isLab)
+            if (LicensingUnit.gAppMode == eAppMode.amEducation)
             {
                 using (RegistryKey oKey1 = Registry.LocalMachine.OpenSubKey(LicensingUnit.LicenseKeyRegistryLocation, false))
                 {

@@ -413,10 +413,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         amEducation,
         amMakeSample,
         amStudent,
-        // The main window's name of the demo (Reader) mode.
-        AppModeSynchroDemo = amDemo,
-        // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
-        isLab = amEducation,
         // The developer panel's sample-file mode.
         Sample = 6,
         // mw-tia (issue 15): the TIA window's licence modes: the trip-generation-and-assignment-only licence (the

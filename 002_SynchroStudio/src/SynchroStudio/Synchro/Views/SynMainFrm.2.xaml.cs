@@ -460,7 +460,7 @@ namespace SynchroStudio.Synchro.Views
                     captionFileName = captionFileName.Insert(9, "...");
                 }
 
-                if (LicensingUnit.gAppMode == eAppMode.AppModeSynchroDemo && LoadedProject.mSampleFileFlag == NetworkUnitUnit.SIM_SAMPLE_FILE_FLAG)
+                if (LicensingUnit.gAppMode == eAppMode.amDemo && LoadedProject.mSampleFileFlag == NetworkUnitUnit.SIM_SAMPLE_FILE_FLAG)
                     Title = SynNetworkSModel.AppTitle() + " Sample - " + captionFileName;
                 else
                     Title = SynNetworkSModel.AppTitle() + " - " + captionFileName;
