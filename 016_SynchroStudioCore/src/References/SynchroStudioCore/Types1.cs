@@ -1197,9 +1197,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         msFixed = 0,
         msFitHorz,
-        msFitVert,
-        // mw-ts (issue 12): the printing setup's names (fixed, fit width, fit height / the time-space "fit to pages")
-        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert
+        msFitVert
     }
 
     public enum eMapSel : int

@@ -143,8 +143,8 @@ namespace SynchroStudio.Synchro.Views
             ColorPrint.Visibility = bTimeSpace ? Visibility.Visible : Visibility.Hidden;
             mapscale.Visibility = bTimeSpace ? Visibility.Hidden : Visibility.Visible;
             TSScale.Visibility = bTimeSpace ? Visibility.Visible : Visibility.Hidden;
-            VFit.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleHeight;
-            VFixed.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleFixed;
+            VFit.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.msFitVert;
+            VFixed.IsChecked = mPrintingSetupPrintInfo.mTimeSpaceMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.msFixed;
             VExpand.IsChecked = !net.TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsSquashShort);
             ColorPrint.IsChecked = net.TSShowOptions.Contains(SynchroStudioCore.Common.SupportClasses.sTSSetOptsEnum.tsPrintColor);
             Pages.Value = mPrintingSetupPrintInfo.mPagesFitOn;
@@ -155,9 +155,9 @@ namespace SynchroStudio.Synchro.Views
                 Label2.Content = "m / in";
             }
 
-            SFixed.IsChecked = mPrintingSetupPrintInfo.mMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleFixed;
-            SWidth.IsChecked = mPrintingSetupPrintInfo.mMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleWidth;
-            SHeight.IsChecked = mPrintingSetupPrintInfo.mMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleHeight;
+            SFixed.IsChecked = mPrintingSetupPrintInfo.mMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.msFixed;
+            SWidth.IsChecked = mPrintingSetupPrintInfo.mMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.msFitHorz;
+            SHeight.IsChecked = mPrintingSetupPrintInfo.mMapScale == SynchroStudioCore.Common.SupportClasses.eMapScale.msFitVert;
             SetScale();
             ShowDialog();
             if ((ModalResult == SynchroStudioCore.Common.SupportClasses.TModalResult.mrOk || ModalResult == SynchroStudioCore.Common.SupportClasses.TModalResult.mrYes || ModalResult == SynchroStudioCore.Common.SupportClasses.TModalResult.mrRetry))
@@ -182,11 +182,11 @@ namespace SynchroStudio.Synchro.Views
                 {
                     if (VFit.IsChecked == true)
                     {
-                        mPrintingSetupPrintInfo.mTimeSpaceMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleHeight;
+                        mPrintingSetupPrintInfo.mTimeSpaceMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.msFitVert;
                     }
                     else if (VFixed.IsChecked == true)
                     {
-                        mPrintingSetupPrintInfo.mTimeSpaceMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleFixed;
+                        mPrintingSetupPrintInfo.mTimeSpaceMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.msFixed;
                     }
 
                     mPrintingSetupPrintInfo.mPagesFitOn = Pages.Value;
@@ -214,15 +214,15 @@ namespace SynchroStudio.Synchro.Views
 
                     if (SHeight.IsChecked == true)
                     {
-                        mPrintingSetupPrintInfo.mMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleHeight;
+                        mPrintingSetupPrintInfo.mMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.msFitVert;
                     }
                     else if (SWidth.IsChecked == true)
                     {
-                        mPrintingSetupPrintInfo.mMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleWidth;
+                        mPrintingSetupPrintInfo.mMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.msFitHorz;
                     }
                     else if (SFixed.IsChecked == true)
                     {
-                        mPrintingSetupPrintInfo.mMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.MapScaleFixed;
+                        mPrintingSetupPrintInfo.mMapScale = SynchroStudioCore.Common.SupportClasses.eMapScale.msFixed;
                     }
                 }
                 ShowPrintingSetup = true;
