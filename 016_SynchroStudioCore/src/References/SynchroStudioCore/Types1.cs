@@ -503,10 +503,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         bmtLive = 0,
         bmtOffline,
-        bmtNone,
-        // The main window's names.
-        eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
-        NoMap = bmtNone,
+        bmtNone
     }
     public enum eBlockType : byte
     {

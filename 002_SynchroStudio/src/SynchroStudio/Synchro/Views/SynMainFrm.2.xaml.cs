@@ -113,7 +113,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 LoadedProject.FileName = OpenDialog1.FileName;
                 FTmpBingAnchorPoint.Clear();
-                FBackgroundLiveMapOffType = eBackgroundMapType.eBackgroundMapLiveRenderOff;
+                FBackgroundLiveMapOffType = eBackgroundMapType.bmtOffline;
 
                 var result1 = Result.Fail();
                 if (ShowLoadValidationMessages(LoadedProject, OpenDialog1.FileName))
@@ -160,7 +160,7 @@ namespace SynchroStudio.Synchro.Views
             DoSetCurrentD(0);
 
             FTmpBingAnchorPoint.Clear();
-            FBackgroundLiveMapOffType = eBackgroundMapType.eBackgroundMapLiveRenderOff;
+            FBackgroundLiveMapOffType = eBackgroundMapType.bmtOffline;
             Result result = Result.Fail();
 
             if (!System.IO.File.Exists(aFileName))
@@ -493,7 +493,7 @@ namespace SynchroStudio.Synchro.Views
                 FChildForms[(int)eChildWindow.frmNetworkSettings].UpdateUI();
             }
 
-            if (LoadedProject.BackgroundMapType == eBackgroundMapType.eBackgroundMapLiveRenderOn && !LoadedProject.IsLiveBingAnchorValid() && IsSupportValid == true)
+            if (LoadedProject.BackgroundMapType == eBackgroundMapType.bmtLive && !LoadedProject.IsLiveBingAnchorValid() && IsSupportValid == true)
             {
                 DoOpenPropertyForm(eChildWindow.frmNetworkSettings, 0, 0, false, TFormView.fvUseCurrent);  //prompt to setup live data
             }

@@ -356,7 +356,7 @@ namespace SynchroStudio.Synchro.Views
                 SynchroDesktopSession.ProjectModel.CurrentProject = LoadedProject;
 
                 FTmpBingAnchorPoint.Clear();
-                FBackgroundLiveMapOffType = eBackgroundMapType.None;
+                FBackgroundLiveMapOffType = eBackgroundMapType.bmtNone;
             }), DispatcherPriority.Background);
             bw.ReportProgress(5);
 

@@ -579,7 +579,7 @@ namespace SynchroStudio.Synchro.Views
             }
 
             if (fileType > 2 && extension != ".sav" && extension != ".tf" && !partialSave &&
-                project.BackgroundMapType == eBackgroundMapType.NoMap)
+                project.BackgroundMapType == eBackgroundMapType.bmtNone)
             {
                 const string message = "Live map cannot be saved in the v10, v9 or v8 format. Continue?";
                 if (!CommonConfirmationUnit.ShowConfirmation(this, message))
