@@ -95,8 +95,8 @@ namespace SynchroStudio.Synchro.Views
             else if ((thisNode is CoreUnsig) && (thisNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE))
             {
                 analysis.IsAllWayCheck((CoreUnsig)thisNode);
-                if ((((CoreUnsig)thisNode).UNS_IntType == eUnsigType.TWSC) ||
-                    (((CoreUnsig)thisNode).UNS_IntType == eUnsigType.Side_Street_Stop))
+                if ((((CoreUnsig)thisNode).UNS_IntType == eUnsigType.uInvalidSign) ||
+                    (((CoreUnsig)thisNode).UNS_IntType == eUnsigType.uTooMany))
                 {
                     SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM2010_TYP,
                         "Not compliant with HCM 2010 AWSC/TWSC: " + LoadLog);
@@ -108,7 +108,7 @@ namespace SynchroStudio.Synchro.Views
                         "No movement information to compute AWSC HCM 2010");
                     return;
                 }
-                if (((CoreUnsig)thisNode).UNS_IntType == eUnsigType.All_way)
+                if (((CoreUnsig)thisNode).UNS_IntType == eUnsigType.uAllWay)
                 {
                     DoShowPropForm(eChildWindow.cwHCM2010AWSCForm);
                 }

@@ -447,8 +447,8 @@ namespace SynchroStudio.Synchro.Views
                         {
                             case IntersectionType.TWSC:
                                 {
-                                    if (unsig.UNS_IntType == eUnsigType.uTWSCTwoWay ||
-                                        unsig.UNS_IntType == eUnsigType.uTWSCAllWay)
+                                    if (unsig.UNS_IntType == eUnsigType.u2WayNS ||
+                                        unsig.UNS_IntType == eUnsigType.u2WayEW)
                                     {
                                         return currentWindow;
                                     }
@@ -457,7 +457,7 @@ namespace SynchroStudio.Synchro.Views
                                 }
                             case IntersectionType.AWSC:
                                 {
-                                    if (unsig.UNS_IntType == eUnsigType.uAWSC)
+                                    if (unsig.UNS_IntType == eUnsigType.uAllWay)
                                     {
                                         return currentWindow;
                                     }

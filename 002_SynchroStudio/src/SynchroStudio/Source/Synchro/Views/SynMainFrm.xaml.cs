@@ -346,8 +346,8 @@ namespace SynchroStudio.Synchro.Views
                      ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
             {
                 fDlg.IsAllWayCheck((CoreUnsig)fNode);
-                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiSideStreetStop ||
-                    ((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiTWSC)
+                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uTooMany ||
+                    ((CoreUnsig)fNode).UNS_IntType == eUnsigType.uInvalidSign)
                 {
                     SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM6TH_TYP,
                         "Not compliant with HCM 6th Edition AWSC/TWSC: " + isAnalysisSet);
@@ -361,7 +361,7 @@ namespace SynchroStudio.Synchro.Views
                     return;
                 }
 
-                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiAWSC)
+                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uAllWay)
                 {
                     DoShowPropForm(eChildWindow.cwHCM6thAWSCForm);
                 }
@@ -412,8 +412,8 @@ namespace SynchroStudio.Synchro.Views
                      ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
             {
                 fDlg.IsAllWayCheck((CoreUnsig)fNode);
-                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiSideStreetStop ||
-                    ((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiTWSC)
+                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uTooMany ||
+                    ((CoreUnsig)fNode).UNS_IntType == eUnsigType.uInvalidSign)
                 {
                     SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM7TH_TYP,
                         "Not compliant with HCM 7th Edition AWSC/TWSC: " + isAnalysisSet);
@@ -427,7 +427,7 @@ namespace SynchroStudio.Synchro.Views
                     return;
                 }
 
-                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiAWSC)
+                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uAllWay)
                 {
                     DoShowPropForm(eChildWindow.cwHCM7thAWSCForm);
                 }

@@ -442,10 +442,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
         uCircle,
         // mw-map (issue 14): the V12 map piece's name of the R587 two-lane two-way stop (a value of its own)
         R587_2LN_TWSC = 20,
-        // The main window's names: the HCM buttons turn away the stops the analysis cannot take (too many legs, invalid
-        // signs; a valid two-way stop opens the TWSC window), and open the AWSC window for the all-way stop.
-        uiSideStreetStop = uTooMany, uiTWSC = uInvalidSign, uiAWSC = uAllWay, Side_Street_Stop = uTooMany, TWSC = uInvalidSign,
-        All_way = uAllWay, uTWSCTwoWay = u2WayNS, uTWSCAllWay = u2WayEW, uAWSC = uAllWay
     }
     #endregion
 
