@@ -20,10 +20,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         NET_CHANGED_DET_TEMP,
         NET_DONT_SET_DIRTY,
         NET_CHANGED_ACTIVE_SCENARIO,
-        NET_CHANGED_SCENARIO_HEADER,
-        // The main window's names of the network changes it reacts to.
-        Grouping = NET_CHANGED_MAP_SETTINGS, changed_RedundantNodes = NET_CHANGED_DELETED_NODE,
-        changed_AlteredNetwork = NET_CHANGED_NEW_OR_OLD, reset_signalgroups = NET_CHANGED_SCENARIO_HEADER,
+        NET_CHANGED_SCENARIO_HEADER
     }
 }
 

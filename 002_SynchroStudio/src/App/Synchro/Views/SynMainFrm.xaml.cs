@@ -217,7 +217,7 @@ namespace SynchroStudio.Synchro.Views
                         break;
                 }
 
-                this.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.Grouping));
+                this.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_MAP_SETTINGS));
 
 
                 LoadedProject.ActiveNetwork.EndTrans();
@@ -483,7 +483,7 @@ namespace SynchroStudio.Synchro.Views
 
 
 
-                this.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.Grouping));
+                this.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_MAP_SETTINGS));
 
                 this.LoadedProject.ActiveNetwork.EndTrans();
             }

@@ -368,7 +368,7 @@ namespace SynchroStudio.Synchro.Views
                 }
 
                 if (LoadedProject != null && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FrameNodeId) == null &&
-                    HasNetworkChange(NetworkChangeEnumsSetEnum.changed_RedundantNodes)) // the active node is gone (like when another user deletes a shared node)
+                    HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE)) // the active node is gone (like when another user deletes a shared node)
                 {
                     ClearLocalNodeApproachSelection(true);
 
@@ -384,9 +384,9 @@ namespace SynchroStudio.Synchro.Views
                     }
                 }
 
-                if (LoadedProject == null || HasNetworkChange(NetworkChangeEnumsSetEnum.changed_AlteredNetwork))
+                if (LoadedProject == null || HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD))
                     ClearLocalNodeApproachSelection(true);
-                else if (HasNetworkChange(NetworkChangeEnumsSetEnum.reset_signalgroups))
+                else if (HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER))
                     ClearLocalNodeApproachSelection(true);
                 else if (FFrameNodeId > 0 && FFrameApproachId > 0 &&
                          ((CoreNetwork)this.LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).GetAdjacentNodeId(FFrameApproachId) ==
@@ -396,9 +396,9 @@ namespace SynchroStudio.Synchro.Views
 
                 if (_curWindow != eChildWindow.cwMap && FChildForms[(int)eChildWindow.cwMap] != null)
                 {
-                    if (HasNetworkChange(NetworkChangeEnumsSetEnum.reset_signalgroups,
-                            NetworkChangeEnumsSetEnum.changed_AlteredNetwork,
-                            NetworkChangeEnumsSetEnum.changed_RedundantNodes))
+                    if (HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER,
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD,
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE))
                         FChildForms[(int)eChildWindow.cwMap].UpdateUI();
                 }
 
