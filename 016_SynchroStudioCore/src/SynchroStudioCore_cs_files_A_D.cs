@@ -299,9 +299,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         efNoRecalc,
         efNoUpdate,
         efNoFlows,
-        efInUndo,
-        // The main window's names: ending a transaction after an error recalculates nothing, after an optimization it recalculates.
-        BusyFlag = efNoRecalc, AddInFirst = efNoRecalc, BinaryFormat = efRecalc
+        efInUndo
     }
 
     public enum EUndoType {

@@ -256,7 +256,7 @@ namespace SynchroStudio.Synchro.Views
                 progress.RunInDialog();
                 LoadedProject.ActiveNetwork.mNetOptimizationState = SIM_NetOptimizationState.ioOff;
                 LoadedProject.ActiveNetwork.RecalcFlows();
-                LoadedProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum>(EFlagsEnum.BinaryFormat));
+                LoadedProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum>(EFlagsEnum.efRecalc));
 
                 this.SetStatus("Done", 0);
 

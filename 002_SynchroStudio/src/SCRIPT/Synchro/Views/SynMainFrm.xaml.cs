@@ -430,7 +430,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception e)
             {
-                this.LoadedProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum> { EFlagsEnum.BusyFlag });
+                this.LoadedProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum> { EFlagsEnum.efNoRecalc });
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, $"DoOpenPropertyForm {FCurrentFormType}");
             }
         }

@@ -201,7 +201,7 @@ namespace SynchroStudio.Synchro.Views
          try
          {
             var endTransFlags = new SetOf<EFlagsEnum>();
-            endTransFlags.Add(EFlagsEnum.AddInFirst);
+            endTransFlags.Add(EFlagsEnum.efNoRecalc);
             LoadedProject.ActiveNetwork.EndTrans(endTransFlags);
          }
          catch (Exception)
