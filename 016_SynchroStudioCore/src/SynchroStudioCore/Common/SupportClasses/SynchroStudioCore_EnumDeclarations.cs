@@ -811,8 +811,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         // the splits-and-phases picture's modes (SynSplitPicModel): the picture's black or white marks only
         BlackRectOnly = 15,
         WhiteRectOnly = 16,
-        // The main window's names.
-        BLACKNESS = cmBlackness, XOR_PEN = cmSrcInvert
     }
 
     public enum TCustomButton

@@ -593,7 +593,7 @@ namespace SynchroStudio.Synchro.Views
 
                 switch (mode)
                 {
-                    case TCopyMode.BLACKNESS:
+                    case TCopyMode.cmBlackness:
                         tmpResult = new FormatConvertedBitmap(new CroppedBitmap((BitmapSource)PicSource.Source, lRect), PixelFormats.Bgra32, null, 0);
                         int picLength = SynConstants.PIC_WIDTH * SynConstants.PIC_HEIGHT * 4;
                         byte[] pixelBuffer = new Byte[picLength];
@@ -609,7 +609,7 @@ namespace SynchroStudio.Synchro.Views
                         tmpResult = BitmapSource.Create(SynConstants.PIC_WIDTH, SynConstants.PIC_HEIGHT, tmpResult.DpiX, tmpResult.DpiY,
                                                         PixelFormats.Bgra32, null, pixelBuffer, SynConstants.PIC_WIDTH * 4);
                         break;
-                    case TCopyMode.XOR_PEN:
+                    case TCopyMode.cmSrcInvert:
                         tmpResult = new CroppedBitmap((BitmapSource)PicSource.Source, lRect);
                         break;
                 }
@@ -649,11 +649,11 @@ namespace SynchroStudio.Synchro.Views
                 pixelBuffer[x + 1] |= clr.G;// [1]
                 pixelBuffer[x + 2] |= clr.R; // [2]
 
-                if (mode == TCopyMode.BLACKNESS)
+                if (mode == TCopyMode.cmBlackness)
                 {
                     pixelBuffer[x + 3] = (byte)(255 - (pixelBuffer[x] + pixelBuffer[x + 1] + pixelBuffer[x + 2]) / 3); // [3]
                 }
-                else if (mode == TCopyMode.XOR_PEN)
+                else if (mode == TCopyMode.cmSrcInvert)
                 {
                     pixelBuffer[x + 3] |= clr.A; // [3]
                 }
