@@ -321,8 +321,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
     }
 
     public enum FileAccessMode {
-        famRead = 0, famWrite = 1,
-        // The main window's name.
-        ReadOnly = famRead
+        famRead = 0, famWrite = 1
     }
 }

@@ -609,7 +609,7 @@ namespace SynchroStudio.Synchro.Views
 
         private bool ShowLoadValidationMessages(CoreProject project, string fileName)
         {
-            if (this.LoadedProject.FileLock.GetMode(fileName) == FileAccessMode.ReadOnly)
+            if (this.LoadedProject.FileLock.GetMode(fileName) == FileAccessMode.famRead)
             {
                 const string message =
                     "File can not be opened for exclusive use.\nIt may be in use by someone else or marked read-only.\nDo you want to open the file as read-only?";
