@@ -73,9 +73,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         SIGNAL = 1,
         AWSC = 2,
         TWSC = 3,
-        ROUND_ABOUT = 4,
-        // The main window's name.
-        Roundabout = ROUND_ABOUT,
+        ROUND_ABOUT = 4
     }
 
     public enum IniTokenType {

@@ -465,7 +465,7 @@ namespace SynchroStudio.Synchro.Views
                var networkVolDiagram = new NetworkVolDiagram();
                var hcmTypeCode = networkVolDiagram.GetHCMType(node);
 
-               if (hcmTypeCode == HcmTypeCode.Roundabout)
+               if (hcmTypeCode == HcmTypeCode.ROUND_ABOUT)
                {
                   paramSelection = buttonName.Replace("Signalized", "Roundabout");
                }
