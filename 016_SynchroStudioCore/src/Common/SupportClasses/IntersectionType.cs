@@ -5,7 +5,6 @@ namespace SynchroStudio.Common.SupportClasses
     public enum IntersectionType
     {
         Signalized,
-        Signal = Signalized,
         Unsignalized,
         TWSC,
         AWSC,

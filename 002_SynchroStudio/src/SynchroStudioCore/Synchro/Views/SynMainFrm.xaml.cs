@@ -486,7 +486,7 @@ namespace SynchroStudio.Synchro.Views
                 case CoreSignal _:
                     {
                         this.FChildForms[(int)eChildWindow.cwSigning]?.Hide();
-                        if (_controllerTypeRelatedWindows[currentWindow] == IntersectionType.Signal)
+                        if (_controllerTypeRelatedWindows[currentWindow] == IntersectionType.Signalized)
                         {
                             return currentWindow;
                         }
