@@ -5,7 +5,6 @@ namespace Synchro.ATMS.ControllerModel.Enum
     {
         Off = 0,
         On = 1,
-        Enabled = On
     }
 
     /// <summary>Yes/no value (overlap off in a pattern, coordinated phase of a split).</summary>

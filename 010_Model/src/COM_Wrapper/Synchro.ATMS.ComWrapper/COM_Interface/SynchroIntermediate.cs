@@ -210,7 +210,7 @@ namespace Synchro.ATMS.COMWrapper.Class
                 {
                     if (phaseRecord.Assigned_P == phaseNumber)
                     {
-                        if (phaseRecord.Max_2 == SynchroEnum.Toggle.Enabled) return Max2;
+                        if (phaseRecord.Max_2 == SynchroEnum.Toggle.On) return Max2;
                         else return Max1;
                     }
                 }
@@ -225,7 +225,7 @@ namespace Synchro.ATMS.COMWrapper.Class
                     {
                         if (record.Max_2 != null)
                         {
-                            if (record.Max_2 == SynchroEnum.Toggle.Enabled) return Max2;
+                            if (record.Max_2 == SynchroEnum.Toggle.On) return Max2;
                         }
                     }
                 }
@@ -535,7 +535,7 @@ namespace Synchro.ATMS.COMWrapper.Class
             List<int> enabledPhases = new List<int>();
             foreach (var phase in phinesData)
             {
-                if (phase.Enable_P == SynchroEnum.Toggle.Enabled) enabledPhases.Add(phase.PHASE);
+                if (phase.Enable_P == SynchroEnum.Toggle.On) enabledPhases.Add(phase.PHASE);
             }
 
             int? patternSplitNumber = null;
@@ -1004,7 +1004,7 @@ namespace Synchro.ATMS.COMWrapper.Class
                 = new SynchroIntegration.Phase_Times_and_Options();
             retVal.Enable_P = (SynchroEnum.Toggle)Phase_Times_And_Options_Enable_P[phaseIndex];
             retVal.PHASE = phaseIndex + 1;
-            if (retVal.Enable_P == SynchroEnum.Toggle.Enabled)
+            if (retVal.Enable_P == SynchroEnum.Toggle.On)
             {
                 if (!Coordinated)
                 {
@@ -1060,7 +1060,7 @@ namespace Synchro.ATMS.COMWrapper.Class
                 if (Phase_Times_and_Options_Concur[phaseIndex, 30] != 0) retVal.Concur_31 = Phase_Times_and_Options_Concur[phaseIndex, 30];
                 if (Phase_Times_and_Options_Concur[phaseIndex, 31] != 0) retVal.Concur_32 = Phase_Times_and_Options_Concur[phaseIndex, 31];
             }
-            if (retVal.Enable_P == SynchroEnum.Toggle.Enabled) return retVal;
+            if (retVal.Enable_P == SynchroEnum.Toggle.On) return retVal;
             else if (phaseIndex < 8) return retVal;
             return null;
         }
