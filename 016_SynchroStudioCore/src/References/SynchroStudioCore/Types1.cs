@@ -893,7 +893,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         grpByInt = 3,
         grpByRec = 4,
         grpByPlan = 5,
-        grpByDuration = 6, // hhmm format
+        grpByDuration = 6 // hhmm format
     }
     public enum eHCM6thRow : int
     {
@@ -1066,7 +1066,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ldRU,
         ld6,
         ld7,
-        ld8,
+        ld8
     }
     public enum eLaneDirsSVG : int
     {
@@ -1093,7 +1093,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ld7,
         ld8,
         ldL2,
-        ldR2,
+        ldR2
     }
     public enum eLegendStyle : int
     {
@@ -1188,7 +1188,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         mmDrag = 0,
         mmDrawBox,
-        mmDropPin,
+        mmDropPin
     }
     public enum eMapScale : int
     {
@@ -1205,7 +1205,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         msLink,
         msDiagram,
         msSignal,
-        msDetector,
+        msDetector
     }
     public enum eMode : int
     {
@@ -1215,7 +1215,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         mtWLength1 = 3,
         mtWLength2 = 4,
         mtBLength1 = 5,
-        mtBLength2 = 6,
+        mtBLength2 = 6
     }
 
 

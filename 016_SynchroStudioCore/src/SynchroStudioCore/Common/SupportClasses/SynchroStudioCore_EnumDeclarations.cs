@@ -1119,7 +1119,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         muMetricKm = 1,
         muMetricM = 2,
         muMetricDm = 3,
-        muMetricCm = 4,
+        muMetricCm = 4
     }
     public enum TMetricType
     {

@@ -253,7 +253,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowExitLanes,
         rowCritGap,
         rowFollowUp,
-        rowNone,
+        rowNone
     };
     #endregion
     public enum eSplitMode {
@@ -413,7 +413,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowQueue95,
         rowStop,
         rowFuel,
-        rowDilemma,
+        rowDilemma
     };
     #endregion
 
@@ -691,7 +691,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         moTiming = 3,
         moScenario = 4,
         moTemplate = 5,
-        moScenarioManager = 6,
+        moScenarioManager = 6
     }
     #endregion
 
