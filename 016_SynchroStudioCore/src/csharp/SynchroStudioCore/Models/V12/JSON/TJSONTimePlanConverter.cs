@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using System;
+using static SynchroStudioCore.Models.V12.Core.TimePlanUnit;
 
 namespace SynchroStudioCore.Models.V12.JSON
 {
@@ -19,7 +20,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             TCTimePlan lTimePlan = (TCTimePlan)aObject;
 
             aJSONObject.Add("FNodeCount", new JValue(lTimePlan.FNodeCount));
-            aJSONObject.Add("mTimePlanControlType", new JValue(lTimePlan.timePlanScenario.mTimePlanControlType.EnumerationToString()));
+            aJSONObject.Add("mTimePlanControlType", new JValue(TConversions.EnumerationToString(lTimePlan.timePlanScenario.mTimePlanControlType)));
 
             JArray lTimePlanRingsArray = new JArray();
             for (i = 1; i <= 32; i++)
@@ -42,13 +43,13 @@ namespace SynchroStudioCore.Models.V12.JSON
             aJSONObject.Add("mRingsRefPhaseIds", mRingsRefPhaseIdsArray);
 
             aJSONObject.Add("mTimePlanCycle", new JValue(lTimePlan.timePlanScenario.mTimePlanCycle));
-            aJSONObject.Add("RefPos", new JValue(lTimePlan.timePlanScenario.RefPos.EnumerationToString()));
+            aJSONObject.Add("RefPos", new JValue(TConversions.EnumerationToString(lTimePlan.timePlanScenario.RefPos)));
             aJSONObject.Add("mTimePlanIsLocked", new JValue(lTimePlan.timePlanScenario.mTimePlanIsLocked));
             aJSONObject.Add("mFirstNodeIsMaster", new JValue(lTimePlan.mFirstNodeIsMaster));
             aJSONObject.Add("mTimePlanMainStreetOrientation", new JValue(lTimePlan.timePlanScenario.mTimePlanMainStreetOrientation));
-            aJSONObject.Add("SequencePlan", new JValue(Convert.ToByte(lTimePlan.timePlanScenario.SequencePlan)));
+            aJSONObject.Add("SequencePlan", new JValue(Convert.ToByte(lTimePlan.timePlanScenario.SequencePlan.ToInt32())));
             aJSONObject.Add("mNaturalCycle", new JValue(lTimePlan.timePlanScenario.mNaturalCycle));
-            aJSONObject.Add("YieldPoint", new JValue(lTimePlan.timePlanScenario.YieldPoint.EnumerationToString()));
+            aJSONObject.Add("YieldPoint", new JValue(TConversions.EnumerationToString(lTimePlan.timePlanScenario.YieldPoint)));
             aJSONObject.Add("mFlashingYellowArrowBits", new JValue(lTimePlan.timePlanScenario.mFlashingYellowArrowBits));
             aJSONObject.Add("mFlashDontWalk", new JValue(lTimePlan.timePlanScenario.mFlashDontWalk));
             aJSONObject.Add("mStopInWalk", new JValue(lTimePlan.timePlanScenario.mStopInWalk));
@@ -95,7 +96,7 @@ namespace SynchroStudioCore.Models.V12.JSON
             aJSONObject.Add("mTimePlaneBarRingPosPhases", lPhaseArray);
 
             lPhaseArray = new JArray();
-            for (lPedHoldType = SIM_PedHoldEnum.PED_PHASE; lPedHoldType <= SIM_PedHoldEnum.PED_CALL; lPedHoldType++)
+            for (lPedHoldType = SIM_PedHoldEnum.PED_PHASE; lPedHoldType <= SIM_PedHoldEnum.HOLD_PHASE; lPedHoldType++)
             {
                 lhArray = new JArray();
                 for (i = ConstantsUnit.gMinRingId; i <= ConstantsUnit.gMaxRingId; i++)
