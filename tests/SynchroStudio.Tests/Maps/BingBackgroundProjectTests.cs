@@ -103,6 +103,26 @@ namespace SynchroStudioTests.Maps
             Assert.Equal(-105.05, tile.BackObjPoint2Lon());
         }
 
+        // The background list in the settings file as the program writes it (SIM_BackObjList): "Number" and
+        // "BackInfo{i}", the Bing tiles before the other backgrounds; read back in that order.
+        [Fact]
+        public void TheBackgroundListIsWrittenAsTheProgramWritesIt()
+        {
+            CoreProject project = NewProject();
+            project.mNetBackObjList.Add(new TBackObj(project.ProjectModel) { mBackObjFilename = "site.jpg" });
+            WithOfflineBingMap(project);
+
+            project.mNetBackObjList.WriteToSTX(FSettings, "Back70:");
+            var read = new SimBackObjList(project.ProjectModel);
+            read.ReadFromSTX(FSettings, "Back70:");
+
+            Assert.Equal(2, FSettings.ReadInteger("Back70:", "Number", 0));
+            Assert.Contains(";bing_17_0320101;", FSettings.ReadString("Back70:", "BackInfo0", ""));
+            Assert.Equal(2, read.Count);
+            Assert.True(read.GetBackObj(0).IsBing());
+            Assert.Equal("site.jpg", read.GetBackObj(1).mBackObjFilename);
+        }
+
         // Feet to metric: the map's network units become decimeters; the offline anchor point, the background
         // tiles, the nodes and the network manager's lengths scale alike (a node at the anchor stays at it); an
         // unset live anchor stays as it is.

@@ -88,7 +88,8 @@ namespace SynchroStudioCore.Models.V12.Core
         public void ReadFromSTX(ISimSettings stxFile, string sect)
         {
             Clear();
-            int count = stxFile.ReadInteger(sect, "BackCount", 0);
+            // The section as the program writes it (SIM_BackObjList, BackgroundObjectUnit.cs): "Number", then "BackInfo{i}".
+            int count = stxFile.ReadInteger(sect, "Number", 0);
             for (int i = 0; i < count; i++)
             {
                 var backObj = new TBackObj(_synchroProjectModel);
@@ -100,10 +101,16 @@ namespace SynchroStudioCore.Models.V12.Core
         public void WriteToSTX(ISimSettings stxFile, string sect)
         {
             stxFile.EraseSection(sect);
-            stxFile.WriteInteger(sect, "BackCount", Count);
-            for (int i = 0; i < Count; i++)
+            stxFile.WriteInteger(sect, "Number", Count);
+            // Bing tiles first, the other backgrounds after them (as SIM_BackObjList.WriteToSTX writes them).
+            int n = 0;
+            foreach (var backObj in _backObjs.FindAll(b => b.IsBing()))
             {
-                _backObjs[i].WriteToSTX(stxFile, sect, i);
+                backObj.WriteToSTX(stxFile, sect, n++);
+            }
+            foreach (var backObj in _backObjs.FindAll(b => !b.IsBing()))
+            {
+                backObj.WriteToSTX(stxFile, sect, n++);
             }
         }
     }
