@@ -1,13 +1,7 @@
-using Syrolio.Properties;
 using System;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
-using Licensing;
 
-namespace MetricLogging
+namespace SynchroStudioCore.Common.SupportClasses
 {
-    public enum TMetricType { mtUsage, mtException }
 
     public struct TMetric
     {
