@@ -202,7 +202,7 @@ namespace SynchroStudio.Synchro
 						FReportImage.AddCol(node.mNodeId, intPhaseId, 0, intPhaseId);
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SignalTimingReport)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM2010RoundaboutDetail)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -216,7 +216,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SignalTimingVolumes || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SignalTimingVolumesAlt)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM2010SignalizedPedestrians || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM2010SignalizedBicycles)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -227,7 +227,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SignalTimings || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.PhaseSummary)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM2010AWSCDetail || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM2010TWSCDetail)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -249,7 +249,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimThruPhasingData)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM2010TWSCPedestrians)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -260,7 +260,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.OptimalCycleReport)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM6thRoundaboutDetail)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -273,7 +273,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.LaneGroupWith4Volumes || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.LaneGrpWith4Volumes)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM6thSignalizedPedestrians || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM6thSignalizedBicycles)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -284,7 +284,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.LaneGroupWith3Volumes || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.LaneGrpWith3Volumes)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM6thAWSCDetail || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM6thTWSCDetail)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -305,7 +305,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimVehDetailData)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM6thTWSCPedestrians)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -316,7 +316,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimMeasureOfEffectiveness)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM7thRoundaboutDetail)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -329,7 +329,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimMoeApproachData || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimMoeApproachSummary)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM7thSignalizedPedestrians || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM7thSignalizedBicycles)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -340,7 +340,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimMoeDataReport || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimulationData)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM7thAWSCDetail || rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM7thTWSCDetail)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
@@ -361,7 +361,7 @@ namespace SynchroStudio.Synchro
 					}
 				}
 			}
-			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.SimData)
+			else if (rpt == SynchroStudioCore.Common.SupportClasses.TReportType.rptHCM7thTWSCPedestrians)
 			{
 				for (intApproach = 1; intApproach <= 9; intApproach++)
 				{
