@@ -7,20 +7,11 @@ using System.Windows.Media.Animation;
 using DevExpress.Data.Async.Helpers;
 using Newtonsoft.Json;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Diagnostics;
 using SynchroStudio.Graphics;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.DataModels;
-using SynchroStudioCore.Common.Support;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SupportClasses.DataModels.Common;
-using SynchroStudioCore.Common.SupportClasses.DataModels.Enums;
-using SynchroStudioCore.DataModels.Models;
-using SynchroStudioCore.DataModels.Models.Logging;
-using SynchroStudioCore.Diagnostics;
 using SynchroStudioCore.Enums;
-using SynchroStudioCore.Helpers;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.DataModels.TIA;
@@ -28,15 +19,7 @@ using SynchroStudioCore.Synchro.Interfaces;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
-using SynchroStudioCore.Synchro.Support;
-using SynchroStudioCore.Synchro.SupportClasses;
-using SynchroStudioCore.Synchro.TimingPlanEvents.Bandwidth;
-using SynchroStudioPresentation.DataModels;
-using SynchroStudioPresentation.Grapics;
-using SynchroUtilities = SynchroStudioCore.Common.Support.SynchroUtilities;
-using Log = SynchroStudioCore.Diagnostics.Log;
 using DevExpress.XtraPrinting.DataNodes;
-using SynchroStudioCore.Models.V12.Integration.HCM;
 
 namespace SynchroStudio.Synchro
 {
@@ -119,7 +102,7 @@ namespace SynchroStudio.Synchro
             }
             catch (Exception exc)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exc.Message, "HCM6thTWSC_WriteCrosswalks", TExceptionLevel.Error, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exc.Message, "HCM6thTWSC_WriteCrosswalks", TExceptionLevel.elError, "Main");
             }
 
             if (aAppr.GetHCM6thTWSCMedianPresent() == true)
@@ -175,14 +158,14 @@ namespace SynchroStudio.Synchro
                 }
                 catch (Exception exc)
                 {
-                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exc.Message, "HCM6thTWSC_WriteCrosswalks", TExceptionLevel.Error, "Main");
+                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, exc.Message, "HCM6thTWSC_WriteCrosswalks", TExceptionLevel.elError, "Main");
                 }
             }
 
 
             mReportImage.ToSectionBottomRow();
             mReportImage.StartNewSection();
-            mReportImage.AddCurRowFormat(TLineFormat.sLFBold);
+            mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 
         }
 
@@ -530,7 +513,7 @@ namespace SynchroStudio.Synchro
             DoGetRightChannelization_aNode = DoGetRightChannelization_node;
             if (DoGetRightChannelization_lngrp != null && (DoGetRightChannelization_aNode.mApproachs[DoGetRightChannelization_d].FindRightestDirection() == dir))
             {
-                if (DoGetRightChannelization_aNode is CoreUnsig && (DoGetRightChannelization_aNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.coTwoWayStop) && (currentApproach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE)))
+                if (DoGetRightChannelization_aNode is CoreUnsig && (DoGetRightChannelization_aNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE) && (currentApproach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE)))
                     tempString = "Free";
                 else
                 {

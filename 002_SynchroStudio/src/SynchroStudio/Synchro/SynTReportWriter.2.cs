@@ -2,43 +2,29 @@ using System;
 using System.Data.Common;
 using DevExpress.Utils.CommonDialogs;
 using DevExpress.XtraReports.UI;
-using Synchro.Common.Interfaces;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Database.Interfaces;
-using SynchroStudioCore.Database.Projects;
-using SynchroStudioCore.Interfaces.IO;
-using SynchroStudioCore.Interfaces.Reports;
-using SynchroStudioCore.Interfaces.Views;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Reporting.Language;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.Models;
-using SynchroStudioCore.Synchro.Models.HCM.Common;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2016;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2016.Pointers;
-using SynchroStudioCore.Synchro.Models.HCM.HCM2016.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
-using SynchroStudioCore.Synchro.Models.MapAndDiagram;
-using SynchroStudioCore.UserControls;
-using SynTITechOps.Common.Models.Current.Synch92;
 
 namespace SynchroStudio.Synchro
 {
     public partial class SynTReportWriter : ISynReportWriter, IDisposable
     {
-        private sealed partial class bs
+        private sealed partial class bt
         {
             internal void DoWriteCurrentApproachMovement(HCM6thApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool DoWriteCurrentApproachDataToReport_bAnyNotesApplicable)
             {
-                bw approachScope = new();
+                bw approachScope = new() { owner = this };
                 approachScope.currentApproach = currentApproach;
                 DoRunReport_DoWriteCurrentHCM6thMovementDataToReport writeMovement = new(approachScope.aea);
 
@@ -333,7 +319,7 @@ namespace SynchroStudio.Synchro
                 DoRunReport_DoHCM6thGetCurrentApproach getCurrentApproach = ym;
                 if (getCurrentApproach == null)
                 {
-                    getCurrentApproach = new DoRunReport_DoHCM6thGetCurrentApproach(xm.DoHCM6thGetCurrentApproach);
+                    getCurrentApproach = new DoRunReport_DoHCM6thGetCurrentApproach(DoHCM6thGetCurrentApproach);
                     ym = getCurrentApproach;
                 }
 
@@ -391,7 +377,7 @@ namespace SynchroStudio.Synchro
 
                 if (DoGetRightChannelization_lngrp != null && node.mApproachs[DoGetRightChannelization_d].FindRightestDirection() == dir)
                 {
-                    if (node is CoreUnsig && node.nodeScenario.mUnsigNodeType == ControlTypeEnum.Roundabout && currentApproach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE))
+                    if (node is CoreUnsig && node.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE && currentApproach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE))
                     {
                         result = "Free";
                     }
@@ -537,12 +523,12 @@ namespace SynchroStudio.Synchro
                 }
                 catch (Exception ex)
                 {
-                    CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thTWSC_WriteApproach", TExceptionLevel.Error, "Main");
+                    CommonExceptions.PrepareAndRaiseException(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, ex.Message, "HCM6thTWSC_WriteApproach", TExceptionLevel.elError, "Main");
                 }
 
                 mReportImage.ToSectionBottomRow();
                 mReportImage.StartNewSection();
-                mReportImage.AddCurRowFormat(TLineFormat.DoubleLine);
+                mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
             }
         }
     }

@@ -212,6 +212,13 @@ public partial class SynTReportWriter
             case TReportType.rptHCM7thRoundaboutDetail:
                 new bt(this).ads(node);
                 break;
+            // h-rep1: TWSC reports (the pedestrian reports of unsignalized nodes; the detail reports check the node)
+            case TReportType.rptHCM6thTWSCDetail:
+                new bt(this).DoPrintHCM6th_Intersection_TWSC_Report(node);
+                break;
+            case TReportType.rptHCM6thTWSCPedestrians when node is CoreUnsig:
+                new bt(this).DoPrintHCM6th_Intersection_TWSC_Pedestrian_Report(node);
+                break;
         }
     }
 

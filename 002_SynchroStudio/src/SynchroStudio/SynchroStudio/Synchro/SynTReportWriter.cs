@@ -1,8 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Office.Interop.Excel;
 using SharpDX.Direct2D1;
-using Synchro.ATMS.ComWrapper;
-using Synchro.ATMS.Integration.Document.ATCSArrays;
 using Synchro.TripGenerationData;
 using SynchroStudio.Common.SupportClasses;
 using System;
@@ -16,8 +14,6 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.DataModels;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
-using SynchroStudioCore.Synchro.Models.HCM.HCM6;
-using SynchroStudioCore.Synchro.PythonIntegration;
 
 namespace SynchroStudio.Synchro
 {

@@ -1,27 +1,16 @@
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Core.Network;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using System;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.DataAccess.SupportClasses.Options;
-using SynchroStudio.Globalization;
-using Synchro.Integration.Common;
-using Synchro.Integration.Common.Models;
-using Synchro.Integration.UA.Models;
-using XMLStrings = SynchroStudioCore.Common.Constants.XMLConstants;
-using SF = SynchroStudioCore.Common.SupportClasses.SynchroFunctions;
 using SA = System.Array;
 using SClass = System.Type;
 using SConvert = System.Convert;
-using SynchroStudio.Synchro.SynDesignations.ModelDesignations.ReportDesignations;
 using SynchroStudioCore.Synchro.DataModels.TIA;
-using SynchroStudio.DataAccess.SupportClasses.Enums;
 using System.Xaml;
-using SynchroStudio.Synchro.DataModels.TIA.Helpers;
 
 namespace SynchroStudio.Synchro
 {
@@ -58,7 +47,7 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.clear();
                 abo.FReportImage.title = string.Empty;
                 abo.FPrintContext.StdTabs(true);
-                abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+                abo.FPrintContext.SetTitle2(abo.oCNode.GetIntNameEx(true));
                 abo.FPrintContext.SetTitle("HCM 6th TWSC");
 
                 // ---------------------------------------------------
@@ -102,7 +91,7 @@ namespace SynchroStudio.Synchro
 
                     if (currentLaneGroup != null)
                     {
-                        if (currentLaneGroup.mLaneGroupDirection != DirectionEnum.None || currentLaneGroup.mLaneGroupLanesNumber != 0 || currentLaneGroup.laneGroupScenario.mLaneGroupVolume != 0)
+                        if (currentLaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN || currentLaneGroup.mLaneGroupLanesNumber != 0 || currentLaneGroup.laneGroupScenario.mLaneGroupVolume != 0)
                         {
                             currentApproach = currentLaneGroup.SLaneGroupSApproach();
 
@@ -128,7 +117,7 @@ namespace SynchroStudio.Synchro
                             abo.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(currentLaneGroup), 0);  // Future Volume;
 
                             // Conflicting Pedestrians/Signal Type:
-                            if (dir != DirectionEnum.VolAdj)
+                            if (dir != DirectionEnum.LN_THRU)
                             {
                                 abo.FReportImage.AddRowInteger((int)currentLaneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);  // Conflict Peds
                             }
@@ -151,13 +140,13 @@ namespace SynchroStudio.Synchro
                             abo.FReportImage.AddRowString(DoGetGrade(dir, currentApproach));  // Grade
 
                             // Peak Hour Factor:
-                            abo.FReportImage.AddRowString(GetPeakHourFactor(currentLaneGroup));
+                            abo.FReportImage.AddRowString(DoGetPeakHourFactor(currentLaneGroup));
 
                             // Heavy Vehicles:
-                            abo.FReportImage.AddRowString(GetHeavyVehiclesFactor(currentLaneGroup));
+                            abo.FReportImage.AddRowString(DoGetHeavyVehicles(currentLaneGroup));
 
                             // Movement Flow Rate:
-                            abo.FReportImage.AddRowString(DoGetMovementFlowRate(currentLaneGroup));
+                            abo.FReportImage.AddRowString(DoGetFutureAdjustedFlowRate(currentLaneGroup));
 
                             abo.FReportImage.AddRowString(string.Empty);
 
@@ -171,21 +160,21 @@ namespace SynchroStudio.Synchro
                             // Major:
                             if (Movement_String == DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.majorApproach1.recordName))
                             {
-                                DoWriteCurrentHCM6thApproachDataToReport(trw.Value.IntersectionInformation.majorApproach1, ref abo.FReportImage, DirStr, Movement_String, "Major1", ref flagMajor1, ref flagDot);
+                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.majorApproach1, ref abo.FReportImage, DirStr, Movement_String, "Major1", ref flagMajor1, ref flagDot);
                             }
                             if (Movement_String == DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.majorApproach2.recordName))
                             {
-                                DoWriteCurrentHCM6thApproachDataToReport(trw.Value.IntersectionInformation.majorApproach2, ref abo.FReportImage, DirStr, Movement_String, "Major2", ref flagMajor2, ref flagDot);
+                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.majorApproach2, ref abo.FReportImage, DirStr, Movement_String, "Major2", ref flagMajor2, ref flagDot);
                             }
 
                             // Minor:
                             if (Movement_String == DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.minorApproach1.recordName))
                             {
-                                DoWriteCurrentHCM6thApproachDataToReport(trw.Value.IntersectionInformation.minorApproach1, ref abo.FReportImage, DirStr, Movement_String, "Minor1", ref flagMinor1, ref flagDot);
+                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.minorApproach1, ref abo.FReportImage, DirStr, Movement_String, "Minor1", ref flagMinor1, ref flagDot);
                             }
                             if (Movement_String == DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.minorApproach2.recordName))
                             {
-                                DoWriteCurrentHCM6thApproachDataToReport(trw.Value.IntersectionInformation.minorApproach2, ref abo.FReportImage, DirStr, Movement_String, "Minor2", ref flagMinor2, ref flagDot);
+                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.minorApproach2, ref abo.FReportImage, DirStr, Movement_String, "Minor2", ref flagMinor2, ref flagDot);
                             }
 
                         } // if not empty lane group
@@ -197,7 +186,7 @@ namespace SynchroStudio.Synchro
                 //---------------------------------------------------
                 // Create Major/Minor data of report:
                 abo.FReportImage.StartNewSection();
-                abo.FReportImage.AddCurRowFormat(TLineFormat.ROW_LABEL);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 abo.FReportImage.AddRowString("Minor Lane/Major Mvmt");
                 abo.FReportImage.AddRowString("Capacity (veh/h)");
                 abo.FReportImage.AddRowString("HCM Lane V/C Ratio");
@@ -221,7 +210,7 @@ namespace SynchroStudio.Synchro
                 {
                     Movement_String = DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.approachesAtIntersection[indx].recordName);
 
-                    DoWriteHCM6thLaneDataToReport(Movement_String, ref abo.FReportImage, trw.Value.IntersectionInformation, ref flagDot);
+                    DoWriteLaneDataToReport(Movement_String, ref abo.FReportImage, trw.Value.IntersectionInformation, ref flagDot);
 
                     indx++;
                 }
@@ -231,7 +220,7 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.ToSectionBottomRow();
                 if (flagDot)
                 {
-                    abo.FReportImage.AddCurRowFormat(TLineFormat.ROW_LABEL);
+                    abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                     abo.FReportImage.AddRowString("Notes");
                     abo.FReportImage.AddRowString("~: Volume exceeds capacity       $: Delay exceeds 300s");
                     abo.FReportImage.AddRowString("+: Computation Not Defined       *: All major volume in platoon");
@@ -251,7 +240,7 @@ namespace SynchroStudio.Synchro
             {
                 mReportImage.AddRowString("Intersection");
                 mReportImage.AddRowString("Int Delay, s/veh");
-                mReportImage.AddCurRowFormat(TLineFormat.ROW_LABEL);
+                mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 mReportImage.AddRowString("Movement");
                 abo.FReportImage.laneConfigRow = abo.FReportImage.UsedRows();
                 abo.FReportImage.AddRowString("Lane Configurations");
@@ -267,7 +256,7 @@ namespace SynchroStudio.Synchro
                 mReportImage.AddRowString("Heavy Vehicles, %");
                 mReportImage.AddRowString("Mvmt Flow");
                 mReportImage.AddRowString(" ");
-                mReportImage.AddCurRowFormat(TLineFormat.ROW_LABEL);
+                mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 mReportImage.AddRowString("Major/Minor");
                 mReportImage.AddRowString("Conflicting Flow All");
                 mReportImage.AddRowString("          Stage 1");
@@ -285,14 +274,14 @@ namespace SynchroStudio.Synchro
                 mReportImage.AddRowString("          Stage 1");
                 mReportImage.AddRowString("          Stage 2");
                 mReportImage.AddRowString(" ");
-                mReportImage.AddCurRowFormat(TLineFormat.ROW_LABEL);
+                mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 mReportImage.AddRowString("Approach");
                 mReportImage.AddRowString("HCM Ctrl Dly, s/v");
                 mReportImage.AddRowString("HCM LOS");
                 mReportImage.AddRowString(" ");
                 mReportImage.SetSectionBottom();
                 mReportImage.FinishFirstColumn();
-                abo.DoReportSetupColumns(TReportType.HCM6thTWSC, default(SetOf<TReportOptionsEnum>), node);
+                abo.DoReportSetupColumns(TReportType.rptHCM6thTWSCDetail, default(SetOf<TReportOptionsEnum>), node);
                 return mReportImage.mReportImageColNum;
             }
 
@@ -307,18 +296,18 @@ namespace SynchroStudio.Synchro
 
                 storageLength = "-";
                 storageType = currentApproach.StorageType(dir);
-                if (storageType == SIM_StorageType.Left || storageType == SIM_StorageType.Right)
+                if (storageType == SIM_StorageType.STORAGE_LEFT || storageType == SIM_StorageType.STORAGE_RIGHT)
                 {
-                    if (storageType == SIM_StorageType.Left)
+                    if (storageType == SIM_StorageType.STORAGE_LEFT)
                     {
-                        side = SIM_LeftRightTypeEnum.Left;
+                        side = SIM_LeftRightTypeEnum.SIM_LEFT;
                     }
                     else
                     {
-                        side = SIM_LeftRightTypeEnum.Right;
+                        side = SIM_LeftRightTypeEnum.SIM_RIGHT;
                     }
 
-                    if (GrapHelpUnitUnit.OverridableToInt(currentApproach.mFStorageLanes[(int)side]) < 1)
+                    if (currentApproach.mFStorageLanes[(int)side] < 1)
                     {
                         return storageLength;
                     }
@@ -350,14 +339,14 @@ namespace SynchroStudio.Synchro
                 isDataPresent = false;
                 for (indx = 1; indx <= 9; indx++)
                 {
-                    if (node.mApproachs[indx] != null && node.mApproachs[indx].approachScenario.mApproachUnsigType == IntersectionUnsigType2.TWSC)
+                    if (node.mApproachs[indx] != null && node.mApproachs[indx].approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE)
                     {
-                        abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+                        abo.FPrintContext.SetTitle2(abo.oCNode.GetIntNameEx(true));
                         abo.FPrintContext.SetTitle("HCM 6th Edition TWSC-Pedestrians");
 
                         isDataPresent = true;
-                        WriteApproachData(node.mApproachs[indx], ref abo.FReportImage);
-                        WriteCrosswalkData(node.mApproachs[indx], ref abo.FReportImage);
+                        HCM6thTWSC_WriteApproach(node.mApproachs[indx], ref abo.FReportImage);
+                        abo.HCM6thTWSC_WriteCrosswalksDetails(node.mApproachs[indx], ref abo.FReportImage);
                     }
                 }
 
