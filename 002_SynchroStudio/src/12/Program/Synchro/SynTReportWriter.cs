@@ -129,7 +129,7 @@ namespace SynchroStudio.Synchro
                 }
 
                 //Crosswalk present
-                if (aAppr.GetApproachFlag(SIM_ApproachFlagEnum.CrossWalkPresent))
+                if (aAppr.GetApproachFlag(SIM_ApproachFlagEnum.AF_CW_MARKED))
                 {
                     mReportImage.AddRowString("Yes");
                 }
@@ -139,7 +139,7 @@ namespace SynchroStudio.Synchro
                 }
 
                 //RRFB present
-                if (aAppr.GetApproachFlag(SIM_ApproachFlagEnum.RRFBlightsPresent))
+                if (aAppr.GetApproachFlag(SIM_ApproachFlagEnum.AF_CW_RRFB))
                 {
                     mReportImage.AddRowString("Yes");
                 }
@@ -166,11 +166,11 @@ namespace SynchroStudio.Synchro
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSC_WriteApproach", TExceptionLevel.eError, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSC_WriteApproach", TExceptionLevel.elError, "Main");
             }
             mReportImage.ToSectionBottomRow();
             mReportImage.StartNewSection();
-            mReportImage.AddCurRowFormat(TLineFormat.lfThickLine);
+            mReportImage.AddCurRowFormat(TLineFormat.lfLineBold);
         }
 
         #endregion
@@ -363,7 +363,7 @@ namespace SynchroStudio.Synchro
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSC_WriteCrosswalks", TExceptionLevel.eError, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSC_WriteCrosswalks", TExceptionLevel.elError, "Main");
             }
 
             #region Additional
@@ -480,7 +480,7 @@ namespace SynchroStudio.Synchro
                 }
                 catch (Exception ex)
                 {
-                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSC_WriteCrosswalks", TExceptionLevel.eError, "Main");
+                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM7thTWSC_WriteCrosswalks", TExceptionLevel.elError, "Main");
                 }
             }
             #endregion
@@ -489,7 +489,7 @@ namespace SynchroStudio.Synchro
 
             //Add a thick line to the end of the section
             mReportImage.StartNewSection();
-            mReportImage.AddCurRowFormat(TLineFormat.lfThickLine);
+            mReportImage.AddCurRowFormat(TLineFormat.lfLineBold);
         }
 
         #endregion

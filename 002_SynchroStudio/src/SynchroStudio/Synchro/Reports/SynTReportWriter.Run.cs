@@ -219,6 +219,12 @@ public partial class SynTReportWriter
             case TReportType.rptHCM6thTWSCPedestrians when node is CoreUnsig:
                 new bt(this).DoPrintHCM6th_Intersection_TWSC_Pedestrian_Report(node);
                 break;
+            case TReportType.rptHCM7thTWSCDetail:
+                new bt(this).adt(node);
+                break;
+            case TReportType.rptHCM7thTWSCPedestrians when node is CoreUnsig:
+                new bt(this).adw(node);
+                break;
         }
     }
 

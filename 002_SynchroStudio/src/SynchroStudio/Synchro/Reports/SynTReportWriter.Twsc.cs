@@ -1,4 +1,8 @@
 using System;
+using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
@@ -24,10 +28,56 @@ public partial class SynTReportWriter
     // the approach's title (NB, EB ...) of the TWSC pedestrian report
     private delegate string DoRunReport_GetApproachTitle(int aApprIndex);
 
+    // the HCM 7th edition TWSC report's (bt.adt) steps: the writer's TWSC helpers (src/Synchro/SynTReportWriter.cs),
+    // its column titles and storage lengths (bt.adu, bt.adv), and the pedestrian report's approach and crosswalk writers
+    private delegate void DoRunReport_DoWriteCurrentHCM7thApproachDataToReport(HCM7th_ApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool bAnyNotesApplicable);
+
+    private delegate void DoRunReport_DoWriteHCM7thLaneDataToReport(string appDirStr, ref TSReportImage mReportImage, HCM7thIntersectionInformationT currentIntersection, ref bool bAnyNotesApplicable);
+
+    private delegate int DoRunReport_DoPrintColumnTitles(ref TSReportImage mReportImage, CoreIntersection node);
+
+    private delegate string DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant(CoreIntersection currentNode, ref HCM7th_InStructPtrTWSC hcmInPtrTWSC);
+
+    private delegate string DoRunReport_DoHCM7thGetIntersectionDelay(int col, ref HCM7th_InStructPtrTWSC hcmInPtrTWSC);
+
+    private delegate string DoRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage(DirectionEnum dir, CoreApproach apprch, ref HCM7th_InStructPtrTWSC hcmInPtrTWSC);
+
+    private delegate string DoRunReport_DoGetRightChannelization(CoreIntersection node, CoreApproach currentApproach, SynLaneGroup lngrp, int d, DirectionEnum dir);
+
+    private delegate string DoRunReport_DoGetStorageLength(DirectionEnum dir, SynApproach currentApproach, SynNetwork currentNetwork);
+
+    private delegate string DoRunReport_DoGetMovementFlowRate(SynLaneGroup currentLaneGroup);
+
+    private delegate string DoRunReport_DoGetGrade(DirectionEnum dir, CoreApproach currentApproach);
+
+    private delegate string DoRunReport_GetHeavyVehiclesFactor(SynLaneGroup currentLaneGroup);
+
+    private delegate string DoRunReport_GetPeakHourFactor(SynLaneGroup currentLaneGroup);
+
+    private delegate void DoRunReport_WriteApproachData(CoreApproach aAppr, ref TSReportImage mReportImage);
+
+    private delegate void DoRunReport_WriteCrosswalkData(CoreApproach aAppr, ref TSReportImage mReportImage);
+
+    // the HCM 2010 movement rows' (bu.adx) capacity and approach delay texts: the writer's ones (~ over capacity,
+    // * all in platoon, $ over 300 s)
+    private delegate string DoRunReport_DoCreateReportHCM2010TWSC_GetCapacity(double inputCapacity, double inputFlowRate, bool isAllConflictingVolumeInPlatoon, ref bool bAnyNotesApplicable);
+
+    private delegate string DoRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay(double currentApproachControlDelay, ref bool bAnyNotesApplicable, int numMovements);
+
     private sealed partial class bt
     {
         // the HCM 6th median storage lookup's approach finder, made once
         private DoRunReport_DoHCM6thGetCurrentApproach ym;
+
+        // the HCM 7th TWSC report's column titles and storage lengths, made once
+        private DoRunReport_DoPrintColumnTitles abz;
+        private DoRunReport_DoGetStorageLength aca;
+    }
+
+    private sealed partial class bu
+    {
+        // the writer whose capacity and delay texts the HCM 2010 movement rows use
+        internal SynTReportWriter owner;
     }
 
     // the approach whose movements the HCM 6th TWSC report writes (DoWriteCurrentApproachMovement)

@@ -14,7 +14,7 @@ namespace SynchroStudio.Synchro;
 
 public partial class SynTReportWriter : ISynReportWriter, IDisposable
 {
-	private sealed class bu
+	private sealed partial class bu
 	{
 		public HCM2010_ApproachInformationT currentApproach;
 
@@ -22,8 +22,8 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		{
 			DoRunReport_DoCreateReportHCM2010TWSC_GetCapacity doRunReport_DoCreateReportHCM2010TWSC_GetCapacity = null;
 			DoRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay doRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay = null;
-			doRunReport_DoCreateReportHCM2010TWSC_GetCapacity = bs.xo ?? (bs.xo = new DoRunReport_DoCreateReportHCM2010TWSC_GetCapacity(bs.xm.zp));
-			doRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay = bs.xp ?? (bs.xp = new DoRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay(bs.xm.zq));
+			doRunReport_DoCreateReportHCM2010TWSC_GetCapacity = new DoRunReport_DoCreateReportHCM2010TWSC_GetCapacity(owner.DoGetCapacity_HCM7th);
+			doRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay = new DoRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay(owner.DoGetApproachControlDelay_HCM7th);
 			if (!DoWriteCurrentMovementDataToReport_hasAnyMovementOccured)
 			{
 				DoWriteCurrentMovementDataToReport_mReportImage.AddRowString(DoWriteCurrentMovementDataToReport_approachName);
@@ -141,8 +141,8 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			string directionLabel = string.Empty;
 			int columnCount = 0;
 			int approachId = 0;
-			DirectionEnum movementDirection = DirectionEnum.Unknown;
-			DirectionEnum columnDirection = DirectionEnum.Unknown;
+			DirectionEnum movementDirection = DirectionEnum.LN_NONE;
+			DirectionEnum columnDirection = DirectionEnum.LN_NONE;
 			HCM7th_InStructPtrTWSC hCM7th_InStructPtrTWSC = null;
 			SynLaneGroup laneGroup = null;
 			SynApproach approach = null;
@@ -151,41 +151,40 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			bool hCM7th_MinorApproach1ReportPrintedOnce = false;
 			bool hCM7th_MinorApproach2ReportPrintedOnce = false;
 			bool bAnyNotesApplicable = false;
-			DirectionEnum rightShareDirection = DirectionEnum.Unknown;
-			DirectionEnum leftShareDirection = DirectionEnum.Unknown;
+			DirectionEnum rightShareDirection = DirectionEnum.LN_NONE;
+			DirectionEnum leftShareDirection = DirectionEnum.LN_NONE;
 			string laneConfiguration = string.Empty;
 			DoRunReport_DoWriteCurrentHCM7thApproachDataToReport doRunReport_DoWriteCurrentHCM7thApproachDataToReport = null;
-			doRunReport_DoWriteCurrentHCM7thApproachDataToReport = bs.yz ?? (bs.yz = new DoRunReport_DoWriteCurrentHCM7thApproachDataToReport(bs.xm.aay));
+			doRunReport_DoWriteCurrentHCM7thApproachDataToReport = new DoRunReport_DoWriteCurrentHCM7thApproachDataToReport(abo.DoWriteCurrentHCM7thMovementDataToReport);
 			DoRunReport_DoWriteHCM7thLaneDataToReport doRunReport_DoWriteHCM7thLaneDataToReport = null;
-			doRunReport_DoWriteHCM7thLaneDataToReport = bs.za ?? (bs.za = new DoRunReport_DoWriteHCM7thLaneDataToReport(bs.xm.abb));
+			doRunReport_DoWriteHCM7thLaneDataToReport = new DoRunReport_DoWriteHCM7thLaneDataToReport(abo.DoWriteLaneDataToReport);
 			DoRunReport_DoPrintColumnTitles doRunReport_DoPrintColumnTitles = null;
 			doRunReport_DoPrintColumnTitles = abz ?? (abz = new DoRunReport_DoPrintColumnTitles(adu));
-			DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant = bs.zb;
+			DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant = null;
 			if (doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant == null)
 			{
-				doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant = new DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant(bs.xm.abc);
-				bs.zb = doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant;
+				doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant = new DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant(abo.DoHCM7thIsCurrentNodeTwoWayCompliant);
 			}
 			DoRunReport_DoHCM7thGetIntersectionDelay doRunReport_DoHCM7thGetIntersectionDelay = null;
-			doRunReport_DoHCM7thGetIntersectionDelay = bs.zc ?? (bs.zc = new DoRunReport_DoHCM7thGetIntersectionDelay(bs.xm.abd));
+			doRunReport_DoHCM7thGetIntersectionDelay = new DoRunReport_DoHCM7thGetIntersectionDelay(abo.DoHCM7thGetIntersectionDelay);
 			DoRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage doRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage = null;
-			doRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage = bs.ze ?? (bs.ze = new DoRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage(bs.xm.abe));
+			doRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage = new DoRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage(abo.DoGetMedianNumberOfVehiclesInStorage);
 			DoRunReport_DoGetRightChannelization doRunReport_DoGetRightChannelization = null;
-			doRunReport_DoGetRightChannelization = bs.zf ?? (bs.zf = new DoRunReport_DoGetRightChannelization(bs.xm.abg));
+			doRunReport_DoGetRightChannelization = new DoRunReport_DoGetRightChannelization(abo.DoGetRightChannelization);
 			DoRunReport_DoGetStorageLength doRunReport_DoGetStorageLength = null;
 			doRunReport_DoGetStorageLength = aca ?? (aca = new DoRunReport_DoGetStorageLength(adv));
 			DoRunReport_DoGetMovementFlowRate doRunReport_DoGetMovementFlowRate = null;
-			doRunReport_DoGetMovementFlowRate = bs.zg ?? (bs.zg = new DoRunReport_DoGetMovementFlowRate(bs.xm.abh));
+			doRunReport_DoGetMovementFlowRate = new DoRunReport_DoGetMovementFlowRate(abo.DoGetLaneGroupFlowRate);
 			DoRunReport_DoGetGrade doRunReport_DoGetGrade = null;
-			doRunReport_DoGetGrade = bs.zh ?? (bs.zh = new DoRunReport_DoGetGrade(bs.xm.abi));
+			doRunReport_DoGetGrade = new DoRunReport_DoGetGrade(abo.DoGetGrade);
 			DoRunReport_GetHeavyVehiclesFactor doRunReport_GetHeavyVehiclesFactor = null;
-			doRunReport_GetHeavyVehiclesFactor = bs.zi ?? (bs.zi = new DoRunReport_GetHeavyVehiclesFactor(bs.xm.abj));
+			doRunReport_GetHeavyVehiclesFactor = new DoRunReport_GetHeavyVehiclesFactor(abo.DoGetHVs);
 			DoRunReport_GetPeakHourFactor doRunReport_GetPeakHourFactor = null;
-			doRunReport_GetPeakHourFactor = bs.zj ?? (bs.zj = new DoRunReport_GetPeakHourFactor(bs.xm.abk));
+			doRunReport_GetPeakHourFactor = new DoRunReport_GetPeakHourFactor(abo.DoGetPHF_HCM7th);
 			abo.FReportImage.clear();
 			abo.FReportImage.title = string.Empty;
 			abo.FPrintContext.StdTabs(true);
-			abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+			abo.FPrintContext.SetTitle2(abo.oCNode.GetIntNameEx(true));
 			abo.FPrintContext.SetTitle("HCM 7th TWSC");
 			complianceMessage = doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant(node, ref hCM7th_InStructPtrTWSC);
 			if (complianceMessage != string.Empty)
@@ -215,24 +214,24 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				{
 					continue;
 				}
-				if (laneGroup.mLaneGroupDirection != DirectionEnum.Right || laneGroup.mLaneGroupLanesNumber != 0 || laneGroup.laneGroupScenario.mLaneGroupVolume != 0)
+				if (laneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN || laneGroup.mLaneGroupLanesNumber != 0 || laneGroup.laneGroupScenario.mLaneGroupVolume != 0)
 				{
 					approach = laneGroup.SLaneGroupSApproach();
 					abo.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(approachId, movementDirection));
 					laneConfiguration = GrapHelpUnitUnit.dStr(laneGroup.mLaneGroupLanesNumber);
 					laneGroup.SLaneGroupSApproach().GetShareDirections(columnDirection, ref rightShareDirection, ref leftShareDirection);
-					if (leftShareDirection != DirectionEnum.Unknown && approach.lngrps[(int)leftShareDirection].mIsSharedBySettings)
+					if (leftShareDirection != DirectionEnum.LN_NONE && approach.lngrps[(int)leftShareDirection].mIsSharedBySettings)
 					{
 						laneConfiguration = "<" + laneConfiguration;
 					}
-					if (rightShareDirection != DirectionEnum.Unknown && approach.lngrps[(int)rightShareDirection].mIsSharedBySettings)
+					if (rightShareDirection != DirectionEnum.LN_NONE && approach.lngrps[(int)rightShareDirection].mIsSharedBySettings)
 					{
 						laneConfiguration += ">";
 					}
 					abo.FReportImage.AddRowString(laneConfiguration);
 					abo.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupVolume, 0);
 					abo.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(laneGroup), 0);
-					if (columnDirection != DirectionEnum.UTurn)
+					if (columnDirection != DirectionEnum.LN_THRU)
 					{
 						abo.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
 					}
@@ -271,7 +270,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			}
 			abo.FReportImage.ToSectionBottomRow();
 			abo.FReportImage.StartNewSection();
-			abo.FReportImage.AddCurRowFormat(TLineFormat.BoldTop);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 			abo.FReportImage.AddRowString("Minor Lane/Major Mvmt");
 			abo.FReportImage.AddRowString("Capacity (veh/h)");
 			abo.FReportImage.AddRowString("HCM Lane V/C Ratio");
@@ -291,7 +290,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			abo.FReportImage.ToSectionBottomRow();
 			if (bAnyNotesApplicable)
 			{
-				abo.FReportImage.AddCurRowFormat(TLineFormat.BoldTop);
+				abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 				abo.FReportImage.AddRowString("Notes");
 				abo.FReportImage.AddRowString("~: Volume exceeds capacity       $: Delay exceeds 300s");
 				abo.FReportImage.AddRowString("+: Computation Not Defined       *: All major volume in platoon");
@@ -304,7 +303,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		{
 			mReportImage.AddRowString("Intersection");
 			mReportImage.AddRowString("Int Delay, s/veh");
-			mReportImage.AddCurRowFormat(TLineFormat.BoldTop);
+			mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 			mReportImage.AddRowString("Movement");
 			abo.FReportImage.laneConfigRow = abo.FReportImage.UsedRows();
 			abo.FReportImage.AddRowString("Lane Configurations");
@@ -320,7 +319,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			mReportImage.AddRowString("Heavy Vehicles, %");
 			mReportImage.AddRowString("Mvmt Flow");
 			mReportImage.AddRowString(" ");
-			mReportImage.AddCurRowFormat(TLineFormat.BoldTop);
+			mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 			mReportImage.AddRowString("Major/Minor");
 			mReportImage.AddRowString("Conflicting Flow All");
 			mReportImage.AddRowString("          Stage 1");
@@ -338,35 +337,35 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			mReportImage.AddRowString("          Stage 1");
 			mReportImage.AddRowString("          Stage 2");
 			mReportImage.AddRowString(" ");
-			mReportImage.AddCurRowFormat(TLineFormat.BoldTop);
+			mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 			mReportImage.AddRowString("Approach");
 			mReportImage.AddRowString("HCM Ctrl Dly, s/v");
 			mReportImage.AddRowString("HCM LOS");
 			mReportImage.AddRowString(" ");
 			mReportImage.SetSectionBottom();
 			mReportImage.FinishFirstColumn();
-			abo.DoReportSetupColumns(TReportType.rtHCM7th_TWSC, default(SetOf<TReportOptionsEnum>), DoPrintColumnTitles_node);
+			abo.DoReportSetupColumns(TReportType.rptHCM7thTWSCDetail, default(SetOf<TReportOptionsEnum>), DoPrintColumnTitles_node);
 			return (int)mReportImage.mReportImageColNum;
 		}
 
 		internal string adv(DirectionEnum dir, SynApproach currentApproach, SynNetwork currentNetwork)
 		{
 			string storageLength = string.Empty;
-			SIM_StorageType storageType = SIM_StorageType.NotDefined;
-			SIM_LeftRightTypeEnum leftRightType = SIM_LeftRightTypeEnum.Left;
+			SIM_StorageType storageType = SIM_StorageType.STORAGE_NONE;
+			SIM_LeftRightTypeEnum leftRightType = SIM_LeftRightTypeEnum.SIM_LEFT;
 			storageLength = "-";
 			storageType = currentApproach.StorageType(dir);
-			if (storageType == SIM_StorageType.StorageTypeLeftTurnLanes || storageType == SIM_StorageType.StorageTypeRightTurnLanes)
+			if (storageType == SIM_StorageType.STORAGE_LEFT || storageType == SIM_StorageType.STORAGE_RIGHT)
 			{
-				if (storageType == SIM_StorageType.StorageTypeLeftTurnLanes)
+				if (storageType == SIM_StorageType.STORAGE_LEFT)
 				{
-					leftRightType = SIM_LeftRightTypeEnum.Left;
+					leftRightType = SIM_LeftRightTypeEnum.SIM_LEFT;
 				}
 				else
 				{
-					leftRightType = SIM_LeftRightTypeEnum.Right;
+					leftRightType = SIM_LeftRightTypeEnum.SIM_RIGHT;
 				}
-				if (GrapHelpUnitUnit.OverridableToInt(currentApproach.mFStorageLanes[(int)leftRightType]) < 1)
+				if (currentApproach.mFStorageLanes[(int)leftRightType] < 1)
 				{
 					return storageLength;
 				}
@@ -387,18 +386,18 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			int approachIndex = 0;
 			bool anyApproachReported = false;
 			DoRunReport_WriteApproachData doRunReport_WriteApproachData = null;
-			doRunReport_WriteApproachData = bs.zl ?? (bs.zl = new DoRunReport_WriteApproachData(bs.xm.abl));
+			doRunReport_WriteApproachData = new DoRunReport_WriteApproachData(abo.HCM7thTWSC_WriteApproach);
 			DoRunReport_WriteCrosswalkData doRunReport_WriteCrosswalkData = null;
-			doRunReport_WriteCrosswalkData = bs.zm ?? (bs.zm = new DoRunReport_WriteCrosswalkData(bs.xm.abn));
+			doRunReport_WriteCrosswalkData = new DoRunReport_WriteCrosswalkData(abo.HCM7thTWSC_WriteCrosswalks);
 			node.PerformHCM7th_TWSC_PedestrianAnalysis();
 			abo.FReportImage.clear();
 			anyApproachReported = false;
 			approachIndex = 1;
 			while (approachIndex <= 9)
 			{
-				if (node.mApproachs[approachIndex] != null && node.mApproachs[approachIndex].approachScenario.mApproachUnsigType == ApproachUnsigType.PerformHcmAnalysis)
+				if (node.mApproachs[approachIndex] != null && node.mApproachs[approachIndex].approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE)
 				{
-					abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+					abo.FPrintContext.SetTitle2(abo.oCNode.GetIntNameEx(true));
 					abo.FPrintContext.SetTitle("HCM 7th Edition TWSC-Pedestrians");
 					anyApproachReported = true;
 					doRunReport_WriteApproachData(node.mApproachs[approachIndex], ref abo.FReportImage);
