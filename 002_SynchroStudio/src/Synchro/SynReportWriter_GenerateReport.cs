@@ -5,10 +5,8 @@ using System.Drawing;
 #region Helper Classes
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.HCM;
-using SynchroStudioCore.Common.Helpers;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.SupportClasses.Interfaces;
-using SynchroStudioCore.Common.SupportClasses.PerformanceMeasures;
+using SynchroStudioCore.Models.V12.Core;
 #endregion
 
 #region Data Models
@@ -16,7 +14,6 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
-using SynchroStudioCore.Synchro.DataModels.File;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudio.Synchro.Models;
 using SynchroStudio.Synchro.DataModels;
@@ -32,13 +29,13 @@ namespace SynchroStudio.Synchro
 {
     public partial class SynTReportWriter: ISynReportWriter
     {
-        private void GenerateReport_HCM6thSignalizedIntersectionCapacityAnalysis(SynNode node)
+        private void GenerateReport_HCM6thSignalizedIntersectionCapacityAnalysis(CoreIntersection node)
         {
 
             int i, j;
             SynLaneGroup lg;
             DirectionEnum d, op;
-            DirectionEnum shareD = DirectionEnum.None, shareO = DirectionEnum.None;
+            DirectionEnum shareD = DirectionEnum.LN_NONE, shareO = DirectionEnum.LN_NONE;
 
             string str;
 
@@ -114,7 +111,7 @@ namespace SynchroStudio.Synchro
             FReportImage.SetSectionBottom();
             FReportImage.FinishFirstColumn();
 
-            DoReportSetupColumns(TReportType.repInt6HCM1, new SetOf<TReportOptionsEnum>(TReportOptionsEnum.REPORT_SHOW), node);
+            DoReportSetupColumns(TReportType.rptHCM6thSignalizedDetail, new SetOf<TReportOptionsEnum>(TReportOptionsEnum.irVolumeInputs), node);
 
             // Fill in Approach data
             for (i = 0; i <= FReportImage.mReportImageColNum-1; i++)
@@ -135,8 +132,8 @@ namespace SynchroStudio.Synchro
                 SynApproach app = lg.SLaneGroupSApproach();
                 str = GrapHelpUnitUnit.dStr((int)lg.mLaneGroupLanesNumber);
                 app.GetShareDirections(d, ref shareO, ref shareD);
-                if (shareD != DirectionEnum.None && (app.lngrps[(byte)shareD].mIsSharedBySettings)) str = "<" + str;
-                if (shareO != DirectionEnum.None && (app.lngrps[(byte)shareO].mIsSharedBySettings)) str = str + ">";
+                if (shareD != DirectionEnum.LN_NONE && (app.lngrps[(byte)shareD].mIsSharedBySettings)) str = "<" + str;
+                if (shareO != DirectionEnum.LN_NONE && (app.lngrps[(byte)shareO].mIsSharedBySettings)) str = str + ">";
                 FReportImage.AddRowString(str);
 
                 FReportImage.AddRowInteger((int)lg.laneGroupScenario.mLaneGroupVolume, 0);
@@ -165,8 +162,8 @@ namespace SynchroStudio.Synchro
                 }
 
                 op = app.FindPrimeDirection();
-                phs = intersection.mHCM6th.ApproachMovementToNema(mApproachId: j, mDirection: op);
-                mvmtPhs = intersection.mHCM6th.ApproachMovementToNema(mApproachId: j, mDirection: DirectionEnum.Thru);
+                phs = intersection.mHCM6th.ApproachMovementToNema(approach_id: j, direction: op);
+                mvmtPhs = intersection.mHCM6th.ApproachMovementToNema(approach_id: j, direction: DirectionEnum.LN_THRU);
 
                 FReportImage.AddRowInteger(SigCase, 0);
                 FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(intersection.mHCM6th.IntInitialQueN[1, SigCase]), MidpointRounding.AwayFromZero), 0);
@@ -201,7 +198,7 @@ namespace SynchroStudio.Synchro
                     FReportImage.AddRowString(string.Empty);
                 }
 
-                if (new[] { DirectionEnum.Right45, DirectionEnum.Right135 }.Contains(lg.mLaneGroupDirection)
+                if (new[] { DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2 }.Contains(lg.mLaneGroupDirection)
                     || !lg.LaneGroupApproach().approachScenario.mHCM6thWorkZonePresentOnIntersectionApproach
                     || (lg.LaneGroupApproach().approachScenario.mHCM6thWorkZonePresentOnIntersectionApproach
                       && lg.mLaneGroupLanesNumber == 0))
@@ -235,7 +232,7 @@ namespace SynchroStudio.Synchro
 
                 ln = ln > CommonConstants.HCM6th_MAX_CAPACITY ? CommonConstants.HCM6th_MAX_CAPACITY : ln;
 
-                if (new[] { DirectionEnum.Right45, DirectionEnum.Right135  }.Contains(lg.mLaneGroupDirection) && lg.IsUnsigVolumeApplicable())
+                if (new[] { DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2  }.Contains(lg.mLaneGroupDirection) && lg.IsUnsigVolumeApplicable())
                 {
                     FReportImage.AddRowString(string.Empty);
                 }
@@ -312,7 +309,7 @@ namespace SynchroStudio.Synchro
             int k;
             for (k = 1; k <= 3; k++)
             {
-                FReportImage.AddCurRowFormat(TLineFormat.FORMAT_NORMAL);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 if (k == 1)
                 {
                     FReportImage.AddRowString("Left-Turn Movement Data");
@@ -332,7 +329,7 @@ namespace SynchroStudio.Synchro
 
             for (k = 1; k <= 3; k++)
             {
-                FReportImage.AddCurRowFormat(TLineFormat.FORMAT_NORMAL);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 if (k == 1)
                 {
                     FReportImage.AddRowString("Left Lane Group Data");
@@ -354,7 +351,7 @@ namespace SynchroStudio.Synchro
                 FReportImage.AddRowString("Cycle Q Clear Time (g_c), s");
                 if (k == 1)
                 {
-                    FReportImage.AddCurRowFormat(TLineFormat.FORMAT_TINY);
+                    FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                     FReportImage.AddRowString("Perm LT Sat Flow (s_l), veh/h/ln");
                     FReportImage.AddRowString("Shared LT Sat Flow (s_sh), veh/h/ln");
                     FReportImage.AddRowString("Perm LT Eff Green (g_p), s");
@@ -364,15 +361,15 @@ namespace SynchroStudio.Synchro
                     FReportImage.AddRowString("Serve Time pre Blk (g_fs), s");
                     FReportImage.AddRowString("Prop LT Inside Lane (P_L)");
 
-                    FReportImage.AddCurRowFormat(TLineFormat.FORMAT_TINY);
+                    FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 }
                 else if (k == 3)
                 {
-                    FReportImage.AddCurRowFormat(TLineFormat.FORMAT_TINY);
+                    FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                     FReportImage.AddRowString("Prot RT Sat Flow (s_R), veh/h/ln");
                     FReportImage.AddRowString("Prot RT Eff Green (g_R), s");
                     FReportImage.AddRowString("Prop RT Outside Lane (P_R)");
-                    FReportImage.AddCurRowFormat(TLineFormat.FORMAT_TINY);
+                    FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 }
                 FReportImage.AddRowString("Lane Grp Cap (c), veh/h");
                 FReportImage.AddRowString("V/C Ratio (X)");
@@ -386,7 +383,7 @@ namespace SynchroStudio.Synchro
                 FReportImage.AddRowString("1st-Term Q (Q1), veh/ln");
                 FReportImage.AddRowString("2nd-Term Q (Q2), veh/ln");
                 FReportImage.AddRowString("3rd-Term Q (Q3), veh/ln");
-                numCases = intersection.mNetwork.GetQueueLengthPercentile();
+                numCases = ((SynNetwork)intersection.GetNodeNet()).GetQueueLengthPercentile();
                 FReportImage.AddRowString("%ile Back of Q Factor (f_B%)");
                 FReportImage.AddRowString("%ile Back of Q (" + Convert.ToString(numCases) + "%), veh/ln");
                 FReportImage.AddRowString("%ile Storage Ratio (RQ%)");
@@ -405,7 +402,7 @@ namespace SynchroStudio.Synchro
 
             // Fill in Timer,Group Info in report
             FReportImage.AddTabs6();
-            DoReportSetupColumns(TReportType.repInt6HCM1, new SetOf<TReportOptionsEnum>(TReportOptionsEnum.REPORT_SHOW), node);
+            DoReportSetupColumns(TReportType.rptHCM6thSignalizedDetail, new SetOf<TReportOptionsEnum>(TReportOptionsEnum.irVolumeInputs), node);
 
             FFootNotes = new SetOf<TFootNotesEnum>();
 
@@ -476,7 +473,7 @@ namespace SynchroStudio.Synchro
 
                         if (j == 1)
                         {
-                            FReportImage.AddCurRowFormat(TLineFormat.FORMAT_TINY);
+                            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 
                             FReportImage.AddRowFloat(intersection.mHCM6th.TimerPermSatFlow[1, k], 0);
                             FReportImage.AddRowFloat(intersection.mHCM6th.TimerGdiffSatFlow[1, k], 0);
@@ -487,17 +484,17 @@ namespace SynchroStudio.Synchro
                             FReportImage.AddRowFloat(intersection.mHCM6th.TimerQueServeTimeBeforeBlk[1, k], 1);
                             FReportImage.AddRowFloat(intersection.mHCM6th.TimerPortionLeftsInsideLane[1, k], 2);
 
-                            FReportImage.AddCurRowFormat(TLineFormat.FORMAT_TINY);
+                            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                         }
                         else if (j == 3)
                         {
-                            FReportImage.AddCurRowFormat(TLineFormat.FORMAT_TINY);
+                            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 
                             FReportImage.AddRowFloat(intersection.mHCM6th.TimerProtRTSatFlow[1, k], 1);
                             FReportImage.AddRowFloat(intersection.mHCM6th.TimerProtRTEffGreen[1, k], 1);
                             FReportImage.AddRowFloat(intersection.mHCM6th.TimerPortionRightsOutsideLane[1, k], 2);
 
-                            FReportImage.AddCurRowFormat(TLineFormat.FORMAT_TINY);
+                            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                         }
 
                         FReportImage.AddRowFloat(intersection.mHCM6th.TimerGroupCapacity[1, k, j], 0);
@@ -535,7 +532,7 @@ namespace SynchroStudio.Synchro
 
             //Summary
             FReportImage.ToSectionBottomRow();
-            FReportImage.AddCurRowFormat(TLineFormat.FORMAT_NORMAL);
+            FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
             FReportImage.AddRowString("Intersection Summary");
             FReportImage.AddRowString("HCM 6th Ctrl Delay, s/veh" + "\t\t\t" + '\u0006' + intersection.mHCM6th.NodeDelay().ToString("F1"));
             FReportImage.AddRowString("HCM 6th LOS" + "\t\t\t" + '\u0006' + intersection.mHCM6th.LOSByDelay(intersection.mHCM6th.NodeDelay()));
@@ -567,7 +564,7 @@ namespace SynchroStudio.Synchro
                 || (strLTRT != string.Empty)
                 || (strThru != string.Empty))
             {
-                FReportImage.AddCurRowFormat(TLineFormat.FORMAT_NORMAL);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 FReportImage.AddRowString("Notes");
 
                 if (intersection.nodeScenario.mHCM6th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen)
@@ -602,7 +599,7 @@ namespace SynchroStudio.Synchro
 
             FPrintContext.StdTabs(false);
             FReportImage.bDoColumnPic = true;
-            FReportImage.SetReportImageNode(intersection, (SynTimePlan)intersection.GetTimePlan(), FReportInfo.Display == eReportDisplay.REPORT_DISPLAY_DLG);
+            FReportImage.SetReportImageNode(intersection, (SynTimePlan)intersection.GetTimePlan(), FReportInfo.Display == eReportDisplay.rptColor);
             FReportImage.Render(FPrintContext, FReportInfo);
         }
     }

@@ -3,37 +3,24 @@ using System.Data.SqlTypes;
 using System.Drawing.Printing;
 using System.Linq;
 
-using Synchro.Friends.ATMS.ComWrapper;
 
-using SynchroStudio.Synchro.DTA;
-using SynchroStudio.Synchro.DataModels.Import.TransModeler;
 
 using SynchroStudioCore;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.HCM;
-using SynchroStudioCore.Common.HCM6th;
-using SynchroStudioCore.Common.Parser;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Enums;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Source.Tools.HCMComputation.HCM6;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 
-using SynchroStudio.Synchro.DataModels.Export.Csv;
-using SynchroStudio.Synchro.DataModels.Export.Excel;
-using SynchroStudio.Synchro.DataModels.Export.Excel.SharedStrings;
 using SynchroStudio.Synchro.Interfaces;
-using SynchroStudio.Synchro.Model;
 using SynchroStudio.Synchro.Models;
-using SynchroStudio.Synchro.QueueImages;
-using SynchroStudio.Synchro.Quickbird;
 using SynchroStudio.Synchro.Reports;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common;
-using SynchroStudioCore.Common.SupportClasses.Query;
 using System.Linq;
 
 namespace SynchroStudio.Synchro
@@ -47,10 +34,10 @@ namespace SynchroStudio.Synchro
                 string errorMessage = string.Empty;
                 int columnCount = 0;
                 int mCoreId = 0;
-                DirectionEnum direction = DirectionEnum.Uninitialized;
-                DirectionEnum rightShareDirection = DirectionEnum.Uninitialized;
-                DirectionEnum leftShareDirection = DirectionEnum.Uninitialized;
-                DirectionEnum primeDirection = DirectionEnum.Uninitialized;
+                DirectionEnum direction = DirectionEnum.LN_NONE;
+                DirectionEnum rightShareDirection = DirectionEnum.LN_NONE;
+                DirectionEnum leftShareDirection = DirectionEnum.LN_NONE;
+                DirectionEnum primeDirection = DirectionEnum.LN_NONE;
                 int nemaPhase = 0;
                 int primeNemaPhase = 0;
                 int thruNemaPhase = 0;
@@ -99,7 +86,7 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.AddRowString("Cap, veh/h");
                 abo.FReportImage.AddRowString("Arrive On Green");
                 abo.FReportImage.AddRowString("Sat Flow, veh/h");
-                abo.FReportImage.AddCurRowFormat(TLineFormat._XL);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 abo.FReportImage.AddRowString("Grp Volume(v), veh/h");
                 abo.FReportImage.AddRowString("Grp Sat Flow(s),veh/h/ln");
                 abo.FReportImage.AddRowString("Q Serve(g_s), s");
@@ -118,13 +105,13 @@ namespace SynchroStudio.Synchro
                 abo.FReportImage.AddRowString("Unsig. Movement Delay, s/veh");
                 abo.FReportImage.AddRowString("LnGrp Delay(d), s/veh");
                 abo.FReportImage.AddRowString("LnGrp LOS");
-                abo.FReportImage.AddCurRowFormat(TLineFormat._XL);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 abo.FReportImage.AddRowString("Approach Vol, veh/h");
                 abo.FReportImage.AddRowString("Approach Delay, s/veh");
                 abo.FReportImage.AddRowString("Approach LOS");
                 abo.FReportImage.SetSectionBottom();
                 abo.FReportImage.FinishFirstColumn();
-                abo.DoReportSetupColumns(TReportType._turnLaneCalc, new SetOf<TReportOptionsEnum> { TReportOptionsEnum._PotVolumes }, synSignal);
+                abo.DoReportSetupColumns(TReportType.rptHCM6thSignalizedSummary, new SetOf<TReportOptionsEnum> { TReportOptionsEnum.irVolumeInputs }, synSignal);
                 columnCount = abo.FReportImage.mReportImageColNum;
                 abo.FFootNotes = new SetOf<TFootNotesEnum>();
                 SynchroDesktopSession.ProjectModel.IsAnyReportValueOverridden = false;
@@ -141,11 +128,11 @@ namespace SynchroStudio.Synchro
                     synApproach = synLaneGroup.SLaneGroupSApproach();
                     laneConfig = GrapHelpUnitUnit.dStr((int)synLaneGroup.mLaneGroupLanesNumber);
                     synApproach.GetShareDirections(direction, ref rightShareDirection, ref leftShareDirection);
-                    if (leftShareDirection != DirectionEnum.Uninitialized && synApproach.lngrps[(int)leftShareDirection].mIsSharedBySettings)
+                    if (leftShareDirection != DirectionEnum.LN_NONE && synApproach.lngrps[(int)leftShareDirection].mIsSharedBySettings)
                     {
                         laneConfig = "<" + laneConfig;
                     }
-                    if (rightShareDirection != DirectionEnum.Uninitialized && synApproach.lngrps[(int)rightShareDirection].mIsSharedBySettings)
+                    if (rightShareDirection != DirectionEnum.LN_NONE && synApproach.lngrps[(int)rightShareDirection].mIsSharedBySettings)
                     {
                         laneConfig += ">";
                     }
@@ -158,7 +145,7 @@ namespace SynchroStudio.Synchro
                     {
                         primeDirection = synApproach.FindPrimeDirection();
                         primeNemaPhase = synSignal.mHCM6th.ApproachMovementToNema(mCoreId, primeDirection);
-                        thruNemaPhase = synSignal.mHCM6th.ApproachMovementToNema(mCoreId, DirectionEnum.Thru);
+                        thruNemaPhase = synSignal.mHCM6th.ApproachMovementToNema(mCoreId, DirectionEnum.LN_THRU);
                         abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(synSignal.mHCM6th.IntInitialQueN[eTimePeriod.tp1, nemaPhase]), MidpointRounding.AwayFromZero), 0);
                         switch (nemaPhase)
                         {
@@ -199,7 +186,7 @@ namespace SynchroStudio.Synchro
                             capacity = CommonConstants.HCM6th_MAX_CAPACITY;
                         }
 
-                        if (new[] { DirectionEnum.Right, DirectionEnum.Left }.Contains(synLaneGroup.mLaneGroupDirection) && synLaneGroup.IsUnsigVolumeApplicable())
+                        if (new[] { DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2 }.Contains(synLaneGroup.mLaneGroupDirection) && synLaneGroup.IsUnsigVolumeApplicable())
                         {
                             abo.FReportImage.AddRowString(string.Empty);
                         }
@@ -240,7 +227,7 @@ namespace SynchroStudio.Synchro
                                             abo.FReportImage.AddRowString(string.Empty);
                                             break;
                                     }
-                                    if (new[] { DirectionEnum.Right, DirectionEnum.Left }.Contains(synLaneGroup.mLaneGroupDirection) && synLaneGroup.IsUnsigVolumeApplicable())
+                                    if (new[] { DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2 }.Contains(synLaneGroup.mLaneGroupDirection) && synLaneGroup.IsUnsigVolumeApplicable())
                                     {
                                         abo.FReportImage.AddRowString(string.Empty);
                                         abo.FReportImage.AddRowString(string.Empty);
@@ -365,7 +352,7 @@ namespace SynchroStudio.Synchro
                     }
                 }
                 abo.FReportImage.ToSectionBottomRow();
-                abo.FReportImage.AddCurRowFormat(TLineFormat._M);
+                abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 abo.FReportImage.AddRowString("Intersection Summary");
                 abo.FReportImage.AddRowString("HCM 6th Ctrl Delay, s/veh\t\t\t\u0006" + synSignal.mHCM6th.NodeDelay().ToString("F1"));
                 abo.FReportImage.AddRowString("HCM 6th LOS\t\t\t\u0006" + synSignal.mHCM6th.LOSByDelay(synSignal.mHCM6th.NodeDelay()));
@@ -404,7 +391,7 @@ namespace SynchroStudio.Synchro
                     || noteText != string.Empty)
                 {
 
-                    abo.FReportImage.AddCurRowFormat(TLineFormat._M);
+                    abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                     abo.FReportImage.AddRowString("Notes");
                     if (synSignal.nodeScenario.mHCM6th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen)
                     {
@@ -447,7 +434,7 @@ namespace SynchroStudio.Synchro
                     }
                 }
                 abo.FReportImage.bDoColumnPic = true;
-                abo.FReportImage.SetReportImageNode(synSignal, (SynTimePlan)synSignal.GetTimePlan(), abo.FReportInfo.Display == eReportDisplay._XLS);
+                abo.FReportImage.SetReportImageNode(synSignal, (SynTimePlan)synSignal.GetTimePlan(), abo.FReportInfo.Display == eReportDisplay.rptColor);
                 abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
             }
         }

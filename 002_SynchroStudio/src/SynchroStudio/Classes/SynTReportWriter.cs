@@ -1,75 +1,28 @@
-using SynchroStudio.Common.Services.ModalDispatcher;
 using System;
 using System.IO;
 using SynchroStudioCore.Synchro.DataModels.TIA;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Sections.NetworkLayouts.Models;
-using SynchroStudio.Sections.ReportView.Models;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudio.Synchro.Models;
-using SynchroStudio.Synchro.Models.HCM;
-using SynchroStudio.Synchro.Models.HCM.HCM2010;
-using SynchroStudio.Synchro.Models.HCM.HCM2010.Freeways;
-using SynchroStudio.Synchro.Models.HCM.HCM2010.Roundabouts;
-using SynchroStudio.Synchro.Models.NEMA;
-using SynchroStudio.Synchro.Models.SubModels;
-using SynchroStudio.Synchro.Models.SubModels.StatusBar;
 using SynchroStudio.Synchro.ViewModels;
-using SynchroStudioCommon.Common.Constants;
 using SynchroStudioCore.Common.Constants;
-using SynchroStudioCore.Common.References;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.NetworkLayouts;
-using SynchroStudioCore.Models.V12.TripGeneration;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
-using SynchroStudioCore.Synchro.Models.NEMA;
-using SynchroStudioCore.Synchro.Models.SubModels.StatusBar;
-using Synchro.Infrastructure.Managers;
-using SynchroStudioCore.Common.Classes;
-using RemoveSelectionBox = SynchroStudioCore.Synchro.Models.NEMA.RemoveSelectionBox;
-using SynchroStudio.Common.SupportClasses.HCM;
-using SynchroStudio.Common.SupportClasses.HCM2010;
 using SynchroStudioCore.Common.HCM;
-using SynchroStudioCore.Common.HCM.CommonStructures;
-using SynchroStudioCore.Common.HCM.HCM2010;
-using SynchroStudioCore.Common.HCM.HCMCoordinationModels;
-using SynchroStudioCore.Common.HCM.HCMFreewayModels;
-using SynchroStudioCore.Common.HCM.HCM2010.CommonStructures;
-using SynchroStudioCore.Common.HCM2010;
-using SynchroStudio.Synchro.Models.HCM.HCM2010.CommonStructures;
 using static SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit;
-using static SynchroStudioCore.Common.Constants.HCMConstant;
 using static log4net.Core.Level;
-using Line = SynchroStudioCore.Common.SupportClasses.Line;
 using ListBox = DevExpress.Xpf.Editors.ListBox;
-using static SynchroStudioCore.Common.HCM.HCM2010.HCM2010CommonStructureSubModels.HCM2010CommonTSPModels;
 using Process = System.Diagnostics.Process;
-using SynchroButtonsModalDispatcher = SynchroStudioCore.Synchro.Models.SynchroButtonsModalDispatcher;
-using SynchroViewManager = SynchroStudioCore.Synchro.Models.SynchroViewManager;
-using SynchroStudioCommon.Common.Exceptions;
 using SynchroStudioCore.Common;
-using SynchroStudioCommon.Common.SupportClasses;
-using SynchroStudioCore.Common.Conversations;
 using SynchroStudioCore.Models.V12;
-using SynchroStudioCore.Synchro.Models.TripDistribution;
 using System.Net.NetworkInformation;
-using SynchroStudioCore.Models.V12.NetworkOperations.NetworkMeasurement;
-using SynchroStudio.Sections.NetworkOperations.Models.NetworkMeasurement;
 using SynchroStudio.Common;
-using SynchroStudioCore.Interfaces;
 using Action = System.Action;
-using ComplianceModel = SynchroStudioCore.Common.HCM7Models.ComplianceModel;
-using SynIconsImages = SynchroStudioCore.Synchro.Models.SynIconsImages;
-using SynchroImageControls = SynchroStudio.UserControls.SynchroImageControls;
-using Synchro.Enums;
-using SynchroStudio.Synchro.Models.HCM.Common.HCMLaneGroups;
-using SynchroStudio.Synchro.Classes.Roundabouts.HCM7;
-using SynchroStudio.Sections.ReportView.SupportClasses;
 using File = System.IO.File;
 
 namespace SynchroStudio.Synchro
@@ -86,9 +39,9 @@ namespace SynchroStudio.Synchro
             var j = 0;
             var k = 0;
             DirectionEnum dir;
-            DirectionEnum curShare = DirectionEnum.Unknown;
-            DirectionEnum db = DirectionEnum.Unknown;
-            DirectionEnum dc = DirectionEnum.Unknown;
+            DirectionEnum curShare = DirectionEnum.LN_NONE;
+            DirectionEnum db = DirectionEnum.LN_NONE;
+            DirectionEnum dc = DirectionEnum.LN_NONE;
             var nemaMvmt = 0;
             var nemaMvmtNeg = 0;
             var nemaMvmtPos = 0;
@@ -148,7 +101,7 @@ namespace SynchroStudio.Synchro
             FReportImage.AddRowString("Cap, veh/h");
             FReportImage.AddRowString("Arrive On Green");
             FReportImage.AddRowString("Sat Flow, veh/h");
-            FReportImage.AddCurRowFormat(TLineFormat.SubSeparator);
+            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 
             FReportImage.AddRowString("Grp Volume(v), veh/h");
             FReportImage.AddRowString("Grp Sat Flow(s),veh/h/ln");
@@ -167,7 +120,7 @@ namespace SynchroStudio.Synchro
             FReportImage.AddRowString("%ile BackOfQ(" + Convert.ToString(maxQ) + "%),veh/ln");
             FReportImage.AddRowString("LnGrp Delay(d), s/veh");
             FReportImage.AddRowString("LnGrp LOS");
-            FReportImage.AddCurRowFormat(TLineFormat.SubSeparator);
+            FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 
             FReportImage.AddRowString("Approach Vol, veh/h");
             FReportImage.AddRowString("Approach Delay, s/veh");
@@ -176,8 +129,8 @@ namespace SynchroStudio.Synchro
             FReportImage.FinishFirstColumn();
 
             var reportOptions = default(SetOf<TReportOptionsEnum>);
-            reportOptions.Add(TReportOptionsEnum.TwoOpsMvmts);
-            DoReportSetupColumns(TReportType.rtHCM2010Intersection, reportOptions, synSignal);
+            reportOptions.Add(TReportOptionsEnum.irVolumeInputs);
+            DoReportSetupColumns(TReportType.rptHCM2010SignalizedSummary, reportOptions, synSignal);
             b = FReportImage.mReportImageColNum;
             FFootNotes = default(SetOf<TFootNotesEnum>);
 
@@ -193,10 +146,10 @@ namespace SynchroStudio.Synchro
                     oApproach = (SynApproach)lg.SLaneGroupSApproach();
                     temp = dStr((int)lg.mLaneGroupLanesNumber);
                     ((CoreApproach)lg.SLaneGroupSApproach()).GetShareDirections(dir, ref db, ref dc);
-                    if(dc != DirectionEnum.Unknown && ((CoreApproach)oApproach).lngrps[(int)dc].mIsSharedBySettings) {
+                    if(dc != DirectionEnum.LN_NONE && ((CoreApproach)oApproach).lngrps[(int)dc].mIsSharedBySettings) {
                         temp = "<" + temp;
                     }
-                    if(db != DirectionEnum.Unknown && ((CoreApproach)oApproach).lngrps[(int)db].mIsSharedBySettings) {
+                    if(db != DirectionEnum.LN_NONE && ((CoreApproach)oApproach).lngrps[(int)db].mIsSharedBySettings) {
                         temp += ">";
                     }
                     FReportImage.AddRowString(temp);
@@ -209,7 +162,7 @@ namespace SynchroStudio.Synchro
                     if(nemaMvmt != 0) {
                         curShare = oApproach.FindPrimeDirection();
                         nemaMvmtNeg = ((HCM_SignalBase)synSignal.mHCM2010).ApproachMovementToNema(lgID, curShare);
-                        nemaMvmtPos = ((HCM_SignalBase)synSignal.mHCM2010).ApproachMovementToNema(lgID, DirectionEnum.Thru);
+                        nemaMvmtPos = ((HCM_SignalBase)synSignal.mHCM2010).ApproachMovementToNema(lgID, DirectionEnum.LN_THRU);
                         FReportImage.AddRowInteger(nemaMvmt, 0);
                         FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(((HCM_SignalBase)synSignal.mHCM2010).IntInitialQueN[1, nemaMvmt]), MidpointRounding.AwayFromZero), 0);
                         switch(nemaMvmt) {
@@ -340,12 +293,12 @@ namespace SynchroStudio.Synchro
             }
 
             FReportImage.ToSectionBottomRow();
-            FReportImage.AddCurRowFormat(TLineFormat.Separator);
+            FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
             FReportImage.AddRowString("Intersection Summary");
             FReportImage.AddRowString("HCM 2010 Ctrl Delay, s/veh\t\t\t\u0006" + ((HCM_SignalBase)synSignal.mHCM2010).NodeDelay().ToString("F1"));
             FReportImage.AddRowString("HCM 2010 LOS\t\t\t\u0006" + ((HCM_SignalBase)synSignal.mHCM2010).LOSByDelay(((HCM_SignalBase)synSignal.mHCM2010).NodeDelay()));
             if(DoAreAnyNotesApplicableToSignalHCM2010Report(synSignal)) {
-                FReportImage.AddCurRowFormat(TLineFormat.Separator);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 FReportImage.AddRowString("Notes");
                 if(((CoreNode)synSignal).nodeScenario.mHCM2010_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen) {
                     FReportImage.AddRowString("User approved pedestrian interval to be less than phase max green.");
@@ -376,7 +329,7 @@ namespace SynchroStudio.Synchro
             }
 
             FReportImage.bDoColumnPic = true;
-            FReportImage.SetReportImageNode(synSignal, (SynTimePlan)((CoreNode)synSignal).GetTimePlan(), FReportInfo.Display == eReportDisplay.Graphic);
+            FReportImage.SetReportImageNode(synSignal, (SynTimePlan)((CoreNode)synSignal).GetTimePlan(), FReportInfo.Display == eReportDisplay.rptColor);
             FReportImage.Render(FPrintContext, FReportInfo);
         }
     }

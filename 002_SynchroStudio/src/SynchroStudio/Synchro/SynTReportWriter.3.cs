@@ -24,7 +24,7 @@ namespace SynchroStudio.Synchro
                         default(HCM2010_RoundaboutLane);
                 DirectionEnum
                     ucDir =
-                        DirectionEnum.DirectionEnumMin;
+                        DirectionEnum.LN_NONE;
                 int
                     apId =
                         0;
@@ -41,7 +41,7 @@ namespace SynchroStudio.Synchro
                 HCM2010_RoundaboutLaneType
                     rblt =
                         HCM2010_RoundaboutLaneType
-                            .HCM_RB_LEFT_LANE;
+                            .RB_LEFT_LANE;
 
                 int
                     tmpColNum =
@@ -60,7 +60,7 @@ namespace SynchroStudio.Synchro
                         .nodeScenario
                         .mUnsigNodeType !=
                     ControlTypeEnum
-                        .HCM2010_Roundabout)
+                        .CIRCLE_CONTROLLER_TYPE)
                 {
                     return;
                 }
@@ -101,7 +101,7 @@ namespace SynchroStudio.Synchro
 
                 abo
                     .FPrintContext
-                    .SetTitle2(oCNode
+                    .SetTitle2(abo.oCNode
                         .GetIntNameEx(true));
                 rnd1
                     .CalculateLegs();
@@ -117,7 +117,7 @@ namespace SynchroStudio.Synchro
                 abo
                     .FReportImage
                     .AddCurRowFormat(TLineFormat
-                        .HALF_LINE);
+                        .lfNewSection);
                 abo
                     .FReportImage
                     .AddRowString("Approach");
@@ -157,7 +157,7 @@ namespace SynchroStudio.Synchro
                 abo
                     .FReportImage
                     .AddCurRowFormat(TLineFormat
-                        .HALF_LINE);
+                        .lfNewSection);
                 abo
                     .FReportImage
                     .AddRowString("Lane");
@@ -211,7 +211,7 @@ namespace SynchroStudio.Synchro
                     .FinishFirstColumn();
                 abo
                     .DoReportSetupColumns(TReportType
-                            .REPORT_TYPE_PROJ_DIR,
+                            .rptHCM2010RoundaboutDetail,
                         default(SetOf<TReportOptionsEnum>),
                         node);
                 tmpColNum =
@@ -279,7 +279,7 @@ namespace SynchroStudio.Synchro
                         //approach
                         if (ucDir ==
                             DirectionEnum
-                                .DirectionEnumMax)
+                                .LN_THRU)
                         {
                             abo
                                 .FReportImage
@@ -418,7 +418,7 @@ namespace SynchroStudio.Synchro
                         //lane
                         if (ucDir ==
                             DirectionEnum
-                                .DirectionEnumLeft)
+                                .LN_LEFT_TURN)
                         {
                             oLane =
                                 rnd1
@@ -426,7 +426,7 @@ namespace SynchroStudio.Synchro
                                     .mRoundaboutLanes[
                                         (Int32)
                                         HCM2010_RoundaboutLaneType
-                                            .HCM_RB_LEFT_LANE];
+                                            .RB_LEFT_LANE];
                             moves =
                                 "";
                             rbMoves =
@@ -438,7 +438,7 @@ namespace SynchroStudio.Synchro
                             {
                                 rblt =
                                     HCM2010_RoundaboutLaneType
-                                        .HCM_RB_LEFT_LANE;
+                                        .RB_LEFT_LANE;
                                 abo
                                     .FReportImage
                                     .AddRowString(HCM_CommonConstantsBase
@@ -532,7 +532,7 @@ namespace SynchroStudio.Synchro
                                             .OverridableToInt(rnd1
                                                 .GetRoundaboutCriticalHeadway(apId,
                                                     HCM2010_RoundaboutLaneType
-                                                        .HCM_RB_LEFT_LANE)),
+                                                        .RB_LEFT_LANE)),
                                         3);
                                 abo
                                     .FReportImage
@@ -668,7 +668,7 @@ namespace SynchroStudio.Synchro
                         }
                         else if (ucDir ==
                                  DirectionEnum
-                                     .DirectionEnumMax)
+                                     .LN_THRU)
                         {
                             oLane =
                                 rnd1
@@ -676,7 +676,7 @@ namespace SynchroStudio.Synchro
                                     .mRoundaboutLanes[
                                         (Int32)
                                         HCM2010_RoundaboutLaneType
-                                            .HCM_RB_CIRCULATING_LANE];
+                                            .RB_RIGHT_LANE];
                             moves =
                                 "";
                             rbMoves =
@@ -688,7 +688,7 @@ namespace SynchroStudio.Synchro
                             {
                                 rblt =
                                     HCM2010_RoundaboutLaneType
-                                        .HCM_RB_CIRCULATING_LANE;
+                                        .RB_RIGHT_LANE;
                                 abo
                                     .FReportImage
                                     .AddRowString(HCM_CommonConstantsBase
@@ -782,7 +782,7 @@ namespace SynchroStudio.Synchro
                                             .OverridableToInt(rnd1
                                                 .GetRoundaboutCriticalHeadway(apId,
                                                     HCM2010_RoundaboutLaneType
-                                                        .HCM_RB_CIRCULATING_LANE)),
+                                                        .RB_RIGHT_LANE)),
                                         3);
                                 abo
                                     .FReportImage
@@ -922,7 +922,7 @@ namespace SynchroStudio.Synchro
                         }
                         else if (ucDir ==
                                  DirectionEnum
-                                     .DirectionEnumRight)
+                                     .LN_RIGHT_TURN)
                         {
                             oLane =
                                 rnd1
@@ -930,7 +930,7 @@ namespace SynchroStudio.Synchro
                                     .mRoundaboutLanes[
                                         (Int32)
                                         HCM2010_RoundaboutLaneType
-                                            .HCM_RB_BYPASS_LANE];
+                                            .RB_BYPASS_LANE];
                             rbMoves =
                                 oLane
                                     .mDesignatedMoves;
@@ -941,7 +941,7 @@ namespace SynchroStudio.Synchro
                                 //Bypass Lane
                                 rblt =
                                     HCM2010_RoundaboutLaneType
-                                        .HCM_RB_BYPASS_LANE;
+                                        .RB_BYPASS_LANE;
                                 abo
                                     .FReportImage
                                     .AddRowString(HCM_CommonConstantsBase
@@ -1129,7 +1129,7 @@ namespace SynchroStudio.Synchro
                     CommonExceptions.PrepareAndRaiseException(
                         SynchroDesktopSession.ProjectModel,
                         ex.Message, "SynTReportWriter.DoCreateReportHCM2010Roundabout",
-                        TExceptionLevel.MAJOR_EXCEPTION,
+                        TExceptionLevel.elError,
                         "Main");
                 }
                 abo

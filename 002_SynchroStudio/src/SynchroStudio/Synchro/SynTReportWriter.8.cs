@@ -1,9 +1,6 @@
 using DevExpress.Xpf.Printing;
 using DevExpress.XtraPrinting;
 using SynchroStudio.Common.SupportClasses;
-using SynchroStudio.Synchro.View.HCM.V6.Volume;
-using SynchroStudio.Synchro.ViewGroup.Report;
-using SynchroStudio.Synchro.ViewModel.HCM.HCM6thStdRoundaboutVehicleReport;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12;
 using SynchroStudioCore.Models.V12.Core;
@@ -11,8 +8,6 @@ using SynchroStudioCore.Synchro.Models;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
-using SynchroStudioPresentation.View.HCM.V6.Signalized.SummaryPage;
-using SynchroStudioPresentation.View.HCM.V6.TWSC.SummaryPage;
 using System;
 using System.Collections.Generic;
 
@@ -33,7 +28,7 @@ namespace SynchroStudio.Synchro
             {
                 FReportImage.clear();
                 if (!((object)node is CoreUnsig)) { return; }
-                if (((SynchroStudioCore.Models.V12.Core.CoreNode)node).nodeScenario.mUnsigNodeType != ControlTypeEnum.ROUNDABOUT) { return; }
+                if (((SynchroStudioCore.Models.V12.Core.CoreNode)node).nodeScenario.mUnsigNodeType != ControlTypeEnum.CIRCLE_CONTROLLER_TYPE) { return; }
 
                 HCM6th_Roundabout oRB = new SynchroStudioCore.Synchro.Models.HCM.HCM6th.HCM6th_Roundabout((CoreNetwork)this.FReportWriterNet);
                 if (!((SynchroStudioCore.Synchro.Models.HCM.HCM_RoundaboutBase)oRB).SetRoundaboutNode((CoreNetwork)this.FReportWriterNet, ((SynchroStudioCore.Models.V12.Core.CoreNode)node).mNodeId)) { return; }
@@ -52,7 +47,7 @@ namespace SynchroStudio.Synchro
                 FReportImage.AddRowString("Intersection");
                 FReportImage.AddRowString("Intersection Delay, s/veh");
                 FReportImage.AddRowString("Intersection LOS");
-                FReportImage.AddCurRowFormat(TLineFormat.lfBorderBoth);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 
                 FReportImage.AddRowString("Approach");
                 FReportImage.AddRowString("Entry Lanes");
@@ -65,7 +60,7 @@ namespace SynchroStudio.Synchro
                 FReportImage.AddRowString("Ped Cap Adj");
                 FReportImage.AddRowString("Approach Delay, s/veh");
                 FReportImage.AddRowString("Approach LOS");
-                FReportImage.AddCurRowFormat(TLineFormat.lfBorderBoth);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 
                 FReportImage.AddRowString("Lane");
                 FReportImage.AddRowString("Designated Moves");
@@ -87,16 +82,16 @@ namespace SynchroStudio.Synchro
                 FReportImage.SetSectionBottom();
                 FReportImage.FinishFirstColumn();
 
-                DoReportSetupColumns(TReportType.rp_HCMRoundabout, new SetOf<TReportOptionsEnum>(), node);
+                DoReportSetupColumns(TReportType.rptHCM6thRoundaboutDetail, new SetOf<TReportOptionsEnum>(), node);
 
                 int lendata = FReportImage.mReportImageColNum;
                 HCM6th_RoundaboutLane oLane = default;
-                DirectionEnum iDir = DirectionEnum.none;
+                DirectionEnum iDir = DirectionEnum.LN_NONE;
                 int iId = 0;
                 int j = 0;
                 string str = string.Empty;
                 int i_mIsMove = 0;
-                HCM6th_RoundaboutLaneType lnType = HCM6th_RoundaboutLaneType.rbltCirculatingLane;
+                HCM6th_RoundaboutLaneType lnType = HCM6th_RoundaboutLaneType.RB_LEFT_LANE;
                 try
                 {
                     for (j = 0; j <= lendata - 1; j++)
@@ -122,7 +117,7 @@ namespace SynchroStudio.Synchro
                         }
 
                         // ** Approach ** //
-                        if (iDir == DirectionEnum.north)
+                        if (iDir == DirectionEnum.LN_THRU)
                         {
                             FReportImage.AddRowString(GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[iId - 1]);
                             FReportImage.AddRowInteger(oRB.mRoundaboutLegs[iId].mRoundaboutEntryLanes, 0);
@@ -139,14 +134,14 @@ namespace SynchroStudio.Synchro
                         else { FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); }
 
                         // ** First Lane ** //
-                        if (iDir == DirectionEnum.horizOrPlan)
+                        if (iDir == DirectionEnum.LN_LEFT_TURN)
                         {
                             oLane = oRB.mRoundaboutLegs[iId].mRoundaboutLanes[0];
                             str = string.Empty;
                             i_mIsMove = oLane.mDesignatedMoves;
                             if (i_mIsMove != SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_NONE_MOVE)
                             {
-                                lnType = HCM6th_RoundaboutLaneType.rbltCirculatingLane;
+                                lnType = HCM6th_RoundaboutLaneType.RB_LEFT_LANE;
                                 FReportImage.AddRowString(SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_LANE_TYPE_NAME[((int)(lnType))]);
                                 if ((i_mIsMove & SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_L_MOVE) != 0) { str += "L"; }
                                 if ((i_mIsMove & SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_T_MOVE) != 0) { str += "T"; }
@@ -160,8 +155,8 @@ namespace SynchroStudio.Synchro
                                 FReportImage.AddRowString(str);
                                 FReportImage.AddRowString(string.Empty);
                                 FReportImage.AddRowInteger((int)(Math.Round(Convert.ToDouble(oLane.mLaneUtilization * 1000.0F), MidpointRounding.AwayFromZero)), 3);
-                                FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(((SynchroStudioCore.Synchro.Models.HCM.HCM_RoundaboutBase)oRB).GetRoundaboutFollowUpHeadway(iId, lnType)), 3);
-                                FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(((SynchroStudioCore.Synchro.Models.HCM.HCM_RoundaboutBase)oRB).GetRoundaboutCriticalHeadway(iId, lnType)), 3);
+                                FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(oRB.GetRoundaboutFollowUpHeadway(iId, lnType)), 3);
+                                FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(oRB.GetRoundaboutCriticalHeadway(iId, lnType)), 3);
                                 FReportImage.AddRowInteger(oLane.mPasCarFlowRate, 0);
                                 FReportImage.AddRowInteger((int)(Math.Round(Convert.ToDouble(oLane.mPasCarCapacity), MidpointRounding.AwayFromZero)), 0);
                                 FReportImage.AddRowInteger((int)(Math.Round(Convert.ToDouble(oLane.mLaneHeavyVehAdjustFactor * 1000.0F), MidpointRounding.AwayFromZero)), 3);
@@ -174,14 +169,14 @@ namespace SynchroStudio.Synchro
                             }
                             else { FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); }
                         }
-                        else if (iDir == DirectionEnum.north)
+                        else if (iDir == DirectionEnum.LN_THRU)
                         {
                             oLane = oRB.mRoundaboutLegs[iId].mRoundaboutLanes[1];
                             str = string.Empty;
                             i_mIsMove = oLane.mDesignatedMoves;
                             if (i_mIsMove != SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_NONE_MOVE)
                             {
-                                lnType = HCM6th_RoundaboutLaneType.rbltEntryLane;
+                                lnType = HCM6th_RoundaboutLaneType.RB_RIGHT_LANE;
                                 FReportImage.AddRowString(SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_LANE_TYPE_NAME[((int)(lnType))]);
                                 if ((i_mIsMove & SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_L_MOVE) != 0) { str += "L"; }
                                 if ((i_mIsMove & SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_T_MOVE) != 0) { str += "T"; }
@@ -195,8 +190,8 @@ namespace SynchroStudio.Synchro
                                 FReportImage.AddRowString(str);
                                 FReportImage.AddRowString(string.Empty);
                                 FReportImage.AddRowInteger((int)(Math.Round(Convert.ToDouble(oLane.mLaneUtilization * 1000.0F), MidpointRounding.AwayFromZero)), 3);
-                                FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(((SynchroStudioCore.Synchro.Models.HCM.HCM_RoundaboutBase)oRB).GetRoundaboutFollowUpHeadway(iId, lnType)), 3);
-                                FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(((SynchroStudioCore.Synchro.Models.HCM.HCM_RoundaboutBase)oRB).GetRoundaboutCriticalHeadway(iId, lnType)), 3);
+                                FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(oRB.GetRoundaboutFollowUpHeadway(iId, lnType)), 3);
+                                FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(oRB.GetRoundaboutCriticalHeadway(iId, lnType)), 3);
                                 FReportImage.AddRowInteger(oLane.mPasCarFlowRate, 0);
                                 FReportImage.AddRowInteger((int)(Math.Round(Convert.ToDouble(oLane.mPasCarCapacity), MidpointRounding.AwayFromZero)), 0);
                                 FReportImage.AddRowInteger((int)(Math.Round(Convert.ToDouble(oLane.mLaneHeavyVehAdjustFactor * 1000.0F), MidpointRounding.AwayFromZero)), 3);
@@ -209,13 +204,13 @@ namespace SynchroStudio.Synchro
                             }
                             else { FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); FReportImage.AddRowString(string.Empty); }
                         }
-                        else if (iDir == DirectionEnum.south)
+                        else if (iDir == DirectionEnum.LN_RIGHT_TURN)
                         {
                             oLane = oRB.mRoundaboutLegs[iId].mRoundaboutLanes[2];
                             i_mIsMove = oLane.mDesignatedMoves;
                             if (i_mIsMove == SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
                             {
-                                lnType = HCM6th_RoundaboutLaneType.rbltBypassLane;
+                                lnType = HCM6th_RoundaboutLaneType.RB_BYPASS_LANE;
                                 FReportImage.AddRowString(SynchroStudioCore.Synchro.Models.HCM.HCM_CommonConstantsBase.HCM_RB_LANE_TYPE_NAME[((int)(lnType))]);
                                 FReportImage.AddRowString("R");
                                 FReportImage.AddRowString(string.Empty);
@@ -244,12 +239,12 @@ namespace SynchroStudio.Synchro
                 {
                     CommonExceptions.PrepareAndRaiseException(Common.SupportClasses.SynchroDesktopSession.ProjectModel,
                         Convert.ToString(err.Message), "SynTReportWriter.DoCreateReportHCM6thRoundabout",
-                        SynchroStudioCore.Common.SupportClasses.TExceptionLevel.ERR_SEVERE, "Main");
+                        SynchroStudioCore.Common.SupportClasses.TExceptionLevel.elError, "Main");
                 }
                 FReportImage.Render(FPrintContext, FReportInfo);
                 oRB = null;
             };
-            createRoundaboutReport(oCNode);
+            createRoundaboutReport(oCNode as CoreIntersection);
         }
     }
 }

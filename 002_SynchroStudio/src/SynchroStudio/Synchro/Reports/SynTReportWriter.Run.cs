@@ -5,6 +5,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models.ReportInput;
 
 namespace SynchroStudio.Synchro;
 
@@ -211,6 +212,25 @@ public partial class SynTReportWriter
                 break;
             case TReportType.rptHCM7thRoundaboutDetail:
                 new bt(this).ads(node);
+                break;
+            // h-rep2: HCM summary/detail/roundabout reports
+            case TReportType.rptHCMSig:
+                new bt(this).WriteHcmLanesReport(node);
+                break;
+            case TReportType.rptHCM2010SignalizedSummary:
+                DoHCM2010GetIntersectionApproachReport(node);
+                break;
+            case TReportType.rptHCM2010RoundaboutDetail:
+                new bt(this).ace(node);
+                break;
+            case TReportType.rptHCM6thSignalizedSummary:
+                new bt(this).WriteHCM6thSignalSummary(node);
+                break;
+            case TReportType.rptHCM6thSignalizedDetail:
+                GenerateReport_HCM6thSignalizedIntersectionCapacityAnalysis(node);
+                break;
+            case TReportType.rptHCM6thRoundaboutDetail:
+                DoCreateReportHCM6thRoundabout(new CreateReport_Parameters(new CreateReport_InputObjectProvider_HCM6thRoundabout(node)));
                 break;
         }
     }

@@ -34,7 +34,7 @@ public partial class SynTReportWriter
 			{
 				return;
 			}
-			abo.FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+			abo.FPrintContext.SetTitle2(abo.oCNode.GetIntNameEx(true));
 			var signal = (SynSignal)intersection;
 			signal.CalcHCMDelay();
 			signal.HCMfindCritVCs();
@@ -48,11 +48,11 @@ public partial class SynTReportWriter
 			abo.FReportImage.AddRowString("Traffic Volume (vph)");
 			abo.FReportImage.AddRowString("Future Volume (vph)");
 			abo.FReportImage.AddRowString("Ideal Flow (vphpl)");
-			if (relevantRows.Contains(TRowSkipOptionsEnum.HowLaneWidth))
+			if (relevantRows.Contains(TRowSkipOptionsEnum.roWidth))
 			{
 				abo.FReportImage.AddRowString("Lane Width ");
 			}
-			if (relevantRows.Contains(TRowSkipOptionsEnum.HowGradePct))
+			if (relevantRows.Contains(TRowSkipOptionsEnum.roGrade))
 			{
 				abo.FReportImage.AddRowString("Grade (%)");
 			}
@@ -60,8 +60,8 @@ public partial class SynTReportWriter
 			abo.FReportImage.AddRowString("Lane Util. Factor");
 			SetOf<TRowSkipOptionsEnum> skipSet;
 			skipSet = default(SetOf<TRowSkipOptionsEnum>);
-			skipSet.Add(TRowSkipOptionsEnum.HowBikeConf);
-			skipSet.Add(TRowSkipOptionsEnum.HowPedConf);
+			skipSet.Add(TRowSkipOptionsEnum.roBicycle);
+			skipSet.Add(TRowSkipOptionsEnum.roPed);
 			SetOf<TRowSkipOptionsEnum> pedBikeRows = skipSet * relevantRows;
 			skipSet = default(SetOf<TRowSkipOptionsEnum>);
 			if (pedBikeRows != skipSet)
@@ -74,36 +74,36 @@ public partial class SynTReportWriter
 			abo.FReportImage.AddRowString("Satd. Flow (prot)");
 			abo.FReportImage.AddRowString("Flt Permitted");
 			abo.FReportImage.AddRowString("Satd. Flow (perm)");
-			abo.FReportImage.AddCurRowFormat(TLineFormat.lfStar);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.AddRowString("Peak-hour factor, PHF");
-			if (relevantRows.Contains(TRowSkipOptionsEnum.HowGFactorP))
+			if (relevantRows.Contains(TRowSkipOptionsEnum.roGrowth))
 			{
 				abo.FReportImage.AddRowString("Growth Factor (vph)");
 			}
 			abo.FReportImage.AddRowString("Adj. Flow (vph)");
 			abo.FReportImage.AddRowString("RTOR Reduction (vph)");
 			abo.FReportImage.AddRowString("Lane Group Flow (vph)");
-			if (relevantRows.Contains(TRowSkipOptionsEnum.HowPedConf))
+			if (relevantRows.Contains(TRowSkipOptionsEnum.roPed))
 			{
 				abo.FReportImage.AddRowString("Confl. Peds. (#/hr)");
 			}
-			if (relevantRows.Contains(TRowSkipOptionsEnum.HowBikeConf))
+			if (relevantRows.Contains(TRowSkipOptionsEnum.roBicycle))
 			{
 				abo.FReportImage.AddRowString("Confl. Bikes (#/hr)");
 			}
-			if (relevantRows.Contains(TRowSkipOptionsEnum.HowHeavy))
+			if (relevantRows.Contains(TRowSkipOptionsEnum.roTruck))
 			{
 				abo.FReportImage.AddRowString("Heavy Vehicles (%)");
 			}
-			if (relevantRows.Contains(TRowSkipOptionsEnum.HowBusStop))
+			if (relevantRows.Contains(TRowSkipOptionsEnum.roBus))
 			{
 				abo.FReportImage.AddRowString("Bus Blockages (#/hr)");
 			}
-			if (relevantRows.Contains(TRowSkipOptionsEnum.HowParking))
+			if (relevantRows.Contains(TRowSkipOptionsEnum.roParking))
 			{
 				abo.FReportImage.AddRowString("Parking  (#/hr)");
 			}
-			abo.FReportImage.AddCurRowFormat(TLineFormat.lfStar);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.AddRowString("Turn Type");
 			abo.FReportImage.AddRowString("Protected Phases");
 			abo.FReportImage.AddRowString("Permitted Phases");
@@ -111,11 +111,11 @@ public partial class SynTReportWriter
 			abo.FReportImage.AddRowString("Effective Green, g (s)");
 			abo.FReportImage.AddRowString("Actuated g/C Ratio");
 			abo.FReportImage.AddRowString("Clearance Time (s)");
-			if (relevantRows.Contains(TRowSkipOptionsEnum.HowVehExt))
+			if (relevantRows.Contains(TRowSkipOptionsEnum.roActuated))
 			{
 				abo.FReportImage.AddRowString("Vehicle Extension (s)");
 			}
-			abo.FReportImage.AddCurRowFormat(TLineFormat.lfStar);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
 			abo.FReportImage.AddRowString("Lane Grp Cap (vph)");
 			abo.FReportImage.AddRowString("v/s Ratio Prot");
 			abo.FReportImage.AddRowString("v/s Ratio Perm");
@@ -130,8 +130,8 @@ public partial class SynTReportWriter
 			abo.FReportImage.SetSectionBottom();
 			abo.FReportImage.FinishFirstColumn();
 			SetOf<TReportOptionsEnum> reportOptions = default(SetOf<TReportOptionsEnum>);
-			reportOptions.Add(TReportOptionsEnum.HCMRightTurnChannelized);
-			abo.DoReportSetupColumns(TReportType.HCM2010_Lanes, reportOptions, signal);
+			reportOptions.Add(TReportOptionsEnum.irVolumeInputs);
+			abo.DoReportSetupColumns(TReportType.rptHCMSig, reportOptions, signal);
 			abo.FFootNotes = default(SetOf<TFootNotesEnum>);
 			SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.IsAnyReportValueOverridden = false;
 			SetOf<TFootNotesEnum> footNote;
@@ -168,11 +168,11 @@ public partial class SynTReportWriter
 					abo.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupVolume, 0);
 					abo.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(laneGroup), 0);
 					abo.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mIdealSatFlow, 0);
-					if (relevantRows.Contains(TRowSkipOptionsEnum.HowLaneWidth))
+					if (relevantRows.Contains(TRowSkipOptionsEnum.roWidth))
 					{
 						abo.FReportImage.AddRowString(abo.FReportWriterNet.FormatDist((int)laneGroup.mLaneWidth));
 					}
-					if (relevantRows.Contains(TRowSkipOptionsEnum.HowGradePct))
+					if (relevantRows.Contains(TRowSkipOptionsEnum.roGrade))
 					{
 						if (approach.FindPrimeDirection() == direction)
 						{
@@ -186,8 +186,8 @@ public partial class SynTReportWriter
 					if (laneGroup.laneGroupScenario.mLGTotalVolume == 0)
 					{
 						skipSet = default(SetOf<TRowSkipOptionsEnum>);
-						skipSet.Add(TRowSkipOptionsEnum.HowBikeConf);
-						skipSet.Add(TRowSkipOptionsEnum.HowPedConf);
+						skipSet.Add(TRowSkipOptionsEnum.roBicycle);
+						skipSet.Add(TRowSkipOptionsEnum.roPed);
 						SetOf<TRowSkipOptionsEnum> emptyPedBikeRows = skipSet * relevantRows;
 						skipSet = default(SetOf<TRowSkipOptionsEnum>);
 						if (emptyPedBikeRows != skipSet)
@@ -204,8 +204,8 @@ public partial class SynTReportWriter
 						abo.FReportImage.AddRowInteger(laneGroup.GetLostTime10(), 1);
 						abo.FReportImage.AddRowString(GrapHelpUnitUnit.OverridableToString(SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel, laneGroup.mLaneUtilFactorOv, 2));
 						skipSet = default(SetOf<TRowSkipOptionsEnum>);
-						skipSet.Add(TRowSkipOptionsEnum.HowBikeConf);
-						skipSet.Add(TRowSkipOptionsEnum.HowPedConf);
+						skipSet.Add(TRowSkipOptionsEnum.roBicycle);
+						skipSet.Add(TRowSkipOptionsEnum.roPed);
 						SetOf<TRowSkipOptionsEnum> usedPedBikeRows = skipSet * relevantRows;
 						skipSet = default(SetOf<TRowSkipOptionsEnum>);
 						if (usedPedBikeRows != skipSet)
@@ -220,16 +220,16 @@ public partial class SynTReportWriter
 						abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(laneGroup.HCM_SatFlow[1]), MidpointRounding.AwayFromZero), 0);
 					}
 					abo.FReportImage.AddRowInteger(laneGroup.GetPeakHourFactor(), 2);
-					if (relevantRows.Contains(TRowSkipOptionsEnum.HowGFactorP))
+					if (relevantRows.Contains(TRowSkipOptionsEnum.roGrowth))
 					{
 						abo.FReportImage.AddRowString(GrapHelpUnitUnit.dStr((int)laneGroup.laneGroupScenario.growthFactor) + "%");
 					}
 					abo.FReportImage.AddRowString(GrapHelpUnitUnit.dStr((int)laneGroup.laneGroupScenario.mPHFAdjustedVol));
 					abo.FReportImage.AddRowFloat(laneGroup.mHCM_RTORReduct, 0);
 					abo.FReportImage.AddRowFloat(laneGroup.HCM_Volume, 0);
-					if (relevantRows.Contains(TRowSkipOptionsEnum.HowPedConf))
+					if (relevantRows.Contains(TRowSkipOptionsEnum.roPed))
 					{
-						if (direction != SynchroStudioCore.Common.SupportClasses.DirectionEnum.RIGHT && laneGroup.laneGroupScenario.mLaneGroupConflictPeds > 0)
+						if (direction != SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU && laneGroup.laneGroupScenario.mLaneGroupConflictPeds > 0)
 						{
 							abo.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
 						}
@@ -238,7 +238,7 @@ public partial class SynTReportWriter
 							abo.FReportImage.AddRowString(string.Empty);
 						}
 					}
-					if (relevantRows.Contains(TRowSkipOptionsEnum.HowBikeConf))
+					if (relevantRows.Contains(TRowSkipOptionsEnum.roBicycle))
 					{
 						if (laneGroup.laneGroupScenario.mLGConflictingBicycles > 0)
 						{
@@ -249,15 +249,15 @@ public partial class SynTReportWriter
 							abo.FReportImage.AddRowString(string.Empty);
 						}
 					}
-					if (relevantRows.Contains(TRowSkipOptionsEnum.HowHeavy))
+					if (relevantRows.Contains(TRowSkipOptionsEnum.roTruck))
 					{
 						abo.FReportImage.AddRowString(GrapHelpUnitUnit.dStr(laneGroup.laneGroupScenario.mHeavyVehicles) + "%");
 					}
-					if (relevantRows.Contains(TRowSkipOptionsEnum.HowBusStop))
+					if (relevantRows.Contains(TRowSkipOptionsEnum.roBus))
 					{
 						abo.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mBusStops, 0);
 					}
-					if (relevantRows.Contains(TRowSkipOptionsEnum.HowParking))
+					if (relevantRows.Contains(TRowSkipOptionsEnum.roParking))
 					{
 						if (laneGroup.laneGroupScenario.mIsParking)
 						{
@@ -277,19 +277,19 @@ public partial class SynTReportWriter
 						}
 						abo.FReportImage.AddRowString(text);
 						text = GrapHelpUnitUnit.EncodePhaseStr(ArrayExtensions.GetRow<int>(laneGroup.laneGroupScenario.mControlPhaseIds, 0), " ");
-						if (signal.PhaseBlockConflicts(ArrayExtensions.GetRow<int>(laneGroup.laneGroupScenario.mControlPhaseIds, 0), SIM_ProtPermPhaseType.spt_Protected, approachId, direction))
+						if (signal.PhaseBlockConflicts(ArrayExtensions.GetRow<int>(laneGroup.laneGroupScenario.mControlPhaseIds, 0), SIM_ProtPermPhaseType.SIM_PROTECTED, approachId, direction))
 						{
 							footNote = default(SetOf<TFootNotesEnum>);
-							footNote.Add(TFootNotesEnum.PhaseConflict);
+							footNote.Add(TFootNotesEnum.fnConflict);
 							abo.FFootNotes = abo.FFootNotes + footNote;
 							text += "!";
 						}
 						abo.FReportImage.AddRowString(text);
 						text = GrapHelpUnitUnit.EncodePhaseStr(ArrayExtensions.GetRow<int>(laneGroup.laneGroupScenario.mControlPhaseIds, 1), " ");
-						if (signal.PhaseBlockConflicts(ArrayExtensions.GetRow<int>(laneGroup.laneGroupScenario.mControlPhaseIds, 1), SIM_ProtPermPhaseType.spt_Permitted, approachId, direction))
+						if (signal.PhaseBlockConflicts(ArrayExtensions.GetRow<int>(laneGroup.laneGroupScenario.mControlPhaseIds, 1), SIM_ProtPermPhaseType.SIM_PERMITTED, approachId, direction))
 						{
 							footNote = default(SetOf<TFootNotesEnum>);
-							footNote.Add(TFootNotesEnum.PhaseConflict);
+							footNote.Add(TFootNotesEnum.fnConflict);
 							abo.FFootNotes = abo.FFootNotes + footNote;
 							text += "!";
 						}
@@ -312,7 +312,7 @@ public partial class SynTReportWriter
 						{
 							abo.FReportImage.SkipRows(1);
 						}
-						if (relevantRows.Contains(TRowSkipOptionsEnum.HowVehExt))
+						if (relevantRows.Contains(TRowSkipOptionsEnum.roActuated))
 						{
 							if (phaseNumber > 0)
 							{
@@ -325,7 +325,7 @@ public partial class SynTReportWriter
 						}
 						abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(laneGroup.HCM_Cap), MidpointRounding.AwayFromZero), 0);
 					}
-					else if (relevantRows.Contains(TRowSkipOptionsEnum.HowVehExt))
+					else if (relevantRows.Contains(TRowSkipOptionsEnum.roActuated))
 					{
 						abo.FReportImage.SkipRows(6);
 					}
@@ -367,13 +367,13 @@ public partial class SynTReportWriter
 							if (isDefactoLeft)
 							{
 								footNote = default(SetOf<TFootNotesEnum>);
-								footNote.Add(TFootNotesEnum.LeftLane);
+								footNote.Add(TFootNotesEnum.fnDefactoLeft);
 								abo.FFootNotes = abo.FFootNotes + footNote;
 							}
 							if (isDefactoRight)
 							{
 								footNote = default(SetOf<TFootNotesEnum>);
-								footNote.Add(TFootNotesEnum.RightLane);
+								footNote.Add(TFootNotesEnum.fnDefactoRight);
 								abo.FFootNotes = abo.FFootNotes + footNote;
 							}
 							text = GrapHelpUnitUnit.formatDecL(defactoValue, 2);
@@ -445,7 +445,7 @@ public partial class SynTReportWriter
 			{
 				text = "Error";
 			}
-			abo.FReportImage.AddCurRowFormat(TLineFormat.lfStarStar);
+			abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 			abo.FReportImage.AddRowString("Intersection Summary");
 			abo.FReportImage.AddRowString(
 				"HCM 2000 Control Delay (s/veh)\t\t\t\u0006" + text +
@@ -465,19 +465,19 @@ public partial class SynTReportWriter
 				"Analysis Period (min)\t\t\t\u0006" + GrapHelpUnitUnit.dStr(abo.FReportWriterNet.networkScenario.mAnalysisPeriodMins));
 			abo.DoAddNotes(signal);
 			abo.FReportImage.SetCurAfterLastRow();
-			if (abo.FFootNotes.Contains(TFootNotesEnum.WhiteBkGnd))
+			if (abo.FFootNotes.Contains(TFootNotesEnum.fnOverride))
 			{
 				abo.FReportImage.AddRowString("*    User Entered Value");
 			}
-			if (abo.FFootNotes.Contains(TFootNotesEnum.LeftLane))
+			if (abo.FFootNotes.Contains(TFootNotesEnum.fnDefactoLeft))
 			{
 				abo.FReportImage.AddRowString("dl    Defacto Left Lane.  Recode with 1 though lane as a left lane.");
 			}
-			if (abo.FFootNotes.Contains(TFootNotesEnum.RightLane))
+			if (abo.FFootNotes.Contains(TFootNotesEnum.fnDefactoRight))
 			{
 				abo.FReportImage.AddRowString("dr    Defacto Right Lane.  Recode with 1 though lane as a right lane.");
 			}
-			if (abo.FFootNotes.Contains(TFootNotesEnum.PhaseConflict))
+			if (abo.FFootNotes.Contains(TFootNotesEnum.fnConflict))
 			{
 				abo.FReportImage.AddRowString("!    Phase conflict between lane groups.");
 			}
@@ -485,7 +485,7 @@ public partial class SynTReportWriter
 			abo.FPrintContext.StdTabs(false);
 			abo.FReportImage.bDoColumnPic = true;
 			abo.FReportImage.SetReportImageNode(signal, (SynTimePlan)signal.GetTimePlan(),
-				abo.FReportInfo.Display == eReportDisplay.Screen);
+				abo.FReportInfo.Display == eReportDisplay.rptColor);
 			abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
 		}
 	}
