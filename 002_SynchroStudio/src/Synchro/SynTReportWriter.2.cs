@@ -55,13 +55,13 @@ namespace SynchroStudio.Synchro
             FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
             switch (actReport)
             {
-                case TActReport.arGreen:
+                case TActReport.arSplit:
                     title = "Actuated Signal, Actual Green Times";
                     break;
-                case TActReport.arGreenStarts:
+                case TActReport.arStart:
                     title = "Actuated Signal, Actual Green Times and Starts";
                     break;
-                case TActReport.arDetails:
+                case TActReport.arDetail:
                     title = "Actuated Signal, Phase Details";
                     break;
             }
@@ -71,9 +71,9 @@ namespace SynchroStudio.Synchro
 
             switch (actReport)
             {
-                case TActReport.arGreen:
-                case TActReport.arGreenStarts:
-                    if (actReport == TActReport.arGreen)
+                case TActReport.arSplit:
+                case TActReport.arStart:
+                    if (actReport == TActReport.arSplit)
                     {
                         FPrintContext.SetTabs(5, new[] { 6, 10, 14, 15, 24 });
                         sclLeft = 240;
@@ -90,7 +90,7 @@ namespace SynchroStudio.Synchro
                         lineWidth = 28;
                     }
                     sclTime = timePlan.timePlanScenario.mTimePlanCycle;
-                    for (var pct = SIM_ActuatedPercentile.ap10; pct <= SIM_ActuatedPercentile.ap90; pct++)
+                    for (var pct = SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE; pct <= SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE; pct++)
                     {
                         if (timePlan.TimePlanControlTypeIsActuated() && timePlan.actCycles[(int)pct] / 10 > sclTime)
                         {
@@ -98,7 +98,7 @@ namespace SynchroStudio.Synchro
                         }
                     }
                     break;
-                case TActReport.arDetails:
+                case TActReport.arDetail:
                     FPrintContext.SetTabs(7, new[] { 6, 10, 16, 22, 28, 29, 38 });
                     sclLeft = 380;
                     sclWidth = 320;
@@ -109,7 +109,7 @@ namespace SynchroStudio.Synchro
                         {
                             continue;
                         }
-                        for (var pct = SIM_ActuatedPercentile.ap10; pct <= SIM_ActuatedPercentile.ap90; pct++)
+                        for (var pct = SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE; pct <= SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE; pct++)
                         {
                             if (timePlan.GetPhaseObject(ph).GetActSplit(pct) > sclTime)
                             {
@@ -131,17 +131,17 @@ namespace SynchroStudio.Synchro
 
             if (header != null)
             {
-                FPrintContext.SetCharFormat(FReportInfo.FontNames[0], -20 * FReportInfo.FontSizes[0], FReportInfo.FontStyles[0], FontWeights.Bold, FReportInfo.FontStretches[0]);
+                FPrintContext.SetCharFormat(FReportInfo.FontNames[0], -20 * FReportInfo.FontSizes[0], FReportInfo.FontStyle[0], FontWeights.Bold, FReportInfo.FontStretches[0]);
                 FPrintContext.mPageCurY += FPrintContext.mPrintContextTextHeight / 2;
                 FPrintContext.DrawScale(sclLeft, sclWidth, sclTime);
-                FPrintContext.PrintLine(header, eRptAlign.eraGraph, 0);
+                FPrintContext.PrintLine(header, eRptAlign.tabbed, 0);
                 FPrintContext.DrawLine(FPrintContext.mPageCurY, 0, lineWidth * (int)FPrintContext.mOutputPixelsPerLogInch.X / 10, 1, 10);
             }
 
-            FPrintContext.SetCharFormat(FReportInfo.FontNames[0], -20 * FReportInfo.FontSizes[0], FReportInfo.FontStyles[0], FReportInfo.FontWeights[0], FReportInfo.FontStretches[0]);
+            FPrintContext.SetCharFormat(FReportInfo.FontNames[0], -20 * FReportInfo.FontSizes[0], FReportInfo.FontStyle[0], FReportInfo.FontWeights[0], FReportInfo.FontStretches[0]);
 
-            var isGreenReport = actReport == TActReport.arGreen || actReport == TActReport.arGreenStarts;
-            var showStarts = actReport == TActReport.arGreenStarts;
+            var isGreenReport = actReport == TActReport.arSplit || actReport == TActReport.arStart;
+            var showStarts = actReport == TActReport.arStart;
 
             for (var ph = 1; ph <= 32; ph++)
             {
@@ -176,21 +176,21 @@ namespace SynchroStudio.Synchro
                         line = string.Concat(line, "\u0006", GrapHelpUnitUnit.formatDecL(start, 1));
                     }
                     line += "\tMax";
-                    FPrintContext.PrintLine(line, eRptAlign.eraGraph, 0);
+                    FPrintContext.PrintLine(line, eRptAlign.tabbed, 0);
                     outputGrBand(start, green, yel, allRed, Colors.Green, 0, showStarts);
                 }
 
-                for (var pct = SIM_ActuatedPercentile.ap90; pct >= SIM_ActuatedPercentile.ap10; pct--)
+                for (var pct = SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE; pct >= SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE; pct--)
                 {
                     line = string.Empty;
-                    if (pct == SIM_ActuatedPercentile.ap30)
+                    if (pct == SIM_ActuatedPercentile.SIM_30_TH_PERCENTILE)
                     {
                         picHeadings(intNode, ph);
                         nodeNumber = 0;
                         line = timePlan.PhaseStr(ph, ref nodeNumber);
                         line = string.Concat(GrapHelpUnitUnit.dStr(ph), " ", line);
                     }
-                    if (pct == SIM_ActuatedPercentile.ap10 && timePlan.FNodeCount > 1 && nodeNumber > 0)
+                    if (pct == SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE && timePlan.FNodeCount > 1 && nodeNumber > 0)
                     {
                         line = string.Concat("Node ", GrapHelpUnitUnit.dStr(nodeNumber));
                     }
@@ -220,10 +220,10 @@ namespace SynchroStudio.Synchro
                             line = string.Concat(line, "\u0006", GrapHelpUnitUnit.formatDecL(start, 1));
                         }
                         line = string.Concat(line, "\t", TTermCodes[(int)info.tcTermCode]);
-                        FPrintContext.PrintLine(line, eRptAlign.eraGraph, 0);
+                        FPrintContext.PrintLine(line, eRptAlign.tabbed, 0);
                         outputGrBand(start, green, yel, allRed, Colors.Green, 0, showStarts);
                     }
-                    else if (actReport == TActReport.arDetails)
+                    else if (actReport == TActReport.arDetail)
                     {
                         var queue = info.mQueueClear10;
                         if (queue >= 800)
@@ -263,7 +263,7 @@ namespace SynchroStudio.Synchro
                             gap = sclTime - queue;
                         }
 
-                        FPrintContext.PrintLine(line, eRptAlign.eraGraph, 0);
+                        FPrintContext.PrintLine(line, eRptAlign.tabbed, 0);
                         outputGrBand(0, queue, 0, 0, Colors.Maroon, 1, false);
                         outputGrBand(queue, gap, 0, 0, Colors.Aqua, 1, false);
                         outputGrBand(0, green, yel, allRed, Colors.Green, 2, false);
@@ -276,16 +276,16 @@ namespace SynchroStudio.Synchro
             {
                 switch (actReport)
                 {
-                    case TActReport.arGreen:
-                        FPrintContext.PrintLine("\t%ile\t\u0006Cycle\tRed-Rest", eRptAlign.eraGraph, 0);
+                    case TActReport.arSplit:
+                        FPrintContext.PrintLine("\t%ile\t\u0006Cycle\tRed-Rest", eRptAlign.tabbed, 0);
                         break;
-                    case TActReport.arGreenStarts:
-                    case TActReport.arDetails:
-                        FPrintContext.PrintLine("\t%ile\t\u0006Cycle\u0006Red-Rest", eRptAlign.eraGraph, 0);
+                    case TActReport.arStart:
+                    case TActReport.arDetail:
+                        FPrintContext.PrintLine("\t%ile\t\u0006Cycle\u0006Red-Rest", eRptAlign.tabbed, 0);
                         break;
                 }
 
-                for (var pct = SIM_ActuatedPercentile.ap90; pct >= SIM_ActuatedPercentile.ap10; pct--)
+                for (var pct = SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE; pct >= SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE; pct--)
                 {
                     line = string.Concat(string.Empty, "\t", GrapHelpUnitUnit.dStr(GrapHelpUnitUnit.SIM_PERCENTILE_ADJUSTMENT[(int)pct]));
                     var cycle = timePlan.actCycles[(int)pct];
@@ -293,11 +293,11 @@ namespace SynchroStudio.Synchro
                     line = string.Concat(line, "\t\u0006", GrapHelpUnitUnit.formatDecL(cycle, 1));
                     switch (actReport)
                     {
-                        case TActReport.arGreen:
+                        case TActReport.arSplit:
                             line = string.Concat(line, "\t", GrapHelpUnitUnit.formatDecL(dwell, 1));
                             break;
-                        case TActReport.arGreenStarts:
-                        case TActReport.arDetails:
+                        case TActReport.arStart:
+                        case TActReport.arDetail:
                             line = string.Concat(line, "\u0006", GrapHelpUnitUnit.formatDecL(dwell, 1));
                             break;
                     }
@@ -309,7 +309,7 @@ namespace SynchroStudio.Synchro
                     {
                         dwell = sclTime;
                     }
-                    FPrintContext.PrintLine(line, eRptAlign.eraGraph, 0);
+                    FPrintContext.PrintLine(line, eRptAlign.tabbed, 0);
                     outputGrBand(0, cycle - dwell, 0, 0, SynchroColorExtensions.ToWindowsMediaColor(TEMP_BLUE_COLOR), 0, false);
                     if (dwell > 0)
                     {
@@ -320,13 +320,13 @@ namespace SynchroStudio.Synchro
                 return;
             }
 
-            FPrintContext.PrintLine(string.Concat("Cycle Length: ", GrapHelpUnitUnit.formatDec10(timePlan.timePlanScenario.mTimePlanCycle)), eRptAlign.eraNormal, 0);
+            FPrintContext.PrintLine(string.Concat("Cycle Length: ", GrapHelpUnitUnit.formatDec10(timePlan.timePlanScenario.mTimePlanCycle)), eRptAlign.left, 0);
         }
 
         // Draws the phase diagram icon beside a phase heading
         private void DoRunReport_DrawPicHeading(CoreNode node, int ph)
         {
-            if (FReportInfo.Display != eReportDisplay.erdPrint && FReportInfo.Display != eReportDisplay.erdPreview)
+            if (FReportInfo.Display != eReportDisplay.rptColor && FReportInfo.Display != eReportDisplay.rptBW)
             {
                 return;
             }
@@ -372,12 +372,12 @@ namespace SynchroStudio.Synchro
 
                 FReportImage.NoColumnHeader();
                 FReportImage.StartFirstColumn();
-                FReportImage.AddCurRowFormat(TLineFormat.f7c);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection1);
                 FReportImage.AddRowString("\t\tArterial\u0006\u0006Flow\u0006Running\u0006Signal\u0006Travel\u0006Dist\u0006Arterial\u0006Arterial");
 
 
 
-                FReportImage.AddCurRowFormat(TLineFormat.f8_nocenter);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection2);
 
                 if (FReportWriterNet.mIsMetric)
                 {
@@ -408,7 +408,7 @@ namespace SynchroStudio.Synchro
                         tmpArterialDirection = currNode.GetArterialDirectionWithVolume(dir, arterial_name);
 
                         //if the arterial has volume .. 
-                        if (tmpArterialDirection != DirectionEnum.dirNone)
+                        if (tmpArterialDirection != DirectionEnum.LN_NONE)
                         {
                             newRep.SetData(FReportWriterNet.mIsMetric, currNode,
                                             dir, tmpArterialDirection, cls);
@@ -420,7 +420,7 @@ namespace SynchroStudio.Synchro
                     Line_ap = Line_ap + 1;
                 }
                 FReportImage.EndColumn();
-                FReportImage.AddCurRowFormat(TLineFormat.f2_center);
+                FReportImage.AddCurRowFormat(TLineFormat.lfLine);
                 FLOSInfo.outputLine(FReportImage);
                 FReportImage.Render(FPrintContext, FReportInfo);
 

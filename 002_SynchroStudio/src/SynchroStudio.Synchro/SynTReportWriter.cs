@@ -3,50 +3,25 @@ using SynchroStudioCore;
 using SynchroStudioCore.Synchro;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
-using SynchroStudioCore.Common.Extensions;
 using System.Windows;
 using System.Runtime.CompilerServices;
-using SynchroStudioCore.Synchro.Coordination;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Services.License;
-using SynchroStudioCore.Services.DB;
-using SynchroStudioCore.Models.V12.Core.Enums;
-using Synchro.RemoteService.Interface;
 using SynchroStudioCore.Common;
-using SynchroStudioCore.Common.Misc;
-using SynchroStudioCore.Extensions;
-using SynchroStudioCore.Common.SupportClasses.PSMS;
-using SynchroStudioCore.Common.Misc.NotesModel;
 using SynchroStudioCore.Synchro.Models;
-using static SynchroStudioCore.Synchro.Models.SynLaneGroupRow;
-using static SynchroStudioCore.V12Misc.RashidiSortOrder.TTabDecelerationState;
-using SynchroStudioCore.Services;
-using Synchro.RemoteService.Interface.API;
 using System.Collections.Concurrent;
-using static SynchroStudioCore.Synchro.CoreRoundabout;
-using SynchroStudioCore.Synchro.CoreDataBase;
 using Microsoft.Extensions.DependencyInjection;
-using SynchroStudioCore.Update;
 using SynchroStudioCore.Models;
-using SynchroStudioCore.Services.LoadModel;
-using static SynchroStudioCore.Synchro.SynTimeIntervals;
 using System.Windows.Controls.Primitives;
-using System.Deployment.Application;
-using SynchroStudioCore.ATMS;
-using SynchroStudio.Printing;
 using DevExpress.XtraReports.UI;
 using DevExpress.Office.Utils;
 using Synchro.TripGenerationData;
 using DevExpress.Pdf;
 using SharpDX.DXGI;
-using SynchroStudioPresentation.Controls.General;
 using DevExpress.Mvvm.Native;
 using DevExpress.XtraPrinting.Native;
 using System.Windows.Interop;
 using System.Drawing;
 using System.Drawing.Imaging;
-using Synchro.ATMS.ComWrapper;
-using SynchroStudioCore.Synchro.Coordination.SignalReferences;
 using DevExpress.XtraRichEdit.API.Native;
 using System.Diagnostics.Eventing.Reader;
 using SharpDX.Direct2D1;
@@ -55,7 +30,6 @@ using DevExpress.Map.Dashboard;
 using DevExpress.Xpf.Utils;
 using DevExpress.XtraCharts.Native;
 using DevExpress.XtraReports;
-using SharpDX.Direct3D11;
 using DevExpress.Xpf.Printing;
 using DevExpress.Xpf.Printing.Native;
 using DevExpress.XtraPrintingLinks;
@@ -64,10 +38,7 @@ using DevExpress.XtraPrinting;
 using Point = System.Windows.Point;
 using DevExpress.Xpf.DocumentViewer;
 using DevExpress.Xpf.DocumentViewer.Native;
-using System.Messaging;
-using SynchroStudioCore.Synchro.Plotter;
 using DevExpress.Utils.Extensions;
-using SynchroStudioCore.Synchro.Plotter.MetaData;
 using DevExpress.DataAccess.Native;
 using DevExpress.Mvvm.Native.Implementation;
 using DevExpress.Xpf.Dialogs;
@@ -81,7 +52,7 @@ namespace SynchroStudio.Synchro
         {
             if (!(oCNode is CoreSignal)) return;
             FReportImage.clear();
-            DoReportSetupColumns(TReportType.LeftFactorPic, new SetOf<TReportOptionsEnum>(), (CoreSignal)oCNode);
+            DoReportSetupColumns(TReportType.rptLeft, new SetOf<TReportOptionsEnum>(), (CoreSignal)oCNode);
 
             if (FReportImage.mReportImageColNum == 0)
                 return;
@@ -94,7 +65,7 @@ namespace SynchroStudio.Synchro
             FPrintContext.StdTabs(false);
             FReportImage.bDoColumnPic = true;
 
-            FReportImage.SetReportImageNode(oCNode, (SynTimePlan)oCNode.GetTimePlan(), FReportInfo.Display == eReportDisplay.eReportCycle ? true : false);
+            FReportImage.SetReportImageNode(oCNode, (SynTimePlan)oCNode.GetTimePlan(), FReportInfo.Display == eReportDisplay.rptColor ? true : false);
 
             FReportImage.AddRowString("Lane Group");
             FReportImage.AddRowString("Cycle Length (s)");
@@ -139,7 +110,7 @@ namespace SynchroStudio.Synchro
                 dir = FReportImage.mReportColumnDir[rc];
                 lg = (SynLaneGroup)oCNode.GetLG(colid, dir);
                 pLT = lg.AssignedLeftVolumeProportion(ref plg);
-                lg.CalcLeftFactor(pLT, true, true, ref lfParam);
+                lg.CalcLeftFactor(pLT, true, true, out lfParam);
                 if (lfParam != null)
                 {
                     lg.DoLeftFactorReport(FReportImage, lfParam.PLT, lfParam.GDiff, lfParam.Cycle, lfParam.VolLT, lfParam.LTC, lfParam.VolOp, lfParam.LaneOp, lfParam.LaneOpApp, lfParam.VOCycle,

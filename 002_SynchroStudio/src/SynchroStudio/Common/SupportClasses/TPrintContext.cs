@@ -18,7 +18,7 @@ namespace SynchroStudio.Common.SupportClasses;
 // and footer lines of the report format. Output: with mOutputCanvas set (the preview window) only the page
 // mCurPreviewPage is drawn into that canvas; without it (print) every page is drawn and the pages go to the
 // printer chosen in the print dialog.
-public class TPrintContext : IDisposable
+public partial class TPrintContext : IDisposable
 {
     public string[] headers = new string[8];
     public string reportTitle = string.Empty;

@@ -136,6 +136,19 @@ public partial class SynTReportWriter
                     continue;
                 }
 
+                // h-rep3: actuated, arterial, left, coordinatability, time tracker
+                if (rpt == TReportType.rptArt)
+                {
+                    DoRunReport_DoArterials(rpt);
+                    continue;
+                }
+
+                if (rpt == TReportType.rptTimeTracker)
+                {
+                    DoTimeTrackerReport();
+                    continue;
+                }
+
                 for (int nodeId = 1; nodeId <= FReportWriterNet.mMaxNodeId; nodeId++)
                 {
                     if (!FReportWriterNet.IsIntInScope(nodeId, FReportInfo.FCurZone, FReportInfo.FReportNodeId))
@@ -211,6 +224,23 @@ public partial class SynTReportWriter
                 break;
             case TReportType.rptHCM7thRoundaboutDetail:
                 new bt(this).ads(node);
+                break;
+            // h-rep3: actuated, arterial, left, coordinatability, time tracker
+            case TReportType.rptACSplit:
+                DoRunReport_DoActuatedNode(node, TActReport.arSplit);
+                break;
+            case TReportType.rptACStart:
+                DoRunReport_DoActuatedNode(node, TActReport.arStart);
+                break;
+            case TReportType.rptACDetail:
+                DoRunReport_DoActuatedNode(node, TActReport.arDetail);
+                break;
+            case TReportType.rptLeft:
+                DoReportSignalPanel(node);
+                break;
+            case TReportType.rptCoordinatability:
+            case TReportType.rptNat:
+                DoCoordinatabilityReport(rpt, node);
                 break;
         }
     }

@@ -492,15 +492,18 @@ namespace SynchroStudioCore.Synchro
         // coordination report's rows): CF1 from the travel time (100 up to 4 s, none beyond 80 s), CF2 from the
         // traffic per cycle against the storage of the link (100 from 80 %), the larger of them adjusted for
         // platooning (Ap), main street volume (Av) and the cycle increase that coordinating would need (Ac).
-        // With SIM_USE_NEXT_NODE the link is also taken the other way and the larger factor kept.
+        // With SIM_USE_NEXT_NODE the link is also taken the other way and the larger factor kept. With
+        // SIM_USE_THIS_NODE as well (the natural CFs of the map and the report, h-rep3) both signals are taken at
+        // their natural cycle lengths (CalcNatCycs) where one is computed.
         public CoordFactorInfo UpdateApproachCoordFactor(int nodeId, int approachId, SetOf<sHereOrThereEnum> thisAndNext)
         {
-            var info = CoordFactorFor(nodeId, approachId);
+            bool natural = thisAndNext.Contains(sHereOrThereEnum.SIM_USE_THIS_NODE);
+            var info = CoordFactorFor(nodeId, approachId, natural);
             if (!info.noCoordination && thisAndNext.Contains(sHereOrThereEnum.SIM_USE_NEXT_NODE))
             {
                 int rev = 0;
                 int next = NetNode(nodeId).FindNextIntersection(approachId, ref rev, false);
-                CoordFactorInfo back = CoordFactorFor(next, rev);
+                CoordFactorInfo back = CoordFactorFor(next, rev, natural);
                 if (!back.noCoordination && back.coordinatabilityFactor > info.coordinatabilityFactor)
                 {
                     info = back;
@@ -514,7 +517,7 @@ namespace SynchroStudioCore.Synchro
             return info;
         }
 
-        private CoordFactorInfo CoordFactorFor(int nodeId, int approachId)
+        private CoordFactorInfo CoordFactorFor(int nodeId, int approachId, bool natural)
         {
             var info = new CoordFactorInfo { noCoordination = true };
             CoreNode node = NetNode(nodeId);
@@ -535,8 +538,8 @@ namespace SynchroStudioCore.Synchro
             }
             info.coordFactor1 = info.travelTime <= 40 ? 100 : info.travelTime >= 800 ? 0 : (int)Math.Round(100.0 * (800 - info.travelTime) / 760);
 
-            info.cycleLength1 = node.GetTimePlan().timePlanScenario.mTimePlanCycle;
-            info.cycleLength2 = other.GetTimePlan().timePlanScenario.mTimePlanCycle;
+            info.cycleLength1 = CoordCycle(node, natural);
+            info.cycleLength2 = CoordCycle(other, natural);
             info.combinedCycleLength = Math.Max(info.cycleLength1, info.cycleLength2);
             info.cycleLengthIncrease = Math.Abs(info.cycleLength1 - info.cycleLength2);
 
@@ -564,6 +567,14 @@ namespace SynchroStudioCore.Synchro
             int cf = Math.Max(info.coordFactor1, info.coordFactor2) + info.platoonAdjustment + info.volumeAdjustment + info.cycleAdjustment;
             info.coordinatabilityFactor = Math.Max(0, Math.Min(100, cf));
             return info;
+        }
+
+        // The cycle length (tenths) a signal is taken at for its coordinatability: its natural cycle when asked for
+        // and computed, else its current cycle.
+        private static int CoordCycle(CoreNode node, bool natural)
+        {
+            var scenario = node.GetTimePlan().timePlanScenario;
+            return natural && scenario.mNaturalCycle > 0 ? scenario.mNaturalCycle : scenario.mTimePlanCycle;
         }
 
         // The groups of signals of a zone joined by links with a coordinatability factor of at least cf.

@@ -17,7 +17,7 @@ namespace SynchroStudio.Synchro.Views
 {
     public partial class SynTimeTrackerFrm : Window
     {
-        private const string TrackerFileExtension = ".timetracker";
+        internal const string TrackerFileExtension = ".timetracker";
 
         private readonly Stopwatch _session = new Stopwatch();
         private List<TimeTrackerUser> _users = new List<TimeTrackerUser>();
@@ -137,7 +137,7 @@ namespace SynchroStudio.Synchro.Views
             return (int)_session.Elapsed.TotalSeconds;
         }
 
-        private static string TimeToStr(int seconds, bool isResume)
+        internal static string TimeToStr(int seconds, bool isResume)
         {
             var t = TimeSpan.FromSeconds(seconds);
             string text = $"{(int)t.TotalHours}:{t.Minutes:00}:{t.Seconds:00}";
@@ -172,7 +172,7 @@ namespace SynchroStudio.Synchro.Views
                 u.mSessionSeconds.ToString(CultureInfo.InvariantCulture), u.mTotalSeconds.ToString(CultureInfo.InvariantCulture))));
         }
 
-        private static List<TimeTrackerUser> ReadUsers(string trackerFile)
+        internal static List<TimeTrackerUser> ReadUsers(string trackerFile)
         {
             var users = new List<TimeTrackerUser>();
             if (!File.Exists(trackerFile))
