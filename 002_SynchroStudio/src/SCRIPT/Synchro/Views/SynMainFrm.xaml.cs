@@ -29,7 +29,7 @@ namespace SynchroStudio.Synchro.Views
 {
     public partial class SynMainFrm
     {
-        public void DoOpenPropertyForm(eChildWindow aFormType, int node_id = -1, int approach_id = 0, bool save_frame = true, TFormView aFormView = TFormView.ViewNone)
+        public void DoOpenPropertyForm(eChildWindow aFormType, int node_id = -1, int approach_id = 0, bool save_frame = true, TFormView aFormView = TFormView.fvUseCurrent)
         {
             try
             {
@@ -37,7 +37,7 @@ namespace SynchroStudio.Synchro.Views
                 {
                     var childForm = (SynParentChildForm)Activator.CreateInstance(SynMainFrmModel.arChildFormTypes[(int)cw - 1]);
                     this.FChildForms[(int)cw] = childForm;
-                    if (cw == eChildWindow.MapForm)
+                    if (cw == eChildWindow.cwMap)
                     {
                         childForm.SetOwnerForm(null, this.ChildCenterDock);
                         childForm.Margin = new Thickness(0d);
@@ -80,7 +80,7 @@ namespace SynchroStudio.Synchro.Views
                             {
                                 aFormType = eChildWindow.ProjectForm;
                             }
-                            if (aFormView == TFormView.ViewNormal)
+                            if (aFormView == TFormView.fvSidePanel)
                             {
                                 if (approach_id == 0)
                                 {
@@ -92,7 +92,7 @@ namespace SynchroStudio.Synchro.Views
                                     }
                                 }
                             }
-                            else if ((aFormView == TFormView.ViewFull) && (approach_id > 0))
+                            else if ((aFormView == TFormView.fvFullScreen) && (approach_id > 0))
                             {
                                 this.FCurColApproachId = approach_id;
                                 approach_id = 0;
@@ -201,11 +201,11 @@ namespace SynchroStudio.Synchro.Views
                             {
                                 if (node_id == 0)
                                 {
-                                    aFormType = eChildWindow.MapForm;
+                                    aFormType = eChildWindow.cwMap;
                                 }
                                 if (!this.LoadedProject.ActiveNetwork.NetNode(node_id).IsIntersection() && (approach_id == 0))
                                 {
-                                    aFormType = eChildWindow.MapForm;
+                                    aFormType = eChildWindow.cwMap;
                                 }
                             }
                             break;
@@ -219,15 +219,15 @@ namespace SynchroStudio.Synchro.Views
                     node_id = this.FFrameNodeId;
                     approach_id = this.FFrameApproachId;
                 }
-                if (aFormView == TFormView.ViewNone)
+                if (aFormView == TFormView.fvUseCurrent)
                 {
                     if (this.FChildFormIsFullScreen)
                     {
-                        aFormView = TFormView.ViewFull;
+                        aFormView = TFormView.fvFullScreen;
                     }
                     else
                     {
-                        aFormView = TFormView.ViewNormal;
+                        aFormView = TFormView.fvSidePanel;
                     }
                 }
                 if (save_frame)
@@ -238,7 +238,7 @@ namespace SynchroStudio.Synchro.Views
                 {
                     if (((((aFormType != eChildWindow.ProjectForm) && (aFormType != eChildWindow.SystemForm)) && ((aFormType != eChildWindow.CoordForm) && (aFormType != eChildWindow.PlanningForm))) && ((aFormType != eChildWindow.TripGenForm) && (aFormType != eChildWindow.SynBuildModeForm)) && ((aFormType != eChildWindow.CorridorForm) && (aFormType != eChildWindow.ScenarioForm))) || (this.FSelectedNodeIdList.Count <= 0))
                     {
-                        aFormType = eChildWindow.MapForm;
+                        aFormType = eChildWindow.cwMap;
                     }
                 }
                 if ((((aFormType == eChildWindow.ProjectForm) || (aFormType == eChildWindow.SystemForm)) || ((aFormType == eChildWindow.CoordForm) || (aFormType == eChildWindow.PlanningForm))) || ((aFormType == eChildWindow.TripGenForm) || (aFormType == eChildWindow.SynBuildModeForm)) || ((aFormType == eChildWindow.CorridorForm) || (aFormType == eChildWindow.ScenarioForm)))
@@ -247,9 +247,9 @@ namespace SynchroStudio.Synchro.Views
                     {
                         aFormType = this.FUserFormType;
                     }
-                    aFormView = TFormView.ViewNormal;
+                    aFormView = TFormView.fvSidePanel;
                 }
-                if ((aFormView == TFormView.ViewFull) && (aFormType != eChildWindow.MapForm))
+                if ((aFormView == TFormView.fvFullScreen) && (aFormType != eChildWindow.cwMap))
                 {
                     var actualWidthBinding = new Binding("ActualWidth")
                     {
@@ -280,7 +280,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 if (this.FChildForms[1] == null)
                 {
-                    DoInitChild(eChildWindow.MapForm);
+                    DoInitChild(eChildWindow.cwMap);
                     this.ConnectMapWithQuickAccessFrm();
                     this.FChildForms[1].Show();
                     this.FChildForms[1].ChildFormPrepare();
@@ -289,7 +289,7 @@ namespace SynchroStudio.Synchro.Views
                 if (this.FChildForms[(int)aFormType] == null)
                 {
                     DoInitChild(aFormType);
-                    if ((aFormType == eChildWindow.MapForm) || (aFormType == eChildWindow.FrameForm))
+                    if ((aFormType == eChildWindow.cwMap) || (aFormType == eChildWindow.FrameForm))
                     {
                         this.ConnectMapWithQuickAccessFrm();
                     }
@@ -373,7 +373,7 @@ namespace SynchroStudio.Synchro.Views
                         this.FCurrentRow = 1;
                     }
                 }
-                if (this.FCurrentFormType != eChildWindow.MapForm)
+                if (this.FCurrentFormType != eChildWindow.cwMap)
                 {
                     if (this.FSelectedNodeIdList.Count > 0)
                     {
@@ -386,14 +386,14 @@ namespace SynchroStudio.Synchro.Views
                 }
                 if (p)
                 {
-                    for (eChildWindow t = eChildWindow.MapForm; t <= eChildWindow.ProjectForm; t++)
+                    for (eChildWindow t = eChildWindow.cwMap; t <= eChildWindow.ProjectForm; t++)
                     {
-                        if ((t != this.FCurrentFormType) && ((t != eChildWindow.MapForm) && (this.FChildForms[(int)t] != null)))
+                        if ((t != this.FCurrentFormType) && ((t != eChildWindow.cwMap) && (this.FChildForms[(int)t] != null)))
                         {
                             this.FChildForms[(int)t].Hide();
                         }
                     }
-                    if (aFormView == TFormView.ViewNormal)
+                    if (aFormView == TFormView.fvSidePanel)
                     {
                         if ((this.FChildForms[(int)this.FCurrentFormType] is PropertyForm) || (this.FCurrentFormType == eChildWindow.FrameForm))
                         {
@@ -411,7 +411,7 @@ namespace SynchroStudio.Synchro.Views
                             this.ChildLeftDockContainer.SetBinding(FrameworkElement.HeightProperty, actualHeightBinding);
                         }
                     }
-                    else if ((aFormView == TFormView.ViewFull) && (this.FChildForms[(int)this.FCurrentFormType] is PropertyForm))
+                    else if ((aFormView == TFormView.fvFullScreen) && (this.FChildForms[(int)this.FCurrentFormType] is PropertyForm))
                     {
                         this.FChildForms[(int)this.FCurrentFormType].VerticalAlignment = VerticalAlignment.Stretch;
                         (this.FChildForms[(int)this.FCurrentFormType] as PropertyForm).GetGrid()
@@ -430,7 +430,7 @@ namespace SynchroStudio.Synchro.Views
             }
             catch (Exception e)
             {
-                this.LoadedProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum> { EFlagsEnum.BusyFlag });
+                this.LoadedProject.ActiveNetwork.EndTrans(new SetOf<EFlagsEnum> { EFlagsEnum.efNoRecalc });
                 CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, e.Message, $"DoOpenPropertyForm {FCurrentFormType}");
             }
         }
@@ -440,7 +440,7 @@ namespace SynchroStudio.Synchro.Views
         /// </summary>
         public void OpenMapView()
         {
-            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.MapForm, -1, 0, true, TFormView.ViewNone);
+            SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         /// <summary>

@@ -112,14 +112,14 @@ namespace SynchroStudio.Synchro.Views
             if (this.FCurrentFormType == cw)
             {
                 if (this.FChildFormIsFullScreen == true)
-                    DoOpenPropertyForm(cw, -1, 0, true, TFormView.isBasicView); // Bascs
+                    DoOpenPropertyForm(cw, -1, 0, true, TFormView.fvSidePanel); // Bascs
                 else
-                    DoOpenPropertyForm(cw, -1, 0, true, TFormView.isFullScreen);
+                    DoOpenPropertyForm(cw, -1, 0, true, TFormView.fvFullScreen);
             }
             else if (SynMainFrmModel.frmSynchroMain.FFrameApproachId > 0)
-                DoOpenPropertyForm(cw, -1, 0, true, TFormView.isExtended); // Extd
+                DoOpenPropertyForm(cw, -1, 0, true, TFormView.fvSidePanel); // Extd
             else
-                DoOpenPropertyForm(cw, -1, 0, true, TFormView.isFullScreen);
+                DoOpenPropertyForm(cw, -1, 0, true, TFormView.fvFullScreen);
         }
 
         public void DoToggleInt(int i)
@@ -191,7 +191,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                 }
 
-                FChildForms[(int)eChildWindow.wNetwork].ChildFormPrepare();
+                FChildForms[(int)eChildWindow.cwMap].ChildFormPrepare();
             }
             finally { DesktopExternal.LockWindowUpdate((IntPtr)0); }
         }
@@ -368,25 +368,25 @@ namespace SynchroStudio.Synchro.Views
                 }
 
                 if (LoadedProject != null && ((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FrameNodeId) == null &&
-                    HasNetworkChange(NetworkChangeEnumsSetEnum.changed_RedundantNodes)) // the active node is gone (like when another user deletes a shared node)
+                    HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE)) // the active node is gone (like when another user deletes a shared node)
                 {
                     ClearLocalNodeApproachSelection(true);
 
                     eChildWindow _returnToWindow = _curWindow;
-                    DoOpenPropertyForm(eChildWindow.wNetwork, 0, 0, false, TFormView.isExtended);
+                    DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, false, TFormView.fvSidePanel);
                     if (_curWindow == eChildWindow.wIntersection ||
                         _curWindow == eChildWindow.wATMSSetups)
-                        DoOpenPropertyForm(_returnToWindow, 0, 0, false, TFormView.isExtended);
+                        DoOpenPropertyForm(_returnToWindow, 0, 0, false, TFormView.fvSidePanel);
                     else
                     {
-                        DoSetCurFormType(eChildWindow.wNetwork);
-                        _curWindow = eChildWindow.wNetwork;
+                        DoSetCurFormType(eChildWindow.cwMap);
+                        _curWindow = eChildWindow.cwMap;
                     }
                 }
 
-                if (LoadedProject == null || HasNetworkChange(NetworkChangeEnumsSetEnum.changed_AlteredNetwork))
+                if (LoadedProject == null || HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD))
                     ClearLocalNodeApproachSelection(true);
-                else if (HasNetworkChange(NetworkChangeEnumsSetEnum.reset_signalgroups))
+                else if (HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER))
                     ClearLocalNodeApproachSelection(true);
                 else if (FFrameNodeId > 0 && FFrameApproachId > 0 &&
                          ((CoreNetwork)this.LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).GetAdjacentNodeId(FFrameApproachId) ==
@@ -394,16 +394,16 @@ namespace SynchroStudio.Synchro.Views
 
                 _curWindow = ManageControllerTypes(_curWindow);
 
-                if (_curWindow != eChildWindow.wNetwork && FChildForms[(int)eChildWindow.wNetwork] != null)
+                if (_curWindow != eChildWindow.cwMap && FChildForms[(int)eChildWindow.cwMap] != null)
                 {
-                    if (HasNetworkChange(NetworkChangeEnumsSetEnum.reset_signalgroups,
-                            NetworkChangeEnumsSetEnum.changed_AlteredNetwork,
-                            NetworkChangeEnumsSetEnum.changed_RedundantNodes))
-                        FChildForms[(int)eChildWindow.wNetwork].UpdateUI();
+                    if (HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER,
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD,
+                            NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE))
+                        FChildForms[(int)eChildWindow.cwMap].UpdateUI();
                 }
 
-                if (_curWindow != eChildWindow.wNetwork && FChildForms[(int)eChildWindow.wNetwork] != null)
-                    FChildForms[(int)eChildWindow.wNetwork].UpdateUI();
+                if (_curWindow != eChildWindow.cwMap && FChildForms[(int)eChildWindow.cwMap] != null)
+                    FChildForms[(int)eChildWindow.cwMap].UpdateUI();
 
                 switch (_curWindow)
                 {
@@ -442,13 +442,13 @@ namespace SynchroStudio.Synchro.Views
             {
                 case CoreUnsig unsig:
                     {
-                        FChildForms[(int)eChildWindow.wSignalControl]?.Hide();
+                        FChildForms[(int)eChildWindow.cwTiming]?.Hide();
                         switch (_controllerTypeRelatedWindows[currentWindow])
                         {
                             case IntersectionType.TWSC:
                                 {
-                                    if (unsig.UNS_IntType == eUnsigType.uTWSCTwoWay ||
-                                        unsig.UNS_IntType == eUnsigType.uTWSCAllWay)
+                                    if (unsig.UNS_IntType == eUnsigType.u2WayNS ||
+                                        unsig.UNS_IntType == eUnsigType.u2WayEW)
                                     {
                                         return currentWindow;
                                     }
@@ -457,7 +457,7 @@ namespace SynchroStudio.Synchro.Views
                                 }
                             case IntersectionType.AWSC:
                                 {
-                                    if (unsig.UNS_IntType == eUnsigType.uAWSC)
+                                    if (unsig.UNS_IntType == eUnsigType.uAllWay)
                                     {
                                         return currentWindow;
                                     }
@@ -480,19 +480,19 @@ namespace SynchroStudio.Synchro.Views
                         }
 
                         // Either no unsignalized controller is selected or the selected type is different from incoming window.
-                        DoOpenPropertyForm(eChildWindow.wTWSC, activeNode.mNodeId, FrameApproachId, false, TFormView.isExtended);
-                        return eChildWindow.wTWSC;
+                        DoOpenPropertyForm(eChildWindow.cwSigning, activeNode.mNodeId, FrameApproachId, false, TFormView.fvSidePanel);
+                        return eChildWindow.cwSigning;
                     }
                 case CoreSignal _:
                     {
-                        this.FChildForms[(int)eChildWindow.wTWSC]?.Hide();
-                        if (_controllerTypeRelatedWindows[currentWindow] == IntersectionType.Signal)
+                        this.FChildForms[(int)eChildWindow.cwSigning]?.Hide();
+                        if (_controllerTypeRelatedWindows[currentWindow] == IntersectionType.Signalized)
                         {
                             return currentWindow;
                         }
 
-                        DoOpenPropertyForm(eChildWindow.wSignalControl, activeNode.mNodeId, FrameApproachId, false, TFormView.isExtended);
-                        return eChildWindow.wSignalControl;
+                        DoOpenPropertyForm(eChildWindow.cwTiming, activeNode.mNodeId, FrameApproachId, false, TFormView.fvSidePanel);
+                        return eChildWindow.cwTiming;
                     }
                 default:
                     return currentWindow;
@@ -579,7 +579,7 @@ namespace SynchroStudio.Synchro.Views
             }
 
             if (fileType > 2 && extension != ".sav" && extension != ".tf" && !partialSave &&
-                project.BackgroundMapType == eBackgroundMapType.NoMap)
+                project.BackgroundMapType == eBackgroundMapType.bmtNone)
             {
                 const string message = "Live map cannot be saved in the v10, v9 or v8 format. Continue?";
                 if (!CommonConfirmationUnit.ShowConfirmation(this, message))
@@ -609,7 +609,7 @@ namespace SynchroStudio.Synchro.Views
 
         private bool ShowLoadValidationMessages(CoreProject project, string fileName)
         {
-            if (this.LoadedProject.FileLock.GetMode(fileName) == FileAccessMode.ReadOnly)
+            if (this.LoadedProject.FileLock.GetMode(fileName) == FileAccessMode.famRead)
             {
                 const string message =
                     "File can not be opened for exclusive use.\nIt may be in use by someone else or marked read-only.\nDo you want to open the file as read-only?";
