@@ -6,19 +6,13 @@ using System.Windows.Forms;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
 using SynchroStudio.Synchro.Interfaces;
-using SynchroStudio.Synchro.ProjectIntegration;
 using SynchroStudioCore.Common.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
-using SynchroStudioCore.Models.V12.Dynamic;
-using SynchroStudioCore.Models.V12.Properties;
-using SynchroStudioCore.Properties.DefaultValues;
 using SynchroStudioCore.Synchro;
-using SynchroStudioCore.Synchro.DoubleCascade;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
-using SynchroStudioCore.Synchro.Models.MOE;
 
 
 namespace SynchroStudio.Synchro
@@ -189,7 +183,7 @@ namespace SynchroStudio.Synchro
             {
                 Result = "Two Way Analysis cannot be performed on Signalized Intersection.";
             }
-            else if (awscSupport.IsCurrentIntersectionAllWayStop(currentNode))
+            else if (HCM2010_AWSCSupport.IsCurrentIntersectionAllWayStop(currentNode))
             {
                 Result = "Two Way Analysis cannot be performed on an All Way Stop Intersection.";
             }
@@ -199,7 +193,7 @@ namespace SynchroStudio.Synchro
 
                 if (iReturn > 0)
                 {
-                    if (HCM2010_TWSCSupport.CallTwoWayStopDLL(currentNode, ref DoHCM2010IsCurrentNodeTwoWayCompliant_hcmInPtrTWSC, iReturn) == (int)HCM2010_TWSCSupport.HCM2010_RetCodesTWSC.Success_ErrorOccured)
+                    if (HCM2010_TWSCSupport.CallTwoWayStopDLL(currentNode, ref DoHCM2010IsCurrentNodeTwoWayCompliant_hcmInPtrTWSC, iReturn) == 1)
                     {
                         Result = DelphiFunctions.SbyteArrayToString(DoHCM2010IsCurrentNodeTwoWayCompliant_hcmInPtrTWSC.Value.errorMessage);
                     }
@@ -290,7 +284,7 @@ namespace SynchroStudio.Synchro
             return Result;
         }//end func: DoGetMedianNumberOfVehiclesInStorage
 
-        private static String DoRunReport_DoGetRightChannelization(SynchroStudioCore.Models.V12.Core.CoreIntersection DoGetRightChannelization_node, CoreApproach currentApproach, SynLaneGroup DoGetRightChannelization_lngrp, int DoGetRightChannelization_d, DirectionEnum dir)
+        private static String DoHCM2010_GetRightChannelization(SynchroStudioCore.Models.V12.Core.CoreIntersection DoGetRightChannelization_node, CoreApproach currentApproach, SynLaneGroup DoGetRightChannelization_lngrp, int DoGetRightChannelization_d, DirectionEnum dir)
         {
             String Result = string.Empty;
             SynchroStudioCore.Models.V12.Core.CoreNode myNode;
@@ -303,7 +297,7 @@ namespace SynchroStudio.Synchro
                 if (myNode.mApproachs[DoGetRightChannelization_d].FindRightestDirection() == dir)
                 {
                     // Start signal node check...
-                    if ((myNode is CoreUnsig) && (ControlTypeEnum.SignalWithSeperateFreeRightController == myNode.nodeScenario.mUnsigNodeType) && (currentApproach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE)))
+                    if ((myNode is CoreUnsig) && (ControlTypeEnum.CIRCLE_CONTROLLER_TYPE == myNode.nodeScenario.mUnsigNodeType) && (currentApproach.mRightChannelType > Convert.ToByte(GrapHelpUnitUnit.RT_CHANNELIZED_FREE)))
                     {
                         Result = "Free";
                     }
@@ -351,7 +345,7 @@ namespace SynchroStudio.Synchro
             return Result;
         }//end func: DoWriteSignals_GetFutureAdjustedFlowRate
 
-        private static String DoRunReport_DoGetGrade(DirectionEnum dir, CoreApproach currentApproach)
+        private static String DoHCM2010_GetGrade(DirectionEnum dir, CoreApproach currentApproach)
         {
             String Result = string.Empty;
 
@@ -459,12 +453,12 @@ namespace SynchroStudio.Synchro
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010TWSC_WriteApproach", TExceptionLevel.Major, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010TWSC_WriteApproach", TExceptionLevel.elError, "Main");
             }
 
             mReportImage.ToSectionBottomRow();
             mReportImage.StartNewSection();
-            mReportImage.AddCurRowFormat(TLineFormat.Logical);
+            mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
         }//end sub: DoCreateReportHCM2010TWSC_WriteApproach
 
         private static void DoRunReport_DoCreateReportHCM2010TWSC_WriteCrosswalks(CoreApproach aAppr, 
@@ -584,7 +578,7 @@ namespace SynchroStudio.Synchro
             }
             catch (Exception ex)
             {
-                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010TWSC_WriteCrosswalks", TExceptionLevel.Major, "Main");
+                CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010TWSC_WriteCrosswalks", TExceptionLevel.elError, "Main");
             }
 
             if (aAppr.GetHCM2010TWSCMedianPresent())
@@ -662,12 +656,12 @@ namespace SynchroStudio.Synchro
                 }
                 catch (Exception ex)
                 {
-                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010TWSC_WriteCrosswalks", TExceptionLevel.Major, "Main");
+                    CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "HCM2010TWSC_WriteCrosswalks", TExceptionLevel.elError, "Main");
                 }
             }
             mReportImage.ToSectionBottomRow();
             mReportImage.StartNewSection();
-            mReportImage.AddCurRowFormat(TLineFormat.Logical);
+            mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
         }//end sub: DoCreateReportHCM2010TWSC_WriteCrosswalks
 
         private static Int32 DoRunReport_TWSCT_DRUN_FindClass(Int32 DoFindClass_dist, Int32 DoFindClass_time, Int32 DoFindClass_segs, bool bMet)

@@ -213,6 +213,12 @@ public partial class SynTReportWriter
                 new bt(this).ads(node);
                 break;
             // h-rep1: TWSC reports (the pedestrian reports of unsignalized nodes; the detail reports check the node)
+            case TReportType.rptHCM2010TWSCDetail:
+                DoRunReport_DoCreateReportHCM2010TWSC(node);
+                break;
+            case TReportType.rptHCM2010TWSCPedestrians when node is CoreUnsig:
+                DoRunReport_DoCreateReportHCM2010TWSC_DoReportPedestrian(node);
+                break;
             case TReportType.rptHCM6thTWSCDetail:
                 new bt(this).DoPrintHCM6th_Intersection_TWSC_Report(node);
                 break;

@@ -2,6 +2,7 @@ using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
@@ -72,6 +73,41 @@ public partial class SynTReportWriter
         // the HCM 7th TWSC report's column titles and storage lengths, made once
         private DoRunReport_DoPrintColumnTitles abz;
         private DoRunReport_DoGetStorageLength aca;
+    }
+
+    // the HCM 2010 TWSC report's steps (SynchroStudio/SynchroStudio/Synchro/SynTReportWriter.cs) that use the writer's
+    // HCM 2010 helpers (Source/SynchroStudio/Synchro/SynTReportWriter.cs)
+    private delegate HCM2010_ApproachInformationT DoRunReport_DoHCM2010GetCurrentApproach(HCM2010_InStructPtrTWSC hcmInPtrTWSC, int appID);
+
+    private delegate string DoRunReport_DoCreateReportHCM2010TWSC_GetApproachTitle(int aApprIndex);
+
+    private delegate void DoRunReport_DoCreateReportHCM2010TWSC_WriteApproachData(CoreApproach aAppr, ref TSReportImage mReportImage);
+
+    private delegate void DoRunReport_DoCreateReportHCM2010TWSC_WriteCrosswalkData(CoreApproach aAppr, ref TSReportImage mReportImage);
+
+    private delegate void DoRunReport_DoWriteCurrentHCM2010MovementDataToReport(HCM2010_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM2010_ApproachInformationT currentApproach, ref bool bAnyNotesApplicable);
+
+    // the rows of the lane's movement (U, L, T or R) of a major or minor approach: its conflicting flows, headways,
+    // capacities, and the approach's delay and LOS once per approach (bu.adx)
+    private void DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_ApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool bAnyNotesApplicable)
+    {
+        bu approachScope = new() { owner = this, currentApproach = currentApproach };
+        DoRunReport_DoWriteCurrentHCM2010MovementDataToReport writeMovement = approachScope.adx;
+        switch (laneDirStr)
+        {
+            case "U":
+                writeMovement(currentApproach.movementU, ref mReportImage, ref hasAnyMovementOccured, approachName, appDirStr, currentApproach, ref bAnyNotesApplicable);
+                break;
+            case "L":
+                writeMovement(currentApproach.movementLeft, ref mReportImage, ref hasAnyMovementOccured, approachName, appDirStr, currentApproach, ref bAnyNotesApplicable);
+                break;
+            case "T":
+                writeMovement(currentApproach.movementThru, ref mReportImage, ref hasAnyMovementOccured, approachName, appDirStr, currentApproach, ref bAnyNotesApplicable);
+                break;
+            case "R":
+                writeMovement(currentApproach.movementRight, ref mReportImage, ref hasAnyMovementOccured, approachName, appDirStr, currentApproach, ref bAnyNotesApplicable);
+                break;
+        }
     }
 
     private sealed partial class bu

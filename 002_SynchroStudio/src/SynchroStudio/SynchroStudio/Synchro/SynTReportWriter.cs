@@ -47,7 +47,7 @@ namespace SynchroStudio.Synchro
             FPrintContext.SetTitle2(((CoreNode)node).GetIntNameEx(true));
 
             //get structPtr to data
-            ErrorText = HCMV2010.DoHCM2010IsCurrentNodeTwoWayCompliant(node, ref HCM2010_InStructPtrTWSC_structPtr);
+            ErrorText = DoRunReport_GetNotesStringForCapacity(node, ref HCM2010_InStructPtrTWSC_structPtr);
 
             if (ErrorText != string.Empty)
             {
@@ -79,12 +79,12 @@ namespace SynchroStudio.Synchro
 
                 FReportImage.AddRowString("");
 
-                FReportImage.AddRowString(HCMV2010.DoHCM2010GetIntersectionDelay(Secth, HCM2010_InStructPtrTWSC_structPtr));
+                FReportImage.AddRowString(DoRunReport_WriteSystemV2010TWSC_DoGetIntersectionDelay(Secth, HCM2010_InStructPtrTWSC_structPtr));
 
                 currentLaneGroup = (SynLaneGroup)((CoreNode)node).GetLG(iGrp, movementDirection);
                 if (currentLaneGroup != null)
                 {
-                    if ((((CoreLaneGroup)currentLaneGroup).mLaneGroupDirection != DirectionEnum.dirUTurn) || (((CoreLaneGroup)currentLaneGroup).mLaneGroupLanesNumber != 0) || (((CoreLaneGroup)currentLaneGroup).laneGroupScenario.mLaneGroupVolume != 0))
+                    if ((((CoreLaneGroup)currentLaneGroup).mLaneGroupDirection != DirectionEnum.LN_U_TURN) || (((CoreLaneGroup)currentLaneGroup).mLaneGroupLanesNumber != 0) || (((CoreLaneGroup)currentLaneGroup).laneGroupScenario.mLaneGroupVolume != 0))
                     {
                         currentApproach = currentLaneGroup.SLaneGroupSApproach();
 
@@ -93,11 +93,11 @@ namespace SynchroStudio.Synchro
                         LnCfg = GrapHelpUnitUnit.dStr((int)((CoreLaneGroup)currentLaneGroup).mLaneGroupLanesNumber);
                         ((CoreApproach)currentLaneGroup.SLaneGroupSApproach()).GetShareDirections(mvmt, ref Dir, ref minDir);
 
-                        if (minDir != DirectionEnum.NO_DIRECTION && ((CoreApproach)currentApproach).lngrps[(int)minDir].mIsSharedBySettings == true)
+                        if (minDir != DirectionEnum.LN_NONE && ((CoreApproach)currentApproach).lngrps[(int)minDir].mIsSharedBySettings == true)
                         {
                             LnCfg = "<" + LnCfg;
                         }
-                        if (Dir != DirectionEnum.NO_DIRECTION && ((CoreApproach)currentApproach).lngrps[(int)(byte)Dir].mIsSharedBySettings == true)
+                        if (Dir != DirectionEnum.LN_NONE && ((CoreApproach)currentApproach).lngrps[(int)(byte)Dir].mIsSharedBySettings == true)
                         {
                             LnCfg = LnCfg + ">";
                         }
@@ -107,7 +107,7 @@ namespace SynchroStudio.Synchro
                         FReportImage.AddRowInteger((int)((CoreLaneGroup)currentLaneGroup).laneGroupScenario.mLaneGroupVolume, 0);
                         FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume((CoreLaneGroup)currentLaneGroup), 0);
 
-                        if (mvmt != DirectionEnum.dirThru)
+                        if (mvmt != DirectionEnum.LN_THRU)
                         {
                             FReportImage.AddRowInteger((int)((CoreLaneGroup)currentLaneGroup).laneGroupScenario.mLaneGroupConflictPeds, 0);
                         }
@@ -118,13 +118,13 @@ namespace SynchroStudio.Synchro
 
                         FReportImage.AddRowString(CommonConstants.UNSIGNAL_TYPE_STRINGS[(int)((CoreApproach)currentApproach).approachScenario.mApproachUnsigType]);
 
-                        FReportImage.AddRowString(HCMV2010.DoHCM2010_GetRightChannelization(node, currentApproach, currentLaneGroup, iGrp, mvmt));
+                        FReportImage.AddRowString(DoHCM2010_GetRightChannelization(node, currentApproach, currentLaneGroup, iGrp, mvmt));
                         FReportImage.AddRowString(DoRunReport_DoCreateReportHCM2010TWSC_GetStorageLength(mvmt, currentApproach, FReportWriterNet));
-                        FReportImage.AddRowString(HCMV2010.DoHCM2010_GetMedianNumberOfVehiclesInStorage(mvmt, currentApproach, HCM2010_InStructPtrTWSC_structPtr));
-                        FReportImage.AddRowString(HCMV2010.DoHCM2010_GetGrade(mvmt, currentApproach));
-                        FReportImage.AddRowString(HCMV2010.DoHCM2010_GetApproachPeakHourFactor(currentLaneGroup));
-                        FReportImage.AddRowString(HCMV2010.DoHCM2010_GetApproachHeavyVehiclesValue(currentLaneGroup));
-                        FReportImage.AddRowString(HCMV2010.DoHCM2010_GetMovementFlowRate(currentLaneGroup));
+                        FReportImage.AddRowString(DoRunReport_WriteSystemV2010TWSC_DoGetMedianNumberOfVehiclesInStorage(mvmt, currentApproach, HCM2010_InStructPtrTWSC_structPtr));
+                        FReportImage.AddRowString(DoHCM2010_GetGrade(mvmt, currentApproach));
+                        FReportImage.AddRowString(DoRunReport_WriteSignals_GetHeavyPHFText(currentLaneGroup));
+                        FReportImage.AddRowString(DoRunReport_WriteSignals_GetHeavyVehiclesPercentText(currentLaneGroup));
+                        FReportImage.AddRowString(DoRunReport_WriteSignals_GetFutureAdjustedFlowRateText(currentLaneGroup));
 
                         FReportImage.AddRowString(string.Empty);
                         var v1 = GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[iGrp - 1];
@@ -133,7 +133,7 @@ namespace SynchroStudio.Synchro
                         //Write Array of info based on case
                         if (v1 == DelphiFunctions.SbyteArrayToString(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.majorApproach1.recordName))
                         {
-                            HCMV2010.DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.majorApproach1,
+                            DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.majorApproach1,
                                                                                                              ref FReportImage,
                                                                                                              v2,
                                                                                                              v1,
@@ -143,7 +143,7 @@ namespace SynchroStudio.Synchro
                         }
                         if (v1 == DelphiFunctions.SbyteArrayToString(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.majorApproach2.recordName))
                         {
-                            HCMV2010.DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.majorApproach2,
+                            DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.majorApproach2,
                                                                                                              ref FReportImage,
                                                                                                              v2,
                                                                                                              v1,
@@ -153,7 +153,7 @@ namespace SynchroStudio.Synchro
                         }
                         if (v1 == DelphiFunctions.SbyteArrayToString(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.minorApproach1.recordName))
                         {
-                            HCMV2010.DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.minorApproach1,
+                            DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.minorApproach1,
                                                                                                              ref FReportImage,
                                                                                                              v2,
                                                                                                              v1,
@@ -163,7 +163,7 @@ namespace SynchroStudio.Synchro
                         }
                         if (v1 == DelphiFunctions.SbyteArrayToString(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.minorApproach2.recordName))
                         {
-                            HCMV2010.DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.minorApproach2,
+                            DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.minorApproach2,
                                                                                                              ref FReportImage,
                                                                                                              v2,
                                                                                                              v1,
@@ -178,7 +178,7 @@ namespace SynchroStudio.Synchro
 
             //Print labels again starting at the 10th row
             FReportImage.StartNewSection();
-            FReportImage.AddCurRowFormat(TLineFormat.tlHeavy9);
+            FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
             FReportImage.AddRowString("Minor Lane/Major Mvmt");
             FReportImage.AddRowString("Capacity (veh/h)");
             FReportImage.AddRowString("HCM Lane V/C Ratio");
@@ -198,14 +198,14 @@ namespace SynchroStudio.Synchro
             for (Secth = 0; Secth <= HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.numberOfApproaches - 1; Secth++)
             {
                 AppName = DelphiFunctions.SbyteArrayToString(HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation.approachesAtIntersection[Secth].recordName);
-                HCMV2010.DoHCM2010TWSC_WriteApproachDataToReport(AppName, ref FReportImage, HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation, ref bIsNotesPrinted);
+                DoRunReport_AppendLaneDataToReport(AppName, ref FReportImage, HCM2010_InStructPtrTWSC_structPtr.Value.IntersectionInformation, ref bIsNotesPrinted);
             }
 
             FReportImage.ToSectionBottomRow();
 
             if (bIsNotesPrinted)
             {
-                FReportImage.AddCurRowFormat(TLineFormat.tlHeavy9);
+                FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 FReportImage.AddRowString("Notes");
                 FReportImage.AddRowString("~: Volume exceeds capacity       $: Delay exceeds 300s");
                 FReportImage.AddRowString("+: Computation Not Defined       *: All major volume in platoon");
@@ -224,7 +224,7 @@ namespace SynchroStudio.Synchro
 
             //also define some other labels - put them to the first
             //column in this section
-            mReportImage.AddCurRowFormat(TLineFormat.tlHeavy9);
+            mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
             mReportImage.AddRowString("Movement");
             FReportImage.laneConfigRow = FReportImage.UsedRows();
             FReportImage.AddRowString("Lane Configurations");
@@ -242,7 +242,7 @@ namespace SynchroStudio.Synchro
             mReportImage.AddRowString(" ");
 
             //print another set of labels in an unique format
-            mReportImage.AddCurRowFormat(TLineFormat.tlHeavy9);
+            mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
             mReportImage.AddRowString("Major/Minor");
             mReportImage.AddRowString("Conflicting Flow All");
             mReportImage.AddRowString("          Stage 1");
@@ -262,7 +262,7 @@ namespace SynchroStudio.Synchro
             mReportImage.AddRowString(" ");
 
             //print another set of labels in an unique format
-            mReportImage.AddCurRowFormat(TLineFormat.tlHeavy9);
+            mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
             mReportImage.AddRowString("Approach");
             mReportImage.AddRowString("HCM Ctrl Dly, s/v");
             mReportImage.AddRowString("HCM LOS");
@@ -271,7 +271,7 @@ namespace SynchroStudio.Synchro
             //From here we keep all stuff in first column
             mReportImage.SetSectionBottom();
             mReportImage.FinishFirstColumn();
-            DoReportSetupColumns(TReportType.rtVehicular, new SetOf<TReportOptionsEnum>(), DoPrintColumnTitles_node);
+            DoReportSetupColumns(TReportType.rptHCM2010TWSCDetail, new SetOf<TReportOptionsEnum>(), DoPrintColumnTitles_node);
 
             return mReportImage.mReportImageColNum;
         }
@@ -284,18 +284,18 @@ namespace SynchroStudio.Synchro
 
             storageLengthStr = "-";
             storageType = ((CoreApproach)currentApproach).StorageType(dir);
-            if ((storageType == SIM_StorageType.stLeft) || (storageType == SIM_StorageType.stRight))
+            if ((storageType == SIM_StorageType.STORAGE_LEFT) || (storageType == SIM_StorageType.STORAGE_RIGHT))
             {
-                if (storageType == SIM_StorageType.stLeft)
+                if (storageType == SIM_StorageType.STORAGE_LEFT)
                 {
-                    storageSide = SIM_LeftRightTypeEnum.lrLeft;
+                    storageSide = SIM_LeftRightTypeEnum.SIM_LEFT;
                 }
                 else
                 {
-                    storageSide = SIM_LeftRightTypeEnum.lrRight;
+                    storageSide = SIM_LeftRightTypeEnum.SIM_RIGHT;
                 }
 
-                if (GrapHelpUnitUnit.OverridableToInt(((CoreApproach)currentApproach).mFStorageLanes[(int)storageSide]) < 1)
+                if (((CoreApproach)currentApproach).mFStorageLanes[(int)storageSide] < 1)
                 {
                     return storageLengthStr;
                 }
@@ -333,10 +333,10 @@ namespace SynchroStudio.Synchro
                     FPrintContext.SetTitle("HCM 2010 TWSC-Pedestrians");
 
                     bHasPeds = true;
-                    DoCreateReportHCM2010TWSC_DoReportPedestrianApproachData = new DoRunReport_DoCreateReportHCM2010TWSC_WriteApproachData(HCMV2010.DoHCM2010TWSC_DoReportPedestrianApproachData);
+                    DoCreateReportHCM2010TWSC_DoReportPedestrianApproachData = new DoRunReport_DoCreateReportHCM2010TWSC_WriteApproachData(DoRunReport_DoCreateReportHCM2010TWSC_WriteApproach);
                     DoCreateReportHCM2010TWSC_DoReportPedestrianApproachData(node.mApproachs[Secth], ref FReportImage);
 
-                    DoCreateReportHCM2010TWSC_DoReportPedestrianCrosswalkData = new DoRunReport_DoCreateReportHCM2010TWSC_WriteCrosswalkData(HCMV2010.DoHCM2010TWSC_DoReportPedestrianCrosswalkData);
+                    DoCreateReportHCM2010TWSC_DoReportPedestrianCrosswalkData = new DoRunReport_DoCreateReportHCM2010TWSC_WriteCrosswalkData(DoRunReport_DoCreateReportHCM2010TWSC_WriteCrosswalks);
                     DoCreateReportHCM2010TWSC_DoReportPedestrianCrosswalkData(node.mApproachs[Secth], ref FReportImage);
                 }
             }
