@@ -299,9 +299,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         efNoRecalc,
         efNoUpdate,
         efNoFlows,
-        efInUndo,
-        // The main window's names: ending a transaction after an error recalculates nothing, after an optimization it recalculates.
-        BusyFlag = efNoRecalc, AddInFirst = efNoRecalc, BinaryFormat = efRecalc
+        efInUndo
     }
 
     public enum EUndoType {
@@ -323,8 +321,6 @@ namespace SynchroStudioCore.Common.SupportClasses {
     }
 
     public enum FileAccessMode {
-        famRead = 0, famWrite = 1,
-        // The main window's name.
-        ReadOnly = famRead
+        famRead = 0, famWrite = 1
     }
 }

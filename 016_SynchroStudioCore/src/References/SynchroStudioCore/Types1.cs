@@ -413,10 +413,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         amEducation,
         amMakeSample,
         amStudent,
-        // The main window's name of the demo (Reader) mode.
-        AppModeSynchroDemo = amDemo,
-        // The licence settings' name of the education (lab) licence, whose key is kept for the whole machine.
-        isLab = amEducation,
         // The developer panel's sample-file mode.
         Sample = 6,
         // mw-tia (issue 15): the TIA window's licence modes: the trip-generation-and-assignment-only licence (the
@@ -507,10 +503,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         bmtLive = 0,
         bmtOffline,
-        bmtNone,
-        // The main window's names.
-        eBackgroundMapLiveRenderOn = bmtLive, eBackgroundMapLiveRenderOff = bmtOffline, None = bmtNone,
-        NoMap = bmtNone,
+        bmtNone
     }
     public enum eBlockType : byte
     {
@@ -592,63 +585,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         cwTimeSpace,
         cwNodeEdit,
         cwVolBalance,
-        // The names the main window and its child windows give these windows (the pieces spell them their own way).
-        eNoForm = cwNone, EPT_NO_CHILD = cwNone, cwBlank = cwNone,
-        MapForm = cwMap, SynMap = cwMap, Map = cwMap, FRM_MAP = cwMap, MapWindow = cwMap, FormMap = cwMap, MAP = cwMap, ctMap = cwMap, cwViewMap = cwMap, cwOpenMap = cwMap,
-        FRM_MAP_QUICK_ACCESS_PANEL = cwMapAccess, cwMapQuickAccess = cwMapAccess,
-        ScenarioManager = cwScenarioManager, frmScenarioEdit = cwScenarioManager,
-        Lane = cwLane, SynLaneForm = cwLane, LANE_FORM = cwLane, frmPropLane = cwLane,
-        cwVolumesForm = cwVolume, ChildWindowVolume = cwVolume, eVolumeForm = cwVolume,
-        const_frmSignalTimings = cwTiming, TIMING_FRM = cwTiming, CWTimingData = cwTiming, eSignalTimingForm = cwTiming,
-        cwSigningForm = cwSigning, Signing = cwSigning,
-        HCSettingsPhaseTimes = cwPhase, PHASING = cwPhase, EChildPhase = cwPhase, cw_PhaseWind = cwPhase, LXPhaseWnd = cwPhase,
-        cwHCM2010AutoForm = cwHCM2010VehicleForm, HCM2010VehicleForm = cwHCM2010VehicleForm, HCM2010VehicleMode = cwHCM2010VehicleForm,
-        cwHCM2010NodeForm = cwHCM2010VehicleNodeForm, HCM2010VehicleNodeForm = cwHCM2010VehicleNodeForm, cmHCM2010VehicleNodeForm = cwHCM2010VehicleNodeForm, wtPropHCM2010Node = cwHCM2010VehicleNodeForm,
-        HCM2010PedsForm = cwHCM2010PedForm, HCM2010PedestrianForm = cwHCM2010PedForm, HCM2010Pedestrian = cwHCM2010PedForm,
-        cHCM2010PedNodeEditor = cwHCM2010PedNodeForm,
-        HCM2010BikeForm = cwHCM2010BicycleForm, HCM2010Bicycle = cwHCM2010BicycleForm,
-        cwHCM2010RoundaboutPropertyForm = cwHCM2010RoundaboutForm, ChildHCM2010RoundaboutForm = cwHCM2010RoundaboutForm,
-        _HCM2010_ROUNDABOUT_NODE = cwHCM2010RoundaboutNodeForm, eChildWindow_HCM2010RoundaboutNode = cwHCM2010RoundaboutNodeForm,
-        cwHCM2010AWSC = cwHCM2010AWSCForm, HCM2010AWSC = cwHCM2010AWSCForm, sbfHCM2010AWSC = cwHCM2010AWSCForm,
-        cwHCM2010AWSCNodeForm = cwHCM2010AWSCTWSCNodeForm,
-        cwHCM2010AWSCLane = cwHCM2010AWSCLaneForm,
-        cwHCM6thAutoForm = cwHCM6thVehicleForm, CWHCM6thVehiclesData = cwHCM6thVehicleForm,
-        cwHCM6thNodeForm = cwHCM6thVehicleNodeForm, HCM6thNodePropertyForm = cwHCM6thVehicleNodeForm,
-        HCM6thPedestrianForm = cwHCM6thPedForm, CWHCM6thPedestriansData = cwHCM6thPedForm,
-        HCM6thBikeForm = cwHCM6thBicycleForm, CWHCM6thBikesData = cwHCM6thBicycleForm,
-        HCM6thBicycleNodeForm = cwHCM6thBicycleNodeForm,
-        cwHCM6thRoundaboutPropertyForm = cwHCM6thRoundaboutForm, HCM6RoundaboutForm = cwHCM6thRoundaboutForm,
-        HCM6thRoundaboutNodeForm = cwHCM6thRoundaboutNodeForm,
-        HCM6th_AWSC = cwHCM6thAWSCForm, HCM6thAWSC_FORM = cwHCM6thAWSCForm, twHCM6AllWayStop = cwHCM6thAWSCForm,
-        cwHCM6thAWSCNodeForm = cwHCM6thAWSCTWSCNodeForm,
-        HCM6th_TWSC_Form = cwHCM6thTWSCForm, HCM6thTwoWaySTOP = cwHCM6thTWSCForm,
-        HCM6th_TWSC_LaneForm = cwHCM6thTWSCLaneForm,
-        HCM6th_TWSC_PedForm = cwHCM6thTWSCPedForm, HCM6thTwoWayPED = cwHCM6thTWSCPedForm,
-        cwHCM7thAutoForm = cwHCM7thVehicleForm, HCM7thVehicle = cwHCM7thVehicleForm,
-        cwHCM7thNodeForm = cwHCM7thVehicleNodeForm, winVehNode7th = cwHCM7thVehicleNodeForm,
-        HCM7thPedestrian = cwHCM7thPedForm, ChildWindowHCM7thPed = cwHCM7thPedForm,
-        HCM7thPedNodeForm = cwHCM7thPedNodeForm,
-        HCM7thBicycle = cwHCM7thBicycleForm, ChildWindowHCM7thOnStreetBike = cwHCM7thBicycleForm,
-        cwHCM7thBicycleNodeOld = cwHCM7thBicycleNodeForm,
-        cwHCM7thRoundaboutPropertyForm = cwHCM7thRoundaboutForm, HCM7thRoundabout = cwHCM7thRoundaboutForm,
-        HCM7thRoundaboutNodeForm = cwHCM7thRoundaboutNodeForm,
-        HCM7thAWSCForm = cwHCM7thAWSCForm, eChildHCM7thAWSCForm = cwHCM7thAWSCForm,
-        cwHCM7thAWSCNodeForm = cwHCM7thAWSCTWSCNodeForm, T_HCM7thAWSCNodeForm = cwHCM7thAWSCTWSCNodeForm,
-        HCM7thAWSCLaneForm = cwHCM7thAWSCLaneForm,
-        HCM7TH_TWSC_Vehicle = cwHCM7thTWSCForm,
-        HCM7TH_TWSC_Lanes = cwHCM7thTWSCLaneForm,
-        HCM7TH_TWSC_Pedestrian = cwHCM7thTWSCPedForm, frmHCM7thTWSCPedPropSheet = cwHCM7thTWSCPedForm,
-        cwVirtualControllerForm = cwVirtualController, VIRTUAL_CONTROLLER_FORM = cwVirtualController,
-        cwOverlapFrm = cwOverlaps,
-        const_SimTrafficVolData = cwSimulate, SynSIMULATE = cwSimulate,
-        SIG_SpecialDetEnt = cwDetector,
-        cwTimeSpaceOptions = cwTimeSpace, frmTimeSpaceDiagram = cwTimeSpace, TIMESPACE = cwTimeSpace,
-        // The network view (the map) and the windows of the signal and of the sign control that the main window opens.
-        wNetwork = cwMap, wNetworkPropForm = cwMap, wSignalControl = cwTiming, wTWSC = cwSigning,
-        frmNodeEdit = cwNodeEdit, cw_NodeEdit = cwNodeEdit, synEditNode = cwNodeEdit,
-        wVolBalance = cwVolBalance, chldWndVolumeBalance = cwVolBalance,
-        // AppIdle looks at every child window, from Approach to Last.
-        Approach = cwMap, Last = cwVolBalance,
         // Windows this program does not have (the Synchro 12 property forms, HCM chapters, reports, ATMS, ...):
         // values of their own after the last child window, so that DoOpenPropertyForm's checks tell them apart.
         // ProjectForm closes the range of child windows that DoOpenPropertyForm hides; NodeForm..Axis3dForm are its "user" forms.
@@ -945,23 +881,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         // times CDRRT), the diagram items of a hit test, the node info screens; values of their own
         CDR = 40, CDRRT = 41, DGR_Volume = 42, DGR_GRating = 43, DGR_LtOvly = 44, niveh = 45, nipedbike = 46, nitiming = 47,
         ninogeom = 48, nigeom = 49, nilaneapp = 50, nilaneleft = 51, nilaneother = 52, niScreen = 53,
-        // The link and node information names of the main window's pieces (GridInfoBtn routes the link ones to the links).
-        NoInfo = giLinkNone, PrimaryName = giLinkSpeed, LinkNo = giCFCurrent, ApproachVol = giCFNatural,
-        InitQueue = giLinkLength, FinalQueue = giVolBal, QueueProgress = giVolBalByType, Stops = giDST,
-        Speed = giLinkSpeed, CritFlow = giCFCurrent, NearCritFlow = giCFNatural, Length = giLinkLength,
-        VolBalance = giVolBal, VolBalByType = giVolBalByType, DistCap = giDST, eDistCap = giDST, LockCol = giLocks,
-        Node = giNodeNumber, ZoneCol = giZones, CycF = giCycles, NearCycF = giNatCycles, Delay = giIntDelay,
-        IntDelay = giIntDelay, LOS = giLOS, TxtLOS = giLOS, ICU = giICU, Score = giScore, HCMTitle = giNone,
-        HcmIntDelayOneToXXXX = giHCM7thIntDelay, HcmIntDelaySixteenToXXXX = giHCM6thIntDelay,
-        HcmIntDelayTwoToXXXX = giHCM2010IntDelay, HcmIntLOSNodeOneToXXXX = giHCM7thLOSNode,
-        HcmIntLOSNodeSixteenToXXXX = giHCM6thLOSNode, HcmIntLOSNodeTwoToXXXX = giHCM2010LOSNode, GI_Link = giLinkSpeed,
-        GI_Capacity = giCFCurrent, GI_NCapacity = giCFNatural, GI_Length = giLinkLength, GI_VolBal = giVolBal,
-        GI_VolBalByType = giVolBalByType, GI_LinkDistance = giDST, GI_None = giLinkNone, GI_Locks = giLocks,
-        GI_NodeNumbers = giNodeNumber, GI_Zones = giZones, GI_Cycles = giCycles, GI_NCycles = giNatCycles,
-        GI_Delays = giIntDelay, GI_LOS = giLOS, GI_ShowICU = giICU, GI_NoneNode = giNone,
-        GI_HCM_Ints_delay = giHCM7thIntDelay, GI_HCM_Ints_delay_2000 = giHCM6thIntDelay,
-        GI_HCM_Ints_delay_2010 = giHCM2010IntDelay, GI_HCM_Ints_LOS = giHCM7thLOSNode,
-        GI_HCM_Ints_LOS_2000 = giHCM6thLOSNode, GI_HCM_Ints_LOS_2010 = giHCM2010LOSNode,
         // The partition dialog's name.
         gi_overlp_phases = 24,
     }
@@ -974,7 +893,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         grpByInt = 3,
         grpByRec = 4,
         grpByPlan = 5,
-        grpByDuration = 6, // hhmm format
+        grpByDuration = 6 // hhmm format
     }
     public enum eHCM6thRow : int
     {
@@ -1147,7 +1066,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ldRU,
         ld6,
         ld7,
-        ld8,
+        ld8
     }
     public enum eLaneDirsSVG : int
     {
@@ -1174,7 +1093,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         ld7,
         ld8,
         ldL2,
-        ldR2,
+        ldR2
     }
     public enum eLegendStyle : int
     {
@@ -1233,10 +1152,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         lsDevBox2,
         // The map window's copy mode (Ctrl+C on the map).
         lsCopyMode,
-        // mw-tools (issue 20): the time-cluster window's names of the map's tool states: none/pointer, pan and
-        // panning, zoom window (its first and second corner), rubber band
-        rsNull = lsReady, rsPointer = lsReady, rsPan = lsPan, rsPanning = lsPanDrag,
-        rsZoomWin = lsZoomBox1, rsZoomOut = lsZoomBox2, rsRubber = lsRubberBand
     }
 
     public enum eMapColors : int
@@ -1273,15 +1188,13 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         mmDrag = 0,
         mmDrawBox,
-        mmDropPin,
+        mmDropPin
     }
     public enum eMapScale : int
     {
         msFixed = 0,
         msFitHorz,
-        msFitVert,
-        // mw-ts (issue 12): the printing setup's names (fixed, fit width, fit height / the time-space "fit to pages")
-        MapScaleFixed = msFixed, MapScaleWidth = msFitHorz, MapScaleHeight = msFitVert
+        msFitVert
     }
 
     public enum eMapSel : int
@@ -1292,7 +1205,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         msLink,
         msDiagram,
         msSignal,
-        msDetector,
+        msDetector
     }
     public enum eMode : int
     {
@@ -1302,7 +1215,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         mtWLength1 = 3,
         mtWLength2 = 4,
         mtBLength1 = 5,
-        mtBLength2 = 6,
+        mtBLength2 = 6
     }
 
 

@@ -5,6 +5,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro.Models.ReportInput;
 
 namespace SynchroStudio.Synchro;
 
@@ -136,6 +137,19 @@ public partial class SynTReportWriter
                     continue;
                 }
 
+                // h-rep3: actuated, arterial, left, coordinatability, time tracker
+                if (rpt == TReportType.rptArt)
+                {
+                    DoRunReport_DoArterials(rpt);
+                    continue;
+                }
+
+                if (rpt == TReportType.rptTimeTracker)
+                {
+                    DoTimeTrackerReport();
+                    continue;
+                }
+
                 for (int nodeId = 1; nodeId <= FReportWriterNet.mMaxNodeId; nodeId++)
                 {
                     if (!FReportWriterNet.IsIntInScope(nodeId, FReportInfo.FCurZone, FReportInfo.FReportNodeId))
@@ -230,6 +244,42 @@ public partial class SynTReportWriter
                 break;
             case TReportType.rptHCM7thTWSCPedestrians when node is CoreUnsig:
                 new bt(this).adw(node);
+                break;
+            // h-rep2: HCM summary/detail/roundabout reports
+            case TReportType.rptHCMSig:
+                new bt(this).WriteHcmLanesReport(node);
+                break;
+            case TReportType.rptHCM2010SignalizedSummary:
+                DoHCM2010GetIntersectionApproachReport(node);
+                break;
+            case TReportType.rptHCM2010RoundaboutDetail:
+                new bt(this).ace(node);
+                break;
+            case TReportType.rptHCM6thSignalizedSummary:
+                new bt(this).WriteHCM6thSignalSummary(node);
+                break;
+            case TReportType.rptHCM6thSignalizedDetail:
+                GenerateReport_HCM6thSignalizedIntersectionCapacityAnalysis(node);
+                break;
+            case TReportType.rptHCM6thRoundaboutDetail:
+                DoCreateReportHCM6thRoundabout(new CreateReport_Parameters(new CreateReport_InputObjectProvider_HCM6thRoundabout(node)));
+                break;
+            // h-rep3: actuated, arterial, left, coordinatability, time tracker
+            case TReportType.rptACSplit:
+                DoRunReport_DoActuatedNode(node, TActReport.arSplit);
+                break;
+            case TReportType.rptACStart:
+                DoRunReport_DoActuatedNode(node, TActReport.arStart);
+                break;
+            case TReportType.rptACDetail:
+                DoRunReport_DoActuatedNode(node, TActReport.arDetail);
+                break;
+            case TReportType.rptLeft:
+                DoReportSignalPanel(node);
+                break;
+            case TReportType.rptCoordinatability:
+            case TReportType.rptNat:
+                DoCoordinatabilityReport(rpt, node);
                 break;
         }
     }

@@ -479,10 +479,10 @@ public partial class SynMainFrm : ISynMainView
         var hcmType = _selectedHCMType;
         switch (hcmType)
         {
-            case HCMType.HCM2000:
+            case HCMType.HCM7th:
                 hcmActualButton = dxbHCM7thEdition;
                 break;
-            case HCMType.HCM95:
+            case HCMType.HCM6th:
                 hcmActualButton = dxbHCM6thEdition;
                 break;
             case HCMType.HCM2010:
@@ -499,28 +499,28 @@ public partial class SynMainFrm : ISynMainView
         BarCheckItem? actual;
         switch (((CoreNetwork)LoadedProject.ActiveNetwork).mMapLinkInfoType)
         {
-            case eGridInfo.GI_Link:
+            case eGridInfo.giLinkSpeed:
                 actual = dxbLinkSpeed;
                 break;
-            case eGridInfo.GI_Capacity:
+            case eGridInfo.giCFCurrent:
                 actual = dxbCF;
                 break;
-            case eGridInfo.GI_NCapacity:
+            case eGridInfo.giCFNatural:
                 actual = dxbNCF;
                 break;
-            case eGridInfo.GI_Length:
+            case eGridInfo.giLinkLength:
                 actual = dxbLinkLength;
                 break;
-            case eGridInfo.GI_VolBal:
+            case eGridInfo.giVolBal:
                 actual = dxbVolBalance;
                 break;
-            case eGridInfo.GI_VolBalByType:
+            case eGridInfo.giVolBalByType:
                 actual = dxbVolBalanceByType;
                 break;
-            case eGridInfo.GI_LinkDistance:
+            case eGridInfo.giDST:
                 actual = dxbLinkDistance;
                 break;
-            case eGridInfo.GI_None:
+            case eGridInfo.giLinkNone:
                 actual = dxbNoInfo;
                 ResetSplitButton(linkButton, ref FSplitButtonLink);
                 break;
@@ -536,42 +536,42 @@ public partial class SynMainFrm : ISynMainView
 
         switch (((CoreNetwork)LoadedProject.ActiveNetwork).mMapNodeInfoType)
         {
-            case eGridInfo.GI_Locks:
+            case eGridInfo.giLocks:
                 actual = dxbLocks;
                 break;
-            case eGridInfo.GI_NodeNumbers:
+            case eGridInfo.giNodeNumber:
                 actual = dxbNodeNumbers;
                 break;
-            case eGridInfo.GI_Zones:
+            case eGridInfo.giZones:
                 actual = dxbZones;
                 break;
-            case eGridInfo.GI_Cycles:
+            case eGridInfo.giCycles:
                 actual = dxbCyclesGI;
                 break;
-            case eGridInfo.GI_NCycles:
+            case eGridInfo.giNatCycles:
                 actual = dxbNCyclesGI;
                 break;
-            case eGridInfo.GI_Delays:
+            case eGridInfo.giIntDelay:
                 actual = dxbDelaysGI;
                 break;
-            case eGridInfo.GI_LOS:
+            case eGridInfo.giLOS:
                 actual = dxbLOSInfo;
                 break;
-            case eGridInfo.GI_ShowICU:
+            case eGridInfo.giICU:
                 actual = dxbShowICU;
                 break;
-            case eGridInfo.GI_NoneNode:
+            case eGridInfo.giNone:
                 actual = dxbNoInfo;
                 ResetSplitButton(nodeButton, ref FSplitButtonNode);
                 break;
-            case eGridInfo.GI_HCM_Ints_delay:
-            case eGridInfo.GI_HCM_Ints_delay_2010:
-            case eGridInfo.GI_HCM_Ints_delay_2000:
+            case eGridInfo.giHCM7thIntDelay:
+            case eGridInfo.giHCM2010IntDelay:
+            case eGridInfo.giHCM6thIntDelay:
                 actual = dxbHCMIntDelay;
                 break;
-            case eGridInfo.GI_HCM_Ints_LOS:
-            case eGridInfo.GI_HCM_Ints_LOS_2010:
-            case eGridInfo.GI_HCM_Ints_LOS_2000:
+            case eGridInfo.giHCM7thLOSNode:
+            case eGridInfo.giHCM2010LOSNode:
+            case eGridInfo.giHCM6thLOSNode:
                 actual = dxbHCMLOSNode;
                 break;
             default:
@@ -591,59 +591,59 @@ public partial class SynMainFrm : ISynMainView
 
         switch (((CoreNetwork)LoadedProject.ActiveNetwork).mMapDiagramType)
         {
-            case eTextType.TT_None:
+            case eTextType.ttNone:
                 actual = SynMainFrmModel.frmSynchroMain.dxbNoText;
                 ResetSplitButton(laneButton, ref FSplitButtonLaneMovement);
                 break;
-            case eTextType.TT_Mvmt_Arrows:
+            case eTextType.ttLanes:
                 actual = SynMainFrmModel.frmSynchroMain.dxbMovementArrows;
                 break;
-            case eTextType.TT_VolDiag:
+            case eTextType.ttVolumes:
                 actual = SynMainFrmModel.frmSynchroMain.dxbVolDiagBtn;
                 break;
-            case eTextType.TT_DevVolDiag:
+            case eTextType.ttDevVolumes:
                 actual = SynMainFrmModel.frmSynchroMain.dxbDevVolBtn;
                 break;
-            case eTextType.TT_AdjFlow:
+            case eTextType.ttFlow:
                 actual = SynMainFrmModel.frmSynchroMain.dxbAdjFlow;
                 break;
-            case eTextType.TT_SOG:
+            case eTextType.ttGreen:
                 actual = SynMainFrmModel.frmSynchroMain.dxbSOG;
                 break;
-            case eTextType.TT_SignalColor:
+            case eTextType.ttYellow:
                 actual = SynMainFrmModel.frmSynchroMain.dxbSOY;
                 break;
-            case eTextType.TT_Split:
+            case eTextType.ttSplit:
                 actual = SynMainFrmModel.frmSynchroMain.dxbShowSplits;
                 break;
-            case eTextType.TT_VC:
+            case eTextType.ttVC:
                 actual = SynMainFrmModel.frmSynchroMain.dxbShowVC;
                 break;
-            case eTextType.TT_Delay:
+            case eTextType.ttDelay:
                 actual = SynMainFrmModel.frmSynchroMain.dxbDelayLG;
                 break;
-            case eTextType.TT_Text_LOS:
+            case eTextType.ttLOS:
                 actual = SynMainFrmModel.frmSynchroMain.dxbTextLOS;
                 break;
-            case eTextType.TT_PhaseNum:
+            case eTextType.ttPhase:
                 actual = SynMainFrmModel.frmSynchroMain.dxbPhaseBtn;
                 break;
-            case eTextType.TT_DSTMovement:
+            case eTextType.ttDST:
                 actual = SynMainFrmModel.frmSynchroMain.dxbDSTMovementBtn;
                 break;
-            case eTextType.TT_HCM_Delay_App:
-            case eTextType.TT_HCM_LOS_App_2010:
-            case eTextType.TT_HCM_Delay_App_2010:
+            case eTextType.ttHCM7thDelay:
+            case eTextType.ttHCM6thDelay:
+            case eTextType.ttHCM2010Delay:
                 actual = SynMainFrmModel.frmSynchroMain.dxbHCMDelayApp;
                 break;
-            case eTextType.TT_HCM_LOS_App:
-            case eTextType.TT_HCM_LOS_App_2000:
-            case eTextType.TT_HCM_Delay_App_2000:
+            case eTextType.ttHCM7thLOS:
+            case eTextType.ttHCM6thLOS:
+            case eTextType.ttHCM2010LOS:
                 actual = SynMainFrmModel.frmSynchroMain.dxbHCMLosApp;
                 break;
-            case eTextType.TT_HCM_VC_App:
-            case eTextType.TT_HCM_VC_App_2000:
-            case eTextType.TT_HCM_VC_App_2010:
+            case eTextType.ttHCM7thVC:
+            case eTextType.ttHCM6thVC:
+            case eTextType.ttHCM2010VC:
                 actual = SynMainFrmModel.frmSynchroMain.dxbHCMVC;
                 break;
             default:
@@ -665,7 +665,7 @@ public partial class SynMainFrm : ISynMainView
     public void SimulateBtnClick(object Sender, ItemClickEventArgs e)
     {
         _log.Info(string.Format("Simulation Settings - node: {0} scenario: {1}", FFrameNodeId, ((CoreNetwork)LoadedProject.ActiveNetwork).networkScenario.ScenarioName));
-        DoShowPropForm(eChildWindow.const_SimTrafficVolData);
+        DoShowPropForm(eChildWindow.cwSimulate);
     }
     public void SplitOptClick(object Sender, ItemClickEventArgs e)
     {
@@ -695,6 +695,6 @@ public partial class SynMainFrm : ISynMainView
     public void TimingBtnClick(object Sender, ItemClickEventArgs e)
     {
         _log.Info(string.Format("Timing Settings - node: {0} scenario: {1}", FFrameNodeId, ((CoreNetwork)LoadedProject.ActiveNetwork).networkScenario.ScenarioName));
-        DoShowPropForm(eChildWindow.const_frmSignalTimings);
+        DoShowPropForm(eChildWindow.cwTiming);
     }
 }

@@ -811,8 +811,6 @@ namespace SynchroStudioCore.Common.SupportClasses
         // the splits-and-phases picture's modes (SynSplitPicModel): the picture's black or white marks only
         BlackRectOnly = 15,
         WhiteRectOnly = 16,
-        // The main window's names.
-        BLACKNESS = cmBlackness, XOR_PEN = cmSrcInvert
     }
 
     public enum TCustomButton
@@ -927,13 +925,7 @@ namespace SynchroStudioCore.Common.SupportClasses
     {
         fvUseCurrent = 0,
         fvSidePanel = 1,
-        fvFullScreen = 2,
-        // The names the main window's pieces give these views: DoOpenPropertyForm keeps the current view for
-        // ViewNone, docks the window beside the map for ViewNormal and fills the window for ViewFull.
-        ViewNone = fvUseCurrent, fvMap = fvUseCurrent, EMap = fvUseCurrent, fvManualNonModalEdit = fvUseCurrent,
-        fvSpaceTimeOptions = fvUseCurrent, FORM_VIEW_SYNCHRO_MODEL = fvUseCurrent,
-        ViewNormal = fvSidePanel, isBasicView = fvSidePanel, isExtended = fvSidePanel, fv1A = fvSidePanel,
-        ViewFull = fvFullScreen, isFullScreen = fvFullScreen
+        fvFullScreen = 2
     }
 
     [Flags]
@@ -1127,7 +1119,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         muMetricKm = 1,
         muMetricM = 2,
         muMetricDm = 3,
-        muMetricCm = 4,
+        muMetricCm = 4
     }
     public enum TMetricType
     {

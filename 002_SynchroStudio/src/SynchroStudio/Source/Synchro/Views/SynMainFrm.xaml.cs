@@ -48,7 +48,7 @@ namespace SynchroStudio.Synchro.Views
         {
             _log.Info("Signing Settings - node: " + FFrameNodeId + " scenario: " +
                            LoadedProject.ActiveNetwork.networkScenario.ScenarioName);
-            DoShowPropForm(eChildWindow.cwSigningForm);
+            DoShowPropForm(eChildWindow.cwSigning);
         }
 
         public void TimeSpaceOptionsClick(object Sender, ItemClickEventArgs e)
@@ -62,7 +62,7 @@ namespace SynchroStudio.Synchro.Views
 
         public void TimeSpBtnClick(object Sender, ItemClickEventArgs e)
         {
-            DoOpenPropertyForm(eChildWindow.cwTimeSpaceOptions, -1, 0, true, TFormView.fvSpaceTimeOptions);
+            DoOpenPropertyForm(eChildWindow.cwTimeSpace, -1, 0, true, TFormView.fvUseCurrent);
         }
 
         public void tmrTimeTrackerTimer(object Sender, EventArgs e)
@@ -94,14 +94,14 @@ namespace SynchroStudio.Synchro.Views
 
         public void VirtualControllerBtnClick(object Sender, ItemClickEventArgs e)
         {
-            DoShowPropForm(eChildWindow.cwVirtualControllerForm);
+            DoShowPropForm(eChildWindow.cwVirtualController);
         }
 
         public void VolBtnClick(object Sender, ItemClickEventArgs e)
         {
             _log.Info("Volume Settings - node: " + FFrameNodeId + " scenario: " +
                            LoadedProject.ActiveNetwork.networkScenario.ScenarioName);
-            DoShowPropForm(eChildWindow.cwVolumesForm);
+            DoShowPropForm(eChildWindow.cwVolume);
         }
 
         public void WarrantsClick(object Sender, ItemClickEventArgs e)
@@ -346,8 +346,8 @@ namespace SynchroStudio.Synchro.Views
                      ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
             {
                 fDlg.IsAllWayCheck((CoreUnsig)fNode);
-                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiSideStreetStop ||
-                    ((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiTWSC)
+                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uTooMany ||
+                    ((CoreUnsig)fNode).UNS_IntType == eUnsigType.uInvalidSign)
                 {
                     SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM6TH_TYP,
                         "Not compliant with HCM 6th Edition AWSC/TWSC: " + isAnalysisSet);
@@ -361,7 +361,7 @@ namespace SynchroStudio.Synchro.Views
                     return;
                 }
 
-                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiAWSC)
+                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uAllWay)
                 {
                     DoShowPropForm(eChildWindow.cwHCM6thAWSCForm);
                 }
@@ -412,8 +412,8 @@ namespace SynchroStudio.Synchro.Views
                      ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE)
             {
                 fDlg.IsAllWayCheck((CoreUnsig)fNode);
-                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiSideStreetStop ||
-                    ((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiTWSC)
+                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uTooMany ||
+                    ((CoreUnsig)fNode).UNS_IntType == eUnsigType.uInvalidSign)
                 {
                     SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM7TH_TYP,
                         "Not compliant with HCM 7th Edition AWSC/TWSC: " + isAnalysisSet);
@@ -427,7 +427,7 @@ namespace SynchroStudio.Synchro.Views
                     return;
                 }
 
-                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uiAWSC)
+                if (((CoreUnsig)fNode).UNS_IntType == eUnsigType.uAllWay)
                 {
                     DoShowPropForm(eChildWindow.cwHCM7thAWSCForm);
                 }

@@ -328,16 +328,16 @@ namespace SynchroStudio.Synchro.Views
 
         private void UpdateMapQuickAccessFrm()
         {
-            if (DoGetCurFormType() == eChildWindow.FRM_MAP_QUICK_ACCESS_PANEL)
+            if (DoGetCurFormType() == eChildWindow.cwMapAccess)
             {
-                FChildForms[(int)eChildWindow.FRM_MAP_QUICK_ACCESS_PANEL].UpdateUI();
+                FChildForms[(int)eChildWindow.cwMapAccess].UpdateUI();
             }
         }
 
         private void ConnectMapWithQuickAccessFrm()
         {
-            SynMapQuickAccessFrm SynMapQuickAccessFrmObj = FChildForms[(int)eChildWindow.FRM_MAP_QUICK_ACCESS_PANEL] as SynMapQuickAccessFrm;
-            SynMapFrm SynMapFormObj = FChildForms[(int)eChildWindow.FRM_MAP] as SynMapFrm;
+            SynMapQuickAccessFrm SynMapQuickAccessFrmObj = FChildForms[(int)eChildWindow.cwMapAccess] as SynMapQuickAccessFrm;
+            SynMapFrm SynMapFormObj = FChildForms[(int)eChildWindow.cwMap] as SynMapFrm;
 
             if (SynMapQuickAccessFrmObj != null && SynMapFormObj != null && SynMapQuickAccessFrmObj.OnSearch == null)
             {
@@ -347,9 +347,9 @@ namespace SynchroStudio.Synchro.Views
 
         private void RefreshMapWnd()
         {
-            if (FChildForms[(int)eChildWindow.FRM_MAP] != null)
+            if (FChildForms[(int)eChildWindow.cwMap] != null)
             {
-                ((SynMapFrm)FChildForms[(int)eChildWindow.FRM_MAP]).PaintHighlightsAndFinishDraw();
+                ((SynMapFrm)FChildForms[(int)eChildWindow.cwMap]).PaintHighlightsAndFinishDraw();
             }
         }
 
@@ -593,7 +593,7 @@ namespace SynchroStudio.Synchro.Views
 
                 switch (mode)
                 {
-                    case TCopyMode.BLACKNESS:
+                    case TCopyMode.cmBlackness:
                         tmpResult = new FormatConvertedBitmap(new CroppedBitmap((BitmapSource)PicSource.Source, lRect), PixelFormats.Bgra32, null, 0);
                         int picLength = SynConstants.PIC_WIDTH * SynConstants.PIC_HEIGHT * 4;
                         byte[] pixelBuffer = new Byte[picLength];
@@ -609,7 +609,7 @@ namespace SynchroStudio.Synchro.Views
                         tmpResult = BitmapSource.Create(SynConstants.PIC_WIDTH, SynConstants.PIC_HEIGHT, tmpResult.DpiX, tmpResult.DpiY,
                                                         PixelFormats.Bgra32, null, pixelBuffer, SynConstants.PIC_WIDTH * 4);
                         break;
-                    case TCopyMode.XOR_PEN:
+                    case TCopyMode.cmSrcInvert:
                         tmpResult = new CroppedBitmap((BitmapSource)PicSource.Source, lRect);
                         break;
                 }
@@ -649,11 +649,11 @@ namespace SynchroStudio.Synchro.Views
                 pixelBuffer[x + 1] |= clr.G;// [1]
                 pixelBuffer[x + 2] |= clr.R; // [2]
 
-                if (mode == TCopyMode.BLACKNESS)
+                if (mode == TCopyMode.cmBlackness)
                 {
                     pixelBuffer[x + 3] = (byte)(255 - (pixelBuffer[x] + pixelBuffer[x + 1] + pixelBuffer[x + 2]) / 3); // [3]
                 }
-                else if (mode == TCopyMode.XOR_PEN)
+                else if (mode == TCopyMode.cmSrcInvert)
                 {
                     pixelBuffer[x + 3] |= clr.A; // [3]
                 }
@@ -707,7 +707,7 @@ namespace SynchroStudio.Synchro.Views
 
             if (art != string.Empty)
             {
-                DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, true, TFormView.FORM_VIEW_SYNCHRO_MODEL);
+                DoOpenPropertyForm(eChildWindow.cwMap, 0, 0, true, TFormView.fvUseCurrent);
             }
 
             FCurColApproachId = 1;
