@@ -124,84 +124,81 @@ public partial class SynTReportWriter
 
         internal void aea(HCM6th_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM6thApproachInformationT approach, ref bool bAnyNotesApplicable)
         {
-            mReportImage.AddRowString(hasAnyMovementOccured ? string.Empty : approachName);
-            mReportImage.AddRowString(FlowString(currentMovement._conflictingFlowRate));
-            mReportImage.AddRowString(FlowString(currentMovement._conflictingFlowRate_stage1));
-            mReportImage.AddRowString(FlowString(currentMovement._conflictingFlowRate_stage2));
-            mReportImage.AddRowString(HeadwayString(currentMovement._criticalHeadway));
-            mReportImage.AddRowString(HeadwayString(currentMovement._criticalHeadway_stage1));
-            mReportImage.AddRowString(HeadwayString(currentMovement._criticalHeadway_stage2));
-            mReportImage.AddRowString(HeadwayString(currentMovement._followUpHeadway));
-            mReportImage.AddRowString(owner.GetCapacity(currentMovement._potentialCapacity, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-            mReportImage.AddRowString(owner.GetCapacity(currentMovement._potentialCapacity_stage1, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-            mReportImage.AddRowString(owner.GetCapacity(currentMovement._potentialCapacity_stage2, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-            if (currentMovement.proportionTimeBlockedByPlatoon < 0.0)
-            {
-                mReportImage.AddRowString("-");
-            }
-            else if (currentMovement.proportionTimeBlockedByPlatoon == 0.0)
-            {
-                mReportImage.AddRowString(string.Empty);
-            }
-            else
-            {
-                mReportImage.AddRowString(Convert.ToString(Math.Round(0.5 + currentMovement.proportionTimeBlockedByPlatoon, MidpointRounding.AwayFromZero)));
-            }
-
-            mReportImage.AddRowString(owner.GetCapacity(currentMovement._movementCapacity, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-            mReportImage.AddRowString(owner.GetCapacity(currentMovement._movementCapacity_TwoStage, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-            mReportImage.AddRowString(owner.GetCapacity(currentMovement._movementCapacity_stage1, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-            mReportImage.AddRowString(owner.GetCapacity(currentMovement._movementcapacity_stage2, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-            mReportImage.AddRowString(string.Empty);
-            if (hasAnyMovementOccured)
-            {
-                mReportImage.AddRowString(string.Empty);
-                mReportImage.AddRowString(string.Empty);
-                mReportImage.AddRowString(string.Empty);
-            }
-            else
-            {
-                mReportImage.AddRowString(appDirStr);
-                mReportImage.AddRowString(owner.GetApproachControlDelay(approach.controlDelay_approach, ref bAnyNotesApplicable, approach.numberOfMovements));
-                mReportImage.AddRowString(approach.signControl == 0 ? string.Empty : approach.levelOfService_approach.ToString());
-                hasAnyMovementOccured = true;
-            }
-
-            mReportImage.AddRowString(string.Empty);
+            HCM6th_MovementInformationT m = currentMovement;
+            WriteMovementRows(ref mReportImage, ref hasAnyMovementOccured, approachName, appDirStr,
+                new[] { m._conflictingFlowRate, m._conflictingFlowRate_stage1, m._conflictingFlowRate_stage2 },
+                new[] { m._criticalHeadway, m._criticalHeadway_stage1, m._criticalHeadway_stage2, m._followUpHeadway },
+                new[]
+                {
+                    owner.GetCapacity(m._potentialCapacity, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                    owner.GetCapacity(m._potentialCapacity_stage1, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                    owner.GetCapacity(m._potentialCapacity_stage2, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable)
+                },
+                PlatoonBlockedString(m.proportionTimeBlockedByPlatoon, 0.5),
+                new[]
+                {
+                    owner.GetCapacity(m._movementCapacity, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                    owner.GetCapacity(m._movementCapacity_TwoStage, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                    owner.GetCapacity(m._movementCapacity_stage1, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                    owner.GetCapacity(m._movementcapacity_stage2, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable)
+                },
+                hasAnyMovementOccured ? string.Empty : owner.GetApproachControlDelay(approach.controlDelay_approach, ref bAnyNotesApplicable, approach.numberOfMovements),
+                approach.signControl == 0 ? string.Empty : approach.levelOfService_approach.ToString());
         }
     }
 
     // the HCM 7th edition's movement rows (DoWriteCurrentHCM7thMovementDataToReport)
     private void DoWriteHCM7thMovementToReport(HCM7th_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM7th_ApproachInformationT currentApproach, ref bool bAnyNotesApplicable)
     {
+        HCM7th_MovementInformationT m = currentMovement;
+        WriteMovementRows(ref mReportImage, ref hasAnyMovementOccured, approachName, appDirStr,
+            new[] { m._conflictingFlowRate, m._conflictingFlowRate_stage1, m._conflictingFlowRate_stage2 },
+            new[] { m._criticalHeadway, m._criticalHeadway_stage1, m._criticalHeadway_stage2, m._followUpHeadway },
+            new[]
+            {
+                DoGetCapacity_HCM7th(m._potentialCapacity, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                DoGetCapacity_HCM7th(m._potentialCapacity_stage1, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                DoGetCapacity_HCM7th(m._potentialCapacity_stage2, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable)
+            },
+            PlatoonBlockedString(m.proportionTimeBlockedByPlatoon, 0.0),
+            new[]
+            {
+                DoGetCapacity_HCM7th(m._movementCapacity, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                DoGetCapacity_HCM7th(m._movementCapacity_TwoStage, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                DoGetCapacity_HCM7th(m._movementCapacity_stage1, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
+                DoGetCapacity_HCM7th(m._movementcapacity_stage2, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable)
+            },
+            hasAnyMovementOccured ? string.Empty : DoGetApproachControlDelay_HCM7th(currentApproach.controlDelay_approach, ref bAnyNotesApplicable, currentApproach.numberOfMovements),
+            currentApproach.signControl == 0 ? string.Empty : currentApproach.levelOfService_approach.ToString());
+    }
+
+    // one movement's column of the Major/Minor rows: the approach's name (first movement only), conflicting flows (all,
+    // stage 1, 2), critical and follow-up headways, potential capacities, platoon blocking, movement capacities; then the
+    // approach's rows (its name, HCM control delay and LOS) once per approach, after the first of its movements
+    private static void WriteMovementRows(ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, double[] conflictingFlows, double[] headways, string[] potentialCapacities, string platoonBlocked, string[] movementCapacities, string approachDelay, string approachLos)
+    {
         mReportImage.AddRowString(hasAnyMovementOccured ? string.Empty : approachName);
-        mReportImage.AddRowString(FlowString(currentMovement._conflictingFlowRate));
-        mReportImage.AddRowString(FlowString(currentMovement._conflictingFlowRate_stage1));
-        mReportImage.AddRowString(FlowString(currentMovement._conflictingFlowRate_stage2));
-        mReportImage.AddRowString(HeadwayString(currentMovement._criticalHeadway));
-        mReportImage.AddRowString(HeadwayString(currentMovement._criticalHeadway_stage1));
-        mReportImage.AddRowString(HeadwayString(currentMovement._criticalHeadway_stage2));
-        mReportImage.AddRowString(HeadwayString(currentMovement._followUpHeadway));
-        mReportImage.AddRowString(DoGetCapacity_HCM7th(currentMovement._potentialCapacity, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-        mReportImage.AddRowString(DoGetCapacity_HCM7th(currentMovement._potentialCapacity_stage1, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-        mReportImage.AddRowString(DoGetCapacity_HCM7th(currentMovement._potentialCapacity_stage2, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-        if (currentMovement.proportionTimeBlockedByPlatoon < 0.0)
+        foreach (double flowRate in conflictingFlows)
         {
-            mReportImage.AddRowString("-");
-        }
-        else if (currentMovement.proportionTimeBlockedByPlatoon == 0.0)
-        {
-            mReportImage.AddRowString(string.Empty);
-        }
-        else
-        {
-            mReportImage.AddRowString(Convert.ToString(Math.Round(currentMovement.proportionTimeBlockedByPlatoon, MidpointRounding.AwayFromZero)));
+            mReportImage.AddRowString(flowRate < 0.0 ? "-" : Convert.ToString(Math.Round(flowRate, MidpointRounding.AwayFromZero)));
         }
 
-        mReportImage.AddRowString(DoGetCapacity_HCM7th(currentMovement._movementCapacity, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-        mReportImage.AddRowString(DoGetCapacity_HCM7th(currentMovement._movementCapacity_TwoStage, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-        mReportImage.AddRowString(DoGetCapacity_HCM7th(currentMovement._movementCapacity_stage1, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
-        mReportImage.AddRowString(DoGetCapacity_HCM7th(currentMovement._movementcapacity_stage2, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
+        foreach (double headway in headways)
+        {
+            mReportImage.AddRowString(headway <= 0.0 ? "-" : Convert.ToString(headway));
+        }
+
+        foreach (string capacity in potentialCapacities)
+        {
+            mReportImage.AddRowString(capacity);
+        }
+
+        mReportImage.AddRowString(platoonBlocked);
+        foreach (string capacity in movementCapacities)
+        {
+            mReportImage.AddRowString(capacity);
+        }
+
         mReportImage.AddRowString(string.Empty);
         if (hasAnyMovementOccured)
         {
@@ -212,23 +209,23 @@ public partial class SynTReportWriter
         else
         {
             mReportImage.AddRowString(appDirStr);
-            mReportImage.AddRowString(DoGetApproachControlDelay_HCM7th(currentApproach.controlDelay_approach, ref bAnyNotesApplicable, currentApproach.numberOfMovements));
-            mReportImage.AddRowString(currentApproach.signControl == 0 ? string.Empty : currentApproach.levelOfService_approach.ToString());
+            mReportImage.AddRowString(approachDelay);
+            mReportImage.AddRowString(approachLos);
             hasAnyMovementOccured = true;
         }
 
         mReportImage.AddRowString(string.Empty);
     }
 
-    // a conflicting flow rate, rounded; "-" where the movement has none
-    private static string FlowString(double flowRate)
+    // the share of time the major stream's platoons block the movement: "-" where not computed, blank where none
+    // (the 6th edition's copy rounds it up by a half)
+    private static string PlatoonBlockedString(double proportion, double addBeforeRounding)
     {
-        return flowRate < 0.0 ? "-" : Convert.ToString(Math.Round(flowRate, MidpointRounding.AwayFromZero));
-    }
+        if (proportion < 0.0)
+        {
+            return "-";
+        }
 
-    // a headway as computed; "-" where the movement has none
-    private static string HeadwayString(double headway)
-    {
-        return headway <= 0.0 ? "-" : Convert.ToString(headway);
+        return proportion == 0.0 ? string.Empty : Convert.ToString(Math.Round(addBeforeRounding + proportion, MidpointRounding.AwayFromZero));
     }
 }
