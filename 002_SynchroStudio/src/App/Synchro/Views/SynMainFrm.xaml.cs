@@ -26,7 +26,7 @@ namespace SynchroStudio.Synchro.Views
                     switch (e.Key)
                     {
                         case Key.F2:
-                            this.DoOpenPropertyForm(eChildWindow.Map, -1, 0, true, TFormView.fvMap);
+                            this.DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
                             e.Handled = true;
                             break;
                         case Key.F5:
@@ -89,7 +89,7 @@ namespace SynchroStudio.Synchro.Views
                             LoadedProject.ActiveNetwork.CheckLinks(true);
                             break;
                         case Key.F4:
-                            DoOpenPropertyForm(eChildWindow.Map, -1, 0, true, TFormView.fvMap);
+                            DoOpenPropertyForm(eChildWindow.cwMap, -1, 0, true, TFormView.fvUseCurrent);
                             break;
                     }
                 }
@@ -124,9 +124,9 @@ namespace SynchroStudio.Synchro.Views
                 }
                 else if ((FChildForms != null))
                 {
-                    if (!this.FChildFormIsFullScreen && FChildForms[(int)eChildWindow.SynMap] != null)
+                    if (!this.FChildFormIsFullScreen && FChildForms[(int)eChildWindow.cwMap] != null)
                     {
-                        ((SynMapFrm)FChildForms[(int)eChildWindow.SynMap]).SideFormKeyDown(Sender, e);
+                        ((SynMapFrm)FChildForms[(int)eChildWindow.cwMap]).SideFormKeyDown(Sender, e);
                     };
 
                     if (FChildForms[(int)FCurrentFormType] != null)
@@ -202,14 +202,14 @@ namespace SynchroStudio.Synchro.Views
                 switch (tg)
                 {
 
-                    case eGridInfo.NoInfo:
-                    case eGridInfo.PrimaryName:
-                    case eGridInfo.LinkNo:
-                    case eGridInfo.ApproachVol:
-                    case eGridInfo.InitQueue:
-                    case eGridInfo.FinalQueue:
-                    case eGridInfo.QueueProgress:
-                    case eGridInfo.Stops:
+                    case eGridInfo.giLinkNone:
+                    case eGridInfo.giLinkSpeed:
+                    case eGridInfo.giCFCurrent:
+                    case eGridInfo.giCFNatural:
+                    case eGridInfo.giLinkLength:
+                    case eGridInfo.giVolBal:
+                    case eGridInfo.giVolBalByType:
+                    case eGridInfo.giDST:
                         LoadedProject.ActiveNetwork.mMapLinkInfoType = aTG;
                         break;
                     default:
@@ -217,7 +217,7 @@ namespace SynchroStudio.Synchro.Views
                         break;
                 }
 
-                this.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.Grouping));
+                this.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_MAP_SETTINGS));
 
 
                 LoadedProject.ActiveNetwork.EndTrans();
@@ -246,8 +246,8 @@ namespace SynchroStudio.Synchro.Views
             {
 
 
-                case eGridInfo.ApproachVol:
-                case eGridInfo.InitQueue:
+                case eGridInfo.giCFNatural:
+                case eGridInfo.giLinkLength:
                     if (CommonLicensingUnit.NotAllowedForVersionMessage(true))
                     {
                         return;
@@ -267,15 +267,15 @@ namespace SynchroStudio.Synchro.Views
 
             if (Sender == dxbHCM7thEdition)
             {
-                _selectedHCMType = HCMType.CM7;
+                _selectedHCMType = HCMType.HCM7th;
             }
             else if (Sender == this.dxbHCM6thEdition)
             {
-                _selectedHCMType = HCMType.CM2000;
+                _selectedHCMType = HCMType.HCM6th;
             }
             else if (Sender == this.dxbHCM2010)
             {
-                _selectedHCMType = HCMType.CM2010;
+                _selectedHCMType = HCMType.HCM2010;
             }
 
             var sender = (BarCheckItem)Sender;
@@ -307,7 +307,7 @@ namespace SynchroStudio.Synchro.Views
 
                 if (((BarCheckItem)Sender).IsChecked == !true)
                 {
-                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Blank;
+                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttNone;
                     this.DoUpdateSplitButton(this.dxbLaneMovementNone);
                 }
                 else
@@ -334,72 +334,72 @@ namespace SynchroStudio.Synchro.Views
 
                     if (Sender == dxbMovementArrows)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Arrows;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttLanes;
                     }
                     else if (Sender == dxbVolDiagBtn)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Vol;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttVolumes;
                     }
                     else if (Sender == dxbDevVolBtn)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.DevVol;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttDevVolumes;
                     }
                     else if (Sender == dxbAdjFlow)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.AdjFlow;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttFlow;
                     }
                     else if (Sender == dxbSOG)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Green;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttGreen;
                     }
                     else if (Sender == dxbSOY)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Yellow;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttYellow;
                     }
                     else if (Sender == dxbShowSplits)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Splits;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttSplit;
                     }
                     else if (Sender == dxbShowVC)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.VC;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttVC;
                     }
                     else if (Sender == dxbDelayLG)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Delay;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttDelay;
                     }
                     else if (Sender == dxbTextLOS)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.LOSTxt;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttLOS;
                     }
                     else if (Sender == dxbPhaseBtn)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Phase;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttPhase;
                     }
                     else if (Sender == dxbDSTMovementBtn)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.S0YG;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttDST;
                     }
                     else if (Sender == dxbHCMDelayApp)
                     {
                         switch (_selectedHCMType)
                         {
 
-                            case HCMType.CM7:
+                            case HCMType.HCM7th:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM7_Delay;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM7thDelay;
                                     break;
                                 }
 
-                            case HCMType.CM2000:
+                            case HCMType.HCM6th:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM6_Delay;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM6thDelay;
                                     break;
                                 }
 
-                            case HCMType.CM2010:
+                            case HCMType.HCM2010:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM1_Delay;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM2010Delay;
                                     break;
                                 }
 
@@ -410,21 +410,21 @@ namespace SynchroStudio.Synchro.Views
                         switch (_selectedHCMType)
                         {
 
-                            case HCMType.CM7:
+                            case HCMType.HCM7th:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM7_LOS;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM7thLOS;
                                     break;
                                 }
 
-                            case HCMType.CM2000:
+                            case HCMType.HCM6th:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM6_LOS;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM6thLOS;
                                     break;
                                 }
 
-                            case HCMType.CM2010:
+                            case HCMType.HCM2010:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM1_LOS;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM2010LOS;
                                     break;
                                 }
 
@@ -435,21 +435,21 @@ namespace SynchroStudio.Synchro.Views
                         switch (_selectedHCMType)
                         {
 
-                            case HCMType.CM7:
+                            case HCMType.HCM7th:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM7_VCResults;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM7thVC;
                                     break;
                                 }
 
-                            case HCMType.CM2000:
+                            case HCMType.HCM6th:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM6_VCResults;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM6thVC;
                                     break;
                                 }
 
-                            case HCMType.CM2010:
+                            case HCMType.HCM2010:
                                 {
-                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.HCM1_VCResults;
+                                    this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttHCM2010VC;
                                     break;
                                 }
 
@@ -457,7 +457,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                     else if (Sender == dxbNoText)
                     {
-                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.Blank;
+                        this.LoadedProject.ActiveNetwork.mMapDiagramType = eTextType.ttNone;
                     }
 
                     this.DoUpdateSplitButton((BarCheckItem)Sender);
@@ -465,17 +465,17 @@ namespace SynchroStudio.Synchro.Views
 
                 switch (this.LoadedProject.ActiveNetwork.mMapDiagramType)
                 {
-                    case eTextType.Splits:
-                    case eTextType.Green:
-                    case eTextType.Yellow:
+                    case eTextType.ttSplit:
+                    case eTextType.ttGreen:
+                    case eTextType.ttYellow:
                         {
-                            this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.IntDelay;
+                            this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.giIntDelay;
                             break;
                         }
 
-                    case eTextType.Delay:
+                    case eTextType.ttDelay:
                         {
-                            this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.TxtLOS;
+                            this.LoadedProject.ActiveNetwork.mMapNodeInfoType = eGridInfo.giLOS;
                             break;
                         }
 
@@ -483,7 +483,7 @@ namespace SynchroStudio.Synchro.Views
 
 
 
-                this.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.Grouping));
+                this.LoadedProject.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum>(NetworkChangeEnumsSetEnum.NET_CHANGED_MAP_SETTINGS));
 
                 this.LoadedProject.ActiveNetwork.EndTrans();
             }
@@ -547,7 +547,7 @@ namespace SynchroStudio.Synchro.Views
             }
             else if (Sender ==  dxbLinkNone)
             {
-                GridInfoBtn(eGridInfo.NoInfo);
+                GridInfoBtn(eGridInfo.giLinkNone);
                 DoUpdateSplitButton((BarCheckItem)Sender);
             }
             else if (Sender ==  dxbNode)
@@ -557,7 +557,7 @@ namespace SynchroStudio.Synchro.Views
             else if (Sender ==  dxbNodeNone || Sender ==  dxbHCMIntNone)
             {
                 DoInvokeSplitButtonClick(FSplitButtonHCMIntersectionResults);
-                GridInfoBtn(eGridInfo.HCMTitle);
+                GridInfoBtn(eGridInfo.giNone);
                 DoUpdateSplitButton((BarCheckItem)Sender);
             }
             else if (Sender ==  dxbLaneMovement ||  Sender ==  dxbLaneMovementNone ||  Sender ==  dxbHCMMvmtNone)

@@ -137,6 +137,19 @@ public partial class SynTReportWriter
                     continue;
                 }
 
+                // h-rep3: actuated, arterial, left, coordinatability, time tracker
+                if (rpt == TReportType.rptArt)
+                {
+                    DoRunReport_DoArterials(rpt);
+                    continue;
+                }
+
+                if (rpt == TReportType.rptTimeTracker)
+                {
+                    DoTimeTrackerReport();
+                    continue;
+                }
+
                 for (int nodeId = 1; nodeId <= FReportWriterNet.mMaxNodeId; nodeId++)
                 {
                     if (!FReportWriterNet.IsIntInScope(nodeId, FReportInfo.FCurZone, FReportInfo.FReportNodeId))
@@ -213,6 +226,19 @@ public partial class SynTReportWriter
             case TReportType.rptHCM7thRoundaboutDetail:
                 new bt(this).ads(node);
                 break;
+            // h-rep1: TWSC reports (the pedestrian reports of unsignalized nodes; the detail reports check the node)
+            case TReportType.rptHCM6thTWSCDetail:
+                new bt(this).DoPrintHCM6th_Intersection_TWSC_Report(node);
+                break;
+            case TReportType.rptHCM6thTWSCPedestrians when node is CoreUnsig:
+                new bt(this).DoPrintHCM6th_Intersection_TWSC_Pedestrian_Report(node);
+                break;
+            case TReportType.rptHCM7thTWSCDetail:
+                new bt(this).adt(node);
+                break;
+            case TReportType.rptHCM7thTWSCPedestrians when node is CoreUnsig:
+                new bt(this).adw(node);
+                break;
             // h-rep2: HCM summary/detail/roundabout reports
             case TReportType.rptHCMSig:
                 new bt(this).WriteHcmLanesReport(node);
@@ -231,6 +257,23 @@ public partial class SynTReportWriter
                 break;
             case TReportType.rptHCM6thRoundaboutDetail:
                 DoCreateReportHCM6thRoundabout(new CreateReport_Parameters(new CreateReport_InputObjectProvider_HCM6thRoundabout(node)));
+                break;
+            // h-rep3: actuated, arterial, left, coordinatability, time tracker
+            case TReportType.rptACSplit:
+                DoRunReport_DoActuatedNode(node, TActReport.arSplit);
+                break;
+            case TReportType.rptACStart:
+                DoRunReport_DoActuatedNode(node, TActReport.arStart);
+                break;
+            case TReportType.rptACDetail:
+                DoRunReport_DoActuatedNode(node, TActReport.arDetail);
+                break;
+            case TReportType.rptLeft:
+                DoReportSignalPanel(node);
+                break;
+            case TReportType.rptCoordinatability:
+            case TReportType.rptNat:
+                DoCoordinatabilityReport(rpt, node);
                 break;
         }
     }

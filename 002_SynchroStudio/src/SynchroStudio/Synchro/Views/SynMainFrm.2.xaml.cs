@@ -38,7 +38,7 @@ namespace SynchroStudio.Synchro.Views
                         break;
                     //Scenario
                     case 1:
-                        DoOpenPropertyForm(eChildWindow.frmScenarioEdit, -1, 0, false, TFormView.fvManualNonModalEdit);
+                        DoOpenPropertyForm(eChildWindow.cwScenarioManager, -1, 0, false, TFormView.fvUseCurrent);
                         break;
                 }
                 isScenarioActivated = true;
@@ -113,7 +113,7 @@ namespace SynchroStudio.Synchro.Views
                 }
                 LoadedProject.FileName = OpenDialog1.FileName;
                 FTmpBingAnchorPoint.Clear();
-                FBackgroundLiveMapOffType = eBackgroundMapType.eBackgroundMapLiveRenderOff;
+                FBackgroundLiveMapOffType = eBackgroundMapType.bmtOffline;
 
                 var result1 = Result.Fail();
                 if (ShowLoadValidationMessages(LoadedProject, OpenDialog1.FileName))
@@ -160,7 +160,7 @@ namespace SynchroStudio.Synchro.Views
             DoSetCurrentD(0);
 
             FTmpBingAnchorPoint.Clear();
-            FBackgroundLiveMapOffType = eBackgroundMapType.eBackgroundMapLiveRenderOff;
+            FBackgroundLiveMapOffType = eBackgroundMapType.bmtOffline;
             Result result = Result.Fail();
 
             if (!System.IO.File.Exists(aFileName))
@@ -309,31 +309,31 @@ namespace SynchroStudio.Synchro.Views
 
             SynMapFrmModel.gMapWnd.SetIMulti(FSelectedNodeIdList);
 
-            if (!(FCurrentFormType == eChildWindow.frmNetEdit || FCurrentFormType == eChildWindow.frmNetworkSettings || FCurrentFormType == eChildWindow.frmScenarioEdit))
+            if (!(FCurrentFormType == eChildWindow.frmNetEdit || FCurrentFormType == eChildWindow.frmNetworkSettings || FCurrentFormType == eChildWindow.cwScenarioManager))
             {
                 if (FSelectedNodeIdList.Count == 1)
                 {
-                    DoOpenPropertyForm(eChildWindow.frmNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NodeEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvUseCurrent);  //must open NodeEdit form before calling setimulti
                 }
                 else
                 {
-                    if (FCurrentFormType == eChildWindow.frmNodeEdit)
+                    if (FCurrentFormType == eChildWindow.cwNodeEdit)
                     {
-                        ((SynNodeEditFrm)FChildForms[(int)eChildWindow.frmNodeEdit]).SetIMulti(LoadedProject.ActiveNetwork);
+                        ((SynNodeEditFrm)FChildForms[(int)eChildWindow.cwNodeEdit]).SetIMulti(LoadedProject.ActiveNetwork);
                     }
 
                     FCurrentArt = string.Empty;
                     FCurrentZne = string.Empty;
                     FFrameNodeId = 0;
 
-                    DoOpenPropertyForm(eChildWindow.frmNodeEdit, 0, 0, false, TFormView.fvManualNonModalEdit);  //must open NodeEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, 0, 0, false, TFormView.fvUseCurrent);  //must open NodeEdit form before calling setimulti
                 }
             }
             else
             {
                 if (FSelectedNodeIdList.Count == 1)
                 {
-                    DoOpenPropertyForm(eChildWindow.frmNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvManualNonModalEdit);  //must open NetEdit form before calling setimulti
+                    DoOpenPropertyForm(eChildWindow.cwNodeEdit, FSelectedNodeIdList.GetListIntegerValue(0), 0, false, TFormView.fvUseCurrent);  //must open NetEdit form before calling setimulti
                 }
             }
 
@@ -418,7 +418,7 @@ namespace SynchroStudio.Synchro.Views
                 miOptIntOffset.IsEnabled = (intersectionSelected || approachSelected) &&
                     !intersectionNull && (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId) is CoreSignal);
 
-                miTimeSpaceDiag.IsEnabled = FCurrentFormType == eChildWindow.frmTimeSpaceDiagram;
+                miTimeSpaceDiag.IsEnabled = FCurrentFormType == eChildWindow.cwTimeSpace;
 
 
                 if (MVVMOverlayController.UIChangeSet.Contains(eModelID.mdlATMSIntegration))
@@ -460,7 +460,7 @@ namespace SynchroStudio.Synchro.Views
                     captionFileName = captionFileName.Insert(9, "...");
                 }
 
-                if (LicensingUnit.gAppMode == eAppMode.AppModeSynchroDemo && LoadedProject.mSampleFileFlag == NetworkUnitUnit.SIM_SAMPLE_FILE_FLAG)
+                if (LicensingUnit.gAppMode == eAppMode.amDemo && LoadedProject.mSampleFileFlag == NetworkUnitUnit.SIM_SAMPLE_FILE_FLAG)
                     Title = SynNetworkSModel.AppTitle() + " Sample - " + captionFileName;
                 else
                     Title = SynNetworkSModel.AppTitle() + " - " + captionFileName;
@@ -493,9 +493,9 @@ namespace SynchroStudio.Synchro.Views
                 FChildForms[(int)eChildWindow.frmNetworkSettings].UpdateUI();
             }
 
-            if (LoadedProject.BackgroundMapType == eBackgroundMapType.eBackgroundMapLiveRenderOn && !LoadedProject.IsLiveBingAnchorValid() && IsSupportValid == true)
+            if (LoadedProject.BackgroundMapType == eBackgroundMapType.bmtLive && !LoadedProject.IsLiveBingAnchorValid() && IsSupportValid == true)
             {
-                DoOpenPropertyForm(eChildWindow.frmNetworkSettings, 0, 0, false, TFormView.fvManualNonModalEdit);  //prompt to setup live data
+                DoOpenPropertyForm(eChildWindow.frmNetworkSettings, 0, 0, false, TFormView.fvUseCurrent);  //prompt to setup live data
             }
         }
         #region Scenario
