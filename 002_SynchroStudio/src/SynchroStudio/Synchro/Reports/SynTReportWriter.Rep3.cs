@@ -147,7 +147,7 @@ public partial class SynTReportWriter
                     Views.SynTimeTrackerFrm.TimeToStr(user.mSessionSeconds, true), Views.SynTimeTrackerFrm.TimeToStr(user.mTotalSeconds, true)), eRptAlign.tabbed, 0);
             }
         }
-        if (SynTimeTrackerFrmModel.frmTimeTracker is Views.SynTimeTrackerFrm tracker && !tracker.IsGlobalDisabled)
+        if (projectFile.Length > 0 && SynTimeTrackerFrmModel.frmTimeTracker is Views.SynTimeTrackerFrm tracker && !tracker.IsGlobalDisabled)
         {
             FPrintContext.PrintLine(string.Join("\t", Environment.UserName, "This session", string.Empty,
                 tracker.DoSessionTimeToStr(true), tracker.DoTotalTimeToStr(true)), eRptAlign.tabbed, 0);
