@@ -354,7 +354,7 @@ namespace SynchroStudio.Synchro
         {
             var artlist = new TArtList();
 
-            var _d = new DoRunReport_DoFindClass(FindArterialClass);
+            var _d = new DoRunReport_DoFindClass(SynTArtLOSInfo.FindArterialClass);
 
             var _a = new DoRunReport_DoArterial((arterial_name, cls, DoArterial_artlist, bReverse, dir) => {
                 var currNode = default(CoreNode);

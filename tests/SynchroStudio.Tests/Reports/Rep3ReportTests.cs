@@ -92,6 +92,20 @@ namespace SynchroStudioTests.Reports
             Assert.EndsWith("\u00060.38\u0006" + speed.ToString("F1", CultureInfo.InvariantCulture) + "\u0006" + expected, rows.mRowStrings[0]);
         }
 
+        // The arterial's class (HCM 2000) from the speed its links allow, distance over travel time (tenths of a
+        // second): 2 miles in 4 min is 30 mph, class III, or IV when the signals are closer than 660 ft.
+        [Theory]
+        [InlineData(10560, 2400, 4, 3)]
+        [InlineData(10560, 2400, 20, 4)]
+        [InlineData(10560, 2880, 4, 4)]
+        [InlineData(10560, 1800, 4, 2)]
+        [InlineData(10560, 1440, 4, 1)]
+        [InlineData(10560, 0, 4, 4)]
+        public void ArterialClassFollowsTheLinkSpeed(int dist, int time10, int segments, int expected)
+        {
+            Assert.Equal(expected, SynTArtLOSInfo.FindArterialClass(dist, time10, segments, false));
+        }
+
         // Coordinatability Factors at natural cycles (rptNat, the map's natural CFs pass this node and the next):
         // the link's cycle lengths are the signals' natural cycles; the current-cycle report keeps the timing's.
         [Fact]

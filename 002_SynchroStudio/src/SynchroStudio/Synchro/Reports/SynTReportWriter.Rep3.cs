@@ -55,33 +55,6 @@ public partial class SynTReportWriter
         }
     }
 
-    // HCM 2000 urban street classes by the average speed the arterial's links allow: IV up to 29 mph, III up to
-    // 35 (IV with signals closer than 660 ft, 200 m), II up to 45, else I.
-    private static int FindArterialClass(int dist, int time, int segs, bool bMetric)
-    {
-        int speed = 0;
-        if (time != 0)
-        {
-            speed = bMetric
-                ? Convert.ToInt32(Math.Round(dist / (double)time * 36000d / 10000d / 1.6d, MidpointRounding.AwayFromZero))
-                : Convert.ToInt32(Math.Round(dist / (double)time * 36000d / 5280d, MidpointRounding.AwayFromZero));
-        }
-        if (segs == 0)
-        {
-            segs = 1;
-        }
-
-        if (speed <= 29)
-        {
-            return 4;
-        }
-        if (speed <= 35)
-        {
-            return dist / segs < (bMetric ? 2000 : 660) ? 4 : 3;
-        }
-        return speed <= 45 ? 2 : 1;
-    }
-
     // Coordinatability factors of a signal's links to the next signals (rptCoordinatability at the current cycle
     // lengths; rptNat at the natural cycle lengths, as the map's natural CFs): one section per link out of the node.
     private void DoCoordinatabilityReport(TReportType rpt, CoreIntersection node)

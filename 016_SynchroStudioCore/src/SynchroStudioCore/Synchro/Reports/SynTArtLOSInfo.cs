@@ -18,6 +18,33 @@ namespace SynchroStudioCore.Synchro
         private static readonly int[,] LOS_SPEEDS_KMH = { { 67, 54, 43, 34, 26 }, { 56, 45, 35, 27, 21 }, { 48, 38, 29, 22, 16 }, { 40, 30, 21, 14, 11 } };
         private static readonly string[] ARTERIAL_CLASS_NAMES = { "I", "II", "III", "IV" };
 
+        // HCM 2000 urban street classes by the average speed the arterial's links allow: IV up to 29 mph, III up to
+        // 35 (IV with signals closer than 660 ft, 200 m), II up to 45, else I.
+        public static int FindArterialClass(int dist, int time, int segs, bool bMetric)
+        {
+            int speed = 0;
+            if (time != 0)
+            {
+                speed = bMetric
+                    ? Convert.ToInt32(Math.Round(dist / (double)time * 36000d / 10000d / 1.6d, MidpointRounding.AwayFromZero))
+                    : Convert.ToInt32(Math.Round(dist / (double)time * 36000d / 5280d, MidpointRounding.AwayFromZero));
+            }
+            if (segs == 0)
+            {
+                segs = 1;
+            }
+
+            if (speed <= 29)
+            {
+                return 4;
+            }
+            if (speed <= 35)
+            {
+                return dist / segs < (bMetric ? 2000 : 660) ? 4 : 3;
+            }
+            return speed <= 45 ? 2 : 1;
+        }
+
         public string name = string.Empty;
         public bool bMetric;
         public int cls;
