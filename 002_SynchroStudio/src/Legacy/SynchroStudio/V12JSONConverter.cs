@@ -2,8 +2,7 @@ using System;
 using Newtonsoft.Json.Linq;
 
 using SynchroStudio.Models.V12.Core;
-using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Common.MappedFields.Types;
+using MappedFields;
 using CommonConversions;
 
 using V12JSONConverter;

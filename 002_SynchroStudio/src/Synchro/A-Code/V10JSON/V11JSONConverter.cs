@@ -1,5 +1,4 @@
-using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Common.MappedFields.Types;
+using MappedFields;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -15,6 +15,7 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
+using SynchroStudioCore.Synchro.Helpers;
 using SynchroStudioCore.Synchro.Models;
 using SynchroStudioPresentation;
 

@@ -3,8 +3,7 @@ using log4net;
 using DevExpress.Data;
 using SynchroStudio.Models.V12.Core;
 using HCM7thSignalSupport;
-using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Common.MappedFields.Types;
+using MappedFields;
 using Newtonsoft.Json.Linq;
 
 namespace HCM7thSignalSupport_ReadLanesAndVolumes

@@ -16,19 +16,151 @@ using SynapseModuleMVVM.SynapseModuleViews.SummaryReport.HCM6th;
 
 namespace HCM6th
 {
-    public class SIM_HCM6th : SynchroStudioCore.Synchro.Models.HCM.HCM_SignalBase
+    public class SIM_HCM6th
     {
+        public int MultiPeriod;
+        public int NbrIntersection;
+        public int PrintOutput;
+        public int iChapt;
+        public float AnalysisTime;
+        public float SatFlowRate;
+        public float Sneakers;
+        public int maxIterations;
+        public float DistBetweenStoredVeh;
 
+        public float QueLengthPercent;
+        public float LeftTurnEquivalency;
+        public float RightTurnEquivalency;
+        public float HeavyVehEquivalency;
+        public float CriticalLeftTurnGap;
+        public float FollowUpLeftTurnGap_excl;
+        public float FollowUpLeftTurnGap_shrd;
+        public float StoredCarLength;
+        public float StoredTruckLength;
+        public float PortionPushingButton;
+        public float DecelRate;
+        public float AccelRate;
+        public float StopSpeed;
+        public float CriticalMergeGap;
+        public int IterationNbr;
+        public int IsActCoord;
+        public int ActCoordCycleLength;
 
+        public TCApproach[] mColumnApproach = new TCApproach[5];
 
+        public float[,,] IntMultiPeriodCountN = new float[2, 5, 19];
+        public string[,] PhaseSequenceN = new string[2, 9];
+        public string[,] PhaseLeftModeN = new string[2, 9];
+        public float[,] PhasePassTimeN = new float[2, 9];
+        public float[,] PhaseMaxGreenN = new float[2, 9];
+        public float[,] PhaseMinGreenN = new float[2, 9];
+        public float[,] PhaseYellowN = new float[2, 9];
+        public float[,] PhaseRedClearN = new float[2, 9];
+        public float[,] PhasePedGreenN = new float[2, 9];
 
+        public int IsIntersectionGeometryInClockwiseOrientation;
 
+        public string[,] IntLaneGroupVolumeUseN = new string[2, 19];
+        public float[,,] IntLaneGroupVolumeN = new float[2, 19, 4];
 
+        public int[,] PhaseRecall2MaxN = new int[2, 9];
+        public int[,] PhaseRecall2PedN = new int[2, 9];
+        public int[,] PhaseRecallOnN = new int[2, 9];
+        public int[,] PhaseDualEntryN = new int[2, 9];
+        public int[,] PhaseGapOutN = new int[2, 9];
+        public int[,] PhaseDallasN = new int[2, 9];
+        public int[,,] TimerPhaseAssign = new int[2, 9, 4];
+        public int[,] PhaseProtRightN = new int[2, 9];
+        public int[,] TimerProtPermWithShared = new int[2, 9];
 
+        public string AreaType = string.Empty;
         public string Phase2Direction = string.Empty;
+        public string[,] PhaseMovementN = new string[2, 9];
 
+        public float[,] IntVolumeN = new float[2, 19];
+        public float[,] IntRTORVolumeN = new float[2, 19];
+        public float[,] IntUnsigVolumeN = new float[2, 19];
+        public float[,] IntUnsigDelayN = new float[2, 19];
+        public float[,] IntUnsigStopsN = new float[2, 19];
 
+        public float[,] IntPctHeavyVehN = new float[2, 19];
+        public float[,] IntLaneUseFactorN = new float[2, 19];
+        public float[,] IntStartUpLostTimeN = new float[2, 19];
+        public float[,] IntEndUseN = new float[2, 19];
+        public float[,] IntPlatoonRatioN = new float[2, 19];
+        public float[,] IntFilterFactorN = new float[2, 19];
+        public float[,] IntPedVolumeN = new float[2, 19];
+        public float[,] IntBikeVolumeN = new float[2, 19];
+        public string[,] IntRightLaneInfluenceN = new string[2, 19];
+        public float[,] IntInitialQueN = new float[2, 19];
+        public float[,] IntSpeedLimitN = new float[2, 19];
+        public float[,] IntSatFlowN = new float[2, 19];
+        public int[,] IntLanesN = new int[2, 19];
+        public string[,] IntLaneAssignN = new string[2, 19];
+        public float[,] IntReceivedLanesN = new float[2, 19];
+        public float[,] IntBayLengthN = new float[2, 19];
+        public string[,] IntParkingPresenceN = new string[2, 19];
+        public float[,] IntParkingManeuversN = new float[2, 19];
+        public float[,] IntBusStopRateN = new float[2, 19];
+        public float[,] IntDetectorLengthN = new float[2, 19];
         //' HCM6th Arterial analysis global Variables
+        public float[,] PhaseIntergreenN = new float[2, 19];
+        public float[,] IntCapacityN = new float[2, 19];
+        public float[,] IntPortionOnGreenN = new float[2, 19];
+        public float[,] IntApproachDelay = new float[2, 9];
+        public float[,] IntApproachVolume = new float[2, 9];
+        public float[,] IntPedBikeSatFlowAdjN = new float[2, 19];
+        public float[,] IntParkBusSatFlowAdjN = new float[2, 19];
+        public float[,] IntLaneGradeHVAreaFactorsN = new float[2, 19];
+        public float[,] IntOriginalVolumeN = new float[2, 19];
+        public float[,] IntSaturatedCapacityN = new float[2, 19];
+        public float[,] TimerDuration = new float[2, 9];
+        public float[,] TimerIntergreen = new float[2, 9];
+        public float[,] TimerMaxGreen = new float[2, 9];
+        public float[,] TimerGreenExtension = new float[2, 9];
+        public float[,] TimerProbOfPhaseCall = new float[2, 9];
+        public float[,] TimerProbMaxOut = new float[2, 9];
+        public float[,] TimerPermSatFlow = new float[2, 9];
+        public float[,] TimerGdiffSatFlow = new float[2, 9];
+        public float[,] TimerPermEffGreen = new float[2, 9];
+        public float[,] TimerPermServeTime = new float[2, 9];
+        public float[,] TimerPermL1_LT = new float[2, 9];
+        public float[,] TimerPermEU_LT = new float[2, 9];
+        public float[,] TimerPermQueServeTime = new float[2, 9];
+        public float[,] TimerTimeToFirstBlk = new float[2, 9];
+        public float[,] TimerQueServeTimeBeforeBlk = new float[2, 9];
+        public float[,] TimerPortionLeftsInsideLane = new float[2, 9];
+        public float[,] TimerPortionRightsOutsideLane = new float[2, 9];
+        public float[,] TimerMaxAllowHdwy = new float[2, 9];
+        public float[,] TimerProtRTSatFlow = new float[2, 9];
+        public float[,] TimerProtRTEffGreen = new float[2, 9];
+        public float[,,] TimerMvmtSatFlow = new float[2, 9, 4];
+        public float[,,] TimerQueServeTime = new float[2, 9, 4];
+        public float[,,] TimerQueClearTime = new float[2, 9, 4];
+        public float[,,] TimerGroupInitialQue = new float[2, 9, 4];
+        public float[,,] TimerGroupFilterFactor = new float[2, 9, 4];
+        public float[,,] TimerGroupCapacity = new float[2, 9, 4];
+        public float[,,] TimerGroupAvailCapacity = new float[2, 9, 4];
+        public float[,,] TimerGroupUniformDelay = new float[2, 9, 4];
+        public float[,,] TimerGroupIncDelay = new float[2, 9, 4];
+        public float[,,] TimerGroupD3Delay = new float[2, 9, 4];
+        public float[,,] TimerGroupSatFlow = new float[2, 9, 4];
+        public int[,,] TimerGroupLanes = new int[2, 9, 4];
+        public string[,,] TimerGroupAssignedLanes = new string[2, 9, 4];
+        public float[,,] TimerGroupVolume = new float[2, 9, 4];
+        public float[,,] TimerGroupUniformQueue = new float[2, 9, 4];
+        public float[,,] TimerGroupIncQueue = new float[2, 9, 4];
+        public float[,,] TimerGroupQ3Queue = new float[2, 9, 4];
+        public float[,,] TimerGroupSaturatedDelay = new float[2, 9, 4];
+        public float[,,] TimerGroupSaturatedQueue = new float[2, 9, 4];
+        public float[,,] TimerGroupSaturatedCapacity = new float[2, 9, 4];
+        public float[,,] TimerGroupFinalQue = new float[2, 9, 4];
+        public float[,,] TimerGroupQueClearTime = new float[2, 9, 4];
+        public float[,,] TimerGroupStorageRatio = new float[2, 9, 4];
+        public float[,,] TimerGroupQueFactor = new float[2, 9, 4];
+        public float[,] caseNo = new float[2, 9];
+        public float[] CycleLength = new float[2];
+        public int[] RefPhase = new int[2];
         public T_HCM6th_SIGNAL_IN parameters = new T_HCM6th_SIGNAL_IN();
         public SIM_HCM6th()
         {
@@ -188,7 +320,7 @@ namespace HCM6th
             }
             return result;
         }
-        public override float PlatoonRate(TBaseClass hcm_node, int approachIndex, DirectionEnum dir)
+        public float PlatoonRate(TBaseClass hcm_node, int approachIndex, DirectionEnum dir)
         {
             CoordinationHCM6th Coord = new CoordinationHCM6th();
             return Coord.GetPlatoonRate(hcm_node, approachIndex, dir);

@@ -5,8 +5,7 @@ using static ExceptionTracking.ExceptionTrackingUnit;
 using static HCM6thSignalSupport.HCM6thSignalSupportUnit;
 using static GrapHelpUnit.GrapHelpUnitUnit;
 using SynchroStudio.Models.V12.Core;
-using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Common.MappedFields.Types;
+using MappedFields;
 using GrapHelpUnit;
 
 namespace HCM6thSignalSupport_ReadLanesAndVolumes

@@ -1,8 +1,7 @@
 using System;
 using static HCM6thSignalSupport.HCM6thSignalSupportUnit;
 using SynchroStudio.Models.V12.Core;
-using SynchroStudioCore.Common.MappedFields;
-using SynchroStudioCore.Common.MappedFields.Types;
+using MappedFields;
 using GrapHelpUnit;
 using Newtonsoft.Json.Linq;
 using static HCM6thSignalSupport_ReadLanesAndVolumes.HCM6thSignalSupport_ReadLanesAndVolumesUnit;
