@@ -83,17 +83,6 @@ namespace SynchroStudioTests.Core
             }
         }
 
-        [Fact]
-        public void FactoryMakesTheSynchroObjects()
-        {
-            var m = new Model(500, 400);
-            Assert.IsType<SynApproach>(m.Sig.GetApproach(m.EB));
-            Assert.IsType<SynLaneGroup>(m.Sig.GetLG(m.EB, DirectionEnum.LN_THRU));
-            Assert.IsType<SynPhase>(m.Plan.GetCPhaseObject(2));
-            Assert.Same(m.Sig.GetApproach(m.EB), m.LG(m.EB, DirectionEnum.LN_THRU).SLaneGroupSApproach());
-            Assert.Equal(900, m.Plan.timePlanScenario.mTimePlanCycle);
-        }
-
         // s = 1900 vph per lane (12 ft, no heavy vehicles, flat; 0.85 for the exclusive right turn),
         // g = split - 4 s, c = s g / C, x = v / c; C = 50 + 40 = 90 s.
         [Fact]

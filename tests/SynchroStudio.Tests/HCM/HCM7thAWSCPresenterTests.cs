@@ -49,7 +49,7 @@ namespace SynchroStudioTests.HCM
             return p;
         }
 
-        // The engine's intersection results (AllWayStopTests: 10.85 s, LOS B) in a 0.25 h analysis period.
+        // The engine's intersection results (10.85 s, LOS B) in a 0.25 h analysis period.
         [Fact]
         public void NodePresenter_RunsTheAnalysisAndShowsTheIntersectionResults()
         {
@@ -61,8 +61,8 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(0.25, p.AnalysisPeriod, 6);
         }
 
-        // The grid of the window on the node presenter's run: the EB approach (engine index 1) and its lane, as
-        // AllWayStopTests worked them out (approach 10.10 s; lane x = 0.419, c = 715.6 veh/h, d = 11.61 s, LOS B).
+        // The grid of the window on the node presenter's run: the EB approach (engine index 1) and its lane
+        // (approach 10.10 s; lane x = 0.419, c = 715.6 veh/h, d = 11.61 s, LOS B).
         [Fact]
         public void MovementAndLanePresenters_ShowTheApproachAndLaneResults()
         {

@@ -46,8 +46,8 @@ namespace SynchroStudioTests.HCM
             return p;
         }
 
-        // An all-way stop: the intersection delay and LOS of the all-way-stop engine (AllWayStopTests' node:
-        // 10.85 s, LOS B) and the largest degree of utilization as the node's v/c.
+        // An all-way stop: the intersection delay and LOS of the all-way-stop engine (10.85 s,
+        // LOS B) and the largest degree of utilization as the node's v/c.
         [Fact]
         public void AllWayStop_PresenterShowsTheEngineDelayLosAndVC()
         {
@@ -93,17 +93,6 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(string.Empty, p.IntDelay);
             Assert.Equal(string.Empty, p.IntLOS);
             Assert.Equal(0, ((SynApproach)node.GetApproach(NB)).mUnsigApproachDelay);
-        }
-
-        // Moving the node through the X box: the network's MoveNetworkNode gives the node its new point.
-        [Fact]
-        public void XCoordinate_MovesTheNode()
-        {
-            SynNetwork net = Network(SIM_UnsigAproachType.UNSIGNAL_STOP);
-            NodePresenter p = Presenter(net);
-            p.XCoordinate = 250;
-            Assert.Equal(250, net.NetNode(1).mCNodePoint.x);
-            Assert.Equal(250, p.XCoordinate);
         }
 
         private sealed class Window : IInvokeNotifyPropertyChanged

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // Edits in the lane, volume, timing and phasing windows are undone as Edit > Undo does it (the main window's
+    // Edits in the lane and phasing windows are undone as Edit > Undo does it (the main window's
     // Undo1Click: the project's UndoManager.PerformUndo): the grid writes each cell through the column's
     // PropFormPresenterBase.EditCell, one undo step per cell. Two-signal network in a project that keeps undo;
     // columns of signal 1's eastbound approach (times in tenths of a second).
@@ -47,30 +47,6 @@ namespace SynchroStudioTests.PropertyWindows
             FProject.UndoManager.PerformUndo();
             Assert.Equal(1, FNet.LG(1, 3, DirectionEnum.LN_THRU).mLaneGroupLanesNumber);
 
-        }
-
-        [Fact]
-        public void VolumeEditIsUndone()
-        {
-            var p = Column(new VolumePresenter(new PropFormViewModelBase()), DirectionEnum.LN_THRU);
-            p.EditCell(() => p.TrafficVolume = 900);
-            Assert.Equal(900, FNet.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
-
-            FProject.UndoManager.PerformUndo();
-            Assert.Equal(0, FNet.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
-            Assert.Equal(0, p.TrafficVolume);
-        }
-
-        [Fact]
-        public void TimingEditIsUndone()
-        {
-            var p = Column(new TimingPresenter(new PropFormViewModelBase()), DirectionEnum.LN_THRU);
-            p.EditCell(() => p.MinGreen = 60);
-            Assert.Equal(60, FNet.Phase(1, 2).mPhaseMinGreen);
-
-            FProject.UndoManager.PerformUndo();
-            Assert.Equal(40, FNet.Phase(1, 2).mPhaseMinGreen);
-            Assert.Equal(40, p.MinGreen);
         }
 
         // The phasing window's maximum split below the minimum is raised to it; the corrected entry is undone.

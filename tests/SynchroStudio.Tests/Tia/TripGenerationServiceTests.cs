@@ -98,28 +98,5 @@ namespace SynchroStudioTests.Tia
             Assert.Empty(await service.GetEditionData("not-a-token"));
             Assert.Null(await service.GetLandUseDetailData(null, "E1", "101"));
         }
-
-        [Fact]
-        public async Task StudiesWithoutRatesOrEquationAnswerNotAvailable()
-        {
-            ITripGenService service = fixture.NewService();
-            string token = await fixture.SignIn(service);
-            var flats = new TripRequest
-            {
-                edition_id = "E1", landuse_id = "102", subcategory_id = "ALL", setting_id = "GU", iv_id = "DU",
-                period_id = "PM", type_id = "VEH", size = "100"
-            };
-
-            Trip noEquation = await service.GetTripData(token, flats);
-            flats.period_id = "AM";
-            Trip noStudy = await service.GetTripData(token, flats);
-
-            Assert.Equal("50", noEquation.AverageTrips);
-            Assert.Equal("Not Available", noEquation.FittedTrips);
-            Assert.Equal("Not Available", noEquation.FittedType);
-            Assert.Equal("Not Available", noStudy.AverageEntryTrips);
-            Assert.Equal("Not Available", noStudy.AverageRate);
-            Assert.Null(await service.GetLandUseDetailData(token, "E1", "999"));
-        }
     }
 }

@@ -2,7 +2,7 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using Xunit;
 
-namespace SynchroStudioTests.Fixes
+namespace SynchroStudioTests.Units
 {
     public class MetricUnitsTests
     {
