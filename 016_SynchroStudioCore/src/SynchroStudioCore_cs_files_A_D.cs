@@ -187,7 +187,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         BF_RECT = (BF_LEFT | BF_TOP | BF_RIGHT | BF_BOTTOM),
         BF_TOPLEFT = BF_TOP | BF_LEFT,
         BF_TOPRIGHT = BF_TOP | BF_RIGHT,
-        // propgrid (issue 18): the line style of the property sheet's plain sides (see EdgesType.eLeft...)
+        // The line style of the property sheet's plain sides (see EdgesType.eLeft...)
         btStyleSolid = 0x1000, btColorGray = 0x2000, btWidth1 = 0x4000, btNosideSize = 0x8000,
         // and the 3-D edge kinds when a caller gives them as border flags (DrawingHelper.DrawEdge refuses them)
         BDR_OUTER = 0x10000, BDR_INNER = 0x20000, BDR_RAISED = 0x40000, BDR_SUNKEN = 0x80000, BDR_RAISEDINNER = 0x100000
@@ -246,7 +246,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         Volumes = 2,
         NetSettings = 4,
         Geometry = 8,
-        // mw-tools (issue 20): the scenario manager's "no data chosen"
+        // The scenario manager's "no data chosen"
         None = 0
     }
     public enum DBFFieldType {
@@ -316,7 +316,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         EDGE_ETCHED = BDR_RAISEDINNER | BDR_SUNKENOUTER,
         EDGE_RAISED = BDR_RAISEDOUTER | BDR_RAISEDINNER,
         EDGE_SUNKEN = BDR_SUNKENOUTER | BDR_SUNKENINNER,
-        // propgrid (issue 18): the property sheet draws plain lines on these sides of a cell (DrawingHelper.DrawSides)
+        // The property sheet draws plain lines on these sides of a cell (DrawingHelper.DrawSides)
         eLeft = 0x100, eTop = 0x200, eRight = 0x400, eBottom = 0x800
     }
 

@@ -130,8 +130,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         dpGapOut = 0x20,
         dpYield = 0x40,
         dpDelayCall = 0x80,
-        // gnet-signal: the actuated controller's phase states of its own (TActuatedController, TActPhase; the history file
-        // keeps the low byte)
+        // The actuated controller's phase states of its own (TActuatedController, TActPhase; the history file keeps the
+        // low byte)
         psNone = 0, psLockedInCycleDC = 0x100, psPhaseMaxOpen = 0x200,
         psApplyMinRecall = 0x400, psForceOff = 0x800, psNoLag = 0x1000, psPedConfl = 0x2000, psPedRecall = 0x4000,
         psTerminate = 0x8000

@@ -1,10 +1,9 @@
-// Two-way-stop (TWSC) intersection data of the engine pieces in Module1.cs and the functions they call that no
-// first-commit file holds. The fields are those of 016's HCM7th_TWSC_IN / HCM7thIntersectionInformationT /
-// HCM7th_ApproachInformationT / HCM7th_MovementInformationT that the engine steps use, in plain (unmanaged)
-// structs so that Module1 can take an HCM_TWSC_IN*.
-// Approaches: majorApproach1 = HCM movements 1U, 1, 2, 3 (EB), majorApproach2 = 4U, 4, 5, 6 (WB),
-// minorApproach1 = 7, 8, 9 (NB), minorApproach2 = 10, 11, 12 (SB). The pedestrians crossing the leg of an
-// approach (pedVolume) are HCM movements 13 (major 1), 14 (major 2), 15 (minor 1) and 16 (minor 2).
+// Two-way-stop (TWSC) intersection data of the engine pieces in Module1.cs and the functions they call. The
+// fields are those of 016's HCM7th_TWSC_IN / HCM7thIntersectionInformationT / HCM7th_ApproachInformationT /
+// HCM7th_MovementInformationT that the engine steps use, in plain (unmanaged) structs so that Module1 can take
+// an HCM_TWSC_IN*. Approaches: majorApproach1 = HCM movements 1U, 1, 2, 3 (EB), majorApproach2 = 4U, 4, 5, 6
+// (WB), minorApproach1 = 7, 8, 9 (NB), minorApproach2 = 10, 11, 12 (SB). The pedestrians crossing the leg of
+// an approach (pedVolume) are HCM movements 13 (major 1), 14 (major 2), 15 (minor 1) and 16 (minor 2).
 
 // Module1 and these types are internal; the tests run the engine steps directly.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("SynchroStudio.Tests")]

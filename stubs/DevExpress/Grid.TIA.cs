@@ -1,7 +1,5 @@
 // Compile-only stand-in for DevExpress WPF 23.1 (WPF does not run here).
-// mw-tia (issue 15): the grid and check-box members that the TIA window (TfrmTIA) uses: total summaries (the sum of
-// a column over the grid's rows), the focused row's data, the cell-changing event, group footers, and a check edit's
-// Checked/Unchecked events.
+// The grid and check-box members that the TIA window (TfrmTIA) uses: total summaries (the sum of a column over the grid's rows), the focused row's data, the cell-changing event, group footers, and a check edit's Checked/Unchecked events.
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;

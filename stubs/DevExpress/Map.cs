@@ -501,7 +501,7 @@ namespace DevExpress.Xpf.Map
     }
 }
 
-// Added for the map panel (issue 14; branch map) ------------------------------------------------------------
+// The map panel ------------------------------------------------------------
 namespace DevExpress.Xpf.Map
 {
     public partial class MapControl

@@ -1,7 +1,6 @@
-// Compile-only stand-in for DevExpress WPF 23.1 (WPF does not run here).
-// DevExpress namespaces that the first commit imports (using lines) but takes no type from: each holds only
-// an internal marker so that the namespace exists and the using lines compile (parents of other
-// namespaces exist without one).
+// Compile-only stand-in for DevExpress WPF 23.1 (WPF does not run here). DevExpress namespaces that the
+// program imports (using lines) but takes no type from: each holds only an internal marker so that the
+// namespace exists and the using lines compile (parents of other namespaces exist without one).
 
 namespace DevExpress.CodeParser { internal static class NamespaceMarker { } }
 namespace DevExpress.Data.Async.Helpers { internal static class NamespaceMarker { } }

@@ -341,9 +341,9 @@ namespace DevExpress.DataAccess.DataFederation
     }
 }
 
-// --- added by helper tiaatms (TIA reports): the report itself (XtraReport) and its parameters. A report engine
-// cannot be had here: CreateDocument lays the report out as lines of text (the parameters, then the rows of its data
-// and of its detail bands' data), which Print sends to a printer as a plain flow document.
+// --- The TIA reports: the report itself (XtraReport) and its parameters. A report engine cannot be had here:
+// CreateDocument lays the report out as lines of text (the parameters, then the rows of its data and of its detail
+// bands' data), which Print sends to a printer as a plain flow document.
 namespace DevExpress.XtraReports.Parameters
 {
     /// <summary>A report parameter: a named value that the report shows.</summary>

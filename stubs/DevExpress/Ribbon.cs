@@ -108,7 +108,7 @@ namespace DevExpress.Xpf.Ribbon
 
         public ObservableCollection<RibbonPageGroup> Groups { get; }
 
-        // mw-sim (issue 13): SimTraffic's window shows its Home page once a file is open
+        // SimTraffic's window shows its Home page once a file is open
         public bool IsVisible { get; set; } = true;
     }
 

@@ -1,5 +1,5 @@
 /*
- * Stand-in (issue 10) for the maker's native HCM 2010 signalized engine SIGNAL_HCM2010, which cannot be had and which
+ * Stand-in for the maker's native HCM 2010 signalized engine SIGNAL_HCM2010, which cannot be had and which
  * no file of the project holds. Built by stubs/HcmNativeEngines/HcmNativeEngines.targets (gcc) into libSIGNAL_HCM2010.so
  * beside the program, where the DllImport of 016's HCM2010SignalSupportUnit finds it on Linux. It is a plain stand-in:
  * it computes nothing and answers 2, the engine's error code, so that SignalHCM2010Support takes its own error path

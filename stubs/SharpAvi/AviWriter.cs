@@ -1,6 +1,6 @@
-// Stand-in for SharpAvi (not served here), written from the calls of SimTraffic's video recorder (TSimRecorder):
-// an AVI 1.0 writer (RIFF 'AVI ', hdrl with one video stream, movi, idx1) with uncompressed 32-bit frames or Motion
-// JPEG frames (WPF's JpegBitmapEncoder). Video Compression Manager codecs are Windows drivers: none are listed here.
+// Stand-in for SharpAvi (not served here), with the members SimTraffic's video recorder (TSimRecorder) calls: an AVI
+// 1.0 writer (RIFF 'AVI ', hdrl with one video stream, movi, idx1) with uncompressed 32-bit frames or Motion JPEG
+// frames (WPF's JpegBitmapEncoder). Video Compression Manager codecs are Windows drivers: none are listed here.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,5 +1,5 @@
 /*
- * Stand-in (issue 13) for testbox_ci.dll, SimTraffic's native controller interface, which cannot be had: the bridge
+ * Stand-in for testbox_ci.dll, SimTraffic's native controller interface, which cannot be had: the bridge
  * between the actuated CI controller (TActuatedCI, through SimCIActuateConfigHelper.start_testbox_ci_interface) and an
  * external signal controller or hardware test box on a port. A plain stand-in, as for a device: it opens the
  * interface's shared record (the TActuatedCIData that TActuatedCI reads each tick and writes its detector calls into),

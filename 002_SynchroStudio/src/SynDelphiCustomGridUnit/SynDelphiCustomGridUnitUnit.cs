@@ -1,6 +1,5 @@
-// propgrid (issue 18), written from its callers (declared nowhere in the first commit): the grid unit's error of a
-// refused grid operation (Delphi's InvalidOp raising EInvalidGridOperation): a row or column of a string grid's
-// Cols/Rows cannot be inserted or deleted.
+// The grid unit's error of a refused grid operation (Delphi's InvalidOp raising EInvalidGridOperation): a row or
+// column of a string grid's Cols/Rows cannot be inserted or deleted.
 using System;
 
 namespace SynDelphiCustomGridUnit

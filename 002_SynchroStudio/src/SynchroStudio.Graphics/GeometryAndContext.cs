@@ -3,9 +3,9 @@ using SharpDX.Direct2D1;
 
 namespace SynchroStudio.Graphics
 {
-    // The vehicles of one colour in a map frame (VehicleGeometryCache; declared nowhere in the first commit, written from
-    // that caller): a Direct2D path geometry and the open sink that collects the vehicles' polygons until Draw closes it
-    // and fills the geometry with the colour's brush. Winding fill, so that overlapping vehicles stay filled.
+    // The vehicles of one colour in a map frame (VehicleGeometryCache): a Direct2D path geometry and the open sink that
+    // collects the vehicles' polygons until Draw closes it and fills the geometry with the colour's brush. Winding
+    // fill, so that overlapping vehicles stay filled.
     public sealed class GeometryAndContext : IDisposable
     {
         public PathGeometry StreamGeometry { get; private set; }

@@ -2,8 +2,8 @@ using System;
 
 namespace SynchroStudio
 {
-    // Declared nowhere; written from its callers (the map window, RelayCommand, the TIA window): an exception that
-    // nothing handled, written to the program log with its stack and inner exceptions before the caller tells the user.
+    // An exception that nothing handled, written to the program log with its stack and inner exceptions before the
+    // caller tells the user (the map window, RelayCommand, the TIA window).
     public partial class App
     {
         public void Application_DumpException(Exception ex)

@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // mw-map (issue 14): the map windows convert the network's screen point (a PointInfo in the model, a 2D point in
-    // the Delphi) with pt2to3/pt3To2 as with a PointInfo2D: the same copies of x and y.
+    // The map windows convert the network's screen point (a PointInfo in the model, a 2D point in the Delphi) with
+    // pt2to3/pt3To2 as with a PointInfo2D: the same copies of x and y.
     public partial class linecalc6Unit
     {
         public static void pt2to3(ref PointInfo pt3, PointInfo pt2)

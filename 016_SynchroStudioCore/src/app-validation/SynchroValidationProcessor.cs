@@ -10,8 +10,7 @@ namespace SynchroStudioCore.Common.AppValidation
 {
     public class SynchroValidationProcessor : AppValidationHandler
     {
-        // GrapHelpUnitUnit's values (GrapHelpUnit.cs is not built yet): the phase id of a free movement and
-        // the turn type names; use GrapHelpUnitUnit's when it joins the build.
+        // GrapHelpUnitUnit's values, kept here: the phase id of a free movement and the turn type names.
         private const int FREE_PHASE_ID = -1;
         private static readonly string[] TURN_TYPE_STRINGS = { "Split", "Perm", "Prot", "pm+pt", "D.Pm", "D.P+P", "NA", "custom",
             "Prot", "pm+ov", "pt+ov", "Over", "Free", "NA", "custom", "Reserved", "Reserved" };

@@ -1,7 +1,7 @@
-// h-props (issue 18): a cell edit of a property window is one undo step, as Edit > Undo (the main window's
-// Undo1Click, the project's UndoManager) takes it back: the network's transaction is opened, the column's node and
-// the node at the other end of its approach (the link's data) are saved for undo, the value is written, the
-// transaction is closed. The grid's cell commit (SynchroGridCell) writes through it.
+// A cell edit of a property window is one undo step, as Edit > Undo (the main window's Undo1Click, the project's
+// UndoManager) takes it back: the network's transaction is opened, the column's node and the node at the other end
+// of its approach (the link's data) are saved for undo, the value is written, the transaction is closed. The
+// grid's cell commit (SynchroGridCell) writes through it.
 using System;
 using SynchroStudioCore.Common.SupportClasses;
 

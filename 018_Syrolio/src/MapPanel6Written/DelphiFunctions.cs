@@ -1,6 +1,6 @@
-// Written for issue 14 (declared nowhere): the Delphi helper that 018's live map calls through
-// `using AdditionalClasses;` (ULiveMap: DelphiFunctions.IntToColor).
-// Internal: 002 reaches 016's DelphiFunctions; this class must not make its calls ambiguous.
+// The Delphi helper that 018's live map calls through `using AdditionalClasses;` (ULiveMap:
+// DelphiFunctions.IntToColor). Internal: 002 reaches 016's DelphiFunctions; this class must not
+// make its calls ambiguous.
 using System.Windows.Media;
 
 namespace AdditionalClasses

@@ -11,8 +11,8 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // The HCM 6th Edition vehicle window (mw-hcm6): its presenter runs SignalHCM6thSupport on the signal (UpdateHCMCalcs),
-    // which reads the timing and lane groups, runs HCM6thLib and writes the results back; the EB through row shows them.
+    // The HCM 6th Edition vehicle window: its presenter runs SignalHCM6thSupport on the signal (UpdateHCMCalcs), which
+    // reads the timing and lane groups, runs HCM6thLib and writes the results back; the EB through row shows them.
     public class HCM6thVehiclePresenterTests
     {
         private sealed class Window : IInvokeNotifyPropertyChanged

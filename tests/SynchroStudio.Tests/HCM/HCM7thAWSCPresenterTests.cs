@@ -10,9 +10,9 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // The HCM 7th all-way-stop window (issues 11, 19): its node presenter reads the node through HCM7th_AWSCSupport,
-    // runs the all-way-stop engine and shows the intersection results; the movement and lane presenters of its grid
-    // show the approach and lane results of the same run.
+    // The HCM 7th all-way-stop window: its node presenter reads the node through HCM7th_AWSCSupport, runs the
+    // all-way-stop engine and shows the intersection results; the movement and lane presenters of its grid show the
+    // approach and lane results of the same run.
     public class HCM7thAWSCPresenterTests
     {
         private const int EB = FourLegNode.EB, WB = FourLegNode.WB, NB = FourLegNode.NB, SB = FourLegNode.SB;

@@ -11,8 +11,8 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // HCM 7th Edition signalized analysis run from the network (issue 11): SignalHCM7thSupport reads a signal's
-    // timing and lane groups into HCM7th_SIGNAL_IN, runs HCM7thLib and writes the results back onto the signal.
+    // HCM 7th Edition signalized analysis run from the network: SignalHCM7thSupport reads a signal's timing and
+    // lane groups into HCM7th_SIGNAL_IN, runs HCM7thLib and writes the results back onto the signal.
     public class HCM7thSignalSupportTests
     {
         // One signal (node 1) with external nodes west (2), east (3), north (4) and south (5), built by the

@@ -13,8 +13,8 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // HCM analyses run from the network (issues 11, 19): the TWSC support reads an unsignalized node into the
-    // engine's input, runs the engine and the results come back for the windows to show.
+    // HCM analyses run from the network: the TWSC support reads an unsignalized node into the engine's input,
+    // runs the engine and the results come back for the windows to show.
     public class HCMNetworkAnalysesTests
     {
         private const int EB = FourLegNode.EB, WB = FourLegNode.WB, NB = FourLegNode.NB, SB = FourLegNode.SB;

@@ -13,8 +13,8 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // The HCM 6th/2010 unsignalized windows (mw-hcmu): what the user types in a window's presenter reaches the
-    // analysis, and the window shows the analysis' answer.
+    // The HCM 6th/2010 unsignalized windows: what the user types in a window's presenter reaches the analysis,
+    // and the window shows the analysis' answer.
     public class HCMUnsignalizedWindowsTests
     {
         private const int EB = FourLegNode.EB, WB = FourLegNode.WB, NB = FourLegNode.NB, SB = FourLegNode.SB;

@@ -4,8 +4,8 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // The HCM node windows' cycle row (mw-hcms): NodePresenter.TrySetCycle takes the cycle in seconds, stores it in
-    // tenths on the signal's time plan, and answers Locked (with the locked-timings message) when the timings are locked.
+    // The HCM node windows' cycle row: NodePresenter.TrySetCycle takes the cycle in seconds, stores it in tenths on the
+    // signal's time plan, and answers Locked (with the locked-timings message) when the timings are locked.
     public class NodeCycleTests
     {
         [Fact]

@@ -10,8 +10,8 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // The node presenter of every HCM node window (issues 11, 19): its UpdateDelays runs the node's ICU and,
-    // on an unsignalized node, SynUnsignalCalcHelper.PerformHCMCalc (the 7th edition's AWSC/TWSC supports and
+    // The node presenter of every HCM node window: its UpdateDelays runs the node's ICU and, on an
+    // unsignalized node, SynUnsignalCalcHelper.PerformHCMCalc (the 7th edition's AWSC/TWSC supports and
     // engines); its boxes show the node's delay, LOS, v/c and ICU.
     public class NodePresenterTests
     {

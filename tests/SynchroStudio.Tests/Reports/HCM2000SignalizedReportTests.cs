@@ -6,9 +6,9 @@ using Xunit;
 
 namespace SynchroStudioTests.Reports
 {
-    // Issue 12 (h-rep2): what the HCM 2000 signalized report (rptHCMSig, bt.WriteHcmLanesReport) prints of a signal:
-    // it runs SynSignal.CalcHCMDelay and HCMfindCritVCs, then prints each lane group's delay, the critical lane
-    // groups ("c"), the control delay, the v/c ratio SumVS C / (C - L), the cycle and the lost time.
+    // What the HCM 2000 signalized report (rptHCMSig, bt.WriteHcmLanesReport) prints of a signal: it runs
+    // SynSignal.CalcHCMDelay and HCMfindCritVCs, then prints each lane group's delay, the critical lane groups
+    // ("c"), the control delay, the v/c ratio SumVS C / (C - L), the cycle and the lost time.
     public class HCM2000SignalizedReportTests
     {
         [Fact]

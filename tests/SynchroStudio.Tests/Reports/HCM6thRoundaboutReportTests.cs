@@ -7,10 +7,10 @@ using Xunit;
 
 namespace SynchroStudioTests.Reports
 {
-    // Issue 12 (h-rep2): the HCM 6th roundabout report (rptHCM6thRoundaboutDetail, DoCreateReportHCM6thRoundabout) runs
-    // HCM6th_Roundabout and prints each entry lane's follow-up and critical headways (GetRoundabout*Headway), capacity,
-    // v/c and delay. A follow-up headway typed in the HCM 6th roundabout window (mHCM6thRoundaboutFollowUpHeadwayLeft)
-    // is the printed headway and the one the capacity is computed with.
+    // The HCM 6th roundabout report (rptHCM6thRoundaboutDetail, DoCreateReportHCM6thRoundabout) runs HCM6th_Roundabout
+    // and prints each entry lane's follow-up and critical headways (GetRoundabout*Headway), capacity, v/c and delay. A
+    // follow-up headway typed in the HCM 6th roundabout window (mHCM6thRoundaboutFollowUpHeadwayLeft) is the printed
+    // headway and the one the capacity is computed with.
     public class HCM6thRoundaboutReportTests
     {
         [Fact]

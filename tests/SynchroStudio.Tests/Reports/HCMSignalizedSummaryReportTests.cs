@@ -6,8 +6,8 @@ using Xunit;
 
 namespace SynchroStudioTests.Reports
 {
-    // Issue 12 (h-rep2): the HCM 6th signalized summary and detail reports run the analysis of the signal
-    // (HCMSignalizedComputation → SignalHCM6thSupport) and print the engine's arrays at the analysed period, index 1
+    // The HCM 6th signalized summary and detail reports run the analysis of the signal (HCMSignalizedComputation →
+    // SignalHCM6thSupport) and print the engine's arrays at the analysed period, index 1
     // (IntVolumeN[eTimePeriod.tp1, nema] in the summary, [1, nema] in the detail), and the node delay and LOS.
     public class HCMSignalizedSummaryReportTests
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SynchroStudioTests.SimTraffic
 {
-    // SimTraffic's link geometry (LinkGeometry with the LinkUnit-only members joined), as the links of the graphical
+    // SimTraffic's link geometry (LinkGeometry, which holds the LinkUnit-only members), as the links of the graphical
     // network compute it in steps: widths, the left curb between the node points, then the link's path and lanes.
     public class LinkGeometryTests
     {

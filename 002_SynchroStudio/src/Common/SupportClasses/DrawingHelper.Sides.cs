@@ -1,4 +1,4 @@
-// propgrid (issue 18): the property sheet (TPropSheet) asks DrawEdge for plain lines on some sides of a cell
+// The property sheet (TPropSheet) asks DrawEdge for plain lines on some sides of a cell
 // (EdgesType.eLeft/eTop/eRight/eBottom) in a style (BorderType.btStyleSolid, btColorGray, btWidth1) rather than a
 // Win32 3-D edge; DrawEdge hands such calls to DrawSides.
 using System.Windows;

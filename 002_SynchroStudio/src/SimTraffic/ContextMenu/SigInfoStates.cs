@@ -1,7 +1,6 @@
 namespace SynchroStudioCore.SimTraffic
 {
-    // The states the signal info box (TSigInfo) colours; declared nowhere in the first commit, written from TSigInfo and
-    // the controllers' GetSigStat (gnet-signal).
+    // The states the signal info box (TSigInfo) colours, as TSigInfo and the controllers' GetSigStat use them.
 
     /// <summary>A controller-interface channel's colour (TActStat.ciState: the channel state of TActuatedCI).</summary>
     public enum SIM_PhaseColor

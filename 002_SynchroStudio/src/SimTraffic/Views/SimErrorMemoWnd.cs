@@ -7,9 +7,9 @@ using SynchroStudioCore.Common.AppValidation;
 namespace SynchroStudio.SimTraffic.Views
 {
     /// <summary>
-    /// SimTraffic's "Errors and Warnings" window (declared nowhere; written from its callers, as Synchro's
-    /// SynErrorMemoFrm): InitErrorCheckWindow makes the window of a check, whose ErrorCheck the SimTraffic error
-    /// check fills; the window lists the messages by log type and comes up when the first one arrives.
+    /// SimTraffic's "Errors and Warnings" window (as Synchro's SynErrorMemoFrm): InitErrorCheckWindow makes the
+    /// window of a check, whose ErrorCheck the SimTraffic error check fills; the window lists the messages by
+    /// log type and comes up when the first one arrives.
     /// </summary>
     public class SimErrorMemoWnd : Window
     {

@@ -1,8 +1,7 @@
-// Written for issue 13 (declared nowhere): the members of SimTraffic's window that its map printing
-// (TST7FrameWnd.PrintMapWindow) calls: the page's title and description, the page's world mapping from the screen's
-// view, the live background, the map (background pictures, the network and the static MOE graphics, the vehicles at
-// the play time) and the Bing copyright line. The map window prints the same way (SynMapFrm); the copyright line and the
-// 1:1 drawing mapping are its own (shared).
+// The members of SimTraffic's window that its map printing (TST7FrameWnd.PrintMapWindow) calls: the page's title and
+// description, the page's world mapping from the screen's view, the live background, the map (background pictures, the
+// network and the static MOE graphics, the vehicles at the play time) and the Bing copyright line. The map window
+// prints the same way (SynMapFrm); the copyright line and the 1:1 drawing mapping are its own (shared).
 using System;
 using System.IO;
 using System.Printing;

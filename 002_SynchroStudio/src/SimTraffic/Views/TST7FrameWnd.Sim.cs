@@ -1,6 +1,6 @@
-// Written for issue 13 (declared nowhere): members of SimTraffic's window that its six pieces call and none of them
-// holds: opening a file, the recent files of the backstage, the map layers (background, static MOE graphics,
-// vehicles), the vehicle information list, 3D and video recording switches, help.
+// Members of SimTraffic's window that its six pieces call and none of them holds: opening a file, the recent files
+// of the backstage, the map layers (background, static MOE graphics, vehicles), the vehicle information list, 3D
+// and video recording switches, help.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -3,8 +3,8 @@ using DevExpress.XtraReports.UI;
 
 namespace SynchroStudio.Synchro.Reports
 {
-    // The TIA reports that TfrmTIAReport fills and shows (designer reports in the original, declared nowhere): written
-    // from TfrmTIAReport's calls. Both have the seven header texts Text1..Text7 (the report header's lines).
+    // The TIA reports that TfrmTIAReport fills and shows (designer reports in the original). Both have the seven
+    // header texts Text1..Text7 (the report header's lines).
     public static class TIAReportParameters
     {
         public static void AddHeaderTexts(XtraReport aReport)

@@ -1,6 +1,6 @@
-// h-cov-b (issue 22), written from its caller (declared nowhere in the first commit): the section directory of the
-// sparse pointer array (12.3-Code TSparsePointerArray): an index splits into a section number (index >> shift) and a
-// place in the section (index & mask); the quantum chooses small (16-item) or large (256-item) sections.
+// The section directory of the sparse pointer array (12.3-Code TSparsePointerArray): an index splits into a section
+// number (index >> shift) and a place in the section (index & mask); the quantum chooses small (16-item) or large
+// (256-item) sections.
 
 namespace SynchroStudio.Synchro;
 

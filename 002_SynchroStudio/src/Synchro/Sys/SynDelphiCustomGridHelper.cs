@@ -1,6 +1,5 @@
-// propgrid (issue 18), written from its callers (declared nowhere in the first commit): the item maker of the grid's
-// sparse string list (TStringSparseList, MiscComponents.cs): one string with its object, as Delphi's Grids unit
-// NewStrItem makes it.
+// The item maker of the grid's sparse string list (TStringSparseList, MiscComponents.cs): one string with its
+// object, as Delphi's Grids unit NewStrItem makes it.
 using SynchroStudioCore.Synchro.Structs;
 
 namespace SynchroStudio.Synchro;

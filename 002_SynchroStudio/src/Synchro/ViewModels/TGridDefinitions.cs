@@ -1,8 +1,8 @@
 namespace SynchroStudio.Synchro.ViewModels
 {
     /// <summary>
-    /// The settings of one field of a grid (declared nowhere; written from the ATMS import view and VerticalControl,
-    /// which give a vertical grid's rows these settings): its label and whether it can be edited.
+    /// The settings of one field of a grid (used by the ATMS import view and VerticalControl, which give a vertical
+    /// grid's rows these settings): its label and whether it can be edited.
     /// </summary>
     public class TGridColumn
     {

@@ -6,9 +6,9 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Graphics
 {
-    // World drawing on the program's Direct2D surface (declared nowhere; written from its callers, as 018's
-    // linecalc6Unit.DrawWorldLine does it for the WPF canvas): world points (network units, y up) go to output
-    // pixels by (x - left) * mul / div and (top - y) * mul / div, drawn with the WorldInfo's pen and fill.
+    // World drawing on the program's Direct2D surface (as 018's linecalc6Unit.DrawWorldLine does it for the
+    // WPF canvas): world points (network units, y up) go to output pixels by (x - left) * mul / div and (top -
+    // y) * mul / div, drawn with the WorldInfo's pen and fill.
     public static class LineCalcGraphics
     {
         public static float WorldToOutputX(WorldInfo wi, int x)

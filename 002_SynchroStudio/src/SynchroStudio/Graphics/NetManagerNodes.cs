@@ -5,13 +5,13 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudio.Graphics
 {
-    // The network manager's graphical nodes (written from their callers: `gNetManager.mNodes[id]`,
-    // `Scheduler.mNodes[i]`, `gNetManager.averageRuns(run)`, `WriteStats/ReadStats(stream)`): 016's TNetworkManager
-    // cannot hold 002's TNode, so the nodes are kept here per manager (TNode[] indexed by node id 1..mMaxNodeId) and
-    // reached as extension members. MakeNodes builds them from the active network's nodes: a signal is a TSignalized,
-    // a roundabout a TCircle, another unsignalized intersection a TUnsig, a bend a TBend, an external node a TNode;
-    // then each node makes the links that end at it, then takes the network's data (UpdateNode; the node that runs a
-    // shared time plan's controller first).
+    // The network manager's graphical nodes (used as `gNetManager.mNodes[id]`, `Scheduler.mNodes[i]`,
+    // `gNetManager.averageRuns(run)`, `WriteStats/ReadStats(stream)`): 016's TNetworkManager cannot hold 002's TNode,
+    // so the nodes are kept here per manager (TNode[] indexed by node id 1..mMaxNodeId) and reached as extension
+    // members. MakeNodes builds them from the active network's nodes: a signal is a TSignalized, a roundabout a
+    // TCircle, another unsignalized intersection a TUnsig, a bend a TBend, an external node a TNode; then each node
+    // makes the links that end at it, then takes the network's data (UpdateNode; the node that runs a shared time
+    // plan's controller first).
     public static class NetManagerNodes
     {
         private static readonly ConditionalWeakTable<TNetworkManager, TNode[]> sNodes = new ConditionalWeakTable<TNetworkManager, TNode[]>();

@@ -6,14 +6,14 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudio.Graphics
 {
-    // gnet-scene (issue 13/14): the network manager's scene made from its graphical nodes (written from the callers:
-    // the map, viewport, bitmap, anchor and time-cluster windows `gNetManager.CreateScene(false)`, the map's print
-    // `MakeNetworkScene(scene, true)` / `SetFarLayers`, its repaint `MakeTerrainFromNetwork(false)` /
-    // `MakePartialNetwork()`, its selection `PointOnSignal` / `PointOnDetector`, SimTraffic's static MOE graphics
-    // `DrawStatics` and its map canvas `SetupLayers` / `MakeNetworkSceneAtElevation` / `MakeSchedulerScene`).
-    // A scene gets one layer per terrain item (its screen or print colour, hidden when the item is not shown); the
-    // nodes draw into them (TNode.AddNodeToScene) elevation by elevation, lowest first: first the road surfaces
-    // (bBack), then the lines, signs and names over them.
+    // The network manager's scene made from its graphical nodes (used by the map, viewport, bitmap, anchor and
+    // time-cluster windows `gNetManager.CreateScene(false)`, the map's print `MakeNetworkScene(scene, true)` /
+    // `SetFarLayers`, its repaint `MakeTerrainFromNetwork(false)` / `MakePartialNetwork`, its selection
+    // `PointOnSignal` / `PointOnDetector`, SimTraffic's static MOE graphics `DrawStatics` and its map canvas
+    // `SetupLayers` / `MakeNetworkSceneAtElevation` / `MakeSchedulerScene`). A scene gets one layer per terrain item
+    // (its screen or print colour, hidden when the item is not shown); the nodes draw into them
+    // (TNode.AddNodeToScene) elevation by elevation, lowest first: first the road surfaces (bBack), then the lines,
+    // signs and names over them.
     public static partial class NetManagerScene
     {
         // The layer names of the terrain items (the SimTraffic map settings' rows).

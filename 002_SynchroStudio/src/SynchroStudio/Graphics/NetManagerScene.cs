@@ -3,9 +3,9 @@ using SynchroStudio.Common.SupportClasses;
 
 namespace SynchroStudio.Graphics
 {
-    // The network manager's scene (written from its callers: `gNetManager.NetworkScene`, `gNetManager.ClearScene()`):
-    // 016's TNetworkManager cannot hold 002's WPF/Direct2D Scene, so the scene is kept here per manager and reached
-    // as extension members. Clearing drops it; the map makes it again when it paints (CreateScene, which draws the
+    // The network manager's scene (used as `gNetManager.NetworkScene`, `gNetManager.ClearScene`): 016's
+    // TNetworkManager cannot hold 002's WPF/Direct2D Scene, so the scene is kept here per manager and reached as
+    // extension members. Clearing drops it; the map makes it again when it paints (CreateScene, which draws the
     // graphical nodes into it, comes with those nodes).
     public static partial class NetManagerScene
     {

@@ -10,7 +10,7 @@ namespace SynchroStudio.Common.SupportClasses
     /// <summary>
     /// One signal head of a signalized node, hung over one lane of an approach (SimTraffic map). It knows its type
     /// (which bulbs it has), the movements (lane group directions) it controls, which bulbs are lit, and draws itself
-    /// on the signals arm. Written from its callers (TSignalized, TVirtualController's head list).
+    /// on the signals arm. Used by TSignalized and TVirtualController's head list.
     /// </summary>
     public class SignalsBox
     {
@@ -269,7 +269,7 @@ namespace SynchroStudio.Common.SupportClasses
 
     /// <summary>
     /// The mast arm of one approach of a signalized node: a pole on the far side and an arm over the lanes, with one
-    /// signal head per lane (mSignalsBoxes, by lane index). Written from its callers (TSignalized).
+    /// signal head per lane (mSignalsBoxes, by lane index). Used by TSignalized.
     /// </summary>
     public class SignalsBoxesArm : IDisposable
     {

@@ -3,11 +3,12 @@ using SimVehShapesUnit;
 
 namespace SynchroStudio.Graphics
 {
-    // gnet-veh (issue 13): the shapes the vehicles and pedestrians are drawn with (written from their callers:
-    // `gVehTypes.vehTypes[type].vehShape.Draw/DrawDynamic` in TVehicle, `gVehTypes.pedShapes[frame].DrawPed/DrawPedDynamic`
-    // in TLink). 016's TVehicleTypes cannot hold 002's TVehicleShape (it draws into Scene/SimCanvas), so the shapes are
-    // kept here per vehicle type and per type table. A shape is TVehicleShape's default outline (Clear), which its
-    // AddPoly stretches to the type's length and width; the pedestrians have one shape per walking frame (0..5).
+    // The shapes the vehicles and pedestrians are drawn with (used as
+    // `gVehTypes.vehTypes[type].vehShape.Draw/DrawDynamic` in TVehicle,
+    // `gVehTypes.pedShapes[frame].DrawPed/DrawPedDynamic` in TLink). 016's TVehicleTypes cannot hold 002's
+    // TVehicleShape (it draws into Scene/SimCanvas), so the shapes are kept here per vehicle type and per type table. A
+    // shape is TVehicleShape's default outline (Clear), which its AddPoly stretches to the type's length and width; the
+    // pedestrians have one shape per walking frame (0..5).
     public static class SimVehShapesOfTypes
     {
         public const int PED_FRAMES = 6;

@@ -7,11 +7,11 @@ using SynchroStudioCore.Models.V12.Core;
 namespace SynchroStudio.Graphics
 {
     /// <summary>
-    /// A node where movements cross (declared nowhere in the first commit; written from its callers and subclasses:
-    /// TSignalized, TUnsig, TCircle, TVehicle). It keeps, per movement (leg 1..9, direction), when the last vehicle
-    /// approved into the node reaches the stop bar and how much of the node path is still occupied; from them it
-    /// answers whether a vehicle may go without conflict (VehHasConflict) and gives the gap a driver accepts (GetGap).
-    /// The control (signals, stop or yield signs, roundabout) is in the subclasses' IncrementNodeTime.
+    /// A node where movements cross (the base of TSignalized, TUnsig and TCircle; used by TVehicle). It keeps, per
+    /// movement (leg 1..9, direction), when the last vehicle approved into the node reaches the stop bar and how much
+    /// of the node path is still occupied; from them it answers whether a vehicle may go without conflict
+    /// (VehHasConflict) and gives the gap a driver accepts (GetGap). The control (signals, stop or yield signs,
+    /// roundabout) is in the subclasses' IncrementNodeTime.
     /// </summary>
     public class TIntersection : TNode
     {

@@ -2,8 +2,8 @@ using System;
 
 namespace SynchroStudio.Graphics
 {
-    // gnet-link: the Dispose(bool) that TLink's Dispose() calls (declared in none of its pieces): the link lets go of
-    // its lanes, its statistics and the vehicles of its lists once.
+    // The Dispose(bool) that TLink's Dispose calls: the link lets go of its lanes, its statistics and the vehicles of
+    // its lists once.
     public partial class TLink
     {
         protected virtual void Dispose(bool disposing)

@@ -1,10 +1,9 @@
 namespace SynchroStudio.Graphics
 {
-    // Written (declared nowhere in the first commit; gnet-link): the names TLink's drawing gives to the map's terrain
-    // items and layers (the network manager's mNetTerrainItemsSizes/-Visible and mLayers, indexed 0 background,
-    // 1 street names, 2 node numbers, 3 lane lines, 4 stop bars, 5 curbs, 6 crosswalks, 7 medians, 8 detectors,
-    // 9 signals, 10 signs, 11 buildings, 12 link arrows, 13 bus stops, 14 other), with the indexes the LinkUnit copies
-    // of the same drawing code use.
+    // The names TLink's drawing gives to the map's terrain items and layers (the network manager's
+    // mNetTerrainItemsSizes/-Visible and mLayers, indexed 0 background, 1 street names, 2 node numbers, 3 lane lines,
+    // 4 stop bars, 5 curbs, 6 crosswalks, 7 medians, 8 detectors, 9 signals, 10 signs, 11 buildings, 12 link arrows,
+    // 13 bus stops, 14 other), with the indexes the LinkUnit copies of the same drawing code use.
     public enum TerrainItems
     {
         Background = 0,

@@ -12,12 +12,12 @@ using SynchroStudio.SimTraffic.DataModels;
 namespace SynchroStudio.Graphics
 {
     /// <summary>
-    /// The graphical node of the network that the map and SimTraffic draw and run (declared nowhere in the first
-    /// commit; written from its callers and subclasses: TBend, TIntersection, TSignalized, TUnsig, TCircle, TLink,
-    /// TVehicle, the map windows). A node holds the links that end at it (mNodeLinks[1..9], one per leg that has an
-    /// adjacent node), the network model's node (mCoreNode) and its drawing geometry. A node that is neither an
-    /// intersection nor a bend (an external node) is a plain TNode: its vehicles leave the network uncontrolled.
-    /// The network manager keeps the nodes in mNodes[id] (NetManagerNodes).
+    /// The graphical node of the network that the map and SimTraffic draw and run (the base of TBend,
+    /// TIntersection, TSignalized, TUnsig and TCircle; used by TLink, TVehicle and the map windows). A node holds
+    /// the links that end at it (mNodeLinks[1..9], one per leg that has an adjacent node), the network model's node
+    /// (mCoreNode) and its drawing geometry. A node that is neither an intersection nor a bend (an external node)
+    /// is a plain TNode: its vehicles leave the network uncontrolled. The network manager keeps the nodes in
+    /// mNodes[id] (NetManagerNodes).
     /// </summary>
     public class TNode : IDisposable
     {

@@ -5,10 +5,10 @@ using SynchroStudioCore.Models.V12.Geometry;
 namespace SynchroStudio.Graphics
 {
     /// <summary>
-    /// The path of a lane through a node to a lane of the next link (declared nowhere in this version; joined from
-    /// LaneCurveUnit.TNodePathCurve of the older version, its fields now held by the lane's NodePathCurveGeometry).
-    /// Vehicles follow it on a Bezier curve from the lane's exit to the destination lane's entry; the right-turn
-    /// island (TNodeRTPathCurve) and roundabout (TCircleNodePathCurve) paths are its subclasses.
+    /// The path of a lane through a node to a lane of the next link (as LaneCurveUnit.TNodePathCurve of the older
+    /// version, its fields held by the lane's NodePathCurveGeometry). Vehicles follow it on a Bezier curve from the
+    /// lane's exit to the destination lane's entry; the right-turn island (TNodeRTPathCurve) and roundabout
+    /// (TCircleNodePathCurve) paths are its subclasses.
     /// </summary>
     public class TNodePathCurve
     {

@@ -1,7 +1,6 @@
 namespace SynchroStudio.Graphics
 {
-    // Written (declared nowhere in the first commit; the Delphi unit SimVehLinkedListUnit named by the LinkUnit copies):
-    // the vehicles of a link, or of one of its entry queues, kept as a doubly linked list through the vehicles' own
+    // The vehicles of a link, or of one of its entry queues, kept as a doubly linked list through the vehicles' own
     // mPrevVeh/mNextVeh. Add keeps the list sorted by the distance along the link (first = least mVehLinkDistance, the
     // order TVehicle checks after each move and the links walk when they look for the vehicle ahead or behind);
     // AddCreateTime keeps a queue of vehicles waiting to enter sorted by creation time (first = oldest).

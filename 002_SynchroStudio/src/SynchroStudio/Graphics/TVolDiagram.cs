@@ -581,7 +581,7 @@ namespace SynchroStudio.Graphics
         }
 
         private delegate void DrawVolDiagram_DrawMovementData(DirectionEnum dir);
-        // issue 14: joined from the older copy (Synchro2 VolDiagramUnit.cs DrawVolDiagram), names mapped to the program's.
+        // The same drawing as the older copy's DrawVolDiagram (Synchro2 VolDiagramUnit.cs), on the program's names.
         public void DrawVolDiagram(Scene scene, ListNode diagram_layer, ListNode diagram_text_style, ListNode background_layer, bool draw_background)
         {
             StationInfo si = new StationInfo();

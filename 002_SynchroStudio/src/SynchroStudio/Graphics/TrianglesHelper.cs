@@ -4,11 +4,9 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Graphics
 {
-    // Written (declared nowhere in the first commit; the Delphi units SimTrianglesUnit/SynTrianglesUnit that the LinkUnit
-    // copies and SynCurveUnit call): cuts a surface of a link (its outline, a stop bar, a right-turn island, a curved
-    // link's pavement) into triangles added to the scene, so that a surface whose corners lie at different elevations
-    // is drawn as flat pieces. The node, approach, type and name tag the surface for the 3D file; the 2D scene keeps
-    // only the triangles.
+    // Cuts a surface of a link (its outline, a stop bar, a right-turn island, a curved link's pavement) into triangles
+    // added to the scene, so that a surface whose corners lie at different elevations is drawn as flat pieces. The
+    // node, approach, type and name tag the surface for the 3D file; the 2D scene keeps only the triangles.
     public static class TrianglesHelper
     {
         // Ear clipping of a simple polygon of n points (either winding), in plan.

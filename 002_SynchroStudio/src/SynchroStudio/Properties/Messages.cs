@@ -1,7 +1,7 @@
 namespace SynchroStudio.Properties
 {
-    // The program's message texts (a resource class in the first commit, whose .resx is not in the source): the ones
-    // the trip-generation view models show (LoginViewModel, AddLandUseViewModel).
+    // The program's message texts (a resource class whose .resx is not in the source): the ones the trip-generation
+    // view models show (LoginViewModel, AddLandUseViewModel).
     public static class Messages
     {
         public static string LoginWait => "Signing in to ITE Trip Generation";

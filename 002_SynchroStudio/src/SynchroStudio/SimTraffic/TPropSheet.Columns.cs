@@ -1,5 +1,4 @@
-// propgrid (issue 18): members of TPropSheet (SimPropSheet.Designed.cs) that its code and the overlap window call and
-// the first commit declares nowhere.
+// Members of TPropSheet (SimPropSheet.Designed.cs) that its code and the overlap window call.
 using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Synchro;

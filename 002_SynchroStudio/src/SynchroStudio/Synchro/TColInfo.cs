@@ -1,7 +1,6 @@
-// Written from its callers (declared nowhere in the first commit): a column of a property sheet (TPropSheet), as
-// TRowInfo beside it describes a row: the approach (or phase, signal head) the column's data belongs to, its
-// direction, the label and picture of its header cell and its back color. Callers build it as
-// new TColInfo(approachId, direction, label, pictureId, backColor).
+// A column of a property sheet (TPropSheet), as TRowInfo beside it describes a row: the approach (or phase,
+// signal head) the column's data belongs to, its direction, the label and picture of its header cell and its
+// back color. Callers build it as new TColInfo(approachId, direction, label, pictureId, backColor).
 namespace SynchroStudio.Synchro;
 
 public class TColInfo

@@ -8,8 +8,8 @@ namespace SynchroStudio.Common.SupportClasses
     /// <summary>
     /// Observed actuated-signal statistics of one interval (or of the whole run): cycles, all-red dwell and, per phase,
     /// greens, skips and how the greens ended. Kept by TActStatistics, printed by the "Actuated Signals, Observed
-    /// Splits" report. Written from its callers (TActStatistics, TActuatedController, PrintCollectReport).
-    /// Phases are indexed 0..31 (phase number - 1).
+    /// Splits" report. Used by TActStatistics, TActuatedController, PrintCollectReport. Phases are indexed 0..31 (phase
+    /// number - 1).
     /// </summary>
     public class SIM_ActStatisticsIntvl
     {

@@ -3,8 +3,8 @@ using System.Reflection;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // The program's version as the main window shows it, vMajor.Minor.Build.SubBuild (declared nowhere in the
-    // source): the version of the running program's assembly.
+    // The program's version as the main window shows it, vMajor.Minor.Build.SubBuild: the version of the
+    // running program's assembly.
     public static class ApplicationVersion
     {
         private static Version Version => (Assembly.GetEntryAssembly() ?? typeof(ApplicationVersion).Assembly).GetName().Version ?? new Version(0, 0);

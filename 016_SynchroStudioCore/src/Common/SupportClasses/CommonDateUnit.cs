@@ -3,7 +3,7 @@ using System.Globalization;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // Dates in the licence unit's standard form, MM/dd/yyyy (declared nowhere in the source; written from its caller).
+    // Dates in the licence unit's standard form, MM/dd/yyyy.
     public static class CommonDateUnit
     {
         public const string StandardDateFormat = "MM/dd/yyyy";

@@ -3,7 +3,7 @@ using System.Text;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // The licence unit stores its dates in the registry encrypted (declared nowhere in the source; written from
+    // The licence unit stores its dates in the registry encrypted (used by
     // CommonLicensingUnit.GetIsSupportValid): each ANSI byte is mixed with a running key, and back.
     public static class CommonEncryptUnit
     {

@@ -4,8 +4,8 @@ using Microsoft.Win32;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // System helpers of the studio (declared nowhere in the source; written from their callers): tick counts, the
-    // number of running copies of a program, and binary registry values (the licence unit keeps its date in one).
+    // System helpers of the studio: tick counts, the number of running copies of a program, and binary registry
+    // values (the licence unit keeps its date in one).
     public static class CommonSystemUnit
     {
         /// <summary>Milliseconds since the system started, as the Win32 GetTickCount (wraps after 49.7 days).</summary>

@@ -2,8 +2,8 @@ using System;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // Conversions that the main window calls as extension methods (declared nowhere in the source): a number as
-    // GrapHelpUnitUnit.dStr writes it, and a scenario id of the command line (/SCENARIO:{guid}) as a Guid.
+    // Conversions that the main window calls as extension methods: a number as GrapHelpUnitUnit.dStr writes it,
+    // and a scenario id of the command line (/SCENARIO:{guid}) as a Guid.
     public static class ConversionExtensions
     {
         public static string dStr(this int valu)

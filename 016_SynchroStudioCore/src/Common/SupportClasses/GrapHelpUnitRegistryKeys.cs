@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // The registry keys and values of Synchro's settings under HKCU\<SynConstants.INISect> (declared nowhere in the
-    // source; the names are those that the older copies of the same code write literally).
+    // The registry keys and values of Synchro's settings under HKCU\<SynConstants.INISect> (the names that the
+    // older copies of the same code write literally).
     public partial class GrapHelpUnitUnit
     {
         public const string REGKEY_FILES_60 = "Files60";      // its value REGKEY_FILES_CURRENT: GrapHelpUnitSimTraffic.cs

@@ -1,7 +1,7 @@
 namespace SynchroStudio.Common.SupportClasses
 {
-    // The help topic of the dialog being shown (declared nowhere in the source; written from its callers): the
-    // message dialogs set the help context and file that their Help button opens.
+    // The help topic of the dialog being shown: the message dialogs set the help context and file that their
+    // Help button opens.
     public static class Help
     {
         public static int Context { get; set; }

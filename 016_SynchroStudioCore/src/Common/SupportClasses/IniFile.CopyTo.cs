@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // Copying settings between files (declared nowhere in the source; written from IniSimSettings.CopyTo, which copies
-    // a project's simulation settings into another's).
+    // Copying settings between files (for IniSimSettings.CopyTo, which copies a project's simulation settings into
+    // another's).
     public partial class IniFile
     {
         /// <summary>Writes every key of every section of this file into other (keys it already has are overwritten).</summary>

@@ -2,8 +2,8 @@ using System;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // The lines of the timing log, the record of what changed the signal timings (declared nowhere in the source;
-    // written from the main window, which logs each offset optimization): one builder for the program.
+    // The lines of the timing log, the record of what changed the signal timings (used by the main window, which
+    // logs each offset optimization): one builder for the program.
     public class TimingLogBuilder
     {
         public static TimingLogBuilder Instance { get; } = new TimingLogBuilder();

@@ -157,9 +157,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         rptHCM7thAWSCDetail = 45,
         rptHCM7thTWSCDetail = 46,
         rptHCM7thTWSCPedestrians = 47,
-        // mw-map (issue 14): the map window's link report (trip information, with travel times): values of their own
+        // The map window's link report (trip information, with travel times): values of their own
         RT_IntersectionTripInformationRounded = 90, RT_TravelTimeTrip = 91,
-        // issue 12: report types of the report writer's column setup (DoReportSetupColumns) that the list lacked
+        // Report types of the report writer's column setup (DoReportSetupColumns)
         LeftTurnTreatment = 48,
         PhaseCapAdj = 49,
         PhaseSequence = 50,
@@ -208,7 +208,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         sdAllowCreate = 0,
         sdPerformCreate = 1,
         sdPrompt = 2,
-        // mw-tools (issue 20): the data access window's choice of whether the folder is written or read
+        // The data access window's choice of whether the folder is written or read
         ForWrite = 3, ForRead = 4
     }
     public enum TSupportedExportType : int
@@ -397,9 +397,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         amStudent,
         // The developer panel's sample-file mode.
         Sample = 6,
-        // mw-tia (issue 15): the TIA window's licence modes: the trip-generation-and-assignment-only licence (the
-        // routing method is kept) and the unit-tester's (pass-by kept as the development has it). Modes of their own,
-        // which nothing sets.
+        // The TIA window's licence modes: the trip-generation-and-assignment-only licence (the routing method is
+        // kept) and the unit-tester's (pass-by kept as the development has it). Modes of their own, which nothing
+        // sets.
         TIATripGenAssignOnly = 7,
         gamUnitTester = 8
     }
@@ -859,8 +859,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         giScore = 21,
         giHCM7thLOSNode = 22,
         giHCM7thIntDelay = 23,
-        // mw-map (issue 14): the map window pieces' names: link info shown as a trip report (CDR, with travel
-        // times CDRRT), the diagram items of a hit test, the node info screens; values of their own
+        // The map window pieces' names: link info shown as a trip report (CDR, with travel times CDRRT), the
+        // diagram items of a hit test, the node info screens; values of their own
         CDR = 40, CDRRT = 41, DGR_Volume = 42, DGR_GRating = 43, DGR_LtOvly = 44, niveh = 45, nipedbike = 46, nitiming = 47,
         ninogeom = 48, nigeom = 49, nilaneapp = 50, nilaneleft = 51, nilaneother = 52, niScreen = 53,
         // The partition dialog's name.

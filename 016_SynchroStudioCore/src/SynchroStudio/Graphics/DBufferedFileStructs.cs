@@ -3,8 +3,8 @@ using System.Runtime.InteropServices;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // Reading a fixed-layout record (a PointInfo, ...) from a scene file (declared nowhere; written from the scene
-    // items' ReadBinary, which reads their points as the records they were written as).
+    // Reading a fixed-layout record (a PointInfo, ...) from a scene file (used by the scene items' ReadBinary,
+    // which reads their points as the records they were written as).
     public static class DBufferedFileStructs
     {
         public static void ReadStruct<T>(this DBufferedFile pFile, out T value) where T : struct

@@ -1,7 +1,7 @@
 namespace SynchroStudio.Graphics
 {
-    // The program's one network manager (declared nowhere; written from its callers): the map window makes it for
-    // the loaded project (`gNetManager = new TNetworkManager(project)`), the drawing and SimTraffic read it.
+    // The program's one network manager: the map window makes it for the loaded project (`gNetManager = new
+    // TNetworkManager(project)`), the drawing and SimTraffic read it.
     public static class NetManagerHelper
     {
         public static TNetworkManager gNetManager;

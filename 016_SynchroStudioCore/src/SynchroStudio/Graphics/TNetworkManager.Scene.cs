@@ -2,11 +2,11 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Graphics
 {
-    // gnet-scene (issue 13/14): the scene parts of the network manager that need no WPF type (written from their
-    // callers: `gNetManager.mLayers[i]`, `mStreetNameTextStyle`, `mDiagramTextStyle`, `mElevationsList`,
-    // `Scheduler.ClearLayers()`). The graphical nodes and links draw into the layers of the scene being made: one
-    // layer per terrain item (i = the item: its colour, visibility and size in the map settings), made by SetupLayers
-    // (002, NetManagerScene) in the scene; the elevations list holds the elevations the network is drawn at.
+    // The scene parts of the network manager that need no WPF type (used as `gNetManager.mLayers[i]`,
+    // `mStreetNameTextStyle`, `mDiagramTextStyle`, `mElevationsList`, `Scheduler.ClearLayers`). The graphical nodes
+    // and links draw into the layers of the scene being made: one layer per terrain item (i = the item: its colour,
+    // visibility and size in the map settings), made by SetupLayers (002, NetManagerScene) in the scene; the
+    // elevations list holds the elevations the network is drawn at.
     public partial class TNetworkManager
     {
         public ListNode[] mLayers = new ListNode[SIM_NUM_TERRAIN_ITEMS];

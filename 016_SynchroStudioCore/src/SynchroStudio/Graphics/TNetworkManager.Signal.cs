@@ -4,9 +4,9 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudio.Graphics
 {
-    // gnet-signal (issue 13): the network manager's answer to a signalized node that makes its controller
-    // (TSignalized.UpdateNode; written from that caller): the node runs a controller interface (TActuatedCI) when the
-    // network's CI settings (SimCIActuateConfigHelper, the "VirtualControllerCIMapping" section) are active and map it.
+    // The network manager's answer to a signalized node that makes its controller (TSignalized.UpdateNode): the node
+    // runs a controller interface (TActuatedCI) when the network's CI settings (SimCIActuateConfigHelper, the
+    // "VirtualControllerCIMapping" section) are active and map it.
     public partial class TNetworkManager
     {
         public const int MAX_CI_RECORDS = 256;

@@ -4,8 +4,7 @@ using System.Text;
 
 namespace SynchroStudio.Graphics
 {
-    // gnet-veh (issue 13): the network manager's line reader of the vehicle shape files (TVehicleShape.ReadFromFile;
-    // declared nowhere in the first commit, written from that caller).
+    // The network manager's line reader of the vehicle shape files (TVehicleShape.ReadFromFile).
     public partial class TNetworkManager
     {
         // Reads the next text line of strm into str: its words (separated by blanks, tabs or commas) from str[0] on, the

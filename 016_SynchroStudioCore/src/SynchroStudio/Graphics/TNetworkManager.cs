@@ -6,13 +6,13 @@ using SynchroStudioCore.Models.Interfaces;
 
 namespace SynchroStudio.Graphics
 {
-    // The program's network manager (TNetworkManager, declared nowhere; written from its callers): the drawing's
-    // hold on the project's active network. It keeps the map settings of the network (terrain item colours for
-    // screen [0, i] and print [1, i], sizes in network units, visibility, the SimTraffic vehicle and signal-state
-    // colours, intersection radii, the Bing zoom), reads and writes them in the project's settings file (section
-    // "STMap60-{scenario}", else "STMap60", as the scenario manager copies them), keeps the map anchors, the
-    // dirty/invalid state of the drawing, and converts its lengths when the project changes units.
-    // The scene, the graphical nodes and the SimTraffic vehicles are added in other parts of this class.
+    // The program's network manager (TNetworkManager): the drawing's hold on the project's active network. It
+    // keeps the map settings of the network (terrain item colours for screen [0, i] and print [1, i], sizes in
+    // network units, visibility, the SimTraffic vehicle and signal-state colours, intersection radii, the Bing
+    // zoom), reads and writes them in the project's settings file (section "STMap60-{scenario}", else "STMap60",
+    // as the scenario manager copies them), keeps the map anchors, the dirty/invalid state of the drawing, and
+    // converts its lengths when the project changes units. The scene, the graphical nodes and the SimTraffic
+    // vehicles are added in other parts of this class.
     public partial class TNetworkManager : INetManager
     {
         public const int SIM_NUM_TERRAIN_ITEMS = 15;

@@ -3,9 +3,9 @@ using SynchroStudioCore.Common;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // AutoCAD colour numbers of DXF entities and layers (group 62) to colours and back (declared nowhere; written
-    // from the scene items that read and write them). The AutoCAD palette: 1-9 the named colours, 10-249 24 hues
-    // in steps of 15 degrees, each in five shades (full colour, then half way to white), 250-255 greys.
+    // AutoCAD colour numbers of DXF entities and layers (group 62) to colours and back (used by the scene items
+    // that read and write them). The AutoCAD palette: 1-9 the named colours, 10-249 24 hues in steps of 15
+    // degrees, each in five shades (full colour, then half way to white), 250-255 greys.
     public static class dxfEntsUnitUnit
     {
         private static readonly byte[][] sNamed =

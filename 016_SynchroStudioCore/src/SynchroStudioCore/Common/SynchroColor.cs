@@ -44,7 +44,7 @@ namespace SynchroStudioCore.Common
             return R | (G << 8) | (B << 16);
         }
 
-        // mw-map (issue 14): the scale window stores a WPF colour's TColor integer in the network's colours
+        // The scale window stores a WPF colour's TColor integer in the network's colours
         public static implicit operator SynchroColor(int value) => FromIntBGR(value);
 
         public static bool operator ==(SynchroColor a, SynchroColor b) => a.A == b.A && a.R == b.R && a.G == b.G && a.B == b.B;

@@ -12,8 +12,8 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 
 namespace SynchroStudio.Graphics
 {
-    // The map's volume diagrams (TVolDiagram, NetworkVolDiagram; written from their callers): the movements of one
-    // lane, and the HCM unsignalized results of a node per edition.
+    // The map's volume diagrams (TVolDiagram, NetworkVolDiagram): the movements of one lane, and the HCM
+    // unsignalized results of a node per edition.
     public static partial class GraphicsConstants
     {
         // The movements that lane `lane` (0 = the group's leftmost) of the lane group `dir` of an approach carries: the

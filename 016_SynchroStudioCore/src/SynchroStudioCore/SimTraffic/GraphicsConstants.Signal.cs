@@ -2,7 +2,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Graphics
 {
-    // gnet-signal (issue 13): the signalized node's constants (TSignalized; the values of the first commit's SignalUnit).
+    // The signalized node's constants (TSignalized; the values of SignalUnit).
     public static partial class GraphicsConstants
     {
         // where a signal arm's pole stands: set back from the far curb, at least / ideally this far past the stop bar

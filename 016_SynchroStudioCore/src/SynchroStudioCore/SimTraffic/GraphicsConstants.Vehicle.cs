@@ -3,8 +3,9 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Graphics
 {
-    // gnet-veh (issue 13): the vehicle constants of GraphicsConstants, the program's name for the old VehicleUnitUnit
-    // (Simulator/VehicleUnit/VehicleUnitUnit.cs, whose values these are, with the program's eVehFlags and history records).
+    // The vehicle constants of GraphicsConstants, the program's name for the old VehicleUnitUnit
+    // (Simulator/VehicleUnit/VehicleUnitUnit.cs, whose values these are, with the program's eVehFlags and history
+    // records).
     public static partial class GraphicsConstants
     {
         public static readonly int MAX_ROUTE_STEPS_TO_APROVE = 3; // set to highest index covered

@@ -1,7 +1,7 @@
 namespace SynchroStudio.SimTraffic.Models
 {
-    // State SimTraffic's window and play-back panel share (declared nowhere; written from its callers): a play-back
-    // button was pressed (and when, in ms ticks), so the window's idle loop leaves its timer off meanwhile.
+    // State SimTraffic's window and play-back panel share: a play-back button was pressed (and when, in ms ticks),
+    // so the window's idle loop leaves its timer off meanwhile.
     public static class SimCommonVariablesModel
     {
         public static bool IsPlaybackButtonPressed { get; set; }

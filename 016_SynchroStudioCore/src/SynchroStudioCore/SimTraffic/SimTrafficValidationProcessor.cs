@@ -5,10 +5,10 @@ using SynchroStudioCore.Models.V12.Core;
 namespace SynchroStudioCore.Common.AppValidation
 {
     /// <summary>
-    /// SimTraffic's error check (declared nowhere; written from its callers, the window's "Check For Errors" and
-    /// the check run when a file is opened): the coding checks of Synchro's error check on every intersection in scope, plus
-    /// what keeps the simulation from running at all, logged as fatal. CheckSimtrafficForErrors answers false when
-    /// the check found a fatal error (the callers then close the file).
+    /// SimTraffic's error check (used by the window's "Check For Errors" and the check run when a file is opened): the
+    /// coding checks of Synchro's error check on every intersection in scope, plus what keeps the simulation from
+    /// running at all, logged as fatal. CheckSimtrafficForErrors answers false when the check found a fatal error (the
+    /// callers then close the file).
     /// </summary>
     public class SimTrafficValidationProcessor : SynchroValidationProcessor
     {

@@ -27,7 +27,7 @@ namespace SynchroStudio.SimTraffic.DataModels
         void EndRecording();
     }
 
-    // The engine part of the scheduler (written from its callers: the status window's count info, TParamWnd's
+    // The engine part of the scheduler (used by the status window's count info, TParamWnd's
     // BeginSchedulerSimulationInterval, the window's SeedNetwork, the map canvas's m_interplt, the vehicles' and links'
     // random numbers): what needs no 002 type. MakeNetwork, UpdateNetwork, MouseDown and the vehicle array are 002's
     // (SynchroStudio/SimTraffic/SchedulerEngine.cs).

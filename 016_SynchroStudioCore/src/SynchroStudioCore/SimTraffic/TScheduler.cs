@@ -14,11 +14,10 @@ using StatsUnit;
 
 namespace SynchroStudio.SimTraffic.DataModels
 {
-    // SimTraffic's scheduler, SimSchedulerModel.gScheduler (declared nowhere in the first commit). Written from its
-    // callers in the build: THistoryManager (multiple runs, seeding reasons, controller interface). In 016 while its
-    // members need no WPF; it joins 002 with the history manager it holds (mHistoryManager).
-    // It is SimTraffic's network manager (the window's NetManager() answers the scheduler; the map canvas reads its
-    // vehicle colours and layers), so it derives from TNetworkManager.
+    // SimTraffic's scheduler, SimSchedulerModel.gScheduler, used by THistoryManager (multiple runs, seeding reasons,
+    // controller interface). It stands in 016 because its members need no WPF; the history manager it holds
+    // (mHistoryManager) is 002's. It is SimTraffic's network manager (the window's NetManager answers the scheduler;
+    // the map canvas reads its vehicle colours and layers), so it derives from TNetworkManager.
     public partial class TScheduler : TNetworkManager, ICheckSummable
     {
         // the simulation's intervals (TParamWnd's "Intervals and Volumes" page): the first ones seed the network, the

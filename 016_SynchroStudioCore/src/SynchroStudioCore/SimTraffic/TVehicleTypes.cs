@@ -8,12 +8,12 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudio.Graphics
 {
-    // SimTraffic's vehicle and driver types (declared nowhere in the first commit; written from its callers:
-    // TVehicle, TSignalized, TParamWnd, VehicleViewModel, SimMapsetFrm, TVehInfoBox). Ten vehicle types and ten
-    // driver types; their parameters are the scenario's "Vehicles60"/"Drivers60" settings ("VehiclesM60"/"DriversM60"
-    // when metric, the sections ScenarioManagerModel copies), else the defaults below (VehicleUnitUnit's def* tables).
-    // The acceleration rates are read from the file accels.csv beside the program ("Read-only: Vehicle Acceleration
-    // Rates, edit file accels.csv"): one row per speed (mph), one column per acceleration table (ft/s^2).
+    // SimTraffic's vehicle and driver types (used by TVehicle, TSignalized, TParamWnd, VehicleViewModel, SimMapsetFrm,
+    // TVehInfoBox). Ten vehicle types and ten driver types; their parameters are the scenario's
+    // "Vehicles60"/"Drivers60" settings ("VehiclesM60"/"DriversM60" when metric, the sections ScenarioManagerModel
+    // copies), else the defaults below (VehicleUnitUnit's def* tables). The acceleration rates are read from the file
+    // accels.csv beside the program ("Read-only: Vehicle Acceleration Rates, edit file accels.csv"): one row per speed
+    // (mph), one column per acceleration table (ft/s^2).
     public class TVehTypeInfo
     {
         public string name;
@@ -84,8 +84,9 @@ namespace SynchroStudio.Graphics
         private static readonly int[] DefPositFactor = { 150, 140, 130, 120, 110, 95, 90, 80, 70, 60 };
         private static readonly int[] defAvgLaneChangeTime = { 55, 50, 45, 40, 35, 30, 25, 20, 15, 10 };
         private static readonly int[] defLaneChangeVariance = { 10, 10, 10, 20, 20, 20, 30, 30, 30, 30 };
-        // queue differences (vehicles) a driver accepts for a lane change; no first-commit table: the cautious
-        // types (1) need the larger difference to leave their lane and accept the smaller one to enter another
+        // queue differences (vehicles) a driver accepts for a lane change; no table of the older units: the
+        // cautious types (1) need the larger difference to leave their lane and accept the smaller one to
+        // enter another
         private static readonly int[] defQueueDiffMandat = { 0, 0, 1, 1, 1, 1, 2, 2, 2, 3 };
         private static readonly int[] defQueueDiffDesired = { 3, 3, 3, 2, 2, 2, 2, 1, 1, 1 };
 

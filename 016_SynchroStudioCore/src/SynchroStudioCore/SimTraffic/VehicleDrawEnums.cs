@@ -1,7 +1,7 @@
 namespace SynchroStudio.Graphics
 {
-    // gnet-veh (issue 13): indexes the vehicle drawing reads the map settings with (declared nowhere in the first commit;
-    // written from TVehicle's callers of gNetManager.msVehColors and mNetTerrainItemsSizes).
+    // Indexes the vehicle drawing reads the map settings with (TVehicle reads gNetManager.msVehColors and
+    // mNetTerrainItemsSizes with them).
 
     // The vehicle colours (msVehColors[painting/printing, colour]): 1..12 the colours of the movements, driver and vehicle
     // types; from 13 on the user's colours, the first of which draws every vehicle when they are shown in a single colour.

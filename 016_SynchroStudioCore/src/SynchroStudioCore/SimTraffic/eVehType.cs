@@ -1,8 +1,7 @@
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // gnet-veh (issue 13): SimTraffic's ten vehicle types by index (TVehicle.mVehicleType; declared nowhere in the first
-    // commit): the order of TVehicleTypes' default types Car1, Car2, Truck SU, SemiTrk1, SemiTrk2, Truck DB, Bus,
-    // Carpool1, Carpool2 and the user's type.
+    // SimTraffic's ten vehicle types by index (TVehicle.mVehicleType): the order of TVehicleTypes' default types Car1,
+    // Car2, Truck SU, SemiTrk1, SemiTrk2, Truck DB, Bus, Carpool1, Carpool2 and the user's type.
     public enum eVehType
     {
         vtPassCar = 0,

@@ -1,6 +1,5 @@
-// propgrid (issue 18): the property sheets' column widths (96-dpi pixels), declared nowhere in the first commit: the
-// label column (column 0) and a data column; the side panel of a property window is 20 + ZeroColWidth + three data
-// columns wide (SynChildFormModel.SideWidth).
+// The property sheets' column widths (96-dpi pixels): the label column (column 0) and a data column; the side panel
+// of a property window is 20 + ZeroColWidth + three data columns wide (SynChildFormModel.SideWidth).
 namespace SynchroStudioCore.Synchro.Constants
 {
     public static partial class SynConstants

@@ -2,9 +2,9 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Synchro.Constants
 {
-    // mw-props (issue 18): the signing window's two row lineups (declared nowhere; written from SynSigningFrm.SetSigningFormRows,
-    // which builds its rows from index 3 up to RowCounts[option + 1]): option 0 the stop-controlled node (HCM 2000 signing:
-    // medians, gaps, delays), option 1 the roundabout (exit lanes instead of the median and the gap rows).
+    // The signing window's two row lineups (SynSigningFrm.SetSigningFormRows which builds its rows from index 3 up to
+    // RowCounts[option + 1]): option 0 the stop-controlled node (HCM 2000 signing: medians, gaps, delays), option 1 the
+    // roundabout (exit lanes instead of the median and the gap rows).
     public static partial class SynConstants
     {
         public static readonly eSigningRow[,] SigningRowLineups =

@@ -1,6 +1,6 @@
 namespace SynchroStudioCore.Synchro.Constants
 {
-    // Constants of the Synchro network that SynProject names (declared nowhere in the source).
+    // Constants of the Synchro network that SynProject names.
     public static partial class SynConstants
     {
         // The yellow cut-off window (tenths of a second) of the vehicles-cut-off count a loaded network starts with:

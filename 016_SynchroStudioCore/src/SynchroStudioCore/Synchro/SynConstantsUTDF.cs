@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Synchro.Constants
 {
-    // The record names of the [Network] section of a combined UTDF file (TNetworkFile; declared nowhere in the source).
-    // TNetworkFile compares the names read in lower case with these, so all but the version name are lower case.
+    // The record names of the [Network] section of a combined UTDF file (TNetworkFile). TNetworkFile compares the names
+    // read in lower case with these, so all but the version name are lower case.
     public static partial class SynConstants
     {
         public const string UTDF_VERSION_NAME = "UTDFVERSION";

@@ -5,11 +5,10 @@ using SynchroStudioCore.Models.V12.Core;
 namespace SynchroStudioCore.Synchro
 {
     /// <summary>
-    ///   Link File Class: the [Links] section of a combined UTDF file, one record per link setting (RECORDNAME)
-    ///   and intersection, one column per approach direction (NE, NB, NW, EB, WB, SE, SB, SW).
-    ///   Declared nowhere in the first commit: written from its caller (TCombinedFile) and the link fields of
-    ///   TextDataUnitUnit (ttLink). Reading a combined file (not merged) adds the legs named by "Up ID".
-    ///   "Time" and "Median" are figured from the others: written, not read.
+    /// Link File Class: the [Links] section of a combined UTDF file, one record per link setting (RECORDNAME)
+    /// and intersection, one column per approach direction (NE, NB, NW, EB, WB, SE, SB, SW). Reading a combined
+    /// file (not merged) adds the legs named by "Up ID". "Time" and "Median" are figured from the others:
+    /// written, not read.
     /// </summary>
     public class TLinkFile : TSmartTextFile, IDisposable
     {

@@ -5,11 +5,9 @@ using SynchroStudioCore.Models.V12.Core;
 namespace SynchroStudioCore.Synchro
 {
     /// <summary>
-    ///   Time Plan File Class: the [Timeplans] section of a combined UTDF file, one record per plan setting
-    ///   (RECORDNAME) and signal, the value in the DATA column. Declared nowhere in the first commit: written from
-    ///   its caller (TCombinedFile) and the time plan fields of TextDataUnitUnit (ttTimingPlan); a plan shared by
-    ///   several signals is written once, by its first node. "Offset" is figured from the phases: written, not read
-    ///   (the phases' own times come in the [Phases] section).
+    /// Time Plan File Class: the [Timeplans] section of a combined UTDF file, one record per plan setting
+    /// (RECORDNAME) and signal, the value in the DATA column. "Offset" is figured from the phases: written, not
+    /// read (the phases' own times come in the [Phases] section).
     /// </summary>
     public class TTimePlanFile : TSmartTextFile, IDisposable
     {

@@ -1,7 +1,7 @@
-// The column logic of the Detector Templates window (SynDetectTempFrm; its view model DetectorTemplateViewModel), declared
-// nowhere in the first commit: one column per template of the network (TemplateId indexes CoreNetwork.detectTemplates).
-// It reads and edits the template's name, number of detectors and each detector's position, size, type (0 extend,
-// 1 call, 2 call and extend, as the detector window's combo) and extend time, as DetectorPresenter does for a lane group.
+// The column logic of the Detector Templates window (SynDetectTempFrm; its view model DetectorTemplateViewModel): one
+// column per template of the network (TemplateId indexes CoreNetwork.detectTemplates). It reads and edits the
+// template's name, number of detectors and each detector's position, size, type (0 extend, 1 call, 2 call and extend,
+// as the detector window's combo) and extend time, as DetectorPresenter does for a lane group.
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;

@@ -1,6 +1,6 @@
-// Written from its callers (declared nowhere in the first commit): the base of the node view models (the node window's
-// NodeViewModel and the HCM node view models, which hide these members with their own presenters' ones). It holds a
-// NodePresenter (the 017 logic that edits the node) and its event handler.
+// The base of the node view models (the node window's NodeViewModel and the HCM node view models, which hide these
+// members with their own presenters' ones). It holds a NodePresenter (the 017 logic that edits the node) and its event
+// handler.
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioPresentation;
 

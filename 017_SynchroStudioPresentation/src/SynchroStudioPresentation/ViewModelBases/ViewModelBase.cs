@@ -1,5 +1,5 @@
-// Written from its callers (declared nowhere in the first commit): the base of the studio's plain view models
-// (reports, TIA, SimTraffic port mapping), which raise PropertyChanged through OnPropertyChanged.
+// The base of the studio's plain view models (reports, TIA, SimTraffic port mapping), which raise
+// PropertyChanged through OnPropertyChanged.
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 

@@ -1,6 +1,6 @@
 namespace SynchroStudioPresentation
 {
-    /// <summary>The volume window's cell rules (mw-props, issue 18: declared nowhere, written from TVolumeWnd).</summary>
+    /// <summary>The volume window's cell rules (TVolumeWnd).</summary>
     public class VolumeEventHandler : PropFormEventHandler
     {
         private VolumePresenter Presenter => (VolumePresenter)_presenter;

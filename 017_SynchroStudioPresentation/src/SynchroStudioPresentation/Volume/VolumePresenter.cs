@@ -8,8 +8,8 @@ namespace SynchroStudioPresentation
 {
     /// <summary>
     /// One column of the volume window (TVolumeWnd): a movement's volume and the factors that turn it into the lane
-    /// group's flow (mw-props, issue 18: declared nowhere, written from the window and the model's lane group items).
-    /// PHF, growth and heavy vehicles are in percent, as the lane group keeps them.
+    /// group's flow (the model's lane group items). PHF, growth and heavy vehicles are in percent, as the lane group
+    /// keeps them.
     /// </summary>
     public class VolumePresenter : PropFormPresenter
     {

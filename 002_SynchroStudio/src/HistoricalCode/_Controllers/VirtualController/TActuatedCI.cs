@@ -4,9 +4,9 @@ using SynchroStudio.SimTraffic.Helpers;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common.Structs;
-// using SynchroStudioCore.Models.Interfaces.SimTraffic;   (gnet-signal: declared nowhere)
+// using SynchroStudioCore.Models.Interfaces.SimTraffic;   (no such namespace)
 using SynchroStudioCore.Models.V12.Core;
-// using SynchroStudioPresentation.BingMaps;   (gnet-signal: declared nowhere)
+// using SynchroStudioPresentation.BingMaps;   (no such namespace)
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;

@@ -9,8 +9,8 @@ namespace SynchroStudio.Synchro.ViewModels
 {
     /// <summary>
     /// The base of the view models that TMVVMController creates for its views (the ATMS import, export and manage
-    /// views): declared nowhere, written from the controller's calls. The controller gives it the panel it shows in,
-    /// its view, two parameters, the models it needs (AddModel), the view's update callback, then calls Init.
+    /// views). The controller gives it the panel it shows in, its view, two parameters, the models it needs
+    /// (AddModel), the view's update callback, then calls Init.
     /// </summary>
     public abstract class SynViewModelBase : IViewModelBase
     {

@@ -13,7 +13,7 @@ namespace SynchroStudio.Synchro.ViewModels
     /// The view model of the ATMS export view (SynATMSExportFrm): the timing of the intersection selected in the main
     /// window (NodeID) goes, as ATMS staging data (ATMSStagingModel), into the default exchange folder (or the first
     /// subscribed one), with its pattern label and notes. Step Start shows the folders, Complete the validation
-    /// (dsValidate: Type 0 for an error, 1 for the export done). Declared nowhere; written from the view's calls.
+    /// (dsValidate: Type 0 for an error, 1 for the export done).
     /// </summary>
     public class TviewModelATMSExport : SynViewModelBase
     {

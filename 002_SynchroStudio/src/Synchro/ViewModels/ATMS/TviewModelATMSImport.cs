@@ -14,8 +14,8 @@ namespace SynchroStudio.Synchro.ViewModels
     /// The view model of the ATMS import view (SynATMSImportFrm): an exchange folder, one of its timing files, the date
     /// and time of the plan, then the staging data of the intersection selected in the main window (NodeID) is read,
     /// checked against the intersection's phases (dsValidate), shown (NodeInfoBlock, dsPhase, one row per phase) and
-    /// written into its timing (ATMSStagingImport). Declared nowhere; written from the view's calls over the ATMS
-    /// integration model. Param1 is the file to start on (the manage view's import).
+    /// written into its timing (ATMSStagingImport), over the ATMS integration model. Param1 is the file to start on
+    /// (the manage view's import).
     /// </summary>
     public class TviewModelATMSImport : SynViewModelBase
     {

@@ -9,7 +9,7 @@ namespace SynchroStudio.Synchro.ViewModels
     /// <summary>
     /// The view model of the ATMS manage view (SynATMSManageFrm): the subscribed exchange folders (buckets) with their
     /// files, subscribing and unsubscribing, the default folder, the user's full name, the notifications toggle and
-    /// the files already viewed. Declared nowhere; written from the view's calls over the ATMS integration model.
+    /// the files already viewed, over the ATMS integration model.
     /// </summary>
     public class TviewModelATMSManage : SynViewModelBase
     {

@@ -13,9 +13,9 @@ namespace SynchroStudio.Synchro.ViewModels
 {
     /// <summary>
     /// The scenario manager's view model (MVVMDefinitionsHelper's ScenarioManagerViewModel; the scenario manager
-    /// window names it TviewModelScenarioManager): declared nowhere, written from the window's calls. It shows the
-    /// project's ScenarioManagerModel: the scenarios as a collection view of ScenarioModel rows, the active one, and
-    /// passes the window's add, copy, delete and switch to the model, then tells the window to update.
+    /// window names it TviewModelScenarioManager). It shows the project's ScenarioManagerModel: the scenarios as a
+    /// collection view of ScenarioModel rows, the active one, and passes the window's add, copy, delete and switch
+    /// to the model, then tells the window to update.
     /// </summary>
     public class ScenarioManagerViewModel : SynViewModelBase, INotifyPropertyChanged, IDisposable
     {

@@ -11,8 +11,8 @@ namespace SynchroStudio.viewModels.TIA.Content
     /// <summary>
     /// The trip-generation view models' `Database` (TripGenerationViewModel, TripGenerationOverlayViewModel,
     /// AddLandUseViewModel): the session's ITE records, 016's TIAITEDatabase of SynchroDesktopSession.ProjectModel,
-    /// which the project file saves and loads (SynTIAXmlModel). The first commit's static copy of these records
-    /// (002 SynchroStudio/viewModels/TIA/Content/Database.cs, on the old SynTIAXmlUnit) is the older version.
+    /// which the project file saves and loads (SynTIAXmlModel). The static copy of these records in
+    /// SynchroStudio/viewModels/TIA/Content/Database.cs (on the old SynTIAXmlUnit) is the older version.
     /// </summary>
     public static class Database
     {

@@ -7,9 +7,9 @@ using SynchroStudioCore.Synchro.DataModels.TIA.ITEModels;
 namespace SynchroStudio.viewModels.TIA
 {
     /// <summary>
-    /// The customize-rate dialog (SynTIACustomizeRate) of a land use: declared nowhere, written from the overlay's
-    /// call. It shows the ITE rate (RateModel) beside the land use's own rate (CustomRateModel, a copy of the ITE
-    /// rate the first time); Save keeps the own rate, marks the land use custom and recalculates its trips.
+    /// The customize-rate dialog (SynTIACustomizeRate) of a land use, opened by the overlay. It shows the ITE rate
+    /// (RateModel) beside the land use's own rate (CustomRateModel, a copy of the ITE rate the first time); Save
+    /// keeps the own rate, marks the land use custom and recalculates its trips.
     /// </summary>
     public class CustomizedRateViewModel : ViewModelBase
     {
@@ -69,9 +69,9 @@ namespace SynchroStudio.viewModels.TIA
     }
 
     /// <summary>
-    /// The pass-by trips dialog (SynTIAPassByTripsDialog) of a land use: declared nowhere, written from the overlay's
-    /// call. It lists the land use's pass-by rates per time period; the one included for the land use's period is
-    /// the rate its trips use (the overlay recalculates the land use when the dialog closes).
+    /// The pass-by trips dialog (SynTIAPassByTripsDialog) of a land use, opened by the overlay. It lists the land
+    /// use's pass-by rates per time period; the one included for the land use's period is the rate its trips use (the
+    /// overlay recalculates the land use when the dialog closes).
     /// </summary>
     public class PassByDialogViewModel : ViewModelBase
     {

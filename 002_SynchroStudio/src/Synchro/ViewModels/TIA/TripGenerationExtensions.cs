@@ -6,8 +6,8 @@ using System.Threading.Tasks;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    // Declared nowhere; written from the trip-generation view models' calls: adding and removing several items of
-    // the observable lists that the overlay and the land-use dialog fill.
+    // Adding and removing several items of the observable lists that the overlay and the land-use dialog fill
+    // (the trip-generation view models call it).
     public static class ObservableCollectionExtensions
     {
         public static void AddRange<T>(this Collection<T> collection, IEnumerable<T> items)
@@ -27,8 +27,8 @@ namespace SynchroStudio.Common.SupportClasses
         }
     }
 
-    // Declared nowhere; written from the overlay's call: the page of the trip-generation service's land-use chart
-    // (its print preview address), read as text for TIAITEDatabase.ReadHtmlSourceFromLandUseChart.
+    // The page of the trip-generation service's land-use chart (its print preview address), read as text for
+    // TIAITEDatabase.ReadHtmlSourceFromLandUseChart.
     public class BrowserRequest
     {
         private static readonly HttpClient Client = new HttpClient();

@@ -6,8 +6,8 @@ using SynchroStudioCore.Synchro.DataModels.TIA.ITEModels;
 namespace SynchroStudio.viewModels.TIA
 {
     // The trip-generation overlay's tree of alternatives and their phases (TripGenerationOverlayViewModel,
-    // AddLandUseViewModel): declared nowhere, written from their calls. A node knows its parent and children and
-    // whether its action buttons are shown; the commands get the node as their parameter.
+    // AddLandUseViewModel). A node knows its parent and children and whether its action buttons are shown; the
+    // commands get the node as their parameter.
     public abstract class TreeViewItemViewModel : ViewModelBase
     {
         private bool _isActionsVisible;

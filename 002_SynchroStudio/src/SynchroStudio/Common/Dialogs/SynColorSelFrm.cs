@@ -1,7 +1,7 @@
-// The colour selector (SynColorSelFrm, the Delphi unit's TColorSel; declared nowhere; written from its callers, the
-// program's scale and report setup windows): a borderless grid of colour swatches shown at a screen point; a click picks the colour and
-// closes it, Escape or leaving it cancels. The grid layouts are TGridOrdering's (columns x rows): 8x2 the sixteen
-// standard colours, the larger ones the grey scale in the first column, then hues across and light to dark down.
+// The colour selector (SynColorSelFrm, the Delphi unit's TColorSel; used by the program's scale and report setup
+// windows): a borderless grid of colour swatches shown at a screen point; a click picks the colour and closes it,
+// Escape or leaving it cancels. The grid layouts are TGridOrdering's (columns x rows): 8x2 the sixteen standard
+// colours, the larger ones the grey scale in the first column, then hues across and light to dark down.
 using System;
 using System.Windows;
 using System.Windows.Controls;

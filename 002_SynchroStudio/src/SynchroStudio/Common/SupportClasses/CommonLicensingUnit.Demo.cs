@@ -3,8 +3,8 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    // mw-tools (issue 20), written from its callers (the scenario manager, the TIA and SimTraffic windows; declared
-    // nowhere): the gate of the commands that change a file, which the Reader (demo) edition does not include.
+    // The gate of the commands that change a file, which the Reader (demo) edition does not include (the scenario
+    // manager, the TIA and SimTraffic windows ask it).
     public partial class CommonLicensingUnit
     {
         public const string NotAllowedForDemoText = "This feature is not available in the Synchro Reader (demo).";

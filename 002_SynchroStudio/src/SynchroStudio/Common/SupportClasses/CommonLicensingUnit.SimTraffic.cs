@@ -3,8 +3,8 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    // mw-sim (issue 13), written from its callers (SimTraffic's window, parameters, CI options, video settings; declared
-    // nowhere): the gate of what records or writes a history, which the Reader (demo) edition does not include.
+    // The gate of what records or writes a history, which the Reader (demo) edition does not include (SimTraffic's
+    // window, parameters, CI options and video settings ask it).
     public partial class CommonLicensingUnit
     {
         public const string NoRecordingForDemoText = "Recording is not available in the SimTraffic Reader (demo): existing histories can be played back.";

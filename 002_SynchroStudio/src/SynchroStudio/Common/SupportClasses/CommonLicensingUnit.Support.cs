@@ -5,7 +5,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    // GetIsSupportValid, joined from the older copy of this unit (common-licensing/.../CommonLicensingUnit.cs,
+    // GetIsSupportValid, as the older copy of this unit has it (common-licensing/.../CommonLicensingUnit.cs,
     // namespace CommonLicensing, which stays out of the build): the support end date that the licence library
     // reports is kept encrypted in the registry; support is valid while that date lies ahead. When the licence
     // server cannot be reached, the date saved last counts (none saved: today, so support is not valid).

@@ -5,8 +5,8 @@ using System.Windows.Media;
 namespace SynchroStudio.Common.SupportClasses
 {
     // A tree item with the two numbers the report setup tree keeps on its nodes, as Delphi's TTreeNode did
-    // (declared nowhere; written from SynReportSetupFrm): StateIndex, the check state (1 checked, 0 not), shown
-    // as the item's bold text, and SelectedIndex, the report's index in the tree.
+    // (used by SynReportSetupFrm): StateIndex, the check state (1 checked, 0 not), shown as the item's bold
+    // text, and SelectedIndex, the report's index in the tree.
     public class DelphiTreeViewItem : TreeViewItem
     {
         public static readonly DependencyProperty StateIndexProperty = DependencyProperty.Register(

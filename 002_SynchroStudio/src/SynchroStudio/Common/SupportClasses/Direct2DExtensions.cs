@@ -6,8 +6,8 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    // Direct2D helpers of the drawing (declared nowhere; written from SimCanvas, which places figures and rotated
-    // text by composing a transform with the target's current one).
+    // Direct2D helpers of the drawing (used by SimCanvas, which places figures and rotated text by composing a
+    // transform with the target's current one).
     public static class Direct2DExtensions
     {
         // a then b (row vectors, as Direct2D applies its 3x2 matrices).

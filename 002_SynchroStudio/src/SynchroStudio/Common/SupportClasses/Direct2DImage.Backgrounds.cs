@@ -1,6 +1,6 @@
-// The map windows' background drawing on the program's drawing surface (issue 14, mw-map; declared nowhere, written
-// from the map, bitmap and print callers): the project's background objects (images, DXF drawings, shape files,
-// offline Bing tiles) under the network, and the cached stroke styles of the pens the map window widens curves with.
+// The map windows' background drawing on the program's drawing surface (used by the map, bitmap and print callers):
+// the project's background objects (images, DXF drawings, shape files, offline Bing tiles) under the network, and
+// the cached stroke styles of the pens the map window widens curves with.
 using System;
 using System.Collections.Generic;
 using SharpDX.Direct2D1;

@@ -1,6 +1,6 @@
-// The map window's printing on the program's drawing surface (issue 14, mw-map; declared nowhere, written from the
-// map window's print job): the page's header lines and picture frame drawn with Direct2D as TPrinterObject lays them
-// out, and the finished page sent to a printer queue with the print ticket the print settings chose.
+// The map window's printing on the program's drawing surface (used by the map window's print job): the page's header
+// lines and picture frame drawn with Direct2D as TPrinterObject lays them out, and the finished page sent to a
+// printer queue with the print ticket the print settings chose.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,9 +1,9 @@
-// Direct2DImage: the program's drawing surface (declared nowhere; written from its callers: the map panel, the map,
-// report and SimTraffic pictures, Scene.PaintScene and SimCanvas). A renderer: the callers draw through Direct2D with
-// SharpDX (the served NuGet packages SharpDX/SharpDX.Direct2D1); here D2dContext is a render target over a WIC bitmap
-// (Direct2D's software path, no Direct3D device), and FinishDraw copies its pixels into CanvasImage, the WPF bitmap
-// the panel or the print preview shows. Effects (rubber bands, selections) are drawn on the same target between
-// BeginDrawEffects and FinishDrawEffects. Direct2D is Windows' own: like WPF it compiles here and runs on Windows.
+// Direct2DImage: the program's drawing surface (used by the map panel, the map, report and SimTraffic pictures,
+// Scene.PaintScene and SimCanvas). A renderer: the callers draw through Direct2D with SharpDX (the served NuGet
+// packages SharpDX/SharpDX.Direct2D1); here D2dContext is a render target over a WIC bitmap (Direct2D's software
+// path, no Direct3D device), and FinishDraw copies its pixels into CanvasImage, the WPF bitmap the panel or the print
+// preview shows. Effects (rubber bands, selections) are drawn on the same target between BeginDrawEffects and
+// FinishDrawEffects. Direct2D is Windows' own: like WPF it compiles here and runs on Windows.
 using System;
 using System.Collections.Generic;
 using System.Windows;

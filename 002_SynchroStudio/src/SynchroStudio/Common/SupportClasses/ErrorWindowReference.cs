@@ -6,8 +6,8 @@ using SynchroStudioCore.Common.AppValidation;
 namespace SynchroStudio.Common.SupportClasses
 {
     /// <summary>
-    /// The activity log window, shared by the windows that show or close it (declared nowhere in the source;
-    /// written from its callers): one window lists the messages of the project session's error log.
+    /// The activity log window, shared by the windows that show or close it: one window lists the messages
+    /// of the project session's error log.
     /// </summary>
     public static class ErrorWindowReference
     {

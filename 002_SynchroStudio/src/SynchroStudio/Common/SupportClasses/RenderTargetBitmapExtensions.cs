@@ -3,8 +3,8 @@ using System.Windows.Media.Imaging;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    // RenderTargetBitmap.ToBitmapImage() (declared nowhere; the report images call it): the rendered bitmap as
-    // a frozen BitmapImage (PNG encoded), which the print context can keep after the target is drawn again.
+    // RenderTargetBitmap.ToBitmapImage() (the report images call it): the rendered bitmap as a frozen
+    // BitmapImage (PNG encoded), which the print context can keep after the target is drawn again.
     public static class RenderTargetBitmapExtensions
     {
         public static BitmapImage ToBitmapImage(this RenderTargetBitmap bmp)

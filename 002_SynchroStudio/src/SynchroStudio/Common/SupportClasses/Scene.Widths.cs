@@ -7,9 +7,9 @@ namespace SynchroStudio.Common.SupportClasses
 
     using ListNode = SynchroStudioCore.Common.SupportClasses.ListNode;
 
-    // gnet-scene (issue 13/14): the nodes and links draw with the map settings' sizes (the network manager's
-    // mNetTerrainItemsSizes, network units as double): the width (or text height) is rounded to whole network units
-    // and the item added as with an integer width.
+    // The nodes and links draw with the map settings' sizes (the network manager's mNetTerrainItemsSizes, network
+    // units as double): the width (or text height) is rounded to whole network units and the item added as with an
+    // integer width.
     public partial class Scene
     {
         private static int RoundWidth(double wid)

@@ -1,9 +1,9 @@
-// h-maps (issue 14; written, the panel is declared nowhere): the map panel's mouse. The panel runs its own tools
-// (zoom window, hand, rubber band) and hands every other click to its owner (OnMapMouseDown) with the tool state
-// the owner set (add link, move node, transform map, curve points...). While a line or box follows the mouse,
-// the drawing is put back as it was before the tool started and the owner draws its rubber band over it
-// (OnXORHighlights; the panel draws the boxes itself), then the status line (OnLineStatus) and the coordinates
-// (OnShowCoords). SetLineStat tells the owner the new state (OnSetStatus: its tool buttons and status text).
+// The map panel's mouse. The panel runs its own tools (zoom window, hand, rubber band) and hands every other
+// click to its owner (OnMapMouseDown) with the tool state the owner set (add link, move node, transform map,
+// curve points...). While a line or box follows the mouse, the drawing is put back as it was before the tool
+// started and the owner draws its rubber band over it (OnXORHighlights; the panel draws the boxes itself), then
+// the status line (OnLineStatus) and the coordinates (OnShowCoords). SetLineStat tells the owner the new state
+// (OnSetStatus: its tool buttons and status text).
 using System;
 using System.Windows;
 using System.Windows.Input;

@@ -1,9 +1,8 @@
-// The program's map panel (TMapPanel6, declared nowhere; written from its callers: the map, viewport, anchor,
-// bitmap, time-cluster and report windows). 018's MapPanel6.TMapPanel6 is the older design drawing with WPF
-// drawing groups; this one shows a Direct2D surface (direct2DCanvas) in an Image (mMapPanelImage).
-// The view: the world point at the panel's lower-left corner (network units, y up) and the scale in world units
-// per 4 pixels (Synchro's "feet per 4 points", mFeetPer4Points); zooming keeps the centre; the previous views are
-// kept for Zoom Previous.
+// The program's map panel (TMapPanel6, used by the map, viewport, anchor, bitmap, time-cluster and report
+// windows). 018's MapPanel6.TMapPanel6 is the older design drawing with WPF drawing groups; this one shows a
+// Direct2D surface (direct2DCanvas) in an Image (mMapPanelImage). The view: the world point at the panel's
+// lower-left corner (network units, y up) and the scale in world units per 4 pixels (Synchro's "feet per 4
+// points", mFeetPer4Points); zooming keeps the centre; the previous views are kept for Zoom Previous.
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -18,12 +17,12 @@ namespace SynchroStudio.Common.SupportClasses
 
     public delegate void TZoomMapEvent(object Sender, PointInfo pt, int scle);
 
-    // gnet-node: the view moved at the same scale by (aDx, aDy) pixels (MapPanel6.TNetworkPanningEvent of the older design).
+    // The view moved at the same scale by (aDx, aDy) pixels (MapPanel6.TNetworkPanningEvent of the older design).
     public delegate void TNetworkPanningEvent(object aSender, int aDx, int aDy);
 
-    // h-maps (issue 14): the panel's mouse events to its owner (the Delphi panel's OnMouseDown, OnLineStatus,
-    // OnXORHighlights, OnRubber, OnSetStatus, OnShowCoords, OnHotSpot, as the map, anchor, bitmap and viewport windows
-    // write their handlers): world points in network units, devPt in the panel's pixels.
+    // The panel's mouse events to its owner (the Delphi panel's OnMouseDown, OnLineStatus, OnXORHighlights, OnRubber,
+    // OnSetStatus, OnShowCoords, OnHotSpot, as the map, anchor, bitmap and viewport windows write their handlers):
+    // world points in network units, devPt in the panel's pixels.
     public delegate void TMapMouseDownEvent(object Sender, eLineStat ls, MouseButton Button, PointInfo pt, Point devPt);
     public delegate void TLineStatusEvent(object Sender, WorldInfo wi, eLineStat ls, LineInfo li);
     public delegate void TXORHighlightsEvent(object Sender, WorldInfo wi, eLineStat ls, LineInfo liAdding);
@@ -51,7 +50,7 @@ namespace SynchroStudio.Common.SupportClasses
         public PointInfo mLineStart;
         public TFindExtsEvent OnFindExts;
         public TZoomMapEvent OnZoomMap;
-        // gnet-node: the view was panned (same scale): the owner moves what it shows under the network (the live map).
+        // The view was panned (same scale): the owner moves what it shows under the network (the live map).
         public TNetworkPanningEvent OnNetworkPanning;
 
         public TMapPanel6()
@@ -272,8 +271,8 @@ namespace SynchroStudio.Common.SupportClasses
             }
         }
 
-        // gnet-node: the panel's own highlights over the drawing: the rubber band of the current edit (from where the
-        // line started to the mouse) or the box being dragged (zoom/selection box), in the map's effect colour.
+        // The panel's own highlights over the drawing: the rubber band of the current edit (from where the line
+        // started to the mouse) or the box being dragged (zoom/selection box), in the map's effect colour.
         public void PaintHighlights(WorldInfo wi)
         {
             if (mRepaintingUnderRubber) return;

@@ -1,6 +1,6 @@
 namespace SynchroStudio.Common.SupportClasses;
 
-// h-rep3: the tab layout of the arterial level of service report (called by the report writer, declared nowhere).
+// The tab layout of the arterial level of service report (called by the report writer).
 public partial class TPrintContext
 {
     // ten even value columns after a row title of 24 characters (the arterial report's cross street)

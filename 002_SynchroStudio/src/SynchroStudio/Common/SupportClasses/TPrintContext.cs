@@ -13,11 +13,10 @@ using SynchroStudioCore.Synchro;
 
 namespace SynchroStudio.Common.SupportClasses;
 
-// The report writers' output context (declared nowhere in the first commit; written from its callers and from
-// TFileContext, its text-file subclass). It lays the report lines out in tab columns, page by page, with the header
-// and footer lines of the report format. Output: with mOutputCanvas set (the preview window) only the page
-// mCurPreviewPage is drawn into that canvas; without it (print) every page is drawn and the pages go to the
-// printer chosen in the print dialog.
+// The report writers' output context (and of TFileContext, its text-file subclass). It lays the report lines out in
+// tab columns, page by page, with the header and footer lines of the report format. Output: with mOutputCanvas set
+// (the preview window) only the page mCurPreviewPage is drawn into that canvas; without it (print) every page is
+// drawn and the pages go to the printer chosen in the print dialog.
 public partial class TPrintContext : IDisposable
 {
     public string[] headers = new string[8];

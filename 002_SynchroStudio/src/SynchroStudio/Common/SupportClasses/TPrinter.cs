@@ -8,9 +8,9 @@ using System.Windows.Xps;
 namespace SynchroStudio.Common.SupportClasses
 {
     /// <summary>
-    /// The printer that PrintHelper keeps (declared nowhere in the source; written from its callers, after the
-    /// Delphi TPrinter they were converted from): a print queue with its ticket, a document of pages drawn on
-    /// Canvas between BeginDoc and EndDoc (NewPage starts the next page), sent to the queue by EndDoc.
+    /// The printer that PrintHelper keeps (as the Delphi TPrinter its callers were converted from): a print
+    /// queue with its ticket, a document of pages drawn on Canvas between BeginDoc and EndDoc (NewPage starts
+    /// the next page), sent to the queue by EndDoc.
     /// </summary>
     public class TPrinter
     {

@@ -1,7 +1,7 @@
-// Written for issue 14 (declared nowhere): the page layout of a printed window (the map, the time-space diagram),
-// from its callers: the print settings (mPrintInfo), the page of PrintHelper.Printer in device-independent pixels
-// (1/96 inch), the header band that PrintPageDecoration fills with the settings' header lines, and below it the
-// image rectangle in which the window's picture is printed, in screen pixels and in printer pixels.
+// The page layout of a printed window (the map, the time-space diagram): the print settings (mPrintInfo), the
+// page of PrintHelper.Printer in device-independent pixels (1/96 inch), the header band that PrintPageDecoration
+// fills with the settings' header lines, and below it the image rectangle in which the window's picture is
+// printed, in screen pixels and in printer pixels.
 using System;
 using System.Globalization;
 using System.Windows;

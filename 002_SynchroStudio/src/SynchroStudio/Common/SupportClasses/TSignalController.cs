@@ -9,8 +9,8 @@ namespace SynchroStudio.Common.SupportClasses
     /// <summary>
     /// TSignalController is the base of SimTraffic's signal controllers (pretimed, actuated, controller interface,
     /// virtual controller). One controller runs the time plan of one or more signalized nodes (a time plan shared by
-    /// several nodes): the first node in mSignalControllerNodeIds drives it, the others read its indications.
-    /// Written from its callers (TSignalized and the derived controllers).
+    /// several nodes): the first node in mSignalControllerNodeIds drives it, the others read its indications. Used
+    /// by TSignalized and the derived controllers.
     /// </summary>
     public abstract class TSignalController : IDisposable
     {

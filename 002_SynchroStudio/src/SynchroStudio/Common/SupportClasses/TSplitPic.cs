@@ -20,12 +20,12 @@ namespace SynchroStudio.Common.SupportClasses
         Report
     }
 
-    // The splits-and-phases picture (declared nowhere; written from its callers: the timing/phasing windows,
-    // the HCM vehicle windows and the report's "Splits and Phases" block). One row per ring of the timing plan;
-    // each phase is a box from its start to its start plus its split, with its movement arrows, its number and
-    // its split in seconds. In a window the picture is an Image: dragging the right edge of a phase changes its
-    // split (whole seconds, not below the minimum split), and with Ctrl held (SwapDown) dropping a phase on another
-    // of the same ring and barrier swaps their order. In a report it draws into the print context's canvas.
+    // The splits-and-phases picture (used by the timing/phasing windows, the HCM vehicle windows and the report's
+    // "Splits and Phases" block). One row per ring of the timing plan; each phase is a box from its start to its
+    // start plus its split, with its movement arrows, its number and its split in seconds. In a window the picture
+    // is an Image: dragging the right edge of a phase changes its split (whole seconds, not below the minimum
+    // split), and with Ctrl held (SwapDown) dropping a phase on another of the same ring and barrier swaps their
+    // order. In a report it draws into the print context's canvas.
     public class TSplitPic
     {
         private const int RowHeight = 40;

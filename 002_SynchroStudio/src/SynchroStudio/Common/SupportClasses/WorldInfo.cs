@@ -2,9 +2,9 @@ using SharpDX.Direct2D1;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    // The program's world-to-output mapping (declared nowhere; written from its callers, the Direct2D design of 018's
-    // linecalc6.WorldInfo): world x/y (network units, y up) of the output's edges, the scale mul/div (output pixels per
-    // world unit), the smallest pen width, the pen scale, and what is drawn with.
+    // The program's world-to-output mapping (used by the Direct2D design of 018's linecalc6.WorldInfo): world x/y
+    // (network units, y up) of the output's edges, the scale mul/div (output pixels per world unit), the smallest pen
+    // width, the pen scale, and what is drawn with.
     public struct WorldInfo
     {
         public int mWorldLeft;

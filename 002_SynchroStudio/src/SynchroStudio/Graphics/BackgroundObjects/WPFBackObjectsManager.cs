@@ -7,9 +7,9 @@ namespace SynchroStudio.Graphics
     using System;
     using System.Collections.Generic;
 
-    // The project's background objects as WPF pictures and scenes (issue 14, mw-map; declared nowhere, written from
-    // its callers: the map, bitmap and background windows reach a TBackObj's WPFBackgroundObject through it, the
-    // model's TBackObj makes and drops its own as it is made and disposed).
+    // The project's background objects as WPF pictures and scenes (the map, bitmap and background windows reach a
+    // TBackObj's WPFBackgroundObject through it, the model's TBackObj makes and drops its own as it is made and
+    // disposed).
     public class WPFBackObjectsManager : IBackObjectsManager
     {
         private readonly Dictionary<TBackObj, WPFBackgroundObject> mObjects = new Dictionary<TBackObj, WPFBackgroundObject>();

@@ -2,8 +2,8 @@ using SynchroStudio.SimTraffic.Views;
 
 namespace SynchroStudio.SimTraffic.Interfaces
 {
-    // What the history manager asks of SimTraffic's main window (declared nowhere): the dialog that lists the
-    // multiple-run history files before they are deleted.
+    // What the history manager asks of SimTraffic's main window: the dialog that lists the multiple-run
+    // history files before they are deleted.
     public interface ISimMainSubView
     {
         TMultiRunFileList HMFileListDialog();

@@ -1,4 +1,4 @@
-// Written for issue 13 (declared nowhere): what SimTraffic's window and play-back panel ask of the scheduler model.
+// What SimTraffic's window and play-back panel ask of the scheduler model.
 using System.Runtime.CompilerServices;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.SimTraffic.DataModels;

@@ -1,8 +1,8 @@
-// Written for issue 13 (declared nowhere): SimTraffic's report setup (TfrmSimReportSetup, opened by the window's
-// Create Report and Report Header commands as `Show(i, FrameSNet())`, `Show(i, FrameSNet(), true)` for the header
-// only). It shows the scenario's report settings (SimTReportInfo, section ReportST50): the reports, the performance
-// measures, the detail, intervals, multiple runs, zone and the header lines; the report writer (SimTReportWriter)
-// previews, prints or saves the reports as text.
+// SimTraffic's report setup (TfrmSimReportSetup, opened by the window's Create Report and Report Header commands as
+// `Show(i, FrameSNet)`, `Show(i, FrameSNet, true)` for the header only). It shows the scenario's report settings
+// (SimTReportInfo, section ReportST50): the reports, the performance measures, the detail, intervals, multiple
+// runs, zone and the header lines; the report writer (SimTReportWriter) previews, prints or saves the reports as
+// text.
 using System;
 using System.Collections.Generic;
 using System.Windows;

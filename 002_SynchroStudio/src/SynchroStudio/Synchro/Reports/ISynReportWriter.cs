@@ -3,9 +3,9 @@ using System.Windows.Media;
 
 namespace SynchroStudio.Synchro.Interfaces;
 
-// What the report windows ask of a report writer (SynTReportWriter, SynReportWriter); declared nowhere in the first
-// commit, written from the preview and setup windows: run the reports into a text file (fileName), onto the printer
-// (fileName empty, dc null) or into the preview page's drawing (dc), and the preview's paging.
+// What the report windows ask of a report writer (SynTReportWriter, SynReportWriter); used by the preview and setup
+// windows: run the reports into a text file (fileName), onto the printer (fileName empty, dc null) or into the
+// preview page's drawing (dc), and the preview's paging.
 public interface ISynReportWriter : IDisposable
 {
     void DoRunReport(string fileName, DrawingContext dc);

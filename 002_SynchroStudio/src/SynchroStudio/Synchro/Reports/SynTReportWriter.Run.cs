@@ -9,8 +9,8 @@ using SynchroStudioCore.Synchro.Models.ReportInput;
 
 namespace SynchroStudio.Synchro;
 
-// The public entry of the writer and the links to its report pieces (declared nowhere in the first commit; written
-// from its callers: the report setup windows, the preview, the node pop-up reports and the ExportReports action).
+// The public entry of the writer and the links to its report pieces (used by the report setup windows, the
+// preview, the node pop-up reports and the ExportReports action).
 public partial class SynTReportWriter
 {
     // the node of the report being written (the report pieces title their page with it)
@@ -137,7 +137,7 @@ public partial class SynTReportWriter
                     continue;
                 }
 
-                // h-rep3: actuated, arterial, left, coordinatability, time tracker
+                // Actuated, arterial, left, coordinatability, time tracker
                 if (rpt == TReportType.rptArt)
                 {
                     DoRunReport_DoArterials(rpt);
@@ -226,7 +226,7 @@ public partial class SynTReportWriter
             case TReportType.rptHCM7thRoundaboutDetail:
                 new bt(this).ads(node);
                 break;
-            // h-rep1: TWSC reports (the pedestrian reports of unsignalized nodes; the detail reports check the node)
+            // TWSC reports (the pedestrian reports of unsignalized nodes; the detail reports check the node)
             case TReportType.rptHCM2010TWSCDetail:
                 DoRunReport_DoCreateReportHCM2010TWSC(node);
                 break;
@@ -245,7 +245,7 @@ public partial class SynTReportWriter
             case TReportType.rptHCM7thTWSCPedestrians when node is CoreUnsig:
                 new bt(this).adw(node);
                 break;
-            // h-rep2: HCM summary/detail/roundabout reports
+            // HCM summary/detail/roundabout reports
             case TReportType.rptHCMSig:
                 new bt(this).WriteHcmLanesReport(node);
                 break;
@@ -264,7 +264,7 @@ public partial class SynTReportWriter
             case TReportType.rptHCM6thRoundaboutDetail:
                 DoCreateReportHCM6thRoundabout(new CreateReport_Parameters(new CreateReport_InputObjectProvider_HCM6thRoundabout(node)));
                 break;
-            // h-rep3: actuated, arterial, left, coordinatability, time tracker
+            // Actuated, arterial, left, coordinatability, time tracker
             case TReportType.rptACSplit:
                 DoRunReport_DoActuatedNode(node, TActReport.arSplit);
                 break;

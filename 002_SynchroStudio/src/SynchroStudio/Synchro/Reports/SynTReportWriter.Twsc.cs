@@ -11,11 +11,10 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
 namespace SynchroStudio.Synchro;
 
-// The links of the HCM 6th and 7th edition TWSC report pieces (issue 12, h-rep1) that the first commit declares
-// nowhere, written from their callers: the delegate types, and the writer of one major/minor movement's rows
-// (conflicting flows, headways, capacities, approach delay and LOS), as the TReportWriter copies of the same routine
-// (SyncrhoStudio_utf8_re/.../TReportWriter.cs for the 6th, Reports/SynReport/uSynReportWriterReport.pas.cs for the
-// 7th edition) write them.
+// The links of the HCM 6th and 7th edition TWSC report pieces that the report routines call: the delegate types, and
+// the writer of one major/minor movement's rows (conflicting flows, headways, capacities, approach delay and LOS),
+// as the TReportWriter copies of the same routine (SyncrhoStudio_utf8_re/.../TReportWriter.cs for the 6th,
+// Reports/SynReport/uSynReportWriterReport.pas.cs for the 7th edition) write them.
 public partial class SynTReportWriter
 {
     private delegate void DoRunReport_DoWriteCurrentHCM6thMovementDataToReport(HCM6th_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM6thApproachInformationT currentApproach, ref bool bAnyNotesApplicable);

@@ -5,8 +5,8 @@ using SynchroStudio.Common.SupportClasses;
 namespace SynchroStudio.Synchro.Views
 {
     /// <summary>
-    /// The optimization database's file dialogs and names (declared nowhere; written from the cycle length, append and
-    /// MOE summary dialogs): a name is the prefix and the rest of the file's name, in the file's folder or the project's.
+    /// The optimization database's file dialogs and names (used by the cycle length, append and MOE summary dialogs): a
+    /// name is the prefix and the rest of the file's name, in the file's folder or the project's.
     /// </summary>
     public static class SynOptDialogs
     {

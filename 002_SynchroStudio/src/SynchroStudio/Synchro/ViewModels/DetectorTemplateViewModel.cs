@@ -1,6 +1,6 @@
-// The column view model of the Detector Templates window (SynDetectTempFrm), declared nowhere in the first commit:
-// one column per template (TemplateId), its header Label/IconId, the rows' fields read and written through the 017
-// DetectorTemplatePresenter, the enable rules through DetectorTemplateEventHandler.
+// The column view model of the Detector Templates window (SynDetectTempFrm): one column per template (TemplateId),
+// its header Label/IconId, the rows' fields read and written through the 017 DetectorTemplatePresenter, the enable
+// rules through DetectorTemplateEventHandler.
 using SynchroStudioPresentation;
 using System.Collections.ObjectModel;
 

@@ -1,6 +1,6 @@
-// Written for issue 14 (declared nowhere): the base of the map window's context menus (LinkContextMenuViewModel,
-// NodeContextMenuViewModel), from their callers: the map window they act on and the menu's open state, which a
-// command closes before it acts (the window's popups bind IsOpen to it).
+// The base of the map window's context menus (LinkContextMenuViewModel, NodeContextMenuViewModel): the map
+// window they act on and the menu's open state, which a command closes before it acts (the window's popups bind
+// IsOpen to it).
 using System.ComponentModel;
 using System.Windows.Input;
 using SynchroStudio.Synchro.Views;

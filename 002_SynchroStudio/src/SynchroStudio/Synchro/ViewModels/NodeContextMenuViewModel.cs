@@ -1,6 +1,6 @@
-// Written for issue 14 (declared nowhere): the map window's node menu (its NodePopup), from its callers: the window's
-// Delete key runs Delete; the menu's items open the selected node's property windows, as the window's own
-// double-click and Enter do (SynMainFrm.DoOpenPropertyForm), or start moving the node.
+// The map window's node menu (its NodePopup): the window's Delete key runs Delete; the menu's items open the selected
+// node's property windows, as the window's own double-click and Enter do (SynMainFrm.DoOpenPropertyForm), or start
+// moving the node.
 using System.Windows;
 using System.Windows.Input;
 using SynchroStudio.Commands;

@@ -8,11 +8,11 @@ using SynchroStudioCore.Models.V12.Core;
 namespace SynchroStudio.Synchro.ViewModels
 {
     /// <summary>
-    /// One column of the volume balance window (TVolumeBalance), declared nowhere (mw-props, issue 18; written from the
-    /// window and VolumeBalanceApproachTotalViewModel): the values of the grid's rows, one per row index. Rows
-    /// SynVolBalanceFrmUnit.rowTotal..rowFromUpWt are fixed; from rowFromVol1 on, each upstream movement has a volume row
-    /// (r) and a weight row (r + 1), whose upstream lane group the window gives (Parent.GetRowLG). Weights and volumes
-    /// index the upstream approach (5: mid-block), as the lane group's fromVol/wtFact do.
+    /// One column of the volume balance window (TVolumeBalance; used by the window and
+    /// VolumeBalanceApproachTotalViewModel): the values of the grid's rows, one per row index. Rows
+    /// SynVolBalanceFrmUnit.rowTotal..rowFromUpWt are fixed; from rowFromVol1 on, each upstream movement has a volume
+    /// row (r) and a weight row (r + 1), whose upstream lane group the window gives (Parent.GetRowLG). Weights and
+    /// volumes index the upstream approach (5: mid-block), as the lane group's fromVol/wtFact do.
     /// </summary>
     public class VolumeBalanceViewModel : PropFormViewModel
     {

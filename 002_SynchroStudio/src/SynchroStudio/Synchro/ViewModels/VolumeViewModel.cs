@@ -4,7 +4,7 @@ namespace SynchroStudio.Synchro.ViewModels
 {
     /// <summary>
     /// One column of the volume window (TVolumeWnd), read and written through the 017 VolumePresenter; the window's
-    /// cells ask EventHandler (mw-props, issue 18: declared nowhere, written after TimingViewModel).
+    /// cells ask EventHandler (as TimingViewModel's do).
     /// </summary>
     public class VolumeViewModel : PropFormViewModel
     {

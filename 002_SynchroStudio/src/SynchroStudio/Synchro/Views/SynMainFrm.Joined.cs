@@ -9,9 +9,9 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Synchro.Views
 {
-    // Members that the main window calls and no first-commit file of the program's version holds.
-    // The ribbon's split buttons (HCM list, link, node, lane/movement, HCM results) show the item chosen in
-    // their popup; SetGridInfoBtns and DoUpdateSplitButton set them through these.
+    // Members that the main window calls and no other file of the program's version holds. The ribbon's
+    // split buttons (HCM list, link, node, lane/movement, HCM results) show the item chosen in their popup;
+    // SetGridInfoBtns and DoUpdateSplitButton set them through these.
     public partial class SynMainFrm
     {
         /// <summary>The split button shows no chosen item.</summary>

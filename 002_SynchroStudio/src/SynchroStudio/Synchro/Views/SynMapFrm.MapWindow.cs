@@ -1,4 +1,4 @@
-// Written for issue 14 (declared nowhere): members of the map window that its pieces call and none of them holds.
+// Members of the map window that its pieces call and none of them holds.
 using System.IO;
 using SharpDX.DirectWrite;
 using SharpDX.Mathematics.Interop;
@@ -11,7 +11,7 @@ namespace SynchroStudio.Synchro.Views
 {
     public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
     {
-        // h-maps: the panel's events to the window's handlers (the Delphi form's panel events), set by the constructor.
+        // The panel's events to the window's handlers (the Delphi form's panel events), set by the constructor.
         private void ConnectMapPanel()
         {
             MapPanel1.OnFindExts = MapPanel1FindExts;
@@ -99,8 +99,8 @@ namespace SynchroStudio.Synchro.Views
         }
     }
 
-    // The rows and views the map window's node info button opens in the screen detail (declared nowhere): the
-    // properties row of the screen, the link or the approach view.
+    // The rows and views the map window's node info button opens in the screen detail: the properties row of
+    // the screen, the link or the approach view.
     public enum eScreenRow
     {
         Properties

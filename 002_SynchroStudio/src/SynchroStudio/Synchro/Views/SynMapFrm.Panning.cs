@@ -1,5 +1,4 @@
-// gnet-node (declared nowhere): the map window's handler of its panel's panning (`MapPanel1.OnNetworkPanning =
-// MapPanel1NetworkPanning`).
+// The map window's handler of its panel's panning (`MapPanel1.OnNetworkPanning = MapPanel1NetworkPanning`).
 using viewBase;
 
 namespace SynchroStudio.Synchro.Views

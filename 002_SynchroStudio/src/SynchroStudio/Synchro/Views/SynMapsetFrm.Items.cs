@@ -1,7 +1,7 @@
-// h-maps (issue 14): the rest of the map settings window's setup, joined from the window's older copy
-// (`src/TMapSettings.cs`, TMapSettings.setup, left out): the program's setup shows only the first three items, while its
-// OK writes every item back (colours, visibility, sizes, the Bing zoom), so the other items would take the XAML's
-// defaults. Indices as the OK handler writes them: [screen 0 / print 1, item 0..14].
+// The rest of the map settings window's setup, as the window's older copy has it (`src/TMapSettings.cs`,
+// TMapSettings.setup, out of the build): the program's setup shows only the first three items, while its OK writes
+// every item back (colours, visibility, sizes, the Bing zoom), so the other items would take the XAML's defaults.
+// Indices as the OK handler writes them: [screen 0 / print 1, item 0..14].
 using System;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;

@@ -10,8 +10,8 @@ namespace SynchroStudio.Synchro.Views
 {
     /// <summary>
     /// The report preview of the report setup (and of the map's trip information): shows the pages of the report
-    /// writer one at a time. The first commit's SIM_ReportPreview (Battery/SynchroStudio/SynPreviewFrm.cs, old names)
-    /// under its program name, on the program's preview window SynPreviewFrm.
+    /// writer one at a time. SIM_ReportPreview (Battery/SynchroStudio/SynPreviewFrm.cs, old names) under its program
+    /// name, on the program's preview window SynPreviewFrm.
     /// </summary>
     public class SynReportPreview : SynPreviewFrm
     {

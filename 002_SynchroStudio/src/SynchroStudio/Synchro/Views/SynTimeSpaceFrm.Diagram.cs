@@ -13,14 +13,13 @@ using SynchroStudioCore.Synchro.Models;
 
 namespace SynchroStudio.Synchro.Views
 {
-    // mw-ts (issue 12): the time-space window's rows, boxes, drawing, mouse and tool bar, which its three first-commit
-    // pieces (Views, Main/Views, Components/Views) call and none declares; written from those callers and the older
-    // copy (Synchro/TimeSpaceDiagram/SynTimeSpaceDiagramFrm.xaml.cs, TTimeSpaceWnd: NameBoxMouseDown/Up and
-    // PercentComboClick are joined from it).
-    // The diagram: one row per intersection of the arterial (top to bottom as the arterial list runs), a timing bar
-    // per row (upper half: the through green of the traffic coming down, lower half: of the traffic going up), the
-    // links between the rows drawn to the vertical scale (feet per inch) and time across to the horizontal scale
-    // (seconds per inch), with the vehicle paths or green bands of each link (VSlope).
+    // The time-space window's rows, boxes, drawing, mouse and tool bar, which its three other pieces (Views,
+    // Main/Views, Components/Views) call; NameBoxMouseDown/Up and PercentComboClick are as in the older copy
+    // (Synchro/TimeSpaceDiagram/SynTimeSpaceDiagramFrm.xaml.cs, TTimeSpaceWnd). The diagram: one row per intersection
+    // of the arterial (top to bottom as the arterial list runs), a timing bar per row (upper half: the through green
+    // of the traffic coming down, lower half: of the traffic going up), the links between the rows drawn to the
+    // vertical scale (feet per inch) and time across to the horizontal scale (seconds per inch), with the vehicle
+    // paths or green bands of each link (VSlope).
     public partial class SynTimeSpaceFrm
     {
         // the width of the name box's direction pictures
@@ -688,7 +687,7 @@ namespace SynchroStudio.Synchro.Views
                 SynMainFrmModel.frmSynchroMain.ClearStatus();
         }
 
-        // (joined from TTimeSpaceWnd) a row's picture selects the intersection, a link beside it the approach
+        // (as in TTimeSpaceWnd) a row's picture selects the intersection, a link beside it the approach
         public void NameBoxMouseDown(object Sender, MouseButtonEventArgs e)
         {
             Pen pen = new Pen(Brushes.Red, 3d) { StartLineCap = PenLineCap.Round, EndLineCap = PenLineCap.Round };
@@ -738,7 +737,7 @@ namespace SynchroStudio.Synchro.Views
             dc.Close();
         }
 
-        // (joined from TTimeSpaceWnd) opens the selected intersection's (approach's) time-space view full screen
+        // (as in TTimeSpaceWnd) opens the selected intersection's (approach's) time-space view full screen
         public void NameBoxMouseUp(object Sender, MouseButtonEventArgs e)
         {
             if (nSelect > 0)

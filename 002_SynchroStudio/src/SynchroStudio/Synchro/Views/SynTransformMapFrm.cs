@@ -5,9 +5,9 @@ using SynchroStudioCore.Synchro;
 
 namespace SynchroStudio.Synchro.Views
 {
-    // The map window's Transform Map dialog (issue 14, mw-map; declared nowhere, written from its one caller: the map's
-    // transform tool shows it with the point clicked): it asks for the coordinates the point should have (feet, or
-    // meters with one decimal on a metric network, whose units are decimeters) and moves the network there.
+    // The map window's Transform Map dialog (the map's transform tool shows it with the point clicked): it asks for the
+    // coordinates the point should have (feet, or meters with one decimal on a metric network, whose units are
+    // decimeters) and moves the network there.
     public class SynTransformMapFrm
     {
         private const int MAX_COORD = 100000000;

@@ -2,22 +2,22 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using static SynchroStudio.Common.SupportClasses.SynchroDesktopSession;
-// using static SynchroStudioCore.Common.Constants.SimIndicationSignalUnitUnit;   (gnet-signal: declared nowhere)
-// using static SynchroStudioCore.Common.Constants.SimNetUnitUnit;   (gnet-signal: declared nowhere)
+// using static SynchroStudioCore.Common.Constants.SimIndicationSignalUnitUnit;   (no such class)
+// using static SynchroStudioCore.Common.Constants.SimNetUnitUnit;   (no such class)
 using static SynchroStudioCore.Common.Constants.SimSignalsBoxUnitUnit;
-// using static SynchroStudioCore.Common.Constants.SimTranModelConstUnitUnit;   (gnet-signal: declared nowhere)
+// using static SynchroStudioCore.Common.Constants.SimTranModelConstUnitUnit;   (no such class)
 using SynchroStudio.Common.Constants;
 using SynchroStudio.Common.SupportClasses;
-// using SynchroStudio.SimTraffic.Graphics;   (gnet-signal: declared nowhere)
+// using SynchroStudio.SimTraffic.Graphics;   (no such namespace)
 using SynchroStudio.SimTraffic.Models.VirtualController;
 using SynchroStudioCore.Common;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Models.V12.Core;
-// using SynchroStudioCore.NetDirection;   (gnet-signal: declared nowhere)
-// using SynchroStudioCore.TripGeneration.SimulationModel;   (gnet-signal: declared nowhere)
-// using SynchroStudio.Common.SupportClasses.LaneGroupConstruction;   (gnet-signal: declared nowhere)
-// using SynchroStudio.Common.SupportClasses.SimTrafficGraphicsFunctions;   (gnet-signal: declared nowhere)
+// using SynchroStudioCore.NetDirection;   (no such namespace)
+// using SynchroStudioCore.TripGeneration.SimulationModel;   (no such namespace)
+// using SynchroStudio.Common.SupportClasses.LaneGroupConstruction;   (no such namespace)
+// using SynchroStudio.Common.SupportClasses.SimTrafficGraphicsFunctions;   (no such namespace)
 using SynchroStudio.Graphics;
 
 namespace SynchroStudio.Graphics

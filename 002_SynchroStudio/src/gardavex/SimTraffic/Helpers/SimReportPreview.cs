@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudio.Graphics;
-// using SynchroStudio.SimTraffic.Controls; (declared nowhere)
+// using SynchroStudio.SimTraffic.Controls;
 using SynchroStudio.SimTraffic.Models;
 using SynchroStudio.SimTraffic.Views;
 using SynchroStudioCore.Common.SupportClasses;

@@ -1,7 +1,7 @@
 namespace SynchroStudio.Common.SupportClasses
 {
-    // gnet-node: the roundabout's scratch vehicle record (TCircleNodePathCurve's `CircleVehInfo.gTempVehInfo`): where a
-    // vehicle is on its circle path, filled by GetCirclePathVehInfo and read at once. Joined from the older
+    // The roundabout's scratch vehicle record (TCircleNodePathCurve's `CircleVehInfo.gTempVehInfo`): where a vehicle is
+    // on its circle path, filled by GetCirclePathVehInfo and read at once. As the older
     // CircleUnit.CircleUnitUnit.gTempVehInfo (Synchro/A-Code/SimUnits/CircleUnit.cs), this version's TVehInfo.
     public static class CircleVehInfo
     {

@@ -1,10 +1,9 @@
 using System;
 using SynchroStudioCore.Common.Constants;
 
-// Written (declared nowhere in the first commit; the AWSC presenters of 017 and the AWSC report writers call it): the
-// text of the all-way-stop engines' results. The engines leave a negative initial departure headway on a lane they
-// could not compute and a negative control delay on an approach without one; the geometry group is the HCM's
-// (0 = group 1, 1 = 2, 2 = 3a, 3 = 3b, 4 = 4a, 5 = 4b, 6 = 5, 7 = 6; the structs' GeometryGroupCode comments).
+// The text of the all-way-stop engines' results. The engines leave a negative initial departure headway on a lane
+// they could not compute and a negative control delay on an approach without one; the geometry group is the HCM's (0
+// = group 1, 1 = 2, 2 = 3a, 3 = 3b, 4 = 4a, 5 = 4b, 6 = 5, 7 = 6; the structs' GeometryGroupCode comments).
 namespace SynchroStudioCore.Common.HCM
 {
     public static class AWSCCommon

@@ -4,8 +4,7 @@ using SynchroStudioCore.Common.SupportClasses;
 namespace SynchroStudioCore.Common.ProgressInfo
 {
     // What a long calculation (the optimizers run in a BackgroundWorker) reports to the progress window as the
-    // ReportProgress user state: a list of arguments, each one telling the window what to change. Declared
-    // nowhere in the source; written from SynProgressWindow, which reads them.
+    // ReportProgress user state: a list of arguments, each one telling the window what to change.
     public class ProgressInfo
     {
         public List<object> Arguments { get; } = new List<object>();

@@ -2,8 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 
-// h-cov-b (issue 22), written from its caller (declared nowhere in the first commit): the Windows shell's special folder
-// path (shell32 SHGetFolderPath; 0 = found) that SynUtilsUnitUnit.GetSpecialFolderPath asks for a CSIDL folder number.
+// The Windows shell's special folder path (shell32 SHGetFolderPath; 0 = found) that
+// SynUtilsUnitUnit.GetSpecialFolderPath asks for a CSIDL folder number.
 namespace SynchroStudio.Common.SupportClasses
 {
     public static partial class External

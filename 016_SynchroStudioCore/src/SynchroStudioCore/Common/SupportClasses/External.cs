@@ -1,7 +1,7 @@
 using System;
 
-// Written (declared nowhere in the first commit): the Win32 file constant that DDXFFile compares the results of its
-// DBufferedFile reads and writes with (HFILE_ERROR, (HFILE)-1 in WinBase.h: the call failed).
+// The Win32 file constant that DDXFFile compares the results of its DBufferedFile reads and writes with
+// (HFILE_ERROR, (HFILE)-1 in WinBase.h: the call failed).
 namespace SynchroStudio.Common.SupportClasses
 {
     public static partial class External

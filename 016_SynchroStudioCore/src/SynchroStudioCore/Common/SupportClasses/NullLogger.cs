@@ -5,9 +5,9 @@ using log4net.Repository.Hierarchy;
 namespace SynchroStudioCore.Common.SupportClasses
 {
     /// <summary>
-    /// The logger of objects made without logging (SynProject, MainUndoRedoManager, UndoRedoHelper: `!(log is NullLogger)`
-    /// tells whether the owner logs): a log4net logger in a repository of its own whose threshold is Off, so nothing it is
-    /// given is written. Declared nowhere in the source; written from those callers.
+    /// The logger of objects made without logging (SynProject, MainUndoRedoManager, UndoRedoHelper: `!(log is
+    /// NullLogger)` tells whether the owner logs): a log4net logger in a repository of its own whose threshold is Off,
+    /// so nothing it is given is written.
     /// </summary>
     public sealed class NullLogger : LogImpl
     {

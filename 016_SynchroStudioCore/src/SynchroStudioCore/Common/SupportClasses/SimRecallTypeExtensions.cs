@@ -1,5 +1,4 @@
-// propgrid (issue 18), written from its callers (declared nowhere in the first commit): Delphi's Succ() on the recall
-// modes, which the overlap window loops over (for RecallType := srtMIN to srtMAX).
+// Delphi's Succ on the recall modes, which the overlap window loops over (for RecallType := srtMIN to srtMAX).
 namespace SynchroStudioCore.Common.SupportClasses
 {
     public static class SimRecallTypeExtensions

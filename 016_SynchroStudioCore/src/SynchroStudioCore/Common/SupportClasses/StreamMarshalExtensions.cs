@@ -3,8 +3,8 @@ using System.Runtime.InteropServices;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // Extensions the history and scene files call on their streams and file names (declared nowhere): a record
-    // written or read as its marshalled bytes, and Delphi's ChangeFileExt on a string.
+    // Extensions the history and scene files call on their streams and file names: a record written or read as
+    // its marshalled bytes, and Delphi's ChangeFileExt on a string.
     public static class StreamMarshalExtensions
     {
         public static void WriteMarshalableObject<T>(this Stream stream, T obj) where T : struct

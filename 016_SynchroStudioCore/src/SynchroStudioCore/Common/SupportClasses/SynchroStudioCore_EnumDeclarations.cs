@@ -843,8 +843,8 @@ namespace SynchroStudioCore.Common.SupportClasses
         elCritical = 1,
         elError = 2,
         elLogOnly = 3,
-        // The main window's level of its own (its names of the other levels are mended at the call sites: the
-        // exception log prints the level's name).
+        // The main window's level of its own (its names of the other levels are set right at the call sites:
+        // the exception log prints the level's name).
         GE_3_ERROR = 4
     }
 
@@ -983,7 +983,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         goRowSelect = 12,
         goAlwaysShowEditor = 13,
         goThumbTracking = 14,
-        // propgrid (issue 18): the property sheet's option: each cell's drawing is clipped to it
+        // The property sheet's option: each cell's drawing is clipped to it
         goColClipping = 15
     }
 
@@ -1144,7 +1144,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         mrAll = 12,
         mrNoToAll = 13,
         mrYesToAll = 14,
-        // mw-sim (issue 13): SimTraffic's printing setup closed with Preview, or switched to the time-space print
+        // SimTraffic's printing setup closed with Preview, or switched to the time-space print
         mrPrintPreview = 15,
         mrSwitchToTS = 16
     }

@@ -60,7 +60,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             }
         }
 
-        // mw-tools (issue 20): the data access window's form: a date or time added once, `changed` set when it was new.
+        // The data access window's form: a date or time added once, `changed` set when it was new.
         public void AddIntegerValueToSortedList(long value, ref bool changed)
         {
             int count = Count;

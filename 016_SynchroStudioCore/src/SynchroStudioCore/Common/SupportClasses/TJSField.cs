@@ -6,13 +6,13 @@ using SynchroStudioCore.Common.SupportClasses;
 namespace SynchroStudio.Common.SupportClasses
 {
     /// <summary>
-    ///     TJSField: one field of the JSON RTTI serializer (declared nowhere in the source; written from its
-    ///     subclasses TJSIntegerField, TJSExtendedField, TJSStringField, TJSArrayField and TJSONSerializer).
+    /// TJSField: one field of the JSON RTTI serializer (used by its subclasses TJSIntegerField,
+    /// TJSExtendedField, TJSStringField, TJSArrayField and TJSONSerializer).
     /// </summary>
     /// <remarks>
-    ///     A field is either bound to a field of an object (FieldInfo and the object: its value is read and
-    ///     written there) or holds a value of its own (an array element). The subclasses turn the value into
-    ///     its JSON text and back; the base writes and reads any value with Json.NET.
+    /// A field is either bound to a field of an object (FieldInfo and the object: its value is read and
+    /// written there) or holds a value of its own (an array element). The subclasses turn the value into its
+    /// JSON text and back; the base writes and reads any value with Json.NET.
     /// </remarks>
     public class TJSField
     {

@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // mw-tools (issue 20), written from its callers (the data access window's scan loop; declared nowhere): the time
-    // in milliseconds between two readings of CommonSystemUnit.GetTickCount64.
+    // The time in milliseconds between two readings of CommonSystemUnit.GetTickCount64 (the data access window's
+    // scan loop).
     public static class TickTimeHelper
     {
         public static ulong TickCountInterval(ulong start, ulong now)

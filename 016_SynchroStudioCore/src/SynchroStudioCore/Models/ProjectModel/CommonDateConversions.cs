@@ -5,7 +5,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 {
     /// <summary>
     /// Dates as the TIA XML writes them (SynTIAXmlModel.ExportTIAXML), in a form its import reads back with the
-    /// invariant culture. Declared nowhere: written from that caller.
+    /// invariant culture.
     /// </summary>
     public static class CommonDateConversions
     {

@@ -6,9 +6,8 @@ namespace SynchroStudioCore.Common.SupportClasses
 {
     /// <summary>
     /// Reports an error caught in the model to the session (the program's form of 002's CommonExceptionsUnitUnit,
-    /// which hands the packed exception to the main window). Declared nowhere in 016: written from its callers,
-    /// which catch, report and go on with their default result; the report goes to the log and to the session's
-    /// error log.
+    /// which hands the packed exception to the main window). Its callers catch, report and go on with their
+    /// default result; the report goes to the log and to the session's error log.
     /// </summary>
     public static class CommonExceptions
     {

@@ -3,8 +3,7 @@ using SynchroStudioCore.Models;
 
 namespace SynchroStudioCore.Synchro.Models
 {
-    // Flow patterns of an approach over a cycle (SynApproachsModel's work arrays). Declared nowhere in the source:
-    // written from SynApproachsModel, which creates them for a session; their other members come with their callers.
+    // Flow patterns of an approach over a cycle (SynApproachsModel's work arrays, which it creates for a session).
 
     public partial class TFlowPattern
     {

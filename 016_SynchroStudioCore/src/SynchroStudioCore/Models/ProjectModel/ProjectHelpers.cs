@@ -3,7 +3,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Common.SupportClasses
 {
-    // Members that CoreProject's save uses but no file declares: written from that caller.
+    // Members that CoreProject's save uses.
     public partial class GrapHelpUnitUnit
     {
         /// <summary>The name an existing file is renamed to before it is saved over.</summary>

@@ -3,7 +3,7 @@ namespace SynchroStudioCore.Models
     /// <summary>
     /// The simulation constants of a session (SynchroProjectModel.ProjectParameters), set by
     /// CoreProject.SetupProjectConstants for the network's units (distances in tenths of a foot or
-    /// centimetres, speeds and times in tenths). Declared nowhere in the source: written from that caller.
+    /// centimetres, speeds and times in tenths).
     /// </summary>
     public class ProjectParameters
     {

@@ -4,8 +4,8 @@ using SynchroStudioCore.Models;
 namespace SynchroStudioCore.Synchro.Models
 {
     /// <summary>
-    /// The session's optimisation/MOE data module (SynchroProjectModel.DatabaseSynOpt). Declared nowhere in the
-    /// source: written from its callers in the build, which create it for a session and dispose of it with it.
+    /// The session's optimisation/MOE data module (SynchroProjectModel.DatabaseSynOpt), created for a session
+    /// and disposed of with it.
     /// </summary>
     public partial class SynMOEModel : IDisposable
     {

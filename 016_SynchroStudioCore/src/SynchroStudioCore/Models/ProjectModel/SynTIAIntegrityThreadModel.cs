@@ -6,8 +6,8 @@ using SynchroStudioCore.Models;
 namespace SynchroStudioCore.Synchro.Models
 {
     /// <summary>
-    /// The background checks of a session's TIA data (one thread a check). Declared nowhere in the source:
-    /// written from SynchroProjectModel, which creates it with the session and frees its threads on Dispose.
+    /// The background checks of a session's TIA data (one thread a check). SynchroProjectModel creates it
+    /// with the session and frees its threads on Dispose.
     /// </summary>
     public class SynTIAIntegrityThreadModel
     {

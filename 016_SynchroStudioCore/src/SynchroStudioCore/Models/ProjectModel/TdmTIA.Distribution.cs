@@ -10,9 +10,9 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
 {
     // The TIA data module's trip distribution, trip assignment and the volumes it adds to the impacted intersections:
     // called by the TIA window (dxVolDistBarButtonClick, the trip-distribution grids, DoCreateRoute, DoCalcRoutes,
-    // FormCloseQuery), declared nowhere; written over the module's own commands (qryCalcDist, qryInsTripAssign,
-    // qryInsTIAInitialVolumes, qryInsertTIAVols, qryCalcSumVolume, ...). PossMove holds the network's possible
-    // movements (from node, through node, to node, approach, movement, volume), filled by the window's route map.
+    // FormCloseQuery); on the module's own commands (qryCalcDist, qryInsTripAssign, qryInsTIAInitialVolumes,
+    // qryInsertTIAVols, qryCalcSumVolume, ...). PossMove holds the network's possible movements (from node, through
+    // node, to node, approach, movement, volume), filled by the window's route map.
     public partial class TdmTIA
     {
         /// <summary>Is the movement from node1 through node2 to node3 one of the network's possible movements?</summary>

@@ -5,7 +5,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Synchro.DataModels.TIA
 {
-    // Members of the TIA data module that its three partial files use but none declares: written from those callers.
+    // Members of the TIA data module that its three partial files use.
     public partial class TdmTIA
     {
         /// <summary>The TIA (analysis) that the module works on.</summary>

@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
 {
     // The TIA window's grids over the data module's tables (origins, driveways, routes, pass-by distribution and
     // assignment): the views the grids show, their loading, and the saving of an edited row. Used by the TIA window,
-    // declared nowhere; written over the module's own tables and commands (qryLoadTbl*, qryUpdateTbl*).
+    // on the module's own tables and commands (qryLoadTbl*, qryUpdateTbl*).
     public partial class TdmTIA
     {
         public DataView TblOrigin => tblOrigin.DefaultView;

@@ -4,10 +4,11 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Synchro.DataModels.TIA
 {
-    // What the TIA window (TfrmTIA) asks of the data module and no file declares: the selected future scenario, the
-    // trip distribution/assignment grids of a development, the nodes of an origin or driveway, and the removal of the
-    // origins and driveways of a node that left the network. Written over the module's own commands (qryUpdSelection,
-    // qryGetFutScen, qryTripDist*/qryTripAssn*, qryGetOriginNodeID/qryGetDrivewayNodeID, qryDeleteOrigin/qryDeleteDriveway).
+    // What the TIA window (TfrmTIA) asks of the data module: the selected future scenario, the trip
+    // distribution/assignment grids of a development, the nodes of an origin or driveway, and the removal of the
+    // origins and driveways of a node that left the network. On the module's own commands (qryUpdSelection,
+    // qryGetFutScen, qryTripDist*/qryTripAssn*, qryGetOriginNodeID/qryGetDrivewayNodeID,
+    // qryDeleteOrigin/qryDeleteDriveway).
     public partial class TdmTIA
     {
         /// <summary>Marks the future scenario (year, growth rate) of the TIA as selected (1) or not (0).</summary>

@@ -5,8 +5,8 @@ using SynchroStudioCore.Common.SupportClasses;
 namespace SynchroStudioCore.Synchro.DataModels.TIA
 {
     // The TIA data module's inserts for a TIA read from XML (SynTIAXmlModel.ImportTIAXML) and its scenario
-    // switch: used by SynTIAXmlModel, declared nowhere; written over the module's own commands
-    // (qryInsManualTG, qryInsertOrigin, ...). Each insert returns the new row's id, or -1 when it fails.
+    // switch: used by SynTIAXmlModel, on the module's own commands (qryInsManualTG, qryInsertOrigin, ...).
+    // Each insert returns the new row's id, or -1 when it fails.
     public partial class TdmTIA
     {
         /// <summary>The scenario (network) whose TIA the module works on; sets TIAID, adding a TIA row when the scenario has none.</summary>

@@ -8,8 +8,8 @@ using SynchroStudioCore.Synchro.DataModels.TIA.Structs;
 namespace SynchroStudioCore.Synchro.DataModels.TIA
 {
     /// <summary>
-    /// The developments (TIADev table) of the TIA data module (TdmTIA.DatabaseTIADev). Declared nowhere in the
-    /// source: written from its callers (SynTIAXmlModel saves the developments it reads, TdmTIA disposes of it).
+    /// The developments (TIADev table) of the TIA data module (TdmTIA.DatabaseTIADev): SynTIAXmlModel saves the
+    /// developments it reads, TdmTIA disposes of it.
     /// </summary>
     public class TdmTIADevelopment : IDisposable
     {

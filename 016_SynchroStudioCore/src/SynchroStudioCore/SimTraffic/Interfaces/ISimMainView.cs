@@ -2,8 +2,8 @@ using SynchroStudioCore.Common.Interfaces;
 
 namespace SynchroStudio.SimTraffic.Interfaces
 {
-    // SimTraffic's main window as the helpers reach it through CommonInterfacesInit.MainView (declared nowhere in the
-    // program's namespaces; the SimMainViewInterface unit has an older one): the members they call.
+    // SimTraffic's main window as the helpers reach it through CommonInterfacesInit.MainView (the
+    // SimMainViewInterface unit has an older one): the members they call.
     public interface ISimMainView : IMainView
     {
         // the network file's name without folder and extension
@@ -12,7 +12,7 @@ namespace SynchroStudio.SimTraffic.Interfaces
         // the folder of the network file
         string GetNetworkFilePath();
 
-        // mw-sim (issue 13): the map's view (centre in 0.1 units, scale) the network settings keep, the network shown
+        // The map's view (centre in 0.1 units, scale) the network settings keep, the network shown
         SynchroStudioCore.Common.SupportClasses.SynchroPoint GetScreenPoint10();
 
         int GetScaleFactor();
@@ -21,8 +21,8 @@ namespace SynchroStudio.SimTraffic.Interfaces
 
         SynchroStudioCore.SimTraffic.SimNetwork FrameSNet();
 
-        // gnet-veh (issue 13): whether the window shows an info box of the object (a vehicle draws its id label then);
-        // the member of the older ISimMainView (SimMainViewInterface.cs), the window's IsChild
+        // Whether the window shows an info box of the object (a vehicle draws its id label then); the member of the
+        // older ISimMainView (SimMainViewInterface.cs), the window's IsChild
         bool IsChild(SynchroStudioCore.Common.SupportClasses.eObType ot, int id, bool bDel = false);
     }
 }

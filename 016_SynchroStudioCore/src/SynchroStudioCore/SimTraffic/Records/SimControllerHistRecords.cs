@@ -5,9 +5,9 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Common.Structs
 {
-    // The signal controllers' history records (declared nowhere in the first commit; written from their callers:
-    // TActuatedController.Write/ReadControllerHistoryRecord, TActuatedCI, TVirtualController, SimMainHelper and
-    // SimConstants.SIM_HIST_RECORD_SIZES). Packed as the vehicle records beside them in the history file.
+    // The signal controllers' history records (used by TActuatedController.Write/ReadControllerHistoryRecord,
+    // TActuatedCI, TVirtualController, SimMainHelper and SimConstants.SIM_HIST_RECORD_SIZES). Packed as the
+    // vehicle records beside them in the history file.
 
     //***************************************************************
     //    struct TPretimedHist: a pretimed node's record (the pretimed controller keeps no state to write)

@@ -4,7 +4,7 @@ using SynchroStudioCore.Common.SupportClasses;
 namespace SynchroStudioCore.Models.V12.Simulation.Recorded
 {
     // The header of a SimTraffic history file (.hst, .s3d), followed by the slice offsets: THistoryManager reads and
-    // writes it (declared nowhere in the program's namespaces; the layout of the SimHistoryUnit unit's record).
+    // writes it (the layout of the SimHistoryUnit unit's record).
     [StructLayout(LayoutKind.Sequential, Pack = 4)]
     public struct THistoryInfo
     {

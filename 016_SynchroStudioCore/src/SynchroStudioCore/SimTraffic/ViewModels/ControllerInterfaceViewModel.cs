@@ -16,8 +16,8 @@ namespace SynchroStudio.SimTraffic.ViewModels
         public int Map { get; set; }
     }
 
-    // The controller-interface options window's model (TCIOptions; declared nowhere, written from its callers): one row
-    // per port of the scheduler's configuration, the row being mapped, and the configuration the rows give back.
+    // The controller-interface options window's model (TCIOptions): one row per port of the scheduler's configuration,
+    // the row being mapped, and the configuration the rows give back.
     public class ControllerInterfaceViewModel : INotifyPropertyChanged
     {
         public const int CI_PORTS = 256;

@@ -2,9 +2,9 @@ using SynchroStudio.Graphics;
 
 namespace SynchroStudio.SimTraffic.ViewModels
 {
-    // A driver type's column of TParamWnd's drivers grid (declared nowhere; the rows TParamWnd adds name its fields).
-    // Decelerations show with one decimal more than the type keeps them (ft/s^2 x10, metric dm/s^2 x10 = m/s^2 x100);
-    // headways are kept in hundredths of a second.
+    // A driver type's column of TParamWnd's drivers grid (the rows TParamWnd adds name its fields). Decelerations
+    // show with one decimal more than the type keeps them (ft/s^2 x10, metric dm/s^2 x10 = m/s^2 x100); headways are
+    // kept in hundredths of a second.
     public class DriverViewModel : SimParamsViewModel
     {
         public TVehicleTypes VehTypes { get; set; }

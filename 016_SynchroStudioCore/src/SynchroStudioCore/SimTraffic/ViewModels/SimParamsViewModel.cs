@@ -3,8 +3,8 @@ using System.Runtime.CompilerServices;
 
 namespace SynchroStudio.SimTraffic.ViewModels
 {
-    // One column of TParamWnd's parameter grids (declared nowhere in the first commit; written from its callers
-    // TParamWnd and VehicleViewModel): the column's label and index, and the change notice the window listens to.
+    // One column of TParamWnd's parameter grids (used by TParamWnd and VehicleViewModel): the column's label and
+    // index, and the change notice the window listens to.
     public class SimParamsViewModel : INotifyPropertyChanged
     {
         private string _label = string.Empty;

@@ -6,8 +6,8 @@ using SynMOECalcUnit;
 namespace SynchroStudioCore.Synchro
 {
     // The lane group's measures of effectiveness for the MOE, arterial and scenario comparison reports
-    // (written from the report writers' callers: they total lane groups into approaches, intersections,
-    // arterials and the network with TMOEReportInfo.AddMOEReportInfo).
+    // (the report writers total lane groups into approaches, intersections, arterials and the network
+    // with TMOEReportInfo.AddMOEReportInfo).
     public partial class SynLaneGroup
     {
         // Fills moe with the lane group's hourly totals: volume, control delay and blocking delay (vehicle-seconds),

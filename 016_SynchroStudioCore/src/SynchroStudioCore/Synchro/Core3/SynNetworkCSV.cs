@@ -3,8 +3,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Synchro
 {
-    // The combined UTDF (.csv) file of a Synchro network, as the project opens it (SynProject.LoadFile):
-    // declared nowhere in the source, written from its callers.
+    // The combined UTDF (.csv) file of a Synchro network, as the project opens it (SynProject.LoadFile).
     public partial class SynNetwork
     {
         // The UTDF version of the last combined file read ([Network] section, TNetworkFile).

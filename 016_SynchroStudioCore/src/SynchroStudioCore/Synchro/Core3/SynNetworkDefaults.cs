@@ -5,8 +5,8 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro
 {
-    // The detector templates window's Load Defaults (written from its calls): read a defaults project, then take the
-    // chosen categories of its network (network settings, detector templates) into this network.
+    // The detector templates window's Load Defaults: read a defaults project, then take the chosen categories of its
+    // network (network settings, detector templates) into this network.
     public partial class SynNetwork
     {
         /// <summary>

@@ -7,7 +7,7 @@ using SynchroStudioCore.Synchro.Interfaces;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // What the main window asks of the network and no file declares (written from the main window's calls).
+    // What the main window asks of the network.
     public partial class CoreNetwork
     {
         /// <summary>The file of the project the network belongs to (the simulation settings file sits beside it).</summary>

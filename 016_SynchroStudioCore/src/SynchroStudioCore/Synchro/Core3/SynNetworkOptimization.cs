@@ -491,10 +491,10 @@ namespace SynchroStudioCore.Synchro
         // The coordinatability factor of the link out of leg approachId of a node to the next signal (the
         // coordination report's rows): CF1 from the travel time (100 up to 4 s, none beyond 80 s), CF2 from the
         // traffic per cycle against the storage of the link (100 from 80 %), the larger of them adjusted for
-        // platooning (Ap), main street volume (Av) and the cycle increase that coordinating would need (Ac).
-        // With SIM_USE_NEXT_NODE the link is also taken the other way and the larger factor kept. With
-        // SIM_USE_THIS_NODE as well (the natural CFs of the map and the report, h-rep3) both signals are taken at
-        // their natural cycle lengths (CalcNatCycs) where one is computed.
+        // platooning (Ap), main street volume (Av) and the cycle increase that coordinating would need (Ac). With
+        // SIM_USE_NEXT_NODE the link is also taken the other way and the larger factor kept. With
+        // SIM_USE_THIS_NODE as well (the natural CFs of the map and the report) both signals are taken at their
+        // natural cycle lengths (CalcNatCycs) where one is computed.
         public CoordFactorInfo UpdateApproachCoordFactor(int nodeId, int approachId, SetOf<sHereOrThereEnum> thisAndNext)
         {
             bool natural = thisAndNext.Contains(sHereOrThereEnum.SIM_USE_THIS_NODE);
@@ -509,7 +509,7 @@ namespace SynchroStudioCore.Synchro
                     info = back;
                 }
             }
-            // mw-vol: the approach keeps the factor for the map's link information
+            // The approach keeps the factor for the map's link information
             if (NetNode(nodeId)?.GetApproach(approachId) is SynApproach kept)
             {
                 kept.mApproachCoordFactor = info.noCoordination ? 0 : info.coordinatabilityFactor;

@@ -5,8 +5,7 @@ using SynchroStudioCore.Synchro.Models;
 
 namespace SynchroStudioCore.Synchro
 {
-    // What the project (SynProject, ScenarioManagerModel, MainUndoRedoManager) asks of a Synchro network: written from
-    // those callers (declared nowhere in the source).
+    // What the project (SynProject, ScenarioManagerModel, MainUndoRedoManager) asks of a Synchro network.
     public partial class SynNetwork
     {
         // Set once a loaded network has been checked; the time tracker counts from then on.

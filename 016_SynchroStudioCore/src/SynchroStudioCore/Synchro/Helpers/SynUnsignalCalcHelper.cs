@@ -8,12 +8,12 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 
 namespace SynchroStudioCore.Synchro.Helpers
 {
-    // The unsignalized node's HCM calculation (declared nowhere in the first commit; the node windows, the
-    // reports and the volume diagram call it before they show an unsignalized node's delay and LOS): an
-    // all-way stop runs through HCM7th_AWSCSupport and the all-way-stop engine, a two-way stop through
-    // HCM7th_TWSCSupport and the two-way-stop engine. The intersection's control delay goes to the node
-    // (mNodeDelay), each approach's to its mUnsigApproachDelay; a node that neither analysis takes
-    // (a roundabout, an invalid sign pattern) keeps no delay.
+    // The unsignalized node's HCM calculation (the node windows, the reports and the volume diagram call
+    // it before they show an unsignalized node's delay and LOS): an all-way stop runs through
+    // HCM7th_AWSCSupport and the all-way-stop engine, a two-way stop through HCM7th_TWSCSupport and the
+    // two-way-stop engine. The intersection's control delay goes to the node (mNodeDelay), each approach's
+    // to its mUnsigApproachDelay; a node that neither analysis takes (a roundabout, an invalid sign
+    // pattern) keeps no delay.
     public static class SynUnsignalCalcHelper
     {
         public static void PerformHCMCalc(CoreUnsig node)

@@ -3,10 +3,10 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro.Models
 {
-    // The main window's check of an unsignalized intersection before it opens an HCM stop-control window (declared
-    // nowhere; written from actionLoadHCM2010/6th/7thExecute and the older SynUnsignalCalcUnit calls): IsAllWayCheck
-    // works the kind of stop control out again from the signs of the legs (the node's UNS_IntType), CheckLaneCount
-    // tells whether the node has any movement to analyse.
+    // The main window's check of an unsignalized intersection before it opens an HCM stop-control window (used by
+    // actionLoadHCM2010/6th/7thExecute and the older SynUnsignalCalcUnit calls): IsAllWayCheck works the kind of
+    // stop control out again from the signs of the legs (the node's UNS_IntType), CheckLaneCount tells whether the
+    // node has any movement to analyse.
     public class THCMUnsigAnalysis
     {
         /// <summary>Sets the node's stop-control kind from its signs again; true for an all-way stop.</summary>

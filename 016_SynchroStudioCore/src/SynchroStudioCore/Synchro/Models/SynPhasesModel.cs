@@ -4,8 +4,9 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro.Models
 {
-    // The movements a phase serves, for the splits-and-phases picture (declared nowhere; written from
-    // SynSplitPicModel.GetPhasePicGeometries/DrawPhasePicGeometries, the same rule as its DrawPhasePic).
+    // The movements a phase serves, for the splits-and-phases picture
+    // (SynSplitPicModel.GetPhasePicGeometries/DrawPhasePicGeometries, the same rule as its
+    // DrawPhasePic).
     public static class SynPhasesModel
     {
         // The glyphs of phase p at node nde (0: the first node the phase serves, returned in nodeId): its protected,

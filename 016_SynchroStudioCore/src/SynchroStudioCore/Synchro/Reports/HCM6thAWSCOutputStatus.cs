@@ -1,9 +1,9 @@
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
-    // Issue 12: what the HCM 6th all-way-stop engine (HCM6thAWSCSupportUnit.HCM_AllWayStopControl) answers, as the
-    // HCM 6th AWSC report reads it (declared nowhere; written from that report): 0 computed, 2 failed with the engine's
-    // error message, 3 computed with a note in the error message (the codes every other AWSC report of the first
-    // commit tests: SynTReportWriter.9.cs, SynReportWriter_Assembly1.cs, SynchroStudioXAML's HCM 6th AWSC report).
+    // What the HCM 6th all-way-stop engine (HCM6thAWSCSupportUnit.HCM_AllWayStopControl) answers, as the HCM 6th AWSC
+    // report reads it: 0 computed, 2 failed with the engine's error message, 3 computed with a note in the error
+    // message (the codes every other AWSC report tests: SynTReportWriter.9.cs, SynReportWriter_Assembly1.cs,
+    // SynchroStudioXAML's HCM 6th AWSC report).
     public enum eHCM6thAWSCOutputStatus
     {
         SUCCESS = 0,

@@ -2,8 +2,8 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro.Models.ReportInput
 {
-    // Issue 12: what a report page is made from, as the report writer's HCM 6th roundabout routine reads it
-    // (DoCreateReportHCM6thRoundabout(CreateReport_Parameters); declared nowhere, written from that routine).
+    // What a report page is made from, as the report writer's HCM 6th roundabout routine reads it
+    // (DoCreateReportHCM6thRoundabout(CreateReport_Parameters)).
 
     // hands the routine the input object of its page
     public interface ICreateReport_PageInputProvider

@@ -7,9 +7,10 @@ using SynReportUnit;
 
 namespace SynchroStudioCore.Synchro.Constants
 {
-    // Issue 12: the report writer reads the lanes/volumes/timings row table, the report titles, the skip options and
-    // the clearance-time checks as SynConstants members; the first commit declares them in SynReportUnitUnit
-    // (002 SynchroStudio/SynReport/SynReportUnit/SynReportUnit.cs, built in 016). Joined here under the writer's names.
+    // The report writer reads the lanes/volumes/timings row table, the report titles, the skip options and the
+    // clearance-time checks as SynConstants members; SynReportUnitUnit (002
+    // SynchroStudio/SynReport/SynReportUnit/SynReportUnit.cs, built in 016) declares them. Named here as the writer
+    // reads them.
     public static partial class SynConstants
     {
         public static readonly TDataRowInfo[] SIM_REPORT_ROW_INFO = SynReportUnitUnit.SIM_REPORT_ROW_INFO;

@@ -3,10 +3,10 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Synchro
 {
-    // The permitted left turn report's column of one lane group (declared nowhere in the first commit; written from
-    // its caller, the report writer's "Supplemental Worksheet For Permitted Left Turns", which fills the row titles
-    // and hands each lane group the values of CalcLeftFactor). One value per row title, in the titles' order:
-    // greens and the cycle in tenths of a second, shares as hundredths, the HCM g terms in seconds.
+    // The permitted left turn report's column of one lane group (the report writer's "Supplemental Worksheet For
+    // Permitted Left Turns", which fills the row titles and hands each lane group the values of CalcLeftFactor).
+    // One value per row title, in the titles' order: greens and the cycle in tenths of a second, shares as
+    // hundredths, the HCM g terms in seconds.
     public partial class SynLaneGroup
     {
         public void DoLeftFactorReport(SIM_ReportRows ri, double PLT, double GDiff, int Cycle, double VolLT, double LTC,

@@ -5,12 +5,11 @@ using SynchroStudioCore.Synchro.Structs;
 
 namespace SynchroStudioCore.Synchro
 {
-    // One line of the arterial level of service report (declared nowhere in the first commit; written from its
-    // callers, the report writer's DoRunReport_DoArterials, and the report's column titles): a segment of the
-    // arterial, the link into a signal and the delay of the arterial movement there, or, with Add, their total.
-    // Columns: cross street, arterial class, flow speed (the link speed), running time (the link's travel time at
-    // that speed), signal delay (the lane group's control delay), travel time, distance, arterial speed and LOS by
-    // the HCM 2000 urban street classes (Exhibit 15-2).
+    // One line of the arterial level of service report (the report writer's DoRunReport_DoArterials, and the
+    // report's column titles): a segment of the arterial, the link into a signal and the delay of the arterial
+    // movement there, or, with Add, their total. Columns: cross street, arterial class, flow speed (the link
+    // speed), running time (the link's travel time at that speed), signal delay (the lane group's control delay),
+    // travel time, distance, arterial speed and LOS by the HCM 2000 urban street classes (Exhibit 15-2).
     public class SynTArtLOSInfo
     {
         // Exhibit 15-2: the lowest average travel speed of LOS A..E for arterial classes I..IV (mph, km/h)

@@ -4,10 +4,10 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro
 {
-    // The facts of one scenario that the scenario comparison and MOE reports print beside its values (declared
-    // nowhere in the first commit; written from SynTReportWriter's DoCalcs, DoScenarioCompare and DoAddMOEData):
-    // name, description, date and time of the data, timing plan and alternative, the intersections in the report's
-    // zone, how many of them are signals, and their most popular cycle length (tenths of seconds).
+    // The facts of one scenario that the scenario comparison and MOE reports print beside its values
+    // (SynTReportWriter's DoCalcs, DoScenarioCompare and DoAddMOEData): name, description, date and time of the
+    // data, timing plan and alternative, the intersections in the report's zone, how many of them are signals, and
+    // their most popular cycle length (tenths of seconds).
     public class TStatTracker
     {
         public string scenarioName = string.Empty;

@@ -5,7 +5,6 @@ namespace SynchroStudio.Synchro
     /// <summary>
     /// The trip-generation service's sign-in of the session (the ITE account's token), shared by the TIA view models:
     /// the login window sets it, the trip-generation windows reuse it while it is valid, sign-out resets it.
-    /// Declared nowhere; written from its callers (LoginViewModel, TripGenerationViewModel, TripGenerationOverlayViewModel).
     /// </summary>
     public static class TIAITETokenManager
     {

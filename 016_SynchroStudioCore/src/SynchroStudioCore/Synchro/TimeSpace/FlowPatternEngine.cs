@@ -4,10 +4,10 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Structs;
 
-// mw-ts (issue 12): the flow patterns the time-space diagram draws (declared nowhere in the first commit; written from
-// TPathList and SynTimeSpaceFrm): a lane group's departures over its greens (MakeGreenArrayAct), the arrivals at a link
-// from the movements that enter it upstream (TInpFlow) and the green band through a link or an arterial
-// (CalcBandwidth). Times are in tenths of a second, flow rates in vehicles per hour.
+// The flow patterns the time-space diagram draws (used by TPathList and SynTimeSpaceFrm): a lane group's departures
+// over its greens (MakeGreenArrayAct), the arrivals at a link from the movements that enter it upstream (TInpFlow) and
+// the green band through a link or an arterial (CalcBandwidth). Times are in tenths of a second, flow rates in vehicles
+// per hour.
 namespace SynchroStudioCore.Synchro.Models
 {
     public partial class TFlowPattern

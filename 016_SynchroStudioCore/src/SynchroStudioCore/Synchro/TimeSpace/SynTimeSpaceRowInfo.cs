@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Synchro
 {
-    // One row (intersection) of the time-space diagram: the program's name for the first commit's
-    // TSRowInfo (002 src/BASE/synchro/21.0/Universal/TimeSpaceDiagramFrm.cs), same fields.
+    // One row (intersection) of the time-space diagram: the program's name for TSRowInfo (002
+    // src/BASE/synchro/21.0/Universal/TimeSpaceDiagramFrm.cs), same fields.
     public struct SynTimeSpaceRowInfo
     {
         public int DUp;             // the master initialized progression up and down

@@ -12,7 +12,7 @@ namespace SynchroStudioCore.Synchro
         public int nde;
     }
 
-    // The intersections along an arterial, in order (the program's version of the first commit's
+    // The intersections along an arterial, in order (the program's version of
     // SynArtListUnit.TArtList, 002 src/IXDANO/Synwind11/Unit/SynArtListUnit.cs, on CoreNetwork).
     public class TArtList : List<TArtNode>
     {

@@ -3,10 +3,10 @@ using SynchroStudioCore.Synchro.Structs;
 
 namespace SynchroStudioCore.Synchro.Models
 {
-    // The intervals of a flow pattern (declared nowhere in the first commit; written from TPathList, which draws the
-    // time-space diagram's vehicle paths from an arrival and a departure pattern): over one cycle (mFlowCycle, 1/10 s)
-    // the pattern is a row of intervals, each from its start time (1/10 s) to the next one's, with a constant flow rate
-    // (veh/h); the pattern repeats every cycle. A "pulse" is a run of intervals with flow (a green's departures).
+    // The intervals of a flow pattern (used by TPathList, which draws the time-space diagram's vehicle paths from an
+    // arrival and a departure pattern): over one cycle (mFlowCycle, 1/10 s) the pattern is a row of intervals, each
+    // from its start time (1/10 s) to the next one's, with a constant flow rate (veh/h); the pattern repeats every
+    // cycle. A "pulse" is a run of intervals with flow (a green's departures).
     public partial class TFlowPattern
     {
         public int mFlowCycle;

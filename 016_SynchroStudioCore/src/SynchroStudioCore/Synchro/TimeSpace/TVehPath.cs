@@ -2,11 +2,11 @@ using System;
 
 namespace SynchroStudioCore.Synchro
 {
-    // The path of one vehicle over a link in the time-space diagram (declared nowhere in the first commit; written from
-    // TPathList, SynchroStudio/Synchro/TPathList.cs): its points, each a time in 1/100 s and a position on the link
-    // (0 at the stop bar, the link distance at the upstream end). A vehicle enters at the upstream end, may stop in the
-    // queue (two points at one position: the stop and the start) and leaves at the stop bar. Times are first kept as the
-    // vehicle's time at the stop bar; AdjustTimes turns them into the times at each position.
+    // The path of one vehicle over a link in the time-space diagram (used by TPathList,
+    // SynchroStudio/Synchro/TPathList.cs): its points, each a time in 1/100 s and a position on the link (0 at the stop
+    // bar, the link distance at the upstream end). A vehicle enters at the upstream end, may stop in the queue (two
+    // points at one position: the stop and the start) and leaves at the stop bar. Times are first kept as the vehicle's
+    // time at the stop bar; AdjustTimes turns them into the times at each position.
     public class TVehPath
     {
         // TPathList.SynVehPathsUnitUnit.MaxPoint: the last index of a path's points

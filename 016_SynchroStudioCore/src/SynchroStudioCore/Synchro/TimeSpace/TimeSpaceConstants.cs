@@ -1,8 +1,7 @@
 using System.Runtime.InteropServices;
 using SynchroStudioCore.Common.SupportClasses;
 
-// mw-ts (issue 12): the constants of the time-space window and its flow patterns, declared nowhere in the first
-// commit; written from their callers (SynTimeSpaceFrm, TPathList).
+// The constants of the time-space window and its flow patterns (used by SynTimeSpaceFrm and TPathList).
 namespace SynchroStudioCore.Synchro.Constants
 {
     public static partial class SynConstants

@@ -5,9 +5,9 @@ using SynchroStudioCore.Synchro;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // The Network Settings dialog's "Set All" buttons and its "Defaults" button (declared nowhere; written from
-    // SynNetSettingsFrm): a setting of the network is given to every intersection of the zone ("%any%" or empty:
-    // the whole network), each node saved for undo before it changes.
+    // The Network Settings dialog's "Set All" buttons and its "Defaults" button (used by SynNetSettingsFrm): a
+    // setting of the network is given to every intersection of the zone ("%any%" or empty: the whole network),
+    // each node saved for undo before it changes.
     public partial class CoreNetwork
     {
         public const string SET_ALL_ANY_ZONE = "%any%";

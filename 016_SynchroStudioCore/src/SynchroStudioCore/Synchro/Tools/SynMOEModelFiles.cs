@@ -10,9 +10,9 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro.Models
 {
-    // The optimization database's files (declared nowhere; written from the cycle length and append dialogs): the timing
-    // file an optimization writes, and the raw MOE summary of the network (one row per lane group with volume) that the
-    // append dialog writes in its four forms (cbxOption: detail, by cycle, by cycle and node, delay).
+    // The optimization database's files (used by the cycle length and append dialogs): the timing file an optimization
+    // writes, and the raw MOE summary of the network (one row per lane group with volume) that the append dialog writes
+    // in its four forms (cbxOption: detail, by cycle, by cycle and node, delay).
     public partial class SynMOEModel
     {
         // The prefix of each summary's file name (FilePrefixID); the dialogs cut the first 4 letters of a name to change it.

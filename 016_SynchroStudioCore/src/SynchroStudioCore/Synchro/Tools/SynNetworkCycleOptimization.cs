@@ -12,13 +12,12 @@ using SynchroStudioCore.Synchro.Models.Optimization;
 
 namespace SynchroStudioCore.Synchro
 {
-    // The network cycle length optimization (Optimize > Network Cycle Lengths, SynOptCyclesFrm). Declared
-    // nowhere in the source; written from the dialog (its older copy still holds the loop that the program moved
-    // into SynNetwork.OptimizeCycles): for each cycle length of the range every signal of the scope gets its
-    // cycle (the cycle, half of it, or its natural cycle when it may run uncoordinated), its splits for that
-    // cycle and new offsets; the MOEs of each zone and the timing plans are kept. findCycle2 then picks the
-    // cycle with the lowest delay score (delay plus 10 s a stop) for each zone and UpdatePlans puts those plans
-    // back in the network.
+    // The network cycle length optimization (Optimize > Network Cycle Lengths, SynOptCyclesFrm; the dialog's
+    // older copy still holds the loop that the program has in SynNetwork.OptimizeCycles): for each cycle length
+    // of the range every signal of the scope gets its cycle (the cycle, half of it, or its natural cycle when it
+    // may run uncoordinated), its splits for that cycle and new offsets; the MOEs of each zone and the timing
+    // plans are kept. findCycle2 then picks the cycle with the lowest delay score (delay plus 10 s a stop) for
+    // each zone and UpdatePlans puts those plans back in the network.
     public partial class SynNetwork
     {
         public const string ANY_ZONE = "%any%";

@@ -4,9 +4,9 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro
 {
-    // The map window's edits (issue 14; declared nowhere in the first commit, written from the map window's calls):
-    // a node added at a point, a link drawn between two points, a node or a link deleted, and the link under a click.
-    // Each edit is one transaction: the nodes it touches are saved for undo and recalculated when it ends.
+    // The map window's edits: a node added at a point, a link drawn between two points, a node or a link deleted, and
+    // the link under a click. Each edit is one transaction: the nodes it touches are saved for undo and recalculated
+    // when it ends.
     public partial class SynNetwork
     {
         // The map's Add Node tool: a node (a signal when bSignal) at the point, with the first free number; 0 when
@@ -30,7 +30,7 @@ namespace SynchroStudioCore.Synchro
         // The map's Add Link tool: the line's ends are the nodes drawn there (new nodes where there are none) and
         // the two nodes get a leg toward each other, with one lane per movement. Links the new one crosses are not
         // split into intersections (the Ctrl key, bNoIntersect, asks for that not to happen; the model has no
-        // link splitting yet).
+        // link splitting).
         public void AddLine(LineInfo li, bool bNoIntersect)
         {
             PointInfo p1 = new PointInfo { x = li.x1, y = li.y1 };

@@ -7,8 +7,7 @@ using SynchroStudioCore.Synchro.Models;
 
 namespace SynchroStudioCore.Synchro
 {
-    // Merge of a file into the network (the merge dialog, the templates of the main window). Declared nowhere in
-    // the source; written from its callers, with the program's merger (IdNetworkMerger).
+    // Merge of a file into the network (the merge dialog, the templates of the main window).
     public partial class SynNetwork
     {
         // A Synchro network also reads a combined UTDF .csv into itself (as SynProject opens one).

@@ -3,8 +3,8 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Synchro
 {
-    // Moving a node (the map window's move-node tool, the node windows' X/Y boxes; declared nowhere in the
-    // first commit): the node is saved for undo, gets its new point and is marked changed with the network.
+    // Moving a node (the map window's move-node tool, the node windows' X/Y boxes): the node is saved for
+    // undo, gets its new point and is marked changed with the network.
     public partial class SynNetwork
     {
         public void MoveNetworkNode(int nodeId, PointInfo pt)

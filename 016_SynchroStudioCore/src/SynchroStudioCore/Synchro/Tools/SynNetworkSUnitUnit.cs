@@ -3,9 +3,9 @@ using SynchroStudioCore.Synchro.Models;
 
 namespace SynNetworkSUnit
 {
-    // The Synchro network unit's globals (declared nowhere in the source; written from its callers): the
-    // registry section under HKEY_CURRENT_USER where the program keeps its options, the nesting count of the
-    // project's transactions (TSProject.BeginTrans/EndTrans), and the window title of the licensed edition.
+    // The Synchro network unit's globals: the registry section under HKEY_CURRENT_USER where the program
+    // keeps its options, the nesting count of the project's transactions (TSProject.BeginTrans/EndTrans),
+    // and the window title of the licensed edition.
     public static class SynNetworkSUnitUnit
     {
         public static readonly string INISect = GrapHelpUnitUnit.SIM_SYROLIO_REGISTRY_FOLDER;

@@ -1,5 +1,5 @@
-// mw-hcm7b: a member of the HCM 7th two-way stop movement handler that the windows call and that are declared nowhere in the
-// first commit (the handler's first-commit file holds the rest of the class).
+// A member of the HCM 7th two-way stop movement handler that the windows call (the handler's other file holds the rest
+// of the class).
 namespace SynchroStudioPresentation.HCM.HCM7th
 {
     public partial class HCM7thTWSCMovementEventHandler

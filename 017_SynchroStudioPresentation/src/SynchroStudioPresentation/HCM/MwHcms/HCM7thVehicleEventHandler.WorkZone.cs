@@ -1,7 +1,7 @@
 namespace SynchroStudioPresentation.HCM.HCM7th
 {
-    // DisableIfNotRightDirectionAndWorkzone (declared nowhere; the HCM 7th vehicle window's work-zone rows of the right turn
-    // call it): enabled for the approach's rightmost lane group when a work zone is present on the approach, as
+    // DisableIfNotRightDirectionAndWorkzone (the HCM 7th vehicle window's work-zone rows of the right turn call it):
+    // enabled for the approach's rightmost lane group when a work zone is present on the approach, as
     // DisableIfNotPrimeAndNoWorkzone enables the prime direction's rows.
     public partial class HCM7thVehicleEventHandler
     {

@@ -4,9 +4,9 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using System;
 
-// TrySetCycle and SetCycleResult (declared nowhere; the HCM node windows' cycle row calls them and shows the locked-timings
-// message when the answer is Locked): the Cycle setter's work (seconds typed, tenths stored, more than 0.3 s) on every
-// selected signal, with an answer for the window.
+// TrySetCycle and SetCycleResult (the HCM node windows' cycle row calls them and shows the locked-timings message when
+// the answer is Locked): the Cycle setter's work (seconds typed, tenths stored, more than 0.3 s) on every selected
+// signal, with an answer for the window.
 public partial class NodePresenter
 {
     public enum SetCycleResult

@@ -1,5 +1,5 @@
-// mw-hcmu: members of the HCM 6th/2010 unsignalized windows' event handlers that the windows call and that are declared
-// nowhere in the first commit (each handler's first-commit file holds the rest of the class).
+// Members of the HCM 6th/2010 unsignalized windows' event handlers that the windows call (each handler's other file
+// holds the rest of the class).
 namespace SynchroStudioPresentation.HCM.HCM6th
 {
     public partial class HCM6thAWSCNodeEventHandler

@@ -1,9 +1,9 @@
 namespace SynchroStudioPresentation.HCM.HCM2010
 {
     /// <summary>
-    /// Declared nowhere in the first commit (HCM2010TWSCLanePresenter uses it): the movement slots of one approach in the
-    /// TWSC engine's per-lane arrays (doesMovementExist, the lane results): U-turn, left, through, right, as the built
-    /// HCM6thTWSCLanePresenter counts them (0..3); the second major approach's slots start after the first one's four.
+    /// The movement slots of one approach in the TWSC engine's per-lane arrays (doesMovementExist, the lane results;
+    /// HCM2010TWSCLanePresenter uses it): U-turn, left, through, right, as the built HCM6thTWSCLanePresenter counts
+    /// them (0..3); the second major approach's slots start after the first one's four.
     /// </summary>
     public enum LaneGroupLaneID
     {

@@ -315,7 +315,7 @@ namespace SynchroStudioPresentation
             return true;
         }
 
-        // mw-prop2: the flashing yellow arrow row is open for a left turn with protected and permitted phases
+        // The flashing yellow arrow row is open for a left turn with protected and permitted phases
         public bool DisableFlashYellow()
         {
             return Presenter != null && Presenter.SignalNode != null && Presenter.LaneGroup != null && Presenter.TimePlan != null &&

@@ -14,8 +14,8 @@ namespace SynchroStudioPresentation
 {
     /// <summary>
     /// The timing window's column: one movement of a node, its phases, phase times and the delays of the
-    /// signal's analysis (declared nowhere; written from TimingViewModel and TimingEventHandler, with the
-    /// bodies of the first commit's older timing column, SynTimingFrm.TimingViewModel).
+    /// signal's analysis (used by TimingViewModel and TimingEventHandler, with the bodies of the older
+    /// timing column, SynTimingFrm.TimingViewModel).
     /// </summary>
     public class TimingPresenter : PropFormPresenter
     {

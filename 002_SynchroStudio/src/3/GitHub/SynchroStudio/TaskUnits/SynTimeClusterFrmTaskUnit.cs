@@ -1,13 +1,13 @@
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Core.ConditionalFormatting;
 using DevExpress.Xpf.Grid;
-// using SynchroStudio.Core.SupportClasses; (a namespace declared nowhere)
-// using SynchroStudio.Properties; (a namespace declared nowhere)
-// using SynchroStudio.Synchro.Core; (a namespace declared nowhere)
-// using SynchroStudio.Synchro.Core.GridExtension; (a namespace declared nowhere)
-// using SynchroStudio.Synchro.Core.UnitSystem; (a namespace declared nowhere)
-// using SynchroStudio.Views; (a namespace declared nowhere)
-// using SynchroStudioCore.Common.Services; (a namespace declared nowhere)
+// using SynchroStudio.Core.SupportClasses; (no such namespace)
+// using SynchroStudio.Properties; (no such namespace)
+// using SynchroStudio.Synchro.Core; (no such namespace)
+// using SynchroStudio.Synchro.Core.GridExtension; (no such namespace)
+// using SynchroStudio.Synchro.Core.UnitSystem; (no such namespace)
+// using SynchroStudio.Views; (no such namespace)
+// using SynchroStudioCore.Common.Services; (no such namespace)
 using System.Printing;
 using System.Windows;
 using SynchroStudioCore.Common.SupportClasses;
@@ -19,9 +19,9 @@ using System.Windows.Threading;
 using Application = System.Windows.Application;
 using System.Dynamic;
 using LayerProperties = DevExpress.Xpf.Docking.LayerProperties;
-// using SynchroStudioCore.Common.UnitSystem; (a namespace declared nowhere)
-// using SynchroStudio.Core.Converters; (a namespace declared nowhere)
-// using SynchroStudio.Synchro.Drawing; (a namespace declared nowhere)
+// using SynchroStudioCore.Common.UnitSystem; (no such namespace)
+// using SynchroStudio.Core.Converters; (no such namespace)
+// using SynchroStudio.Synchro.Drawing; (no such namespace)
 
 
 namespace SynchroStudio.Synchro.Views

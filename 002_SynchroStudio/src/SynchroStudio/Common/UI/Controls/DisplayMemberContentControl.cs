@@ -1,6 +1,6 @@
-// Written from its callers (declared nowhere in the first commit): shows, for the value it holds (Value), the text
-// of the matching item of ItemsSource: the item whose ValueMember property equals the value, shown by its
-// DisplayMember property (the combo cells of the property grid when not being edited).
+// Shows, for the value it holds (Value), the text of the matching item of ItemsSource: the item whose ValueMember
+// property equals the value, shown by its DisplayMember property (the combo cells of the property grid when not
+// being edited).
 using System.Collections;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
-// Written from its callers (declared nowhere in the first commit): the studio's tool button, a Button that shows an
-// image (Image) and can be shown pressed (Selected).
+// The studio's tool button, a Button that shows an image (Image) and can be shown pressed (Selected).
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;

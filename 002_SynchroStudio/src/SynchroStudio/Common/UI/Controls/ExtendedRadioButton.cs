@@ -1,5 +1,5 @@
-// Written from its callers (declared nowhere in the first commit): the TIA window's scenario choices (rdoScen1..4),
-// the radio-button counterpart of ExtendedButton; its callers read IsChecked.
+// The TIA window's scenario choices (rdoScen1..4), the radio-button counterpart of ExtendedButton; its callers read
+// IsChecked.
 using System.Windows.Controls;
 
 namespace SynchroStudio.Common.UI.Controls

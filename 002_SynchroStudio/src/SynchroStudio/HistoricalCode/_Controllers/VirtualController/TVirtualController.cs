@@ -4,7 +4,7 @@ using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Models.V12.Core;
-// using SynchroStudioPresentation.BingMaps;   (gnet-signal: declared nowhere)
+// using SynchroStudioPresentation.BingMaps;   (no such namespace)
 
 namespace SynchroStudio.SimTraffic.Models.VirtualController
 {

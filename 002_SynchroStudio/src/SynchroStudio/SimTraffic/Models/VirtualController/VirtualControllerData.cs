@@ -11,10 +11,10 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
 {
     /// <summary>
     /// The settings of a virtual controller of one node: its signal heads (what each head shows and the channels that
-    /// drive it), its channels (type and source), overlaps, the two rings and the compatible phases. Written from its
-    /// callers (TVirtualController, TSignalized, the virtual controller and overlap property windows).
-    /// The settings are kept beside the project, one text file per node ("&lt;project&gt;.vc&lt;node id&gt;"), lines of
-    /// tab-separated fields (SimConstants.VC_COLUMN_DIVIDER / VC_LINE_END).
+    /// drive it), its channels (type and source), overlaps, the two rings and the compatible phases. Used by
+    /// TVirtualController, TSignalized, the virtual controller and overlap property windows. The settings are kept
+    /// beside the project, one text file per node ("&lt;project&gt;.vc&lt;node id&gt;"), lines of tab-separated fields
+    /// (SimConstants.VC_COLUMN_DIVIDER / VC_LINE_END).
     /// </summary>
     public class VirtualControllerData
     {

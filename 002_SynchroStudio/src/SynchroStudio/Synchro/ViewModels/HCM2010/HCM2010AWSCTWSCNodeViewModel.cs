@@ -1,5 +1,5 @@
-// The HCM2010 all-way/two-way stop node window's view model (the window names it; declared nowhere):
-// written like HCM6thAWSCTWSCNodeViewModel, on the HCM2010 AWSC/TWSC pointers.
+// The HCM2010 all-way/two-way stop node window's view model (the window names it), like
+// HCM6thAWSCTWSCNodeViewModel on the HCM2010 AWSC/TWSC pointers.
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -1,5 +1,5 @@
-// The HCM7th all-way/two-way stop node window's view model (the window names it; declared nowhere):
-// written like HCM6thAWSCTWSCNodeViewModel, on the HCM7th AWSC/TWSC pointers.
+// The HCM7th all-way/two-way stop node window's view model (the window names it), like
+// HCM6thAWSCTWSCNodeViewModel on the HCM7th AWSC/TWSC pointers.
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -8,10 +8,10 @@ using SynchroStudio.Synchro.ViewModels;
 namespace SynchroStudio.Synchro.Views.ATMS
 {
     /// <summary>
-    /// A grid turned on its side (declared nowhere; written from the ATMS import view and VerticalControl): each field of
-    /// the records in ItemsSource is a row (VerticalRow, named after the field, with its label and cell template), each
-    /// record a column (VerticalColumn). The rows follow the fields of the current source; RefreshData builds the rows
-    /// and the columns again (after a row was collapsed or expanded).
+    /// A grid turned on its side (used by the ATMS import view and VerticalControl): each field of the records in
+    /// ItemsSource is a row (VerticalRow, named after the field, with its label and cell template), each record a
+    /// column (VerticalColumn). The rows follow the fields of the current source; RefreshData builds the rows and the
+    /// columns again (after a row was collapsed or expanded).
     /// </summary>
     public class VerticalGridControl : GridControl
     {

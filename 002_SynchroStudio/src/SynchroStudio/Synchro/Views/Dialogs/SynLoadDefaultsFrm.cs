@@ -1,6 +1,6 @@
-// Written from its callers (declared nowhere under this name): the main window makes the Load Defaults dialog as
-// SynLoadDefaultsFrm and keeps it in SynLoadDefaultsFrmUnit.gLoadDefaultsDlg; the dialog itself is the first commit's
-// TLoadDefaultsDlg (SynchroStudio/Synchro/Views/SynLoadDefaultsFrm.xaml), the name the detector template window uses.
+// The main window makes the Load Defaults dialog as SynLoadDefaultsFrm and keeps it in
+// SynLoadDefaultsFrmUnit.gLoadDefaultsDlg; the dialog itself is TLoadDefaultsDlg
+// (SynchroStudio/Synchro/Views/SynLoadDefaultsFrm.xaml), the name the detector template window uses.
 namespace SynchroStudio.Synchro.Views
 {
     public class SynLoadDefaultsFrm : TLoadDefaultsDlg

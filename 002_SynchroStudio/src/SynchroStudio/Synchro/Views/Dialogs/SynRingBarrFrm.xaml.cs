@@ -1,6 +1,6 @@
-// The Ring and Barrier Designer of the main window (FrmMain.RingandBarrierDesigner1Click: new SynRingBarrFrm().Show(nodeId)),
-// declared nowhere in the first commit: it lists the phases of the signal's time plan with their ring, barrier and
-// position and writes them back on OK (the plan's sequence table is rebuilt with CoreTimePlan.UpdRingBarrs).
+// The Ring and Barrier Designer of the main window (FrmMain.RingandBarrierDesigner1Click: new
+// SynRingBarrFrm.Show(nodeId)): it lists the phases of the signal's time plan with their ring, barrier and position and
+// writes them back on OK (the plan's sequence table is rebuilt with CoreTimePlan.UpdRingBarrs).
 using System.Collections.Generic;
 using System.Windows;
 using SynchroStudioCore.Models.V12.Core;

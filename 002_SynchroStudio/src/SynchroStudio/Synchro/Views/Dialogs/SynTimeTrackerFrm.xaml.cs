@@ -1,9 +1,9 @@
-// Written from its callers (declared nowhere in the first commit): the time tracker, which counts the time spent
-// on a project file, per user. The main window opens it with the project (DoOpenTimeTracker), pauses and resumes it,
-// moves it with the file on Save As (DoRenameTimeTracker), closes it (DoCloseTimeTracker, which adds the session to
-// the user's total) and shows DoSessionTimeToStr / DoTotalTimeToStr on its status bar every second.
-// The times are kept in a text file beside the project ("<project file>.timetracker"), one line per user
-// (SIM_TimeTrackerUser): user;last operation;date and time;seconds of the last session;total seconds.
+// The time tracker, which counts the time spent on a project file, per user. The main window opens it with the
+// project (DoOpenTimeTracker), pauses and resumes it, moves it with the file on Save As (DoRenameTimeTracker),
+// closes it (DoCloseTimeTracker, which adds the session to the user's total) and shows DoSessionTimeToStr /
+// DoTotalTimeToStr on its status bar every second. The times are kept in a text file beside the project ("<project
+// file>.timetracker"), one line per user (SIM_TimeTrackerUser): user;last operation;date and time;seconds of the
+// last session;total seconds.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

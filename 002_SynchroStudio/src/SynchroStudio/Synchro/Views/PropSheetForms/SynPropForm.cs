@@ -1,8 +1,7 @@
-// Written from its callers (declared nowhere in the first commit): the older property window, the base of the
-// virtual controller and overlap windows (SynVirtualControllerFrm, SynOverlapFrm). Unlike PropertyForm (a SynchroGrid
-// form) it shows its node's data in a property sheet (mPropSheet, TPropSheet: the first commit's
-// SimTraffic/SimPropSheet.Designed.cs): columns are phases/signal heads (TColInfo), rows are items (TRowInfo). The
-// window fills the sheet in UpdateData; each value typed in the sheet reaches DataChanged.
+// The older property window, the base of the virtual controller and overlap windows (SynVirtualControllerFrm,
+// SynOverlapFrm). Unlike PropertyForm (a SynchroGrid form) it shows its node's data in a property sheet (mPropSheet,
+// TPropSheet: SimTraffic/SimPropSheet.Designed.cs): columns are phases/signal heads (TColInfo), rows are items
+// (TRowInfo). The window fills the sheet in UpdateData; each value typed in the sheet reaches DataChanged.
 using System;
 using System.Windows;
 using System.Windows.Controls;

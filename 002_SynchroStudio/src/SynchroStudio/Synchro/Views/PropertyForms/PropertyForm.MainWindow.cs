@@ -1,7 +1,7 @@
 // The main-window side of PropertyForm (see PropertyForm.cs): the approach buttons of a property window open the
 // same window on one approach of the node (d), on the whole node again (d = 0 toggles the full-screen view), as
-// the first commit's navigation bar does (SynFrameNavigationBarFrm.GotoD). It joins the build with the main window
-// (SynMainFrmModel, SynMainFrm.DoOpenPropertyForm/DoGetCurFormType), which does not compile yet.
+// the navigation bar does (SynFrameNavigationBarFrm.GotoD), through the main window (SynMainFrmModel,
+// SynMainFrm.DoOpenPropertyForm/DoGetCurFormType).
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 

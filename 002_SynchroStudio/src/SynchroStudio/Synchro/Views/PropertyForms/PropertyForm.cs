@@ -1,10 +1,9 @@
-// Written from its callers (declared nowhere in the first commit): the base of the property windows (lanes, volumes,
-// timing, signing, phasing, detectors, simulation settings, node, volume balance and the HCM windows). A property
-// window shows the data of one node (PropFormNodeId), all its approaches or one (PropFormApproachId), of the project's
-// active network (PropFormProject) in a SynchroGrid; the main window points it at a node through
-// SetNodeApproachProject, the window fills its grid in UpdateData.
-// The parts that need the main window (GotoD) and the grid's column view models (PropertyFormViewModel and the
-// style handlers) are in PropertyForm.MainWindow.cs and PropertyForm.ViewModel.cs.
+// The base of the property windows (lanes, volumes, timing, signing, phasing, detectors, simulation settings, node,
+// volume balance and the HCM windows). A property window shows the data of one node (PropFormNodeId), all its
+// approaches or one (PropFormApproachId), of the project's active network (PropFormProject) in a SynchroGrid; the main
+// window points it at a node through SetNodeApproachProject, the window fills its grid in UpdateData. The parts that
+// need the main window (GotoD) and the grid's column view models (PropertyFormViewModel and the style handlers) are in
+// PropertyForm.MainWindow.cs and PropertyForm.ViewModel.cs.
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
-// Written from its callers (declared nowhere in the first commit): the base of the MVVM child windows (the ATMS
-// import/export/manage windows) that TMVVMController creates: a docked child form with a view model
-// (SetViewModel/GetViewModel), a side of the main window (SetPosition/GetPosition), the main window's UI-update
-// callback (UpdateUICallback), and NotifyEvent, which the view model calls when its data changed.
+// The base of the MVVM child windows (the ATMS import/export/manage windows) that TMVVMController creates: a
+// docked child form with a view model (SetViewModel/GetViewModel), a side of the main window
+// (SetPosition/GetPosition), the main window's UI-update callback (UpdateUICallback), and NotifyEvent, which
+// the view model calls when its data changed.
 using System;
 using SynchroStudio.Synchro.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;

@@ -1,5 +1,5 @@
-// Written from its callers (declared nowhere in the first commit): the TIA window's "Manage Developments" panel
-// (ManageDevelopmentsControl): the TIA's developments (TIADev), the current one selected.
+// The TIA window's "Manage Developments" panel (ManageDevelopmentsControl): the TIA's developments (TIADev),
+// the current one selected.
 using System.Windows.Controls;
 using Microsoft.Data.Sqlite;
 using SynchroStudio.Common.SupportClasses;

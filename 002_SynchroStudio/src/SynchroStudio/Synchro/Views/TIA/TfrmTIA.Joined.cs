@@ -1,13 +1,13 @@
-// The TIA window's own helpers and the handlers that its generated Connect wires (TfrmTIA, issue 15). The program's
-// seven pieces call them and none declares them. Where the older SynTIAFrm family (on the static dmTIA module and
-// the old TCNode/linecalc6 names) holds a body, it is joined here on the program's names (the session's DatabaseTIA,
-// CoreNode, the Direct2D map panel): ToggleOriginDriveway, the zoom buttons, cboDevelopmentChange,
-// SaveVolumeAjustmentsToSynchroMap, the grid edit/key handlers, rdoOrigins/DrivewaysClick, SetupOriginsDrivewaysCombo
-// (clsTIA/TfrmTIA.xaml.cs); the grids' DataSourceRefresh handlers, GetTripDistPassBy/Inbound/Outbound, the
-// origins-and-driveways selection handlers, InfoImageMouseUp (TrafficInformation/SynTIAFrm.xaml.cs); DoCreateRoute,
-// DoFindAdjacentNodes, DoSaveManualRoute, DoUpdateVolumes (SynTIA/.../frmTIA.xaml.cs); DoBuildRouteMap, DoCalcRoutes,
-// DoClearRoutePath (SynchroStudio/TIA/TfrmTIA.cs). The rest is written from the callers and the delegates that the
-// converted code left (Synchro/ViewModels/TfrmTIA.xaml.cs).
+// The TIA window's own helpers and the handlers that its generated Connect wires (TfrmTIA). The program's seven
+// pieces call them. Where the older SynTIAFrm family (on the static dmTIA module and the old TCNode/linecalc6 names)
+// holds a body, it stands here on the program's names (the session's DatabaseTIA, CoreNode, the Direct2D map panel):
+// ToggleOriginDriveway, the zoom buttons, cboDevelopmentChange, SaveVolumeAjustmentsToSynchroMap, the grid edit/key
+// handlers, rdoOrigins/DrivewaysClick, SetupOriginsDrivewaysCombo (clsTIA/TfrmTIA.xaml.cs); the grids'
+// DataSourceRefresh handlers, GetTripDistPassBy/Inbound/Outbound, the origins-and-driveways selection handlers,
+// InfoImageMouseUp (TrafficInformation/SynTIAFrm.xaml.cs); DoCreateRoute, DoFindAdjacentNodes, DoSaveManualRoute,
+// DoUpdateVolumes (SynTIA/.../frmTIA.xaml.cs); DoBuildRouteMap, DoCalcRoutes, DoClearRoutePath
+// (SynchroStudio/TIA/TfrmTIA.cs). The rest follows the callers and the delegates of the converted code
+// (Synchro/ViewModels/TfrmTIA.xaml.cs).
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -7,7 +7,7 @@ namespace SynchroStudio.Common.SupportClasses
 {
     /// <summary>
     /// A group of radio buttons (a GroupBox or panel holding them, the Delphi TRadioGroup of the older forms) read and
-    /// set by index (declared nowhere in the source; written from its callers): the buttons in the order they stand.
+    /// set by index: the buttons in the order they stand.
     /// </summary>
     public static class RadioGroupExtensions
     {

@@ -7,10 +7,9 @@ using SynchroStudioCore.Common.AppValidation;
 namespace SynchroStudio.Synchro.Views
 {
     /// <summary>
-    /// The "Errors and Warnings" window of the coding error check and of the optimizers (declared nowhere in the
-    /// source; written from its callers): InitErrorCheckWindow makes the window of a run, whose ErrorCheck the
-    /// check or the optimizer fills; the window lists the messages by log type and comes up when the first one
-    /// arrives. ErrorMemoWnd is the window of the last run.
+    /// The "Errors and Warnings" window of the coding error check and of the optimizers: InitErrorCheckWindow
+    /// makes the window of a run, whose ErrorCheck the check or the optimizer fills; the window lists the
+    /// messages by log type and comes up when the first one arrives. ErrorMemoWnd is the window of the last run.
     /// </summary>
     public class SynErrorMemoFrm : Window
     {

@@ -6,9 +6,9 @@ using SynchroStudioCore.Common.SupportClasses;
 namespace SynchroStudio.Common.SupportClasses
 {
     /// <summary>
-    /// The number box of the dialogs (Delphi's TRangeEdit; declared nowhere in the source, written from its callers):
-    /// an integer shown with Decimal places (a Value of 1234 with Decimal 1 reads "123.4", as RangeEditUnit.formatDecL
-    /// writes it); OutputValue is the integer the text holds now (the Value when it is not a number).
+    /// The number box of the dialogs (Delphi's TRangeEdit): an integer shown with Decimal places (a Value of 1234 with
+    /// Decimal 1 reads "123.4", as RangeEditUnit.formatDecL writes it); OutputValue is the integer the text holds now
+    /// (the Value when it is not a number).
     /// </summary>
     public class TRangeEdit : TextBox
     {

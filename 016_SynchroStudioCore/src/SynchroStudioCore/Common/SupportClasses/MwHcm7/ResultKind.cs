@@ -1,8 +1,8 @@
 using System.Runtime.CompilerServices;
 
-// Written (declared nowhere in the first commit; the HCM 7th two-way-stop pedestrian node window calls them): the
-// result codes of the two-way-stop support's calls (HCM7th_TWSCSupport.CallTwoWayStopDLL answers 0 when the engine
-// ran, 1 when it refused the node and left its message) and the name of the calling method for the exception log.
+// The result codes of the two-way-stop support's calls (HCM7th_TWSCSupport.CallTwoWayStopDLL answers 0 when the
+// engine ran, 1 when it refused the node and left its message) and the name of the calling method for the
+// exception log.
 namespace SynchroStudioCore.Common.SupportClasses
 {
     public enum ResultKind

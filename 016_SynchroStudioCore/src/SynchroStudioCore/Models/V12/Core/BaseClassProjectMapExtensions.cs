@@ -46,7 +46,7 @@ namespace SynchroStudioCore.Models.V12.Core
             public string FileName
             {
                 get => (owner as CoreProject)?.FileName ?? string.Empty;
-                // mw-sim (issue 13): SimTraffic's window closes a file it cannot simulate (`FrameSNet().project.FileName = ""`)
+                // SimTraffic's window closes a file it cannot simulate (`FrameSNet.project.FileName = ""`)
                 set { if (owner is CoreProject p) p.FileName = value; }
             }
 

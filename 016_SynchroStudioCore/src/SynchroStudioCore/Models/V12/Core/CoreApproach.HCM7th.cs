@@ -2,9 +2,10 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // h-hcm (issues 19, 11): the approach items that the HCM 7th two-way stop and roundabout windows set (declared in
-    // eAprItem, kept by no SetData), as mw-hcmu keeps the 6th/2010 ones: the median storage the user gives (an override;
-    // the default -1 clears it) and the roundabout headways (ms, 0 for the default), which HCM7th_Roundabout reads.
+    // The approach items that the HCM 7th two-way stop and roundabout windows set (declared in eAprItem, kept by no
+    // SetData), as CoreApproach.HCMUnsignalized.cs keeps the 6th/2010 ones: the median storage the user gives (an
+    // override; the default -1 clears it) and the roundabout headways (ms, 0 for the default), which HCM7th_Roundabout
+    // reads.
     public partial class CoreApproach
     {
         private bool SetHCM7thData(int dat, eAprItem itm)

@@ -2,11 +2,11 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // mw-hcmu (issues 19, 11): the approach items that the HCM 6th/2010 two-way stop and roundabout windows set
-    // (declared in eAprItem, kept by no SetData): the median storage the user gives (an override: the TWSC supports
-    // pass it to the engine as the user's), the right turn's curb radius, the circulating lanes a roundabout entry
-    // faces (the window sends the circle's lanes less them), the roundabout headways (ms; the 2010 critical headways
-    // more than the default, HCM2010_Roundabout reads them so).
+    // The approach items that the HCM 6th/2010 two-way stop and roundabout windows set (declared in eAprItem, kept
+    // by no SetData): the median storage the user gives (an override: the TWSC supports pass it to the engine as the
+    // user's), the right turn's curb radius, the circulating lanes a roundabout entry faces (the window sends the
+    // circle's lanes less them), the roundabout headways (ms; the 2010 critical headways more than the default,
+    // HCM2010_Roundabout reads them so).
     public partial class CoreApproach
     {
         private bool SetHCMUnsignalizedData(int dat, eAprItem itm)

@@ -989,8 +989,8 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public virtual void SetData(int dat, eAprItem itm)
         {
-            if (SetHCMUnsignalizedData(dat, itm)) return; // mw-hcmu: the HCM 6th/2010 unsignalized windows' items
-            if (SetHCM7thData(dat, itm)) return; // h-hcm: the HCM 7th TWSC and roundabout windows' items
+            if (SetHCMUnsignalizedData(dat, itm)) return; // the HCM 6th/2010 unsignalized windows' items
+            if (SetHCM7thData(dat, itm)) return; // the HCM 7th TWSC and roundabout windows' items
             switch (itm)
             {
                 case eAprItem.itSpeed:
@@ -1011,8 +1011,8 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eAprItem.itStorageLanesRt:
                     mFStorageLanes[1] = dat;
                     break;
-                // mw-prop2 (issue 18): the simulation settings window's column (a bend's drop side and headway, bays' tapers,
-                // median, crosswalk, two-way left turn lane, lane change distances, connector offset)
+                // The simulation settings window's column (a bend's drop side and headway, bays' tapers, median,
+                // crosswalk, two-way left turn lane, lane change distances, connector offset)
                 case eAprItem.itDropSide:
                     approachScenario.bDropLeft = dat != 0;
                     break;
@@ -1043,8 +1043,8 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eAprItem.itCLOffset:
                     mInputLinkOffset = dat;
                     break;
-                // end mw-prop2
-                // mw-props (issue 18): the signing window's sign control, right turn channelization and roundabout exits
+                // end of the simulation settings window's column
+                // the signing window's sign control, right turn channelization and roundabout exits
                 // (the window shows exits 1 based, the approach keeps the last exit lane 0 based)
                 case eAprItem.itUnsig:
                     approachScenario.mApproachUnsigType = (SIM_UnsigAproachType)dat;
@@ -1055,7 +1055,7 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eAprItem.itExitlanes:
                     mRoundaboutMaxExitLaneId = (byte)Math.Max(0, dat - 1);
                     break;
-                // end mw-props
+                // end of the signing window's items
             }
         }
     }

@@ -1,8 +1,8 @@
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // The ICU results of an intersection (issue 7 kept them on SynSignal; issue 12 moves them here, where the report
-    // writer and SynchroTableReportBase read them), with the ICU diamond members of the legacy intersection
-    // (TCLegacyIntersection): the diamond's partner nodes and its isolated, leading and lagging ICUs and storage.
+    // The ICU results of an intersection (here, where the report writer and SynchroTableReportBase read them), with
+    // the ICU diamond members of the legacy intersection (TCLegacyIntersection): the diamond's partner nodes and its
+    // isolated, leading and lagging ICUs and storage.
     public partial class CoreIntersection
     {
         // ICU results (seconds), by approach id where indexed; filled by SynNodeSModel.PerformICUCalc.

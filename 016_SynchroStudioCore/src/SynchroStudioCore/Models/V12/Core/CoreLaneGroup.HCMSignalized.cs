@@ -2,11 +2,11 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // h-hcm (issues 19, 11): the lane group items that the HCM windows set and the editions' readers take: the vehicle
-    // windows' platoon ratio (x100, overridable; read once the user changed it), right-turn-on-red volume (veh/h, the
-    // user's), opposing right-turn lane influence (the window's list: 0 yes, 1 no), start-up lost time (tenths of a second,
-    // kept as the difference to the default) and initial queue (veh); the 7th two-way stop window's headways (tenths of
-    // a second, 0 or -1 for the default), as mw-hcmu keeps the 6th/2010 ones.
+    // The lane group items that the HCM windows set and the editions' readers take: the vehicle windows' platoon ratio
+    // (x100, overridable; read once the user changed it), right-turn-on-red volume (veh/h, the user's), opposing
+    // right-turn lane influence (the window's list: 0 yes, 1 no), start-up lost time (tenths of a second, kept as the
+    // difference to the default) and initial queue (veh); the 7th two-way stop window's headways (tenths of a second, 0
+    // or -1 for the default), as CoreLaneGroup.HCMUnsignalized.cs keeps the 6th/2010 ones.
     public partial class CoreLaneGroup
     {
         private bool SetHCMSignalizedData(int dat, eLGItem itm)

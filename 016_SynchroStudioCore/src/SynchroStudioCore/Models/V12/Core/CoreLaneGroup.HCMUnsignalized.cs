@@ -2,8 +2,8 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // mw-hcmu (issues 19, 11): the two-way stop windows' headways of a movement (HCM 6th/2010; the window sends tenths
-    // of a second, 0 or -1 for the default): the value in seconds and whether the user changed it.
+    // The two-way stop windows' headways of a movement (HCM 6th/2010; the window sends tenths of a second, 0 or -1 for
+    // the default): the value in seconds and whether the user changed it.
     public partial class CoreLaneGroup
     {
         private bool SetHCMUnsignalizedData(int dat, eLGItem itm)

@@ -454,8 +454,8 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public virtual void SetData(int dat, eLGItem itm)
         {
-            if (SetHCMUnsignalizedData(dat, itm)) return; // mw-hcmu: the HCM 6th/2010 unsignalized windows' items
-            if (SetHCMSignalizedData(dat, itm)) return; // h-hcm: the HCM windows' signalized items, 7th TWSC headways
+            if (SetHCMUnsignalizedData(dat, itm)) return; // the HCM 6th/2010 unsignalized windows' items
+            if (SetHCMSignalizedData(dat, itm)) return; // the HCM windows' signalized items, 7th TWSC headways
             switch (itm)
             {
                 case eLGItem.itVolume:
@@ -470,14 +470,14 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.IT_LANE_GROUP_LANES:
                     mLaneGroupLanesNumber = dat;
                     break;
-                // props (issue 18): the lane window's sharing and "Shared L/R" (no through) settings
+                // The lane window's sharing and "Shared L/R" (no through) settings
                 case eLGItem.IT_SHARED:
                     mIsSharedBySettings = dat != 0;
                     break;
                 case eLGItem.itNoThru:
                     mNoThru = dat != 0;
                     break;
-                // mwprops (issue 18): the detector window's column; indexed items carry the detector as index * 10000
+                // The detector window's column; indexed items carry the detector as index * 10000
                 case eLGItem.itNumDetects:
                     mDetectsNumber = dat;
                     break;
@@ -518,7 +518,7 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.itAlignment:
                     mLaneGroupAlignment = dat;
                     break;
-                // mw-tools (issue 20): the Network Settings dialog's lane group items (CoreNetwork.SetAllLnGrps)
+                // The Network Settings dialog's lane group items (CoreNetwork.SetAllLnGrps)
                 case eLGItem.itIdealFlow:
                     laneGroupScenario.mIdealSatFlow = dat;
                     break;
@@ -543,8 +543,8 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.itGridlock:
                     mEnterBlockedIntersection = dat != 0;
                     break;
-                // end mw-tools
-                // mw-props (issue 18): the signing window's critical gap and follow-up time (overridable)
+                // end of the Network Settings dialog's items
+                // the signing window's critical gap and follow-up time (overridable)
                 case eLGItem.itTC:
                     laneGroupScenario.FTC.mDataAndFlag = dat;
                     break;
@@ -561,7 +561,7 @@ namespace SynchroStudioCore.Models.V12.Core
                 case eLGItem.itNumParking:
                     laneGroupScenario.mParkingNumber = dat;
                     break;
-                // end mw-props
+                // end of the signing window's items
             }
         }
 

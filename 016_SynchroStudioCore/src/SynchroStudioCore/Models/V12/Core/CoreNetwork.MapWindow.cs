@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // The map window's calls (issue 14): a transaction begun without arguments records undo, as the Delphi
-    // default (EndTrans() beside it ends one with no flags).
+    // The map window's calls: a transaction begun without arguments records undo, as the Delphi default
+    // (EndTrans beside it ends one with no flags).
     public partial class CoreNetwork
     {
         public void BeginTrans() => BeginTrans(true);

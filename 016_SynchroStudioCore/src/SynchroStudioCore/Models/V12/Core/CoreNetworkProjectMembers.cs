@@ -9,7 +9,7 @@ using SynchroStudioCore.Models.V12.Interfaces;
 namespace SynchroStudioCore.Models.V12.Core
 {
     // The members of ICoreNetwork that reach the network's project: its files, its scenarios, the settings
-    // shared by its scenarios and the Light edition's limit (declared nowhere; written from their callers).
+    // shared by its scenarios and the Light edition's limit.
     public partial class CoreNetwork : ICoreNetwork
     {
         // The background dialog's first file name: the project's file with the bitmap extension.

@@ -3,7 +3,7 @@ using System.Linq;
 namespace SynchroStudioCore.Models.V12.Core
 {
     // The name of an intersection from the street names of its approaches ("Main St & 1st Ave"): used by the TIA
-    // window and its impacted-intersection report, declared nowhere.
+    // window and its impacted-intersection report.
     public partial class CoreNode
     {
         public static string GetIntersectionName(CoreNode aNode)

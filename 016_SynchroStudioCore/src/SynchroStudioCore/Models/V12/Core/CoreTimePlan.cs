@@ -783,7 +783,7 @@ namespace SynchroStudioCore.Models.V12.Core
                 case SIM_DataTypeEnum.itFixed:
                     timePlanScenario.mTimePlanIsLocked = dat != 0;
                     break;
-                // mw-tools (issue 20): the Network Settings dialog's yield point (CoreNetwork.SetAllInts)
+                // The Network Settings dialog's yield point (CoreNetwork.SetAllInts)
                 case SIM_DataTypeEnum.itYield:
                     timePlanScenario.YieldPoint = (eYieldPoint)dat;
                     break;

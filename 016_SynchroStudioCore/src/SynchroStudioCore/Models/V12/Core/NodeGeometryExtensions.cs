@@ -9,8 +9,8 @@ namespace SynchroStudioCore.Models.V12.Core
     // geometry of a node's links; a roundabout's is a RoundaboutGeometry, an owner that is no node has none.
     public static class NodeGeometryExtensions
     {
-        // gnet-link: one geometry per node, so that the links' geometry the simulation computes in steps (and the
-        // links of the neighbouring nodes read) stays; it is made again when the node becomes or stops being a roundabout.
+        // One geometry per node, so that the links' geometry the simulation computes in steps (and the links of the
+        // neighbouring nodes read) stays; it is made again when the node becomes or stops being a roundabout.
         private static readonly ConditionalWeakTable<CoreNode, NodeGeometry> Geometries = new();
 
         extension(IBaseClass owner)

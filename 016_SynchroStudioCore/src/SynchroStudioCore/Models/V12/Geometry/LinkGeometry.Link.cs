@@ -18,13 +18,13 @@ namespace SynchroStudioCore.Models.V12.Geometry
         SIM_OP_L_RESV_LN_ENTRY = 9,
     }
 
-    // Written (declared nowhere in the first commit; gnet-link): the simulation and drawing geometry of a link, the
-    // values the LinkUnit version of TLink kept in its own fields (mLinkLanesNumberAtExit, mLinkLength, mStopR...)
-    // and the program's TLink, TCurvedLink, CurvedLinkGeometry and LaneGeometry read through `Geometry`.
-    // The computing members are the LinkUnit-only members of TLink joined here, one copy each (GetLinkStoreWidth,
-    // SetMedian2, SetWidth, LeftCurbOffset, SetMedian3, SetCrosswalk, CalcInternalDist, MakeLinkPath, MakeLane,
-    // Get*Line, GetDestinCurveEntryPoint, GetSourceCurveExitPoint, CalculatePedTimes, calcNumMerge, LinkIsHorizontal);
-    // CalcNumlanes is the approach's (CoreApproach.CalcNumlanes). Points and distances in tenths of the network units.
+    // The simulation and drawing geometry of a link, the values the LinkUnit version of TLink kept in its own fields
+    // (mLinkLanesNumberAtExit, mLinkLength, mStopR...) and the program's TLink, TCurvedLink, CurvedLinkGeometry and
+    // LaneGeometry read through `Geometry`. The computing members are the LinkUnit-only members of TLink, one copy
+    // each (GetLinkStoreWidth, SetMedian2, SetWidth, LeftCurbOffset, SetMedian3, SetCrosswalk, CalcInternalDist,
+    // MakeLinkPath, MakeLane, Get*Line, GetDestinCurveEntryPoint, GetSourceCurveExitPoint, CalculatePedTimes,
+    // calcNumMerge, LinkIsHorizontal); CalcNumlanes is the approach's (CoreApproach.CalcNumlanes). Points and
+    // distances in tenths of the network units.
     public partial class LinkGeometry
     {
         public const int OUTLINE_POINTS_NUMBER = 12;

@@ -3,7 +3,7 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudioCore.Models.V12.Geometry
 {
-    // The graphical node's part of the node geometry (gnet-node; callers: TNode, TSignalized, TCircle,
+    // The graphical node's part of the node geometry (callers: TNode, TSignalized, TCircle,
     // TCircleNodePathCurve, TLink): the node's point and elevation in the drawing's units (tenths of network
     // units, as the link and lane geometry use them) and the neighbouring legs.
     public partial class NodeGeometry

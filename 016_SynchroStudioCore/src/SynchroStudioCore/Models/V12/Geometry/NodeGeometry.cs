@@ -2,10 +2,10 @@ using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 
-// Written (declared nowhere in the first commit): the lane geometry of a node's links as the HCM pedestrian,
-// bicycle and roundabout units read it (`node.geometry.GetLink(id)`, `GetReverseLink(id)`, `GetStopBarLength()`,
-// `NotRTOnlyLanesNumber`, `LinkMainLanesNumber`, `MergeRightAddedLanesNumber`, `CircleExitLanesNumber(id)`),
-// with only those members; computed from the network model's approaches and lane groups.
+// The lane geometry of a node's links as the HCM pedestrian, bicycle and roundabout units read it
+// (`node.geometry.GetLink(id)`, `GetReverseLink(id)`, `GetStopBarLength`, `NotRTOnlyLanesNumber`,
+// `LinkMainLanesNumber`, `MergeRightAddedLanesNumber`, `CircleExitLanesNumber(id)`), with only those members;
+// computed from the network model's approaches and lane groups.
 namespace SynchroStudioCore.Models.V12.Geometry
 {
     public partial class NodeGeometry
@@ -23,8 +23,8 @@ namespace SynchroStudioCore.Models.V12.Geometry
             CoreApproach app = mNode?.GetApproach(approachId);
             if (app == null)
                 return null;
-            // gnet-link: one geometry per leg, kept while the approach stays the same (the simulation computes it
-            // in steps; a changed approach gets a new one); a curved leg has a curved link's geometry.
+            // One geometry per leg, kept while the approach stays the same (the simulation computes it in steps;
+            // a changed approach gets a new one); a curved leg has a curved link's geometry.
             LinkGeometry link = approachId < mLinks.Length ? mLinks[approachId] : null;
             if (link == null || link.Approach != app || link.ApproachCheckSum != app.CheckSum() || link is CurvedLinkGeometry != app.mApproachIsCurved)
             {

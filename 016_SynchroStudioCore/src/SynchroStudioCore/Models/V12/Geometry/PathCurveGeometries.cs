@@ -5,9 +5,9 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Models.V12.Geometry
 {
-    // The node paths that are not a plain Bezier (gnet-node; declared nowhere; fields joined from the older
-    // LaneCurveUnit.TNodeRTPathCurve and SimCircleLaneCurveUnit.TCircleNodePathCurve, read by TNodeRTPathCurve and
-    // TCircleNodePathCurve). The lane geometry that lays out the node paths fills them.
+    // The node paths that are not a plain Bezier (fields as the older LaneCurveUnit.TNodeRTPathCurve and
+    // SimCircleLaneCurveUnit.TCircleNodePathCurve; read by TNodeRTPathCurve and TCircleNodePathCurve). The lane
+    // geometry that lays out the node paths fills them.
 
     // A right turn through a right-turn island: an arc of Radius about RadiusCenter from StartPoint to EndPoint,
     // climbing from StartPoint.z to EndPoint.z in three stretches (start, middle, end) when the elevations differ.
@@ -50,7 +50,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
         public int CircleDistance { get; set; }
         public int LaneChanges { get; set; }
         public int ExitApproachId { get; set; }
-        // rbgeom: the roundabout the path runs round (TCircleNodePathCurve reads its radii and angles).
+        // The roundabout the path runs round (TCircleNodePathCurve reads its radii and angles).
         public new RoundaboutGeometry Owner => (RoundaboutGeometry)base.Owner;
         public PointInfo[] EntryBezPts => _entryBezPts;
         public TCirclePathPoint[] CirclePathPoints { get; } = new TCirclePathPoint[6];

@@ -3,12 +3,11 @@ using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 
-// rbgeom (issue 13; declared nowhere in the first commit): the circle of a roundabout node as TCircle and
-// TCircleNodePathCurve draw it and run vehicles round it, from the node's roundabout settings (inside/outside radius,
-// circle lanes) and its legs. Distances in tenths of the network units, as the node and link geometry keep them.
-// Angles: a point at angle a is NodePoint + r * (sin a, cos a); vehicles go round with the angle decreasing, so a
-// driver entering from a leg joins the circle on the decreasing side of the leg's angle and leaves on the other side.
-// Per-leg values are arrays indexed by approach id.
+// The circle of a roundabout node as TCircle and TCircleNodePathCurve draw it and run vehicles round it, from the
+// node's roundabout settings (inside/outside radius, circle lanes) and its legs. Distances in tenths of the network
+// units, as the node and link geometry keep them. Angles: a point at angle a is NodePoint + r * (sin a, cos a);
+// vehicles go round with the angle decreasing, so a driver entering from a leg joins the circle on the decreasing
+// side of the leg's angle and leaves on the other side. Per-leg values are arrays indexed by approach id.
 namespace SynchroStudioCore.Models.V12.Geometry
 {
     public partial class RoundaboutGeometry

@@ -3,8 +3,8 @@ using SynchroStudioCore.Models;
 namespace SynchroStudioCore.Synchro.DataModels.TIA
 {
     /// <summary>
-    /// Declared nowhere in the source: the TIA window's routing model (TfrmTIA._routingModel), made on the project
-    /// whose TIA data (DatabaseTIA) the routing step reads. The window makes it and calls nothing on it.
+    /// The TIA window's routing model (TfrmTIA._routingModel), made on the project whose TIA data (DatabaseTIA)
+    /// the routing step reads. The window makes it and calls nothing on it.
     /// </summary>
     public class SynRoutingModel
     {

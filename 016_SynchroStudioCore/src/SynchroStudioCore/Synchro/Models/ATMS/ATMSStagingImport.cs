@@ -7,10 +7,10 @@ using SynchroStudioCore.Models.V12.Core;
 
 namespace SynchroStudio.Models
 {
-    // The way back of ATMSStagingModel.PopulateFromSynchro, which the ATMS import view needs and no first-commit file
-    // holds: an ATMS.now timing plan (staging data, seconds) shown as one row per enabled phase, and written into the
-    // intersection's timing (tenths of seconds). The enabled phases must be the plan's phases; a coordinated plan
-    // (cycle and split set) also gives the cycle, the offset, the splits of its split table and the coordinated phases.
+    // The way back of ATMSStagingModel.PopulateFromSynchro, which the ATMS import view needs: an ATMS.now timing plan
+    // (staging data, seconds) shown as one row per enabled phase, and written into the intersection's timing (tenths of
+    // seconds). The enabled phases must be the plan's phases; a coordinated plan (cycle and split set) also gives the
+    // cycle, the offset, the splits of its split table and the coordinated phases.
     public static class ATMSStagingImport
     {
         public static readonly string[] PhaseFields =

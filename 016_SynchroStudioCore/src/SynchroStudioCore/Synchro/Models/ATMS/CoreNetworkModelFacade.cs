@@ -6,7 +6,7 @@ namespace SynchroStudioCore.Synchro.Models
     /// <summary>
     /// The network as a model of the MVVM controller (model synNetModelFacade, which the ATMS integration model
     /// requires): one object for the session (GetSingletonObject, which the controller calls for singleton models),
-    /// over the session's current network. Declared nowhere; written from MVVMDefinitionsHelper and TMVVMController.
+    /// over the session's current network. MVVMDefinitionsHelper and TMVVMController make it.
     /// </summary>
     public class CoreNetworkModelFacade : TModelBase
     {

@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Synchro.Models
 {
-    // mw-tools (issue 20), written from the developer panel's calls (SynDevPanelFrm; declared nowhere): its bucket
-    // (exchange folder) list, files, subscribing and unsubscribing, over the COM wrapper; the new-file state follows.
+    // The developer panel's (SynDevPanelFrm) bucket (exchange folder) list, files, subscribing and unsubscribing,
+    // over the COM wrapper; the new-file state follows.
     public partial class SynATMSIntegration
     {
         /// <summary>The subscribed buckets as the wrapper lists them: bucket|creator|agency|folder, separated by `.</summary>

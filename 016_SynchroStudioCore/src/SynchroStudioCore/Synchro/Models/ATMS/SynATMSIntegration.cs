@@ -10,10 +10,10 @@ using SynchroStudio.Models;
 namespace SynchroStudioCore.Synchro.Models
 {
     /// <summary>
-    /// The studio's side of the ATMS integration (model mdlATMSIntegration of the ATMS views and of the
-    /// notification thread): declared nowhere, written from those callers over the COM wrapper (ISAIntegration).
-    /// Init reads the subscribed buckets (exchange folders) and finds the files that the user has not viewed yet; the
-    /// viewed files are kept in ATMSIntegrationModel.ViewedStatusFileName in StatusFolder.
+    /// The studio's side of the ATMS integration (model mdlATMSIntegration of the ATMS views and of the notification
+    /// thread), over the COM wrapper (ISAIntegration). Init reads the subscribed buckets (exchange folders) and finds
+    /// the files that the user has not viewed yet; the viewed files are kept in
+    /// ATMSIntegrationModel.ViewedStatusFileName in StatusFolder.
     /// </summary>
     public partial class SynATMSIntegration : TModelBase, IDisposable
     {

@@ -5,7 +5,7 @@ namespace SynchroStudioCore.Synchro.Models.Optimization
     // What the cycle length dialog (SynOptCyclesFrm) hands to SynNetwork.OptimizeCycles and gets back: its
     // settings (cycles in seconds, the zone or "%any%", the offset detail 0..2, the coordinatability factor
     // below which a signal may run uncoordinated, 0 for never) and, for each cycle tried, the MOEs and the
-    // timing plans. Declared nowhere in the source; written from the dialog.
+    // timing plans.
     public class OptimizeCyclesData
     {
         public bool IsHalfChk;

@@ -6,8 +6,8 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using Convert = System.Convert;
 
-// Declared nowhere in the first commit (HCM7thAWSCNodeViewModel and HCM7thAWSCNodeEventHandler use it): the HCM 7th
-// all-way-stop node presenter, written like its 6th/2010 siblings on the 7th edition's AWSC support and engine.
+// The HCM 7th all-way-stop node presenter, like its 6th/2010 siblings, on the 7th edition's AWSC support and engine
+// (HCM7thAWSCNodeViewModel and HCM7thAWSCNodeEventHandler use it).
 namespace SynchroStudioPresentation.HCM.HCM7th
 {
     public class HCM7thAWSCNodePresenter : NodePresenter

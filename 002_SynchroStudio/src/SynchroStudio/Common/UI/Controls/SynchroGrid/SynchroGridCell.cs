@@ -1,7 +1,6 @@
-// Written from its callers (declared nowhere in the first commit): one cell of a SynchroGrid, the value of one row
-// (SynchroGridRow: field name, converter, templates, events) for one column data object (a column view model).
-// The value is bound to the column object's property named by the row; edits are written back on CommitChanges,
-// after the row's CellValueValid check.
+// One cell of a SynchroGrid, the value of one row (SynchroGridRow: field name, converter, templates, events) for
+// one column data object (a column view model). The value is bound to the column object's property named by the
+// row; edits are written back on CommitChanges, after the row's CellValueValid check.
 using System;
 using System.Reflection;
 using System.Windows;

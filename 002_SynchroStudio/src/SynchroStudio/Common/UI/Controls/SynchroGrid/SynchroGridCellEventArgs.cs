@@ -1,5 +1,4 @@
-// Written from its callers (declared nowhere in the first commit): the event data of a SynchroGrid cell: the column's
-// data object (a column view model) and the row definition.
+// The event data of a SynchroGrid cell: the column's data object (a column view model) and the row definition.
 using System;
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 

@@ -1,6 +1,5 @@
-// Written from its callers (declared nowhere in the first commit): a SynchroGrid row whose cells are buttons showing
-// the field's text (e.g. the node window's "Optimize" and ATMS import/export rows); a click raises Click with the
-// cell's column data.
+// A SynchroGrid row whose cells are buttons showing the field's text (e.g. the node window's "Optimize" and ATMS
+// import/export rows); a click raises Click with the cell's column data.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

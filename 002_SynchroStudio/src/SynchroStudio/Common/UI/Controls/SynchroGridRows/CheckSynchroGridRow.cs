@@ -1,5 +1,4 @@
-// Written from its callers (declared nowhere in the first commit): a SynchroGrid row of check boxes for a boolean
-// field; a click is written to the column object at once.
+// A SynchroGrid row of check boxes for a boolean field; a click is written to the column object at once.
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;

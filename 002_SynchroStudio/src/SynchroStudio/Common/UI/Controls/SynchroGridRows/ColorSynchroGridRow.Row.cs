@@ -1,5 +1,4 @@
-// Written from its callers (declared nowhere in the first commit; ColorSynchroGridRow.cs holds only its resources'
-// handlers): a SynchroGrid row of colours (SynchroColor fields), edited with a drop-down colour editor.
+// A SynchroGrid row of colours (SynchroColor fields), edited with a drop-down colour editor.
 using System;
 using System.Globalization;
 using System.Windows;

@@ -4,9 +4,8 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM6th;
 
-// Written for mw-hcm6 (declared nowhere in the first commit; HCM6thVehicleForm's grid columns are of this type): the
-// 6th-edition vehicle window's column view model, as the first commit's HCM7thVehicleViewModel is for the 7th edition:
-// each row value is the HCM6thVehiclePresenter's (which also checks the input), nothing computed here.
+// The 6th-edition vehicle window's column view model, as HCM7thVehicleViewModel is for the 7th edition: each row value
+// is the HCM6thVehiclePresenter's (which also checks the input), nothing computed here.
 namespace SynchroStudio.Synchro.ViewModels.HCM6TH
 {
     public class HCM6thVehicleViewModel : PropFormViewModel

@@ -46,7 +46,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rowSpeed,
         rowColor,
         rowTransparent,
-        // mw-map (issue 14): rows the map window's node info button looks up (not in these row sets: values of their own)
+        // Rows the map window's node info button looks up (not in these row sets: values of their own)
         HighVolumeVeh = 100, PedBikeVol = 101, Splits = 102, VolBal = 103, ReferenceLines = 104, MinimumGreen = 105,
         LeftPermission = 106, OtherPermission = 107,
     };
@@ -160,7 +160,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         rdsNetwork,
         rdsScenario,
         rdsMixedControlType,
-        // propgrid (issue 18): rows whose data the window reads and writes itself (the virtual controller windows)
+        // Rows whose data the window reads and writes itself (the virtual controller windows)
         rdsCUSTOM,
     }
 
@@ -193,7 +193,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         center,
         tabbed,
         bottom,
-        // names the report images and writers use (issue 12): no alignment (a line without shading), no wrap
+        // Names the report images and writers use: no alignment (a line without shading), no wrap
         raNone,
         RPT_NOWRAP
     }
@@ -362,13 +362,13 @@ namespace SynchroStudioCore.Common.SupportClasses {
         ttHCM7thLOS,
         ttHCM7thVC,
         ttDevVolumes,
-        // mw-map (issue 14): the V12 map piece's names of the diagrams that have none above (which property row a
-        // click opens): values of their own
+        // The V12 map piece's names of the diagrams that have none above (which property row a click opens):
+        // values of their own
         ALPHA_INT_MAINDIR_SIG = 200, eSignalTitle = 201, eIntPropsTitle = 202, eMainMvmtTitle = 203, eIntLaneTitle2 = 204,
         eIntLaneTitleME = 205, eIntTitle = 206, eIntVol = 207, eDcgTitle = 208, e7thDirTitle = 209,
         TWO_LAN_TWSC_INT_TITLE = 210, eIntTitle2 = 211, eIntTitle3 = 212, eSignalIndex = 213, eSignalCycle = 214,
         eSignalOffset = 215, eLinkMove = 216,
-        // mw-vol: the traffic impact (TIA) diagrams of the volume diagram have values of their own after ttDevVolumes
+        // The traffic impact (TIA) diagrams of the volume diagram have values of their own after ttDevVolumes
         TIACapacity = ttDevVolumes + 1, TIACapacityLOS = ttDevVolumes + 2, TIACapacityPhasingNo = ttDevVolumes + 3,
         TIACapacityStateFlow = ttDevVolumes + 4, TIACapacityIconFlow = ttDevVolumes + 5,
         TIADevClassification = ttDevVolumes + 6, TIAAdjBarrGroupDevVolNo = ttDevVolumes + 7,
@@ -440,7 +440,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         uInvalidSign,
         uTooManyLanes,
         uCircle,
-        // mw-map (issue 14): the V12 map piece's name of the R587 two-lane two-way stop (a value of its own)
+        // The V12 map piece's name of the R587 two-lane two-way stop (a value of its own)
         R587_2LN_TWSC = 20,
     }
     #endregion
@@ -487,8 +487,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         VF_23 = (1 << 22),
         VF_24 = (1 << 23),
         VF_25 = (1 << 24),
-        // gnet-veh (issue 13): the states the program's TVehicle (SynchroStudio.Graphics set) and TSignalized set and test,
-        // declared nowhere in the first commit; one bit each after VF_25 (hence the long base type).
+        // The states the program's TVehicle (SynchroStudio.Graphics set) and TSignalized set and test; one bit each
+        // after VF_25 (hence the long base type).
         VEHFLAG_ATTEMPT_LEFT_CHANGE = (1L << 25),
         VEHFLAG_ATTEMPT_RIGHT_CHANGE = (1L << 26),
         VEHFLAG_NOT_ENOUGH_SPACE = (1L << 27),
@@ -677,7 +677,7 @@ namespace SynchroStudioCore.Common.SupportClasses {
         // the history file holds the link information / the statistics (THistoryManager.FlushFile keeps both)
         HIST_LINKINF = 4,
         HIST_STATS = 5,
-        // mw-sim (issue 13): SimTraffic's window's states of the play loop: repeating and playing
+        // SimTraffic's window's states of the play loop: repeating and playing
         sRepeatHistory = 6, sPlayingHistory = 7
     }
     #endregion
@@ -838,8 +838,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         tsSquashShort = 11,
         ShowBlock = 12, // was showDil
         legendOff = 13,
-        // mw-map (issue 14): the scale window's transit options (departures, walk, transfer, berth, aboard,
-        // extended wait) and its cut labels on fixed lines
+        // The scale window's transit options (departures, walk, transfer, berth, aboard, extended wait) and
+        // its cut labels on fixed lines
         tsDep = 14, tsWalk = 15, tsTransfer = 16, tsBerth = 17, tsAboard = 18, tsWaitExtended = 19, pdCutLabelsOnFixedLines = 20
     }
     #endregion
@@ -859,8 +859,8 @@ namespace SynchroStudioCore.Common.SupportClasses {
         va8 = 9,
         va9 = 10,
         pcapLimit = 11,
-        // mw-props (issue 18): the volume balance window asks for the volume as entered (GetVolSpec applies no adjustment
-        // for these), without growth or weights
+        // The volume balance window asks for the volume as entered (GetVolSpec applies no adjustment for these),
+        // without growth or weights
         adjVolume = 12,
         noWtFact = 13
     }

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // The map layers of a network scenario and the map centre that Zoom All sets (declared nowhere in the source;
-    // written from the main window's dxbZoomAllcClick, which centres the map on the first options layer).
+    // The map layers of a network scenario and the map centre that Zoom All sets (used by the main window's
+    // dxbZoomAllcClick, which centres the map on the first options layer).
     public partial class TNetworkScenario
     {
         private DynamicLayerList FDynamicLayerList;

@@ -2,8 +2,8 @@ using System;
 
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // The scenario-specific metadata of a network scenario (ScenarioManagerModel keeps it while the scenario takes another
-    // scenario's settings): its name, description, analyst, alternative and data date. Declared nowhere in the source.
+    // The scenario-specific metadata of a network scenario (ScenarioManagerModel keeps it while the scenario takes
+    // another scenario's settings): its name, description, analyst, alternative and data date.
     public class NetworkScenarioHeader
     {
         public string ScenarioName = string.Empty;

@@ -1,7 +1,7 @@
 using SynchroStudioCore.Models.V12.Core;
 
-// Written for issue 11 (declared nowhere in the first commit): the base of HCM2010_Signal_Bicycle, HCM6th_Signal_Bicycle
-// and HCM7th_Signal_Bicycle, the bicycle level of service of the approaches of a signal, by edition.
+// The base of HCM2010_Signal_Bicycle, HCM6th_Signal_Bicycle and HCM7th_Signal_Bicycle, the bicycle level of service of
+// the approaches of a signal, by edition.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public abstract class HCM_BicycleBase

@@ -1,5 +1,5 @@
-// Written for issue 11 (declared nowhere in the first commit): the HCM constants that the signalized support
-// units (ParseData, PhaseSettings, ...) and the *_SIGNAL_IN structs read. The rest of the class is issue 10's.
+// The HCM constants that the signalized support units (ParseData, PhaseSettings, ...) and the *_SIGNAL_IN
+// structs read. The rest of the class stands in HCM_CommonConstantsBase.cs.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public partial class HCM_CommonConstantsBase

@@ -1,5 +1,5 @@
-// Written for issue 11 (declared nowhere in the first commit): the interpolation the HCM 7th Edition CAV adjustments
-// use; their tables hold six values for 0, 20, 40, 60, 80 and 100 percent connected and automated vehicles.
+// The interpolation the HCM 7th Edition CAV adjustments use; their tables hold six values for 0, 20, 40, 60, 80 and
+// 100 percent connected and automated vehicles.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public class HCM_CommonMethods

@@ -1,7 +1,7 @@
 namespace SynchroStudioCore.Models.V12.Core
 {
-    // Written for issue 11 (declared nowhere in the first commit): the HCM defaults that a node's sneakers and
-    // push-button settings are kept as differences from (nodeScenario.mSneakersPerCycleDiff / mPortionPedsPushingButtonDiff).
+    // The HCM defaults that a node's sneakers and push-button settings are kept as differences from
+    // (nodeScenario.mSneakersPerCycleDiff / mPortionPedsPushingButtonDiff).
     public static partial class NodeUnitUnit
     {
         // HCM signalized intersections: 2 left-turn sneakers per cycle; 51% of pedestrians push the button.

@@ -1,5 +1,5 @@
-// Written for issue 11 (declared nowhere in the first commit): the HCM movement numbers (NEMA 1..8 and the right
-// turns 12, 14, 16, 18) that the HCM 7th signal support units switch on as (int)PhaseIndexOffsetEnum.PHASE_n.
+// The HCM movement numbers (NEMA 1..8 and the right turns 12, 14, 16, 18) that the HCM 7th signal support units
+// switch on as (int)PhaseIndexOffsetEnum.PHASE_n.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public enum PhaseIndexOffsetEnum

@@ -2,8 +2,8 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 
 namespace SynchroStudioCore.Synchro
 {
-    // Written for issue 11 (declared nowhere in the first commit): the HCM 7th Edition signalized results that
-    // SignalHCM7thSupport.PerformComputation writes onto a signal and its presenters and report writers read.
+    // The HCM 7th Edition signalized results that SignalHCM7thSupport.PerformComputation writes onto a signal
+    // and its presenters and report writers read.
     public partial class SynSignal
     {
         public HCM7th_Signal mHCM7th = new HCM7th_Signal();

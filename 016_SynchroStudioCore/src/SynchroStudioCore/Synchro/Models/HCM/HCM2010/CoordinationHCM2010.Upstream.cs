@@ -1,8 +1,8 @@
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 
-// Written (declared nowhere): the upstream signal of a 2010 two-way-stop approach (HCM2010_TWSCSupport), the
-// 7th edition's rule (CoordinationHCM7th.FindUpstreamSignal) on the 2010 struct.
+// The upstream signal of a 2010 two-way-stop approach (HCM2010_TWSCSupport), the 7th edition's rule
+// (CoordinationHCM7th.FindUpstreamSignal) on the 2010 struct.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
     public partial class CoordinationHCM2010

@@ -1,9 +1,9 @@
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 
-// Written (declared nowhere in the first commit): the 6th edition's coordination unit, called by HCM6th_Signal
-// (PlatoonRate) and HCM6th_TWSCSupport (upstream signal of a two-way-stop approach). The 6th edition's default
-// platoon ratios by arrival type equal the 7th edition's, so the rules are CoordinationHCM7th's.
+// The 6th edition's coordination unit, called by HCM6th_Signal (PlatoonRate) and HCM6th_TWSCSupport (upstream
+// signal of a two-way-stop approach). The 6th edition's default platoon ratios by arrival type equal the 7th
+// edition's, so the rules are CoordinationHCM7th's.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
     public class CoordinationHCM6th : CoordinationHCM7th

@@ -3,10 +3,10 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
-// Written (declared nowhere in the first commit): the upstream signal of a two-way-stop approach, which the TWSC
-// supports (HCM*_TWSCSupport.InitializeIntersectionData) put into each approach of the engine's input "so that results
-// can be displayed in the lists" (the movement presenters show the platoon figures when the node's "include upstream
-// signal" is on). The approach is found by the label the support has already written into its recordName.
+// The upstream signal of a two-way-stop approach, which the TWSC supports
+// (HCM*_TWSCSupport.InitializeIntersectionData) put into each approach of the engine's input "so that results can be
+// displayed in the lists" (the movement presenters show the platoon figures when the node's "include upstream signal"
+// is on). The approach is found by the label the support has already written into its recordName.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public partial class CoordinationHCM7th

@@ -1,7 +1,7 @@
 using SynchroStudioCore.Common.SupportClasses;
 
-// Written for issue 11 (declared nowhere in the first commit): the platoon ratio that HCM7th_Signal.PlatoonRate and
-// the traffic-characteristics reader take for a lane group the user has not overridden.
+// The platoon ratio that HCM7th_Signal.PlatoonRate and the traffic-characteristics reader take for a lane group the
+// user has not overridden.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public partial class CoordinationHCM7th

@@ -1,5 +1,5 @@
-// Written for issue 11 (declared nowhere in the first commit): the base of HCM7th_AdjustLanesAndVolume, whose
-// Case1..Case10 classes override these two steps (see the comment on HCM7th_AdjustLanesAndVolume).
+// The base of HCM7th_AdjustLanesAndVolume, whose Case1..Case10 classes override these two steps (see the
+// comment on HCM7th_AdjustLanesAndVolume).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public class HCM7th_AdjustLanesAndVolumeBase : HCM_SignalSupport_ReadLanesAndVolumesUnitBase

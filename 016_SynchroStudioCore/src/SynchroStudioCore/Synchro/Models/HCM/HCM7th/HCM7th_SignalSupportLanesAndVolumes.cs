@@ -2,8 +2,8 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
-// Written for issue 11 (declared nowhere in the first commit): the first reader of HCM7th_SignalSupportParseData.
-// ReadSynchroInput, the lanes and volumes of the twelve HCM movements (NEMA numbers 1..8, 12, 14, 16, 18).
+// The first reader of HCM7th_SignalSupportParseData. ReadSynchroInput, the lanes and volumes of the twelve HCM
+// movements (NEMA numbers 1..8, 12, 14, 16, 18).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public class HCM7th_SignalSupportLanesAndVolumes

@@ -1,7 +1,7 @@
-// Written (declared nowhere in the first commit): the special values of the two-way-stop engines' results and the unit
-// factors that the 2010/6th TWSC supports read. The values are the ones the 7th edition's support writes as literals
-// (HCM7th_TWSCSupport: -1 "for dash", -2 volume exceeds capacity, 0 or below: nothing computed; median widths in
-// tenths of a metre; analysis period in minutes, the engine's in hours).
+// The special values of the two-way-stop engines' results and the unit factors that the 2010/6th TWSC supports read.
+// The values are the ones the 7th edition's support writes as literals (HCM7th_TWSCSupport: -1 "for dash", -2 volume
+// exceeds capacity, 0 or below: nothing computed; median widths in tenths of a metre; analysis period in minutes, the
+// engine's in hours).
 namespace SynchroStudioCore.Common.Constants
 {
     public partial class CommonConstants

@@ -1,9 +1,9 @@
-// Written (declared nowhere in the first commit): the enums and limits that HCM2010_TWSCSupport and
-// HCM6th_TWSCSupport name. Values from what the callers do with them: the approach slots 1..9 of a node
-// (the 7th edition's support loops `for (i = 1; i <= 9; i++)`), the engine's node type 3 for an unsignalized node
-// and its return codes (0 done, 2 computed with an error: the TWSC engine stand-in's codes), the display data kinds
-// of GetDataToBeDisplayedForCurrentLaneGroup (0 delay, 1 LOS, 2 v/c: TVolDiagram's calls), the struct sizes
-// (HCM2010_IntersectionInformationT 10 approaches, HCM2010_ApproachInformationT 8 movements) and the 300 s delay mark.
+// The enums and limits that HCM2010_TWSCSupport and HCM6th_TWSCSupport name. Values from what the callers do with
+// them: the approach slots 1..9 of a node (the 7th edition's support loops `for (i = 1; i <= 9; i++)`), the engine's
+// node type 3 for an unsignalized node and its return codes (0 done, 2 computed with an error: the TWSC engine
+// stand-in's codes), the display data kinds of GetDataToBeDisplayedForCurrentLaneGroup (0 delay, 1 LOS, 2 v/c:
+// TVolDiagram's calls), the struct sizes (HCM2010_IntersectionInformationT 10 approaches, HCM2010_ApproachInformationT
+// 8 movements) and the 300 s delay mark.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public enum ApproachIndexEnum

@@ -1,6 +1,6 @@
-// Written (declared nowhere in the first commit): the all-way-stop presenters' limits and result codes. The HCM
-// all-way-stop method takes at most four approaches (CommonConstants.HCM*_AWSC_TOO_MANY_APPROACHES); the support's
-// InitializeIntersectionData answers the number of lanes read (0: none, FALSE) and the presenters start from NOERROR.
+// The all-way-stop presenters' limits and result codes. The HCM all-way-stop method takes at most four approaches
+// (CommonConstants.HCM*_AWSC_TOO_MANY_APPROACHES); the support's InitializeIntersectionData answers the number of
+// lanes read (0: none, FALSE) and the presenters start from NOERROR.
 namespace SynchroStudioCore.Synchro.Constants
 {
     public static partial class SynConstants

@@ -3,9 +3,8 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 
 namespace SynchroStudioCore.Synchro
 {
-    // Written (declared nowhere in the first commit): the HCM 6th Edition and 2010 signalized results that
-    // SignalHCM6thSupport / SignalHCM2010Support write onto a signal and the presenters and report writers read,
-    // beside the 7th edition's mHCM7th.
+    // The HCM 6th Edition and 2010 signalized results that SignalHCM6thSupport / SignalHCM2010Support write onto
+    // a signal and the presenters and report writers read, beside the 7th edition's mHCM7th.
     public partial class SynSignal
     {
         public HCM6th_Signal mHCM6th = new HCM6th_Signal();

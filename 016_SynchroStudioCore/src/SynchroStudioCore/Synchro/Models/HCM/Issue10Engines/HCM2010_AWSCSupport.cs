@@ -2,8 +2,8 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 
-// Written for issue 10 (declared nowhere in the first commit): the input of the HCM 2010 all-way-stop
-// engine (HCM2010AWSCSupportUnit.HCM_AllWayStopControl) from a node, built by HCM_AWSCSupportBase.
+// The input of the HCM 2010 all-way-stop engine (HCM2010AWSCSupportUnit.HCM_AllWayStopControl) from a
+// node, built by HCM_AWSCSupportBase.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
     public partial class HCM2010_AWSCSupport : HCM_AWSCSupportBase

@@ -3,10 +3,10 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 
-// Written for issue 10 (declared nowhere in the first commit): the HCM 2010 roundabout (chapter 21),
-// the method of HCM_RoundaboutBase with the 2010 capacity model, the user's critical headways of the
-// approach scenario (mHCM2010RoundaboutCriticalHeadwayLeft/Right, ms more than the lane's default) and its follow-up headway
-// (mHCM2010RoundaboutFollowUpHeadway, ms more than HCM_DEFAULT_ROUNDABOUT_FOLLOWUP_HEADWAY).
+// The HCM 2010 roundabout (chapter 21), the method of HCM_RoundaboutBase with the 2010 capacity model, the user's
+// critical headways of the approach scenario (mHCM2010RoundaboutCriticalHeadwayLeft/Right, ms more than the lane's
+// default) and its follow-up headway (mHCM2010RoundaboutFollowUpHeadway, ms more than
+// HCM_DEFAULT_ROUNDABOUT_FOLLOWUP_HEADWAY).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
     public class HCM2010_Roundabout : HCM_RoundaboutBase
@@ -33,9 +33,9 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
             return more == 0 ? 0 : DefaultCriticalHeadway(approach, lane) + more;
         }
 
-        // mw-hcmu: the 2010 window (HCM2010RoundaboutPresenter) keeps a user's critical headway as ms more than the
-        // lane's default, the capacity model's tc = 3600·B + tf/2 (tf = 3600/A) for the approach's entry and
-        // circulating lanes (a bypass lane: a one-lane entry's right lane, as the analysis takes it).
+        // The 2010 window (HCM2010RoundaboutPresenter) keeps a user's critical headway as ms more than the lane's
+        // default, the capacity model's tc = 3600·B + tf/2 (tf = 3600/A) for the approach's entry and circulating
+        // lanes (a bypass lane: a one-lane entry's right lane, as the analysis takes it).
         public int DefaultCriticalHeadway(int approachId, HCM2010_RoundaboutLaneType laneType)
         {
             CoreApproach approach = mNode?.GetApproach(approachId);

@@ -1,8 +1,7 @@
 using SynchroStudioCore.Models.V12.Core;
 
-// Written for issue 10 (declared nowhere in the first commit): the HCM 2010 signalized node-compliance
-// check (HCM_SignalSupportNodeComplianceBase) on the edition's node data (HCM2010_SignalNodeData, HCM2010_Signal.cs),
-// under the names the 2010 support units call.
+// The HCM 2010 signalized node-compliance check (HCM_SignalSupportNodeComplianceBase) on the edition's node data
+// (HCM2010_SignalNodeData, HCM2010_Signal.cs), under the names the 2010 support units call.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
     public class HCM2010_SignalSupportNodeCompliance : HCM_SignalSupportNodeComplianceBase

@@ -2,8 +2,8 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 
-// Written for issue 10 (declared nowhere in the first commit): the input of the HCM 6th all-way-stop
-// engine (HCM6thAWSCSupportUnit.HCM_AllWayStopControl) from a node, built by HCM_AWSCSupportBase.
+// The input of the HCM 6th all-way-stop engine (HCM6thAWSCSupportUnit.HCM_AllWayStopControl) from a
+// node, built by HCM_AWSCSupportBase.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
     public partial class HCM6th_AWSCSupport : HCM_AWSCSupportBase

@@ -2,9 +2,8 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 
-// Written for issue 10 (declared nowhere in the first commit): the HCM 6th-edition roundabout (chapter 22),
-// the method of HCM_RoundaboutBase with the 6th/6th-edition capacity model, the user's headways of
-// the approach scenario (mHCM6thRoundabout*Headway*, ms).
+// The HCM 6th-edition roundabout (chapter 22), the method of HCM_RoundaboutBase with the 6th/6th-edition
+// capacity model, the user's headways of the approach scenario (mHCM6thRoundabout*Headway*, ms).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
     public class HCM6th_Roundabout : HCM_RoundaboutBase

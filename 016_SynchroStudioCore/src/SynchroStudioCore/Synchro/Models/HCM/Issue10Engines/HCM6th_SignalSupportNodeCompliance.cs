@@ -1,7 +1,7 @@
 using SynchroStudioCore.Models.V12.Core;
 
-// Written for issue 10 (declared nowhere in the first commit): the HCM 6th signalized node-compliance
-// check (HCM_SignalSupportNodeComplianceBase) on the edition's node data.
+// The HCM 6th signalized node-compliance check (HCM_SignalSupportNodeComplianceBase) on the edition's
+// node data.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
     public class HCM6th_SignalSupportNodeCompliance : HCM_SignalSupportNodeComplianceBase

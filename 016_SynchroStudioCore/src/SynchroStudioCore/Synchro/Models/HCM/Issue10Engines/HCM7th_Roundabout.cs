@@ -2,9 +2,9 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
-// Written for issue 10 (declared nowhere in the first commit): the HCM 7th-edition roundabout (chapter 22),
-// the method of HCM_RoundaboutBase with the 6th/7th-edition capacity model, the user's headways of
-// the approach scenario (mHCM7thRoundabout*Headway*, ms) and the A/B coefficients of each lane.
+// The HCM 7th-edition roundabout (chapter 22), the method of HCM_RoundaboutBase with the 6th/7th-edition
+// capacity model, the user's headways of the approach scenario (mHCM7thRoundabout*Headway*, ms) and the A/B
+// coefficients of each lane.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public class HCM7th_Roundabout : HCM_RoundaboutBase

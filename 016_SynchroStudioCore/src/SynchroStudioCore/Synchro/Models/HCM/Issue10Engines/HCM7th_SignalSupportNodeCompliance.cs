@@ -1,7 +1,7 @@
 using SynchroStudioCore.Models.V12.Core;
 
-// Written for issue 10 (declared nowhere in the first commit): the HCM 7th signalized node-compliance
-// check (HCM_SignalSupportNodeComplianceBase) on the edition's node data.
+// The HCM 7th signalized node-compliance check (HCM_SignalSupportNodeComplianceBase) on the edition's
+// node data.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public class HCM7th_SignalSupportNodeCompliance : HCM_SignalSupportNodeComplianceBase

@@ -6,18 +6,17 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
-// Written for issue 10: the two-way-stop engine that HCM2010/6th/7thTWSCSupportUnit.HCM_TwoWayStopControl call,
-// made of the engine steps that the first commit holds in Module1 (019): the maker's native TWSC_HCM2010/6th/7th
-// cannot be had. On Linux the stand-in libraries libTWSC_HCM*.so (stubs/HcmNativeEngines/twsc_hcm.c) take the
-// call and hand it to this engine, which registers itself with them when this assembly is loaded (on Windows
-// nothing is done).
-// Run reads the approaches and movements that HCM7th_TWSCSupport.InitializeIntersectionData fills, picks the
-// major street (free approaches) and the minor one (stopped), takes Module1's step 3 (conflicting flows), base
-// critical and follow-up headways with the heavy-vehicle adjustments, potential capacity, the impedance of the
-// higher-rank movements (rank 2 major lefts and minor rights, rank 3 minor throughs, rank 4 minor lefts),
-// control delay, LOS and 95th-percentile queue, and the shared-lane capacity of a one-lane minor approach; it
-// writes them back into majorApproach1/2, minorApproach1/2 and the approaches. Single-stage crossings only:
-// no two-stage gap acceptance, no upstream-signal platoons, no grade or pedestrian impedance.
+// The two-way-stop engine that HCM2010/6th/7thTWSCSupportUnit.HCM_TwoWayStopControl call, made of the engine
+// steps of Module1 (019): the maker's native TWSC_HCM2010/6th/7th cannot be had. On Linux the stand-in libraries
+// libTWSC_HCM*.so (stubs/HcmNativeEngines/twsc_hcm.c) take the call and hand it to this engine, which registers
+// itself with them when this assembly is loaded (on Windows nothing is done). Run reads the approaches and
+// movements that HCM7th_TWSCSupport.InitializeIntersectionData fills, picks the major street (free approaches)
+// and the minor one (stopped), takes Module1's step 3 (conflicting flows), base critical and follow-up headways
+// with the heavy-vehicle adjustments, potential capacity, the impedance of the higher-rank movements (rank 2
+// major lefts and minor rights, rank 3 minor throughs, rank 4 minor lefts), control delay, LOS and
+// 95th-percentile queue, and the shared-lane capacity of a one-lane minor approach; it writes them back into
+// majorApproach1/2, minorApproach1/2 and the approaches. Single-stage crossings only: no two-stage gap
+// acceptance, no upstream-signal platoons, no grade or pedestrian impedance.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public static unsafe class HCM7th_TwoWayStopEngine

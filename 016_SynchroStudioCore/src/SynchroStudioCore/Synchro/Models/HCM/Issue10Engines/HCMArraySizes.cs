@@ -1,7 +1,6 @@
-// Written for issue 10 (declared nowhere in the first commit): the array sizes of the HCM engine structs
-// (MarshalAs SizeConst), named by their value as the structs use them: NUM_5 characters of an approach
-// or movement record name, NUM_8 movements of an approach, NUM_10 approaches and lanes of a node,
-// NUM_18 movements of a node.
+// The array sizes of the HCM engine structs (MarshalAs SizeConst), named by their value as the structs
+// use them: NUM_5 characters of an approach or movement record name, NUM_8 movements of an approach,
+// NUM_10 approaches and lanes of a node, NUM_18 movements of a node.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public static class Globals

@@ -4,13 +4,13 @@ using System.Runtime.InteropServices;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 
-// Written for issue 10 (declared nowhere in the first commit): the input builder of the HCM all-way-stop
-// engines (AWSC_HCM2010/6th/7th, HCM_AllWayStopControl), shared by HCM2010_AWSCSupport, HCM6th_AWSCSupport
-// and HCM7th_AWSCSupport. The three editions' HCM*_AWSC_IN structs carry the same field names, so the
-// builder fills them by name: the node (analysis period, node type), each approach that has lanes (record
-// name such as "EB", lanes, sign control, the opposing and conflicting approaches and their lanes) and
-// each of its movements (record name such as "EBL", lanes, volume, peak hour factor, growth, shared
-// code, destination), as HCM7th_TWSCSupport.InitializeIntersectionData does for the two-way stop.
+// The input builder of the HCM all-way-stop engines (AWSC_HCM2010/6th/7th, HCM_AllWayStopControl), shared
+// by HCM2010_AWSCSupport, HCM6th_AWSCSupport and HCM7th_AWSCSupport. The three editions' HCM*_AWSC_IN
+// structs carry the same field names, so the builder fills them by name: the node (analysis period, node
+// type), each approach that has lanes (record name such as "EB", lanes, sign control, the opposing and
+// conflicting approaches and their lanes) and each of its movements (record name such as "EBL", lanes,
+// volume, peak hour factor, growth, shared code, destination), as
+// HCM7th_TWSCSupport.InitializeIntersectionData does for the two-way stop.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public abstract class HCM_AWSCSupportBase

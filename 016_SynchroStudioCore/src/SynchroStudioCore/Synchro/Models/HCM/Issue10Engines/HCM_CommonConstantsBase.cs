@@ -1,5 +1,5 @@
-// Written for issue 10 (declared nowhere in the first commit): the HCM constants that the roundabout
-// engines and their presenters/report writers read, with the values their callers imply.
+// The HCM constants that the roundabout engines and their presenters/report writers read, with the
+// values their callers imply.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public partial class HCM_CommonConstantsBase

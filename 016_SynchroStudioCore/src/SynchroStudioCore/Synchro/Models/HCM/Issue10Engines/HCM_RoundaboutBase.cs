@@ -2,13 +2,13 @@ using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 
-// Written for issue 10 (declared nowhere in the first commit): the HCM roundabout method shared by the
-// 2010, 6th and 7th edition engines (HCM2010_Roundabout, HCM6th_Roundabout, HCM7th_Roundabout), from the
-// fields of their leg and lane structs and from their callers (presenters, forms, report writers).
-// Steps: movement flows in passenger cars, circulating and exiting flows, lane assignment of one- and
-// two-lane entries and a yielding right-turn bypass lane, entry capacity c = A·exp(-B·vc) with
-// A = 3600/tf and B = (tc - tf/2)/3600, pedestrian and heavy-vehicle adjustments, control delay,
-// LOS and the 95th-percentile queue per lane, then per approach and for the intersection.
+// The HCM roundabout method shared by the 2010, 6th and 7th edition engines (HCM2010_Roundabout,
+// HCM6th_Roundabout, HCM7th_Roundabout), from the fields of their leg and lane structs and from their
+// callers (presenters, forms, report writers). Steps: movement flows in passenger cars, circulating and
+// exiting flows, lane assignment of one- and two-lane entries and a yielding right-turn bypass lane,
+// entry capacity c = A·exp(-B·vc) with A = 3600/tf and B = (tc - tf/2)/3600, pedestrian and
+// heavy-vehicle adjustments, control delay, LOS and the 95th-percentile queue per lane, then per
+// approach and for the intersection.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public abstract class HCM_RoundaboutBase

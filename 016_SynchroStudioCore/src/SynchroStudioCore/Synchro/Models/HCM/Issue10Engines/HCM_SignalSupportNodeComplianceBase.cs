@@ -1,13 +1,12 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 
-// Written for issue 10 (declared nowhere in the first commit): the node-compliance check of the HCM
-// signalized methods, shared by HCM2010/6th/7th_SignalSupportNodeCompliance, from its callers (the signal
-// supports, parse data, phase settings and lane adjustments of each edition). The HCM method takes an
-// intersection of at most four approaches; each approach takes one of the four local slots that the
-// engine structs use, named by the phase of its through movement (HCM movement numbers: EB through 2,
-// NB 8, WB 6, SB 4), in anticlockwise order from the eastbound one; each slot has at most one left, one
-// through and one right lane group.
+// The node-compliance check of the HCM signalized methods, shared by
+// HCM2010/6th/7th_SignalSupportNodeCompliance, from its callers (the signal supports, parse data, phase
+// settings and lane adjustments of each edition). The HCM method takes an intersection of at most four
+// approaches; each approach takes one of the four local slots that the engine structs use, named by the
+// phase of its through movement (HCM movement numbers: EB through 2, NB 8, WB 6, SB 4), in anticlockwise
+// order from the eastbound one; each slot has at most one left, one through and one right lane group.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public abstract class HCM_SignalSupportNodeComplianceBase

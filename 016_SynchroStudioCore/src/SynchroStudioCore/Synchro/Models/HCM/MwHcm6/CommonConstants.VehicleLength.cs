@@ -1,5 +1,5 @@
-// Written for mw-hcm6 (declared nowhere in the first commit): the message that the 6th/2010 vehicle node windows log
-// when a stored heavy vehicle would not be longer than a stored passenger car (their length setters' check).
+// The message that the 6th/2010 vehicle node windows log when a stored heavy vehicle would not be longer than a
+// stored passenger car (their length setters' check).
 namespace SynchroStudioCore.Common.Constants
 {
     public partial class CommonConstants

@@ -1,9 +1,8 @@
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 
-// Written for mw-hcm6 (declared nowhere in the first commit for the 2010 edition): the node-level bicycle input that the
-// 2010 bicycle node window reads and writes, as HCM7th_Signal_Bicycle has it (ReadBikeParameters reads the same
-// saturation flow together with the approaches).
+// The node-level bicycle input that the 2010 bicycle node window reads and writes, as HCM7th_Signal_Bicycle has it
+// (ReadBikeParameters reads the same saturation flow together with the approaches).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
     public partial class HCM2010_Signal_Bicycle

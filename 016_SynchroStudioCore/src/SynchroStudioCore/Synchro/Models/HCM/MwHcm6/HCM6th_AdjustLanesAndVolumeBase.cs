@@ -1,5 +1,5 @@
-// Written for issue 11, mw-hcm6 (declared nowhere in the first commit): the base of HCM6th_AdjustLanesAndVolume, whose
-// Case1..Case10 classes override these two steps (see the comment on HCM6th_AdjustLanesAndVolume).
+// The base of HCM6th_AdjustLanesAndVolume, whose Case1..Case10 classes override these two steps (see the comment on
+// HCM6th_AdjustLanesAndVolume).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
     public class HCM6th_AdjustLanesAndVolumeBase : HCM_SignalSupport_ReadLanesAndVolumesUnitBase

@@ -2,8 +2,8 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 
-// Written for issue 11, mw-hcm6 (as its 7th-edition sibling) (declared nowhere in the first commit): the first reader of SignalHCM6thSupportParseData.
-// ReadSynchroInput, the lanes and volumes of the twelve HCM movements (NEMA numbers 1..8, 12, 14, 16, 18).
+// The first reader of SignalHCM6thSupportParseData. ReadSynchroInput, as its 7th-edition sibling: the lanes and volumes
+// of the twelve HCM movements (NEMA numbers 1..8, 12, 14, 16, 18).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
     public class HCM6th_SignalSupportLanesAndVolumes

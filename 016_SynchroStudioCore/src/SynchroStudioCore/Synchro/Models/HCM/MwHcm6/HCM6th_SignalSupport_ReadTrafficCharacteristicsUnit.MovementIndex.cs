@@ -1,9 +1,9 @@
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Models.V12.Core;
 
-// Written for mw-hcm6 (declared nowhere in the first commit for the 6th edition): the HCM movement number of a lane
-// group of the analysed signal, which the 6th-edition vehicle window's handler asks for, as the 7th edition's
-// HCM7th_SignalSupport_ReadTrafficCharacteristicsUnit computes it (on the 6th edition's local approaches).
+// The HCM movement number of a lane group of the analysed signal, which the 6th-edition vehicle window's handler
+// asks for, as the 7th edition's HCM7th_SignalSupport_ReadTrafficCharacteristicsUnit computes it (on the 6th
+// edition's local approaches).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
     public partial class HCM6th_SignalSupport_ReadTrafficCharacteristicsUnit

@@ -1,6 +1,5 @@
-// Written for mw-hcm6 (declared nowhere in the first commit): the HCM phase indexes that the 6th-edition signalized
-// readers compare with (002's older copy of SignalHCM6thSupportParseData writes the same numbers: phases 1-8 and the
-// second-through phases 12, 14, 16, 18).
+// The HCM phase indexes that the 6th-edition signalized readers compare with (002's older copy of
+// SignalHCM6thSupportParseData writes the same numbers: phases 1-8 and the second-through phases 12, 14, 16, 18).
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
     public partial class HCM_CommonConstantsBase

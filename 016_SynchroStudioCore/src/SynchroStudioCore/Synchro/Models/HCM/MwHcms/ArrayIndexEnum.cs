@@ -1,8 +1,8 @@
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
-    // Written for mw-hcms (declared nowhere in the first commit): the array size HCMSignalizedComputation.GetCurrentPhase
-    // sizes the phase table of SynSignal.GetPrimePhaseId by, new int[2, ArrayIndexEnum.MaxMvmts.Get()]: the phases a
-    // movement row holds, the second dimension of the lane group's mControlPhaseIds (new int[2, 4]).
+    // The array size HCMSignalizedComputation.GetCurrentPhase sizes the phase table of SynSignal.GetPrimePhaseId by,
+    // new int[2, ArrayIndexEnum.MaxMvmts.Get]: the phases a movement row holds, the second dimension of the lane
+    // group's mControlPhaseIds (new int[2, 4]).
     public enum ArrayIndexEnum
     {
         MaxMvmts = 4

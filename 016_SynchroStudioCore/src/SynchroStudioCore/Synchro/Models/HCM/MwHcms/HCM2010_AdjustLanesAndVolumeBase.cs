@@ -1,5 +1,5 @@
-// Written for issue 11, mw-hcm6, restored by mw-hcms (declared nowhere in the first commit): the base of HCM2010_AdjustLanesAndVolume, whose
-// Case1..Case10 classes override these two steps (see the comment on HCM2010_AdjustLanesAndVolume).
+// The base of HCM2010_AdjustLanesAndVolume, whose Case1..Case10 classes override these two steps (see the comment on
+// HCM2010_AdjustLanesAndVolume).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
     public class HCM2010_AdjustLanesAndVolumeBase : HCM_SignalSupport_ReadLanesAndVolumesUnitBase

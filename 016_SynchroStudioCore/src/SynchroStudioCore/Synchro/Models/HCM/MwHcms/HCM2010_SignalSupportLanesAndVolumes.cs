@@ -2,8 +2,8 @@ using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs;
 
-// Written for issue 11, mw-hcm6, restored by mw-hcms (as its 7th-edition sibling) (declared nowhere in the first commit): the first reader of HCM2010_SignalSupportParseData.
-// ReadSynchroInput, the lanes and volumes of the twelve HCM movements (NEMA numbers 1..8, 12, 14, 16, 18).
+// The first reader of HCM2010_SignalSupportParseData. ReadSynchroInput, as its 7th-edition sibling: the lanes and
+// volumes of the twelve HCM movements (NEMA numbers 1..8, 12, 14, 16, 18).
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
     public class HCM2010_SignalSupportLanesAndVolumes

@@ -1,6 +1,6 @@
-// Written for issue 11, mw-hcms (declared nowhere in the first commit): the approach positions of the Delphi unit TSDef that
-// HCM2010_SignalSupportGeneralInputs names the phase-2 direction by. The values are the model's approach ids
-// (CoreApproach.APPROACH_WORLD_POINT_LABELS: NE, NB, NW, EB, PED, WB, SE, SB, SW = 1..9), as the 6th edition's reader tests them.
+// The approach positions of the Delphi unit TSDef that HCM2010_SignalSupportGeneralInputs names the phase-2 direction
+// by. The values are the model's approach ids (CoreApproach.APPROACH_WORLD_POINT_LABELS: NE, NB, NW, EB, PED, WB, SE,
+// SB, SW = 1..9), as the 6th edition's reader tests them.
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
     public static class TSDef

@@ -1,36 +1,36 @@
 using Microsoft.Win32;
 using SynchroStudio.Common.SupportClasses;
-// using SynchroStudio.Common.ViewModels; (a namespace declared nowhere)
+// using SynchroStudio.Common.ViewModels; (no such namespace)
 using SynchroStudio.Synchro.ViewModels;
 using SynchroStudioCore;
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
-// using SynchroStudioCore.IO.Iterator.Excel; (a namespace declared nowhere)
-// using SynchroStudioCore.IO.Iterator.SimFile; (a namespace declared nowhere)
-// using SynchroStudioCore.IO.Iterator.Tmc; (a namespace declared nowhere)
-// using SynchroStudioCore.IO.SynFile; (a namespace declared nowhere)
-// using SynchroStudioCore.IO.UserSettings; (a namespace declared nowhere)
+// using SynchroStudioCore.IO.Iterator.Excel; (no such namespace)
+// using SynchroStudioCore.IO.Iterator.SimFile; (no such namespace)
+// using SynchroStudioCore.IO.Iterator.Tmc; (no such namespace)
+// using SynchroStudioCore.IO.SynFile; (no such namespace)
+// using SynchroStudioCore.IO.UserSettings; (no such namespace)
 using SynchroStudioCore.Models.V12.Core;
-// using SynchroStudioCore.Models.V12.Methods; (a namespace declared nowhere)
-// using SynchroStudioCore.PCE.Converters; (a namespace declared nowhere)
+// using SynchroStudioCore.Models.V12.Methods; (no such namespace)
+// using SynchroStudioCore.PCE.Converters; (no such namespace)
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.Constants;
-// using SynchroStudioCore.Synchro.Messages; (a namespace declared nowhere)
-// using SynchroStudioCore.TDF; (a namespace declared nowhere)
+// using SynchroStudioCore.Synchro.Messages; (no such namespace)
+// using SynchroStudioCore.TDF; (no such namespace)
 using SynchroStudioPresentation;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.Eventing.Reader;
 using System.IO.Packaging;
-// using System.Runtime.Remoting.Messaging; (a namespace declared nowhere)
+// using System.Runtime.Remoting.Messaging; (no such namespace)
 using System.Security.Permissions;
 using System.Security.Policy;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-// using TimePeriodData; (a namespace declared nowhere)
+// using TimePeriodData; (no such namespace)
 
 namespace SynchroStudio.Synchro.Views
 {
