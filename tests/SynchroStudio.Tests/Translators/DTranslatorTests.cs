@@ -2,7 +2,7 @@ using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
 using Xunit;
 
-namespace SynchroStudioTests.Leaves
+namespace SynchroStudioTests.Translators
 {
     /// <summary>
     /// DTranslator places the points of a DXF block insert: scale (percent), rotation (degrees) and offset,
