@@ -1,7 +1,8 @@
 // EXAMPLE HOST: does the part of the native program that hosts the ATMS COM wrapper (the host itself cannot be had):
 // Init with a native callback and a log configuration, upload Synchro's timing of an intersection into a bucket, and
 // download the staging data for a date and time. The cloud services are the stand-ins of stubs/AtmsServices and
-// Azurite (start it first: azurite --location DIR). Usage: SAIntegrationHostExample [timing.json] ["MM/dd/yyyy HH:mm:ss"]
+// Azurite (start it first: azurite --skipApiVersionCheck --location DIR).
+// Usage: SAIntegrationHostExample [timing.json] ["MM/dd/yyyy HH:mm:ss"]
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
