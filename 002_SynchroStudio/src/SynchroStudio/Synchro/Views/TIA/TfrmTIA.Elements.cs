@@ -246,6 +246,13 @@ namespace SynchroStudio.Synchro.Views.TIA
             e3.Children.Add(Connect(8, new SynchroStudio.Common.UI.Controls.ExtendedButton()));
             e3.Children.Add(Connect(9, new SynchroStudio.Common.UI.Controls.ExtendedButton()));
             e3.Children.Add(Connect(10, new SynchroStudio.Common.UI.Controls.ExtendedButton()));
+            // the step buttons open their steps
+            dxDevelopments.Click += dxDevelopmentsClick;
+            dxTGBarBtn.Click += dxTGBarBtnClick;
+            dxODBarButton.Click += dxODBarButtonClick;
+            dxRoutingBarButton.Click += dxRoutingBarButtonClick;
+            dxVolDistBarButton.Click += dxVolDistBarButtonClick;
+            dxTripAssignBarButton.Click += dxTripAssignBarButtonClick;
             e3.Children.Add(Connect(11, new SynchroStudio.Common.UI.Controls.ExtendedButton()));
             e3.Children.Add(Connect(12, new SynchroStudio.Common.UI.Controls.ExtendedButton()));
             e3.Children.Add(Connect(13, new SynchroStudio.Common.UI.Controls.ExtendedButton()));
