@@ -39,7 +39,7 @@ namespace SynchroStudio.Common.SupportClasses
       tag = (SIM_HistoryRecordType)tagChar;
       if (tag != SIM_HistoryRecordType.SIM_END_SLICE_RECORD)
       {
-        id = BitConverter.ToInt16(mReadBuffer, mCurReadPointer + 1);
+        id = BitConverter.ToInt16(mCurReadBuffer, mCurReadPointer + 1);
       }
       mCurReadPointer += SimConstants.SIM_HIST_RECORD_SIZES[(byte)tag];
 
