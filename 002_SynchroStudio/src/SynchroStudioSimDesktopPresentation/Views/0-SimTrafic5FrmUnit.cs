@@ -366,7 +366,8 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
 
         SimOptModel.DmSimOptModel = new TdmSimOptModel();
         bDisablePaint = true;
-        dxRibbonMain.RestoreLayout(CommonFolders.SynchroCommonDocumentsFolder() + "SimTrafficRibbon.xml");
+        if (File.Exists(CommonFolders.SynchroCommonDocumentsFolder() + "SimTrafficRibbon.xml")) // saved at the last close
+            dxRibbonMain.RestoreLayout(CommonFolders.SynchroCommonDocumentsFolder() + "SimTrafficRibbon.xml");
         {
 
             FrameProject = new SimProject(SynchroDesktopSession.ProjectModel);
