@@ -189,6 +189,8 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
 
     private DispatcherTimer Timer1 = new DispatcherTimer();
 
+    private DispatcherTimer Timer2 = new DispatcherTimer();
+
     private readonly ILog _log = LogManager.GetLogger(MethodBase.GetCurrentMethod()?.DeclaringType);
 
     private readonly OpenFileDialog OpenDialog1 = new OpenFileDialog
@@ -485,6 +487,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
             SimOptModel.DmSimOptModel = null;
         }
         Dispatcher.CurrentDispatcher.Hooks.DispatcherInactive -= AppIdleEvent;
+        Timer2.Stop();
         FTmpBingAnchorPoint.Clear();
         CommonInterfacesInit.MainView = null;
         dxRibbonMain.SaveLayout(SynchroStudio.Common.SupportClasses.CommonFolders.SynchroCommonDocumentsFolder() + "SimTrafficRibbon.xml");

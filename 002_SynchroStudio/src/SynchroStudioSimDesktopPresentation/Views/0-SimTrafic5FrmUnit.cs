@@ -535,6 +535,16 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
                     }
                 } while (!_appIdleTaskCancellationToken.Token.IsCancellationRequested);
             }, _appIdleTaskCancellationToken.Token);
+            // play-back (play, reverse play, the step buttons) steps on Timer2 as seeding and recording step on the task
+            // above, and is drawn while AppIdle keeps the idle repaint (Timer1) off
+            Timer2 = new DispatcherTimer(new TimeSpan(0, 0, 0, 0, 100), DispatcherPriority.Normal, (sender, args) =>
+            {
+                if (SimSchedulerModel.gScheduler.IsSeedingOrRecording())
+                    return;
+                Timer2Timer(sender);
+                if (!Timer1.IsEnabled)
+                    Timer1Timer(sender, args);
+            }, Dispatcher.CurrentDispatcher);
             ApplicationExtensions.RestoreWindow(this, GrapHelpUnitUnit.REGKEY_SIMTRAF60);
         }
         SynchoSuiteVersion.Content = "v12.3.2.25";
