@@ -391,10 +391,12 @@ namespace SynchroStudioCore.Models.V12.Core
             return 0;
         }
 
+        // A pretimed plan runs every phase to its maximum.
         public SIM_RecallTypeEnum GetRecall(int phase_id)
         {
             CorePhase ph = GetCPhaseObject(phase_id);
-            return ph == null ? SIM_RecallTypeEnum.NO_RECALL : ph.mPhaseRecall;
+            return ph == null ? SIM_RecallTypeEnum.NO_RECALL
+                : timePlanScenario.mTimePlanControlType == ControlTypeEnum.PRETIMED_CONTROLLER_TYPE ? SIM_RecallTypeEnum.MAX_RECALL : ph.mPhaseRecall;
         }
 
         public IBaseClass GetTimePlanNet()
