@@ -11,7 +11,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 {
     public class HCM2010_Roundabout : HCM_RoundaboutBase
     {
-        public HCM2010_RoundaboutLeg[] mRoundaboutLegs = new HCM2010_RoundaboutLeg[HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES];
+        public HCM2010_RoundaboutLeg[] mRoundaboutLegs = new HCM2010_RoundaboutLeg[HCM_CommonConstantsBase.HCM_RB_MAX_LEGS];
 
         public HCM2010_Roundabout(CoreNetwork network) : base(network)
         {

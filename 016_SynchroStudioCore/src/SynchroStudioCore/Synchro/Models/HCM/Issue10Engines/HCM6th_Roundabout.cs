@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 {
     public class HCM6th_Roundabout : HCM_RoundaboutBase
     {
-        public HCM6th_RoundaboutLeg[] mRoundaboutLegs = new HCM6th_RoundaboutLeg[HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES];
+        public HCM6th_RoundaboutLeg[] mRoundaboutLegs = new HCM6th_RoundaboutLeg[HCM_CommonConstantsBase.HCM_RB_MAX_LEGS];
 
         public HCM6th_Roundabout(CoreNetwork network) : base(network)
         {

@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 {
     public class HCM7th_Roundabout : HCM_RoundaboutBase
     {
-        public HCM7th_RoundaboutLeg[] mRoundaboutLegs = new HCM7th_RoundaboutLeg[HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES];
+        public HCM7th_RoundaboutLeg[] mRoundaboutLegs = new HCM7th_RoundaboutLeg[HCM_CommonConstantsBase.HCM_RB_MAX_LEGS];
 
         public HCM7th_Roundabout(CoreNetwork network) : base(network)
         {

@@ -14,8 +14,8 @@ namespace SynchroStudioCore.Synchro.Models.HCM
         // Names of the lanes of a roundabout leg, by lane type (left, right, bypass).
         public static readonly string[] HCM_RB_LANE_TYPE_NAME = { "Left", "Right", "Bypass" };
 
-        // Legs of a node (approach ids 1..9) and lanes of a leg (left, right, bypass).
-        public const int HCM_MAX_LOCAL_APPROACHES = 10;
+        // Legs of a roundabout (approach ids 1..9) and lanes of a leg (left, right, bypass).
+        public const int HCM_RB_MAX_LEGS = 10;
         public const int HCM_RB_LANES_PER_LEG = 3;
 
         // HCM 2010 follow-up headway of a roundabout entry (ms), 3600/1130 s; the approach keeps the user's
@@ -31,6 +31,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
         public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_8 = 2;
         public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_6 = 3;
         public const int HCM_INDEX_OF_APPROACH_WITH_PHASE_4 = 4;
+        public const int HCM_MAX_LOCAL_APPROACHES = 4;
 
         // A roundabout entry takes at most two lanes and crosses at most two circulating lanes (HCM chapter 22).
         public const int HCM_RB_MAX_ENTRY_LANES = 2;

@@ -73,7 +73,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
             public double MaxVolumeToCapacity;
         }
 
-        protected RbLeg[] mLegs = new RbLeg[HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES];
+        protected RbLeg[] mLegs = new RbLeg[HCM_CommonConstantsBase.HCM_RB_MAX_LEGS];
 
         protected HCM_RoundaboutBase(CoreNetwork network)
         {
@@ -172,7 +172,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
         {
             mNetwork = network ?? mNetwork;
             mNode = mNetwork?.NetNode(nodeId) as CoreUnsig;
-            mLegs = new RbLeg[HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES];
+            mLegs = new RbLeg[HCM_CommonConstantsBase.HCM_RB_MAX_LEGS];
             mRoundaboutDelay = 0;
             mRoundaboutLOS = string.Empty;
             mMaxVolumeToCapacityRatio = 0;
@@ -194,7 +194,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
                 return "HCM Roundabout: the node is not a roundabout.";
             }
             int legs = 0;
-            for (int d = 1; d < HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES; d++)
+            for (int d = 1; d < HCM_CommonConstantsBase.HCM_RB_MAX_LEGS; d++)
             {
                 CoreApproach app = node.GetApproach(d);
                 if (app == null)
@@ -260,7 +260,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
 
         public void CalculateLegs()
         {
-            mLegs = new RbLeg[HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES];
+            mLegs = new RbLeg[HCM_CommonConstantsBase.HCM_RB_MAX_LEGS];
             mRoundaboutDelay = 0;
             mRoundaboutLOS = string.Empty;
             mMaxVolumeToCapacityRatio = 0;
@@ -271,7 +271,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
             }
             double T = AnalysisPeriodHours();
             double nodeDelayFlow = 0, nodeFlow = 0;
-            for (int e = 1; e < HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES; e++)
+            for (int e = 1; e < HCM_CommonConstantsBase.HCM_RB_MAX_LEGS; e++)
             {
                 CoreApproach app = mNode.GetApproach(e);
                 if (app == null)
@@ -337,7 +337,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
 
             // Circulating flow: the movements of the other entries that pass this entry before they leave;
             // exiting flow: the movements that leave by this leg.
-            for (int o = 1; o < HCM_CommonConstantsBase.HCM_MAX_LOCAL_APPROACHES; o++)
+            for (int o = 1; o < HCM_CommonConstantsBase.HCM_RB_MAX_LEGS; o++)
             {
                 CoreApproach other = mNode.GetApproach(o);
                 if (other == null)
