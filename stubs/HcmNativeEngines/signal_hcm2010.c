@@ -1,13 +1,23 @@
 /*
- * Stand-in (issue 10) for the maker's native HCM 2010 signalized engine SIGNAL_HCM2010, which cannot be had and which
+ * Stand-in for the maker's native HCM 2010 signalized engine SIGNAL_HCM2010, which cannot be had and which
  * no file of the project holds. Built by stubs/HcmNativeEngines/HcmNativeEngines.targets (gcc) into libSIGNAL_HCM2010.so
- * beside the program, where the DllImport of 016's HCM2010SignalSupportUnit finds it on Linux. It is a plain stand-in:
- * it computes nothing and answers 2, the engine's error code, so that SignalHCM2010Support takes its own error path
- * ("HCM 2010 error occurred during computation.") and the program goes on. The 6th and 7th-edition signalized engines
- * are managed (012, 003) and run for real.
+ * beside the program, where the DllImport of 016's HCM2010SignalSupportUnit finds it on Linux. It holds no engine of its
+ * own: the engine is the managed signalized one (016 HCM2010_SignalizedEngine, which runs HCM6thLib), which registers
+ * itself here when its assembly loads; HCM_Signalized hands the caller's HCM2010_SIGNAL_IN to it. Unregistered it
+ * answers 2, the engine's error code, so that SignalHCM2010Support takes its own error path.
  */
+typedef int (*signalized_engine)(void *state);
+
+static signalized_engine engine;
+
+void HCM_StandIn_SetSignalizedEngine(signalized_engine e)
+{
+    engine = e;
+}
+
 int HCM_Signalized(void *state)
 {
-    (void)state;
+    if (engine != 0)
+        return engine(state);
     return 2;
 }

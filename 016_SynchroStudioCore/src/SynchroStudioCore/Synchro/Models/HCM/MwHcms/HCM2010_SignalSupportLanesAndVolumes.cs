@@ -17,10 +17,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 
             for (int localIndex = 1; localIndex <= 18; localIndex++)
             {
-                parameters.IntVolumeN[localIndex] = 0;
-                parameters.IntOriginalVolumeN[localIndex] = 0;
-                parameters.IntLanesN[localIndex] = 0;
-                parameters.IntLaneUseFactorN[localIndex] = 1;
+                parameters.IntVolumeN[19 + localIndex] = 0;
+                parameters.IntOriginalVolumeN[19 + localIndex] = 0;
+                parameters.IntLanesN[19 + localIndex] = 0;
+                parameters.IntLaneUseFactorN[19 + localIndex] = 1;
 
                 if (HCM2010_SignalSupportParseData.LookupLocalApproachIndex(localIndex) == HCM_CommonConstantsBase.HCM_NOT_DEFINED)
                     continue;
@@ -29,10 +29,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                 if (currentLaneGroup == null)
                     continue;
 
-                parameters.IntVolumeN[localIndex] = GetCurrentVolume(currentLaneGroup);
-                parameters.IntOriginalVolumeN[localIndex] = parameters.IntVolumeN[localIndex];
-                parameters.IntLanesN[localIndex] = currentLaneGroup.mLaneGroupLanesNumber;
-                parameters.IntLaneUseFactorN[localIndex] = (float)currentLaneGroup.GetLaneUtilFactor();
+                parameters.IntVolumeN[19 + localIndex] = GetCurrentVolume(currentLaneGroup);
+                parameters.IntOriginalVolumeN[19 + localIndex] = parameters.IntVolumeN[19 + localIndex];
+                parameters.IntLanesN[19 + localIndex] = currentLaneGroup.mLaneGroupLanesNumber;
+                parameters.IntLaneUseFactorN[19 + localIndex] = (float)currentLaneGroup.GetLaneUtilFactor();
             }
 
             return string.Empty;
