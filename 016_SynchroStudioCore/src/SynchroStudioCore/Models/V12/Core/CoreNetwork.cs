@@ -289,7 +289,8 @@ namespace SynchroStudioCore.Models.V12.Core
             {
                 return false;
             }
-            return string.IsNullOrEmpty(curZone) || string.Equals(node.mNodeZone, curZone, StringComparison.OrdinalIgnoreCase);
+            return string.IsNullOrEmpty(curZone) || string.Equals(curZone, SET_ALL_ANY_ZONE, StringComparison.OrdinalIgnoreCase)
+                || string.Equals(node.mNodeZone, curZone, StringComparison.OrdinalIgnoreCase);
         }
 
         // Whether intersection i is in the scope: the zone, or the one current intersection.
