@@ -4,11 +4,14 @@ using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.Models.HCM;
 using SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses;
+using SynchroStudioCore.Synchro.Models.HCM.HCM2010;
+using SynchroStudioCore.Synchro.Models.HCM.HCM6th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Pointers;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 using SynchroStudioPresentation;
 using SynchroStudioPresentation.HCM.HCM7th;
+using SynchroStudioTests.Optimization;
 using Xunit;
 
 namespace SynchroStudioTests.HCM
@@ -180,6 +183,70 @@ namespace SynchroStudioTests.HCM
             p.RoundaboutCriticalHeadway = new Overridable();
             p.HCM7thRoundabout.CalculateLegs();
             Assert.Equal(modelTc, p.RoundaboutCriticalHeadway.mDataAndFlag);
+        }
+
+        // Signal 1 of the optimization tests' arterial in a project's network: pretimed, phases 2/6 50 s and 4/8 40 s,
+        // 3.5 s yellow + 0.5 s all red (max greens 46/36 s, cycle 90 s); EB left (permitted in phase 2), through and
+        // right 50/600/80 veh/h, one lane each, base saturation flow 1900 veh/h.
+        private static SynSignal ArterialSignal(out SynchroProjectModel session, out int eb)
+        {
+            session = new SynchroProjectModel(System.Guid.NewGuid());
+            session.InitSession();
+            var net = new SynNetwork(new CoreProject(session), false);
+            net.networkScenario.mAnalysisPeriodMins = 15;
+            net.networkScenario.mBaseSaturationFlowRate = 1900;
+            var a = new ArterialNetwork(new[] { 0, 1000, 2000 }, 500, 400, net);
+            SynSignal sig = a.Sig(1);
+            eb = sig.FindApproachIdFromNode(11);
+            sig.GetLG(eb, DirectionEnum.LN_LEFT_TURN).SetPhases(new int[0], new[] { 2 });
+            sig.GetLG(eb, DirectionEnum.LN_LEFT_TURN).laneGroupScenario.mLaneGroupVolume = 50;
+            a.Thru(1, 11).laneGroupScenario.mLaneGroupVolume = 600;
+            sig.GetLG(eb, DirectionEnum.LN_RIGHT_TURN).laneGroupScenario.mLaneGroupVolume = 80;
+            return sig;
+        }
+
+        // The EB through lane group by hand: one 1900 veh/h lane, g = 46 - l1 + e = 46 s, C = 90 s, v = 600 veh/h, T = 0.25 h
+        // (c = 971 veh/h, d1 = 15.7 s, d2 = 2.9 s, LOS B).
+        private static readonly (double d1, double d2, double c) EbThrough = HCM7thSignalizedTests.HandDelay(600, 1, 1900, 46, 90, 0.25);
+
+        // The HCM 7th signalized analysis (as HCMSignalizedComputation.PerformHCM7thComputation runs it) on a pretimed
+        // signal: the engine's cycle is the plan's and the EB through delay is the HCM one by hand.
+        [Fact]
+        public void Signalized7th_PretimedSignalRunsAtThePlanCycle()
+        {
+            SynSignal sig = ArterialSignal(out SynchroProjectModel session, out int eb);
+            Assert.Equal(string.Empty, HCM7th_SignalSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(session.HCM7thSignalNodeData, sig));
+            Assert.Equal(string.Empty, new SignalHCM7thSupport(session).PerformComputation(ref sig));
+
+            Assert.Equal(90f, sig.mHCM7th.CycleLength[1], 2);
+            Assert.Equal(EbThrough.c, sig.mHCM7th.TimerGroupCapacity[1, 2, 2], 0);
+            Assert.Equal(EbThrough.d1, sig.mHCM7th.TimerGroupUniformDelay[1, 2, 2], 1);
+            Assert.Equal(EbThrough.d1 + EbThrough.d2, sig.mHCM7th.MovementControlDelay(eb, DirectionEnum.LN_THRU), 1);
+        }
+
+        // The HCM 6th signalized analysis (PerformHCM6thComputation: identification, then the support) on the same signal.
+        [Fact]
+        public void Signalized6th_PretimedSignalRunsAtThePlanCycle()
+        {
+            SynSignal sig = ArterialSignal(out SynchroProjectModel session, out _);
+            Assert.Equal(string.Empty, SignalHCM6thSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(session.HCM6thSignalNodeData, sig));
+            Assert.Equal(string.Empty, new SignalHCM6thSupport(session).PerformComputation(ref sig));
+
+            Assert.Equal(90f, sig.mHCM6th.CycleLength[1], 2);
+            Assert.Equal(EbThrough.d1 + EbThrough.d2, sig.mHCM6th.GetControlDelay(2), 1);
+        }
+
+        // The HCM 2010 signalized analysis (PerformHCM2010Computation) through SIGNAL_HCM2010 on the same signal.
+        [Fact]
+        public void Signalized2010_PretimedSignalIsComputed()
+        {
+            SynSignal sig = ArterialSignal(out SynchroProjectModel session, out _);
+            Assert.Equal(string.Empty, HCM2010_SignalSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(session.HCM2010SignalNodeData, sig));
+            Assert.Equal(string.Empty, new SignalHCM2010Support().PerformComputation(session.HCM2010SignalNodeData, ref sig));
+
+            Assert.Equal(90f, sig.mHCM2010.CycleLength[1], 2);
+            Assert.Equal(EbThrough.d1, sig.mHCM2010.TimerGroupUniformDelay[1, 2, 2], 1);
+            Assert.Equal(EbThrough.d2, sig.mHCM2010.TimerGroupIncDelay[1, 2, 2], 1);
         }
 
         // The signal of HCM7thSignalSupportTests (EB/WB 500, NB/SB 400 splits) with its volumes.

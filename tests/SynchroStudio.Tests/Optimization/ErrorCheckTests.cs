@@ -22,7 +22,8 @@ namespace SynchroStudioTests.Optimization
             bool completed = false;
             check.SynchroErrorCheckCompleted += () => completed = true;
 
-            check.CheckSynchroForErrors(a.Net, SynchroValidationProcessor.chkAll, 0, string.Empty);
+            // over all zones, as the main window's ErrorCheckClick calls it
+            check.CheckSynchroForErrors(a.Net, SynchroValidationProcessor.chkAll, 0, "%any%");
 
             Assert.True(completed);
             Assert.Equal(new[] { "[207] Node 2: Approach " + eb + ", LN_LEFT_TURN: Storage length exceeds link length.", "[250] Node 3: Reference phase not assigned." },
