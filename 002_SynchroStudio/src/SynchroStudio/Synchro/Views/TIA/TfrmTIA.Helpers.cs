@@ -1,6 +1,6 @@
 // The TIA window's own helpers and the handlers that its generated Connect wires (TfrmTIA). The program's seven
 // pieces call them. Where the older SynTIAFrm family (on the static dmTIA module and the old TCNode/linecalc6 names)
-// holds a body, it stands here on the program's names (the session's DatabaseTIA, CoreNode, the Direct2D map panel):
+// holds a body, it stands here on the program's names (DatabaseTIA, CoreNode, the Direct2D map panel):
 // ToggleOriginDriveway, the zoom buttons, cboDevelopmentChange, SaveVolumeAjustmentsToSynchroMap, the grid edit/key
 // handlers, rdoOrigins/DrivewaysClick, SetupOriginsDrivewaysCombo (clsTIA/TfrmTIA.xaml.cs); the grids'
 // DataSourceRefresh handlers, GetTripDistPassBy/Inbound/Outbound, the origins-and-driveways selection handlers,
