@@ -210,7 +210,7 @@ namespace SynchroStudioCore.Models.V12
                 {
                     JObject vJSONNode = (JObject) vJSONNodeItem;
                     
-                    vNode = (TCNode) (TBaseClass)NetworkUnitUnit.classrefs[(byte) vGetObjectType(vJSONNode) - 2].GetConstructor(new Type[]{vNetwork.GetType(),
+                    vNode = (TCNode) (TBaseClass)vNetwork.Factory.ClassRefs[(byte) vGetObjectType(vJSONNode) - 2].GetConstructor(new Type[]{vNetwork.GetType(),
                         vNetwork.GetType()}).Invoke(new object[]{vNetwork, vNetwork});
                     
                     MapPersist.JSONToMap(vNode.FieldMap,(JObject) vJSONNodeItem);
@@ -225,7 +225,7 @@ namespace SynchroStudioCore.Models.V12
                     {
                         JObject vJSONApproach = (JObject) vJSONApproachItem;
                         
-                        vApproach = (TCApproach) ((TBaseClass)NetworkUnitUnit.classrefs[
+                        vApproach = (TCApproach) ((TBaseClass)vNetwork.Factory.ClassRefs[
                             (byte)eObjType.OT_APP - 2].GetConstructor(new Type[]{vNode.GetType(),vNetwork.GetType()}).Invoke(new object[]{vNode, vNetwork}));
                         
                         MapPersist.JSONToMap(vApproach.FieldMap, vJSONApproach);
@@ -235,8 +235,8 @@ namespace SynchroStudioCore.Models.V12
                         foreach (JToken vJSONLaneGroupItem in (JArray) ((JObject) vJSONApproachItem).GetValue("LaneGroups"))
                         {
                             JObject vJSONLaneGroup = (JObject) vJSONLaneGroupItem;
-                            vLaneGroup = (TCLaneGroup) (TBaseClass)NetworkUnitUnit.
-                                classrefs[(byte)eObjType.OT_LG - 2].GetConstructor(new Type[]{vApproach.GetType(),vNetwork.GetType()}).
+                            vLaneGroup = (TCLaneGroup) (TBaseClass)vNetwork.Factory.
+                                ClassRefs[(byte)eObjType.OT_LG - 2].GetConstructor(new Type[]{vApproach.GetType(),vNetwork.GetType()}).
                                 Invoke(new object[]{vApproach, vNetwork});
                             
                             MapPersist.JSONToMap(vLaneGroup.FieldMap,(JObject) vJSONLaneGroupItem);
@@ -256,8 +256,8 @@ namespace SynchroStudioCore.Models.V12
                     if (((JObject) vJSONNodeItem).GetValue("TimePlan") != null)
                     {
                         JObject vJSONTimePLan = (JObject) ((JObject) vJSONNodeItem).GetValue("TimePlan");
-                        vTimePlan = (TCTimePlan) (TBaseClass)NetworkUnitUnit.
-                            classrefs[(byte)eObjType.OT_TIME_PLAN - 2].GetConstructor(new Type[]{vNetwork.GetType(),vNetwork.GetType()}).
+                        vTimePlan = (TCTimePlan) (TBaseClass)vNetwork.Factory.
+                            ClassRefs[(byte)eObjType.OT_TIME_PLAN - 2].GetConstructor(new Type[]{vNetwork.GetType(),vNetwork.GetType()}).
                             Invoke(new object[]{vNetwork, vNetwork});
                     
                         MapPersist.JSONToMap(vTimePlan.FieldMap,vJSONTimePLan);
@@ -274,8 +274,8 @@ namespace SynchroStudioCore.Models.V12
                     
                         foreach (JToken vJSONTTimePlanPhaseItem in (JArray) vJSONTimePLanScenario.GetValue("Phases"))
                         {
-                            vTimePlanPhase = (TCPhase) (TBaseClass)NetworkUnitUnit.
-                                classrefs[(byte)eObjType.OT_PHASE - 2].GetConstructor(new Type[]{vTimePlan.timePlanScenario.GetType(),vNetwork.GetType()}).
+                            vTimePlanPhase = (TCPhase) (TBaseClass)vNetwork.Factory.
+                                ClassRefs[(byte)eObjType.OT_PHASE - 2].GetConstructor(new Type[]{vTimePlan.timePlanScenario.GetType(),vNetwork.GetType()}).
                                 Invoke(new object[]{vTimePlan.timePlanScenario, vNetwork});
                             
                             MapPersist.JSONToMap(vTimePlanPhase.FieldMap,(JObject) vJSONTTimePlanPhaseItem);
@@ -294,7 +294,7 @@ namespace SynchroStudioCore.Models.V12
                     foreach(JObject vJSONDetectorItem in vJSONDetectorTemplates)
                     {
                         TCDetectTemplate vDetectorTemplate = (TCDetectTemplate) 
-                            NetworkUnitUnit.classrefs[(byte)eObjType.OT_DETECT_TEMPLATE - 2].GetConstructor(new Type[]{vNetwork.GetType(),
+                            vNetwork.Factory.ClassRefs[(byte)eObjType.OT_DETECT_TEMPLATE - 2].GetConstructor(new Type[]{vNetwork.GetType(),
                                 vNetwork.GetType(), 0.GetType()}).
                             Invoke(new object[]{vNetwork, vNetwork, 0});
 

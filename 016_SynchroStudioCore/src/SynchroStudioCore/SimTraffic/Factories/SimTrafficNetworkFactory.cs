@@ -1,3 +1,4 @@
+using System;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Factories;
 using SynchroStudioCore.Models.V12.Interfaces;
@@ -6,6 +7,14 @@ namespace SynchroStudioCore.SimTraffic.Factories
 {
     public class SimTrafficNetworkFactory: NetworkObjectFactory
     {
+        private static readonly Type[] FClassRefs =
+        {
+            typeof(SimNetwork), typeof(CoreNode), typeof(CoreIntersection), typeof(CoreApproach), typeof(SimLaneGroup),
+            typeof(CoreBend), typeof(SimSignal), typeof(CoreUnsig), typeof(SimPhase), typeof(SimTimePlan), typeof(CoreDetectTemplate)
+        };
+
+        public override Type[] ClassRefs => FClassRefs;
+
         public override CoreLaneGroup CreateLaneGroup(IBaseClass owner, IBaseClass net)
         {
             return new SimLaneGroup(owner, net);

@@ -1,6 +1,7 @@
 using System;
 using V10 = SynchroStudioCore.Models.V10;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Models.V12.Factories;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Common;
 using System.Linq;
@@ -195,7 +196,7 @@ namespace SynchroStudioCore.Models.V12.Converters
         {
             var from = (V10.TCNode)legacyNode;
             TCNode newNode;
-            newNode = (TCNode)NetworkUnitUnit.classrefs[(byte)GetObjectType(from.objectType()) - 2]
+            newNode = (TCNode)NetworkObjectFactory.Of(net).ClassRefs[(byte)GetObjectType(from.objectType()) - 2]
                 .GetConstructor(new Type[] { net.GetType(), net.GetType() }).Invoke(new object[] { net, net });
 
             newNode.OldPnt = from.OldPnt;
@@ -421,7 +422,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             SIM_ChangeLaneDistanceType lDistType = SIM_ChangeLaneDistanceType.CHANGE_LANE_MAND_DIST;
             SIM_StorageType lLGType = SIM_StorageType.STORAGE_NONE;
             var from = (V10.TCApproach)legacyApproach;
-            var newApproach = (TCApproach)NetworkUnitUnit.classrefs[(byte)GetObjectType(from.objectType()) - 2]
+            var newApproach = (TCApproach)NetworkObjectFactory.Of(net).ClassRefs[(byte)GetObjectType(from.objectType()) - 2]
                 .GetConstructor(new Type[] { newApproachNode.GetType(), net.GetType() }).Invoke(new object[] { newApproachNode, net });
             newApproach.mAppDestinNodeId = from.mAppDestinNodeId;
             newApproach.mApproachId = (int)from.mApproachId;
@@ -696,7 +697,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             int tarvInd = 0;
             SIM_ProtPermPhaseType protPerm = SIM_ProtPermPhaseType.SIM_PROTECTED;
             var from = (V10.TCLaneGroup)legacyLG;
-            var newLG = (TCLaneGroup)NetworkUnitUnit.classrefs[(byte)GetObjectType(from.objectType()) - 2]
+            var newLG = (TCLaneGroup)NetworkObjectFactory.Of(net).ClassRefs[(byte)GetObjectType(from.objectType()) - 2]
                 .GetConstructor(new Type[] { newLGApproach.GetType(), net.GetType() }).Invoke(new object[] { newLGApproach, net });
 
             newLG.mLaneGroupNodeId = from.mLaneGroupNodeId;
@@ -865,7 +866,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             int phaseNumber = 0;
             SIM_PedHoldEnum phaseIndex = SIM_PedHoldEnum.PED_PHASE;
             var from = (V10.TCTimePlan)legacyTimePlan;
-            var plan = (TCTimePlan)NetworkUnitUnit.classrefs[(byte)GetObjectType(from.objectType()) - 2]
+            var plan = (TCTimePlan)NetworkObjectFactory.Of(net).ClassRefs[(byte)GetObjectType(from.objectType()) - 2]
                 .GetConstructor(new Type[] { net.GetType(), net.GetType() }).Invoke(new object[] { net, net });
 
             plan.mTimePlanNet = net;
@@ -947,7 +948,7 @@ namespace SynchroStudioCore.Models.V12.Converters
         TBaseClass ImportFromLegacyPhase(TBaseClass newPhaseTimePlan, V10.TBaseClass legacyPhase)
         {
             var from = (V10.TCPhase)legacyPhase;
-            var newPhase = (TCPhase)NetworkUnitUnit.classrefs[(byte)GetObjectType(from.objectType()) - 2]
+            var newPhase = (TCPhase)NetworkObjectFactory.Of(net).ClassRefs[(byte)GetObjectType(from.objectType()) - 2]
                 .GetConstructor(new Type[] { ((TCTimePlan)newPhaseTimePlan).timePlanScenario.GetType(), net.GetType() }).Invoke(new object[] { ((TCTimePlan)newPhaseTimePlan).timePlanScenario, net });
             newPhase.mPhaseId = (int)from.mPhaseId;
             newPhase.mPhaseMinGreen = from.mPhaseMinGreen;

@@ -362,7 +362,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                     DelphiFunctions.FreeAndNil<TCNode>(ref aNet.nodes[i]);
                     if (this.v11Net.nodes[i] != null)
                     {
-                        aNet.nodes[i] = (TCNode)NetworkUnitUnit.classrefs[(byte)this.Getv12ObjectType(this.v11Net.nodes[i].objectType()) - 2]
+                        aNet.nodes[i] = (TCNode)aNet.Factory.ClassRefs[(byte)this.Getv12ObjectType(this.v11Net.nodes[i].objectType()) - 2]
                             .GetConstructor(new Type[]
                             {
                                 aNet.GetType(),
@@ -379,7 +379,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                         {
                             if (this.v11Net.nodes[i].mApproachs[ap] != null)
                             {
-                                aNet.nodes[i].mApproachs[ap] = (TCApproach)NetworkUnitUnit.classrefs[(byte)this.Getv12ObjectType(this.v11Net.nodes[i].mApproachs[ap].objectType()) - 2].GetConstructor(new Type[]
+                                aNet.nodes[i].mApproachs[ap] = (TCApproach)aNet.Factory.ClassRefs[(byte)this.Getv12ObjectType(this.v11Net.nodes[i].mApproachs[ap].objectType()) - 2].GetConstructor(new Type[]
                                 {
                                     aNet.nodes[i].GetType(),
                                     aNet.GetType()
@@ -395,7 +395,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                                 {
                                     if (this.v11Net.nodes[i].mApproachs[ap].lngrps[(int)de] != null)
                                     {
-                                        aNet.nodes[i].mApproachs[ap].lngrps[(int)de] = (TCLaneGroup)NetworkUnitUnit.classrefs[(byte)this.Getv12ObjectType(this.v11Net.nodes[i].mApproachs[ap].lngrps[(int)de].objectType()) - 2]
+                                        aNet.nodes[i].mApproachs[ap].lngrps[(int)de] = (TCLaneGroup)aNet.Factory.ClassRefs[(byte)this.Getv12ObjectType(this.v11Net.nodes[i].mApproachs[ap].lngrps[(int)de].objectType()) - 2]
                                             .GetConstructor(new Type[]
                                             {
                                                 aNet.nodes[i].mApproachs[ap].GetType(),
@@ -427,7 +427,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                         TCTimePlan tpCurr;
                         if (tp10.FNodeIDs[0] == i)
                         {
-                            tpCurr = (TCTimePlan)NetworkUnitUnit.classrefs[(byte)Getv12ObjectType(tp10.objectType()) - 2].GetConstructor(new Type[]
+                            tpCurr = (TCTimePlan)aNet.Factory.ClassRefs[(byte)Getv12ObjectType(tp10.objectType()) - 2].GetConstructor(new Type[]
                             {
                                     aNet.GetType(),
                                     aNet.GetType()
@@ -443,7 +443,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                                 DelphiFunctions.FreeAndNil<TCPhase>(ref tpCurr.timePlanScenario.mTimePlanPhases[j]);
                                 if (tp10.scenarios.Selected().mTimePlanPhases[j] != null)
                                 {
-                                    TCPhase aPhase = (TCPhase)NetworkUnitUnit.classrefs[(byte)Getv12ObjectType(tp10.scenarios.Selected().mTimePlanPhases[j].objectType()) - 2]
+                                    TCPhase aPhase = (TCPhase)aNet.Factory.ClassRefs[(byte)Getv12ObjectType(tp10.scenarios.Selected().mTimePlanPhases[j].objectType()) - 2]
                                         .GetConstructor(new Type[]
                                         {
                                             tpCurr.GetType(),

@@ -1,3 +1,4 @@
+using System;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Models.V12.Interfaces;
 
@@ -13,6 +14,10 @@ namespace SynchroStudioCore.Models.V12.Factories
         {
             return (net as CoreNetwork)?.Factory ?? Default;
         }
+
+        // The class made for each object type, indexed as NetworkUnitUnit.classrefs: the file readers construct
+        // a network's objects through its factory's table.
+        public virtual Type[] ClassRefs => NetworkUnitUnit.classrefs;
 
         public virtual CoreSignal CreateSignal(IBaseClass owner, IBaseClass net, int nodeId) => new CoreSignal(owner, net, nodeId);
 
