@@ -658,6 +658,25 @@ namespace SynchroStudioCore.Models.V11.Scenario
             mTimePlanPhases[phase_id] = phase;
         }
 
+        // A plan scenario assigned from another takes copies of its phases with its timing.
+        public override void Assign(IBaseClass src)
+        {
+            base.Assign(src);
+            if (src is TTimePlanScenario from)
+            {
+                for (int i = 1; i < mTimePlanPhases.Length; i++)
+                {
+                    Core.TCPhase phase = null;
+                    if (from.mTimePlanPhases[i] != null)
+                    {
+                        phase = new Core.TCPhase(this, FNet);
+                        phase.Assign(from.mTimePlanPhases[i]);
+                    }
+                    SetPhase(i, phase);
+                }
+            }
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (!disposedValue && disposing)

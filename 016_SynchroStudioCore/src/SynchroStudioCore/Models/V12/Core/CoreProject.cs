@@ -724,7 +724,7 @@ namespace SynchroStudioCore.Models.V12.Core
                         var LConverterV11 = new V11Converter(this);
                         try
                         {
-                            LConverterV11.ExportToV11(aNetworkID);
+                            LConverterV11.ExportToV11(ActiveNetwork.NetworkID);
                             LXmlData = aPartialSave ? string.Empty : SynTIAXmlModel.ExportTIAXML(ProjectModel, aNetworkID.ToString("B"));
                             Result = LConverterV11.v11Net.SaveFile(fname, origName, bAllowBackup, (int)FileTypeNames.ftNETx, aNetworkID, aPartialSave, iniFileVersion);
                         }
