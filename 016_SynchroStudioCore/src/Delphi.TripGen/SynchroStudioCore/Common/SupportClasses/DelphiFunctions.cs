@@ -675,7 +675,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                     {
                         bytes = new byte[fieldSize];
                         IntPtr memoryPtr = Marshal.AllocHGlobal(fieldSize);
-                        Marshal.StructureToPtr(value, memoryPtr, true);
+                        Marshal.StructureToPtr(value, memoryPtr, false);
                         Marshal.Copy(memoryPtr, bytes, 0, fieldSize);
                         Marshal.FreeHGlobal(memoryPtr);
                     }

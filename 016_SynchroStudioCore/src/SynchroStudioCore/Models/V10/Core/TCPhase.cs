@@ -4,8 +4,10 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudioCore.Models.V10
 {
-    // A legacy (V10) phase record of a timing plan.
-    [StructLayout(LayoutKind.Sequential, Pack = 2)]
+    // A legacy (V10) phase record of a timing plan. The file packs the record on 2 bytes (TBaseClass writes it);
+    // in memory its fields keep their natural alignment: with no reference fields the class's own layout is
+    // sequential, and its ints packed on 2 bytes cannot be read on every processor.
+    [StructLayout(LayoutKind.Sequential)]
     public class TCPhase : TBaseClass
     {
         public int mPhaseId;
