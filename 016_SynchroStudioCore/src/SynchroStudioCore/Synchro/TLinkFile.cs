@@ -181,7 +181,7 @@ namespace SynchroStudioCore.Synchro
                     int upId = GetFieldIntFA(fa);
                     if (!bMergeLinks && upId > 0 && node.FindApproachIdFromNode(upId) == 0)
                     {
-                        node.AddApproachFromNode(upId);
+                        node.AddApproachFromNode(upId, 0, true);
                     }
                     continue;
                 }

@@ -184,6 +184,16 @@ namespace SynchroStudioCore.Synchro
             groupBy = new SetOf<eGroupBy>();
         }
 
+        // A phase the file times that the plan lacks (a signal made from a file's node has none yet): placed in
+        // its NEMA ring and barrier, as the phase template places its phases.
+        private void AddPhase(SynTimePlan timePlan, int j)
+        {
+            timePlan.timePlanScenario.SetPhase(j, net.Factory.CreatePhase(timePlan.timePlanScenario, net, j));
+            timePlan.timePlanScenario.mTimePlanRings[j] = j <= 4 ? 1 : 2;
+            timePlan.timePlanScenario.mTimePlanBarriers[j] = j % 4 == 1 || j % 4 == 2 ? 1 : 2;
+            timePlan.UpdRingBarrs();
+        }
+
         public override void VProcessReadRecord(int i, string pln)
         {
             int curRec = mSmartTextFileCurRecord;
@@ -217,11 +227,15 @@ namespace SynchroStudioCore.Synchro
 
             for (int j = 1; j <= 32; j++)
             {
+                SIM_FieldEnum fa = TextDataUnitUnit.FAData(j);
+                if (timePlan.timePlanScenario.mTimePlanPhases[j] == null && GetFieldFA(fa) != string.Empty)
+                {
+                    AddPhase(timePlan, j);
+                }
                 if (!(timePlan.timePlanScenario.mTimePlanPhases[j] is SynPhase phase))
                 {
                     continue;
                 }
-                SIM_FieldEnum fa = TextDataUnitUnit.FAData(j);
                 if (GetFieldFA(fa) == string.Empty)
                 {
                     continue;

@@ -118,7 +118,7 @@ namespace SynchroStudio.Synchro.Views
                 var result1 = Result.Fail();
                 if (ShowLoadValidationMessages(LoadedProject, OpenDialog1.FileName))
                 {
-                    result1 = LoadedProject.LoadFile(OpenDialog1.FileName);
+                    result1 = LoadedProject.LoadFile(OpenDialog1.FileName, false, true);
                     if (!result1.Success && result1.Error != null)
                     {
                         System.Windows.MessageBox.Show(result1.Error, "File Load Error", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
@@ -177,7 +177,7 @@ namespace SynchroStudio.Synchro.Views
             }
             if (ShowLoadValidationMessages(LoadedProject, aFileName))
             {
-                result = LoadedProject.LoadFile(aFileName);
+                result = LoadedProject.LoadFile(aFileName, false, true);
                 if (!result.Success && result.Error != null)
                 {
                     System.Windows.MessageBox.Show(result.Error, "File Load Error", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);

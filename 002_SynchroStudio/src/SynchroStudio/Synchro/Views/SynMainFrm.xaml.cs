@@ -440,7 +440,7 @@ namespace SynchroStudio.Synchro.Views
                         commd = Path.GetFullPath(commd);
                         if (ShowLoadValidationMessages(LoadedProject, commd))
                         {
-                            var result = LoadedProject.LoadFile(commd);
+                            var result = LoadedProject.LoadFile(commd, false, true);
                             if (!result.Success)
                             {
                                 if (result.Error != null)
@@ -474,7 +474,7 @@ namespace SynchroStudio.Synchro.Views
                         {
                             if (ShowLoadValidationMessages(LoadedProject, inistring))
                             {
-                                var result = LoadedProject.LoadFile(inistring);
+                                var result = LoadedProject.LoadFile(inistring, false, true);
                                 if (!result.Success)
                                 {
                                     if (result.Error != null)

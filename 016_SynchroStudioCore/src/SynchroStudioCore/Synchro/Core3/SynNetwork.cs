@@ -42,12 +42,13 @@ namespace SynchroStudioCore.Synchro
                 || ctype == ControlTypeEnum.SEMI_CONTROLLER_TYPE || ctype == ControlTypeEnum.ACT_COORDINATED_CONTROLLER_TYPE;
         }
 
-        // Turns an intersection into a signal or an unsignalized (or roundabout) intersection of the given
-        // control type, keeping its legs, lanes and volumes. A new signal gets the network's phase template.
+        // Turns a node (an intersection, or a plain node that a file names an intersection) into a signal or an
+        // unsignalized (or roundabout) intersection of the given control type, keeping its legs, lanes and volumes.
+        // A new signal gets the network's phase template.
         public CoreNode ChangeNodeControlType(int nodeId, ControlTypeEnum ctype, bool bRecordUndo)
         {
             CoreNode old = NetNode(nodeId);
-            if (!(old is CoreIntersection))
+            if (old == null)
             {
                 return old;
             }
