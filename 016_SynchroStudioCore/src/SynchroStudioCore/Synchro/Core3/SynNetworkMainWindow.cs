@@ -94,8 +94,9 @@ namespace SynchroStudioCore.Synchro
         }
 
         /// <summary>
-        /// Saves the selected intersections as a file of their own (Save Part): a copy of this network without the
-        /// other nodes (their links to the selected ones go with them), written as a partial save in fileType.
+        /// Saves the selected intersections as a file of their own (Save Part): a copy of this network with the
+        /// selected nodes and, as external nodes, the nodes next to them (so the selected intersections keep their
+        /// legs, lane groups and volumes); the other nodes go. Written as a partial save of the copy in fileType.
         /// </summary>
         public Result SavePartFile(string fileName, TIntegerValuesList selectedNodeIds, int fileType)
         {
@@ -111,10 +112,22 @@ namespace SynchroStudioCore.Synchro
             int lastNodeId = partNet.mMaxNodeId;
             for (int i = 1; i <= lastNodeId; i++)
             {
-                if (partNet.NetNode(i) != null && !selectedNodeIds.Contains(i))
+                CoreNode node = partNet.NetNode(i);
+                if (node != null && !selectedNodeIds.Contains(i)
+                    && !selectedNodeIds.Exists(s => node.FindApproachIdFromNode(s) != 0 || partNet.NetNode(s)?.FindApproachIdFromNode(i) > 0))
                     partNet.DeletingNode(i);
             }
-            return part.SaveFile(fileName, fileName, false, fileType, Guid.Empty, true);
+            for (int i = 1; i <= lastNodeId; i++)
+            {
+                CoreNode node = partNet.NetNode(i);
+                if (node == null || selectedNodeIds.Contains(i) || !node.IsIntersection())
+                    continue;
+                CoreNode external = partNet.MakeNode(eObjType.OT_NODE, i);
+                external.Convert(partNet, node);
+                (node as CoreSignal)?.mSignalTimePlan.RemoveRef(i);
+                partNet.setNode(i, external);
+            }
+            return part.SaveFile(fileName, fileName, false, fileType, networkId, true);
         }
 
         /// <summary>Recalculates the flows of the whole network (after an optimization changed its timing).</summary>
