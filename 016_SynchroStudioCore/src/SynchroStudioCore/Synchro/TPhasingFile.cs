@@ -241,7 +241,13 @@ namespace SynchroStudioCore.Synchro
                     continue;
                 }
                 int value = RecordIsTime[curRec] ? GetFieldDecFA(fa, 1) : GetFieldIntFA(fa);
+                int maxGreen = phase.fmaxSplit - phase.PhaseYelPlusRedTime();
                 phase.SetPhaseData(value, RecordItems[curRec]);
+                if (RecordItems[curRec] == ePhItem.ityellowTime || RecordItems[curRec] == ePhItem.itAllRedTime)
+                {
+                    // the file gives maximum greens (read before the clearance times): the split takes the clearance
+                    phase.SetPhaseData(maxGreen, ePhItem.itmaxGreen);
+                }
             }
 
             TempDat[i].bCalcCycle = true;
