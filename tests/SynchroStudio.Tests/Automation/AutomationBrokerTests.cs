@@ -17,7 +17,7 @@ namespace SynchroStudioTests.Automation
     public class AutomationBrokerTests
     {
         // The session services that App.Main gives the session model (registry/ini there): settings in memory here.
-        private sealed class UserSettings : IUserSettings
+        internal sealed class UserSettings : IUserSettings
         {
             private RecoveryInfo FRecovery;
             public RecoveryInfo ReadRecoveryInfo() => FRecovery;

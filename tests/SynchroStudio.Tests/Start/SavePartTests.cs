@@ -23,10 +23,10 @@ namespace SynchroStudioTests.Start
             Directory.Delete(FDir, true);
         }
 
-        // The file holds the selected intersections only; the network keeps all of its nodes. Nothing selected saves
-        // nothing.
+        // The file holds the selected intersections and, as an external node, the one next to them; the network keeps
+        // all of its nodes. Nothing selected saves nothing.
         [Fact]
-        public void SelectedIntersectionsAreSavedAlone()
+        public void SelectedIntersectionsAreSavedWithTheirNeighboursAsExternalNodes()
         {
             SynProject project = ScenarioManagerTests.NewProject();
             SynNetwork net = project.ActiveNetwork;
@@ -47,8 +47,32 @@ namespace SynchroStudioTests.Start
             Assert.True(part.LoadFile(file).Success);
             Assert.NotNull(part.ActiveNetwork.NetNode(1));
             Assert.NotNull(part.ActiveNetwork.NetNode(2));
-            Assert.Null(part.ActiveNetwork.NetNode(3));
+            Assert.False(part.ActiveNetwork.NetNode(3).IsIntersection());
             Assert.False(net.SavePartFile(Path.Combine(FDir, "none.syn"), new TIntegerValuesList(), (int)FileTypeNames.ftNETx).Success);
+        }
+
+        // Save Part of signals 1 and 2 (V12 and Synchro 10.1): signal 2's approach from signal 1 keeps its lane
+        // groups and volumes; signal 3 and the nodes beyond it are external or gone.
+        [Theory]
+        [InlineData((int)FileTypeNames.ftNETx)]
+        [InlineData(3)]
+        public void SavedPartKeepsTheLaneGroupsOfItsIntersections(int fileType)
+        {
+            SynProject project = SynchroStudioTests.Files.MainWindowFileTests.Build();
+            string file = Path.Combine(FDir, "part.syn");
+
+            Result saved = project.ActiveNetwork.SavePartFile(file, new TIntegerValuesList { 1, 2 }, fileType);
+
+            Assert.True(saved.Success, saved.Error);
+            SynProject part = ScenarioManagerTests.NewProject();
+            Assert.True(part.LoadFile(file, false, true).Success);
+            CoreNode n2 = part.ActiveNetwork.NetNode(2);
+            CoreLaneGroup eastbound = n2.GetLG(n2.FindApproachIdFromNode(1), DirectionEnum.LN_THRU);
+            Assert.Equal(2, eastbound.mLaneGroupLanesNumber);
+            Assert.Equal(201, eastbound.laneGroupScenario.mLaneGroupVolume);
+            Assert.Equal(203, n2.GetLG(n2.FindApproachIdFromNode(3), DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            Assert.False(part.ActiveNetwork.NetNode(3).IsIntersection());
+            Assert.Null(part.ActiveNetwork.NetNode(12));
         }
     }
 }

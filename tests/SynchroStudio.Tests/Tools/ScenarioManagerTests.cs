@@ -7,6 +7,7 @@ using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioCore.Synchro.DataModels;
 using SynchroStudioCore.Synchro.DataModels.TIA;
+using SynchroStudioTests.Automation;
 using SynchroStudioTests.Files;
 using SynchroStudioTests.Optimization;
 using Xunit;
@@ -39,11 +40,13 @@ namespace SynchroStudioTests.Tools
             public void Dispose() { }
         }
 
-        // The session as the main window sets it up: the in-memory database and the TIA data module.
+        // The session as the main window sets it up: the in-memory database, the TIA data module and the user's
+        // settings (kept in memory).
         internal static SynProject NewProject(bool undo = false)
         {
             var session = new ProjectFileTests.Session();
             var model = new SynchroProjectModel(Guid.NewGuid()) { SimSettingsManager = session, DefaultsProjectProvider = session };
+            model.UserSettings = new AutomationBrokerTests.UserSettings();
             model.InitSession();
             model.DatabaseMain = new TdmMain(model);
             model.DatabaseTIA = new TdmTIA(model);

@@ -3,6 +3,8 @@ using System.IO;
 using SynCombinedFileUnit;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
+using SynchroStudioTests.Tools;
 using Xunit;
 
 namespace SynchroStudioTests.Utdf
@@ -47,6 +49,37 @@ namespace SynchroStudioTests.Utdf
             Assert.Equal(640, b.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
             Assert.Equal(70, b.Phase(2, 4).mPhaseMinGreen);
             Assert.Equal(40, b.Net.networkScenario.yellowTime);
+        }
+
+        // Saved by the program (Save As a .csv file) and opened into an empty project as the main window opens files
+        // (SynProject.LoadFile): the nodes are intersections again, with their lanes, volumes and timings.
+        [Fact]
+        public void CombinedFileOpensIntoAnEmptyProject()
+        {
+            SynProject project = ScenarioManagerTests.NewProject();
+            var a = new TwoSignalsNetwork(false, project.ActiveNetwork);
+            a.LG(1, 3, DirectionEnum.LN_THRU).SetData(2, eLGItem.IT_LANE_GROUP_LANES);
+            a.LG(1, 3, DirectionEnum.LN_THRU).mLaneWidth = 11;
+            a.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 640;
+            a.LG(2, 1, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 420;
+            Assert.True(project.SaveFileEx(file, file, (int)FileTypeNames.ftNETx, Guid.Empty).Success);
+
+            SynProject opened = ScenarioManagerTests.NewProject();
+            Assert.True(opened.LoadFile(file, false, true).Success);
+
+            CoreNode n1 = opened.ActiveNetwork.NetNode(1), n2 = opened.ActiveNetwork.NetNode(2);
+            Assert.IsType<SynSignal>(n1);
+            Assert.IsType<SynUnsig>(n2);
+            CoreLaneGroup eastbound = n1.GetLG(n1.FindApproachIdFromNode(3), DirectionEnum.LN_THRU);
+            Assert.Equal(2, eastbound.mLaneGroupLanesNumber);
+            Assert.Equal(11, eastbound.mLaneWidth);
+            Assert.Equal(640, eastbound.laneGroupScenario.mLaneGroupVolume);
+            Assert.Equal(420, n2.GetLG(n2.FindApproachIdFromNode(1), DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
+            var plan = (SynTimePlan)n1.GetTimePlan();
+            Assert.Equal(600, plan.timePlanScenario.mTimePlanCycle);
+            Assert.Equal(300, plan.GetPhaseObject(6).fmaxSplit);
+            Assert.Equal(10, plan.GetPhaseObject(6).mPhaseAllRedtime);
+            Assert.Equal(40, plan.GetPhaseObject(6).mPhaseMinGreen);
         }
 
         [Fact]
