@@ -7,7 +7,7 @@ namespace SynchroStudioCore.Models.V12.Core
     {
         // The class made for each object type, indexed by (eObjType - OT_NET): network, node, intersection,
         // approach, lane group, bend, signal, unsignalized, phase, time plan, detector template. The file
-        // readers construct through it; a Synchro or SimTraffic program puts its own classes in.
+        // readers construct through a network factory's ClassRefs: this table, or the Synchro or SimTraffic one.
         public static Type[] classrefs =
         {
             typeof(CoreNetwork),
