@@ -184,16 +184,6 @@ namespace SynchroStudioCore.Synchro
             groupBy = new SetOf<eGroupBy>();
         }
 
-        // A phase the file times that the plan lacks (a signal made from a file's node has none yet): placed in
-        // its NEMA ring and barrier, as the phase template places its phases.
-        private void AddPhase(SynTimePlan timePlan, int j)
-        {
-            timePlan.timePlanScenario.SetPhase(j, net.Factory.CreatePhase(timePlan.timePlanScenario, net, j));
-            timePlan.timePlanScenario.mTimePlanRings[j] = j <= 4 ? 1 : 2;
-            timePlan.timePlanScenario.mTimePlanBarriers[j] = j % 4 == 1 || j % 4 == 2 ? 1 : 2;
-            timePlan.UpdRingBarrs();
-        }
-
         public override void VProcessReadRecord(int i, string pln)
         {
             int curRec = mSmartTextFileCurRecord;
@@ -230,7 +220,9 @@ namespace SynchroStudioCore.Synchro
                 SIM_FieldEnum fa = TextDataUnitUnit.FAData(j);
                 if (timePlan.timePlanScenario.mTimePlanPhases[j] == null && GetFieldFA(fa) != string.Empty)
                 {
-                    AddPhase(timePlan, j);
+                    // a signal made from a file's node has no phases yet
+                    SynSignal.AddNemaPhase(timePlan, net, j);
+                    timePlan.UpdRingBarrs();
                 }
                 if (!(timePlan.timePlanScenario.mTimePlanPhases[j] is SynPhase phase))
                 {

@@ -167,6 +167,14 @@ namespace SynchroStudioCore.Synchro
             }
         }
 
+        // Adds phase j to the plan in its NEMA ring (phases 1-4 ring 1, 5-8 ring 2) and barrier (1, 2, 5, 6 barrier 1).
+        public static void AddNemaPhase(CoreTimePlan tp, CoreNetwork net, int j)
+        {
+            tp.timePlanScenario.SetPhase(j, NetworkObjectFactory.Of(net).CreatePhase(tp.timePlanScenario, net, j));
+            tp.timePlanScenario.mTimePlanRings[j] = j <= 4 ? 1 : 2;
+            tp.timePlanScenario.mTimePlanBarriers[j] = j % 4 == 1 || j % 4 == 2 ? 1 : 2;
+        }
+
         // Phases the movements by the network's phase template (NEMA: throughs and rights protected in 2, 4,
         // 6, 8, lefts permitted with their through; ring 1 phases 1-4, ring 2 phases 5-8, barrier 1 phases
         // 1, 2, 5, 6), adding the phases the plan lacks, and lays the plan out again.
@@ -189,10 +197,7 @@ namespace SynchroStudioCore.Synchro
                 }
                 if (tp.GetCPhaseObject(thru) == null)
                 {
-                    CorePhase ph = NetworkObjectFactory.Of(mNodeNet).CreatePhase(tp.timePlanScenario, mNodeNet, thru);
-                    tp.timePlanScenario.SetPhase(thru, ph);
-                    tp.timePlanScenario.mTimePlanRings[thru] = thru <= 4 ? 1 : 2;
-                    tp.timePlanScenario.mTimePlanBarriers[thru] = thru % 4 == 1 || thru % 4 == 2 ? 1 : 2;
+                    AddNemaPhase(tp, net, thru);
                 }
                 for (DirectionEnum dir = DirectionEnum.LN_U_TURN; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
                 {
