@@ -155,6 +155,7 @@ namespace SynCombinedFileUnit
                             phMgr = new TTimePlanFile(net);
                             phMgr.AdoptFile(this);
                             phMgr.SetRecordNames(0, "%any%");
+                            phMgr.TempDat = SynCombinedFileUnitUnit.gTempDat;
                             phMgr.ReadSection();
                         }
 
@@ -164,10 +165,23 @@ namespace SynCombinedFileUnit
                             phasFil = new TPhasingFile(net);
                             phasFil.AdoptFile(this);
                             phasFil.SetRecordNames(0, "%any%");
+                            phasFil.TempDat = SynCombinedFileUnitUnit.gTempDat;
                             phasFil.ReadSection();
                         }
 
                     } while (!EOF());
+
+                    // signals whose phases were read: lay the phases out from their splits, then set the offset
+                    for (i = 1; i <= SynCombinedFileUnitUnit.gTempDat.GetUpperBound(0); i++)
+                    {
+                        TTempDat dat = SynCombinedFileUnitUnit.gTempDat[i];
+                        if (dat != null && dat.bCalcCycle && net.NetNode(i)?.GetTimePlan() is SynTimePlan timePlan)
+                        {
+                            timePlan.setDynPhases();
+                            timePlan.SetCYcle();
+                            timePlan.SetOffsetForInt(dat.offset);
+                        }
+                    }
                 }
                 catch (Exception ex)
                 {

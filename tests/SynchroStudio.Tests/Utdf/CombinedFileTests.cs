@@ -62,6 +62,9 @@ namespace SynchroStudioTests.Utdf
             a.LG(1, 3, DirectionEnum.LN_THRU).mLaneWidth = 11;
             a.LG(1, 3, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 640;
             a.LG(2, 1, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume = 420;
+            var written = (SynTimePlan)a.Net.NetNode(1).GetTimePlan();
+            written.timePlanScenario.mRingsRefPhaseIds[1] = 2;
+            written.SetOffsetForInt(120);
             Assert.True(project.SaveFileEx(file, file, (int)FileTypeNames.ftNETx, Guid.Empty).Success);
 
             SynProject opened = ScenarioManagerTests.NewProject();
@@ -80,6 +83,8 @@ namespace SynchroStudioTests.Utdf
             Assert.Equal(300, plan.GetPhaseObject(6).fmaxSplit);
             Assert.Equal(10, plan.GetPhaseObject(6).mPhaseAllRedtime);
             Assert.Equal(40, plan.GetPhaseObject(6).mPhaseMinGreen);
+            Assert.Equal(120, plan.GetTimePlanOffset());
+            Assert.Equal(CorePhase.Modulate(plan.GetPhaseObject(2).mPhaseOffset + 300, 600), plan.GetPhaseObject(4).mPhaseOffset);
         }
 
         [Fact]

@@ -6,8 +6,8 @@ namespace SynchroStudioCore.Synchro
 {
     /// <summary>
     /// Time Plan File Class: the [Timeplans] section of a combined UTDF file, one record per plan setting
-    /// (RECORDNAME) and signal, the value in the DATA column. "Offset" is figured from the phases: written, not
-    /// read (the phases' own times come in the [Phases] section).
+    /// (RECORDNAME) and signal, the value in the DATA column. "Offset" is figured from the phases: read into
+    /// TempDat[i].offset and set once the phases of the [Phases] section are laid out.
     /// </summary>
     public class TTimePlanFile : TSmartTextFile, IDisposable
     {
@@ -142,7 +142,7 @@ namespace SynchroStudioCore.Synchro
             {
                 return;
             }
-            int value = curRec == REC_CYCLE_LENGTH ? GetFieldDecFA(SIM_FieldEnum.faData0, 1) : GetFieldIntFA(SIM_FieldEnum.faData0);
+            int value = curRec == REC_CYCLE_LENGTH || curRec == REC_OFFSET ? GetFieldDecFA(SIM_FieldEnum.faData0, 1) : GetFieldIntFA(SIM_FieldEnum.faData0);
             switch (curRec)
             {
                 case REC_CONTROL_TYPE: sc.mTimePlanControlType = (ControlTypeEnum)value; break;
@@ -150,6 +150,7 @@ namespace SynchroStudioCore.Synchro
                 case REC_LOCK_TIMINGS: sc.mTimePlanIsLocked = value != 0; break;
                 case REC_REFERENCED_TO: sc.RefPos = (eRefPos)value; break;
                 case REC_REFERENCE_PHASE: sc.mRingsRefPhaseIds[1] = value; break;
+                case REC_OFFSET: (TempDat[i] ??= new TTempDat()).offset = value; break;
                 case REC_MASTER: timePlan.mFirstNodeIsMaster = value != 0; break;
                 case REC_YIELD: sc.YieldPoint = (eYieldPoint)value; break;
                 default: return;
