@@ -113,7 +113,7 @@ namespace HCM2010SignalSupport_ReadLanesAndVolumes
                 else
                 {
                     rightVolInSharedLane = (_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru) - (_volRight / _lanesRight);
-                    thruVolInSharedLane = _volThru + (_volRight / _lanesThru) - rightVolInSharedLane;
+                    thruVolInSharedLane = _volThru / _lanesThru - Math.Max(rightVolInSharedLane, 0);
                 }
             }
             else
