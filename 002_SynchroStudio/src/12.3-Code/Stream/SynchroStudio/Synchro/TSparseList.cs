@@ -78,7 +78,10 @@ namespace SynchroStudio.Synchro
             {
                 tempobj = Get(CurIndex);
                 Remove(CurIndex);
-                Insert(NewIndex, tempobj);
+                if ((NewIndex > FList.Count))
+                    Put(NewIndex, tempobj);
+                else
+                    Insert(NewIndex, tempobj);
             }
         }
         public int Count
