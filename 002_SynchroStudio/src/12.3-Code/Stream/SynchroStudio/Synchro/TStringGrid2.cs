@@ -104,7 +104,7 @@ namespace SynchroStudio.Synchro
             }
             else
             {
-                Result = Data.Objects[ACol];
+                Result = Data.Objects[ACol].Value;
             }
             return Result;
         }
@@ -191,10 +191,16 @@ namespace SynchroStudio.Synchro
             Func<int, TStringSparseList, int> ColumnMoved_MoveColData = new Func<int, TStringSparseList, int>((Index, ARow) =>
             {
                 int r = 0;
-                ARow.Move( FromIndex,  ToIndex);
+                ARow.List.Move( FromIndex,  ToIndex);
                 return r;
             });
 
+            for (int i = 0; i < RowCount; i++)
+            {
+                var DataRow = (TStringSparseList)FData[i];
+                if (DataRow != null)
+                    ColumnMoved_MoveColData(i, DataRow);
+            }
             this.InvalidateVisual();
             base.ColumnMoved(FromIndex, ToIndex);
         }
