@@ -162,7 +162,7 @@ namespace SynchroStudio.Synchro
                 {
                     for (i = 0; i <= j; i++)
                     {
-                        Put(i, ((TStrings)Source).ValueFromIndex[i]);
+                        Put(i, ((TStrings)Source)[i]);
                         PutObject(i, ((TStrings)Source).Objects[i]);
                     }
                 }
