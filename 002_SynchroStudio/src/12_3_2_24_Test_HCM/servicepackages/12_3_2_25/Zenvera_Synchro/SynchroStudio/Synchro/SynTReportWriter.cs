@@ -386,8 +386,8 @@ namespace SynchroStudio.Synchro
                             }
                             else
                             {
-                                abo.FReportImage.AddRowString("* " + signal.mHCM7th.TimerIntergreen[1, timer].ToString("G2"));
-                                abo.FReportImage.AddRowString("* " + signal.mHCM7th.TimerMaxGreen[1, timer].ToString("G2"));
+                                abo.FReportImage.AddRowString("* " + signal.mHCM7th.TimerIntergreen[1, timer].ToString("F1"));
+                                abo.FReportImage.AddRowString("* " + signal.mHCM7th.TimerMaxGreen[1, timer].ToString("F1"));
                             }
 
                             abo.FReportImage.AddRowFloat(signal.mHCM7th.TimerMaxAllowHdwy[1, timer], 1);
