@@ -435,7 +435,7 @@ namespace modelATMSIntegration
 					{
 						if (aLaneGroup != null)
 						{
-							modelATMSIntegrationUnit.SetOverlapForArray(aLaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(1), subOverlaps);
+							modelATMSIntegrationUnit.SetOverlapForArray(aLaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(0), subOverlaps);
 							modelATMSIntegrationUnit.SetOverlapForArray(aLaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(1), subOverlaps);
 						}
 					}
