@@ -824,13 +824,13 @@ namespace HCM2010Ped
                 if (aNode.mTCNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM2010CrosswalkWidthInFeet <= 0F)
                 {
                     dist = aNode.GetLink(aApproach.mApproachId).GetStopBarLength();
-                    if (gNetManager.NetIsMetric())
-                    {
-                        dist = (int)Math.Round(dist / METER_TO_FEET, MidpointRounding.AwayFromZero);
-                    }
 
                     aNode.mTCNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM2010CrosswalkWidthInFeet = dist;
                     width = dist;
+                    if (gNetManager.NetIsMetric())
+                    {
+                        width = Convert.ToSingle(width / GrapHelpUnit.GrapHelpUnitUnit.DECIMETER_TO_FEET);
+                    }
                 }
                 else
                 {
