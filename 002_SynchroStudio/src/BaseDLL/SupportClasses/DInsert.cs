@@ -56,7 +56,7 @@ public class DInsert : SceneListItem
         if (ad == null)
              return null;
         DTranslator trans = new DTranslator(nScale100,
-            ptInsert, nAngle);
+            ptInsert, this.nAngle);
         pt[0] = ad.GetInsertPt();
         trans.TranslatePoints(ref pt, 1);
 
@@ -318,6 +318,8 @@ public class DInsert : SceneListItem
     public override bool DXFWrite(BackScene img, DDXFFile dfile)
     {
             int nAtt = 0;
+            if (pBlock == null)
+                return false;
             DXFWriteClassLayCol(dfile);
 
             if (attList.mFirstListItem != null)
