@@ -153,7 +153,7 @@ namespace SynPreviewFrm
       
       Form_KeyDown(this, new System.Windows.Input.KeyEventArgs(
         System.Windows.Input.Keyboard.PrimaryDevice,
-        new System.Windows.Interop.HwndSource(0, 0, 0, 0, 0, string.Empty, IntPtr.Zero),
+        System.Windows.PresentationSource.FromVisual(this),
         e.Timestamp, k));
 
       e.Handled = true;
@@ -264,7 +264,8 @@ namespace SynPreviewFrm
       bDragging = false;
       mPreviewZoom = SIM_PrintPreviewZoom.ZOOM_150_PERCENT;
       ZoomComboBox.SelectedIndex = 4;
-      mPreviewMaxShowPage = 9999;
+      if (mPreviewMaxShowPage == 0)
+        mPreviewMaxShowPage = 9999;
       SetPreviewImage();
       ShowPage(1);
     }
@@ -656,7 +657,8 @@ namespace SynPreviewFrm
 
       currDC.Close();
 
-      mReportPreviewImage.Visual = drawingVisual;
+      if (mCurShowPage == newPge)
+        mReportPreviewImage.Visual = drawingVisual;
     }
     
     protected override void SpeedButton1Action()
