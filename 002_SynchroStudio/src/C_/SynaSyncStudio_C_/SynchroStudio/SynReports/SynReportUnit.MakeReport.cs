@@ -376,6 +376,8 @@ namespace SynReportUnit
                 {
                     bhn.FReportImage.NoColumnHeader();
                     bhn.FReportImage.AddRowString(noString);
+                    bhn.FReportImage.Render(bhn.FPrintContext, bhn.FReportInfo);
+                    bhn.FPrintContext.StdTabs(false);
                     return;
                 }
                 isMajor1Done = false;
