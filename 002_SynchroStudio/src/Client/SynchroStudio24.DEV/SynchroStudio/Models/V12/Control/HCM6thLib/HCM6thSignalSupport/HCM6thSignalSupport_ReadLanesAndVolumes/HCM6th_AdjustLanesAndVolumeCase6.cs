@@ -88,7 +88,7 @@ namespace HCM6thSignalSupport_ReadLanesAndVolumes
                 else
                 {
                     rightVolInSharedLane = ((_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru)) - _volRight / _lanesRight;
-                    thruVolInSharedLane = _volThru + _volRight / _lanesThru - rightVolInSharedLane;
+                    thruVolInSharedLane = (_volThru + _volRight) / _lanesThru - rightVolInSharedLane;
                 }
             }
             else
