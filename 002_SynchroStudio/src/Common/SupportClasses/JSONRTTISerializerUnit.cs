@@ -164,7 +164,7 @@ namespace SynchroStudio.Common.SupportClasses
 			{
 				return TTypeKind.tkChar;
 			}
-			else if (type.GetInterfaces().Contains(typeof(System.Collections.IEnumerable)))
+			else if (type != typeof(string) && type.GetInterfaces().Contains(typeof(System.Collections.IEnumerable)))
 			{
 				return TTypeKind.tkEnumerated; // I used this for lists
 			}
