@@ -25,7 +25,7 @@ namespace SynchroStudio.Common.UI.Controls.SynchroGridRows
 		}
 		protected override void OnCellGetDefaultValueNull(object columnData, ref object defaultValue, ref bool handled)
 		{
-			var propInfo = columnData?.GetType().GetProperty(FlagFieldName);
+			var propInfo = FlagFieldName != null ? columnData?.GetType().GetProperty(FlagFieldName) : null;
 			if(propInfo != null)
 				propInfo.SetValue(columnData, false);
 
