@@ -307,11 +307,11 @@ namespace SynchroStudio.SimTraffic.Views
             if (_videoFile != null)
             {
                 _videoFile.Close();
-                _FPSWatch.Stop();
+                _FPSWatch?.Stop();
                 _videoFile = null;
-                _windowGraphics.Dispose();
-                _mapGraphics.Dispose();
-                _mapBitmap.Dispose();
+                _windowGraphics?.Dispose();
+                _mapGraphics?.Dispose();
+                _mapBitmap?.Dispose();
             }
         }
 
