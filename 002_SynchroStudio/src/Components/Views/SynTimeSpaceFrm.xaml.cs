@@ -126,6 +126,7 @@ namespace SynchroStudio.Synchro.Views
                 {
                     visual = new DrawingVisual();
                     offscreen = visual.RenderOpen();
+                    offscreen.PushTransform(new TranslateTransform(-frmRct.X, -frmRct.Y));
                     offscreen.PushClip(new RectangleGeometry(frmRct));
                 }
 
