@@ -124,7 +124,7 @@ namespace HCM6thSignalSupport_ReadLanesAndVolumes
 
                 if (rights / exRightLaneCount >= thrus / exThruLaneCount)
                 {
-                    rightsInShared = (rights + thrus) / (exRightLaneCount + exThruLaneCount) - thrus;
+                    rightsInShared = (rights + thrus) / (exRightLaneCount + exThruLaneCount) - thrus / exThruLaneCount;
                     if (rightsInShared < 0)
                     {
                         rightsInShared = 0;
