@@ -179,7 +179,7 @@ namespace dxfEntsUnit
                     nWid = pVert.GetWidth();
                     if (nWid == 0)
                         nWid = nDefaultWidth;
-                    linecolor = IntToColor(GetColor());
+                    linecolor = IntToColor(nLineColor);
                     if (pVert.GetBulge10000() != 0)
                     {
                         nBulge = pVert.GetBulge10000();
@@ -305,7 +305,7 @@ namespace dxfEntsUnit
                     nWid = pVert.GetWidth();
                     if (nWid == 0)
                         nWid = nDefaultWidth;
-                    linecolor = IntToColor(GetColor());
+                    linecolor = IntToColor(nLineColor);
                     if (pVert.GetBulge10000() != 0)
                     {
                         nBulge = pVert.GetBulge10000();
@@ -542,6 +542,9 @@ namespace dxfEntsUnit
                     vert = (DVertex)vertList.mLastListItem;
                     if (vert != null)
                         vert.ptVert.y = varnt.GetIntWithPrecision(img.GetPrec());
+                    break;
+                default:
+                    base.ProcessData(img, dfile, nGroup, varnt);
                     break;
             }
         }
