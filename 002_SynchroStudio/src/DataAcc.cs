@@ -940,7 +940,7 @@ namespace SynDataListFrm
                     GetNet().networkScenario.dataTimeDisp = GetNet().networkScenario.dataTime;
                 }
                 if (DateFrom.Text == string.Empty)
-                    GetNet().networkScenario.dataTimeFrom = -1;
+                    GetNet().networkScenario.dataDateFrom = DateTime.FromOADate(-1);
                 else
                 {
                     try
@@ -949,11 +949,11 @@ namespace SynDataListFrm
                     }
                     catch (System.Exception)
                     {
-                        GetNet().networkScenario.dataTimeFrom = -1;
+                        GetNet().networkScenario.dataDateFrom = DateTime.FromOADate(-1);
                     }
                 }
                 if (DateTo.Text == string.Empty)
-                    GetNet().networkScenario.dataTimeTo = -1;
+                    GetNet().networkScenario.dataDateTo = DateTime.FromOADate(-1);
                 else
                 {
                     try
@@ -962,7 +962,7 @@ namespace SynDataListFrm
                     }
                     catch (System.Exception)
                     {
-                        GetNet().networkScenario.dataTimeTo = -1;
+                        GetNet().networkScenario.dataDateTo = DateTime.FromOADate(-1);
                     }
                 }
                 if (bDoIt && DateFrom.Text == DateTo.Text && GetNet().networkScenario.dataTimeFrom >= 1000)
