@@ -170,10 +170,10 @@ namespace SynMergeOptionsFrm
                     this.opts = this.opts + new SetOf<sMergeOptionsEnum>() { sMergeOptionsEnum.moScenario };
                 if (skey == null)
                 {
-                    skey = skey.CreateSubKey("Merge60", true);
+                    skey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(SynNetworkSUnit.SynNetworkSUnitUnit.INISect)?.CreateSubKey("Merge60", true);
                 }
                 
-                skey.SetValue("Options", opts.ToByte(), RegistryValueKind.DWord);
+                skey?.SetValue("Options", opts.ToByte(), RegistryValueKind.DWord);
                 Guid aScenarioID = Guid.Empty;
                 if (cbScenario.SelectedItem != null) {
                     aScenarioID = DelphiFunctions.StringToGUID(scenariosKV.Names[cbScenario.SelectedIndex]);
