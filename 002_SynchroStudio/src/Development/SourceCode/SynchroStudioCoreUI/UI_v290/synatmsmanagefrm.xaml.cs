@@ -145,8 +145,8 @@ namespace SynchroStudio.Synchro.Views.ATMS
             cxgManageFolders.IsEnabled = true;
             ExchangeFolderGuidEdit.IsEnabled = true;
             ButtonSubscribeToBucket.IsEnabled = true;
-            ButtonImportFile.IsEnabled = true;
-            ButtonExportToFolder.IsEnabled = true;
+            SetImportButton();
+            SetExportButton();
             dxBevel5.Visibility = Visibility.Visible;
         }
 
