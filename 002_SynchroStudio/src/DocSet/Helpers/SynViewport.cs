@@ -192,6 +192,7 @@ namespace SynchroStudio.Synchro.Views
 			else
 			{
 				_isTopMost = false;
+				Topmost = false;
 			}
 		}
 		
