@@ -108,13 +108,13 @@ namespace SynchroStudioCore.SimTraffic
         }
         protected override void OnKeyDown(KeyEventArgs e)
         {
-            KeyDown_SendToParent SendToParent = delegate (ref KeyEventArgs eSendToParent) { Grid.CallKeyDown(eSendToParent); e.Handled = true; };
+            KeyDown_SendToParent SendToParent = delegate (ref KeyEventArgs eSendToParent) { Grid.CallKeyDown(eSendToParent); e.Handled = true; eSendToParent.Handled = true; };
             KeyDown_ParentEvent OnParentKeyDown = delegate (ref KeyEventArgs eParentEvent) { Grid.CallKeyDown(eParentEvent); };
             KeyDown_Ctrl Ctrl = delegate () { return Keyboard.Modifiers.HasFlag(ModifierKeys.Control); };
             KeyDown_ForwardMovement ForwardMovement = delegate () { return (!this.Grid.Options.Contains(TGridOption.goAlwaysShowEditor)); };
             KeyDown_Selection Selection = delegate() { return new TSelection(); };
-            KeyDown_RightSide RightSide = delegate () { TSelection x = Selection(); return x.EndPos == x.StartPos && x.EndPos == Text.Length; };
-            KeyDown_LeftSide LeftSide = delegate () { TSelection x = Selection(); return x.StartPos == 0 && x.EndPos == 0; };
+            KeyDown_RightSide RightSide = delegate () { return SelectionLength == 0 && SelectionStart == Text.Length; };
+            KeyDown_LeftSide LeftSide = delegate () { return SelectionStart == 0 && SelectionLength == 0; };
             switch (e.Key)
             {
                 case Key.Escape:
