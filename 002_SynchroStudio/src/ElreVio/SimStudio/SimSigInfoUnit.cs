@@ -239,7 +239,7 @@ namespace SimSigInfoUnit
                     rS.Y = (rect.Y + 30);
                     rS.Height = 45;
                     rS.X = (rect.X - 16 + 16 * i);
-                    rS.Width = (2 + 16 * i);
+                    rS.Width = (rect.X + 2 + 16 * i) - rS.X;
                     s = dStr(i);
 
                     switch (actStat.ciState[i])
