@@ -131,7 +131,7 @@ namespace StatsUnit
                         _ItemName = "NOX";
                         break;
                 }
-                _FileName = (System.IO.Directory.GetCurrentDirectory() + "\\");
+                _FileName = (System.AppDomain.CurrentDomain.BaseDirectory + "\\");
                 _FileName = (_FileName + (_ItemName + "_data.csv"));
                 try
                 {
