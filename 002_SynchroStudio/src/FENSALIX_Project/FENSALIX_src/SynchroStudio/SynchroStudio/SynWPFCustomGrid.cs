@@ -724,7 +724,7 @@ namespace SynDelphiCustomGridUnit
             if (ARowStr == null)
                 result = null;
             else
-                result = ((List<KeyValuePair<int, object>>)ARowStr.Objects)[ACol];
+                result = ((List<KeyValuePair<int, object>>)ARowStr.Objects)[ACol].Value;
             return result;
         }
 
@@ -825,8 +825,14 @@ namespace SynDelphiCustomGridUnit
         {
             int MoveColData(int Index, TStringSparseList ARow)
             {
-                ARow.Move(FromIndex, ToIndex);
+                ARow.List.Move(FromIndex, ToIndex);
                 return 0;
+            }
+            for (int I = 0; I < this.RowCount; I++)
+            {
+                TStringSparseList ARowStr = (TStringSparseList)FData[I];
+                if (ARowStr != null)
+                    MoveColData(I, ARowStr);
             }
             this.InvalidateVisual();
             base.ColumnMoved(FromIndex, ToIndex);
@@ -1067,8 +1073,8 @@ namespace SynDelphiCustomGridUnit
                     I = 0;
                     while (I <= MaxIndex)
                     {
-                        this.Put(I, ((TStrings)Source).ValueFromIndex[I]);
-                        this.PutObject(I, ((List<KeyValuePair<int, object>>)((TStrings)Source).Objects)[I]);
+                        this.Put(I, ((TStrings)Source)[I]);
+                        this.PutObject(I, ((List<KeyValuePair<int, object>>)((TStrings)Source).Objects)[I].Value);
 
                         I++;
                     }
