@@ -159,6 +159,9 @@ namespace SynDelphiCustomGridUnit
 
             NewHighBound = 0;
             NewHighBound = -1;
+            for (int I = 0; I <= FHighBound; I++)
+                if (Detector(I, GetAt(I)) != 0)
+                    break;
 
             FHighBound = NewHighBound;
         }
