@@ -30,8 +30,10 @@ namespace SynCustMessageUnit
             return new TMessageForm(AOwner);
         }
 
-        public TMessageForm(System.Windows.Controls.Control AOwner)
+        public TMessageForm(System.Windows.Controls.Control AOwner) : this()
         {
+            if (AOwner != null)
+                Owner = Window.GetWindow(AOwner);
         }
     }
 }
