@@ -403,7 +403,7 @@ namespace SynchroStudio.Graphics
 
 				if (spd < mVehSpeed && spd - mVehSpeed < -max_deceleration)
 				{
-					return result;
+					return false;
 				}
 			}
 
@@ -418,7 +418,7 @@ namespace SynchroStudio.Graphics
 
 				if (spd - mVehSpeed < -max_deceleration)
 				{
-					return result;
+					return false;
 				}
 
 			}
@@ -433,7 +433,7 @@ namespace SynchroStudio.Graphics
 
 				if (spd - mVehSpeed < -max_deceleration)
 				{
-					return result;
+					return false;
 				}
 			}
 
@@ -451,7 +451,7 @@ namespace SynchroStudio.Graphics
 					spd = behind_veh.GetFollowSpeed(behind_veh.mVehLinkDistance, this, behind_dist);
 					if (spd - behind_veh.mVehSpeed < -max_deceleration)
 					{
-						return result;
+						return false;
 					}
 				}
 			}
@@ -470,7 +470,7 @@ namespace SynchroStudio.Graphics
 							dist = otherveh.MaxSpeedToTarget(mVehSpeed, dummy_dist);
 							if (otherveh.mVehSpeed - dist > max_deceleration)
 							{
-								return result;
+								return false;
 							}
 						}
 					}
