@@ -212,7 +212,7 @@ namespace SynchroStudio.Graphics
             return (int)(GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].AvgLaneChangeTime +
                   Math.Round(GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].AvgLaneChangeTime *
                   GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].LaneChangeVariance / 100.0 *
-                  SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.Random.Random(100) - 50.0) / 100.0) * 10;
+                  (SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.Random.Random(100) - 50.0)) / 100.0) * 10;
         }
 
         /// <summary>
@@ -665,7 +665,7 @@ namespace SynchroStudio.Graphics
                     }
                     if (BehindVeh != null)
                     {
-                        BehindVeh.mVehSpeed -= SynchroDesktopSession.ProjectModel.ProjectParameters.gVehNormalDeceleration;
+                        BehindVeh.mVehSpeed = Math.Max(0, BehindVeh.mVehSpeed - SynchroDesktopSession.ProjectModel.ProjectParameters.gVehNormalDeceleration);
                     }
                 }
                 else if (BehindVeh != null)
