@@ -250,7 +250,7 @@ namespace HCM2010Form
             }
             set
             {
-                if (CheckTimingsLocked() && !CheckAllowedForLightStatus())
+                if (CheckTimingsLocked() || !CheckAllowedForLightStatus())
                     return;
                 if (LaneGroup != null)
                 {
