@@ -26,7 +26,6 @@ namespace HCM2010PedNodeForm {
                                 "A node with ID " + Convert.ToString(value) +
                                 " already exists. Would you like to exchange IDs?", "Synchro",
                                 MessageBoxButton.YesNo, MessageBoxImage.Exclamation) != MessageBoxResult.Yes) {
-                            Project.EndTrans(new SetOf<EFlagsEnum>());
                             return;
                         }
                         node.SetNodeData(value, SIM_DataTypeEnum.itNodeNumber);
