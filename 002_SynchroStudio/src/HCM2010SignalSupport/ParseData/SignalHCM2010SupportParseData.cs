@@ -181,7 +181,10 @@ namespace HCM2010SignalSupport_ParseData
 
                         while (dir <= GrapHelpUnit.DirectionEnum.LN_RIGHT_TURN)
                         {
-                            if (HCM2010SignalSupportUnit.HCM2010_localApproaches[k].lngrps[(byte)dir] != null)
+                            if (HCM2010SignalSupportUnit.HCM2010_localApproaches[k].lngrps[(byte)dir] != null &&
+                                (HCM2010SignalSupportUnit.HCM2010_localApproaches[k].lngrps[(byte)dir].laneGroupScenario.mLaneGroupVolume > 0 ||
+                                HCM2010SignalSupportUnit.HCM2010_localApproaches[k].lngrps[(byte)dir].mLaneGroupLanesNumber > 0
+                                || HCM2010SignalSupportUnit.HCM2010_localApproaches[k].lngrps[(byte)dir].mIsSharedBySettings))
                             {
                                 if (HCM2010SignalSupportUnit.HCM2010_localLeftLaneGroup[k] == null)
                                 {
