@@ -150,7 +150,7 @@ namespace HCM2010SignalSupport_ReadLanesAndVolumes
 				if (!((tmpVolRightOrig / tmpLanesRightOrig) < (tmpVolThruOrig / tmpLanesThruOrig)))
 				{
 					// left only case
-					tmpVolRightInSharedLane = (tmpVolRightOrig + tmpVolThruOrig) / (tmpLanesRightOrig + tmpLanesThruOrig) - tmpVolThruOrig;
+					tmpVolRightInSharedLane = (tmpVolRightOrig + tmpVolThruOrig) / (tmpLanesRightOrig + tmpLanesThruOrig) - (tmpVolThruOrig / tmpLanesThruOrig);
 					if (tmpVolRightInSharedLane < 0.0)
 					{
 						tmpVolRightInSharedLane = 0.0;
