@@ -84,8 +84,8 @@ namespace HCM2010SignalSupport_ReadLanesAndVolumes
 			}
 			leftsInExclusiveLanes = (int)System.Math.Round(tmpVolLeftOrig - leftsInSharedLane, MidpointRounding.AwayFromZero);
 
-			rightsInSharedLane = 0;
-			rightsInExclusiveLanes = (int)System.Math.Round(tmpVolRightOrig, MidpointRounding.AwayFromZero);
+			rightsInSharedLane = (int)System.Math.Round(tmpVolRightOrig, MidpointRounding.AwayFromZero);
+			rightsInExclusiveLanes = 0;
 		}
 
 
