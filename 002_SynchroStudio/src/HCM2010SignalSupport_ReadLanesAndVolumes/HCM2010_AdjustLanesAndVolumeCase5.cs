@@ -101,7 +101,7 @@ namespace HCM2010SignalSupport_ReadLanesAndVolumes
 				{
 					rightVolInSharedLane = 0.0;
 					leftVolInSharedLane = tmpVolLeftOrig / tmpLanesLeftOrig - (tmpVolLeftOrig + tmpVolThruOrig + tmpVolRightOrig) / (tmpLanesLeftOrig + tmpLanesThruOrig);
-					thruVolInSharedLane = tmpVolThruOrig + tmpVolRightOrig / tmpLanesThruOrig - leftVolInSharedLane;
+					thruVolInSharedLane = (tmpVolThruOrig + tmpVolRightOrig) / tmpLanesThruOrig - leftVolInSharedLane;
 				}
 			}
 			else
