@@ -1234,7 +1234,7 @@ namespace HCM6thForm
                         Node.GetNodeNet().BeginTrans(true);
                         Node.SaveForUndo();
 
-                        Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthInFeet = tempWorkZoneApproachWidth;
+                        Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthInFeet = ((SynNodeSUnit.TSSignal)LaneGroup.GetNode()).GetNodeNet().mIsMetric ? (float)(tempWorkZoneApproachWidth * DECIMETER_TO_FEET) : tempWorkZoneApproachWidth;
                         Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthChangedByUser = true;
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirVol });
                         Node.GetNodeNet().EndTrans();
@@ -1420,7 +1420,7 @@ namespace HCM6thForm
             {
                 if (LaneGroup != null && LaneGroup.IsUnsigVolumeApplicable() && LaneGroup.laneGroupScenario.mHCM6thUnsigDelayChooseToInclude)
                 {
-                    return LaneGroup.laneGroupScenario.mHCM6thIntUnsigDelayN;
+                    return (int)Math.Round(LaneGroup.laneGroupScenario.mHCM6thIntUnsigDelayN / 100.0, MidpointRounding.AwayFromZero);
                 }
                 return NOT_DEFINED;
             }
@@ -1518,7 +1518,7 @@ namespace HCM6thForm
                 {
                     if (LaneGroup.IsUnsigVolumeApplicable() && LaneGroup.laneGroupScenario.mHCM6thUnsigDelayChooseToInclude)
                     {
-                        return UnsignalizedMovementDelay;
+                        return 10 * UnsignalizedMovementDelay;
                     }
                     else
                     {
