@@ -245,9 +245,8 @@ namespace HCM6thNodeEdit
         {
             get
             {
-                if (Node != null)
+                if (Node is TSSignal node && node.mHCM6th != null)
                 {
-                    TSSignal node = (TSSignal)Node;
                     return (int)Math.Round(Convert.ToDouble(node.mHCM6th.NodeDelay() * 10.0), 0, System.MidpointRounding.AwayFromZero);
                 }
                 return 0;
@@ -261,9 +260,8 @@ namespace HCM6thNodeEdit
         {
             get
             {
-                if (Node != null)
+                if (Node is TSSignal node)
                 {
-                    TSSignal node = (TSSignal)Node;
                     return node.mHCM6th.LOSByDelay(node.mHCM6th.NodeDelay());
                 }
                 return string.Empty;
@@ -342,7 +340,7 @@ namespace HCM6thNodeEdit
             {
                 DoForEachSelectedNode((node, timePlan) =>
                 {
-                    if ((LibraryUnit.Project.ActiveNetwork).networkScenario.mUseBaseSatFlowRate)
+                    if (!value)
                     {
                         (LibraryUnit.Project.ActiveNetwork).networkScenario.mUseBaseSatFlowRate = false;
                     }
