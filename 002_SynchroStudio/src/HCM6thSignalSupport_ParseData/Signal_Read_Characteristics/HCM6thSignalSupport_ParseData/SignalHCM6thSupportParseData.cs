@@ -193,7 +193,10 @@ namespace HCM6thSignalSupport_ParseData
                                 localDirecEnum <= DirectionEnum.LN_RIGHT_TURN_2;
                                 localDirecEnum++)
                         {
-                            if (HCM6thSignalSupportUnit.HCM6th_localApproaches[x].lngrps[(int)localDirecEnum] != null)
+                            if ((HCM6thSignalSupportUnit.HCM6th_localApproaches[x].lngrps[(int)localDirecEnum] != null) &&
+                                ((HCM6thSignalSupportUnit.HCM6th_localApproaches[x].lngrps[(int)localDirecEnum].laneGroupScenario.mLaneGroupVolume > 0) ||
+                                 (HCM6thSignalSupportUnit.HCM6th_localApproaches[x].lngrps[(int)localDirecEnum].mLaneGroupLanesNumber > 0) ||
+                                 (HCM6thSignalSupportUnit.HCM6th_localApproaches[x].lngrps[(int)localDirecEnum].mIsSharedBySettings)))
                             {
                                 if (HCM6thSignalSupportUnit.HCM6th_localLeftLaneGroup[x] == null)
                                 {
