@@ -92,7 +92,7 @@ namespace HCM6thSignalSupport_ReadLanesAndVolumes
                 {
                     rightVolInSharedLane = 0;
                     leftVolInSharedLane = lefts / exLeftLaneCount - (lefts + thrus + rights) / (exLeftLaneCount + exThruLaneCount);
-                    thruVolInSharedLane = thrus + rights / exThruLaneCount - leftVolInSharedLane;
+                    thruVolInSharedLane = (thrus + rights) / exThruLaneCount - leftVolInSharedLane;
                 }
             }
             else
