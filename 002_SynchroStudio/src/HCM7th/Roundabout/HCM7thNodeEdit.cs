@@ -43,7 +43,6 @@ namespace HCM7thRoundaboutNodeEdit
                                 + "Would you like to exchange IDs?", "Synchro",
                                 MessageBoxButton.YesNo, MessageBoxImage.Warning) != MessageBoxResult.Yes)
                             {
-                                Project.ActiveNetwork.EndTrans();
                                 return;
                             }
                         }
