@@ -20,7 +20,7 @@ namespace HCM7thForm
         {
             var direction = DirectionEnum.LN_NONE;
 
-            for (direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_RIGHT; direction--)
+            for (direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_LEFT_TURN_2; direction--)
             {
                 if (currentApproach.lngrps[(Int16)direction] != null)
                 {
