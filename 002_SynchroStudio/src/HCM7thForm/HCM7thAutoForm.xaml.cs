@@ -226,7 +226,7 @@ namespace HCM7thForm
                         }
                     }
 
-                    return phase != null && phaseId != 0 && ((TSTimePlan)Node.GetTimePlan()).timePlanScenario.mTimePlanPhases[phaseId] != null
+                    return phase != null && primePhaseId != 0 && ((TSTimePlan)Node.GetTimePlan()).timePlanScenario.mTimePlanPhases[primePhaseId] != null
                         ? Node.GetTimePlan().GetLagging(primePhaseId)
                         : false;
                 }
@@ -1499,7 +1499,9 @@ namespace HCM7thForm
                         ((TSNetwork)(Node.GetNodeNet())).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthInFeet = totalApproachWidth;
+                        Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthInFeet = ((TSNetwork)(Node.GetNodeNet())).mIsMetric
+                            ? (float)(totalApproachWidth * GrapHelpUnitUnit.DECIMETER_TO_FEET)
+                            : totalApproachWidth;
                         Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthChangedByUser = true;
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirVol });
@@ -1784,7 +1786,7 @@ namespace HCM7thForm
                 {
                     if (LaneGroup.IsUnsigVolumeApplicable() && LaneGroup.laneGroupScenario.mHCM7thUnsigDelayChooseToInclude)
                     {
-                        return UnsignalizedMovementDelay;
+                        return (int)Round(UnsignalizedMovementDelay / 10d, MidpointRounding.AwayFromZero);
                     }
                     return (int)Round(10 * SignalNode.mHCM7th.GetControlDelay(GetMovementIndex(LaneGroup)), MidpointRounding.AwayFromZero);
                 }
@@ -1942,7 +1944,7 @@ namespace HCM7thForm
 
         public bool IsLaneGroupRightMost()
         {
-            for (DirectionEnum i = DirectionEnum.LN_RIGHT_TURN_2; (int)i >= 5; i--)
+            for (DirectionEnum i = DirectionEnum.LN_RIGHT_TURN_2; (int)i >= 2; i--)
             {
                 if (Approach.lngrps[(int)i] != null)
                 {
