@@ -81,7 +81,7 @@ namespace HCM7thSignalSupport_ReadLanesAndVolumes
                 lanesThru = (int)Math.Round(sysThruLanes, MidpointRounding.AwayFromZero);
                 lanesRight = (int)Math.Round(sysRightLanes, MidpointRounding.AwayFromZero);
                 volLeft = (int)Math.Round(Convert.ToDouble(sysLeft - SharedLaneLefts), MidpointRounding.AwayFromZero);
-                volThru = (int)Math.Round(Convert.ToDouble(SharedLaneLefts * equivalentLeftInThruLane + sysThru + SharedRights * equivalentRightInLeftLane), MidpointRounding.AwayFromZero);
+                volThru = (int)Math.Round(Convert.ToDouble(SharedLaneLefts * equivalentLeftInThruLane + sysThru + SharedRights * equivalentRightInThruLane), MidpointRounding.AwayFromZero);
                 volRight = (int)Math.Round(Convert.ToDouble(sysRight - SharedRights), MidpointRounding.AwayFromZero);
             }
             currentMessage += "Approach with phase " + (GrapHelpUnitUnit.dStr(currentApproachIndex * 2)) + System.Environment.NewLine;
