@@ -57,7 +57,7 @@ namespace HCM7thSignalSupport_ReadLanesAndVolumes
             //Calculate revised volumes
             if (tempLanes > 0)
             {
-                thrus = (sysThru + lefts + rights) * tempLanes / (2 + tempLanes * tempLanes);
+                thrus = (sysThru + lefts + rights) * tempLanes / (2 + tempLanes);
                 leftSharedThrus = thrus / tempLanes - lefts;
                 rightSharedThrus = thrus / tempLanes - rights;
             }
@@ -80,7 +80,7 @@ namespace HCM7thSignalSupport_ReadLanesAndVolumes
             lanesLeft = (int)Math.Round(sysLeftLanes, MidpointRounding.AwayFromZero);
             lanesThru = (int)Math.Round(sysThruLanes, MidpointRounding.AwayFromZero);
             lanesRight = (int)Math.Round(sysRightLanes, MidpointRounding.AwayFromZero);
-            volThru = (int)Math.Round(Convert.ToDouble(thrus * tempLanes), MidpointRounding.AwayFromZero);
+            volThru = (int)Math.Round(Convert.ToDouble(thrus), MidpointRounding.AwayFromZero);
             if (lefts * adjustmentFactor * preferenceFactor > leftSharedThrus)
             {
                 lanesLeft = lanesLeft + 1;
