@@ -138,7 +138,7 @@ namespace HCM7thSignalSupport_ReadLanesAndVolumes
                 {
                     rightVolInSharedLane = 0;
                     leftVolInSharedLane = sL / nl - (sL + sTh + sR) / (nl + nth);
-                    thruVolInSharedLane = sTh + sR / nth - leftVolInSharedLane;
+                    thruVolInSharedLane = (sTh + sR) / nth - leftVolInSharedLane;
                 }
             }
             else
