@@ -271,7 +271,7 @@ namespace SimDatacoreUnit
                     if (cs != eCntStat.csBad)
                     {
                         SimDatacoreUnitUnit.MulDivCountInfo(ref cntPeak[(int)cs], 1, numPeak[(int)cs]);
-                        int stdDev = (int)Math.Round(Math.Sqrt(sumPeakSquare[(int)cs] / numPeak[(int)cs] - cntPeak[(int)cs].Sum * cntPeak[(int)cs].Sum), MidpointRounding.ToEven);
+                        int stdDev = (int)Math.Round(Math.Sqrt(Math.Max(0.0, sumPeakSquare[(int)cs] / numPeak[(int)cs] - (double)cntPeak[(int)cs].Sum * cntPeak[(int)cs].Sum)), MidpointRounding.ToEven);
                         int peakVol;
                         if (perc == 3)
                         {
