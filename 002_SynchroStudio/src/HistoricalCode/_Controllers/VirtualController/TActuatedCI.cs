@@ -95,7 +95,7 @@ namespace SynchroStudio.SimTraffic.Models.VirtualController
                     detectorChannel = (int)ldi.mDetectors[j].channels[0];
                     if ((mControllerDetectors[detectorChannel].mDetectorCalls & SIM_DynamicPhaseStateEnum.dpVehCall) == SIM_DynamicPhaseStateEnum.dpVehCall)
                     {
-                        break;
+                        continue;
                     }
                     else
                     {
