@@ -51,6 +51,10 @@ namespace SimSchedulerUnit
 			{
 				HandleException();
 			}
+			finally
+			{
+				SimSchedulerUnitUnit.gScheduler.mDoneSimulateEvent.Set();
+			}
 		}
 
 		protected virtual void HandleException()
