@@ -52,6 +52,10 @@ namespace SimSchedulerUnit
 			{
 				HandleException();
 			}
+			finally
+			{
+				SimSchedulerUnitUnit.gScheduler.mDoneCycleEvent.Set();
+			}
 		}
 
 		protected virtual void HandleException()
