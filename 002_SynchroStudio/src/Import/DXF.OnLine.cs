@@ -208,6 +208,10 @@ namespace DXFUnit
             int j = 0, k = 0;
 
             hSHP = ShpAPI129Unit.SHPOpen(szFile, "rb");
+            if (hSHP == IntPtr.Zero)
+            {
+                return (-1);
+            }
             ShpAPI129Unit.SHPGetInfo(hSHP, ref numEnts, ref nShapeType, LowerBound, UpperBound);
             mSceneKnownExtent.L = (int)Math.Round(Convert.ToDouble(LowerBound[0] * scale), MidpointRounding.ToEven);
             mSceneKnownExtent.r = (int)Math.Round(Convert.ToDouble(UpperBound[0] * scale), MidpointRounding.ToEven);
@@ -220,7 +224,16 @@ namespace DXFUnit
             for (j = 0; j <= numEnts - 1; j++)
             {
                 hShape = ShpAPI129Unit.SHPReadObject(hSHP, j);
+                if (hShape == IntPtr.Zero)
+                {
+                    continue;
+                }
                 psShape = System.Runtime.InteropServices.Marshal.PtrToStructure<ShpObject>(hShape);
+                if (psShape.padfX == IntPtr.Zero || psShape.padfY == IntPtr.Zero)
+                {
+                    ShpAPI129Unit.SHPDestroyObject(hShape);
+                    continue;
+                }
 
                 dpoly = new DPolyline();
                 dpoly.SetLayer((DLayer)pLay);
