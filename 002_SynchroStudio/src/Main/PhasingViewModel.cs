@@ -792,7 +792,8 @@ namespace SynPhaseWindFrm
 
         private bool CheckTimingsLocked()
         {
-            bool isLocked = Node.GetTimePlan().timePlanScenario.mTimePlanIsLocked;
+            var timePlan = Node?.GetTimePlan();
+            bool isLocked = timePlan != null && timePlan.timePlanScenario.mTimePlanIsLocked;
             if (isLocked)
                 ErrorLogFrmUnit.AddError("Phasing", "Timings locked, value can't be changed");
 
