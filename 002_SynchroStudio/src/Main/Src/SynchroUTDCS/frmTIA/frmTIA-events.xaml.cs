@@ -583,7 +583,7 @@ namespace SynTIAFrm
 
         public void vwSharedFocusedRecordChanged(object Sender, CurrentItemChangedEventArgs e)
         {
-            if (e.NewItem is DataRowView)
+            if (e.NewItem == null || e.NewItem is DataRowView)
             {
                 if (FFocusedViewChanging || FIsDevelopmentLoading)
                     return;
