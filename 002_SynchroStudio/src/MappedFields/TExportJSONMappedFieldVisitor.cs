@@ -23,7 +23,7 @@ namespace SynchroStudioCore.Common.MappedFields.Visitor
 
         #region Methods
         public override bool Visit(TLongIntField aField) { AddToParent(new JValue((long)aField.PValue), aField.Name); return true; }
-        public override bool Visit(TRecordField aField) { var tmp = new JObject(aField); jsonObjectStack.Push(tmp); return true; }
+        public override bool Visit(TRecordField aField) { var tmp = new JObject(); jsonObjectStack.Push(tmp); return true; }
         public override bool Visit(TArrayField aField) { var tmp = new JArray(); jsonObjectStack.Push(tmp); return true; }
         public override bool Visit(TObjectField aField) { var tmp = new JObject(); jsonObjectStack.Push(tmp); return true; }
         public override bool Visit(TStringField aField) { AddToParent(new JValue(aField.PValue), aField.Name); return true; }
