@@ -26,7 +26,7 @@ namespace SynchroStudioCore.Common.MappedFields.Visitor
             else
             {
                 jsonValue = jsonValueStack.Peek().Value<JObject>(aField.Name);
-                jsonValueStack.Push(jsonValue.ToObject<JToken>());
+                jsonValueStack.Push(jsonValue?.ToObject<JToken>());
             }
             return true;
         }
