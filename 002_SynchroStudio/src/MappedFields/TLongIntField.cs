@@ -28,7 +28,8 @@ namespace SynchroStudioCore.Common.MappedFields.Types
         {
             get
             {
-                return (int)Convert.ChangeType(GetValue(), typeof(int));
+                object value = GetValue();
+                return value == null ? default(int) : (int)Convert.ChangeType(value, typeof(int));
             }
 
             set
