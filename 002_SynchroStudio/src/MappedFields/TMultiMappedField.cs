@@ -17,6 +17,7 @@ namespace SynchroStudioCore.Common.MappedFields.Types
         public TMultiMappedField() :
             base()
         {
+            FChildFields = new ObservableCollection<TMappedField>();
         }
 
         public TMultiMappedField(string aName, object owner) : base(aName, owner)
