@@ -38,7 +38,11 @@ namespace MappedFields
             if (FieldName != string.Empty)
             {
                 //set value
-                _owner.GetType().GetField(FieldName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(_owner, Value);
+                FieldInfo tmpFieldInfo = _owner.GetType().GetField(FieldName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+                if (tmpFieldInfo != null)
+                    tmpFieldInfo.SetValue(_owner, Value);
+                else
+                    _owner.GetType().GetProperty(FieldName, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(_owner, Value, null);
             }
 
             aMappedFieldVisitor.postVisit(this);
