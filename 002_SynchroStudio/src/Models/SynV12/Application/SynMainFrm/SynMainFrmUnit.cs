@@ -280,7 +280,7 @@ namespace SynMainFrm
             if ((Sender is Control) && (((Control) Sender).Name == "miSaveCombined")
                 || (Sender is FrameworkContentElement) && (((FrameworkContentElement) Sender).Name == "miSaveCombined"))
             {
-                SD.FilterIndex = 7;
+                SD.FilterIndex = 8;
                 SD.FileName = Path.ChangeExtension(FileNameOld, ".csv"); // already set above so need to change again
             }
             else
