@@ -43,7 +43,7 @@ namespace HCM2010SignalSupport_NodeCompliance
                     {
                         if (((TCSignal)currentNode).GetLaneGroupTurnType(i1, the_direction) == GrapHelpUnit.SIM_TurnTypeEnum.R_OVER_TURN_TYPE)
                         {
-                            if (currentNode.mApproachs[i1].lngrps[(int)GrapHelpUnit.DirectionEnum.LN_THROUGH] == null) return;
+                            if (currentNode.mApproachs[i1].lngrps[(int)GrapHelpUnit.DirectionEnum.LN_THROUGH] == null) continue;
                             the_phase = currentNode.mApproachs[i1].lngrps[(int)GrapHelpUnit.DirectionEnum.LN_THROUGH].laneGroupScenario.mControlPhaseIds[0, 0];
                             currentNode.mApproachs[i1].lngrps[(int)the_direction].laneGroupScenario.mControlPhaseIds[1, 0] = the_phase;
 
@@ -67,6 +67,7 @@ namespace HCM2010SignalSupport_NodeCompliance
                     {
                         if (((TCSignal)currentNode).GetLaneGroupTurnType(i1, the_direction) == GrapHelpUnit.SIM_TurnTypeEnum.R_PROT_OVER_TURN_TYPE)
                         {
+                            if (currentNode.mApproachs[i1].lngrps[(int)GrapHelpUnit.DirectionEnum.LN_THROUGH] == null) continue;
                             the_phase = currentNode.mApproachs[i1].lngrps[(int)GrapHelpUnit.DirectionEnum.LN_THROUGH].laneGroupScenario.mControlPhaseIds[0, 0];
                             for (int i2 = 0; i2 <= 3; i2 += 1)
                             {
