@@ -462,9 +462,9 @@ public partial class TReportWriter : IDisposable
                         else
                         {
                             bhn.FReportImage.AddRowString(
-                                "* " + oTSSignal.mHCM6th.TimerIntergreen[1, phase].ToString("G2"));
+                                "* " + oTSSignal.mHCM6th.TimerIntergreen[1, phase].ToString("F1"));
                             bhn.FReportImage.AddRowString(
-                                "* " + oTSSignal.mHCM6th.TimerMaxGreen[1, phase].ToString("G2"));
+                                "* " + oTSSignal.mHCM6th.TimerMaxGreen[1, phase].ToString("F1"));
                         }
 
                         bhn.FReportImage.AddRowFloat(oTSSignal.mHCM6th.TimerMaxAllowHdwy[1, phase], 1);
