@@ -491,6 +491,7 @@ public class DTextStyle : SceneListItem
     public void GetFontDefn(ref SynchroStudio.Graphics.D2DFontDefn font)
     {
         font.nHeight = nSize;
+        font.szFontName = strFont.Data();
         font.bItal = bItal;
         font.bBold = bBold;
     }
@@ -710,7 +711,7 @@ public class DVertex : SceneListItem
             dfile.WriteFloat(((double)(nWidth) / (double)(img.GetPrecMult())));
         }
 
-        if (nBulge10000 > 0)
+        if (nBulge10000 != 0)
         {
             dfile.WriteCode(42);
             dfile.WriteFloat(((double)(nBulge10000) / 10000.0));
