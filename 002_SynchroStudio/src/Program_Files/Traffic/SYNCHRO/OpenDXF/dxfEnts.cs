@@ -456,7 +456,7 @@ namespace dxfEntsUnit
             {
                 return null;
             }
-            DTranslator rTran = new DTranslator(nScale100, ptInsert, nA, null);
+            DTranslator rTran = new DTranslator(nScale100, ptInsert, nAngle, null);
             ppi[0] = pAtt.GetInsertPt();
             rTran.TranslatePoints(ref ppi, 1);
             nH = pAtt.GetHeight();
@@ -663,7 +663,7 @@ namespace dxfEntsUnit
             }
 
             dfile.WriteCode(2);
-            dfile.WriteString(this.pBlock.GetName());
+            dfile.WriteString(this.pBlock != null ? this.pBlock.GetName() : string.Empty);
             dfile.WriteCode(10);
             dfile.WriteFloat((double)this.ptInsert.x / (double)img.GetPrecMult());
             dfile.WriteCode(20);
