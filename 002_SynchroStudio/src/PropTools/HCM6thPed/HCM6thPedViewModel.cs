@@ -83,6 +83,10 @@ namespace HCM6thPedForm
                     {
                         HCM6thPed.mCrosswalks[ApproachId].mCrossVehLanesNumber = GrapHelpUnit.GrapHelpUnitUnit.IntToOverridable(HCM6thPed.CalculateCrosswalkVehLanesNumber(SignalizedNodeLink));
                     }
+                    else if (CheckAllowedForLightStatus())
+                    {
+                        HCM6thPed.mCrosswalks[ApproachId].mCrossVehLanesNumber = GrapHelpUnit.GrapHelpUnitUnit.OverrideData(GrapHelpUnit.GrapHelpUnitUnit.OverridableToInt(value));
+                    }
                     NotifyPropertyChanged();
                 }
             }
