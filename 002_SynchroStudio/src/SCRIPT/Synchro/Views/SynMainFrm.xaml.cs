@@ -85,7 +85,7 @@ namespace SynchroStudio.Synchro.Views
                                 if (approach_id == 0)
                                 {
                                     approach_id = this.FCurColApproachId;
-                                    if (this.LoadedProject.ActiveNetwork.NetNode(this.FFrameNodeId).GetAdjacentNodeId(approach_id) == 0)
+                                    if ((this.LoadedProject.ActiveNetwork.NetNode(node_id)?.GetAdjacentNodeId(approach_id) ?? 0) == 0)
                                     {
                                         aFormType = eChildWindow.ProjectForm;
                                         approach_id = 0;
@@ -203,7 +203,7 @@ namespace SynchroStudio.Synchro.Views
                                 {
                                     aFormType = eChildWindow.cwMap;
                                 }
-                                if (!this.LoadedProject.ActiveNetwork.NetNode(node_id).IsIntersection() && (approach_id == 0))
+                                else if (!this.LoadedProject.ActiveNetwork.NetNode(node_id).IsIntersection() && (approach_id == 0))
                                 {
                                     aFormType = eChildWindow.cwMap;
                                 }
