@@ -288,8 +288,8 @@ namespace SynReportUnit
                 }
                 else
                 {
-                  this.bhn.FReportImage.AddRowString("* " + intersection.mHCM2010.TimerIntergreen[1, index3].ToString("G2"));
-                  this.bhn.FReportImage.AddRowString("* " + intersection.mHCM2010.TimerMaxGreen[1, index3].ToString("G2"));
+                  this.bhn.FReportImage.AddRowString("* " + intersection.mHCM2010.TimerIntergreen[1, index3].ToString("F1"));
+                  this.bhn.FReportImage.AddRowString("* " + intersection.mHCM2010.TimerMaxGreen[1, index3].ToString("F1"));
                 }
                 this.bhn.FReportImage.AddRowFloat(intersection.mHCM2010.TimerMaxAllowHdwy[1, index3], (byte) 1);
                 this.bhn.FReportImage.AddRowFloat(intersection.mHCM2010.TimerQueClearTime[1, index3, 0], (byte) 1);
