@@ -211,8 +211,10 @@ namespace SimVideoRecorderFrm
                 dlgSave.InitialDirectory += "\\";
             }
             dlgSave.FileName = Path.GetFileName(edtFile.Text);
-            dlgSave.ShowDialog(this);
-            edtFile.Text = dlgSave.FileName;
+            if (dlgSave.ShowDialog(this) == true)
+            {
+                edtFile.Text = dlgSave.FileName;
+            }
         }
 
         public void FormShow(object sender, DependencyPropertyChangedEventArgs e)
@@ -227,7 +229,7 @@ namespace SimVideoRecorderFrm
                 key = Registry.CurrentUser.CreateSubKey(SimNetworksUnit.SimNetworksUnitUnit.iniSect).CreateSubKey("VideoPath");
                 try
                 {
-                    path = Convert.ToString(key.GetValue("Path", Path.GetDirectoryName(SimMainFrm.SimMainFrmUnit.ST7FrameWnd.GetNetworkFilePath())));
+                    path = Convert.ToString(key.GetValue("Path", string.Empty));
                     codec = Convert.ToString(key.GetValue("Codec", "MJpeg"));
                     fps = Convert.ToInt32(key.GetValue("FPS", 20));
                 }
