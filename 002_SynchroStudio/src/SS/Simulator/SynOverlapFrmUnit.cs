@@ -484,7 +484,7 @@ namespace SynchroStudio.Synchro.Views
                         mPropSheet.SetCellLong(Aid, 5, Phase.mPhaseYellowTime, eCellStat.csNormal); // Yellow Time
                         mPropSheet.SetCellLong(Aid, 6, Phase.mPhaseAllRedtime, eCellStat.csNormal); // All Red Time
                         // this was missing and caused check lag phase to refresh the value for Recall Mode.
-                        TP.SwappedPositionPhaseId(c);
+                        mPropSheet.SetCellLong(Aid, 7, Convert.ToInt32(TP.GetLagging(c)), eCellStat.csNormal); // Lag phase?
 
 
                         mPropSheet.SetCellLong(Aid, 8, Phase.mPhaseWeightDelay, eCellStat.csNormal); // Weight Delay
