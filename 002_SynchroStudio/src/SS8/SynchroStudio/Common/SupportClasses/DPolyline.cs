@@ -196,7 +196,7 @@ namespace SynchroStudio.Common.SupportClasses
 					nPolylineWidth = pVert.GetWidth();
 					if(nPolylineWidth == 0)
 						nPolylineWidth = nDefaultWidth;
-					lc = GetColor().IntToColor();
+					lc = nPolylineColor.IntToColor();
 
 					if(pVert.GetBulge10000() != 0)
 					{
@@ -333,7 +333,7 @@ namespace SynchroStudio.Common.SupportClasses
 					nPolylineWidth = pVert.GetWidth();
 					if(nPolylineWidth == 0)
 						nPolylineWidth = nDefaultWidth;
-					lc = GetColor().IntToColor();
+					lc = nPolylineColor.IntToColor();
 
 					if(pVert.GetBulge10000() != 0)
 					{
