@@ -92,7 +92,7 @@ namespace SynBingRegionFrm
             if (this.BingMapReferencePoint == null || (this.BingMapReferencePoint.Latitude == 0 && this.BingMapReferencePoint.Longitude == 0))
             {
                 lblStatus1.Content = "Set a reference point.";
-                lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, lblStatus1.Margin.Top, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom-10);
+                lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, 12, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom);
                 lblStatus1.Visibility = System.Windows.Visibility.Visible;
                 lblStatus2.Visibility = System.Windows.Visibility.Hidden;
             }
@@ -100,7 +100,7 @@ namespace SynBingRegionFrm
             {
                 lblStatus2.Visibility = System.Windows.Visibility.Visible;
                 lblStatus1.Content = "Click to change the reference point or";
-                lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, lblStatus1.Margin.Top + 10, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom);
+                lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, 2, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom);
             }
         
             if (e.ChangedButton == System.Windows.Input.MouseButton.Left)
@@ -251,8 +251,8 @@ namespace SynBingRegionFrm
             if (FExistingRegions.Count == 0)
             {
                 if (SynBingRegionFrmUnit.Net.project.IsLiveBingAnchorSet())
-                    MapControlBingMapGeoCodingDataProvider1.Search(Convert.ToString(SynBingRegionFrmUnit.Net.project.LiveBingAnchorLatLon.Latitude) + "," +
-                                                               Convert.ToString(SynBingRegionFrmUnit.Net.project.LiveBingAnchorLatLon.Longitude));
+                    MapControlBingMapGeoCodingDataProvider1.Search(Convert.ToString(SynBingRegionFrmUnit.Net.project.LiveBingAnchorLatLon.Latitude, System.Globalization.CultureInfo.InvariantCulture) + "," +
+                                                               Convert.ToString(SynBingRegionFrmUnit.Net.project.LiveBingAnchorLatLon.Longitude, System.Globalization.CultureInfo.InvariantCulture));
                 else
                      this.DoCenterMapToCurrentLocation();
             }
