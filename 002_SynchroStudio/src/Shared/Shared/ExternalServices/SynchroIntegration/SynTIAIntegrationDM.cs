@@ -29,32 +29,32 @@ public partial class SynTIAIntegrationDMUnit {
 					if (readerget.Read()) {
 						switch (lngrp.mLaneGroupDirection) {
 							case DirectionEnum.LN_U_TURN:
-								if (readerget["UTurnVol"] != null) {
+								if (readerget["UTurnVol"] != DBNull.Value) {
 									result = Convert.ToInt32(readerget["UTurnVol"]);
 								}
 								break;
 							case DirectionEnum.LN_LEFT_TURN_2:
-								if (readerget["L2Vol"] != null) {
+								if (readerget["L2Vol"] != DBNull.Value) {
 									result = Convert.ToInt32(readerget["L2Vol"]);
 								}
 								break;
 							case DirectionEnum.LN_LEFT_TURN:
-								if (readerget["LeftVol"] != null) {
+								if (readerget["LeftVol"] != DBNull.Value) {
 									result = Convert.ToInt32(readerget["LeftVol"]);
 								}
 								break;
 							case DirectionEnum.LN_THRU:
-								if (readerget["ThruVol"] != null) {
+								if (readerget["ThruVol"] != DBNull.Value) {
 									result = Convert.ToInt32(readerget["ThruVol"]);
 								}
 								break;
 							case DirectionEnum.LN_RIGHT_TURN:
-								if (readerget["RightVol"] != null) {
+								if (readerget["RightVol"] != DBNull.Value) {
 									result = Convert.ToInt32(readerget["RightVol"]);
 								}
 								break;
 							case DirectionEnum.LN_RIGHT_TURN_2:
-								if (readerget["R2Vol"] != null) {
+								if (readerget["R2Vol"] != DBNull.Value) {
 									result = Convert.ToInt32(readerget["R2Vol"]);
 								}
 								break;
@@ -166,7 +166,7 @@ public partial class SynTIAIntegrationDMUnit {
 				mDataModule.qryGetFutureYears.Parameters.Clear();
 				mDataModule.qryGetFutureYears.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
 				readerget = mDataModule.qryGetFutureYears.ExecuteReader();
-				if (readerget.Read() && (readerget["Year"] != null)) {
+				if (readerget.Read() && (readerget["Year"] != DBNull.Value)) {
 					result = Convert.ToDouble(readerget["Year"]);
 				}
 			} catch(Exception ex) {
@@ -195,7 +195,7 @@ public partial class SynTIAIntegrationDMUnit {
 				mDataModule.qryGetGrowthRate.Parameters.Clear();
 				mDataModule.qryGetGrowthRate.Parameters.AddWithValue("@TIA_ID", SynTIADM.SynTIADMUnit.dmTIA.TIAID);
 				readerget = mDataModule.qryGetGrowthRate.ExecuteReader();
-				if (readerget.Read() && (readerget["GrowthRate"] != null)) {
+				if (readerget.Read() && (readerget["GrowthRate"] != DBNull.Value)) {
 					result = Convert.ToDouble(readerget["GrowthRate"]);
 				}
 			} catch(Exception ex) {
