@@ -8,7 +8,13 @@ namespace SimCIActuateUnit
     public class TActuatedCI : SimActuateUnit.TActuatedController, IDisposable
     {
         protected IntPtr mExternalCIData = IntPtr.Zero;
-        protected SimCommonRecords.TActuatedCIData mPrevActuatedCIData;
+        protected SimCommonRecords.TActuatedCIData mPrevActuatedCIData =
+            new SimCommonRecords.TActuatedCIData()
+            {
+                mChannelsState = new byte[64],
+                pedCall = new byte[64],
+                phaseCall = new byte[64]
+            };
 
         protected SimCommonRecords.TActuatedCIData mActuatedCIData =
             new SimCommonRecords.TActuatedCIData()
