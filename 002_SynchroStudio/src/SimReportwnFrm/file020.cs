@@ -99,7 +99,10 @@ namespace SimPreviewFrm
         PrevPage.IsEnabled = (mCurShowPage > 1);
 
         myDC.Close();
-        mReportPreviewImage.Visual = myDV;
+        if (mCurShowPage == newPge)
+        {
+            mReportPreviewImage.Visual = myDV;
+        }
         
 }
 
