@@ -89,13 +89,13 @@ namespace SynchroStudio.SimTraffic.Views
             if (e.Delta > 0)
             {
                 Form_KeyDown(this, new System.Windows.Input.KeyEventArgs(Keyboard.PrimaryDevice,
-                    new System.Windows.Interop.HwndSource(0, 0, 0, 0, 0, string.Empty, IntPtr.Zero), e.Timestamp,
+                    PresentationSource.FromVisual(this), e.Timestamp,
                     System.Windows.Input.Key.PageUp));
             }
             else
             {
                 Form_KeyDown(this, new System.Windows.Input.KeyEventArgs(Keyboard.PrimaryDevice,
-                    new System.Windows.Interop.HwndSource(0, 0, 0, 0, 0, string.Empty, IntPtr.Zero), e.Timestamp,
+                    PresentationSource.FromVisual(this), e.Timestamp,
                     System.Windows.Input.Key.PageDown));
             }
 
