@@ -204,11 +204,11 @@ namespace SynchroStudioCore.SimTraffic
                 this.SetFieldFA(SIM_FieldEnum.ShiftedPhases, shiftedPhases);
                 if (this.mFieldUseLevel[(int)SIM_FieldEnum.mPhaseChoice] > 0)
                 {
-                    this.SetFieldFA(SIM_FieldEnum.mPhaseChoice, SimOptModel.DmSimOptModel.ToString());
+                    this.SetFieldFA(SIM_FieldEnum.mPhaseChoice, SimOptModel.DmSimOptModel.PhaseChoice.ToString());
                 }
                 if (this.mFieldUseLevel[(int)SIM_FieldEnum.PhaseWeight] > 0)
                 {
-                    this.SetFieldFA(SIM_FieldEnum.PhaseWeight, SimOptModel.DmSimOptModel.ToString());
+                    this.SetFieldFA(SIM_FieldEnum.PhaseWeight, SimOptModel.DmSimOptModel.Weight.ToString());
                 }
                 if (this.mFieldUseLevel[(int)SIM_FieldEnum.mInOpt] > 0)
                 {
@@ -317,7 +317,7 @@ namespace SynchroStudioCore.SimTraffic
                 nTS.refPhases[j] = 0;
             }
             j = 1;
-            for (dd = 1; dd <= x.Length; dd++)
+            for (dd = 1; dd <= x.Length && j <= 4; dd++)
             {
                 if (dd > x.Length)
                 {
