@@ -507,8 +507,8 @@ namespace SynchroStudio.SimTraffic.Views
                     printer.SetPrintLayout(SimMainFrmUnit.ST7FrameWnd);
                     printer.mPrintInfo.Assign(preview_print_info);
                     var previewDpi = new DpiScale(
-                        PrintHelper.Printer.PrinterPageResolution.X.Value / 96,
-                        PrintHelper.Printer.PrinterPageResolution.Y.Value / 96);
+                        PrintHelper.Printer.PrinterPageResolution.X.Value / 96d,
+                        PrintHelper.Printer.PrinterPageResolution.Y.Value / 96d);
                     using (var printImage = new Direct2DImage(previewDpi, printer.PageDIPSize.X,
                                printer.PageDIPSize.Y, false))
                     {
@@ -623,8 +623,8 @@ namespace SynchroStudio.SimTraffic.Views
                         {
                             PrintHelper.Printer.BeginDoc();
                             var printDpi = new DpiScale(
-                                PrintHelper.Printer.PrinterPageResolution.X.Value / 96,
-                                PrintHelper.Printer.PrinterPageResolution.Y.Value / 96);
+                                PrintHelper.Printer.PrinterPageResolution.X.Value / 96d,
+                                PrintHelper.Printer.PrinterPageResolution.Y.Value / 96d);
                             printer.SetPrintLayout(SimMainFrmUnit.ST7FrameWnd);
                             using (var printImage = new Direct2DImage(printDpi, printer.PageDIPSize.X,
                                        printer.PageDIPSize.Y, true))
