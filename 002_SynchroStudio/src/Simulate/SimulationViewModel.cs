@@ -97,9 +97,9 @@ public class SimulationViewModel : SynchroStudio.Synchro.PropFormViewModel
         set
         {
             if (this.LaneGroup != null)
-                this.LaneGroup.SetData(value.mDataAndFlag, eLGItem.itAlignment);
+                this.LaneGroup.mFheadwayFact = value;
             else
-                this.Approach.SetData(value.mDataAndFlag & 0x01, eAprItem.itDropSide);
+                this.Approach.approachScenario.appHeadway = value.mDataAndFlag;
             this.NotifyPropertyChanged();
         }
     }
