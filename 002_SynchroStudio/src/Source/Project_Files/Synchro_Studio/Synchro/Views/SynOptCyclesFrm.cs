@@ -339,7 +339,7 @@ public class TOptCycleWnd : Window, IComponentConnector {
                 }
             }
 
-            for (int i = 0; i <= data.MaxIterations; i++) {
+            for (int i = 0; i <= data.MaxIterations && i < data.CyclesOptInfos.Length && i < data.OptimizedNetTimePlans.Length; i++) {
                 DelphiFunctions.FreeAndNil(ref data.CyclesOptInfos[i]);
                 DelphiFunctions.FreeAndNil(ref data.OptimizedNetTimePlans[i]);
             }
