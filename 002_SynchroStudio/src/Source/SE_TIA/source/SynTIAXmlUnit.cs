@@ -94,7 +94,7 @@ namespace SynTIAXmlUnit{
             if (GetAttributes_sChildBlock[GetAttributes_Ctr] == '/' && GetAttributes_sChildBlock[GetAttributes_Ctr - 1] == '<') {
               for (GetAttributes_Ctr2 = 0; GetAttributes_Ctr2 <= 99; GetAttributes_Ctr2++)
                   if (GetAttributes_arrKeyValueAttributes[GetAttributes_Ctr2,0] == GetAttributes_tmpKey || "TIAData_" + GetAttributes_arrKeyValueAttributes[GetAttributes_Ctr2,0] == GetAttributes_tmpKey) {
-                    GetAttributes_arrKeyValueAttributes[GetAttributes_Ctr2,1] = GetAttributes_tmpKeyVal;
+                    GetAttributes_arrKeyValueAttributes[GetAttributes_Ctr2,1] = System.Net.WebUtility.HtmlDecode(GetAttributes_tmpKeyVal);
                     break;
                   }
               GetAttributes_GetKey = false;
@@ -319,7 +319,7 @@ try {
           DevID = FindNewID(DevID, DevList);
           NodeID = Convert.ToInt32(cNode.SelectSingleNode("NodeID").InnerText);
           DrivewayDesc = cNode.SelectSingleNode("DrivewayDesc").InnerText;
-          if (cNode.SelectSingleNode("Approach").InnerText != null) {
+          if (cNode.SelectSingleNode("Approach") != null) {
             Approach = cNode.SelectSingleNode("Approach").InnerText;
           }
           //Save the Driveway record to the database
