@@ -124,7 +124,7 @@ namespace SynchroStudio.Synchro.Views
 
             this.mPropSheet.SettingUp(true);
             this.mPropSheet.ColCount = 1 + SignalController.mVirtualControllerData.mSignalsHeadsNumber;
-            for (int vColIndex = 1; vColIndex <= this.mPropSheet.ColCount; vColIndex++)
+            for (int vColIndex = 1; vColIndex < this.mPropSheet.ColCount; vColIndex++)
             {
                 TColInfo Col = new TColInfo(vColIndex, 0, Convert.ToString(vColIndex), 0, 0);
                 this.mPropSheet.SetColInfo(Col, vColIndex);
