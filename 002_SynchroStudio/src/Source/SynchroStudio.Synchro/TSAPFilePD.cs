@@ -45,7 +45,7 @@ public partial class TSAPFilePD : TSmartTextFilePD, IDisposable
                     SIM_FieldEnumPD instance4 = TextDataUnitUnit.FAID(num4);
                     if (tSignalized.mSignalsBoxesArms[k] == null)
                     {
-                        break;
+                        continue;
                     }
                     switch (r)
                     {
