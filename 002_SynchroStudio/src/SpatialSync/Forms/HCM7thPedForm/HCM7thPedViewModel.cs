@@ -75,6 +75,10 @@ namespace HCM7thPedForm
                             {
                                 HCM7thPed.mCrosswalks[ApproachId].mCrossVehLanesNumber = HCM7thPed.CalculateCrosswalkVehLanesNumber(SignalizedNodeLink).IntToOverridable();
                             }
+                            else
+                            {
+                                HCM7thPed.mCrosswalks[ApproachId].mCrossVehLanesNumber = value.OverridableToInt().OverrideData();
+                            }
                         }
 
                         NotifyPropertyChanged();
