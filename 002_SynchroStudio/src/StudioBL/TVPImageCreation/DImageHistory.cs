@@ -39,7 +39,7 @@ public class DImageHistory : SimSceneFile , IDisposable
 		if (str.Length > 0) 
 		{
             byte[] b = Encoding.ASCII.GetBytes(str);
-			strm.Write(b, 0, str.Length);
+			hist.AddRecord0(b, str.Length);
 		}
 	}
 }
