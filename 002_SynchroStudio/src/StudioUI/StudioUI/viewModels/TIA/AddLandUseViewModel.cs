@@ -470,7 +470,11 @@ public class AddLandUseViewModel : ViewModelBase, IDisposable
     private async void GetEditionsAndSearch(DevelopmentModel dataGridOverlayModel)
     {
         await GetEditions();
-        SelectedEdition = Editions.FirstOrDefault(x => x.EditionId == dataGridOverlayModel.Edition.EditionId);
+        _selectedEdition = Editions.FirstOrDefault(x => x.EditionId == dataGridOverlayModel.Edition.EditionId);
+        OnPropertyChanged(nameof(SelectedEdition));
+        LandUserGroups =
+            await Application.Current.WaitForAsyncOperation<SynTIAWaitDialog, AsyncObservableCollection<Group>>(
+                _tripGenService.GetGroupData(TokenId, SelectedEdition.EditionId), LandUseWaitMessage);
         await SearchByLandUserCode(dataGridOverlayModel);
     }
 
@@ -693,6 +697,7 @@ public class AddLandUseViewModel : ViewModelBase, IDisposable
                 SelectedLandUserGroup = group;
                 ResetValues();
                 await Application.Current.WaitForAsyncOperation<SynTIAWaitDialog>(GetLandUse(), LandUseWaitMessage);
+                StudiesCount = landUserCodeData.Studies.Count();
                 Studies = landUserCodeData.Studies.ToList();
                 AssignValues(Studies);
                 SelectedLandUse = LandUses.FirstOrDefault(x => x.LandUseId == SearchByUserCode);
@@ -847,7 +852,7 @@ public class AddLandUseViewModel : ViewModelBase, IDisposable
         }
         else
         {
-            List<int> landCount = _tripGenerationOverlayViewModel.DevelopmentsList.Where(x => x.LandUse.LandUseId == landId).Select(x => x.LandUse.Count).ToList();
+            List<int> landCount = _tripGenerationOverlayViewModel.DevelopmentsList.Where(x => x.LandUse.LandUseId == landId).Select(x => x.LandUse.Count).Distinct().ToList();
             if (!landCount.Any())
             {
                 landUseDescription = new LandUse(Guid, landId, landUseName, 1, suffixLandName + " 1");
