@@ -370,6 +370,11 @@ namespace SynDevPanelFrm
     // Function to perform when btnViewFiles is clicked.
     public void btnViewFilesClick(object Sender, RoutedEventArgs e)
         {
+        if (this.lbBuckets.SelectedIndex < 0)
+        {
+            return;
+        }
+
         string[] lstFiles = SynDevPanelFrmUnit.Integration.GetFilesForBucket(Convert.ToString(this.lbBuckets.Items[ this.lbBuckets.SelectedIndex])).Split(new char[]{',' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         this.lbFiles.Items.Clear();
@@ -387,6 +392,11 @@ namespace SynDevPanelFrm
     // Function to perform when btnUnsubscribe is clicked.
     public void btnUnsubscribeClick(object Sender, RoutedEventArgs e)
         {
+        if (this.lbBuckets.SelectedIndex < 0)
+        {
+            return;
+        }
+
         SynDevPanelFrmUnit.Integration.UnsubscribeFromBucket(Convert.ToString(this.lbBuckets.Items[this.lbBuckets.SelectedIndex]));
     }
 
@@ -426,6 +436,11 @@ namespace SynDevPanelFrm
     // Function to perform when FileRefresh is clicked.
     public void FileRefreshClick(object Sender, RoutedEventArgs e)
         {
+        if (this.lbBuckets.SelectedIndex < 0)
+        {
+            return;
+        }
+
         string[] lstFiles = SynDevPanelFrmUnit.Integration.GetFilesForBucket(Convert.ToString(this.lbBuckets.Items[this.lbBuckets.SelectedIndex])).Split(new char[]{',' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         this.lbFiles.Items.Clear();
@@ -656,9 +671,11 @@ namespace SynDevPanelFrm
         string[] lstBuckets = SynDevPanelFrmUnit.Integration.GetBuckets().Split(new char[]{'`' }, System.StringSplitOptions.RemoveEmptyEntries);
 
 
+        this.lbBuckets.Items.Clear();
+
         for (int nthItem = 0; nthItem <= lstBuckets.Length - 1; nthItem++)
         {
-            this.lbBuckets.Items[nthItem] = lstBuckets[nthItem].SafeSubstring(0, lstBuckets[nthItem].IndexOf("|") + 1 - 1);
+            this.lbBuckets.Items.Add(lstBuckets[nthItem].SafeSubstring(0, lstBuckets[nthItem].IndexOf("|") + 1 - 1));
         }
     }
 
