@@ -197,6 +197,7 @@ namespace SynCombinedFileUnit
             }
             finally
             {
+                Close();
                 CommonInterfacesInit.MainView?.ExitWaitState();
             }
 
