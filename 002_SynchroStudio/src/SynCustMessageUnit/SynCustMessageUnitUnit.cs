@@ -206,7 +206,7 @@ namespace SynCustMessageUnit
                     Button.Width = ButtonWidth;
                     Button.Height = ButtonHeight;
                     X += ButtonWidth + ButtonSpacing;
-                    if (Btn == TMsgDlgBtn.mbClose)
+                    if (Btn == TMsgDlgBtn.mbHelp)
                     {
                         Button.Click += Result.HelpButtonClick;
                     }
