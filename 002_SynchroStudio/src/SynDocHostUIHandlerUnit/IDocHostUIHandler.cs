@@ -19,7 +19,7 @@ namespace SynDocHostUIHandlerUnit
         int OnDocWindowActivate(bool fActivate);
         int OnFrameWindowActivate(bool fActivate);
         int ResizeBorder(ref TRect prcBorder, IOleInPlaceUIWindow pUIWindow, bool fFrameWindow);
-        int TranslateAccelerator(IntPtr lpMsg, Guid pguidCmdGroup, int nCmdID);
+        int TranslateAccelerator(IntPtr lpMsg, ref Guid pguidCmdGroup, int nCmdID);
         int GetOptionKeyPath(ref String pchKey, int dw);
         int GetDropTarget(IDropTarget pDropTarget, out IDropTarget ppDropTarget);
         int GetExternal(out IDispatch ppDispatch);
