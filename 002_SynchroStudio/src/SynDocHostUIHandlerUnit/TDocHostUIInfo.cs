@@ -5,10 +5,10 @@ namespace SynDocHostUIHandlerUnit
 {
     public struct TDocHostUIInfo
     {
-        public UInt64 cbSize;
+        public UInt32 cbSize;
         public int dwFlags;
         public int dwDoubleClick;
-        public Char pchHostCss;
-        public Char pchHostNS;
+        public IntPtr pchHostCss;
+        public IntPtr pchHostNS;
     }
 }
