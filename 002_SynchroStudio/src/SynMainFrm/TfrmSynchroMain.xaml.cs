@@ -74,7 +74,7 @@ namespace SynMainFrm
                             if (approach_id == 0)
                             {
                                 approach_id = FCurColApproachId;
-                                if (LoadedProject.ActiveNetwork.NetNode(FFrameNodeId).GetAdjacentNodeId(approach_id) == 0)
+                                if ((LoadedProject.ActiveNetwork.NetNode(node_id)?.GetAdjacentNodeId(approach_id) ?? 0) == 0)
                                 {
                                     aFormType = SynChildFormUnit.eChildWindow.cwNodeEdit;
                                     approach_id = 0;
