@@ -234,7 +234,7 @@ namespace SynMainFrm
 
         public void DoWriteRecentFiles(string OpenFileName)
         {
-            int i = 0;
+            int i = 6;
             string nameTemplate;
             string Value = string.Empty;
 
