@@ -485,6 +485,7 @@ namespace SynPropUnit
                     Grid.RevertOverride(Grid.inpCol, Grid.inpRow);
                     KeyEventArgs eSendToParent = new KeyEventArgs(e.KeyboardDevice, e.InputSource, (int)e.Timestamp, Key.Tab);
                     SendToParent(ref eSendToParent);
+                    eSendToParent.Handled = true;
                     e = eSendToParent;
                     break;
                 case Key.Tab:
