@@ -550,8 +550,8 @@ namespace SynReportUnit
                             }
                             else
                             {
-                                bhn.FReportImage.AddRowString("* " + sig.mHCM7th.TimerIntergreen[1, tbNemaIdx].ToString("G2"));
-                                bhn.FReportImage.AddRowString("* " + sig.mHCM7th.TimerMaxGreen[1, tbNemaIdx].ToString("G2"));
+                                bhn.FReportImage.AddRowString("* " + sig.mHCM7th.TimerIntergreen[1, tbNemaIdx].ToString("F1"));
+                                bhn.FReportImage.AddRowString("* " + sig.mHCM7th.TimerMaxGreen[1, tbNemaIdx].ToString("F1"));
                             }
 
                             bhn.FReportImage.AddRowFloat(sig.mHCM7th.TimerMaxAllowHdwy[1, tbNemaIdx], 1);
