@@ -148,7 +148,7 @@ namespace HCM7thSignalSupport_ParseData
                         direction = GrapHelpUnit.DirectionEnum.LN_LEFT_TURN_2;
                         for (direction = GrapHelpUnit.DirectionEnum.LN_LEFT_TURN_2; direction <= GrapHelpUnit.DirectionEnum.LN_RIGHT_TURN_2; direction = direction + 1)
                         {
-                            if (HCM7thSignalSupportUnit.HCM7th_localApproaches[localApproachIndex].lngrps[(byte)direction] != null)
+                            if (HCM7thSignalSupportUnit.HCM7th_localApproaches[localApproachIndex].lngrps[(byte)direction] != null && (HCM7thSignalSupportUnit.HCM7th_localApproaches[localApproachIndex].lngrps[(byte)direction].laneGroupScenario.mLaneGroupVolume > 0 || HCM7thSignalSupportUnit.HCM7th_localApproaches[localApproachIndex].lngrps[(byte)direction].mLaneGroupLanesNumber > 0 || HCM7thSignalSupportUnit.HCM7th_localApproaches[localApproachIndex].lngrps[(byte)direction].mIsSharedBySettings))
                             {
                                 if (HCM7thSignalSupportUnit.HCM7th_localLeftLaneGroup[localApproachIndex] == null)
                                 {
