@@ -255,7 +255,10 @@ namespace SynchroStudio.Models.V12.Core {
 				} else if (versionTag == SIM_FILE_VERSION_12_0_TAG) {
 					int fileVersion = LoadV12File(aFileName);					
 					iniFileVersion = fileVersion;
-					return Result.Ok(fileVersion);
+					if (fileVersion > 0) {
+						return Result.Ok(fileVersion);
+					}
+					return Result.Fail<int>("");
 				} else {
 					return Result.Fail<int>("Unrecognized file format.");					
 				}
@@ -330,6 +333,7 @@ namespace SynchroStudio.Models.V12.Core {
 					System.Windows.MessageBox.Show("File Read Error " + aFileName, "Warning", MessageBoxButton.OK,
 						MessageBoxImage.Warning);
 				} else {
+					clear();
         			System.Windows.MessageBox.Show("File '" + aFileName + "' can't be opened or read.", "Warning", MessageBoxButton.OK,
         				MessageBoxImage.Warning);
 				}
@@ -455,7 +459,7 @@ namespace SynchroStudio.Models.V12.Core {
 						saveBingAnchorPoint.Y = LiveBingAnchorPoint.Y;
 					}
 					string msg = "Live map cannot be saved in the v10 format. Continue?";
-                    if (CommonConfirmationUnit.ShowConfirmation(MainView.GetForm(), msg) == false)
+                    if (MainView != null && CommonConfirmationUnit.ShowConfirmation(MainView.GetForm(), msg) == false)
                         return Result;
 				}
 			}
