@@ -380,6 +380,7 @@ namespace V11JSONConverter
 								vTimePlan2.scenarios.dict[vTPScenario.scenarioID].Assign(vTPScenario);
 						Guid Id = vTPScenario.scenarioID;
 						vTPScenario.Dispose();
+						if (!vTimePlan2.scenarios.dict.ContainsKey(Id)) continue;
 						vTPScenario = vTimePlan2.scenarios.dict[Id];
 						//Phase
 						foreach (JToken vToken4 in (JArray)((JObject)vToken3).GetValue("Phases"))
