@@ -25,7 +25,6 @@ namespace HCM6thBicycleNodeForm {
                                 MessageBoxResult result = MessageBox.Show("A node with ID " + Convert.ToString(value) +
                                     " already exists. Would you like to exchange IDs?", "Synchro", MessageBoxButton.YesNo, MessageBoxImage.Warning);
                                 if (result != MessageBoxResult.Yes) {
-                                    Project.EndTrans();
                                     return;
                                 }
                             }
