@@ -199,10 +199,11 @@ namespace HCM2010BicycleNodeForm
                 DoForEachSelectedNode((node, timePlan) =>
                 {
                     int currentCycle;
+                    decimal enteredCycle;
                     currentCycle = 0;
                     if (node != null)
                     {
-                        if (int.TryParse(value, out currentCycle) && currentCycle > 3)
+                        if (decimal.TryParse(value, out enteredCycle) && (currentCycle = (int)Math.Round(enteredCycle * 10m, 0, MidpointRounding.AwayFromZero)) > 3)
                         {
                             if (timePlan != null)
                             {
