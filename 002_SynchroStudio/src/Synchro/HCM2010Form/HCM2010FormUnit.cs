@@ -122,7 +122,7 @@ namespace HCM2010Form
                 SetOf<TMsgDlgBtn> yesNobuttons = new SetOf<TMsgDlgBtn> { TMsgDlgBtn.mbOK, TMsgDlgBtn.mbCancel };
 
                 if (SynCustMessageUnitUnit.MessageDlgAsk("This intersection has custom phasing.\nOK to apply standard template phases?",
-                        TMsgDlgType.mtWarning, yesNobuttons, 0, "Template Not Standard") == MessageBoxResult.OK)
+                        TMsgDlgType.mtWarning, yesNobuttons, 0, "Template Not Standard") != MessageBoxResult.OK)
                 {
                     return;
                 }
@@ -132,7 +132,7 @@ namespace HCM2010Form
                 SetOf<TMsgDlgBtn> yesNobuttons = new SetOf<TMsgDlgBtn> { TMsgDlgBtn.mbOK, TMsgDlgBtn.mbCancel };
 
                 if (SynCustMessageUnitUnit.MessageDlgAsk("Template Phases may change existing phases.\nOK to continue?",
-                        TMsgDlgType.mtWarning, yesNobuttons, 0, "Template Standard") == MessageBoxResult.OK)
+                        TMsgDlgType.mtWarning, yesNobuttons, 0, "Template Standard") != MessageBoxResult.OK)
                 {
                     return;
                 }
