@@ -49,6 +49,7 @@ namespace SynAppendFrm
         public void btnBrowseTimingClick(object Sender, RoutedEventArgs e)
         {
             leTiming.Text = dmSynOpt.GetTimingFile(leTiming.Text);
+            OptBase.TimingFile = leTiming.Text;
         }
 
         public void btnWriteMOEClick(object Sender, RoutedEventArgs e)
