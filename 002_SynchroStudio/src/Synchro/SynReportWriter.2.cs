@@ -906,12 +906,12 @@ public partial class SynReportWriter : ISynReportWriter
                     {
                         if (FReportInfo.IncludedReports[ReportType.REPORT_TYPE_HCM_6TH_CAPACITY][SubReportType.SR_HCM_CAP_SIGNAL_COMP].ReportRows.Contains(ReportRowType.RT_HCM_6TH_CHANGE_PERIOD))
                         {
-                            FReportImage.AddRowString("* " + j.mHCM6th.TimerIntergreen[1, nolanes].ToString("G2"));
+                            FReportImage.AddRowString("* " + j.mHCM6th.TimerIntergreen[1, nolanes].ToString("F1"));
                         }
 
                         if (FReportInfo.IncludedReports[ReportType.REPORT_TYPE_HCM_6TH_CAPACITY][SubReportType.SR_HCM_CAP_SIGNAL_COMP].ReportRows.Contains(ReportRowType.RT_HCM_6TH_MAX_GREEN))
                         {
-                            FReportImage.AddRowString("* " + j.mHCM6th.TimerMaxGreen[1, nolanes].ToString("G2"));
+                            FReportImage.AddRowString("* " + j.mHCM6th.TimerMaxGreen[1, nolanes].ToString("F1"));
                         }
                     }
 
