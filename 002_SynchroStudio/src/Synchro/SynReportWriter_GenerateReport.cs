@@ -430,8 +430,8 @@ namespace SynchroStudio.Synchro
                         }
                         else
                         {
-                            FReportImage.AddRowString("* " + intersection.mHCM6th.TimerIntergreen[1, k].ToString("G2"));
-                            FReportImage.AddRowString("* " + intersection.mHCM6th.TimerMaxGreen[1, k].ToString("G2"));
+                            FReportImage.AddRowString("* " + intersection.mHCM6th.TimerIntergreen[1, k].ToString("F1"));
+                            FReportImage.AddRowString("* " + intersection.mHCM6th.TimerMaxGreen[1, k].ToString("F1"));
                         }
                         FReportImage.AddRowFloat(intersection.mHCM6th.TimerMaxAllowHdwy[1, k], 1);
                         FReportImage.AddRowFloat(intersection.mHCM6th.TimerQueClearTime[1, k, 0], 1);
