@@ -92,9 +92,9 @@ namespace SynchroStudio.Synchro
                     sclTime = timePlan.timePlanScenario.mTimePlanCycle;
                     for (var pct = SIM_ActuatedPercentile.SIM_10_TH_PERCENTILE; pct <= SIM_ActuatedPercentile.SIM_90_TH_PERCENTILE; pct++)
                     {
-                        if (timePlan.TimePlanControlTypeIsActuated() && timePlan.actCycles[(int)pct] / 10 > sclTime)
+                        if (timePlan.TimePlanControlTypeIsActuated() && timePlan.actCycles[(int)pct] > sclTime)
                         {
-                            sclTime = timePlan.actCycles[(int)pct] / 10;
+                            sclTime = timePlan.actCycles[(int)pct];
                         }
                     }
                     break;
