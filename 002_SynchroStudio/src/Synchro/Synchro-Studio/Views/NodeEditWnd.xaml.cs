@@ -254,7 +254,10 @@ namespace SynchroStudio.Synchro.Views
 							{
 								anyLockedTimingPlan = true;
 							}
-							node.SetNodeData(0, SIM_DataTypeEnum.SIM_DATA_CYCLE);
+							else
+							{
+								node.SetNodeData(0, SIM_DataTypeEnum.SIM_DATA_CYCLE);
+							}
 						}
 						if (anyLockedTimingPlan)
 						{
@@ -1111,7 +1114,7 @@ namespace SynchroStudio.Synchro.Views
 			SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
 			if (approach_id > 0)
 			{
-				PropertyGrid.SelectedCell.RefreshValue();
+				PropertyGrid.SelectedCell?.RefreshValue();
 				Hide();
 				return output;
 			}
