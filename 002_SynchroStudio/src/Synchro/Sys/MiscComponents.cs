@@ -134,7 +134,7 @@ internal class TStringSparseList : TStrings
 
     public override void Insert(int Index, string S)
     {
-        FList.Insert(Index, Convert.ToString(SynDelphiCustomGridHelper.NewStrItem(S, null)));
+        FList.Insert(Index, SynDelphiCustomGridHelper.NewStrItem(S, null));
         Changed();
     }
 
