@@ -176,9 +176,10 @@ namespace SynchroStudio.Synchro {
 					if (MessageBox.Show(("Synchro was not closed properly.  Filename " + filename + " was not saved, would you like to recover this file?"), "Error", MessageBoxButton.YesNo, MessageBoxImage.Hand)==MessageBoxResult.Yes) {
 						fullFilename = Convert.ToString(regSect.GetValue("savefilename", string.Empty));
 						filename = Convert.ToString(regSect.GetValue("filename", string.Empty));
-						LoadFile(fullFilename, false, true);
-						FileName = filename;
-						Result = true;
+						if (LoadFile(fullFilename, false, true).Success) {
+							FileName = filename;
+							Result = true;
+						}
 					}
 					if (regSect == null) 	{
 						regSect = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(SynNetworkSUnit.SynNetworkSUnitUnit.INISect).CreateSubKey("recovery", true);
@@ -293,13 +294,17 @@ namespace SynchroStudio.Synchro {
 				}
 			} else {
 				Result = SaveFile(fname, OrigName, true, aFileType, aScenarioID);
-				UnsavedChanges = false;
+				if (Result) {
+					UnsavedChanges = false;
+				}
 			}
 
 			ClearAutoSave();
 
 			if ( Result & fileLockLocked)  {
 				FileLock.Lock(fname);
+			} else if (fileLockLocked) {
+				FileLock.Lock(FileName);
 			}
 			return Result;
 		}
