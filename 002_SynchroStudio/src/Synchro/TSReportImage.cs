@@ -37,7 +37,7 @@ namespace SynchroStudio.Synchro
       bool AHowShareRight = false;
       int count = 0;
       DrawingVisual visual = new DrawingVisual();
-      for (int Index = leftCol; Index <= this.mReportImageColNum - 1; ++Index)
+      for (int Index = leftCol; Index <= this.mReportImageColNum - 1 && Index - leftCol < pc.numbTabs; ++Index)
       {
         destnation = this.mReportColumnAppId[Index];
         direction = this.mReportColumnDir[Index];
@@ -127,7 +127,7 @@ namespace SynchroStudio.Synchro
           Id = destnation;
           SynSplitPicModel.DrawPhasePic((SynTimePlan) this.@int.GetTimePlan(), 0, Id, drawingContext, 0, 0, 0, true);
         }
-        else
+        else if (destnation >= 10 || this.@int.GetLG(destnation, direction) != null)
         {
           if (destnation < 10)
           {
