@@ -526,7 +526,7 @@ namespace SynTimeSpaceDiagramFrm
                         var dc = NameBoxVisual.RenderOpen();
 
 
-                        NameBoxPaint2(dc, null, VerticalScroll, (int)NameBox.Height);
+                        NameBoxPaint2(dc, null, VerticalScroll, (int)NameBox.ActualHeight);
 
                         dc.DrawLine(pen, new Point(NameBox.ActualWidth - SynTimeSpaceDiagramFrmUnit.picWidthT / 2, (double)h), new Point(NameBox.ActualWidth - SynTimeSpaceDiagramFrmUnit.picWidthT * 3 / 2, h));
                         dc.Close();
