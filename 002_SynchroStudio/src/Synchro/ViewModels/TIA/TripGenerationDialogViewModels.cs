@@ -18,7 +18,7 @@ namespace SynchroStudio.viewModels.TIA
         public CustomizedRateViewModel(DevelopmentModel development)
         {
             _development = development;
-            CustomRate = development.CustomRateModel ?? CopyRate(development.RateModel);
+            CustomRate = CopyRate(development.CustomRateModel ?? development.RateModel);
             SaveCommand = new RelayCommand(Save);
             CancelCommand = new RelayCommand(CloseDialog);
         }
