@@ -344,7 +344,7 @@ namespace SynchroStudio.Synchro.ViewModels
 
                 recordIndex = stringList.IndexOf(sourceFilter);
 
-                if (!(recordIndex == -1 | recordIndex == 0))
+                if (recordIndex != -1)
                     stringList.RemoveAt(recordIndex);
 
                 fGridDataset.DefaultView.RowFilter = stringList.Text;
@@ -373,7 +373,7 @@ namespace SynchroStudio.Synchro.ViewModels
                 {
                     sFilterString += "(";
                 }
-                sFilterString = sFilterString + "'Label::STRING' <> '" + aLabel + "'";
+                sFilterString = sFilterString + "[Label::STRING] <> '" + aLabel + "'";
             }
 
             for (I = 0; I <= fGridController.fRowList.Count - 1; I++)
