@@ -113,20 +113,23 @@ namespace SynchroStudio.Synchro.Views {
                     
                     case 0:
 						SynchroDesktopSession.ProjectModel.DatabaseSynOpt.WriteRawSummaryDetail(leMOE.Text);
+						MessageBox.Show("Write complete.");
 						return;
 					case 1:
 						SynchroDesktopSession.ProjectModel.DatabaseSynOpt.WriteRawSummaryByCycle(leMOE.Text);
+						MessageBox.Show("Write complete.");
 						return;
 					case 2:
 						SynchroDesktopSession.ProjectModel.DatabaseSynOpt.WriteRawSummaryByCycleNode(leMOE.Text);
+						MessageBox.Show("Write complete.");
 						return;
 					case 3:
 						SynchroDesktopSession.ProjectModel.DatabaseSynOpt.WriteRawSummaryDelay(leMOE.Text);
+						MessageBox.Show("Write complete.");
 						return;
                 }
 			} finally {
 				Mouse.OverrideCursor = mCursor;
-				MessageBox.Show("Write complete.");
 			}
 			
 			return;
@@ -164,10 +167,10 @@ namespace SynchroStudio.Synchro.Views {
 				
 				f.SetFilter(filter);
 				f.WriteData(SynchroDesktopSession.ProjectModel.DatabaseSynOpt.TimingFile);
+				MessageBox.Show("Write complete.");
 			} finally {
 				Mouse.OverrideCursor = mCursor;
 				SynchroDesktopSession.ProjectModel.DatabaseSynOpt.WriteTiming = false;
-				MessageBox.Show("Write complete.");
 			}
 			
 			return;
