@@ -92,12 +92,12 @@ namespace SynchroStudio.Synchro.Views
         {
             if (e.Delta > 0)
             {
-                KeyEventArgs keyEventArgs = new KeyEventArgs(Keyboard.PrimaryDevice, new HwndSource(0, 0, 0, 0, 0, "", IntPtr.Zero), e.Timestamp, Key.Prior);
+                KeyEventArgs keyEventArgs = new KeyEventArgs(Keyboard.PrimaryDevice, PresentationSource.FromVisual(this), e.Timestamp, Key.Prior);
                 this.Form_KeyDown(this, keyEventArgs);
             }
             else
             {
-                KeyEventArgs keyEventArgs = new KeyEventArgs(Keyboard.PrimaryDevice, new HwndSource(0, 0, 0, 0, 0, "", IntPtr.Zero), e.Timestamp, Key.Next);
+                KeyEventArgs keyEventArgs = new KeyEventArgs(Keyboard.PrimaryDevice, PresentationSource.FromVisual(this), e.Timestamp, Key.Next);
 
                 Form_KeyDown(this, keyEventArgs);
             }
