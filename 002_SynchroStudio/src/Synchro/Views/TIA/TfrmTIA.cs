@@ -37,11 +37,11 @@ namespace SynchroStudio.Synchro.Views.TIA
             ToG = Color.G;
             ToB = Color.B;
 
-            RStep = (((double)(ToR - FromR)) / Convert.ToDouble(Rect.Width)) - Rect.X;
-            GStep = (((double)(ToG - FromG)) / Convert.ToDouble(Rect.Width)) - Rect.X;
-            BStep = (((double)(ToB - FromB)) / Convert.ToDouble(Rect.Width)) - Rect.X;
+            RStep = ((double)(ToR - FromR)) / Convert.ToDouble(Rect.Width);
+            GStep = ((double)(ToG - FromG)) / Convert.ToDouble(Rect.Width);
+            BStep = ((double)(ToB - FromB)) / Convert.ToDouble(Rect.Width);
             StepCount = 0;
-            for (i = (int)Rect.X; i <= (Rect.Width - 1); i++)
+            for (i = (int)Rect.X; i <= (Rect.X + Rect.Width - 1); i++)
             {
                 CurrentR = Convert.ToByte(FromR + ((int)Math.Ceiling(RStep * StepCount)));
                 CurrentG = Convert.ToByte(FromG + ((int)Math.Ceiling(GStep * StepCount)));
@@ -51,7 +51,7 @@ namespace SynchroStudio.Synchro.Views.TIA
 
                 Pen CP = new Pen(CSB, 1);
 
-                Canvas.DrawLine(CP, new System.Windows.Point(i, Rect.Y), new System.Windows.Point(i, Rect.Height));
+                Canvas.DrawLine(CP, new System.Windows.Point(i, Rect.Y), new System.Windows.Point(i, Rect.Y + Rect.Height));
                 StepCount++;
             }
 
