@@ -146,7 +146,7 @@ namespace SynchroStudio.Synchro.Views.TIA
 			{
 				if (_tripGenerationOutput.OutputModel.PassByIn > 0 && System.Windows.MessageBox.Show("There are no valid routes available for pass-by calculation.  Do you wish to remove pass-by volume from Trip Generation?", "Confirmation", System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Asterisk) == MessageBoxResult.Yes)
 				{
-					_tripGenerationOutput.OutputModel.PassByIn = 0;
+					_tripGenerationOutput.OutputModel.PassByInManual = 0;
 					SynchroDesktopSession.ProjectModel.DatabaseTIA.InsManualTG(FCurDev.ID,
 						  _tripGenerationOutput.OutputModel.TripsIn, _tripGenerationOutput.OutputModel.TripsOut, _tripGenerationOutput.OutputModel.TripsTotal,
 						  _tripGenerationOutput.OutputModel.PassByIn, _tripGenerationOutput.OutputModel.PassByOut, _tripGenerationOutput.OutputModel.PassByTotal,
