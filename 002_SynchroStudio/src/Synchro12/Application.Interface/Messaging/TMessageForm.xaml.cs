@@ -28,7 +28,7 @@ namespace SimCustMessageUnit
 				"Yes to &All", "&Help", "Close" };
 
 		public static int[] ModalResults { get; set; } =
-			new int[] { 6, 7, 1, 2 };
+			new int[] { 6, 7, 1, 2, 3, 4, 5, 8, 9, 10, 11, 0 };
 
 		public static int Max(int I, int J)
 		{
@@ -243,7 +243,7 @@ namespace SimCustMessageUnit
 					btn.Width = BtnWidthResult;
 					btn.Height = BtnHeightResult;
 					left += BtnWidthResult + BtnSpacing;
-					if (B == TMsgDlgBtn.mbClose)
+					if (B == TMsgDlgBtn.mbHelp)
 					{
 						btn.Click += result.HelpButtonClick;
 					}
