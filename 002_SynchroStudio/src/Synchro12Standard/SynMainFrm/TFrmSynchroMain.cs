@@ -490,6 +490,14 @@ namespace SynMainFrm
             bw.WorkerReportsProgress = true;
             bw.DoWork += new DoWorkEventHandler(FormCreateBackground);
             bw.ProgressChanged += new ProgressChangedEventHandler(SynSplashFrm.SynSplashFrmUnit.frmSplash.UpdateProgressBar);
+            bw.RunWorkerCompleted += (s, args) =>
+            {
+                if (args.Error != null)
+                {
+                    SynSplashFrm.SynSplashFrmUnit.frmSplash.Hide();
+                    MessageBox.Show(args.Error.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            };
             bw.RunWorkerAsync();
         }
 
