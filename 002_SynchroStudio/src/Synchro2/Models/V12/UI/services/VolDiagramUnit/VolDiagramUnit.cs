@@ -1007,7 +1007,7 @@ namespace VolDiagramUnit
                             case eTextType.ttHCM6thDelay:
                             case eTextType.ttHCM6thLOS:
                             case eTextType.ttHCM6thVC:
-                                if (pNode is SynNodeSUnit.TSSignal)
+                                if (pNode is SynNodeSUnit.TSSignal || eHcmType != HcmTypeCode.NON_COMPLIANT)
                                 {
                                     tsLaneGroup = (TSLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir];
                                     if (eHcmType == HcmTypeCode.NON_COMPLIANT || tsLaneGroup == null || tsLaneGroup.mLaneGroupLanesNumber <= 0)
@@ -1033,7 +1033,7 @@ namespace VolDiagramUnit
                             case eTextType.ttHCM7thDelay:
                             case eTextType.ttHCM7thLOS:
                             case eTextType.ttHCM7thVC:
-                                if (pNode is SynNodeSUnit.TSSignal)
+                                if (pNode is SynNodeSUnit.TSSignal || eHcmType != HcmTypeCode.NON_COMPLIANT)
                                 {
                                     tsLaneGroup = (TSLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir];
                                     if (eHcmType == HcmTypeCode.NON_COMPLIANT || tsLaneGroup == null || tsLaneGroup.mLaneGroupLanesNumber <= 0)
