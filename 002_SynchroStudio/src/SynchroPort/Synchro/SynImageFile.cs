@@ -33,11 +33,22 @@ namespace SynImageFileUnit
         {
             id.objectType = (short)c;
             id.size = (short)sze;
+            if (this is DImageHistory)
+            {
+                WriteData(MarshalHelper.StructToBytes<TImageData>(id), Marshal.SizeOf(id));
+                return;
+            }
             strm.WriteMarshalableObject(id);
         }
 
         private void WriteData(byte[] buffer, int sze)
         {
+            DImageHistory h = this as DImageHistory;
+            if (h != null)
+            {
+                h.hist.AddRecord0(buffer, sze);
+                return;
+            }
             strm.Write(buffer, 0, sze);
         }
 
@@ -45,10 +56,10 @@ namespace SynImageFileUnit
         {
             Int16 ln = 0;
             ln = (short)str.Length;
-            strm.Write(BitConverter.GetBytes(ln), 0, 2);
+            WriteData(BitConverter.GetBytes(ln), 2);
             if (str.Length > 0)
             {
-                strm.Write(Encoding.ASCII.GetBytes(str), 0, str.Length);
+                WriteData(Encoding.ASCII.GetBytes(str), str.Length);
             }
         }
 
