@@ -201,6 +201,11 @@ public class BackScene : Scene
         double[] padfMinBound = new double[4];
         double[] padfMaxBound = new double[4];
         IntPtr hSHP = ShpAPI129Unit.SHPOpen(szFile, "rb");
+        if (hSHP == IntPtr.Zero)
+        {
+            return -1;
+        }
+
         ShpAPI129Unit.SHPGetInfo(hSHP, ref nEntities, ref shapeType, padfMinBound, padfMaxBound);
         this.mSceneKnownExtent.L = (int)Math.Round(Convert.ToDouble(padfMinBound[0] * (double)scale), MidpointRounding.ToEven);
         this.mSceneKnownExtent.r = (int)Math.Round(Convert.ToDouble(padfMaxBound[0] * (double)scale), MidpointRounding.ToEven);
