@@ -204,7 +204,7 @@ namespace VehicleUnit {
             link = (LinkUnit.TLink)this.GetRouteLinkPosition(ref this.mNewLaneId, ref this.mNewLinkDistance, ref this.mNewNodePathId, ref new_lane_id, 2, true, 0);
             this.mDistToZero = new_lane_id - (l_Dist - dist_to_zero_on_new_link);
             this.mLastNodeId = this.mCurNodeId;
-            this.mLastApproachId = link.mLinkApproachId;
+            if (link != null) this.mLastApproachId = link.mLinkApproachId;
             this.mLastDir = this.mVehRouteDirections[1];
             this.mLastLaneId = this.mCurLaneId;
             this.mLastMinDestLaneId = ((LinkUnit.TLink)this.mPrevLink).mLanes[this.mCurLaneId].mMinDestLaneId[(int)(byte)this.mLastDir];
@@ -380,7 +380,7 @@ namespace VehicleUnit {
         //  ZeroLaneChangeDistancesWithMinMandatory
         private int GetOptionalLaneChangeTime() {
             var result = 0;
-            result = (int)(VehicleUnitUnit.gVehTypes.mDriverTypes[this.mDriverType].AvgLaneChangeTime + Math.Round(VehicleUnitUnit.gVehTypes.mDriverTypes[this.mDriverType].AvgLaneChangeTime * VehicleUnitUnit.gVehTypes.mDriverTypes[this.mDriverType].LaneChangeVariance / 100.0 * DelphiRandom.Random(100) - 50.0, MidpointRounding.ToEven) / 100.0) * 10;
+            result = (int)(VehicleUnitUnit.gVehTypes.mDriverTypes[this.mDriverType].AvgLaneChangeTime + Math.Round(VehicleUnitUnit.gVehTypes.mDriverTypes[this.mDriverType].AvgLaneChangeTime * VehicleUnitUnit.gVehTypes.mDriverTypes[this.mDriverType].LaneChangeVariance / 100.0 * (DelphiRandom.Random(100) - 50.0), MidpointRounding.ToEven) / 100.0) * 10;
             return result;
         }
 
