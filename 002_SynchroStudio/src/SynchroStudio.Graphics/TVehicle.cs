@@ -540,7 +540,8 @@ namespace SynchroStudio.Graphics
             link = (TLink)GetRouteLinkPosition(ref mNewLaneId, ref mNewLinkDistance, ref mNewNodePathId, ref newDist, 2, true, 0);
             mDistToZero = (double)newDist - (prevLinkLength - (double)curveEntryNegativeDist);
             mLastNodeId = mCurNodeId;
-            mLastApproachId = link.mLinkApproachId;
+            if (link != null)
+                mLastApproachId = link.mLinkApproachId;
             mLastDir = mVehRouteDirections[1];
             mLastLaneId = mCurLaneId;
             mLastMinDestLaneId = ((TLink)mPrevLink).mLanes[mCurLaneId].Geometry.MinDestLaneId[(byte)mLastDir];
