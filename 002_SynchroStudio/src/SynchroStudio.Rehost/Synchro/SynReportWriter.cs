@@ -50,7 +50,7 @@ namespace SynchroStudio.Synchro
         {
             DoRunReport_GetCapacity DoRunReport_GetCapacity = delegate(double _potentialCapacity, double movementFlowRate, bool isAllConflictingVolumeInPlatoon, ref bool anyNotesApplicable) {
                 var rateString = System.Convert.ToString(System.Math.Round(_potentialCapacity, System.MidpointRounding.AwayFromZero));
-                string capacityValueStr = anyNotesApplicable ? "C" + rateString : rateString;
+                string capacityValueStr = _potentialCapacity < 0 ? "-" : rateString;
                 if ((isAllConflictingVolumeInPlatoon == true) && (movementFlowRate > 900) && (capacityValueStr != "-"))
                 {
                     capacityValueStr += '\u00B9';
