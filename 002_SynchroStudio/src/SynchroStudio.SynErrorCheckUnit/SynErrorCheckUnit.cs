@@ -101,7 +101,7 @@ namespace SynErrorCheckUnit {
                     if (caN.GetAdjacentNodeId(caP) > 0) {
                         caI2 = caN.mApproachs[caP].InputApproachLinkDistance();
                         if (net.mIsMetric) {
-                            if (caI2 < 1500) AddLogD(SIM_ERROR_LOG, 202, "Link Distance is less than 15 m.", i, caP);
+                            if (caI2 < 150) AddLogD(SIM_ERROR_LOG, 202, "Link Distance is less than 15 m.", i, caP);
                             if (caI2 > 12000) AddLogD(SIM_ERROR_LOG, 203, "Link Distance exceeds 1200 m.", i, caP);
                         } else {
                             if (caI2 < 50) AddLogD(SIM_ERROR_LOG, 202, "Link Distance is less than 50 feet.", i, caP);
@@ -392,7 +392,7 @@ namespace SynErrorCheckUnit {
                                 caI = caTP.timePlanScenario.mRingsRefPhaseIds[caI2 - 1];
                                 if (caI != 0) {
                                     caStr2 = caTP.PhaseStr(caI, ref i);
-                                    if (caTP.timePlanScenario.mTimePlanPhases[caI - 1] == null) {
+                                    if (caTP.timePlanScenario.mTimePlanPhases[caI] == null) {
                                         AddLogPh(SIM_ERROR_LOG, 251, "Reference phase not in use.", i, caI, caStr2);
                                     } else if (caI3 == 0) {
                                         caI3 = caTP.timePlanScenario.mTimePlanBarriers[caI - 1];
