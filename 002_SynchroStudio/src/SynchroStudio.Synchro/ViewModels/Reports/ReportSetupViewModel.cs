@@ -31,22 +31,22 @@ namespace SynchroStudio.Synchro.ViewModels.Reports
         public bool IsReportTabSelected
         {
             get => _isReportTabSelected;
-            set => SelectTab(ref _isReportTabSelected);
+            set { if (value) SelectTab(ref _isReportTabSelected); }
         }
         public bool IsSettingsTabSelected
         {
             get => _isSettingsTabSelected;
-            set => SelectTab(ref _isSettingsTabSelected);
+            set { if (value) SelectTab(ref _isSettingsTabSelected); }
         }
         public bool IsScopeTabSelected
         {
             get => _isScopeTabSelected;
-            set => SelectTab(ref _isScopeTabSelected);
+            set { if (value) SelectTab(ref _isScopeTabSelected); }
         }
         public bool IsReportTemplatesTabSelected
         {
             get => _isReportTemplatesTabSelected;
-            set => SelectTab(ref _isReportTemplatesTabSelected);
+            set { if (value) SelectTab(ref _isReportTemplatesTabSelected); }
         }
         public RelayCommand GenerateReportsCommand { get; }
         public RelayCommand PrintSetupCommand { get; }
