@@ -346,7 +346,7 @@ namespace SynchroStudio.Synchro
                         else if (queueLength > 0)
                         {
                             dblVC = laneFlowRate / queueLength;
-                            abo.FReportImage.AddRowString(Convert.ToString(Rounder(ref dblVC, 3)));
+                            abo.FReportImage.AddRowString(Convert.ToString(Rounded(ref dblVC, 3)));
                         }
                         else
                         {
