@@ -283,8 +283,8 @@ namespace SynchroStudio.Synchro
                             FReportImage.AddRowFloat(((HCM_SignalBase)synSignal.mHCM2010).TimerMaxGreen[1, i], 1);
                         }
                         else {
-                            FReportImage.AddRowString("* " + ((HCM_SignalBase)synSignal.mHCM2010).TimerIntergreen[1, i].ToString("G2"));
-                            FReportImage.AddRowString("* " + ((HCM_SignalBase)synSignal.mHCM2010).TimerMaxGreen[1, i].ToString("G2"));
+                            FReportImage.AddRowString("* " + ((HCM_SignalBase)synSignal.mHCM2010).TimerIntergreen[1, i].ToString("F1"));
+                            FReportImage.AddRowString("* " + ((HCM_SignalBase)synSignal.mHCM2010).TimerMaxGreen[1, i].ToString("F1"));
                         }
                         FReportImage.AddRowFloat(((HCM_SignalBase)synSignal.mHCM2010).TimerQueClearTime[1, i, 0], 1);
                         FReportImage.AddRowFloat(((HCM_SignalBase)synSignal.mHCM2010).TimerGreenExtension[1, i], 1);
