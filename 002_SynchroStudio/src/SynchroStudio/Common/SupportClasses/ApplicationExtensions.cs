@@ -44,7 +44,7 @@ namespace SynchroStudio.Common.SupportClasses
                 });
 
                 return task;
-            });
+            }).Unwrap();
         }
 
         private static Action<object, CancelEventArgs> PrepareWaitWindowAndGetClosingCallbackn<TWaitWindow>(string title) where TWaitWindow : Window, new()
@@ -189,12 +189,12 @@ namespace SynchroStudio.Common.SupportClasses
                     frm.WindowState = (WindowState)Convert.ToInt32(RegKey?.GetValue("State", WindowState.Normal));
                 }
 
-                if (frm.WindowState == WindowState.Normal)
+                if (frm.WindowState == WindowState.Normal && (RegKey?.GetValue(GrapHelpUnitUnit.REGKEY_WINPOS_X) != null || !double.IsNaN(frm.Left + frm.Top + frm.Width + frm.Height)))
                 {
-                    var x = Convert.ToInt32(RegKey?.GetValue(GrapHelpUnitUnit.REGKEY_WINPOS_X, frm.Left.ToString()));
-                    var y = Convert.ToInt32(RegKey?.GetValue(GrapHelpUnitUnit.REGKEY_WINPOS_Y, frm.Top.ToString()));
-                    var w = Convert.ToInt32(RegKey?.GetValue(GrapHelpUnitUnit.REGKEY_WINPOS_W, frm.Width.ToString()));
-                    var h = Convert.ToInt32(RegKey?.GetValue(GrapHelpUnitUnit.REGKEY_WINPOS_H, frm.Height.ToString()));
+                    var x = Convert.ToInt32(RegKey?.GetValue(GrapHelpUnitUnit.REGKEY_WINPOS_X, frm.Left));
+                    var y = Convert.ToInt32(RegKey?.GetValue(GrapHelpUnitUnit.REGKEY_WINPOS_Y, frm.Top));
+                    var w = Convert.ToInt32(RegKey?.GetValue(GrapHelpUnitUnit.REGKEY_WINPOS_W, frm.Width));
+                    var h = Convert.ToInt32(RegKey?.GetValue(GrapHelpUnitUnit.REGKEY_WINPOS_H, frm.Height));
 
                     int screenWidth = (int)SystemParameters.PrimaryScreenWidth;
                     int screenHeight = (int)SystemParameters.PrimaryScreenHeight;
