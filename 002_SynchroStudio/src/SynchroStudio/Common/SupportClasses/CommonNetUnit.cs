@@ -247,6 +247,10 @@ namespace SynchroStudio.Common.SupportClasses
                     rStatus = i >= tmpKeyCount;
                 }
             }
+            catch (System.Exception)
+            {
+                rStatus = false;
+            }
             finally
             {
                 if (tmpJSONObj != null)
