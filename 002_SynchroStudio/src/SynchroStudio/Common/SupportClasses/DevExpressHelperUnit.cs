@@ -280,7 +280,7 @@ namespace SynchroStudio.Common.SupportClasses
         public static BitmapImage GetGlyphFromResource(string AGlyphName)
 		{
 			BitmapImage result = new BitmapImage();
-			if(FSmartImage == null)
+			if(FSmartImage == null || FSmartImage.UriSource != new Uri(AGlyphName))
 			{
 				FSmartImage = new BitmapImage(new Uri(AGlyphName));
 			}
@@ -324,7 +324,10 @@ namespace SynchroStudio.Common.SupportClasses
                 smallGlyph = null;
             }
 			ABarItem.Tag = ATag;
-			AIemLinks.Add(ABarItem);
+			if(!AIemLinks.OfType<BarItemLink>().Any(l => l.Item == ABarItem))
+			{
+				AIemLinks.Add(ABarItem);
+			}
 		}
 		#endregion
 		#region AddSubitem
