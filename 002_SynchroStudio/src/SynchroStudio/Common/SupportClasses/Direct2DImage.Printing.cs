@@ -41,8 +41,8 @@ namespace SynchroStudio.Common.SupportClasses
                 using (var layout = new TextLayout(DirectWriteFactory, text, format, float.PositiveInfinity, float.PositiveInfinity))
                 {
                     float textWidth = layout.Metrics.Width;
-                    int column = i % 4 == 3 ? 2 : Math.Min(i % 4, 2);
-                    float x = column == 0 ? margin : column == 1 ? margin + (width - textWidth) / 2 : margin + width - textWidth;
+                    int column = i % 4;
+                    float x = margin + (width - textWidth) * column / 3f;
                     D2dContext.DrawTextLayout(new RawVector2(x, margin + (i / 4) * lineHeight), layout, black);
                 }
             }
