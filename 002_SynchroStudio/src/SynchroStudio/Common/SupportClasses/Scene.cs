@@ -42,6 +42,8 @@ namespace SynchroStudio.Common.SupportClasses
         public void Clear()
         {
             //// free all of the all of the lists...
+            mSceneItemsList.mFirstListItem = null; mSceneItemsList.mLastListItem = null;
+            mSceneBackgroundList.mFirstListItem = null; mSceneBackgroundList.mLastListItem = null;
             mSceneLayerList.mFirstListItem = null; mSceneLayerList.mLastListItem = null;
             mSceneBlocksList.mFirstListItem = null; mSceneBlocksList.mLastListItem = null;
             mSceneTextStylesList.mFirstListItem = null; mSceneTextStylesList.mLastListItem = null;
