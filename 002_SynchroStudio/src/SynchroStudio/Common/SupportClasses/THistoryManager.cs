@@ -313,7 +313,7 @@ namespace SynchroStudio.Common.SupportClasses
                 MessageBox.Show("No history file name to read or write", "SimTraffic", MessageBoxButton.OK, MessageBoxImage.Hand);
                 throw new SimHistoryLoadException("No history file name to read or write");
             }
-            if (SimSchedulerModel.gScheduler.bRecordingMultiple)
+            if (SimSchedulerModel.gScheduler.bRecordingMultiple && GetRunNumber(hFileName) != Convert.ToString(SimSchedulerModel.gScheduler.mCurRunIndex))
             {
                 hFileName = MakeHistoryFileName(hFileName, SimSchedulerModel.gScheduler.mCurRunIndex, false);
             }
