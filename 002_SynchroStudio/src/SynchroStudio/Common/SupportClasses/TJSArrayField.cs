@@ -282,6 +282,18 @@ namespace SynchroStudio.Common.SupportClasses
 
         }// end DoReadArray
 
+        private static int[] GetFlatIndices(Array aArray, int aFlatIndex)
+        {
+            int[] vIndices = new int[aArray.Rank];
+            for (int vDim = aArray.Rank - 1; vDim >= 0; vDim--)
+            {
+                int vLength = aArray.GetLength(vDim);
+                vIndices[vDim] = aArray.GetLowerBound(vDim) + aFlatIndex % vLength;
+                aFlatIndex = aFlatIndex / vLength;
+            }// end for
+            return vIndices;
+        }// end GetFlatIndices
+
 
         private void DoSaveArrayToFlatDimension(object oRTTIValue, int nElement, object vArrayData)
         {
@@ -299,7 +311,7 @@ namespace SynchroStudio.Common.SupportClasses
                     case TTypeKind.Integer:
                         ((TJSIntegerField)fFlatArray[nElement]).FromJSON(Convert.ToString((dynamic)vArrayData));
                         vValue = ((TJSIntegerField)fFlatArray[nElement]).Value;
-                        ((Array)oRTTIValue).SetValue(vValue, nElement);
+                        ((Array)oRTTIValue).SetValue(vValue, GetFlatIndices((Array)oRTTIValue, nElement));
                         break;
 
                     case TTypeKind.Char:
@@ -311,14 +323,14 @@ namespace SynchroStudio.Common.SupportClasses
                     case TTypeKind.Float:
                         ((TJSExtendedField)fFlatArray[nElement]).FromJSON(Convert.ToString((dynamic)vArrayData));
                         vValue = ((TJSExtendedField)fFlatArray[nElement]).Value;
-                        ((Array)oRTTIValue).SetValue(vValue, nElement);
+                        ((Array)oRTTIValue).SetValue(vValue, GetFlatIndices((Array)oRTTIValue, nElement));
                         break;
 
 
                     case TTypeKind.String:
                         ((TJSStringField)fFlatArray[nElement]).FromJSON(Convert.ToString((dynamic)vArrayData));
                         vValue = ((TJSStringField)fFlatArray[nElement]).Value;
-                        ((Array)oRTTIValue).SetValue(vValue, nElement);
+                        ((Array)oRTTIValue).SetValue(vValue, GetFlatIndices((Array)oRTTIValue, nElement));
                         break;
 
 
@@ -363,7 +375,7 @@ namespace SynchroStudio.Common.SupportClasses
                     case TTypeKind.Int64:
                         ((TJSIntegerField)fFlatArray[nElement]).FromJSON(Convert.ToString((dynamic)vArrayData));
                         vValue = ((TJSIntegerField)fFlatArray[nElement]).Value;
-                        ((Array)oRTTIValue).SetValue(vValue, nElement);
+                        ((Array)oRTTIValue).SetValue(vValue, GetFlatIndices((Array)oRTTIValue, nElement));
                         break;
 
                     case TTypeKind.DynamicArray:
@@ -373,7 +385,7 @@ namespace SynchroStudio.Common.SupportClasses
                     case TTypeKind.UString:
                         ((TJSStringField)fFlatArray[nElement]).FromJSON(Convert.ToString((dynamic)vArrayData));
                         vValue = ((TJSStringField)fFlatArray[nElement]).Value;
-                        ((Array)oRTTIValue).SetValue(vValue, nElement);
+                        ((Array)oRTTIValue).SetValue(vValue, GetFlatIndices((Array)oRTTIValue, nElement));
                         break;
 
                     case TTypeKind.ClassRef:
@@ -475,11 +487,11 @@ namespace SynchroStudio.Common.SupportClasses
 
             System.Array.Resize<TJSField>(ref fFlatArray, (((Array)vRTTIValue).Length));
             
-            vType = JSONRTTISerializerUnit.GetTypeKind(((Array)vRTTIValue).GetValue(0).GetType());
+            vType = ((Array)vRTTIValue).Length == 0 ? TTypeKind.Unknown : JSONRTTISerializerUnit.GetTypeKind(((Array)vRTTIValue).GetValue(GetFlatIndices((Array)vRTTIValue, 0)).GetType());
 
             for (vSignatureIndex = 0; vSignatureIndex <= ((Array)vRTTIValue).Length - 1; vSignatureIndex++)
             {
-                vField = DoCreateJSFieldForType(aRTTIField, vType, ((Array)vRTTIValue).GetValue(vSignatureIndex));
+                vField = DoCreateJSFieldForType(aRTTIField, vType, ((Array)vRTTIValue).GetValue(GetFlatIndices((Array)vRTTIValue, vSignatureIndex)));
 
                 fFlatArray[vSignatureIndex] = vField;
 
