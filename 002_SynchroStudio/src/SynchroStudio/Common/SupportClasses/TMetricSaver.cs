@@ -25,7 +25,7 @@ namespace SynchroStudio.Common.SupportClasses
 
         public static int GetTimeZoneOffset()
         {
-            return ((int)Math.Truncate(TimeZoneInfo.Local.BaseUtcOffset.TotalMinutes / -60)) ;
+            return ((int)Math.Truncate(TimeZoneInfo.Local.GetUtcOffset(DateTime.Now).TotalHours)) ;
         }
 
         public TMetric GetNewMetric(TMetricType aMetricType, string aMetricDialogType, string aMetricName, string aMetricData)
@@ -113,7 +113,7 @@ namespace SynchroStudio.Common.SupportClasses
             var timeZone = string.Empty;
 
             //Find the utc time offset. eg (-7.000:00)
-            timeZone =  string.Format("{0:00}", GetTimeZoneOffset()) + ":00";
+            timeZone =  DateTime.Now.ToString("zzz");
 
             // Append product name
             strn = strn + "<ProductName>" + aMetric.ProductName + "</ProductName>";
@@ -125,10 +125,10 @@ namespace SynchroStudio.Common.SupportClasses
             strn = strn + "<MetricDate>" + DateTime.Now.ToString("yyyy-MM-dd") + "T" + DateTime.Now.ToString("HH:mm:ss.fff") + timeZone + "</MetricDate>";
 
             // Append metric name
-            strn = strn + "<MetricName>" + StringExtentions.StringReplace(aMetric.MetricName, "'", "\"", ReplaceFlags.rfReplaceAll) + "</MetricName>";
+            strn = strn + "<MetricName>" + HttpUtility.HtmlEncode(StringExtentions.StringReplace(aMetric.MetricName, "'", "\"", ReplaceFlags.rfReplaceAll)) + "</MetricName>";
 
             // Append Metric data
-            strn = strn + "<MetricData>" + StringExtentions.StringReplace(aMetric.MetricData, "'", "\"", ReplaceFlags.rfReplaceAll) + "</MetricData>";
+            strn = strn + "<MetricData>" + HttpUtility.HtmlEncode(StringExtentions.StringReplace(aMetric.MetricData, "'", "\"", ReplaceFlags.rfReplaceAll)) + "</MetricData>";
 
             // Append license info
             strn = strn + "<LicenseInfo>" + aMetric.LicenseInfo + "</LicenseInfo>";
@@ -140,7 +140,7 @@ namespace SynchroStudio.Common.SupportClasses
             strn = strn + "<Build>" + aMetric.Build + "</Build>";
 
             // Append Metric type for client usage logging.
-            strn = strn + "<DialogType>" + aMetric.DialogType + "</DialogType>";
+            strn = strn + "<DialogType>" + HttpUtility.HtmlEncode(aMetric.DialogType) + "</DialogType>";
 
             return strn;
         }
