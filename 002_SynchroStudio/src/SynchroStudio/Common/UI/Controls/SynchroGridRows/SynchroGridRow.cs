@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows;
@@ -123,6 +124,8 @@ public class SynchroGridRow : DependencyObject
 
     public static readonly DependencyProperty TagProperty =
         DependencyProperty.Register(nameof(Tag), typeof(object), typeof(SynchroGridRow));
+
+    private List<SynchroGridRow> _innerRowsSnapshot;
 
     public SynchroGridRow()
     {
@@ -424,6 +427,7 @@ public class SynchroGridRow : DependencyObject
         }
 
         row.UpdateAllInnerRows(oldCollection as IList);
+        row._innerRowsSnapshot = row.InnerRows == null ? null : new List<SynchroGridRow>(row.InnerRows);
     }
 
     private static void GridPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -460,13 +464,14 @@ public class SynchroGridRow : DependencyObject
             case NotifyCollectionChangedAction.Move:
                 throw new NotSupportedException("Move is not supported");
             case NotifyCollectionChangedAction.Reset:
-                UpdateAllInnerRows();
+                UpdateAllInnerRows(_innerRowsSnapshot);
                 break;
             default:
                 break;
         }
 
         HasInnerRows = InnerRows.Count > 0;
+        _innerRowsSnapshot = new List<SynchroGridRow>(InnerRows);
     }
 
     private void UpdateAllInnerRows(IList oldRows = null)
@@ -516,7 +521,7 @@ public class SynchroGridRow : DependencyObject
         foreach (SynchroGridRow innerRow in rows)
         {
             innerRow.HasParentRow = false;
-            grid.Rows.Remove(innerRow);
+            grid?.Rows.Remove(innerRow);
         }
     }
 }
