@@ -380,7 +380,7 @@ namespace SimDatacoreUnit
                                 {
                                     yellowMaxFor = (short)(p.mPhaseYellowTime + p.mPhaseAllRedtime);
                                 }
-                                if (flashFor < p.mPhaseYellowTime + p.mPhaseAllRedtime)
+                                if (flashFor < p.mPhaseYellowTime + p.mPhaseAllRedtime + p.mFlashDontWalkTime)
                                 {
                                     flashFor = (short)(p.mPhaseYellowTime + p.mPhaseAllRedtime + p.mFlashDontWalkTime);
                                 }
