@@ -12,73 +12,73 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 
         internal string FHCMCompFileName = string.Empty;
 
-        internal string[] FLanesAndSharing = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FLanesAndSharing = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FUnsigVolumne = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FUnsigVolumne = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FPeakHourFactor = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FPeakHourFactor = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FReceivingLanes = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FReceivingLanes = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FMaximumSplit = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FMaximumSplit = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FParkingManeuvers = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FParkingManeuvers = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FUnsigDelay = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FUnsigDelay = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FHCMPlatoonRatio = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FHCMPlatoonRatio = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FBusStoppingRate = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FBusStoppingRate = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FRecallMode = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FRecallMode = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FSpeedLimit = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FSpeedLimit = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FInitialQueue = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FInitialQueue = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FExtensionOfEffectGreenTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FExtensionOfEffectGreenTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FLaneWidth = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FLaneWidth = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FPassageTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FPassageTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FHCMUpstreamFilteringFactor = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FHCMUpstreamFilteringFactor = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FLaneUtilizationAdjFactor = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FLaneUtilizationAdjFactor = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FMaximumGreen = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FMaximumGreen = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FParkingPresent = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FParkingPresent = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FRightTurnOfRedVolume = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FRightTurnOfRedVolume = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FStopLineDetectorLength = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FStopLineDetectorLength = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FDualEntry = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FDualEntry = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FPedestrianVolume = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FPedestrianVolume = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FBicycleVolume = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FBicycleVolume = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FTrafficVolume = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FTrafficVolume = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FOpposingRightTurnLaneInfluence = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FOpposingRightTurnLaneInfluence = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FMinmumGreen = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FMinmumGreen = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FTurnBayLength = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FTurnBayLength = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FAllRedTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FAllRedTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FPercentHeavyVehicles = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FPercentHeavyVehicles = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FWalkPedClear = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FWalkPedClear = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FLaneSettingWindowGradePercent = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FLaneSettingWindowGradePercent = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FStartupLostTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FStartupLostTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
-        internal string[] FYellowTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).GetUpperBound(0)];
+        internal string[] FYellowTime = new string[Enum.GetValues(typeof(TNorthSouthEastWestValue)).Length];
 
         internal int FNodeID;
 
