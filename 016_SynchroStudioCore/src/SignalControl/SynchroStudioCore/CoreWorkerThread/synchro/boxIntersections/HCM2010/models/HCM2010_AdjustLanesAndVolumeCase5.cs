@@ -108,7 +108,7 @@ public class HCM2010_AdjustLanesAndVolumeCase5 : HCM2010_AdjustLanesAndVolume
             {
                 rightVolInSharedLane = 0;
                 leftVolInSharedLane = (sharedVolLeft / (sharedLanesLeft)) - ((sharedVolLeft + sharedVolThru + sharedVolRight) / (sharedLanesLeft + sharedLanesThru));
-                thruVolInSharedLane = sharedVolThru + (sharedVolRight / sharedLanesThru) - leftVolInSharedLane;
+                thruVolInSharedLane = (sharedVolThru + sharedVolRight) / sharedLanesThru - leftVolInSharedLane;
             }
         }
         else
