@@ -105,7 +105,7 @@ public class HCM2010_AdjustLanesAndVolumeCase6 : HCM2010_AdjustLanesAndVolume
             else
             {
                 rightVolInSharedLane = (sharedVolLeft + sharedVolThru + sharedVolRight) / (sharedLanesLeft + sharedLanesThru) - (sharedVolRight / sharedLanesRight);
-                thruVolInSharedLane = sharedVolThru + (sharedVolRight / sharedLanesThru) - rightVolInSharedLane;
+                thruVolInSharedLane = (sharedVolThru + sharedVolRight) / sharedLanesThru - rightVolInSharedLane;
             }
         }
         else
