@@ -96,7 +96,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
         {
           rightVolInSharedLane = 0.0;
           leftVolInSharedLane = origLeft / origLeftLanes - (origLeft + origThru + origRight) / (origLeftLanes + origThruLanes);
-          thruVolInSharedLane = origThru + origRight / origThruLanes - leftVolInSharedLane;
+          thruVolInSharedLane = (origThru + origRight) / origThruLanes - leftVolInSharedLane;
         }
       }
       else
