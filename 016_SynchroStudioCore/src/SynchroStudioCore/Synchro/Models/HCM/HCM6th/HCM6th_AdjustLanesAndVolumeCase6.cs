@@ -93,7 +93,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
         else
         {
           rightVolInSharedLane = (origLeft + origThru + origRight) / (origLeftLanes + origThruLanes) - origRight / origRightLanes;
-          thruVolInSharedLane = origThru + origRight / origThruLanes - rightVolInSharedLane;
+          thruVolInSharedLane = (origThru + origRight) / origThruLanes - rightVolInSharedLane;
         }
       }
       else if (origThruLanes == 1)
