@@ -101,7 +101,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 {
                     rightVolInSharedLane = 0;
                     leftVolInSharedLane = (leftVol / leftLane) - ((leftVol + thruVol + rightVol) / (leftLane + thruLane));
-                    thruVolInSharedLane = thruVol + (rightVol / thruLane) - leftVolInSharedLane;
+                    thruVolInSharedLane = (thruVol + rightVol) / thruLane - leftVolInSharedLane;
                 }
             }
             else
