@@ -99,7 +99,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 else
                 {
                     rightVolInSharedLane = ((leftVol + thruVol + rightVol) / (leftLane + thruLane)) - (rightVol / rightLane);
-                    thruVolInSharedLane = thruVol + (rightVol / thruLane) - rightVolInSharedLane;
+                    thruVolInSharedLane = (thruVol + rightVol) / thruLane - rightVolInSharedLane;
                 }
             }
             else
