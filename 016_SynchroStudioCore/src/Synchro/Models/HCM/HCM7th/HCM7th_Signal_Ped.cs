@@ -712,11 +712,11 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th {
                 int app_Width = 0;
                 if (aNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM7thCrosswalkWidthInFeet <= 0) {
                     app_Width = aNode.geometry.GetLink(aApproach.mApproachId).GetStopBarLength();
-                    if (((TCNetwork)node.mNodeNet).mIsMetric) {
-                        app_Width = (int)Math.Round(app_Width / GrapHelpUnitUnit.METER_TO_FEET, MidpointRounding.AwayFromZero);
-                    }
                     aNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM7thCrosswalkWidthInFeet = app_Width;
                     int_width = app_Width;
+                    if (((TCNetwork)node.mNodeNet).mIsMetric) {
+                        int_width = (float)(int_width / GrapHelpUnitUnit.DECIMETER_TO_FEET);
+                    }
                 }
                 else {
                     int_width = aNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM7thCrosswalkWidthInFeet;
