@@ -779,13 +779,13 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 				if (aNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM6thCrosswalkWidthInFeet <= 0)
 				{
 					int crosswalk_length = aNode.geometry.GetLink(aApproach.mApproachId).GetStopBarLength();
-					if (((TCNetwork)node.mNodeNet).mIsMetric)
-					{
-						crosswalk_length = (int)Math.Round(crosswalk_length / METER_TO_FEET, MidpointRounding.AwayFromZero);
-					}
 					aNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM6thCrosswalkWidthInFeet = crosswalk_length;
 
 					crosswalk_length_F = crosswalk_length;
+					if (((TCNetwork)node.mNodeNet).mIsMetric)
+					{
+						crosswalk_length_F = (float)(crosswalk_length_F / DECIMETER_TO_FEET);
+					}
 				}
 				else
 				{
