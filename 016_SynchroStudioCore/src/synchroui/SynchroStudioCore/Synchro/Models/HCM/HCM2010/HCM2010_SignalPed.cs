@@ -632,11 +632,11 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                 if (aNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM2010CrosswalkWidthInFeet <= 0f)
                 {
                     num8 = aNode.geometry.GetLink(aApproach.mApproachId).GetStopBarLength();
-                    if (node.mNodeNet.mIsMetric)
-                        num8 = (int)Math.Round(num8 / GrapHelpUnitUnit.METER_TO_FEET, MidpointRounding.AwayFromZero);
 
                     aNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM2010CrosswalkWidthInFeet = num8;
                     num = (float)num8;
+                    if (node.mNodeNet.mIsMetric)
+                        num = Convert.ToSingle(num / GrapHelpUnitUnit.DECIMETER_TO_FEET);
                 }
                 else
                 {
