@@ -184,7 +184,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 
                         for (apprLaneGroupIndex = DirectionEnum.LN_LEFT_TURN_2; apprLaneGroupIndex <= DirectionEnum.LN_RIGHT_TURN_2; apprLaneGroupIndex++)
                         {
-                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)apprLaneGroupIndex] != null)
+                            if (nodeData.HCM2010_localApproaches[i].lngrps[(int)apprLaneGroupIndex] != null &&
+                                (nodeData.HCM2010_localApproaches[i].lngrps[(int)apprLaneGroupIndex].laneGroupScenario.mLaneGroupVolume > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)apprLaneGroupIndex].mLaneGroupLanesNumber > HCM_CommonConstantsBase.HCM_ZERO ||
+                                nodeData.HCM2010_localApproaches[i].lngrps[(int)apprLaneGroupIndex].mIsSharedBySettings))
                             {
                                 //if left lane group is null assume its left first
                                 if (nodeData.HCM2010_localLeftLaneGroup[i] == null)
