@@ -124,7 +124,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                     { 
                         for (eDir = DirectionEnum.LN_LEFT_TURN_2; eDir <= DirectionEnum.LN_RIGHT_TURN_2; (eDir)++)
                         {
-                            if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)eDir] != null)
+                            if (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)eDir] != null &&
+                                ((nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)eDir].laneGroupScenario.mLaneGroupVolume > 0) ||
+                                (nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)eDir].mLaneGroupLanesNumber > 0) ||
+                                ( nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)eDir].mIsSharedBySettings == true )))
                             {
                                 if (nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] == null)
                                     nodeData.HCM6th_localLeftLaneGroup[localApproachIndex] = nodeData.HCM6th_localApproaches[localApproachIndex].lngrps[(int)eDir];
