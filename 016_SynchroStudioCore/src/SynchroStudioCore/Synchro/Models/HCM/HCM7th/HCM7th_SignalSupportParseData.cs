@@ -160,7 +160,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 
                         for (dir = DirectionEnum.LN_LEFT_TURN_2; dir <= DirectionEnum.LN_RIGHT_TURN_2; dir++)
                         {
-                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)dir] != null)
+                            if (nodeData.HCM7th_localApproaches[i].lngrps[(int)dir] != null &&
+                                (nodeData.HCM7th_localApproaches[i].lngrps[(int)dir].laneGroupScenario.mLaneGroupVolume > 0 ||
+                                nodeData.HCM7th_localApproaches[i].lngrps[(int)dir].mLaneGroupLanesNumber > 0 ||
+                                nodeData.HCM7th_localApproaches[i].lngrps[(int)dir].mIsSharedBySettings == true))
                             {
                                 if (nodeData.HCM7th_localLeftLaneGroup[i] == null)
                                 {
