@@ -54,7 +54,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
             if (laneWidth > 0) //Only the shared left/thru or thru/right lanes are adjusted.
             {
                 //Step 3 -- Adjust the lanes by allocating the block of thru volume into a thru lane and the fraction into the other two lanes.
-                adjustedThruVolume = (sharedVolThru + volLeftInSharedLane + volRightInSharedLane) * (laneWidth) / (2 + (laneWidth) * (laneWidth));
+                adjustedThruVolume = (sharedVolThru + volLeftInSharedLane + volRightInSharedLane) * (laneWidth) / (2 + (laneWidth));
                 adjustedLeftVolume = adjustedThruVolume / (laneWidth) - volLeftInSharedLane;
                 adjustedRightVolume = adjustedThruVolume / (laneWidth) - volRightInSharedLane;
             }
@@ -77,7 +77,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
             lanesLeft = (int)Math.Round(sharedLanesLeft, MidpointRounding.AwayFromZero);
             lanesThru = (int)Math.Round(sharedLanesThru, MidpointRounding.AwayFromZero);
             lanesRight = (int)Math.Round(sharedLanesRight, MidpointRounding.AwayFromZero);
-            volThru = (int)Math.Round(Convert.ToDouble(adjustedThruVolume * (laneWidth)), MidpointRounding.AwayFromZero);
+            volThru = (int)Math.Round(Convert.ToDouble(adjustedThruVolume), MidpointRounding.AwayFromZero);
 
             //Step 4 -- Recalculate the lane assignments
             //Test if shared lane left volume is too high to maintain as a shared lane...
