@@ -45,7 +45,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 			if (computedLanesLeftETot > 0)
 			{
 				flowForThruLanesD = (volThruD + lanesLeftE + lanesRightE)*computedLanesLeftETot/
-					(2 + (computedLanesLeftETot*computedLanesLeftETot));
+					(2 + computedLanesLeftETot);
 				leftSharedThruFlow = flowForThruLanesD/computedLanesLeftETot - lanesLeftE;
 				rightSharedThruFlow = flowForThruLanesD/computedLanesLeftETot - lanesRightE;
 			}
@@ -66,7 +66,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 			lanesLeft = (int)Math.Round(lanesLeftD, MidpointRounding.AwayFromZero);
 			lanesThru = (int)Math.Round(lanesThruD, MidpointRounding.AwayFromZero);
 			lanesRight = (int)Math.Round(lanesRightD, MidpointRounding.AwayFromZero);
-			volThru = (int)Math.Round(Convert.ToDouble((flowForThruLanesD)*computedLanesLeftETot), MidpointRounding.AwayFromZero);
+			volThru = (int)Math.Round(Convert.ToDouble(flowForThruLanesD), MidpointRounding.AwayFromZero);
 			if ((lanesLeftE*adjustmentFactor*preferenceFactor) > leftSharedThruFlow) 
 			{
 				lanesLeft = lanesLeft + 1;
