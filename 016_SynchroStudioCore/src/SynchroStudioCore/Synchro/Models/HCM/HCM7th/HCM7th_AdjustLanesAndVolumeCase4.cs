@@ -51,7 +51,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 
             if (AAA > 0)
             {
-                buff = ((thruVol + sumLeft + sumRight) * AAA) / ((2 + AAA * AAA));
+                buff = ((thruVol + sumLeft + sumRight) * AAA) / ((2 + AAA));
                 lefts = (buff / AAA) - sumLeft;
                 rights = (buff / AAA) - sumRight;
             }
@@ -72,7 +72,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
             lanesLeft = (int)Math.Round(leftLane, MidpointRounding.AwayFromZero);
             lanesThru = (int)Math.Round(thruLane, MidpointRounding.AwayFromZero);
             lanesRight = (int)Math.Round(rightLane, MidpointRounding.AwayFromZero);
-            volThru = (int)Math.Round(Convert.ToDouble(buff * AAA), MidpointRounding.AwayFromZero);
+            volThru = (int)Math.Round(Convert.ToDouble(buff), MidpointRounding.AwayFromZero);
 
             if (((sumLeft * adjustmentFactor) * preferenceFactor) > (lefts))
             {
