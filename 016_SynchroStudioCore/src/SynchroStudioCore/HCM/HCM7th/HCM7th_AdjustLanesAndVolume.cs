@@ -194,7 +194,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 lanesRight = (int)Math.Round(doubleLanesRight, MidpointRounding.AwayFromZero);
                 volLeft = (int)Math.Round(Convert.ToDouble(doubleVolLeft - LeftsInShared), MidpointRounding.AwayFromZero);
                 volThru = (int)Math.Round(Convert.ToDouble(LeftsInShared * equivalentLeftInThruLane + doubleVolThru
-                                                            + RightsInShared * equivalentRightInLeftLane), MidpointRounding.AwayFromZero);
+                                                            + RightsInShared * equivalentRightInThruLane), MidpointRounding.AwayFromZero);
                 volRight = (int)Math.Round(Convert.ToDouble(doubleVolRight - RightsInShared), MidpointRounding.AwayFromZero);
 
             }
