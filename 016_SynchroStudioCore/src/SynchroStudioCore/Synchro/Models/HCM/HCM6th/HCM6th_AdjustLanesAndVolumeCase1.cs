@@ -65,7 +65,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 				lanesThru = (int)Math.Round(lanesThruD, MidpointRounding.AwayFromZero);
 				lanesRight = (int)Math.Round(lanesRightD, MidpointRounding.AwayFromZero);
 				volLeft = (int)Math.Round(Convert.ToDouble(volLeftD - leftsInSharedLane), MidpointRounding.AwayFromZero);
-				volThru = (int)Math.Round(Convert.ToDouble(leftsInSharedLane * equivalentLeftInThruLane + volThruD + rightsInSharedLane * equivalentRightInLeftLane), MidpointRounding.AwayFromZero);
+				volThru = (int)Math.Round(Convert.ToDouble(leftsInSharedLane * equivalentLeftInThruLane + volThruD + rightsInSharedLane * equivalentRightInThruLane), MidpointRounding.AwayFromZero);
 				volRight = (int)Math.Round(Convert.ToDouble(volRightD - rightsInSharedLane), MidpointRounding.AwayFromZero);
 			}
 			currentMessage = currentMessage + "Approach with phase " + GrapHelpUnitUnit.dStr(currentApproachIndex * 2) + Environment.NewLine;
