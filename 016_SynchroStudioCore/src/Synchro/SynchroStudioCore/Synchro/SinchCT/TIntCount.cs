@@ -289,7 +289,7 @@ public class TIntCount
 			}
 			SynDataCoreModel.MulDivCountInfo(ref cntPeak[(int)eCntStat], 1, numPeak[(int)eCntStat]);
 			int num;
-			int num2 = (int)Math.Round(Math.Sqrt(sumPeakSquare[(int)eCntStat] / (double)numPeak[(int)eCntStat] - (double)(cntPeak[(int)eCntStat].Sum * cntPeak[(int)eCntStat].Sum)), MidpointRounding.ToEven);
+			int num2 = (int)Math.Round(Math.Sqrt(Math.Max(0.0, sumPeakSquare[(int)eCntStat] / (double)numPeak[(int)eCntStat] - (double)(cntPeak[(int)eCntStat].Sum * cntPeak[(int)eCntStat].Sum))), MidpointRounding.ToEven);
 			num = ((perc != 3) ? ((int)Math.Round(Convert.ToDouble((double)cntPeak[(int)eCntStat].Sum + (double)num2 * 0.67))) : ((int)Math.Round(Convert.ToDouble((double)cntPeak[(int)eCntStat].Sum + (double)num2 * 1.64))));
 			SynDataCoreModel.MulDivCountInfo(ref cntPeak[(int)eCntStat], num, cntPeak[(int)eCntStat].Sum);
 			SynDataCoreModel.SetVols(@int, ref cntPeak[(int)eCntStat], false);
