@@ -329,6 +329,21 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(engine.mCrosswalks[m.NB].mPedestrianCrosswalkLOS.ToString(), p.PedestrianCrosswalkLOS);
         }
 
+        // A metric network with no crosswalk width stored yet: the analysis stores the stop-bar width in feet, so the
+        // next analysis finds the same crosswalk length (tenths of metres) as the first.
+        [Fact]
+        public void Pedestrian_MetricCrosswalkLengthIsTheSameOnTheNextRun()
+        {
+            HCM7thSignalSupportTests.Model m = Signal();
+            m.Net.mIsMetric = true;
+            var first = new HCM7th_SignalPed();
+            first.CalculateHCMPed(m.Sig);
+            var second = new HCM7th_SignalPed();
+            second.CalculateHCMPed(m.Sig);
+            Assert.Equal(GrapHelpUnitUnit.OverridableToInt(first.mCrosswalks[m.NB].mCrosswalkLength),
+                GrapHelpUnitUnit.OverridableToInt(second.mCrosswalks[m.NB].mCrosswalkLength));
+        }
+
         // The bicycle window on a signal: the presenter reads the signal's bicycle lane (EB, 100 bicycles/h) and
         // runs HCM7th_Signal_Bicycle; it shows the capacity, delay and LOS of that analysis run on the same signal.
         [Fact]
