@@ -75,8 +75,8 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 				leftsInSharedLane = 0;
 			}
 			leftsInExclusiveLanes = (int)Math.Round(Convert.ToDouble(volLeftD - leftsInSharedLane), MidpointRounding.AwayFromZero);
-			rightsInSharedLane = 0;
-			rightsInExclusiveLanes = (int)Math.Round(volRightD, MidpointRounding.AwayFromZero);
+			rightsInSharedLane = (int)Math.Round(volRightD, MidpointRounding.AwayFromZero);
+			rightsInExclusiveLanes = 0;
 		}
 	}
 }
