@@ -78,8 +78,8 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
             if (leftsInSharedLane < 0)
                 leftsInSharedLane = 0;
             leftsInExclusiveLanes = (int)Math.Round(Convert.ToDouble(leftVol - leftsInSharedLane), MidpointRounding.AwayFromZero);
-            rightsInSharedLane = 0;
-            rightsInExclusiveLanes = (int)Math.Round(rightVol, MidpointRounding.AwayFromZero);
+            rightsInSharedLane = (int)Math.Round(rightVol, MidpointRounding.AwayFromZero);
+            rightsInExclusiveLanes = 0;
         }
 
         #endregion
