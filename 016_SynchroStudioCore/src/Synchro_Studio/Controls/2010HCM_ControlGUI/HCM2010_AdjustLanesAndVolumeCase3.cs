@@ -70,8 +70,8 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                 leftsInSharedLane = 0;
             }
             leftsInExclusiveLanes = (int)Math.Round(Convert.ToDouble(fadVolLeft - leftsInSharedLane), System.MidpointRounding.AwayFromZero);
-            rightsInSharedLane = 0;
-            rightsInExclusiveLanes = (int)Math.Round(fadVolRight, System.MidpointRounding.AwayFromZero);
+            rightsInSharedLane = (int)Math.Round(fadVolRight, System.MidpointRounding.AwayFromZero);
+            rightsInExclusiveLanes = 0;
         }
     }
 }
