@@ -53,10 +53,8 @@ namespace SynchroStudioCore.Synchro.Models.HCM
                     m = DirectionEnum.LN_LEFT_TURN_2;
                     while (m <= DirectionEnum.LN_RIGHT_TURN_2)
                     {
-                        if (((TCSignal)currentNode).GetLaneGroupTurnType(i, m) == SIM_TurnTypeEnum.R_OVER_TURN_TYPE)
+                        if (((TCSignal)currentNode).GetLaneGroupTurnType(i, m) == SIM_TurnTypeEnum.R_OVER_TURN_TYPE && currentNode.mApproachs[i].lngrps[4] != null)
                         {
-                            if (currentNode.mApproachs[i].lngrps[4] == null) return;
-
                             phasa = currentNode.mApproachs[i].lngrps[4].laneGroupScenario.mControlPhaseIds[0, 0];
                             currentNode.mApproachs[i].lngrps[(int)(m)].laneGroupScenario.mControlPhaseIds[1, 0] = phasa;
                         }
@@ -82,7 +80,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
                     m = DirectionEnum.LN_LEFT_TURN_2;
                     while (m <= DirectionEnum.LN_RIGHT_TURN_2)
                     {
-                        if (((TCSignal)currentNode).GetLaneGroupTurnType(i, m) == SIM_TurnTypeEnum.R_PROT_OVER_TURN_TYPE)
+                        if (((TCSignal)currentNode).GetLaneGroupTurnType(i, m) == SIM_TurnTypeEnum.R_PROT_OVER_TURN_TYPE && currentNode.mApproachs[i].lngrps[4] != null)
                         {
                             phasa = currentNode.mApproachs[i].lngrps[4].laneGroupScenario.mControlPhaseIds[0, 0];
 
