@@ -142,6 +142,29 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(0f, sig.mHCM7th.NodeDelay());
         }
     
+        // An unused lane group (no lanes, no volume, not shared) left on the EB approach beside its left, through and
+        // right groups: the parse still takes the EB right-turn group as that approach's right lane group.
+        [Fact]
+        public void UnusedLaneGroup_DoesNotTakeTheRightGroupsPlace()
+        {
+            var m = new Model(500, 400);
+            m.Volumes(m.EB, 50, 600, 80);
+            m.Volumes(m.WB, 60, 500, 70);
+            m.Volumes(m.NB, 40, 300, 50);
+            m.Volumes(m.SB, 30, 250, 40);
+            CoreApproach eb = m.Sig.GetApproach(m.EB);
+            CoreLaneGroup unused = m.Net.Factory.CreateLaneGroup(eb, m.Net, (int)DirectionEnum.LN_RIGHT_TURN_2);
+            unused.mLaneGroupLanesNumber = 0;
+            unused.mIsSharedBySettings = false;
+            eb.AssignLaneGroup(DirectionEnum.LN_RIGHT_TURN_2, unused);
+            SynSignal sig = m.Sig;
+            var data = m.Session.HCM7thSignalNodeData;
+
+            Assert.Equal(string.Empty, HCM7th_SignalSupportParseData.IdentifyApproachesAndLaneGroupsAtCurrentIntersection(data, sig));
+            int k = System.Array.FindIndex(data.HCM7th_localApproaches, a => a != null && a.mApproachId == m.EB);
+            Assert.Same(m.LG(m.EB, DirectionEnum.LN_RIGHT_TURN), data.HCM7th_localRightLaneGroup[k]);
+        }
+
         // Bicycle lane on the EB approach, 100 bicycles/h, HCM bicycle saturation flow 2000/h: capacity s g / C,
         // delay 0.5 C (1 - g/C)^2 / (1 - min(1, v/c) g/C) with g the through lane group's effective green.
         [Fact]
