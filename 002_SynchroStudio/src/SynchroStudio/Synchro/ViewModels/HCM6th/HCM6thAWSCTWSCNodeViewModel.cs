@@ -44,7 +44,6 @@ namespace SynchroStudio.Synchro.ViewModels.HCM6TH
                                     "Synchro", MessageBoxButton.YesNo,
                                     MessageBoxImage.Exclamation) != MessageBoxResult.Yes)
                             {
-                                Project.EndTrans(default);
                                 return;
                             }
 
