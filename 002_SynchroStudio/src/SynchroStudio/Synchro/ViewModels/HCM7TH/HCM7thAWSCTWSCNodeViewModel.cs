@@ -46,7 +46,6 @@ namespace SynchroStudio.Synchro.ViewModels.HCM7TH
                                     "Synchro", MessageBoxButton.YesNo,
                                     MessageBoxImage.Exclamation) != MessageBoxResult.Yes)
                             {
-                                Project.EndTrans(default);
                                 return;
                             }
 
