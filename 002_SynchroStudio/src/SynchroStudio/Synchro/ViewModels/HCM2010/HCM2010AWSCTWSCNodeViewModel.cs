@@ -46,7 +46,6 @@ namespace SynchroStudio.Synchro.ViewModels.HCM2010
                                     "Synchro", MessageBoxButton.YesNo,
                                     MessageBoxImage.Exclamation) != MessageBoxResult.Yes)
                             {
-                                Project.EndTrans(default);
                                 return;
                             }
 
