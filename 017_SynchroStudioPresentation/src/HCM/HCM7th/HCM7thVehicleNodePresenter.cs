@@ -113,7 +113,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 DoForEachSelectedNode((TCNode node, TSTimePlan timePlan) =>
                 {
-                    if (Network.networkScenario.mUseBaseSatFlowRate)
+                    if (!value)
                         Network.networkScenario.mUseBaseSatFlowRate = false;
                     else
                         Network.networkScenario.mUseBaseSatFlowRate = true;
