@@ -127,7 +127,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                 DoForEachSelectedNode(delegate (CoreNode node, SynTimePlan timePlan)
                 {
-                    if (Network.networkScenario.mUseBaseSatFlowRate)
+                    if (!value)
                         Network.networkScenario.mUseBaseSatFlowRate = false;
                     else
                         Network.networkScenario.mUseBaseSatFlowRate = true;
