@@ -120,7 +120,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 DoForEachSelectedNode((node, timePlan) =>
                 {
-                    if (Network.networkScenario.mUseBaseSatFlowRate)
+                    if (!value)
                     {
                         Network.networkScenario.mUseBaseSatFlowRate = false;
                     }
