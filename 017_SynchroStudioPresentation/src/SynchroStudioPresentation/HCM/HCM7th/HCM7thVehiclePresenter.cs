@@ -2016,7 +2016,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public bool IsLaneGroupRightMost()
         {
-            for (DirectionEnum direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_RIGHT_TURN; direction--)
+            for (DirectionEnum direction = DirectionEnum.LN_RIGHT_TURN_2; direction >= DirectionEnum.LN_U_TURN; direction--)
             {
                 if (Approach.lngrps[(int)direction] != null)
                 {
