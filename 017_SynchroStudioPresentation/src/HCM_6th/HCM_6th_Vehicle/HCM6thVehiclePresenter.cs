@@ -1772,7 +1772,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             DirectionEnum directionEnum = DirectionEnum.LN_NONE;
 
-            for (directionEnum = DirectionEnum.LN_RIGHT_TURN_2; directionEnum >= DirectionEnum.LN_RIGHT_TURN; directionEnum -= 1)
+            for (directionEnum = DirectionEnum.LN_RIGHT_TURN_2; directionEnum >= DirectionEnum.LN_U_TURN; directionEnum -= 1)
             {
                 if (Approach.lngrps[(int)directionEnum] != null)
                 {
