@@ -55,5 +55,17 @@ namespace SynchroStudioTests.HCM
             Assert.Equal((int)System.Math.Round(10f * delay, System.MidpointRounding.AwayFromZero), p.HCMLaneGroupDelay);
             Assert.Equal(sig.mHCM6th.LOSByDelay(delay), p.HCMLaneGroupLOS);
         }
+
+        // A right turn sharing the through lane group: the RTOR volume set on that (rightmost) group is what the row shows.
+        [Fact]
+        public void RtorVolume_ShownOnASharedThroughRightGroup()
+        {
+            var m = new HCM7thSignalSupportTests.Model(500, 400);
+            m.Volumes(m.EB, 50, 600, 80);
+            m.Sig.GetApproach(m.EB).lngrps[(int)DirectionEnum.LN_RIGHT_TURN] = null;
+            var p = new HCM6thVehiclePresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.EB, Direction = DirectionEnum.LN_THRU };
+            p.RTORVolume = 30;
+            Assert.Equal(30, p.RTORVolume);
+        }
     }
 }
