@@ -343,8 +343,8 @@ namespace SynchroStudio.Synchro
                             }
                             else
                             {
-                                abo.FReportImage.AddRowString("* " + synSignal.mHCM6th.TimerIntergreen[eTimePeriod.tp1, j].ToString("G2"));
-                                abo.FReportImage.AddRowString("* " + synSignal.mHCM6th.TimerMaxGreen[eTimePeriod.tp1, j].ToString("G2"));
+                                abo.FReportImage.AddRowString("* " + synSignal.mHCM6th.TimerIntergreen[eTimePeriod.tp1, j].ToString("F1"));
+                                abo.FReportImage.AddRowString("* " + synSignal.mHCM6th.TimerMaxGreen[eTimePeriod.tp1, j].ToString("F1"));
                             }
                             abo.FReportImage.AddRowFloat((double)synSignal.mHCM6th.TimerQueClearTime[eTimePeriod.tp1, j, 0], 1);
                             abo.FReportImage.AddRowFloat((double)synSignal.mHCM6th.TimerGreenExtension[eTimePeriod.tp1, j], 1);
