@@ -305,8 +305,8 @@ namespace SynchroStudio.Synchro
                         }
                         else
                         {
-                            FReportImage.AddRowString("* " + synSignal.mHCM2010.TimerIntergreen[1, j].ToString("G2"));
-                            FReportImage.AddRowString("* " + synSignal.mHCM2010.TimerMaxGreen[1, j].ToString("G2"));
+                            FReportImage.AddRowString("* " + synSignal.mHCM2010.TimerIntergreen[1, j].ToString("F1"));
+                            FReportImage.AddRowString("* " + synSignal.mHCM2010.TimerMaxGreen[1, j].ToString("F1"));
                         }
                         FReportImage.AddRowFloat(synSignal.mHCM2010.TimerMaxAllowHdwy[1, j], 1);
                         FReportImage.AddRowFloat(synSignal.mHCM2010.TimerQueClearTime[1, j, 0], 1);
