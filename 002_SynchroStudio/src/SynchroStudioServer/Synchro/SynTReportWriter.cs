@@ -378,8 +378,8 @@ namespace SynchroStudio.Synchro
                             }
                             else
                             {
-                                abo.FReportImage.AddRowString("* " + synSignal.mHCM7th.TimerIntergreen[1, timerIndex].ToString("G2"));
-                                abo.FReportImage.AddRowString("* " + synSignal.mHCM7th.TimerMaxGreen[1, timerIndex].ToString("G2"));
+                                abo.FReportImage.AddRowString("* " + synSignal.mHCM7th.TimerIntergreen[1, timerIndex].ToString("F1"));
+                                abo.FReportImage.AddRowString("* " + synSignal.mHCM7th.TimerMaxGreen[1, timerIndex].ToString("F1"));
                             }
                             abo.FReportImage.AddRowFloat(synSignal.mHCM7th.TimerQueClearTime[1, timerIndex, 0], 1);
                             abo.FReportImage.AddRowFloat(synSignal.mHCM7th.TimerGreenExtension[1, timerIndex], 1);
