@@ -210,7 +210,8 @@ namespace SynchroStudio.Synchro.Views
         {
             // ################################## Reset ######################################
             bDragging = false;
-            mPreviewMaxShowPage = 9999;
+            if (mPreviewMaxShowPage == 0)
+                mPreviewMaxShowPage = 9999;
 
             ZoomComboBox.SelectedIndex = SynchroDesktopSession.ProjectModel.UserSettings.GetZoomSelection(GrapHelpUnitUnit.REGKEY_PREVIEW60);
             this.RestoreWindow(GrapHelpUnitUnit.REGKEY_PREVIEW60);
