@@ -203,7 +203,8 @@ namespace SynchroStudio.SimTraffic.Views
         public void Form_Load(object Sender, System.Windows.RoutedEventArgs e)
         {
             bDragging = false;
-            mPreviewMaxShowPage = 9999;
+            if (mPreviewMaxShowPage == 0)
+                mPreviewMaxShowPage = 9999;
             ZoomComboBox.SelectedIndex =
                 SynchroDesktopSession.ProjectModel.UserSettings.GetZoomSelection(GrapHelpUnitUnit.REGKEY_PREVIEW60);
             this.RestoreWindow(GrapHelpUnitUnit.REGKEY_PREVIEW60);
