@@ -339,8 +339,8 @@ namespace SynReportUnit
                         }
                         else
                         {
-                            this.FReportImage.AddRowString("* " + oNode.mHCM7th.TimerIntergreen[1, kKIdx].ToString("G2"));
-                            this.FReportImage.AddRowString("* " + oNode.mHCM7th.TimerMaxGreen[1, kKIdx].ToString("G2"));
+                            this.FReportImage.AddRowString("* " + oNode.mHCM7th.TimerIntergreen[1, kKIdx].ToString("F1"));
+                            this.FReportImage.AddRowString("* " + oNode.mHCM7th.TimerMaxGreen[1, kKIdx].ToString("F1"));
                         }
                         this.FReportImage.AddRowFloat(oNode.mHCM7th.TimerQueClearTime[1, kKIdx, 0], 1);
                         this.FReportImage.AddRowFloat(oNode.mHCM7th.TimerGreenExtension[1, kKIdx], 1);
