@@ -948,7 +948,7 @@ namespace SynchroStudio.Synchro
                 {
                   ya.FReportImage.AddRowString(
                     "* " + ((HCM_SignalBase) signal.mHCM2010)
-                    .TimerIntergreen[1, timer].ToString("G2"));
+                    .TimerIntergreen[1, timer].ToString("F1"));
                 }
 
                 if (ya.FReportInfo.IncludedReports[ReportType.HCM2010Signal][
@@ -957,7 +957,7 @@ namespace SynchroStudio.Synchro
                 {
                   ya.FReportImage.AddRowString(
                     "* " + ((HCM_SignalBase) signal.mHCM2010).TimerMaxGreen[1, timer]
-                    .ToString("G2"));
+                    .ToString("F1"));
                 }
               }
 
