@@ -676,11 +676,11 @@ namespace SynchroStudio.Synchro
                                 {
                                     if (synReportWriter.FReportInfo.IncludedReports[ReportType.HCM2000Outputs][SubReportType.Arterials].ReportRows.Contains(ReportRowType.SignalHCMPhaseDuration))
                                     {
-                                        synReportWriter.FReportImage.AddRowString("* " + synSignal.mHCM7th.TimerIntergreen[1, num13].ToString("G2"));
+                                        synReportWriter.FReportImage.AddRowString("* " + synSignal.mHCM7th.TimerIntergreen[1, num13].ToString("F1"));
                                     }
                                     if (synReportWriter.FReportInfo.IncludedReports[ReportType.HCM2000Outputs][SubReportType.Arterials].ReportRows.Contains(ReportRowType.SignalHCMPhaseDurationTimingMaxGreen))
                                     {
-                                        synReportWriter.FReportImage.AddRowString("* " + synSignal.mHCM7th.TimerMaxGreen[1, num13].ToString("G2"));
+                                        synReportWriter.FReportImage.AddRowString("* " + synSignal.mHCM7th.TimerMaxGreen[1, num13].ToString("F1"));
                                     }
                                 }
                                 if (synReportWriter.FReportInfo.IncludedReports[ReportType.HCM2000Outputs][SubReportType.Arterials].ReportRows.Contains(ReportRowType.SignalHCMPhaseMaxQCLT))
