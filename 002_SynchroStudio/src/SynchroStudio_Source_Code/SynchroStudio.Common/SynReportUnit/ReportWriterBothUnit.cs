@@ -297,8 +297,8 @@ for (phase = 1; phase <= 8; phase++)
  }
  else
  {
- bhn.FReportImage.AddRowString((("* " + oSignal.mHCM6th.TimerIntergreen[1, timerIdx].ToString("G2"))));
- bhn.FReportImage.AddRowString((("* " + oSignal.mHCM6th.TimerMaxGreen[1, timerIdx].ToString("G2"))));
+ bhn.FReportImage.AddRowString((("* " + oSignal.mHCM6th.TimerIntergreen[1, timerIdx].ToString("F1"))));
+ bhn.FReportImage.AddRowString((("* " + oSignal.mHCM6th.TimerMaxGreen[1, timerIdx].ToString("F1"))));
  }
  bhn.FReportImage.AddRowFloat(oSignal.mHCM6th.TimerQueClearTime[1, timerIdx, 0], 1);
  bhn.FReportImage.AddRowFloat(oSignal.mHCM6th.TimerGreenExtension[1, timerIdx], 1);
