@@ -100,7 +100,7 @@ namespace SynchroStudioCore.Common.AppValidation
                         dist = node.mApproachs[m].InputApproachLinkDistance();
                         if (net.mIsMetric)
                         {
-                            if (dist < 1500)
+                            if (dist < 150)
                             {
                                 AddLogForApproachIndex(CommonConstants.SIM_ERROR_LOG, 202, "Link Distance is less than 15 m.", i, m);
                             }
