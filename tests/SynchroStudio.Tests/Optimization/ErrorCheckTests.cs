@@ -45,5 +45,18 @@ namespace SynchroStudioTests.Optimization
 
             Assert.Empty(check.GetErrors(CommonConstants.SIM_ERROR_LOG));
         }
+
+        // A metric link of 100 m (1000 dm) is not shorter than 15 m.
+        [Fact]
+        public void CorsimCheckKeepsMetricLinkLengthsInDecimeters()
+        {
+            var a = new ArterialNetwork(new[] { 0, 1000, 2000 });
+            a.Net.mIsMetric = true;
+            var check = new SynchroValidationProcessor();
+
+            check.CheckSynchroNodeForErrors(eChkType.chNetsim, new SetOf<sChkOptionsEnum>(), a.Net, 2, 0, "%any%", default);
+
+            Assert.DoesNotContain(check.GetErrors(CommonConstants.SIM_ERROR_LOG), e => e.StartsWith("[202]"));
+        }
     }
 }
