@@ -34,7 +34,7 @@ namespace SynchroStudioCore.Common.MappedFields.Types
         {
             get
             {
-                return GetValue().ToString();
+                return GetValue()?.ToString();
             }
 
             set
