@@ -39,7 +39,7 @@ namespace SynchroStudioCore.Common.MappedFields.Types
         {
             get
             {
-                return Convert.ToBase64String(Encoding.UTF8.GetBytes(GetValue().ToString()));
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(GetValue()?.ToString() ?? string.Empty));
             }
 
             set
