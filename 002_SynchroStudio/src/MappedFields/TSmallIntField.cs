@@ -38,7 +38,8 @@ namespace SynchroStudioCore.Common.MappedFields.Types
         {
             get
             {
-                return (Int16)Convert.ChangeType(GetValue(), typeof(Int16));
+                object value = GetValue();
+                return value == null ? default(Int16) : (Int16)Convert.ChangeType(value, typeof(Int16));
             }
 
             set
