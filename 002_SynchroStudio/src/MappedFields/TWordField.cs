@@ -38,7 +38,8 @@ namespace SynchroStudioCore.Common.MappedFields.Types
         {
             get
             {
-                return (UInt16)Convert.ChangeType(GetValue(), typeof(UInt16));
+                object value = GetValue();
+                return value == null ? default(UInt16) : (UInt16)Convert.ChangeType(value, typeof(UInt16));
             }
 
             set
