@@ -38,7 +38,8 @@ namespace SynchroStudioCore.Common.MappedFields.Types
         {
             get
             {
-                return (float)Convert.ChangeType(GetValue(), typeof(float));
+                object value = GetValue();
+                return value == null ? default(float) : (float)Convert.ChangeType(value, typeof(float));
             }
 
             set
