@@ -30,7 +30,7 @@ namespace SynchroStudioCore.Common.MappedFields.Types
 
             if (FieldName != string.Empty)
             {
-                _owner.GetType().GetField(FieldName, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public).SetValue(_owner, this.Value);
+                SetValue(this.Value);
             }
 
             aMappedFieldVisitor.postVisit(this);
