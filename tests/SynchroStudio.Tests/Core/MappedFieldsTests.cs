@@ -85,5 +85,18 @@ namespace SynchroStudioTests.Core
             Assert.Equal(eRefPos.refRed, scenario.RefPos);
             Assert.Equal(600, scenario.mTimePlanCycle);
         }
+
+        [Fact]
+        public void NullStringMemberCopiesAsEmpty()
+        {
+            var source = new TApproachScenario(null, null);
+            source.strHCM6thTWSCPedApproachLOS = null;
+            var copy = new TApproachScenario(null, null);
+            copy.strHCM6thTWSCPedApproachLOS = "C";
+
+            copy.assign(source);
+
+            Assert.Equal(string.Empty, copy.strHCM6thTWSCPedApproachLOS);
+        }
     }
 }
