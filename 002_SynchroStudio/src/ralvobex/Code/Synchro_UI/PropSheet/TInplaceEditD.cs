@@ -110,6 +110,7 @@ namespace SynchroStudio.Synchro
             {
                 Grid.CallKeyDown(eSendToParent);
                 e.Handled = true;
+                eSendToParent.Handled = true;
             };
 
             KeyDown_ParentEvent eParentEvent = (ref KeyEventArgs eParentEvent) => Grid.CallKeyDown(eParentEvent);
@@ -118,7 +119,7 @@ namespace SynchroStudio.Synchro
 
             KeyDown_Ctrl Ctrl = () => Keyboard.Modifiers.HasFlag(ModifierKeys.Control);
 
-            KeyDown_Selection Selection = () => new TSelection();
+            KeyDown_Selection Selection = () => new TSelection { StartPos = SelectionStart, EndPos = SelectionStart + SelectionLength };
 
             KeyDown_RightSide RightSide = () =>
             {
