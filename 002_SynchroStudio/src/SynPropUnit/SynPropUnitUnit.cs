@@ -393,7 +393,7 @@ namespace SynPropUnit
             };
             KeyDown_Ctrl Ctrl = () => Keyboard.Modifiers.HasFlag(ModifierKeys.Control);
             KeyDown_Selection Selection = null;
-            Selection = () => default(TSelection);
+            Selection = () => new TSelection { StartPos = SelectionStart, EndPos = SelectionStart + SelectionLength };
             KeyDown_RightSide RightSide = () =>
             {
                 TSelection selection = Selection();
