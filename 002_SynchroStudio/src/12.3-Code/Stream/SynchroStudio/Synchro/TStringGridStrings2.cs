@@ -163,7 +163,7 @@ namespace SynchroStudio.Synchro
                     for (i = 0; i <= j; i++)
                     {
                         Put(i, ((TStrings)Source)[i]);
-                        PutObject(i, ((TStrings)Source).Objects[i]);
+                        PutObject(i, ((TStrings)Source).Objects[i].Value);
                     }
                 }
                 finally
