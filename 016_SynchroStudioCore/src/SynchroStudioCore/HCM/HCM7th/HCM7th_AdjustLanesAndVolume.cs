@@ -262,7 +262,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                 if (doubleVolRight / doubleLanesRight >= doubleVolThru / doubleLanesThru) 
                 // Case the right lane is not  defacto right, some of thru goes to prefer right lane too , Put all in shared lane no compliance issue
                 {
-                    rightsInShared = (doubleVolRight + doubleVolThru) / (doubleLanesRight + doubleLanesThru) - doubleVolThru;
+                    rightsInShared = (doubleVolRight + doubleVolThru) / (doubleLanesRight + doubleLanesThru) - doubleVolThru / doubleLanesThru;
                     if (rightsInShared < 0)
                     {
                         rightsInShared = 0;
