@@ -127,7 +127,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                 if (!((volRight / lanesRight) < (volThru / lanesThru)))
                 {
                     //3 Right is larger than thru
-                    rightsInShared = ((volRight + volThru) / (lanesRight + lanesThru)) - volThru;
+                    rightsInShared = ((volRight + volThru) / (lanesRight + lanesThru)) - (volThru / lanesThru);
                     if (rightsInShared < 0.0)
                     {
                         rightsInShared = 0.0;
