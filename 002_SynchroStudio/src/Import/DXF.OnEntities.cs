@@ -22,7 +22,7 @@ namespace dxfEntsUnit
         nScale100 = a_nScale100;
         ptOffset = a_rPt;
         nAngle = a_nAngle;
-        if (nAngle > 0){
+        if (nAngle != 0){
           nCos10000 = linecalc6.linecalc6Unit.Cos10000(nAngle);
           nSin10000 = linecalc6.linecalc6Unit.Sin10000(nAngle);
         }
