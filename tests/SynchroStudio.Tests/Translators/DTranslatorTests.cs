@@ -29,5 +29,14 @@ namespace SynchroStudioTests.Translators
             inner.TranslateAngle(ref angle);
             Assert.Equal(30, angle);
         }
+
+        [Fact]
+        public void NegativeAngleRotatesClockwise()
+        {
+            var t = new DTranslator(100, new PointInfo { x = 0, y = 0 }, -90, null);
+            var pts = new[] { new PointInfo { x = 10, y = 0 } };
+            t.TranslatePoints(ref pts, 1);
+            Assert.Equal((0, -10), (pts[0].x, pts[0].y));
+        }
     }
 }
