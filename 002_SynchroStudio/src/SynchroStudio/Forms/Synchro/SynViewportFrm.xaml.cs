@@ -127,6 +127,7 @@ namespace SynViewportFrm
             else
             {
                 _isTopMost = false;
+                Topmost = false;
             }
         }
 
