@@ -388,7 +388,7 @@ namespace VehicleUnit
 					if (speed < mVehSpeed && ((speed - mVehSpeed < -max_deceleration
 				)))
 					{
-						return result;
+						return false;
 					}
 				}
 			}
@@ -406,7 +406,7 @@ namespace VehicleUnit
 				if ((speed - mVehSpeed) < -max_deceleration
 			)
 				{
-					return result;
+					return false;
 				}
 			}
 			if (lane < link.mLinkLanesNumberAtExit - 1)
@@ -423,7 +423,7 @@ namespace VehicleUnit
 				if (((speed - mVehSpeed) < -max_deceleration
 			))
 				{
-					return result;
+					return false;
 				}
 			}
 			for (SIM_NeighborVehType i = SIM_NeighborVehType.SIM_VEH_AHEAD; (int)i <= (int)SIM_NeighborVehType.SIM_VEH_ADFRONT; i = (SIM_NeighborVehType)((int)i + 1))
@@ -439,7 +439,7 @@ namespace VehicleUnit
 					if ((speed - adback.mVehSpeed) < -max_deceleration
 				)
 					{
-						return result;
+						return false;
 					}
 				}
 			}
@@ -461,7 +461,7 @@ namespace VehicleUnit
 							if (ad.mVehSpeed - deceleration > max_deceleration
 						)
 							{
-								return result;
+								return false;
 							}
 						}
 						ad = ad.mPrevVeh;
