@@ -892,6 +892,7 @@ namespace dxfEntsUnit
         public void GetFontDefn(ref DFontDefn font)
         {
             font.nHeight = this.nSize;
+            font.szFontName = this.strFont.Data();
             font.bItal = this.bItal;
             font.bBold = this.bBold;
         }
