@@ -67,8 +67,8 @@ namespace SynchroStudio.Common.SupportClasses
                 string text = FillHeader(mPrintInfo.Header[i], title, description);
                 if (string.IsNullOrEmpty(text)) continue;
                 var formatted = new FormattedText(text, CultureInfo.CurrentCulture, FlowDirection.LeftToRight, typeface, size, Brushes.Black, 1.0);
-                int column = i % 4 == 3 ? 2 : Math.Min(i % 4, 2);
-                double x = column == 0 ? PageMargin : column == 1 ? PageMargin + (width - formatted.Width) / 2 : PageMargin + width - formatted.Width;
+                int column = i % 4;
+                double x = PageMargin + (width - formatted.Width) * column / 3;
                 canvas.DrawText(formatted, new Point(x, PageMargin + (i / 4) * lineHeight));
             }
             canvas.DrawRectangle(null, new Pen(Brushes.Black, 1.0 / Math.Max(scale, 1.0)), mImagePrintRect);
