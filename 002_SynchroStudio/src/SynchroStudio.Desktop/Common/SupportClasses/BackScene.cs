@@ -216,7 +216,16 @@ public class BackScene : Scene
         for (int i = 0; i <= nEntities - 1; i++)
         {
             IntPtr shapeHandle = ShpAPI129Unit.SHPReadObject(hSHP, i);
+            if (shapeHandle == IntPtr.Zero)
+            {
+                continue;
+            }
             var shpObject = Marshal.PtrToStructure<ShpObject>(shapeHandle);
+            if (shpObject.padfX == IntPtr.Zero || shpObject.padfY == IntPtr.Zero)
+            {
+                ShpAPI129Unit.SHPDestroyObject(shapeHandle);
+                continue;
+            }
             objDPolyline = new DPolyline();
             objDPolyline.SetLayer((DLayer)gisLayer);
             this.AddImageEntity(objDPolyline);
