@@ -869,7 +869,7 @@ namespace SynchroStudio.Graphics
                             case eTextType.ttHCM6thDelay:
                             case eTextType.ttHCM6thLOS:
                             case eTextType.ttHCM6thVC:
-                                if (pNode is SynSignal)
+                                if (pNode is SynSignal || eHcmType != HcmTypeCode.NON_COMPLIANT)
                                 {
                                     tsLaneGroup = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir];
                                     if (eHcmType == HcmTypeCode.NON_COMPLIANT || tsLaneGroup == null || tsLaneGroup.mLaneGroupLanesNumber <= 0)
@@ -895,7 +895,7 @@ namespace SynchroStudio.Graphics
                             case eTextType.ttHCM7thDelay:
                             case eTextType.ttHCM7thLOS:
                             case eTextType.ttHCM7thVC:
-                                if (pNode is SynSignal)
+                                if (pNode is SynSignal || eHcmType != HcmTypeCode.NON_COMPLIANT)
                                 {
                                     tsLaneGroup = (SynLaneGroup)mVolDiagramApproach.lngrps[(int)primed_dir];
                                     if (eHcmType == HcmTypeCode.NON_COMPLIANT || tsLaneGroup == null || tsLaneGroup.mLaneGroupLanesNumber <= 0)
