@@ -88,7 +88,7 @@ namespace SimCIActuateUnit
                     }
                     else
                     {
-                        break;
+                        continue;
                     }
                 }
                 else
