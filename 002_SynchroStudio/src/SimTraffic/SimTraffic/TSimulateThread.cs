@@ -56,6 +56,10 @@ namespace SynchroStudioCore.SimTraffic
             {
                 this.HandleException();
             }
+            finally
+            {
+                SimSchedulerModel.gScheduler.mDoneSimulateEvent.Set();
+            }
         }
 
         protected virtual void HandleException()
