@@ -52,6 +52,10 @@ namespace SynchroStudioCore.SimTraffic
             {
                 HandleException();
             }
+            finally
+            {
+                SynchroStudio.SimTraffic.Models.SimSchedulerModel.gScheduler.mDoneCycleEvent.Set();
+            }
         }
 
         protected virtual void HandleException()
