@@ -355,7 +355,7 @@ namespace SynchroStudioCore.Synchro
                             {
                                 if (maxClr < refPhase.mPhaseYellowTime + refPhase.mPhaseAllRedtime)
                                     maxClr = (short)(refPhase.mPhaseYellowTime + refPhase.mPhaseAllRedtime);
-                                if (resClr < refPhase.mPhaseYellowTime + refPhase.mPhaseAllRedtime)
+                                if (resClr < refPhase.mPhaseYellowTime + refPhase.mPhaseAllRedtime + refPhase.mFlashDontWalkTime)
                                     resClr = (short)(refPhase.mPhaseYellowTime + refPhase.mPhaseAllRedtime + refPhase.mFlashDontWalkTime);
 
                             }
