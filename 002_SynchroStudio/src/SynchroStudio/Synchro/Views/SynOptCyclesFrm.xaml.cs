@@ -368,7 +368,7 @@ namespace SynchroStudio.Synchro.Views
                     }
                 }
 
-                for (var i = 0; i <= data.MaxIterations; i++)
+                for (var i = 0; i <= data.MaxIterations && i < data.CyclesOptInfos.Length && i < data.OptimizedNetTimePlans.Length; i++)
                 {
                     DelphiFunctions.FreeAndNil(ref data.CyclesOptInfos[i]);
                     DelphiFunctions.FreeAndNil(ref data.OptimizedNetTimePlans[i]);
