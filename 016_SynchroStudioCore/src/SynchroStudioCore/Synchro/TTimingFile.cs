@@ -307,7 +307,7 @@ namespace SynchroStudioCore.Synchro
             k = 1;
             refPosns = 1;
 
-            while (k <= tmpStr.Length)
+            while (k <= tmpStr.Length && refPosns <= 4)
             {
                 if (k > tmpStr.Length)
                     break;
