@@ -200,6 +200,28 @@ namespace SynchroStudioTests.Utdf
             Assert.Equal(new[] { "AM", "PM" }, view.Plans);
         }
 
+        // A REF field that names more phases than the four rings take is still read (the extra phases are left out).
+        [Fact]
+        public void TimingWithMoreThanFourReferencePhasesIsRead()
+        {
+            File.WriteAllLines(PathOf("TIMING.CSV"), new[]
+            {
+                "Timing Plans",
+                "PLANID,INTID,S2,S4,S6,S8,CL,OFF,LD,REF,CLR",
+                "AM,1,40,20,40,20,60,0,,26262-,",
+            });
+            TTextFilter filt = default;
+            TextDataUnitUnit.clearFilter(ref filt);
+            filt.planID = "AM";
+            var b = new TwoSignalsNetwork();
+            var timingIn = new TTimingFile(b.Net, null);
+            timingIn.SetFilter(filt);
+            timingIn.ReadData(PathOf("TIMING.CSV"));
+
+            Assert.Equal(1, timingIn.recsDone);
+            Assert.Equal(400, b.Phase(1, 2).fmaxSplit);
+        }
+
         private sealed class PlanList : IDataAccView
         {
             public readonly System.Collections.Generic.List<string> Plans = new System.Collections.Generic.List<string>();
