@@ -76,6 +76,7 @@ namespace SynchroStudio.Synchro.Views {
 		public void btnBrowseTimingClick(object Sender, RoutedEventArgs e)
 		{
 			leTiming.Text = SynOptDialogs.GetTimingFile(leTiming.Text);
+			SynchroDesktopSession.ProjectModel.DatabaseSynOpt.TimingFile = leTiming.Text;
 			return;
 		}
 		
