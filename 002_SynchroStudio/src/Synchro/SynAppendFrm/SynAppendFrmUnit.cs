@@ -84,22 +84,25 @@ namespace SynAppendFrm
                 {
                     case 0:
                         dmSynOpt.WriteRawSummaryDetail(leMOE.Text);
+                        MessageBox.Show("Write complete.");
                         break;
                     case 1:
                         dmSynOpt.WriteRawSummaryByCycle(leMOE.Text);
+                        MessageBox.Show("Write complete.");
                         break;
                     case 2:
                         dmSynOpt.WriteRawSummaryByCycleNode(leMOE.Text);
+                        MessageBox.Show("Write complete.");
                         break;
                     case 3:
                         dmSynOpt.WriteRawSummaryDelay(leMOE.Text);
+                        MessageBox.Show("Write complete.");
                         break;
                 }
             }
             finally
             {
                 Mouse.OverrideCursor = mouseCurs;
-                MessageBox.Show("Write complete.");
             }
         }
 
@@ -136,13 +139,13 @@ namespace SynAppendFrm
                 l.planID = OptBase.Plan.ToUpper();
                 timingFile.SetFilter(l);
                 timingFile.WriteData(OptBase.TimingFile, 0);
+                MessageBox.Show("Write complete.");
             }
 
             finally
             {
                 Mouse.OverrideCursor = mouseCurs;
                 OptBase.WriteTiming = false;
-                MessageBox.Show("Write complete.");
             }
         }
 
