@@ -445,6 +445,9 @@ namespace CommonNet
                     result = (KeyReadCount >= JSONKeyNamesCount);
                 }
             }
+            catch (Exception) {
+                result = false;
+            }
             finally {
                 if (JSONData != null) {
                     JSONData = null;
