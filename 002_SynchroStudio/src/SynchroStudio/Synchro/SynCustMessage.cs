@@ -239,7 +239,7 @@ public class SynCustMessage
     public static string[] ButtonNames { get; set; } = { "Yes", "No", "OK", "Cancel", "Abort", "Retry", "Ignore", "All", "NoToAll", "YesToAll", "Help", "Close"};
 
     public static string[] ButtonCaptions { get; set; } = { "Yes", "No", "OK", "Cancel", "Abort", "Retry", "Ignore", "All", "No to All", "Yes to All", "Help", "Close" };
-    public static int[] ModalResults { get; set; } = { 6, 7, 1, 2 };
+    public static int[] ModalResults { get; set; } = { 6, 7, 1, 2, 3, 4, 5, 8, 9, 10, 11, 0 };
 
     public static MessageBoxResult MessageDlgAsk(string Msg, TMsgDlgType DlgType, SetOf<TMsgDlgBtn> Buttons, int HelpCtx, string ask)
     {
