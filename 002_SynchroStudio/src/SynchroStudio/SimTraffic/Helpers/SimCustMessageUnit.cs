@@ -36,7 +36,7 @@ namespace SynchroStudio.SimTraffic.Helpers
 
 		public static string[] ButtonCaptions { get; set; } = { "Yes", "No", "OK", "Cancel", "Abort", "Retry", "Ignore", "All", "No to All", "Yes to All", "Help", "Close" };
 
-		public static int[] ModalResults { get; set; } = { 6, 7, 1, 2 };
+		public static int[] ModalResults { get; set; } = { 6, 7, 1, 2, 3, 4, 5, 8, 9, 10, 11, 0 };
 
 		public static int Max(int I, int J)
 		{
