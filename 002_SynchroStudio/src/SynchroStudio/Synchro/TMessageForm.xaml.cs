@@ -45,8 +45,10 @@ namespace SynchroStudio.Synchro
         }
 
         #region "SUPPORT"
-        public TMessageForm(Control AOwner)
+        public TMessageForm(Control AOwner) : this()
         {
+            if (AOwner != null)
+                Owner = Window.GetWindow(AOwner);
         }
         #endregion
     }
