@@ -31,8 +31,10 @@ namespace SynchroStudioCore.SimTraffic
             return new TMessageForm((Control)AOwner);
         }
 
-        public TMessageForm(Control AOwner)
+        public TMessageForm(Control AOwner) : this()
         {
+            if (AOwner != null)
+                Owner = Window.GetWindow(AOwner);
         }
     }
 }
