@@ -31,7 +31,10 @@ namespace SimCustMessageUnit
         {
             this.SizeToContent = SizeToContent.WidthAndHeight;
         }
-        public TMessageForm(Control AOwner)
-        {}
+        public TMessageForm(Control AOwner) : this()
+        {
+            if (AOwner != null)
+                Owner = Window.GetWindow(AOwner);
+        }
     }
 }
