@@ -105,13 +105,13 @@ namespace SynchroStudio.Synchro.Views
         public void dxMapControl1MouseUp(object Sender, System.Windows.Input.MouseButtonEventArgs e) {
             if (BingMapReferencePoint == null || BingMapReferencePoint.Latitude == 0.0 && BingMapReferencePoint.Longitude == 0.0) {
                 lblStatus1.Content = "Set a reference point.";
-                lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, lblStatus1.Margin.Top, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom - 10.0);
+                lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, 12.0, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom);
                 lblStatus1.Visibility = System.Windows.Visibility.Visible;
                 lblStatus2.Visibility = Visibility.Hidden;
             } else {
                 lblStatus2.Visibility = System.Windows.Visibility.Visible;
                 lblStatus1.Content = "Click to change the reference point or";
-                lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, lblStatus1.Margin.Top + 10.0, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom);
+                lblStatus1.Margin = new System.Windows.Thickness(lblStatus1.Margin.Left, 2.0, lblStatus1.Margin.Right, lblStatus1.Margin.Bottom);
             }
             if (e.ChangedButton == MouseButton.Left) {
                 if (MapMode == SynchroStudioCore.Common.SupportClasses.eMapMode.mmDrawBox) {
@@ -216,7 +216,7 @@ namespace SynchroStudio.Synchro.Views
             edtRegionName.Text = "Region " + Convert.ToString(tmp_region_id + 1);
             if (this.FExistingRegions.Count == 0) {
                 if (SynBingRegionFrmUnit.Net.project.IsLiveBingAnchorSet()) {
-                    this.MapControlBingMapGeoCodingDataProvider1.Search(Convert.ToString(SynBingRegionFrmUnit.Net.project.LiveBingAnchorLatLon.Latitude) + "," + Convert.ToString(SynBingRegionFrmUnit.Net.project.LiveBingAnchorLatLon.Longitude));
+                    this.MapControlBingMapGeoCodingDataProvider1.Search(Convert.ToString(SynBingRegionFrmUnit.Net.project.LiveBingAnchorLatLon.Latitude, System.Globalization.CultureInfo.InvariantCulture) + "," + Convert.ToString(SynBingRegionFrmUnit.Net.project.LiveBingAnchorLatLon.Longitude, System.Globalization.CultureInfo.InvariantCulture));
                 } else {
                     this.DoCenterMapToCurrentLocation();
                 }
