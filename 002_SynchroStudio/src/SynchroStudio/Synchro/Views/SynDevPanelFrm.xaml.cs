@@ -278,6 +278,7 @@ namespace SynchroStudio.Synchro.Views {
         public void btnViewFilesClick(object Sender, RoutedEventArgs e) {
             String[] s;
             ListBoxItem LBItem;
+            if (this.lbBuckets.SelectedIndex < 0) return;
             s = SynDevPanelFrmUnit.Integration.GetFilesForBucket(Convert.ToString(this.lbBuckets.Items[this.lbBuckets.SelectedIndex])).Split(new Char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             this.lbFiles.Items.Clear();
             foreach (var sString in s) { // Loop through List with foreach.
@@ -290,6 +291,7 @@ namespace SynchroStudio.Synchro.Views {
         }
 
         public void btnUnsubscribeClick(object Sender, RoutedEventArgs e) {
+            if (this.lbBuckets.SelectedIndex < 0) return;
             SynDevPanelFrmUnit.Integration.UnsubscribeFromBucket(Convert.ToString(this.lbBuckets.Items[this.lbBuckets.SelectedIndex]));
             return;
         }
@@ -321,6 +323,7 @@ namespace SynchroStudio.Synchro.Views {
         public void FileRefreshClick(object Sender, RoutedEventArgs e) {
             String[] s;
             ListBoxItem LBItem;
+            if (this.lbBuckets.SelectedIndex < 0) return;
             s = SynDevPanelFrmUnit.Integration.GetFilesForBucket(Convert.ToString(this.lbBuckets.Items[this.lbBuckets.SelectedIndex])).Split(new Char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
             this.lbFiles.Items.Clear();
             foreach (var sString in s) {
