@@ -311,6 +311,7 @@ namespace SynchroStudio.Synchro.Views
 
 		public void btnViewFilesClick(Object Sender, RoutedEventArgs e) //Sender: TObject 
 		{
+			if (lbBuckets.SelectedIndex < 0) return;
 			string[] fileList = SynDevPanelFrmUnit.Integration.GetFilesForBucket(Convert.ToString(lbBuckets.Items[lbBuckets.SelectedIndex])).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			lbFiles.Items.Clear();
 			foreach (string f in fileList)
@@ -321,6 +322,7 @@ namespace SynchroStudio.Synchro.Views
 
 		public void btnUnsubscribeClick(Object Sender, RoutedEventArgs e) //Sender: TObject
 		{
+			if (lbBuckets.SelectedIndex < 0) return;
 			SynDevPanelFrmUnit.Integration.UnsubscribeFromBucket(Convert.ToString(lbBuckets.Items[lbBuckets.SelectedIndex]));
 		}
 
@@ -352,6 +354,7 @@ namespace SynchroStudio.Synchro.Views
 
 		public void FileRefreshClick(Object Sender, RoutedEventArgs e) //Sender: TObject 
 		{
+			if (lbBuckets.SelectedIndex < 0) return;
 			string[] fileList = SynDevPanelFrmUnit.Integration.GetFilesForBucket(Convert.ToString(lbBuckets.Items[lbBuckets.SelectedIndex])).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			lbFiles.Items.Clear();
 			foreach (string f in fileList)
