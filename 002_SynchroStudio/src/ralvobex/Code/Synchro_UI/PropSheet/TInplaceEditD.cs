@@ -198,6 +198,7 @@ namespace SynchroStudio.Synchro
                     Grid.RevertOverride(Grid.inpCol, Grid.inpRow);
                     var e2 = new KeyEventArgs(e.KeyboardDevice, e.InputSource, e.Timestamp, Key.Tab);
                     eSendToParent(ref e2);
+                    e2.Handled = true;
                     e = e2;
                     break;
                 case Key.Tab:
