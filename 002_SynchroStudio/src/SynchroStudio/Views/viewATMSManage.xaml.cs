@@ -261,8 +261,8 @@ namespace viewATMSManage
             ExchangeFolderGuidEdit.IsEnabled = true;
             // Data entry buttons
             ButtonSubscribeToBucket.IsEnabled = true;
-            ButtonImportFile.IsEnabled = true;
-            ButtonExportToFolder.IsEnabled = true;
+            SetImportButton();
+            SetExportButton();
             this.dxBevel5.Visibility = Visibility.Visible;
         }
 
