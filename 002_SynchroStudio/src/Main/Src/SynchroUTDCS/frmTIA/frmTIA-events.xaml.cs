@@ -557,7 +557,7 @@ namespace SynTIAFrm
                 //add prompt for removal from trip generation
                 if (_tripGenerationOutput.OutputModel.PassByIn > 0 && MessageBox.Show(@"There are no valid routes available for pass-by calculation.  Do you wish to remove pass-by volume from Trip Generation?", "Confirmation", MessageBoxButton.YesNo, MessageBoxImage.Asterisk) == MessageBoxResult.Yes)
                 {
-                    _tripGenerationOutput.OutputModel.PassByIn = 0;
+                    _tripGenerationOutput.OutputModel.PassByInManual = 0;
                     dmTIA.InsManualTG(FCurDev.ID, _tripGenerationOutput.OutputModel.TripsIn, _tripGenerationOutput.OutputModel.TripsOut, _tripGenerationOutput.OutputModel.TripsTotal, _tripGenerationOutput.OutputModel.PassByIn, _tripGenerationOutput.OutputModel.PassByOut, _tripGenerationOutput.OutputModel.PassByTotal, _tripGenerationOutput.OutputModel.AdjustIn, _tripGenerationOutput.OutputModel.AdjustOut, _tripGenerationOutput.OutputModel.AdjustTotal);
                 }
                 this.rdoPBY.IsChecked = false;
