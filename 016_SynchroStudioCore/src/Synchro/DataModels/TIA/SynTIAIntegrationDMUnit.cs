@@ -40,42 +40,42 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
                             switch (lngrp.mLaneGroupDirection)
                             {
                                 case DirectionEnum.LN_U_TURN:
-                                    if (reader["UTurnVol"] != null)
+                                    if (reader["UTurnVol"] != DBNull.Value)
                                     {
                                         iResult = Convert.ToInt32(reader["UTurnVol"]);
                                     }
 
                                     break;
                                 case DirectionEnum.LN_LEFT_TURN_2:
-                                    if (reader["L2Vol"] != null)
+                                    if (reader["L2Vol"] != DBNull.Value)
                                     {
                                         iResult = Convert.ToInt32(reader["L2Vol"]);
                                     }
 
                                     break;
                                 case DirectionEnum.LN_LEFT_TURN:
-                                    if (reader["LeftVol"] != null)
+                                    if (reader["LeftVol"] != DBNull.Value)
                                     {
                                         iResult = Convert.ToInt32(reader["LeftVol"]);
                                     }
 
                                     break;
                                 case DirectionEnum.LN_THRU:
-                                    if (reader["ThruVol"] != null)
+                                    if (reader["ThruVol"] != DBNull.Value)
                                     {
                                         iResult = Convert.ToInt32(reader["ThruVol"]);
                                     }
 
                                     break;
                                 case DirectionEnum.LN_RIGHT_TURN:
-                                    if (reader["RightVol"] != null)
+                                    if (reader["RightVol"] != DBNull.Value)
                                     {
                                         iResult = Convert.ToInt32(reader["RightVol"]);
                                     }
 
                                     break;
                                 case DirectionEnum.LN_RIGHT_TURN_2:
-                                    if (reader["R2Vol"] != null)
+                                    if (reader["R2Vol"] != DBNull.Value)
                                     {
                                         iResult = Convert.ToInt32(reader["R2Vol"]);
                                     }
@@ -246,7 +246,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
                     reader = DM.qryGetFutureYears.ExecuteReader();
                     if (reader.Read())
                     {
-                        if (reader["Year"] != null)
+                        if (reader["Year"] != DBNull.Value)
                         {
                             result = Convert.ToDouble(reader["Year"]);
                         }
@@ -286,7 +286,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
                     reader = DM.qryGetGrowthRate.ExecuteReader();
                     if (reader.Read())
                     {
-                        if (reader["GrowthRate"] != null)
+                        if (reader["GrowthRate"] != DBNull.Value)
                         {
                             result = Convert.ToDouble(reader["GrowthRate"]);
                         }
