@@ -230,7 +230,7 @@ namespace SynchroStudioCore.Synchro.Models
 					DevID = FindNewID(tempString, devList);
 					NodeID = Convert.ToInt32(xDrivewayNode.SelectSingleNode("NodeID").InnerText);
 					DDesc = xDrivewayNode.SelectSingleNode("DrivewayDesc").InnerText;
-					if (xDrivewayNode.SelectSingleNode("Approach").InnerText != null)
+					if (xDrivewayNode.SelectSingleNode("Approach") != null)
 					{
 						Approach = xDrivewayNode.SelectSingleNode("Approach").InnerText;
 					}
