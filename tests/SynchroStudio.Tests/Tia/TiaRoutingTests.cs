@@ -60,5 +60,16 @@ namespace SynchroStudioTests.Tia
 
             Assert.Empty(tia.FindRoute(3, 99, false));
         }
+
+        // A TIA file whose driveway has no Approach element (older files) still imports the driveway.
+        [Fact]
+        public void DrivewayWithoutApproachIsImported()
+        {
+            SynchroStudioCore.Synchro.Models.SynTIAXmlModel.ImportTIA(model, "<Synchro><TIA><Origins-Driveways><Driveways><NumberDriveways>1</NumberDriveways>" +
+                "<Driveway1><DrivewayID>1</DrivewayID><DevID>1</DevID><NodeID>8</NodeID><DrivewayDesc>Driveway 1</DrivewayDesc></Driveway1></Driveways></Origins-Driveways></TIA></Synchro>");
+
+            using var count = new Microsoft.Data.Sqlite.SqliteCommand("SELECT COUNT(*) FROM TIADriveway", model.DatabaseMain.conSqlite);
+            Assert.Equal(1L, Convert.ToInt64(count.ExecuteScalar()));
+        }
     }
 }
