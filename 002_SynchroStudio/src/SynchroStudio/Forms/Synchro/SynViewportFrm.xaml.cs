@@ -239,6 +239,8 @@ namespace SynViewportFrm
         {
             if (_isTopMost)
                 Topmost = true;
+            else
+                Topmost = false;
         }
 
         private void Window_SizeChanged(object sender, SizeChangedEventArgs e)
