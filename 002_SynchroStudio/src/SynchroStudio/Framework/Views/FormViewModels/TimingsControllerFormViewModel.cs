@@ -187,7 +187,7 @@ namespace SynTimingFrm {
                         GrapHelpUnitUnit.DecodePhaseStr(value, ref pid);
 
                         if (ApproachId <= 9) {
-                            LaneGroup.SetPhases(pid, LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(1), false);
+                            LaneGroup.SetPhases(LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(0), pid, false);
                         }
                         else {
                             TimePlan.SetPedHoldPhases(GrapHelpUnitUnit.ApproachIdPedHoldEnum(ApproachId), pid);
@@ -629,7 +629,7 @@ namespace SynTimingFrm {
                         var phase = TimePlan.GetPhaseObject(pid);
                         if (phase != null) {
                             var iCurrentMaxSplit = TimePlan.GetMaxSplit(ID);
-                            Int32.TryParse(value, out var iNewMaxSplit);
+                            Int32.TryParse(value.Replace("%", ""), out var iNewMaxSplit);
                             if (value.IndexOf("%") + 1 > 0) {
                                 iCurrentMaxSplit = phase.fmaxSplit + DelphiFunctions.MulDiv(iNewMaxSplit, (int)TimePlan.timePlanScenario.mTimePlanCycle, 1000) - iCurrentMaxSplit;
                             }
