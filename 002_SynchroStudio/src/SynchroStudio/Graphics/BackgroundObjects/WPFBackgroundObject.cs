@@ -68,7 +68,7 @@ namespace SynchroStudio.Graphics
                     img.CacheOption = BitmapCacheOption.OnLoad;
                     img.EndInit();
                     BackObjPicture = new FormatConvertedBitmap(img, PixelFormats.Pbgra32, null, 0);
-                    if (BackObjPicture.Width * BackObjPicture.Height > GraphicsConstants.SIM_MAX_BACK_FILE_PIX_SIZE)
+                    if ((long)BackObjPicture.PixelWidth * BackObjPicture.PixelHeight > GraphicsConstants.SIM_MAX_BACK_FILE_PIX_SIZE)
                     {
                         SynchroDesktopSession.ProjectModel.ErrorLog.AddError("JPG", "Maximum image pixel size is " +
                              Convert.ToString(GraphicsConstants.SIM_MAX_BACK_FILE_PIX_SIZE));
