@@ -106,7 +106,7 @@ namespace SynchroStudio.Graphics
 		                lane_index_in_link++;
                     }
 
-                    if ((mNewVehFlags & eVehFlags.ignores_queue) == eVehFlags.ignores_queue)
+                    if ((mNewVehFlags & eVehFlags.ignores_queue) != eVehFlags.ignores_queue)
                     {
 		                link.mLanesStatInfo[lane_index_in_link].AddStatInfoQueue(interval, link.Geometry.InputLinkLength - mVehLinkDistance, mVehLength);
 	                }
