@@ -55,7 +55,7 @@ namespace SynchroStudio.Graphics
             {
                 if (this.bkErase != System.Windows.Media.Colors.Transparent)
                 {
-                    this.mCanvasPenBrush = this.mCanvas.GetBrush(System.Windows.Media.Colors.Transparent);
+                    this.mCanvasPenBrush = this.mCanvas.GetBrush(this.bkErase);
                 }
                 this.mCanvasPenSize = fWidth < 1.0f ? Math.Abs(fWidth) : fWidth;
             }
