@@ -218,7 +218,7 @@ namespace SynchroStudio.Graphics
             for (i = lane_min; i <= lane_max; i++)
             {
                 if (lane_veh_counts[i] > 0 && lane_veh_sp[i] < speed_to_driver)       // account for slower speed
-                    lane_veh_counts[i] = lane_veh_counts[i] * (int)Round(10 * (speed_to_driver - lane_veh_sp[i]) / speed_to_driver, MidpointRounding.ToEven);
+                    lane_veh_counts[i] = lane_veh_counts[i] * Max(1, (int)Round(10 * (speed_to_driver - lane_veh_sp[i]) / speed_to_driver, MidpointRounding.ToEven));
             }
         }
         private void DiceRouteStepDirection(int step)
