@@ -464,6 +464,7 @@ namespace SynchroStudio.Synchro.Views
             int Tot;
 
             RefToCombo.SelectedIndex = -1;
+            RefToCombo.Items.Clear();
             for (i = 0; i <= 4; i++)
             {
                 RefToCombo.Items.Insert(i, GrapHelpUnitUnit.refToType[i]);
@@ -517,6 +518,7 @@ namespace SynchroStudio.Synchro.Views
             }
 
             ControlCombo.SelectedIndex = -1;
+            ControlCombo.Items.Clear();
             for (i = 0; i <= GrapHelpUnitUnit.CONTROLLER_TYPE_ROW_NUMBER; i++)
             {
                 ControlTypeEnum ct = GrapHelpUnitUnit.INDEX_TO_CONTROLLER_TYPE[i];
