@@ -771,11 +771,9 @@ namespace SynchroStudio.Models
             {
                 using (RegistryKey regKey = regKeyBase?.OpenSubKey(Key, false))
                 {
-                    if (regKey != null)
-                    {
-                        Bytes = (byte[])regKey.GetValue(Value);
-                        if (Bytes == null) return false;
-                    }
+                    if (regKey == null) return false;
+                    Bytes = (byte[])regKey.GetValue(Value);
+                    if (Bytes == null) return false;
                 }
             }
 
