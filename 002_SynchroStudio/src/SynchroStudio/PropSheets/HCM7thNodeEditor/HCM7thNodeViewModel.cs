@@ -186,7 +186,7 @@ namespace HCM7thNodeEdit
         { 
             get 
             {
-                if (Node != null)
+                if (Node is TSSignal)
                     return (int)Math.Round(Convert.ToDouble(((TSSignal)Node).mHCM7th.NodeDelay() * 10), 0, MidpointRounding.AwayFromZero);
                 return 0;
             } 
@@ -197,7 +197,7 @@ namespace HCM7thNodeEdit
         { 
             get 
             {
-                if (Node != null)
+                if (Node is TSSignal)
                     return ((TSSignal)Node).mHCM7th.LOSByDelay(((TSSignal)Node).mHCM7th.NodeDelay());
                 return string.Empty;
             }
@@ -260,9 +260,12 @@ namespace HCM7thNodeEdit
             {
                 DoForEachSelectedNode((node, timePlan) =>
                 {
-                    if (Project.ActiveNetwork.networkScenario.mUseBaseSatFlowRate)
-                        Project.ActiveNetwork.networkScenario.mUseBaseSatFlowRate = false;
-                    else Project.ActiveNetwork.networkScenario.mUseBaseSatFlowRate = true;
+                    if (value != Project.ActiveNetwork.networkScenario.mUseBaseSatFlowRate)
+                    {
+                        Project.SaveForUndo(Project.ActiveNetwork);
+                        Project.ActiveNetwork.networkScenario.mUseBaseSatFlowRate = value;
+                        Project.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
+                    }
                 });
                 NotifyPropertyChanged();
             }
