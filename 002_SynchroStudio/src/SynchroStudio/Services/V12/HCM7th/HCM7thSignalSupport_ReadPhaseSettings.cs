@@ -168,7 +168,7 @@ namespace HCM7thSignalSupport_ReadPhaseSettings
                     bool flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = currentNode.nodeScenario.mHCM7th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen;
                     bool b = viewmodelDoGetCurrentPhasePedGreen1(k, currentPhase, GetCurrentPhaseMaxGreen(currentPhase), ref flagUserApprovedReducingPedGreenToBeLessThanMaxGreen, ref aDlgMsg, ref aPedGreen);
                     currentNode.nodeScenario.mHCM7th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = flagUserApprovedReducingPedGreenToBeLessThanMaxGreen;
-                    if (!b && currentPedGreen == HCM7thSignalSupportUnit.HCM7th_NOT_DEFINED)
+                    if (!b)
                     {
                         aDlgMsg = "Pedestrian Green has to be less than Phase Max Green.";
                         return false;
