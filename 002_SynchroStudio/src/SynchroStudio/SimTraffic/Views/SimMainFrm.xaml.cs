@@ -440,7 +440,7 @@ namespace SynchroStudio.SimTraffic.Views
             Application.Current.Dispatcher.Invoke(
                 () =>
                 {
-                    if (_savedCursor == null)
+                    if (_savedCursor == null && System.Windows.Input.Mouse.OverrideCursor != Cursors.Wait)
                         _savedCursor = System.Windows.Input.Mouse.OverrideCursor;
                     
                     System.Windows.Input.Mouse.OverrideCursor = Cursors.Wait;
