@@ -145,8 +145,8 @@ namespace HCM7thBicycleNodeForm
             {
                 DoForEachSelectedNode((TCNode node, TSTimePlan timePlan) =>
                 {
-                    if (int.TryParse(value, out int intVal) 
-                        && intVal > 3
+                    int intVal = double.TryParse(value, out double dblVal) ? (int)Math.Round(dblVal * 10, MidpointRounding.AwayFromZero) : 0;
+                    if (intVal > 3
                         && node != null && timePlan != null
                         && intVal != timePlan.timePlanScenario.mTimePlanCycle) {
                         if (timePlan.timePlanScenario.mTimePlanIsLocked) {
