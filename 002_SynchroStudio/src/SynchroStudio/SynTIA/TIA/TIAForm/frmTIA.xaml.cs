@@ -108,7 +108,7 @@ namespace SynTIAFrm
                 VolNodeID = 0L;
                 if (Inbound)
                 {
-                    i = 0;
+                    i = 1;
                     while (i <= checked(PNodes.Count - 2))
                     {
                         {
@@ -132,7 +132,7 @@ namespace SynTIAFrm
                 }
                 else
                 {
-                    i = checked(PNodes.Count - 1);
+                    i = checked(PNodes.Count - 2);
                     while (i >= 1)
                     {
                         {
@@ -523,6 +523,8 @@ namespace SynTIAFrm
                 (ref bool Hide, ref bool Define, long OrID, long DrID, bool Inbound, ref long RtID) =>
                 {
                     RtID = 0;
+                    Hide = false;
+                    Define = false;
                     foreach (DoUpdateVolumes_RouteDetails item in rtList)
                     {
                         var withBlock = item;
