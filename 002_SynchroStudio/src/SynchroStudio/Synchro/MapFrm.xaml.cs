@@ -310,7 +310,7 @@ public partial class SynMapFrm : SynParentChildForm, IViewFieldCallback
             rect.Right = (float)(printer_object.mImagePrintRect.Right - printer_object.mImagePrintRect.Left);
             rect.Top = 0.0f;
             rect.Bottom = (float)(printer_object.mImagePrintRect.Bottom - printer_object.mImagePrintRect.Top);
-            output_canvas.D2dContext.DrawRectangle(rect, output_canvas.GetBrush(NetManagerHelper.gNetManager.mNetTerrainItemsColors[1, 0].IntToColor()));
+            output_canvas.D2dContext.FillRectangle(rect, output_canvas.GetBrush(NetManagerHelper.gNetManager.mNetTerrainItemsColors[1, 0].IntToColor()));
         }
         output_canvas.PaintBackObjList(((CoreNetwork)cnetwork).project.mNetBackObjList, wi, ((CoreNetwork)cnetwork).mIsMetric, string.IsNullOrEmpty(((CoreNetwork)cnetwork).project.FileName) ? "" : Path.GetDirectoryName(((CoreNetwork)cnetwork).project.FileName) + "\\", ((CoreNetwork)cnetwork).project.BackgroundMapType == eBackgroundMapType.bmtLive, NetManagerHelper.gNetManager.mNetTerrainBitmapVisible, ref this.mIsUsingBing, SynchroDesktopSession.ProjectModel.BackObjectsManager as WPFBackObjectsManager);
         if (NetManagerHelper.gNetManager.NetworkScene == null || !this._volDiagram.IsDiagramCreated)
