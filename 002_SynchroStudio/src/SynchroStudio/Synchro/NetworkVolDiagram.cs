@@ -588,7 +588,7 @@ namespace SynchroStudio.Synchro
                                     {
                                             Rndbt2010 = new HCM2010_Roundabout(net);
                                             if (!Rndbt2010.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
-                                                return;
+                                                break;
                                             {
                                                 Rndbt2010.CalculateLegs();
                                                 Txt1 = Rndbt2010.mRoundaboutLOS;
@@ -631,7 +631,7 @@ namespace SynchroStudio.Synchro
                                     {
                                             Rndbt2010 = new HCM2010_Roundabout(net);
                                             if (!Rndbt2010.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
-                                                return;
+                                                break;
                                             {
                                                 Rndbt2010.CalculateLegs();
                                                 Txt1 = GrapHelpUnitUnit.FormatFloatE(Rndbt2010.mRoundaboutDelay, 1);
@@ -693,7 +693,7 @@ namespace SynchroStudio.Synchro
                                             GraphicsConstants.FillHCM6thData(ProtJ, ref loHCMType);
                                             Rndbt6th = new HCM6th_Roundabout(net);
                                             if (!Rndbt6th.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
-                                                return;
+                                                break;
                                             {
                                                 Rndbt6th.CalculateLegs();
                                                 Txt1 = Rndbt6th.mRoundaboutLOS;
@@ -742,7 +742,7 @@ namespace SynchroStudio.Synchro
                                             GraphicsConstants.FillHCM6thData(ProtJ, ref loHCMType);
                                             Rndbt6th = new HCM6th_Roundabout(net);
                                             if (!Rndbt6th.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
-                                                return;
+                                                break;
                                             {
                                                 Rndbt6th.CalculateLegs();
                                                 Txt1 = GrapHelpUnitUnit.FormatFloatE(Rndbt6th.mRoundaboutDelay, 1);
@@ -804,7 +804,7 @@ namespace SynchroStudio.Synchro
                                                 GraphicsConstants.FillHCM7thData(ProtJ, ref loHCMType);
                                                 Rndbt7th = new HCM7th_Roundabout(net);
                                                 if (!Rndbt7th.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
-                                                    return;
+                                                    break;
                                                 {
                                                     Rndbt7th.CalculateLegs();
                                                     Txt1 = Rndbt7th.mRoundaboutLOS;
@@ -853,7 +853,7 @@ namespace SynchroStudio.Synchro
                                                 GraphicsConstants.FillHCM7thData(ProtJ, ref loHCMType);
                                                 Rndbt7th = new HCM7th_Roundabout(net);
                                                 if (!Rndbt7th.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
-                                                    return;
+                                                    break;
                                                 {
                                                     Rndbt7th.CalculateLegs();
                                                     Txt1 = GrapHelpUnitUnit.FormatFloatE(Rndbt7th.mRoundaboutDelay, 1);
