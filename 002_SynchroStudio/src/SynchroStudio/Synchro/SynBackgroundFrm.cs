@@ -36,7 +36,7 @@ namespace SynBackgroundFrm
         public OpenFileDialog OpenDialog2 = new OpenFileDialog()
         {
             DefaultExt = "image",
-            Filter = "DXF,GIS,Bitmap or JPEG File (*.dxf,*.bmp,*.jpg,*.jpeg,*.shp)|*.dxf;*.bmp;*.jpg;*.jpeg;*.shp",
+            Filter = "MrSID File (*.sid)|*.sid|DXF,GIS,Bitmap or JPEG File (*.dxf,*.bmp,*.jpg,*.jpeg,*.shp)|*.dxf;*.bmp;*.jpg;*.jpeg;*.shp",
             CheckFileExists = true,
             CheckPathExists = true,
             Title = "Open File"
@@ -338,11 +338,11 @@ namespace SynBackgroundFrm
 
                         try
                         {
-                            File.Delete(path);
-                            File.Copy(filePath, path);
+                            File.Copy(filePath, path, true);
                         }
                         catch (IOException e1)
                         {
+                            ErrorLogFrm.ErrorLogFrmUnit.AddError("JPG", e1.Message + " " + path);
                         }
 
                         File.Delete(filePath);
@@ -370,9 +370,9 @@ namespace SynBackgroundFrm
         public void edNameExit(object Sender, RoutedEventArgs e)
         {
             int id = 0;
-            if (mBingRegionGrid.Items.IndexOf(mBingRegionGrid.CurrentCell.Item) > 0)
+            if (mBingRegionGrid.CurrentCell.Item is BingGridItem)
             {
-                id = System.Convert.ToInt32(System.Convert.ToString(mBingRegionGrid.Columns[8].Header));
+                id = System.Convert.ToInt32(((BingGridItem)mBingRegionGrid.CurrentCell.Item).ID);
                 if (id >= 0 && id <= 9)
                 {
                     mBackgroundWndNet.project.BingRegions[id].Name = edName.Text;
@@ -638,7 +638,7 @@ namespace SynBackgroundFrm
             SynBitmapFrm.TBitmapScale bitmapscale = new SynBitmapFrm.TBitmapScale();
             long Sz = GrapHelpUnit.GrapHelpUnitUnit.ReadFileSize(fname);
             bool GotLocation = false;
-            bool Result = false;
+            bool Result = true;
             if (Sz > BackgroundObjectUnit.BackgroundObjectUnitUnit.SIM_MAX_BACK_FILE_SIZE * 1000000)
             {
                 ErrorLogFrm.ErrorLogFrmUnit.AddError("Back", "File size is more than " + System.Convert.ToString(BackgroundObjectUnit.BackgroundObjectUnitUnit.SIM_MAX_BACK_FILE_SIZE) + " MB, skipped: " + fname);
