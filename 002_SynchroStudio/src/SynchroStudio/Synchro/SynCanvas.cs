@@ -67,6 +67,7 @@ namespace SynchroStudio.Synchro {
                 }
                 if (width < 1)
                     width = Math.Abs(width);
+                this.mCanvasPen.Thickness = width;
             }
         }
 
@@ -155,7 +156,7 @@ namespace SynchroStudio.Synchro {
 
             this.mCanvas.Children.Add(new System.Windows.Media.GeometryDrawing( new SolidColorBrush(color),null,
                                         new System.Windows.Media.RectangleGeometry(
-                                            new Rect(pt1.x, pt1.y, 1, 1))));
+                                            new Rect(CanvasWorldToScreenX(pt1.x), CanvasWorldToScreenY(pt1.y), 1, 1))));
             return true;
         }
 
