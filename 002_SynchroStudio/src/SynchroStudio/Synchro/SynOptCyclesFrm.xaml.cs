@@ -455,11 +455,12 @@ namespace SynOptCyclesFrm {
               } );
               lIntIteration += 1;
               lIntCurCycle += mOptCycleWndIncrCyc;
-            } while( !( lIntCurCycle > mOptCycleWndMaxCyc ) );
+            } while( !( lIntCurCycle > mOptCycleWndMaxCyc ) && !loAbortOperation );
             loAbortOperation = true;
           }
           catch( Exception e ) {
             ErrorLogFrmUnit.AddError( "OptCycles", e.Message );
+            loAbortOperation = true;
           }
         }
 
@@ -497,7 +498,7 @@ namespace SynOptCyclesFrm {
           }
         }
 
-        for( int i = 0; i <= lIntMaxNumOfIterations; i++ ) {
+        for( int i = 0; i < lArrCyclesOptInfos.Length && i < lArrTimingPlans.Length; i++ ) {
           DelphiFunctions.FreeAndNil( ref lArrCyclesOptInfos[ i ] );
           DelphiFunctions.FreeAndNil( ref lArrTimingPlans[ i ] );
         }
