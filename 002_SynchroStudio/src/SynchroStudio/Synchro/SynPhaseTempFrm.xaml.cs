@@ -212,8 +212,10 @@ namespace SynPhaseTempFrm
                                     break;
                             }
 
-                            net.mTemplateMovementPhaseIds[0, approachId, (int)SIM_Movement] = net.mTemplateMovementPhaseIds[0, n, (int)SIM_Movement];
-                            net.mTemplateMovementPhaseIds[1, approachId, (int)SIM_Movement] = net.mTemplateMovementPhaseIds[1, n, (int)SIM_Movement];
+                            net.mTemplateMovementPhaseIds[0, approachId, (int)SIM_MovementEnum.SIM_LEFT_MOVEMENT] = net.mTemplateMovementPhaseIds[0, n, (int)SIM_MovementEnum.SIM_LEFT_MOVEMENT];
+                            net.mTemplateMovementPhaseIds[1, approachId, (int)SIM_MovementEnum.SIM_LEFT_MOVEMENT] = net.mTemplateMovementPhaseIds[1, n, (int)SIM_MovementEnum.SIM_LEFT_MOVEMENT];
+                            net.mTemplateMovementPhaseIds[0, approachId, (int)SIM_MovementEnum.SIM_THRU_MOVEMENT] = net.mTemplateMovementPhaseIds[0, n, (int)SIM_MovementEnum.SIM_THRU_MOVEMENT];
+                            net.mTemplateMovementPhaseIds[1, approachId, (int)SIM_MovementEnum.SIM_THRU_MOVEMENT] = net.mTemplateMovementPhaseIds[1, n, (int)SIM_MovementEnum.SIM_THRU_MOVEMENT];
                         }
                     }
 
