@@ -59,7 +59,7 @@ namespace SynchroStudio.Synchro
 
                 if (!bikeCalc.CalculateHCMBicycle(node1)) return;
 
-                FPrintContext.SetTitle2(oCNode.GetIntNameEx(true));
+                FPrintContext.SetTitle2(node.GetIntNameEx(true));
 
                 if (NetManagerHelper.gNetManager.NetIsMetric()) { tLenStr = " (m)"; columnW = 2; } else { tLenStr = " (ft)"; columnW = 1; }
 
