@@ -438,9 +438,12 @@ public partial class TTimingClusterWnd : Window
           return;
         }
       }
-      net.BeginTrans(true);
       if (nodes.Len() == 0)
+      {
+        Close();
         return;
+      }
+      net.BeginTrans(true);
       if (nodes.Len() == 1)
       {
         if (tp.FNodeCount > 1 && tp.iSNodePart(nodes.GetListIntegerValue(0)))
