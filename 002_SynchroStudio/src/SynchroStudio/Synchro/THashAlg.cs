@@ -29,7 +29,7 @@ public abstract class THashAlg
         string s = String.Empty;
         s = string.Empty;
         for (i = 0; i <= (int)DigestSize() / 8 - 1; i++)
-            s += String.Format("{0:X}", theHash[i]);
+            s += String.Format("{0:X2}", theHash[i]);
         return s;
     }
 
