@@ -40,7 +40,7 @@ public class THashAlgMD5 : THashAlg
 
         // convert the system string into a byte array so we can calculate the hash
         for (j = 1; j <= (long)hashsize; j++)
-            hashstring[(int)j - 1] = Convert.ToByte(theString[(int)j - 1]);
+            hashstring[(int)j - 1] = unchecked((byte)theString[(int)j - 1]);
 
         md5Engine.MD5Init(ref ctx);
         md5Engine.MD5Update(ref ctx, hashstring, (uint)hashsize);
