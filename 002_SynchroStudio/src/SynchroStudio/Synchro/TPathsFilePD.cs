@@ -131,7 +131,14 @@ namespace SynchroStudio.Synchro
 									}
 									for (int k = 0; lane.mLaneEntryNodePaths[k] != null; k++)
 									{
+										if (written)
+										{
+											WriteLine();
+										}
 										SynPointsDataModel.RecCount++;
+										xField = TextDataUnitUnit.FAID(20);
+										yField = TextDataUnitUnit.FAID(21);
+										zField = TextDataUnitUnit.FAID(22);
 										for (int l = 0; l <= 3; l++)
 										{
 											bezierPoints[l] = lane.mLaneEntryNodePaths[k].Geometry.LaneCurveBezPts[l];
