@@ -34,6 +34,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
         public void RefreshData()
         {
             FRowsSource = ItemsSource;
+            FRows.Clear();
             foreach (string field in FieldNames(ItemsSource))
             {
                 FRows.Add(new VerticalRow(this) { RowName = field, RowSettings = new TGridColumn { fLabel = field, fIsReadOnly = true } });
