@@ -522,13 +522,13 @@ public partial class HCM6thPedForm
         {
             var linkId = GrapHelpUnitUnit.ReportColumnApproachId(i);
 
-            if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(linkId) == null)
+            if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(node_id)?.GetApproach(linkId) == null)
             {
                 continue;
             }
 
             PropertyFormViewModel.SetupColumn(offset,
-                PropFormProject.ActiveNetwork.NetNode(PropFormNodeId),
+                PropFormProject.ActiveNetwork.NetNode(node_id),
                 linkId, DirectionEnum.LN_NONE,
                 GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[linkId - 1], -1);
 
