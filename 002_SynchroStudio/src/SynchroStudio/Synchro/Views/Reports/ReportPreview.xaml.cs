@@ -122,7 +122,8 @@ namespace SynchroStudio.Synchro.Views.Reports
 
         private void ZoomEditValueChanged(object sender, EditValueChangedEventArgs e)
         {
-            if (int.TryParse(e.NewValue.ToString(), out var newZoom))
+            if (e.NewValue != null &&
+                int.TryParse(e.NewValue.ToString(), out var newZoom))
             {
                 double newScale = (double)newZoom / 100;
                 
