@@ -357,9 +357,9 @@ namespace SynchroStudio.Synchro.Views
         public void edNameExit(object Sender, RoutedEventArgs e)
         {
             int i;
-            if (mBingRegionGrid.Items.IndexOf(mBingRegionGrid.CurrentCell.Item) > 0)
+            if (mBingRegionGrid.Items.IndexOf(mBingRegionGrid.CurrentCell.Item) >= 0)
             {
-                i = Convert.ToInt32(Convert.ToString(mBingRegionGrid.Columns[8].Header));
+                i = Convert.ToInt32(((BingGridItem)mBingRegionGrid.CurrentCell.Item).ID);
                 if (i >= 0 && i <= 9)
                 {
                     mBackgroundWndNet.project.BingRegions[i].Name = edName.Text;
