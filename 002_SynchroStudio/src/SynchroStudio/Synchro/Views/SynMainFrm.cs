@@ -395,7 +395,7 @@ public partial class SynMainFrm : ISynMainView
             }
 
             l.Title = "Enter filename for HCS file";
-            l.Filter = "HCS 3 Data Files (*.HCS or *.HCU)|*.HCS;*.HCU|";
+            l.Filter = "HCS 3 Data Files (*.HCS or *.HCU)|*.HCS;*.HCU";
             l.DefaultExt = "HCS";
             l.OverwritePrompt = true;
             l.CheckPathExists = true;
