@@ -262,6 +262,10 @@ namespace SynchroStudio.Synchro.Views
                 bool cancel = e.Cancel;
                 bool DoDeleteAppDataDirectoryWithProcessID(object source, ref bool cancelClose) => SynchroDesktopSession.DeleteAppDataDirectoryWithProcessID(false);
                 this.SaveWindowPosition(GrapHelpUnitUnit.REGKEY_POSITION60);
+                if (cancel)
+                {
+                    return;
+                }
                 DoDeleteAppDataDirectoryWithProcessID(Sender, ref cancel);
                 
                 if (SynTimeTrackerFrmModel.frmTimeTracker != null)
@@ -420,6 +424,7 @@ namespace SynchroStudio.Synchro.Views
                         if (ShowLoadValidationMessages(LoadedProject, RecoverInfo.savefilename))
                         {
                             LoadedProject.LoadRecoveredFile(RecoverInfo);
+                            recoveryFileCount++;
                         }
                     }
                 }
