@@ -153,7 +153,7 @@ namespace SynchroStudio.Synchro.Views
                 this.txtIntRadius.Minimum = 30;
                 this.txtIntRadius.Maximum = 180;
                 this.txtIntRadius.MaxLength = 3;
-                this.txtUnsigIntRadius.Minimum = 80;
+                this.txtUnsigIntRadius.Minimum = 24;
                 this.txtUnsigIntRadius.Maximum = 135;
                 this.txtUnsigIntRadius.MaxLength = 3;
             }
