@@ -349,9 +349,10 @@ namespace SynchroStudio.Synchro.Views
             bool result = false;
             DelphiTreeViewItem Item;
             int nCount = 0;
-            for (int i = 0; i <= tvReport.Items.Count - 1; i++)
+            foreach (DelphiTreeViewItem parentItem in tvReport.Items)
+            foreach (DelphiTreeViewItem childItem in parentItem.Items)
             {
-                Item = (DelphiTreeViewItem)tvReport.Items[i];
+                Item = childItem;
                 if (!Item.HasItems)
                 {
                     if (Item.StateIndex == 1)
@@ -576,7 +577,7 @@ namespace SynchroStudio.Synchro.Views
 
 		        foreach (DelphiTreeViewItem child in parent.Items)
 		        {
-			        if (parent.StateIndex != 1)
+			        if (child.StateIndex != 1)
 				        continue;
 
 			        nSelected = child;
