@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Windows;
 using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.SupportClasses;
@@ -26,10 +27,15 @@ namespace SynchroStudio.Synchro.Views
             }
             var target = new PointInfo
             {
-                x = GrapHelpUnitUnit.GetLong(x, decimals, -MAX_COORD, MAX_COORD, out bool _),
-                y = GrapHelpUnitUnit.GetLong(y, decimals, -MAX_COORD, MAX_COORD, out bool _),
+                x = GrapHelpUnitUnit.GetLong(x, decimals, -MAX_COORD, MAX_COORD, out bool xClamped),
+                y = GrapHelpUnitUnit.GetLong(y, decimals, -MAX_COORD, MAX_COORD, out bool yClamped),
                 z = pt.z
             };
+            if (xClamped || yClamped || !double.TryParse(x, NumberStyles.Number, CultureInfo.InvariantCulture, out _)
+                || !double.TryParse(y, NumberStyles.Number, CultureInfo.InvariantCulture, out _))
+            {
+                return false;
+            }
             net.TransformNetwork(pt, target);
             pt = target;
             return true;
