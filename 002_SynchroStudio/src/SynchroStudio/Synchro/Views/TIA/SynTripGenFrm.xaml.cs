@@ -268,9 +268,17 @@ namespace SynchroStudio.Synchro.Views.TIA
             
             objXmlDoc = new XmlDocument();
             objXmlDoc.XmlResolver = null;
-            objXmlDoc.Load(TGFilename);
+            try
+            {
+                objXmlDoc.Load(TGFilename);
 
-            objXmlTIANode = objXmlDoc.DocumentElement.GetElementsByTagName("TIA")[0];
+                objXmlTIANode = objXmlDoc.DocumentElement.GetElementsByTagName("TIA")[0];
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("An error has occurred reading the TripGen data file.");
+                return false;
+            }
 
             if (objXmlTIANode == null)
             {
@@ -357,7 +365,7 @@ namespace SynchroStudio.Synchro.Views.TIA
                                 int ITE_ID = Convert.ToInt32(objXmlLUNode.Attributes["ID"].Value);
                                 LUITE = Convert.ToInt32(objXmlLUNode.Attributes["ITE"].Value);
                                 LandUseName = objXmlLUNode.Attributes["Name"].Value;
-                                LUSize = Convert.ToInt32(objXmlLUNode.Attributes["Size"].Value);
+                                LUSize = Convert.ToDouble(objXmlLUNode.Attributes["Size"].Value);
                                 LandUseUnits = objXmlLUNode.Attributes["Units"].Value;
                                 SynchroDesktopSession.ProjectModel.DatabaseTG.InsLU(AltID, PhsID, PerID, CurDev.ID, LandUseName, LandUseUnits, LUITE, ITE_ID, LUSize, ref NewLUID);
                             }
@@ -405,7 +413,7 @@ namespace SynchroStudio.Synchro.Views.TIA
                                 objXmlLUNode = objXmlUpNode.SelectSingleNode("LandUse" + Convert.ToString(s));
                                 LUITE = Convert.ToInt32(objXmlLUNode.Attributes["ITE"].Value);
                                 LandUseName = objXmlLUNode.Attributes["Name"].Value;
-                                LUSize = Convert.ToInt32(objXmlLUNode.Attributes["Size"].Value);
+                                LUSize = Convert.ToDouble(objXmlLUNode.Attributes["Size"].Value);
                                 LandUseUnits = objXmlLUNode.Attributes["Units"].Value;
                                 SynchroDesktopSession.ProjectModel.DatabaseTG.InsUpLU(AltID, PhsID, CurDev.ID, LandUseName, LandUseUnits, LUITE, LUSize, ref NewUpLUID);
                             }
@@ -559,6 +567,7 @@ namespace SynchroStudio.Synchro.Views.TIA
                         }
 
                         objXmlLUNode = objXmlAltNode.SelectSingleNode("LandUse");
+                        x = Convert.ToInt32(objXmlAltNode.Attributes["NumberTimes"].Value);
                         for (long n = 1; n <= x; n++)
                         {
                             objXmlTmNode = objXmlLUNode.SelectSingleNode("Time" + Convert.ToString(n));
