@@ -197,7 +197,12 @@ namespace SynchroStudio.Synchro.Views.TIA
             using (SqliteDataReader reader = DmTIA.qryGetManualTG.ExecuteReader())
             {
                 if (!reader.Read())
+                {
+                    _tripGenerationOutput.OutputModel.TripsInManual = 0;
+                    _tripGenerationOutput.OutputModel.TripsOutManual = 0;
+                    _tripGenerationOutput.OutputModel.PassByInManual = 0;
                     return;
+                }
                 _tripGenerationOutput.OutputModel.TripsInManual = Convert.ToInt32(reader["InputEnterVol"]);
                 _tripGenerationOutput.OutputModel.TripsOutManual = Convert.ToInt32(reader["InputExitVol"]);
                 _tripGenerationOutput.OutputModel.PassByInManual = Convert.ToInt32(reader["PassByEnter"]);
