@@ -332,7 +332,7 @@ namespace SynchroStudio.Synchro.Views.TIA
             }
             finally
             {
-                FFocusedViewChanging = true;
+                FFocusedViewChanging = false;
                 SynchroDesktopSession.ProjectModel.DatabaseTIA.LoadTblPBAssn();
                 TripAssignmentViewChanged(InboundTripAssignTab, default);
                 DoHandleScreenGUI();
