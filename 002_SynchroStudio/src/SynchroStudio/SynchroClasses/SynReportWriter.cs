@@ -127,7 +127,7 @@ public partial class SynReportWriter : ISynReportWriter
         else if (currentMovement.proportionTimeBlockedByPlatoon == 0.0)
           DoWriteCurrentMovementDataToReport_mReportImage.AddRowString(string.Empty);
         else
-          DoWriteCurrentMovementDataToReport_mReportImage.AddRowString(Convert.ToString(Math.Round(Convert.ToDouble(0.5 + currentMovement.proportionTimeBlockedByPlatoon), MidpointRounding.AwayFromZero)));
+          DoWriteCurrentMovementDataToReport_mReportImage.AddRowString(Convert.ToString(Math.Round(Convert.ToDouble(currentMovement.proportionTimeBlockedByPlatoon), MidpointRounding.AwayFromZero)));
       }
       if (this.ya.FReportInfo.IncludedReports[ReportType.Intersection_Unsignalized_MovementCapacity][SubReportType.Intersection_Unsignalized_SubType_PriorityVehicles].ReportRows.Contains(ReportRowType.Unsignalized_PriorityVehicles_MovementCapacity))
         DoWriteCurrentMovementDataToReport_mReportImage.AddRowString(doRunReportGetCapacity(currentMovement._movementCapacity, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref DoWriteCurrentMovementDataToReport_bAnyNotesApplicable));
@@ -273,11 +273,16 @@ public partial class SynReportWriter : ISynReportWriter
           vcRatio = approach.volumeToCapacityRatio[movementIndex];
           losStr = ((char) approach.levelOfService_lane[movementIndex]).ToString();
           queueLength = approach.queueLength_Lane[movementIndex];
-          mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_Capacity(ref DoWriteLaneDataToReport_bAnyNotesApplicable, capacity, 0.0, isAllConflictingVolumeInPlatoon));
-          mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_VCRatio(ref DoWriteLaneDataToReport_bAnyNotesApplicable, vcRatio, 3));
-          mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_Delay(ref DoWriteLaneDataToReport_bAnyNotesApplicable, delay, 1));
-          mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_LOS(ref DoWriteLaneDataToReport_bAnyNotesApplicable, losStr));
-          mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_QueueLength(ref DoWriteLaneDataToReport_bAnyNotesApplicable, queueLength, 1));
+          if (this.ya.FReportInfo.IncludedReports[ReportType.Intersection_Unsignalized_MovementCapacity][SubReportType.Intersection_Unsignalized_SubType_PriorityVehicles].ReportRows.Contains(ReportRowType.TWSC_Lane_Capacity))
+            mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_Capacity(ref DoWriteLaneDataToReport_bAnyNotesApplicable, capacity, 0.0, isAllConflictingVolumeInPlatoon));
+          if (this.ya.FReportInfo.IncludedReports[ReportType.Intersection_Unsignalized_MovementCapacity][SubReportType.Intersection_Unsignalized_SubType_PriorityVehicles].ReportRows.Contains(ReportRowType.TWSC_Lane_VCRatio))
+            mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_VCRatio(ref DoWriteLaneDataToReport_bAnyNotesApplicable, vcRatio, 3));
+          if (this.ya.FReportInfo.IncludedReports[ReportType.Intersection_Unsignalized_MovementCapacity][SubReportType.Intersection_Unsignalized_SubType_PriorityVehicles].ReportRows.Contains(ReportRowType.TWSC_Lane_ControlDelay))
+            mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_Delay(ref DoWriteLaneDataToReport_bAnyNotesApplicable, delay, 1));
+          if (this.ya.FReportInfo.IncludedReports[ReportType.Intersection_Unsignalized_MovementCapacity][SubReportType.Intersection_Unsignalized_SubType_PriorityVehicles].ReportRows.Contains(ReportRowType.TWSC_Lane_LOS))
+            mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_LOS(ref DoWriteLaneDataToReport_bAnyNotesApplicable, losStr));
+          if (this.ya.FReportInfo.IncludedReports[ReportType.Intersection_Unsignalized_MovementCapacity][SubReportType.Intersection_Unsignalized_SubType_PriorityVehicles].ReportRows.Contains(ReportRowType.TWSC_Lane_QueueLength))
+            mReportImage.AddRowString(HCM6th_TWSCSupport.PrefixSymbols_QueueLength(ref DoWriteLaneDataToReport_bAnyNotesApplicable, queueLength, 1));
         }
       }
     }
