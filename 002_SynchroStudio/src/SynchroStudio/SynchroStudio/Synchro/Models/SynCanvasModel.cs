@@ -13,8 +13,6 @@ namespace SynchroStudio.Synchro.Models
         public static void OffsetRect(ref Rectangle rct, int x, int y)
         {
             Canvas.SetTop(rct, Canvas.GetTop(rct) + y);
-            Canvas.SetLeft(rct, Canvas.GetLeft(rct) + y);
-            Canvas.SetLeft(rct, Canvas.GetLeft(rct) + x);
             Canvas.SetLeft(rct, Canvas.GetLeft(rct) + x);
         }
     }
