@@ -360,7 +360,15 @@ namespace SynTIATripGenFrm
             int LUCode = 0;
             long ID = 0L;
             xmlTGFile = new XmlDocument();
-            xmlTGFile.Load(this.TGFilename);
+            try
+            {
+                xmlTGFile.Load(this.TGFilename);
+            }
+            catch (Exception)
+            {
+                MessageBox.Show("An error has occurred reading the TripGen data file.");
+                return false;
+            }
             nodProject = xmlTGFile.DocumentElement.GetElementsByTagName("TIA").Item(0);
             if (nodProject == null)
             {
@@ -443,7 +451,7 @@ namespace SynTIATripGenFrm
                                 LUCode = System.Convert.ToInt32(nodLandUse.Attributes["ID"].Value);
                                 ITECode = System.Convert.ToInt32(nodLandUse.Attributes["ITE"].Value);
                                 LUName = nodLandUse.Attributes["Name"].Value;
-                                Size = System.Convert.ToInt32(nodLandUse.Attributes["Size"].Value);
+                                Size = System.Convert.ToDouble(nodLandUse.Attributes["Size"].Value);
                                 LUUnits = nodLandUse.Attributes["Units"].Value;
                                 SynTIATripGenDMUnit.dmTG.InsLU(AltID0, PhsID0, AltTFID, this.CurDev.ID, LUName, LUUnits, ITECode, LUCode, Size, ref LUID0);
                             }
@@ -488,7 +496,7 @@ namespace SynTIATripGenFrm
                                 nodLandUse = nodUpTo.SelectSingleNode("LandUse" + System.Convert.ToString(LCnt4));
                                 ITECode = System.Convert.ToInt32(nodLandUse.Attributes["ITE"].Value);
                                 LUName = nodLandUse.Attributes["Name"].Value;
-                                Size = System.Convert.ToInt32(nodLandUse.Attributes["Size"].Value);
+                                Size = System.Convert.ToDouble(nodLandUse.Attributes["Size"].Value);
                                 LUUnits = nodLandUse.Attributes["Units"].Value;
                                 SynTIATripGenDMUnit.dmTG.InsUpLU(AltID0, PhsID0, this.CurDev.ID, LUName, LUUnits, ITECode, Size, ref LUID0);
                             }
@@ -605,6 +613,7 @@ namespace SynTIATripGenFrm
                             }
                         }
                         nodLandUse = nodAlternative.SelectSingleNode("LandUse");
+                        AltTime = System.Convert.ToInt32(nodAlternative.Attributes["NumberTimes"].Value);
                         for (Cnt2 = 1; Cnt2 <= AltTime; Cnt2++)
                         {
                             nodPhasesTimes = nodLandUse.SelectSingleNode("Time" + System.Convert.ToString(Cnt2));
