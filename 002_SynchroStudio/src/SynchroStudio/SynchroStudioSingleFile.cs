@@ -93,7 +93,7 @@ namespace SynchroStudio.Common.SupportClasses {
                 };
 
             if (fNumericTypes.Contains(Value.GetType())) {
-                result = String.Format(JSONRTTISerializerUnit.JSONFloatFormat, Value);
+                result = String.Format(System.Globalization.CultureInfo.InvariantCulture, JSONRTTISerializerUnit.JSONFloatFormat, Value);
             }
             else {
                 result = String.Format(JSONRTTISerializerUnit.JSONFloatFormat, 0);
@@ -138,7 +138,7 @@ namespace SynchroStudio.Common.SupportClasses {
         /// </param>
         public void SetValue(double aValue) {
             if (fRTTIField != null)
-                fRTTIField.SetValue(fRTTIRefObject, aValue);
+                fRTTIField.SetValue(fRTTIRefObject, Convert.ChangeType(aValue, fRTTIField.FieldType));
         }
 
         /// <summary>
@@ -347,7 +347,7 @@ namespace SynchroStudio.Common.SupportClasses {
         /// </param>
         public void SetValue(long aValue) {
             if (fRTTIField != null)
-                fRTTIField.SetValue(fRTTIRefObject, aValue);
+                fRTTIField.SetValue(fRTTIRefObject, Convert.ChangeType(aValue, fRTTIField.FieldType));
         }
 
         /// <summary>
@@ -472,7 +472,7 @@ namespace SynchroStudio.Common.SupportClasses {
                     }
 
                     // Determine the field type so we can decide how to serialize the field
-                    switch (JSONRTTISerializerUnit.GetTypeKind(fFieldValue.GetType())) {
+                    switch (JSONRTTISerializerUnit.GetTypeKind(fFieldValue != null ? fFieldValue.GetType() : fFieldInfo.FieldType)) {
                         case TTypeKind.TUnknown:
                             throw new Exception("Unknown RTTI Type in Object " + fObject.GetType().Name + ", Field: " + fFieldInfo.Name);
                         case TTypeKind.TInteger:
@@ -500,7 +500,7 @@ namespace SynchroStudio.Common.SupportClasses {
                             throw new Exception("Unsupported RTTI Type (Variant) in Object " + fObject.GetType().Name + ", Field: " + fFieldInfo.Name);
                         case TTypeKind.TArray:
                             // Skip empty arrays and arrays whose elements are of an unknown type
-                            if (((Array)fFieldValue).Length == 0 || JSONRTTISerializerUnit.GetTypeKind(((Array)fFieldValue).GetValue(0).GetType()) == TTypeKind.TUnknown)
+                            if (fFieldValue == null || ((Array)fFieldValue).Length == 0 || JSONRTTISerializerUnit.GetTypeKind(((Array)fFieldValue).GetValue(0).GetType()) == TTypeKind.TUnknown)
                                 break;
                             fFieldList.Add(new TJSArrayField(fFieldInfo, fObject, fRTTIType));
                             break;
@@ -997,6 +997,8 @@ namespace SynchroStudio.Common.SupportClasses {
         ///     MapTileLayerReadyTimerHandler: Standard Event Handler for Checking MapTile Readiness Periodically
         /// </summary>
         private void MapTileLayerReadyTimerHandler(object aSender, System.Timers.ElapsedEventArgs e) {
+            Dispatcher.Invoke(() => {
+            if (!FMapTileLayerReadyTimer.Enabled) return;
             FMapTileLayerReadyTimerElapsedTime += MAP_READY_TIMER_INTERVAL;
             if (FLiveMapTileLayer.IsLoaded) {
                 FMapTileLayerReadyTimer.Enabled = false;
@@ -1010,6 +1012,7 @@ namespace SynchroStudio.Common.SupportClasses {
                     MapLoadTimedOut();
                 }
             }
+            });
         }
 
         /// <summary>
