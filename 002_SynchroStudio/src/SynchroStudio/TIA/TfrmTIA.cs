@@ -224,6 +224,7 @@ namespace SynTIAFrm
                                     if (curNode.mNodeLinks[app].mLanes[l] != null)
                                     {
                                         FIntNodes[i].Approachs[p].HasLanes = true;
+                                        int laneStart = FNumberMoves;
                                         FIntNodes[i].Approachs[p].ApprID = app;
                                         FIntNodes[i].Approachs[p].Time = (int)Math.Round(Convert.ToDouble(curNode.mTCNode.mApproachs[app].CalcTravelTime()), MidpointRounding.ToEven);
                                         FIntNodes[i].Approachs[p].Dist = curNode.mTCNode.mApproachs[app].FindLinkDistanceBetweenNodes();
@@ -357,14 +358,17 @@ namespace SynTIAFrm
                                         }
                                         FIntNodes[i].Approachs[p].TotVol = tvol;
                                         tvol = 0;
+                                        for (int mv = laneStart; mv < FNumberMoves; mv++)
+                                        {
                                         if ((SynchroStudio.Models.V12.Core.TCNode.GetIntersectionType(curNode.mTCNode) == "Bend"))
                                         {
-                                            SynTIADM.SynTIADMUnit.dmTIA.PossMove[FNumberMoves - 1].IsBend = true;
+                                            SynTIADM.SynTIADMUnit.dmTIA.PossMove[mv].IsBend = true;
 
                                         }
                                         else
                                         {
-                                            SynTIADM.SynTIADMUnit.dmTIA.PossMove[FNumberMoves - 1].IsBend = false;
+                                            SynTIADM.SynTIADMUnit.dmTIA.PossMove[mv].IsBend = false;
+                                        }
                                         }
 
                                     }
