@@ -219,14 +219,14 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
         }
         public void btnLeftPropertiesValidate(object Sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
         {
-            int val = Convert.ToInt32(e.Value);
-            e.IsValid = (val == 2 || val == 3);
+            int val;
+            e.IsValid = int.TryParse(Convert.ToString(e.Value), out val) && (val == 2 || val == 3);
             e.ErrorContent = "Value entered must be either a 2 or 3";
         }
         public void btnSequencePropertiesValidate(object Sender, DevExpress.Xpf.Editors.ValidationEventArgs e)
         {
-            int val = Convert.ToInt32(e.Value);
-            e.IsValid = (val == 1 || val == 2 || val == 3);
+            int val;
+            e.IsValid = int.TryParse(Convert.ToString(e.Value), out val) && (val == 1 || val == 2 || val == 3);
             e.ErrorContent = "Value entered must be either a 1, 2, or 3";
         }
         public void FormShow(object Sender, RoutedEventArgs e)
