@@ -98,7 +98,7 @@ namespace viewScenarioManager
             vScenarioAnalyst = ((DataRowView)vRowInfo.Row).Row[cxgScenariosDBCardViewAnalyst.FieldName].ToString();
             vNewScenarioMeta.Analyst = vScenarioAnalyst;
 
-            FViewModel.NewScenarioFrom(VarToGuid(FFocusedRecord[cxgScenariosDBCardViewScenarioID.FieldName]), vNewScenarioMeta);
+            FViewModel.NewScenarioFrom(VarToGuid(((DataRowView)vRowInfo.Row).Row[cxgScenariosDBCardViewScenarioID.FieldName]), vNewScenarioMeta);
         }
 
         public void cxgScenariosDBCardViewMouseMove(object Sender, System.Windows.Input.MouseEventArgs e)
