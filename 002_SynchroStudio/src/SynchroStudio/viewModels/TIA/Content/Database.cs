@@ -83,7 +83,7 @@ namespace SynchroStudio.viewModels.TIA.Content
 
         public static void RemoveDataForDevelopment(long developmentId)
         {
-            ITERecords.RemoveAt(ITERecords.FindIndex(x => x.DevelopmentId == developmentId));
+            ITERecords.RemoveAll(x => x.DevelopmentId == developmentId);
         }
 
         public static ObservableCollection<Method> GetMethods()
@@ -149,13 +149,13 @@ namespace SynchroStudio.viewModels.TIA.Content
         {
             ThrowIfNoDevelopmentSet();
             var remote = CurrentAlternatives.FirstOrDefault(r => r.AlternativeId == alternative.AlternativeId);
-            return remote?.Phases.Select(x => x.LandUses).Aggregate((x, y) => x.Concat(y));
+            return remote?.Phases.SelectMany(x => x.LandUses);
         }
 
         public static IEnumerable<DevelopmentModel> GetAllLandUses()
         {
             ThrowIfNoDevelopmentSet();
-            return CurrentAlternatives.Select(x => GetLandUsesForAllPhases(x)).Aggregate((x, y) => x.Concat(y));
+            return CurrentAlternatives.SelectMany(x => GetLandUsesForAllPhases(x));
         }
 
         public static ObservableCollection<LandUsePassBy> GetPassBy(DevelopmentModel landUse)
