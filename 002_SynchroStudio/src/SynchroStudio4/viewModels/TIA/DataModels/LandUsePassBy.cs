@@ -81,7 +81,7 @@ namespace SynchroStudio.viewModels.TIA.DataModels
         public LandUsePassBy Clone(DevelopmentModel newParent)
         {
             LandUsePassBy clonePassBy = (LandUsePassBy)this.MemberwiseClone();
-            PassById = Guid.NewGuid();
+            clonePassBy.PassById = Guid.NewGuid();
             clonePassBy.Parent = newParent;
             return clonePassBy;
         }
