@@ -159,7 +159,7 @@ namespace SynReportUnit
             else
             {
                 mReportImage.AddRowString(Convert
-                    .ToString(Math.Round(System.Convert.ToDouble(0.5 + currentMovement.proportionTimeBlockedByPlatoon),
+                    .ToString(Math.Round(System.Convert.ToDouble(currentMovement.proportionTimeBlockedByPlatoon),
                         MidpointRounding.AwayFromZero)));
             }
 
