@@ -120,8 +120,11 @@ namespace dxfEntsUnit
       dfile.WriteString(strText.Data());
       dfile.WriteCode(50);
       dfile.WriteFloat(nAngle);
-      dfile.WriteCode(7);
-      dfile.WriteString(pStyle.GetName());
+      if (pStyle != null)
+      {
+        dfile.WriteCode(7);
+        dfile.WriteString(pStyle.GetName());
+      }
       dfile.WriteCode(72);
       dfile.WriteInt(nAlign & 0xF);
       dfile.WriteCode(73);
@@ -131,7 +134,7 @@ namespace dxfEntsUnit
         dfile.WriteCode(11);
         dfile.WriteFloat((double)ptStart.x / (double)img.GetPrecMult());
         dfile.WriteCode(21);
-        dfile.WriteFloat((double)ptStart.y / (double)img.GetPrecMult());
+        dfile.WriteFloat((double)(ptStart.y + ((((nAlign & 0xF) == 4) || ((nAlign & 0xF0) == 32)) ? GetHeight() / 2 : 0)) / (double)img.GetPrecMult());
         dfile.WriteCode(31);
         dfile.WriteFloat(0.0);
       }
