@@ -396,7 +396,7 @@ namespace SynchroStudio.Synchro.Views
 
                 if (_curWindow != eChildWindow.cwMap && FChildForms[(int)eChildWindow.cwMap] != null)
                 {
-                    if (HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER,
+                    if (LoadedProject != null && HasNetworkChange(NetworkChangeEnumsSetEnum.NET_CHANGED_SCENARIO_HEADER,
                             NetworkChangeEnumsSetEnum.NET_CHANGED_NEW_OR_OLD,
                             NetworkChangeEnumsSetEnum.NET_CHANGED_DELETED_NODE))
                         FChildForms[(int)eChildWindow.cwMap].UpdateUI();
@@ -579,7 +579,7 @@ namespace SynchroStudio.Synchro.Views
             }
 
             if (fileType > 2 && extension != ".sav" && extension != ".tf" && !partialSave &&
-                project.BackgroundMapType == eBackgroundMapType.bmtNone)
+                project.BackgroundMapType == eBackgroundMapType.bmtLive)
             {
                 const string message = "Live map cannot be saved in the v10, v9 or v8 format. Continue?";
                 if (!CommonConfirmationUnit.ShowConfirmation(this, message))
