@@ -249,7 +249,7 @@ namespace SynchroStudio.Common.SupportClasses
 
 		public void ResetSkipLag()
 		{
-			dynamicInfo.mPhaseState &= ~SIM_DynamicPhaseStateEnum.psNoLag;
+			dynamicInfo.mPhaseState &= ~SIM_DynamicPhaseStateEnum.dpSkipLag;
 		}
 
 		public void StartActPhase()
