@@ -40,7 +40,7 @@ namespace SynchroStudio.Presentation.PresentationUtilities
                 var child = VisualTreeHelper.GetChild(parent, i);
 
                 foreach (var grandChild in FindInputElements(child))
-                    yield return (UIElement)grandChild;
+                    yield return grandChild;
             }
 
             yield return parent;
