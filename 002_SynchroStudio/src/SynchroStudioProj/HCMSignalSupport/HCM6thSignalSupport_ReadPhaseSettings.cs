@@ -194,13 +194,13 @@ namespace HCM6thSignalSupport_ReadPhaseSettings
                                 return false;
                             }
 
-                            bool flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = currentNode.nodeScenario.mHCM7th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen;
+                            bool flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = currentNode.nodeScenario.mHCM6th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen;
 
                             bool flag2 = viewmodelDoGetCurrentPhasePedGreen1(index, currentPhase, GetCurrentPhaseMaxGreen(currentPhase), ref flagUserApprovedReducingPedGreenToBeLessThanMaxGreen, ref aDlgMsg, ref result);
                             
                             currentNode.nodeScenario.mHCM6th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = flagUserApprovedReducingPedGreenToBeLessThanMaxGreen;
 
-                            if (!flag2 && num3 == HCM6thSignalSupport.HCM6thSignalSupportUnit.HCM6th_NOT_DEFINED)
+                            if (!flag2)
                             {
                                 aDlgMsg = "Pedestrian Green has to be less than Phase Max Green.";
                                 return false;
