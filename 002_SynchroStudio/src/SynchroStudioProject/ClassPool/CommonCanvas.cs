@@ -29,6 +29,8 @@ namespace CanvasUnit
 		public void Assign(DFontDefn rFont)
 		{
 			DelphiFunctions.FieldsMove(this, rFont, nameof(bBold), nameof(endMark));
+			szFontName = rFont.szFontName;
+			crBkColor = rFont.crBkColor;
 
 			/*Since this is partition data called FONTDEFN, object transfer or blockRead will do the job   */
 		}
