@@ -33,8 +33,8 @@ namespace SynchroStudio.Synchro
             eTermCode termCode = default(eTermCode);
             DoRunReport_OutputGrBand outPutGrBand = delegate(int sclOff, int mTime, int yel, int allred, System.Windows.Media.Color col, int bandNum, bool drawMark)
             {
-                int sclW = (int)((double)(sclTime * mTime) / (double)sclLeft);
-                FPrintContext.DrawColorMark(FPrintContext.mPageCurY, sclTime + sclWidth, sclOff, sclW, (yel + allred) / 10, col, bandNum, drawMark);
+                int sclW = (int)((double)(sclWidth * mTime) / (double)sclTime);
+                FPrintContext.DrawColorMark(FPrintContext.mPageCurY, sclLeft, sclOff, sclW, (yel + allred) / 10, col, bandNum, drawMark);
             };
             DoRunReport_DoPicHeadingsH DoPicHeadingsH = delegate(CoreNode DoPicHeadingsH_int, int DoPicHeadingsH_ph)
             {
