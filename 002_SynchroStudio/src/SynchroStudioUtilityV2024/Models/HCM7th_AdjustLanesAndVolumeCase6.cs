@@ -82,7 +82,7 @@ namespace HCM7thSignalSupport_ReadLanesAndVolumes
 				else //Shared by both Left and Thru 
 				{
 					rightVolInSharedLane = (_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru) - _volRight / _lanesRight; 
-					thruVolInSharedLane = _volThru + _volRight / _lanesThru - rightVolInSharedLane;
+					thruVolInSharedLane = (_volThru + _volRight) / _lanesThru - rightVolInSharedLane;
 				}
 			}
 			else //'Lanegroup shared with Right and possibly Thru
