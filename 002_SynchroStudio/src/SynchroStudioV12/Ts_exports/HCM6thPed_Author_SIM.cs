@@ -664,10 +664,10 @@ namespace HCM6thPed
                 {
                     
                     w = aNode.GetLink(aApproach.mApproachId).GetStopBarLength();
-                    if (NetManagerUnit.NetManagerUnitUnit.gNetManager.NetIsMetric())
-                        w = (int)Math.Round(w / GrapHelpUnit.GrapHelpUnitUnit.METER_TO_FEET, MidpointRounding.AwayFromZero);
                     aNode.mTCNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM6thCrosswalkWidthInFeet = w;
                     width = w;
+                    if (NetManagerUnit.NetManagerUnitUnit.gNetManager.NetIsMetric())
+                        width = (float)(width / GrapHelpUnit.GrapHelpUnitUnit.DECIMETER_TO_FEET);
                 }
                 else
                 {
