@@ -812,7 +812,7 @@ namespace SynReportSetupFrm
                     {
                         break;
                     }
-                    tmpCnt = artartList.Items.IndexOf(FReportInfo.FArterials[(int)rpt, i]);
+                    tmpCnt = artartList.Items.Cast<object>().ToList().FindIndex(x => (x as ListBoxItem)?.Content?.ToString() == FReportInfo.FArterials[(int)rpt, i]);
                     if (tmpCnt >= 0)
                     {
                         artartList.SelectedItems.Add(artartList.Items[tmpCnt]);
@@ -844,7 +844,7 @@ namespace SynReportSetupFrm
                     {
                         break;
                     }
-                    tmpCnt = ArtList.Items.IndexOf(FReportInfo.FArterials[(int)rpt, i]);
+                    tmpCnt = ArtList.Items.Cast<object>().ToList().FindIndex(x => (x as ListBoxItem)?.Content?.ToString() == FReportInfo.FArterials[(int)rpt, i]);
                     if (tmpCnt >= 0)
                     {
                          ArtList.SelectedItems.Add(ArtList.Items[tmpCnt]);
