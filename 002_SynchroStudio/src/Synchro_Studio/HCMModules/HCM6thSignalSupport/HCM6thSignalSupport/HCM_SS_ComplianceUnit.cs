@@ -47,7 +47,7 @@ namespace HCM6thSignalSupport_NodeCompliance
                     {
                         if(((TCSignal)currentNode).GetLaneGroupTurnType(nApprch, enumApproach2) == GrapHelpUnit.SIM_TurnTypeEnum.R_OVER_TURN_TYPE)
                         {
-                            if (currentNode.mApproachs[nApprch].lngrps[4] == null) return;
+                            if (currentNode.mApproachs[nApprch].lngrps[4] == null) continue;
 
                             // right turn number(overlap phase number)
                             nPhase = currentNode.mApproachs[nApprch].lngrps[4].laneGroupScenario.mControlPhaseIds[0, 0];
