@@ -157,7 +157,7 @@ namespace SynchroStudio.Synchro
                 }
                 else
                 {
-                    mReportImage.AddRowString(Convert.ToString(Math.Round(Convert.ToDouble(0.5 + currentMovement.proportionTimeBlockedByPlatoon), MidpointRounding.AwayFromZero)));
+                    mReportImage.AddRowString(Convert.ToString(Math.Round(Convert.ToDouble(currentMovement.proportionTimeBlockedByPlatoon), MidpointRounding.AwayFromZero)));
                 }
             }
 
@@ -370,11 +370,30 @@ namespace SynchroStudio.Synchro
                     levelOfService = ((char)currentApproach.levelOfService_lane[laneIndex]).ToString();
                     queueLength = currentApproach.queueLength_Lane[laneIndex];
 
-                    mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_Capacity(ref DoWriteLaneDataToReport_bAnyNotesApplicable, capacity, 0.0, isAllConflictingVolumeInPlatoon));
-                    mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_VCRatio(ref DoWriteLaneDataToReport_bAnyNotesApplicable, volumeToCapacityRatio, 3));
-                    mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_Delay(ref DoWriteLaneDataToReport_bAnyNotesApplicable, delay, 1));
-                    mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_LOS(ref DoWriteLaneDataToReport_bAnyNotesApplicable, levelOfService));
-                    mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_QueueLength(ref DoWriteLaneDataToReport_bAnyNotesApplicable, queueLength, 1));
+                    if (this.FReportInfo.IncludedReports[ReportType.HCM2010Report][SubReportType.HCM2010TWSCReport].ReportRows.Contains((ReportRowType)ReportRowTypeHCM2010.TWSC_Lane_Capacity))
+                    {
+                        mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_Capacity(ref DoWriteLaneDataToReport_bAnyNotesApplicable, capacity, 0.0, isAllConflictingVolumeInPlatoon));
+                    }
+
+                    if (this.FReportInfo.IncludedReports[ReportType.HCM2010Report][SubReportType.HCM2010TWSCReport].ReportRows.Contains((ReportRowType)ReportRowTypeHCM2010.TWSC_Lane_VC_Ratio))
+                    {
+                        mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_VCRatio(ref DoWriteLaneDataToReport_bAnyNotesApplicable, volumeToCapacityRatio, 3));
+                    }
+
+                    if (this.FReportInfo.IncludedReports[ReportType.HCM2010Report][SubReportType.HCM2010TWSCReport].ReportRows.Contains((ReportRowType)ReportRowTypeHCM2010.TWSC_Lane_Control_Delay))
+                    {
+                        mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_Delay(ref DoWriteLaneDataToReport_bAnyNotesApplicable, delay, 1));
+                    }
+
+                    if (this.FReportInfo.IncludedReports[ReportType.HCM2010Report][SubReportType.HCM2010TWSCReport].ReportRows.Contains((ReportRowType)ReportRowTypeHCM2010.TWSC_Lane_LOS))
+                    {
+                        mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_LOS(ref DoWriteLaneDataToReport_bAnyNotesApplicable, levelOfService));
+                    }
+
+                    if (this.FReportInfo.IncludedReports[ReportType.HCM2010Report][SubReportType.HCM2010TWSCReport].ReportRows.Contains((ReportRowType)ReportRowTypeHCM2010.TWSC_Lane_Queue_Length))
+                    {
+                        mReportImage.AddRowString(HCM2010_TWSCSupport.PrefixSymbols_QueueLength(ref DoWriteLaneDataToReport_bAnyNotesApplicable, queueLength, 1));
+                    }
                 }
             }
         }
