@@ -326,7 +326,7 @@ namespace SynReportUnit
             }
             else
             {
-                aReportImage.AddRowString(System.Convert.ToString(System.Math.Round(0.5 + currentMovement.proportionTimeBlockedByPlatoon, MidpointRounding.AwayFromZero)));
+                aReportImage.AddRowString(string.Format("{0:0.00}", currentMovement.proportionTimeBlockedByPlatoon));
             }
 
             aReportImage.AddRowString(GetCapacity(currentMovement._movementCapacity, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable));
