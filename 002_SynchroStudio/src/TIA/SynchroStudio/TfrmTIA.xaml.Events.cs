@@ -186,7 +186,7 @@ public partial class TfrmTIA
         }
         finally
         {
-            FFocusedViewChanging = true;
+            FFocusedViewChanging = false;
 
             dmTIA.LoadTblPBAssn();
             TripAssignmentViewChanged(InboundTripAssignTab, null);
