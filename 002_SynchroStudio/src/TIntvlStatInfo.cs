@@ -208,11 +208,8 @@ namespace SynchroStudio.Graphics
             this.CO += si.CO;
             this.NOx += si.NOx;
 
-            for (ipath = 0; ipath <= SynchroStudioCore.Common.Constants.CommonConstants.SIM_MAX_LANE_ID; ipath++)
-            {
-                this.storePenalty += si.storePenalty;
-                this.upPenalty += si.upPenalty;
-            }
+            this.storePenalty += si.storePenalty;
+            this.upPenalty += si.upPenalty;
 
             this.inputVol += si.inputVol;
             this.mIntvlStatInfoTimeCounted = si.mIntvlStatInfoTimeCounted;
