@@ -318,6 +318,9 @@ namespace SynchroStudio.Graphics
 							a = (double)(1 + i * 2) * SynchroDesktopSession.ProjectModel.ProjectParameters.mDashLength / (2.0 * radius);
 							pts[1].x = Geometry.NodePoint.x + Convert.ToInt32(Math.Round(Convert.ToDouble(radius * Math.Sin(a)), MidpointRounding.ToEven));
 							pts[1].y = Geometry.NodePoint.y + Convert.ToInt32(Math.Round(Convert.ToDouble(radius * Math.Cos(a)), MidpointRounding.ToEven));
+							pts[0].z = p.z;
+							pts[1].z = p.z;
+							scene.AddPolyline(NetManagerHelper.gNetManager.mLayers[2], -2, pts, 2, 0, false);
 						}
 					}
 
