@@ -98,6 +98,10 @@ namespace HCM2010PedForm
                     {
                         this.HCM2010Ped.mCrosswalks[this.ApproachId].mCrossVehLanesNumber = GrapHelpUnit.GrapHelpUnitUnit.IntToOverridable(this.HCM2010Ped.CalculateCrosswalkVehLanesNumber(this.SignalizedNodeLink));
                     }
+                    else if (this.CheckAllowedForLightStatus())
+                    {
+                        this.HCM2010Ped.mCrosswalks[this.ApproachId].mCrossVehLanesNumber = GrapHelpUnitUnit.OverrideData(GrapHelpUnitUnit.OverridableToInt(value));
+                    }
                     this.NotifyPropertyChanged();
                 }
             }
