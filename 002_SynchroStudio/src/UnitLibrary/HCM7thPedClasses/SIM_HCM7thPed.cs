@@ -762,11 +762,11 @@ namespace HCM7thPed
                 {
                     width = aNode.GetLink(aApproach.mApproachId).GetStopBarLength();
 
+                    aNode.mTCNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM7thCrosswalkWidthInFeet = width;
+
                     if (gNetManager.NetIsMetric())
                         width = (int)Math.Round(width / GrapHelpUnitUnit.METER_TO_FEET,
                                                 MidpointRounding.AwayFromZero);
-
-                    aNode.mTCNode.mApproachs[aApproach.mApproachId].approachScenario.mHCM7thCrosswalkWidthInFeet = width;
 
                     width_f = width;
                 }
@@ -800,7 +800,9 @@ namespace HCM7thPed
             crosswalk.mCrosswalkLength = GetCrosswalkLength(node, approach);
 
             if (approach.approachScenario.mCrosswalkWidth == 0)
-                crosswalk.mCrosswalkWidth = HCM7thPedUnit.HCM7th_SIM_DEFAULT_CRASSWALK_WIDTH_F;
+                crosswalk.mCrosswalkWidth = metric ? (int)Math.Round(HCM7thPedUnit.HCM7th_SIM_DEFAULT_CRASSWALK_WIDTH_F / GrapHelpUnitUnit.DECIMETER_TO_FEET,
+                                                                     MidpointRounding.AwayFromZero)
+                                                   : HCM7thPedUnit.HCM7th_SIM_DEFAULT_CRASSWALK_WIDTH_F;
             else
                 if (metric)
                 crosswalk.mCrosswalkWidth = (int)Math.Round(approach.approachScenario.mCrosswalkWidth / GrapHelpUnitUnit.DECIMETER_TO_FEET,
