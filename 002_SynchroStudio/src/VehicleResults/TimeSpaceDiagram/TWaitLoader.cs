@@ -54,6 +54,9 @@ namespace SynchroStudio.Synchro
 		{
 			try
 			{
+				DispatcherFrame frame = new DispatcherFrame();
+				FTask.ContinueWith(t => frame.Continue = false);
+				Dispatcher.PushFrame(frame);
 			}
 			finally
 			{
@@ -148,7 +151,7 @@ namespace SynchroStudio.Synchro
 						}
 						catch (Exception e)
 						{
-							Dispatcher.CurrentDispatcher.Invoke(() =>
+							FMainForm.Dispatcher.Invoke(() =>
 							{
 								EndWait();
 								throw e;
@@ -159,6 +162,7 @@ namespace SynchroStudio.Synchro
 				FTask.Start();
 
 				StartMessagePump();
+				FTask.GetAwaiter().GetResult();
 			}
 			catch (Exception e)
 			{
@@ -197,7 +201,7 @@ namespace SynchroStudio.Synchro
 					}
 					catch (Exception e)
 					{
-						Dispatcher.CurrentDispatcher.Invoke(() =>
+						FMainForm.Dispatcher.Invoke(() =>
 						{
 							EndWait();
 							throw e;
@@ -205,6 +209,7 @@ namespace SynchroStudio.Synchro
 					}
 					return default(T);
 				});
+				FTask = task;
 				task.Start();
 
 				StartMessagePump();
