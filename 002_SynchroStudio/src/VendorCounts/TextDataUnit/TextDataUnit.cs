@@ -71,7 +71,9 @@ namespace TextDataUnit
 
 		public void initialization()
 		{
-			System.Globalization.CultureInfo.CurrentCulture.Calendar.TwoDigitYearMax = 30;
+			System.Globalization.CultureInfo ci = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.CurrentCulture.Clone();
+			ci.DateTimeFormat.Calendar.TwoDigitYearMax = 2030;
+			System.Threading.Thread.CurrentThread.CurrentCulture = ci;
 		}
 
 		public static int InterpretDate(string strn)
