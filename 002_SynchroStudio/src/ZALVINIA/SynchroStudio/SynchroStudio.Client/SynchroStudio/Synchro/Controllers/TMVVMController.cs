@@ -398,6 +398,7 @@ namespace SynchroStudio.Synchro
                 }
                 catch (Exception e)
                 {
+                    olViews.Remove(aViewForm);
                     ShowFriendlyMessageAndLog(e.Message, "MVVMController.CreateFormView (oViewModel Create/Setup)");
                     aViewForm = null;
                     return layoutPanel;
@@ -407,6 +408,7 @@ namespace SynchroStudio.Synchro
                 CreateModels();
                 if (FFailedToLoadID != -1)
                 {
+                    olViews.Remove(aViewForm);
                     aViewForm = null;
                     return layoutPanel;
                 }
