@@ -334,6 +334,8 @@ namespace SynTIAFrm
 
             if (Keyboard.Modifiers == ModifierKeys.None && e.Key == Key.Delete)
             {
+                if (((DataControlBase)dbgOriginsDBTableView1.Grid).SelectedItem == null)
+                    return;
                 originID = Convert.ToInt64(((DataRowView)((DataControlBase)dbgOriginsDBTableView1.Grid).SelectedItem)[0]);
                 intersectionID = DoGetOriginNode(originID, FCurDev.ID);
                 if (MessageBox.Show(@"Deleting Origin " + Convert.ToString(intersectionID) + @". Are you sure?", "", MessageBoxButton.YesNo, MessageBoxImage.Question) ==
