@@ -150,6 +150,7 @@ public partial class SynReportWriter : ISynReportWriter
                 num = writer.FReportImage.mReportColumnAppId[i];
                 direction = writer.FReportImage.mReportColumnDir[i];
                 DoICUDReport_int = (CoreIntersection)(object)writer.FReportWriterNet.NetNode(writer.FReportImage.mReportColumnNodeId[i]);
+                synTimePlan = (SynTimePlan)(object)DoICUDReport_int.GetTimePlan();
                 synLaneGroup = (SynLaneGroup)(object)DoICUDReport_int.GetLG(num, direction)!;
                 dataInt = synLaneGroup.PhaseId(SIM_ProtPermPhaseType.SIM_Prot);
                 if (dataInt <= 0)
