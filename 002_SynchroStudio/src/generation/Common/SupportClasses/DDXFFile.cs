@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text;
 using SynchroStudioCore.Common.SupportClasses;
@@ -73,6 +74,7 @@ namespace SynchroStudio.Common.SupportClasses
         public int OpenWriteB(string szFile)
         {
             byte[] szBuffer = new byte[261];
+            Encoding.ASCII.GetBytes("AutoCAD Binary DXF\r\n\u001a\0").CopyTo(szBuffer, 0);
             if (hF.OpenWrite(szFile) == -1) return (-1);
             hF.Write(szBuffer, 22);
             bBinary = true; bWrite = true; bOpen = true; return (0);
@@ -217,23 +219,8 @@ namespace SynchroStudio.Common.SupportClasses
 
             if (bBinary)
             {
-                byte btCode;
-                IntPtr ret;
-
-                if (nCode <= 255)
-                {
-                    btCode = System.Convert.ToByte(nCode);
-                    ret = (IntPtr)hF.Write(new byte[] { btCode }, 1);
-                    if (ret == External.HFILE_ERROR || (uint)(int)ret < 1) return (-1);
-                }
-                else
-                {
-                    btCode = 255;
-                    ret = (IntPtr)hF.Write(new byte[] { btCode }, 1);
-                    if (ret == External.HFILE_ERROR || (uint)(int)ret < 1) return (-1);
-                    ret = (IntPtr)hF.WriteSmallInt(nCode);
-                    if (ret == External.HFILE_ERROR || (uint)(int)ret < 2) return (-1);
-                }
+                IntPtr ret = (IntPtr)hF.WriteSmallInt(nCode);
+                if (ret == External.HFILE_ERROR || (uint)(int)ret < 2) return (-1);
             }
             else
             {
@@ -265,7 +252,7 @@ namespace SynchroStudio.Common.SupportClasses
         		if (ret == External.HFILE_ERROR || (uint)(int)ret < 8) return (-1);
 		        return (0);
             }
-            szBuffer = string.Format("{0}", dFloat);
+            szBuffer = string.Format(CultureInfo.InvariantCulture, "{0}", dFloat);
             hF.WriteLine(Encoding.ASCII.GetBytes(szBuffer), szBuffer.Length);
             return (0);
         }
@@ -273,7 +260,7 @@ namespace SynchroStudio.Common.SupportClasses
         {
             if (bBinary)
             {
-                int ret = hF.Write(Encoding.ASCII.GetBytes(szStr), szStr.Length + 1);
+                int ret = hF.Write(Encoding.ASCII.GetBytes(szStr + "\0"), szStr.Length + 1);
                 if (ret == -1 || ret < szStr.Length + 1) return (-1);
 		        return (0);
             }
@@ -294,7 +281,7 @@ namespace SynchroStudio.Common.SupportClasses
         		if (ret == External.HFILE_ERROR || (uint)(int)ret < cLen) return (-1);
 		        lRet = (int)cLen;
             }
-            else lRet = WriteString(szBuffer);
+            else lRet = WriteString(szStr);
             return (lRet);
         }
         public int WriteLong(int nInt)
@@ -321,7 +308,11 @@ namespace SynchroStudio.Common.SupportClasses
             if (nGroup < 0) return (-1);
             if (nGroup < 10) WriteString(varn.szBuffer);
             else if (nGroup < 59) WriteFloat(varn.GetDouble());
-            else if (nGroup < 79) WriteInt(varn.GetInt());
+            else if (nGroup <= 79) WriteInt(varn.GetInt());
+            else if (nGroup <= 99) WriteLong(varn.GetInt());
+            else if (nGroup >= 100 && nGroup <= 109) WriteString(varn.szBuffer);
+            else if (nGroup >= 140 && nGroup <= 147) WriteFloat(varn.GetDouble());
+            else if (nGroup >= 170 && nGroup <= 179) WriteInt(varn.GetInt());
             else if (nGroup >= 210 && nGroup <= 230) WriteFloat(varn.GetDouble());
             else if (nGroup == 1004) WriteBinary(varn.szBuffer, varn.szBuffer.Length);
             else if (nGroup >= 1000 && nGroup <= 1005) WriteString(varn.szBuffer);
