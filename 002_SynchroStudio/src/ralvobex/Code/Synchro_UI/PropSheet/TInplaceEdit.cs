@@ -30,6 +30,7 @@ namespace SynchroStudio.Synchro
             {
                 Grid.Focus();
             }
+            Visibility = Visibility.Collapsed;
         }
 
         public virtual void Invalidate()
@@ -72,6 +73,7 @@ namespace SynchroStudio.Synchro
                 return;
             }
             BoundsChanged();
+            Visibility = Visibility.Visible;
 
             if (Redraw)
                 Invalidate();
