@@ -455,10 +455,10 @@ namespace SynchroStudio.Synchro.Views
          const string V1 = "External";
          const string V2 = "N/A";
          var paramSelection = buttonName;
-         string intersectionType = SynchroStudioCore.Models.V12.Core.CoreNode.GetIntersectionType(SynchroDesktopSession.ProjectModel.CurrentNet.nodes[this.FFrameNodeId]);
+         string intersectionType = SynchroStudioCore.Models.V12.Core.CoreNode.GetIntersectionType(SynchroDesktopSession.ProjectModel.CurrentNet.nodes[frameNodeId]);
          if (intersectionType != V && intersectionType != V1 && intersectionType != V2 && buttonName.Contains("HCM"))
          {
-            var node = (CoreIntersection) LoadedProject.ActiveNetwork.NetNode(FFrameNodeId);
+            var node = (CoreIntersection) LoadedProject.ActiveNetwork.NetNode(frameNodeId);
 
             if (node is SynUnsig)
             {
