@@ -43,6 +43,10 @@ namespace SynchroStudio.Synchro
                 {
                     ya.FReportImage.NoColumnHeader();
                     ya.FReportImage.AddRowString(isIntTwoWayCompliantStr);
+
+                    ya.FReportImage.Render(ya.FPrintContext, ya.FReportInfo);
+
+                    ya.FPrintContext.StdTabs(false);
                 }
                 else
                 {
