@@ -222,9 +222,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             for (var i = 1; i <= 9; i++)
             {
                 node = GrapHelpUnitUnit.ReportColumnApproachId(i);
-                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(node) != null)
+                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(node_id)?.GetApproach(node) != null)
                 {
-                    PropertyFormViewModel.SetupColumn(index, ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), node, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[node - 1], -1);
+                    PropertyFormViewModel.SetupColumn(index, ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(node_id), node, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[node - 1], -1);
                     (PropertyFormViewModel.ItemsSource[index] as HCM7thBicycleViewModel).HCM7thBicycle = mHCM7thBicycleNodeForm.HCM7thBicycle;
                     index++;
                 }
