@@ -488,7 +488,7 @@ namespace SynMainFrm
             else // Since "new or old" check first does't set _Selected Int or App to 0,
                 ClearLocalNodeApproachSelection(true);   // but goes straight to "Art and Zones", which you don't want to do
 
-            if ((CF != eChildWindow.cwMap) && (FChildForms[(int)eChildWindow.cwMap] != null))    // ANYTIME new or old, must update this
+            if ((CF != eChildWindow.cwMap) && (FChildForms[(int)eChildWindow.cwMap] != null) && (LoadedProject != null))    // ANYTIME new or old, must update this
             {
                 if (LoadedProject.ActiveNetwork.networkScenario.mNetworkChangedFlags *
                         new SetOf<NetworkChangeEnumsSetEnum>
