@@ -156,8 +156,9 @@ namespace SynchroStudio.Common.SupportClasses
         protected override void OnKeyUp(KeyEventArgs e)
         {
             string tmpText = string.Empty;
+            char ch = KeyToChar(e.Key);
             // Handle ESC
-            if ((ushort)e.Key == 0x1B)
+            if (e.Key == Key.Escape)
             {
                 SetValue(Foldval);
                 SelectAll();
@@ -165,11 +166,11 @@ namespace SynchroStudio.Common.SupportClasses
             }
 
             // Only allow parsable character
-            if ((ushort)e.Key < 32)
+            if ((ushort)ch < 32)
                 return;
-            if ((ushort)e.Key < 48 || (ushort)e.Key > 57)
+            if ((ushort)ch < 48 || (ushort)ch > 57)
             {
-                if ((ushort)e.Key != Fdec && (ushort)e.Key != 45)
+                if ((ushort)ch != Fdec && (ushort)ch != 45)
                     return;
             }
 
@@ -177,21 +178,21 @@ namespace SynchroStudio.Common.SupportClasses
             tmpText = this.Text.SafeSubstring(0, this.SelectionStart) + this.Text.SafeSubstring(this.SelectionStart + this.SelectionLength + 1 - 1);
 
             // Cannot add sepcial characters anywhere
-            if ((ushort)e.Key == Fdec && tmpText.IndexOf(Fdec) + 1 != 0)
+            if ((ushort)ch == Fdec && tmpText.IndexOf(Fdec) + 1 != 0)
                 return;
-            if ((ushort)e.Key == 45 && tmpText.IndexOf("-") + 1 != 0)
+            if ((ushort)ch == 45 && tmpText.IndexOf("-") + 1 != 0)
                 return;
-            if ((ushort)e.Key == 45 && Fmin > 0)
+            if ((ushort)ch == 45 && Fmin > 0)
                 return;
-            if ((ushort)e.Key == Fdec && Fdigits == 0)
+            if ((ushort)ch == Fdec && Fdigits == 0)
                 return;
 
             // Get the resulting text
-            tmpText = this.Text.SafeSubstring(0, this.SelectionStart) + ((char)e.Key).ToString() + this.Text.SafeSubstring(this.SelectionStart + this.SelectionLength + 1 - 1);
+            tmpText = this.Text.SafeSubstring(0, this.SelectionStart) + ch.ToString() + this.Text.SafeSubstring(this.SelectionStart + this.SelectionLength + 1 - 1);
 
-            if ((ushort)e.Key > 32 && tmpText.IndexOf(Fdec) + 1 != 0 && tmpText.Length - (tmpText.IndexOf(Fdec) + 1) > Fdigits)
+            if ((ushort)ch > 32 && tmpText.IndexOf(Fdec) + 1 != 0 && tmpText.Length - (tmpText.IndexOf(Fdec) + 1) > Fdigits)
                 return;
-            if ((ushort)e.Key == 45 && tmpText.IndexOf("-") + 1 != 1)
+            if ((ushort)ch == 45 && tmpText.IndexOf("-") + 1 != 1)
                 return;
 
             // Fix current text
@@ -212,6 +213,17 @@ namespace SynchroStudio.Common.SupportClasses
                 this.SelectionStart = 2;
                 this.SelectionLength = 1;
             }
+        }
+
+        private char KeyToChar(Key key)
+        {
+            if (key >= Key.D0 && key <= Key.D9) return (char)('0' + (key - Key.D0));
+            if (key >= Key.NumPad0 && key <= Key.NumPad9) return (char)('0' + (key - Key.NumPad0));
+            if (key == Key.OemMinus || key == Key.Subtract) return '-';
+            if (key == Key.Decimal) return Fdec;
+            if (key == Key.OemPeriod) return '.';
+            if (key == Key.OemComma) return ',';
+            return (char)0;
         }
 
         #endregion
