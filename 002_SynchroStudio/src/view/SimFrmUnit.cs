@@ -52,14 +52,15 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 				{
 					MessageBox.Show(lLoadResult.Error, "File Load Error", MessageBoxButton.OK, MessageBoxImage.Error);
 				}
-				if (aFileNetworkID != String.Empty)
+				if (lLoadResult.Success && aFileNetworkID != String.Empty)
 				{
 					Guid netGuid = new Guid(aFileNetworkID);
 					lSimProject.SetActiveNetwork(netGuid);
 				}
-				lBCompatibleVersion = (atd.FrameSNet().AllowQuick(lSimProject.ActiveNetwork));
-				lSimProject.ActiveNetwork.SetCheckSum((SynchroStudioCore.Common.Interfaces.ICheckSummable)SimSchedulerModel.gScheduler);
-				if (atd.FrameSNet().GetCheckSum() == lSimProject.ActiveNetwork.GetCheckSum())
+				lBCompatibleVersion = lLoadResult.Success && (atd.FrameSNet().AllowQuick(lSimProject.ActiveNetwork));
+				if (lLoadResult.Success)
+					lSimProject.ActiveNetwork.SetCheckSum((SynchroStudioCore.Common.Interfaces.ICheckSummable)SimSchedulerModel.gScheduler);
+				if (lLoadResult.Success && atd.FrameSNet().GetCheckSum() == lSimProject.ActiveNetwork.GetCheckSum())
 				{
 					if ((SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState * new SetOf<sHistStateEnum> { sHistStateEnum.HIST_LINKINF, sHistStateEnum.sRepeatHistory, sHistStateEnum.sPlayingHistory }) == new SetOf<sHistStateEnum> { sHistStateEnum.HIST_LINKINF })
 					{
