@@ -413,7 +413,7 @@ namespace HCM7thLib
                     {
                         if (TimerDuration[noMvmt, 3] != 0 && TimerDuration[noMvmt, 4] != 0)
                         {
-                            if (RefPhase[0] == 3 | RefPhase[1] == 4)
+                            if (RefPhase[0] == 3 | RefPhase[1] == 3)
                             {
                                 TimerDuration[noMvmt, 3] += deltaTerm;
                             }
@@ -529,7 +529,7 @@ namespace HCM7thLib
                         {
                             if ((TimerDuration[noMvmt, 3] != 0) && (TimerDuration[noMvmt, 4] != 0))
                             {
-                                if (RefPhase[0] == 1 | RefPhase[1] == 1)
+                                if (RefPhase[0] == 3 | RefPhase[1] == 3)
                                     TimerDuration[noMvmt, 3] += denom2;
                                 else
                                     TimerDuration[noMvmt, 4] += denom2;
@@ -547,7 +547,7 @@ namespace HCM7thLib
                         {
                             if ((TimerDuration[noMvmt, 7] != 0) && (TimerDuration[noMvmt, 8] != 0))
                             {
-                                if (RefPhase[0] == 5 | RefPhase[1] == 5) TimerDuration[noMvmt, 7] += denom2;
+                                if (RefPhase[0] == 7 | RefPhase[1] == 7) TimerDuration[noMvmt, 7] += denom2;
                                 else TimerDuration[noMvmt, 8] += denom2;
                             }
                             else if ((TimerDuration[noMvmt, 7] != 0) && (TimerDuration[noMvmt, 8] == 0))
