@@ -42,8 +42,8 @@ namespace HCM7thLib {
 
 
             SpillbackTime = 999; // large value used for undefined situation
-            float[,] tmpQueue = new float[2, 19];
-            float[,] basicBayLength = new float[2, 19];
+            float[,] tmpQueue = new float[seg + 1, 19];
+            float[,] basicBayLength = new float[seg + 1, 19];
             float equivalentStoredVehToComputeTime;
             float tmpSegQueToOverflow;
             float tmpSegInboundVolOverCap;
