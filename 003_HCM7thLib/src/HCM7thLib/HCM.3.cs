@@ -43,7 +43,7 @@ namespace HCM7thLib
             {
                 if (PortionRightLane > 0)
                 {
-                    TimerGroupSatFlow[Conversions.ToInteger(I), Conversions.ToInteger(J), 2] = satFlowThru * IntLaneUseFactorN[Conversions.ToInteger(I), Conversions.ToInteger(mThru)];
+                    TimerGroupSatFlow[Conversions.ToInteger(I), Conversions.ToInteger(J), 2] = satFlowThru * IntParkBusSatFlowAdjN[Conversions.ToInteger(I), Conversions.ToInteger(mThru)] * IntLaneUseFactorN[Conversions.ToInteger(I), Conversions.ToInteger(mThru)];
                     TimerGroupSatFlow[Conversions.ToInteger(I), Conversions.ToInteger(J), 3] = effCapThruRight * satFlowThru;
                     TimerGroupVolume[Conversions.ToInteger(I), Conversions.ToInteger(J), 2] = GroupVolume - IntVolumeN[Conversions.ToInteger(I), Conversions.ToInteger(mRight)] / PortionRightLane;
                     TimerGroupVolume[Conversions.ToInteger(I), Conversions.ToInteger(J), 3] = IntVolumeN[Conversions.ToInteger(I), Conversions.ToInteger(mRight)] / PortionRightLane;
