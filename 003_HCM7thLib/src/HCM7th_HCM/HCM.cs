@@ -166,7 +166,7 @@ namespace HCM7thLib
                             }
                             else if (Operators.CompareString(PhaseSequenceN[upInt, P2], "Lag", false) == 0)
                             {
-                                Qsd = (TimerStartTime[upInt, j] - TimerPermEffGreen[upInt, j]) % cycleL;
+                                Qsd = ((TimerStartTime[upInt, j] - TimerPermEffGreen[upInt, j]) % cycleL + cycleL) % cycleL;
                                 Qpd = TimerPermEffGreen[upInt, j] - TimerPermServeTime[upInt, j];
                                 if (Qpd < 0) Qpd = 0;
                             }
