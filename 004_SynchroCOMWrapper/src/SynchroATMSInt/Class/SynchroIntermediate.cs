@@ -683,12 +683,13 @@ namespace SynchroCOMWrapper.Class
                 else
                 {
                     int ringAndBarrier = 1;
+                    int? patternSeqnc = (patternNumber == 0 || patternNumber == 254) ? null : timingPlan.Patterns.First().Value.FirstOrDefault(p => p != null && p.PATTERN == patternNumber)?.Seqnc;
 
                     // first check the Patterns.Seqcn value, then the Unit_Parms.Free_Ring_Sequence if that
                     // pattern index is not there
-                    if (Patterns_Seqnc != null)
+                    if (patternSeqnc != null)
                     {
-                        ringAndBarrier = (int)Patterns_Seqnc;
+                        ringAndBarrier = (int)patternSeqnc;
                     }
                     else
                     {
@@ -1044,8 +1045,8 @@ namespace SynchroCOMWrapper.Class
             return null;
         }
 
-        // gather the enabled included phases of every overlap, only overlaps
-        // that include more than one enabled phase are kept
+        // gather the enabled included phases of every overlap, overlaps that
+        // include at most one enabled phase are kept with an empty list
         private List<List<int>> GetOverlapPhases(Overlap_Programming[] overlaps)
         {
             var overlapSynchroList = new List<List<int>>();
@@ -1279,11 +1280,8 @@ namespace SynchroCOMWrapper.Class
                     }
                 }
 
-                // an overlap with only one included phase is a normal non-inclusive overlap, so skip it
-                if (phases.Count > 1)
-                {
-                    overlapSynchroList.Add(phases);
-                }
+                // an overlap with only one included phase is a normal non-inclusive overlap, so keep no phases for it
+                overlapSynchroList.Add(phases.Count > 1 ? phases : new List<int>());
             }
 
             return overlapSynchroList;
@@ -1323,7 +1321,7 @@ namespace SynchroCOMWrapper.Class
             var dc = new IntegrationAPI.Model.DataContractAccess("");
 
             // the coordination settings are only added when the pattern has a cycle
-            if (Patterns_Cycle != 0)
+            if (this.HasCycle())
             {
                 //******************************************
                 //** Pattern_Transition_Cord_Phs **
@@ -1332,7 +1330,7 @@ namespace SynchroCOMWrapper.Class
                 Pattern_Tran_CoorPhs[] patternTransitionCordPhs = new Pattern_Tran_CoorPhs[1];
 
                 // only add the Coordination_Modes_Plus when the ForceOffMode is not zero
-                if (this.Coordination_Modes_Plus_ForceOffMode != 0)
+                if (this.Coordination_Modes_Plus_ForceOffMode.GetValueOrDefault() != 0)
                 {
                     Coordination_Modes_Plus[] coordination_Modes_Plus = new Coordination_Modes_Plus[1];
 
@@ -1465,7 +1463,8 @@ namespace SynchroCOMWrapper.Class
         {
             Splits_Expanded splitExpanded = new ();
 
-            int? splits = this.Patterns_Split != null ? this.Patterns_Split : 0;
+            // the row of the split program, or the single row of an imported plan
+            int? splits = this.Patterns_Split != null && this.Patterns_Split < this.Splits_Expanded_Coord_Phase.GetLength(0) ? this.Patterns_Split : 0;
 
             splitExpanded.Coord_Phase = (LOOKUP_16)this.Splits_Expanded_Coord_Phase[(int)splits, phaseIndex - 1];
 
@@ -1703,7 +1702,7 @@ namespace SynchroCOMWrapper.Class
         {
             List<Overlap_Programming> overlaps = new ();
 
-            for (int overlapIndex = 0; overlapIndex < 32; overlapIndex++)
+            for (int overlapIndex = 0; overlapIndex < (this.Overlap_Programming_Inc?.GetLength(0) ?? 0); overlapIndex++)
             {
                 Overlap_Programming overlap = new();
 
