@@ -72,7 +72,7 @@ namespace MetricLogger
 
         private string[] GetDirFileList()
         {
-            string[] fileArray = Directory.GetFiles(sFolder, "*." + sLogFileExtension, SearchOption.AllDirectories).Select(x => Path.GetFileName(x)).ToArray();
+            string[] fileArray = Directory.GetFiles(sFolder, "*." + sLogFileExtension, SearchOption.AllDirectories).ToArray();
 
             return fileArray;
         }
