@@ -486,9 +486,22 @@ namespace Synchro.ATMS.COMWrapper.Class
                 else
                 {
                     int ringSeqNum = 1;
-                    if (Patterns_Seqnc.HasValue)
+                    int? seqnc = null;
+                    int validatePattern = GetPatternNumber(timingPlan, inputDateTime);
+                    if (validatePattern != 0 && validatePattern != 254)
                     {
-                        ringSeqNum = Patterns_Seqnc.Value;
+                        foreach (var record in timingPlan.Patterns.First().Value)
+                        {
+                            if (record.PATTERN == validatePattern)
+                            {
+                                seqnc = record.Seqnc;
+                                break;
+                            }
+                        }
+                    }
+                    if (seqnc.HasValue)
+                    {
+                        ringSeqNum = seqnc.Value;
                     }
                     else if (
                         timingPlan.Unit_Parms.First().Value.First().Free_Ring_Sequence.HasValue)
@@ -856,7 +869,7 @@ namespace Synchro.ATMS.COMWrapper.Class
                     if (Phase_Times_And_Options_Enable_P[overlap.Inc_31.HasValue ? overlap.Inc_31.Value - 1 : 0] == 1) overlapPhases.Add(overlap.Inc_31.Value);
                 if (overlap.Inc_32.HasValue && overlap.Inc_32 != 0) 
                     if (Phase_Times_And_Options_Enable_P[overlap.Inc_32.HasValue ? overlap.Inc_32.Value - 1 : 0] == 1) overlapPhases.Add(overlap.Inc_32.Value);
-                if (overlapPhases.Count > 1) allOverlaps.Add(overlapPhases);
+                allOverlaps.Add(overlapPhases.Count > 1 ? overlapPhases : new List<int>());
             }
 
             return allOverlaps;
@@ -889,9 +902,9 @@ namespace Synchro.ATMS.COMWrapper.Class
         public DataContractAccess ToDataContract()
         {
             DataContractAccess retVal = new DataContractAccess("");
-            if (Patterns_Cycle != 0)
+            if (HasCycle())
             {
-                if (Coordination_Modes_Plus_ForceOffMode.Value != 0)
+                if (Coordination_Modes_Plus_ForceOffMode.HasValue && Coordination_Modes_Plus_ForceOffMode.Value != 0)
                 {
                     SynchroIntegration.Coordination_Modes_Plus[] mp
                         = new SynchroIntegration.Coordination_Modes_Plus[1];
@@ -912,7 +925,7 @@ namespace Synchro.ATMS.COMWrapper.Class
                 var pt1 = new SynchroIntegration.Pattern_Tran_CoorPhs
                 {
                     PATTERN = Patterns_Number,
-                    Off_Ref = (SynchroEnum.LOOKUP_140)Pattern_Tran_CoorPhs_Off_Ref.Value
+                    Off_Ref = (SynchroEnum.LOOKUP_140?)Pattern_Tran_CoorPhs_Off_Ref
                 };
                 pt[0] = pt1;
                 retVal.FTimingPlan.Pattern_Tran_CoorPhs = new Dictionary<string, SynchroIntegration.Pattern_Tran_CoorPhs[]>();
@@ -960,7 +973,7 @@ namespace Synchro.ATMS.COMWrapper.Class
             List<SynchroIntegration.Phase_Times_and_Options> phaseTimes = new List<SynchroIntegration.Phase_Times_and_Options>();
             for (int i=0; i<32; i++)
             {
-                var pto = GetPhaseTimesAndOptionsForPhase(i, Patterns_Cycle == 0 ? false : true);
+                var pto = GetPhaseTimesAndOptionsForPhase(i, HasCycle());
                 if (pto != null)
                     phaseTimes.Add(pto);
             }
@@ -984,7 +997,7 @@ namespace Synchro.ATMS.COMWrapper.Class
         {
             SynchroIntegration.Splits_Expanded retVal = new SynchroIntegration.Splits_Expanded();
             int splitProgIndex
-                = (Patterns_Split == null ? 0 : Patterns_Split.Value);
+                = (Patterns_Split == null || Patterns_Split.Value >= Splits_Expanded_Coord_Phase.GetLength(0) ? 0 : Patterns_Split.Value);
 
             retVal.Coord_Phase = (SynchroEnum.LOOKUP_16)Splits_Expanded_Coord_Phase[splitProgIndex, phaseIndex - 1];
 
@@ -1069,7 +1082,7 @@ namespace Synchro.ATMS.COMWrapper.Class
         {
             List<SynchroIntegration.Overlap_Programming> retList
                 = new List<SynchroIntegration.Overlap_Programming>();
-            for (int i = 0; i < 32; i++)
+            for (int i = 0; Overlap_Programming_Inc != null && i < Overlap_Programming_Inc.GetLength(0); i++)
             {
                 SynchroIntegration.Overlap_Programming ovr
                     = new SynchroIntegration.Overlap_Programming();
@@ -1107,7 +1120,7 @@ namespace Synchro.ATMS.COMWrapper.Class
                 if (Overlap_Programming_Inc[i, 31] != 0) ovr.Inc_32 = Overlap_Programming_Inc[i, 31];
                 for (int j = 0; j < 32; j++)
                 {
-                    if (Overlap_Programming_Inc[i, j] != 0)
+                    if (Overlap_Programming_Inc[i, j].GetValueOrDefault() != 0)
                     {
                         ovr.Type = SynchroEnum.LOOKUP_219.StandardType;
                         ovr.OVERLAP = i+1;
