@@ -267,7 +267,7 @@ namespace Synchro.ATMS.COMWrapper.Class
             }
             #endregion
 
-            return string.Empty;
+            return "Timing file creation failed.";
         }
 
         /// <summary>
