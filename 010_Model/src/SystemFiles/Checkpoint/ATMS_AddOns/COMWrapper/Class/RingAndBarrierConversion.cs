@@ -134,7 +134,7 @@ namespace Synchro.ATMS.COMWrapper.Class
                 if(rings_P.Count > 0)
                 {
                     rings[i] = new Ring_Sequences();
-                    rings[i].RING = i + 1;
+                    rings[i].RING = ringKey + 1;
                     for (int j = 0; j < 32; j++)
                     {
                         if (rings_P.Count > j)
