@@ -51,7 +51,7 @@ namespace HCM6thLib
             int x, y, z;
             float sat_flow_rate;
             float P_BlockingLeft, P_BlockingRight;
-            int[,,] No_Queue = new int[2, 3, 2];
+            int[,,] No_Queue = new int[Math.Max(2, this.AcPtArrivalFlowRateT.GetLength(0)), 3, Math.Max(2, this.AcPtArrivalFlowRateT.GetLength(2))];
             // clear array contents
 
             
