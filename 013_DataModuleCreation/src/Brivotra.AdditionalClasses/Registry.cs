@@ -91,19 +91,19 @@ namespace AdditionalClasses
         public static extern ulong RegCloseKey(ulong hKey);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern ulong RegQueryValueEx(ulong hKey, string lpValueName, int? lpReserved, ref int lpType, out byte[] lpData, ref int lpcbData);
+        public static extern ulong RegQueryValueEx(ulong hKey, string lpValueName, IntPtr lpReserved, ref int lpType, byte[] lpData, ref int lpcbData);
 
         [DllImport("advapi32.dll", SetLastError = true)]
         public static extern ulong RegOpenKeyEx(ulong hKey, string lpSubKey, int ulOptions, uint samDesired, out ulong phkResult);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern ulong RegSetValueEx(ulong hKey, string lpValueName, System.Int32 Reserved, System.Int32 dwType, ref System.Byte[] lpData, System.Int32 cbData);
+        public static extern ulong RegSetValueEx(ulong hKey, string lpValueName, System.Int32 Reserved, System.Int32 dwType, System.Byte[] lpData, System.Int32 cbData);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern ulong RegCreateKeyEx(ulong hKey, string lpSubKey, int Reserved, string lpClass, RegOption dwOptions, uint samDesired, IntPtr? lpSecurityAttributes, out ulong phkResult, out int lpdwDisposition);
+        public static extern ulong RegCreateKeyEx(ulong hKey, string lpSubKey, int Reserved, string lpClass, RegOption dwOptions, uint samDesired, IntPtr lpSecurityAttributes, out ulong phkResult, out int lpdwDisposition);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern ulong RegEnumKeyEx(ulong hKey, int dwIndex, string lpName, ref int lpcName, int? lpReserved, string lpClass, int? lpcClass, System.Runtime.InteropServices.ComTypes.FILETIME? lpftLastWriteTime);
+        public static extern ulong RegEnumKeyEx(ulong hKey, int dwIndex, StringBuilder lpName, ref int lpcName, IntPtr lpReserved, StringBuilder lpClass, IntPtr lpcClass, IntPtr lpftLastWriteTime);
 
         [DllImport("advapi32.dll", SetLastError = true)]
         public static extern ulong RegDeleteKey(ulong hKey, string lpSubKey);
@@ -112,12 +112,12 @@ namespace AdditionalClasses
         public static extern ulong RegDeleteValue(ulong hKey, string lpSubKey);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern ulong RegQueryInfoKey(ulong hkey, StringBuilder lpClass, uint? lpcbClass, int? lpReserved,
-            int lpcSubKeys, int lpcbMaxSubKeyLen, IntPtr? lpcbMaxClassLen, int lpcValues, int lpcbMaxValueNameLen,
-            int lpcbMaxValueLen, IntPtr? lpcbSecurityDescriptor, System.Runtime.InteropServices.ComTypes.FILETIME lpftLastWriteTime);
+        public static extern ulong RegQueryInfoKey(ulong hkey, StringBuilder lpClass, IntPtr lpcbClass, IntPtr lpReserved,
+            out int lpcSubKeys, out int lpcbMaxSubKeyLen, IntPtr lpcbMaxClassLen, out int lpcValues, out int lpcbMaxValueNameLen,
+            out int lpcbMaxValueLen, IntPtr lpcbSecurityDescriptor, out System.Runtime.InteropServices.ComTypes.FILETIME lpftLastWriteTime);
 
         [DllImport("advapi32.dll", SetLastError = true)]
-        public static extern ulong RegEnumValue(ulong hKey, int dwIndex, out string lpValueName, int lpcchValueName, int? lpReserved, int? lpType, byte[] lpData, int? lpcbData);
+        public static extern ulong RegEnumValue(ulong hKey, int dwIndex, StringBuilder lpValueName, ref int lpcchValueName, IntPtr lpReserved, ref int lpType, byte[] lpData, ref int lpcbData);
 
         [DllImport("advapi32.dll", SetLastError = true)]
         public static extern ulong RegLoadKey(ulong hKey, string lpSubKey, string lpFile);
