@@ -123,11 +123,14 @@ namespace AdditionalClasses
         {
             if (aComponent != null)
             {
-                if (curName.Length != newName.Length || !Convert.ToBoolean(string.Compare(curName, newName, true)))
+                if (curName.Length != newName.Length || Convert.ToBoolean(string.Compare(curName, newName, true)))
                 {
                     if (aComponent.Owner == this)
                     {
-                        FindComponent(newName);
+                        if (FindComponent(newName) != null)
+                        {
+                            throw new ArgumentException("A component named " + newName + " already exists");
+                        }
                     }
                 }
             }
