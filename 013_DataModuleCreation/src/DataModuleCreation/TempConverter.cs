@@ -9,6 +9,10 @@ namespace AdditionalClasses
         {
             decimal rslt;
             rslt = (decimal)0.0;
+            if (fromTemp == toTemp)
+            {
+                return valueTemp;
+            }
             switch (toTemp)
             {
                 case TempConverter.TempScale.tuCelsius:
