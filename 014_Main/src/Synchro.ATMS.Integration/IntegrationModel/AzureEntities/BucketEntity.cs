@@ -38,6 +38,7 @@ namespace Synchro.ATMS.Integration.Model
                 ATMSName = this.ATMSAgencyName,
                 SynchroName = this.SynchroConsultantName,
                 ExchangeFolderName = this.ExchangeFolderName,
+                Emails = this.Emails,
                 RowKey = this.RowKey
             };
 
