@@ -102,7 +102,7 @@ namespace Synchro.ATMS.Integration.Model
         public IntegrationFile ToFileWithData()
         {
             IntegrationFile f = this.ToFileHeaderOnly();
-            if (this.Data.Length > 0)
+            if (!string.IsNullOrEmpty(this.Data))
                 f.Data = this.Data;
 
                 return f;
