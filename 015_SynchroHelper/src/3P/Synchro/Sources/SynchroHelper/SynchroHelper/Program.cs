@@ -39,6 +39,7 @@ namespace SynchroHelper
 
         private static void WriteText(string path, string strText)
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
             if (!File.Exists(path))
             {
                 // Create a file to write to.
