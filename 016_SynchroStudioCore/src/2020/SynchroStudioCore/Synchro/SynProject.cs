@@ -299,7 +299,12 @@ namespace SynchroStudioCore.Synchro
         {
             var savename = info.savefilename;
             var origname = info.filename;
-            LoadFile(savename, false, true);
+            var loadResult = LoadFile(savename, false, true);
+            if (!loadResult.Success)
+            {
+                ShowError("Error", "Unable to load the recovered file.");
+                return;
+            }
             FileName = origname;
         }
         public void CopyFrom(SynProject proj)
@@ -418,10 +423,16 @@ namespace SynchroStudioCore.Synchro
             else
             {
                 retVal = SaveFile(fname, OrigName, true, aFileType, aScenarioID, false);
-                UnsavedChanges = false;
+                if (retVal.Success)
+                {
+                    UnsavedChanges = false;
+                }
             }
 
-            ClearAutoSave();
+            if (retVal.Success)
+            {
+                ClearAutoSave();
+            }
 
             if (retVal.Success && isLocked)
             {
