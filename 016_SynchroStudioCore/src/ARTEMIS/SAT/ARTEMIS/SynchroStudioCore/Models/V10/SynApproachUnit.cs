@@ -1015,6 +1015,7 @@ namespace SynchroStudioCore.Models.V10
             }
 
             TCNode d = (TCNode)mApproachNode;
+            int e = 0;
             a = mApproachId;
             while (d is TCLegacyBend)
             {
@@ -1028,6 +1029,12 @@ namespace SynchroStudioCore.Models.V10
                 else
                 {
                     d = LegacySynApproachUnitUnit.GetNetA(this).NetNode(c);
+                }
+
+                e++;
+                if (e > 10)
+                {
+                    break;
                 }
             } //DO UNTIL Stop;
 
