@@ -14,7 +14,8 @@ namespace SynchroStudioCore.Automation.Handlers
 
         public void Handle( Models.SynchroProjectModel synchroProjectModel, dynamic props)
         {
-            this.OutFile = props.OutFile;
+            string outFile = props?.OutFile;
+            this.OutFile = string.IsNullOrEmpty(outFile) ? "actions.txt" : outFile;
 
             string outStr = string.Empty;
             foreach (var handler in Handlers.Values.ToList())
