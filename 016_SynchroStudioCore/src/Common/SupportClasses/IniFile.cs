@@ -195,7 +195,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         public bool ValueExists(string section, string ident)
         {
             bool exists = false;
-            IniFile tmpFile = new IniFile(this.Path);
+            IniFile tmpFile = this;
             string readValueTmp = tmpFile.IniReadValue(section, ident, null);
             exists = (readValueTmp != null);
             return exists;
@@ -224,7 +224,9 @@ namespace SynchroStudioCore.Common.SupportClasses
                 _sections.Remove(oldSectionUpper);
                 if (!SectionExists(newSection))
                 {
-                    _sections.Add(newSectionUpper, tmp);
+                    IniSection renamed = new IniSection(newSection);
+                    tmp.CopyWithoutDuplicates(renamed);
+                    _sections.Add(newSectionUpper, renamed);
                 }
                 else
                 {
