@@ -87,7 +87,10 @@ namespace SynchroStudioCore.Common.SupportClasses
             IniKey test = new IniKey(key);
             if (_data.ContainsKey(test))
             {
+                IniToken token = _data[test];
                 _data.Remove(test);
+                _tokenKeys.Remove(token);
+                _tokensList.Remove(token);
             }
         }
 
