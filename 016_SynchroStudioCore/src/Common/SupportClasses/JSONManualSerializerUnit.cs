@@ -279,7 +279,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                     GetTypeSizeFromDataType = Marshal.SizeOf(typeof(double));
                     break;
                 case TDataType.jdtString:
-                    GetTypeSizeFromDataType = Marshal.SizeOf(typeof(string));
+                    GetTypeSizeFromDataType = IntPtr.Size;
                     break;
                 case TDataType.jdtBoolean:
                     GetTypeSizeFromDataType = Marshal.SizeOf(typeof(bool));
@@ -316,7 +316,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                     }
                     else
                     { 
-                    SetDataFromJSONStringToArray(TargetField, aArrayIndices.Append(i).ToArray(), aDataType, aJSONArray[i].ToString());
+                    SetDataFromJSONStringToArray(TargetField, aArrayIndices.Append(i).ToArray(), aDataType, Convert.ToString(aJSONArray[i], CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -328,7 +328,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             {
                 if (aJSONObject.GetValue(aName).ToObject<Object>() != null)
                 {
-                    SetDataFromJSONString(targetObject, targetObject.GetType().GetField(aName), aDataType, (aJSONObject.GetValue(aName)).ToString());
+                    SetDataFromJSONString(targetObject, targetObject.GetType().GetField(aName), aDataType, Convert.ToString(aJSONObject.GetValue(aName), CultureInfo.InvariantCulture));
                 }
             }
             else
