@@ -43,7 +43,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         public static DateTime StrToDateTimeDef(string str, DateTime def, System.Globalization.CultureInfo ci)
         {
             DateTime result = new DateTime();
-            result = DateTime.TryParseExact(str, "dd/MM/yyyy hh:mm:ss", ci, System.Globalization.DateTimeStyles.None, out result) ? result : def;
+            result = DateTime.TryParseExact(str, "dd/MM/yyyy HH:mm:ss", ci, System.Globalization.DateTimeStyles.None, out result) ? result : def;
             return result;
         }
 
