@@ -115,7 +115,7 @@ namespace SynchroStudioCore.Models.V11.JSON {
             }
             aJSONObject.Add(nameof(lLaneGroup.mFfLT1000),lWtFJSONArray);
             lWtFJSONArray = new JArray();
-            for(SIM_ProtPermPhaseType j = SIM_ProtPermPhaseType.SIM_PROTECTED;j <= (SIM_ProtPermPhaseType)(lLaneGroup.scenarios.Selected().mControlPhaseIds.Length-1);j=(SIM_ProtPermPhaseType)((int)(j+1))) {
+            for(SIM_ProtPermPhaseType j = SIM_ProtPermPhaseType.SIM_PROTECTED;j <= (SIM_ProtPermPhaseType)(lLaneGroup.scenarios.Selected().mControlPhaseIds.GetLength(0)-1);j=(SIM_ProtPermPhaseType)((int)(j+1))) {
                 lArray = new JArray();
                 lArray.Add(new JValue(lLaneGroup.scenarios.Selected().mControlPhaseIds[(int)(byte)(j),0]));
                 lArray.Add(new JValue(lLaneGroup.scenarios.Selected().mControlPhaseIds[(int)(byte)(j),1]));
