@@ -82,7 +82,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 		public static readonly int[] LEFT_DESTINATION_APPROACH = { 7, 4, 1, 8, 5, 2, 9, 6, 3 };
 		public static string formatDec10(int val)
 		{ int rem = Math.Abs(val) % 10;
-			string t = Convert.ToString(val / 10);
+			string t = (val < 0 && val > -10 ? "-" : "") + Convert.ToString(val / 10);
 			if (rem > 0)
 				t = t + '.' + (char)(Convert.ToInt32('0') + rem);
 			return t; }
@@ -401,7 +401,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 		{
 			string s1 = st1.ToString();
 			string s2 = st2.ToString();
-			while (StringExtentions.IsLessThan(s1, ennd.ToString()))
+			if (StringExtentions.IsLessThan(s1, ennd.ToString()))
 			{
 				if (s1 != s2)
 					return true;
