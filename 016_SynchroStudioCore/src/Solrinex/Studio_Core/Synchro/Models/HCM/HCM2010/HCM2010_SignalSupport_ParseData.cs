@@ -654,7 +654,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                         }
                         else if (currentPhaseIndex == 6)
                         {
-                            currentLaneGroup = nodeData.HCM2010_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6];
+                            currentLaneGroup = nodeData.HCM2010_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6] ?? (flagPhaseSettings ? nodeData.HCM2010_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6] : null);
                         }
                         else if (currentPhaseIndex == 16)
                         {
@@ -669,7 +669,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                         }
                         else if (currentPhaseIndex == 8)
                         {
-                            currentLaneGroup = nodeData.HCM2010_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8];
+                            currentLaneGroup = nodeData.HCM2010_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8] ?? (flagPhaseSettings ? nodeData.HCM2010_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8] : null);
                         }
                         else if (currentPhaseIndex == 18)
                         {
@@ -684,7 +684,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                         }
                         else if (currentPhaseIndex == 2)
                         {
-                            currentLaneGroup = nodeData.HCM2010_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2];
+                            currentLaneGroup = nodeData.HCM2010_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2] ?? (flagPhaseSettings ? nodeData.HCM2010_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2] : null);
                         }
                         else if (currentPhaseIndex == 12)
                         {
@@ -699,7 +699,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                         }
                         else if (currentPhaseIndex == 4)
                         {
-                            currentLaneGroup = nodeData.HCM2010_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4];
+                            currentLaneGroup = nodeData.HCM2010_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4] ?? (flagPhaseSettings ? nodeData.HCM2010_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4] : null);
                         }
                         else if (currentPhaseIndex == 14)
                         {
