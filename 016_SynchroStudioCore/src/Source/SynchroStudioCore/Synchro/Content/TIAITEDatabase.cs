@@ -201,7 +201,7 @@ namespace SynchroStudioCore.Synchro.Content
             Alternative existingAlternative = CurrentAlternatives.FirstOrDefault(r => r.AlternativeId == alternative.AlternativeId);
             if (existingAlternative == null) return null;
 
-            return existingAlternative.Phases.Select(x => x.LandUses.AsEnumerable()).Aggregate((x, y) => x.Concat(y));
+            return existingAlternative.Phases.Select(x => x.LandUses.AsEnumerable()).Aggregate(Enumerable.Empty<DevelopmentModel>(), (x, y) => x.Concat(y));
         }
         /// <summary>
         /// Returns all the <see cref="LandUse"/> s for the current development
@@ -209,7 +209,7 @@ namespace SynchroStudioCore.Synchro.Content
         public IEnumerable<DevelopmentModel> GetAllLandUses()
         {
             ThrowIfNoDevelopmentSet();
-            return CurrentAlternatives.Select(x => GetLandUsesForAllPhases(x)).Aggregate((x, y) => x.Concat(y));
+            return CurrentAlternatives.Select(x => GetLandUsesForAllPhases(x)).Aggregate(Enumerable.Empty<DevelopmentModel>(), (x, y) => x.Concat(y));
         }
         /// <summary>
         /// Retrieves Pass By Collection
