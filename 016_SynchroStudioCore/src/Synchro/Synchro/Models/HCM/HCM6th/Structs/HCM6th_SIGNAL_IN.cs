@@ -1,6 +1,7 @@
 namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs
 {
     using System;
+    using System.Globalization;
     using System.Linq;
     using System.Runtime.InteropServices;
 
@@ -268,8 +269,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs
         };
 
             int[] iC2NArray = { 5, 2, 1, 6, 3, 8, 7, 4 };
+            var previousCulture = CultureInfo.CurrentCulture;
             try
             {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
                 //#Create Signal In
                 row = string.Empty;
                 row += $@"""iChapt"",{Convert.ToString(iChapt)}" + "\r\n";
@@ -310,7 +313,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs
                 for (i = 1; i <= NbrSegments; i++)
                 {
                     row += $@"""segment"",{Convert.ToString(i)}";
-                    row += "," + SegSpeedLimit[1, i].ToString("0.##");
+                    row += @",""EB-NB""," + SegSpeedLimit[i, 1].ToString("0.##") + @",""WB-SB""," + SegSpeedLimit[i, 2].ToString("0.##");
                     row += "\r\n";
                 }
 
@@ -324,7 +327,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs
                 for (i = 1; i <= NbrSegments; i++)
                 {
                     row += $@"""segment"",{Convert.ToString(i)}";
-                    row += "," + SegThruLanes[1, i].ToString("0.##");
+                    row += @",""EB-NB""," + SegThruLanes[i, 1].ToString("0.##") + @",""WB-SB""," + SegThruLanes[i, 2].ToString("0.##");
                     row += "\r\n";
                 }
 
@@ -1755,6 +1758,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs
             catch (Exception ex)
             {
                 CommonExceptions.PrepareAndRaiseException(synchroProjectModel, ex.Message, nameof(ToHCMText), TExceptionLevel.elCritical, "Main");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previousCulture;
             }
 
             return row;
