@@ -689,6 +689,10 @@ namespace SynchroStudioCore.Synchro
                                     }
                                     break;
                                 case 58:
+                                case 64:
+                                case 70:
+                                case 76:
+                                case 82:
                                     if (curNode is TCSignal & trafficControlled)
                                     {
                                         if (numDetects < curLG.mDetectsNumber)
@@ -699,6 +703,10 @@ namespace SynchroStudioCore.Synchro
                                     }
                                     break;
                                 case 59:
+                                case 65:
+                                case 71:
+                                case 77:
+                                case 83:
                                     if (curNode is TCSignal & trafficControlled)
                                     {
                                         if (numDetects < curLG.mDetectsNumber)
