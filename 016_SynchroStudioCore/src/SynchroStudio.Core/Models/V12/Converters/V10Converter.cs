@@ -1174,6 +1174,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyNetwork.FileDesc = from.networkScenario.FileDesc;
             legacyNetwork.analyst = from.networkScenario.analyst;
             legacyNetwork.altern = from.networkScenario.altern;
+            legacyNetwork.TIAXML = from.networkScenario.TIAXML;
             // node should be first, because of node in timeplan
             for (tarvInd = 1; tarvInd <= GrapHelpUnitUnit.MAX_NODE_ID; tarvInd++)
             {
