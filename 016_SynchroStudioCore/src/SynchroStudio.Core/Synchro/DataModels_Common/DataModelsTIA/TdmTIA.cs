@@ -42,8 +42,8 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
         this.qryGetLastRecIDTIAFromPassByDist.Parameters.AddWithValue("@DevID", (object) aDevId);
         this.qryGetLastRecIDTIAFromPassByDist.Parameters.AddWithValue("@InputRecID", (object) aInputRecId);
         DbDataReader dbDataReader = (DbDataReader) this.qryGetLastRecIDTIAFromPassByDist.ExecuteReader();
-        dbDataReader.Read();
-        recId = Convert.ToInt32(dbDataReader["RecID"]);
+        if (dbDataReader.Read())
+          recId = Convert.ToInt32(dbDataReader["RecID"]);
         dbDataReader.Close();
       }
       catch (Exception ex)
@@ -109,11 +109,13 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
         this.qryGetDrivewayInfo.Parameters.AddWithValue("@DevID", (object) aDevId);
         this.qryGetDrivewayInfo.Parameters.AddWithValue("@InputDrivewayID", (object) aDrivewayId);
         SqliteDataReader sqliteDataReader = this.qryGetDrivewayInfo.ExecuteReader();
-        sqliteDataReader.Read();
-        iDrivewayID = Convert.ToInt32(sqliteDataReader["DrivewayID"]);
-        iNodeId = Convert.ToInt32(sqliteDataReader["NodeID"]);
-        strDName = Convert.ToString(sqliteDataReader["DrivewayDesc"]);
-        strAppr = Convert.ToString(sqliteDataReader["Approach"]);
+        if (sqliteDataReader.Read())
+        {
+          iDrivewayID = Convert.ToInt32(sqliteDataReader["DrivewayID"]);
+          iNodeId = Convert.ToInt32(sqliteDataReader["NodeID"]);
+          strDName = Convert.ToString(sqliteDataReader["DrivewayDesc"]);
+          strAppr = Convert.ToString(sqliteDataReader["Approach"]);
+        }
         sqliteDataReader.Close();
       }
       catch (Exception ex)
