@@ -34,7 +34,7 @@ namespace SynchroStudioCore.Common.Constants
                     box_type = SIM_SignalsBoxType.PROT_THRU_PERM_LEFT_BOX_TYPE;
 
                 }
-                else if (bulb_types[6])
+                else if (bulb_types[5] || bulb_types[6])
                 {
                     box_type = SIM_SignalsBoxType.PROT_THRU_PERM_RIGHT_BOX_TYPE;
 
