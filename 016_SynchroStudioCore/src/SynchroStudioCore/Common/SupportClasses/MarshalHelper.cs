@@ -9,7 +9,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             var size = Marshal.SizeOf(typeof(T));
 
             var ptr = Marshal.AllocHGlobal(size);
-            Marshal.StructureToPtr(obj, ptr, true);
+            Marshal.StructureToPtr(obj, ptr, false);
 
             var bytes = new byte[size];
             Marshal.Copy(ptr, bytes, 0, size);
@@ -27,7 +27,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             for (var i = 0; i < objects.Length; i++)
             {
                 var ptr = Marshal.AllocHGlobal(size);
-                Marshal.StructureToPtr(objects[i], ptr, true);
+                Marshal.StructureToPtr(objects[i], ptr, false);
 
                 Marshal.Copy(ptr, bytes, i * size, size);
 
