@@ -64,6 +64,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         public static string StringReplace(this string str, string old_value, string new_value, ReplaceFlags flags = ReplaceFlags.rfNone)
         {
             old_value = Regex.Escape(old_value);
+            new_value = new_value.Replace("$", "$$");
 
             if (flags.HasFlag(ReplaceFlags.rfIgnoreCase) && flags.HasFlag(ReplaceFlags.rfReplaceAll))
                 return new Regex(old_value, RegexOptions.IgnoreCase).Replace(str, new_value);
