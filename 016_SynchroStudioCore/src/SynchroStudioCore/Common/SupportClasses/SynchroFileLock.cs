@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Reflection;
 using log4net;
@@ -28,6 +29,10 @@ namespace SynchroStudioCore.Common.SupportClasses
             {
                 var log = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod()?.DeclaringType);
                 log.Error($"IOException: {fname} {e.Message}");
+                return FileAccessMode.famRead;
+            }
+            catch (UnauthorizedAccessException)
+            {
                 return FileAccessMode.famRead;
             }
 
