@@ -107,10 +107,10 @@ namespace SynchroStudioCore.Common.SupportClasses
 		protected void ValidateRename(TComponent aComponent, string curName, string newName)
 		{
 			if (aComponent != null &&
-			   (curName.Length != newName.Length || !Convert.ToBoolean(string.Compare(curName, newName, ignoreCase: true))))
+			   (curName.Length != newName.Length || string.Compare(curName, newName, ignoreCase: true) != 0))
 			{
-				if (aComponent.Owner == this)
-					FindComponent(newName);
+				if (aComponent.Owner == this && FindComponent(newName) != null)
+					throw new InvalidOperationException("A component named " + newName + " already exists.");
 			}
 			if (_fComponentState.Contains(TComponentState.csDesigning) && Owner != null)
 				Owner.ValidateRename(aComponent, curName, newName);
