@@ -54,7 +54,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 
         public override int Add(string str, object obj = null)
         {
-            return base.Add(str);
+            return base.Add(str, obj);
         }
 
         public override int AddObject(string str, object obj)
