@@ -140,10 +140,11 @@ namespace SynchroStudioCore.Common.SupportClasses
                     }
 
                 }
+                if (commatext.Length == 0) return commatext;
                 if (commatext[commatext.Length - 1] == ',' && commatext[commatext.Length - 2] == '"')
                 {
                     //if we end with delimiter - string is over, fix it
-                    commatext = commatext.Substring(0, commatext.Length - 2);
+                    commatext = commatext.Substring(0, commatext.Length - 1);
                 }
                 else
                 {
@@ -163,6 +164,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 
                 string var_copy = commatext;
                 List<string> temp_string_list = new List<string>();
+                List<int> temp_keys = new List<int>();
                 Dictionary<int, string> no_spaces = new Dictionary<int, string>();
 
                 //start pushing into the StringList
@@ -195,6 +197,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                                         i2 = var_copy.IndexOf('"');
                                         temp_string = var_copy.Substring(i2 + 1, j - i2 - 1);
                                         temp_string_list.Add(temp_string);
+                                        temp_keys.Add(2 * i2);
                                         var_copy = var_copy.Remove(i2, j - i2 + 1);
                                         dq_count = 0;
                                         j = 0;
@@ -208,6 +211,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                                     i2 = var_copy.IndexOf('"');
                                     temp_string = var_copy.Substring(i2 + 1, j - i2 - 1);
                                     temp_string_list.Add(temp_string);
+                                    temp_keys.Add(2 * i2);
                                     var_copy = var_copy.Remove(i2, j - i2 + 1);
                                     dq_count = 0;
                                     j = 0;
@@ -231,20 +235,24 @@ namespace SynchroStudioCore.Common.SupportClasses
                 }//end while loop
 
                 var split = var_copy.Split(new char[] { ',', '"' }, StringSplitOptions.RemoveEmptyEntries);
+                int pos = 0;
                 foreach (string s in split)
                 {
+                    pos = var_copy.IndexOf(s, pos);
+                    temp_keys.Add(2 * pos + 1);
+                    pos += s.Length;
                     temp_string_list.Add(s);
                 }
                 j = 0;
                 for (; j < temp_string_list.Count; j++)
                 {
                     //replace "" with "
-                    no_spaces.Add(j, temp_string_list[j].Replace("\"\"", "\""));
+                    no_spaces.Add(temp_keys[j], temp_string_list[j].Replace("\"\"", "\""));
                 }
-                //this is probably unnecessary if j is in order but this is effectively no harm just a little code noise
+                //restore the original order of the entries in the text
                 no_spaces.OrderBy(c => c.Key);
 
-                foreach (KeyValuePair<int, string> kvp in no_spaces)
+                foreach (KeyValuePair<int, string> kvp in no_spaces.OrderBy(c => c.Key))
                 {
                     stringlist.Add(new Note(kvp.Value, null));
                 }
@@ -395,6 +403,8 @@ namespace SynchroStudioCore.Common.SupportClasses
                 foreach (string s in temp_string_list)
                 {
                     i2 = delimitedtext.IndexOf(s);
+                    while (i2 != -1 && no_spaces.ContainsKey(i2))
+                        i2 = delimitedtext.IndexOf(s, i2 + 1);
                     no_spaces.Add(i2, s.Replace(QuoteChar.ToString() + QuoteChar.ToString(), QuoteChar.ToString()));
                 }
 
@@ -415,7 +425,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                 {
                     text = text + note.str + "\r\n"; //newline only
                 }
-                text = text.Substring(0, text.Length - 2);
+                text = text.Length >= 2 ? text.Substring(0, text.Length - 2) : text;
                 return text;
             }
             set
@@ -440,9 +450,10 @@ namespace SynchroStudioCore.Common.SupportClasses
 
         public int Add(Note value)
         {
-            if (_count < stringlist.Count())
+            _count = stringlist.Count();
+            if (_count <= stringlist.Count())
             {
-                stringlist[_count] = value;
+                stringlist.Add(value);
                 _count++;
                 return _count - 1;
             }
@@ -491,9 +502,9 @@ namespace SynchroStudioCore.Common.SupportClasses
 
         public void Insert(int index, Note value)
         {
-            if (_count + 1 <= stringlist.Count() && index < Count && index >= 0)
+            if (index < Count && index >= 0)
             {
-                _count++;
+                stringlist.Add(value);
                 for (int i = Count - 1; i > index; i--)
                 {
                     stringlist[i] = stringlist[i - 1];
@@ -517,6 +528,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                 {
                     stringlist[i] = stringlist[i + 1];
                 }
+                stringlist.RemoveAt(stringlist.Count - 1);
                 _count--;
             }
         }
@@ -653,7 +665,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             {
                 temp += n.str + Streamdelimiter;
             }
-            byte[] b = Encoding.ASCII.GetBytes(temp);
+            byte[] b = Encoding.UTF8.GetBytes(temp);
             Bufferlength = b.Count();
             st = new System.IO.MemoryStream(b);
         }
@@ -675,7 +687,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             
             
             
-            string bufferstring = System.Text.Encoding.Default.GetString(buffer);
+            string bufferstring = System.Text.Encoding.UTF8.GetString(buffer);
             string[] seperators = new string[] { Streamdelimiter };
             string[] stringarray = bufferstring.Split(seperators, StringSplitOptions.RemoveEmptyEntries);
             foreach (string s in stringarray)
@@ -796,7 +808,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                 {
                     if (_strings[i].IndexOf(QuoteChar) != -1)
                     {
-                        index = _strings[i].Substring(index + 2).IndexOf(QuoteChar);
+                        index = _strings[i].IndexOf(QuoteChar, index < 0 ? _strings[i].IndexOf(QuoteChar) + 1 : index + 2);
                         if (index != -1)
                             _strings[i] = _strings[i].Insert(index, QuoteChar.ToString());
                     }
@@ -806,7 +818,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 
                 index = _strings[i].IndexOf(QuoteChar);
                 if (index != -1)
-                    _strings[i] = _strings[i].Insert(i, QuoteChar.ToString());
+                    _strings[i] = _strings[i].Insert(index, QuoteChar.ToString());
                 if (_strings[i].IndexOfAny(new char[] { Delimiter, QuoteChar, ' ' }) != -1)
                     _strings[i] = QuoteChar.ToString() + _strings[i] + QuoteChar.ToString();
 
