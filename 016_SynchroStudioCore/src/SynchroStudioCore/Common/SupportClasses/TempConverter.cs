@@ -12,6 +12,9 @@ namespace SynchroStudioCore.Common.SupportClasses
 		{
 			decimal Result = new decimal();
 
+			if (fromTemp == toTemp)
+				return valueTemp;
+
 			switch (toTemp)
 			{
 				case TempScale.tuCelsius:
