@@ -945,7 +945,9 @@ namespace SynchroStudioCore.Common.SupportClasses
         public void initialization()
         {
             // initialize global constants
-            CultureInfo.CurrentCulture.Calendar.TwoDigitYearMax = 30;
+            CultureInfo culture = (CultureInfo)CultureInfo.CurrentCulture.Clone();
+            culture.DateTimeFormat.Calendar.TwoDigitYearMax = 2030;
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
         }
 
     } // unit
