@@ -33,7 +33,12 @@ namespace SynchroStudioCore.Synchro.Models
                 return;
             }
             var token = _cancellation.Token;
-            var thread = new Thread(() => CheckDriveways(network, connection, tiaId, token)) { IsBackground = true };
+            var connectionString = connection.ConnectionString;
+            var thread = new Thread(() =>
+            {
+                using var ownConnection = new SqliteConnection(connectionString);
+                CheckDriveways(network, ownConnection, tiaId, token);
+            }) { IsBackground = true };
             lock (_tiaThreads)
             {
                 _tiaThreads.RemoveAll(t => !t.IsAlive);
@@ -47,6 +52,7 @@ namespace SynchroStudioCore.Synchro.Models
             var log = log4net.LogManager.GetLogger(typeof(SynTIAIntegrityThreadModel));
             try
             {
+                connection.Open();
                 using var query = new SqliteCommand("SELECT DrivewayID, NodeID, Approach FROM TIADriveway WHERE TIA_ID = @TIA_ID", connection);
                 query.Parameters.AddWithValue("@TIA_ID", tiaId);
                 using var reader = query.ExecuteReader();
