@@ -181,6 +181,12 @@ namespace SynchroStudioCore.Models.V10
             mLaneWidth = (int)Math.Round(mLaneWidth * fact);
             mLeadingDetectorPositionPlusSize = (int)Math.Round(mLeadingDetectorPositionPlusSize * fact);
             mTrailingDetectorPosition = (int)Math.Round(mTrailingDetectorPosition * fact);
+            mTurnSpeed = (int)Math.Round(mTurnSpeed * speedFact);
+            for (int i = 0; i < mDetectsNumber && i < mLaneGroupDetects.Length; i++)
+            {
+                mLaneGroupDetects[i].mDetectorPosition = (short)Math.Round(mLaneGroupDetects[i].mDetectorPosition * fact);
+                mLaneGroupDetects[i].mDetectorSize = (short)Math.Round(mLaneGroupDetects[i].mDetectorSize * fact);
+            }
         }
 
         // Files before version 7 kept one detector as leading and trailing positions: make it the first detector.
