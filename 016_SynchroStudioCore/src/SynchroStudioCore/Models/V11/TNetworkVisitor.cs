@@ -76,6 +76,17 @@ namespace SynchroStudioCore.Models.V11.Visitors
         private void processObjectAndPush(TBaseClass netObject)
         {
             jsonObject = GetJSONObjectFromNetObject(netObject);
+            if (jsonObjectStack.Count > 0)
+            {
+                JObject parent = jsonObjectStack.Peek();
+                JArray children = parent["children"] as JArray;
+                if (children == null)
+                {
+                    children = new JArray();
+                    parent["children"] = children;
+                }
+                children.Add(jsonObject);
+            }
             jsonObjectStack.Push(jsonObject);
         }
 
