@@ -446,7 +446,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                                     TCPhase aPhase = (TCPhase)aNet.Factory.ClassRefs[(byte)Getv12ObjectType(tp10.scenarios.Selected().mTimePlanPhases[j].objectType()) - 2]
                                         .GetConstructor(new Type[]
                                         {
-                                            tpCurr.GetType(),
+                                            tpCurr.timePlanScenario.GetType(),
                                             aNet.GetType()
                                         }).Invoke(new object[]
                                         {
