@@ -186,7 +186,7 @@ namespace HCM2010Form
                     GrapHelpUnit.GrapHelpUnitUnit.DecodePhaseStr(value, ref permPhases);
                     if (ApproachId <= 9)
                     {
-                        LaneGroup.SetPhases(permPhases, LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(1), false);
+                        LaneGroup.SetPhases(LaneGroup.laneGroupScenario.mControlPhaseIds.GetRow(0), permPhases, false);
                     }
                     NotifyPropertyChanged();
                 }
