@@ -63,7 +63,7 @@ namespace SynchroStudio.Synchro {
             if (nWidth != -1) {
                 this.mCanvasPen.DashStyle = DashStyles.Solid;
                 if (bkErase != System.Windows.Media.Colors.Transparent) {
-                    this.mCanvasPen.Brush = Brushes.Transparent;
+                    this.mCanvasPen.Brush = new SolidColorBrush(bkErase);
                 }
                 if (width < 1)
                     width = Math.Abs(width);
