@@ -34,7 +34,7 @@ namespace SynchroStudio.Synchro.Views
         {
             Application.Current.Dispatcher.Invoke(() =>
             {
-                if (_savedCursor == null)
+                if (_savedCursor == null && Mouse.OverrideCursor != Cursors.Wait)
                 {
                     _savedCursor = Mouse.OverrideCursor;
                 }
