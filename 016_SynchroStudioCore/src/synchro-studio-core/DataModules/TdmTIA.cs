@@ -441,7 +441,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
 
             qryIsRouteManual = new SqliteCommand("SELECT Define FROM TIARouting WHERE RouteID = @pID AND DevID = @pDevID AND TIA_ID = @pTIA_ID", synchroProjectModel.DatabaseMain.conSqlite);
 
-            qryLinkOD = new SqliteCommand("IF EXISTS(SELECT RecID FROM TIALinkOD WHERE NodeID = @NodeID AND ApprID = @ApprID AND Direction = @Direction)  UPDATE TIALinkOD SET FromVol = @FromVol WHERE NodeID = @NodeID AND ApprID = @ApprID AND Direction = @Direction ELSE  INSERT INTO TIALinkOD( NodeID, ApprID, Direction, FromVol) VALUES( @NodeID, @ApprID, @Direction, @FromVol);", synchroProjectModel.DatabaseMain.conSqlite);
+            qryLinkOD = new SqliteCommand("UPDATE TIALinkOD SET FromVol = @FromVol WHERE NodeID = @NodeID AND ApprID = @ApprID AND Direction = @Direction;  INSERT INTO TIALinkOD( NodeID, ApprID, Direction, FromVol) SELECT @NodeID, @ApprID, @Direction, @FromVol WHERE NOT EXISTS(SELECT 1 FROM TIALinkOD WHERE NodeID = @NodeID AND ApprID = @ApprID AND Direction = @Direction);", synchroProjectModel.DatabaseMain.conSqlite);
 
             qryLoadTblDriveway = new SqliteCommand("SELECT * FROM TIADriveway ", synchroProjectModel.DatabaseMain.conSqlite);
 
