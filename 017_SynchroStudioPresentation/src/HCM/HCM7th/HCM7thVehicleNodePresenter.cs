@@ -20,7 +20,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                return Node == null ? 0 : (int)Math.Round(Convert.ToDouble(((TSSignal)Node).mHCM7th.NodeDelay() * 10), 0, MidpointRounding.AwayFromZero);
+                return Node is not TSSignal ? 0 : (int)Math.Round(Convert.ToDouble(((TSSignal)Node).mHCM7th.NodeDelay() * 10), 0, MidpointRounding.AwayFromZero);
             }
             set
             {
@@ -31,7 +31,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             get
             {
-                return Node == null ? string.Empty : ((TSSignal)Node).mHCM7th.LOSByDelay(((TSSignal)Node).mHCM7th.NodeDelay());
+                return Node is not TSSignal ? string.Empty : ((TSSignal)Node).mHCM7th.LOSByDelay(((TSSignal)Node).mHCM7th.NodeDelay());
             }
             set
             {
