@@ -641,7 +641,7 @@ namespace SynchroStudio.Graphics
                 scene.AddBackgroundPolygon(background_layer, -2, vol_diagram_pts, 4);
             }
 
-            if (net.mMapDiagramType == eTextType.ttVolumes)
+            if (net.mMapDiagramType == eTextType.ttLanes)
             {
                 len = 0;
                 stepsyn = linecalc6Unit.LineAngle(mVolDiagramLineInfo);
