@@ -336,7 +336,7 @@ namespace SynchroStudio.Synchro.Views {
         }
 
         public void lbBucketsClick(object Sender, RoutedEventArgs e) {
-            if (Convert.ToString(this.lbBuckets.Items[this.lbBuckets.SelectedIndex]) != String.Empty) {
+            if (this.lbBuckets.SelectedIndex >= 0 && Convert.ToString(this.lbBuckets.Items[this.lbBuckets.SelectedIndex]) != String.Empty) {
                 this.btnViewFiles.RaiseEvent(new RoutedEventArgs(System.Windows.Controls.Primitives.ButtonBase.ClickEvent));
             }
 
