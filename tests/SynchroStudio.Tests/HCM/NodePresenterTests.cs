@@ -95,6 +95,17 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(0, ((SynApproach)node.GetApproach(NB)).mUnsigApproachDelay);
         }
 
+        // The HCM 7th-edition signalized node window on an all-way stop: no signalized delay or LOS to show.
+        [Fact]
+        public void HCM7thVehicleNodePresenter_OnUnsignalizedNode_ShowsNoDelay()
+        {
+            SynNetwork net = Network(SIM_UnsigAproachType.UNSIGNAL_STOP);
+            var p = new SynchroStudioPresentation.HCM.HCM7th.HCM7thVehicleNodePresenter(new Window()) { Network = net, NodeId = 1 };
+
+            Assert.Equal(0, p.HCMNodeDelay);
+            Assert.Equal(string.Empty, p.HCMNodeLOS);
+        }
+
         private sealed class Window : IInvokeNotifyPropertyChanged
         {
             public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
