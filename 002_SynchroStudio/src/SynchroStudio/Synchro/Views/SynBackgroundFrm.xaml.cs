@@ -331,10 +331,12 @@ namespace SynchroStudio.Synchro.Views
                     myBitmapImage = null;
                     try
                     {
-                        File.Delete(fn);
-                        File.Copy(path, fn);
+                        File.Copy(path, fn, true);
                     }
-                    catch (IOException) { }
+                    catch (IOException e1)
+                    {
+                        SynchroDesktopSession.ProjectModel.ErrorLog.AddError("JPG", e1.Message + " " + fn);
+                    }
 
                     File.Delete(path);
                     Application.Current.DoEvents();
