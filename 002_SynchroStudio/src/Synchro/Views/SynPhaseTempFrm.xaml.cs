@@ -202,15 +202,18 @@ namespace SynchroStudio.Synchro.Views
                                 case 9: ix = 8; break;
                             }
 
-                            project.ActiveNetwork.mTemplateMovementPhaseIds[0,
-                                movementContents, (int) k] =
-                                project.ActiveNetwork.mTemplateMovementPhaseIds[0, ix,
-                                    (int) k];
+                            for (k = SIM_MovementEnum.SIM_LEFT_MOVEMENT; k <= SIM_MovementEnum.SIM_THRU_MOVEMENT; k++)
+                            {
+                                project.ActiveNetwork.mTemplateMovementPhaseIds[0,
+                                    movementContents, (int) k] =
+                                    project.ActiveNetwork.mTemplateMovementPhaseIds[0, ix,
+                                        (int) k];
 
-                            project.ActiveNetwork.mTemplateMovementPhaseIds[1,
-                                movementContents, (int) k] =
-                                project.ActiveNetwork.mTemplateMovementPhaseIds[1, ix,
-                                    (int) k];
+                                project.ActiveNetwork.mTemplateMovementPhaseIds[1,
+                                    movementContents, (int) k] =
+                                    project.ActiveNetwork.mTemplateMovementPhaseIds[1, ix,
+                                        (int) k];
+                            }
                         }
                     }
 
