@@ -486,9 +486,12 @@ namespace SynchroStudio.Synchro.Views
 							return;
 						}
                     }
-					net.BeginTrans(true);
 					if (nodes.Len() == 0)
+					{
+						this.Close();
 						return;
+					}
+					net.BeginTrans(true);
 					if (nodes.Len() == 1)
 					{
 						if (this.tp.FNodeCount > 1)
