@@ -58,7 +58,7 @@ namespace SynchroStudio.Synchro.Views
                 txtIntRadius.Minimum = 30;
                 txtIntRadius.Maximum = 180;
                 txtIntRadius.MaxLength = 3;
-                txtUnsigIntRadius.Minimum = 80;
+                txtUnsigIntRadius.Minimum = 24;
                 txtUnsigIntRadius.Maximum = 135;
                 txtUnsigIntRadius.MaxLength = 3;
             }
