@@ -123,7 +123,7 @@ namespace SynMapsetFrm
                 txtIntRadius.Maximum = 180;
                 txtIntRadius.MaxLength = 3;
 
-                txtUnsigIntRadius.Minimum = 80;
+                txtUnsigIntRadius.Minimum = 24;
                 txtUnsigIntRadius.Maximum = 135;
                 txtUnsigIntRadius.MaxLength = 3;
             }
