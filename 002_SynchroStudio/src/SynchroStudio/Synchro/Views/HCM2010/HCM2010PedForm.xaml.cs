@@ -460,9 +460,9 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 			for (int i = 1; i <= 9; i++)
 			{
 				netNodeApproachId = GrapHelpUnitUnit.ReportColumnApproachId(i);
-				if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(netNodeApproachId) != null)
+				if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(node_id)?.GetApproach(netNodeApproachId) != null)
 				{
-					PropertyFormViewModel.SetupColumn(columnPosition, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId), netNodeApproachId, DirectionEnum.LN_NONE,
+					PropertyFormViewModel.SetupColumn(columnPosition, PropFormProject.ActiveNetwork.NetNode(node_id), netNodeApproachId, DirectionEnum.LN_NONE,
 						GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[netNodeApproachId - 1], -1);
 
 					(PropertyFormViewModel.ItemsSource[columnPosition] as HCM2010PedViewModel).HCM2010Ped = mHCM2010PedNodeForm.HCM2010Ped;
