@@ -193,9 +193,9 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             for (int k = 1; k <= 9; k++)
             {
                 approachId = SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.ReportColumnApproachId(k);
-                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(approachId) != null)
+                if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(node_id)?.GetApproach(approachId) != null)
                 {
-                    PropertyFormViewModel.SetupColumn(innerColumnIndex, PropFormProject.ActiveNetwork.NetNode(PropFormNodeId),
+                    PropertyFormViewModel.SetupColumn(innerColumnIndex, PropFormProject.ActiveNetwork.NetNode(node_id),
                         approachId, SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_NONE,
                         SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachId - 1], -1);
                     (PropertyFormViewModel.ItemsSource[innerColumnIndex] as HCM2010BicycleViewModel).HCM2010Bicycle = mHCM2010BicycleNodeForm.HCM2010Bicycle;
