@@ -201,11 +201,11 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
       for (int index = 1; index <= 9; index++)
       {
         approachId = GrapHelpUnitUnit.ReportColumnApproachId(index);
-        if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId).GetApproach(approachId) != null)
+        if (((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(node_id)?.GetApproach(approachId) != null)
         {
           this.PropertyFormViewModel.SetupColumn(
             localIndex, 
-            ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId),
+            ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(node_id),
             approachId, 
             DirectionEnum.LN_NONE, 
             GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachId - 1], 
