@@ -453,9 +453,9 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             for (int approachIndex = 1; approachIndex <= 9; ++approachIndex)
             {
                 column_index1 = GrapHelpUnitUnit.ReportColumnApproachId(approachIndex);
-                if (((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId).GetApproach(column_index1) != null)
+                if (((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(node_id)?.GetApproach(column_index1) != null)
                 {
-                    this.PropertyFormViewModel.SetupColumn(index, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(this.PropFormNodeId), column_index1, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[column_index1 - 1], -1);
+                    this.PropertyFormViewModel.SetupColumn(index, ((CoreNetwork)this.PropFormProject.ActiveNetwork).NetNode(node_id), column_index1, DirectionEnum.LN_NONE, GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[column_index1 - 1], -1);
                     (this.PropertyFormViewModel.ItemsSource[index] as HCM7thPedViewModel).HCM7thPed = this.mHCM7thPedNodeForm.HCM7thPed;
                     ++index;
                 }
