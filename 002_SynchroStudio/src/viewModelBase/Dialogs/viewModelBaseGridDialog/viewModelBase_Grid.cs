@@ -474,7 +474,7 @@ namespace viewModelBaseGrid
                     sFilterString = sFilterString + "(";
                 }
 
-                sFilterString = sFilterString + "[Label::STRING] <> '" + aLabel + "'";
+                sFilterString = sFilterString + "[Label::STRING] <> '" + aLabel.Replace("'", "''") + "'";
 
             });
 
