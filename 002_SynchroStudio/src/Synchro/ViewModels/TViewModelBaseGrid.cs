@@ -373,7 +373,7 @@ namespace SynchroStudio.Synchro.ViewModels
                 {
                     sFilterString += "(";
                 }
-                sFilterString = sFilterString + "[Label::STRING] <> '" + aLabel + "'";
+                sFilterString = sFilterString + "[Label::STRING] <> '" + aLabel.Replace("'", "''") + "'";
             }
 
             for (I = 0; I <= fGridController.fRowList.Count - 1; I++)
