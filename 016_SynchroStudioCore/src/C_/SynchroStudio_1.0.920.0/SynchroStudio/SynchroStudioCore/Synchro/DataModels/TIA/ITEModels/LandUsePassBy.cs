@@ -45,7 +45,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA.ITEModels
         {
             LandUsePassBy model = (LandUsePassBy)this.MemberwiseClone();
 
-            PassById = Guid.NewGuid();
+            model.PassById = Guid.NewGuid();
             model.Parent = newParent;
 
             return model;
