@@ -127,8 +127,11 @@ public class DText : SceneListItem
         dfile.WriteCode(50);
         dfile.WriteFloat(nAngle);
 
-        dfile.WriteCode(7);
-        dfile.WriteString(pStyle.GetName());
+        if (pStyle != null)
+        {
+            dfile.WriteCode(7);
+            dfile.WriteString(pStyle.GetName());
+        }
 
         dfile.WriteCode(72);
         dfile.WriteInt((nAlign & 15));
@@ -140,7 +143,7 @@ public class DText : SceneListItem
             dfile.WriteCode(11);
             dfile.WriteFloat(((double)(ptStart.x) / (double)(img.GetPrecMult())));
             dfile.WriteCode(21);
-            dfile.WriteFloat(((double)(ptStart.y) / (double)(img.GetPrecMult())));
+            dfile.WriteFloat(((double)(ptStart.y + ((((nAlign & 15) == 4) || ((nAlign & 240) == 32)) ? GetHeight() / 2 : 0)) / (double)(img.GetPrecMult())));
             dfile.WriteCode(31);
             dfile.WriteFloat(0);
         }
