@@ -177,12 +177,12 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                         return false;
                     }
 
-                    bool bDummy = currentNode.nodeScenario.mHCM7th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen;
+                    bool bDummy = currentNode.nodeScenario.mHCM6th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen;
                     currentPhaseMaxGreenN = GetCurrentPhaseMaxGreen(currentPhase);
                     bool pedGreenOk = viewmodelDoGetCurrentPhasePedGreen1(J, currentPhase, currentPhaseMaxGreenN, ref bDummy, ref aDlgMsg, ref currentPhasePedGreen);
                     currentNode.nodeScenario.mHCM6th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = bDummy;
 
-                    if (!pedGreenOk && io_iPedGreen == HCM_CommonConstantsBase.HCM_NOT_DEFINED)
+                    if (!pedGreenOk)
                     {
                         aDlgMsg = "Pedestrian Green has to be less than Phase Max Green.";
                         return false;
