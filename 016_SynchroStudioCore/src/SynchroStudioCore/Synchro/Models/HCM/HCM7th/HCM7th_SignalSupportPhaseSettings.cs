@@ -191,7 +191,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
 				bool isPhasePedGreenLessThanPhaseMaxGreen = viewmodelDoGetCurrentPhasePedGreen1(J, currentPhase, GetCurrentPhaseMaxGreen(currentPhase), ref currentFlagUserApprovedReducingPedGreenToBeLessThanMaxGreen, ref aDlgMsg, ref currentPhasePedGreen);  
 				currentNode.nodeScenario.mHCM7th_flagUserApprovedReducingPedGreenToBeLessThanMaxGreen = currentFlagUserApprovedReducingPedGreenToBeLessThanMaxGreen;
 
-				if (!isPhasePedGreenLessThanPhaseMaxGreen && phasePedGreen == HCM_CommonConstantsBase.HCM_NOT_DEFINED)
+				if (!isPhasePedGreenLessThanPhaseMaxGreen)
 				{
 					aDlgMsg = "Pedestrian Green has to be less than Phase Max Green.";
 					return false;
