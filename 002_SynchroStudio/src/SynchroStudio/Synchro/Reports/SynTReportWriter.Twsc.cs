@@ -133,7 +133,7 @@ public partial class SynTReportWriter
                     owner.GetCapacity(m._potentialCapacity_stage1, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
                     owner.GetCapacity(m._potentialCapacity_stage2, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable)
                 },
-                PlatoonBlockedString(m.proportionTimeBlockedByPlatoon, 0.5),
+                PlatoonBlockedString(m.proportionTimeBlockedByPlatoon, 0.0),
                 new[]
                 {
                     owner.GetCapacity(m._movementCapacity, m._flowRate, m.isAllConflictingVolumeInPlatoon, ref bAnyNotesApplicable),
