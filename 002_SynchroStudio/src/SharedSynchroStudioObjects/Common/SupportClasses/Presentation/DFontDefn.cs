@@ -29,6 +29,7 @@ public class DFontDefn
 	public void Assign(DFontDefn rFont)
 	{
 		DelphiFunctions.FieldsMove(this, rFont, "bBold", "endMark");
+		crBkColor = rFont.crBkColor;
 	}
 
 	public bool BkColorChanged(DFontDefn rFont)
