@@ -74,7 +74,7 @@ namespace HCM7thSignalSupport_NodeCompliance
                     {
                         if (currentNode.mApproachs[approachId].lngrps[4] == null)
                         {
-                            return;
+                            continue;
                         }
 
                         // 確認有overlap phase
