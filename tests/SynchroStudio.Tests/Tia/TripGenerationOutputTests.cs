@@ -81,5 +81,21 @@ namespace SynchroStudioTests.Tia
             Assert.Equal(70, output.AdjustOut);
             Assert.Equal(160, output.AdjustTotal);
         }
+
+        [Fact]
+        public void CopiedPassByRateGetsANewIdAndTheOriginalKeepsItsOwn()
+        {
+            var offices = new DevelopmentModel { Period = Pm };
+            var rate = new LandUsePassBy(offices) { TimePeriod = Pm, PassBy = 0.2, IsIncluded = true };
+            offices.PassByRates.Add(rate);
+            Guid id = rate.PassById;
+            var copy = new DevelopmentModel { Period = Pm };
+
+            offices.CopyPassBy(copy);
+
+            Assert.Equal(id, rate.PassById);
+            Assert.NotEqual(id, copy.PassByRates[0].PassById);
+            Assert.Same(copy, copy.PassByRates[0].Parent);
+        }
     }
 }
