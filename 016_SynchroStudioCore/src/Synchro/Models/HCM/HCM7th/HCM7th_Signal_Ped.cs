@@ -748,7 +748,8 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th {
             crosswalk.mCrosswalkLength = GetCrosswalkLength(node, approach);
 
             if (approach.approachScenario.mCrosswalkWidth == 0) {
-                crosswalk.mCrosswalkWidth = HCM_CommonConstantsBase.HCM_SIM_DEFAULT_CRASSWALK_WIDTH_F;
+                crosswalk.mCrosswalkWidth = is_metric ? (int)Math.Round(HCM_CommonConstantsBase.HCM_SIM_DEFAULT_CRASSWALK_WIDTH_F / GrapHelpUnitUnit.DECIMETER_TO_FEET,
+                  MidpointRounding.AwayFromZero) : HCM_CommonConstantsBase.HCM_SIM_DEFAULT_CRASSWALK_WIDTH_F;
             }
             else if (is_metric) {
                 crosswalk.mCrosswalkWidth = (int)Math.Round(approach.approachScenario.mCrosswalkWidth / GrapHelpUnitUnit.DECIMETER_TO_FEET,
