@@ -826,7 +826,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 			//--- read crosswalk width from Synchro, if not defined use width from HCM page 18-53 ---------
 			if (approach.approachScenario.mCrosswalkWidth == 0)
 			{
-				crosswalk.mCrosswalkWidth = HCM_CommonConstantsBase.HCM_SIM_DEFAULT_CRASSWALK_WIDTH_F;
+				crosswalk.mCrosswalkWidth = bMetric ? (int)Math.Round(HCM_CommonConstantsBase.HCM_SIM_DEFAULT_CRASSWALK_WIDTH_F / DECIMETER_TO_FEET, MidpointRounding.AwayFromZero) : HCM_CommonConstantsBase.HCM_SIM_DEFAULT_CRASSWALK_WIDTH_F;
 			}
 			else if (bMetric)
 			{
