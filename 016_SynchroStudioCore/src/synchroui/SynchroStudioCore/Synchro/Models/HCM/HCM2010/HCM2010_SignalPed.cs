@@ -666,7 +666,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
             crosswalk.mCrosswalkLength = GetCrosswalkLength(node, aAppr);
 
             if (aAppr.approachScenario.mCrosswalkWidth == 0)
-                crosswalk.mCrosswalkWidth = HCM_CommonConstantsBase.HCM_SIM_DEFAULT_CRASSWALK_WIDTH_F;
+                crosswalk.mCrosswalkWidth = isMetric ? (int)Math.Round(HCM_CommonConstantsBase.HCM_SIM_DEFAULT_CRASSWALK_WIDTH_F / GrapHelpUnitUnit.DECIMETER_TO_FEET, MidpointRounding.AwayFromZero) : HCM_CommonConstantsBase.HCM_SIM_DEFAULT_CRASSWALK_WIDTH_F;
             else if (isMetric)
                 crosswalk.mCrosswalkWidth = (int)Math.Round((float)aAppr.approachScenario.mCrosswalkWidth / GrapHelpUnitUnit.DECIMETER_TO_FEET, MidpointRounding.AwayFromZero);
             else
