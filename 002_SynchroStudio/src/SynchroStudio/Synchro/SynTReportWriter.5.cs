@@ -89,6 +89,7 @@ namespace SynchroStudio.Synchro
 					FReportImage.SetCurFirstRow();
 
 					DoICUDReport_int = (CoreIntersection) ((SynchroStudioCore.Models.V12.Core.CoreNetwork) FReportWriterNet).NetNode(FReportImage.mReportColumnNodeId[col]);
+					tSynTimePlan = (SynTimePlan) ((SynchroStudioCore.Models.V12.Core.CoreNode) DoICUDReport_int).GetTimePlan();
 					var curLaneGroup = (SynLaneGroup) DoICUDReport_int.GetLG(FReportImage.mReportColumnAppId[col], FReportImage.mReportColumnDir[col]);
 					int CurPhase = curLaneGroup.PhaseId(SIM_ProtPermPhaseType.SIM_PROTECTED, 0);
 					if (CurPhase <= 0)
