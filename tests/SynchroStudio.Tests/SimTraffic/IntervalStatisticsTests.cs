@@ -55,5 +55,16 @@ namespace SynchroStudioTests.SimTraffic
             Assert.Equal(1, total.stops);
             Assert.Equal(1, total.mExitedNetVehNumber);
         }
+
+        // A lane's statistics added into a total (AddIntvlStatInfoVal) count its storage and upstream penalties once.
+        [Fact]
+        public void AddedStatisticsCountThePenaltiesOnce()
+        {
+            var lane = new TIntvlStatInfo { storePenalty = 2, upPenalty = 3 };
+            var total = new TIntvlStatInfo();
+            total.AddIntvlStatInfoVal(lane, true);
+            Assert.Equal(2, total.storePenalty);
+            Assert.Equal(3, total.upPenalty);
+        }
     }
 }
