@@ -344,6 +344,17 @@ namespace SynchroStudioTests.HCM
                 GrapHelpUnitUnit.OverridableToInt(second.mCrosswalks[m.NB].mCrosswalkLength));
         }
 
+        // A metric network with no crosswalk width: the analysis takes the default width, 12 ft, as in a network in feet.
+        [Fact]
+        public void Pedestrian_MetricDefaultCrosswalkWidthIsTwelveFeet()
+        {
+            HCM7thSignalSupportTests.Model m = Signal();
+            m.Net.mIsMetric = true;
+            var engine = new HCM7th_SignalPed();
+            engine.CalculateHCMPed(m.Sig);
+            Assert.Equal(12.0, engine.mCrosswalks[m.NB].mCrosswalkWidth / 10.0 * GrapHelpUnitUnit.DECIMETER_TO_FEET, 1);
+        }
+
         // The bicycle window on a signal: the presenter reads the signal's bicycle lane (EB, 100 bicycles/h) and
         // runs HCM7th_Signal_Bicycle; it shows the capacity, delay and LOS of that analysis run on the same signal.
         [Fact]
