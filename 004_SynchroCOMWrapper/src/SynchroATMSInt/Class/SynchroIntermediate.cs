@@ -1868,7 +1868,7 @@ namespace SynchroCOMWrapper.Class
 
                 for (int i = 0; i < 32; i++)
                 {
-                    if (this.Overlap_Programming_Inc[overlapIndex, i] != 0)
+                    if (this.Overlap_Programming_Inc[overlapIndex, i].GetValueOrDefault() != 0)
                     {
                         overlap.Type = (LOOKUP_219?)2;
                         overlap.OVERLAP = overlapIndex + 1;
