@@ -142,6 +142,47 @@ namespace SynchroStudioTests.HCM
         }
 
         [Fact]
+        public void SpillbackCheck_ComputesEverySegmentOfAStreet()
+        {
+            // a street of three intersections (segments 1 and 2): the engine's arrays sized for them, as the studio hands them over
+            var hcm = new HCM7thLib.HCM();
+            foreach (var field in typeof(HCM7thLib.HCM).GetFields())
+            {
+                if (field.GetValue(hcm) is Array a && a.GetLength(0) == 2)
+                {
+                    int[] lengths = new int[a.Rank];
+                    for (int d = 0; d < a.Rank; d++)
+                        lengths[d] = d == 0 ? 4 : a.GetLength(d);
+                    field.SetValue(hcm, Array.CreateInstance(a.GetType().GetElementType(), lengths));
+                }
+            }
+            hcm.NbrSegments = 2;
+            hcm.StoredCarLength = 25f;
+            for (int i = 1; i <= 3; i++)
+            {
+                hcm.CycleLength[i] = 60f;
+                foreach (int m in new[] { 1, 2, 5, 6, 12, 16 })
+                {
+                    hcm.IntLanesN[i, m] = 1;
+                    hcm.IntVolumeN[i, m] = 300f;
+                    hcm.IntCapacityN[i, m] = 600f;
+                }
+            }
+            for (int seg = 1; seg <= 2; seg++)
+            {
+                hcm.SegThruLanes[seg, 1] = hcm.SegThruLanes[seg, 2] = 1;
+                hcm.SegAdjustedLength[seg, 1] = hcm.SegAdjustedLength[seg, 2] = 1000f;
+            }
+            // EB through at the third intersection 300 veh/h over capacity: 1000 ft / 25 ft = 40 vehicles fill segment 2 in 40 / 300 h
+            hcm.IntVolumeN[3, 2] = 900f;
+
+            hcm.SpillbackCheck();
+
+            Assert.Equal(40f / 300f, hcm.SegSpillbackTimeN[2, 2], 4);
+            Assert.Equal(40f / 300f, hcm.ControllingTime, 4);
+        }
+
+        [Fact]
         public void InvalidInput_IsReportedNotLooped()
         {
             HCMParameters p = TwoPhaseIntersection(600f, 900f);
