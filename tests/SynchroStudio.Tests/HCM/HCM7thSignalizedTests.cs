@@ -124,6 +124,23 @@ namespace SynchroStudioTests.HCM
         }
 
         [Fact]
+        public void SharedThroughRightLaneBesideThroughLane_ThroughGroupHasTheParkingAdjustment()
+        {
+            // EB: two lanes, the right one shared by the 100 right turns; parking and buses cut the saturation flow by 10 %
+            HCMParameters p = TwoPhaseIntersection(600f, 900f);
+            p.PhaseLeftModeN[1, 2] = "--";
+            p.IntVolumeN[1, 2] = 800f;
+            p.IntVolumeN[1, 12] = 100f;
+            p.IntParkBusSatFlowAdjN[1, 2] = 0.9f;
+            p.IntParkBusSatFlowAdjN[1, 12] = 0.9f;
+            HCMParameters r = Run(p);
+
+            Assert.Equal("T", r.TimerGroupAssignedLanes[1, 2, 2]);
+            Assert.Equal(1800 * 0.9, r.TimerGroupSatFlow[1, 2, 2], 0);
+            Assert.Equal(1800 * 0.9 * 26 / 60, r.TimerGroupCapacity[1, 2, 2], 0);
+        }
+
+        [Fact]
         public void InitialQueue_AddsInitialQueueDelayAndSaturatedUniformDelay()
         {
             // 20 vehicles wait on the EB through lanes at the start: they clear in t_A = Q_b / (c - v)
