@@ -22,6 +22,26 @@ namespace SynchroStudioTests.HCM
         }
 
         [Fact]
+        public void BlockTime_OfASegmentWithTwoAccessPoints()
+        {
+            // segment 1 with two access points, C = 60 s: left turns queue at the second one during the first 15 s
+            var hcm = new HCM6thLib.HCM { NbrSegments = 1, MaxPlatoonHdwy = 3.6f };
+            hcm.CycleLength[1] = 60f;
+            hcm.NbrAccessPoints[1] = 2;
+            hcm.AcPtArrivalFlowRateT = new float[2, 3, 3, 60];
+            hcm.AcPtLanesH = new float[2, 3, 13];
+            hcm.AcPtPortionTimeBlockedH = new float[2, 3, 13];
+            hcm.AcPtLanesH[1, 2, 2] = 1f;
+            for (int t = 0; t < 15; t++)
+                hcm.AcPtArrivalFlowRateT[1, 1, 2, t] = 1f;
+
+            hcm.ComputeBlockTime();
+
+            Assert.Equal(0.25f, hcm.AcPtPortionTimeBlockedH[1, 2, 4], 4);
+            Assert.Equal(0f, hcm.AcPtPortionTimeBlockedH[1, 1, 4], 4);
+        }
+
+        [Fact]
         public void InvalidInput_IsReportedAsSixthEditionError()
         {
             HCMParameters p = HCM7thSignalizedTests.TwoPhaseIntersection(600f, 900f);
