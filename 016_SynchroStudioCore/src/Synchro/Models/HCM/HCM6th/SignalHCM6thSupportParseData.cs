@@ -469,7 +469,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                         if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_1)
                             resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6];
                         else if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_6)
-                            resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6];
+                            resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6] ?? (flagPhaseSettings ? nodeData.HCM6th_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6] : null);
                         else if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_16)
                             resultLaneGroup = nodeData.HCM6th_localRightLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6];
                     }
@@ -478,7 +478,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                         if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_3)
                             resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8];
                         else if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_8)
-                            resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8];
+                            resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8] ?? (flagPhaseSettings ? nodeData.HCM6th_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8] : null);
                         else if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_18)
                             resultLaneGroup = nodeData.HCM6th_localRightLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8];
                     }                    
@@ -487,7 +487,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                         if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_5)
                             resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2];
                         else if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_2)
-                            resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2];
+                            resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2] ?? (flagPhaseSettings ? nodeData.HCM6th_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2] : null);
                         else if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_12)
                             resultLaneGroup = nodeData.HCM6th_localRightLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2];
                     }
@@ -496,7 +496,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
                         if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_7)
                             resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4];
                         else if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_4)
-                            resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4];
+                            resultLaneGroup = nodeData.HCM6th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4] ?? (flagPhaseSettings ? nodeData.HCM6th_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4] : null);
                         else if (currentPhaseIndex == HCM_CommonConstantsBase.HCM_PHASE_INDEX_14)
                             resultLaneGroup = nodeData.HCM6th_localRightLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4];
                     }
