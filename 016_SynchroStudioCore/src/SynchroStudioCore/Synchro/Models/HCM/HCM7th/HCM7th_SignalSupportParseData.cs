@@ -632,7 +632,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                         }
                         else if (currentPhaseIndex == 6)
                         {
-                            retLaneGroup = nodeData.HCM7th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6];
+                            retLaneGroup = nodeData.HCM7th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6] ?? (flagPhaseSettings ? nodeData.HCM7th_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_6] : null);
                         }
                         else if (currentPhaseIndex == 16)
                         {
@@ -651,7 +651,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                         }
                         else if (currentPhaseIndex == 8)
                         {
-                            retLaneGroup = nodeData.HCM7th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8];
+                            retLaneGroup = nodeData.HCM7th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8] ?? (flagPhaseSettings ? nodeData.HCM7th_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_8] : null);
                         }
                         else if (currentPhaseIndex == 18)
                         {
@@ -670,7 +670,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                         }
                         else if (currentPhaseIndex == 2)
                         {
-                            retLaneGroup = nodeData.HCM7th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2];
+                            retLaneGroup = nodeData.HCM7th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2] ?? (flagPhaseSettings ? nodeData.HCM7th_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_2] : null);
                         }
                         else if (currentPhaseIndex == 12)
                         {
@@ -688,7 +688,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                         }
                         else if (currentPhaseIndex == 4)
                         {
-                            retLaneGroup = nodeData.HCM7th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4];
+                            retLaneGroup = nodeData.HCM7th_localLeftLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4] ?? (flagPhaseSettings ? nodeData.HCM7th_localThruLaneGroup[HCM_CommonConstantsBase.HCM_INDEX_OF_APPROACH_WITH_PHASE_4] : null);
                         }
                         else if (currentPhaseIndex == 14)
                         {
