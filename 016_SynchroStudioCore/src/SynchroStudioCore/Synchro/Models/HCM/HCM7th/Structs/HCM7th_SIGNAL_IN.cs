@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Serilog;
 
@@ -237,9 +238,11 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs
             int i = 0;
             int[] order = new int[] { 5, 2, 12, 1, 6, 16, 3, 8, 18, 7, 4, 14 };
             int[] order2 = new int[] { 5, 2, 1, 6, 3, 8, 7, 4 };
+            var previousCulture = CultureInfo.CurrentCulture;
 
             try
             {
+                CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
                 outputString = string.Empty;
 
                 // Main Model Header Data
@@ -283,7 +286,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs
                 for (; i <= this.NbrSegments; i++)
                 {
                     outputString = outputString + "\"segment\"," + Convert.ToString(i);
-                    outputString = outputString + "," + this.SegSpeedLimit[1, i].ToString("0.##");
+                    outputString = outputString + ",\"EB-NB\"," + this.SegSpeedLimit[i, 1].ToString("0.##") + ",\"WB-SB\"," + this.SegSpeedLimit[i, 2].ToString("0.##");
                     outputString = outputString + "\r\n";
                 }
                 i = this.NbrSegments + 1;
@@ -296,7 +299,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs
                 for (; i <= this.NbrSegments; i++)
                 {
                     outputString = outputString + "\"segment\"," + Convert.ToString(i);
-                    outputString = outputString + "," + this.SegThruLanes[1, i].ToString("0.##");
+                    outputString = outputString + ",\"EB-NB\"," + this.SegThruLanes[i, 1].ToString("0.##") + ",\"WB-SB\"," + this.SegThruLanes[i, 2].ToString("0.##");
                     outputString = outputString + "\r\n";
                 }
                 i = this.NbrSegments + 1;
@@ -1582,6 +1585,10 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs
             {
                 CommonExceptions.PrepareAndRaiseException(synchroProjectModel, e.Message, 
                     "ToHCMText", TExceptionLevel.elCritical, "Main");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = previousCulture;
             }
             return outputString;
         }
