@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro;
 using SynchroStudioTests.Optimization;
@@ -71,6 +72,23 @@ namespace SynchroStudioTests.Files
             Assert.IsType<SynPhase>(plan.timePlanScenario.mTimePlanPhases[4]);
             Assert.IsType<SynLaneGroup>(net.NetNode(2).GetLG(net.NetNode(2).FindApproachIdFromNode(1), DirectionEnum.LN_THRU));
             Assert.IsType<SynUnsig>(net.NetNode(3));
+        }
+
+        // A save that fails (its folder is not there) leaves the changes unsaved and keeps the autosave copy.
+        [Fact]
+        public void FailedSaveKeepsTheChangesUnsavedAndTheAutosaveCopy()
+        {
+            SynProject project = Build();
+            string autosave = Path.Combine(FDir, "net.sav");
+            File.WriteAllText(autosave, "autosaved");
+            project.ProjectModel.UserSettings.WriteRecoveryInfo(new RecoveryInfo { filename = "net.syn", savefilename = autosave, state = 1 });
+            project.UnsavedChanges = true;
+            string file = Path.Combine(FDir, "missing", "net.syn");
+
+            Assert.False(project.SaveFileEx(file, file, (int)FileTypeNames.ftNETx, Guid.Empty).Success);
+
+            Assert.True(project.UnsavedChanges);
+            Assert.True(File.Exists(autosave));
         }
 
         // Save As Synchro 11 (the project, or one scenario as the scenario manager saves it) and Synchro 10.1: the
