@@ -4,6 +4,7 @@ using Synchro.TripGenerationData.Models;
 using Synchro.TripGenerationData.Models.Requests;
 using Synchro.TripGenerationData.Services.Interfaces;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Synchro.Content;
 using SynchroStudioCore.Synchro.DataModels.TIA.ITEModels;
 using Xunit;
 
@@ -96,6 +97,16 @@ namespace SynchroStudioTests.Tia
             Assert.Equal(id, rate.PassById);
             Assert.NotEqual(id, copy.PassByRates[0].PassById);
             Assert.Same(copy, copy.PassByRates[0].Parent);
+        }
+
+        // A new development, before any alternative is added, has no land uses to sum.
+        [Fact]
+        public void NewDevelopmentHasNoLandUses()
+        {
+            var database = new TIAITEDatabase();
+            database.SetCurrentDevelopmentId(1);
+
+            Assert.Empty(database.GetAllLandUses());
         }
     }
 }
