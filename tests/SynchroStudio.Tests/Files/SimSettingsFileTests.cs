@@ -50,5 +50,19 @@ namespace SynchroStudioTests.Files
             using var again = new MemIniFile(FSim);
             Assert.Equal("5", again.ReadString("Back70:", "CenterX", ""));
         }
+
+        [Fact]
+        public void ARenamedSectionIsWrittenBackUnderItsNewName()
+        {
+            File.WriteAllText(FSim, "[STMap60]\r\nZoom=3\r\n");
+            using (var ini = new MemIniFile(FSim) { AutoSave = true })
+            {
+                ini.RenameSection("STMap60", "STMap60-{1}");
+            }
+
+            using var again = new MemIniFile(FSim);
+            Assert.Equal("3", again.ReadString("STMap60-{1}", "Zoom", ""));
+            Assert.False(again.SectionExists("STMap60"));
+        }
     }
 }
