@@ -570,6 +570,12 @@ namespace SynchroStudioCore.Models.V12.Core
             mLaneWidth = (int)Math.Round(mLaneWidth * fact);
             mLeadingDetectorPositionPlusSize = (int)Math.Round(mLeadingDetectorPositionPlusSize * fact);
             mTrailingDetectorPosition = (int)Math.Round(mTrailingDetectorPosition * fact);
+            laneGroupScenario.mTurnSpeed = (int)Math.Round(laneGroupScenario.mTurnSpeed * speedFact);
+            for (int i = 0; i < mDetectsNumber && i < mLaneGroupDetects.Length; i++)
+            {
+                mLaneGroupDetects[i].mDetectorPosition = (short)Math.Round(mLaneGroupDetects[i].mDetectorPosition * fact);
+                mLaneGroupDetects[i].mDetectorSize = (short)Math.Round(mLaneGroupDetects[i].mDetectorSize * fact);
+            }
         }
     }
 }
