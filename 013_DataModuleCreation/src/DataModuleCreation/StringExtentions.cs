@@ -81,6 +81,7 @@ namespace AdditionalClasses
         public static string StringReplace(this string str, string old_value, string new_value, ReplaceFlags flags = ReplaceFlags.rfNone)
         {
             old_value = Regex.Escape(old_value);
+            new_value = new_value.Replace("$", "$$");
             if (flags.HasFlag(ReplaceFlags.rfIgnoreCase) && flags.HasFlag(ReplaceFlags.rfReplaceAll))
             {
                 //Replace all ignoring case
