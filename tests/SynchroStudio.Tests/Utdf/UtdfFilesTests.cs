@@ -74,6 +74,29 @@ namespace SynchroStudioTests.Utdf
             Assert.Equal(2, timingIn.recsDone);
         }
 
+        // The queue and delay times of every detector, not only the first, are written and read back.
+        [Fact]
+        public void QueueAndDelayOfTheSecondDetectorAreReadBack()
+        {
+            var a = new TwoSignalsNetwork();
+            CoreLaneGroup lg = a.LG(1, 3, DirectionEnum.LN_THRU);
+            lg.mDetectsNumber = 2;
+            lg.mLaneGroupDetects[1].queue = 25;
+            lg.mLaneGroupDetects[1].Delay = 40;
+            var lanes = new TLaneFile(a.Net);
+            lanes.SetRecordNames(0, "%any%");
+            lanes.WriteData(PathOf("LANES.CSV"), 0, new SetOf<eGroupBy>());
+
+            var b = new TwoSignalsNetwork();
+            var laneIn = new TLaneFile(b.Net);
+            laneIn.SetRecordNames(0, "%any%");
+            laneIn.ReadData(PathOf("LANES.CSV"), 0);
+            laneIn.DoTempDat();
+
+            Assert.Equal(25, b.LG(1, 3, DirectionEnum.LN_THRU).mLaneGroupDetects[1].queue);
+            Assert.Equal(40, b.LG(1, 3, DirectionEnum.LN_THRU).mLaneGroupDetects[1].Delay);
+        }
+
         // Turning movement counts: one record per intersection and hour, read back as counts and set as the
         // volumes of the lane groups (all the data, percentile 0).
         [Fact]
