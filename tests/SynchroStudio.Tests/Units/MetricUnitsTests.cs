@@ -1,5 +1,7 @@
+using System;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioTests.Utdf;
 using Xunit;
 
 namespace SynchroStudioTests.Units
@@ -16,6 +18,24 @@ namespace SynchroStudioTests.Units
             Assert.Equal("13.7", GrapHelpUnitUnit.formatDecL(net.GetStoredHeavyVehicleLength(), net.MetDec()));
             net.UpdateStoredHeavyVehicleLength(150);
             Assert.Equal(150, net.GetStoredHeavyVehicleLength());
+        }
+
+        // Converting a node to metric scales its lane groups' turning speed and detectors like its other lengths.
+        [Fact]
+        public void ConvertingANodeToMetricScalesTurnSpeedAndDetectors()
+        {
+            var a = new TwoSignalsNetwork();
+            CoreLaneGroup lg = a.LG(1, 3, DirectionEnum.LN_THRU);
+            lg.laneGroupScenario.mTurnSpeed = 15;
+            lg.mDetectsNumber = 1;
+            lg.mLaneGroupDetects[0].mDetectorPosition = 100;
+            lg.mLaneGroupDetects[0].mDetectorSize = 20;
+
+            a.Net.NetNode(1).ConvertUnits(true);
+
+            Assert.Equal(24, lg.laneGroupScenario.mTurnSpeed);
+            Assert.Equal((short)Math.Round(100 / GrapHelpUnitUnit.DECIMETER_TO_FEET), lg.mLaneGroupDetects[0].mDetectorPosition);
+            Assert.Equal((short)Math.Round(20 / GrapHelpUnitUnit.DECIMETER_TO_FEET), lg.mLaneGroupDetects[0].mDetectorSize);
         }
     }
 }
