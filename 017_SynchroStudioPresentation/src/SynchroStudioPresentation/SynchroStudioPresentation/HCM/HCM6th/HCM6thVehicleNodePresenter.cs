@@ -34,7 +34,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (Node != null)
+                if (Node is SynSignal)
                 {
                     return (int)Math.Round(Convert.ToDouble(((SynSignal)Node).mHCM6th.NodeDelay() * 10), 0, MidpointRounding.AwayFromZero);
                 }
@@ -50,7 +50,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (Node != null)
+                if (Node is SynSignal)
                 {
                     return ((SynSignal)Node).mHCM6th.LOSByDelay(((SynSignal)Node).mHCM6th.NodeDelay());
                 }
