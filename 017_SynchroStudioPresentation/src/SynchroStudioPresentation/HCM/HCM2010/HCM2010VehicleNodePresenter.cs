@@ -34,7 +34,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             get
             {
                 int retVal;
-                if (Node != null)
+                if (Node is SynSignal)
                     retVal = (int)Math.Round(Convert.ToDouble(((SynchroStudioCore.Synchro.Models.HCM.HCM_SignalBase)((SynSignal)Node).mHCM2010).NodeDelay() * 10), 0, System.MidpointRounding.AwayFromZero);
                 else
                     retVal = 0;
@@ -49,7 +49,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         {
             get
             {
-                if (Node != null)
+                if (Node is SynSignal)
                     return ((SynchroStudioCore.Synchro.Models.HCM.HCM_SignalBase)((SynSignal)Node).mHCM2010).LOSByDelay(((SynchroStudioCore.Synchro.Models.HCM.HCM_SignalBase)((SynSignal)Node).mHCM2010).NodeDelay());
                 else
                     return string.Empty;
