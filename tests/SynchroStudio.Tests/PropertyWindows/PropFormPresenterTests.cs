@@ -30,26 +30,26 @@ namespace SynchroStudioTests.PropertyWindows
         public void LanesAndSharingEditSetsTheLaneGroupLanes()
         {
             var (_, p, app) = Column(DirectionEnum.LN_THRU);
-            Assert.Equal(1, p.LanesAndSharing);
+            Assert.Equal(4, p.LanesAndSharing);
 
-            p.LanesAndSharing = 3;
+            p.LanesAndSharing = 12;
 
             Assert.Equal(3, app.lngrps[(int)DirectionEnum.LN_THRU].mLaneGroupLanesNumber);
             Assert.Equal(1, app.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mLaneGroupLanesNumber);
             Assert.False(app.lngrps[(int)DirectionEnum.LN_THRU].mNoThru);
-            Assert.Equal(3, p.LanesAndSharing);
+            Assert.Equal(12, p.LanesAndSharing);
         }
 
         [Fact]
-        public void SharingIndexOfATurnGroupSetsItsLanesAndTheSharedNeighbour()
+        public void SharingIndexOfAThroughGroupSetsItsLanesAndTheSharedNeighbour()
         {
-            // the left turn shares with the groups beside it: the index counts lanes and the two sharing flags
-            var (_, p, app) = Column(DirectionEnum.LN_LEFT_TURN);
+            // the through shares with the groups beside it: the index counts lanes and the two sharing flags
+            var (_, p, app) = Column(DirectionEnum.LN_THRU);
             Assert.Equal(4, p.LanesAndSharing); // 1 lane, shared on both sides
 
             p.LanesAndSharing = 6;              // 2 lanes, shared on the right only
 
-            Assert.Equal(2, app.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mLaneGroupLanesNumber);
+            Assert.Equal(2, app.lngrps[(int)DirectionEnum.LN_THRU].mLaneGroupLanesNumber);
             Assert.True(app.lngrps[(int)DirectionEnum.LN_RIGHT_TURN].mIsSharedBySettings);
             Assert.False(app.lngrps[(int)DirectionEnum.LN_LEFT_TURN].mIsSharedBySettings);
             Assert.Equal(6, p.LanesAndSharing);

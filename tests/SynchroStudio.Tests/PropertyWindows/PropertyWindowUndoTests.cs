@@ -37,7 +37,7 @@ namespace SynchroStudioTests.PropertyWindows
         {
             var p = Column(new LanePresenter(new PropFormViewModelBase()), DirectionEnum.LN_THRU);
             int speed = p.ApproachSpeed;
-            p.EditCell(() => p.LanesAndSharing = 3);
+            p.EditCell(() => p.LanesAndSharing = 12);
             p.EditCell(() => p.ApproachSpeed = speed + 10);
             Assert.Equal(3, FNet.LG(1, 3, DirectionEnum.LN_THRU).mLaneGroupLanesNumber);
 

@@ -652,17 +652,18 @@ namespace SynchroStudioCore.Models.V12.Core
             DirectionEnum[,] leftShare =
             {
                 { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE },
+                { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE },
                 { DirectionEnum.LN_U_TURN, DirectionEnum.LN_NONE },
                 { DirectionEnum.LN_LEFT_TURN_2, DirectionEnum.LN_U_TURN },
                 { DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_U_TURN },
                 { DirectionEnum.LN_U_TURN, DirectionEnum.LN_NONE },
                 { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE },
             };
-            DirectionEnum[,] rightShare = new DirectionEnum[6, 2];
-            rightShare[(byte)DirectionEnum.LN_THRU, 0] = DirectionEnum.LN_THRU;
-            rightShare[(byte)DirectionEnum.LN_THRU, 1] = DirectionEnum.LN_LEFT_TURN;
-            DirectionEnum[] c = { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2, DirectionEnum.LN_NONE };
-            DirectionEnum[] d = { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_THRU, DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_NONE };
+            DirectionEnum[,] rightShare = new DirectionEnum[7, 2];
+            rightShare[(byte)DirectionEnum.LN_RIGHT_TURN, 0] = DirectionEnum.LN_THRU;
+            rightShare[(byte)DirectionEnum.LN_RIGHT_TURN, 1] = DirectionEnum.LN_LEFT_TURN;
+            DirectionEnum[] c = { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN, DirectionEnum.LN_RIGHT_TURN_2, DirectionEnum.LN_NONE };
+            DirectionEnum[] d = { DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_THRU, DirectionEnum.LN_NONE, DirectionEnum.LN_NONE, DirectionEnum.LN_NONE };
             left_share_dir = DirectionEnum.LN_NONE;
             right_share_dir = DirectionEnum.LN_NONE;
             if ((byte)direction >= c.Length)
