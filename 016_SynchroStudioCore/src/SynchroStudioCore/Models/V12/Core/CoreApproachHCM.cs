@@ -47,7 +47,7 @@ namespace SynchroStudioCore.Models.V12.Core
         private int CrossedVolume(bool main, bool median)
         {
             int entering = ApproachExitVolume(true);
-            int leaving = ApproachEntryVolume(true);
+            int leaving = ExitLink()?.ApproachEntryVolume(true) ?? 0;
             if (!median)
             {
                 return main ? entering + leaving : 0;
