@@ -146,8 +146,8 @@ namespace SynchroStudioCore.Models.V12.Core
         // The average vehicle length (m) of a stream with pctHV percent heavy vehicles.
         public float GetAvgVehicleLength(float pctHV)
         {
-            float car = mIsMetric ? mVehLength : mVehLength * 0.3048f;
-            float heavy = mIsMetric ? GetStoredHeavyVehicleLength() : GetStoredHeavyVehicleLength() * 0.3048f;
+            float car = mIsMetric ? mVehLength / 10f : mVehLength * 0.3048f;
+            float heavy = mIsMetric ? GetStoredHeavyVehicleLength() / 10f : GetStoredHeavyVehicleLength() * 0.3048f;
             return car + (heavy - car) * pctHV / 100f;
         }
 
