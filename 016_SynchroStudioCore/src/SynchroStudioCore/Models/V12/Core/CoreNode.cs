@@ -1034,6 +1034,8 @@ namespace SynchroStudioCore.Models.V12.Core
             {
                 CoreTimePlan tp = sig2.mSignalTimePlan.Duplicate(mNodeNet);
                 tp.clear();
+                tp.mFirstNodeIsMaster = sig2.mSignalTimePlan.mFirstNodeIsMaster && sig2.mSignalTimePlan.FNodeIDs[0] == int2.mNodeId;
+                tp.mCoordinationMode = sig2.mSignalTimePlan.mCoordinationMode;
                 tp.AddRef(mNodeId);
                 sig.mSignalTimePlan.RemoveRef(mNodeId);
                 sig.mSignalTimePlan = tp;
