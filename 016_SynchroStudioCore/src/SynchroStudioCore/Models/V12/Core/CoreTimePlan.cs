@@ -480,6 +480,8 @@ namespace SynchroStudioCore.Models.V12.Core
             }
             CoreTimePlan tp = Duplicate(mTimePlanNet);
             tp.clear();
+            tp.mFirstNodeIsMaster = mFirstNodeIsMaster && FNodeIDs[0] == nodeId;
+            tp.mCoordinationMode = mCoordinationMode;
             tp.AddRef(nodeId);
             RemoveRef(nodeId);
             if (Net?.NetNode(nodeId) is CoreSignal sig)
