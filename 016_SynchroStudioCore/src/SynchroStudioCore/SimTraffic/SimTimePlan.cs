@@ -248,7 +248,7 @@ namespace SynchroStudioCore.SimTraffic
 
             cycleBackStore = timePlanScenario.mTimePlanCycle;
             ControlTypeBackStore = timePlanScenario.mTimePlanControlType;
-            phaseSeqBackStore = timePlanScenario.mTimePlaneBarRingPosPhases;
+            phaseSeqBackStore = (int[,,])timePlanScenario.mTimePlaneBarRingPosPhases.Clone();
 
             i = 1;
             while (i <= 32)
