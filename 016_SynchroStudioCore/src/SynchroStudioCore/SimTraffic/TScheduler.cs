@@ -512,6 +512,8 @@ namespace SynchroStudio.SimTraffic.DataModels
         {
             int newTime = offsetFrom == SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE ? GetStartHistTime() + t : mNetworkTime + t;
             mNetworkTime = Math.Max(GetStartHistTime(), Math.Min(GetEndHistTime(), newTime));
+            mPlayStartTime = mNetworkTime;
+            mPlayClock.Restart();
             EnterInterval(IntervalAt(mNetworkTime));
             ShowNetworkTime();
         }
