@@ -219,6 +219,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA.ITEModels
             PassByIn = (int)(entryModels?.Sum(p =>
              p.SelectedPassByRate?.PassBy * Convert.ToInt32(p.Trip.AverageEntryTrips)) ?? 0);
             PassByOut = PassByIn;
+            PassByTotal = PassByIn + PassByOut;
 
             AdjustIn = TripsIn - PassByIn;
             AdjustOut = TripsOut - PassByOut;
