@@ -108,7 +108,7 @@ namespace SynchroStudioCore.Synchro.HCS
                     }
                 }
             }
-            catch (IOException ex)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 errorCheck?.AddError(CommonConstants.SIM_ERROR_LOG, 0, "HCS: " + fileName + ": " + ex.Message, node.mNodeId);
                 return;
