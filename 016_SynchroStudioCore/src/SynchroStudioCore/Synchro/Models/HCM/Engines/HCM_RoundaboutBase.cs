@@ -280,8 +280,13 @@ namespace SynchroStudioCore.Synchro.Models.HCM
                 }
                 RbLeg leg = CalculateLeg(app, e, T);
                 mLegs[e] = leg;
-                nodeDelayFlow += leg.ApproachDelay * leg.AdjVehFlow;
-                nodeFlow += leg.AdjVehFlow;
+                double laneFlow = 0;
+                foreach (RbLane lane in leg.Lanes)
+                {
+                    laneFlow += lane.FlowVeh;
+                }
+                nodeDelayFlow += leg.ApproachDelay * laneFlow;
+                nodeFlow += laneFlow;
                 mMaxVolumeToCapacityRatio = Math.Max(mMaxVolumeToCapacityRatio, (float)leg.MaxVolumeToCapacity);
             }
             mRoundaboutDelay = nodeFlow > 0 ? (float)(nodeDelayFlow / nodeFlow) : 0;
