@@ -92,13 +92,13 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
                     // Got to treat this thru lane as the left lane!
                     leftVolInSharedLane = leftVol;
                     thruVolInSharedLane = thruVol;
-                    rightVolInSharedLane = ((leftVol + thruVol + rightVol) / (leftLane + thruLane + rightLane)) - (rightVol / rightLane);
+                    rightVolInSharedLane = (rightVol / rightLane) - ((leftVol + thruVol + rightVol) / (leftLane + thruLane + rightLane));
                     if (rightVolInSharedLane < 0)
                         rightVolInSharedLane = 0;
                 }
                 else
                 {
-                    rightVolInSharedLane = ((leftVol + thruVol + rightVol) / (leftLane + thruLane)) - (rightVol / rightLane);
+                    rightVolInSharedLane = (rightVol / rightLane) - ((leftVol + thruVol + rightVol) / (leftLane + thruLane + rightLane));
                     thruVolInSharedLane = (thruVol + rightVol) / thruLane - rightVolInSharedLane;
                 }
             }
