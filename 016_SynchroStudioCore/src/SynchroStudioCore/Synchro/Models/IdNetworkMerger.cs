@@ -121,7 +121,7 @@ namespace SynchroStudioCore.Synchro.Models
                             {
                                 for (int j = 0; j <= tp.FNodeCount - 1; j += 1)
                                 {
-                                    if (tp.FNodeIDs[j] != this._destNet.NetNode(tp.FNodeIDs[j]).GetTimePlan().FNodeIDs[j])
+                                    if (!(this._destNet.NetNode(tp.FNodeIDs[j]) is TCSignal) || tp.FNodeIDs[j] != this._destNet.NetNode(tp.FNodeIDs[j]).GetTimePlan().FNodeIDs[j])
                                     {
                                         bMatch = true;
                                         break;
