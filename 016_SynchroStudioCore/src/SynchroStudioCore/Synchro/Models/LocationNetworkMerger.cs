@@ -230,7 +230,7 @@ namespace SynchroStudioCore.Synchro.Models
         }
 
         //Map nodes, which have close proximity
-        protected void MapByLocation(Dictionary<int, int> mapSourceDest, Dictionary<int, int> mapDestSource)
+        protected void MapByLocation(Dictionary<int, int> mapSourceDest, Dictionary<int, int> mapDestSource, bool moveDestNodes = true)
         {
             List<TCNode> sourceNodes = _sourceNet.nodes.OfType<TCNode>().ToList();
             List<TCNode> destNodes = _destNet.nodes.OfType<TCNode>().ToList();
@@ -281,9 +281,14 @@ namespace SynchroStudioCore.Synchro.Models
                     continue;
 
                 TCNode newSourceNode = _destNet.nodes[newApproach.mAppSourceNodeId];
+                if (mapDestSource.ContainsKey((int)newSourceNode.mNodeId))
+                    continue;
 
                 mapSourceDest.Add((int) sourceNode.mNodeId, (int) newSourceNode.mNodeId);
                 mapDestSource.Add((int)newSourceNode.mNodeId, (int)sourceNode.mNodeId);
+
+                if (!moveDestNodes)
+                    continue;
 
                 newSourceNode.mCNodePoint = sourceNode.mCNodePoint;
                 newSourceNode.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>()
@@ -695,7 +700,7 @@ namespace SynchroStudioCore.Synchro.Models
             //First we try to map both networks, by proximity of nodes
             var mapByLocationSourceToDest = new Dictionary<int, int>();
             var mapByLocationDestToSource = new Dictionary<int, int>();
-            MapByLocation(mapByLocationSourceToDest, mapByLocationDestToSource);
+            MapByLocation(mapByLocationSourceToDest, mapByLocationDestToSource, false);
 
             ValidateMergeForMappedNodes(mapByLocationSourceToDest, mapByLocationDestToSource, validationMessages, mergeOptions);
 
