@@ -29,7 +29,7 @@ namespace SynchroStudioCore.Synchro.Models
             }
 
             string dest = string.Empty;
-            DelphiFunctions.StrMove(ref dest, str[1].ToString(), l);
+            DelphiFunctions.StrMove(ref dest, str, l);
             Array.Copy(Encoding.ASCII.GetBytes(dest), 0, pc, 1, l);
         }
 
