@@ -679,7 +679,7 @@ namespace SynchroStudioCore.Synchro.Models
 					}
 				}
 				// Load Driveway Information
-				xDrvwyNode = xTDevNode.SelectSingleNode("Driveways");
+				xDrvwyNode = xTDevNode?.SelectSingleNode("Driveways");
 				if ((xDrvwyNode != null) && (xDrvwyNode.SelectSingleNode("NumberDriveways") != null))
 				{
 					NumD = xDrvwyNode.ChildNodes.Count - 1;
