@@ -428,6 +428,10 @@ namespace SynchroStudioCore.Synchro
             }
             PhaseGreen(tp, permPhase, bActuated, out double gAct10, out double gEff10);
             CorePhase ph = tp.GetCPhaseObject(permPhase);
+            if (ph == null)
+            {
+                return 0;
+            }
             double tl = (ph.PhaseYelPlusRedTime() + laneGroupScenario.mLostTimeAdjust) / 10.0;
 
             int oppId = SLaneGroupSApproach()?.OncomingFlowAppId() ?? 0;
