@@ -316,7 +316,8 @@ namespace SynchroStudioCore.Synchro
             var plans = new List<SynTimePlan>();
             foreach (int id in group)
             {
-                if (NetNode(id).GetTimePlan() is SynTimePlan tp && !plans.Contains(tp) && tp.timePlanScenario.mTimePlanCycle == cycle)
+                if (NetNode(id).GetTimePlan() is SynTimePlan tp && !plans.Contains(tp) && tp.timePlanScenario.mTimePlanCycle == cycle
+                    && !tp.timePlanScenario.mTimePlanIsLocked)
                 {
                     plans.Add(tp);
                 }
