@@ -106,11 +106,11 @@ namespace SynchroStudioCore.Synchro
             {
                 case REC_CONTROL_TYPE: SetFieldIntFA(SIM_FieldEnum.faData0, (int)sc.mTimePlanControlType); break;
                 case REC_CYCLE_LENGTH: SetFieldInt10FA(SIM_FieldEnum.faData0, sc.mTimePlanCycle); break;
-                case REC_LOCK_TIMINGS: SetFieldIntFA(SIM_FieldEnum.faData0, sc.mTimePlanIsLocked); break;
+                case REC_LOCK_TIMINGS: SetFieldIntFA(SIM_FieldEnum.faData0, sc.mTimePlanIsLocked ? 1 : 0); break;
                 case REC_REFERENCED_TO: SetFieldIntFA(SIM_FieldEnum.faData0, (int)sc.RefPos); break;
                 case REC_REFERENCE_PHASE: SetFieldIntFA(SIM_FieldEnum.faData0, timePlan.GetOffsetRefPhase()); break;
                 case REC_OFFSET: SetFieldInt10FA(SIM_FieldEnum.faData0, timePlan.GetTimePlanOffset()); break;
-                case REC_MASTER: SetFieldIntFA(SIM_FieldEnum.faData0, timePlan.mFirstNodeIsMaster); break;
+                case REC_MASTER: SetFieldIntFA(SIM_FieldEnum.faData0, timePlan.mFirstNodeIsMaster ? 1 : 0); break;
                 case REC_YIELD: SetFieldIntFA(SIM_FieldEnum.faData0, (int)sc.YieldPoint); break;
                 default: return;
             }
