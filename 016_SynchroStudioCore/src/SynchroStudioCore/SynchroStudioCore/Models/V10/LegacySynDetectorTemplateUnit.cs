@@ -178,7 +178,7 @@ namespace SynchroStudioCore.Models.V10
 
             if (name.Length > 13)
             {
-                name = name.Remove(13, 2);
+                name = name.Remove(13);
             }
 
             exit = false;
@@ -311,7 +311,7 @@ namespace SynchroStudioCore.Models.V10
                     Detects[0].Delay = ((short)(0));
                     Detects[0].queue = ((short)(0));
                 }
-                for (v1 = 1; v1 <= (n - 1); v1 += 1)
+                for (v1 = Math.Max(1, mDetectsNumber); v1 <= (n - 1); v1 += 1)
                 {
                     Detects[v1] = Detects[(v1 - 1)].Clone();
                     Detects[v1].mDetectorPosition = ((short)((Detects[v1].mDetectorPosition + (50 * LegacySynDetectTemplUnitUnit.GetNetD(this).MetricCoeff()))));
