@@ -81,7 +81,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         /// <returns></returns>
         public static double TwoPointDistance(PointInfo point1, PointInfo point2)
         {
-            return System.Math.Sqrt((point1.x - point2.x) * (point1.x - point2.x) + (point1.y - point2.y)
+            return System.Math.Sqrt((double)(point1.x - point2.x) * (point1.x - point2.x) + (double)(point1.y - point2.y)
                                                                                    * (point1.y - point2.y));
         }
 
@@ -570,7 +570,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             double arcDeg;
             double stRadAngle = System.Math.Atan2(ptSt.x - ptCent.x, ptSt.y - ptCent.y);
             double endRadAngle = System.Math.Atan2(ptEnd.x - ptCent.x, ptEnd.y - ptCent.y);
-            double stRadDist = System.Math.Sqrt((ptSt.x - ptCent.x) * (ptSt.x - ptCent.x) + (ptSt.y - ptCent.y)
+            double stRadDist = System.Math.Sqrt((double)(ptSt.x - ptCent.x) * (ptSt.x - ptCent.x) + (double)(ptSt.y - ptCent.y)
                                                                                            * (ptSt.y - ptCent.y));
             arcDeg = stRadAngle - endRadAngle;
             if (arcDeg < 0)
