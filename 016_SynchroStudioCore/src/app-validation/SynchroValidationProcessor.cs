@@ -311,7 +311,7 @@ namespace SynchroStudioCore.Common.AppValidation
                                                     {
                                                         noPhase = true;
                                                     }
-                                                    else if (a > 0 && planS.timePlanScenario.mTimePlanPhases[a].mPhaseRecall == SIM_RecallTypeEnum.MAX_RECALL)
+                                                    else if (a > 0 && planS.timePlanScenario.mTimePlanPhases[a] != null && planS.timePlanScenario.mTimePlanPhases[a].mPhaseRecall == SIM_RecallTypeEnum.MAX_RECALL)
                                                     {
                                                         noPhase = true;
                                                     }
@@ -416,7 +416,7 @@ namespace SynchroStudioCore.Common.AppValidation
                                                             return;
                                                     }
                                                 }
-                                                if (aS == "Perm" || aS == "Pm+Pt")
+                                                if (aS == "Perm" || aS == "pm+pt")
                                                 {
                                                     AddLogForLaneGroup(CommonConstants.SIM_WARNING_LOG, 123, "Possible trapping, lagging left turn with oncoming permitted lefts.", i, m, d);
                                                 }
