@@ -85,7 +85,7 @@ public class TCLegacyIntersection : TCNode, IDisposable
         string output = string.Empty;
 
         output = GetIntName(false);
-        if (output == " & ")
+        if (output == string.Empty || output == " & ")
         {
             if (bNodeNumber)
                 output = "Int";
