@@ -1754,7 +1754,13 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
         public CorePhase GetPhaseObject()
         {
-            return getPhaseObject((SynSignal)LaneGroup.LaneGroupApproach().mApproachNode, LaneGroup);
+            var approach = LaneGroup.LaneGroupApproach();
+            if (approach == null)
+            {
+                approach = Node.mApproachs[LaneGroup.mLaneGroupApproachId];
+            }
+
+            return getPhaseObject((SynSignal)approach.mApproachNode, LaneGroup);
         }
 
         public int GetLocalPrimeMovementIndex(CoreLaneGroup currentLaneGroup)
