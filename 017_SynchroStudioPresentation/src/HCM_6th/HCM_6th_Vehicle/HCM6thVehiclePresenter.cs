@@ -1539,7 +1539,10 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         Network.BeginTrans(true);
                         Node.SaveForUndo();
 
-                        Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthInFeet = approachWidth;
+                        Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthInFeet =
+                            ((TCNetwork)((TCNode)LaneGroup.GetNode()).GetNodeNet()).mIsMetric
+                                ? (float) (approachWidth * GrapHelpUnitUnit.DECIMETER_TO_FEET)
+                                : approachWidth;
                         Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthChangedByUser = true;
 
                         Node.AddToNodeCurrentChanges(
@@ -1723,7 +1726,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         public CorePhase GetPhaseObject()
         {
             CorePhase getPhaseObject_result;
-            var oNode = (SynSignal) LaneGroup.LaneGroupApproach().mApproachNode;
+            var oNode = (SynSignal) (LaneGroup.LaneGroupApproach() ?? Node.mApproachs[(LaneGroup.mLaneGroupApproachId)]).mApproachNode;
             SynLaneGroup oLaneGroup = null;
             int[,] PhaseIdsArray = new int[2, 4];
             SIM_ProtPermPhaseType PhaseIdsDir = SIM_ProtPermPhaseType.SIM_PROTECTED;
