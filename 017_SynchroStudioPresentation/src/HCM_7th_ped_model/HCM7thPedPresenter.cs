@@ -102,6 +102,10 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         {
                             HCM7thPed.mCrosswalks[ApproachId].mCrossVehLanesNumber = GrapHelpUnitUnit.IntToOverridable(HCM7thPed.CalculateCrosswalkVehLanesNumber(Approach));
                         }
+                        else
+                        {
+                            HCM7thPed.mCrosswalks[ApproachId].mCrossVehLanesNumber = GrapHelpUnitUnit.OverrideData(GrapHelpUnitUnit.OverridableToInt(value));
+                        }
                     }
                     NotifyPropertyChanged("");
                 }
