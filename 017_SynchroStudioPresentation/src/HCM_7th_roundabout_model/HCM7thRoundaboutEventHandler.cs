@@ -104,7 +104,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             if (Presenter != null && ((TCNetwork)Presenter.Network).mCAVProportion > 0)
             {
-                DisableIfNoneMoveOrNotBypassYield();
+                return DisableIfNoneMoveOrNotBypassYield();
             }
             return false;
         }
