@@ -72,9 +72,10 @@ namespace SynchroStudioPresentation
         {
             if (Presenter != null &&
                 ((Presenter.TimePlan != null)
-                || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.u2WayNS)
+                || (Presenter.Node is TCUnsig
+                && ((((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.u2WayNS)
                 || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.u2WayEW)
-                || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.uAllWay)
+                || (((TCUnsig)Presenter.Node).UNS_IntType == eUnsigType.uAllWay)))
                 ))
             {
                 return true;
