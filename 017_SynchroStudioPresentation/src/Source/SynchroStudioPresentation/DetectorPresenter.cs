@@ -348,10 +348,7 @@ namespace SynchroStudioPresentation
             }
             else
             {
-                _detectorChannels = new ObservableCollection<string>()
-        {
-            "", "", "", "", ""
-        };
+                UpdateCollections();
                Network.project.ProjectModel.ErrorLog.AddError("Detector Channels", "Entered data/format is not valid. Please enter data in the format like 1,2,3");
                 return;
             }
