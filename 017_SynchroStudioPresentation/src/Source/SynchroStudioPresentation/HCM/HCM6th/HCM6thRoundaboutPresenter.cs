@@ -100,7 +100,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         {
             get
             {
-                if (LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
+                if (CircleNode != null && LaneType == HCM6th_RoundaboutLaneType.RB_LEFT_LANE)
                 {
                     return CircleNode.CircleExitLanesNumber(ApproachId);
                 }
