@@ -417,6 +417,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             if (Presenter != null
                 && Presenter.SignalNode != null
                 && Presenter.ApproachId <= (int)ApproachEnum.PED
+                && Presenter.LaneGroup != null
                 && Presenter.SignalNode.GetLaneGroupTurnType(
                     Presenter.LaneGroup.mLaneGroupApproachId, 
                     Presenter.LaneGroup.mLaneGroupDirection) != SIM_TurnTypeEnum.PROHIB_TURN_TYPE) return true;
@@ -442,7 +443,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                 bool phasable = false;
                 if (Presenter.ApproachId <= (int)ApproachEnum.PED)
                 {
-                    phasable = Presenter.Approach.IsPhaseable(
+                    phasable = Presenter.LaneGroup != null && Presenter.Approach.IsPhaseable(
                         Presenter.LaneGroup.mLaneGroupDirection);
                 }
                 if (Presenter.ApproachId > (int)ApproachEnum.PED | phasable) return true;
