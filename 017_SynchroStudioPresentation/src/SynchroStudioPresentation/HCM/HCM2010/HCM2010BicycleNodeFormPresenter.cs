@@ -95,11 +95,13 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     nodeId = MultipleNodes.GetListIntegerValue(stepIndex);
 
                 var node = Network.NetNode(nodeId);
+                if (HCM2010Bicycle != null && node is CoreSignal signal)
+                    HCM2010Bicycle.ReadBikeNodeParameters(signal);
                 action(Network.NetNode(nodeId), (SynTimePlan)node.GetTimePlan());
-            }
 
-            if (Node != null)
-                HCM2010Bicycle.WriteBikeNodeParameters(Node);
+                if (HCM2010Bicycle != null && node != null)
+                    HCM2010Bicycle.WriteBikeNodeParameters(node);
+            }
 
             Network.EndTrans(new SetOf<EFlagsEnum>());
         }
