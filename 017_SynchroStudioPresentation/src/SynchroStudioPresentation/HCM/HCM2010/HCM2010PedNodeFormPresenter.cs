@@ -138,7 +138,11 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                     nodeId = MultipleNodes.GetListIntegerValue(stepIndex);
 
                 var node = Network.NetNode(nodeId);
+                if (HCM2010Ped != null && node is CoreSignal signal)
+                    HCM2010Ped.ReadPedParameters(signal);
                 action(Network.NetNode(nodeId), (SynTimePlan)node.GetTimePlan());
+                if (HCM2010Ped != null && node != null)
+                    HCM2010Ped.WritePedParameters(node);
             }
 
             if (Node != null)
