@@ -47,8 +47,9 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 DoForEachSelectedNode((node, timePlan) =>
                  {
-                     if (HCM6thBicycle != null)
+                     if (HCM6thBicycle != null && node is CoreSignal signal)
                      {
+                         HCM6thBicycle.ReadBikeNodeParameters(signal);
                          if (value.mDataAndFlag <= 0)
                          {
                              HCM6thBicycle.mBicyclesSaturationFlowRate = GrapHelpUnitUnit.IntToOverridable(HCM_CommonConstantsBase.HCM_DEFAULT_BICYCLE_SATURATION_FLOW_RATE);
@@ -57,6 +58,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                          {
                              GrapHelpUnitUnit.OverrideIfChanged(ref HCM6thBicycle.mBicyclesSaturationFlowRate, value.OverridableToInt());
                          }
+                         HCM6thBicycle.WriteBikeNodeParameters(signal);
                      }
                  });
                 NotifyPropertyChanged("");
