@@ -346,6 +346,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
+            if (HCM7thRoundabout == null) return 0;
             var lane = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
             var moves =lane.mDesignatedMoves; 
             if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
@@ -371,6 +372,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
+            if (HCM7thRoundabout == null) return 0.0;
             HCM7th_RoundaboutLane lane = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
             var moves =lane.mDesignatedMoves;
             if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
@@ -396,6 +398,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
+            if (HCM7thRoundabout == null) return 1.0;
             HCM7th_RoundaboutLane lane = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
             var moves =lane.mDesignatedMoves;
             if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
@@ -421,6 +424,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
+            if (HCM7thRoundabout == null) return 1.0;
             HCM7th_RoundaboutLane lane = HCM7thRoundabout.mRoundaboutLegs[ApproachId].mRoundaboutLanes[(int)LaneType];
             var moves =lane.mDesignatedMoves;
             if (LaneType == HCM7th_RoundaboutLaneType.RB_BYPASS_LANE && moves == HCM_CommonConstantsBase.HCM_RB_BYPASS_MOVE)
