@@ -1497,7 +1497,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         ((TSNetwork)Node.GetNodeNet()).BeginTrans(true);
                         Node.SaveForUndo();
 
-                        Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthInFeet = totalWidth;
+                        Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthInFeet = ((TSNetwork)Node.GetNodeNet()).mIsMetric ? (float)(totalWidth * GrapHelpUnitUnit.DECIMETER_TO_FEET) : totalWidth;
                         Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthChangedByUser = true;
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });
@@ -2011,7 +2011,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 
         public TCPhase GetPhaseObject()
         {
-            return GetPhaseObject((TSSignal)LaneGroup.LaneGroupApproach().mApproachNode, LaneGroup);
+            return GetPhaseObject((TSSignal)(LaneGroup.LaneGroupApproach() ?? Node.mApproachs[LaneGroup.mLaneGroupApproachId]).mApproachNode, LaneGroup);
         }
 
         public bool IsLaneGroupRightMost()
