@@ -18,8 +18,9 @@ namespace SynchroStudioPresentation
             switch (roundType)
             {
                 case RoundType.Away:
-                case RoundType.Even:
                     return Math.Round(value, decimalPlaces, MidpointRounding.AwayFromZero);
+                case RoundType.Even:
+                    return Math.Round(value, decimalPlaces, MidpointRounding.ToEven);
                 default:
                     if (decimalPlaces <= 0)
                         return value;
