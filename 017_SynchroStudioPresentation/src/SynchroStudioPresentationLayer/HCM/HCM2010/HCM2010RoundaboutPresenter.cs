@@ -102,7 +102,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
         /// <value>The exit lanes number.</value>
         public int ExitLanes
         {
-            get { return LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE ? CircleNode.CircleExitLanesNumber(ApproachId) : 0; }
+            get { return CircleNode != null && LaneType == HCM2010_RoundaboutLaneType.RB_LEFT_LANE ? CircleNode.CircleExitLanesNumber(ApproachId) : 0; }
             set { }
         }
 
