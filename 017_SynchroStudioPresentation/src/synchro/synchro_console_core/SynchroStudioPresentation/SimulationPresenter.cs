@@ -193,7 +193,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    if (Direction != DirectionEnum.LN_RIGHT_TURN)
+                    if (Direction != DirectionEnum.LN_RIGHT_TURN && Approach.StorageType(Direction) != SIM_StorageType.STORAGE_RIGHT)
                     {
                         Approach.SetData(value, eAprItem.itStorageLength);
                     }
@@ -239,7 +239,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    if (Direction != DirectionEnum.LN_RIGHT_TURN)
+                    if (Direction != DirectionEnum.LN_RIGHT_TURN && Approach.StorageType(Direction) != SIM_StorageType.STORAGE_RIGHT)
                     {
                         Approach.SetData(value.mDataAndFlag, eAprItem.itStorageLanes);
                     }
@@ -285,7 +285,7 @@ namespace SynchroStudioPresentation
             {
                 if (LaneGroup != null)
                 {
-                    if (Direction != DirectionEnum.LN_RIGHT_TURN)
+                    if (Direction != DirectionEnum.LN_RIGHT_TURN && Approach.StorageType(Direction) != SIM_StorageType.STORAGE_RIGHT)
                     {
                         Approach.SetData(value, eAprItem.itTaper);
                     }
