@@ -96,7 +96,7 @@ public class FileOperationsUnit {
         IntPtr hFind = External.FindFirstFile(path + "*.*", out findFileData);
         if (hFind != External.INVALID_HANDLE_VALUE) {
             do { 
-                b++; 
+                if (File.Exists(path + findFileData.cFileName)) { b++; }
             } while (External.FindNextFile(hFind, out findFileData)); 
             External.FindClose(hFind);
         }
