@@ -163,6 +163,7 @@ namespace LiveBackgroundMapPanel
                     AHiddenMap.Margin = new System.Windows.Thickness(-aWidth, -aHeight, AHiddenMap.Margin.Top, AHiddenMap.Margin.Bottom);
                     AHiddenMap.CenterPoint = FLiveBackground.CenterPoint;
                     AHiddenMap.ZoomLevel = FLiveBackground.ZoomLevel;
+                    this.Children.Insert(0, AHiddenMap);
 
                     TimeoutStartTime = DateTime.Now;
 
@@ -183,6 +184,7 @@ namespace LiveBackgroundMapPanel
                                                         PixelFormats.Pbgra32);
                         Result.Render(AHiddenMap);
                     }
+                    this.Children.Remove(AHiddenMap);
                     AHiddenMap = null;
                 }
                 while(false);
