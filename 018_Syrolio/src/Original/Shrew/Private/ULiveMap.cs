@@ -1,3 +1,4 @@
+using System;
 using linecalc6;
 
 using Syrolio;
@@ -65,6 +66,17 @@ namespace LiveBackgroundControl
 
         private void MapTileLayerReadyTimerHandler(object aSender, ElapsedEventArgs e)
         {
+            if (!Dispatcher.CheckAccess())
+            {
+                Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    if (FMapTileLayerReadyTimer.Enabled)
+                    {
+                        MapTileLayerReadyTimerHandler(aSender, e);
+                    }
+                }));
+                return;
+            }
             FMapTileLayerReadyTimerElapsedTime = FMapTileLayerReadyTimerElapsedTime + MAP_READY_TIMER_INTERVAL;
             if (FLiveMapTileLayer.IsLoaded) 
             {
@@ -116,6 +128,7 @@ namespace LiveBackgroundControl
             FLiveMapTileLayer = new ImageLayer();
             FLiveMapTileLayer.DataProvider = new BingMapDataProvider();
             (FLiveMapTileLayer.DataProvider as BingMapDataProvider).BingKey = "YOUR_BING_MAPS_KEY";
+            (FLiveMapTileLayer.DataProvider as BingMapDataProvider).WebRequest += new MapWebRequestEventHandler(BingMapDataProvider_WebRequest);
             if (aMapLabelVisible)
             {
                 (FLiveMapTileLayer.DataProvider as BingMapDataProvider).Kind = BingMapKind.Hybrid;
