@@ -23,7 +23,7 @@ namespace MapPanel6
         public static readonly int crMove = 22;
         public static Cursor hcur { get; set; } = null;
 
-        public static readonly linecalc6.PointInfo zeroPt = null;
+        public static readonly linecalc6.PointInfo zeroPt = default(linecalc6.PointInfo);
 
         static MapPanel6Unit()
         {
