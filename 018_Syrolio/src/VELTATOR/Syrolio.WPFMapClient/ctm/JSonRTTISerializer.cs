@@ -156,7 +156,7 @@ namespace JSONRTTISerializer
             for (i = 0; i <= rank - 1; i++)
             {
                 dimensionSize = ((Array)f.GetValue(v)).GetLength(i);
-                dimensionSizes.Add(dimensionSize + 1);
+                dimensionSizes.Add(dimensionSize);
             }
             resOrder = new List<int>();
             for (j = 0; j <= rank - 1; j++)
@@ -188,7 +188,7 @@ namespace JSONRTTISerializer
                 return TTypeKind.tkInteger;
             else if (type == typeof(char))
                 return TTypeKind.tkChar;
-            else if (type.GetInterfaces().Contains(typeof(System.Collections.IEnumerable)))
+            else if ((type != typeof(string)) && type.GetInterfaces().Contains(typeof(System.Collections.IEnumerable)))
                 return TTypeKind.tkEnumeration;
             else if ((type == typeof(float)) || (type == typeof(double)) || (type == typeof(decimal)))
                 return TTypeKind.tkFloat;
