@@ -20,7 +20,7 @@ public class TComboUp : System.Windows.Controls.ComboBox {
 
     protected override void OnDropDownClosed(EventArgs e) {
         base.OnDropDownClosed(e);
-        FOnCloseUp(this);
+        if (FOnCloseUp != null) FOnCloseUp(this);
     }
 
     public TComboUp(Control AOwner) {
