@@ -338,7 +338,7 @@ internal partial class Module1 {
 		double multiplicationValue = conflictingFlowRate * -1.0;
 		double temp = 1.0 - System.Math.Exp(multiplicationValue * followUpHeadway / 3600.0);
 		if (temp == 0.0)
-			return -1.0;
+			return (conflictingFlowRate == 0.0) ? System.Math.Floor(3600.0 / followUpHeadway + 0.5) : -1.0;
 		
 		return (int)System.Math.Floor(System.Math.Exp(multiplicationValue * criticalHeadway / 3600.0) / temp * conflictingFlowRate + 0.5);
 	}
@@ -451,13 +451,13 @@ internal partial class Module1 {
 	double end = startPlatoonA + timeToCross_PlatoonA;
 	if (startPlatoonB >= startPlatoonA) {
 		if (startPlatoonB <= end)
-			value1 = end - startPlatoonB;
+			value1 = System.Math.Min(end, startPlatoonB + timeToCross_PlatoonB) - startPlatoonB;
 	}
 	
 	double end2 = startPlatoonB + timeToCross_PlatoonB;
-	if (startPlatoonA >= startPlatoonB) {
+	if (startPlatoonA > startPlatoonB) {
 		if (startPlatoonA <= end2)
-			value4 = end2 - startPlatoonA;
+			value4 = System.Math.Min(end2, end) - startPlatoonA;
 	}
 	
 	double nextStart = startPlatoonB + cycleLength;
