@@ -450,6 +450,10 @@ internal partial class Module1
                     {
                         num4 = 3.9;
                     }
+                    if (numberOfLanesOnFarMajor == 3)
+                    {
+                        num5 = 3.9;
+                    }
                     if (num4 != 0.0)
                     {
                         return num4;
@@ -679,11 +683,11 @@ internal partial class Module1
             double num = startPlatoonA + timeToCross_PlatoonA;
             if (startPlatoonB <= num)
             {
-                num2 = num - startPlatoonB;
+                num2 = Math.Min(num, startPlatoonB + timeToCross_PlatoonB) - startPlatoonB;
             }
         }
         double num3 = 0.0;
-        if (startPlatoonA >= startPlatoonB)
+        if (startPlatoonA > startPlatoonB)
         {
             double num = startPlatoonB + timeToCross_PlatoonB;
             if (startPlatoonA <= num)
