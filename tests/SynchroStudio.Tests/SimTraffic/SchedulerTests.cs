@@ -111,6 +111,22 @@ namespace SynchroStudioTests.SimTraffic
         }
 
         [Fact]
+        public void SeekWhilePlayingGoesOnFromTheNewTime()
+        {
+            TScheduler scheduler = ShortSchedule();
+            scheduler.StartRecordMode();
+            Run(scheduler);
+            int start = scheduler.GetStartHistTime();
+
+            // playing at real time from the history start, the user moves the time slider near the end
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 0);
+            scheduler.StartPlayMode(100);
+            scheduler.SeekSchedulerTime(SIM_TimeOffsetEnum.SIM_TIME_OFFSET_ABSOLUTE, 40);
+            scheduler.DoWork();
+            Assert.InRange(scheduler.NetworkTime(), start + 40, start + 45);
+        }
+
+        [Fact]
         public void RecordingGoesOnFromTheHistoryEndAndSimulateWhilePlayingRecordsPastIt()
         {
             TScheduler scheduler = ShortSchedule();
