@@ -286,6 +286,27 @@ namespace SynchroStudioTests.Core
         }
 
         [Fact]
+        public void TwoWayStopCrossingWithAMedianTakesTheEnteringThenTheLeavingVolume()
+        {
+            CoreNetwork net = TwoSignals();
+            CoreApproach app = net.NetNode(2).GetApproach(4);
+            // 600 veh/h enter node 2 from the west, 300 leave it westwards
+            CoreLaneGroup entering = app.lngrps[(int)DirectionEnum.LN_THRU];
+            CoreLaneGroup leaving = net.NetNode(2).GetLG(6, DirectionEnum.LN_THRU);
+            entering.laneGroupScenario.mLaneGroupVolume = 600;
+            leaving.laneGroupScenario.mLaneGroupVolume = 300;
+            foreach (CoreLaneGroup lg in new[] { entering, leaving })
+            {
+                lg.laneGroupScenario.mPeakHourFactor = 100;
+                lg.laneGroupScenario.growthFactor = 100;
+            }
+            app.approachScenario.bHCM7thTWSCMedianPresent = true;
+
+            Assert.Equal(600, app.GetHCM7thTWSCMainCrosswalkVehicularVolumeCrossed());
+            Assert.Equal(300, app.GetHCM7thTWSCAdditionalCrosswalkVehicularVolumeCrossed());
+        }
+
+        [Fact]
         public void UnsignalizedControlFollowsTheSigns()
         {
             var net = new CoreNetwork(null);
