@@ -258,6 +258,29 @@ namespace SynchroStudioTests.Core
         }
 
         [Fact]
+        public void MergeOfTimingGivesTheNodeTheSourcePlanWithItsCoordination()
+        {
+            CoreNetwork target = TwoSignals();
+            CoreNetwork source = target.Duplicate(null);
+            var west = (CoreSignal)source.NetNode(1);
+            var east = (CoreSignal)source.NetNode(2);
+            CoreTimePlan plan = Plan(west, 300, 200);
+            plan.SetCoordinationmode(eCoordinationMode.cmFloat);
+            // in the source one controller runs both signals
+            plan.AddRef(2);
+            east.mSignalTimePlan.RemoveRef(2);
+            east.mSignalTimePlan = plan;
+
+            target.MergeNet(source, new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moTiming }, 0, 0);
+
+            CoreTimePlan tp = ((CoreSignal)target.NetNode(1)).mSignalTimePlan;
+            Assert.Equal(300, tp.GetCPhaseObject(2).fmaxSplit);
+            Assert.Equal(eCoordinationMode.cmFloat, tp.GetCoordinationMode());
+            Assert.Equal(1, tp.FNodeCount);
+            Assert.True(tp.iSNodePart(1));
+        }
+
+        [Fact]
         public void TwoWayStopPedestrianDelayFollowsTheGapModel()
         {
             CoreNetwork net = TwoSignals();
