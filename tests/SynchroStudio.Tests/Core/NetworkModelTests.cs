@@ -281,6 +281,26 @@ namespace SynchroStudioTests.Core
         }
 
         [Fact]
+        public void SplittingASignalOffASharedPlanKeepsTheCoordinationAndLeavesTheMaster()
+        {
+            CoreNetwork net = TwoSignals();
+            var east = (CoreSignal)net.NetNode(2);
+            CoreTimePlan shared = Plan((CoreSignal)net.NetNode(1), 300, 200);
+            shared.AddRef(2);
+            east.mSignalTimePlan.RemoveRef(2);
+            east.mSignalTimePlan = shared;
+            shared.SetCoordinationmode(eCoordinationMode.cmFloat);
+            shared.mFirstNodeIsMaster = true;
+
+            CoreTimePlan own = shared.MakeUnique(2);
+
+            Assert.Same(own, east.mSignalTimePlan);
+            Assert.Equal(eCoordinationMode.cmFloat, own.GetCoordinationMode());
+            Assert.False(own.mFirstNodeIsMaster);
+            Assert.True(shared.mFirstNodeIsMaster);
+        }
+
+        [Fact]
         public void TwoWayStopPedestrianDelayFollowsTheGapModel()
         {
             CoreNetwork net = TwoSignals();
