@@ -1370,37 +1370,40 @@ namespace SynchroStudioCore.Models.V10
             //TApShareDirMatrix
             DirectionEnum[,] leftShare = new DirectionEnum[,] {
                 {DirectionEnum.LN_NONE, DirectionEnum.LN_NONE}, //LN_NONE
-                {DirectionEnum.LN_U_TURN, DirectionEnum.LN_NONE}, //LN_U_TURN
-                {DirectionEnum.LN_LEFT_TURN_2, DirectionEnum.LN_U_TURN}, //LN_LEFT_TURN_2
-                {DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_U_TURN}, //LN_LEFT_TURN
-                {DirectionEnum.LN_U_TURN, DirectionEnum.LN_NONE}, //LN_THRU
-                {DirectionEnum.LN_NONE, DirectionEnum.LN_NONE} //LN_RIGHT_TURN
+                {DirectionEnum.LN_NONE, DirectionEnum.LN_NONE}, //LN_U_TURN
+                {DirectionEnum.LN_U_TURN, DirectionEnum.LN_NONE}, //LN_LEFT_TURN_2
+                {DirectionEnum.LN_LEFT_TURN_2, DirectionEnum.LN_U_TURN}, //LN_LEFT_TURN
+                {DirectionEnum.LN_LEFT_TURN, DirectionEnum.LN_U_TURN}, //LN_THRU
+                {DirectionEnum.LN_U_TURN, DirectionEnum.LN_NONE}, //LN_RIGHT_TURN
+                {DirectionEnum.LN_NONE, DirectionEnum.LN_NONE} //LN_RIGHT_TURN_2
             };
 
             //TApShareDirMatrix
-            DirectionEnum[,] b = new DirectionEnum[6, 2];
-            b[(byte)DirectionEnum.LN_THRU, 0] = DirectionEnum.LN_THRU;
-            b[(byte)DirectionEnum.LN_THRU, 1] = DirectionEnum.LN_LEFT_TURN;
+            DirectionEnum[,] b = new DirectionEnum[7, 2];
+            b[(byte)DirectionEnum.LN_RIGHT_TURN, 0] = DirectionEnum.LN_THRU;
+            b[(byte)DirectionEnum.LN_RIGHT_TURN, 1] = DirectionEnum.LN_LEFT_TURN;
             DirectionEnum[,] rightShare = b;
 
             //TrightShareDirArray
             DirectionEnum[] c = new DirectionEnum[] {
                 DirectionEnum.LN_NONE, //LN_NONE
                 DirectionEnum.LN_NONE, //LN_U_TURN
-                DirectionEnum.LN_RIGHT_TURN, //LN_LEFT_TURN_2
+                DirectionEnum.LN_NONE, //LN_LEFT_TURN_2
                 DirectionEnum.LN_RIGHT_TURN, //LN_LEFT_TURN
-                DirectionEnum.LN_RIGHT_TURN_2, //LN_THRU
-                DirectionEnum.LN_NONE //LN_RIGHT_TURN
+                DirectionEnum.LN_RIGHT_TURN, //LN_THRU
+                DirectionEnum.LN_RIGHT_TURN_2, //LN_RIGHT_TURN
+                DirectionEnum.LN_NONE //LN_RIGHT_TURN_2
             };
 
             //TrightShareDirArray
             DirectionEnum[] d = new DirectionEnum[] {
                 DirectionEnum.LN_NONE, //LN_NONE
                 DirectionEnum.LN_NONE, //LN_U_TURN
-                DirectionEnum.LN_THRU, //LN_LEFT_TURN_2
-                DirectionEnum.LN_NONE, //LN_LEFT_TURN
+                DirectionEnum.LN_NONE, //LN_LEFT_TURN_2
+                DirectionEnum.LN_THRU, //LN_LEFT_TURN
                 DirectionEnum.LN_NONE, //LN_THRU
-                DirectionEnum.LN_NONE //LN_RIGHT_TURN
+                DirectionEnum.LN_NONE, //LN_RIGHT_TURN
+                DirectionEnum.LN_NONE //LN_RIGHT_TURN_2
             };
             left_share_dir = DirectionEnum.LN_NONE;
             right_share_dir = DirectionEnum.LN_NONE;
