@@ -79,7 +79,7 @@ namespace HCM6thSignalSupport_ReadLanesAndVolumes
                 {
                     leftVolInSharedLane = _volLeft;
                     thruVolInSharedLane = _volThru;
-                    rightVolInSharedLane = ((_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru + _lanesRight)) - _volRight / _lanesRight;
+                    rightVolInSharedLane = _volRight / _lanesRight - ((_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru + _lanesRight));
                     if (rightVolInSharedLane < 0)
                     {
                         rightVolInSharedLane = 0;
@@ -87,7 +87,7 @@ namespace HCM6thSignalSupport_ReadLanesAndVolumes
                 }
                 else
                 {
-                    rightVolInSharedLane = ((_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru)) - _volRight / _lanesRight;
+                    rightVolInSharedLane = _volRight / _lanesRight - ((_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru + _lanesRight));
                     thruVolInSharedLane = (_volThru + _volRight) / _lanesThru - rightVolInSharedLane;
                 }
             }
