@@ -73,7 +73,7 @@ namespace HCM7thSignalSupport_ReadLanesAndVolumes
 				{
 					leftVolInSharedLane = _volLeft;
 					thruVolInSharedLane = _volThru;
-					rightVolInSharedLane = (_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru + _lanesRight) - _volRight / _lanesRight;
+					rightVolInSharedLane = _volRight / _lanesRight - (_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru + _lanesRight);
 					if (rightVolInSharedLane < 0)
 					{
 						rightVolInSharedLane = 0;
@@ -81,7 +81,7 @@ namespace HCM7thSignalSupport_ReadLanesAndVolumes
 				}
 				else //Shared by both Left and Thru 
 				{
-					rightVolInSharedLane = (_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru) - _volRight / _lanesRight; 
+					rightVolInSharedLane = _volRight / _lanesRight - (_volLeft + _volThru + _volRight) / (_lanesLeft + _lanesThru + _lanesRight); 
 					thruVolInSharedLane = (_volThru + _volRight) / _lanesThru - rightVolInSharedLane;
 				}
 			}
