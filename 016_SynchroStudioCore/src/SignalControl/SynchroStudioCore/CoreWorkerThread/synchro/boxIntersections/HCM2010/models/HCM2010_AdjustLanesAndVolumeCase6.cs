@@ -96,7 +96,7 @@ public class HCM2010_AdjustLanesAndVolumeCase6 : HCM2010_AdjustLanesAndVolume
             {
                 leftVolInSharedLane = sharedVolLeft;
                 thruVolInSharedLane = sharedVolThru;
-                rightVolInSharedLane = (sharedVolLeft + sharedVolThru + sharedVolRight) / (sharedLanesLeft + sharedLanesThru + sharedLanesRight) - (sharedVolRight / sharedLanesRight);
+                rightVolInSharedLane = (sharedVolRight / sharedLanesRight) - (sharedVolLeft + sharedVolThru + sharedVolRight) / (sharedLanesLeft + sharedLanesThru + sharedLanesRight);
                 if (rightVolInSharedLane < 0)
                 {
                     rightVolInSharedLane = 0;
@@ -104,7 +104,7 @@ public class HCM2010_AdjustLanesAndVolumeCase6 : HCM2010_AdjustLanesAndVolume
             }
             else
             {
-                rightVolInSharedLane = (sharedVolLeft + sharedVolThru + sharedVolRight) / (sharedLanesLeft + sharedLanesThru) - (sharedVolRight / sharedLanesRight);
+                rightVolInSharedLane = (sharedVolRight / sharedLanesRight) - (sharedVolLeft + sharedVolThru + sharedVolRight) / (sharedLanesLeft + sharedLanesThru + sharedLanesRight);
                 thruVolInSharedLane = (sharedVolThru + sharedVolRight) / sharedLanesThru - rightVolInSharedLane;
             }
         }
