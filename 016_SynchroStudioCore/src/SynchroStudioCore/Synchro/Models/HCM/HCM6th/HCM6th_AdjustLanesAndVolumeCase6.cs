@@ -84,7 +84,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
         {
           leftVolInSharedLane = origLeft;
           thruVolInSharedLane = origThru;
-          rightVolInSharedLane = (origLeft + origThru + origRight) / (origLeftLanes + origThruLanes + origRightLanes) - origRight / origRightLanes;
+          rightVolInSharedLane = origRight / origRightLanes - (origLeft + origThru + origRight) / (origLeftLanes + origThruLanes + origRightLanes);
           if (rightVolInSharedLane < 0.0)
           {
             rightVolInSharedLane = 0.0;
@@ -92,7 +92,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
         }
         else
         {
-          rightVolInSharedLane = (origLeft + origThru + origRight) / (origLeftLanes + origThruLanes) - origRight / origRightLanes;
+          rightVolInSharedLane = origRight / origRightLanes - (origLeft + origThru + origRight) / (origLeftLanes + origThruLanes + origRightLanes);
           thruVolInSharedLane = (origThru + origRight) / origThruLanes - rightVolInSharedLane;
         }
       }
