@@ -163,6 +163,34 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(1420 * System.Math.Exp(-0.85e-3 * 550), leg.mRoundaboutLanes[1].mPasCarCapacity, 2);
         }
 
+        // EB's 100 rights leave by a free-flow bypass lane: they have no delay of their own, so the intersection delay
+        // weighs each approach's delay by the flow in its entry lanes (EB 350, not 450).
+        [Fact]
+        public void FreeFlowBypass_IsLeftOutOfTheIntersectionDelayWeights()
+        {
+            CoreNetwork net = Roundabout();
+            net.NetNode(1).GetLG(EB, DirectionEnum.LN_RIGHT_TURN).mLaneGroupLanesNumber = 1;
+            net.NetNode(1).GetApproach(EB).mRightChannelType = 2;
+
+            HCM7th_Roundabout rb = Calculate7th(net);
+
+            Assert.Equal(450, rb.mRoundaboutLegs[EB].mLegAdjVehFlowRate);
+            double delayFlow = 0, flow = 0;
+            foreach (var (app, entryFlow) in new[] { (EB, 350), (WB, 550), (NB, 400), (SB, 400) })
+            {
+                HCM7th_RoundaboutLeg leg = rb.mRoundaboutLegs[app];
+                double legFlow = 0;
+                foreach (HCM7th_RoundaboutLane lane in leg.mRoundaboutLanes)
+                {
+                    legFlow += lane.mVehFlowRate;
+                }
+                Assert.Equal(entryFlow, legFlow, 3);
+                delayFlow += leg.mApproachDelay * legFlow;
+                flow += legFlow;
+            }
+            Assert.Equal(delayFlow / flow, rb.mRoundaboutDelay, 3);
+        }
+
         [Fact]
         public void IsValidHCMRoundabout_RejectsWhatTheMethodDoesNotCover()
         {
