@@ -53,5 +53,22 @@ namespace SynchroStudioTests.Tools
             Assert.Equal(750, net.NetNode(1).GetLG(4, DirectionEnum.LN_THRU).laneGroupScenario.mLaneGroupVolume);
             Assert.Null(net.NetNode(17));
         }
+
+        // Asking what a merge by location would report leaves the network as it is: its external node 3, mapped to the
+        // other network's node 18 100 ft away, keeps its place.
+        [Fact]
+        public void MergeValidationLeavesTheExternalNodesInPlace()
+        {
+            SynProject other = ScenarioManagerTests.NewProject();
+            Street(other.ActiveNetwork, (eObjType.OT_NODE, 18, -1000), (eObjType.OT_SIGNAL, 17, 0), (eObjType.OT_NODE, 19, 1000));
+            SynProject project = ScenarioManagerTests.NewProject();
+            SynNetwork net = project.ActiveNetwork;
+            Street(net, (eObjType.OT_NODE, 3, -900), (eObjType.OT_SIGNAL, 1, 0), (eObjType.OT_NODE, 4, 1000));
+
+            new LocationNetworkMerger(other.ActiveNetwork, net).GetMergeValidationMessages(new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moLane });
+
+            Assert.Equal(-900, net.NetNode(3).mCNodePoint.x);
+        }
+
     }
 }
