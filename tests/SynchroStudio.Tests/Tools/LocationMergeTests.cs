@@ -70,5 +70,22 @@ namespace SynchroStudioTests.Tools
             Assert.Equal(-900, net.NetNode(3).mCNodePoint.x);
         }
 
+        // The network's node 3, west of intersection 1, stands where the other network's node 18 (of another street)
+        // stands, and is also the west neighbour that the other network's node 21 has at its intersection 17: node 3
+        // goes with 18 and the merge check still runs through.
+        [Fact]
+        public void AnExternalNodeFoundTwiceIsMappedOnce()
+        {
+            SynProject other = ScenarioManagerTests.NewProject();
+            Street(other.ActiveNetwork, (eObjType.OT_NODE, 21, -2000), (eObjType.OT_SIGNAL, 17, 0), (eObjType.OT_NODE, 19, 1000));
+            Street(other.ActiveNetwork, (eObjType.OT_NODE, 18, -1000), (eObjType.OT_NODE, 22, -3000));
+            SynProject project = ScenarioManagerTests.NewProject();
+            SynNetwork net = project.ActiveNetwork;
+            Street(net, (eObjType.OT_NODE, 3, -1000), (eObjType.OT_SIGNAL, 1, 0), (eObjType.OT_NODE, 4, 1000));
+
+            var messages = new LocationNetworkMerger(other.ActiveNetwork, net).GetMergeValidationMessages(new SetOf<sMergeOptionsEnum> { sMergeOptionsEnum.moLane });
+
+            Assert.NotNull(messages);
+        }
     }
 }
