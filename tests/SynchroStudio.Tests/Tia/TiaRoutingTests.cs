@@ -71,5 +71,16 @@ namespace SynchroStudioTests.Tia
             using var count = new Microsoft.Data.Sqlite.SqliteCommand("SELECT COUNT(*) FROM TIADriveway", model.DatabaseMain.conSqlite);
             Assert.Equal(1L, Convert.ToInt64(count.ExecuteScalar()));
         }
+
+        // A TIA file without origins and driveways still imports the sections after them (here a route path).
+        [Fact]
+        public void FileWithoutOriginsAndDrivewaysImportsItsRoutePaths()
+        {
+            SynchroStudioCore.Synchro.Models.SynTIAXmlModel.ImportTIA(model, "<Synchro><TIA><RoutePaths><NumberRouteStops>1</NumberRouteStops>" +
+                "<RoutePath1><DevID>1</DevID><RouteID>1</RouteID><NodeID>3</NodeID><RtOrder>1</RtOrder></RoutePath1></RoutePaths></TIA></Synchro>");
+
+            using var count = new Microsoft.Data.Sqlite.SqliteCommand("SELECT COUNT(*) FROM TIARoutePaths", model.DatabaseMain.conSqlite);
+            Assert.Equal(1L, Convert.ToInt64(count.ExecuteScalar()));
+        }
     }
 }
