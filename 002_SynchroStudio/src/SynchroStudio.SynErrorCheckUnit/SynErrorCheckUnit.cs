@@ -241,7 +241,7 @@ namespace SynErrorCheckUnit {
                                                     if (caIP < 0)
                                                         caPH = true;
                                                     else if (caIP > 0) {
-                                                        if (caTP.timePlanScenario.mTimePlanPhases[caIP].mPhaseRecall == SIM_RecallTypeEnum.MAX_RECALL)
+                                                        if (caTP.timePlanScenario.mTimePlanPhases[caIP] != null && caTP.timePlanScenario.mTimePlanPhases[caIP].mPhaseRecall == SIM_RecallTypeEnum.MAX_RECALL)
                                                             caPH = true;
                                                     }
                                                 }
@@ -316,7 +316,7 @@ namespace SynErrorCheckUnit {
                                                     }
                                                     caStr = TURN_TYPE_STRINGS[(int)((TCSignal)caN).GetLaneGroupTurnType(caA2, caDir)];
                                                 }
-                                                if (caStr == "Perm" || caStr == "Pm+Pt")
+                                                if (caStr == "Perm" || caStr == "pm+pt")
                                                     AddLogLG(SIM_WARNING_LOG, 123, "Possible trapping, lagging left turn with oncoming permitted lefts.", i, caP, caD);
 
                                             }
