@@ -155,6 +155,22 @@ namespace SynchroStudioTests.Core
             Assert.Null(p);                             // no permitted phase
         }
 
+        // Eastbound left permitted in phase 7, which the plan does not have: the left factor stays the default
+        // 0.95 and the capacity is computed.
+        [Fact]
+        public void PermittedLeftTurnInAPhaseNotInThePlanKeepsTheDefaultFactor()
+        {
+            var m = new Model(500, 400);
+            m.Volumes(760, 570, 380, 190);
+            SynLaneGroup left = m.LG(m.EB, DirectionEnum.LN_LEFT_TURN);
+            left.SetPhases(new int[0], new[] { 7 });
+            left.laneGroupScenario.mLaneGroupVolume = 100;
+
+            left.CalcSatFlows();
+
+            Assert.Equal(0.95, left.HCM_fLT[1], 3);
+        }
+
         // An unsignalized node turned into a signal gets NEMA phasing from the template (main street north-
         // south: legs 2 and 8 in phases 2 and 6, legs 4 and 6 in 4 and 8; lefts permitted), 20 s splits.
         [Fact]
