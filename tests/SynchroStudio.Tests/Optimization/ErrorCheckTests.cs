@@ -58,5 +58,22 @@ namespace SynchroStudioTests.Optimization
 
             Assert.DoesNotContain(check.GetErrors(CommonConstants.SIM_ERROR_LOG), e => e.StartsWith("[202]"));
         }
+
+        // Eastbound through at signal 2 permitted also in phase 7, which the plan does not have, and no detector
+        // phase: the check goes on and warns that the movement has no max recall.
+        [Fact]
+        public void ErrorCheckGoesOnPastAPermittedPhaseNotInThePlan()
+        {
+            var a = new ArterialNetwork(new[] { 0, 1000, 2000 });
+            int eb = a.Sig(2).FindApproachIdFromNode(1);
+            a.Thru(2, 1).SetPhases(new[] { 2 }, new[] { 7 });
+            a.Thru(2, 1).laneGroupScenario.mExtendPhaseIdsBlock[0] = 0;
+            var check = new SynchroValidationProcessor();
+
+            check.CheckSynchroNodeForErrors(eChkType.chSynchro, SynchroValidationProcessor.chkAll, a.Net, 2, 0, "%any%", default);
+
+            Assert.Contains("[112] Node 2: Approach " + eb + ", LN_THRU: Detector Phase is blank, but movement does not have max recall.",
+                check.GetErrors(CommonConstants.SIM_WARNING_LOG));
+        }
     }
 }
