@@ -118,6 +118,21 @@ namespace SynchroStudioTests.Optimization
             Assert.Contains(CommonConstants.TIMINGS_LOCKED_OPTIMIZATION_MESSAGE, string.Join("|", errors.GetErrors(CommonConstants.TIMINGS_LOG_TYPE)));
         }
 
+        // Signals 1 and 2 in zone A form a cluster; signal 2 is locked and keeps its offset in the cluster pass.
+        [Fact]
+        public void LockedTimingsAreLeftInTheClusterPass()
+        {
+            var a = new ArterialNetwork(new[] { 0, 1000, 2000 });
+            a.Sig(1).mNodeZone = a.Sig(2).mNodeZone = "A";
+            a.Sig(3).mNodeZone = "B";
+            a.Plan(2).timePlanScenario.mTimePlanIsLocked = true;
+
+            a.Net.OptimizeOffsets(null, new AppValidationHandler(), new OptimizeOffsetsSettings { Zone = "A", Pass1Step = 10, Pass2CF = 1 });
+
+            Assert.Equal(0, a.Plan(2).GetTimePlanOffset());
+            Assert.Equal(0, a.Plan(2).GetPhaseObject(2).mPhaseOffset);
+        }
+
         // Signals 1 and 2 are 800 ft apart (CF about 90), signal 3 is 8200 ft further (CF about 10).
         [Fact]
         public void PartitionSplitsTheNetworkWhereCoordinationIsNotWorthIt()
