@@ -75,7 +75,7 @@ public class HCM7thRoundaboutPresenter : PropFormPresenter
     {
         get
         {
-            if (LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
+            if (CircleNode != null && LaneType == HCM7th_RoundaboutLaneType.RB_LEFT_LANE)
             {
                 return CircleNode.CircleExitLanesNumber(ApproachId);
             }
