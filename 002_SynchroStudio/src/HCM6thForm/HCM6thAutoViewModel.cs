@@ -1784,7 +1784,7 @@ namespace HCM6thForm
                     return null;
                 }
             }
-            return GetPhaseObject((SynNodeSUnit.TSSignal)LaneGroup.LaneGroupApproach().mApproachNode, LaneGroup);
+            return GetPhaseObject((SynNodeSUnit.TSSignal)(LaneGroup.LaneGroupApproach() ?? Node.mApproachs[LaneGroup.mLaneGroupApproachId]).mApproachNode, LaneGroup);
         }
 
         public bool IsLaneGroupRightMost()
