@@ -1912,7 +1912,7 @@ namespace HCM7thForm
 
         public TCPhase GetPhaseObject()
         {
-            return GetPhaseObject((TSSignal)this.LaneGroup.LaneGroupApproach().mApproachNode, LaneGroup);
+            return GetPhaseObject((TSSignal)(this.LaneGroup.LaneGroupApproach() ?? Node.mApproachs[LaneGroup.mLaneGroupApproachId]).mApproachNode, LaneGroup);
         }
 
         private TCPhase GetPhaseObject(TSSignal oNode, TCLaneGroup oLaneGroup)
