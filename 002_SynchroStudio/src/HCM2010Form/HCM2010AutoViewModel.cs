@@ -1573,7 +1573,7 @@ namespace HCM2010Form
 
         public TCPhase GetPhaseObject()
         {
-            return GetPhaseObject((SynNodeSUnit.TSSignal)LaneGroup.LaneGroupApproach().mApproachNode, LaneGroup);
+            return GetPhaseObject((SynNodeSUnit.TSSignal)(LaneGroup.LaneGroupApproach() ?? Node.mApproachs[LaneGroup.mLaneGroupApproachId]).mApproachNode, LaneGroup);
 
             TCPhase GetPhaseObject(SynNodeSUnit.TSSignal oNode, TCLaneGroup oLaneGroup)
             {
