@@ -67,5 +67,20 @@ namespace SynchroStudioTests.HCM
             p.RTORVolume = 30;
             Assert.Equal(30, p.RTORVolume);
         }
+
+        // In a metric project the total work zone width is typed in decimetres and kept in feet.
+        [Fact]
+        public void WorkZoneWidth_TypedInAMetricProjectIsKeptInFeet()
+        {
+            var m = new HCM7thSignalSupportTests.Model(500, 400);
+            m.Volumes(m.EB, 50, 600, 80);
+            m.Net.mIsMetric = true;
+            var p = new HCM6thVehiclePresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.EB, Direction = DirectionEnum.LN_THRU };
+            p.UpdateHCMCalcs();
+            p.WorkZoneOnApproach = true;
+            int width = (int)p.GetApproachWidth() - 10;
+            p.TotalApproachLaneWidth = GrapHelpUnitUnit.OverrideData(width);
+            Assert.Equal(width * GrapHelpUnitUnit.DECIMETER_TO_FEET, p.Approach.approachScenario.mHCM6thWorkZoneTotalApproachWidthInFeet, 2);
+        }
     }
 }
