@@ -377,5 +377,18 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(lane.mBicycleLOS, p.BicycleLOS);
             Assert.Equal(lane.mBicycleCompliance, p.BicycleCompliance);
         }
+
+        // The pedestrian window: a number of crossed lanes typed over the computed one is kept as the user's.
+        [Fact]
+        public void Pedestrian_TypedCrossedLanesAreKept()
+        {
+            HCM7thSignalSupportTests.Model m = Signal();
+            var p = new HCM7thPedPresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.NB };
+            p.HCM7thPed = new HCM7th_SignalPed();
+            p.UpdateHCMCalcs();
+            p.CrossedLanes = GrapHelpUnitUnit.IntToOverridable(5);
+            Assert.Equal(5, GrapHelpUnitUnit.OverridableToInt(p.CrossedLanes));
+            Assert.True(GrapHelpUnitUnit.DataIsOverridden(p.CrossedLanes));
+        }
     }
 }
