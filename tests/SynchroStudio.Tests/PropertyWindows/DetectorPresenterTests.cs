@@ -1,6 +1,9 @@
 using SynchroStudio.Synchro.ViewModels;
+using SynchroStudioCore.Common.AppValidation;
 using SynchroStudioCore.Common.SupportClasses;
+using SynchroStudioCore.Models;
 using SynchroStudioCore.Models.V12.Core;
+using SynchroStudioCore.Synchro;
 using SynchroStudioPresentation;
 using SynchroStudioTests.Utdf;
 using Xunit;
@@ -59,6 +62,28 @@ namespace SynchroStudioTests.PropertyWindows
             Assert.True(extend.Contains(sDetcTypeEnum.dtExtend) && !extend.Contains(sDetcTypeEnum.dtCall));
             p.UpdateCollections();
             Assert.Equal(new[] { 0, 1, 2 }, new[] { p.DetectorTypes[0], p.DetectorTypes[1], p.DetectorTypes[2] });
+        }
+
+        // A channel entry that is not a list of numbers is refused; the channels typed after it still reach the detectors.
+        [Fact]
+        public void ChannelsTypedAfterARefusedEntryAreKept()
+        {
+            var session = new SynchroProjectModel(System.Guid.NewGuid());
+            session.InitSession();
+            session.ErrorLog = new AppValidationHandler("Synchro");
+            var t = new TwoSignalsNetwork(true, new SynNetwork(new CoreProject(session), false));
+            var p = new DetectorPresenter(new PropFormViewModelBase())
+            {
+                Network = t.Net,
+                NodeId = 1,
+                ApproachId = t.Net.NetNode(1).FindApproachIdFromNode(3),
+                Direction = DirectionEnum.LN_THRU
+            };
+            p.NumDects = 2;
+            p.UpdateCollections();
+            p.DetectorChannels[0] = "a";
+            p.DetectorChannels[1] = "5";
+            Assert.Equal(5, p.LaneGroup.mLaneGroupDetects[1].channels[0]);
         }
     }
 }
