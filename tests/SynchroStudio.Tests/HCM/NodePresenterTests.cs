@@ -106,6 +106,15 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(string.Empty, p.HCMNodeLOS);
         }
 
+        // The node window on a plain (bend) node: it has no time plan and no stop control, so no delay and LOS.
+        [Fact]
+        public void PlainNode_HasNoDelayAndLos()
+        {
+            SynNetwork net = Network(SIM_UnsigAproachType.UNSIGNAL_STOP);
+            var p = new NodePresenter(new Window()) { Network = net, NodeId = 2 };
+            Assert.False(new NodeEventHandler(p).DisableDelayAndLos());
+        }
+
         private sealed class Window : IInvokeNotifyPropertyChanged
         {
             public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
