@@ -270,7 +270,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
         }
         public bool DisableIfNotSignalOrProhibTurn()
         {
-            if (Presenter != null && Presenter.SignalNode != null && Presenter.ApproachId <= 9 && 
+            if (Presenter != null && Presenter.SignalNode != null && Presenter.ApproachId <= 9 && Presenter.LaneGroup != null &&
                 Presenter.SignalNode.GetLaneGroupTurnType(Presenter.LaneGroup.mLaneGroupApproachId, Presenter.LaneGroup.mLaneGroupDirection) != SIM_TurnTypeEnum.PROHIB_TURN_TYPE)
             {
                 return true;
@@ -292,7 +292,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                  */
                 bool phaseableFlag = false;
                 if (Presenter.ApproachId <= 9)
-                    phaseableFlag = Presenter.Approach.IsPhaseable(Presenter.LaneGroup.mLaneGroupDirection);
+                    phaseableFlag = Presenter.LaneGroup != null && Presenter.Approach.IsPhaseable(Presenter.LaneGroup.mLaneGroupDirection);
 
                 if (Presenter.ApproachId > 9 ||
                     phaseableFlag)
