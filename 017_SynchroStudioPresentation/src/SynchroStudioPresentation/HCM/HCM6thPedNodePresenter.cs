@@ -132,8 +132,12 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                 }
 
                 var node = Network.NetNode(id);
+                if (HCM6thPed != null && node is CoreSignal signal)
+                    HCM6thPed.ReadPedParameters(signal);
 
                 action(Network.NetNode(id), (SynTimePlan)node.GetTimePlan());
+                if (HCM6thPed != null && node != null)
+                    HCM6thPed.WritePedParameters(node);
             }
 
             if (Node != null)
