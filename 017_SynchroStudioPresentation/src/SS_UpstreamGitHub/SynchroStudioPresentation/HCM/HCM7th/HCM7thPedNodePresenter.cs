@@ -137,7 +137,11 @@ namespace SynchroStudioPresentation.HCM.HCM7th
 					num2 = MultipleNodes.GetListIntegerValue(i);
 				}
 				TCNode node = ((TCNetwork)(object)Network).NetNode(num2);
+				if (HCM7thPed != null && node is TCSignal signal)
+					HCM7thPed.ReadPedParameters(signal);
 				action(((TCNetwork)(object)Network).NetNode(num2), (TSTimePlan)(object)node.GetTimePlan());
+				if (HCM7thPed != null && node != null)
+					HCM7thPed.WritePedParameters(node);
 			}
 			if (Node != null)
 			{
