@@ -104,7 +104,15 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                     nodeNumber = MultipleNodes.GetListIntegerValue(listIndex);
                 }
                 var node = Network.NetNode(nodeNumber);
+                if (HCM7thBicycle != null && node is TCSignal signal)
+                {
+                    HCM7thBicycle.ReadBikeNodeParameters(signal);
+                }
                 action(Network.NetNode(nodeNumber), (TSTimePlan)node.GetTimePlan());
+                if (HCM7thBicycle != null && node != null)
+                {
+                    HCM7thBicycle.WriteBikeNodeParameters(node);
+                }
             }
             if (Node != null && HCM7thBicycle != null)
             {
