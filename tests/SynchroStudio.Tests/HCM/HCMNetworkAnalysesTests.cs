@@ -304,6 +304,23 @@ namespace SynchroStudioTests.HCM
             Assert.NotEqual(delay, p.HCMLaneGroupDelay);
         }
 
+        // The vehicle window's total work-zone approach width typed on a metric network (tenths of metres) is kept in
+        // feet, and the window shows it again as typed.
+        [Fact]
+        public void Signalized_MetricWorkZoneWidthIsKeptInFeet()
+        {
+            HCM7thSignalSupportTests.Model m = Signal();
+            m.Net.mIsMetric = true;
+            var p = new HCM7thVehiclePresenter(new Window()) { Network = m.Net, NodeId = 1, ApproachId = m.EB, Direction = DirectionEnum.LN_THRU };
+            p.Approach.approachScenario.mHCM7thWorkZonePresentOnIntersectionApproach = true;
+            int width = (int)p.GetApproachWidth();
+
+            p.TotalApproachLaneWidth = GrapHelpUnitUnit.OverrideData(width);
+
+            Assert.Equal(width * GrapHelpUnitUnit.DECIMETER_TO_FEET, p.Approach.approachScenario.mHCM7thWorkZoneTotalApproachWidthInFeet, 3);
+            Assert.Equal(width, GrapHelpUnitUnit.OverridableToInt(p.TotalApproachLaneWidth));
+        }
+
         // The pedestrian window on a signal: HCM pedestrian delay at the crosswalk, d_p = (C - g_walk)^2 / (2 C).
         [Fact]
         public void Pedestrian_PresenterRunsTheAnalysisAndShowsTheDelay()
