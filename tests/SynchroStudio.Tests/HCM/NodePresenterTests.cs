@@ -115,6 +115,31 @@ namespace SynchroStudioTests.HCM
             Assert.False(new NodeEventHandler(p).DisableDelayAndLos());
         }
 
+        // The 2010 pedestrian node window with two signals selected: the elderly share typed goes to both signals,
+        // and each keeps its own upgrade slope.
+        [Fact]
+        public void HCM2010PedNode_EachSelectedSignalGetsTheTypedValue()
+        {
+            var session = new SynchroProjectModel(System.Guid.NewGuid());
+            session.InitSession();
+            var net = new SynNetwork(new CoreProject(session), false);
+            CoreNode a = net.BuildNode(eObjType.OT_SIGNAL, 1);
+            CoreNode b = net.BuildNode(eObjType.OT_SIGNAL, 2);
+            a.nodeScenario.mCrosswalkUpgradeSlopePercent = 5;
+            b.nodeScenario.mCrosswalkUpgradeSlopePercent = 12;
+            var p = new SynchroStudioPresentation.HCM.HCM2010.HCM2010PedNodePresenter(new Window())
+                { Network = net, HCM2010Ped = new SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_SignalPed() };
+            p.MultipleNodes.AddIntegerValueToList(1);
+            p.MultipleNodes.AddIntegerValueToList(2);
+
+            p.ElderlyPeds = 25;
+
+            Assert.Equal(25, a.nodeScenario.mCrosswalkElderlyPedPercent);
+            Assert.Equal(25, b.nodeScenario.mCrosswalkElderlyPedPercent);
+            Assert.Equal(5, a.nodeScenario.mCrosswalkUpgradeSlopePercent);
+            Assert.Equal(12, b.nodeScenario.mCrosswalkUpgradeSlopePercent);
+        }
+
         private sealed class Window : IInvokeNotifyPropertyChanged
         {
             public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
