@@ -44,6 +44,17 @@ namespace SynchroStudioTests.HCM
                 PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(propertyName));
         }
 
+        // The 2010 roundabout window's left-lane row on a node that is not a roundabout: no exit lanes to show.
+        [Fact]
+        public void Roundabout2010_NodeWithoutRoundaboutShowsNoExitLanes()
+        {
+            SynNetwork net = Node(out _);
+            var p = new HCM2010RoundaboutPresenter(new Window())
+                { Network = net, NodeId = 1, ApproachId = NB, LaneType = HCM2010_RoundaboutLaneType.RB_LEFT_LANE };
+
+            Assert.Equal(0, p.ExitLanes);
+        }
+
         // The 2010 roundabout window: the entry lane's critical headway shows the default of the 2010 capacity model;
         // a headway the user types is kept as ms over that default and the analysis runs with it (shown as the
         // user's); the window's default clears it.
