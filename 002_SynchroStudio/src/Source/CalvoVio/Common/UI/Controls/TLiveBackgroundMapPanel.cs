@@ -195,7 +195,7 @@ namespace SynchroStudio.Common.SupportClasses
             if (!LiveBackgroundEnabled)
                 return result;
 
-            // Create a map which is not (likely) attached to visual tree.
+            // Create a map placed off-screen in the visual tree, so that its tile layer loads.
             // This map has the same center and zoom level as live background
             var hiddenMap = new TLiveBackgroundControl(this, aLiveBackgroundLabelVisible, FUseProxy, FProxyServer, FProxyPort);
             hiddenMap.Width = aWidth;  // This is a trick for bing maps to start create tiles in advance
@@ -203,6 +203,7 @@ namespace SynchroStudio.Common.SupportClasses
             hiddenMap.Margin = new Thickness(-aWidth, -aHeight, hiddenMap.Margin.Top, hiddenMap.Margin.Bottom);
             hiddenMap.CenterPoint = this.FLiveBackground.CenterPoint;
             hiddenMap.ZoomLevel = this.FLiveBackground.ZoomLevel;
+            Children.Insert(0, hiddenMap);
 
             var start = DateTime.Now;
             while (!hiddenMap.MapTileLayerReady && (DateTime.Now - start).TotalMilliseconds < HIDDEN_MAP_RENDERING_TIMEOUT)
@@ -218,6 +219,7 @@ namespace SynchroStudio.Common.SupportClasses
                 result.Render(hiddenMap);
             }
 
+            Children.Remove(hiddenMap);
             hiddenMap = null;
             return result;
         }
