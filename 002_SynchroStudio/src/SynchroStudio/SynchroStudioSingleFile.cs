@@ -927,6 +927,7 @@ namespace SynchroStudio.Common.SupportClasses {
             FLiveMapTileLayer = new ImageLayer();
             FLiveMapTileLayer.DataProvider = new BingMapDataProvider();
             (FLiveMapTileLayer.DataProvider as BingMapDataProvider).BingKey = "YOUR_BING_MAPS_KEY";
+            (FLiveMapTileLayer.DataProvider as BingMapDataProvider).WebRequest += new MapWebRequestEventHandler(BingMapDataProvider_WebRequest);
             if (aMapLabelVisible) {
                 (FLiveMapTileLayer.DataProvider as BingMapDataProvider).Kind = BingMapKind.Hybrid;
             }
