@@ -275,6 +275,8 @@ internal partial class Module1 {
 			
 			if (numberOfLanesOnFarMajor == 1 || numberOfLanesOnFarMajor == 2)
 				value2 = 3.3;
+			else if (numberOfLanesOnFarMajor == 3)
+				value2 = 3.9;
 			
 			if (numberOfLanesOnNearMajor == 3)
 				value1 = 3.9;
