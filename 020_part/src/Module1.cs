@@ -542,9 +542,13 @@ internal partial class Module1
         {
             return -1.0;
         }
-        if (conflictingFlowRate == 0.0 || followUpHeadway == 0.0)
+        if (followUpHeadway == 0.0)
         {
             return -1.0;
+        }
+        if (conflictingFlowRate == 0.0)
+        {
+            return 3600.0 / followUpHeadway;
         }
         double num = conflictingFlowRate * -1.0;
         double num2 = 1.0 - Math.Exp(num * followUpHeadway / 3600.0);
