@@ -78,5 +78,12 @@ namespace SynchroStudioTests.HCM
             Module1.TwoWayStopMethodology_Step3(&twsc);
             Assert.Equal(500.0 + 30 + 20, twsc.minorApproach1.movementRight._conflictingFlowRate, 6);
         }
+
+        [Fact]
+        public void NoConflictingFlow_PotentialCapacityIs3600OverFollowUpHeadway()
+        {
+            // c_p tends to 3600 / t_f as v_c goes to 0: 3600 / 3.3 = 1091 veh/h
+            Assert.Equal(1091.0, Module1.GetPotentialCapacityValue(0.0, 6.2, 3.3), 6);
+        }
     }
 }
