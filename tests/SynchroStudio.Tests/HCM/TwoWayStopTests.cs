@@ -85,5 +85,13 @@ namespace SynchroStudioTests.HCM
             // c_p tends to 3600 / t_f as v_c goes to 0: 3600 / 3.3 = 1091 veh/h
             Assert.Equal(1091.0, Module1.GetPotentialCapacityValue(0.0, 6.2, 3.3), 6);
         }
+
+        [Fact]
+        public void MinorRightTurn_FollowUpHeadwayWithThreeFarMajorLanesOnly()
+        {
+            // no near major lanes, three far ones: t_f = 3.9 s, as t_c = 7.1 s is given for the same case
+            Assert.Equal(7.1, Module1.GetBaseCriticalHeadway(1, 3, 0, false, 0, 3), 6);
+            Assert.Equal(3.9, Module1.GetBaseFollowUpHeadway(1, 3, false, 0, 3), 6);
+        }
     }
 }
