@@ -93,5 +93,14 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(7.1, Module1.GetBaseCriticalHeadway(1, 3, 0, false, 0, 3), 6);
             Assert.Equal(3.9, Module1.GetBaseFollowUpHeadway(1, 3, false, 0, 3), 6);
         }
+
+        [Fact]
+        public void PlatoonOverlap_CountsTheCommonTimeOnce()
+        {
+            // A passes 10-40 s, B 20-30 s of a 100 s cycle: they overlap 10 s
+            Assert.Equal(10.0, Module1.GetTimePlatoonsOverlapEachOther(10, 30, 20, 10, 100), 6);
+            // both start at 10 s, A for 30 s and B for 20 s: they overlap 20 s
+            Assert.Equal(20.0, Module1.GetTimePlatoonsOverlapEachOther(10, 30, 10, 20, 100), 6);
+        }
     }
 }
