@@ -113,10 +113,14 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 DoForEachSelectedNode((TCNode node, TSTimePlan timePlan) =>
                 {
-                    if (!value)
-                        Network.networkScenario.mUseBaseSatFlowRate = false;
-                    else
-                        Network.networkScenario.mUseBaseSatFlowRate = true;
+                    if (value != Network.networkScenario.mUseBaseSatFlowRate)
+                    {
+                        ((TSProject)Network.project).SaveForUndo(Network);
+                        Network.networkScenario.mUseBaseSatFlowRate = value;
+                        SetOf<NetworkChangeEnumsSetEnum> changes = default(SetOf<NetworkChangeEnumsSetEnum>);
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
+                        Network.AddToNetworkCurChanges(changes);
+                    }
                 }, false);
 
                 NotifyPropertyChanged(string.Empty);
