@@ -127,10 +127,14 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 
                 DoForEachSelectedNode(delegate (CoreNode node, SynTimePlan timePlan)
                 {
-                    if (!value)
-                        Network.networkScenario.mUseBaseSatFlowRate = false;
-                    else
-                        Network.networkScenario.mUseBaseSatFlowRate = true;
+                    if (value != Network.networkScenario.mUseBaseSatFlowRate)
+                    {
+                        (Network.project as SynchroStudioCore.Synchro.SynProject).SaveForUndo(
+                            Network);
+                        Network.networkScenario.mUseBaseSatFlowRate = value;
+                        Network.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> {
+                          NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
+                    }
                 }, false);
 
                 NotifyPropertyChanged("");
