@@ -120,13 +120,13 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 DoForEachSelectedNode((node, timePlan) =>
                 {
-                    if (!value)
+                    if (value != Network.networkScenario.mUseBaseSatFlowRate)
                     {
-                        Network.networkScenario.mUseBaseSatFlowRate = false;
-                    }
-                    else
-                    {
-                        Network.networkScenario.mUseBaseSatFlowRate = true;
+                        (Network.project as SynProject).SaveForUndo(Network);
+                        Network.networkScenario.mUseBaseSatFlowRate = value;
+                        SetOf<NetworkChangeEnumsSetEnum> changes = new SetOf<NetworkChangeEnumsSetEnum>();
+                        changes.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS);
+                        Network.AddToNetworkCurChanges(changes);
                     }
                 }, false);
                 NotifyPropertyChanged("");
