@@ -340,13 +340,11 @@ namespace HCM6thNodeEdit
             {
                 DoForEachSelectedNode((node, timePlan) =>
                 {
-                    if (!value)
+                    if (value != (LibraryUnit.Project.ActiveNetwork).networkScenario.mUseBaseSatFlowRate)
                     {
-                        (LibraryUnit.Project.ActiveNetwork).networkScenario.mUseBaseSatFlowRate = false;
-                    }
-                    else
-                    {
-                        (LibraryUnit.Project.ActiveNetwork).networkScenario.mUseBaseSatFlowRate = true;
+                        LibraryUnit.Project.SaveForUndo(LibraryUnit.Project.ActiveNetwork);
+                        (LibraryUnit.Project.ActiveNetwork).networkScenario.mUseBaseSatFlowRate = value;
+                        LibraryUnit.Project.ActiveNetwork.AddToNetworkCurChanges(new SetOf<NetworkChangeEnumsSetEnum> { NetworkChangeEnumsSetEnum.NET_CHANGED_NET_SETTINGS });
                     }
                 });
 
