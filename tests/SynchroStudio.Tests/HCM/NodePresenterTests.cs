@@ -140,6 +140,21 @@ namespace SynchroStudioTests.HCM
             Assert.Equal(12, b.nodeScenario.mCrosswalkUpgradeSlopePercent);
         }
 
+        // The HCM 7th-edition signalized node window: a change of "use base saturation flow rate" is one undo step.
+        [Fact]
+        public void HCM7thVehicleNodePresenter_UseBaseSatFlowRateChangeIsUndone()
+        {
+            SynProject project = SynchroStudioTests.Tools.ScenarioManagerTests.NewProject(undo: true);
+            var net = new SynchroStudioTests.Utdf.TwoSignalsNetwork(net: project.ActiveNetwork).Net;
+            bool before = net.networkScenario.mUseBaseSatFlowRate;
+            var p = new SynchroStudioPresentation.HCM.HCM7th.HCM7thVehicleNodePresenter(new Window()) { Network = net, NodeId = 1 };
+            p.UseBaseSatFlowRate = !before;
+            Assert.Equal(!before, p.UseBaseSatFlowRate);
+
+            project.UndoManager.PerformUndo();
+            Assert.Equal(before, project.ActiveNetwork.networkScenario.mUseBaseSatFlowRate);
+        }
+
         private sealed class Window : IInvokeNotifyPropertyChanged
         {
             public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
