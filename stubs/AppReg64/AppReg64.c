@@ -4,7 +4,7 @@
  * cannot be had. This stand-in always refuses: no product is registered, the licence server is never
  * found (GetRemainingSupportDays answers SERVER_NOT_FOUND, so support is not valid), no update is
  * offered, and the dialogs only say so on the standard error stream.
- * Built by 002_SynchroStudio/SynchroStudio.csproj (target BuildAppReg64StandIn) when a C compiler is present.
+ * Built by SynchroStudio/SynchroStudio.csproj (target BuildAppReg64StandIn) when a C compiler is present.
  */
 #include <stdio.h>
 

@@ -33,7 +33,7 @@ namespace SynchroStudioTests.SmallPrograms
 
         static void RunReset(string dir, Dictionary<string, string> env)
         {
-            string exe = Path.Combine(MonoPrograms.OutputDir("011_ResetRegistry"), "ResetRegistry.exe");
+            string exe = Path.Combine(MonoPrograms.OutputDir("ResetRegistry"), "ResetRegistry.exe");
             string output = MonoPrograms.Run("mono", new[] { exe }, dir, env);
             Assert.Equal("", output.Trim());
         }

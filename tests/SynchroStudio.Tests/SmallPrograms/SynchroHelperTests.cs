@@ -34,7 +34,7 @@ namespace SynchroStudioTests.SmallPrograms
                 string dir = Dir = MonoPrograms.NewTempDir();
                 string app = Path.Combine(dir, "app");
                 Directory.CreateDirectory(app);
-                foreach (string f in Directory.GetFiles(MonoPrograms.OutputDir("015_SynchroHelper")))
+                foreach (string f in Directory.GetFiles(MonoPrograms.OutputDir("SynchroHelper")))
                     File.Copy(f, Path.Combine(app, Path.GetFileName(f)));
 
                 // A user points the cache folder elsewhere by giving an absolute path in the program's .config.
