@@ -5,8 +5,8 @@ using Newtonsoft.Json;
 
 namespace HCM6thLib
 {
-    // Entry of the HCM 6th-edition signalized engine (called by 016 SignalHCM6thSupport). The 6th edition is the
-    // earlier version of 003's engine: HCM6thLib.HCM derives from HCM7thLib.HCM and puts the 6th-edition routines of
+    // Entry of the HCM 6th-edition signalized engine (called by SynchroStudioCore SignalHCM6thSupport). The 6th edition is the
+    // earlier version of HCM7thLib's engine: HCM6thLib.HCM derives from HCM7thLib.HCM and puts the 6th-edition routines of
     // this part in place of the 7th-edition ones; the JSON and the field copies are those of HCM7thInterface.
     public class HCM6thInterface : HCM7thInterface
     {

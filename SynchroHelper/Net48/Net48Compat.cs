@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 namespace Synchro.ATMS.Integration
 {
     /// <summary>
-    /// The few .NET (Core) members that 014's integration API calls and .NET Framework 4.8 lacks, for SynchroHelper's
+    /// The few .NET (Core) members that SynchroATMSIntegration's integration API calls and .NET Framework 4.8 lacks, for SynchroHelper's
     /// net48 build of that API; each does what the .NET member does.
     /// </summary>
     internal static class Net48Compat

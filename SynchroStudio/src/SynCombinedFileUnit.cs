@@ -251,7 +251,7 @@ namespace SynCombinedFileUnit
     }
 
 
-#if SYN_OLD_NETWORK_FILE // the old copy of TNetworkFile: 016 Synchro/TNetworkFile.cs is built
+#if SYN_OLD_NETWORK_FILE // the old copy of TNetworkFile: SynchroStudioCore Synchro/TNetworkFile.cs is built
     public class TNetworkFile : TSmartTextFile, IDisposable
     {
         public TNetworkFile()

@@ -1,5 +1,5 @@
 // Two-way-stop (TWSC) intersection data of the engine pieces in Module1.cs and the functions they call. The
-// fields are those of 016's HCM7th_TWSC_IN / HCM7thIntersectionInformationT / HCM7th_ApproachInformationT /
+// fields are those of SynchroStudioCore's HCM7th_TWSC_IN / HCM7thIntersectionInformationT / HCM7th_ApproachInformationT /
 // HCM7th_MovementInformationT that the engine steps use, in plain (unmanaged) structs so that Module1 can take
 // an HCM_TWSC_IN*. Approaches: majorApproach1 = HCM movements 1U, 1, 2, 3 (EB), majorApproach2 = 4U, 4, 5, 6
 // (WB), minorApproach1 = 7, 8, 9 (NB), minorApproach2 = 10, 11, 12 (SB). The pedestrians crossing the leg of

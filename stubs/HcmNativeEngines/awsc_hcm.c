@@ -2,7 +2,7 @@
  * Stand-in for the maker's native HCM all-way-stop engines AWSC_HCM2010, AWSC_HCM6th and
  * AWSC_HCM7th, which cannot be had. Built by stubs/HcmNativeEngines/HcmNativeEngines.targets (gcc) into
  * libAWSC_HCM2010.so, libAWSC_HCM6th.so and libAWSC_HCM7th.so beside the program, where the DllImport of
- * 016's HCM*AWSCSupportUnit finds them on Linux. One source serves the three editions: their
+ * SynchroStudioCore's HCM*AWSCSupportUnit finds them on Linux. One source serves the three editions: their
  * HCM*_AWSC_IN structs have the same marshalled layout.
  *
  * Entry: int HCM_AllWayStopControl(HCM_AWSC_IN *) - 0 when done, 2 (with errorMessage) when the node

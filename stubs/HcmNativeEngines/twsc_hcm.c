@@ -1,8 +1,8 @@
 /*
  * Stand-in for the maker's native HCM two-way-stop engines TWSC_HCM2010/6th/7th, which cannot be had. Built by
  * stubs/HcmNativeEngines/HcmNativeEngines.targets (gcc) into libTWSC_HCM2010/6th/7th.so beside the program, where the
- * DllImport of 016's HCM*TWSCSupportUnit finds them on Linux. It holds no engine of its own: the engine is the
- * managed one made of Module1's steps (016 HCM7th_TwoWayStopEngine), which registers itself here when its
+ * DllImport of SynchroStudioCore's HCM*TWSCSupportUnit finds them on Linux. It holds no engine of its own: the engine is the
+ * managed one made of Module1's steps (SynchroStudioCore HCM7th_TwoWayStopEngine), which registers itself here when its
  * assembly loads; HCM_TwoWayStopControl hands the caller's struct to it.
  */
 #include <string.h>

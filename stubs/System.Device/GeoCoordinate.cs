@@ -1,5 +1,5 @@
 // Stand-in (stubs/) for System.Device.Location.GeoCoordinate of the .NET Framework assembly System.Device,
-// which .NET 10 does not have. Only what the callers use (001 SynchroBing, 007 imagery library):
+// which .NET 10 does not have. Only what the callers use (SynchroBing, the BingMapsImagery library):
 // a latitude/longitude pair in degrees, checked on construction.
 using System.Globalization;
 

@@ -20,7 +20,7 @@
 /* the CI records 1..256 of the network's controller-interface mapping (SimCIActuateConfigHelper) */
 #define TESTBOX_PORTS 256
 
-/* TActuatedCIData (016 Common/Structs/ActuatedReportRecord.cs): 6 ints, then 64 channel states, 64 phase calls,
+/* TActuatedCIData (SynchroStudioCore Common/Structs/ActuatedReportRecord.cs): 6 ints, then 64 channel states, 64 phase calls,
    64 pedestrian calls (TActuatedCI writes thread_Active at offset 20, phase calls at 88, pedestrian calls at 152) */
 typedef struct {
     int port;

@@ -48,7 +48,7 @@ namespace SynchroStudio
             {
                 // The project that SynMainFrm creates as it loads (FormCreateBackground), for the actions to work on.
                 SynchroDesktopSession.ProjectModel.CurrentProject = new SynchroStudioCore.Synchro.SynProject(SynchroDesktopSession.ProjectModel, true, false);
-                // The broker (016) registers the handlers that need no WPF; ExportReports runs the report writer (002).
+                // The broker (SynchroStudioCore) registers the handlers that need no WPF; ExportReports runs the report writer (SynchroStudio).
                 var broker = new AutomationBroker();
                 broker.AddActionHandler(new ExportReportsHandler());
                 broker.Execute(File.ReadAllText(automationFile));

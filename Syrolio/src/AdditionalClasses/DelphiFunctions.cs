@@ -1,5 +1,5 @@
-// The Delphi helper that 018's live map calls through `using AdditionalClasses;` (ULiveMap:
-// DelphiFunctions.IntToColor). Internal: 002 reaches 016's DelphiFunctions; this class must not
+// The Delphi helper that Syrolio's live map calls through `using AdditionalClasses;` (ULiveMap:
+// DelphiFunctions.IntToColor). Internal: SynchroStudio reaches SynchroStudioCore's DelphiFunctions; this class must not
 // make its calls ambiguous.
 using System.Windows.Media;
 

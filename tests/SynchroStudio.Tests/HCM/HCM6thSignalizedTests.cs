@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // HCM 6th-edition signalized engine (012, on 003) through HCM6thInterface, the call of 016 SignalHCM6thSupport.
+    // HCM 6th-edition signalized engine (HCM6thLib, on HCM7thLib) through HCM6thInterface, the call of SynchroStudioCore SignalHCM6thSupport.
     public class HCM6thSignalizedTests
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // HCM 7th-edition signalized engine (003) run through HCM7thInterface on a small hand-made intersection.
+    // HCM 7th-edition signalized engine (HCM7thLib) run through HCM7thInterface on a small hand-made intersection.
     public class HCM7thSignalizedTests
     {
         // Two-phase pretimed intersection: phase 2 (EB) and phase 6 (WB) in one barrier, 4 (SB) and 8 (NB) in

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // The two-way stop as 016 calls it: HCM7thTWSCSupportUnit.HCM_TwoWayStopControl (on Linux the stand-in
+    // The two-way stop as SynchroStudioCore calls it: HCM7thTWSCSupportUnit.HCM_TwoWayStopControl (on Linux the stand-in
     // libTWSC_HCM7th.so, which hands the struct to the engine made of Module1's steps).
     public class TwoWayStopEngineTests
     {

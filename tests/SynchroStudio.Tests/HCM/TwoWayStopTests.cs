@@ -3,7 +3,7 @@ using Xunit;
 
 namespace SynchroStudioTests.HCM
 {
-    // Two-way-stop engine steps of Module1 (019) on a small hand-made intersection, against hand-worked HCM values.
+    // Two-way-stop engine steps of Module1 (SynchroStudioCore) on a small hand-made intersection, against hand-worked HCM values.
     public unsafe class TwoWayStopTests
     {
         // EB major 1: 50 L, 500 T (1 lane), 100 R sharing the curb lane; WB major 2: 40 L, 400 T, 60 R;

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The detector window's columns: DetectorPresenter (017) edits the detectors of one movement's lane group.
+    // The detector window's columns: DetectorPresenter (SynchroStudioPresentation) edits the detectors of one movement's lane group.
     public class DetectorPresenterTests
     {
         [Fact]

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The detector templates window's columns: DetectorTemplatePresenter (017) edits one template of the network.
+    // The detector templates window's columns: DetectorTemplatePresenter (SynchroStudioPresentation) edits one template of the network.
     public class DetectorTemplatePresenterTests
     {
         private static (DetectorTemplatePresenter p, CoreDetectTemplate t) Column()

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The lane window's columns: LanePresenter (017) edits the approach and lane group of one movement.
+    // The lane window's columns: LanePresenter (SynchroStudioPresentation) edits the approach and lane group of one movement.
     public class LanePresenterTests
     {
         private static (LanePresenter p, CoreApproach app) Column(DirectionEnum direction)

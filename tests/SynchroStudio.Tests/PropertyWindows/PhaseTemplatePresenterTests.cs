@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The phase templates window's rows: PhaseTemplatePresenter (017) edits the network's template phase of a movement
+    // The phase templates window's rows: PhaseTemplatePresenter (SynchroStudioPresentation) edits the network's template phase of a movement
     // (left or through of an approach) for a north-south and an east-west main street; new signals take it.
     public class PhaseTemplatePresenterTests
     {

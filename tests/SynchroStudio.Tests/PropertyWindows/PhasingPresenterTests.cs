@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The phasing window's columns: PhasingPresenter (017) edits one phase of the node's timing plan
+    // The phasing window's columns: PhasingPresenter (SynchroStudioPresentation) edits one phase of the node's timing plan
     // (a column's ApproachId is the phase number). Times are in tenths of a second.
     public class PhasingPresenterTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The lane and volume columns of the property windows: PropFormPresenter (017) edits the lane group of one
+    // The lane and volume columns of the property windows: PropFormPresenter (SynchroStudioPresentation) edits the lane group of one
     // movement of a node's approach, as the grid's column view model asks it.
     public class PropFormPresenterTests
     {

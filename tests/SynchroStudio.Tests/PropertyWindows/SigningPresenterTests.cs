@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The signing window's columns: SigningPresenter (017) edits the signs, median and gaps of an unsignalized node's
+    // The signing window's columns: SigningPresenter (SynchroStudioPresentation) edits the signs, median and gaps of an unsignalized node's
     // approach (node 2 of the two-signal network, left unsignalized).
     public class SigningPresenterTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The simulation settings window's columns: SimulationPresenter (017) edits the lane group and approach of one movement.
+    // The simulation settings window's columns: SimulationPresenter (SynchroStudioPresentation) edits the lane group and approach of one movement.
     public class SimulationPresenterTests
     {
         private static (SimulationPresenter p, CoreApproach app) Column(DirectionEnum direction)

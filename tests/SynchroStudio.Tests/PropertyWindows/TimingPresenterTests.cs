@@ -7,7 +7,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The timing window's columns: TimingPresenter (017) shows and edits the phases of one movement of a signal
+    // The timing window's columns: TimingPresenter (SynchroStudioPresentation) shows and edits the phases of one movement of a signal
     // (times in tenths of a second).
     public class TimingPresenterTests
     {

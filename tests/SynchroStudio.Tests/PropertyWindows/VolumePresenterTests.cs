@@ -6,7 +6,7 @@ using Xunit;
 
 namespace SynchroStudioTests.PropertyWindows
 {
-    // The volume window's columns: VolumePresenter (017) edits a movement's volume and factors and shows the flow they
+    // The volume window's columns: VolumePresenter (SynchroStudioPresentation) edits a movement's volume and factors and shows the flow they
     // give (two-signal network, signal 1's eastbound through movement).
     public class VolumePresenterTests
     {

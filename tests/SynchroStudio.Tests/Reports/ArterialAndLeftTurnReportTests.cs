@@ -11,7 +11,7 @@ using Xunit;
 namespace SynchroStudioTests.Reports
 {
     // The values the report writer's permitted left, arterial LOS and coordinatability reports print (the writer
-    // itself cannot leave the WPF project; its pieces hand these 016 routines the report's row image).
+    // itself cannot leave the WPF project; its pieces hand these SynchroStudioCore routines the report's row image).
     public class ArterialAndLeftTurnReportTests
     {
         private static readonly string[] LeftTitles =

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace SynchroStudioTests.SmallPrograms
 {
-    /// <summary>ResetRegistry (011) run as `mono ResetRegistry.exe` against a fresh Mono registry (a new HOME).</summary>
+    /// <summary>ResetRegistry run as `mono ResetRegistry.exe` against a fresh Mono registry (a new HOME).</summary>
     public class ResetRegistryTests : System.IDisposable
     {
         readonly List<string> dirs = new List<string>();

@@ -15,7 +15,7 @@ using Xunit;
 namespace SynchroStudioTests.SmallPrograms
 {
     /// <summary>
-    /// SynchroHelper (015) run as `xvfb-run -a mono SynchroHelper.exe`, its metric cache folder set in its .config,
+    /// SynchroHelper run as `xvfb-run -a mono SynchroHelper.exe`, its metric cache folder set in its .config,
     /// against Azurite (started by .ci/run): metric files that the studio's TMetricSaver writes end up in the table "metrics".
     /// </summary>
     public class SynchroHelperTests

@@ -6,7 +6,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Graphics
 {
-    // World drawing on the program's Direct2D surface (as 018's linecalc6Unit.DrawWorldLine does it for the
+    // World drawing on the program's Direct2D surface (as Syrolio's linecalc6Unit.DrawWorldLine does it for the
     // WPF canvas): world points (network units, y up) go to output pixels by (x - left) * mul / div and (top -
     // y) * mul / div, drawn with the WorldInfo's pen and fill.
     public static class LineCalcGraphics

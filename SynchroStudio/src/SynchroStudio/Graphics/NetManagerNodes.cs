@@ -6,7 +6,7 @@ using SynchroStudioCore.Models.V12.Core;
 namespace SynchroStudio.Graphics
 {
     // The network manager's graphical nodes (used as `gNetManager.mNodes[id]`, `Scheduler.mNodes[i]`,
-    // `gNetManager.averageRuns(run)`, `WriteStats/ReadStats(stream)`): 016's TNetworkManager cannot hold 002's TNode,
+    // `gNetManager.averageRuns(run)`, `WriteStats/ReadStats(stream)`): SynchroStudioCore's TNetworkManager cannot hold SynchroStudio's TNode,
     // so the nodes are kept here per manager (TNode[] indexed by node id 1..mMaxNodeId) and reached as extension
     // members. MakeNodes builds them from the active network's nodes: a signal is a TSignalized, a roundabout a
     // TCircle, another unsignalized intersection a TUnsig, a bend a TBend, an external node a TNode; then each node

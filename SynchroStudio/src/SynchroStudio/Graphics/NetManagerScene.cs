@@ -3,8 +3,8 @@ using SynchroStudio.Common.SupportClasses;
 
 namespace SynchroStudio.Graphics
 {
-    // The network manager's scene (used as `gNetManager.NetworkScene`, `gNetManager.ClearScene`): 016's
-    // TNetworkManager cannot hold 002's WPF/Direct2D Scene, so the scene is kept here per manager and reached as
+    // The network manager's scene (used as `gNetManager.NetworkScene`, `gNetManager.ClearScene`): SynchroStudioCore's
+    // TNetworkManager cannot hold SynchroStudio's WPF/Direct2D Scene, so the scene is kept here per manager and reached as
     // extension members. Clearing drops it; the map makes it again when it paints (CreateScene, which draws the
     // graphical nodes into it, comes with those nodes).
     public static partial class NetManagerScene

@@ -5,7 +5,7 @@ namespace SynchroStudio.Graphics
 {
     // The shapes the vehicles and pedestrians are drawn with (used as
     // `gVehTypes.vehTypes[type].vehShape.Draw/DrawDynamic` in TVehicle,
-    // `gVehTypes.pedShapes[frame].DrawPed/DrawPedDynamic` in TLink). 016's TVehicleTypes cannot hold 002's
+    // `gVehTypes.pedShapes[frame].DrawPed/DrawPedDynamic` in TLink). SynchroStudioCore's TVehicleTypes cannot hold SynchroStudio's
     // TVehicleShape (it draws into Scene/SimCanvas), so the shapes are kept here per vehicle type and per type table. A
     // shape is TVehicleShape's default outline (Clear), which its AddPoly stretches to the type's length and width; the
     // pedestrians have one shape per walking frame (0..5).

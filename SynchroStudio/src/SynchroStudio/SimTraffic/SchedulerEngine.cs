@@ -13,7 +13,7 @@ namespace SynchroStudio.Graphics
 {
     // The network's vehicles (used as `gScheduler.mNetworkVehArray[i]`, `MostVehs`, the vehicle constructor's
     // `gNetManager.addVehicle(this)`, the nodes' `gNetManager.GetNetworkVehicle(id)`, the history's
-    // `gNetManager.WriteLinkInfos`): 016's TNetworkManager cannot hold 002's TVehicle, so the array is kept here per
+    // `gNetManager.WriteLinkInfos`): SynchroStudioCore's TNetworkManager cannot hold SynchroStudio's TVehicle, so the array is kept here per
     // manager (the scheduler while SimTraffic runs). A vehicle's id is its index (1..); MostVehs is one past the
     // highest index in use, the range the simulate threads and the map go through.
     public static class NetManagerVehicles
@@ -101,7 +101,7 @@ namespace SynchroStudio.Graphics
 
 namespace SynchroStudio.SimTraffic.Models
 {
-    // The scheduler's engine members that need 002's graphical network (used by the window's MakeNetwork after a
+    // The scheduler's engine members that need SynchroStudio's graphical network (used by the window's MakeNetwork after a
     // file or scenario is opened, UpdateNetwork after the controller interface or a compatible file, MouseDown on
     // the map). MakeNetwork builds the graphical nodes (with their links) of the active network, empties the
     // vehicle array and attaches the simulated network that the scheduler's clock (DoWork) steps; the scenario's

@@ -5,7 +5,7 @@ namespace SynchroStudio.Graphics
     // The scene parts of the network manager that need no WPF type (used as `gNetManager.mLayers[i]`,
     // `mStreetNameTextStyle`, `mDiagramTextStyle`, `mElevationsList`, `Scheduler.ClearLayers`). The graphical nodes
     // and links draw into the layers of the scene being made: one layer per terrain item (i = the item: its colour,
-    // visibility and size in the map settings), made by SetupLayers (002, NetManagerScene) in the scene; the
+    // visibility and size in the map settings), made by SetupLayers (SynchroStudio, NetManagerScene) in the scene; the
     // elevations list holds the elevations the network is drawn at.
     public partial class TNetworkManager
     {

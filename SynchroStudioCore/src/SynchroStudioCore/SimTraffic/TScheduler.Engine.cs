@@ -5,7 +5,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.SimTraffic.DataModels
 {
-    // The simulated network the scheduler steps: 002's graphical nodes, links and vehicles, which MakeNetwork builds
+    // The simulated network the scheduler steps: SynchroStudio's graphical nodes, links and vehicles, which MakeNetwork builds
     // and attaches (TScheduler.mSimNetwork). The scheduler's clock (DoWork) drives it: each seeding or recording tick
     // simulates it, each interval begins on it, playing shows the recorded slice of the network time.
     public interface ISchedulerNetwork
@@ -29,7 +29,7 @@ namespace SynchroStudio.SimTraffic.DataModels
 
     // The engine part of the scheduler (used by the status window's count info, TParamWnd's
     // BeginSchedulerSimulationInterval, the window's SeedNetwork, the map canvas's m_interplt, the vehicles' and links'
-    // random numbers): what needs no 002 type. MakeNetwork, UpdateNetwork, MouseDown and the vehicle array are 002's
+    // random numbers): what needs no SynchroStudio type. MakeNetwork, UpdateNetwork, MouseDown and the vehicle array are SynchroStudio's
     // (SynchroStudio/SimTraffic/SchedulerEngine.cs).
     public partial class TScheduler
     {

@@ -15,8 +15,8 @@ using StatsUnit;
 namespace SynchroStudio.SimTraffic.DataModels
 {
     // SimTraffic's scheduler, SimSchedulerModel.gScheduler, used by THistoryManager (multiple runs, seeding reasons,
-    // controller interface). It stands in 016 because its members need no WPF; the history manager it holds
-    // (mHistoryManager) is 002's. It is SimTraffic's network manager (the window's NetManager answers the scheduler;
+    // controller interface). It stands in SynchroStudioCore because its members need no WPF; the history manager it holds
+    // (mHistoryManager) is SynchroStudio's. It is SimTraffic's network manager (the window's NetManager answers the scheduler;
     // the map canvas reads its vehicle colours and layers), so it derives from TNetworkManager.
     public partial class TScheduler : TNetworkManager, ICheckSummable
     {

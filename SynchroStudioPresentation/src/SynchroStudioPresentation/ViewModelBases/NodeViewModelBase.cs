@@ -1,5 +1,5 @@
 // The base of the node view models (the node window's NodeViewModel and the HCM node view models, which hide these
-// members with their own presenters' ones). It holds a NodePresenter (the 017 logic that edits the node) and its event
+// members with their own presenters' ones). It holds a NodePresenter (the SynchroStudioPresentation logic that edits the node) and its event
 // handler.
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioPresentation;

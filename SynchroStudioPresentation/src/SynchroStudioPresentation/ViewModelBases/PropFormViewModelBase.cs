@@ -1,5 +1,5 @@
 // The base of the property-grid column view models (PropFormViewModel, PropFormGroupViewModel and the windows' own
-// ones). A column view model holds a presenter (the 017 logic that reads and edits the network) and an event
+// ones). A column view model holds a presenter (the SynchroStudioPresentation logic that reads and edits the network) and an event
 // handler (the grid's enable/disable rules); the grid binds to the view model, which tells it of changes through
 // PropertyChanged.
 using SynchroStudioCore.Synchro;

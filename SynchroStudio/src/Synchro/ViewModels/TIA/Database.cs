@@ -10,7 +10,7 @@ namespace SynchroStudio.viewModels.TIA.Content
 {
     /// <summary>
     /// The trip-generation view models' `Database` (TripGenerationViewModel, TripGenerationOverlayViewModel,
-    /// AddLandUseViewModel): the session's ITE records, 016's TIAITEDatabase of SynchroDesktopSession.ProjectModel,
+    /// AddLandUseViewModel): the session's ITE records, SynchroStudioCore's TIAITEDatabase of SynchroDesktopSession.ProjectModel,
     /// which the project file saves and loads (SynTIAXmlModel). The static copy of these records in
     /// SynchroStudio/viewModels/TIA/Content/Database.cs (on the old SynTIAXmlUnit) is the older version.
     /// </summary>

@@ -1,5 +1,5 @@
 // The program's map panel (TMapPanel6, used by the map, viewport, anchor, bitmap, time-cluster and report
-// windows). 018's MapPanel6.TMapPanel6 is the older design drawing with WPF drawing groups; this one shows a
+// windows). Syrolio's MapPanel6.TMapPanel6 is the older design drawing with WPF drawing groups; this one shows a
 // Direct2D surface (direct2DCanvas) in an Image (mMapPanelImage). The view: the world point at the panel's
 // lower-left corner (network units, y up) and the scale in world units per 4 pixels (Synchro's "feet per 4
 // points", mFeetPer4Points); zooming keeps the centre; the previous views are kept for Zoom Previous.

@@ -2,7 +2,7 @@ using SharpDX.Direct2D1;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    // The program's world-to-output mapping (used by the Direct2D design of 018's linecalc6.WorldInfo): world x/y
+    // The program's world-to-output mapping (used by the Direct2D design of Syrolio's linecalc6.WorldInfo): world x/y
     // (network units, y up) of the output's edges, the scale mul/div (output pixels per world unit), the smallest pen
     // width, the pen scale, and what is drawn with.
     public struct WorldInfo

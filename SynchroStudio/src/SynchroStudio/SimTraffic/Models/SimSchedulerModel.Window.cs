@@ -17,7 +17,7 @@ namespace SynchroStudio.SimTraffic.Models
 
     // The history files the scheduler records into and plays from: the .hst history (THistoryManager) and the .s3d
     // one of the 3D viewer (T3dHistoryManager). They show WPF messages and open the run list, so they live here in
-    // 002 and are kept with the scheduler (016) they belong to, one pair per scheduler, made on the scheduler's network.
+    // SynchroStudio and are kept with the scheduler (SynchroStudioCore) they belong to, one pair per scheduler, made on the scheduler's network.
     public static class SchedulerHistoryExtensions
     {
         private sealed class Histories

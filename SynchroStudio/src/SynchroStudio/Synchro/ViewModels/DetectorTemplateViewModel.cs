@@ -1,5 +1,5 @@
 // The column view model of the Detector Templates window (SynDetectTempFrm): one column per template (TemplateId),
-// its header Label/IconId, the rows' fields read and written through the 017 DetectorTemplatePresenter, the enable
+// its header Label/IconId, the rows' fields read and written through the SynchroStudioPresentation DetectorTemplatePresenter, the enable
 // rules through DetectorTemplateEventHandler.
 using SynchroStudioPresentation;
 using System.Collections.ObjectModel;

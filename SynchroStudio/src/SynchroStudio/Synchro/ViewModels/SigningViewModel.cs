@@ -5,7 +5,7 @@ namespace SynchroStudio.Synchro.ViewModels
 {
     /// <summary>
     /// One column of the signing window (SynSigningFrm): the unsignalized approach's movement, read and written through
-    /// the 017 SigningPresenter; the window's cells enable themselves through EventHandler (as TimingViewModel's do).
+    /// the SynchroStudioPresentation SigningPresenter; the window's cells enable themselves through EventHandler (as TimingViewModel's do).
     /// </summary>
     public class SigningViewModel : PropFormViewModel
     {

@@ -3,7 +3,7 @@ using SynchroStudioPresentation;
 namespace SynchroStudio.Synchro.ViewModels
 {
     /// <summary>
-    /// One column of the volume window (TVolumeWnd), read and written through the 017 VolumePresenter; the window's
+    /// One column of the volume window (TVolumeWnd), read and written through the SynchroStudioPresentation VolumePresenter; the window's
     /// cells ask EventHandler (as TimingViewModel's do).
     /// </summary>
     public class VolumeViewModel : PropFormViewModel

@@ -1,5 +1,5 @@
 // The node window's cell style handlers that its rows name and no file declares: each asks the column's
-// NodeEventHandler (017) whether the node's cell is enabled (SynSignal = TSSignal, CoreSignal = TCSignal there).
+// NodeEventHandler (SynchroStudioPresentation) whether the node's cell is enabled (SynSignal = TSSignal, CoreSignal = TCSignal there).
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.ViewModels;
 

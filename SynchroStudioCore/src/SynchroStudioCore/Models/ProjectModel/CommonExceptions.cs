@@ -5,7 +5,7 @@ using SynchroStudioCore.Models;
 namespace SynchroStudioCore.Common.SupportClasses
 {
     /// <summary>
-    /// Reports an error caught in the model to the session (the program's form of 002's CommonExceptionsUnitUnit,
+    /// Reports an error caught in the model to the session (the program's form of SynchroStudio's CommonExceptionsUnitUnit,
     /// which hands the packed exception to the main window). Its callers catch, report and go on with their
     /// default result; the report goes to the log and to the session's error log.
     /// </summary>

@@ -5,7 +5,7 @@ namespace SynchroStudioCore.Properties
 {
     /// <summary>
     /// The resources of the core library (TdmMain reads Properties.Resources.DBSchema). The schema ships as the
-    /// embedded DBSchema.sql (016 Synchro/DataModels).
+    /// embedded DBSchema.sql (SynchroStudioCore Synchro/DataModels).
     /// </summary>
     internal static class Resources
     {

@@ -4,7 +4,7 @@ using SynReportUnit;
 namespace SynchroStudioCore.Synchro.Constants
 {
     // The HCM 6th signalized summary reads the clearance-time check as a SynConstants member; SynReportUnitUnit (built
-    // in 016) declares it, as SynConstants.Reports.cs names the other editions'.
+    // in SynchroStudioCore) declares it, as SynConstants.Reports.cs names the other editions'.
     public static partial class SynConstants
     {
         public static bool DoHCM6thIsCurrentPhaseInterGreenEqualToSumOfRedAndYellowTimes(int currentPhaseIndex, HCM6th_Signal mHCM6th)

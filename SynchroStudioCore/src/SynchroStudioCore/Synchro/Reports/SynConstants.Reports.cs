@@ -8,8 +8,8 @@ using SynReportUnit;
 namespace SynchroStudioCore.Synchro.Constants
 {
     // The report writer reads the lanes/volumes/timings row table, the report titles, the skip options and the
-    // clearance-time checks as SynConstants members; SynReportUnitUnit (002
-    // SynchroStudio/SynReport/SynReportUnit/SynReportUnit.cs, built in 016) declares them. Named here as the writer
+    // clearance-time checks as SynConstants members; SynReportUnitUnit (SynchroStudio
+    // SynchroStudio/SynReport/SynReportUnit/SynReportUnit.cs, built in SynchroStudioCore) declares them. Named here as the writer
     // reads them.
     public static partial class SynConstants
     {

@@ -1,6 +1,6 @@
 namespace SynchroStudioCore.Synchro
 {
-    // One row (intersection) of the time-space diagram: the program's name for TSRowInfo (002
+    // One row (intersection) of the time-space diagram: the program's name for TSRowInfo (SynchroStudio
     // src/BASE/synchro/21.0/Universal/TimeSpaceDiagramFrm.cs), same fields.
     public struct SynTimeSpaceRowInfo
     {

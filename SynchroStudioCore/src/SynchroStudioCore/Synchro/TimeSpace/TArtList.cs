@@ -13,7 +13,7 @@ namespace SynchroStudioCore.Synchro
     }
 
     // The intersections along an arterial, in order (the program's version of
-    // SynArtListUnit.TArtList, 002 src/IXDANO/Synwind11/Unit/SynArtListUnit.cs, on CoreNetwork).
+    // SynArtListUnit.TArtList, SynchroStudio src/IXDANO/Synwind11/Unit/SynArtListUnit.cs, on CoreNetwork).
     public class TArtList : List<TArtNode>
     {
         public CoreNetwork net;

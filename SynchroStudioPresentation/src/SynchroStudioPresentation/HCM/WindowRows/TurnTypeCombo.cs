@@ -9,7 +9,7 @@ namespace SynchroStudioPresentation.HCM
 {
     // The turn types a vehicle window's turn-type combo offers (the UpdateTurnTypeComboValues of the HCM 7th, 6th and
     // 2010 vehicle presenters): the left/U-turn list for a left lane group, the right-turn list for a right one, as
-    // 002's HCM7thAutoForm fills the same combo; a through lane group keeps what it has.
+    // SynchroStudio's HCM7thAutoForm fills the same combo; a through lane group keeps what it has.
     public static class TurnTypeCombo
     {
         public static void Update(CoreLaneGroup laneGroup, ObservableCollection<ComboBoxStringItem> combo,

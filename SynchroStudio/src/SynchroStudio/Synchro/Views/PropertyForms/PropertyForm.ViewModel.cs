@@ -1,6 +1,6 @@
 // The grid side of PropertyForm (see PropertyForm.cs): the column view models of the window's SynchroGrid
 // (PropertyFormViewModel, called ob by the older windows) and the cell style handlers the windows hang on their rows,
-// which ask the column's event handler (017) whether the cell is enabled.
+// which ask the column's event handler (SynchroStudioPresentation) whether the cell is enabled.
 using SynchroStudio.Common.UI.Controls.SynchroGridRows;
 using SynchroStudio.Synchro.ViewModels;
 

@@ -1,5 +1,5 @@
 // The HCM 7th edition's copy of HCM6thAWSCLaneEventHandler, on the 7th edition's AWSC support and engine
-// (002's HCM7thAWSCViewModel/HCM7thAWSCLaneViewModel use it).
+// (SynchroStudio's HCM7thAWSCViewModel/HCM7thAWSCLaneViewModel use it).
 using SynchroStudioCore.Common.Constants;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;

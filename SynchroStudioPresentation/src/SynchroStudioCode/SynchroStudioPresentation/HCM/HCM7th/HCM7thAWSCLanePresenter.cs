@@ -1,4 +1,4 @@
-// The HCM 7th edition's copy of HCM6thAWSCLanePresenter, on the 7th edition's AWSC support and engine (002's
+// The HCM 7th edition's copy of HCM6thAWSCLanePresenter, on the 7th edition's AWSC support and engine (SynchroStudio's
 // HCM7thAWSCViewModel/HCM7thAWSCLaneViewModel use it).
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 using System;

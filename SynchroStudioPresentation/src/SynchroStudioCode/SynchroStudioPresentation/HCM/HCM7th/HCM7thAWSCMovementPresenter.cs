@@ -1,5 +1,5 @@
 // The HCM 7th edition's copy of HCM6thAWSCMovementPresenter, on the 7th edition's AWSC support and engine
-// (002's HCM7thAWSCViewModel/HCM7thAWSCLaneViewModel use it).
+// (SynchroStudio's HCM7thAWSCViewModel/HCM7thAWSCLaneViewModel use it).
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 using System;
 using System.Linq;

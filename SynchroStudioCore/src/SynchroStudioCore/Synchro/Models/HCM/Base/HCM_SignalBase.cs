@@ -4,7 +4,7 @@ using SynchroStudioCore.Synchro.Structs;
 
 // The base of HCM2010_Signal, HCM6th_Signal and HCM7th_Signal, the results of a signalized HCM analysis kept on a
 // signal (mHCM2010/mHCM6th/mHCM7th) and read by the presenters and report writers. Fields and methods as the
-// SimTraffic-side SIM_HCM7th (002) has them. The one copy of these fields: 002's SIM_HCM7th and SIM_HCM6th (older
+// SimTraffic-side SIM_HCM7th (SynchroStudio) has them. The one copy of these fields: SynchroStudio's SIM_HCM7th and SIM_HCM6th (older
 // generation, out of the build) derive from it.
 namespace SynchroStudioCore.Synchro.Models.HCM
 {

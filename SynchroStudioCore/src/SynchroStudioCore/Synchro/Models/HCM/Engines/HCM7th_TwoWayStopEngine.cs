@@ -7,7 +7,7 @@ using SynchroStudioCore.Synchro.Models.HCM.HCM6th.Structs;
 using SynchroStudioCore.Synchro.Models.HCM.HCM7th.Structs;
 
 // The two-way-stop engine that HCM2010/6th/7thTWSCSupportUnit.HCM_TwoWayStopControl call, made of the engine
-// steps of Module1 (019): the maker's native TWSC_HCM2010/6th/7th cannot be had. On Linux the stand-in libraries
+// steps of Module1 (SynchroStudioCore): the maker's native TWSC_HCM2010/6th/7th cannot be had. On Linux the stand-in libraries
 // libTWSC_HCM*.so (stubs/HcmNativeEngines/twsc_hcm.c) take the call and hand it to this engine, which registers
 // itself with them when this assembly is loaded (on Windows nothing is done). Run reads the approaches and
 // movements that HCM7th_TWSCSupport.InitializeIntersectionData fills, picks the major street (free approaches)

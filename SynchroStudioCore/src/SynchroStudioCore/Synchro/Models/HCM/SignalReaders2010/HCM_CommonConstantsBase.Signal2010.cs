@@ -1,4 +1,4 @@
-// The named numbers of the HCM 2010 signalized readers. 002's older copy of the same reader
+// The named numbers of the HCM 2010 signalized readers. SynchroStudio's older copy of the same reader
 // (SignalHCM2010SupportParseData) writes them as literals: the four local approaches, the protected (0) / permitted (1)
 // row of mControlPhaseIds, the rings' reference phases 1 and 2.
 namespace SynchroStudioCore.Synchro.Models.HCM

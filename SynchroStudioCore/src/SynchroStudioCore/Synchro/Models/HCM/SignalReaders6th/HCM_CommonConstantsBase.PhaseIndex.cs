@@ -1,4 +1,4 @@
-// The HCM phase indexes that the 6th-edition signalized readers compare with (002's older copy of
+// The HCM phase indexes that the 6th-edition signalized readers compare with (SynchroStudio's older copy of
 // SignalHCM6thSupportParseData writes the same numbers: phases 1-8 and the second-through phases 12, 14, 16, 18).
 namespace SynchroStudioCore.Synchro.Models.HCM
 {

@@ -1,4 +1,4 @@
-// The pedestrian constants that the HCM 2010/6th/7th signalized pedestrian units read. The values are those of 002's
+// The pedestrian constants that the HCM 2010/6th/7th signalized pedestrian units read. The values are those of SynchroStudio's
 // edition units (HCM7thPedUnit, HCM6thPedUnit, HCM2010PedUnit), which agree: waiting space per pedestrian 5 ft²,
 // average time a pedestrian takes through a corner 4 s, space taken by vehicles 40 ft², minimum space 0.1 ft², walk
 // shown 4.0 s into the flashing don't walk (tenths), the crosswalk control types 1-4, default crosswalk width 12 ft

@@ -1,5 +1,5 @@
 // The crosswalk control types' names that the HCM pedestrian windows and report writers show, indexed by the
-// control type (HCM_PED_ACTUATED ... 4); the names and the "none" type 0 are those of 002's edition units
+// control type (HCM_PED_ACTUATED ... 4); the names and the "none" type 0 are those of SynchroStudio's edition units
 // (HCM7thPedUnit, HCM6thPedUnit, HCM2010PedUnit).
 namespace SynchroStudioCore.Synchro.Models.HCM
 {
