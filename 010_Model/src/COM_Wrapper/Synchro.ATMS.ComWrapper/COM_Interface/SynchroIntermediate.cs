@@ -542,11 +542,11 @@ namespace Synchro.ATMS.COMWrapper.Class
 
         private List<int> GetEnabledPhases(SynchroIntegration.TimingPlan timingPlan, int patternNumber)
         {
-            var phines = timingPlan.Phase_Times_and_Options.First();
-            var phinesData = phines.Value;
+            var phaseTimes = timingPlan.Phase_Times_and_Options.First();
+            var phaseTimesData = phaseTimes.Value;
 
             List<int> enabledPhases = new List<int>();
-            foreach (var phase in phinesData)
+            foreach (var phase in phaseTimesData)
             {
                 if (phase.Enable_P == SynchroEnum.Toggle.On) enabledPhases.Add(phase.PHASE);
             }
