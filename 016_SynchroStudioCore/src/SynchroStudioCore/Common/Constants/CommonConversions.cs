@@ -34,22 +34,22 @@ namespace SynchroStudioCore.Common.Constants
 
                 public static Guid VarToGuid(dynamic aVariant)
         {
-            Guid rult;
-            rult = default(Guid);
+            Guid result;
+            result = default(Guid);
             try
             {
-                rult = new Guid(aVariant.ToString());
+                result = new Guid(aVariant.ToString());
                 
             }
             catch (ArgumentException)
             {
-                rult = Guid.Empty;
+                result = Guid.Empty;
             }
             catch (FormatException)
             {
-                rult = Guid.Empty;
+                result = Guid.Empty;
             }
-            return rult;
+            return result;
         }
     }
 }
