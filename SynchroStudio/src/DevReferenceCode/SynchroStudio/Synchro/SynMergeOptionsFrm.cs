@@ -1,4 +1,4 @@
-using Brivotra.SynchroPAS.Kernel;
+using Ispirer.SynchroPAS.Kernel;
 using System;
 using System.Data;
 using System.Linq;

@@ -2,26 +2,26 @@ using System.Text.RegularExpressions;
 
 namespace AdditionalClasses
 {
-    public class BrivotraRegexOptions
+    public class IspirerRegexOptions
     {
         public RegexOptions Value { get; set; }
-        public BrivotraRegexOptions()
+        public IspirerRegexOptions()
         {
             Value = RegexOptions.None;
         }
     }
-    public class BrivotraRegex
+    public class IspirerRegex
     {
         public Regex act { get; set; }
         public Match m { get; set; }
         public string Subject { get; set; }
         public string RegEx { get; set; }
-        public BrivotraRegexOptions Options { get; set; }
+        public IspirerRegexOptions Options { get; set; }
         public RegexState State { get; set; }
-        public BrivotraRegex()
+        public IspirerRegex()
         {
             State = RegexState.preNotBOL | RegexState.preNotEOL | RegexState.preNotEmpty;
-            Options = new BrivotraRegexOptions();
+            Options = new IspirerRegexOptions();
         }
 
         public bool Match()
