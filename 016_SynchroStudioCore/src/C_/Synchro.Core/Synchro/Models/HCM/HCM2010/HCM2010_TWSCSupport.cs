@@ -270,9 +270,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 
             if (totalLaneCount > 0)
             {
-                //TWSC_NTOE_#195:
                 HCM2010TWSCSupportUnit.doCheckForMajorApproachZeroVolumeAndIncreaseByOne(ref hcmInPtrTWSC);
-                //TWSC_NTOE_#195.
 
                 HCM2010TWSCReturnVal = HCM2010TWSCSupportUnit.HCM_TwoWayStopControl(ref hcmInPtrTWSC.Value);
 
@@ -399,8 +397,6 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
             return returnVal;
         }
 
-        // NTOE: #48
-
         //Two-Way Stop
         public static string IsCurrentIntersectionTwoWayStop(TCIntersection currentNode)
         {
@@ -457,7 +453,6 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 
             return reasonForNotBeingTWSC;
         }
-        // !NTOE: #48
 
         public static string PrefixSymbols_Capacity(ref bool bAnyNotesApplicable, double cap = 0.0, double vol = 0.0, bool isAllConflictingVolumeInPlatoon = false)
         {
@@ -487,13 +482,11 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                     bAnyNotesApplicable = true;
                 }
 
-                //BUG2571:
                 if (isAllConflictingVolumeInPlatoon == true)
                 {
                     returnVal = CommonConstants.SYMBOL_ALL_MAJOR_VOLUME_IN_PLATOON + " ";
                     bAnyNotesApplicable = true;
                 }
-                //BUG2571.
 
                 return returnVal + cap.ToString();
             }
