@@ -28,11 +28,11 @@ namespace HCM7thLib
                 JsonSerializerSettings jsonSettings = new JsonSerializerSettings();
                 jsonSettings.Formatting = Formatting.Indented;
 
-                oSerializedParameters = (HCMParameters)JsonConvert.DeserializeObject<HCMParameters>(inputParameters);
+                oSerializedParameters = JsonConvert.DeserializeObject<HCMParameters>(inputParameters);
                 CopyParametersToHCMFields(oSerializedParameters, oHCM);
                 oHCM.EvaluateIntersection();
                 CopyHCMFieldsToParameters(oHCM, oSerializedParameters);
-                returnJSONSerialized = (string)(JsonConvert.SerializeObject(oSerializedParameters, Formatting.Indented));
+                returnJSONSerialized = JsonConvert.SerializeObject(oSerializedParameters, Formatting.Indented);
             }
             catch (Exception ex)
             {

@@ -70,7 +70,7 @@ namespace HCM7thLib
             object intRef, mvmtRef;
 
             float ProbNonBlkRailwayTreatment;
-            switch ((float)QueLengthPercent)
+            switch (QueLengthPercent)
             {
                 case 85f: ProbNonBlkRailwayTreatment = 1.04f; break;
                 case 90f: ProbNonBlkRailwayTreatment = 1.28f; break;

@@ -37,7 +37,7 @@ namespace HCM7thLib
             //          approach lane group.
             // ..................................................................................
 
-            if ((string)IntLaneGroupVolumeUseN[Conversions.ToInteger(I), Conversions.ToInteger(mThru)] == "Yes")
+            if (IntLaneGroupVolumeUseN[Conversions.ToInteger(I), Conversions.ToInteger(mThru)] == "Yes")
             {
                 leftVolume = Conversions.ToSingle(IntLaneGroupVolumeN[Conversions.ToInteger(I), Conversions.ToInteger(mLeft), 2] / (N_l + 0.0001));
                 sharedLeftVolume = IntLaneGroupVolumeN[Conversions.ToInteger(I), Conversions.ToInteger(mThru), 1];

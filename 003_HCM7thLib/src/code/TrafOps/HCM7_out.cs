@@ -163,7 +163,7 @@ namespace HCM7thLib
             {
                 for ( K = 1; K <= 3; K++ )
                 {
-                    GrpVol[J, K] = (float)TimerGroupVolume[I, J, K];
+                    GrpVol[J, K] = TimerGroupVolume[I, J, K];
                     GrpLanes[J, K] = TimerGroupLanes[I, J, K];
                 }
             }
@@ -269,15 +269,15 @@ namespace HCM7thLib
 
                 if ( Ph1 > 0 & Ph2 == 0 & Ph3 == 0 )
                 {
-                    TotalCallingVol[J] = (float)IntVolumeN[I, Ph1];
+                    TotalCallingVol[J] = IntVolumeN[I, Ph1];
                 }
                 else if ( Ph1 == 0 & Ph2 > 0 & Ph3 > 0 )
                 {
-                    TotalCallingVol[J] = (float)IntVolumeN[I, Ph2] + (float)IntVolumeN[I, Ph3];
+                    TotalCallingVol[J] = IntVolumeN[I, Ph2] + IntVolumeN[I, Ph3];
                 }
                 else if ( Ph1 > 0 & Ph2 > 0 & Ph3 > 0 )
                 {
-                    TotalCallingVol[J] = (float)IntVolumeN[I, Ph1] + (float)IntVolumeN[I, Ph2] + (float)IntVolumeN[I, Ph3];
+                    TotalCallingVol[J] = IntVolumeN[I, Ph1] + IntVolumeN[I, Ph2] + IntVolumeN[I, Ph3];
                 }
             }
             for ( J = 1; J <= 8; J++ )

@@ -546,7 +546,7 @@ namespace SynchroStudioCore.Graphics
             }
 
             GrapHelpUnitUnit.Tok(ref str, ref s, ";");
-            mBackObjColor = SynchroColor.FromIntBGR((int)GrapHelpUnitUnit.dVal(s));
+            mBackObjColor = SynchroColor.FromIntBGR(GrapHelpUnitUnit.dVal(s));
             GrapHelpUnitUnit.Tok(ref str, ref s, ";");
             mBackObjHide = Convert.ToBoolean(GrapHelpUnitUnit.dVal(s));
             GrapHelpUnitUnit.Tok(ref str, ref s, ";");

@@ -24,7 +24,7 @@ namespace SynchroStudioCore.Models.Reports
                     break;
 
                 case ReportScopeType.ManualSelection:
-                    scopeNodes.AddRange(network.nodes.OfType<CoreIntersection>().Where(x => scopeNodeIds.Contains((int)x.mNodeId)));
+                    scopeNodes.AddRange(network.nodes.OfType<CoreIntersection>().Where(x => scopeNodeIds.Contains(x.mNodeId)));
                     break;
             }
 

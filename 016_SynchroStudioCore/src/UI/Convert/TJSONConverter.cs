@@ -51,7 +51,7 @@ namespace SynchroStudioCore.Models.V12
                 vJSONNetwork.Add("Nodes",vJSONNodes);
                 
                 //Export each node
-                for(i = 1; i <= (Int32)GrapHelpUnitUnit.MAX_NODE_ID; i++)
+                for(i = 1; i <= GrapHelpUnitUnit.MAX_NODE_ID; i++)
                 {
                     if (network.nodes[i]!= null)
                     {

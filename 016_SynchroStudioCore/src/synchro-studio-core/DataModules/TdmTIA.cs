@@ -124,7 +124,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
             tblOrigin.Columns.Add(tblOriginOriginDesc);
             tblOriginOriginVol = new DataColumn("OriginVol", typeof(int));
             tblOrigin.Columns.Add(tblOriginOriginVol);
-            tblOrigin.PrimaryKey = new DataColumn[] { (DataColumn)tblOrigin.Columns[0] };
+            tblOrigin.PrimaryKey = new DataColumn[] { tblOrigin.Columns[0] };
 
             tblDriveway = new DataTable();
             tblDriveway.RowDeleting += TblDriveway_RowDeleting;
@@ -142,7 +142,7 @@ namespace SynchroStudioCore.Synchro.DataModels.TIA
             tblDriveway.Columns.Add(tblDrivewayDrivewayDesc);
             tblDrivewayApproach = new DataColumn("Approach", typeof(string));
             tblDriveway.Columns.Add(tblDrivewayApproach);
-            tblDriveway.PrimaryKey = new DataColumn[] { (DataColumn)tblDriveway.Columns[0] };
+            tblDriveway.PrimaryKey = new DataColumn[] { tblDriveway.Columns[0] };
 
             tblRouting = new DataTable();
             tblRouting.Columns.Add("RouteID", typeof(int));

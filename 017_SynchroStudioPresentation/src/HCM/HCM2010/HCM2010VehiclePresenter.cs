@@ -868,7 +868,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         }
                         else
                         {
-                            LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM2010RTORVolume);
+                            LaneGroup.SetData(LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM2010RTORVolume);
                         }
                         
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>() { ChangeEnumsSetEnum.dirLane });

@@ -1165,7 +1165,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                         }
                         else//Set it to max allowed value
                         {
-                            LaneGroup.SetData((int) LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM6thRTORVolume);
+                            LaneGroup.SetData(LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM6thRTORVolume);
                         }
 
                         Node.AddToNodeCurrentChanges(
@@ -1201,7 +1201,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 
                     if (result != Network.networkScenario.mBaseSaturationFlowRate)
                     {
-                        return GrapHelpUnitUnit.OverrideData((int) result);
+                        return GrapHelpUnitUnit.OverrideData(result);
                     }
                     else
                     {
@@ -1223,7 +1223,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
                     Network.BeginTrans(true);
                     Node.SaveForUndo();
 
-                    LaneGroup.SetData((int)GrapHelpUnitUnit.OverridableToInt(value),
+                    LaneGroup.SetData(GrapHelpUnitUnit.OverridableToInt(value),
                         eLGItem.itIdealFlow);
 
                     Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum>(ChangeEnumsSetEnum.dirLane));
@@ -1240,7 +1240,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
             {
                 if (LaneGroup != null)
                 {
-                    return (int) LaneGroup.laneGroupScenario.mHeavyVehicles;
+                    return LaneGroup.laneGroupScenario.mHeavyVehicles;
                 }
 
                 return 0;

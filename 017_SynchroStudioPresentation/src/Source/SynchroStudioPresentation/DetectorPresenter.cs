@@ -190,12 +190,12 @@ namespace SynchroStudioPresentation
                     networkChanges.Add(NetworkChangeEnumsSetEnum.NET_CHANGED_DET_TEMP);
                     Network.AddToNetworkCurChanges(networkChanges);
                     Network.AddTemplate(value, LaneGroup);
-                    Network.NetNode((int)Node.mNodeId).SaveForUndo();                    
+                    Network.NetNode(Node.mNodeId).SaveForUndo();                    
                     LaneGroup.DetectTemplate = value;
 
                     SetOf<ChangeEnumsSetEnum> changes = new SetOf<ChangeEnumsSetEnum>();
                     changes.Add(ChangeEnumsSetEnum.dirTiming);
-                    Network.NetNode((int)Node.mNodeId).AddToNodeCurrentChanges(changes);
+                    Network.NetNode(Node.mNodeId).AddToNodeCurrentChanges(changes);
                     Network.EndTrans(new SetOf<EFlagsEnum>());
                     NotifyPropertyChanged(string.Empty);
                 }

@@ -40,7 +40,7 @@ namespace SynchroStudioCore.Common.HCM
         {
             var Index = aApprIndex;
             
-            if (Index >= 1 && Index <= 9 && Index != 5) return GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[(int)Index - 1];
+            if (Index >= 1 && Index <= 9 && Index != 5) return GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[Index - 1];
             return string.Empty;
         }
     }

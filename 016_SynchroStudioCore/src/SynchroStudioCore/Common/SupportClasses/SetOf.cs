@@ -501,7 +501,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             {
                 if ((values & 1) != 0)
                 {
-                    result.Include((T)item);
+                    result.Include(item);
                 }
                 values >>= 1;
             }

@@ -251,10 +251,10 @@ namespace SynchroStudioCore.Synchro.Models
 
             foreach (var item in crossMap.OrderBy(x => x.Distance))
             {
-                if (!mapSourceDest.ContainsKey((int)item.NodeSource.mNodeId) && !mapDestSource.ContainsKey((int)item.NodeDest.mNodeId))
+                if (!mapSourceDest.ContainsKey(item.NodeSource.mNodeId) && !mapDestSource.ContainsKey(item.NodeDest.mNodeId))
                 {
-                    mapSourceDest.Add((int) item.NodeSource.mNodeId, (int) item.NodeDest.mNodeId);
-                    mapDestSource.Add((int) item.NodeDest.mNodeId, (int) item.NodeSource.mNodeId);
+                    mapSourceDest.Add(item.NodeSource.mNodeId, item.NodeDest.mNodeId);
+                    mapDestSource.Add(item.NodeDest.mNodeId, item.NodeSource.mNodeId);
                 }
             }
 
@@ -265,7 +265,7 @@ namespace SynchroStudioCore.Synchro.Models
             //If both searches are success, source node is merged to this node in destination network
             foreach (var sourceNode in sourceNodes)
             {
-                if (mapSourceDest.ContainsKey((int) sourceNode.mNodeId) || sourceNode.IsIntersectionOrBend())
+                if (mapSourceDest.ContainsKey(sourceNode.mNodeId) || sourceNode.IsIntersectionOrBend())
                     continue;
 
                 TCApproach approach = sourceNode.mApproachs.Where((x) => x != null).First().ReverseApp();
@@ -281,11 +281,11 @@ namespace SynchroStudioCore.Synchro.Models
                     continue;
 
                 TCNode newSourceNode = _destNet.nodes[newApproach.mAppSourceNodeId];
-                if (mapDestSource.ContainsKey((int)newSourceNode.mNodeId))
+                if (mapDestSource.ContainsKey(newSourceNode.mNodeId))
                     continue;
 
-                mapSourceDest.Add((int) sourceNode.mNodeId, (int) newSourceNode.mNodeId);
-                mapDestSource.Add((int)newSourceNode.mNodeId, (int)sourceNode.mNodeId);
+                mapSourceDest.Add(sourceNode.mNodeId, newSourceNode.mNodeId);
+                mapDestSource.Add(newSourceNode.mNodeId, sourceNode.mNodeId);
 
                 if (!moveDestNodes)
                     continue;
@@ -310,42 +310,42 @@ namespace SynchroStudioCore.Synchro.Models
                 for (int ixApp = 1; ixApp <= 9; ixApp++)
                 {
                     TCNode adjacentSourceNode = _sourceNet.NetNode(sourceNode.GetAdjacentNodeId(ixApp));
-                    if (adjacentSourceNode == null || !sameSourceDest.ContainsKey((int)adjacentSourceNode.mNodeId))
+                    if (adjacentSourceNode == null || !sameSourceDest.ContainsKey(adjacentSourceNode.mNodeId))
                         continue;
 
                     TCNode adjacentDestNode = null;
-                    if (destNode.mApproachs.Where((x) => x!= null).Any((x) => x.mAppSourceNodeId == sameSourceDest[(int) adjacentSourceNode.mNodeId]))
+                    if (destNode.mApproachs.Where((x) => x!= null).Any((x) => x.mAppSourceNodeId == sameSourceDest[adjacentSourceNode.mNodeId]))
                     {
-                        adjacentDestNode = _destNet.NetNode(sameSourceDest[(int) adjacentSourceNode.mNodeId]);
+                        adjacentDestNode = _destNet.NetNode(sameSourceDest[adjacentSourceNode.mNodeId]);
                     }
 
                     //It's a new adjacent node in dest net, mapped from the adjacent source node
-                    TCNode adjacentNewDestNode = _destNet.NetNode(sameSourceDest[(int) adjacentSourceNode.mNodeId]);
+                    TCNode adjacentNewDestNode = _destNet.NetNode(sameSourceDest[adjacentSourceNode.mNodeId]);
 
                     //We find its adjacent node in dest net on the reverse approach from our dest node
                     TCNode intersectedDestNode =
                         _destNet.NetNode(adjacentNewDestNode.GetAdjacentNodeId(adjacentNewDestNode.GetReverseApproachId(ixApp)));
 
                     var adjacentIsOtherNode = adjacentDestNode == null ||
-                                              sameSourceDest[(int) adjacentSourceNode.mNodeId] != adjacentDestNode.mNodeId;
+                                              sameSourceDest[adjacentSourceNode.mNodeId] != adjacentDestNode.mNodeId;
                     var intersectedIsOtherNode = intersectedDestNode == null ||
                                                  destNode.mNodeId != intersectedDestNode.mNodeId;
 
                     //If there is no connection there, we connect adjacent and our dest node
                     if (adjacentIsOtherNode && intersectedIsOtherNode)
                     {
-                        missingApproaches.Add((_destNet.NetNode(sameSourceDest[(int) adjacentSourceNode.mNodeId]).mCNodePoint, destNode.mCNodePoint));
+                        missingApproaches.Add((_destNet.NetNode(sameSourceDest[adjacentSourceNode.mNodeId]).mCNodePoint, destNode.mCNodePoint));
 
                         if (adjacentDestNode != null
                             && !adjacentDestNode.IsIntersectionOrBend()
-                            && !sameDestSource.ContainsKey((int) adjacentDestNode.mNodeId))
+                            && !sameDestSource.ContainsKey(adjacentDestNode.mNodeId))
                         {
                             _destNet.DeleteNode(adjacentDestNode.mNodeId, true);
                         }
 
                         if (intersectedDestNode != null
                             && !intersectedDestNode.IsIntersectionOrBend()
-                            && !sameDestSource.ContainsKey((int) intersectedDestNode.mNodeId))
+                            && !sameDestSource.ContainsKey(intersectedDestNode.mNodeId))
                         {
                             _destNet.DeleteNode(intersectedDestNode.mNodeId, true);
                         }
@@ -412,18 +412,18 @@ namespace SynchroStudioCore.Synchro.Models
 
                     LineInfo lineInfo = new LineInfo();
 
-                    if (sameSourceDest.ContainsKey((int) node.mNodeId) && node.IsIntersectionOrBend())
+                    if (sameSourceDest.ContainsKey(node.mNodeId) && node.IsIntersectionOrBend())
                     {
-                        lineInfo.p1 = _destNet.NetNode(sameSourceDest[(int) node.mNodeId]).mCNodePoint;
+                        lineInfo.p1 = _destNet.NetNode(sameSourceDest[node.mNodeId]).mCNodePoint;
                     }
                     else
                     {
                         lineInfo.p1 = node.mCNodePoint;
                     }
 
-                    if (sameSourceDest.ContainsKey((int) adjacentNode.mNodeId) && adjacentNode.IsIntersectionOrBend())
+                    if (sameSourceDest.ContainsKey(adjacentNode.mNodeId) && adjacentNode.IsIntersectionOrBend())
                     {
-                        lineInfo.p2 = _destNet.NetNode(sameSourceDest[(int) adjacentNode.mNodeId]).mCNodePoint;
+                        lineInfo.p2 = _destNet.NetNode(sameSourceDest[adjacentNode.mNodeId]).mCNodePoint;
                     }
                     else
                     {
@@ -508,8 +508,8 @@ namespace SynchroStudioCore.Synchro.Models
                 TCNode n2 = newN.NodeDest;
 
                 _destNet.MergeInt(n2, n1, localmergeOptions, false, mergeMessages, 0, false);
-                newGeometrySourceDest.Add((int) n1.mNodeId, (int) n2.mNodeId);
-                newGeometryDestSource.Add((int) n2.mNodeId, (int) n1.mNodeId);
+                newGeometrySourceDest.Add(n1.mNodeId, n2.mNodeId);
+                newGeometryDestSource.Add(n2.mNodeId, n1.mNodeId);
             }
         }
 

@@ -247,19 +247,19 @@ namespace SynchroStudioCore.Synchro.Models
             }
             if (iMin == iMax)
             {
-                el.AddError(CommonConstants.SIM_READ_VOLUMES_LOG, 0, GrapHelpUnitUnit.dStr(iMin * 15) + " minutes of count data", (int)intersection.mNodeId);
+                el.AddError(CommonConstants.SIM_READ_VOLUMES_LOG, 0, GrapHelpUnitUnit.dStr(iMin * 15) + " minutes of count data", intersection.mNodeId);
             }
             else
             {
-                el.AddError(CommonConstants.SIM_READ_VOLUMES_LOG, 0, GrapHelpUnitUnit.dStr(iMin * 15) + " to " + GrapHelpUnitUnit.dStr(iMax * 15) + " minutes of count data", (int)intersection.mNodeId);
+                el.AddError(CommonConstants.SIM_READ_VOLUMES_LOG, 0, GrapHelpUnitUnit.dStr(iMin * 15) + " to " + GrapHelpUnitUnit.dStr(iMax * 15) + " minutes of count data", intersection.mNodeId);
                 if (numQ > 0)
                 {
-                    el.AddError(CommonConstants.SIM_READ_VOLUMES_LOG, 0, "Only questionable data available for " + GrapHelpUnitUnit.dStr(numQ) + " movements", (int)intersection.mNodeId);
+                    el.AddError(CommonConstants.SIM_READ_VOLUMES_LOG, 0, "Only questionable data available for " + GrapHelpUnitUnit.dStr(numQ) + " movements", intersection.mNodeId);
                 }
             }
             if (iMax == 0 & numQ == 0)
             {
-                el.AddError(CommonConstants.SIM_READ_VOLUMES_LOG, 0, "No valid data", (int)intersection.mNodeId);
+                el.AddError(CommonConstants.SIM_READ_VOLUMES_LOG, 0, "No valid data", intersection.mNodeId);
             }
         }
         #endregion static methods

@@ -87,7 +87,7 @@ namespace SynchroStudioCore.Synchro.Models
         {
             Byte l = 0;
             l = (Byte)str.Length;
-            pc[pointer] = (Byte)l;
+            pc[pointer] = l;
             Array.Copy(Encoding.ASCII.GetBytes(str), 0, pc, pointer + 1, l);
             pointer = pointer + 1 + l;
         }

@@ -87,7 +87,7 @@ namespace SynchroStudioCore.Synchro.Models
                         if (lg.HCM_Volume > 0)
                         {
                             table.Rows.Add(cycle, i, CoreApproach.APPROACH_WORLD_POINT_LABELS[d - 1], g.ToString(), sig.NodeZoneName(),
-                                (int)Math.Round((double)lg.HCM_Volume), delay, stops, RunDate, RunTime);
+                                (int)Math.Round(lg.HCM_Volume), delay, stops, RunDate, RunTime);
                         }
                     }
                 }

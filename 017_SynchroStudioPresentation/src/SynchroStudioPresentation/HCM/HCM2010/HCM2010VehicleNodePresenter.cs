@@ -159,7 +159,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
                         if (value != Math.Round(Convert.ToDouble((node.nodeScenario.mSneakersPerCycleDiff + SynchroStudioCore.Models.V12.Core.NodeUnitUnit.DEFAULT_SNEAKERS_PER_CYCLE) * 10), System.MidpointRounding.AwayFromZero))
                         {
                             Network.SaveForUndo(
-                                (int)node.mNodeId);
+                                node.mNodeId);
 
                             node.nodeScenario.mSneakersPerCycleDiff = value / 10f - SynchroStudioCore.Models.V12.Core.NodeUnitUnit.DEFAULT_SNEAKERS_PER_CYCLE;
                             node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> {

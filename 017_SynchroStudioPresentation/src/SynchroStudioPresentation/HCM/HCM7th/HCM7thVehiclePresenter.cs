@@ -658,7 +658,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
             {
                 if (LaneGroup != null && LaneGroup != null && LaneGroup.mLaneGroupLanesNumber > 0 && LaneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN)
                 {
-                    return (int)LaneGroup.GetExtEffGreenTimes();
+                    return LaneGroup.GetExtEffGreenTimes();
                 }
 
                 return 0;
@@ -1084,7 +1084,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
                         }
                         else
                         {
-                            LaneGroup.SetData((int)LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM7thRTORVolume);
+                            LaneGroup.SetData(LaneGroup.laneGroupScenario.mLaneGroupVolume, eLGItem.itHCM7thRTORVolume);
                         }
 
                         Node.AddToNodeCurrentChanges(new SetOf<ChangeEnumsSetEnum> { ChangeEnumsSetEnum.dirLane });

@@ -291,7 +291,7 @@ namespace HCM7thLib
                             }
                             else if (Operators.CompareString(PhaseSequenceN[intIndex, minorThruNo], "Lag", false) == 0 & Operators.CompareString(PhaseSequenceN[intIndex, dh], "Lead", false) == 0)
                             {
-                                caseNo[intIndex, i] = (float)StartUpReactionTime;
+                                caseNo[intIndex, i] = StartUpReactionTime;
                                 TimerPermL1_LT[intIndex, i] = t6_2;
                                 TimerPermEU_LT[intIndex, i] = 0;
                                 // check for dallas

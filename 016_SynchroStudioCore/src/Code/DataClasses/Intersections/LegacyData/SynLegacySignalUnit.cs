@@ -463,7 +463,7 @@ namespace SynchroStudioCore.Models.V10
                     return barrierPhasePosA;
                 }
             }
-            result = GetMovementPhaseId( (SIM_MainStreetOrientationEnum)mSignalTimePlan.mTimePlanMainStreetOrientation,  approach_id, SIM_MovementEnum.SIM_LEFT_MOVEMENT);
+            result = GetMovementPhaseId( mSignalTimePlan.mTimePlanMainStreetOrientation,  approach_id, SIM_MovementEnum.SIM_LEFT_MOVEMENT);
             return result;
         }
 

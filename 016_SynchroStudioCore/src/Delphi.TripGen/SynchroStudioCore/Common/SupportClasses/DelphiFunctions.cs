@@ -378,7 +378,7 @@ namespace SynchroStudioCore.Common.SupportClasses
                 switch (fieldSize)
                 {
                     case 1:
-                        result = (byte)byteData[byteArrayPointer];
+                        result = byteData[byteArrayPointer];
                         break;
                     case 2:
                         result = BitConverter.ToInt16(byteData, byteArrayPointer);

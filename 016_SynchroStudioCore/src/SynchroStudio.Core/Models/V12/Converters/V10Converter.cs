@@ -132,7 +132,7 @@ namespace SynchroStudioCore.Models.V12.Converters
         {
             var to = (TCNode)newNode;
             eObjType legacyNewObjType = eObjType.OT_BASE;
-            legacyNewObjType = (eObjType)to.objectType();
+            legacyNewObjType = to.objectType();
 
             var legacyNode = (V10.TCNode)(V10.TBaseClass)V10.TCNetwork.classrefs[(byte)legacyNewObjType - 2].GetConstructor(
                 new Type[] { legacyNetwork.GetType(), legacyNetwork.GetType(), to.mNodeId.GetType() })
@@ -425,9 +425,9 @@ namespace SynchroStudioCore.Models.V12.Converters
             var newApproach = (TCApproach)NetworkObjectFactory.Of(net).ClassRefs[(byte)GetObjectType(from.objectType()) - 2]
                 .GetConstructor(new Type[] { newApproachNode.GetType(), net.GetType() }).Invoke(new object[] { newApproachNode, net });
             newApproach.mAppDestinNodeId = from.mAppDestinNodeId;
-            newApproach.mApproachId = (int)from.mApproachId;
+            newApproach.mApproachId = from.mApproachId;
             newApproach.mAppSourceNodeId = from.mAppSourceNodeId;
-            newApproach.mReverseApproachId = (int)from.mReverseApproachId;
+            newApproach.mReverseApproachId = from.mReverseApproachId;
             newApproach.mInputApproachLinkDistance = from.mInputApproachLinkDistance;
             newApproach.approachScenario.mApproachSpeed = from.mApproachSpeed;
             newApproach.approachScenario.PercMidBlock = from.PercMidBlock;
@@ -453,7 +453,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                 newApproach.mFStorageLanes[(int)lRSideType] = from.mFStorageLanes[(int)lRSideType].mDataAndFlag;
             newApproach.approachScenario.FTravelTime = from.FTravelTime;
             newApproach.mRoundaboutMaxExitLaneId = from.mRoundaboutMaxExitLaneId;
-            newApproach.mRightChannelType = (byte)from.mRightChannelType;
+            newApproach.mRightChannelType = from.mRightChannelType;
             newApproach.RightRadius = from.RightRadius;
             newApproach.mApproachIsCurved = from.mApproachIsCurved;
             newApproach.mBezierPoint1 = from.mBezierPoint1;
@@ -482,16 +482,16 @@ namespace SynchroStudioCore.Models.V12.Converters
             newApproach.approachScenario.mCrosswalkRTIslandsNumber = from.mCrosswalkRTIslandsNumber;
             newApproach.approachScenario.mCrosswalkControlType = (int)from.mCrosswalkControlType;
             newApproach.approachScenario.mCrosswalkPhase = from.mCrosswalkPhase;
-            newApproach.approachScenario.mCrosswalkExitPermLTurnVehFlow = (ushort)from.mCrosswalkExitPermLTurnVehFlow;
-            newApproach.approachScenario.mCrosswalkExitPermRTurnVehFlow = (ushort)from.mCrosswalkExitPermRTurnVehFlow;
-            newApproach.approachScenario.mCrosswalkEnterRTORVehFlow = (ushort)from.mCrosswalkEnterRTORVehFlow;
-            newApproach.approachScenario.mCrosswalkLeftCornerLeavingPedFlow = (ushort)from.mCrosswalkLeftCornerLeavingPedFlow;
+            newApproach.approachScenario.mCrosswalkExitPermLTurnVehFlow = from.mCrosswalkExitPermLTurnVehFlow;
+            newApproach.approachScenario.mCrosswalkExitPermRTurnVehFlow = from.mCrosswalkExitPermRTurnVehFlow;
+            newApproach.approachScenario.mCrosswalkEnterRTORVehFlow = from.mCrosswalkEnterRTORVehFlow;
+            newApproach.approachScenario.mCrosswalkLeftCornerLeavingPedFlow = from.mCrosswalkLeftCornerLeavingPedFlow;
             newApproach.approachScenario.mCrosswalkRightCornerSizeA = from.mCrosswalkRightCornerSizeA;
             newApproach.approachScenario.mCrosswalkRightCornerSizeB = from.mCrosswalkRightCornerSizeB;
             newApproach.approachScenario.mCrosswalkRightCornerRadius = from.mCrosswalkRightCornerRadius;
             newApproach.approachScenario.mCrosswalkRightCornerArea = from.mCrosswalkRightCornerArea;
-            newApproach.approachScenario.mCrosswalkRightCornerLeavingPedFlow = (ushort)from.mCrosswalkRightCornerLeavingPedFlow;
-            newApproach.approachScenario.mCrosswalkRightCornerSidewalkPedFlow = (ushort)from.mCrosswalkRightCornerSidewalkPedFlow;
+            newApproach.approachScenario.mCrosswalkRightCornerLeavingPedFlow = from.mCrosswalkRightCornerLeavingPedFlow;
+            newApproach.approachScenario.mCrosswalkRightCornerSidewalkPedFlow = from.mCrosswalkRightCornerSidewalkPedFlow;
             newApproach.approachScenario.m85thPercentileSpeed = from.m85thPercentileSpeed;
             newApproach.approachScenario.mBicycleFlowRate = from.mBicycleFlowRate;
             newApproach.mBicycleCrossStreetWidth = from.mBicycleCrossStreetWidth;
@@ -701,10 +701,10 @@ namespace SynchroStudioCore.Models.V12.Converters
                 .GetConstructor(new Type[] { newLGApproach.GetType(), net.GetType() }).Invoke(new object[] { newLGApproach, net });
 
             newLG.mLaneGroupNodeId = from.mLaneGroupNodeId;
-            newLG.mLaneGroupApproachId = (int)from.mLaneGroupApproachId;
+            newLG.mLaneGroupApproachId = from.mLaneGroupApproachId;
             newLG.mLaneGroupDirection = (DirectionEnum)Convert.ToInt32(from.mLaneGroupDirection);
             newLG.mDestinationNodeId = from.mDestinationNodeId;
-            newLG.mDestinationApproachId = (int)from.mDestinationApproachId;
+            newLG.mDestinationApproachId = from.mDestinationApproachId;
             newLG.laneGroupScenario.mLaneGroupVolume = from.mLaneGroupVolume;
             newLG.laneGroupScenario.mBusStops = from.mBusStops;
             newLG.laneGroupScenario.mLaneGroupConflictPeds = from.mLaneGroupConflictPeds;
@@ -760,7 +760,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             newLG.DetectTemplate = from.DetectTemplate;
 
             for (var i = 0; i <= 4; i++)
-                newLG.mLaneGroupDetects[i] = (DetectInfo)(LegacyDetectInfo)from.mLaneGroupDetects[i].Clone();
+                newLG.mLaneGroupDetects[i] = (DetectInfo)from.mLaneGroupDetects[i].Clone();
 
             newLG.laneGroupScenario.mLostTimeAdjust = from.mLostTimeAdjust;
             newLG.mIsFlashingYellowArrow = from.mIsFlashingYellowArrow;
@@ -826,11 +826,11 @@ namespace SynchroStudioCore.Models.V12.Converters
                     for (var indexYYY = 1; indexYYY < 5; indexYYY++)
                         legacyPlan.mTimePlaneBarRingPosPhases[indexWWW - 1, indexXXX - 1, indexYYY - 1] = (DirectionEnum)plan.timePlanScenario.mTimePlaneBarRingPosPhases[indexWWW, indexXXX, indexYYY];
             for (tarvInd = 1; tarvInd <= 32; tarvInd++)
-                legacyPlan.mTimePlanRings[tarvInd - 1] = (int)plan.timePlanScenario.mTimePlanRings[tarvInd];
+                legacyPlan.mTimePlanRings[tarvInd - 1] = plan.timePlanScenario.mTimePlanRings[tarvInd];
             for (tarvInd = 1; tarvInd <= 32; tarvInd++)
-                legacyPlan.mTimePlanBarriers[tarvInd - 1] = (int)plan.timePlanScenario.mTimePlanBarriers[tarvInd];
+                legacyPlan.mTimePlanBarriers[tarvInd - 1] = plan.timePlanScenario.mTimePlanBarriers[tarvInd];
             for (tarvInd = 1; tarvInd <= 32; tarvInd++)
-                legacyPlan.mTimePlanPhasePosn[tarvInd - 1] = (int)plan.timePlanScenario.mTimePlanPhasePosn[tarvInd];
+                legacyPlan.mTimePlanPhasePosn[tarvInd - 1] = plan.timePlanScenario.mTimePlanPhasePosn[tarvInd];
             for (tarvInd = 1; tarvInd <= 4; tarvInd++)
                 legacyPlan.mRingsRefPhaseIds[tarvInd - 1] = (DirectionEnum)plan.timePlanScenario.mRingsRefPhaseIds[tarvInd];
             legacyPlan.mTimePlanCycle = plan.timePlanScenario.mTimePlanCycle;
@@ -839,7 +839,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyPlan.mFirstNodeIsMaster = plan.mFirstNodeIsMaster;
             for (phaseIndex = SIM_PedHoldEnum.PED_PHASE; phaseIndex <= SIM_PedHoldEnum.HOLD_PHASE; phaseIndex++)
                 legacyPlan.mTimePlanPedHoldPhases.SetRow((int)phaseIndex, plan.timePlanScenario.mTimePlanPedHoldPhases.GetRow((int)phaseIndex));
-            legacyPlan.mTimePlanMainStreetOrientation = (SIM_MainStreetOrientationEnum)plan.timePlanScenario.mTimePlanMainStreetOrientation;
+            legacyPlan.mTimePlanMainStreetOrientation = plan.timePlanScenario.mTimePlanMainStreetOrientation;
             legacyPlan.SequencePlan = TConversions.StringToSet<sSequencePlanEnum>(TConversions.SetToString<sSequencePlanEnum>(plan.timePlanScenario.SequencePlan)).ToByte();
             legacyPlan.mNaturalCycle = plan.timePlanScenario.mNaturalCycle;
             legacyPlan.YieldPoint = TConversions.StringToEnumeration<eYieldPoint>(TConversions.EnumerationToString<eYieldPoint>(plan.timePlanScenario.YieldPoint));
@@ -872,7 +872,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             plan.mTimePlanNet = net;
             plan.FNodeCount = from.FNodeCount;
             for (circleSourceLaneIndex = 0; circleSourceLaneIndex <= 7; circleSourceLaneIndex++)
-                plan.FNodeIDs[circleSourceLaneIndex] = (int)from.FNodeIDs[circleSourceLaneIndex];
+                plan.FNodeIDs[circleSourceLaneIndex] = from.FNodeIDs[circleSourceLaneIndex];
             plan.timePlanScenario.mTimePlanControlType = (SIM_PlanControlTypeEnum)from.mTimePlanControlType;
             for (var indexZZZ = 1; indexZZZ < 5; indexZZZ++)
                 for (var indexXXX = 1; indexXXX < 5; indexXXX++)
@@ -892,7 +892,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             plan.mFirstNodeIsMaster = from.mFirstNodeIsMaster;
             for (phaseIndex = SIM_PedHoldEnum.PED_PHASE; phaseIndex <= SIM_PedHoldEnum.HOLD_PHASE; phaseIndex++)
                 plan.timePlanScenario.mTimePlanPedHoldPhases.SetRow((int)phaseIndex, from.mTimePlanPedHoldPhases.GetRow((int)phaseIndex));
-            plan.timePlanScenario.mTimePlanMainStreetOrientation = (SIM_MainStreetOrientationEnum)from.mTimePlanMainStreetOrientation;
+            plan.timePlanScenario.mTimePlanMainStreetOrientation = from.mTimePlanMainStreetOrientation;
             plan.timePlanScenario.SequencePlan = TConversions.StringToSet<sSequencePlanEnum>(TConversions.SetToString<sSequencePlanEnum>(SetOf<sSequencePlanEnum>.FromInt32(from.SequencePlan)));
             plan.timePlanScenario.YieldPoint = TConversions.StringToEnumeration<eYieldPoint>(TConversions.EnumerationToString<eYieldPoint>(from.YieldPoint));
             plan.timePlanScenario.mFlashingYellowArrowBits = from.mFlashingYellowArrowBits;
@@ -950,7 +950,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             var from = (V10.TCPhase)legacyPhase;
             var newPhase = (TCPhase)NetworkObjectFactory.Of(net).ClassRefs[(byte)GetObjectType(from.objectType()) - 2]
                 .GetConstructor(new Type[] { ((TCTimePlan)newPhaseTimePlan).timePlanScenario.GetType(), net.GetType() }).Invoke(new object[] { ((TCTimePlan)newPhaseTimePlan).timePlanScenario, net });
-            newPhase.mPhaseId = (int)from.mPhaseId;
+            newPhase.mPhaseId = from.mPhaseId;
             newPhase.mPhaseMinGreen = from.mPhaseMinGreen;
             newPhase.fminSplit = from.minSplit;
             newPhase.fmaxSplit = from.maxSplit;
@@ -1097,7 +1097,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             legacyNetwork.defRefPhase = from.networkScenario.defRefPhase;
             legacyNetwork.defSwappable = from.networkScenario.defSwappable;
             legacyNetwork.bLoadRecalcNeeded40 = from.bLoadRecalcNeeded40;
-            legacyNetwork.mDefaultMainStreetOrientation = (SIM_MainStreetOrientationEnum)from.mDefaultMainStreetOrientation;
+            legacyNetwork.mDefaultMainStreetOrientation = from.mDefaultMainStreetOrientation;
             for (mainStreetIndex = SIM_MainStreetOrientationEnum.MAIN_NORTH_SOUTH; mainStreetIndex <= SIM_MainStreetOrientationEnum.MAIN_EAST_WEST; mainStreetIndex++)
                 for (nnn = 1; nnn <= 9; nnn++)
                     for (moveType = SIM_MovementEnum.SIM_LEFT_MOVEMENT; moveType <= SIM_MovementEnum.SIM_RIGHT_MOVEMENT; moveType++)
@@ -1315,7 +1315,7 @@ namespace SynchroStudioCore.Models.V12.Converters
             to.networkScenario.defRefPhase = legacyNetwork.defRefPhase;
             to.networkScenario.defSwappable = legacyNetwork.defSwappable;
             to.bLoadRecalcNeeded40 = legacyNetwork.bLoadRecalcNeeded40;
-            to.mDefaultMainStreetOrientation = (SIM_MainStreetOrientationEnum)legacyNetwork.mDefaultMainStreetOrientation;
+            to.mDefaultMainStreetOrientation = legacyNetwork.mDefaultMainStreetOrientation;
             for (mainStreetIndex = SIM_MainStreetOrientationEnum.MAIN_NORTH_SOUTH; mainStreetIndex <= SIM_MainStreetOrientationEnum.MAIN_EAST_WEST; mainStreetIndex++)
                 for (nnn = 1; nnn <= 9; nnn++)
                     for (moveType = SIM_MovementEnum.SIM_LEFT_MOVEMENT; moveType <= SIM_MovementEnum.SIM_RIGHT_MOVEMENT; moveType++)
@@ -1439,7 +1439,7 @@ namespace SynchroStudioCore.Models.V12.Converters
                     }
                     else
                     {
-                        oldPlan = (TCTimePlan)to.nodes[ccPlan.FNodeIDs[0]].GetTimePlan();
+                        oldPlan = to.nodes[ccPlan.FNodeIDs[0]].GetTimePlan();
                     }
                     (to.nodes[tarvInd] as TCSignal).mSignalTimePlan = oldPlan;
                 }

@@ -201,7 +201,7 @@ namespace SynchroStudioCore.Models.V10
                 channels = new byte[4],
                 mDetectorPosition = (short)mTrailingDetectorPosition,
                 mDetectorSize = (short)Math.Max(1, mLeadingDetectorPositionPlusSize - mTrailingDetectorPosition),
-                mDetectorType = (short)(new SetOf<sDetcTypeEnum>() { sDetcTypeEnum.dtCall, sDetcTypeEnum.dtExtend }).ToShort(),
+                mDetectorType = (new SetOf<sDetcTypeEnum>() { sDetcTypeEnum.dtCall, sDetcTypeEnum.dtExtend }).ToShort(),
             };
             mDetectsNumber = 1;
         }

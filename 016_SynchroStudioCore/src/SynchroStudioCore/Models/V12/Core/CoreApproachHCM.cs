@@ -98,7 +98,7 @@ namespace SynchroStudioCore.Models.V12.Core
             SetScen("b" + ed + "TWSC" + side + "PedestrianPlatooningUserChanged", true);
         }
 
-        private short PedVolume(string ed, string side) => UserShort(ed, side, "PedestrianVolume", (short)approachScenario.mPedVolumeCrossingLeg);
+        private short PedVolume(string ed, string side) => UserShort(ed, side, "PedestrianVolume", approachScenario.mPedVolumeCrossingLeg);
 
         private short YieldRate(string ed, string side) => UserShort(ed, side, "YieldRate", 0);
 

@@ -192,7 +192,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
                 CoreLaneGroup lg = Approach.lngrps[left ? k : first + last - k];
                 if (lg != null && lg.mLaneGroupLanesNumber != 0)
                 {
-                    result += lg.mLaneWidth * 10 * Math.Min((int)lg.mLaneGroupLanesNumber, newsn);
+                    result += lg.mLaneWidth * 10 * Math.Min(lg.mLaneGroupLanesNumber, newsn);
                     newsn -= lg.mLaneGroupLanesNumber;
                     if (newsn <= 0)
                         break;

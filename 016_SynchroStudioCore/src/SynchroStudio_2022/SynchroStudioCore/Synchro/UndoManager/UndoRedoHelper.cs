@@ -119,8 +119,8 @@ namespace SynchroStudioCore.Synchro.UndoManager
 
         private void AddRemovedNode(Guid networkId, int nodeId)
         {
-            if (!removedNodes.Contains((networkId, (int)nodeId)))
-                removedNodes.Add((networkId, (int)nodeId));
+            if (!removedNodes.Contains((networkId, nodeId)))
+                removedNodes.Add((networkId, nodeId));
         }
 
         private void AddRemovedNetwork(Guid networkId)
@@ -212,12 +212,12 @@ namespace SynchroStudioCore.Synchro.UndoManager
             // Need to treat nodes that are in the previous loop as if they are undo added nodes
             // This will prevent duplicating the original because it already exists in the 
             // backup project.
-            if (addedNodes.Contains((networkId, (int)nodeId)) || transactionTimeNodes.Contains((networkId, (int)nodeId)))
+            if (addedNodes.Contains((networkId, nodeId)) || transactionTimeNodes.Contains((networkId, nodeId)))
             {
                 if (undoType == EUndoType.utDeleting)
                 {
-                    addedNodes.Remove((networkId, (int)nodeId));
-                    transactionTimeNodes.Add((networkId, (int)nodeId));
+                    addedNodes.Remove((networkId, nodeId));
+                    transactionTimeNodes.Add((networkId, nodeId));
                     RemoveChangingNode(networkId, nodeId);
                 }
                 return;
@@ -227,21 +227,21 @@ namespace SynchroStudioCore.Synchro.UndoManager
                 case EUndoType.utChanging:
                     AddChangingNetwork(networkId);
                     log.Debug($"Changing node. ({networkId})({nodeId})");
-                    AddChangingNode(networkId, (int)nodeId);
+                    AddChangingNode(networkId, nodeId);
                     break;
                 case EUndoType.utAdding:
                     AddChangingNetwork(networkId);
                     log.Debug($"Adding node. ({networkId})({nodeId})");
                     if (!RemoveRemovedNode(networkId, nodeId))
                     {
-                        addedNodes.Add((networkId, (int)nodeId));
+                        addedNodes.Add((networkId, nodeId));
                     }
                     break;
                 case EUndoType.utDeleting:
                     AddChangingNetwork(networkId);
                     log.Debug($"Deleting node. ({networkId})({nodeId})");
-                    AddChangingNode(networkId, (int)nodeId);
-                    AddRemovedNode(networkId, (int)nodeId);
+                    AddChangingNode(networkId, nodeId);
+                    AddRemovedNode(networkId, nodeId);
                     break;
             }
         }
@@ -306,7 +306,7 @@ namespace SynchroStudioCore.Synchro.UndoManager
                 return curNet != null && curNet.nodes[nodeStore.Item2] != null;
             }).ToList().ForEach(nodeStore =>
             {
-                mRedoRedoHelpers.ChangingNode(nodeStore.Item1, (int)nodeStore.Item2, EUndoType.utDeleting);
+                mRedoRedoHelpers.ChangingNode(nodeStore.Item1, nodeStore.Item2, EUndoType.utDeleting);
                 log.Debug($"Added node ({nodeStore.Item2}) to redo record. ({EUndoType.utDeleting})");
             });
             oldProject.NetworkScenarios.ForEach(oldNet =>
@@ -325,7 +325,7 @@ namespace SynchroStudioCore.Synchro.UndoManager
                          .Select(a => (a.oldNet.NetworkID, a.node.mNodeId,
                              a.newNet.nodes[a.node.mNodeId] == null ? EUndoType.utAdding : EUndoType.utChanging)))
             {
-                mRedoRedoHelpers.ChangingNode(NetworkID, (int)mNodeId, undoType);
+                mRedoRedoHelpers.ChangingNode(NetworkID, mNodeId, undoType);
                 log.Debug($"Added node ({mNodeId}) to redo record. ({undoType})");
             }
 

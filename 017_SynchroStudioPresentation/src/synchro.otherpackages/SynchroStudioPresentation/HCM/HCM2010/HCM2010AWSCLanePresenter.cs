@@ -368,7 +368,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
 	        HCMInPtrAWSC.Value.IntersectionInformation.lenghtOfAnalysisPeriod = ((TCNetwork)Network).networkScenario.mAnalysisPeriodMins;
 
         	//run DLL
-	        result = (int)HCM2010AWSCSupportUnit.HCM_AllWayStopControl(ref HCMInPtrAWSC.Value);
+	        result = HCM2010AWSCSupportUnit.HCM_AllWayStopControl(ref HCMInPtrAWSC.Value);
 
             if (res == 0)
             {

@@ -37,14 +37,14 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 				parameters.HeavyVehEquivalency = currentNetwork.GetPassengerCarEquivalent();
 				parameters.CriticalLeftTurnGap = currentNetwork.GetCriticalGap();
 				parameters.FollowUpLeftTurnGap_excl = currentNetwork.GetFollowUpTime();
-				parameters.FollowUpLeftTurnGap_shrd = (float)NetworkUnitUnit.DEFAULT_FOLLOW_UP_TIME_SHARED;
+				parameters.FollowUpLeftTurnGap_shrd = NetworkUnitUnit.DEFAULT_FOLLOW_UP_TIME_SHARED;
 				parameters.StoredCarLength = currentNetwork.mVehLength;
 				parameters.StoredTruckLength = currentNetwork.GetStoredHeavyVehicleLength();
 				parameters.PortionPushingButton = (float)(currentNode.nodeScenario.mPortionPedsPushingButtonDiff + NodeUnitUnit.DEFAULT_PORTION_PEDS_PUSHING_BUTTON);
 				parameters.DecelRate = currentNetwork.GetHCM2010DecelerationRate();
 				parameters.AccelRate = currentNetwork.GetHCM2010AccelerationRate();
 				parameters.StopSpeed = currentNetwork.GetStopThresholdSpeed();
-				parameters.CriticalMergeGap = (float)currentNetwork.GetCriticalMergeGap();
+				parameters.CriticalMergeGap = currentNetwork.GetCriticalMergeGap();
 
 				result = string.Empty;
 			}

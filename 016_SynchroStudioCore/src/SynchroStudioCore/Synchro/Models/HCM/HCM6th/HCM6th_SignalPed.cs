@@ -154,7 +154,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 					ref Structs.HCM6th_Signal_Crosswalk cw = ref mCrosswalks[i];
 
 					//--- get effective Walk time in seconds ----------------
-					cw.mEffectiveWalkTime = (int)CalculateEffectiveWalkTime(time_plan, i);
+					cw.mEffectiveWalkTime = CalculateEffectiveWalkTime(time_plan, i);
 					effective_walk_time = cw.mEffectiveWalkTime / 10f;
 
 					if (cw.mCrosswalkIsClosed)
@@ -174,7 +174,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 					if (corner.mRightApproachId > 0)
 					{
 						ref Structs.HCM6th_Signal_Crosswalk right_crosswalk = ref mCrosswalks[corner.mRightApproachId];
-						right_crosswalk.mEffectiveWalkTime = (int)CalculateEffectiveWalkTime(time_plan, corner.mRightApproachId);
+						right_crosswalk.mEffectiveWalkTime = CalculateEffectiveWalkTime(time_plan, corner.mRightApproachId);
 						right_crosswalk_walk_time = right_crosswalk.mEffectiveWalkTime / 10f;
 						right_crosswalk_left_flow = right_crosswalk.mWaitingAreas[0].mLeavingPedFlow;
 						right_crosswalk_waiting_peds = right_crosswalk_left_flow * cycle / 3600f * (cycle - right_crosswalk_walk_time) * (cycle - right_crosswalk_walk_time) / (2f * cycle);
@@ -864,7 +864,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM6th
 			}
 
 			tp = node.GetTimePlan();
-			crosswalk.mEffectiveWalkTime = (int)CalculateEffectiveWalkTime(tp, app_id);
+			crosswalk.mEffectiveWalkTime = CalculateEffectiveWalkTime(tp, app_id);
 
 			//--- read leaving pedestrian flow from the crosswalk Left corner of the crosswalk ----
 			crosswalk.mWaitingAreas[0].mLeavingPedFlow = approach.approachScenario.mCrosswalkLeftCornerLeavingPedFlow;

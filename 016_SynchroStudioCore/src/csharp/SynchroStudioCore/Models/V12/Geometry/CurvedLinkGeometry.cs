@@ -42,8 +42,8 @@ namespace SynchroStudioCore.Models.V12.Geometry
 
         public override void CalcInternalDist()
         {
-            LinkLength = (int)(linecalc6Unit.BezierLength(_bezPts) + UpNodeToRTIDist - NodeToLinkEntry + DownRTIToNodeDist - LinkExitToNode);
-            InputLinkLength = (int)(Approach.InputApproachLinkDistance() * 10 - LinkExitToNode - NodeToLinkEntry);
+            LinkLength = linecalc6Unit.BezierLength(_bezPts) + UpNodeToRTIDist - NodeToLinkEntry + DownRTIToNodeDist - LinkExitToNode;
+            InputLinkLength = Approach.InputApproachLinkDistance() * 10 - LinkExitToNode - NodeToLinkEntry;
         }
 
         public override void GetLinkDraftEntryLine(ref LineInfo li)
@@ -181,7 +181,7 @@ namespace SynchroStudioCore.Models.V12.Geometry
             li.p2 = np;
             linecalc6Unit.CalcLineInfo(ref li);
 
-            sti.station = (int)li.length;
+            sti.station = li.length;
             sti.offset = LeftCurbOffset(ApproachUnitUnit.SIM_DOWN_STREAM);
             linecalc6Unit.StationOffsetToPoint(li, sti, ref _draftBaseBezier[3]);
 
@@ -198,10 +198,10 @@ namespace SynchroStudioCore.Models.V12.Geometry
             sti.station = 0;
             sti.offset = LeftCurbOffset(ApproachUnitUnit.SIM_UP_STREAM);
             linecalc6Unit.StationOffsetToPoint(li, sti, ref _draftBaseBezier[0]);
-            sti.station = (int)li.length;
+            sti.station = li.length;
             linecalc6Unit.StationOffsetToPoint(li, sti, ref _draftBaseBezier[1]);
 
-            BezLength = (int)linecalc6Unit.BezierLength(_bezPts);
+            BezLength = linecalc6Unit.BezierLength(_bezPts);
 
             LeftCurbAtUpNode = _draftBaseBezier[0];
             LeftCurbAtDownNode = _draftBaseBezier[3];

@@ -482,55 +482,55 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                     = parameters.PhaseSequenceN.SbyteArrayToString(900 + i * 100, 100);
                 currentNode.mHCM2010.PhaseLeftModeN[1, i]
                     = parameters.PhaseLeftModeN.SbyteArrayToString(900 + i * 100, 100);
-                currentNode.mHCM2010.PhaseProtRightN[1, i] = (int)parameters.PhaseProtRightN[9 + i];
+                currentNode.mHCM2010.PhaseProtRightN[1, i] = parameters.PhaseProtRightN[9 + i];
             }
 
             for (i = 0; i <= 8; i++)
             {
-                currentNode.mHCM2010.PhasePassTimeN[1, i] = (float)parameters.PhasePassTimeN[9 + i];
-                currentNode.mHCM2010.PhaseMaxGreenN[1, i] = (float)parameters.PhaseMaxGreenN[9 + i];
-                currentNode.mHCM2010.PhaseMinGreenN[1, i] = (float)parameters.PhaseMinGreenN[9 + i];
-                currentNode.mHCM2010.PhaseYellowN[1, i] = (float)parameters.PhaseYellowN[9 + i];
-                currentNode.mHCM2010.PhaseRedClearN[1, i] = (float)parameters.PhaseRedClearN[9 + i];
-                currentNode.mHCM2010.PhasePedGreenN[1, i] = (float)parameters.PhasePedGreenN[9 + i];
-                currentNode.mHCM2010.PhaseRecall2MaxN[1, i] = (int)parameters.PhaseRecall2MaxN[9 + i];
-                currentNode.mHCM2010.PhaseRecall2PedN[1, i] = (int)parameters.PhaseRecall2PedN[9 + i];
-                currentNode.mHCM2010.PhaseRecallOnN[1, i] = (int)parameters.PhaseRecallOnN[9 + i];
-                currentNode.mHCM2010.PhaseDualEntryN[1, i] = (int)parameters.PhaseDualEntryN[9 + i];
-                currentNode.mHCM2010.PhaseGapOutN[1, i] = (int)parameters.PhaseGapOutN[9 + i];
-                currentNode.mHCM2010.PhaseDallasN[1, i] = (int)parameters.PhaseDallasN[9 + i];
+                currentNode.mHCM2010.PhasePassTimeN[1, i] = parameters.PhasePassTimeN[9 + i];
+                currentNode.mHCM2010.PhaseMaxGreenN[1, i] = parameters.PhaseMaxGreenN[9 + i];
+                currentNode.mHCM2010.PhaseMinGreenN[1, i] = parameters.PhaseMinGreenN[9 + i];
+                currentNode.mHCM2010.PhaseYellowN[1, i] = parameters.PhaseYellowN[9 + i];
+                currentNode.mHCM2010.PhaseRedClearN[1, i] = parameters.PhaseRedClearN[9 + i];
+                currentNode.mHCM2010.PhasePedGreenN[1, i] = parameters.PhasePedGreenN[9 + i];
+                currentNode.mHCM2010.PhaseRecall2MaxN[1, i] = parameters.PhaseRecall2MaxN[9 + i];
+                currentNode.mHCM2010.PhaseRecall2PedN[1, i] = parameters.PhaseRecall2PedN[9 + i];
+                currentNode.mHCM2010.PhaseRecallOnN[1, i] = parameters.PhaseRecallOnN[9 + i];
+                currentNode.mHCM2010.PhaseDualEntryN[1, i] = parameters.PhaseDualEntryN[9 + i];
+                currentNode.mHCM2010.PhaseGapOutN[1, i] = parameters.PhaseGapOutN[9 + i];
+                currentNode.mHCM2010.PhaseDallasN[1, i] = parameters.PhaseDallasN[9 + i];
                 currentNode.mHCM2010.TimerProtPermWithShared[1, i]
-                    = (int)parameters.TimerProtPermWithShared[9 + i];
+                    = parameters.TimerProtPermWithShared[9 + i];
                 int j;
                 for (j = 0; j <= 3; j++)
                 {
                     currentNode.mHCM2010.TimerPhaseAssign[1, i, j]
-                        = (int)parameters.TimerPhaseAssign[4 * 9 + i * 4 + j];
+                        = parameters.TimerPhaseAssign[4 * 9 + i * 4 + j];
                 }
             }
 
             for (i = 0; i <= 18; i++)
             {
-                currentNode.mHCM2010.IntVolumeN[1, i] = (float)parameters.IntVolumeN[19 + i];
-                currentNode.mHCM2010.IntRTORVolumeN[1, i] = (float)parameters.IntRTORVolumeN[19 + i];
-                currentNode.mHCM2010.IntPctHeavyVehN[1, i] = (float)parameters.IntPctHeavyVehN[19 + i];
-                currentNode.mHCM2010.IntLaneUseFactorN[1, i] = (float)parameters.IntLaneUseFactorN[19 + i];
-                currentNode.mHCM2010.IntStartUpLostTimeN[1, i] = (float)parameters.IntStartUpLostTimeN[19 + i];
-                currentNode.mHCM2010.IntEndUseN[1, i] = (float)parameters.IntEndUseN[19 + i];
-                currentNode.mHCM2010.IntPlatoonRatioN[1, i] = (float)parameters.IntPlatoonRatioN[19 + i];
-                currentNode.mHCM2010.IntFilterFactorN[1, i] = (float)parameters.IntFilterFactorN[19 + i];
-                currentNode.mHCM2010.IntPedVolumeN[1, i] = (float)parameters.IntPedVolumeN[19 + i];
-                currentNode.mHCM2010.IntBikeVolumeN[1, i] = (float)parameters.IntBikeVolumeN[19 + i];
+                currentNode.mHCM2010.IntVolumeN[1, i] = parameters.IntVolumeN[19 + i];
+                currentNode.mHCM2010.IntRTORVolumeN[1, i] = parameters.IntRTORVolumeN[19 + i];
+                currentNode.mHCM2010.IntPctHeavyVehN[1, i] = parameters.IntPctHeavyVehN[19 + i];
+                currentNode.mHCM2010.IntLaneUseFactorN[1, i] = parameters.IntLaneUseFactorN[19 + i];
+                currentNode.mHCM2010.IntStartUpLostTimeN[1, i] = parameters.IntStartUpLostTimeN[19 + i];
+                currentNode.mHCM2010.IntEndUseN[1, i] = parameters.IntEndUseN[19 + i];
+                currentNode.mHCM2010.IntPlatoonRatioN[1, i] = parameters.IntPlatoonRatioN[19 + i];
+                currentNode.mHCM2010.IntFilterFactorN[1, i] = parameters.IntFilterFactorN[19 + i];
+                currentNode.mHCM2010.IntPedVolumeN[1, i] = parameters.IntPedVolumeN[19 + i];
+                currentNode.mHCM2010.IntBikeVolumeN[1, i] = parameters.IntBikeVolumeN[19 + i];
                 currentNode.mHCM2010.IntRightLaneInfluenceN[1, i]
                     = parameters.IntRightLaneInfluenceN.SbyteArrayToString(1900 + i * 100, 100);
-                currentNode.mHCM2010.IntInitialQueN[1, i] = (float)parameters.IntInitialQueN[19 + i];
-                currentNode.mHCM2010.IntSpeedLimitN[1, i] = (float)parameters.IntSpeedLimitN[19 + i];
-                currentNode.mHCM2010.IntSatFlowN[1, i] = (float)parameters.IntSatFlowN[19 + i];
+                currentNode.mHCM2010.IntInitialQueN[1, i] = parameters.IntInitialQueN[19 + i];
+                currentNode.mHCM2010.IntSpeedLimitN[1, i] = parameters.IntSpeedLimitN[19 + i];
+                currentNode.mHCM2010.IntSatFlowN[1, i] = parameters.IntSatFlowN[19 + i];
                 int j;
                 for (j = 0; j <= 4; j++)
                 {
                     currentNode.mHCM2010.IntMultiPeriodCountN[1, j, i]
-                        = (float)parameters.IntMultiPeriodCountN[95 + j * 19 + i];
+                        = parameters.IntMultiPeriodCountN[95 + j * 19 + i];
                 }
                 currentNode.mHCM2010.IntLaneGroupVolumeUseN[1, i]
                     = parameters.IntLaneGroupVolumeUseN.SbyteArrayToString(1900 + i * 100, 100);
@@ -549,85 +549,85 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 
             for (i = 0; i <= 18; i++)
             {
-                currentNode.mHCM2010.IntLanesN[1, i] = (int)parameters.IntLanesN[19 + i];
+                currentNode.mHCM2010.IntLanesN[1, i] = parameters.IntLanesN[19 + i];
                 currentNode.mHCM2010.IntLaneAssignN[1, i]
                     = parameters.IntLaneAssignN.SbyteArrayToString(1900 + i * 100, 100);
-                currentNode.mHCM2010.IntReceivedLanesN[1, i] = (float)parameters.IntReceivedLanesN[19 + i];
-                currentNode.mHCM2010.IntBayLengthN[1, i] = (float)parameters.IntBayLengthN[19 + i];
+                currentNode.mHCM2010.IntReceivedLanesN[1, i] = parameters.IntReceivedLanesN[19 + i];
+                currentNode.mHCM2010.IntBayLengthN[1, i] = parameters.IntBayLengthN[19 + i];
                 currentNode.mHCM2010.IntParkingPresenceN[1, i]
                     = parameters.IntParkingPresenceN.SbyteArrayToString(1900 + i * 100, 100);
-                currentNode.mHCM2010.IntParkingManeuversN[1, i] = (float)parameters.IntParkingManeuversN[19 + i];
-                currentNode.mHCM2010.IntBusStopRateN[1, i] = (float)parameters.IntBusStopRateN[19 + i];
-                currentNode.mHCM2010.IntDetectorLengthN[1, i] = (float)parameters.IntDetectorLengthN[19 + i];
+                currentNode.mHCM2010.IntParkingManeuversN[1, i] = parameters.IntParkingManeuversN[19 + i];
+                currentNode.mHCM2010.IntBusStopRateN[1, i] = parameters.IntBusStopRateN[19 + i];
+                currentNode.mHCM2010.IntDetectorLengthN[1, i] = parameters.IntDetectorLengthN[19 + i];
             }
 
-            currentNode.mHCM2010.AnalysisTime = (float)parameters.AnalysisTime;
-            currentNode.mHCM2010.SatFlowRate = (float)parameters.SatFlowRate;
-            currentNode.mHCM2010.Sneakers = (float)parameters.Sneakers;
+            currentNode.mHCM2010.AnalysisTime = parameters.AnalysisTime;
+            currentNode.mHCM2010.SatFlowRate = parameters.SatFlowRate;
+            currentNode.mHCM2010.Sneakers = parameters.Sneakers;
             currentNode.mHCM2010.maxIterations = parameters.maxIterations;
-            currentNode.mHCM2010.DistBetweenStoredVeh = (float)parameters.DistBetweenStoredVeh;
+            currentNode.mHCM2010.DistBetweenStoredVeh = parameters.DistBetweenStoredVeh;
 
             currentNode.mHCM2010.QueLengthPercent = parameters.QueLengthPercent;
-            currentNode.mHCM2010.LeftTurnEquivalency = (float)parameters.LeftTurnEquivalency;
-            currentNode.mHCM2010.RightTurnEquivalency = (float)parameters.RightTurnEquivalency;
-            currentNode.mHCM2010.HeavyVehEquivalency = (float)parameters.HeavyVehEquivalency;
-            currentNode.mHCM2010.CriticalLeftTurnGap = (float)parameters.CriticalLeftTurnGap;
-            currentNode.mHCM2010.FollowUpLeftTurnGap_excl = (float)parameters.FollowUpLeftTurnGap_excl;
-            currentNode.mHCM2010.FollowUpLeftTurnGap_shrd = (float)parameters.FollowUpLeftTurnGap_shrd;
-            currentNode.mHCM2010.StoredCarLength = (float)parameters.StoredCarLength;
-            currentNode.mHCM2010.StoredTruckLength = (float)parameters.StoredTruckLength;
-            currentNode.mHCM2010.PortionPushingButton = (float)parameters.PortionPushingButton;
-            currentNode.mHCM2010.DecelRate = (float)parameters.DecelRate;
-            currentNode.mHCM2010.AccelRate = (float)parameters.AccelRate;
-            currentNode.mHCM2010.StopSpeed = (float)parameters.StopSpeed;
-            currentNode.mHCM2010.CriticalMergeGap = (float)parameters.CriticalMergeGap;
+            currentNode.mHCM2010.LeftTurnEquivalency = parameters.LeftTurnEquivalency;
+            currentNode.mHCM2010.RightTurnEquivalency = parameters.RightTurnEquivalency;
+            currentNode.mHCM2010.HeavyVehEquivalency = parameters.HeavyVehEquivalency;
+            currentNode.mHCM2010.CriticalLeftTurnGap = parameters.CriticalLeftTurnGap;
+            currentNode.mHCM2010.FollowUpLeftTurnGap_excl = parameters.FollowUpLeftTurnGap_excl;
+            currentNode.mHCM2010.FollowUpLeftTurnGap_shrd = parameters.FollowUpLeftTurnGap_shrd;
+            currentNode.mHCM2010.StoredCarLength = parameters.StoredCarLength;
+            currentNode.mHCM2010.StoredTruckLength = parameters.StoredTruckLength;
+            currentNode.mHCM2010.PortionPushingButton = parameters.PortionPushingButton;
+            currentNode.mHCM2010.DecelRate = parameters.DecelRate;
+            currentNode.mHCM2010.AccelRate = parameters.AccelRate;
+            currentNode.mHCM2010.StopSpeed = parameters.StopSpeed;
+            currentNode.mHCM2010.CriticalMergeGap = parameters.CriticalMergeGap;
             currentNode.mHCM2010.IterationNbr = parameters.IterationNbr;
 
 
             for (i = 0; i <= 18; i++)
             {
-                currentNode.mHCM2010.PhaseIntergreenN[1, i] = (float)parameters.PhaseIntergreenN[19 + i];
-                currentNode.mHCM2010.IntCapacityN[1, i] = (float)parameters.IntCapacityN[19 + i];
-                currentNode.mHCM2010.IntPortionOnGreenN[1, i] = (float)parameters.IntPortionOnGreenN[19 + i];
-                currentNode.mHCM2010.IntPedBikeSatFlowAdjN[1, i] = (float)parameters.IntPedBikeSatFlowAdjN[19 + i];
-                currentNode.mHCM2010.IntParkBusSatFlowAdjN[1, i] = (float)parameters.IntParkBusSatFlowAdjN[19 + i];
-                currentNode.mHCM2010.IntLaneGradeHVAreaFactorsN[1, i] = (float)parameters.IntLaneGradeHVAreaFactorsN[19 + i];
-                currentNode.mHCM2010.IntOriginalVolumeN[1, i] = (float)parameters.IntOriginalVolumeN[19 + i];
-                currentNode.mHCM2010.IntSaturatedCapacityN[1, i] = (float)parameters.IntSaturatedCapacityN[19 + i];
+                currentNode.mHCM2010.PhaseIntergreenN[1, i] = parameters.PhaseIntergreenN[19 + i];
+                currentNode.mHCM2010.IntCapacityN[1, i] = parameters.IntCapacityN[19 + i];
+                currentNode.mHCM2010.IntPortionOnGreenN[1, i] = parameters.IntPortionOnGreenN[19 + i];
+                currentNode.mHCM2010.IntPedBikeSatFlowAdjN[1, i] = parameters.IntPedBikeSatFlowAdjN[19 + i];
+                currentNode.mHCM2010.IntParkBusSatFlowAdjN[1, i] = parameters.IntParkBusSatFlowAdjN[19 + i];
+                currentNode.mHCM2010.IntLaneGradeHVAreaFactorsN[1, i] = parameters.IntLaneGradeHVAreaFactorsN[19 + i];
+                currentNode.mHCM2010.IntOriginalVolumeN[1, i] = parameters.IntOriginalVolumeN[19 + i];
+                currentNode.mHCM2010.IntSaturatedCapacityN[1, i] = parameters.IntSaturatedCapacityN[19 + i];
             }
 
             for (i = 0; i <= 8; i++)
             {
-                currentNode.mHCM2010.IntApproachDelay[1, i] = (float)parameters.IntApproachDelay[9 + i];
-                currentNode.mHCM2010.IntApproachVolume[1, i] = (float)parameters.IntApproachVolume[9 + i];
+                currentNode.mHCM2010.IntApproachDelay[1, i] = parameters.IntApproachDelay[9 + i];
+                currentNode.mHCM2010.IntApproachVolume[1, i] = parameters.IntApproachVolume[9 + i];
             }
 
             for (i = 0; i <= 8; i++)
             {
-                currentNode.mHCM2010.TimerDuration[1, i] = (float)parameters.TimerDuration[9 + i];
-                currentNode.mHCM2010.TimerIntergreen[1, i] = (float)parameters.TimerIntergreen[9 + i];
-                currentNode.mHCM2010.TimerMaxGreen[1, i] = (float)parameters.TimerMaxGreen[9 + i];
-                currentNode.mHCM2010.TimerGreenExtension[1, i] = (float)parameters.TimerGreenExtension[9 + i];
-                currentNode.mHCM2010.TimerProbOfPhaseCall[1, i] = (float)parameters.TimerProbOfPhaseCall[9 + i];
-                currentNode.mHCM2010.TimerProbMaxOut[1, i] = (float)parameters.TimerProbMaxOut[9 + i];
+                currentNode.mHCM2010.TimerDuration[1, i] = parameters.TimerDuration[9 + i];
+                currentNode.mHCM2010.TimerIntergreen[1, i] = parameters.TimerIntergreen[9 + i];
+                currentNode.mHCM2010.TimerMaxGreen[1, i] = parameters.TimerMaxGreen[9 + i];
+                currentNode.mHCM2010.TimerGreenExtension[1, i] = parameters.TimerGreenExtension[9 + i];
+                currentNode.mHCM2010.TimerProbOfPhaseCall[1, i] = parameters.TimerProbOfPhaseCall[9 + i];
+                currentNode.mHCM2010.TimerProbMaxOut[1, i] = parameters.TimerProbMaxOut[9 + i];
             }
 
             for (i = 0; i <= 8; i++)
             {
-                currentNode.mHCM2010.TimerPermSatFlow[1, i] = (float)parameters.TimerPermSatFlow[9 + i];
-                currentNode.mHCM2010.TimerGdiffSatFlow[1, i] = (float)parameters.TimerGdiffSatFlow[9 + i];
-                currentNode.mHCM2010.TimerPermEffGreen[1, i] = (float)parameters.TimerPermEffGreen[9 + i];
-                currentNode.mHCM2010.TimerPermServeTime[1, i] = (float)parameters.TimerPermServeTime[9 + i];
-                currentNode.mHCM2010.TimerPermL1_LT[1, i] = (float)parameters.TimerPermL1_LT[9 + i];
-                currentNode.mHCM2010.TimerPermEU_LT[1, i] = (float)parameters.TimerPermEU_LT[9 + i];
-                currentNode.mHCM2010.TimerPermQueServeTime[1, i] = (float)parameters.TimerPermQueServeTime[9 + i];
-                currentNode.mHCM2010.TimerTimeToFirstBlk[1, i] = (float)parameters.TimerTimeToFirstBlk[9 + i];
-                currentNode.mHCM2010.TimerQueServeTimeBeforeBlk[1, i] = (float)parameters.TimerQueServeTimeBeforeBlk[9 + i];
-                currentNode.mHCM2010.TimerPortionLeftsInsideLane[1, i] = (float)parameters.TimerPortionLeftsInsideLane[9 + i];
-                currentNode.mHCM2010.TimerPortionRightsOutsideLane[1, i] = (float)parameters.TimerPortionRightsOutsideLane[9 + i];
-                currentNode.mHCM2010.TimerMaxAllowHdwy[1, i] = (float)parameters.TimerMaxAllowHdwy[9 + i];
-                currentNode.mHCM2010.TimerProtRTSatFlow[1, i] = (float)parameters.TimerProtRTSatFlow[9 + i];
-                currentNode.mHCM2010.TimerProtRTEffGreen[1, i] = (float)parameters.TimerProtRTEffGreen[9 + i];
+                currentNode.mHCM2010.TimerPermSatFlow[1, i] = parameters.TimerPermSatFlow[9 + i];
+                currentNode.mHCM2010.TimerGdiffSatFlow[1, i] = parameters.TimerGdiffSatFlow[9 + i];
+                currentNode.mHCM2010.TimerPermEffGreen[1, i] = parameters.TimerPermEffGreen[9 + i];
+                currentNode.mHCM2010.TimerPermServeTime[1, i] = parameters.TimerPermServeTime[9 + i];
+                currentNode.mHCM2010.TimerPermL1_LT[1, i] = parameters.TimerPermL1_LT[9 + i];
+                currentNode.mHCM2010.TimerPermEU_LT[1, i] = parameters.TimerPermEU_LT[9 + i];
+                currentNode.mHCM2010.TimerPermQueServeTime[1, i] = parameters.TimerPermQueServeTime[9 + i];
+                currentNode.mHCM2010.TimerTimeToFirstBlk[1, i] = parameters.TimerTimeToFirstBlk[9 + i];
+                currentNode.mHCM2010.TimerQueServeTimeBeforeBlk[1, i] = parameters.TimerQueServeTimeBeforeBlk[9 + i];
+                currentNode.mHCM2010.TimerPortionLeftsInsideLane[1, i] = parameters.TimerPortionLeftsInsideLane[9 + i];
+                currentNode.mHCM2010.TimerPortionRightsOutsideLane[1, i] = parameters.TimerPortionRightsOutsideLane[9 + i];
+                currentNode.mHCM2010.TimerMaxAllowHdwy[1, i] = parameters.TimerMaxAllowHdwy[9 + i];
+                currentNode.mHCM2010.TimerProtRTSatFlow[1, i] = parameters.TimerProtRTSatFlow[9 + i];
+                currentNode.mHCM2010.TimerProtRTEffGreen[1, i] = parameters.TimerProtRTEffGreen[9 + i];
             }
 
             for (i = 0; i <= 8; i++)
@@ -636,7 +636,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                 for (j = 0; j <= 3; j++)
                 {
                     currentNode.mHCM2010.TimerMvmtSatFlow[1, i, j]
-                        = (float)parameters.TimerMvmtSatFlow[36 + i * 4 + j];
+                        = parameters.TimerMvmtSatFlow[36 + i * 4 + j];
                 }
             }
 
@@ -646,62 +646,62 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                 for (j = 0; j <= 3; j++)
                 {
                     currentNode.mHCM2010.TimerQueServeTime[1, i, j]
-                        = (float)parameters.TimerQueServeTime[36 + i * 4 + j];
+                        = parameters.TimerQueServeTime[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerQueClearTime[1, i, j]
-                        = (float)parameters.TimerQueClearTime[36 + i * 4 + j];
+                        = parameters.TimerQueClearTime[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupInitialQue[1, i, j]
-                        = (float)parameters.TimerGroupInitialQue[36 + i * 4 + j];
+                        = parameters.TimerGroupInitialQue[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupFilterFactor[1, i, j]
-                        = (float)parameters.TimerGroupFilterFactor[36 + i * 4 + j];
+                        = parameters.TimerGroupFilterFactor[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupCapacity[1, i, j]
-                        = (float)parameters.TimerGroupCapacity[36 + i * 4 + j];
+                        = parameters.TimerGroupCapacity[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupAvailCapacity[1, i, j]
-                        = (float)parameters.TimerGroupAvailCapacity[36 + i * 4 + j];
+                        = parameters.TimerGroupAvailCapacity[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupUniformDelay[1, i, j]
-                        = (float)parameters.TimerGroupUniformDelay[36 + i * 4 + j];
+                        = parameters.TimerGroupUniformDelay[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupIncDelay[1, i, j]
-                        = (float)parameters.TimerGroupIncDelay[36 + i * 4 + j];
+                        = parameters.TimerGroupIncDelay[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupD3Delay[1, i, j]
-                        = (float)parameters.TimerGroupD3Delay[36 + i * 4 + j];
+                        = parameters.TimerGroupD3Delay[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupSatFlow[1, i, j]
-                        = (float)parameters.TimerGroupSatFlow[36 + i * 4 + j];
+                        = parameters.TimerGroupSatFlow[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupLanes[1, i, j]
-                        = (int)parameters.TimerGroupLanes[36 + i * 4 + j];
+                        = parameters.TimerGroupLanes[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupAssignedLanes[1, i, j]
                         = parameters.TimerGroupAssignedLanes
                         .SbyteArrayToString(3600 + i * 4 * 100 + j * 100, 100);
                     currentNode.mHCM2010.TimerGroupVolume[1, i, j]
-                        = (float)parameters.TimerGroupVolume[36 + i * 4 + j];
+                        = parameters.TimerGroupVolume[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupUniformQueue[1, i, j]
-                        = (float)parameters.TimerGroupUniformQueue[36 + i * 4 + j];
+                        = parameters.TimerGroupUniformQueue[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupIncQueue[1, i, j]
-                        = (float)parameters.TimerGroupIncQueue[36 + i * 4 + j];
+                        = parameters.TimerGroupIncQueue[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupQ3Queue[1, i, j]
-                        = (float)parameters.TimerGroupQ3Queue[36 + i * 4 + j];
+                        = parameters.TimerGroupQ3Queue[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupSaturatedDelay[1, i, j]
-                        = (float)parameters.TimerGroupSaturatedDelay[36 + i * 4 + j];
+                        = parameters.TimerGroupSaturatedDelay[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupSaturatedQueue[1, i, j]
-                        = (float)parameters.TimerGroupSaturatedQueue[36 + i * 4 + j];
+                        = parameters.TimerGroupSaturatedQueue[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupSaturatedCapacity[1, i, j]
-                        = (float)parameters.TimerGroupSaturatedCapacity[36 + i * 4 + j];
+                        = parameters.TimerGroupSaturatedCapacity[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupFinalQue[1, i, j]
-                        = (float)parameters.TimerGroupFinalQue[36 + i * 4 + j];
+                        = parameters.TimerGroupFinalQue[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupQueClearTime[1, i, j]
-                        = (float)parameters.TimerGroupQueClearTime[36 + i * 4 + j];
+                        = parameters.TimerGroupQueClearTime[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupStorageRatio[1, i, j]
-                        = (float)parameters.TimerGroupStorageRatio[36 + i * 4 + j];
+                        = parameters.TimerGroupStorageRatio[36 + i * 4 + j];
                     currentNode.mHCM2010.TimerGroupQueFactor[1, i, j]
-                        = (float)parameters.TimerGroupQueFactor[36 + i * 4 + j];
+                        = parameters.TimerGroupQueFactor[36 + i * 4 + j];
                 }
-                currentNode.mHCM2010.caseNo[1, i] = (float)parameters.caseNo[9 + i];
+                currentNode.mHCM2010.caseNo[1, i] = parameters.caseNo[9 + i];
             }
-            currentNode.mHCM2010.CycleLength[1] = (float)parameters.CycleLength[1];
-            currentNode.mHCM2010.IsActCoord = (int)parameters.IsActCoord;
-            currentNode.mHCM2010.ActCoordCycleLength = (int)parameters.ActCoordCycleLength;
-            currentNode.mHCM2010.RefPhase[0] = (int)parameters.RefPhase[0];
-            currentNode.mHCM2010.RefPhase[1] = (int)parameters.RefPhase[1];
+            currentNode.mHCM2010.CycleLength[1] = parameters.CycleLength[1];
+            currentNode.mHCM2010.IsActCoord = parameters.IsActCoord;
+            currentNode.mHCM2010.ActCoordCycleLength = parameters.ActCoordCycleLength;
+            currentNode.mHCM2010.RefPhase[0] = parameters.RefPhase[0];
+            currentNode.mHCM2010.RefPhase[1] = parameters.RefPhase[1];
             currentNode.mHCM2010.IsIntersectionGeometryInClockwiseOrientation
-                = (int)parameters.IsIntersectionGeometryInClockwiseOrientation;
+                = parameters.IsIntersectionGeometryInClockwiseOrientation;
 
             errMsg = String.Empty;
             return errMsg;

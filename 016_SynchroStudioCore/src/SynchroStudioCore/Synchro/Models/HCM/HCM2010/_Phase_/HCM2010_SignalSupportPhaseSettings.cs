@@ -61,7 +61,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                     if (currentLaneGroup != null)
                     {
                         currentPhase = HCM2010_SignalSupportPhaseSettings.GetCurrentPhase(
-                            currentApproachIndex: (int)nodeData.HCM2010_localApproaches[HCM2010_SignalSupportParseData.LookupLocalApproachIndex(approachLocalIndex)].mApproachId,
+                            currentApproachIndex: nodeData.HCM2010_localApproaches[HCM2010_SignalSupportParseData.LookupLocalApproachIndex(approachLocalIndex)].mApproachId,
                             currentPhaseDirection: currentLaneGroup.mLaneGroupDirection,
                             currentTimePlan: currentTimePlan,
                             currentNode: currentNode);
@@ -224,7 +224,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
                 return result;
             }
             // Get the Approach Index
-            currentApproachIndex = (int)nodeData.HCM2010_localApproaches[HCM2010_SignalSupportParseData.LookupLocalApproachIndex(currentPhaseIndex)]
+            currentApproachIndex = nodeData.HCM2010_localApproaches[HCM2010_SignalSupportParseData.LookupLocalApproachIndex(currentPhaseIndex)]
                 .mApproachId;
             if (currentApproachIndex < 1 || currentApproachIndex > 9)
             {

@@ -253,7 +253,7 @@ namespace SynchroStudioPresentation.HCM.HCM7th
         {
             if (Node != null)
             {
-                int totalLaneCount = InitializeDataHCM7thTWSC((TCNode)Node);
+                int totalLaneCount = InitializeDataHCM7thTWSC(Node);
                 ComputationHCM7thTWSC(totalLaneCount, true);
             }
         }

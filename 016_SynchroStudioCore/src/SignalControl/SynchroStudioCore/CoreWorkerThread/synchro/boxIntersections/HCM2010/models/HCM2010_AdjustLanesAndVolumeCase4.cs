@@ -107,9 +107,9 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM2010
 
             currentMessage += "Approach with phase " + GrapHelpUnitUnit.dStr(currentApproachIndex * 2)  + Environment.NewLine;
             //Step 5 Report the lane assignments and volumes
-            currentMessage += "Left: " + GrapHelpUnitUnit.dStr((int)volLeft) + "in " + GrapHelpUnitUnit.dStr((int)lanesLeft) + " lanes." + Environment.NewLine;
-            currentMessage += "Thru: " + GrapHelpUnitUnit.dStr((int)volThru) + "in " + GrapHelpUnitUnit.dStr((int)lanesThru) + " lanes." + Environment.NewLine;
-            currentMessage += "Right: " + GrapHelpUnitUnit.dStr((int)volRight) + "in " + GrapHelpUnitUnit.dStr((int)lanesRight) + " lanes." + Environment.NewLine;
+            currentMessage += "Left: " + GrapHelpUnitUnit.dStr(volLeft) + "in " + GrapHelpUnitUnit.dStr(lanesLeft) + " lanes." + Environment.NewLine;
+            currentMessage += "Thru: " + GrapHelpUnitUnit.dStr(volThru) + "in " + GrapHelpUnitUnit.dStr(lanesThru) + " lanes." + Environment.NewLine;
+            currentMessage += "Right: " + GrapHelpUnitUnit.dStr(volRight) + "in " + GrapHelpUnitUnit.dStr(lanesRight) + " lanes." + Environment.NewLine;
 
         }
 
