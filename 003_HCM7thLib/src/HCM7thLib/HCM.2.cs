@@ -53,7 +53,7 @@ namespace HCM7thLib
             int TimerNoTmp = 0;
             int iMv = default;
 
-            int localIntFloor1(int upIntValue) { double argvalue = CycleLength[upIntValue] / 1f + 0.5; var ret = checked((int)Math.Floor(argvalue)); return ret; }
+            int localIntFloor1(int upIntValue) { return checked((int)Math.Floor(CycleLength[upIntValue] / 1f + 0.5)); }
 
             var NcycleLength = localIntFloor1(upInt);
             float[,] PortionGreen = new float[4, Math.Max(NcycleLength, 2)];
@@ -125,11 +125,11 @@ namespace HCM7thLib
                 AdjUpint = Conversions.ToInteger(obj);
                 int xStart = localIntFloor2();
 
-                int localIntFloor2() { double argvalue = TimerStartTime[AdjUpint, TimerNoTmp] / 1f + 0.5; var ret = checked((int)Math.Floor(argvalue)); return ret; }
+                int localIntFloor2() { return checked((int)Math.Floor(TimerStartTime[AdjUpint, TimerNoTmp] / 1f + 0.5)); }
 
-                int localIntFloor3() { double argvalue = (TimerStartTime[AdjUpint, TimerNoTmp] + IntStartUpLostTimeN[AdjUpint, iMv]) / 1f + 0.5; var ret = checked((int)Math.Floor(argvalue)); return ret; }
+                int localIntFloor3() { return checked((int)Math.Floor((TimerStartTime[AdjUpint, TimerNoTmp] + IntStartUpLostTimeN[AdjUpint, iMv]) / 1f + 0.5)); }
 
-                int localIntFloor4() { double argvalue = (TimerStartTime[AdjUpint, TimerNoTmp] + TimerDuration[AdjUpint, TimerNoTmp] - TimerIntergreen[AdjUpint, TimerNoTmp] + IntEndUseN[AdjUpint, iMv]) / 1f + 0.5; var ret = checked((int)Math.Floor(argvalue)); return ret; }
+                int localIntFloor4() { return checked((int)Math.Floor((TimerStartTime[AdjUpint, TimerNoTmp] + TimerDuration[AdjUpint, TimerNoTmp] - TimerIntergreen[AdjUpint, TimerNoTmp] + IntEndUseN[AdjUpint, iMv]) / 1f + 0.5)); }
 
                 float sum1 = (float)0.0, SumThru = (float)0.0, SumGreenTime = (float)0.0;
 

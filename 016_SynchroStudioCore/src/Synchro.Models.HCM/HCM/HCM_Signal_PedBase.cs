@@ -49,9 +49,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
 
         public virtual char ScoreToPedBykeLOS(float score)
         {
-            char grade = '-';
-
-            return grade;
+            return '-';
         }
         public virtual string PedComplianceByDelayCode(float ped_delay) 
         {
@@ -59,9 +57,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM
         }
         public virtual char PedSpaceToCornerQuality(float ped_space)
         {
-            char grade = 'F';
-
-            return grade;
+            return 'F';
         }
 
         public virtual char PedCirculationAreaCode(float ped_area)

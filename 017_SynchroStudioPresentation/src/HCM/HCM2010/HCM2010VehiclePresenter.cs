@@ -1747,9 +1747,7 @@ namespace SynchroStudioPresentation.HCM.HCM2010
             var primePhaseIdsPhasingPlan = new int[2, 4];
             SIM_ProtPermPhaseType primePhaseType = 0;
             bool phaseable = false;
-            var primaryId = SignalNode.GetPrimePhaseId(ApproachId, Direction, ref currentLaneGroup, ref primePhaseIdsPhasingPlan, ref primePhaseType, ref phaseable);
-
-            return primaryId;
+            return SignalNode.GetPrimePhaseId(ApproachId, Direction, ref currentLaneGroup, ref primePhaseIdsPhasingPlan, ref primePhaseType, ref phaseable);
         }
 
         public CorePhase GetPhaseObject()

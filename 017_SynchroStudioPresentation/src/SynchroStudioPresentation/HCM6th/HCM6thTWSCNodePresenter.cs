@@ -105,8 +105,7 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 		{
 			if (this.Node != null)
 			{
-				int retVal = this.InitHCMDataTWSC(this.Node);
-				this.ComputeTWSCHCMData(retVal);
+				this.ComputeTWSCHCMData(this.InitHCMDataTWSC(this.Node));
 			}
 		}
 

@@ -22,10 +22,8 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 		{
 			get
 			{
-				string retValue =
-					Math.Round(Convert.ToDouble(HCM6thRoundabout.mMaxVolumeToCapacityRatio),
+				return Math.Round(Convert.ToDouble(HCM6thRoundabout.mMaxVolumeToCapacityRatio),
 						2, MidpointRounding.AwayFromZero).ToString("F2");
-				return retValue;
 			}
 			set
 			{
@@ -36,10 +34,8 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 		{
 			get
 			{
-				string retValue =
-					Math.Round(Convert.ToDouble(HCM6thRoundabout.mRoundaboutDelay),
+				return Math.Round(Convert.ToDouble(HCM6thRoundabout.mRoundaboutDelay),
 						1, MidpointRounding.AwayFromZero).ToString("F1");
-				return retValue;
 			}
 			set
 			{

@@ -668,11 +668,10 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 						}
 						else if (lcldProportionTimeBlocked == 0.0)
 						{
-							Overridable lclResult = new Overridable
+							return new Overridable
 							{
 
 							};
-							return lclResult;
 						}
 						else if (lcldProportionTimeBlocked > 0) {
 							return new Overridable {
@@ -681,11 +680,10 @@ namespace SynchroStudioPresentation.HCM.HCM6th
 						}
 					}
 				}
-				Overridable LclResult = new Overridable
+				return new Overridable
 				{
 					//Empty
 				};
-				return LclResult;
 			}
             set
             {
