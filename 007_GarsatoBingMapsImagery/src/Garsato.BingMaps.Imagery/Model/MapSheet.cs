@@ -60,7 +60,7 @@ namespace BingMaps.Imagery.Model
                     Point point = new Point(j, i);
 
                     MapTile tile = CacheMgr.Instance.GetCachedTile(point, imagerySet, zoomLevel);
-                    tile.Location = new Point(jj * 800, ii * 800);
+                    tile.Location = new Point(jj * TileSystem.TileSize, ii * TileSystem.TileSize);
 
                     tiles.Add(tile);
 

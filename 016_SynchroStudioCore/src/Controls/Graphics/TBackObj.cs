@@ -97,10 +97,10 @@ namespace SynchroStudioCore.Graphics
             mBackObjBottom = 0.0;
             mFeetPerPixelX = 0.0;
             mFeetPerPixelY = 0.0;
-            mBackObjPoint1Lon = 1000.0;
-            mBackObjPoint1Lat = 1000.0;
-            mBackObjPoint2Lon = 1000.0;
-            mBackObjPoint2Lat = 1000.0;
+            mBackObjPoint1Lon = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
+            mBackObjPoint1Lat = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
+            mBackObjPoint2Lon = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
+            mBackObjPoint2Lat = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
         }
 
         private bool disposedValue = false;
@@ -192,14 +192,14 @@ namespace SynchroStudioCore.Graphics
             object_bottom = 0;
             feet_per_pixel_x = 0;
             feet_per_pixel_y = 0;
-            object_p1_lat = 1000;
-            object_p1_lon = 1000;
-            object_p2_lat = 1000;
-            object_p2_lon = 1000;
+            object_p1_lat = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
+            object_p1_lon = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
+            object_p2_lat = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
+            object_p2_lon = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
             ReadBackObjBitmapLocation(network.mIsMetric, ref feet_per_pixel_x, ref feet_per_pixel_y, ref object_left, ref object_top, ref object_p1_lat, ref object_p1_lon, ref object_p2_lat, ref object_p2_lon);
-            if (_synchroProjectModel.NetManager.GetBingAnchor().Latitude == 1000)
+            if (_synchroProjectModel.NetManager.GetBingAnchor().Latitude == GrapHelpUnitUnit.SIM_INVALID_LAT_LON)
             {
-                if (_synchroProjectModel.CurrentProject.saveBingAnchorLatLon.Latitude == 1000)
+                if (_synchroProjectModel.CurrentProject.saveBingAnchorLatLon.Latitude == GrapHelpUnitUnit.SIM_INVALID_LAT_LON)
                 {
                     return GetBackObjBitmapLocationRet;
                 }
@@ -207,9 +207,9 @@ namespace SynchroStudioCore.Graphics
                 _synchroProjectModel.NetManager.SetBingAnchor(_synchroProjectModel.CurrentProject.saveBingAnchorLatLon);
             }
 
-            if (_synchroProjectModel.NetManager.GetBingAnchor().Longitude == 1000)
+            if (_synchroProjectModel.NetManager.GetBingAnchor().Longitude == GrapHelpUnitUnit.SIM_INVALID_LAT_LON)
             {
-                if (_synchroProjectModel.CurrentProject.saveBingAnchorLatLon.Longitude == 1000)
+                if (_synchroProjectModel.CurrentProject.saveBingAnchorLatLon.Longitude == GrapHelpUnitUnit.SIM_INVALID_LAT_LON)
                 {
                     return GetBackObjBitmapLocationRet;
                 }
@@ -227,12 +227,12 @@ namespace SynchroStudioCore.Graphics
                 return GetBackObjBitmapLocationRet;
             }
 
-            if (object_p1_lat == 1000 || object_p1_lon == 1000)
+            if (object_p1_lat == GrapHelpUnitUnit.SIM_INVALID_LAT_LON || object_p1_lon == GrapHelpUnitUnit.SIM_INVALID_LAT_LON)
             {
                 return GetBackObjBitmapLocationRet;
             }
 
-            if (object_p2_lat == 1000 || object_p2_lon == 1000)
+            if (object_p2_lat == GrapHelpUnitUnit.SIM_INVALID_LAT_LON || object_p2_lon == GrapHelpUnitUnit.SIM_INVALID_LAT_LON)
             {
                 return GetBackObjBitmapLocationRet;
             }
@@ -294,7 +294,7 @@ namespace SynchroStudioCore.Graphics
             IsBingRet = false;
             if (Path.GetExtension(mBackObjFilename).Length < 1)
             {
-                if (mBackObjPoint1Lon != 1000 || mBackObjPoint1Lat != 1000 || mBackObjPoint2Lon != 1000 || mBackObjPoint2Lat != 1000)
+                if (mBackObjPoint1Lon != GrapHelpUnitUnit.SIM_INVALID_LAT_LON || mBackObjPoint1Lat != GrapHelpUnitUnit.SIM_INVALID_LAT_LON || mBackObjPoint2Lon != GrapHelpUnitUnit.SIM_INVALID_LAT_LON || mBackObjPoint2Lat != GrapHelpUnitUnit.SIM_INVALID_LAT_LON)
                 {
                     IsBingRet = true;
                 }
@@ -304,7 +304,7 @@ namespace SynchroStudioCore.Graphics
         }
 
         public void SetBackObjBitmap(double back_object_left, double back_object_top, double back_object_right, double back_object_bottom, double feet_per_pixel_x, double feet_per_pixel_y,
-            double back_object_p1_lat = 1000, double back_object_p1_lon = 1000, double back_object_p2_lat = 1000, double back_object_p2_lon = 1000)
+            double back_object_p1_lat = GrapHelpUnitUnit.SIM_INVALID_LAT_LON, double back_object_p1_lon = GrapHelpUnitUnit.SIM_INVALID_LAT_LON, double back_object_p2_lat = GrapHelpUnitUnit.SIM_INVALID_LAT_LON, double back_object_p2_lon = GrapHelpUnitUnit.SIM_INVALID_LAT_LON)
         {
             mBackObjType = eBackType.btJPEG;
             _synchroProjectModel.BackObjectsManager?.DestroyImage(this);
@@ -452,10 +452,10 @@ namespace SynchroStudioCore.Graphics
             bitmapFile = new DBufferedFile(_synchroProjectModel);
             feet_per_pixel_x = 0;
             feet_per_pixel_y = 0;
-            pin1_lat = 1000;
-            pin1_lon = 1000;
-            pin2_lat = 1000;
-            pin2_lon = 1000;
+            pin1_lat = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
+            pin1_lon = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
+            pin2_lat = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
+            pin2_lon = GrapHelpUnitUnit.SIM_INVALID_LAT_LON;
             if (bitmapFile.OpenRead(fileName) == 0)
             {
                 CvtToMeters = 1;

@@ -138,7 +138,7 @@ namespace SynchroStudioCore.Models.V12.Core
         private int SpeedFtPerS(int speed)
         {
             bool metric = (mLaneGroupNet as CoreNetwork)?.mIsMetric == true;
-            return Math.Max(1, (int)Math.Round(metric ? speed / 3.6 : speed * 5280 / 3600.0));
+            return Math.Max(1, (int)Math.Round(metric ? speed / 3.6 : speed * GrapHelpUnitUnit.FEET_IN_MILE / 3600.0));
         }
 
         // Time (tenths) to cross the intersection: the width of the crossed legs at the turning speed.

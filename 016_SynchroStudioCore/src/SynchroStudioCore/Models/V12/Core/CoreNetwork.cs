@@ -305,7 +305,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public int MetricCoeff()
         {
-            return mIsMetric ? 1000 : 5280;
+            return mIsMetric ? 1000 : GrapHelpUnitUnit.FEET_IN_MILE;
         }
 
         public int MetDec()
@@ -315,7 +315,7 @@ namespace SynchroStudioCore.Models.V12.Core
 
         public int MetricAdjust(int dis)
         {
-            return mIsMetric ? (int)Math.Round(dis * 0.3048) : dis;
+            return mIsMetric ? (int)Math.Round(dis * TGeoMath.MetersPerFoot) : dis;
         }
 
         // Distances are kept in feet, or in decimeters on a metric network (CoreNode.ConvertUnits): shown and read

@@ -76,7 +76,7 @@ namespace SynchroStudioCore.Models.V12.Core
         public float HVEqFact { get => mHeavyVehEquivalencyFactorDiff; set => mHeavyVehEquivalencyFactorDiff = value; }
         public float HV_Coeff { get => mHeavyVehLenCoeffAdd; set => mHeavyVehLenCoeffAdd = value; }
         public bool DetTemp { get => mDetTemp; set => mDetTemp = value; }
-        public int InfluenceCircle => mIsMetric ? (int)Math.Round(mInfluenceCircle * 0.3048) : mInfluenceCircle;
+        public int InfluenceCircle => mIsMetric ? (int)Math.Round(mInfluenceCircle * TGeoMath.MetersPerFoot) : mInfluenceCircle;
 
         // Lengths and speeds are feet and mph, or metres and km/h in a metric network.
         private float Len(float feet) => mIsMetric ? feet * 0.3048f : feet;

@@ -65,7 +65,7 @@ namespace SynchroStudioCore.Synchro.Models.HCM.HCM7th
             if (net.mIsMetric)
             {
                 info.SegmentLength *= GrapHelpUnitUnit.METER_TO_FEET;
-                info.SegmentSpeed *= GrapHelpUnitUnit.METER_TO_FEET * 1000 / 5280;
+                info.SegmentSpeed *= GrapHelpUnitUnit.METER_TO_FEET * 1000 / GrapHelpUnitUnit.FEET_IN_MILE;
             }
             TCTimePlan plan = upstream.mSignalTimePlan;
             info.CycleLength = plan != null ? plan.timePlanScenario.mTimePlanCycle / 10d : 0;

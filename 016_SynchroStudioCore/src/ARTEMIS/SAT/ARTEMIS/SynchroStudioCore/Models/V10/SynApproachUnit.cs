@@ -597,7 +597,7 @@ namespace SynchroStudioCore.Models.V10
             }
             else
             {
-                a = DelphiFunctions.MulDiv(b, 36000, mApproachSpeed * 5280);
+                a = DelphiFunctions.MulDiv(b, 36000, mApproachSpeed * GrapHelpUnitUnit.FEET_IN_MILE);
             }
             return a;
         }
