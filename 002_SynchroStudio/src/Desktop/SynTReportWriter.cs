@@ -5,7 +5,7 @@ namespace SynchroStudio.Synchro
 {
 	public partial class SynTReportWriter : SynchroStudio.Synchro.Interfaces.ISynReportWriter, System.IDisposable
 	{
-		private sealed partial class bt
+		private sealed partial class ReportBuilder
 		{
 			private static bool HasAnyOption(SynchroStudioCore.Common.SupportClasses.SetOf<SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum> options, params SynchroStudioCore.Common.SupportClasses.TReportOptionsEnum[] wanted)
 			{

@@ -27,7 +27,7 @@ namespace SynchroStudio.Synchro
 {
     public partial class SynTReportWriter : ISynReportWriter, IDisposable
     {
-        private sealed partial class bt
+        private sealed partial class ReportBuilder
         {
             internal void WriteHCM6thSignalSummary(CoreIntersection oNode)
             {

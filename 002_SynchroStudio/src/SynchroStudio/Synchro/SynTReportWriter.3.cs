@@ -14,7 +14,7 @@ namespace SynchroStudio.Synchro
     /// </summary>
     public partial class SynTReportWriter : ISynReportWriter, IDisposable
     {
-        private sealed partial class bt
+        private sealed partial class ReportBuilder
         {
             internal void ace(CoreIntersection
                 node)

@@ -10,7 +10,7 @@ namespace SynchroStudio.Synchro;
 
 public partial class SynTReportWriter : ISynReportWriter, IDisposable
 {
-	private sealed partial class bt
+	private sealed partial class ReportBuilder
 	{
 		internal void acm(CoreIntersection @int)
 		{

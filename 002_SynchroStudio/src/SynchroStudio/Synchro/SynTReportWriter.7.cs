@@ -11,7 +11,7 @@ namespace SynchroStudio.Synchro
 {
     public partial class SynTReportWriter : SynchroStudio.Synchro.Interfaces.ISynReportWriter, IDisposable
     {
-        private sealed partial class bt
+        private sealed partial class ReportBuilder
         {
 
             internal void DoMOEReports(TReportType rpt)

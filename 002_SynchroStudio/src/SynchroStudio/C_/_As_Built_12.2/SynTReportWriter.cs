@@ -16,7 +16,7 @@ namespace SynchroStudio.Synchro
 {
     public partial class SynTReportWriter : ISynReportWriter, IDisposable
     {
-        private sealed partial class bt
+        private sealed partial class ReportBuilder
         {
             internal void DoCreateReportHCM2010AWSC(SynchroStudioCore.Models.V12.Core.CoreIntersection node)
             {

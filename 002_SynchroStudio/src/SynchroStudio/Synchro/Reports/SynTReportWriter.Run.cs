@@ -34,21 +34,6 @@ public partial class SynTReportWriter
     // the diamond interchange report, which the capacity (ICU) report hands a diamond's node to
     private delegate void DoRunReport_DoICUDReport(CoreIntersection node);
 
-    private sealed partial class bt
-    {
-        internal SynTReportWriter abo;
-
-        internal bt(SynTReportWriter writer)
-        {
-            abo = writer;
-        }
-
-        internal void acn(CoreIntersection node)
-        {
-            abo.DoICUDReport(node);
-        }
-    }
-
     private sealed partial class ReportBuilder
     {
         internal SynTReportWriter abo;
@@ -56,6 +41,11 @@ public partial class SynTReportWriter
         internal ReportBuilder(SynTReportWriter writer)
         {
             abo = writer;
+        }
+
+        internal void acn(CoreIntersection node)
+        {
+            abo.DoICUDReport(node);
         }
     }
 
@@ -71,7 +61,7 @@ public partial class SynTReportWriter
 
     private void DoRunReport_DoSetupRows(TReportType rpt, CoreNode node, SetOf<TRowSkipOptionsEnum> skips)
     {
-        new bt(this).DoSetupRows(rpt, node, skips);
+        new ReportBuilder(this).DoSetupRows(rpt, node, skips);
     }
 
     private void DoRunReport_DoAddData(TReportType rpt, int column, CoreNode node, SetOf<TRowSkipOptionsEnum> skips)
@@ -127,7 +117,7 @@ public partial class SynTReportWriter
                 // the network's reports: measures of effectiveness (over the nodes in scope) and scenario comparisons
                 if (rpt == TReportType.rptNet1 || rpt == TReportType.rptNet2)
                 {
-                    new bt(this).DoMOEReports(rpt);
+                    new ReportBuilder(this).DoMOEReports(rpt);
                     continue;
                 }
 
@@ -182,22 +172,22 @@ public partial class SynTReportWriter
         switch (rpt)
         {
             case TReportType.rptICU:
-                new bt(this).acm(node);
+                new ReportBuilder(this).acm(node);
                 break;
             case TReportType.rptPhase:
-                new bt(this).ClassicPlanPicture(node);
+                new ReportBuilder(this).ClassicPlanPicture(node);
                 break;
             case TReportType.rptHCM2010SignalizedDetail:
                 DoSignalizedHCM2010(node);
                 break;
             case TReportType.rptHCM2010SignalizedBicycles:
-                new bt(this).DoCreateReportHCM2010Bicycle(node);
+                new ReportBuilder(this).DoCreateReportHCM2010Bicycle(node);
                 break;
             case TReportType.rptHCM2010AWSCDetail:
-                new bt(this).DoCreateReportHCM2010AWSC(node);
+                new ReportBuilder(this).DoCreateReportHCM2010AWSC(node);
                 break;
             case TReportType.rptHCM2010SignalizedPedestrians:
-                new bt(this).acd(node);
+                new ReportBuilder(this).acd(node);
                 break;
             case TReportType.rptHCM6thSignalizedPedestrians:
                 DoCreateReportHCM6thPed(node, node);
@@ -212,7 +202,7 @@ public partial class SynTReportWriter
                 new ReportBuilder(this).WriteHCM7thSignalizedSummary(node);
                 break;
             case TReportType.rptHCM7thSignalizedDetail:
-                new bt(this).WriteHCM7thSignalizedReport(node);
+                new ReportBuilder(this).WriteHCM7thSignalizedReport(node);
                 break;
             case TReportType.rptHCM7thSignalizedPedestrians:
                 DoCreateReportHCM7thPed(node);
@@ -224,7 +214,7 @@ public partial class SynTReportWriter
                 DoAWSCResults(node, node);
                 break;
             case TReportType.rptHCM7thRoundaboutDetail:
-                new bt(this).ads(node);
+                new ReportBuilder(this).ads(node);
                 break;
             // TWSC reports (the pedestrian reports of unsignalized nodes; the detail reports check the node)
             case TReportType.rptHCM2010TWSCDetail:
@@ -234,29 +224,29 @@ public partial class SynTReportWriter
                 DoRunReport_DoCreateReportHCM2010TWSC_DoReportPedestrian(node);
                 break;
             case TReportType.rptHCM6thTWSCDetail:
-                new bt(this).DoPrintHCM6th_Intersection_TWSC_Report(node);
+                new ReportBuilder(this).DoPrintHCM6th_Intersection_TWSC_Report(node);
                 break;
             case TReportType.rptHCM6thTWSCPedestrians when node is CoreUnsig:
-                new bt(this).DoPrintHCM6th_Intersection_TWSC_Pedestrian_Report(node);
+                new ReportBuilder(this).DoPrintHCM6th_Intersection_TWSC_Pedestrian_Report(node);
                 break;
             case TReportType.rptHCM7thTWSCDetail:
-                new bt(this).adt(node);
+                new ReportBuilder(this).adt(node);
                 break;
             case TReportType.rptHCM7thTWSCPedestrians when node is CoreUnsig:
-                new bt(this).adw(node);
+                new ReportBuilder(this).adw(node);
                 break;
             // HCM summary/detail/roundabout reports
             case TReportType.rptHCMSig:
-                new bt(this).WriteHcmLanesReport(node);
+                new ReportBuilder(this).WriteHcmLanesReport(node);
                 break;
             case TReportType.rptHCM2010SignalizedSummary:
                 DoHCM2010GetIntersectionApproachReport(node);
                 break;
             case TReportType.rptHCM2010RoundaboutDetail:
-                new bt(this).ace(node);
+                new ReportBuilder(this).ace(node);
                 break;
             case TReportType.rptHCM6thSignalizedSummary:
-                new bt(this).WriteHCM6thSignalSummary(node);
+                new ReportBuilder(this).WriteHCM6thSignalSummary(node);
                 break;
             case TReportType.rptHCM6thSignalizedDetail:
                 GenerateReport_HCM6thSignalizedIntersectionCapacityAnalysis(node);

@@ -28,8 +28,8 @@ public partial class SynTReportWriter
     // the approach's title (NB, EB ...) of the TWSC pedestrian report
     private delegate string DoRunReport_GetApproachTitle(int aApprIndex);
 
-    // the HCM 7th edition TWSC report's (bt.adt) steps: the writer's TWSC helpers (src/Synchro/SynTReportWriter.cs),
-    // its column titles and storage lengths (bt.adu, bt.adv), and the pedestrian report's approach and crosswalk writers
+    // the HCM 7th edition TWSC report's (ReportBuilder.adt) steps: the writer's TWSC helpers (src/Synchro/SynTReportWriter.cs),
+    // its column titles and storage lengths (ReportBuilder.adu, ReportBuilder.adv), and the pedestrian report's approach and crosswalk writers
     private delegate void DoRunReport_DoWriteCurrentHCM7thApproachDataToReport(HCM7th_ApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool bAnyNotesApplicable);
 
     private delegate void DoRunReport_DoWriteHCM7thLaneDataToReport(string appDirStr, ref TSReportImage mReportImage, HCM7thIntersectionInformationT currentIntersection, ref bool bAnyNotesApplicable);
@@ -64,7 +64,7 @@ public partial class SynTReportWriter
 
     private delegate string DoRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay(double currentApproachControlDelay, ref bool bAnyNotesApplicable, int numMovements);
 
-    private sealed partial class bt
+    private sealed partial class ReportBuilder
     {
         // the HCM 6th median storage lookup's approach finder, made once
         private DoRunReport_DoHCM6thGetCurrentApproach ym;
@@ -118,7 +118,7 @@ public partial class SynTReportWriter
     // the approach whose movements the HCM 6th TWSC report writes (DoWriteCurrentApproachMovement)
     private sealed class bw
     {
-        internal bt owner;
+        internal ReportBuilder owner;
         internal HCM6thApproachInformationT currentApproach;
 
         internal void aea(HCM6th_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM6thApproachInformationT approach, ref bool bAnyNotesApplicable)

@@ -132,7 +132,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		}
 	}
 
-	private sealed partial class bt
+	private sealed partial class ReportBuilder
 	{
 		internal void adt(CoreIntersection node)
 		{
@@ -422,6 +422,6 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 
 		public int yel;
 
-		public bt ady;
+		public ReportBuilder ady;
 	}
 }

@@ -16,7 +16,7 @@ namespace SynchroStudio.Synchro
 {
     public partial class SynTReportWriter : SynchroStudio.Synchro.Interfaces.ISynReportWriter, System.IDisposable
     {
-        private sealed partial class bt
+        private sealed partial class ReportBuilder
         {
             #region HCM 6th Edition Version 8.10.0 Code
             /// <summary>

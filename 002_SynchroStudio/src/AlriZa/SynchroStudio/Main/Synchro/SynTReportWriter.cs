@@ -11,7 +11,7 @@ namespace SynchroStudio.Synchro
 {
 	public partial class SynTReportWriter
 	{
-		private sealed partial class bt
+		private sealed partial class ReportBuilder
 		{
 			internal void acd(CoreIntersection node)
 			{

@@ -16,7 +16,7 @@ namespace SynchroStudio.Synchro
 {
     public partial class SynTReportWriter : ISynReportWriter, IDisposable
     {
-        private sealed partial class bt
+        private sealed partial class ReportBuilder
         {
             internal void WriteHCM7thSignalizedReport(SynchroStudioCore.Models.V12.Core.CoreIntersection node)
             {

@@ -12,7 +12,7 @@ namespace SynchroStudio.Synchro
 {
     public partial class SynTReportWriter : ISynReportWriter, IDisposable
     {
-        private sealed partial class bt
+        private sealed partial class ReportBuilder
         {
             internal void ads(CoreIntersection node)
             {
