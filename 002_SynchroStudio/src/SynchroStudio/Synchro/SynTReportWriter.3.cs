@@ -47,7 +47,7 @@ namespace SynchroStudio.Synchro
                     tmpColNum =
                         0;
 
-                abo
+                writer
                     .FReportImage
                     .clear();
                 if (!(node is
@@ -67,10 +67,10 @@ namespace SynchroStudio.Synchro
                 HCM2010_Roundabout
                     rnd1 =
                         new
-                            HCM2010_Roundabout(abo
+                            HCM2010_Roundabout(writer
                                 .FReportWriterNet);
                 if (!rnd1
-                        .SetRoundaboutNode(abo
+                        .SetRoundaboutNode(writer
                                 .FReportWriterNet,
                             node
                                 .mNodeId))
@@ -78,144 +78,144 @@ namespace SynchroStudio.Synchro
                     return;
                 }
 
-                abo
+                writer
                     .FReportImage
                     .title =
                     string
                         .Empty;
-                abo
+                writer
                     .FPrintContext
                     .StdTabs(false);
-                abo
+                writer
                     .FPrintContext
                     .SetTitle("HCM 2010 Roundabout");
                 String
                     ripInfo =
                         rnd1
                             .IsValidHCMRoundabout((CoreUnsig)node);
-                if (abo
+                if (writer
                         .IsRoundaboutInvalid(ripInfo))
                 {
                     return;
                 }
 
-                abo
+                writer
                     .FPrintContext
-                    .SetTitle2(abo.oCNode
+                    .SetTitle2(writer.oCNode
                         .GetIntNameEx(true));
                 rnd1
                     .CalculateLegs();
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Intersection");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Intersection Delay, s/veh");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Intersection LOS");
-                abo
+                writer
                     .FReportImage
                     .AddCurRowFormat(TLineFormat
                         .lfNewSection);
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Approach");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Entry Lanes");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Conflicting Circle Lanes");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Adj Approach Flow, veh/h");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Demand Flow Rate, veh/h");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Vehicles Circulating, veh/h");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Vehicles Exiting, veh/h");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Follow-Up Headway, s");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Ped Vol Crossing Leg, #/h");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Ped Cap Adj");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Approach Delay, s/veh");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Approach LOS");
-                abo
+                writer
                     .FReportImage
                     .AddCurRowFormat(TLineFormat
                         .lfNewSection);
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Lane");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Designated Moves");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Assumed Moves");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("RT Channelized");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Lane Util");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Critical Headway, s");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Entry Flow, veh/h");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Cap Entry Lane, veh/h");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Entry HV Adj Factor");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Flow Entry, veh/h");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Cap Entry, veh/h");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("V/C Ratio");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("Control Delay, s/veh");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("LOS");
-                abo
+                writer
                     .FReportImage
                     .AddRowString("95th %tile Queue, veh");
-                abo
+                writer
                     .FReportImage
                     .SetSectionBottom();
-                abo
+                writer
                     .FReportImage
                     .FinishFirstColumn();
-                abo
+                writer
                     .DoReportSetupColumns(TReportType
                             .rptHCM2010RoundaboutDetail,
                         default(SetOf<TReportOptionsEnum>),
                         node);
                 tmpColNum =
-                    abo
+                    writer
                         .FReportImage
                         .mReportImageColNum;
                 try
@@ -227,21 +227,21 @@ namespace SynchroStudio.Synchro
                          1;
                          lnIndex++)
                     {
-                        abo
+                        writer
                             .FReportImage
                             .StartColumn();
-                        abo
+                        writer
                             .FReportImage
                             .SetCurFirstRow();
                         apId =
-                            abo
+                            writer
                                 .FReportImage
                                 .mReportColumnAppId[lnIndex];
                         ucDir =
-                            abo
+                            writer
                                 .FReportImage
                                 .mReportColumnDir[lnIndex];
-                        abo
+                        writer
                             .FReportImage
                             .AddRowString(String
                                 .Empty);
@@ -249,7 +249,7 @@ namespace SynchroStudio.Synchro
                         if (lnIndex ==
                             0)
                         {
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger((int)Math
                                         .Round(Convert
@@ -259,18 +259,18 @@ namespace SynchroStudio.Synchro
                                             MidpointRounding
                                                 .AwayFromZero),
                                     1);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(rnd1
                                     .mRoundaboutLOS);
                         }
                         else
                         {
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
@@ -281,61 +281,61 @@ namespace SynchroStudio.Synchro
                             DirectionEnum
                                 .LN_THRU)
                         {
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(GrapHelpUnitUnit
                                     .APPROACH_WORLD_POINT_LABELS[apId -
                                                                  1]);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger(rnd1
                                         .mRoundaboutLegs[apId]
                                         .mRoundaboutEntryLanes,
                                     0);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger(node
                                         .mApproachs[apId]
                                         .CirculatingLanesNumber(),
                                     0);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger(rnd1
                                         .mRoundaboutLegs[apId]
                                         .mLegAdjVehFlowRate,
                                     0);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger(rnd1
                                         .mRoundaboutLegs[apId]
                                         .mLegPassCarFlowRate,
                                     0);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger(rnd1
                                         .mRoundaboutLegs[apId]
                                         .mCirculatingFlowRate,
                                     0);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger(rnd1
                                         .mRoundaboutLegs[apId]
                                         .mExitingFlowRate,
                                     0);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger(GrapHelpUnitUnit
                                         .OverridableToInt(rnd1
                                             .GetRoundaboutFollowUpHeadway(node
                                                 .mApproachs[apId])),
                                     3);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger(rnd1
                                         .mRoundaboutLegs[apId]
                                         .mPedFlowRate,
                                     0);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger((int)Math
                                         .Round(Convert
@@ -346,7 +346,7 @@ namespace SynchroStudio.Synchro
                                             MidpointRounding
                                                 .AwayFromZero),
                                     3);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowInteger((int)Math
                                         .Round(Convert
@@ -357,7 +357,7 @@ namespace SynchroStudio.Synchro
                                             MidpointRounding
                                                 .AwayFromZero),
                                     1);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(rnd1
                                     .mRoundaboutLegs[apId]
@@ -365,51 +365,51 @@ namespace SynchroStudio.Synchro
                         }
                         else
                         {
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
@@ -439,7 +439,7 @@ namespace SynchroStudio.Synchro
                                 rblt =
                                     HCM2010_RoundaboutLaneType
                                         .RB_LEFT_LANE;
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(HCM_CommonConstantsBase
                                             .HCM_RB_LANE_TYPE_NAME
@@ -474,7 +474,7 @@ namespace SynchroStudio.Synchro
                                         "R";
                                 }
 
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(moves);
                                 moves =
@@ -509,14 +509,14 @@ namespace SynchroStudio.Synchro
                                         "R";
                                 }
 
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(moves);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -526,7 +526,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger(GrapHelpUnitUnit
                                             .OverridableToInt(rnd1
@@ -534,12 +534,12 @@ namespace SynchroStudio.Synchro
                                                     HCM2010_RoundaboutLaneType
                                                         .RB_LEFT_LANE)),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger(oLane
                                             .mPasCarFlowRate,
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -548,7 +548,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -558,7 +558,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -567,7 +567,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -576,7 +576,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -586,7 +586,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -596,11 +596,11 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         1);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(oLane
                                         .mLegLaneLOS);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -612,55 +612,55 @@ namespace SynchroStudio.Synchro
                             }
                             else
                             {
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
@@ -689,7 +689,7 @@ namespace SynchroStudio.Synchro
                                 rblt =
                                     HCM2010_RoundaboutLaneType
                                         .RB_RIGHT_LANE;
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(HCM_CommonConstantsBase
                                             .HCM_RB_LANE_TYPE_NAME
@@ -724,7 +724,7 @@ namespace SynchroStudio.Synchro
                                         "R";
                                 }
 
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(moves);
                                 moves =
@@ -759,14 +759,14 @@ namespace SynchroStudio.Synchro
                                         "R";
                                 }
 
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(moves);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -776,7 +776,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger(GrapHelpUnitUnit
                                             .OverridableToInt(rnd1
@@ -784,12 +784,12 @@ namespace SynchroStudio.Synchro
                                                     HCM2010_RoundaboutLaneType
                                                         .RB_RIGHT_LANE)),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger(oLane
                                             .mPasCarFlowRate,
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -798,7 +798,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -808,7 +808,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -817,7 +817,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -826,7 +826,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -836,7 +836,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -846,11 +846,11 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         1);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(oLane
                                         .mLegLaneLOS);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -862,59 +862,59 @@ namespace SynchroStudio.Synchro
                             }
                             else
                             {
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
@@ -942,7 +942,7 @@ namespace SynchroStudio.Synchro
                                 rblt =
                                     HCM2010_RoundaboutLaneType
                                         .RB_BYPASS_LANE;
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(HCM_CommonConstantsBase
                                             .HCM_RB_LANE_TYPE_NAME
@@ -950,10 +950,10 @@ namespace SynchroStudio.Synchro
                                             (Int32
                                                 )
                                             rblt]);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString("R");
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString("R");
                                 if (node
@@ -962,7 +962,7 @@ namespace SynchroStudio.Synchro
                                     GrapHelpUnitUnit
                                         .RT_CHANNELIZED_FREE)
                                 {
-                                    abo
+                                    writer
                                         .FReportImage
                                         .AddRowString(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit
                                                 .RT_CHANNELIZED_NAMES
@@ -973,7 +973,7 @@ namespace SynchroStudio.Synchro
                                 }
                                 else
                                 {
-                                    abo
+                                    writer
                                         .FReportImage
                                         .AddRowString(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit
                                                 .RT_CHANNELIZED_NAMES
@@ -986,20 +986,20 @@ namespace SynchroStudio.Synchro
                                         );
                                 }
 
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger(oLane
                                             .mPasCarFlowRate,
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -1008,7 +1008,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -1018,7 +1018,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -1027,7 +1027,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -1036,7 +1036,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         0);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -1046,7 +1046,7 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         3);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -1056,11 +1056,11 @@ namespace SynchroStudio.Synchro
                                                 MidpointRounding
                                                     .AwayFromZero),
                                         1);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(oLane
                                         .mLegLaneLOS);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowInteger((int)Math
                                             .Round(Convert
@@ -1072,52 +1072,52 @@ namespace SynchroStudio.Synchro
                             }
                             else
                             {
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
-                                abo
+                                writer
                                     .FReportImage
                                     .AddRowString(String
                                         .Empty);
                             }
-                            abo
+                            writer
                                 .FReportImage
                                 .AddRowString(String
                                     .Empty);
@@ -1132,11 +1132,11 @@ namespace SynchroStudio.Synchro
                         TExceptionLevel.elError,
                         "Main");
                 }
-                abo
+                writer
                     .FReportImage
-                    .Render(abo
+                    .Render(writer
                             .FPrintContext,
-                        abo
+                        writer
                             .FReportInfo);
 
                 rnd1 =

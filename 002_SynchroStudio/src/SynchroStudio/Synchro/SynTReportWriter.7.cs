@@ -40,26 +40,26 @@ namespace SynchroStudio.Synchro
                 int w;
                 SetOf<TMOEReportDetailEnum> detailSet;
 
-                a = abo.FReportInfo.FReportNodeId;
+                a = writer.FReportInfo.FReportNodeId;
                 detailSet = new SetOf<TMOEReportDetailEnum>();
                 detailSet.Add(TMOEReportDetailEnum.rdLaneGroup);
                 detailSet.Add(TMOEReportDetailEnum.rdApproach);
                 detailSet.Add(TMOEReportDetailEnum.rdIntersection);
-                if (detailSet * abo.FReportInfo.FMOEReportDetail[(int)rpt] == new SetOf<TMOEReportDetailEnum>())
+                if (detailSet * writer.FReportInfo.FMOEReportDetail[(int)rpt] == new SetOf<TMOEReportDetailEnum>())
                 {
                     a = 0;
                 }
 
                 STracker = new TStatTracker();
-                STracker.setInfo(abo.FReportWriterNet, Convert.ToString(abo.FReportInfo.FCurZone));
-                abo.FPrintContext.SetTitle(SynConstants.TReportTitles[(int)rpt]);
-                abo.FPrintContext.reportTitle2 = string.Empty;
+                STracker.setInfo(writer.FReportWriterNet, Convert.ToString(writer.FReportInfo.FCurZone));
+                writer.FPrintContext.SetTitle(SynConstants.TReportTitles[(int)rpt]);
+                writer.FPrintContext.reportTitle2 = string.Empty;
 
                 PrintNetMOE = false;
                 PrintApprMOE = false;
                 detailSet = new SetOf<TMOEReportDetailEnum>();
                 detailSet.Add(TMOEReportDetailEnum.rdLaneGroup);
-                if ((detailSet * abo.FReportInfo.FMOEReportDetail[(int)rpt]) != new SetOf<TMOEReportDetailEnum>())
+                if ((detailSet * writer.FReportInfo.FMOEReportDetail[(int)rpt]) != new SetOf<TMOEReportDetailEnum>())
                 {
                     PrintNetMOE = true;
                 }
@@ -67,9 +67,9 @@ namespace SynchroStudio.Synchro
                 detailSet = new SetOf<TMOEReportDetailEnum>();
                 detailSet.Add(TMOEReportDetailEnum.rdIntersection);
                 detailSet.Add(TMOEReportDetailEnum.rdApproach);
-                if ((detailSet * abo.FReportInfo.FMOEReportDetail[(int)rpt]) != new SetOf<TMOEReportDetailEnum>())
+                if ((detailSet * writer.FReportInfo.FMOEReportDetail[(int)rpt]) != new SetOf<TMOEReportDetailEnum>())
                 {
-                    if (!(PrintNetMOE) || (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdApproach)))
+                    if (!(PrintNetMOE) || (writer.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdApproach)))
                     {
                         PrintApprMOE = true;
                     }
@@ -93,7 +93,7 @@ namespace SynchroStudio.Synchro
                     apI = 1;
                     while (apI <= 9)
                     {
-                        if (abo.FReportInfo.FArterials[(int)rpt, d] == string.Empty)
+                        if (writer.FReportInfo.FArterials[(int)rpt, d] == string.Empty)
                         {
                             TotalArtMOE[d, apI] = null;
                         }
@@ -109,16 +109,16 @@ namespace SynchroStudio.Synchro
                 }
 
 
-                abo.FPrintContext.StartNewPage();
+                writer.FPrintContext.StartNewPage();
                 c = 1;
-                while (c <= abo.FReportWriterNet.mMaxNodeId)
+                while (c <= writer.FReportWriterNet.mMaxNodeId)
                 {
-                    NetNod = abo.FReportWriterNet.NetNode(c);
+                    NetNod = writer.FReportWriterNet.NetNode(c);
                     if (NetNod != null && NetNod.IsIntersection())
                     {
-                        if (abo.FReportWriterNet.IsIntInScope(c, abo.FReportInfo.FCurZone, a))
+                        if (writer.FReportWriterNet.IsIntInScope(c, writer.FReportInfo.FCurZone, a))
                         {
-                            abo.FPrintContext.StdTabs(false);
+                            writer.FPrintContext.StdTabs(false);
                             TempMOE.ClearMOEReportInfo();
 
                             if (NetNod is CoreUnsig)
@@ -129,7 +129,7 @@ namespace SynchroStudio.Synchro
 
                             if (PrintNetMOE)
                             {
-                                abo.DoSetupMOERows(rpt, TMOELevel.mlLG);
+                                writer.DoSetupMOERows(rpt, TMOELevel.mlLG);
                             }
 
                             apI = 1;
@@ -150,7 +150,7 @@ namespace SynchroStudio.Synchro
                                             lg.UpdateMoeReportInfo(TempMOE2, false, true);
                                             if (TempMOE2.unVolume > 0 & PrintNetMOE)
                                             {
-                                                abo.DoAddMOEData(rpt, TMOELevel.mlLG, TempMOE2, GrapHelpUnitUnit.MovementStr(v, lgD));
+                                                writer.DoAddMOEData(rpt, TMOELevel.mlLG, TempMOE2, GrapHelpUnitUnit.MovementStr(v, lgD));
                                             }
 
                                             TotalApprMOE[v].AddMOEReportInfo(TempMOE2);
@@ -159,14 +159,14 @@ namespace SynchroStudio.Synchro
                                         ++t;
                                     }
 
-                                    if (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdArterial))
+                                    if (writer.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdArterial))
                                     {
                                         d = 0;
                                         while (d <= CommonConstants.MAX_ARTERIAL)
                                         {
-                                            if (abo.FReportInfo.FArterials[(int)rpt, d] != string.Empty)
+                                            if (writer.FReportInfo.FArterials[(int)rpt, d] != string.Empty)
                                             {
-                                                if (GrapHelpUnitUnit.NameIsArterial(NetNod.GetApproachName(v), abo.FReportInfo.FArterials[(int)rpt, d]))
+                                                if (GrapHelpUnitUnit.NameIsArterial(NetNod.GetApproachName(v), writer.FReportInfo.FArterials[(int)rpt, d]))
                                                 {
                                                     TotalArtMOE[d, v].AddMOEReportInfo(TotalApprMOE[v]);
                                                 }
@@ -182,39 +182,39 @@ namespace SynchroStudio.Synchro
                                 ++apI;
                             }
 
-                            if ((abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdIntersection)) && !(PrintApprMOE))
+                            if ((writer.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdIntersection)) && !(PrintApprMOE))
                             {
-                                abo.DoAddMOEData(rpt, TMOELevel.mlLG, TempMOE, "All");
+                                writer.DoAddMOEData(rpt, TMOELevel.mlLG, TempMOE, "All");
                             }
 
                             if (PrintNetMOE)
                             {
-                                abo.DoOutputMOERows(NetNod.GetIntNameEx(true));
+                                writer.DoOutputMOERows(NetNod.GetIntNameEx(true));
                             }
 
                             TotalNetMOE.AddMOEReportInfo(TempMOE);
-                            abo.FPrintContext.WideTabs(false);
+                            writer.FPrintContext.WideTabs(false);
                             if (PrintApprMOE)
                             {
-                                abo.DoSetupMOERows(rpt, TMOELevel.mlApp);
+                                writer.DoSetupMOERows(rpt, TMOELevel.mlApp);
                                 apI = 1;
                                 while (apI <= 9)
                                 {
                                     v = GrapHelpUnitUnit.ReportColumnApproachId(apI);
-                                    if ((NetNod.GetAdjacentNodeId(v) != 0 && TotalApprMOE[v].unVolume > 0) && abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdApproach))
+                                    if ((NetNod.GetAdjacentNodeId(v) != 0 && TotalApprMOE[v].unVolume > 0) && writer.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdApproach))
                                     {
-                                        abo.DoAddMOEData(rpt, TMOELevel.mlApp, TotalApprMOE[v], GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[v - 1]);
+                                        writer.DoAddMOEData(rpt, TMOELevel.mlApp, TotalApprMOE[v], GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[v - 1]);
                                     }
 
                                     ++apI;
                                 }
 
-                                if (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdIntersection))
+                                if (writer.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdIntersection))
                                 {
-                                    abo.DoAddMOEData(rpt, TMOELevel.mlApp, TempMOE, "All");
+                                    writer.DoAddMOEData(rpt, TMOELevel.mlApp, TempMOE, "All");
                                 }
 
-                                abo.DoOutputMOERows(NetNod.GetIntNameEx(true));
+                                writer.DoOutputMOERows(NetNod.GetIntNameEx(true));
                             }
                         }
                     }
@@ -222,13 +222,13 @@ namespace SynchroStudio.Synchro
                     ++c;
                 }
 
-                abo.FPrintContext.WideTabs(false);
-                if (abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdArterial))
+                writer.FPrintContext.WideTabs(false);
+                if (writer.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdArterial))
                 {
                     d = 0;
                     while (d <= CommonConstants.MAX_ARTERIAL)
                     {
-                        if (abo.FReportInfo.FArterials[(int)rpt, d] != string.Empty)
+                        if (writer.FReportInfo.FArterials[(int)rpt, d] != string.Empty)
                         {
                             TempMOE.ClearMOEReportInfo();
                             u = 0;
@@ -260,39 +260,39 @@ namespace SynchroStudio.Synchro
                                 ++u;
                             }
 
-                            abo.DoSetupMOERows(rpt, TMOELevel.mlArt);
+                            writer.DoSetupMOERows(rpt, TMOELevel.mlArt);
                             apI = 1;
                             while (apI <= 9)
                             {
                                 v = GrapHelpUnitUnit.ReportColumnApproachId(apI);
                                 if (TotalArtMOE[d, v].unVolume > 0)
                                 {
-                                    abo.DoAddMOEData(rpt, TMOELevel.mlArt, TotalArtMOE[d, v], GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[v - 1]);
+                                    writer.DoAddMOEData(rpt, TMOELevel.mlArt, TotalArtMOE[d, v], GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[v - 1]);
                                     TempMOE.AddMOEReportInfo(TotalArtMOE[d, v]);
                                 }
 
                                 ++apI;
                             }
 
-                            abo.DoAddMOEData(rpt, TMOELevel.mlArt, TempMOE, "All");
-                            abo.DoOutputMOERows(abo.FReportInfo.FArterials[(int)rpt, d]);
+                            writer.DoAddMOEData(rpt, TMOELevel.mlArt, TempMOE, "All");
+                            writer.DoOutputMOERows(writer.FReportInfo.FArterials[(int)rpt, d]);
                         }
 
                         ++d;
                     }
                 }
 
-                if ((abo.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdNetwork)) && a == 0)
+                if ((writer.FReportInfo.FMOEReportDetail[(int)rpt].Contains(TMOEReportDetailEnum.rdNetwork)) && a == 0)
                 {
-                    abo.DoSetupMOERows(rpt, TMOELevel.mlNetwork);
-                    abo.DoAddMOEData(rpt, TMOELevel.mlNetwork, TotalNetMOE, string.Empty, STracker);
+                    writer.DoSetupMOERows(rpt, TMOELevel.mlNetwork);
+                    writer.DoAddMOEData(rpt, TMOELevel.mlNetwork, TotalNetMOE, string.Empty, STracker);
                     s = "Network Totals";
-                    if (abo.FReportInfo.FCurZone != "%any%")
+                    if (writer.FReportInfo.FCurZone != "%any%")
                     {
-                        s = "Zone " + abo.FReportInfo.FCurZone + " Totals";
+                        s = "Zone " + writer.FReportInfo.FCurZone + " Totals";
                     }
 
-                    abo.DoOutputMOERows(s);
+                    writer.DoOutputMOERows(s);
                 }
 
                 TempMOE2 = null;
@@ -340,144 +340,144 @@ namespace SynchroStudio.Synchro
                 {
                     if (timePlan.FNodeIDs[0] != Int.mNodeId)
                     {
-                        if (abo.FReportWriterNet.IsIntInScope(timePlan.FNodeIDs[0], abo.FReportInfo.FCurZone, abo.FReportInfo.FReportNodeId))
+                        if (writer.FReportWriterNet.IsIntInScope(timePlan.FNodeIDs[0], writer.FReportInfo.FCurZone, writer.FReportInfo.FReportNodeId))
                         {
                             return;
                         }
                     }
                 }
 
-                abo.FPrintContext.SetTitle2(Int.GetIntNameEx(true));
-                abo.FReportImage.clear();
-                abo.FReportImage.bPhaseReport = true;
-                abo.FPrintContext.SetTitle("Timing Report, Sorted By Phase");
-                abo.FPrintContext.reportTitle2 = Int.GetIntNameEx(true);
-                abo.FReportImage.title = " ";
-                abo.DoReportSetupColumns(TReportType.PhaseSequence, new SetOf<TReportOptionsEnum>(), Int);
-                abo.FPrintContext.StdTabs(false);
-                abo.FReportImage.bDoColumnPic = true;
-                abo.FReportImage.SetReportImageNode(Int, timePlan, abo.FReportInfo.Display == eReportDisplay.rptColor);
-                abo.FReportImage.AddRowString("Phase Number");
+                writer.FPrintContext.SetTitle2(Int.GetIntNameEx(true));
+                writer.FReportImage.clear();
+                writer.FReportImage.bPhaseReport = true;
+                writer.FPrintContext.SetTitle("Timing Report, Sorted By Phase");
+                writer.FPrintContext.reportTitle2 = Int.GetIntNameEx(true);
+                writer.FReportImage.title = " ";
+                writer.DoReportSetupColumns(TReportType.PhaseSequence, new SetOf<TReportOptionsEnum>(), Int);
+                writer.FPrintContext.StdTabs(false);
+                writer.FReportImage.bDoColumnPic = true;
+                writer.FReportImage.SetReportImageNode(Int, timePlan, writer.FReportInfo.Display == eReportDisplay.rptColor);
+                writer.FReportImage.AddRowString("Phase Number");
 
                 if (timePlan.FNodeCount > 1)
                 {
-                    abo.FReportImage.AddRowString("Node Number");
+                    writer.FReportImage.AddRowString("Node Number");
                 }
 
-                abo.FReportImage.AddRowString("Movement");
-                abo.FReportImage.AddRowString("Lead/Lag");
-                abo.FReportImage.AddRowString("Lead-Lag Optimize");
-                abo.FReportImage.AddRowString("Recall Mode");
-                abo.FReportImage.AddRowString("Maximum Split (s)");
-                abo.FReportImage.AddRowString("Maximum Split (%)");
-                abo.FReportImage.AddRowString("Minimum Split (s)");
-                abo.FReportImage.AddRowString("Yellow Time (s)");
-                abo.FReportImage.AddRowString("All-Red Time (s)");
-                abo.FReportImage.AddRowString("Minimum Initial (s)");
-                abo.FReportImage.AddRowString("Vehicle Extension (s)");
-                abo.FReportImage.AddRowString("Minimum Gap (s)");
-                abo.FReportImage.AddRowString("Time Before Reduce (s)");
-                abo.FReportImage.AddRowString("Time To Reduce (s)");
-                abo.FReportImage.AddRowString("Walk Time (s)");
-                abo.FReportImage.AddRowString("Flash Don't Walk (s)");
-                abo.FReportImage.AddRowString("Dual Entry");
-                abo.FReportImage.AddRowString("Inhibit Max");
-                abo.FReportImage.AddRowString("Start Time (s)");
-                abo.FReportImage.AddRowString("End Time (s)");
-                abo.FReportImage.AddRowString("Yield/Force Off (s)");
-                abo.FReportImage.AddRowString("Yield/Force Off 170(s)");
-                abo.FReportImage.AddRowString("Local Start Time (s)");
-                abo.FReportImage.AddRowString("Local Yield (s)");
-                abo.FReportImage.AddRowString("Local Yield 170(s)");
-                abo.FReportImage.SetSectionBottom();
-                abo.FReportImage.FinishFirstColumn();
+                writer.FReportImage.AddRowString("Movement");
+                writer.FReportImage.AddRowString("Lead/Lag");
+                writer.FReportImage.AddRowString("Lead-Lag Optimize");
+                writer.FReportImage.AddRowString("Recall Mode");
+                writer.FReportImage.AddRowString("Maximum Split (s)");
+                writer.FReportImage.AddRowString("Maximum Split (%)");
+                writer.FReportImage.AddRowString("Minimum Split (s)");
+                writer.FReportImage.AddRowString("Yellow Time (s)");
+                writer.FReportImage.AddRowString("All-Red Time (s)");
+                writer.FReportImage.AddRowString("Minimum Initial (s)");
+                writer.FReportImage.AddRowString("Vehicle Extension (s)");
+                writer.FReportImage.AddRowString("Minimum Gap (s)");
+                writer.FReportImage.AddRowString("Time Before Reduce (s)");
+                writer.FReportImage.AddRowString("Time To Reduce (s)");
+                writer.FReportImage.AddRowString("Walk Time (s)");
+                writer.FReportImage.AddRowString("Flash Don't Walk (s)");
+                writer.FReportImage.AddRowString("Dual Entry");
+                writer.FReportImage.AddRowString("Inhibit Max");
+                writer.FReportImage.AddRowString("Start Time (s)");
+                writer.FReportImage.AddRowString("End Time (s)");
+                writer.FReportImage.AddRowString("Yield/Force Off (s)");
+                writer.FReportImage.AddRowString("Yield/Force Off 170(s)");
+                writer.FReportImage.AddRowString("Local Start Time (s)");
+                writer.FReportImage.AddRowString("Local Yield (s)");
+                writer.FReportImage.AddRowString("Local Yield 170(s)");
+                writer.FReportImage.SetSectionBottom();
+                writer.FReportImage.FinishFirstColumn();
                 offset = timePlan.GetTimePlanOffset();
 
                 apI = 0;
-                while (apI <= abo.FReportImage.mReportImageColNum - 1)
+                while (apI <= writer.FReportImage.mReportImageColNum - 1)
                 {
-                    abo.FReportImage.StartColumn();
-                    abo.FReportImage.SetCurFirstRow();
-                    phaseId = abo.FReportImage.mReportColumnAppId[apI];
+                    writer.FReportImage.StartColumn();
+                    writer.FReportImage.SetCurFirstRow();
+                    phaseId = writer.FReportImage.mReportColumnAppId[apI];
                     phase = timePlan.GetPhaseObject(phaseId);
-                    abo.FReportImage.AddRowInteger(phaseId);
+                    writer.FReportImage.AddRowInteger(phaseId);
                     Dec = 0;
                     s1 = timePlan.PhaseStr(phaseId, ref Dec);
                     if (timePlan.FNodeCount > 1)
                     {
-                        abo.FReportImage.AddRowInteger(Dec);
+                        writer.FReportImage.AddRowInteger(Dec);
                     }
 
-                    abo.FReportImage.AddRowString(s1);
+                    writer.FReportImage.AddRowString(s1);
                     if (timePlan.SwappedPositionPhaseId(phaseId) == 0)
                     {
-                        abo.FReportImage.SkipRows(2);
+                        writer.FReportImage.SkipRows(2);
                     }
                     else
                     {
                         if (timePlan.GetLagging(phaseId))
                         {
-                            abo.FReportImage.AddRowString("Lag");
+                            writer.FReportImage.AddRowString("Lag");
                         }
                         else
                         {
-                            abo.FReportImage.AddRowString("Lead");
+                            writer.FReportImage.AddRowString("Lead");
                         }
 
                         if (timePlan.timePlanScenario.mTimePlanPhases[phaseId].fSwappable)
                         {
-                            abo.FReportImage.AddRowString("Yes");
+                            writer.FReportImage.AddRowString("Yes");
                         }
                         else
                         {
-                            abo.FReportImage.SkipRows(1);
+                            writer.FReportImage.SkipRows(1);
                         }
                     }
 
-                    abo.FReportImage.AddRowString(PhaseUnitUnit.RecallStrings[(int)(byte)timePlan.GetRecall(phaseId)]);
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.fmaxSplit);
-                    abo.FReportImage.AddRowString(GrapHelpUnitUnit.formatDecL(DelphiFunctions.MulDiv((int)phase.fmaxSplit, 1000, (int)timePlan.timePlanScenario.mTimePlanCycle), 1) + "%");
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.fminSplit);
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.mPhaseYellowTime);
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.mPhaseAllRedtime);
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.mPhaseMinGreen);
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.mVehicleExtension10);
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.mMinimumGap10);
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.mTimeBeforeReduce);
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.mTimeToReduce);
+                    writer.FReportImage.AddRowString(PhaseUnitUnit.RecallStrings[(int)(byte)timePlan.GetRecall(phaseId)]);
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.fmaxSplit);
+                    writer.FReportImage.AddRowString(GrapHelpUnitUnit.formatDecL(DelphiFunctions.MulDiv((int)phase.fmaxSplit, 1000, (int)timePlan.timePlanScenario.mTimePlanCycle), 1) + "%");
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.fminSplit);
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.mPhaseYellowTime);
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.mPhaseAllRedtime);
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.mPhaseMinGreen);
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.mVehicleExtension10);
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.mMinimumGap10);
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.mTimeBeforeReduce);
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.mTimeToReduce);
                     if (phase.mIsPedestrianPhase)
                     {
-                        abo.FReportImage.AddRowFloat1Decimal((int)phase.mWalkTime);
-                        abo.FReportImage.AddRowFloat1Decimal((int)phase.mFlashDontWalkTime);
+                        writer.FReportImage.AddRowFloat1Decimal((int)phase.mWalkTime);
+                        writer.FReportImage.AddRowFloat1Decimal((int)phase.mFlashDontWalkTime);
                     }
                     else
                     {
-                        abo.FReportImage.SkipRows(2);
+                        writer.FReportImage.SkipRows(2);
                     }
 
                     if (phase.mPhaseDualEntry)
                     {
-                        abo.FReportImage.AddRowString("Yes");
+                        writer.FReportImage.AddRowString("Yes");
                     }
                     else
                     {
-                        abo.FReportImage.AddRowString("No");
+                        writer.FReportImage.AddRowString("No");
                     }
 
                     if (phase.mPhaseInhibitMax)
                     {
-                        abo.FReportImage.AddRowString("Yes");
+                        writer.FReportImage.AddRowString("Yes");
                     }
                     else
                     {
-                        abo.FReportImage.AddRowString("No");
+                        writer.FReportImage.AddRowString("No");
                     }
 
-                    abo.FReportImage.AddRowFloat1Decimal((int)phase.mPhaseOffset);
-                    abo.FReportImage.AddRowFloat1Decimal(phase.GetExtendedSplitFinishTime());
+                    writer.FReportImage.AddRowFloat1Decimal((int)phase.mPhaseOffset);
+                    writer.FReportImage.AddRowFloat1Decimal(phase.GetExtendedSplitFinishTime());
 
                     PhaseRed = phase.mPhaseAllRedtime + phase.mPhaseYellowTime;
-                    abo.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom((phase.GetExtendedSplitFinishTime() - PhaseRed), (int)timePlan.timePlanScenario.mTimePlanCycle));
+                    writer.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom((phase.GetExtendedSplitFinishTime() - PhaseRed), (int)timePlan.timePlanScenario.mTimePlanCycle));
                     if (phase.mIsPedestrianPhase)
                     {
                         if ((timePlan.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ACTUATED_CONTROLLER_TYPE && timePlan.timePlanScenario.IsRefPhase(phaseId)) || phase.mPhaseRecall != SIM_RecallTypeEnum.NO_RECALL)
@@ -486,11 +486,11 @@ namespace SynchroStudio.Synchro
                         }
                     }
 
-                    abo.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom(phase.GetExtendedSplitFinishTime() - PhaseRed, (int)timePlan.timePlanScenario.mTimePlanCycle));
-                    abo.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom(phase.mPhaseOffset - offset, (int)timePlan.timePlanScenario.mTimePlanCycle));
+                    writer.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom(phase.GetExtendedSplitFinishTime() - PhaseRed, (int)timePlan.timePlanScenario.mTimePlanCycle));
+                    writer.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom(phase.mPhaseOffset - offset, (int)timePlan.timePlanScenario.mTimePlanCycle));
 
                     PhaseRed = phase.mPhaseAllRedtime + phase.mPhaseYellowTime;
-                    abo.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom(phase.GetExtendedSplitFinishTime() - PhaseRed - offset, (int)timePlan.timePlanScenario.mTimePlanCycle));
+                    writer.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom(phase.GetExtendedSplitFinishTime() - PhaseRed - offset, (int)timePlan.timePlanScenario.mTimePlanCycle));
                     if (phase.mIsPedestrianPhase)
                     {
                         if ((timePlan.timePlanScenario.mTimePlanControlType == ControlTypeEnum.ACTUATED_CONTROLLER_TYPE && timePlan.timePlanScenario.IsRefPhase(phaseId)) || phase.mPhaseRecall != SIM_RecallTypeEnum.NO_RECALL)
@@ -499,26 +499,26 @@ namespace SynchroStudio.Synchro
                         }
                     }
 
-                    abo.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom(phase.GetExtendedSplitFinishTime() - PhaseRed - offset, (int)timePlan.timePlanScenario.mTimePlanCycle));
+                    writer.FReportImage.AddRowFloat1Decimal(GrapHelpUnitUnit.ModulateToBottom(phase.GetExtendedSplitFinishTime() - PhaseRed - offset, (int)timePlan.timePlanScenario.mTimePlanCycle));
 
                     ++apI;
                 }
 
-                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
-                abo.FReportImage.EndColumn();
+                writer.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
+                writer.FReportImage.EndColumn();
 
-                abo.FReportImage.AddRowString("Intersection Summary");
-                abo.FReportImage.AddRowString("Cycle Length\t\u0006\u0006\u0006" + GrapHelpUnitUnit.formatDec10((int)timePlan.timePlanScenario.mTimePlanCycle));
-                abo.FReportImage.AddRowString("Control Type\t\u0006\u0006\u0006" + GrapHelpUnitUnit.CONTROLLER_TYPE_STRINGS[(int)(byte)timePlan.timePlanScenario.mTimePlanControlType]);
-                abo.FReportImage.AddRowString("Natural Cycle\t\u0006\u0006\u0006" + GrapHelpUnitUnit.formatDec10((int)timePlan.timePlanScenario.mNaturalCycle));
+                writer.FReportImage.AddRowString("Intersection Summary");
+                writer.FReportImage.AddRowString("Cycle Length\t\u0006\u0006\u0006" + GrapHelpUnitUnit.formatDec10((int)timePlan.timePlanScenario.mTimePlanCycle));
+                writer.FReportImage.AddRowString("Control Type\t\u0006\u0006\u0006" + GrapHelpUnitUnit.CONTROLLER_TYPE_STRINGS[(int)(byte)timePlan.timePlanScenario.mTimePlanControlType]);
+                writer.FReportImage.AddRowString("Natural Cycle\t\u0006\u0006\u0006" + GrapHelpUnitUnit.formatDec10((int)timePlan.timePlanScenario.mNaturalCycle));
                 if (!(timePlan.TimePlanControlTypeIsActuated()))
                 {
-                    offsetString = abo.DoGetOffsetString(timePlan);
-                    abo.FReportImage.AddRowString(offsetString);
+                    offsetString = writer.DoGetOffsetString(timePlan);
+                    writer.FReportImage.AddRowString(offsetString);
                 }
 
-                abo.FReportImage.nSplitPicRow = abo.FReportImage.UsedRows();
-                abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
+                writer.FReportImage.nSplitPicRow = writer.FReportImage.UsedRows();
+                writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
             }
         }
     }

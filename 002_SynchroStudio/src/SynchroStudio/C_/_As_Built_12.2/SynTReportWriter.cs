@@ -32,7 +32,7 @@ namespace SynchroStudio.Synchro
                 SynchroStudioCore.Common.SupportClasses.DirectionEnum straightAppDir;
                 int colNumber = default, Mj = default, Nj = default, laneCount = default;
 
-                abo.FReportImage.clear();
+                writer.FReportImage.clear();
                 if (!(node is SynchroStudioCore.Models.V12.Core.CoreUnsig))
                     return;
 
@@ -42,7 +42,7 @@ namespace SynchroStudio.Synchro
                     return;
 
 
-                abo.FPrintContext.SetTitle2(((CoreNode)abo.oCNode).GetIntNameEx(true));
+                writer.FPrintContext.SetTitle2(((CoreNode)writer.oCNode).GetIntNameEx(true));
                 HCM2010_InStructPtrAWSC hcm2010AWSCInStructure = null;
                 int flag = 0;
 
@@ -51,82 +51,82 @@ namespace SynchroStudio.Synchro
 
                 hcm2010_AWSCSupport.InitializeIntersectionData(node, ref hcm2010AWSCInStructure);
 
-                hcm2010AWSCInStructure.Value.IntersectionInformation.lenghtOfAnalysisPeriod = ((CoreNetwork)abo.FReportWriterNet).networkScenario.mAnalysisPeriodMins;
+                hcm2010AWSCInStructure.Value.IntersectionInformation.lenghtOfAnalysisPeriod = ((CoreNetwork)writer.FReportWriterNet).networkScenario.mAnalysisPeriodMins;
                 
 
                 flag = SynchroStudioCore.Synchro.Models.HCM.DllSupportClasses.HCM2010AWSCSupportUnit.HCM_AllWayStopControl(ref hcm2010AWSCInStructure.Value);
 
                 if (flag == 2)
                 {
-                    abo.FReportImage.title = string.Empty;
-                    abo.FPrintContext.SetTitle("HCM 2010 AWSC");
-                    abo.FReportImage.NoColumnHeader();
-                    abo.FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.errorMessage));
-                    abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
+                    writer.FReportImage.title = string.Empty;
+                    writer.FPrintContext.SetTitle("HCM 2010 AWSC");
+                    writer.FReportImage.NoColumnHeader();
+                    writer.FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.errorMessage));
+                    writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
                     return;
                 }
 
-                abo.FReportImage.title = string.Empty;
-                abo.FPrintContext.SetTitle("HCM 2010 AWSC");
-                abo.FReportImage.AddRowString("Intersection");
-                abo.FReportImage.AddRowString("Intersection Delay, s/veh");
-                abo.FReportImage.AddRowString("Intersection LOS");
-                abo.FReportImage.AddRowString(string.Empty);
-                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
-                abo.FReportImage.AddRowString("Movement");
-                abo.FReportImage.laneConfigRow = abo.FReportImage.UsedRows();
-                abo.FReportImage.AddRowString("Lane Configurations");
-                abo.FReportImage.AddRowString("Traffic Vol, veh/h");
-                abo.FReportImage.AddRowString("Future Vol, veh/h");
-                abo.FReportImage.AddRowString("Peak Hour Factor");
-                abo.FReportImage.AddRowString("Heavy Vehicles, %");
-                abo.FReportImage.AddRowString("Mvmt Flow");
-                abo.FReportImage.AddRowString("Number of Lanes");
-                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
-                abo.FReportImage.AddRowString("Approach");
-                abo.FReportImage.AddRowString("Opposing Approach");
-                abo.FReportImage.AddRowString("Opposing Lanes");
-                abo.FReportImage.AddRowString("Conflicting Approach Left");
-                abo.FReportImage.AddRowString("Conflicting Lanes Left");
-                abo.FReportImage.AddRowString("Conflicting Approach Right");
-                abo.FReportImage.AddRowString("Conflicting Lanes Right");
+                writer.FReportImage.title = string.Empty;
+                writer.FPrintContext.SetTitle("HCM 2010 AWSC");
+                writer.FReportImage.AddRowString("Intersection");
+                writer.FReportImage.AddRowString("Intersection Delay, s/veh");
+                writer.FReportImage.AddRowString("Intersection LOS");
+                writer.FReportImage.AddRowString(string.Empty);
+                writer.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
+                writer.FReportImage.AddRowString("Movement");
+                writer.FReportImage.laneConfigRow = writer.FReportImage.UsedRows();
+                writer.FReportImage.AddRowString("Lane Configurations");
+                writer.FReportImage.AddRowString("Traffic Vol, veh/h");
+                writer.FReportImage.AddRowString("Future Vol, veh/h");
+                writer.FReportImage.AddRowString("Peak Hour Factor");
+                writer.FReportImage.AddRowString("Heavy Vehicles, %");
+                writer.FReportImage.AddRowString("Mvmt Flow");
+                writer.FReportImage.AddRowString("Number of Lanes");
+                writer.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
+                writer.FReportImage.AddRowString("Approach");
+                writer.FReportImage.AddRowString("Opposing Approach");
+                writer.FReportImage.AddRowString("Opposing Lanes");
+                writer.FReportImage.AddRowString("Conflicting Approach Left");
+                writer.FReportImage.AddRowString("Conflicting Lanes Left");
+                writer.FReportImage.AddRowString("Conflicting Approach Right");
+                writer.FReportImage.AddRowString("Conflicting Lanes Right");
 
 
-                abo.FReportImage.AddRowString("HCM Control Delay, s/veh");
-                abo.FReportImage.AddRowString("HCM LOS");
-                abo.FReportImage.SetSectionBottom();
-                abo.FReportImage.FinishFirstColumn();
-                abo.DoReportSetupColumns(TReportType.rptHCM2010AWSCDetail, default(SetOf<TReportOptionsEnum>), node);
+                writer.FReportImage.AddRowString("HCM Control Delay, s/veh");
+                writer.FReportImage.AddRowString("HCM LOS");
+                writer.FReportImage.SetSectionBottom();
+                writer.FReportImage.FinishFirstColumn();
+                writer.DoReportSetupColumns(TReportType.rptHCM2010AWSCDetail, default(SetOf<TReportOptionsEnum>), node);
 
-                colNumber = abo.FReportImage.mReportImageColNum - 1;
+                colNumber = writer.FReportImage.mReportImageColNum - 1;
                 Ni = 0;
                 while (Ni <= colNumber)
                 {
-                    abo.FReportImage.StartColumn();
-                    abo.FReportImage.SetCurFirstRow();
-                    appId = abo.FReportImage.mReportColumnAppId[Ni];
-                    straightAppDir = abo.FReportImage.mReportColumnDir[Ni];
-                    curDir = abo.FReportImage.mReportColumnDir[Ni];
-                    abo.FReportImage.AddRowString(string.Empty);
+                    writer.FReportImage.StartColumn();
+                    writer.FReportImage.SetCurFirstRow();
+                    appId = writer.FReportImage.mReportColumnAppId[Ni];
+                    straightAppDir = writer.FReportImage.mReportColumnDir[Ni];
+                    curDir = writer.FReportImage.mReportColumnDir[Ni];
+                    writer.FReportImage.AddRowString(string.Empty);
 
                     bool flag1 = false;
                     if (Ni == 0)
                     {
-                        abo.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.controlDelay_intersection));
-                        abo.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.levelOfService_intersection));
+                        writer.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.controlDelay_intersection));
+                        writer.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.levelOfService_intersection));
                     }
                     else
                     {
-                        abo.FReportImage.AddRowString(string.Empty);
-                        abo.FReportImage.AddRowString(string.Empty);
+                        writer.FReportImage.AddRowString(string.Empty);
+                        writer.FReportImage.AddRowString(string.Empty);
                     }
 
-                    abo.FReportImage.AddRowString(string.Empty);
+                    writer.FReportImage.AddRowString(string.Empty);
 
                     laneGroup = (SynLaneGroup)((CoreNode)node).GetLG(appId, curDir);
                     if (laneGroup != null)
                     {
-                        abo.FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.MovementStr(appId, curDir));
+                        writer.FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.MovementStr(appId, curDir));
 
                         approach = laneGroup.SLaneGroupSApproach();
                         movementCode = SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.dStr(laneGroup.mLaneGroupLanesNumber);
@@ -139,32 +139,32 @@ namespace SynchroStudio.Synchro
                         if (dirProtected != 0 && approach.lngrps[(int)dirProtected].mIsSharedBySettings)
                             movementCode += ">";
 
-                        abo.FReportImage.AddRowString(movementCode);
+                        writer.FReportImage.AddRowString(movementCode);
 
-                        abo.FReportImage.AddRowInteger((int)((CoreLaneGroup)laneGroup).laneGroupScenario.mLaneGroupVolume, 0);
+                        writer.FReportImage.AddRowInteger((int)((CoreLaneGroup)laneGroup).laneGroupScenario.mLaneGroupVolume, 0);
 
-                        abo.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume((CoreLaneGroup)laneGroup), 0);
+                        writer.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume((CoreLaneGroup)laneGroup), 0);
 
                         PHFByIntegerSpeedyCalc = 0;
 
-                        if (((CoreNetwork)abo.FReportWriterNet).networkScenario.mAnalysisPeriodMins >= SynConstants.ANALYSIS_TIME_PHF_LIMIT)
+                        if (((CoreNetwork)writer.FReportWriterNet).networkScenario.mAnalysisPeriodMins >= SynConstants.ANALYSIS_TIME_PHF_LIMIT)
                         {
-                            abo.FReportImage.AddRowInteger(SynConstants.PEAK_HOUR_FACTOR_MAX_INT, 0);
+                            writer.FReportImage.AddRowInteger(SynConstants.PEAK_HOUR_FACTOR_MAX_INT, 0);
 
                             PHFByIntegerSpeedyCalc = (SynTIAIntegrationDMUnit.GetFutureVolume((CoreLaneGroup)laneGroup));
                         }
                         else
                         {
-                            abo.FReportImage.AddRowInteger(laneGroup.GetPeakHourFactor(), 2);
+                            writer.FReportImage.AddRowInteger(laneGroup.GetPeakHourFactor(), 2);
 
                             PHFByIntegerSpeedyCalc = (SynTIAIntegrationDMUnit.GetFutureAdjustedFlowRate((CoreLaneGroup)laneGroup));
                         }
 
-                        abo.FReportImage.AddRowInteger(((CoreLaneGroup)laneGroup).laneGroupScenario.mHeavyVehicles, 0);
+                        writer.FReportImage.AddRowInteger(((CoreLaneGroup)laneGroup).laneGroupScenario.mHeavyVehicles, 0);
 
-                        abo.FReportImage.AddRowInteger(PHFByIntegerSpeedyCalc, 0);
+                        writer.FReportImage.AddRowInteger(PHFByIntegerSpeedyCalc, 0);
 
-                        abo.FReportImage.AddRowInteger((int)((CoreLaneGroup)laneGroup).mLaneGroupLanesNumber, 0);
+                        writer.FReportImage.AddRowInteger((int)((CoreLaneGroup)laneGroup).mLaneGroupLanesNumber, 0);
 
                         totalFutureVolume = totalFutureVolume + ((CoreLaneGroup)laneGroup).mLaneGroupLanesNumber;
 
@@ -188,41 +188,41 @@ namespace SynchroStudio.Synchro
                                     {
                                         if(Mi == 0)
                                         {
-                                            abo.FReportImage.AddRowString(appName);
-                                            abo.FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString(
+                                            writer.FReportImage.AddRowString(appName);
+                                            writer.FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString(
                                                 hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].ApproachRecordName_Opposing));
-                                            abo.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes_Opposing));
-                                            abo.FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString
+                                            writer.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes_Opposing));
+                                            writer.FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString
                                                 (hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].ApproachRecordName_conflictingLeft));
-                                            abo.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes_ConflictingLeft));
-                                            abo.FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString
+                                            writer.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes_ConflictingLeft));
+                                            writer.FReportImage.AddRowString(DelphiFunctions.SbyteArrayToString
                                                 (hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].ApproachRecordName_conflictingRight));
-                                            abo.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes_ConflictingRight));
+                                            writer.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].numberOfLanes_ConflictingRight));
 
-                                            abo.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
+                                            writer.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
                                                 CheckForNegControlDelay(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].controlDelay_approach,1));
 
                                             if (hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].controlDelay_approach < 0)
                                             {
-                                                abo.FReportImage.AddRowString("-");
+                                                writer.FReportImage.AddRowString("-");
                                             }
                                             else
-                                                abo.FReportImage.AddRowString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].levelOfService_approach.ToString());
+                                                writer.FReportImage.AddRowString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].levelOfService_approach.ToString());
 
                                             flag1 = true;
                                         }
                                         else
                                         {
-                                            abo.FReportImage.AddRowString(string.Empty);
-                                            abo.FReportImage.AddRowString(string.Empty);
-                                            abo.FReportImage.AddRowString(string.Empty);
-                                            abo.FReportImage.AddRowString(string.Empty);
-                                            abo.FReportImage.AddRowString(string.Empty);
-                                            abo.FReportImage.AddRowString(string.Empty);
-                                            abo.FReportImage.AddRowString(string.Empty);
-                                            abo.FReportImage.AddRowString(string.Empty);
-                                            abo.FReportImage.AddRowString(string.Empty);
-                                            abo.FReportImage.AddRowString(" ");
+                                            writer.FReportImage.AddRowString(string.Empty);
+                                            writer.FReportImage.AddRowString(string.Empty);
+                                            writer.FReportImage.AddRowString(string.Empty);
+                                            writer.FReportImage.AddRowString(string.Empty);
+                                            writer.FReportImage.AddRowString(string.Empty);
+                                            writer.FReportImage.AddRowString(string.Empty);
+                                            writer.FReportImage.AddRowString(string.Empty);
+                                            writer.FReportImage.AddRowString(string.Empty);
+                                            writer.FReportImage.AddRowString(string.Empty);
+                                            writer.FReportImage.AddRowString(" ");
                                             flag1 = true;
                                         }
                                     }
@@ -233,50 +233,50 @@ namespace SynchroStudio.Synchro
                         }
                         if (!flag1)
                         {
-                            abo.FReportImage.AddRowString(string.Empty);
-                            abo.FReportImage.AddRowString(string.Empty);
-                            abo.FReportImage.AddRowString(string.Empty);
-                            abo.FReportImage.AddRowString(string.Empty);
-                            abo.FReportImage.AddRowString(string.Empty);
-                            abo.FReportImage.AddRowString(string.Empty);
-                            abo.FReportImage.AddRowString(string.Empty);
-                            abo.FReportImage.AddRowString(string.Empty);
-                            abo.FReportImage.AddRowString(string.Empty);
-                            abo.FReportImage.AddRowString(" ");
+                            writer.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(" ");
                         }
                     }
 
                     ++Ni;
                 }
 
-                abo.FReportImage.SetCurAfterLastRow();
-                abo.FReportImage.StartNewSection();
-                abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
-                abo.FReportImage.AddRowString("Lane");
-                abo.FReportImage.AddRowString("Vol Left, %");
-                abo.FReportImage.AddRowString("Vol Thru, %");
-                abo.FReportImage.AddRowString("Vol Right, %");
-                abo.FReportImage.AddRowString("Sign Control");
-                abo.FReportImage.AddRowString("Traffic Vol by Lane");
-                abo.FReportImage.AddRowString("LT Vol");
-                abo.FReportImage.AddRowString("Through Vol");
-                abo.FReportImage.AddRowString("RT Vol");
-                abo.FReportImage.AddRowString("Lane Flow Rate");
-                abo.FReportImage.AddRowString("Geometry Grp");
-                abo.FReportImage.AddRowString("Degree of Util (X)");
-                abo.FReportImage.AddRowString("Departure Headway (Hd)");
-                abo.FReportImage.AddRowString("Convergence, Y/N");
-                abo.FReportImage.AddRowString("Cap");
-                abo.FReportImage.AddRowString("Service Time");
-                abo.FReportImage.AddRowString("HCM Lane V/C Ratio");
-                abo.FReportImage.AddRowString("HCM Control Delay, s/veh");
-                abo.FReportImage.AddRowString("HCM Lane LOS");
-                abo.FReportImage.AddRowString("HCM 95th-tile Q");
-                abo.FReportImage.SetSectionBottom();
-                abo.FReportImage.FinishFirstColumn();
-                abo.FReportImage.AddTabs6();
+                writer.FReportImage.SetCurAfterLastRow();
+                writer.FReportImage.StartNewSection();
+                writer.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
+                writer.FReportImage.AddRowString("Lane");
+                writer.FReportImage.AddRowString("Vol Left, %");
+                writer.FReportImage.AddRowString("Vol Thru, %");
+                writer.FReportImage.AddRowString("Vol Right, %");
+                writer.FReportImage.AddRowString("Sign Control");
+                writer.FReportImage.AddRowString("Traffic Vol by Lane");
+                writer.FReportImage.AddRowString("LT Vol");
+                writer.FReportImage.AddRowString("Through Vol");
+                writer.FReportImage.AddRowString("RT Vol");
+                writer.FReportImage.AddRowString("Lane Flow Rate");
+                writer.FReportImage.AddRowString("Geometry Grp");
+                writer.FReportImage.AddRowString("Degree of Util (X)");
+                writer.FReportImage.AddRowString("Departure Headway (Hd)");
+                writer.FReportImage.AddRowString("Convergence, Y/N");
+                writer.FReportImage.AddRowString("Cap");
+                writer.FReportImage.AddRowString("Service Time");
+                writer.FReportImage.AddRowString("HCM Lane V/C Ratio");
+                writer.FReportImage.AddRowString("HCM Control Delay, s/veh");
+                writer.FReportImage.AddRowString("HCM Lane LOS");
+                writer.FReportImage.AddRowString("HCM 95th-tile Q");
+                writer.FReportImage.SetSectionBottom();
+                writer.FReportImage.FinishFirstColumn();
+                writer.FReportImage.AddTabs6();
 
-                abo.FFootNotes = new();
+                writer.FFootNotes = new();
 
                 double queueLength = default;
                 double dblVC = default;
@@ -293,92 +293,92 @@ namespace SynchroStudio.Synchro
                     for (Mi = 0; Mi < Ni; Mi++)
                     {
                         // formatting top row
-                        abo.FReportImage.ToSectionTopRow();
+                        writer.FReportImage.ToSectionTopRow();
 
-                        abo.FReportImage.StartColumn();
+                        writer.FReportImage.StartColumn();
                         approachName = DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].movementsAtIntersection[Mi].recordName);
-                        abo.FReportImage.AddRowString(appName + "Ln" + Convert.ToString(Mi + 1));
-                        abo.FReportImage.AddRowString(Convert.ToString(System.Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfLeftTurningVehicles * 100), MidpointRounding.AwayFromZero)) + "%");
-                        abo.FReportImage.AddRowString(Convert.ToString(System.Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfThruVehicles * 100), MidpointRounding.AwayFromZero)) + "%");
-                        abo.FReportImage.AddRowString(Convert.ToString(System.Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfRightTurningVehicles * 100), MidpointRounding.AwayFromZero)) + "%");
-                        abo.FReportImage.AddRowString("Stop");
+                        writer.FReportImage.AddRowString(appName + "Ln" + Convert.ToString(Mi + 1));
+                        writer.FReportImage.AddRowString(Convert.ToString(System.Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfLeftTurningVehicles * 100), MidpointRounding.AwayFromZero)) + "%");
+                        writer.FReportImage.AddRowString(Convert.ToString(System.Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfThruVehicles * 100), MidpointRounding.AwayFromZero)) + "%");
+                        writer.FReportImage.AddRowString(Convert.ToString(System.Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfRightTurningVehicles * 100), MidpointRounding.AwayFromZero)) + "%");
+                        writer.FReportImage.AddRowString("Stop");
 
                         // volume is rounded for reports
                         var laneVol = Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].volume), MidpointRounding.AwayFromZero);
 
-                        abo.FReportImage.AddRowString(Convert.ToString(Math.Round(laneVol, MidpointRounding.AwayFromZero)));
-                        abo.FReportImage.AddRowString(Convert.ToString(Math.Round((laneVol * hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfLeftTurningVehicles), MidpointRounding.AwayFromZero)));
-                        abo.FReportImage.AddRowString(Convert.ToString(Math.Round((laneVol * hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfThruVehicles), MidpointRounding.AwayFromZero)));
-                        abo.FReportImage.AddRowString(Convert.ToString(Math.Round((laneVol * hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfRightTurningVehicles), MidpointRounding.AwayFromZero)));
+                        writer.FReportImage.AddRowString(Convert.ToString(Math.Round(laneVol, MidpointRounding.AwayFromZero)));
+                        writer.FReportImage.AddRowString(Convert.ToString(Math.Round((laneVol * hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfLeftTurningVehicles), MidpointRounding.AwayFromZero)));
+                        writer.FReportImage.AddRowString(Convert.ToString(Math.Round((laneVol * hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfThruVehicles), MidpointRounding.AwayFromZero)));
+                        writer.FReportImage.AddRowString(Convert.ToString(Math.Round((laneVol * hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].proportionOfRightTurningVehicles), MidpointRounding.AwayFromZero)));
 
                         var laneFlowRate = Math.Round(Convert.ToDouble(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].laneFlowRate), MidpointRounding.AwayFromZero);
 
-                        abo.FReportImage.AddRowString(Convert.ToString(Math.Round(laneFlowRate, MidpointRounding.AwayFromZero)));
-                        abo.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.GetGeometryCodeString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].GeometryGroupCode));
-                        abo.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
+                        writer.FReportImage.AddRowString(Convert.ToString(Math.Round(laneFlowRate, MidpointRounding.AwayFromZero)));
+                        writer.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.GetGeometryCodeString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].GeometryGroupCode));
+                        writer.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
                             CheckForNegHeadway(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway, hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].degreeOfUtilization, 3));
 
 
 
-                        abo.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
+                        writer.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
                             CheckForNegHeadway(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway, 
                             hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway, 3));
 
                         if (hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway < 0)
                         {
-                            abo.FReportImage.AddRowString("-");
+                            writer.FReportImage.AddRowString("-");
                         }
                         else if (hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].flagForConvergence == true)
-                            abo.FReportImage.AddRowString("Yes");
+                            writer.FReportImage.AddRowString("Yes");
                         else
-                            abo.FReportImage.AddRowString("No");
+                            writer.FReportImage.AddRowString("No");
 
                         queueLength = hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].capacity;
-                        abo.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
+                        writer.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
                             CheckForNegHeadway(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway, hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].capacity, 0));
 
-                        abo.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
+                        writer.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.
                             CheckForNegHeadway(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway, hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].serviceTime, 3));
                         if (hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway < 0)
                         {
-                            abo.FReportImage.AddRowString("-");
+                            writer.FReportImage.AddRowString("-");
                         }
                         else if (queueLength > 0)
                         {
                             dblVC = laneFlowRate / queueLength;
-                            abo.FReportImage.AddRowString(Convert.ToString(Rounded(ref dblVC, 3)));
+                            writer.FReportImage.AddRowString(Convert.ToString(Rounded(ref dblVC, 3)));
                         }
                         else
                         {
-                            abo.FReportImage.AddRowString("0");
+                            writer.FReportImage.AddRowString("0");
                         }
 
-                        abo.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.CheckForNegHeadway(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway, hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].controlDelay, 1, true));
+                        writer.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.CheckForNegHeadway(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway, hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].controlDelay, 1, true));
 
                         if (hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway < 0)
                         {
-                            abo.FReportImage.AddRowString("-");
+                            writer.FReportImage.AddRowString("-");
                         }
                         else if (dblVC > 1)
-                            abo.FReportImage.AddRowString("F");
+                            writer.FReportImage.AddRowString("F");
                         else
-                            abo.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].levelOfService_lane));
+                            writer.FReportImage.AddRowString(Convert.ToString(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].levelOfService_lane));
 
-                        abo.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.CheckForNegHeadway(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway, hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].queueLength, 3));
+                        writer.FReportImage.AddRowString(SynchroStudioCore.Common.HCM.AWSCCommon.CheckForNegHeadway(hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].initialDepartureHeadway, hcm2010AWSCInStructure.Value.IntersectionInformation.approachesAtIntersection[Mj].lanesAtIntersection[Mi].queueLength, 3));
                     }
                 }
-                abo.FReportImage.ToSectionBottomRow();
+                writer.FReportImage.ToSectionBottomRow();
               
 
 
                 if (flag == 3)
                 {
-                    abo.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
-                    abo.FReportImage.AddRowString("Notes");
-                    abo.FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.errorMessage));
+                    writer.FReportImage.AddCurRowFormat(TLineFormat.lfLine);
+                    writer.FReportImage.AddRowString("Notes");
+                    writer.FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.DelphiFunctions.SbyteArrayToString(hcm2010AWSCInStructure.Value.errorMessage));
                 }
 
-                abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
+                writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
 
 
                 double Rounded(ref double x, int n)
@@ -401,7 +401,7 @@ namespace SynchroStudio.Synchro
                 SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_Signal_Bicycle signalBicycle = new();
                 SynchroStudioCore.Synchro.Models.HCM.HCM2010.Structs.HCM2010_Signal_BicycleLane bikeLane = new();
 
-                abo.FReportImage.clear();
+                writer.FReportImage.clear();
                 if (node is SynchroStudioCore.Models.V12.Core.CoreSignal)
                     lSignal = (SynchroStudioCore.Models.V12.Core.CoreSignal)node;
                 else
@@ -415,7 +415,7 @@ namespace SynchroStudio.Synchro
                 if (!((HCM_BicycleBase)signalBicycle).CalculateHCMBicycle(lSignal))
                     return;
 
-                abo.FPrintContext.SetTitle2(((CoreNode)abo.oCNode).GetIntNameEx(true));
+                writer.FPrintContext.SetTitle2(((CoreNode)writer.oCNode).GetIntNameEx(true));
 
                 if (Graphics.NetManagerHelper.gNetManager.NetIsMetric())
                 {
@@ -428,63 +428,63 @@ namespace SynchroStudio.Synchro
                     numberDecimals = 1;
                 }
 
-                abo.FReportImage.title = string.Empty;
-                abo.FPrintContext.SetTitle("HCM 2010 Signals-Bicycles");
-                abo.FReportImage.AddRowString("Approach");
-                abo.FReportImage.AddRowString("Bicycle Flow Rate (bike/h)");
-                abo.FReportImage.AddRowString("Total Flow Rate (veh/h)");
-                abo.FReportImage.AddRowString("Effct. Green for Bike (s)");
-                abo.FReportImage.AddRowString("Cross Street Width" + unitStr);
-                abo.FReportImage.AddRowString("Through Lanes Number");
-                abo.FReportImage.AddRowString("Through Lane Width" + unitStr);
-                abo.FReportImage.AddRowString("Bicycle Lane Width" + unitStr);
-                abo.FReportImage.AddRowString("Paved Shoulder Width" + unitStr);
-                abo.FReportImage.AddRowString("Curb Is Present?");
-                abo.FReportImage.AddRowString("On Street Parking?");
-                abo.FReportImage.AddRowString("Bicycle Lane Capacity (bike/h)");
-                abo.FReportImage.AddRowString("Bicycle Delay (s/bike)");
-                abo.FReportImage.AddRowString("Bicycle Compliance");
-                abo.FReportImage.AddRowString("Bicycle LOS Score");
-                abo.FReportImage.AddRowString("Bicycle LOS");
-                abo.FReportImage.SetSectionBottom();
-                abo.FReportImage.FinishFirstColumn();
-                abo.FReportImage.AddTabs6();
+                writer.FReportImage.title = string.Empty;
+                writer.FPrintContext.SetTitle("HCM 2010 Signals-Bicycles");
+                writer.FReportImage.AddRowString("Approach");
+                writer.FReportImage.AddRowString("Bicycle Flow Rate (bike/h)");
+                writer.FReportImage.AddRowString("Total Flow Rate (veh/h)");
+                writer.FReportImage.AddRowString("Effct. Green for Bike (s)");
+                writer.FReportImage.AddRowString("Cross Street Width" + unitStr);
+                writer.FReportImage.AddRowString("Through Lanes Number");
+                writer.FReportImage.AddRowString("Through Lane Width" + unitStr);
+                writer.FReportImage.AddRowString("Bicycle Lane Width" + unitStr);
+                writer.FReportImage.AddRowString("Paved Shoulder Width" + unitStr);
+                writer.FReportImage.AddRowString("Curb Is Present?");
+                writer.FReportImage.AddRowString("On Street Parking?");
+                writer.FReportImage.AddRowString("Bicycle Lane Capacity (bike/h)");
+                writer.FReportImage.AddRowString("Bicycle Delay (s/bike)");
+                writer.FReportImage.AddRowString("Bicycle Compliance");
+                writer.FReportImage.AddRowString("Bicycle LOS Score");
+                writer.FReportImage.AddRowString("Bicycle LOS");
+                writer.FReportImage.SetSectionBottom();
+                writer.FReportImage.FinishFirstColumn();
+                writer.FReportImage.AddTabs6();
 
-                abo.DoReportSetupColumns(TReportType.rptHCM2010SignalizedBicycles, default(SetOf<TReportOptionsEnum>), node);
+                writer.DoReportSetupColumns(TReportType.rptHCM2010SignalizedBicycles, default(SetOf<TReportOptionsEnum>), node);
 
                 try
                 {
-                    for (j = 0; j <= abo.FReportImage.mReportImageColNum - 1; j++)
+                    for (j = 0; j <= writer.FReportImage.mReportImageColNum - 1; j++)
                     {
-                        abo.FReportImage.StartColumn();
-                        abo.FReportImage.SetCurFirstRow();
-                        appId = abo.FReportImage.mReportColumnAppId[j];
+                        writer.FReportImage.StartColumn();
+                        writer.FReportImage.SetCurFirstRow();
+                        appId = writer.FReportImage.mReportColumnAppId[j];
                         bikeLane = signalBicycle.mBicycleLanes[appId];
-                        abo.FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[appId - 1]);
-                        abo.FReportImage.AddRowInteger(bikeLane.mBicycleFlowRate, 0);
-                        abo.FReportImage.AddRowInteger(bikeLane.mVehTotalFlowRate, 0);
-                        abo.FReportImage.AddRowInteger(bikeLane.mBicycleEffGreenTime, 1);
-                        abo.FReportImage.AddRowInteger(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.OverridableToInt(bikeLane.mCrossStreetWidth), numberDecimals);
-                        abo.FReportImage.AddRowInteger(bikeLane.mThroughLanesNumber, 0);
-                        abo.FReportImage.AddRowInteger(bikeLane.mThroughLaneWidth, numberDecimals);
-                        abo.FReportImage.AddRowInteger(bikeLane.mBicycleLaneWidth, numberDecimals);
-                        abo.FReportImage.AddRowInteger(bikeLane.mPavedShoulderWidth, numberDecimals);
+                        writer.FReportImage.AddRowString(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[appId - 1]);
+                        writer.FReportImage.AddRowInteger(bikeLane.mBicycleFlowRate, 0);
+                        writer.FReportImage.AddRowInteger(bikeLane.mVehTotalFlowRate, 0);
+                        writer.FReportImage.AddRowInteger(bikeLane.mBicycleEffGreenTime, 1);
+                        writer.FReportImage.AddRowInteger(SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.OverridableToInt(bikeLane.mCrossStreetWidth), numberDecimals);
+                        writer.FReportImage.AddRowInteger(bikeLane.mThroughLanesNumber, 0);
+                        writer.FReportImage.AddRowInteger(bikeLane.mThroughLaneWidth, numberDecimals);
+                        writer.FReportImage.AddRowInteger(bikeLane.mBicycleLaneWidth, numberDecimals);
+                        writer.FReportImage.AddRowInteger(bikeLane.mPavedShoulderWidth, numberDecimals);
 
                         if (bikeLane.mCurbIsPresent == true)
-                            abo.FReportImage.AddRowString("Yes");
+                            writer.FReportImage.AddRowString("Yes");
                         else
-                            abo.FReportImage.AddRowString("No");
+                            writer.FReportImage.AddRowString("No");
 
                         if (bikeLane.mOnStreetParking == true)
-                            abo.FReportImage.AddRowString("Yes");
+                            writer.FReportImage.AddRowString("Yes");
                         else
-                            abo.FReportImage.AddRowString("No");
+                            writer.FReportImage.AddRowString("No");
 
-                        abo.FReportImage.AddRowInteger(bikeLane.mBicycleLaneCapacity, 0);
-                        abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(bikeLane.mBicycleDelay * 10), MidpointRounding.AwayFromZero), 1);
-                        abo.FReportImage.AddRowString(bikeLane.mBicycleCompliance);
-                        abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(bikeLane.mBicycleLOSScore * 100), MidpointRounding.AwayFromZero), 2);
-                        abo.FReportImage.AddRowString(bikeLane.mBicycleLOS);
+                        writer.FReportImage.AddRowInteger(bikeLane.mBicycleLaneCapacity, 0);
+                        writer.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(bikeLane.mBicycleDelay * 10), MidpointRounding.AwayFromZero), 1);
+                        writer.FReportImage.AddRowString(bikeLane.mBicycleCompliance);
+                        writer.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(bikeLane.mBicycleLOSScore * 100), MidpointRounding.AwayFromZero), 2);
+                        writer.FReportImage.AddRowString(bikeLane.mBicycleLOS);
                     }
 
                 }
@@ -498,7 +498,7 @@ namespace SynchroStudio.Synchro
                         "Main");
                 }
 
-                abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
+                writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
 
                 signalBicycle = (SynchroStudioCore.Synchro.Models.HCM.HCM2010.HCM2010_Signal_Bicycle)null;
             }

@@ -36,16 +36,16 @@ public partial class SynTReportWriter
 
     private sealed partial class ReportBuilder
     {
-        internal SynTReportWriter abo;
+        internal SynTReportWriter writer;
 
         internal ReportBuilder(SynTReportWriter writer)
         {
-            abo = writer;
+            this.writer = writer;
         }
 
         internal void acn(CoreIntersection node)
         {
-            abo.DoICUDReport(node);
+            writer.DoICUDReport(node);
         }
     }
 

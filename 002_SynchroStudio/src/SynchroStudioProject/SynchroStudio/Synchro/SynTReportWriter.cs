@@ -155,60 +155,60 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			DirectionEnum leftShareDirection = DirectionEnum.LN_NONE;
 			string laneConfiguration = string.Empty;
 			DoRunReport_DoWriteCurrentHCM7thApproachDataToReport doRunReport_DoWriteCurrentHCM7thApproachDataToReport = null;
-			doRunReport_DoWriteCurrentHCM7thApproachDataToReport = new DoRunReport_DoWriteCurrentHCM7thApproachDataToReport(abo.DoWriteCurrentHCM7thMovementDataToReport);
+			doRunReport_DoWriteCurrentHCM7thApproachDataToReport = new DoRunReport_DoWriteCurrentHCM7thApproachDataToReport(writer.DoWriteCurrentHCM7thMovementDataToReport);
 			DoRunReport_DoWriteHCM7thLaneDataToReport doRunReport_DoWriteHCM7thLaneDataToReport = null;
-			doRunReport_DoWriteHCM7thLaneDataToReport = new DoRunReport_DoWriteHCM7thLaneDataToReport(abo.DoWriteLaneDataToReport);
+			doRunReport_DoWriteHCM7thLaneDataToReport = new DoRunReport_DoWriteHCM7thLaneDataToReport(writer.DoWriteLaneDataToReport);
 			DoRunReport_DoPrintColumnTitles doRunReport_DoPrintColumnTitles = null;
 			doRunReport_DoPrintColumnTitles = abz ?? (abz = new DoRunReport_DoPrintColumnTitles(adu));
 			DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant = null;
 			if (doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant == null)
 			{
-				doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant = new DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant(abo.DoHCM7thIsCurrentNodeTwoWayCompliant);
+				doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant = new DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant(writer.DoHCM7thIsCurrentNodeTwoWayCompliant);
 			}
 			DoRunReport_DoHCM7thGetIntersectionDelay doRunReport_DoHCM7thGetIntersectionDelay = null;
-			doRunReport_DoHCM7thGetIntersectionDelay = new DoRunReport_DoHCM7thGetIntersectionDelay(abo.DoHCM7thGetIntersectionDelay);
+			doRunReport_DoHCM7thGetIntersectionDelay = new DoRunReport_DoHCM7thGetIntersectionDelay(writer.DoHCM7thGetIntersectionDelay);
 			DoRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage doRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage = null;
-			doRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage = new DoRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage(abo.DoGetMedianNumberOfVehiclesInStorage);
+			doRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage = new DoRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage(writer.DoGetMedianNumberOfVehiclesInStorage);
 			DoRunReport_DoGetRightChannelization doRunReport_DoGetRightChannelization = null;
-			doRunReport_DoGetRightChannelization = new DoRunReport_DoGetRightChannelization(abo.DoGetRightChannelization);
+			doRunReport_DoGetRightChannelization = new DoRunReport_DoGetRightChannelization(writer.DoGetRightChannelization);
 			DoRunReport_DoGetStorageLength doRunReport_DoGetStorageLength = null;
 			doRunReport_DoGetStorageLength = aca ?? (aca = new DoRunReport_DoGetStorageLength(adv));
 			DoRunReport_DoGetMovementFlowRate doRunReport_DoGetMovementFlowRate = null;
-			doRunReport_DoGetMovementFlowRate = new DoRunReport_DoGetMovementFlowRate(abo.DoGetLaneGroupFlowRate);
+			doRunReport_DoGetMovementFlowRate = new DoRunReport_DoGetMovementFlowRate(writer.DoGetLaneGroupFlowRate);
 			DoRunReport_DoGetGrade doRunReport_DoGetGrade = null;
-			doRunReport_DoGetGrade = new DoRunReport_DoGetGrade(abo.DoGetGrade);
+			doRunReport_DoGetGrade = new DoRunReport_DoGetGrade(writer.DoGetGrade);
 			DoRunReport_GetHeavyVehiclesFactor doRunReport_GetHeavyVehiclesFactor = null;
-			doRunReport_GetHeavyVehiclesFactor = new DoRunReport_GetHeavyVehiclesFactor(abo.DoGetHVs);
+			doRunReport_GetHeavyVehiclesFactor = new DoRunReport_GetHeavyVehiclesFactor(writer.DoGetHVs);
 			DoRunReport_GetPeakHourFactor doRunReport_GetPeakHourFactor = null;
-			doRunReport_GetPeakHourFactor = new DoRunReport_GetPeakHourFactor(abo.DoGetPHF_HCM7th);
-			abo.FReportImage.clear();
-			abo.FReportImage.title = string.Empty;
-			abo.FPrintContext.StdTabs(true);
-			abo.FPrintContext.SetTitle2(abo.oCNode.GetIntNameEx(true));
-			abo.FPrintContext.SetTitle("HCM 7th TWSC");
+			doRunReport_GetPeakHourFactor = new DoRunReport_GetPeakHourFactor(writer.DoGetPHF_HCM7th);
+			writer.FReportImage.clear();
+			writer.FReportImage.title = string.Empty;
+			writer.FPrintContext.StdTabs(true);
+			writer.FPrintContext.SetTitle2(writer.oCNode.GetIntNameEx(true));
+			writer.FPrintContext.SetTitle("HCM 7th TWSC");
 			complianceMessage = doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant(node, ref hCM7th_InStructPtrTWSC);
 			if (complianceMessage != string.Empty)
 			{
-				abo.FReportImage.NoColumnHeader();
-				abo.FReportImage.AddRowString(complianceMessage);
-				abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
-				abo.FPrintContext.StdTabs(false);
+				writer.FReportImage.NoColumnHeader();
+				writer.FReportImage.AddRowString(complianceMessage);
+				writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
+				writer.FPrintContext.StdTabs(false);
 				return;
 			}
 			hCM7th_MajorApproach1ReportPrintedOnce = false;
 			hCM7th_MajorApproach2ReportPrintedOnce = false;
 			hCM7th_MinorApproach1ReportPrintedOnce = false;
 			hCM7th_MinorApproach2ReportPrintedOnce = false;
-			columnCount = doRunReport_DoPrintColumnTitles(ref abo.FReportImage, node);
+			columnCount = doRunReport_DoPrintColumnTitles(ref writer.FReportImage, node);
 			for (int columnIndex = 0; columnIndex < columnCount; columnIndex++)
 			{
-				abo.FReportImage.StartColumn();
-				abo.FReportImage.SetCurFirstRow();
-				approachId = abo.FReportImage.mReportColumnAppId[columnIndex];
-				columnDirection = abo.FReportImage.mReportColumnDir[columnIndex];
-				movementDirection = abo.FReportImage.mReportColumnDir[columnIndex];
-				abo.FReportImage.AddRowString(string.Empty);
-				abo.FReportImage.AddRowString(doRunReport_DoHCM7thGetIntersectionDelay(columnIndex, ref hCM7th_InStructPtrTWSC));
+				writer.FReportImage.StartColumn();
+				writer.FReportImage.SetCurFirstRow();
+				approachId = writer.FReportImage.mReportColumnAppId[columnIndex];
+				columnDirection = writer.FReportImage.mReportColumnDir[columnIndex];
+				movementDirection = writer.FReportImage.mReportColumnDir[columnIndex];
+				writer.FReportImage.AddRowString(string.Empty);
+				writer.FReportImage.AddRowString(doRunReport_DoHCM7thGetIntersectionDelay(columnIndex, ref hCM7th_InStructPtrTWSC));
 				laneGroup = (SynLaneGroup)node.GetLG(approachId, movementDirection);
 				if (laneGroup == null)
 				{
@@ -217,7 +217,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				if (laneGroup.mLaneGroupDirection != DirectionEnum.LN_U_TURN || laneGroup.mLaneGroupLanesNumber != 0 || laneGroup.laneGroupScenario.mLaneGroupVolume != 0)
 				{
 					approach = laneGroup.SLaneGroupSApproach();
-					abo.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(approachId, movementDirection));
+					writer.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(approachId, movementDirection));
 					laneConfiguration = GrapHelpUnitUnit.dStr(laneGroup.mLaneGroupLanesNumber);
 					laneGroup.SLaneGroupSApproach().GetShareDirections(columnDirection, ref rightShareDirection, ref leftShareDirection);
 					if (leftShareDirection != DirectionEnum.LN_NONE && approach.lngrps[(int)leftShareDirection].mIsSharedBySettings)
@@ -228,75 +228,75 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 					{
 						laneConfiguration += ">";
 					}
-					abo.FReportImage.AddRowString(laneConfiguration);
-					abo.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupVolume, 0);
-					abo.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(laneGroup), 0);
+					writer.FReportImage.AddRowString(laneConfiguration);
+					writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupVolume, 0);
+					writer.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(laneGroup), 0);
 					if (columnDirection != DirectionEnum.LN_THRU)
 					{
-						abo.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
+						writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
 					}
 					else
 					{
-						abo.FReportImage.AddRowString("0");
+						writer.FReportImage.AddRowString("0");
 					}
-					abo.FReportImage.AddRowString(CommonConstants.UNSIGNAL_TYPE_STRINGS[(int)approach.approachScenario.mApproachUnsigType]);
-					abo.FReportImage.AddRowString(doRunReport_DoGetRightChannelization(node, approach, laneGroup, approachId, columnDirection));
-					abo.FReportImage.AddRowString(doRunReport_DoGetStorageLength(columnDirection, approach, abo.FReportWriterNet));
-					abo.FReportImage.AddRowString(doRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage(columnDirection, approach, ref hCM7th_InStructPtrTWSC));
-					abo.FReportImage.AddRowString(doRunReport_DoGetGrade(columnDirection, approach));
-					abo.FReportImage.AddRowString(doRunReport_GetPeakHourFactor(laneGroup));
-					abo.FReportImage.AddRowString(doRunReport_GetHeavyVehiclesFactor(laneGroup));
-					abo.FReportImage.AddRowString(doRunReport_DoGetMovementFlowRate(laneGroup));
-					abo.FReportImage.AddRowString(string.Empty);
+					writer.FReportImage.AddRowString(CommonConstants.UNSIGNAL_TYPE_STRINGS[(int)approach.approachScenario.mApproachUnsigType]);
+					writer.FReportImage.AddRowString(doRunReport_DoGetRightChannelization(node, approach, laneGroup, approachId, columnDirection));
+					writer.FReportImage.AddRowString(doRunReport_DoGetStorageLength(columnDirection, approach, writer.FReportWriterNet));
+					writer.FReportImage.AddRowString(doRunReport_DoHCM7thGetMedianNumberOfVehiclesInStorage(columnDirection, approach, ref hCM7th_InStructPtrTWSC));
+					writer.FReportImage.AddRowString(doRunReport_DoGetGrade(columnDirection, approach));
+					writer.FReportImage.AddRowString(doRunReport_GetPeakHourFactor(laneGroup));
+					writer.FReportImage.AddRowString(doRunReport_GetHeavyVehiclesFactor(laneGroup));
+					writer.FReportImage.AddRowString(doRunReport_DoGetMovementFlowRate(laneGroup));
+					writer.FReportImage.AddRowString(string.Empty);
 					approachName = GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachId - 1];
 					directionLabel = GrapHelpUnitUnit.SIM_DIRECTION_STRINGS[(byte)columnDirection - 1];
 					if (approachName == DelphiFunctions.SbyteArrayToString(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.majorApproach1.recordName))
 					{
-						doRunReport_DoWriteCurrentHCM7thApproachDataToReport(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.majorApproach1, ref abo.FReportImage, directionLabel, approachName, "Major1", ref hCM7th_MajorApproach1ReportPrintedOnce, ref bAnyNotesApplicable);
+						doRunReport_DoWriteCurrentHCM7thApproachDataToReport(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.majorApproach1, ref writer.FReportImage, directionLabel, approachName, "Major1", ref hCM7th_MajorApproach1ReportPrintedOnce, ref bAnyNotesApplicable);
 					}
 					if (approachName == DelphiFunctions.SbyteArrayToString(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.majorApproach2.recordName))
 					{
-						doRunReport_DoWriteCurrentHCM7thApproachDataToReport(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.majorApproach2, ref abo.FReportImage, directionLabel, approachName, "Major2", ref hCM7th_MajorApproach2ReportPrintedOnce, ref bAnyNotesApplicable);
+						doRunReport_DoWriteCurrentHCM7thApproachDataToReport(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.majorApproach2, ref writer.FReportImage, directionLabel, approachName, "Major2", ref hCM7th_MajorApproach2ReportPrintedOnce, ref bAnyNotesApplicable);
 					}
 					if (approachName == DelphiFunctions.SbyteArrayToString(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.minorApproach1.recordName))
 					{
-						doRunReport_DoWriteCurrentHCM7thApproachDataToReport(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.minorApproach1, ref abo.FReportImage, directionLabel, approachName, "Minor1", ref hCM7th_MinorApproach1ReportPrintedOnce, ref bAnyNotesApplicable);
+						doRunReport_DoWriteCurrentHCM7thApproachDataToReport(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.minorApproach1, ref writer.FReportImage, directionLabel, approachName, "Minor1", ref hCM7th_MinorApproach1ReportPrintedOnce, ref bAnyNotesApplicable);
 					}
 					if (approachName == DelphiFunctions.SbyteArrayToString(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.minorApproach2.recordName))
 					{
-						doRunReport_DoWriteCurrentHCM7thApproachDataToReport(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.minorApproach2, ref abo.FReportImage, directionLabel, approachName, "Minor2", ref hCM7th_MinorApproach2ReportPrintedOnce, ref bAnyNotesApplicable);
+						doRunReport_DoWriteCurrentHCM7thApproachDataToReport(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.minorApproach2, ref writer.FReportImage, directionLabel, approachName, "Minor2", ref hCM7th_MinorApproach2ReportPrintedOnce, ref bAnyNotesApplicable);
 					}
 				}
 			}
-			abo.FReportImage.ToSectionBottomRow();
-			abo.FReportImage.StartNewSection();
-			abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
-			abo.FReportImage.AddRowString("Minor Lane/Major Mvmt");
-			abo.FReportImage.AddRowString("Capacity (veh/h)");
-			abo.FReportImage.AddRowString("HCM Lane V/C Ratio");
-			abo.FReportImage.AddRowString("HCM Ctrl Dly (s/v)");
-			abo.FReportImage.AddRowString("HCM Lane LOS");
-			abo.FReportImage.AddRowString("HCM 95th %tile Q(veh)");
-			abo.FReportImage.SetSectionBottom();
-			abo.FReportImage.FinishFirstColumn();
-			abo.FReportImage.AddTabs6();
-			abo.FFootNotes = default(SetOf<TFootNotesEnum>);
+			writer.FReportImage.ToSectionBottomRow();
+			writer.FReportImage.StartNewSection();
+			writer.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
+			writer.FReportImage.AddRowString("Minor Lane/Major Mvmt");
+			writer.FReportImage.AddRowString("Capacity (veh/h)");
+			writer.FReportImage.AddRowString("HCM Lane V/C Ratio");
+			writer.FReportImage.AddRowString("HCM Ctrl Dly (s/v)");
+			writer.FReportImage.AddRowString("HCM Lane LOS");
+			writer.FReportImage.AddRowString("HCM 95th %tile Q(veh)");
+			writer.FReportImage.SetSectionBottom();
+			writer.FReportImage.FinishFirstColumn();
+			writer.FReportImage.AddTabs6();
+			writer.FFootNotes = default(SetOf<TFootNotesEnum>);
 			SynchroDesktopSession.ProjectModel.IsAnyReportValueOverridden = false;
 			for (int approachIndex = 0; approachIndex < hCM7th_InStructPtrTWSC.Value.IntersectionInformation.numberOfApproaches; approachIndex++)
 			{
 				approachName = DelphiFunctions.SbyteArrayToString(hCM7th_InStructPtrTWSC.Value.IntersectionInformation.approachesAtIntersection[approachIndex].recordName);
-				doRunReport_DoWriteHCM7thLaneDataToReport(approachName, ref abo.FReportImage, hCM7th_InStructPtrTWSC.Value.IntersectionInformation, ref bAnyNotesApplicable);
+				doRunReport_DoWriteHCM7thLaneDataToReport(approachName, ref writer.FReportImage, hCM7th_InStructPtrTWSC.Value.IntersectionInformation, ref bAnyNotesApplicable);
 			}
-			abo.FReportImage.ToSectionBottomRow();
+			writer.FReportImage.ToSectionBottomRow();
 			if (bAnyNotesApplicable)
 			{
-				abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
-				abo.FReportImage.AddRowString("Notes");
-				abo.FReportImage.AddRowString("~: Volume exceeds capacity       $: Delay exceeds 300s");
-				abo.FReportImage.AddRowString("+: Computation Not Defined       *: All major volume in platoon");
+				writer.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
+				writer.FReportImage.AddRowString("Notes");
+				writer.FReportImage.AddRowString("~: Volume exceeds capacity       $: Delay exceeds 300s");
+				writer.FReportImage.AddRowString("+: Computation Not Defined       *: All major volume in platoon");
 			}
-			abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
-			abo.FPrintContext.StdTabs(false);
+			writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
+			writer.FPrintContext.StdTabs(false);
 		}
 
 		internal int adu(ref TSReportImage mReportImage, CoreIntersection DoPrintColumnTitles_node)
@@ -305,8 +305,8 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			mReportImage.AddRowString("Int Delay, s/veh");
 			mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
 			mReportImage.AddRowString("Movement");
-			abo.FReportImage.laneConfigRow = abo.FReportImage.UsedRows();
-			abo.FReportImage.AddRowString("Lane Configurations");
+			writer.FReportImage.laneConfigRow = writer.FReportImage.UsedRows();
+			writer.FReportImage.AddRowString("Lane Configurations");
 			mReportImage.AddRowString("Traffic Vol, veh/h");
 			mReportImage.AddRowString("Future Vol, veh/h");
 			mReportImage.AddRowString("Conflicting Peds, #/hr");
@@ -344,7 +344,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			mReportImage.AddRowString(" ");
 			mReportImage.SetSectionBottom();
 			mReportImage.FinishFirstColumn();
-			abo.DoReportSetupColumns(TReportType.rptHCM7thTWSCDetail, default(SetOf<TReportOptionsEnum>), DoPrintColumnTitles_node);
+			writer.DoReportSetupColumns(TReportType.rptHCM7thTWSCDetail, default(SetOf<TReportOptionsEnum>), DoPrintColumnTitles_node);
 			return (int)mReportImage.mReportImageColNum;
 		}
 
@@ -369,7 +369,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 				{
 					return storageLength;
 				}
-				if (abo.FReportWriterNet.mIsMetric)
+				if (writer.FReportWriterNet.mIsMetric)
 				{
 					storageLength = Convert.ToString(currentApproach.mStorageLength[(int)leftRightType] / 10.0);
 				}
@@ -386,28 +386,28 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			int approachIndex = 0;
 			bool anyApproachReported = false;
 			DoRunReport_WriteApproachData doRunReport_WriteApproachData = null;
-			doRunReport_WriteApproachData = new DoRunReport_WriteApproachData(abo.HCM7thTWSC_WriteApproach);
+			doRunReport_WriteApproachData = new DoRunReport_WriteApproachData(writer.HCM7thTWSC_WriteApproach);
 			DoRunReport_WriteCrosswalkData doRunReport_WriteCrosswalkData = null;
-			doRunReport_WriteCrosswalkData = new DoRunReport_WriteCrosswalkData(abo.HCM7thTWSC_WriteCrosswalks);
+			doRunReport_WriteCrosswalkData = new DoRunReport_WriteCrosswalkData(writer.HCM7thTWSC_WriteCrosswalks);
 			node.PerformHCM7th_TWSC_PedestrianAnalysis();
-			abo.FReportImage.clear();
+			writer.FReportImage.clear();
 			anyApproachReported = false;
 			approachIndex = 1;
 			while (approachIndex <= 9)
 			{
 				if (node.mApproachs[approachIndex] != null && node.mApproachs[approachIndex].approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE)
 				{
-					abo.FPrintContext.SetTitle2(abo.oCNode.GetIntNameEx(true));
-					abo.FPrintContext.SetTitle("HCM 7th Edition TWSC-Pedestrians");
+					writer.FPrintContext.SetTitle2(writer.oCNode.GetIntNameEx(true));
+					writer.FPrintContext.SetTitle("HCM 7th Edition TWSC-Pedestrians");
 					anyApproachReported = true;
-					doRunReport_WriteApproachData(node.mApproachs[approachIndex], ref abo.FReportImage);
-					doRunReport_WriteCrosswalkData(node.mApproachs[approachIndex], ref abo.FReportImage);
+					doRunReport_WriteApproachData(node.mApproachs[approachIndex], ref writer.FReportImage);
+					doRunReport_WriteCrosswalkData(node.mApproachs[approachIndex], ref writer.FReportImage);
 				}
 				approachIndex++;
 			}
 			if (anyApproachReported)
 			{
-				abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
+				writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
 			}
 		}
 	}

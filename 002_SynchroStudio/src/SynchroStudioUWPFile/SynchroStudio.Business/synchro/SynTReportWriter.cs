@@ -44,11 +44,11 @@ namespace SynchroStudio.Synchro
                 // ---------------------------------------------------
 
                 // Initialize global internal values:
-                abo.FReportImage.clear();
-                abo.FReportImage.title = string.Empty;
-                abo.FPrintContext.StdTabs(true);
-                abo.FPrintContext.SetTitle2(abo.oCNode.GetIntNameEx(true));
-                abo.FPrintContext.SetTitle("HCM 6th TWSC");
+                writer.FReportImage.clear();
+                writer.FReportImage.title = string.Empty;
+                writer.FPrintContext.StdTabs(true);
+                writer.FPrintContext.SetTitle2(writer.oCNode.GetIntNameEx(true));
+                writer.FPrintContext.SetTitle("HCM 6th TWSC");
 
                 // ---------------------------------------------------
                 // Check to see if this intersection meets TWSC compliance:
@@ -56,10 +56,10 @@ namespace SynchroStudio.Synchro
                 s1 = DoHCM6thIsCurrentNodeTwoWayCompliant(node, ref trw);
                 if (s1 != string.Empty)
                 {   // print error message and return:
-                    abo.FReportImage.NoColumnHeader();
-                    abo.FReportImage.AddRowString(s1);
-                    abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
-                    abo.FPrintContext.StdTabs(false);
+                    writer.FReportImage.NoColumnHeader();
+                    writer.FReportImage.AddRowString(s1);
+                    writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
+                    writer.FPrintContext.StdTabs(false);
                     return;
                 }
 
@@ -71,22 +71,22 @@ namespace SynchroStudio.Synchro
                 // ---------------------------------------------------
                 // Print the top part of the report:
                 // ---------------------------------------------------
-                NumberOfLaneGroups = DoPrintColumnTitles(ref abo.FReportImage, node);
+                NumberOfLaneGroups = DoPrintColumnTitles(ref writer.FReportImage, node);
 
                 indx = 0;
                 while (indx <= NumberOfLaneGroups - 1)
                 {
                     // Print the approach entries:
-                    abo.FReportImage.StartColumn();
-                    abo.FReportImage.SetCurFirstRow();
+                    writer.FReportImage.StartColumn();
+                    writer.FReportImage.SetCurFirstRow();
 
-                    approachId = abo.FReportImage.mReportColumnAppId[indx];
-                    dir = abo.FReportImage.mReportColumnDir[indx];
-                    currentDir = abo.FReportImage.mReportColumnDir[indx];
+                    approachId = writer.FReportImage.mReportColumnAppId[indx];
+                    dir = writer.FReportImage.mReportColumnDir[indx];
+                    currentDir = writer.FReportImage.mReportColumnDir[indx];
 
-                    abo.FReportImage.AddRowString(string.Empty);  // Title row (column 1)
+                    writer.FReportImage.AddRowString(string.Empty);  // Title row (column 1)
 
-                    abo.FReportImage.AddRowString(DoHCM6thGetIntersectionDelay(indx, ref trw));  // Intersection Approach Delay Information
+                    writer.FReportImage.AddRowString(DoHCM6thGetIntersectionDelay(indx, ref trw));  // Intersection Approach Delay Information
                     currentLaneGroup = (SynLaneGroup)node.GetLG(approachId, dir);
 
                     if (currentLaneGroup != null)
@@ -95,7 +95,7 @@ namespace SynchroStudio.Synchro
                         {
                             currentApproach = currentLaneGroup.SLaneGroupSApproach();
 
-                            abo.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(approachId, dir));  // Movement
+                            writer.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(approachId, dir));  // Movement
 
                             // LaneCong/Shared Lane Indication;
                             Movement_String = GrapHelpUnitUnit.dStr((int)currentLaneGroup.mLaneGroupLanesNumber);
@@ -110,45 +110,45 @@ namespace SynchroStudio.Synchro
                             {
                                 Movement_String = Movement_String + ">";
                             }
-                            abo.FReportImage.AddRowString(Movement_String);
+                            writer.FReportImage.AddRowString(Movement_String);
 
                             // Flow Rates:
-                            abo.FReportImage.AddRowInteger((int)currentLaneGroup.laneGroupScenario.mLaneGroupVolume, 0);  // Traffic Volume;
-                            abo.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(currentLaneGroup), 0);  // Future Volume;
+                            writer.FReportImage.AddRowInteger((int)currentLaneGroup.laneGroupScenario.mLaneGroupVolume, 0);  // Traffic Volume;
+                            writer.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(currentLaneGroup), 0);  // Future Volume;
 
                             // Conflicting Pedestrians/Signal Type:
                             if (dir != DirectionEnum.LN_THRU)
                             {
-                                abo.FReportImage.AddRowInteger((int)currentLaneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);  // Conflict Peds
+                                writer.FReportImage.AddRowInteger((int)currentLaneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);  // Conflict Peds
                             }
                             else
                             {  // dir is DirectionEnum::VolAdj
-                                abo.FReportImage.AddRowString("0");
+                                writer.FReportImage.AddRowString("0");
                             }
 
-                            abo.FReportImage.AddRowString(CommonConstants.UNSIGNAL_TYPE_STRINGS[(int)currentApproach.approachScenario.mApproachUnsigType]);  // Signal Type
+                            writer.FReportImage.AddRowString(CommonConstants.UNSIGNAL_TYPE_STRINGS[(int)currentApproach.approachScenario.mApproachUnsigType]);  // Signal Type
 
-                            abo.FReportImage.AddRowString(DoGetRightChannelization(node, currentApproach, currentLaneGroup, approachId, dir));  // Right Channelization
+                            writer.FReportImage.AddRowString(DoGetRightChannelization(node, currentApproach, currentLaneGroup, approachId, dir));  // Right Channelization
 
                             // Storage:
-                            abo.FReportImage.AddRowString(DoGetStorageLength(dir, currentApproach, abo.FReportWriterNet));  // Right Channelization (Storage.)
+                            writer.FReportImage.AddRowString(DoGetStorageLength(dir, currentApproach, writer.FReportWriterNet));  // Right Channelization (Storage.)
 
-                            abo.FReportImage.AddRowString(DoHCM6thGetMedianNumberOfVehiclesInStorage(dir, currentApproach, ref trw));   // Median Storage:
+                            writer.FReportImage.AddRowString(DoHCM6thGetMedianNumberOfVehiclesInStorage(dir, currentApproach, ref trw));   // Median Storage:
 
                             //---------------------------------------------------
                             // Grade Information:
-                            abo.FReportImage.AddRowString(DoGetGrade(dir, currentApproach));  // Grade
+                            writer.FReportImage.AddRowString(DoGetGrade(dir, currentApproach));  // Grade
 
                             // Peak Hour Factor:
-                            abo.FReportImage.AddRowString(DoGetPeakHourFactor(currentLaneGroup));
+                            writer.FReportImage.AddRowString(DoGetPeakHourFactor(currentLaneGroup));
 
                             // Heavy Vehicles:
-                            abo.FReportImage.AddRowString(DoGetHeavyVehicles(currentLaneGroup));
+                            writer.FReportImage.AddRowString(DoGetHeavyVehicles(currentLaneGroup));
 
                             // Movement Flow Rate:
-                            abo.FReportImage.AddRowString(DoGetFutureAdjustedFlowRate(currentLaneGroup));
+                            writer.FReportImage.AddRowString(DoGetFutureAdjustedFlowRate(currentLaneGroup));
 
-                            abo.FReportImage.AddRowString(string.Empty);
+                            writer.FReportImage.AddRowString(string.Empty);
 
                             // Major/Minor and Lane Configuration related items:
                             Movement_String = GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachId - 1];
@@ -160,21 +160,21 @@ namespace SynchroStudio.Synchro
                             // Major:
                             if (Movement_String == DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.majorApproach1.recordName))
                             {
-                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.majorApproach1, ref abo.FReportImage, DirStr, Movement_String, "Major1", ref flagMajor1, ref flagDot);
+                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.majorApproach1, ref writer.FReportImage, DirStr, Movement_String, "Major1", ref flagMajor1, ref flagDot);
                             }
                             if (Movement_String == DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.majorApproach2.recordName))
                             {
-                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.majorApproach2, ref abo.FReportImage, DirStr, Movement_String, "Major2", ref flagMajor2, ref flagDot);
+                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.majorApproach2, ref writer.FReportImage, DirStr, Movement_String, "Major2", ref flagMajor2, ref flagDot);
                             }
 
                             // Minor:
                             if (Movement_String == DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.minorApproach1.recordName))
                             {
-                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.minorApproach1, ref abo.FReportImage, DirStr, Movement_String, "Minor1", ref flagMinor1, ref flagDot);
+                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.minorApproach1, ref writer.FReportImage, DirStr, Movement_String, "Minor1", ref flagMinor1, ref flagDot);
                             }
                             if (Movement_String == DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.minorApproach2.recordName))
                             {
-                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.minorApproach2, ref abo.FReportImage, DirStr, Movement_String, "Minor2", ref flagMinor2, ref flagDot);
+                                DoWriteCurrentApproachMovement(trw.Value.IntersectionInformation.minorApproach2, ref writer.FReportImage, DirStr, Movement_String, "Minor2", ref flagMinor2, ref flagDot);
                             }
 
                         } // if not empty lane group
@@ -182,23 +182,23 @@ namespace SynchroStudio.Synchro
                     indx++;
                 }  // while (indx < NumberOfLaneGroups)
 
-                abo.FReportImage.ToSectionBottomRow();
+                writer.FReportImage.ToSectionBottomRow();
                 //---------------------------------------------------
                 // Create Major/Minor data of report:
-                abo.FReportImage.StartNewSection();
-                abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
-                abo.FReportImage.AddRowString("Minor Lane/Major Mvmt");
-                abo.FReportImage.AddRowString("Capacity (veh/h)");
-                abo.FReportImage.AddRowString("HCM Lane V/C Ratio");
-                abo.FReportImage.AddRowString("HCM Ctrl Dly (s/v)");
-                abo.FReportImage.AddRowString("HCM Lane LOS");
-                abo.FReportImage.AddRowString("HCM 95th %tile Q (veh)");
+                writer.FReportImage.StartNewSection();
+                writer.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
+                writer.FReportImage.AddRowString("Minor Lane/Major Mvmt");
+                writer.FReportImage.AddRowString("Capacity (veh/h)");
+                writer.FReportImage.AddRowString("HCM Lane V/C Ratio");
+                writer.FReportImage.AddRowString("HCM Ctrl Dly (s/v)");
+                writer.FReportImage.AddRowString("HCM Lane LOS");
+                writer.FReportImage.AddRowString("HCM 95th %tile Q (veh)");
 
-                abo.FReportImage.SetSectionBottom();
-                abo.FReportImage.FinishFirstColumn();
-                abo.FReportImage.AddTabs6();
+                writer.FReportImage.SetSectionBottom();
+                writer.FReportImage.FinishFirstColumn();
+                writer.FReportImage.AddTabs6();
 
-                abo.FFootNotes = default(SetOf<TFootNotesEnum>);
+                writer.FFootNotes = default(SetOf<TFootNotesEnum>);
 
                 SynchroDesktopSession.ProjectModel.IsAnyReportValueOverridden = false;
 
@@ -210,26 +210,26 @@ namespace SynchroStudio.Synchro
                 {
                     Movement_String = DelphiFunctions.SbyteArrayToString(trw.Value.IntersectionInformation.approachesAtIntersection[indx].recordName);
 
-                    DoWriteLaneDataToReport(Movement_String, ref abo.FReportImage, trw.Value.IntersectionInformation, ref flagDot);
+                    DoWriteLaneDataToReport(Movement_String, ref writer.FReportImage, trw.Value.IntersectionInformation, ref flagDot);
 
                     indx++;
                 }
 
                 //---------------------------------------------------
                 // Add the Notes based upon any raised flags
-                abo.FReportImage.ToSectionBottomRow();
+                writer.FReportImage.ToSectionBottomRow();
                 if (flagDot)
                 {
-                    abo.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
-                    abo.FReportImage.AddRowString("Notes");
-                    abo.FReportImage.AddRowString("~: Volume exceeds capacity       $: Delay exceeds 300s");
-                    abo.FReportImage.AddRowString("+: Computation Not Defined       *: All major volume in platoon");
+                    writer.FReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
+                    writer.FReportImage.AddRowString("Notes");
+                    writer.FReportImage.AddRowString("~: Volume exceeds capacity       $: Delay exceeds 300s");
+                    writer.FReportImage.AddRowString("+: Computation Not Defined       *: All major volume in platoon");
                 }
 
                 // Print everything out to the page:
-                abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
+                writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
 
-                abo.FPrintContext.StdTabs(false);
+                writer.FPrintContext.StdTabs(false);
             }
 
             /// <summary>
@@ -242,8 +242,8 @@ namespace SynchroStudio.Synchro
                 mReportImage.AddRowString("Int Delay, s/veh");
                 mReportImage.AddCurRowFormat(TLineFormat.lfNewSection);
                 mReportImage.AddRowString("Movement");
-                abo.FReportImage.laneConfigRow = abo.FReportImage.UsedRows();
-                abo.FReportImage.AddRowString("Lane Configurations");
+                writer.FReportImage.laneConfigRow = writer.FReportImage.UsedRows();
+                writer.FReportImage.AddRowString("Lane Configurations");
                 mReportImage.AddRowString("Traffic Vol, veh/h");
                 mReportImage.AddRowString("Future Vol, veh/h");
                 mReportImage.AddRowString("Conflicting Peds, #/hr");
@@ -281,7 +281,7 @@ namespace SynchroStudio.Synchro
                 mReportImage.AddRowString(" ");
                 mReportImage.SetSectionBottom();
                 mReportImage.FinishFirstColumn();
-                abo.DoReportSetupColumns(TReportType.rptHCM6thTWSCDetail, default(SetOf<TReportOptionsEnum>), node);
+                writer.DoReportSetupColumns(TReportType.rptHCM6thTWSCDetail, default(SetOf<TReportOptionsEnum>), node);
                 return mReportImage.mReportImageColNum;
             }
 
@@ -312,7 +312,7 @@ namespace SynchroStudio.Synchro
                         return storageLength;
                     }
 
-                    if (abo.FReportWriterNet.mIsMetric)
+                    if (writer.FReportWriterNet.mIsMetric)
                     {
                         storageLength = Convert.ToString(currentApproach.mStorageLength[(int)side] / 10d);
                     }
@@ -334,25 +334,25 @@ namespace SynchroStudio.Synchro
 
                 // Perform the HCM 6th Edition pedestrian calculations and then print the output:
                 node.PerformHCM6th_TWSC_PedestrianAnalysis();
-                abo.FReportImage.clear();
+                writer.FReportImage.clear();
 
                 isDataPresent = false;
                 for (indx = 1; indx <= 9; indx++)
                 {
                     if (node.mApproachs[indx] != null && node.mApproachs[indx].approachScenario.mApproachUnsigType == SIM_UnsigAproachType.UNSIGNAL_FREE)
                     {
-                        abo.FPrintContext.SetTitle2(abo.oCNode.GetIntNameEx(true));
-                        abo.FPrintContext.SetTitle("HCM 6th Edition TWSC-Pedestrians");
+                        writer.FPrintContext.SetTitle2(writer.oCNode.GetIntNameEx(true));
+                        writer.FPrintContext.SetTitle("HCM 6th Edition TWSC-Pedestrians");
 
                         isDataPresent = true;
-                        HCM6thTWSC_WriteApproach(node.mApproachs[indx], ref abo.FReportImage);
-                        abo.HCM6thTWSC_WriteCrosswalksDetails(node.mApproachs[indx], ref abo.FReportImage);
+                        HCM6thTWSC_WriteApproach(node.mApproachs[indx], ref writer.FReportImage);
+                        writer.HCM6thTWSC_WriteCrosswalksDetails(node.mApproachs[indx], ref writer.FReportImage);
                     }
                 }
 
                 if (isDataPresent)
                 {
-                    abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
+                    writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
                 }
             }
             #endregion

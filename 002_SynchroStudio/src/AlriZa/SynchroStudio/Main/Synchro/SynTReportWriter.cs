@@ -26,7 +26,7 @@ namespace SynchroStudio.Synchro
 				HCM2010_Signal_Crosswalk crosswalk = default(HCM2010_Signal_Crosswalk);
 				HCM2010_Signal_CrosswalkWaitingArea waitingArea = default(HCM2010_Signal_CrosswalkWaitingArea);
 				HCM2010_Signal_Corner corner = default(HCM2010_Signal_Corner);
-				abo.FReportImage.clear();
+				writer.FReportImage.clear();
 				if (node is CoreSignal)
 				{
 					signal = (CoreSignal)(object)node;
@@ -40,7 +40,7 @@ namespace SynchroStudio.Synchro
 				{
 					return;
 				}
-				abo.FPrintContext.SetTitle2(node.GetIntNameEx(true));
+				writer.FPrintContext.SetTitle2(node.GetIntNameEx(true));
 				if (NetManagerHelper.gNetManager.NetIsMetric())
 				{
 					lengthUnit = "(m)";
@@ -55,86 +55,86 @@ namespace SynchroStudio.Synchro
 					speedUnit = "(mph)";
 					decimals = 1;
 				}
-				abo.FReportImage.title = string.Empty;
-				abo.FPrintContext.SetTitle("HCM 2010 Signals-Pedestrians");
-				abo.FReportImage.AddRowString("Approach");
-				abo.FReportImage.AddRowString("Crosswalk Length " + lengthUnit);
-				abo.FReportImage.AddRowString("Crosswalk Width " + lengthUnit);
-				abo.FReportImage.AddRowString("Total Number of Lanes Crossed");
-				abo.FReportImage.AddRowString("Number of Right-Turn Islands");
-				abo.FReportImage.AddRowString("Type of Control");
-				abo.FReportImage.AddRowString("Corresponding Signal Phase");
-				abo.FReportImage.AddRowString("Effective Walk Time (s)");
-				abo.FReportImage.AddRowString("Right Corner Size A " + lengthUnit);
-				abo.FReportImage.AddRowString("Right Corner Size B " + lengthUnit);
-				abo.FReportImage.AddRowString("Right Corner Curb Radius " + lengthUnit);
-				abo.FReportImage.AddRowString("Right Corner Total Area " + areaUnit);
-				abo.FReportImage.AddRowString("Ped. Left-Right Flow Rate (p/h)");
-				abo.FReportImage.AddRowString("Ped. Right-Left Flow Rate (p/h)");
-				abo.FReportImage.AddRowString("Ped. R. Sidewalk Flow Rate (p/h)");
-				abo.FReportImage.AddRowString("Veh. Perm. L. Flow in Walk (v/h)");
-				abo.FReportImage.AddRowString("Veh. Perm. R. Flow in Walk (v/h)");
-				abo.FReportImage.AddRowString("Veh. RTOR Flow in Walk (v/h)");
-				abo.FReportImage.AddRowString("85th percentile speed " + speedUnit);
-				abo.FReportImage.AddRowString("Right Corner Area per Ped " + areaUnit);
-				abo.FReportImage.AddRowString("Right Corner Quality of Service");
-				abo.FReportImage.AddRowString("Ped. Circulation Area " + areaUnit);
-				abo.FReportImage.AddRowString("Crosswalk Circulation Code");
-				abo.FReportImage.AddRowString("Pedestrian Delay (s/p)");
-				abo.FReportImage.AddRowString("Pedestrian Compliance Code");
-				abo.FReportImage.AddRowString("Pedestrian Crosswalk Score");
-				abo.FReportImage.AddRowString("Pedestrian Crosswalk LOS");
-				abo.FReportImage.SetSectionBottom();
-				abo.FReportImage.FinishFirstColumn();
-				abo.FReportImage.AddTabs6();
-				abo.DoReportSetupColumns(TReportType.rptHCM2010SignalizedPedestrians, default(SetOf<TReportOptionsEnum>), node);
+				writer.FReportImage.title = string.Empty;
+				writer.FPrintContext.SetTitle("HCM 2010 Signals-Pedestrians");
+				writer.FReportImage.AddRowString("Approach");
+				writer.FReportImage.AddRowString("Crosswalk Length " + lengthUnit);
+				writer.FReportImage.AddRowString("Crosswalk Width " + lengthUnit);
+				writer.FReportImage.AddRowString("Total Number of Lanes Crossed");
+				writer.FReportImage.AddRowString("Number of Right-Turn Islands");
+				writer.FReportImage.AddRowString("Type of Control");
+				writer.FReportImage.AddRowString("Corresponding Signal Phase");
+				writer.FReportImage.AddRowString("Effective Walk Time (s)");
+				writer.FReportImage.AddRowString("Right Corner Size A " + lengthUnit);
+				writer.FReportImage.AddRowString("Right Corner Size B " + lengthUnit);
+				writer.FReportImage.AddRowString("Right Corner Curb Radius " + lengthUnit);
+				writer.FReportImage.AddRowString("Right Corner Total Area " + areaUnit);
+				writer.FReportImage.AddRowString("Ped. Left-Right Flow Rate (p/h)");
+				writer.FReportImage.AddRowString("Ped. Right-Left Flow Rate (p/h)");
+				writer.FReportImage.AddRowString("Ped. R. Sidewalk Flow Rate (p/h)");
+				writer.FReportImage.AddRowString("Veh. Perm. L. Flow in Walk (v/h)");
+				writer.FReportImage.AddRowString("Veh. Perm. R. Flow in Walk (v/h)");
+				writer.FReportImage.AddRowString("Veh. RTOR Flow in Walk (v/h)");
+				writer.FReportImage.AddRowString("85th percentile speed " + speedUnit);
+				writer.FReportImage.AddRowString("Right Corner Area per Ped " + areaUnit);
+				writer.FReportImage.AddRowString("Right Corner Quality of Service");
+				writer.FReportImage.AddRowString("Ped. Circulation Area " + areaUnit);
+				writer.FReportImage.AddRowString("Crosswalk Circulation Code");
+				writer.FReportImage.AddRowString("Pedestrian Delay (s/p)");
+				writer.FReportImage.AddRowString("Pedestrian Compliance Code");
+				writer.FReportImage.AddRowString("Pedestrian Crosswalk Score");
+				writer.FReportImage.AddRowString("Pedestrian Crosswalk LOS");
+				writer.FReportImage.SetSectionBottom();
+				writer.FReportImage.FinishFirstColumn();
+				writer.FReportImage.AddTabs6();
+				writer.DoReportSetupColumns(TReportType.rptHCM2010SignalizedPedestrians, default(SetOf<TReportOptionsEnum>), node);
 				try
 				{
 					colIndex = 0;
-					for (; colIndex <= abo.FReportImage.mReportImageColNum - 1; colIndex++)
+					for (; colIndex <= writer.FReportImage.mReportImageColNum - 1; colIndex++)
 					{
-						abo.FReportImage.StartColumn();
-						abo.FReportImage.SetCurFirstRow();
-						approachId = abo.FReportImage.mReportColumnAppId[colIndex];
+						writer.FReportImage.StartColumn();
+						writer.FReportImage.SetCurFirstRow();
+						approachId = writer.FReportImage.mReportColumnAppId[colIndex];
 						crosswalk = pedModel.mCrosswalks[approachId];
-						abo.FReportImage.AddRowString(GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachId - 1]);
-						abo.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(crosswalk.mCrosswalkLength), decimals);
-						abo.FReportImage.AddRowInteger(crosswalk.mCrosswalkWidth, decimals);
-						abo.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(crosswalk.mCrossVehLanesNumber), 0);
-						abo.FReportImage.AddRowInteger(crosswalk.mRTIslandsNumber, 0);
-						abo.FReportImage.AddRowString(HCM_CommonConstantsBase.HCM_PED_CONTROL_STRINGS[crosswalk.mCrosswalkControlType]);
-						abo.FReportImage.AddRowInteger(crosswalk.mCrosswalkPhase, 0);
-						abo.FReportImage.AddRowInteger(crosswalk.mEffectiveWalkTime, 1);
+						writer.FReportImage.AddRowString(GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[approachId - 1]);
+						writer.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(crosswalk.mCrosswalkLength), decimals);
+						writer.FReportImage.AddRowInteger(crosswalk.mCrosswalkWidth, decimals);
+						writer.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(crosswalk.mCrossVehLanesNumber), 0);
+						writer.FReportImage.AddRowInteger(crosswalk.mRTIslandsNumber, 0);
+						writer.FReportImage.AddRowString(HCM_CommonConstantsBase.HCM_PED_CONTROL_STRINGS[crosswalk.mCrosswalkControlType]);
+						writer.FReportImage.AddRowInteger(crosswalk.mCrosswalkPhase, 0);
+						writer.FReportImage.AddRowInteger(crosswalk.mEffectiveWalkTime, 1);
 						corner = (HCM2010_Signal_Corner)crosswalk.mRightCorner;
-						abo.FReportImage.AddRowInteger(corner.mCornerSizeA, decimals);
-						abo.FReportImage.AddRowInteger(corner.mCornerSizeB, decimals);
-						abo.FReportImage.AddRowInteger(corner.mCornerRadius, decimals);
-						abo.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(corner.mCornerArea), 2);
+						writer.FReportImage.AddRowInteger(corner.mCornerSizeA, decimals);
+						writer.FReportImage.AddRowInteger(corner.mCornerSizeB, decimals);
+						writer.FReportImage.AddRowInteger(corner.mCornerRadius, decimals);
+						writer.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(corner.mCornerArea), 2);
 						waitingArea = crosswalk.mWaitingAreas[0];
-						abo.FReportImage.AddRowInteger(waitingArea.mLeavingPedFlow, 0);
+						writer.FReportImage.AddRowInteger(waitingArea.mLeavingPedFlow, 0);
 						waitingArea = crosswalk.mWaitingAreas[1];
 						corner = (HCM2010_Signal_Corner)crosswalk.mRightCorner;
-						abo.FReportImage.AddRowInteger(waitingArea.mLeavingPedFlow, 0);
-						abo.FReportImage.AddRowInteger(corner.mSidewalkPedFlow, 0);
-						abo.FReportImage.AddRowInteger(crosswalk.mWalkExitPermLTurnVehFlow, 0);
-						abo.FReportImage.AddRowInteger(crosswalk.mWalkExitPermRTurnVehFlow, 0);
-						abo.FReportImage.AddRowInteger(crosswalk.mWalkEnterRTORVehFlow, 0);
-						abo.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(crosswalk.mVeh85thPercentileSpeed), 0);
-						abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(corner.mCornerCirculationAreaPerPed * 10.0f), MidpointRounding.AwayFromZero), 1);
-						abo.FReportImage.AddRowString(corner.mCornerQualityOfService.ToString());
-						abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(crosswalk.mPedCirculationArea * 10.0f), MidpointRounding.AwayFromZero), 1);
-						abo.FReportImage.AddRowString(crosswalk.mPedCirculationAreaCode.ToString());
-						abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(crosswalk.mPedestrianDelay * 10.0f), MidpointRounding.AwayFromZero), 1);
-						abo.FReportImage.AddRowString(crosswalk.mPedestrianComplianceCode.ToString());
-						abo.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(crosswalk.mPedestrianCrosswalkScore * 100f), MidpointRounding.AwayFromZero), 2);
-						abo.FReportImage.AddRowString(crosswalk.mPedestrianCrosswalkLOS.ToString());
+						writer.FReportImage.AddRowInteger(waitingArea.mLeavingPedFlow, 0);
+						writer.FReportImage.AddRowInteger(corner.mSidewalkPedFlow, 0);
+						writer.FReportImage.AddRowInteger(crosswalk.mWalkExitPermLTurnVehFlow, 0);
+						writer.FReportImage.AddRowInteger(crosswalk.mWalkExitPermRTurnVehFlow, 0);
+						writer.FReportImage.AddRowInteger(crosswalk.mWalkEnterRTORVehFlow, 0);
+						writer.FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(crosswalk.mVeh85thPercentileSpeed), 0);
+						writer.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(corner.mCornerCirculationAreaPerPed * 10.0f), MidpointRounding.AwayFromZero), 1);
+						writer.FReportImage.AddRowString(corner.mCornerQualityOfService.ToString());
+						writer.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(crosswalk.mPedCirculationArea * 10.0f), MidpointRounding.AwayFromZero), 1);
+						writer.FReportImage.AddRowString(crosswalk.mPedCirculationAreaCode.ToString());
+						writer.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(crosswalk.mPedestrianDelay * 10.0f), MidpointRounding.AwayFromZero), 1);
+						writer.FReportImage.AddRowString(crosswalk.mPedestrianComplianceCode.ToString());
+						writer.FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(crosswalk.mPedestrianCrosswalkScore * 100f), MidpointRounding.AwayFromZero), 2);
+						writer.FReportImage.AddRowString(crosswalk.mPedestrianCrosswalkLOS.ToString());
 					}
 				}
 				catch (Exception ex)
 				{
 					CommonExceptions.PrepareAndRaiseException(SynchroDesktopSession.ProjectModel, ex.Message, "SynTReportWriter.DoCreateReportHCM2010Ped", TExceptionLevel.elError, "Main");
 				}
-				abo.FReportImage.Render(abo.FPrintContext, abo.FReportInfo);
+				writer.FReportImage.Render(writer.FPrintContext, writer.FReportInfo);
 				pedModel = null;
 			}
 		}
