@@ -16,7 +16,7 @@ namespace SynchroStudio.Synchro
     {
         private sealed partial class ReportBuilder
         {
-            internal void ace(CoreIntersection
+            internal void DoCreateReportHCM2010Roundabout(CoreIntersection
                 node)
             {
                 HCM2010_RoundaboutLane

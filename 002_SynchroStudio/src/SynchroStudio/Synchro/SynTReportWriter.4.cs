@@ -12,9 +12,9 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 {
 	private sealed partial class ReportBuilder
 	{
-		internal void acm(CoreIntersection @int)
+		internal void DoICUReport(CoreIntersection @int)
 		{
-			SynTReportWriter.DoRunReport_DoICUDReport doICUDReport = acn;
+			SynTReportWriter.DoRunReport_DoICUDReport doICUDReport = DoICUDReport;
 			writer.FPrintContext.SetTitle2(@int.GetIntNameEx(true));
 			SynNodeSModel.PerformICUCalc(@int);
 			if (@int.ICUDiamondI > 0)

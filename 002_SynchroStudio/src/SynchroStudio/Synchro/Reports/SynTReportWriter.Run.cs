@@ -43,7 +43,7 @@ public partial class SynTReportWriter
             this.writer = writer;
         }
 
-        internal void acn(CoreIntersection node)
+        internal void DoICUDReport(CoreIntersection node)
         {
             writer.DoICUDReport(node);
         }
@@ -172,7 +172,7 @@ public partial class SynTReportWriter
         switch (rpt)
         {
             case TReportType.rptICU:
-                new ReportBuilder(this).acm(node);
+                new ReportBuilder(this).DoICUReport(node);
                 break;
             case TReportType.rptPhase:
                 new ReportBuilder(this).ClassicPlanPicture(node);
@@ -187,7 +187,7 @@ public partial class SynTReportWriter
                 new ReportBuilder(this).DoCreateReportHCM2010AWSC(node);
                 break;
             case TReportType.rptHCM2010SignalizedPedestrians:
-                new ReportBuilder(this).acd(node);
+                new ReportBuilder(this).DoCreateReportHCM2010Ped(node);
                 break;
             case TReportType.rptHCM6thSignalizedPedestrians:
                 DoCreateReportHCM6thPed(node, node);
@@ -214,7 +214,7 @@ public partial class SynTReportWriter
                 DoAWSCResults(node, node);
                 break;
             case TReportType.rptHCM7thRoundaboutDetail:
-                new ReportBuilder(this).ads(node);
+                new ReportBuilder(this).DoCreateReportHCM7thRoundabout(node);
                 break;
             // TWSC reports (the pedestrian reports of unsignalized nodes; the detail reports check the node)
             case TReportType.rptHCM2010TWSCDetail:
@@ -230,10 +230,10 @@ public partial class SynTReportWriter
                 new ReportBuilder(this).DoPrintHCM6th_Intersection_TWSC_Pedestrian_Report(node);
                 break;
             case TReportType.rptHCM7thTWSCDetail:
-                new ReportBuilder(this).adt(node);
+                new ReportBuilder(this).WriteHCM7thTwscReport(node);
                 break;
             case TReportType.rptHCM7thTWSCPedestrians when node is CoreUnsig:
-                new ReportBuilder(this).adw(node);
+                new ReportBuilder(this).WriteHCM7thTwscPedestrianReport(node);
                 break;
             // HCM summary/detail/roundabout reports
             case TReportType.rptHCMSig:
@@ -243,7 +243,7 @@ public partial class SynTReportWriter
                 DoHCM2010GetIntersectionApproachReport(node);
                 break;
             case TReportType.rptHCM2010RoundaboutDetail:
-                new ReportBuilder(this).ace(node);
+                new ReportBuilder(this).DoCreateReportHCM2010Roundabout(node);
                 break;
             case TReportType.rptHCM6thSignalizedSummary:
                 new ReportBuilder(this).WriteHCM6thSignalSummary(node);

@@ -28,8 +28,9 @@ public partial class SynTReportWriter
     // the approach's title (NB, EB ...) of the TWSC pedestrian report
     private delegate string DoRunReport_GetApproachTitle(int aApprIndex);
 
-    // the HCM 7th edition TWSC report's (ReportBuilder.adt) steps: the writer's TWSC helpers (src/Synchro/SynTReportWriter.cs),
-    // its column titles and storage lengths (ReportBuilder.adu, ReportBuilder.adv), and the pedestrian report's approach and crosswalk writers
+    // the HCM 7th edition TWSC report's (ReportBuilder.WriteHCM7thTwscReport) steps: the writer's TWSC helpers
+    // (src/Synchro/SynTReportWriter.cs), its column titles and storage lengths (ReportBuilder.DoPrintColumnTitles_HCM7th,
+    // ReportBuilder.DoGetStorageLength_HCM7th), and the pedestrian report's approach and crosswalk writers
     private delegate void DoRunReport_DoWriteCurrentHCM7thApproachDataToReport(HCM7th_ApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool bAnyNotesApplicable);
 
     private delegate void DoRunReport_DoWriteHCM7thLaneDataToReport(string appDirStr, ref TSReportImage mReportImage, HCM7thIntersectionInformationT currentIntersection, ref bool bAnyNotesApplicable);

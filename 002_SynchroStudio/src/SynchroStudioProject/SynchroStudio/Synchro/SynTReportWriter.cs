@@ -134,7 +134,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 
 	private sealed partial class ReportBuilder
 	{
-		internal void adt(CoreIntersection node)
+		internal void WriteHCM7thTwscReport(CoreIntersection node)
 		{
 			string complianceMessage = string.Empty;
 			string approachName = string.Empty;
@@ -159,7 +159,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			DoRunReport_DoWriteHCM7thLaneDataToReport doRunReport_DoWriteHCM7thLaneDataToReport = null;
 			doRunReport_DoWriteHCM7thLaneDataToReport = new DoRunReport_DoWriteHCM7thLaneDataToReport(writer.DoWriteLaneDataToReport);
 			DoRunReport_DoPrintColumnTitles doRunReport_DoPrintColumnTitles = null;
-			doRunReport_DoPrintColumnTitles = abz ?? (abz = new DoRunReport_DoPrintColumnTitles(adu));
+			doRunReport_DoPrintColumnTitles = abz ?? (abz = new DoRunReport_DoPrintColumnTitles(DoPrintColumnTitles_HCM7th));
 			DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant = null;
 			if (doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant == null)
 			{
@@ -172,7 +172,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			DoRunReport_DoGetRightChannelization doRunReport_DoGetRightChannelization = null;
 			doRunReport_DoGetRightChannelization = new DoRunReport_DoGetRightChannelization(writer.DoGetRightChannelization);
 			DoRunReport_DoGetStorageLength doRunReport_DoGetStorageLength = null;
-			doRunReport_DoGetStorageLength = aca ?? (aca = new DoRunReport_DoGetStorageLength(adv));
+			doRunReport_DoGetStorageLength = aca ?? (aca = new DoRunReport_DoGetStorageLength(DoGetStorageLength_HCM7th));
 			DoRunReport_DoGetMovementFlowRate doRunReport_DoGetMovementFlowRate = null;
 			doRunReport_DoGetMovementFlowRate = new DoRunReport_DoGetMovementFlowRate(writer.DoGetLaneGroupFlowRate);
 			DoRunReport_DoGetGrade doRunReport_DoGetGrade = null;
@@ -299,7 +299,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			writer.FPrintContext.StdTabs(false);
 		}
 
-		internal int adu(ref TSReportImage mReportImage, CoreIntersection DoPrintColumnTitles_node)
+		internal int DoPrintColumnTitles_HCM7th(ref TSReportImage mReportImage, CoreIntersection DoPrintColumnTitles_node)
 		{
 			mReportImage.AddRowString("Intersection");
 			mReportImage.AddRowString("Int Delay, s/veh");
@@ -348,7 +348,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			return (int)mReportImage.mReportImageColNum;
 		}
 
-		internal string adv(DirectionEnum dir, SynApproach currentApproach, SynNetwork currentNetwork)
+		internal string DoGetStorageLength_HCM7th(DirectionEnum dir, SynApproach currentApproach, SynNetwork currentNetwork)
 		{
 			string storageLength = string.Empty;
 			SIM_StorageType storageType = SIM_StorageType.STORAGE_NONE;
@@ -381,7 +381,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			return storageLength;
 		}
 
-		internal void adw(CoreIntersection node)
+		internal void WriteHCM7thTwscPedestrianReport(CoreIntersection node)
 		{
 			int approachIndex = 0;
 			bool anyApproachReported = false;

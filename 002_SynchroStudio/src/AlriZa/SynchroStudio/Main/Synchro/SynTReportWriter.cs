@@ -13,7 +13,7 @@ namespace SynchroStudio.Synchro
 	{
 		private sealed partial class ReportBuilder
 		{
-			internal void acd(CoreIntersection node)
+			internal void DoCreateReportHCM2010Ped(CoreIntersection node)
 			{
 				CoreSignal signal;
 				int approachId = 0;

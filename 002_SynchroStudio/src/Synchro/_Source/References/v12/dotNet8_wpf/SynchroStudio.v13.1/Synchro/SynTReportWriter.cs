@@ -14,7 +14,7 @@ namespace SynchroStudio.Synchro
     {
         private sealed partial class ReportBuilder
         {
-            internal void ads(CoreIntersection node)
+            internal void DoCreateReportHCM7thRoundabout(CoreIntersection node)
             {
                 var nodeSimTypeName = "";
                 HCM7th_RoundaboutLane roundaboutLane;
