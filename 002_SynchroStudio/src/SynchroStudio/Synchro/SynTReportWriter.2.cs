@@ -316,11 +316,11 @@ namespace SynchroStudio.Synchro
                 string result = "-";
                 HCM6thApproachInformationT approach;
 
-                DoRunReport_DoHCM6thGetCurrentApproach getCurrentApproach = ym;
+                DoRunReport_DoHCM6thGetCurrentApproach getCurrentApproach = getCurrentApproachHCM6th;
                 if (getCurrentApproach == null)
                 {
                     getCurrentApproach = new DoRunReport_DoHCM6thGetCurrentApproach(DoHCM6thGetCurrentApproach);
-                    ym = getCurrentApproach;
+                    getCurrentApproachHCM6th = getCurrentApproach;
                 }
 
                 approach = getCurrentApproach(ref DoHCM6thGetMedianNumberOfVehiclesInStorage_hcmInPtrTWSC, DoHCM6thGetMedianNumberOfVehiclesInStorage_apprch.mApproachId);

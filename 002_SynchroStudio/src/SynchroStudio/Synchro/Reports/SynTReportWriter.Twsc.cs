@@ -68,11 +68,11 @@ public partial class SynTReportWriter
     private sealed partial class ReportBuilder
     {
         // the HCM 6th median storage lookup's approach finder, made once
-        private DoRunReport_DoHCM6thGetCurrentApproach ym;
+        private DoRunReport_DoHCM6thGetCurrentApproach getCurrentApproachHCM6th;
 
         // the HCM 7th TWSC report's column titles and storage lengths, made once
-        private DoRunReport_DoPrintColumnTitles abz;
-        private DoRunReport_DoGetStorageLength aca;
+        private DoRunReport_DoPrintColumnTitles printColumnTitlesHCM7th;
+        private DoRunReport_DoGetStorageLength getStorageLengthHCM7th;
     }
 
     // the HCM 2010 TWSC report's steps (SynchroStudio/SynchroStudio/Synchro/SynTReportWriter.cs) that use the writer's

@@ -159,7 +159,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			DoRunReport_DoWriteHCM7thLaneDataToReport doRunReport_DoWriteHCM7thLaneDataToReport = null;
 			doRunReport_DoWriteHCM7thLaneDataToReport = new DoRunReport_DoWriteHCM7thLaneDataToReport(writer.DoWriteLaneDataToReport);
 			DoRunReport_DoPrintColumnTitles doRunReport_DoPrintColumnTitles = null;
-			doRunReport_DoPrintColumnTitles = abz ?? (abz = new DoRunReport_DoPrintColumnTitles(DoPrintColumnTitles_HCM7th));
+			doRunReport_DoPrintColumnTitles = printColumnTitlesHCM7th ?? (printColumnTitlesHCM7th = new DoRunReport_DoPrintColumnTitles(DoPrintColumnTitles_HCM7th));
 			DoRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant = null;
 			if (doRunReport_DoHCM7thIsCurrentNodeTwoWayCompliant == null)
 			{
@@ -172,7 +172,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			DoRunReport_DoGetRightChannelization doRunReport_DoGetRightChannelization = null;
 			doRunReport_DoGetRightChannelization = new DoRunReport_DoGetRightChannelization(writer.DoGetRightChannelization);
 			DoRunReport_DoGetStorageLength doRunReport_DoGetStorageLength = null;
-			doRunReport_DoGetStorageLength = aca ?? (aca = new DoRunReport_DoGetStorageLength(DoGetStorageLength_HCM7th));
+			doRunReport_DoGetStorageLength = getStorageLengthHCM7th ?? (getStorageLengthHCM7th = new DoRunReport_DoGetStorageLength(DoGetStorageLength_HCM7th));
 			DoRunReport_DoGetMovementFlowRate doRunReport_DoGetMovementFlowRate = null;
 			doRunReport_DoGetMovementFlowRate = new DoRunReport_DoGetMovementFlowRate(writer.DoGetLaneGroupFlowRate);
 			DoRunReport_DoGetGrade doRunReport_DoGetGrade = null;
