@@ -24,9 +24,9 @@ namespace SynchroStudio.Synchro
         {
             internal void DoWriteCurrentApproachMovement(HCM6thApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool DoWriteCurrentApproachDataToReport_bAnyNotesApplicable)
             {
-                bw approachScope = new() { owner = this };
+                HCM6thApproachScope approachScope = new() { owner = this };
                 approachScope.currentApproach = currentApproach;
-                DoRunReport_DoWriteCurrentHCM6thMovementDataToReport writeMovement = new(approachScope.aea);
+                DoRunReport_DoWriteCurrentHCM6thMovementDataToReport writeMovement = new(approachScope.DoWriteCurrentMovementDataToReport);
 
                 if (laneDirStr == "U")
                 {

@@ -59,8 +59,8 @@ public partial class SynTReportWriter
 
     private delegate void DoRunReport_WriteCrosswalkData(CoreApproach aAppr, ref TSReportImage mReportImage);
 
-    // the HCM 2010 movement rows' (bu.adx) capacity and approach delay texts: the writer's ones (~ over capacity,
-    // * all in platoon, $ over 300 s)
+    // the HCM 2010 movement rows' (HCM2010ApproachScope.DoWriteCurrentMovementDataToReport) capacity and approach delay
+    // texts: the writer's ones (~ over capacity, * all in platoon, $ over 300 s)
     private delegate string DoRunReport_DoCreateReportHCM2010TWSC_GetCapacity(double inputCapacity, double inputFlowRate, bool isAllConflictingVolumeInPlatoon, ref bool bAnyNotesApplicable);
 
     private delegate string DoRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay(double currentApproachControlDelay, ref bool bAnyNotesApplicable, int numMovements);
@@ -88,11 +88,12 @@ public partial class SynTReportWriter
     private delegate void DoRunReport_DoWriteCurrentHCM2010MovementDataToReport(HCM2010_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM2010_ApproachInformationT currentApproach, ref bool bAnyNotesApplicable);
 
     // the rows of the lane's movement (U, L, T or R) of a major or minor approach: its conflicting flows, headways,
-    // capacities, and the approach's delay and LOS once per approach (bu.adx)
+    // capacities, and the approach's delay and LOS once per approach
+    // (HCM2010ApproachScope.DoWriteCurrentMovementDataToReport)
     private void DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_ApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool bAnyNotesApplicable)
     {
-        bu approachScope = new() { owner = this, currentApproach = currentApproach };
-        DoRunReport_DoWriteCurrentHCM2010MovementDataToReport writeMovement = approachScope.adx;
+        HCM2010ApproachScope approachScope = new() { owner = this, currentApproach = currentApproach };
+        DoRunReport_DoWriteCurrentHCM2010MovementDataToReport writeMovement = approachScope.DoWriteCurrentMovementDataToReport;
         switch (laneDirStr)
         {
             case "U":
@@ -110,19 +111,19 @@ public partial class SynTReportWriter
         }
     }
 
-    private sealed partial class bu
+    private sealed partial class HCM2010ApproachScope
     {
         // the writer whose capacity and delay texts the HCM 2010 movement rows use
         internal SynTReportWriter owner;
     }
 
     // the approach whose movements the HCM 6th TWSC report writes (DoWriteCurrentApproachMovement)
-    private sealed class bw
+    private sealed class HCM6thApproachScope
     {
         internal ReportBuilder owner;
         internal HCM6thApproachInformationT currentApproach;
 
-        internal void aea(HCM6th_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM6thApproachInformationT approach, ref bool bAnyNotesApplicable)
+        internal void DoWriteCurrentMovementDataToReport(HCM6th_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM6thApproachInformationT approach, ref bool bAnyNotesApplicable)
         {
             HCM6th_MovementInformationT m = currentMovement;
             WriteMovementRows(ref mReportImage, ref hasAnyMovementOccured, approachName, appDirStr,

@@ -14,11 +14,11 @@ namespace SynchroStudio.Synchro;
 
 public partial class SynTReportWriter : ISynReportWriter, IDisposable
 {
-	private sealed partial class bu
+	private sealed partial class HCM2010ApproachScope
 	{
 		public HCM2010_ApproachInformationT currentApproach;
 
-		internal void adx(HCM2010_MovementInformationT currentMovement, ref TSReportImage DoWriteCurrentMovementDataToReport_mReportImage, ref bool DoWriteCurrentMovementDataToReport_hasAnyMovementOccured, string DoWriteCurrentMovementDataToReport_approachName, string DoWriteCurrentMovementDataToReport_appDirStr, HCM2010_ApproachInformationT DoWriteCurrentMovementDataToReport_currentApproach, ref bool DoWriteCurrentMovementDataToReport_bAnyNotesApplicable)
+		internal void DoWriteCurrentMovementDataToReport(HCM2010_MovementInformationT currentMovement, ref TSReportImage DoWriteCurrentMovementDataToReport_mReportImage, ref bool DoWriteCurrentMovementDataToReport_hasAnyMovementOccured, string DoWriteCurrentMovementDataToReport_approachName, string DoWriteCurrentMovementDataToReport_appDirStr, HCM2010_ApproachInformationT DoWriteCurrentMovementDataToReport_currentApproach, ref bool DoWriteCurrentMovementDataToReport_bAnyNotesApplicable)
 		{
 			DoRunReport_DoCreateReportHCM2010TWSC_GetCapacity doRunReport_DoCreateReportHCM2010TWSC_GetCapacity = null;
 			DoRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay doRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay = null;
@@ -412,7 +412,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 		}
 	}
 
-	private sealed partial class bv
+	private sealed partial class ActuatedNodeScope
 	{
 		public int sclTime;
 
@@ -422,6 +422,6 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 
 		public int yel;
 
-		public ReportBuilder ady;
+		public ReportBuilder owner;
 	}
 }
