@@ -28,7 +28,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 	private delegate void OpenFile_DoOpenFile(string aFileName, bool aQuickReplace, ref bool aPlaying, string aFileNetworkID);
 
 	// ---- Internal routines -------
-	private sealed partial class ft
+	private sealed partial class FileOpenContext
 	{
 		internal void DoOpenFile(string aFileName, bool aQuickReplace, ref bool aPlayingDoOpenFile, string aFileNetworkID)
 		{
@@ -57,10 +57,10 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 					Guid netGuid = new Guid(aFileNetworkID);
 					lSimProject.SetActiveNetwork(netGuid);
 				}
-				lBCompatibleVersion = lLoadResult.Success && (atd.FrameSNet().AllowQuick(lSimProject.ActiveNetwork));
+				lBCompatibleVersion = lLoadResult.Success && (owner.FrameSNet().AllowQuick(lSimProject.ActiveNetwork));
 				if (lLoadResult.Success)
 					lSimProject.ActiveNetwork.SetCheckSum((SynchroStudioCore.Common.Interfaces.ICheckSummable)SimSchedulerModel.gScheduler);
-				if (lLoadResult.Success && atd.FrameSNet().GetCheckSum() == lSimProject.ActiveNetwork.GetCheckSum())
+				if (lLoadResult.Success && owner.FrameSNet().GetCheckSum() == lSimProject.ActiveNetwork.GetCheckSum())
 				{
 					if ((SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState * new SetOf<sHistStateEnum> { sHistStateEnum.HIST_LINKINF, sHistStateEnum.sRepeatHistory, sHistStateEnum.sPlayingHistory }) == new SetOf<sHistStateEnum> { sHistStateEnum.HIST_LINKINF })
 					{
@@ -73,19 +73,19 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 
 			if (!lBCompatibleVersion)
 			{
-				atd.ClearList();
+				owner.ClearList();
 			}
 
 			SimSchedulerModel.gScheduler.clearSeedReason();
 			try
 			{
-				if (fle != String.Empty)
+				if (fileName != String.Empty)
 				{
-					Result lLoadResult = ((SynchroStudioCore.SimTraffic.SimProject)atd.FrameProject).Load(fle);
+					Result lLoadResult = ((SynchroStudioCore.SimTraffic.SimProject)owner.FrameProject).Load(fileName);
 					if (lLoadResult.Success)
 					{
 						NetManagerHelper.gNetManager.LoadMapSettingsFromINI(false);
-						((SynchroStudioCore.SimTraffic.SimNetwork)atd.FrameProject.ActiveNetwork).InitializeActiveNetwork();
+						((SynchroStudioCore.SimTraffic.SimNetwork)owner.FrameProject.ActiveNetwork).InitializeActiveNetwork();
 					}
 					else
 					{
@@ -104,41 +104,41 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 			}
 			catch (Exception ex1)
 			{
-				atd._log.Error("File Load Errorin OpenFile:", ex1);
+				owner._log.Error("File Load Errorin OpenFile:", ex1);
 				SynchroDesktopSession.ProjectModel.ErrorLog.AddError("OpenFile", ex1.Message);
 				lBFatalError = true;
 			}
 			if (lBFatalError)
 			{
-				atd.FrameSNet().project.FileName = string.Empty;
-				atd.ClearNet(atd.FrameSNet());
+				owner.FrameSNet().project.FileName = string.Empty;
+				owner.ClearNet(owner.FrameSNet());
 				lBCompatibleVersion = false;
 			}
 			else if (aFileNetworkID != String.Empty)
 			{
 				Guid netGuid = new Guid(aFileNetworkID);
-				atd.FrameSNet().project.SetActiveNetwork(netGuid);
+				owner.FrameSNet().project.SetActiveNetwork(netGuid);
 				NetManagerHelper.gNetManager.LoadMapSettingsFromINI(false);
 			}
-			atd.NetManager().SetupVehicleConsts();
+			owner.NetManager().SetupVehicleConsts();
 
-			atd.UpdateCaption();
-			atd.bDisablePaint = true;
-			SimErrorMemoWnd lErrorWnd = SimErrorMemoWnd.InitErrorCheckWindow(atd, "SimTraffic: Errors and Warnings", "To sort and review errors, use 'Check For Errors' in 'Animate' menu", false);
+			owner.UpdateCaption();
+			owner.bDisablePaint = true;
+			SimErrorMemoWnd lErrorWnd = SimErrorMemoWnd.InitErrorCheckWindow(owner, "SimTraffic: Errors and Warnings", "To sort and review errors, use 'Check For Errors' in 'Animate' menu", false);
 
 			if (lBCompatibleVersion)
 			{
-				if (!lErrorWnd.ErrorCheck.CheckSimtrafficForErrors(atd.FrameSNet(), 0, "%any%"))
+				if (!lErrorWnd.ErrorCheck.CheckSimtrafficForErrors(owner.FrameSNet(), 0, "%any%"))
 				{
 					SimSchedulerModel.gScheduler.SetForNoFile();
-					atd.FrameSNet().project.FileName = string.Empty;
-					atd.ClearNet(atd.FrameSNet());
+					owner.FrameSNet().project.FileName = string.Empty;
+					owner.ClearNet(owner.FrameSNet());
 					lBFatalError = true;
 				}
 				else
 				{
 					SimSchedulerModel.gScheduler.UpdateNetwork();
-					atd.FillBack();
+					owner.FillBack();
 				}
 			}
 			else
@@ -147,14 +147,14 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 				{
 					{
 						SimSchedulerModel.gScheduler.MakeNetwork();
-						atd.miSSAMExport.IsChecked = SimSchedulerModel.gScheduler.mWriteVehTrajectoryFile;
+						owner.miSSAMExport.IsChecked = SimSchedulerModel.gScheduler.mWriteVehTrajectoryFile;
 					}
 				}
 				catch (SimHistoryLoadException)
 				{
 					if (!string.IsNullOrWhiteSpace(aFileName))
 					{
-						atd._log.Info($"{aFileName} - {CommonConstants.MSG_TYPE_WARNING}: {CommonConstants.MSG_SIM_HST_FILE_NOT_VALID}");
+						owner._log.Info($"{aFileName} - {CommonConstants.MSG_TYPE_WARNING}: {CommonConstants.MSG_SIM_HST_FILE_NOT_VALID}");
 						SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.MSG_TYPE_WARNING, CommonConstants.MSG_SIM_HST_FILE_NOT_VALID);
 					}
 
@@ -165,16 +165,16 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 				{
 					SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.MSG_TYPE_WARNING, ex.Message);
 					SimSchedulerModel.gScheduler.SetForNoFile();
-					atd.FrameSNet().project.FileName = string.Empty;
-					atd.ClearNet(atd.FrameSNet());
+					owner.FrameSNet().project.FileName = string.Empty;
+					owner.ClearNet(owner.FrameSNet());
 					lBFatalError = true;
 				}
 
 				SimSchedulerModel.gScheduler.clearSeedReason();
-				if (!lBFatalError && !SimSchedulerModel.gScheduler.DataAvailable() && !lErrorWnd.ErrorCheck.CheckSimtrafficForErrors(atd.FrameSNet(), 0, "%any%"))
+				if (!lBFatalError && !SimSchedulerModel.gScheduler.DataAvailable() && !lErrorWnd.ErrorCheck.CheckSimtrafficForErrors(owner.FrameSNet(), 0, "%any%"))
 				{
-					atd.FrameSNet().project.FileName = string.Empty;
-					atd.ClearNet(atd.FrameSNet());
+					owner.FrameSNet().project.FileName = string.Empty;
+					owner.ClearNet(owner.FrameSNet());
 					lBFatalError = true;
 				}
 				//// must come after CheckNet
@@ -185,7 +185,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 						SimSchedulerModel.gScheduler.SeedReason(new SetOf<sSeedReasonsEnum> { sSeedReasonsEnum.srNoFile });
 						SimSchedulerModel.gScheduler.SeedNetwork();
 
-						atd.CopySimFile();
+						owner.CopySimFile();
 					}
 					else if (!SimSchedulerModel.gScheduler.DataAvailable())
 					{
@@ -206,57 +206,57 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView
 					}
 				}
 
-				atd.mTerrainScene = null;
+				owner.mTerrainScene = null;
 			}
 
-			atd.mSchedulerScene = null;
-			atd.mSchedulerScene = SimSchedulerModel.gScheduler.MakeSchedulerScene();
+			owner.mSchedulerScene = null;
+			owner.mSchedulerScene = SimSchedulerModel.gScheduler.MakeSchedulerScene();
 
 			if (!lBFatalError)
 			{
-				atd.FillRunCombo();
+				owner.FillRunCombo();
 
-				atd.mFrameScaleFactor = atd.FrameSNet().mFeetPer4Points * 10;
-				atd.ptScreen10.x = atd.FrameSNet().mNetworkScreenPoint.x * 10;
-				atd.ptScreen10.y = atd.FrameSNet().mNetworkScreenPoint.y * 10;
+				owner.mFrameScaleFactor = owner.FrameSNet().mFeetPer4Points * 10;
+				owner.ptScreen10.x = owner.FrameSNet().mNetworkScreenPoint.x * 10;
+				owner.ptScreen10.y = owner.FrameSNet().mNetworkScreenPoint.y * 10;
 				{
-					lSimSettings = atd.FrameProject.CreateNetIniFileObject();
-					if (lSimSettings.ReadInteger("ST Zoom", "X0", 0) == atd.FrameSNet().mNetworkScreenPoint.x &&
-						lSimSettings.ReadInteger("ST Zoom", "Y0", 0) == atd.FrameSNet().mNetworkScreenPoint.y &&
-						lSimSettings.ReadInteger("ST Zoom", "SCALE0", 0) == atd.FrameSNet().mFeetPer4Points)
+					lSimSettings = owner.FrameProject.CreateNetIniFileObject();
+					if (lSimSettings.ReadInteger("ST Zoom", "X0", 0) == owner.FrameSNet().mNetworkScreenPoint.x &&
+						lSimSettings.ReadInteger("ST Zoom", "Y0", 0) == owner.FrameSNet().mNetworkScreenPoint.y &&
+						lSimSettings.ReadInteger("ST Zoom", "SCALE0", 0) == owner.FrameSNet().mFeetPer4Points)
 					{
-						atd.ptScreen10.x = lSimSettings.ReadInteger("ST Zoom", "X", atd.ptScreen10.x);
-						atd.ptScreen10.y = lSimSettings.ReadInteger("ST Zoom", "Y", atd.ptScreen10.y);
-						atd.mFrameScaleFactor = lSimSettings.ReadInteger("ST Zoom", "SCALE", atd.mFrameScaleFactor);
+						owner.ptScreen10.x = lSimSettings.ReadInteger("ST Zoom", "X", owner.ptScreen10.x);
+						owner.ptScreen10.y = lSimSettings.ReadInteger("ST Zoom", "Y", owner.ptScreen10.y);
+						owner.mFrameScaleFactor = lSimSettings.ReadInteger("ST Zoom", "SCALE", owner.mFrameScaleFactor);
 					}
 					((IDisposable)lSimSettings).Dispose();
 				}
 
-				atd.FrameSNet().FindExts();
-				atd.MapPanel1.SetPos(atd.ptScreen10, atd.mFrameScaleFactor);
-				lXrect.L = atd.FrameSNet().mNetMinX * 10;
-				lXrect.r = atd.FrameSNet().mNetMaxX * 10;
-				lXrect.t = atd.FrameSNet().mNetMaxY * 10;
-				lXrect.b = atd.FrameSNet().mNetMinY * 10;
-				atd.MapPanel1.SetRange(lXrect);
+				owner.FrameSNet().FindExts();
+				owner.MapPanel1.SetPos(owner.ptScreen10, owner.mFrameScaleFactor);
+				lXrect.L = owner.FrameSNet().mNetMinX * 10;
+				lXrect.r = owner.FrameSNet().mNetMaxX * 10;
+				lXrect.t = owner.FrameSNet().mNetMaxY * 10;
+				lXrect.b = owner.FrameSNet().mNetMinY * 10;
+				owner.MapPanel1.SetRange(lXrect);
 				SimSchedulerModel.gScheduler.mFileIsReady = true;
 
 				if (SimSchedulerModel.gScheduler.mHistoryManager.mHistoryManagerState.Contains(sHistStateEnum.HIST_LINKINF))
 				{
 					// PaintDynamic
-					atd.PaintDynamic(100, true);
+					owner.PaintDynamic(100, true);
 					SimSchedulerModel.gScheduler.SetInitialPlayTicks();
 				}
 			}
 
-			atd.bDisablePaint = false;
+			owner.bDisablePaint = false;
 
 			// Needs to work with a blank network - handled in ClearNet
-			atd.FillBack();
-			atd.PaintMap();
+			owner.FillBack();
+			owner.PaintMap();
 
-			atd.MapPanel1.FinishDraw();
-			atd.UpdateScenarioDropdown();
+			owner.MapPanel1.FinishDraw();
+			owner.UpdateScenarioDropdown();
 		}
 	}
 }

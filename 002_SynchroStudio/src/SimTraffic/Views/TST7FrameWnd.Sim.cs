@@ -24,22 +24,14 @@ namespace SynchroStudio.SimTraffic.Views
 {
     public partial class TST7FrameWnd
     {
-        // OpenFile's state for its worker (SimFrmUnit's ft): the window, the file, a network replaced in place
-        private sealed partial class ft
-        {
-            internal TST7FrameWnd atd;
-            internal string fle;
-            internal bool bQuickReplace;
-        }
-
         // Opens a network file (and scenario) in the window; aPlaying tells whether the history plays on.
         public void OpenFile(string aFileName, bool aQuickReplace, ref bool aPlaying, string aFileNetworkID)
         {
-            var open = new ft { atd = this, fle = aFileName ?? string.Empty, bQuickReplace = aQuickReplace };
+            var open = new FileOpenContext { owner = this, fileName = aFileName ?? string.Empty, bQuickReplace = aQuickReplace };
             EnterWaitState();
             try
             {
-                open.DoOpenFile(open.fle, aQuickReplace, ref aPlaying, aFileNetworkID ?? string.Empty);
+                open.DoOpenFile(open.fileName, aQuickReplace, ref aPlaying, aFileNetworkID ?? string.Empty);
             }
             finally
             {
