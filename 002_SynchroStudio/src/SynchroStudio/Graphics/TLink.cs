@@ -84,8 +84,8 @@ namespace SynchroStudio.Graphics
         internal int[,] mVolTotOD = new int[1 + 1, 9 + 1];
 
         internal int[] mVolUp = new int[1 + 1];
-        private LinkGeometry mp;
-        private TVolDiagram mq;
+        private LinkGeometry mGeometry;
+        private TVolDiagram mVolDiagram;
 
         private bool disposedValue;
 
@@ -93,12 +93,12 @@ namespace SynchroStudio.Graphics
         {
             get
             {
-                return mp;
+                return mGeometry;
             }
 
             set
             {
-                mp = value;
+                mGeometry = value;
             }
         }
 
@@ -106,12 +106,12 @@ namespace SynchroStudio.Graphics
         {
             get
             {
-                return mq;
+                return mVolDiagram;
             }
 
             private set
             {
-                mq = value;
+                mVolDiagram = value;
             }
         }
 
