@@ -101,7 +101,7 @@ namespace SynchroStudioCore.SimTraffic
 
             SetRect setRect = null;
 
-            setRect = new SetRect(qw);
+            setRect = new SetRect(SetLabelRect);
             SynchroStudio.Common.SupportClasses.TActStat signalStatus = new SynchroStudio.Common.SupportClasses.TActStat
             {
                 activePhases = new int[5],
@@ -355,7 +355,7 @@ namespace SynchroStudioCore.SimTraffic
                 }
             }
 
-            void qw(int setRect_x, ref Rect setRect_r)
+            void SetLabelRect(int setRect_x, ref Rect setRect_r)
             {
                 setRect_r.X = lblDims[setRect_x, 0] + rect.Left;
                 setRect_r.Y = lblDims[setRect_x, 1] + rect.Y;

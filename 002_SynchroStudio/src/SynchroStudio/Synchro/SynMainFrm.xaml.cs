@@ -244,7 +244,7 @@ namespace SynchroStudio.Synchro.Views
                 this.SetStatus("Optimizing Intersection", 0);
                 LoadedProject.ActiveNetwork.mNetOptimizationState = SIM_NetOptimizationState.ioIncr;
                 SynProgressWindow progress =
-                    new SynProgressWindow(ain);
+                    new SynProgressWindow(RunOffsetOptimization);
 
                 progress.Owner = this;
                 progress.Label1.Content = "Optimize Intersection Offsets";
@@ -260,7 +260,7 @@ namespace SynchroStudio.Synchro.Views
 
                 this.SetStatus("Done", 0);
 
-                void ain(object S, DoWorkEventArgs e)
+                void RunOffsetOptimization(object S, DoWorkEventArgs e)
                 {
                     {
                         do
