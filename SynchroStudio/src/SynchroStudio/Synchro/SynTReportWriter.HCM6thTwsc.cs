@@ -20,13 +20,13 @@ namespace SynchroStudio.Synchro
 {
     public partial class SynTReportWriter : ISynReportWriter, IDisposable
     {
-        private sealed partial class bt
+        private sealed partial class ReportBuilder
         {
             internal void DoWriteCurrentApproachMovement(HCM6thApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool DoWriteCurrentApproachDataToReport_bAnyNotesApplicable)
             {
-                bw approachScope = new() { owner = this };
+                HCM6thApproachScope approachScope = new() { owner = this };
                 approachScope.currentApproach = currentApproach;
-                DoRunReport_DoWriteCurrentHCM6thMovementDataToReport writeMovement = new(approachScope.aea);
+                DoRunReport_DoWriteCurrentHCM6thMovementDataToReport writeMovement = new(approachScope.DoWriteCurrentMovementDataToReport);
 
                 if (laneDirStr == "U")
                 {
@@ -316,11 +316,11 @@ namespace SynchroStudio.Synchro
                 string result = "-";
                 HCM6thApproachInformationT approach;
 
-                DoRunReport_DoHCM6thGetCurrentApproach getCurrentApproach = ym;
+                DoRunReport_DoHCM6thGetCurrentApproach getCurrentApproach = getCurrentApproachHCM6th;
                 if (getCurrentApproach == null)
                 {
                     getCurrentApproach = new DoRunReport_DoHCM6thGetCurrentApproach(DoHCM6thGetCurrentApproach);
-                    ym = getCurrentApproach;
+                    getCurrentApproachHCM6th = getCurrentApproach;
                 }
 
                 approach = getCurrentApproach(ref DoHCM6thGetMedianNumberOfVehiclesInStorage_hcmInPtrTWSC, DoHCM6thGetMedianNumberOfVehiclesInStorage_apprch.mApproachId);

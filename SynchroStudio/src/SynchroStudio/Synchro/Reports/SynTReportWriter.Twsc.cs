@@ -28,8 +28,9 @@ public partial class SynTReportWriter
     // the approach's title (NB, EB ...) of the TWSC pedestrian report
     private delegate string DoRunReport_GetApproachTitle(int aApprIndex);
 
-    // the HCM 7th edition TWSC report's (bt.adt) steps: the writer's TWSC helpers (src/Synchro/SynTReportWriter.cs),
-    // its column titles and storage lengths (bt.adu, bt.adv), and the pedestrian report's approach and crosswalk writers
+    // the HCM 7th edition TWSC report's (ReportBuilder.WriteHCM7thTwscReport) steps: the writer's TWSC helpers
+    // (src/Synchro/SynTReportWriter.cs), its column titles and storage lengths (ReportBuilder.DoPrintColumnTitles_HCM7th,
+    // ReportBuilder.DoGetStorageLength_HCM7th), and the pedestrian report's approach and crosswalk writers
     private delegate void DoRunReport_DoWriteCurrentHCM7thApproachDataToReport(HCM7th_ApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool bAnyNotesApplicable);
 
     private delegate void DoRunReport_DoWriteHCM7thLaneDataToReport(string appDirStr, ref TSReportImage mReportImage, HCM7thIntersectionInformationT currentIntersection, ref bool bAnyNotesApplicable);
@@ -58,20 +59,20 @@ public partial class SynTReportWriter
 
     private delegate void DoRunReport_WriteCrosswalkData(CoreApproach aAppr, ref TSReportImage mReportImage);
 
-    // the HCM 2010 movement rows' (bu.adx) capacity and approach delay texts: the writer's ones (~ over capacity,
-    // * all in platoon, $ over 300 s)
+    // the HCM 2010 movement rows' (HCM2010ApproachScope.DoWriteCurrentMovementDataToReport) capacity and approach delay
+    // texts: the writer's ones (~ over capacity, * all in platoon, $ over 300 s)
     private delegate string DoRunReport_DoCreateReportHCM2010TWSC_GetCapacity(double inputCapacity, double inputFlowRate, bool isAllConflictingVolumeInPlatoon, ref bool bAnyNotesApplicable);
 
     private delegate string DoRunReport_DoCreateReportHCM2010TWSC_GetApproachControlDelay(double currentApproachControlDelay, ref bool bAnyNotesApplicable, int numMovements);
 
-    private sealed partial class bt
+    private sealed partial class ReportBuilder
     {
         // the HCM 6th median storage lookup's approach finder, made once
-        private DoRunReport_DoHCM6thGetCurrentApproach ym;
+        private DoRunReport_DoHCM6thGetCurrentApproach getCurrentApproachHCM6th;
 
         // the HCM 7th TWSC report's column titles and storage lengths, made once
-        private DoRunReport_DoPrintColumnTitles abz;
-        private DoRunReport_DoGetStorageLength aca;
+        private DoRunReport_DoPrintColumnTitles printColumnTitlesHCM7th;
+        private DoRunReport_DoGetStorageLength getStorageLengthHCM7th;
     }
 
     // the HCM 2010 TWSC report's steps (SynchroStudio/SynchroStudio/Synchro/SynTReportWriter.cs) that use the writer's
@@ -87,11 +88,12 @@ public partial class SynTReportWriter
     private delegate void DoRunReport_DoWriteCurrentHCM2010MovementDataToReport(HCM2010_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM2010_ApproachInformationT currentApproach, ref bool bAnyNotesApplicable);
 
     // the rows of the lane's movement (U, L, T or R) of a major or minor approach: its conflicting flows, headways,
-    // capacities, and the approach's delay and LOS once per approach (bu.adx)
+    // capacities, and the approach's delay and LOS once per approach
+    // (HCM2010ApproachScope.DoWriteCurrentMovementDataToReport)
     private void DoHCM2010TWSC_WriteCurrentApproachDataToReport(HCM2010_ApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool bAnyNotesApplicable)
     {
-        bu approachScope = new() { owner = this, currentApproach = currentApproach };
-        DoRunReport_DoWriteCurrentHCM2010MovementDataToReport writeMovement = approachScope.adx;
+        HCM2010ApproachScope approachScope = new() { owner = this, currentApproach = currentApproach };
+        DoRunReport_DoWriteCurrentHCM2010MovementDataToReport writeMovement = approachScope.DoWriteCurrentMovementDataToReport;
         switch (laneDirStr)
         {
             case "U":
@@ -109,19 +111,19 @@ public partial class SynTReportWriter
         }
     }
 
-    private sealed partial class bu
+    private sealed partial class HCM2010ApproachScope
     {
         // the writer whose capacity and delay texts the HCM 2010 movement rows use
         internal SynTReportWriter owner;
     }
 
     // the approach whose movements the HCM 6th TWSC report writes (DoWriteCurrentApproachMovement)
-    private sealed class bw
+    private sealed class HCM6thApproachScope
     {
-        internal bt owner;
+        internal ReportBuilder owner;
         internal HCM6thApproachInformationT currentApproach;
 
-        internal void aea(HCM6th_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM6thApproachInformationT approach, ref bool bAnyNotesApplicable)
+        internal void DoWriteCurrentMovementDataToReport(HCM6th_MovementInformationT currentMovement, ref TSReportImage mReportImage, ref bool hasAnyMovementOccured, string approachName, string appDirStr, HCM6thApproachInformationT approach, ref bool bAnyNotesApplicable)
         {
             HCM6th_MovementInformationT m = currentMovement;
             WriteMovementRows(ref mReportImage, ref hasAnyMovementOccured, approachName, appDirStr,
