@@ -37,7 +37,7 @@ public static SynchroStudioCore.Common.SupportClasses.PointInfo Polar(SynchroStu
 public static string GetSpecialFolderPath(int folder)
 {
   string result = string.Empty;
-  char[] linkIn = new char[260 + 1]; // bug 3682 for more then 12 chars it does not work so changing 128 to 260 which is board
+  char[] linkIn = new char[260 + 1]; // for more then 12 chars it does not work so changing 128 to 260 which is board
   System.Text.StringBuilder path = new System.Text.StringBuilder(linkIn.Length);
   if ((SynchroStudio.Common.SupportClasses.External.SHGetFolderPath(((IntPtr) (0)), folder, ((IntPtr) (0)), ((uint) (0)), path) == 0))
   {

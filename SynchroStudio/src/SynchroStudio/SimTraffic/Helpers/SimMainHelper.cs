@@ -162,7 +162,6 @@ namespace SynchroStudio.SimTraffic.Helpers
 				result = (int)Math.Round(Convert.ToDouble(vol - Stdev * CommonConstants.ZTable[100 - percentile - 50]), MidpointRounding.ToEven);
 			}
 
-			//SC-2618 MIT BG test stage 1, QOP fix off issue
 			if (result < 0)
 			{
 				result = 0;

@@ -92,7 +92,7 @@ namespace SynDelphiCustomGridUnit
                 e.Handled = true;
             }
 
-            /*This determines if we are dealing with arrow key movement or editing within the text box (#5811/166775) (#7436/570463)*/
+            /*This determines if we are dealing with arrow key movement or editing within the text box*/
             bool ForwardMovement()
             {
                 return Grid.Options.Contains(TGridOption.goAlwaysShowEditor);
@@ -255,7 +255,7 @@ namespace SynDelphiCustomGridUnit
             Grid.CallTextInput(e);
             if (e.Text.Length > 0)
             {
-                // #7708 extended char handling
+                // extended char handling
                 if (new Range<char>(' ', 'ÿ').Contains(e.Text[0]))
                 {
                     if (!Grid.CanEditAcceptKey(e.Text[0]))
