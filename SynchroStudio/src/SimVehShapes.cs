@@ -158,11 +158,11 @@ namespace SimVehShapesUnit
                 }
                 else if (string.Compare(str[0], "width", StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    width = (int)GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, out _);
+                    width = GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, out _);
                 }
                 else if (string.Compare(str[0], "length", StringComparison.OrdinalIgnoreCase) == 0)
                 {
-                    length = (int)GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, out _);
+                    length = GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, out _);
                 }
                 else if (string.Compare(str[0], "shape", StringComparison.OrdinalIgnoreCase) == 0)
                 {
@@ -184,7 +184,7 @@ namespace SimVehShapesUnit
                     if (pt >= mPoints.Length) { continue; }
                     mPoints[pt].X = GrapHelpUnitUnit.GetLong(str[1], 1, -9999, 9999, out _);
                     mPoints[pt].Y = GrapHelpUnitUnit.GetLong(str[2], 1, -9999, 9999, out _);
-                    mRounds[pt] = (int)GrapHelpUnitUnit.GetLong(str[3], 1, -9999, 9999, out _);
+                    mRounds[pt] = GrapHelpUnitUnit.GetLong(str[3], 1, -9999, 9999, out _);
                     pt++;
                 }
                 else if (string.Compare(str[0], "lsignal", StringComparison.OrdinalIgnoreCase) == 0)

@@ -169,13 +169,13 @@ namespace SynchroStudio.SimTraffic.Views
             }
 
             for (cTab = 0; cTab <= 9; cTab += 1)
-                pageDirty[cTab] = (bool)false;
+                pageDirty[cTab] = false;
             vehTypesCopy = new TVehicleTypes();
             vehTypesCopy.Assign(GraphicsConstants.gVehTypes);
-            nIntvlsOld = (int)SimSchedulerModel.gScheduler.mIntervalsNumber;
+            nIntvlsOld = SimSchedulerModel.gScheduler.mIntervalsNumber;
             for (cInt = 0; cInt <= SimSchedulerModel.gScheduler.mIntervalsNumber - 1; cInt += 1)
                 intvlsOld[cInt] = SimSchedulerModel.gScheduler.mScheduledIntervals[cInt];
-            bDataSetup = (bool)false;
+            bDataSetup = false;
             planList = new TStringList();
             timeList = new TIntegerValuesList();
             SimParamsFrmUnit.ParamWnd = this;
@@ -263,7 +263,7 @@ namespace SynchroStudio.SimTraffic.Views
 
         public void RandomChange(Object Sender, RoutedEventArgs e)
         {
-            pageDirty[2] = (bool)true;
+            pageDirty[2] = true;
         }
 
         public void SelTimeFileClick(Object Sender, RoutedEventArgs e)
@@ -656,20 +656,20 @@ namespace SynchroStudio.SimTraffic.Views
             if (bDataSetup == false)
                 return;
 
-            if (SimSchedulerModel.gScheduler.bVolData != VolDataChk.IsChecked) pageDirty[3] = (bool)true;
-            if (SimSchedulerModel.gScheduler.bTimeData != TimeDataChk.IsChecked) pageDirty[3] = (bool)true;
+            if (SimSchedulerModel.gScheduler.bVolData != VolDataChk.IsChecked) pageDirty[3] = true;
+            if (SimSchedulerModel.gScheduler.bTimeData != TimeDataChk.IsChecked) pageDirty[3] = true;
             if (VolDataChk.IsChecked == true)
             {
-                if (SimSchedulerModel.gScheduler.dataFile != volDataFile.Text) pageDirty[3] = (bool)true;
+                if (SimSchedulerModel.gScheduler.dataFile != volDataFile.Text) pageDirty[3] = true;
                 if ((int)SimSchedulerModel.gScheduler.volStyle != VolStyle.SelectedIndex)
-                    pageDirty[3] = (bool)true;
-                if (SimSchedulerModel.gScheduler.dataDate != GetVolumeDate()) pageDirty[3] = (bool)true;
+                    pageDirty[3] = true;
+                if (SimSchedulerModel.gScheduler.dataDate != GetVolumeDate()) pageDirty[3] = true;
             }
 
             if (TimeDataChk.IsChecked == true)
             {
-                if (SimSchedulerModel.gScheduler.dataTimeFile != TimingFile.Text) pageDirty[3] = (bool)true;
-                if (SimSchedulerModel.gScheduler.defPlanID != TimePlanCombo.Text) pageDirty[3] = (bool)true;
+                if (SimSchedulerModel.gScheduler.dataTimeFile != TimingFile.Text) pageDirty[3] = true;
+                if (SimSchedulerModel.gScheduler.defPlanID != TimePlanCombo.Text) pageDirty[3] = true;
             }
 
             SimSchedulerModel.gScheduler.bVolData = VolDataChk.IsChecked.Value;
@@ -833,7 +833,7 @@ namespace SynchroStudio.SimTraffic.Views
         {
             if (bDataSetup == true)
                 return;
-            bSettingUp = (bool)true;
+            bSettingUp = true;
             VolDataChk.IsChecked = SimSchedulerModel.gScheduler.bVolData;
             TimeDataChk.IsChecked = SimSchedulerModel.gScheduler.bTimeData;
             volDataFile.Text = SimSchedulerModel.gScheduler.dataFile;
@@ -860,8 +860,8 @@ namespace SynchroStudio.SimTraffic.Views
                 timeGroup.IsEnabled = false;
             }
 
-            bDataSetup = (bool)true;
-            bSettingUp = (bool)false;
+            bDataSetup = true;
+            bSettingUp = false;
             ScanData();
             return;
         }
@@ -1201,7 +1201,7 @@ namespace SynchroStudio.SimTraffic.Views
                 {
                     bool valid;
                     SimSchedulerModel.gScheduler.mScheduledIntervals[0].randomSeed =
-                        (int)GrapHelpUnitUnit.GetLong(Random.Text, 0, -2147483647, int.MaxValue, out valid);
+                        GrapHelpUnitUnit.GetLong(Random.Text, 0, -2147483647, int.MaxValue, out valid);
                     SimSchedulerModel.gScheduler.mScheduledIntervals[0].mIntervalStartCondition =
                         eStartCond.stClear;
                     if (SimSchedulerModel.gScheduler.bTimeData)

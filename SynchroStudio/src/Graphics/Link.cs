@@ -222,7 +222,7 @@ namespace SynchroStudio.Graphics
 				{
 					ignore_veh = true;
 				}
-				if (in_direction_to_RTI && !veh.InDirectionToRTI(1) && veh.mVehLinkDistance - (double)veh.mVehLength >= (double)this.Geometry.InputLinkLength - this.mLanes[veh.mCurLaneId].Geometry.LaneExitToCurveEntryNegativeDist - this.Geometry.RTSplitDist)
+				if (in_direction_to_RTI && !veh.InDirectionToRTI(1) && veh.mVehLinkDistance - (double)veh.mVehLength >= this.Geometry.InputLinkLength - this.mLanes[veh.mCurLaneId].Geometry.LaneExitToCurveEntryNegativeDist - this.Geometry.RTSplitDist)
 				{
 					ignore_veh = true;
 				}
@@ -493,11 +493,11 @@ namespace SynchroStudio.Graphics
 		public void SetVol()
 		{
 			int approach_index = 0;
-			if (!((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).errorCheck)
+			if (!NetManagerHelper.gNetManager.GetNet().errorCheck)
 			{
 				return;
 			}
-			CoreNode curnode = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(this.mLinkNodeId);
+			CoreNode curnode = NetManagerHelper.gNetManager.GetNet().NetNode(this.mLinkNodeId);
 			TInterval intvl = NetManagerHelper.gNetManager.GetCurIntvl();
 			this.mUseOD = false;
 			for (eFleet j = eFleet.FL_CAR; j <= eFleet.FL_HV; j++)
@@ -515,7 +515,7 @@ namespace SynchroStudio.Graphics
 				if (curnode is CoreIntersection)
 				{
 					int adjacent_nodeid = curnode.GetAdjacentNodeId(this.mLinkApproachId);
-					CoreNode adjacent_node = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(adjacent_nodeid);
+					CoreNode adjacent_node = NetManagerHelper.gNetManager.GetNet().NetNode(adjacent_nodeid);
 					this.mVolDown[(int)j] = 0;
 					for (DirectionEnum i = DirectionEnum.LN_U_TURN; i <= DirectionEnum.LN_RIGHT_TURN_2; i += 1)
 					{
@@ -542,7 +542,7 @@ namespace SynchroStudio.Graphics
 						if (adjacent_node.IsBend())
 						{
 							int next_intersection_id = curnode.FindNextIntersection(this.mLinkApproachId, ref approach_index, true);
-							if (next_intersection_id == 0 || !(((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(next_intersection_id) is CoreIntersection))
+							if (next_intersection_id == 0 || !(NetManagerHelper.gNetManager.GetNet().NetNode(next_intersection_id) is CoreIntersection))
 							{
 								this.mVolUp[(int)j] = this.mVolDown[(int)j] - this.mVolAdd[(int)j];
 							}
@@ -569,13 +569,13 @@ namespace SynchroStudio.Graphics
 					if (curnode.IsBend())
 					{
 						int next_intersection_id = curnode.FindNextIntersection(this.mLinkApproachId, ref approach_index, true);
-						if (next_intersection_id == 0 || !(((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(next_intersection_id) is CoreIntersection))
+						if (next_intersection_id == 0 || !(NetManagerHelper.gNetManager.GetNet().NetNode(next_intersection_id) is CoreIntersection))
 						{
 							int prev_approach_id = curnode.FindClassicThruApproachId(this.mLinkApproachId);
 							next_intersection_id = curnode.FindNextIntersection(prev_approach_id, ref approach_index, true);
 							if (next_intersection_id > 0)
 							{
-								CoreNode bendnext = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(next_intersection_id);
+								CoreNode bendnext = NetManagerHelper.gNetManager.GetNet().NetNode(next_intersection_id);
 								if (bendnext is CoreIntersection)
 								{
 									this.mVolDown[(int)j] = 0;
@@ -588,7 +588,7 @@ namespace SynchroStudio.Graphics
 									}
 									this.mVolDown[(int)j] = DelphiFunctions.MulDiv(this.mVolDown[(int)j], 100 - bendnext.GetApproach(approach_index).approachScenario.PercMidBlock, 100);
 									int adjacent_nodeid = curnode.GetAdjacentNodeId(this.mLinkApproachId);
-									bendnext = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(adjacent_nodeid);
+									bendnext = NetManagerHelper.gNetManager.GetNet().NetNode(adjacent_nodeid);
 									if (bendnext.IsBend())
 									{
 										this.mVolUp[(int)j] = this.mVolDown[(int)j];

@@ -130,13 +130,13 @@ namespace SynchroStudio.Synchro
 
                 // $ Lane Configurations
                 SynApproach app = lg.SLaneGroupSApproach();
-                str = GrapHelpUnitUnit.dStr((int)lg.mLaneGroupLanesNumber);
+                str = GrapHelpUnitUnit.dStr(lg.mLaneGroupLanesNumber);
                 app.GetShareDirections(d, ref shareO, ref shareD);
                 if (shareD != DirectionEnum.LN_NONE && (app.lngrps[(byte)shareD].mIsSharedBySettings)) str = "<" + str;
                 if (shareO != DirectionEnum.LN_NONE && (app.lngrps[(byte)shareO].mIsSharedBySettings)) str = str + ">";
                 FReportImage.AddRowString(str);
 
-                FReportImage.AddRowInteger((int)lg.laneGroupScenario.mLaneGroupVolume, 0);
+                FReportImage.AddRowInteger(lg.laneGroupScenario.mLaneGroupVolume, 0);
                 FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(lg), 0);
 
                 SigCase = intersection.mHCM6th.ApproachMovementToNema(j, d);

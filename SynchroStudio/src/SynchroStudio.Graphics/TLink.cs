@@ -262,7 +262,7 @@ namespace SynchroStudio.Graphics
 						angle = this.Geometry.PorkchopMiddleStartAngle + angleStretch;
 						RTILeftCurbPoints[circlArrayInd].x = (int)Math.Round(Convert.ToDouble(Math.Sin(angle) * rInRad), MidpointRounding.ToEven) + this.Geometry.RTRadiusCenterPoint.x;
 						RTILeftCurbPoints[circlArrayInd].y = (int)Math.Round(Convert.ToDouble(Math.Cos(angle) * rInRad), MidpointRounding.ToEven) + this.Geometry.RTRadiusCenterPoint.y;
-						RTILeftCurbPoints[circlArrayInd].z = this.Geometry.PorkchopStartZ + (int)Math.Round(Convert.ToDouble((double)this.Geometry.PorkchopZcoef * angleStretch), MidpointRounding.ToEven);
+						RTILeftCurbPoints[circlArrayInd].z = this.Geometry.PorkchopStartZ + (int)Math.Round(Convert.ToDouble(this.Geometry.PorkchopZcoef * angleStretch), MidpointRounding.ToEven);
 						RTIRightCurbPoints[circlArrayInd].x = (int)Math.Round(Convert.ToDouble(Math.Sin(angle) * rOutRad), MidpointRounding.ToEven) + this.Geometry.RTRadiusCenterPoint.x;
 						RTIRightCurbPoints[circlArrayInd].y = (int)Math.Round(Convert.ToDouble(Math.Cos(angle) * rOutRad), MidpointRounding.ToEven) + this.Geometry.RTRadiusCenterPoint.y;
 						RTIRightCurbPoints[circlArrayInd].z = RTILeftCurbPoints[circlArrayInd].z;

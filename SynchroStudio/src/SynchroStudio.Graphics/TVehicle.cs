@@ -217,7 +217,7 @@ namespace SynchroStudio.Graphics
                     if (vehsAhead[mCurLaneId - 1] - mandQueueDiff <= vehsAhead[mCurLaneId])
                     {
                         double positioningDist = mRouteChangeLaneDistances[1, mCurLaneId].mPositioningDist;
-                        if (mVehLinkDistance > (double)link.Geometry.InputLinkLength - positioningDist)
+                        if (mVehLinkDistance > link.Geometry.InputLinkLength - positioningDist)
                         {
                             mNewVehFlags &= ~(eVehFlags.VF_OLC_RIGHT_IS_ALLOWED | eVehFlags.VF_DESIRED_RIGHT_LC);
                             mNewVehFlags |= (eVehFlags.VF_ANTIC_LEFT_LC | eVehFlags.VF_OLC_LEFT_IS_ALLOWED | eVehFlags.VF_DESIRED_LEFT_LC);
@@ -227,7 +227,7 @@ namespace SynchroStudio.Graphics
                 else if (vehsAhead[mCurLaneId + 1] - mandQueueDiff <= vehsAhead[mCurLaneId])
                 {
                     double positioningDist = mRouteChangeLaneDistances[1, mCurLaneId].mPositioningDist;
-                    if (mVehLinkDistance > (double)link.Geometry.InputLinkLength - positioningDist)
+                    if (mVehLinkDistance > link.Geometry.InputLinkLength - positioningDist)
                     {
                         mNewVehFlags &= ~(eVehFlags.VF_OLC_LEFT_IS_ALLOWED | eVehFlags.VF_DESIRED_LEFT_LC);
                         mNewVehFlags |= (eVehFlags.VF_ANTIC_RIGHT_LC | eVehFlags.VF_OLC_RIGHT_IS_ALLOWED | eVehFlags.VF_DESIRED_RIGHT_LC);
@@ -238,8 +238,8 @@ namespace SynchroStudio.Graphics
             {
                 DirectionEnum routeDirection = mVehRouteDirections[1];
                 int desiredQueueDiff = GraphicsConstants.gVehTypes.mDriverTypes[mDriverType].mQueueDiffForDesiredLaneChange;
-                nextNodeId = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(mCurNodeId).GetAdjacentNodeId(mCurLinkId);
-                if (((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(nextNodeId).IsIntersectionOrBend() || (!((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(nextNodeId).IsIntersectionOrBend() && s > (double)SynchroDesktopSession.ProjectModel.ProjectParameters.gEfficientSpeed * (double)SynchroDesktopSession.ProjectModel.ProjectParameters.gEfficientSpeed / (20.0 * SynchroDesktopSession.ProjectModel.ProjectParameters.gVehHardDeceleration)))
+                nextNodeId = NetManagerHelper.gNetManager.GetNet().NetNode(mCurNodeId).GetAdjacentNodeId(mCurLinkId);
+                if (NetManagerHelper.gNetManager.GetNet().NetNode(nextNodeId).IsIntersectionOrBend() || (!NetManagerHelper.gNetManager.GetNet().NetNode(nextNodeId).IsIntersectionOrBend() && s > (double)SynchroDesktopSession.ProjectModel.ProjectParameters.gEfficientSpeed * (double)SynchroDesktopSession.ProjectModel.ProjectParameters.gEfficientSpeed / (20.0 * SynchroDesktopSession.ProjectModel.ProjectParameters.gVehHardDeceleration)))
                 {
                     if (OptionalLaneChangeIsAllowed(-1, s, true))
                     {
@@ -296,7 +296,7 @@ namespace SynchroStudio.Graphics
                 {
                     for (neighborType = SIM_NeighborVehType.SIM_VEH_AHEAD; neighborType <= SIM_NeighborVehType.SIM_VEH_LEFT; neighborType++)
                     {
-                        if (mRouteNeighborVehs[1][(int)neighborType] != null && ((mRouteNeighborVehs[1][(int)neighborType].mVehFlags & eVehFlags.VF_POSITION) == eVehFlags.VF_POSITION || mRouteNeighborVehs[1][(int)neighborType].mVehSpeed == 0.0) && ((mRouteNeighborVehs[1][(int)neighborType].mVehFlags & eVehFlags.VF_POSITION) == eVehFlags.VF_POSITION || mVehNodePathId < 0 || !(link.mLanes[mCurLaneId].mLaneEntryNodePaths[mVehNodePathId] is TNodeRTPathCurve)) && (double)mRouteNeighborVehs[1][(int)neighborType].mVehLinkDistance - (double)mRouteNeighborVehs[1][(int)neighborType].mVehLength - (double)SynchroDesktopSession.ProjectModel.ProjectParameters.typLength <= mVehLinkDistance)
+                        if (mRouteNeighborVehs[1][(int)neighborType] != null && ((mRouteNeighborVehs[1][(int)neighborType].mVehFlags & eVehFlags.VF_POSITION) == eVehFlags.VF_POSITION || mRouteNeighborVehs[1][(int)neighborType].mVehSpeed == 0.0) && ((mRouteNeighborVehs[1][(int)neighborType].mVehFlags & eVehFlags.VF_POSITION) == eVehFlags.VF_POSITION || mVehNodePathId < 0 || !(link.mLanes[mCurLaneId].mLaneEntryNodePaths[mVehNodePathId] is TNodeRTPathCurve)) && mRouteNeighborVehs[1][(int)neighborType].mVehLinkDistance - (double)mRouteNeighborVehs[1][(int)neighborType].mVehLength - (double)SynchroDesktopSession.ProjectModel.ProjectParameters.typLength <= mVehLinkDistance)
                         {
                             result = true;
                             break;

@@ -324,7 +324,7 @@ namespace SynchroStudio.Synchro.Views
             }
             else
             {
-                SynMainFrmModel.frmSynchroMain.TmpBingAnchorPoint.SetPoint((int)GetNet().project.LiveBingAnchorPoint.X, (int)GetNet().project.LiveBingAnchorPoint.Y);
+                SynMainFrmModel.frmSynchroMain.TmpBingAnchorPoint.SetPoint(GetNet().project.LiveBingAnchorPoint.X, GetNet().project.LiveBingAnchorPoint.Y);
                 SynMainFrmModel.frmSynchroMain.TmpBingAnchorPoint.SetLatLon(GetNet().project.LiveBingAnchorLatLon);
                 GetNet().project.ClearLiveBingAnchor();
             }

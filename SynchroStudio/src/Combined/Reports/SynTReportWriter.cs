@@ -126,7 +126,7 @@ namespace SynchroStudio.Synchro
 
                     writer.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(mCoreId, direction));
                     synApproach = synLaneGroup.SLaneGroupSApproach();
-                    laneConfig = GrapHelpUnitUnit.dStr((int)synLaneGroup.mLaneGroupLanesNumber);
+                    laneConfig = GrapHelpUnitUnit.dStr(synLaneGroup.mLaneGroupLanesNumber);
                     synApproach.GetShareDirections(direction, ref rightShareDirection, ref leftShareDirection);
                     if (leftShareDirection != DirectionEnum.LN_NONE && synApproach.lngrps[(int)leftShareDirection].mIsSharedBySettings)
                     {
@@ -137,7 +137,7 @@ namespace SynchroStudio.Synchro
                         laneConfig += ">";
                     }
                     writer.FReportImage.AddRowString(laneConfig);
-                    writer.FReportImage.AddRowInteger((int)synLaneGroup.laneGroupScenario.mLaneGroupVolume, 0);
+                    writer.FReportImage.AddRowInteger(synLaneGroup.laneGroupScenario.mLaneGroupVolume, 0);
                     writer.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(synLaneGroup), 0);
 
                     nemaPhase = synSignal.mHCM6th.ApproachMovementToNema(mCoreId, direction);

@@ -291,7 +291,7 @@ namespace SynchroStudio.Graphics
             if (CommonInterfacesInit.MainView != null && CommonInterfacesInit.MainView is ISimMainView &&
                 ((ISimMainView)CommonInterfacesInit.MainView).IsChild(eObType.otVeh, this.mVehicleId))
             {
-                nWid = (int)(GraphicsConstants.gVehTypes.GetWidth(this.mVehicleType) / 4);
+                nWid = GraphicsConstants.gVehTypes.GetWidth(this.mVehicleType) / 4;
                 stn_ofst.station = di.li.length / 2;
                 stn_ofst.offset = nWid * 2;
                 SynchroStudio.Common.SupportClasses.LineCalcFloatUnitUnit.StationOffsetToPointF(di.li, stn_ofst, ref ptf);
@@ -362,7 +362,7 @@ namespace SynchroStudio.Graphics
             if (CommonInterfacesInit.MainView != null && CommonInterfacesInit.MainView is ISimMainView &&
                 ((ISimMainView)CommonInterfacesInit.MainView).IsChild(eObType.otVeh, this.mVehicleId))
             {
-                nWid = (int)(GraphicsConstants.gVehTypes.GetWidth(this.mVehicleType) / 4);
+                nWid = GraphicsConstants.gVehTypes.GetWidth(this.mVehicleType) / 4;
                 stn_ofst.station = di.li.length / 2;
                 stn_ofst.offset = nWid * 2;
                 SynchroStudio.Common.SupportClasses.LineCalcFloatUnitUnit.StationOffsetToPointF(di.li, stn_ofst, ref ptf);

@@ -117,7 +117,7 @@ namespace SynchroStudio.Graphics
                             {
                                 var geometry = (laneEntryNodePaths as TNodeRTPathCurve).Geometry;
                                 var posn = geometry.RTLaneStopFromLaneEntry - (firstVeh.mVehLinkDistance - firstVeh.mVehLength);
-                                if ((double)posn > 0 && (double)posn >= (double)ldi.mDetectors[0].mDetectorPosition)
+                                if (posn > 0 && posn >= (double)ldi.mDetectors[0].mDetectorPosition)
                                 {
                                     reqControl.PlaceDetectorCall(ldi, 0);
                                 }

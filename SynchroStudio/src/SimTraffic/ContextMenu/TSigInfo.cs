@@ -132,7 +132,7 @@ namespace SynchroStudioCore.SimTraffic
             {
                 setRect(8, ref r);
                 canv.DrawRectangle(canvasBrush, null, rect);
-                tmpStr = "Int:" + SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.dStr((int)signal.mCoreNode.mNodeId) + "  " + signal.mCoreNode.GetIntName(false);
+                tmpStr = "Int:" + SynchroStudioCore.Common.SupportClasses.GrapHelpUnitUnit.dStr(signal.mCoreNode.mNodeId) + "  " + signal.mCoreNode.GetIntName(false);
                 boxHeader = new FormattedText(tmpStr, System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, font, FontSize, canvasFontBrush, pixelsPerDip);
                 canv.DrawText(boxHeader, new Point(r.X, r.Y));
 

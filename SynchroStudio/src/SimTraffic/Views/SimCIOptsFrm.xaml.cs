@@ -102,7 +102,7 @@ namespace SynchroStudio.SimTraffic.Views
 			var vm = grid?.DataContext as ControllerInterfaceViewModel;
 			if(vm != null)
 			{
-				if ((object)e.NewItem != (object)vm.SelectedPortToMap)
+				if (e.NewItem != (object)vm.SelectedPortToMap)
 				{
 					gridPorts.UnselectAll();
 					this.gridPorts.SelectItem(this.gridPorts.GetRowHandleByListIndex(_viewModel.IntersectionPortMapping.IndexOf(_viewModel.SelectedPortToMap)));

@@ -113,7 +113,7 @@ namespace SynchroStudioCore.SimTraffic
             if (z == Geometry.LinkElevation)
             {
                 {
-                    cn = ((TNode)mOwnerTObject).mCoreNode;
+                    cn = mOwnerTObject.mCoreNode;
                     Geometry.GetLinkDraftExitLine(ref li);
                     if (Geometry.LinkLanesNumberAtExit > 0)
                     {
@@ -270,7 +270,7 @@ namespace SynchroStudioCore.SimTraffic
                     {
                         if (bBack)
                         {
-                            scene.AddBezier(NetManagerHelper.gNetManager.mLayers[1], -2, ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).DefWidth * 7, Geometry.BezPts);
+                            scene.AddBezier(NetManagerHelper.gNetManager.mLayers[1], -2, NetManagerHelper.gNetManager.GetNet().DefWidth * 7, Geometry.BezPts);
                         }
                         else
                         {
@@ -506,7 +506,7 @@ namespace SynchroStudioCore.SimTraffic
             StationInfo si = new StationInfo(),
                     mm1 = new StationInfo();
 
-            if (((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).mIsMetric)
+            if (NetManagerHelper.gNetManager.GetNet().mIsMetric)
             {
                 dash_width = 15;
             }

@@ -51,7 +51,7 @@ namespace SynchroStudio.Synchro.ViewModels
                         fromUp += col.laneGroupScenario.fromVol[row.mLaneGroupApproachId];
                         if (_ValuesPerRow.Count <= r)
                         {
-                            _ValuesPerRow.Add((int)col.laneGroupScenario.fromVol[row.mLaneGroupApproachId]);
+                            _ValuesPerRow.Add(col.laneGroupScenario.fromVol[row.mLaneGroupApproachId]);
                             _ValuesPerRow.Add(0);
                         }
                         else

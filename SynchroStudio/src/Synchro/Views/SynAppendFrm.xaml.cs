@@ -144,7 +144,7 @@ namespace SynchroStudio.Synchro.Views {
 		public void btnWriteTimingClick(object Sender, RoutedEventArgs e)
 		{
 			Cursor mCursor = Cursors.Arrow;
-			TSmartTextFile f = new SynchroStudioCore.Synchro.TTimingFile((SynNetwork)(this.Net), SynDataListFrmUnit.DataAcc);
+			TSmartTextFile f = new SynchroStudioCore.Synchro.TTimingFile(this.Net, SynDataListFrmUnit.DataAcc);
 			TTextFilter filter = default(TTextFilter);
 			
 			mCursor = Mouse.OverrideCursor;

@@ -387,7 +387,7 @@ namespace SynchroStudio.Synchro.Views
 
 			if (!bShowBitmap)
 			{
-				scleSynchro = (int)MapPanel1.GetScle();
+				scleSynchro = MapPanel1.GetScle();
 				MapPanel1.GetPoint(ref mSceneReferencePoint);
 
 				MapPanel1.SetPos(mBitmapReferencePoint, scleBitmap);
@@ -411,7 +411,7 @@ namespace SynchroStudio.Synchro.Views
 
 			if (bShowBitmap)
 			{
-				scleBitmap = (int)MapPanel1.GetScle();
+				scleBitmap = MapPanel1.GetScle();
 				MapPanel1.GetPoint(ref mBitmapReferencePoint);
 
 				MapPanel1.SetPos(mSceneReferencePoint, scleSynchro);

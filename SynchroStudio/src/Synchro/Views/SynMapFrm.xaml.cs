@@ -72,7 +72,7 @@ namespace SynchroStudio.Synchro.Views
                     var frmrpt = new SynReportPreview();
                     frmrpt.ShowReportPreview(tripInfo, this.GetNet());
                     tripInfo = null;
-                } else if ((object)Sender == SynMainFrmModel.frmSynchroMain.dxbLinkName)
+                } else if (Sender == SynMainFrmModel.frmSynchroMain.dxbLinkName)
                 {
                     SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(eChildWindow.cwLane, SelectedNodeID, mSelectedApproachId, true, TFormView.fvUseCurrent);
                 } else
@@ -235,7 +235,7 @@ namespace SynchroStudio.Synchro.Views
                                 mSelectedApproachId = iApproachId;
                                 this.rowSel = rowsel;
                                 this.fSel = dir;
-                                this.lnSel = (int)signallane;
+                                this.lnSel = signallane;
                                 if (!(CurFormID == eChildWindow.cwNodeEdit || CurFormID == eChildWindow.fChildMultiSel || CurFormID == eChildWindow.fChildFrames))
                                 {
                                     if (this.rowSel > 0)
@@ -510,13 +510,13 @@ namespace SynchroStudio.Synchro.Views
                     case eLineStat.lsSetCurve1:
                     case eLineStat.lsSetCurve2:
                         this.MapPanel1.SetLineStat(eLineStat.lsReady, pt);
-                        iNodeSel = (int)this.SelectedNodeID;
-                        iApproachId = (int)this.mSelectedApproachId;
+                        iNodeSel = this.SelectedNodeID;
+                        iApproachId = this.mSelectedApproachId;
                         inters = ((CoreNetwork)GetNet()).NetNode(SelectedNodeID).GetAdjacentNodeId(iApproachId);
                         SynMainFrmModel.frmSynchroMain.DoFrameSaveData();
                         ((CoreNetwork)GetNet()).NetNode(SelectedNodeID).GetApproach(mSelectedApproachId).SetCurvePoint(pt, LineStat == eLineStat.lsSetCurve2);
                         iApproachId = ((CoreNetwork)GetNet()).NetNode(iNodeSel).FindApproachIdFromNode(inters);
-                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), (int)iNodeSel, (int)iApproachId, true, TFormView.fvUseCurrent);
+                        SynMainFrmModel.frmSynchroMain.DoOpenPropertyForm(SynMainFrmModel.frmSynchroMain.DoGetCurFormType(), iNodeSel, iApproachId, true, TFormView.fvUseCurrent);
                         break;
                 }
 

@@ -152,7 +152,7 @@ namespace SynchroStudio.Synchro.Views
                     {
                         q += new SetOf<SIM_StatTypeEnumSetEnum>(SIM_StatTypeEnumSetEnum.BEND_STAT_TYPE, SIM_StatTypeEnumSetEnum.EXT_STAT_TYPE);
                     }
-                    ((TCNetwork)SynchroDesktopSession.ProjectModel.CurrentProject.ActiveNetwork).FillNodeNamesList(List1, iCur, zneCur, q, false);
+                    SynchroDesktopSession.ProjectModel.CurrentProject.ActiveNetwork.FillNodeNamesList(List1, iCur, zneCur, q, false);
                     i = List1.SelectedIndex;
                     List1.SelectedIndex = -1;
                     li = new ListBoxItem();
@@ -166,7 +166,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 TStrings sl = new TStrings();
                 List1.Items.Clear();
-                ((TCNetwork)SynchroDesktopSession.ProjectModel.CurrentProject.ActiveNetwork).ListArterials(sl);
+                SynchroDesktopSession.ProjectModel.CurrentProject.ActiveNetwork.ListArterials(sl);
                 foreach (Note n in sl)
                 {
                     List1.Items.Add(new ListBoxItem() { Content = n.str });
@@ -224,7 +224,7 @@ namespace SynchroStudio.Synchro.Views
             INIF = Registry.CurrentUser.CreateSubKey(SynNetworkSUnitUnit.INISect).CreateSubKey("ListInt60");
             RadioGroup1.SetRadioSelectedIndex((int)INIF.GetValue("select", 0));
             ZoneList.Items.SortDescriptions.Clear();
-            ((TCNetwork)SynchroDesktopSession.ProjectModel.CurrentProject.ActiveNetwork).ListZones(ZoneList);
+            SynchroDesktopSession.ProjectModel.CurrentProject.ActiveNetwork.ListZones(ZoneList);
             ZoneList.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("", System.ComponentModel.ListSortDirection.Ascending));
             if (zneCur == string.Empty)
             {

@@ -76,7 +76,7 @@ namespace SynchroStudio.Synchro
                 return;
             }
 
-            SynSignal synSignal = (SynSignal)syn;
+            SynSignal synSignal = syn;
 
             synSignal.CalcHCMDelay();
 
@@ -143,8 +143,8 @@ namespace SynchroStudio.Synchro
                 lg = (SynLaneGroup)((CoreNode)synSignal).GetLG(lgID, dir);
                 if(lg != null) {
                     FReportImage.AddRowString(MovementStr(lgID, dir));
-                    oApproach = (SynApproach)lg.SLaneGroupSApproach();
-                    temp = dStr((int)lg.mLaneGroupLanesNumber);
+                    oApproach = lg.SLaneGroupSApproach();
+                    temp = dStr(lg.mLaneGroupLanesNumber);
                     ((CoreApproach)lg.SLaneGroupSApproach()).GetShareDirections(dir, ref db, ref dc);
                     if(dc != DirectionEnum.LN_NONE && ((CoreApproach)oApproach).lngrps[(int)dc].mIsSharedBySettings) {
                         temp = "<" + temp;
@@ -154,7 +154,7 @@ namespace SynchroStudio.Synchro
                     }
                     FReportImage.AddRowString(temp);
 
-                    FReportImage.AddRowInteger((int)lg.laneGroupScenario.mLaneGroupVolume, 0);
+                    FReportImage.AddRowInteger(lg.laneGroupScenario.mLaneGroupVolume, 0);
                     FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(lg), 0);
 
                     nemaMvmt = ((HCM_SignalBase)synSignal.mHCM2010).ApproachMovementToNema(lgID, dir);
@@ -185,9 +185,9 @@ namespace SynchroStudio.Synchro
                         FReportImage.AddRowFloat(((HCM_SignalBase)synSignal.mHCM2010).IntPctHeavyVehN[1, nemaMvmt], 0);
                         pct3billion = (int)Math.Round(((HCM_SignalBase)synSignal.mHCM2010).IntCapacityN[1, nemaMvmt], MidpointRounding.AwayFromZero);
                         if(pct3billion > CommonConstants.HCM2010_MAX_CAPACITY) {
-                            pct3billion = (int)CommonConstants.HCM2010_MAX_CAPACITY;
+                            pct3billion = CommonConstants.HCM2010_MAX_CAPACITY;
                         }
-                        FReportImage.AddRowInteger((int)pct3billion, 0);
+                        FReportImage.AddRowInteger(pct3billion, 0);
                         FReportImage.AddRowFloat(((HCM_SignalBase)synSignal.mHCM2010).IntPortionOnGreenN[1, nemaMvmt], 2);
                         for(j = 0; j <= 8; j++) {
                             for(k = 1; k <= 3; k++) {

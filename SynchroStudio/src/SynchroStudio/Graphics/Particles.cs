@@ -322,7 +322,7 @@ namespace SynchroStudio.Graphics
                     return;
                 }
                 
-                node = (TNode)NetManagerHelper.gNetManager.mNodes[node_id];
+                node = NetManagerHelper.gNetManager.mNodes[node_id];
 
                 if (!(node is TIntersection))
 	            {
@@ -339,12 +339,12 @@ namespace SynchroStudio.Graphics
 
 	                if (counter2 == 0)
                     {
-		                link = (TLink)node.mNodeLinks[sourceApproach];
+		                link = node.mNodeLinks[sourceApproach];
                     }
                     else
                     {
 		                adjustedApproach = node.mNodeLinks[sourceApproach].mLinkApproach.lngrps[(int)pathDirection].mDestinationApproachId;
-		                link = (TLink)node.mNodeLinks[adjustedApproach];
+		                link = node.mNodeLinks[adjustedApproach];
                     }
 
 		            if (!(link.mPedestrianIsReady[0] ||

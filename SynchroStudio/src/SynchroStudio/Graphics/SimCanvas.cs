@@ -39,7 +39,7 @@ namespace SynchroStudio.Graphics
 
             if (this.mCanvasWorldInfo.mPenScale > 0.0F)
             {
-                fWidth = (float)nWidth * (float)this.mCanvasWorldInfo.mPenScale;
+                fWidth = (float)nWidth * this.mCanvasWorldInfo.mPenScale;
             }
 
             if (fWidth < this.mCanvasWorldInfo.mWorldMinWidth)
@@ -167,7 +167,7 @@ namespace SynchroStudio.Graphics
 
             int nX = CanvasWorldToScreenX(pt1.x);
             int nY = CanvasWorldToScreenY(pt1.y);
-            ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawRectangle(new SharpDX.Mathematics.Interop.RawRectangleF(nX, nY, nX + 1, nY + 1), mCanvas.GetBrush(color));
+            mCanvas.D2dContext.DrawRectangle(new SharpDX.Mathematics.Interop.RawRectangleF(nX, nY, nX + 1, nY + 1), mCanvas.GetBrush(color));
 
             return true;
         }
@@ -214,7 +214,7 @@ namespace SynchroStudio.Graphics
             vectors[1].X = CanvasWorldToScreenX(pts[1].x);
             vectors[0].Y = CanvasWorldToScreenY(pts[0].y);
             vectors[1].Y = CanvasWorldToScreenY(pts[1].y);
-            ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawLine(vectors[0], vectors[1], mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+            mCanvas.D2dContext.DrawLine(vectors[0], vectors[1], mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
             return true;
         }
 
@@ -250,8 +250,8 @@ namespace SynchroStudio.Graphics
                 float dRadius = pts[1].x / 2;
                 SharpDX.Direct2D1.Ellipse ellipse = new SharpDX.Direct2D1.Ellipse(new SharpDX.Mathematics.Interop.RawVector2(pts[0].x + dRadius, pts[0].y + dRadius), dRadius, dRadius);
 
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).FillEllipse(ellipse, this.mCanvasBrush);
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawEllipse(ellipse, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+                mCanvas.D2dContext.FillEllipse(ellipse, this.mCanvasBrush);
+                mCanvas.D2dContext.DrawEllipse(ellipse, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
             }
 
             return true;
@@ -342,7 +342,7 @@ namespace SynchroStudio.Graphics
                 {
                     ptCur.X = ptStart.x + DelphiFunctions.MulDiv(linecalc6Unit.Cos10000(90 - nAngle), nRadius, 10000);
                     ptCur.Y = ptStart.y + DelphiFunctions.MulDiv(-linecalc6Unit.Sin10000(90 - nAngle), nRadius, 10000);
-                    ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawLine(ptN, ptCur, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+                    mCanvas.D2dContext.DrawLine(ptN, ptCur, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
                     ptN = ptCur;
                     nAngle = nAngle - nEntry;
                 }
@@ -358,12 +358,12 @@ namespace SynchroStudio.Graphics
                 {
                     ptCur.X = ptStart.x + DelphiFunctions.MulDiv(linecalc6Unit.Cos10000(90 - nAngle), -nRadius, 10000);
                     ptCur.Y = ptStart.y + DelphiFunctions.MulDiv(-linecalc6Unit.Sin10000(90 - nAngle), -nRadius, 10000);
-                    ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawLine(ptN, ptCur, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+                    mCanvas.D2dContext.DrawLine(ptN, ptCur, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
                     ptN = ptCur;
                     nAngle = nAngle + nEntry;
                 }
             }
-            ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawLine(ptN, ptEnd, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+            mCanvas.D2dContext.DrawLine(ptN, ptEnd, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
             return true;
         }
 
@@ -401,7 +401,7 @@ namespace SynchroStudio.Graphics
                     s1.Close();
                 }
 
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+                mCanvas.D2dContext.DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
             }
 
             return true;
@@ -438,8 +438,8 @@ namespace SynchroStudio.Graphics
                     s1.Close();
                 }
 
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).FillGeometry(geometry, this.mCanvasBrush);
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+                mCanvas.D2dContext.FillGeometry(geometry, this.mCanvasBrush);
+                mCanvas.D2dContext.DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
             }
 
             return true;
@@ -473,8 +473,8 @@ namespace SynchroStudio.Graphics
                     s1.Close();
                 }
 
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).FillGeometry(geometry, this.mCanvasBrush);
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+                mCanvas.D2dContext.FillGeometry(geometry, this.mCanvasBrush);
+                mCanvas.D2dContext.DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
             }
             return true;
         }
@@ -506,9 +506,9 @@ namespace SynchroStudio.Graphics
 
             var geometry = mCanvas.GetPath(figure);
 
-            var oldTransform = ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).Transform;
+            var oldTransform = mCanvas.D2dContext.Transform;
 
-            ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).Transform =
+            mCanvas.D2dContext.Transform =
                 SynchroStudio.Common.SupportClasses.Direct2DExtensions.Multiply(
                     new SharpDX.Mathematics.Interop.RawMatrix3x2((float)tg.Value.M11,
                                                                  (float)tg.Value.M12,
@@ -518,9 +518,9 @@ namespace SynchroStudio.Graphics
                                                                  (float)tg.Value.OffsetY * oldTransform.M22
                                                                  ), oldTransform);
 
-            ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).FillGeometry(geometry, this.mCanvasBrush);
-            ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
-            ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).Transform = oldTransform;
+            mCanvas.D2dContext.FillGeometry(geometry, this.mCanvasBrush);
+            mCanvas.D2dContext.DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+            mCanvas.D2dContext.Transform = oldTransform;
 
             return true;
         }
@@ -559,7 +559,7 @@ namespace SynchroStudio.Graphics
             this.SetFont(fontd);
             using (var textLayout = new SharpDX.DirectWrite.TextLayout(mCanvas.DirectWriteFactory, szText, hFontCur, float.PositiveInfinity, float.PositiveInfinity))
             {
-                textLayout.TextAlignment = (SharpDX.DirectWrite.TextAlignment)SharpDX.DirectWrite.TextAlignment.Leading;
+                textLayout.TextAlignment = SharpDX.DirectWrite.TextAlignment.Leading;
                 double dOffsetY, dOffsetX;
                 switch (fontd.nAlign & 240)
                 {
@@ -600,8 +600,8 @@ namespace SynchroStudio.Graphics
                 int fontAngle = (360 - fontd.nAngle % 360);
                 RotateTransform rt = new RotateTransform(fontAngle, CanvasWorldToScreenX(pt1.x), CanvasWorldToScreenY(pt1.y));
                 tg.Children.Add(rt);
-                var oldTransform = ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).Transform;
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).Transform = 
+                var oldTransform = mCanvas.D2dContext.Transform;
+                mCanvas.D2dContext.Transform = 
                     SynchroStudio.Common.SupportClasses.Direct2DExtensions.Multiply(
                         new SharpDX.Mathematics.Interop.RawMatrix3x2((float)tg.Value.M11, 
                                                                      (float)tg.Value.M12, 
@@ -612,14 +612,14 @@ namespace SynchroStudio.Graphics
                                                                      ), oldTransform);
                 float left = 0.0f;
                 float top = 0.0f;
-                float right = left + (float)textLayout.Metrics.Width;
-                float bottom = top + (float)textLayout.Metrics.Height;
+                float right = left + textLayout.Metrics.Width;
+                float bottom = top + textLayout.Metrics.Height;
                 if (fontd.crBkColor != SynchroStudioCore.Common.SynchroColor.Transparent)
                 {
-                    ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).FillRectangle(new SharpDX.Mathematics.Interop.RawRectangleF(left, top, right, bottom), this.mCanvasBrush);
+                    mCanvas.D2dContext.FillRectangle(new SharpDX.Mathematics.Interop.RawRectangleF(left, top, right, bottom), this.mCanvasBrush);
                 }
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawTextLayout(new SharpDX.Mathematics.Interop.RawVector2(0, 0), textLayout, this.mTextBrush);
-                ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).Transform = oldTransform;
+                mCanvas.D2dContext.DrawTextLayout(new SharpDX.Mathematics.Interop.RawVector2(0, 0), textLayout, this.mTextBrush);
+                mCanvas.D2dContext.Transform = oldTransform;
             }
             return true;
         }
@@ -654,7 +654,7 @@ namespace SynchroStudio.Graphics
                                 s1.Close();
                             }
 
-                            ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+                            mCanvas.D2dContext.DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
                         }
                     }
 
@@ -690,7 +690,7 @@ namespace SynchroStudio.Graphics
                                 s1.Close();
                             }
 
-                            ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+                            mCanvas.D2dContext.DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
                         }
                         v[0].X = v[nEntry - 1].X;
                         v[0].Y = v[nEntry - 1].Y;
@@ -711,7 +711,7 @@ namespace SynchroStudio.Graphics
                         s1.Close();
                     }
 
-                    ((SharpDX.Direct2D1.RenderTarget)mCanvas.D2dContext).DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
+                    mCanvas.D2dContext.DrawGeometry(geometry, mCanvasPenBrush, mCanvasPenSize, mCanvasPenStyle);
                 }
             }
 

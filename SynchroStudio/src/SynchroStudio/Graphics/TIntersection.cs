@@ -116,7 +116,7 @@ namespace SynchroStudio.Graphics
         /// </summary>
         protected int GetGap(TVehicle veh, eGapType gap_type, TVehicle other = null)
         {
-            CoreNetwork net = (CoreNetwork)NetManagerHelper.gNetManager.GetNet();
+            CoreNetwork net = NetManagerHelper.gNetManager.GetNet();
             double gap = net.GetCriticalGap();
             switch (gap_type)
             {

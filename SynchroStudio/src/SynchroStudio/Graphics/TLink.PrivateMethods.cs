@@ -563,7 +563,7 @@ namespace SynchroStudio.Graphics
                         else
                         {
                             lgIncomingFlow =
-                                (int) mLinkApproach.lngrps[(int) direction].laneGroupScenario.wtFact[scen];
+                                mLinkApproach.lngrps[(int) direction].laneGroupScenario.wtFact[scen];
                         }
                     }
                     else

@@ -174,7 +174,7 @@ namespace SynchroStudio.Graphics
             CoreNode adj_node;
             int rev_app_id;
             adj_node_id = coreNode.GetAdjacentNodeId(mLinkApproachId);
-            adj_node = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(adj_node_id);
+            adj_node = NetManagerHelper.gNetManager.GetNet().NetNode(adj_node_id);
             rev_app_id = coreNode.GetReverseApproachId(mLinkApproachId);
             if (rev_app_id == 0)
                 return;
@@ -279,7 +279,7 @@ namespace SynchroStudio.Graphics
         public double GetLinkSpeed()
         {
             double speed = mLinkApproach.approachScenario.mApproachSpeed * 10;
-            if (((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).mIsMetric)
+            if (NetManagerHelper.gNetManager.GetNet().mIsMetric)
                 speed /= 0.36d;
             else
                 speed *= 1.46667d;
@@ -360,8 +360,8 @@ namespace SynchroStudio.Graphics
             {
                 speed = mLinkApproach.lngrps[(int)direction].laneGroupScenario.mTurnSpeed * 10;
                 if (speed == 0)
-                    speed = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).networkScenario.defSpeed[3] * 10;
-                if (((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).mIsMetric)
+                    speed = NetManagerHelper.gNetManager.GetNet().networkScenario.defSpeed[3] * 10;
+                if (NetManagerHelper.gNetManager.GetNet().mIsMetric)
                     speed /= 0.36d;
                 else
                     speed *= 1.46667d;
@@ -410,7 +410,7 @@ namespace SynchroStudio.Graphics
             int adj_app_id;
             node_id = mDestinationNodeIds[(int)dir];
             app_id = mDestinationApproachIds[(int)dir];
-            adj_app_id = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(mLinkNodeId).mApproachs[app_id].mReverseApproachId;
+            adj_app_id = NetManagerHelper.gNetManager.GetNet().NetNode(mLinkNodeId).mApproachs[app_id].mReverseApproachId;
             return NetManagerHelper.gNetManager.mNodes[node_id].GetLink(adj_app_id);
         }
 

@@ -41,7 +41,7 @@ namespace SynchroStudio.Graphics
         public TNode(int i)
         {
             mNodeId = i;
-            mCoreNode = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).NetNode(i);
+            mCoreNode = NetManagerHelper.gNetManager.GetNet().NetNode(i);
             mGeometry = mCoreNode.geometry;
         }
 
@@ -298,7 +298,7 @@ namespace SynchroStudio.Graphics
         /// <summary>Adds the elevation of the node to the manager's list of the network's elevations.</summary>
         public virtual void AddElevation()
         {
-            ((TIntegerValuesList)NetManagerHelper.gNetManager.mElevationsList).AddIfNew(mGeometry.NodeElevation);
+            NetManagerHelper.gNetManager.mElevationsList.AddIfNew(mGeometry.NodeElevation);
         }
 
         /// <summary>Adds the node (its links and its number) to the scene of elevation z.</summary>

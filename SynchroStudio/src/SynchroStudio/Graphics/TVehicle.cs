@@ -369,7 +369,7 @@ namespace SynchroStudio.Graphics
         {
             double av_spd;
             int idiff1, idiff2;
-            bool isMetric = ((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).mIsMetric;
+            bool isMetric = NetManagerHelper.gNetManager.GetNet().mIsMetric;
             if (isMetric)
             {
                 if (spd <= 833)

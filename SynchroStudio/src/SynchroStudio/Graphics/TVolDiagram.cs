@@ -1183,7 +1183,7 @@ namespace SynchroStudio.Graphics
                         try
                         {
                             roundabout = new HCM2010_Roundabout(net);
-                            if (!roundabout.SetRoundaboutNode(net, (int)@int.mNodeId))
+                            if (!roundabout.SetRoundaboutNode(net, @int.mNodeId))
                             {
                                 return result;
                             }
@@ -1316,7 +1316,7 @@ namespace SynchroStudio.Graphics
                         try
                         {
                             roundabout = new HCM6th_Roundabout(net);
-                            if (!roundabout.SetRoundaboutNode(net, (int)@int.mNodeId))
+                            if (!roundabout.SetRoundaboutNode(net, @int.mNodeId))
                                 return result;
                             roundabout.CalculateLegs();
                             if (ValueCode == eTextType.ttHCM6thDelay)
@@ -1439,7 +1439,7 @@ namespace SynchroStudio.Graphics
                         try
                         {
                             HCM7th_Roundabout roundabout = new HCM7th_Roundabout(net);
-                            if (!roundabout.SetRoundaboutNode(net, (int)@int.mNodeId))
+                            if (!roundabout.SetRoundaboutNode(net, @int.mNodeId))
                             {
                                 return result;
                             }

@@ -756,7 +756,7 @@ public partial class TPropSheet : TStringGrid2
                         ownerDrawState = ownerDrawState + new SetOf<TOwnerDrawState> { TOwnerDrawState.odFocused };
                     }
 
-                    FOnDrawCell(drawingContext, ACol, ARow, (int)dVal(Text), ARect, ownerDrawState);
+                    FOnDrawCell(drawingContext, ACol, ARow, dVal(Text), ARect, ownerDrawState);
                 }
             }
             else if (!bReplaceColor)

@@ -291,7 +291,7 @@ namespace SynchroStudio.Synchro
                                             string EntDIST = string.Empty;
                                             if (infoType == eGridInfo.giLinkLength || infoType == eGridInfo.giDST)
                                             {
-                                                ProtI = GrapHelpUnitUnit.OverridableToInt(((CoreApproach)ProtJ.mApproachs[x]).mInputApproachLinkDistance);
+                                                ProtI = GrapHelpUnitUnit.OverridableToInt(ProtJ.mApproachs[x].mInputApproachLinkDistance);
                                                 if (net.mIsMetric)
                                                 {
                                                     EntDIST = System.Convert.ToString(ProtI / 10d) + "m";
@@ -308,7 +308,7 @@ namespace SynchroStudio.Synchro
                                             }
                                             if (infoType == eGridInfo.giLinkSpeed || infoType == eGridInfo.giDST)
                                             {
-                                                ProtI = ((CoreApproach)ProtJ.mApproachs[x]).approachScenario.mApproachSpeed;
+                                                ProtI = ProtJ.mApproachs[x].approachScenario.mApproachSpeed;
                                                 if (infoType == eGridInfo.giLinkSpeed)
                                                 {
                                                     EntSPD = GrapHelpUnitUnit.dStr(ProtI);
@@ -319,7 +319,7 @@ namespace SynchroStudio.Synchro
                                             }
                                             if (infoType == eGridInfo.giDST)
                                             {
-                                                string EntTT = ", " + GrapHelpUnitUnit.formatDec10(GrapHelpUnitUnit.OverridableToInt(((CoreApproach)ProtJ.mApproachs[x]).approachScenario.FTravelTime)) + "s";
+                                                string EntTT = ", " + GrapHelpUnitUnit.formatDec10(GrapHelpUnitUnit.OverridableToInt(ProtJ.mApproachs[x].approachScenario.FTravelTime)) + "s";
                                                 AddLinkDiagramText(net, img, Lay, Sty, ProtJ, x, linkLabelRotate, infoType, EntDIST, EntSPD, EntTT);
                                             }
                                         }
@@ -587,7 +587,7 @@ namespace SynchroStudio.Synchro
                                     try
                                     {
                                             Rndbt2010 = new HCM2010_Roundabout(net);
-                                            if (!Rndbt2010.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
+                                            if (!Rndbt2010.SetRoundaboutNode(net, ProtJ.mNodeId))
                                                 break;
                                             {
                                                 Rndbt2010.CalculateLegs();
@@ -630,7 +630,7 @@ namespace SynchroStudio.Synchro
                                     try
                                     {
                                             Rndbt2010 = new HCM2010_Roundabout(net);
-                                            if (!Rndbt2010.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
+                                            if (!Rndbt2010.SetRoundaboutNode(net, ProtJ.mNodeId))
                                                 break;
                                             {
                                                 Rndbt2010.CalculateLegs();
@@ -692,7 +692,7 @@ namespace SynchroStudio.Synchro
                                     {
                                             GraphicsConstants.FillHCM6thData(ProtJ, ref loHCMType);
                                             Rndbt6th = new HCM6th_Roundabout(net);
-                                            if (!Rndbt6th.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
+                                            if (!Rndbt6th.SetRoundaboutNode(net, ProtJ.mNodeId))
                                                 break;
                                             {
                                                 Rndbt6th.CalculateLegs();
@@ -741,7 +741,7 @@ namespace SynchroStudio.Synchro
                                     {
                                             GraphicsConstants.FillHCM6thData(ProtJ, ref loHCMType);
                                             Rndbt6th = new HCM6th_Roundabout(net);
-                                            if (!Rndbt6th.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
+                                            if (!Rndbt6th.SetRoundaboutNode(net, ProtJ.mNodeId))
                                                 break;
                                             {
                                                 Rndbt6th.CalculateLegs();
@@ -803,7 +803,7 @@ namespace SynchroStudio.Synchro
                                             {
                                                 GraphicsConstants.FillHCM7thData(ProtJ, ref loHCMType);
                                                 Rndbt7th = new HCM7th_Roundabout(net);
-                                                if (!Rndbt7th.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
+                                                if (!Rndbt7th.SetRoundaboutNode(net, ProtJ.mNodeId))
                                                     break;
                                                 {
                                                     Rndbt7th.CalculateLegs();
@@ -852,7 +852,7 @@ namespace SynchroStudio.Synchro
                                             {
                                                 GraphicsConstants.FillHCM7thData(ProtJ, ref loHCMType);
                                                 Rndbt7th = new HCM7th_Roundabout(net);
-                                                if (!Rndbt7th.SetRoundaboutNode(net, (int)ProtJ.mNodeId))
+                                                if (!Rndbt7th.SetRoundaboutNode(net, ProtJ.mNodeId))
                                                     break;
                                                 {
                                                     Rndbt7th.CalculateLegs();

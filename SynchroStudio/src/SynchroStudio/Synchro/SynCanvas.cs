@@ -209,9 +209,9 @@ namespace SynchroStudio.Synchro {
             }
             pts[0] = pt1;
             pts[0].x += -nRadius;
-            pts[0].y += (int)nRadius;
+            pts[0].y += nRadius;
             pts[1] = pt1;
-            pts[1].x += (int)nRadius;
+            pts[1].x += nRadius;
             pts[1].y += -nRadius;
             if (!PtInBounds(pts, 0, 2)) {
                 return false;
@@ -243,11 +243,11 @@ namespace SynchroStudio.Synchro {
                 return Point(ref pt1, color);
             }
             polyPts[0] = pt1;
-            polyPts[0].x += (int)-nRadius;
-            polyPts[0].y += (int)nRadius;
+            polyPts[0].x += -nRadius;
+            polyPts[0].y += nRadius;
             polyPts[1] = pt1;
-            polyPts[1].x += (int)nRadius;
-            polyPts[1].y += (int)-nRadius;
+            polyPts[1].x += nRadius;
+            polyPts[1].y += -nRadius;
             if (!PtInBounds(polyPts, 0, 2)) {
                 return false;
             }

@@ -201,7 +201,7 @@ public class SynCustMessage
 
 
         // add buttons
-        xPos = (int)((double)mainPanel.Width - buttonsWidth) / 2;
+        xPos = (int)(mainPanel.Width - buttonsWidth) / 2;
 
         foreach (SynchroStudioCore.Common.SupportClasses.TMsgDlgBtn buttonType in Enum.GetValues(typeof(SynchroStudioCore.Common.SupportClasses.TMsgDlgBtn)).Cast<SynchroStudioCore.Common.SupportClasses.TMsgDlgBtn>())
         {

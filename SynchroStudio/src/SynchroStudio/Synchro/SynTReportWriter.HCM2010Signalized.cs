@@ -171,8 +171,8 @@ namespace SynchroStudio.Synchro
                         FReportImage.AddRowFloat(Math.Floor(0.5 + pr * 100)/100, 2);
 
                         FReportImage.AddRowFloat(synSignal.mHCM2010.IntPortionOnGreenN[1, curNema], 2);
-                        FReportImage.AddRowFloat(synSignal.mHCM2010.MovementControlDelay((int)appId, dirLaneGroup), 1);
-                        FReportImage.AddRowString(synSignal.mHCM2010.MovementLOS((int)appId, dirLaneGroup));
+                        FReportImage.AddRowFloat(synSignal.mHCM2010.MovementControlDelay(appId, dirLaneGroup), 1);
+                        FReportImage.AddRowString(synSignal.mHCM2010.MovementLOS(appId, dirLaneGroup));
                         if (curNema == nemaPrimeDirection)
                         {
                             FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(synSignal.mHCM2010.IntApproachVolume[1, nemaThroughDirection]), MidpointRounding.AwayFromZero));

@@ -146,7 +146,7 @@ namespace SynchroStudio.Synchro
                     FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(appId, oldDir));
                     var appFromLngrp = lngrp.SLaneGroupSApproach();
 
-                    var lbl = GrapHelpUnitUnit.dStr((int)lngrp.mLaneGroupLanesNumber);
+                    var lbl = GrapHelpUnitUnit.dStr(lngrp.mLaneGroupLanesNumber);
 
                     appFromLngrp.GetShareDirections(oldDir, ref leftShareLngrpDir, ref rightShareLngrpDir);
                     
@@ -161,7 +161,7 @@ namespace SynchroStudio.Synchro
 
                     FReportImage.AddRowString(lbl);
 
-                    FReportImage.AddRowInteger((int)(lngrp).laneGroupScenario.mLaneGroupVolume, 0);
+                    FReportImage.AddRowInteger((lngrp).laneGroupScenario.mLaneGroupVolume, 0);
                     FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(lngrp), 0);
                     by_V_Itr = 0;
                     if (network.networkScenario.mAnalysisPeriodMins >= SynConstants.ANALYSIS_TIME_PHF_LIMIT)
@@ -178,7 +178,7 @@ namespace SynchroStudio.Synchro
 
                     FReportImage.AddRowInteger(lngrp.laneGroupScenario.mHeavyVehicles, 0);
                     FReportImage.AddRowInteger(by_V_Itr, 0);
-                    FReportImage.AddRowInteger((int)lngrp.mLaneGroupLanesNumber, 0);
+                    FReportImage.AddRowInteger(lngrp.mLaneGroupLanesNumber, 0);
 
                     approachLabel[0] = GrapHelpUnitUnit.APPROACH_WORLD_POINT_LABELS[appId - 1];
                     approachLabel[1] = GrapHelpUnitUnit.SIM_DIRECTION_STRINGS[(byte)dir - 1];

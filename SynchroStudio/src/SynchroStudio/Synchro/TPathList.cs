@@ -694,7 +694,7 @@ namespace SynchroStudio.Synchro
                         }
                         else
                         {
-                            points[p].Y = rightBottom.Y + DelphiFunctions.MulDiv((int)vehpath.GetPosit(p), (int)(topLeft.Y - rightBottom.Y), dist);
+                            points[p].Y = rightBottom.Y + DelphiFunctions.MulDiv(vehpath.GetPosit(p), (int)(topLeft.Y - rightBottom.Y), dist);
                         }
 
                         points[p].X = ((vehpath.GetTime100(p) + repref * 100) * SynVehPathsUnitUnit.pixelInch / (scale * 100)) + topLeft.X;
@@ -721,7 +721,7 @@ namespace SynchroStudio.Synchro
                             }
                             else
                             {
-                                points[p].Y = (int)((int)points[p].Y + 1 | 1) - 1;
+                                points[p].Y = ((int)points[p].Y + 1 | 1) - 1;
                             }
 
                             p += 1;

@@ -25,7 +25,7 @@ namespace SynchroStudio.Graphics
 
             if (z == Geometry.LinkElevation)
             {
-                coreNode = ((TNode)mOwnerTObject).mCoreNode;
+                coreNode = mOwnerTObject.mCoreNode;
 
                 int num = coreNode.mNodeId;
                 int intType = coreNode.GetIntType(coreNode);
@@ -179,7 +179,7 @@ namespace SynchroStudio.Graphics
                 {
                     if ( bBack )
                     {
-                        scene.AddLine( NetManagerHelper.gNetManager.mLayers[ 1 ], -2, ( (SynchroStudioCore.Models.V12.Core.CoreNetwork)NetManagerHelper.gNetManager.GetNet() ).DefWidth * 15, line.p1, line.p2 );
+                        scene.AddLine( NetManagerHelper.gNetManager.mLayers[ 1 ], -2, NetManagerHelper.gNetManager.GetNet().DefWidth * 15, line.p1, line.p2 );
                         return;
                     }
 
@@ -317,7 +317,7 @@ namespace SynchroStudio.Graphics
         
         public void AddLinkVehicleStat(int interval, ref TVehStatInfo sti, DirectionEnum direction, int last_link_id, int lane_id)
 		{
-			StatsInterval.gFuelInfoManager.AddFuelEmm(ref sti, ( (CoreNetwork)NetManagerHelper.gNetManager.GetNet() ).mIsMetric);
+			StatsInterval.gFuelInfoManager.AddFuelEmm(ref sti, NetManagerHelper.gNetManager.GetNet().mIsMetric);
 			mDirectionsStatInfo[ (int)direction].mIntvlStatInfoArray[interval].AddVehStatInfo(ref sti);
 
 			DirectionEnum other_direction = mOrigDirections[last_link_id];
@@ -397,7 +397,7 @@ namespace SynchroStudio.Graphics
 					mLanesStatInfo[i].Clear(interval == 0);
 				}
 			}
-			CoreNode oldTNode = ((TNode)mOwnerTObject).mCoreNode;
+			CoreNode oldTNode = mOwnerTObject.mCoreNode;
 		
 			for (DirectionEnum direction = DirectionEnum.LN_U_TURN; direction <= DirectionEnum.LN_RIGHT_TURN_2; direction++)
 			{

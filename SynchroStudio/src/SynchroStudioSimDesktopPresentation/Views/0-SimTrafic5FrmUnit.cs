@@ -375,7 +375,7 @@ public partial class TST7FrameWnd : ThemedWindow, ISimMainSubView, ISimMainView,
             SynchroDesktopSession.ProjectModel.CurrentProject = (CoreProject)FrameProject;
 
             BingInteractionFrmUnit.frmBing =
-                new TfrmBing((CoreNetwork) FrameProject.ActiveNetwork, this);
+                new TfrmBing(FrameProject.ActiveNetwork, this);
             
             if (SimSchedulerModel.gScheduler != null)
             {

@@ -134,7 +134,7 @@ namespace SynchroStudio.Synchro
 
                     FReportImage.AddRowString(str);
 
-                    FReportImage.AddRowInteger((int)lg.laneGroupScenario.mLaneGroupVolume);
+                    FReportImage.AddRowInteger(lg.laneGroupScenario.mLaneGroupVolume);
                     FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(lg));
                     int val_volumeFuture = 0;
                     if (((CoreNetwork)FReportWriterNet).networkScenario.mAnalysisPeriodMins >= SynConstants.ANALYSIS_TIME_PHF_LIMIT)

@@ -230,7 +230,7 @@ namespace  SynchroStudio.Synchro
                     FReportImage.AddRowInteger(oCrosswalk.mCrosswalkWidth, nLeg);
                     FReportImage.AddRowInteger(GrapHelpUnitUnit.OverridableToInt(oCrosswalk.mCrossVehLanesNumber), 0);
                     FReportImage.AddRowInteger(oCrosswalk.mRTIslandsNumber, 0);
-                    FReportImage.AddRowString(HCM_CommonConstantsBase.HCM_PED_CONTROL_STRINGS[(int)oCrosswalk.mCrosswalkControlType]);
+                    FReportImage.AddRowString(HCM_CommonConstantsBase.HCM_PED_CONTROL_STRINGS[oCrosswalk.mCrosswalkControlType]);
                     FReportImage.AddRowInteger(oCrosswalk.mCrosswalkPhase, 0);
                     FReportImage.AddRowInteger(oCrosswalk.mEffectiveWalkTime, 1);
 

@@ -83,8 +83,8 @@ public class SimTReportWriter : IDisposable
                 sqrt = Math.Sqrt(d);
             }
 
-            sa.AddRowString(SimTReportInfo.net.FormatDist((int)Math.Round((double)(mean / 10), MidpointRounding.ToEven)));
-            sa.AddRowString(SimTReportInfo.net.FormatDist((int)Math.Round((double)((mean + sqrt * 1.65) / 10), MidpointRounding.ToEven)));
+            sa.AddRowString(SimTReportInfo.net.FormatDist((int)Math.Round(mean / 10, MidpointRounding.ToEven)));
+            sa.AddRowString(SimTReportInfo.net.FormatDist((int)Math.Round((mean + sqrt * 1.65) / 10, MidpointRounding.ToEven)));
         }
         else
         {
@@ -299,11 +299,11 @@ public class SimTReportWriter : IDisposable
         {
             if (SimTReportInfo.net.mIsMetric)
             {
-                sa.AddRowInteger((int)Math.Round((double)(si.fuel * 3.78 / 1000000), MidpointRounding.ToEven), 1);
+                sa.AddRowInteger((int)Math.Round(si.fuel * 3.78 / 1000000, MidpointRounding.ToEven), 1);
             }
             else
             {
-                sa.AddRowInteger((int)Math.Round((double)(si.fuel / 1000000), MidpointRounding.ToEven), 1);
+                sa.AddRowInteger((int)Math.Round(si.fuel / 1000000, MidpointRounding.ToEven), 1);
             }
         }
 
@@ -596,7 +596,7 @@ public class SimTReportWriter : IDisposable
     private void DoArterialOutput()
     {
         var bFirst = false;
-        var foundIn = new SynchroStudioCore.Synchro.TArtList((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet());
+        var foundIn = new SynchroStudioCore.Synchro.TArtList(SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet());
         var k = 0;
         for (var j = 0; j <= Constants.SimConstants.maxArt; j++)
         {
@@ -608,10 +608,10 @@ public class SimTReportWriter : IDisposable
 
             var arterialNodeId = 0;
             var appr = 0;
-            for (var i = 1; i <= ((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mMaxNodeId; i++)
+            for (var i = 1; i <= SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().mMaxNodeId; i++)
             {
-                var node = ((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).NetNode(i);
-                if (node != null && node.IsIntersection() && ((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).IsIntInScope(i, SimTReportInfo.curZone, 0))
+                var node = SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().NetNode(i);
+                if (node != null && node.IsIntersection() && SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().IsIntInScope(i, SimTReportInfo.curZone, 0))
                 {
                     k = 1;
                     while (k <= 9)
@@ -794,7 +794,7 @@ public class SimTReportWriter : IDisposable
             }
 
             nNet.AddStatInfo(nAllIntvls, false, totalStatInfo);
-            if (((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).IsIntInScope(nodeID, SimTReportInfo.curZone, SimTReportInfo.IntSel))
+            if (SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().IsIntInScope(nodeID, SimTReportInfo.curZone, SimTReportInfo.IntSel))
             {
                 zNet.AddStatInfo(nAllIntvls, false, totalStatInfo);
             }
@@ -829,7 +829,7 @@ public class SimTReportWriter : IDisposable
                 }
             }
 
-            if (toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.sctTotal || !((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).IsIntInScope(nodeID, SimTReportInfo.curZone, SimTReportInfo.IntSel))
+            if (toPrint == SynchroStudioCore.Common.SupportClasses.eReportSection.sctTotal || !SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().IsIntInScope(nodeID, SimTReportInfo.curZone, SimTReportInfo.IntSel))
             {
                 continue;
             }
@@ -1515,7 +1515,7 @@ public class SimTReportWriter : IDisposable
                 continue;
             }
 
-            if (!((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).IsIntInScope(nodeId, SimTReportInfo.curZone, SimTReportInfo.IntSel))
+            if (!SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().IsIntInScope(nodeId, SimTReportInfo.curZone, SimTReportInfo.IntSel))
             {
                 continue;
             }
@@ -1596,7 +1596,7 @@ public class SimTReportWriter : IDisposable
                             {
                                 qPenByInterval[intvl] +=
                                     AddQData(
-                                        $"B{GrapHelpUnitUnit.dStr((int)curDefNode.mNodeId)}",
+                                        $"B{GrapHelpUnitUnit.dStr(curDefNode.mNodeId)}",
                                         lp, ij, qi);
                             }
                         }
@@ -1678,7 +1678,7 @@ public class SimTReportWriter : IDisposable
         {
             node = SimTReportInfo.net.NetNode(nodeId);
             if (node == null || !(node is SynchroStudioCore.Models.V12.Core.CoreSignal) ||
-                !((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).IsIntInScope(nodeId, SimTReportInfo.curZone, SimTReportInfo.IntSel))
+                !SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().IsIntInScope(nodeId, SimTReportInfo.curZone, SimTReportInfo.IntSel))
             {
                 continue;
             }
@@ -2071,7 +2071,7 @@ public class SimTReportWriter : IDisposable
             sa.NoColumnHeader();
             sa.AddCurRowFormat(TLineFormat.lfNewSection);
             sAsArt = "\t\u0006\u0006Delay\u0006Travel\u0006Dist\u0006Arterial";
-            sAll = ((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric ? "Cross Street\t\u0006Node\u0006(s/veh)\u0006time (s)\u0006(km)\u0006Speed" :
+            sAll = SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().mIsMetric ? "Cross Street\t\u0006Node\u0006(s/veh)\u0006time (s)\u0006(km)\u0006Speed" :
                                                "Cross Street\t\u0006Node\u0006(s/veh)\u0006time (s)\u0006(mi)\u0006Speed";
             var runs = 0;
             if (SimTReportInfo.Options.Contains(sReportOptionsEnum.rptMultiple) &&
@@ -2093,8 +2093,8 @@ public class SimTReportWriter : IDisposable
             sa.AddRowString(sAsArt);
             sa.AddCurRowFormat(TLineFormat.lfNewSection2);
             sa.AddRowString(sAll);
-            ArtLOS.clear(((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric);
-            zArtLOS.clear(((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric);
+            ArtLOS.clear(SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().mIsMetric);
+            zArtLOS.clear(SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().mIsMetric);
             for (var nodeIndex = 0; nodeIndex <= arterial_list.Count - 1; nodeIndex++)
             {
                 pAppPrev = 0;
@@ -2166,8 +2166,8 @@ public class SimTReportWriter : IDisposable
                     dp = DirectionEnum.LN_THRU;
                 }
 
-                ArtLOS.ArtLOSInfoSetData(((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet()).mIsMetric, node,
-                    SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[(int)node.mNodeId].mNodeLinks[appr], appr, da,
+                ArtLOS.ArtLOSInfoSetData(SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet().mIsMetric, node,
+                    SynchroStudio.Graphics.NetManagerHelper.gNetManager.mNodes[node.mNodeId].mNodeLinks[appr], appr, da,
                     dp, intvl, runs);
                 ArtLOS.outputLine(sa, runs);
                 zArtLOS.Add(ArtLOS);
@@ -2258,7 +2258,7 @@ public class SimTReportWriter : IDisposable
             pc.headers[i] = SimTReportInfo.header[i];
         }
 
-        pc.SetHeaderVars((SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet(),
+        pc.SetHeaderVars(SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet(),
                          SimTReportInfo.page1,
                          true); // the header's top lines shown, as Synchro's report writer (no graph option names them)
         pc.bNoPic = false;

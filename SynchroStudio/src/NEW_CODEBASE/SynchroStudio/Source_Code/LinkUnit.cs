@@ -24,12 +24,12 @@ namespace SynchroStudio.Graphics
 			result = lngrp.laneGroupScenario.mLaneGroupVolume;
 			if (itvl.mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaGrowth))
 			{
-				result = MulDiv(result, (int)lngrp.laneGroupScenario.growthFactor, 100);
+				result = MulDiv(result, lngrp.laneGroupScenario.growthFactor, 100);
 			}
 
 			if (itvl.mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaPHF))
 			{
-				result = MulDiv(result, 100, (int)lngrp.laneGroupScenario.mPeakHourFactor);
+				result = MulDiv(result, 100, lngrp.laneGroupScenario.mPeakHourFactor);
 			}
 			else if (itvl.mIntervalVolAdjusts.Contains(sVolAdjustsEnum.vaAntiPHF))
 			{

@@ -83,10 +83,10 @@ namespace SynchroStudio.Synchro
                             {
                                 if (currentIntersection.doesMovementExist[appGroup] && appQueryInfo.movementU.numberOfLanes <= 0)
                                 {
-                                    double uF = (double)appQueryInfo.movementU._flowRate;
-                                    double leftF = (double)movQueryInfo.Value._flowRate;
-                                    double uC = (double)appQueryInfo.movementU._movementCapacity;
-                                    double leftC = (double)movQueryInfo.Value._movementCapacity;
+                                    double uF = appQueryInfo.movementU._flowRate;
+                                    double leftF = movQueryInfo.Value._flowRate;
+                                    double uC = appQueryInfo.movementU._movementCapacity;
+                                    double leftC = movQueryInfo.Value._movementCapacity;
                                     dismissalCapacity = Math.Round((uF + leftF) / ((uF / uC) + (leftF / leftC)), 0, MidpointRounding.AwayFromZero); //Capacity
                                 }
                             }

@@ -144,7 +144,7 @@ namespace SynchroStudio.Synchro.Views
             _codeCreatedRows.Add(row);
             this.PropertyGrid.Rows.Insert(7, row);
 
-            for (detIndex = 1; detIndex <= (int)(this._maxDetect); detIndex++)
+            for (detIndex = 1; detIndex <= this._maxDetect; detIndex++)
             {
                 if (((TCNetwork)PropFormProject.ActiveNetwork).mIsMetric)
                     row = new DecimalSynchroGridRow()

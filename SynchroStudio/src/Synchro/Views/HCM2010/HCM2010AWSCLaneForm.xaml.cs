@@ -102,11 +102,11 @@ namespace SynchroStudio.Synchro.Views.HCM2010 {
             int column = 0;
             int numLanes = 0;
 
-            approachCount = (int)this.HCMInPtrAWSC.Value.IntersectionInformation.numberOfApproaches;
+            approachCount = this.HCMInPtrAWSC.Value.IntersectionInformation.numberOfApproaches;
             column = 0;
             for (approach = 0; approach <= approachCount - 1; approach++) {
                 approachName = SynchroStudioCore.Common.SupportClasses.DelphiFunctions.SbyteArrayToString(this.HCMInPtrAWSC.Value.IntersectionInformation.approachesAtIntersection[approach].recordName);
-                numLanes = (int)this.HCMInPtrAWSC.Value.IntersectionInformation.approachesAtIntersection[approach].numberOfLanes;
+                numLanes = this.HCMInPtrAWSC.Value.IntersectionInformation.approachesAtIntersection[approach].numberOfLanes;
                 for (lane = 0; lane <= numLanes - 1; lane++)
                 {
                     PropertyFormViewModel.SetupColumn(column, ((CoreNetwork)PropFormProject.ActiveNetwork).NetNode(PropFormNodeId), approach, DirectionEnum.LN_NONE, approachName + "Ln" + Convert.ToString(lane + 1), 0);

@@ -164,7 +164,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
             try
             {
-                sbytReturn = (int)HCM7th_TWSCSupport.CallTwoWayStopDLL((CoreIntersection)currentNode, ref viewModel.HCMInPtrTWSC, totalLaneCount);
+                sbytReturn = HCM7th_TWSCSupport.CallTwoWayStopDLL((CoreIntersection)currentNode, ref viewModel.HCMInPtrTWSC, totalLaneCount);
             }
             catch (Exception ex)
             {
@@ -189,7 +189,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             try
             {
                 // Populate HCM_In data
-                sbytReturn = (int)HCM7th_TWSCSupport.InitializeIntersectionData((CoreIntersection)currentNode, ref viewModel.HCMInPtrTWSC);
+                sbytReturn = HCM7th_TWSCSupport.InitializeIntersectionData((CoreIntersection)currentNode, ref viewModel.HCMInPtrTWSC);
             }
             catch (Exception ex)
             {

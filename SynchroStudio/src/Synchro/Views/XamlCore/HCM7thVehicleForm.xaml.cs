@@ -104,7 +104,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         public void SplitPicImgMouseDown(Object Sender, MouseButtonEventArgs e)
         {
-            if (((CoreNode) PropFormProject.ActiveNetwork.NetNode(PropFormNodeId)).GetTimePlan() != null)
+            if (PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan() != null)
             {
                 SplitPicImg.CaptureMouse();
                 mHCM7thSplitPic.MouseDown(e.ChangedButton, (int) e.GetPosition((IInputElement) Sender).X,
@@ -114,7 +114,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         public void SplitPicImgMouseMove(Object Sender, MouseEventArgs e)
         {
-            if (((CoreNode) PropFormProject.ActiveNetwork.NetNode(PropFormNodeId)).GetTimePlan() != null)
+            if (PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan() != null)
             {
                 mHCM7thSplitPic.MouseMove((int) e.GetPosition((IInputElement) Sender).X,
                     (int) e.GetPosition((IInputElement) Sender).Y);
@@ -123,7 +123,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         public void SplitPicImgMouseUp(Object Sender, MouseButtonEventArgs e)
         {
-            if (((CoreNode) PropFormProject.ActiveNetwork.NetNode(PropFormNodeId)).GetTimePlan() != null)
+            if (PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan() != null)
             {
                 mHCM7thSplitPic.MouseUp(e.ChangedButton, (int) e.GetPosition((IInputElement) Sender).X,
                     (int) e.GetPosition((IInputElement) Sender).Y);
@@ -602,7 +602,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
                 for (vLoop = 1; vLoop <= 32; ++vLoop)
                 {
-                    vPtr = ((CoreTimePlan)GetTooShort_aNode.GetTimePlan()).GetCPhaseObject(vLoop);
+                    vPtr = GetTooShort_aNode.GetTimePlan().GetCPhaseObject(vLoop);
                     if (vPtr != null)
                     {
                         if (vPtr.fminSplit > vPtr.fmaxSplit)

@@ -47,13 +47,13 @@ namespace SynchroStudio.Synchro
                 bool DoAddData_mid = false;
                 int[] DoAddData_queue = new int[2];
                 this.owner.FReportImage.SetCurFirstRow();
-                DoAddData_app_id = (int)this.owner.FReportImage.mReportColumnAppId[DoAddData_c];
+                DoAddData_app_id = this.owner.FReportImage.mReportColumnAppId[DoAddData_c];
                 DoAddData_d4 = this.owner.FReportImage.mReportColumnDir[DoAddData_c];
                 bool flag = DoAddData_app_id < 10;
 
                 if (flag)
                 {
-                    DoAddData_lg = (SynLaneGroup)(CoreLaneGroup)((CoreNode)DoAddData_int).GetLG(DoAddData_app_id, DoAddData_d4);
+                    DoAddData_lg = (SynLaneGroup)DoAddData_int.GetLG(DoAddData_app_id, DoAddData_d4);
                 }
                 else
                 {
@@ -65,7 +65,7 @@ namespace SynchroStudio.Synchro
 
                 if (flag2)
                 {
-                    DoAddData_app2 = (SynApproach)DoAddData_lg.SLaneGroupSApproach();
+                    DoAddData_app2 = DoAddData_lg.SLaneGroupSApproach();
                 }
                 else
                 {
@@ -104,8 +104,8 @@ namespace SynchroStudio.Synchro
 
                     if (flag6)
                     {
-                        ((CoreNode)DoAddData_int).GetTimeDistEx(DoAddData_app_id, ref DoAddData_i, true);
-                        DoAddData_linkIndex = ((CoreNode)DoAddData_int).GetSpeedEx(DoAddData_app_id, true);
+                        DoAddData_int.GetTimeDistEx(DoAddData_app_id, ref DoAddData_i, true);
+                        DoAddData_linkIndex = DoAddData_int.GetSpeedEx(DoAddData_app_id, true);
                         double priceValue = (double)DoAddData_lg.mLaneGroupDelay / 3600.0;
                         DoAddData_count = DoAddData_lg.stops;
                         int stops = DoAddData_count;
@@ -130,7 +130,7 @@ namespace SynchroStudio.Synchro
                 }
 
                 int drRow;
-                for (drRow = 0; drRow <= (int)SynConstants.drLast; drRow++)
+                for (drRow = 0; drRow <= SynConstants.drLast; drRow++)
                 {
                     SetOf<TReportOptionsEnum> a = SynConstants.SIM_REPORT_ROW_INFO[drRow].opts * DoAddData_rOpt;
                     bool flag8 = !(a == default(SetOf<TReportOptionsEnum>));
@@ -295,7 +295,7 @@ namespace SynchroStudio.Synchro
 
                                         if (flag30)
                                         {
-                                            this.owner.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr((int)DoAddData_app_id, DoAddData_d4));
+                                            this.owner.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(DoAddData_app_id, DoAddData_d4));
                                         }
                                         else
                                         {
@@ -306,7 +306,7 @@ namespace SynchroStudio.Synchro
                                     }
                                 case 1:
                                     {
-                                        DoAddData_str = GrapHelpUnitUnit.dStr((int)DoAddData_lg.mLaneGroupLanesNumber);
+                                        DoAddData_str = GrapHelpUnitUnit.dStr(DoAddData_lg.mLaneGroupLanesNumber);
                                         DoAddData_app2.GetShareDirections(DoAddData_d4, ref DoAddData_d3, ref DoAddData_d2);
                                         bool flag31 = DoAddData_d2 != DirectionEnum.LN_NONE && DoAddData_app2.lngrps[(int)DoAddData_d2].mIsSharedBySettings;
 
@@ -326,16 +326,16 @@ namespace SynchroStudio.Synchro
                                         break;
                                     }
                                 case 2:
-                                    this.owner.FReportImage.AddRowInteger((int)DoAddData_lg.laneGroupScenario.mLaneGroupVolume, 0);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_lg.laneGroupScenario.mLaneGroupVolume, 0);
                                     break;
                                 case 3:
                                     this.owner.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(DoAddData_lg), 0);
                                     break;
                                 case 4:
-                                    this.owner.FReportImage.AddRowInteger((int)DoAddData_lg.laneGroupScenario.mIdealSatFlow, 0);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_lg.laneGroupScenario.mIdealSatFlow, 0);
                                     break;
                                 case 5:
-                                    this.owner.FReportImage.AddRowString(((CoreNetwork)this.owner.FReportWriterNet).FormatDist((int)DoAddData_lg.mLaneWidth));
+                                    this.owner.FReportImage.AddRowString(((CoreNetwork)this.owner.FReportWriterNet).FormatDist(DoAddData_lg.mLaneWidth));
                                     break;
                                 case 6:
                                     this.owner.FReportImage.AddRowString(GrapHelpUnitUnit.dStr(DoAddData_app2.mGrade) + "%");
@@ -534,7 +534,7 @@ namespace SynchroStudio.Synchro
 
                                         if (flag46)
                                         {
-                                            this.owner.FReportImage.AddRowInteger((int)DoAddData_lg.laneGroupScenario.mLaneGroupConflictPeds, 0);
+                                            this.owner.FReportImage.AddRowInteger(DoAddData_lg.laneGroupScenario.mLaneGroupConflictPeds, 0);
                                         }
                                         else
                                         {
@@ -548,7 +548,7 @@ namespace SynchroStudio.Synchro
 
                                     if (flag47)
                                     {
-                                        this.owner.FReportImage.AddRowInteger((int)DoAddData_lg.laneGroupScenario.mLGConflictingBicycles, 0);
+                                        this.owner.FReportImage.AddRowInteger(DoAddData_lg.laneGroupScenario.mLGConflictingBicycles, 0);
                                     }
                                     else
                                     {
@@ -560,13 +560,13 @@ namespace SynchroStudio.Synchro
                                     this.owner.FReportImage.AddRowInteger(DoAddData_lg.GetPeakHourFactor(), 2);
                                     break;
                                 case 25:
-                                    this.owner.FReportImage.AddRowString(GrapHelpUnitUnit.dStr((int)DoAddData_lg.laneGroupScenario.growthFactor) + "%");
+                                    this.owner.FReportImage.AddRowString(GrapHelpUnitUnit.dStr(DoAddData_lg.laneGroupScenario.growthFactor) + "%");
                                     break;
                                 case 26:
                                     this.owner.FReportImage.AddRowString(GrapHelpUnitUnit.dStr(DoAddData_lg.laneGroupScenario.mHeavyVehicles) + "%");
                                     break;
                                 case 27:
-                                    this.owner.FReportImage.AddRowInteger((int)DoAddData_lg.laneGroupScenario.mBusStops, 0);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_lg.laneGroupScenario.mBusStops, 0);
                                     break;
                                 case 28:
                                     {
@@ -574,7 +574,7 @@ namespace SynchroStudio.Synchro
 
                                         if (mIsParking)
                                         {
-                                            this.owner.FReportImage.AddRowInteger((int)DoAddData_lg.laneGroupScenario.mParkingNumber, 0);
+                                            this.owner.FReportImage.AddRowInteger(DoAddData_lg.laneGroupScenario.mParkingNumber, 0);
                                         }
                                         else
                                         {
@@ -611,7 +611,7 @@ namespace SynchroStudio.Synchro
                                     this.owner.FReportImage.AddRowString(CommonConstants.gridlocks[DoAddData_lg.mEnterBlockedIntersection ? 1 : 0]);
                                     break;
                                 case 34:
-                                    this.owner.FReportImage.AddRowString(CommonConstants.alignments[(int)DoAddData_lg.mLaneGroupAlignment]);
+                                    this.owner.FReportImage.AddRowString(CommonConstants.alignments[DoAddData_lg.mLaneGroupAlignment]);
                                     break;
                                 case 35:
                                     this.owner.FReportImage.AddRowString(((CoreNetwork)this.owner.FReportWriterNet).FormatDist(GrapHelpUnitUnit.OverridableToInt(DoAddData_app2.FMedianWidth)));
@@ -646,7 +646,7 @@ namespace SynchroStudio.Synchro
 
                                         if (flag50)
                                         {
-                                            this.owner.FReportImage.AddRowInteger((int)DoAddData_lg.laneGroupScenario.mTurnSpeed, 0);
+                                            this.owner.FReportImage.AddRowInteger(DoAddData_lg.laneGroupScenario.mTurnSpeed, 0);
                                         }
                                         else
                                         {
@@ -662,10 +662,10 @@ namespace SynchroStudio.Synchro
                                     this.owner.FReportImage.AddRowString(DoAddData_lg.DetectTemplate);
                                     break;
                                 case 43:
-                                    this.owner.FReportImage.AddRowString(((CoreNetwork)this.owner.FReportWriterNet).FormatDist((int)DoAddData_lg.mLeadingDetectorPositionPlusSize));
+                                    this.owner.FReportImage.AddRowString(((CoreNetwork)this.owner.FReportWriterNet).FormatDist(DoAddData_lg.mLeadingDetectorPositionPlusSize));
                                     break;
                                 case 44:
-                                    this.owner.FReportImage.AddRowString(((CoreNetwork)this.owner.FReportWriterNet).FormatDist((int)DoAddData_lg.mTrailingDetectorPosition));
+                                    this.owner.FReportImage.AddRowString(((CoreNetwork)this.owner.FReportWriterNet).FormatDist(DoAddData_lg.mTrailingDetectorPosition));
                                     break;
                                 case 45:
                                 case 52:
@@ -877,7 +877,7 @@ namespace SynchroStudio.Synchro
                                         break;
                                     }
                                 case 81:
-                                    this.owner.FReportImage.AddRowInteger((int)(DoAddData_ph.fmaxSplit - DoAddData_ph.PhaseYelPlusRedTime()), 1);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_ph.fmaxSplit - DoAddData_ph.PhaseYelPlusRedTime(), 1);
                                     break;
                                 case 82:
                                     this.owner.FReportImage.AddRowInteger((int)DoAddData_ph.mPhaseYellowTime, 1);
@@ -1338,7 +1338,7 @@ namespace SynchroStudio.Synchro
                                         break;
                                     }
                                 case 120:
-                                    this.owner.FReportImage.AddRowInteger((int)DoAddData_lg.vehsCutoff, 0);
+                                    this.owner.FReportImage.AddRowInteger(DoAddData_lg.vehsCutoff, 0);
                                     break;
                                 case 121:
                                     {

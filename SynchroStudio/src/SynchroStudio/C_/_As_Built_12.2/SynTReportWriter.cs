@@ -141,7 +141,7 @@ namespace SynchroStudio.Synchro
 
                         writer.FReportImage.AddRowString(movementCode);
 
-                        writer.FReportImage.AddRowInteger((int)((CoreLaneGroup)laneGroup).laneGroupScenario.mLaneGroupVolume, 0);
+                        writer.FReportImage.AddRowInteger(((CoreLaneGroup)laneGroup).laneGroupScenario.mLaneGroupVolume, 0);
 
                         writer.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume((CoreLaneGroup)laneGroup), 0);
 
@@ -164,7 +164,7 @@ namespace SynchroStudio.Synchro
 
                         writer.FReportImage.AddRowInteger(PHFByIntegerSpeedyCalc, 0);
 
-                        writer.FReportImage.AddRowInteger((int)((CoreLaneGroup)laneGroup).mLaneGroupLanesNumber, 0);
+                        writer.FReportImage.AddRowInteger(((CoreLaneGroup)laneGroup).mLaneGroupLanesNumber, 0);
 
                         totalFutureVolume = totalFutureVolume + ((CoreLaneGroup)laneGroup).mLaneGroupLanesNumber;
 

@@ -252,7 +252,7 @@ namespace SynchroStudio.Common.SupportClasses
             int GapTime = 0, PedBlock = 0, AllowPed = 0;
             int AppConflictId;
             TVehInfo someveh;
-            var Node = (TCircle)NetManagerHelper.gNetManager.mNodes[(int)Geometry.Owner.Node.mNodeId];
+            var Node = (TCircle)NetManagerHelper.gNetManager.mNodes[Geometry.Owner.Node.mNodeId];
             MasterMaxSpeed = Node.speedLimit;
             GetCirclePathVehInfo(dist, veh.mVehSpeed, veh.mVehLength, CircleVehInfo.gTempVehInfo);
             var mMaxAngle = (veh.mVehSpeed * 3.0 + SynchroDesktopSession.ProjectModel.ProjectParameters.gMaxLength10) /

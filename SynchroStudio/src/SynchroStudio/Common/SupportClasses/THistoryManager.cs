@@ -621,7 +621,7 @@ namespace SynchroStudio.Common.SupportClasses
                 r.mHistoryBytesUsed = mHistBufferOffset;
                 r.mHistInfoStartTime = mHistoryStartTime;
                 r.slicesStored = mHistorySlicesStored;
-                r.histState = (byte)(mHistoryManagerState * new SynchroStudioCore.Common.SupportClasses.SetOf<sHistStateEnum>(new sHistStateEnum[] { sHistStateEnum.HIST_LINKINF, sHistStateEnum.HIST_STATS })).ToByte();
+                r.histState = (mHistoryManagerState * new SynchroStudioCore.Common.SupportClasses.SetOf<sHistStateEnum>(new sHistStateEnum[] { sHistStateEnum.HIST_LINKINF, sHistStateEnum.HIST_STATS })).ToByte();
 
 
                 r.netChkSum = ((SimNetwork)project.ActiveNetwork).seedChkSum;

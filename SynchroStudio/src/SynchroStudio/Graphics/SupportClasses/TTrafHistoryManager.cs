@@ -30,7 +30,7 @@ namespace SynchroStudio.Common.SupportClasses
       PointerInBuffer();
       int? lastReadIx = mCurReadPointer;
       var tagChar = (char)mCurReadBuffer[mCurReadPointer];
-      if ((byte)tagChar <= 0 || (int)tagChar >= (int)GrapHelpUnitUnit.SIM_HISTORY_RECORD_TYPES_NUMBER)
+      if ((byte)tagChar <= 0 || (int)tagChar >= GrapHelpUnitUnit.SIM_HISTORY_RECORD_TYPES_NUMBER)
       {
         SynchroDesktopSession.ProjectModel.ErrorLog.AddError("Error", $"Unrecognized History Record {Convert.ToString((byte)tagChar)}({tagChar})");
         lastReadIx = null;

@@ -477,14 +477,14 @@ namespace SynchroStudio.SimTraffic.Views
                         if (CommonInterfacesInit.MainView != null && CommonInterfacesInit.MainView is ISimMainView)
                         {
                             v_ini.WriteInteger("ST Zoom", "X",
-                                (int) ((ISimMainView) CommonInterfacesInit.MainView).GetScreenPoint10().X);
+                                ((ISimMainView) CommonInterfacesInit.MainView).GetScreenPoint10().X);
                             v_ini.WriteInteger("ST Zoom", "Y",
-                                (int) ((ISimMainView) CommonInterfacesInit.MainView).GetScreenPoint10().Y);
+                                ((ISimMainView) CommonInterfacesInit.MainView).GetScreenPoint10().Y);
                             v_ini.WriteInteger("ST Zoom", "SCALE",
                                 ((ISimMainView) CommonInterfacesInit.MainView).GetScaleFactor());
                             v_ini.WriteInteger("ST Zoom", "X0", net.mNetworkScreenPoint.x);
                             v_ini.WriteInteger("ST Zoom", "Y0", net.mNetworkScreenPoint.y);
-                            v_ini.WriteInteger("ST Zoom", "SCALE0", (int) net.mFeetPer4Points);
+                            v_ini.WriteInteger("ST Zoom", "SCALE0", net.mFeetPer4Points);
                         }
                     }
                     catch (Exception e)

@@ -226,7 +226,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 return;
             }
-            this._log.Info((object)("Optimize Network Cycle Length - scenario: " + (string) this.LoadedProject.ActiveNetwork.networkScenario.ScenarioName));
+            this._log.Info((object)("Optimize Network Cycle Length - scenario: " + this.LoadedProject.ActiveNetwork.networkScenario.ScenarioName));
             this.DoFrameSaveData();
             if (!this.DoSynchroFileSave(false, (string) null))
             {
@@ -243,7 +243,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 return;
             }
-            this._log.Info((object)("Optimize Network Offsets - scenario: " + (string) this.LoadedProject.ActiveNetwork.networkScenario.ScenarioName));
+            this._log.Info((object)("Optimize Network Offsets - scenario: " + this.LoadedProject.ActiveNetwork.networkScenario.ScenarioName));
             this.DoFrameSaveData();
             if (!this.DoSynchroFileSave(false, (string) null))
             {
@@ -271,7 +271,7 @@ namespace SynchroStudio.Synchro.Views
             {
                 return;
             }
-            this._log.Info((object)("Optimize Partition Network - scenario: " + (string) this.LoadedProject.ActiveNetwork.networkScenario.ScenarioName));
+            this._log.Info((object)("Optimize Partition Network - scenario: " + this.LoadedProject.ActiveNetwork.networkScenario.ScenarioName));
             this.DoFrameSaveData();
             new SynPartitionFrm()
             {
@@ -520,7 +520,7 @@ namespace SynchroStudio.Synchro.Views
                 return;
             }
             _log.Info("Ring and Barrier Designer - node: " + (object)FFrameNodeId + " scenario: " +
-                      (string) LoadedProject.ActiveNetwork.networkScenario.ScenarioName);
+                      LoadedProject.ActiveNetwork.networkScenario.ScenarioName);
             CoreIntersection coreIntersection = (CoreIntersection) LoadedProject.ActiveNetwork.NetNode(FFrameNodeId);
             if (!(coreIntersection is CoreSignal))
             {
@@ -548,7 +548,7 @@ namespace SynchroStudio.Synchro.Views
                 return;
             }
 
-            string directoryName = string.IsNullOrEmpty((string) ((CoreProject) this.LoadedProject).FileName) ? "" : Path.GetDirectoryName((string) ((CoreProject) this.LoadedProject).FileName).ToLower();
+            string directoryName = string.IsNullOrEmpty(((CoreProject) this.LoadedProject).FileName) ? "" : Path.GetDirectoryName(((CoreProject) this.LoadedProject).FileName).ToLower();
 
             if (!directoryName.EndsWith("\\"))
                 directoryName += "\\";

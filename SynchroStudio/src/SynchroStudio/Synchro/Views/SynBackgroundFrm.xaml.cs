@@ -559,7 +559,7 @@ namespace SynchroStudio.Synchro.Views
             var Cx = mBackFilesGrid.Columns.IndexOf(mBackFilesGrid.CurrentCell.Column);
             if (Cx >= 2 && Cx <= 7)
             {
-                var backObjId = Convert.ToInt32(((BackFilesGridItem)item).ID);
+                var backObjId = Convert.ToInt32(item.ID);
                 TBackObj bkobj = this.FindBackObj(backObjId);
 
                 SynBitmapFrm TBitmapScaleForm = new SynBitmapFrm();

@@ -101,7 +101,7 @@ namespace SynchroStudio.Synchro.Views {
                             lg.PercentileVolumes(cycle);
                         }
 
-                        direction0 = (DirectionEnum)(direction0 + 1);
+                        direction0 = direction0 + 1;
                     }
 
                     phase++;
@@ -449,7 +449,7 @@ namespace SynchroStudio.Synchro.Views {
                             memTblVolumePercentile.AcceptChanges();
                         }
 
-                        direction0 = (DirectionEnum)(direction0 + 1);
+                        direction0 = direction0 + 1;
                     }
 
                     phase++;
@@ -492,7 +492,7 @@ namespace SynchroStudio.Synchro.Views {
                             memTblSatFlowBreakout.AcceptChanges();
                         }
 
-                        Direction = (DirectionEnum)(Direction + 1);
+                        Direction = Direction + 1;
                     }
 
                     phase++;

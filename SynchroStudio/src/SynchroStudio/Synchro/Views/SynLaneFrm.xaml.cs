@@ -112,8 +112,8 @@ namespace SynchroStudio.Synchro.Views
                     newApproachId = approachNode.GetAdjacentNodeId(gd);
                     r = net.NetNode(newApproachId);
 
-                    net.SaveForUndo((int)approachNode.mNodeId);
-                    net.SaveForUndo((int)r.mNodeId);
+                    net.SaveForUndo(approachNode.mNodeId);
+                    net.SaveForUndo(r.mNodeId);
 
                     approachNode.mApproachs[gd].SetData(spd, eAprItem.itSpeed);
                     approachNode.mApproachs[gd].mApproachName = sApproachName;

@@ -411,7 +411,7 @@ public partial class SynMainFrm : ISynMainView
             }
             else
             {
-                FileName = Path.ChangeExtension(FileName, string.Empty) + " " + GrapHelpUnitUnit.dStr((int)FromNode.mNodeId);
+                FileName = Path.ChangeExtension(FileName, string.Empty) + " " + GrapHelpUnitUnit.dStr(FromNode.mNodeId);
             }
 
             if (FromNode is CoreSignal)
@@ -685,7 +685,7 @@ public partial class SynMainFrm : ISynMainView
                 (((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).GetTimePlan() as SynTimePlan)?.OptimizeSplits(((CoreNetwork)LoadedProject.ActiveNetwork).NetNode(FFrameNodeId).GetTimePlan().timePlanScenario.mTimePlanCycle);
             }
         }
-        SetStatus(string.Empty, (int)0);
+        SetStatus(string.Empty, 0);
     }
 
     public void Support1Click(object Sender, ItemClickEventArgs e)

@@ -90,7 +90,7 @@ namespace SynchroStudio.Synchro
 
                         FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(iGrp, movementDirection));
 
-                        LnCfg = GrapHelpUnitUnit.dStr((int)((CoreLaneGroup)currentLaneGroup).mLaneGroupLanesNumber);
+                        LnCfg = GrapHelpUnitUnit.dStr(((CoreLaneGroup)currentLaneGroup).mLaneGroupLanesNumber);
                         ((CoreApproach)currentLaneGroup.SLaneGroupSApproach()).GetShareDirections(mvmt, ref Dir, ref minDir);
 
                         if (minDir != DirectionEnum.LN_NONE && ((CoreApproach)currentApproach).lngrps[(int)minDir].mIsSharedBySettings == true)
@@ -104,12 +104,12 @@ namespace SynchroStudio.Synchro
 
                         FReportImage.AddRowString(LnCfg);
 
-                        FReportImage.AddRowInteger((int)((CoreLaneGroup)currentLaneGroup).laneGroupScenario.mLaneGroupVolume, 0);
+                        FReportImage.AddRowInteger(((CoreLaneGroup)currentLaneGroup).laneGroupScenario.mLaneGroupVolume, 0);
                         FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume((CoreLaneGroup)currentLaneGroup), 0);
 
                         if (mvmt != DirectionEnum.LN_THRU)
                         {
-                            FReportImage.AddRowInteger((int)((CoreLaneGroup)currentLaneGroup).laneGroupScenario.mLaneGroupConflictPeds, 0);
+                            FReportImage.AddRowInteger(((CoreLaneGroup)currentLaneGroup).laneGroupScenario.mLaneGroupConflictPeds, 0);
                         }
                         else
                         {

@@ -48,7 +48,7 @@ namespace SynchroStudio.Graphics
                         {
                             listVehInfo = link.mPendingVehList.GetListVehInfo(j);
                             // move vehicles out of q
-                            NetManagerHelper.gNetManager.GetNetworkVehicle((int)(listVehInfo.vehID)).ApproveVeh(listVehInfo.mVehRouteStep);
+                            NetManagerHelper.gNetManager.GetNetworkVehicle(listVehInfo.vehID).ApproveVeh(listVehInfo.mVehRouteStep);
                         }
                     }
                 }

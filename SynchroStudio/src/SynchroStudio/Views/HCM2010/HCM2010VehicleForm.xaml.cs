@@ -73,7 +73,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public void SplitPicImgMouseDown(object Sender, MouseButtonEventArgs e)
         {
-            if (((CoreTimePlan)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan()) == null) {
+            if (PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan() == null) {
                 return;
             }
             SplitPicImg.CaptureMouse();
@@ -85,7 +85,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public void SplitPicImgMouseMove(object Sender, MouseEventArgs e)
         {
-            if (((CoreTimePlan)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan()) == null) {
+            if (PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan() == null) {
                 return;
             }
             mHCM2010SplitPic.MouseMove((int) e.GetPosition((IInputElement) Sender).X,
@@ -95,7 +95,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public void SplitPicImgMouseUp(object Sender, MouseButtonEventArgs e)
         {
-            if (((CoreTimePlan)PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan()) != null) {
+            if (PropFormProject.ActiveNetwork.NetNode(PropFormNodeId).GetTimePlan() != null) {
                 mHCM2010SplitPic.MouseUp(e.ChangedButton,
                                          (int) e.GetPosition((IInputElement) Sender).X,
                                          (int) e.GetPosition((IInputElement) Sender).Y);
@@ -554,7 +554,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                 int i = 0;
                 functionReturnValue = false;
                 for (i = 1; i <= 32; i++) {
-                        SynchroStudioCore.Models.V12.Core.CorePhase aPhase = ((SynchroStudioCore.Models.V12.Core.CoreTimePlan)GetTooShort_aNode.GetTimePlan()).GetCPhaseObject(i);
+                        SynchroStudioCore.Models.V12.Core.CorePhase aPhase = GetTooShort_aNode.GetTimePlan().GetCPhaseObject(i);
                     if (aPhase != null) {
                         if (aPhase.fminSplit > aPhase.fmaxSplit)
                             functionReturnValue = true;
@@ -717,7 +717,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
                                                            ref pPrimeLaneGroup, ref iRingPhaseA, ref iProtPermIt,
                                                            ref bHasLeadLag);
                 e.IsValueValid = !columnViewModel.SignalNode.PhaseBlockConflicts(iRingPhaseA.GetRow((int)iProtPermIt), SIM_ProtPermPhaseType.SIM_PROTECTED,
-                                                            columnViewModel.ApproachId, (DirectionEnum)columnViewModel.Direction);
+                                                            columnViewModel.ApproachId, columnViewModel.Direction);
             }
         }
     }

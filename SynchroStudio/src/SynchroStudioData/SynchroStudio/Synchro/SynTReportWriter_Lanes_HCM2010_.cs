@@ -154,7 +154,7 @@ public partial class SynTReportWriter
 				if (laneGroup != null)
 				{
 					approach = laneGroup.SLaneGroupSApproach();
-					text = GrapHelpUnitUnit.dStr((int)laneGroup.mLaneGroupLanesNumber);
+					text = GrapHelpUnitUnit.dStr(laneGroup.mLaneGroupLanesNumber);
 					laneGroup.SLaneGroupSApproach().GetShareDirections(direction, ref rightShareDir, ref leftShareDir);
 					if (leftShareDir != 0 && approach.lngrps[(int)leftShareDir].mIsSharedBySettings)
 					{
@@ -165,12 +165,12 @@ public partial class SynTReportWriter
 						text += ">";
 					}
 					writer.FReportImage.AddRowString(text);
-					writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupVolume, 0);
+					writer.FReportImage.AddRowInteger(laneGroup.laneGroupScenario.mLaneGroupVolume, 0);
 					writer.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(laneGroup), 0);
-					writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mIdealSatFlow, 0);
+					writer.FReportImage.AddRowInteger(laneGroup.laneGroupScenario.mIdealSatFlow, 0);
 					if (relevantRows.Contains(TRowSkipOptionsEnum.roWidth))
 					{
-						writer.FReportImage.AddRowString(writer.FReportWriterNet.FormatDist((int)laneGroup.mLaneWidth));
+						writer.FReportImage.AddRowString(writer.FReportWriterNet.FormatDist(laneGroup.mLaneWidth));
 					}
 					if (relevantRows.Contains(TRowSkipOptionsEnum.roGrade))
 					{
@@ -222,16 +222,16 @@ public partial class SynTReportWriter
 					writer.FReportImage.AddRowInteger(laneGroup.GetPeakHourFactor(), 2);
 					if (relevantRows.Contains(TRowSkipOptionsEnum.roGrowth))
 					{
-						writer.FReportImage.AddRowString(GrapHelpUnitUnit.dStr((int)laneGroup.laneGroupScenario.growthFactor) + "%");
+						writer.FReportImage.AddRowString(GrapHelpUnitUnit.dStr(laneGroup.laneGroupScenario.growthFactor) + "%");
 					}
-					writer.FReportImage.AddRowString(GrapHelpUnitUnit.dStr((int)laneGroup.laneGroupScenario.mPHFAdjustedVol));
+					writer.FReportImage.AddRowString(GrapHelpUnitUnit.dStr(laneGroup.laneGroupScenario.mPHFAdjustedVol));
 					writer.FReportImage.AddRowFloat(laneGroup.mHCM_RTORReduct, 0);
 					writer.FReportImage.AddRowFloat(laneGroup.HCM_Volume, 0);
 					if (relevantRows.Contains(TRowSkipOptionsEnum.roPed))
 					{
 						if (direction != SynchroStudioCore.Common.SupportClasses.DirectionEnum.LN_THRU && laneGroup.laneGroupScenario.mLaneGroupConflictPeds > 0)
 						{
-							writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
+							writer.FReportImage.AddRowInteger(laneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
 						}
 						else
 						{
@@ -242,7 +242,7 @@ public partial class SynTReportWriter
 					{
 						if (laneGroup.laneGroupScenario.mLGConflictingBicycles > 0)
 						{
-							writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLGConflictingBicycles, 0);
+							writer.FReportImage.AddRowInteger(laneGroup.laneGroupScenario.mLGConflictingBicycles, 0);
 						}
 						else
 						{
@@ -255,13 +255,13 @@ public partial class SynTReportWriter
 					}
 					if (relevantRows.Contains(TRowSkipOptionsEnum.roBus))
 					{
-						writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mBusStops, 0);
+						writer.FReportImage.AddRowInteger(laneGroup.laneGroupScenario.mBusStops, 0);
 					}
 					if (relevantRows.Contains(TRowSkipOptionsEnum.roParking))
 					{
 						if (laneGroup.laneGroupScenario.mIsParking)
 						{
-							writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mParkingNumber, 0);
+							writer.FReportImage.AddRowInteger(laneGroup.laneGroupScenario.mParkingNumber, 0);
 						}
 						else
 						{

@@ -126,7 +126,7 @@ namespace SynchroStudio.Common.SupportClasses
                                     newNodeName = new System.Windows.Controls.ListBoxItem();
                                 }
 
-                                newNodeName.Content = (string)(nam2 + " & " + nam1);
+                                newNodeName.Content = nam2 + " & " + nam1;
                                 newNodeName.Tag = i;
                                 items.Add(newNodeName);
                             }
@@ -141,7 +141,7 @@ namespace SynchroStudio.Common.SupportClasses
                                     newNodeName = new System.Windows.Controls.ListBoxItem();
                                 }
 
-                                newNodeName.Content = (string)(nam3 + " & " + nam1);
+                                newNodeName.Content = nam3 + " & " + nam1;
                                 newNodeName.Tag = i;
                                 items.Add(newNodeName);
                             }

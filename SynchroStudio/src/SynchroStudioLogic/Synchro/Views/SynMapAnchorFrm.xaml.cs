@@ -263,8 +263,8 @@ namespace SynchroStudio.Synchro.Views
             {
                 try
                 {
-                    mWorldXEdit.Value = (int)NetManagerHelper.gNetManager.mBingMapAnchorPoint.X *10;
-                    mWorldYEdit.Value = (int)NetManagerHelper.gNetManager.mBingMapAnchorPoint.Y *10;
+                    mWorldXEdit.Value = NetManagerHelper.gNetManager.mBingMapAnchorPoint.X *10;
+                    mWorldYEdit.Value = NetManagerHelper.gNetManager.mBingMapAnchorPoint.Y *10;
                 }
                 catch(OverflowException)
                 {

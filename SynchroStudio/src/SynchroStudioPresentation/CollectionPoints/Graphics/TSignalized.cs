@@ -367,7 +367,7 @@ namespace SynchroStudio.Graphics
 
                                             if (!time_plan_inst.PedPhaseConflict(phase_id, mNodeId, approach_id, lg_type > 3))
                                             {
-                                                link_inst.mLinkPedestrianPhase = (int)phase_id;
+                                                link_inst.mLinkPedestrianPhase = phase_id;
                                                 return;
                                             }
                                         }
@@ -386,7 +386,7 @@ namespace SynchroStudio.Graphics
 
                 for (phase_id = 1; phase_id <= 32; ++phase_id)
                 {
-                    phase_inst = time_plan_inst.GetCPhaseObject((int)phase_id);
+                    phase_inst = time_plan_inst.GetCPhaseObject(phase_id);
                     if (phase_inst == null)
                     {
                         continue;
@@ -399,7 +399,7 @@ namespace SynchroStudio.Graphics
 
                     if (!time_plan_inst.PedPhaseConflict(phase_id, mNodeId, approach_id, lg_type > 3))
                     {
-                        link_inst.mLinkPedestrianPhase = (int)phase_id;
+                        link_inst.mLinkPedestrianPhase = phase_id;
                         return;
                     }
                 }
@@ -1578,7 +1578,7 @@ namespace SynchroStudio.Graphics
         {
             base.AddElevation();
 
-            ((TIntegerValuesList)NetManagerHelper.gNetManager.mElevationsList).AddIfNew((int)(mCoreNode.geometry.NodeElevation + gArmHeight * NetManagerHelper.gNetManager.adjust));
+            NetManagerHelper.gNetManager.mElevationsList.AddIfNew((int)(mCoreNode.geometry.NodeElevation + gArmHeight * NetManagerHelper.gNetManager.adjust));
         }
 
 
@@ -1926,7 +1926,7 @@ namespace SynchroStudio.Graphics
             StationInfo si = new StationInfo();
             bool no_RTOR = false;
 
-            if (((CoreNetwork)NetManagerHelper.gNetManager.GetNet()).mIsMetric)
+            if (NetManagerHelper.gNetManager.GetNet().mIsMetric)
             {
                 mul = 3;
             }
@@ -2155,7 +2155,7 @@ namespace SynchroStudio.Graphics
             }
 
 
-            arm_line_width = (int)Math.Round((double)(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] * 4 * wi.mWorldToOutputMul / (double)(wi.mWorldToOutputDiv * 10)), MidpointRounding.ToEven);
+            arm_line_width = (int)Math.Round(NetManagerHelper.gNetManager.mNetTerrainItemsSizes[(int)eNetTerrainItems.ntNodeLaneWidth] * 4 * wi.mWorldToOutputMul / (double)(wi.mWorldToOutputDiv * 10), MidpointRounding.ToEven);
 
             wi.mWorldOutputHandle.brush = ColorConstants.EFFECT1_COLOR;
             wi.mWorldOutputHandle.penColor = wi.mWorldOutputHandle.brush;

@@ -229,11 +229,11 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 						laneConfiguration += ">";
 					}
 					writer.FReportImage.AddRowString(laneConfiguration);
-					writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupVolume, 0);
+					writer.FReportImage.AddRowInteger(laneGroup.laneGroupScenario.mLaneGroupVolume, 0);
 					writer.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(laneGroup), 0);
 					if (columnDirection != DirectionEnum.LN_THRU)
 					{
-						writer.FReportImage.AddRowInteger((int)laneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
+						writer.FReportImage.AddRowInteger(laneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);
 					}
 					else
 					{
@@ -345,7 +345,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			mReportImage.SetSectionBottom();
 			mReportImage.FinishFirstColumn();
 			writer.DoReportSetupColumns(TReportType.rptHCM7thTWSCDetail, default(SetOf<TReportOptionsEnum>), DoPrintColumnTitles_node);
-			return (int)mReportImage.mReportImageColNum;
+			return mReportImage.mReportImageColNum;
 		}
 
 		internal string DoGetStorageLength_HCM7th(DirectionEnum dir, SynApproach currentApproach, SynNetwork currentNetwork)

@@ -249,12 +249,12 @@ namespace SynchroStudio.Synchro.Views
                                 if (val == 0)
                                 {
                                     if (curNode is CoreUnsig)
-                                        ((SynNetwork)net).ChangeNodeControlType((int)curNode.mNodeId, net.networkScenario.mDefaultControl, false);
+                                        ((SynNetwork)net).ChangeNodeControlType(curNode.mNodeId, net.networkScenario.mDefaultControl, false);
                                 }
                                 else if (val == 3)
-                                    ((SynNetwork)net).ChangeNodeControlType((int)curNode.mNodeId, ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE, false);
+                                    ((SynNetwork)net).ChangeNodeControlType(curNode.mNodeId, ControlTypeEnum.UNSIGNALLED_CONTROLLER_TYPE, false);
                                 else if (val == 4)
-                                    ((SynNetwork)net).ChangeNodeControlType((int)curNode.mNodeId, ControlTypeEnum.CIRCLE_CONTROLLER_TYPE, false);
+                                    ((SynNetwork)net).ChangeNodeControlType(curNode.mNodeId, ControlTypeEnum.CIRCLE_CONTROLLER_TYPE, false);
                             }
                         }
                         break;

@@ -98,7 +98,7 @@ namespace SynchroStudio.Synchro
                             writer.FReportImage.AddRowString(GrapHelpUnitUnit.MovementStr(approachId, dir));  // Movement
 
                             // LaneCong/Shared Lane Indication;
-                            Movement_String = GrapHelpUnitUnit.dStr((int)currentLaneGroup.mLaneGroupLanesNumber);
+                            Movement_String = GrapHelpUnitUnit.dStr(currentLaneGroup.mLaneGroupLanesNumber);
 
                             currentLaneGroup.SLaneGroupSApproach().GetShareDirections(currentDir, ref highDir, ref lowDir);
 
@@ -113,13 +113,13 @@ namespace SynchroStudio.Synchro
                             writer.FReportImage.AddRowString(Movement_String);
 
                             // Flow Rates:
-                            writer.FReportImage.AddRowInteger((int)currentLaneGroup.laneGroupScenario.mLaneGroupVolume, 0);  // Traffic Volume;
+                            writer.FReportImage.AddRowInteger(currentLaneGroup.laneGroupScenario.mLaneGroupVolume, 0);  // Traffic Volume;
                             writer.FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(currentLaneGroup), 0);  // Future Volume;
 
                             // Conflicting Pedestrians/Signal Type:
                             if (dir != DirectionEnum.LN_THRU)
                             {
-                                writer.FReportImage.AddRowInteger((int)currentLaneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);  // Conflict Peds
+                                writer.FReportImage.AddRowInteger(currentLaneGroup.laneGroupScenario.mLaneGroupConflictPeds, 0);  // Conflict Peds
                             }
                             else
                             {  // dir is DirectionEnum::VolAdj

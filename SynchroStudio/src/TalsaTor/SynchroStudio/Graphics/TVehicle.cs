@@ -140,7 +140,7 @@ namespace SynchroStudio.Graphics
 
                             if (num_enter_lanes > 1)
                             {
-                                if ((int)Math.Round((int)mDriverType * (last_enter_lane_id - first_enter_lane_id) / 10.0, MidpointRounding.ToEven) + first_enter_lane_id == laneID)
+                                if ((int)Math.Round(mDriverType * (last_enter_lane_id - first_enter_lane_id) / 10.0, MidpointRounding.ToEven) + first_enter_lane_id == laneID)
                                 {
                                     adjustment = -2; // try to prefer closest lane option
                                 }
@@ -212,7 +212,7 @@ namespace SynchroStudio.Graphics
             {
                 link = (TLink)mVehRouteLinks[1];
 
-                fromLink = NetManagerHelper.gNetManager.mNodes[(int)link.mLanes[mCurLaneId].mLaneEntryNodePaths[mVehNodePathId].Geometry.PathNodeId].mNodeLinks[link.mLanes[mCurLaneId].mLaneEntryNodePaths[mVehNodePathId].Geometry.SourceApproachId];
+                fromLink = NetManagerHelper.gNetManager.mNodes[link.mLanes[mCurLaneId].mLaneEntryNodePaths[mVehNodePathId].Geometry.PathNodeId].mNodeLinks[link.mLanes[mCurLaneId].mLaneEntryNodePaths[mVehNodePathId].Geometry.SourceApproachId];
 
 
                 mOrigTurnSpeed = fromLink.GetTurnSpeed(link.mLanes[mCurLaneId].mLaneEntryNodePaths[mVehNodePathId].Geometry.CurveDirection, mDriverType);
@@ -505,7 +505,7 @@ namespace SynchroStudio.Graphics
                         mRouteNeighborVehs[step][1] = null;
                         mRouteNeighborVehs[step][3] = null;
                         mRouteNeighborVehs[step][2] = null;
-                        nbr = (TVehicle)link.FirstSortedVeh();
+                        nbr = link.FirstSortedVeh();
 
                         while (nbr != null && !((nbr.mVehLinkDistance > RTI_dist || nbr.mVehLinkDistance < 0.0) && nbr.mVehicleId != mVehicleId))
                         {
@@ -536,7 +536,7 @@ namespace SynchroStudio.Graphics
                                 break; // found it - don't need to look for more than 1 priority veh
                             }
 
-                            nbr = (TVehicle)(nbr.mNextVeh);
+                            nbr = nbr.mNextVeh;
                         }
                     }
 
@@ -804,7 +804,7 @@ namespace SynchroStudio.Graphics
                 GraphicsConstants.vLink.dest[i - 1] = Convert.ToByte(mVehRouteDirections[i]);
                 i = i + 1;
             }
-            GraphicsConstants.vLink.vehType = (short)(((int)mVehicleType * 10) + (int)mDriverType);
+            GraphicsConstants.vLink.vehType = (short)((mVehicleType * 10) + mDriverType);
             GraphicsConstants.vLink.payment = Convert.ToByte(mPayment);
             GraphicsConstants.vLink.createTime = mVehCreateTime;
 
@@ -918,7 +918,7 @@ namespace SynchroStudio.Graphics
         public float GetUnitVehAccel()
         {
             float res = 0.0f;
-            if (((SynchroStudioCore.Models.V12.Core.CoreNetwork)NetManagerHelper.gNetManager.GetNet()).mIsMetric)
+            if (NetManagerHelper.gNetManager.GetNet().mIsMetric)
             {
                 res = (float)((mVehSpeed - mPrevVehSpeed) * 0.1 / CommonConstants.DECSECONDS_PER_SLICE);
             }

@@ -54,7 +54,7 @@ namespace SynchroStudio.Synchro.ViewModels
         private void SwitchStreetNamePositionExecute()
         {
             IsMenuOpen = false;
-            var net = (CoreNetwork)SynchroDesktopSession.ProjectModel.CurrentNet;
+            var net = SynchroDesktopSession.ProjectModel.CurrentNet;
             net.BeginTrans();
             NetManagerHelper.gNetManager.SwitchStreetNameOverLink(ParentView.SelectedNodeID, ParentView.mSelectedApproachId);
             net.EndTrans();
@@ -71,7 +71,7 @@ namespace SynchroStudio.Synchro.ViewModels
         private void SwitchDiagramPositionExecute()
         {
             IsMenuOpen = false;
-            var net = (CoreNetwork)SynchroDesktopSession.ProjectModel.CurrentNet;
+            var net = SynchroDesktopSession.ProjectModel.CurrentNet;
             net.BeginTrans();
             NetManagerHelper.gNetManager.SwitchVolDiagramOverLink(ParentView.SelectedNodeID, ParentView.mSelectedApproachId);
             net.EndTrans();
@@ -87,7 +87,7 @@ namespace SynchroStudio.Synchro.ViewModels
         private void ShowHideStreetNameExecute()
         {
             IsMenuOpen = false;
-            var net = (CoreNetwork)SynchroDesktopSession.ProjectModel.CurrentNet;
+            var net = SynchroDesktopSession.ProjectModel.CurrentNet;
             net.BeginTrans();
             NetManagerHelper.gNetManager.HideStreetName(ParentView.SelectedNodeID, ParentView.mSelectedApproachId);
             net.EndTrans();

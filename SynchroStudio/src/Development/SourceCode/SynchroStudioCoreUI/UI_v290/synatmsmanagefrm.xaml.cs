@@ -304,7 +304,7 @@ namespace SynchroStudio.Synchro.Views.ATMS
             DataRowView r = (DataRowView)(((Image)sender).Tag);
             if (System.Windows.MessageBox.Show("Unsubscribe from folder \"" + r["AgencyName"].ToString() + "\"?", "Confirmation", MessageBoxButton.YesNo, MessageBoxImage.Information) == MessageBoxResult.Yes)
             {
-                vm.UnsubscribeFromBucket(((System.Data.DataRowView)r)["BucketGUID"].ValueOrDefault<string>());
+                vm.UnsubscribeFromBucket(r["BucketGUID"].ValueOrDefault<string>());
             }
         }
 

@@ -701,7 +701,7 @@ namespace SynDelphiCustomGridUnit
             if (ARowStr == null)
                 result = string.Empty;
             else
-                result = (string)ARowStr[ACol];
+                result = ARowStr[ACol];
 
             return result;
         }
@@ -724,7 +724,7 @@ namespace SynDelphiCustomGridUnit
             if (ARowStr == null)
                 result = null;
             else
-                result = ((List<KeyValuePair<int, object>>)ARowStr.Objects)[ACol].Value;
+                result = ARowStr.Objects[ACol].Value;
             return result;
         }
 
@@ -751,7 +751,7 @@ namespace SynDelphiCustomGridUnit
 
         private void SetObjects(int ACol, int ARow, System.Object Value)
         {
-            ((List<KeyValuePair<int, object>>)((TStrings)EnsureDataRow(ARow)).Objects)[ACol] = new KeyValuePair<int, object>(((List<KeyValuePair<int, object>>)((TStrings)EnsureDataRow(ARow)).Objects)[ACol].Key, Value);
+            ((TStrings)EnsureDataRow(ARow)).Objects[ACol] = new KeyValuePair<int, object>(((TStrings)EnsureDataRow(ARow)).Objects[ACol].Key, Value);
             EnsureColRow(ACol, true);
             EnsureColRow(ARow, false);
             Update(ACol, ARow);
@@ -1074,7 +1074,7 @@ namespace SynDelphiCustomGridUnit
                     while (I <= MaxIndex)
                     {
                         this.Put(I, ((TStrings)Source)[I]);
-                        this.PutObject(I, ((List<KeyValuePair<int, object>>)((TStrings)Source).Objects)[I].Value);
+                        this.PutObject(I, ((TStrings)Source).Objects[I].Value);
 
                         I++;
                     }

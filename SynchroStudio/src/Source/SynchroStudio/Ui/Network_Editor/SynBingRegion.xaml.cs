@@ -206,7 +206,7 @@ namespace SynchroStudio.Synchro.Views
             this.FDrawDestCoords.Latitude = 0.0;
             this.FDrawDestCoords.Longitude = 0.0;
             this.FZooming = false;
-            SynBingRegionFrmUnit.Net = (SynchroStudioCore.Models.V12.Core.CoreNetwork)SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet();
+            SynBingRegionFrmUnit.Net = SynchroStudio.Graphics.NetManagerHelper.gNetManager.GetNet();
             SynchroStudio.Graphics.NetManagerHelper.gNetManager.mBingMapAnchorLatLon = SynBingRegionFrmUnit.Net.project.saveBingAnchorLatLon;
             SynchroStudio.Graphics.NetManagerHelper.gNetManager.mBingMapAnchorPoint = SynBingRegionFrmUnit.Net.project.saveBingAnchorPoint;
             tmp_region_id = 0;
@@ -553,7 +553,7 @@ namespace SynchroStudio.Synchro.Views
             System.Windows.Input.Mouse.OverrideCursor = System.Windows.Input.Cursors.Wait;
             try {
 
-                SynBingRegionFrmUnit.Net = (SynchroStudioCore.Models.V12.Core.CoreNetwork)NetManagerHelper.gNetManager.GetNet();
+                SynBingRegionFrmUnit.Net = NetManagerHelper.gNetManager.GetNet();
                 SynBingRegionFrmUnit.Net.project.saveBingAnchorLatLon = NetManagerHelper.gNetManager.mBingMapAnchorLatLon;
                 SynBingRegionFrmUnit.Net.project.saveBingAnchorPoint = NetManagerHelper.gNetManager.mBingMapAnchorPoint;
                 SynBingRegionFrmUnit.Net.project.LiveBingAnchorLatLon = SynBingRegionFrmUnit.Net.project.saveBingAnchorLatLon;

@@ -107,7 +107,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 this.mHCM6thTWSCPedNodeForm.Visibility = Visibility.Visible;
             }
 
-            var node = ((CoreNetwork)this.PropFormProject.ActiveNetwork).nodes[(int)SynMainFrmModel.frmSynchroMain.FrameNodeId];
+            var node = ((CoreNetwork)this.PropFormProject.ActiveNetwork).nodes[SynMainFrmModel.frmSynchroMain.FrameNodeId];
             node.PerformHCM6th_TWSC_PedestrianAnalysis();
 
             bool onApproach2 = false;

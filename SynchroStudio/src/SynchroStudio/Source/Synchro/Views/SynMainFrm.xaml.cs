@@ -330,7 +330,7 @@ namespace SynchroStudio.Synchro.Views
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 var roundabout = new HCM6th_Roundabout(LoadedProject.ActiveNetwork);
-                if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, (int)fNode.mNodeId))
+                if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, fNode.mNodeId))
                 {
                     var logMsg = roundabout.IsValidHCMRoundabout((CoreUnsig)fNode);
                     if (logMsg != string.Empty)
@@ -396,7 +396,7 @@ namespace SynchroStudio.Synchro.Views
             else if (fNode is CoreUnsig && fNode.nodeScenario.mUnsigNodeType == ControlTypeEnum.CIRCLE_CONTROLLER_TYPE)
             {
                 var roundabout = new HCM7th_Roundabout(LoadedProject.ActiveNetwork);
-                if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, (int)fNode.mNodeId))
+                if (roundabout.SetRoundaboutNode(LoadedProject.ActiveNetwork, fNode.mNodeId))
                 {
                     var logMsg = roundabout.IsValidHCMRoundabout((CoreUnsig)fNode);
                     if (logMsg != string.Empty)

@@ -87,7 +87,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         protected override void FormPrepare()
         {
-            viewModel.Node = ((CoreNetwork)viewModel.Project.ActiveNetwork).NetNode((int)SynMainFrmModel.frmSynchroMain.GetCurrentI());
+            viewModel.Node = ((CoreNetwork)viewModel.Project.ActiveNetwork).NetNode(SynMainFrmModel.frmSynchroMain.GetCurrentI());
             viewModel.MultipleNodes.Clear();
             SynMainFrmModel.frmSynchroMain.DoCopyIntList(viewModel.MultipleNodes);
             SynMainFrmModel.frmSynchroMain.DoClearCoords();

@@ -169,8 +169,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 _idealRow.InnerRows.Insert(HCM6thRowLaneWidthInnerIndex, new DecimalSynchroGridRow
                 {
                     FieldName = "LaneWidth",
-                    MinValue = (int)24,
-                    MaxValue = (int)48,
+                    MinValue = 24,
+                    MaxValue = 48,
                     DecimalPlaces = (ushort)1,
                     RowLabel = "Lane Width (m)",
                     RowTooltip = "Editable: Average lane width (2.4 m to 4.8 m)",
@@ -181,8 +181,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 _idealRow.InnerRows.Insert(HCM6thRowLaneWidthInnerIndex, new DecimalSynchroGridRow
                 {
                     FieldName = "LaneWidth",
-                    MinValue = (int)8,
-                    MaxValue = (int)16,
+                    MinValue = 8,
+                    MaxValue = 16,
                     DecimalPlaces = (ushort)0,
                     RowLabel = "Lane Width (ft)",
                     RowTooltip = "Editable: Average lane width (8 ft to 16 ft)",
@@ -199,8 +199,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 this.PropertyGrid.Rows.Insert(approachWidthRowIndex, new OverridableSynchroGridRow
                 {
                     FieldName = "TotalApproachLaneWidth",
-                    MinValue = (int)0,
-                    MaxValue = (int)1000,
+                    MinValue = 0,
+                    MaxValue = 1000,
                     DecimalPlaces = (ushort)1,
                     RowLabel = "Total Approach Width (m)",
                     RowTooltip = "Editable: Total Approach Width",
@@ -212,8 +212,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 this.PropertyGrid.Rows.Insert(approachWidthRowIndex, new OverridableSynchroGridRow
                 {
                     FieldName = "TotalApproachLaneWidth",
-                    MinValue = (int)0,
-                    MaxValue = (int)1000,
+                    MinValue = 0,
+                    MaxValue = 1000,
                     DecimalPlaces = (ushort)0,
                     RowLabel = "Total Approach Width (ft)",
                     RowTooltip = "Editable: Total Approach Width",
@@ -744,7 +744,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 minMax = Math.Max(minMax, (int)Ph.fminSplit); // fminSplit is a float
                 if (Ph.mIsPedestrianPhase == true)
                 {
-                    minMax = Math.Max(minMax, (int)(Ph.mWalkTime + Ph.mFlashDontWalkTime + Ph.PhaseYelPlusRedTime()));
+                    minMax = Math.Max(minMax, Ph.mWalkTime + Ph.mFlashDontWalkTime + Ph.PhaseYelPlusRedTime());
                 }
 
             }

@@ -132,10 +132,10 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM7TH_TYP, CommonConstants.HCM7TH_AWSC_NO_MOVEMENT_INFO);
         this.viewModel.HCMInPtrAWSC.Value.isIntersectionCompliant = (byte) 4;
       }
-      else if ((int) this.viewModel.HCMInPtrAWSC.Value.isIntersectionCompliant > 0)
+      else if (this.viewModel.HCMInPtrAWSC.Value.isIntersectionCompliant > 0)
       {
         str = DelphiFunctions.SbyteArrayToString(this.viewModel.HCMInPtrAWSC.Value.errorMessage);
-        if ((int) this.viewModel.HCMInPtrAWSC.Value.isIntersectionCompliant == 2)
+        if (this.viewModel.HCMInPtrAWSC.Value.isIntersectionCompliant == 2)
         {
           SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.ErrorLog.AddError(CommonConstants.HCM7TH_TYP, str);
           this.CloseBoxClick((object) this, (RoutedEventArgs) null);

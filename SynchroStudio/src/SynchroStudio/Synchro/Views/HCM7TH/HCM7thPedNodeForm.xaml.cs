@@ -195,7 +195,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
             // Resize form
             SynMainFrmModel.frmSynchroMain.FChildFormIsFullScreen = false;
 
-            viewModel.Project = (SynProject)((SynNetwork)a_net).project;
+            viewModel.Project = (SynProject)a_net.project;
             SynMainFrmModel.frmSynchroMain.DoGetCurrentCell(ref col, ref row, ref dir);
             UpdateData();
             UpdateToolBar();

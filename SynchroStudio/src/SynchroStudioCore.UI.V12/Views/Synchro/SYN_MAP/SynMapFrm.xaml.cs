@@ -253,7 +253,7 @@ namespace SynchroStudio.Synchro.Views
 
     public void DiagramSelect()
     {
-      CoreNode fromNode = (CoreNode)GetNet().NetNode(SelectedNodeID);
+      CoreNode fromNode = GetNet().NetNode(SelectedNodeID);
       if (fromNode == null)
         return;
       CoreApproach toApproach = fromNode.GetApproach(mSelectedApproachId);
@@ -604,13 +604,13 @@ namespace SynchroStudio.Synchro.Views
 
     private void GetCurvePoints(ref PointInfo[] pts, ref bool bCurved)
     {
-      CoreNode node = (CoreNode)this.GetNet().NetNode(SelectedNodeID);
+      CoreNode node = this.GetNet().NetNode(SelectedNodeID);
       if (node == null)
         return;
       CoreApproach app = node.GetApproach(mSelectedApproachId);
       if (app == null)
         return;
-      CoreNode srceNode = (CoreNode)this.GetNet().NetNode(app.mAppSourceNodeId);
+      CoreNode srceNode = this.GetNet().NetNode(app.mAppSourceNodeId);
       if (srceNode == null)
         return;
       bCurved = app.mApproachIsCurved;

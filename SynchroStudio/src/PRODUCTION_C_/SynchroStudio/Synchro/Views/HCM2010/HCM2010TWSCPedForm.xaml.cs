@@ -142,7 +142,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
             if(1 == this.mHCM2010TWSCPedNodeForm.UpdateDataTWSCPed()) return;
         
 
-            ((SynchroStudioCore.Models.V12.Core.CoreNode)(((SynchroStudioCore.Models.V12.Core.CoreNetwork)(PropFormProject.ActiveNetwork)).nodes[PropFormNodeId])).PerformHCM2010_TWSC_PedestrianAnalysis();
+            ((SynchroStudioCore.Models.V12.Core.CoreNetwork)(PropFormProject.ActiveNetwork)).nodes[PropFormNodeId].PerformHCM2010_TWSC_PedestrianAnalysis();
 
             SynchroStudio.Common.SupportClasses.SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(PropFormProject.ActiveNetwork);
         }

@@ -136,7 +136,7 @@ public class DText : SceneListItem
         dfile.WriteCode(72);
         dfile.WriteInt((nAlign & 15));
         dfile.WriteCode(73);
-        dfile.WriteInt((int)(nAlign / 16));
+        dfile.WriteInt(nAlign / 16);
 
         if (nAlign > 0)
         {
@@ -197,11 +197,11 @@ public class DText : SceneListItem
                 nAngle = (int)varnt.GetDouble();
                 break;
             case 72:
-                nAlign = ((int)((nAlign & 0xfff0)) + varnt.GetInt());
+                nAlign = ((nAlign & 0xfff0) + varnt.GetInt());
                 break;
             case 73:
             case 74:
-                nAlign = ((int)((nAlign & 0xff0f)) + varnt.GetInt() * 16);
+                nAlign = ((nAlign & 0xff0f) + varnt.GetInt() * 16);
                 break;
             case 230:
                 if (varnt.GetIntWithPrecision(img.GetPrec()) == -1)

@@ -265,9 +265,9 @@ namespace SynchroStudio.Synchro.Views
 
             wi.mWorldOutputHandle = output_handle;
             center.x = net.mNetworkScreenPoint.x + DelphiFunctions.MulDiv(
-              (int)screen_image.Width, (int)GetNet().mFeetPer4Points, 8);
+              (int)screen_image.Width, GetNet().mFeetPer4Points, 8);
             center.y = net.mNetworkScreenPoint.y - DelphiFunctions.MulDiv(
-              (int)screen_image.Height, (int)GetNet().mFeetPer4Points, 8);
+              (int)screen_image.Height, GetNet().mFeetPer4Points, 8);
             switch (printer_object.mPrintInfo.mMapScale)
             {
                 case eMapScale.msFixed:
@@ -309,7 +309,7 @@ namespace SynchroStudio.Synchro.Views
             canvasInfo = printInfo;
             canvasInfo.mWorldToOutputMul = 1;
             canvasInfo.mWorldToOutputDiv = 1;
-            canvasInfo.mPenScale = printInfo.mWorldToOutputMul / (float)(printInfo.mWorldToOutputDiv * 10.0F);
+            canvasInfo.mPenScale = printInfo.mWorldToOutputMul / (printInfo.mWorldToOutputDiv * 10.0F);
         }
         //End Print paint                                                                     
 
@@ -338,7 +338,7 @@ namespace SynchroStudio.Synchro.Views
             RectInfo r = default;
             int ic_width = 0;
 
-            ic_width = (int)GetNet().mInrtersectionRadius;
+            ic_width = GetNet().mInrtersectionRadius;
             if (GetNet().NetNode(this.SelectedNodeID) == null)
             {
                 return;

@@ -223,7 +223,7 @@ namespace SynchroStudio.Synchro
                                 if (laneGroup.laneGroupScenario.mHCM7thUnsigDelayChooseToInclude)
                                 {
                                     writer.FReportImage.AddRowFloat(laneGroup.laneGroupScenario.mHCM7thIntUnsigDelayN / 100d, 1);
-                                    writer.FReportImage.AddRowString(signal.mHCM7th.LOSByDelay((float)(laneGroup.laneGroupScenario.mHCM7thIntUnsigDelayN / 100f)));
+                                    writer.FReportImage.AddRowString(signal.mHCM7th.LOSByDelay(laneGroup.laneGroupScenario.mHCM7thIntUnsigDelayN / 100f));
                                 }
                                 else
                                 {

@@ -116,7 +116,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 return;
             }
 
-            intI = GrapHelpUnitUnit.dVal((String)((Control)Sender).Name[2].ToString());
+            intI = GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString());
 
             nodeSel = viewModel.Node;
             if (intI > 0)

@@ -151,7 +151,7 @@ namespace SynchroStudio.Synchro.Views
 
       if (this.ZoneRad.IsChecked.GetValueOrDefault())
       {
-        this.curZone = (string)this.ZoneList.Text;
+        this.curZone = this.ZoneList.Text;
       }
       else
       {
@@ -159,7 +159,7 @@ namespace SynchroStudio.Synchro.Views
       }
       if (this.ZoneRad.IsChecked.GetValueOrDefault())
       {
-        this.net.mNetworkCurZone = (string)this.ZoneList.Text;
+        this.net.mNetworkCurZone = this.ZoneList.Text;
       }
       else
       {
@@ -177,7 +177,7 @@ namespace SynchroStudio.Synchro.Views
       this.ZoneList.Items.SortDescriptions.Clear();
       net.ListZones(this.ZoneList);
       this.ZoneList.Items.SortDescriptions.Add(new System.ComponentModel.SortDescription("", System.ComponentModel.ListSortDirection.Ascending));
-      this.ZoneList.Text = (string)this.net.mNetworkCurZone;
+      this.ZoneList.Text = this.net.mNetworkCurZone;
       if (this.net.mNetworkCurZone != string.Empty)
       {
         this.ZoneRad.IsChecked = true;

@@ -30,7 +30,7 @@ namespace SynchroStudio.Synchro
                     return;
 
                 var uHCM7thRoundabout = new HCM7th_Roundabout(writer.FReportWriterNet);
-                if (!uHCM7thRoundabout.SetRoundaboutNode(writer.FReportWriterNet, (int)node.mNodeId))
+                if (!uHCM7thRoundabout.SetRoundaboutNode(writer.FReportWriterNet, node.mNodeId))
                     return;
 
                 writer.FReportImage.title = string.Empty;

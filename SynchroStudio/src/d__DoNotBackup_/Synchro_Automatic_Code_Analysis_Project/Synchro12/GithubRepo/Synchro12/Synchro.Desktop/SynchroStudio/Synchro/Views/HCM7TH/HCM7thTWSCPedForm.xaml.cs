@@ -137,7 +137,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 			{
 				return;
 			}
-			((CoreNode)((CoreNetwork)PropFormProject.ActiveNetwork).nodes[PropFormNodeId]).PerformHCM7th_TWSC_PedestrianAnalysis();
+			((CoreNetwork)PropFormProject.ActiveNetwork).nodes[PropFormNodeId].PerformHCM7th_TWSC_PedestrianAnalysis();
             SynchroDesktopSession.ProjectModel.TIAIntegrityThreadModel.TIAIntegrityCheck(PropFormProject.ActiveNetwork);
         }
 
