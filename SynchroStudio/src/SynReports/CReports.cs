@@ -103,9 +103,9 @@ namespace SynReportUnit
                         {
                             tempStr = tempStr + ">";
                         }
-                        FReportImage.AddRowString(tempStr); FReportImage.AddRowInteger(lg.laneGroupScenario.mLaneGroupVolume, (int)0);
-                        FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(lg), (int)0);
-                        FReportImage.AddRowInteger(lg.laneGroupScenario.mIdealSatFlow, (int)0);
+                        FReportImage.AddRowString(tempStr); FReportImage.AddRowInteger(lg.laneGroupScenario.mLaneGroupVolume, 0);
+                        FReportImage.AddRowInteger(SynTIAIntegrationDMUnit.GetFutureVolume(lg), 0);
+                        FReportImage.AddRowInteger(lg.laneGroupScenario.mIdealSatFlow, 0);
                         if (RowsToInclude.Contains(TRowSkipOptionsEnum.roWidth))
                         {
                             FReportImage.AddRowString(FReportWriterNet.FormatDist(lg.mLaneWidth));
@@ -121,7 +121,7 @@ namespace SynReportUnit
                         }
                         else
                         {
-                            FReportImage.AddRowInteger(lg.GetLostTime10(), (int)1); FReportImage.AddRowString(OverridableToString(lg.mLaneUtilFactorOv, (int)2));
+                            FReportImage.AddRowInteger(lg.GetLostTime10(), 1); FReportImage.AddRowString(OverridableToString(lg.mLaneUtilFactorOv, 2));
                             if (((new AdditionalClasses.SetOf<TRowSkipOptionsEnum> { TRowSkipOptionsEnum.roBicycle, TRowSkipOptionsEnum.roPed }) * RowsToInclude) != new AdditionalClasses.SetOf<TRowSkipOptionsEnum> { })
                             {
                                 FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_FRPB * 100), MidpointRounding.AwayFromZero), 2);
@@ -131,20 +131,20 @@ namespace SynReportUnit
                             FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_SatFlow[0]), MidpointRounding.AwayFromZero), 0); FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_fLT[1] * 100), MidpointRounding.AwayFromZero), 2);
                             FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_SatFlow[1]), MidpointRounding.AwayFromZero), 0);
                         }
-                        FReportImage.AddRowInteger(lg.GetPeakHourFactor(), (int)2);
+                        FReportImage.AddRowInteger(lg.GetPeakHourFactor(), 2);
                         if (RowsToInclude.Contains(TRowSkipOptionsEnum.roGrowth))
                         {
                             FReportImage.AddRowString(dStr(lg.laneGroupScenario.growthFactor) + "%");
                         }
                         FReportImage.AddRowString(dStr(lg.laneGroupScenario.mPHFAdjustedVol));
-                        FReportImage.AddRowFloat(lg.mHCM_RTORReduct, (int)0);
-                        FReportImage.AddRowFloat(lg.HCM_Volume, (int)0);
+                        FReportImage.AddRowFloat(lg.mHCM_RTORReduct, 0);
+                        FReportImage.AddRowFloat(lg.HCM_Volume, 0);
 
                         if (RowsToInclude.Contains(TRowSkipOptionsEnum.roPed))
                         {
                             if (direction != DirectionEnum.LN_THRU && (lg.laneGroupScenario.mLaneGroupConflictPeds > 0))
                             {
-                                FReportImage.AddRowInteger(lg.laneGroupScenario.mLaneGroupConflictPeds, (int)0);
+                                FReportImage.AddRowInteger(lg.laneGroupScenario.mLaneGroupConflictPeds, 0);
                             }
                             else
                             {
@@ -155,7 +155,7 @@ namespace SynReportUnit
                         {
                             if (lg.laneGroupScenario.mLGConflictingBicycles > 0)
                             {
-                                FReportImage.AddRowInteger(lg.laneGroupScenario.mLGConflictingBicycles, (int)0);
+                                FReportImage.AddRowInteger(lg.laneGroupScenario.mLGConflictingBicycles, 0);
                             }
                             else
                             {
@@ -163,12 +163,12 @@ namespace SynReportUnit
                             }
                         }
                         if (RowsToInclude.Contains(TRowSkipOptionsEnum.roTruck)) { FReportImage.AddRowString(dStr(lg.laneGroupScenario.mHeavyVehicles) + "%"); }
-                        if (RowsToInclude.Contains(TRowSkipOptionsEnum.roBus)) { FReportImage.AddRowInteger(lg.laneGroupScenario.mBusStops, (int)0); }
+                        if (RowsToInclude.Contains(TRowSkipOptionsEnum.roBus)) { FReportImage.AddRowInteger(lg.laneGroupScenario.mBusStops, 0); }
                         if (RowsToInclude.Contains(TRowSkipOptionsEnum.roParking))
                         {
                             if (lg.laneGroupScenario.mIsParking)
                             {
-                                FReportImage.AddRowInteger(lg.laneGroupScenario.mParkingNumber, (int)0);
+                                FReportImage.AddRowInteger(lg.laneGroupScenario.mParkingNumber, 0);
                             }
                             else
                             {
@@ -206,12 +206,12 @@ namespace SynReportUnit
 
                         if (lg.laneGroupScenario.mLGTotalVolume > 0)
                         {
-                            FReportImage.AddRowInteger((int)Math.Round(lg.HCM_AGreen * 10, MidpointRounding.AwayFromZero), (int)1); FReportImage.AddRowInteger((int)Math.Round(lg.mHCM_Green * 10, MidpointRounding.AwayFromZero), (int)1);
+                            FReportImage.AddRowInteger((int)Math.Round(lg.HCM_AGreen * 10, MidpointRounding.AwayFromZero), 1); FReportImage.AddRowInteger((int)Math.Round(lg.mHCM_Green * 10, MidpointRounding.AwayFromZero), 1);
                             FReportImage.AddRowInteger((int)Math.Round(lg.mHCM_Green / node.mSignal_HCM_Cycle * 100, MidpointRounding.AwayFromZero), 2);
-                            if (timeplanphasenumber > 0) { FReportImage.AddRowInteger(phase.mPhaseYellowTime + phase.mPhaseAllRedtime, (int)1); } else FReportImage.SkipRows(1);
+                            if (timeplanphasenumber > 0) { FReportImage.AddRowInteger(phase.mPhaseYellowTime + phase.mPhaseAllRedtime, 1); } else FReportImage.SkipRows(1);
                             if (RowsToInclude.Contains(TRowSkipOptionsEnum.roActuated))
                             {
-                                if (timeplanphasenumber > 0) { FReportImage.AddRowInteger(phase.mVehicleExtension10, (int)1); } else { FReportImage.SkipRows(1); }
+                                if (timeplanphasenumber > 0) { FReportImage.AddRowInteger(phase.mVehicleExtension10, 1); } else { FReportImage.SkipRows(1); }
                             }
                             FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_Cap), MidpointRounding.AwayFromZero), 0);
                         }
@@ -252,13 +252,13 @@ namespace SynReportUnit
 
                                 }
 
-                                tempStr = formatDecL(iPhase, (int)2);
+                                tempStr = formatDecL(iPhase, 2);
                                 if (defactoSub) tempStr = tempStr + "dl"; else tempStr = tempStr + "dr";
                                 FReportImage.AddRowString(tempStr);
                             }
                             else if (lg.HCM_X >= 0)
                             {
-                                FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_X * 100), MidpointRounding.AwayFromZero), (int)2);
+                                FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_X * 100), MidpointRounding.AwayFromZero), 2);
                             }
                             else
                             {
@@ -267,11 +267,11 @@ namespace SynReportUnit
 
                             if (lg.HCM_X >= 0)
                             {
-                                FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_Delay1 * 10), MidpointRounding.AwayFromZero), (int)1);
+                                FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_Delay1 * 10), MidpointRounding.AwayFromZero), 1);
 
 
-                                FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_PF * 100), MidpointRounding.AwayFromZero), (int)2);
-                                FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_Delay2 * 10), MidpointRounding.AwayFromZero), (int)1);
+                                FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_PF * 100), MidpointRounding.AwayFromZero), 2);
+                                FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_Delay2 * 10), MidpointRounding.AwayFromZero), 1);
                                 FReportImage.AddRowInteger((int)Math.Round(Convert.ToDouble(lg.HCM_Delay * 10), MidpointRounding.AwayFromZero), 1);
                                 FReportImage.AddRowString(losStr(lg.HCM_Delay));
                             }

@@ -210,12 +210,12 @@ namespace SimCIActuateUnit
             {
                 if (mActuatedCIData.phaseCall[j - 1] > 0)
                 {
-                    ss.calls = ss.calls | ((int)1 << (j - 1));
+                    ss.calls = ss.calls | (1 << (j - 1));
                 }
                 if (j <= 8)
                 {
                     if (mActuatedCIData.pedCall[j - 1] > 0)
-                        ss.pedCalls = ss.pedCalls | ((int)1 << (j - 1));
+                        ss.pedCalls = ss.pedCalls | (1 << (j - 1));
 
                 }
                 ss.ciState[j] = mActuatedCIData.mChannelsState[j - 1];
