@@ -744,8 +744,7 @@ public partial class TPropSheet : TStringGrid2
             {
                 if (FOnDrawCell != null)
                 {
-                    SetOf<TOwnerDrawState> variable = new SetOf<TOwnerDrawState>();
-                    ownerDrawState = variable;
+                    ownerDrawState = new SetOf<TOwnerDrawState>();
                     if (AState.Contains(TGridDrawStateEnum.gdSelected))
                     {
                         ownerDrawState = ownerDrawState + new SetOf<TOwnerDrawState> { TOwnerDrawState.odSelected };

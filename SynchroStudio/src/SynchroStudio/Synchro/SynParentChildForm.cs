@@ -79,8 +79,7 @@ namespace SynchroStudio.Synchro
 
         public virtual string SetNodeApproachProject(Int32 node_id, Int32 approach_id, SynProject project)
         {
-            string a_string = "";
-            return a_string;
+            return "";
         }
 
         public abstract void UpdateUI();

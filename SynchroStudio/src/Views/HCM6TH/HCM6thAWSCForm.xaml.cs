@@ -61,8 +61,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public void SB4Click(object Sender, RoutedEventArgs e)
         {
-            int intTemp = GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString());
-            GotoD(intTemp);
+            GotoD(GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString()));
         }
 
         public override void FormKeyDown(object Sender, KeyEventArgs e)

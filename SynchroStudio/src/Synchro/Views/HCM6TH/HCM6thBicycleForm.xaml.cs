@@ -165,8 +165,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
     public void SB4Click(object Sender, RoutedEventArgs e)
     {
-      int Index = GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString());
-      GotoD(Index);
+      GotoD(GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString()));
     }
 
     public void CloseBoxClick(object Sender, RoutedEventArgs e)

@@ -136,9 +136,7 @@ namespace SynchroStudio.SimTraffic.Views
             var networkName = string.Empty;
             var realExt = string.Empty;
             var shortName = string.Empty;
-            string GetNetworkFileNameRet = shortName.SafeSubstring(0, shortName.Length - realExt.Length);
-
-            return GetNetworkFileNameRet;
+            return shortName.SafeSubstring(0, shortName.Length - realExt.Length);
         }
 
         public string GetNetworkFilePath()

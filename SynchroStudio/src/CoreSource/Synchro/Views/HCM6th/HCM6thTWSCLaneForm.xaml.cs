@@ -64,8 +64,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public void SB4Click(object Sender)
         {
-            int LTemp = GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString());
-            this.GotoD(LTemp);
+            this.GotoD(GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString()));
         }
 
         public override string SetNodeApproachProject(int node_id, int approach_id, SynProject project)

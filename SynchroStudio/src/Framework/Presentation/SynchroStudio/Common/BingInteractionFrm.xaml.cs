@@ -83,8 +83,7 @@ namespace SynchroStudio.Common
                         {
                             ggBar.Value = 100;
                         }
-                        var handle1 = (new System.Windows.Interop.WindowInteropHelper(this)).Handle;
-                        SynchroStudio.Common.SupportClasses.ApplicationExtensions.ProcessAllPaintMessages(handle1);
+                        SynchroStudio.Common.SupportClasses.ApplicationExtensions.ProcessAllPaintMessages((new System.Windows.Interop.WindowInteropHelper(this)).Handle);
                         Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Background, new Action(delegate { }));
                         bComplete = locBing.IsComplete();
                         if (bAborted)

@@ -75,8 +75,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public void SB4Click(object Sender, RoutedEventArgs e)
         {
-            int LTemp = GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString());
-            this.GotoD(LTemp);
+            this.GotoD(GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString()));
         }
 
         public void HCM6thModeTabControlChange(object sender, RoutedEventArgs e)

@@ -152,8 +152,7 @@ public partial class HCM6thPedForm
 
     public void SB4Click(object Sender, RoutedEventArgs e)
     {
-        var index = GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString());
-        GotoD(index);
+        GotoD(GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString()));
     }
 
     public void SetHCM6thPedRows()

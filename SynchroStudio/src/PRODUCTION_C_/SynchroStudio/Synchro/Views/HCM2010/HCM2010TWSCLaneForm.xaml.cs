@@ -52,14 +52,12 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public void SB4Click(object Sender)
         {
-            int i = GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString());
-            GotoD(i);
+            GotoD(GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString()));
         }
 
         public override string SetNodeApproachProject(int node_id, int approach_id, SynProject project)
         {
-            string tempSetNodeApproachProject = string.Empty;
-            return tempSetNodeApproachProject;
+            return string.Empty;
         }
         public override void SaveData()
         {

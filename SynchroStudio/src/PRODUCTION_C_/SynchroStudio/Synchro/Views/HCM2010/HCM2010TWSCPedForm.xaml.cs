@@ -62,8 +62,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
 
         public void SB4Click(object Sender, RoutedEventArgs e)
         {
-            int i = GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString());
-            GotoD(i);
+            GotoD(GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString()));
         }
 
         public void HCM2010ModeTabControlChange(object sender, RoutedEventArgs e)

@@ -53,8 +53,7 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
 
         public void SB4Click(object Sender, RoutedEventArgs e)
         {
-            int Index = GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString());
-            this.GotoD(Index);
+            this.GotoD(GrapHelpUnitUnit.dVal(((System.Windows.Controls.Control)Sender).Name[2].ToString()));
         }
 
         public override void FormKeyDown(object Sender, KeyEventArgs e)

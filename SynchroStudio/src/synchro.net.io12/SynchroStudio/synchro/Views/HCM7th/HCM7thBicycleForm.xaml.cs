@@ -179,8 +179,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
         public void SB4Click(object Sender, RoutedEventArgs e)
         {
-            var i1 = GrapHelpUnitUnit.dVal((((Control)Sender).Name)[2].ToString());
-            GotoD(i1);
+            GotoD(GrapHelpUnitUnit.dVal((((Control)Sender).Name)[2].ToString()));
         }
 
         public void CloseBoxClick(object Sender, RoutedEventArgs e)

@@ -47,8 +47,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
 		public void SB4Click(Object Sender)
 		{
-			int d = GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString());
-			this.GotoD(d);
+			this.GotoD(GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString()));
 		}
 
 		public override string SetNodeApproachProject(int node_id, int approach_id, SynProject project)

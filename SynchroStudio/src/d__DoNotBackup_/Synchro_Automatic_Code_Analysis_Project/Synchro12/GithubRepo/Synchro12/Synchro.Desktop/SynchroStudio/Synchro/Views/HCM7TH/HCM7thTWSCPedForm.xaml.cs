@@ -60,8 +60,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
 
 		public void SB4Click(Object Sender, System.Windows.RoutedEventArgs e)
 		{
-			int d = GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString());
-			this.GotoD(d);
+			this.GotoD(GrapHelpUnitUnit.dVal(((Control)Sender).Name[2].ToString()));
 		}
 
 		public void HCM7thModeTabControlChange(object sender, System.Windows.RoutedEventArgs e)
