@@ -109,7 +109,7 @@ namespace SynDataListFrm
       TCNode tcNode = (TCNode) null;
       bool[] flagArray = new bool[10];
       int[] numArray = new int[10];
-      if (i > 9999)
+      if (i > GrapHelpUnitUnit.MAX_NODE_ID)
         return;
       switch (SynDataListFrmUnit.DataAcc.nPass)
       {

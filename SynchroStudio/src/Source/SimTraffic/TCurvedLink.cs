@@ -108,7 +108,7 @@ namespace SynchroStudioCore.SimTraffic
             PointInfo[] neo_pts = new PointInfo[801];
             int pnts_num = 0,
                 outp_num = 0;
-            PointInfo[] outline_pts = new PointInfo[801];
+            PointInfo[] outline_pts = new PointInfo[CurvedLinkGeometry.OUTLINE_POINTS_MAX_COUNT];
 
             if (z == Geometry.LinkElevation)
             {

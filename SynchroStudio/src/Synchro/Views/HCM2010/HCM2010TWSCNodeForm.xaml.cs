@@ -270,7 +270,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
           RowTooltip = "Editable: X Coordinate or East, feet"
         };
       }
-      PropertyGrid.Rows.Insert(2, newRow);
+      PropertyGrid.Rows.Insert(HCM2010RowXCoordinateIndex, newRow);
       _codeCreatedRows.Add(newRow);
 
       if (_bMetric)
@@ -297,7 +297,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
           RowTooltip = "Editable: Y Coordinate or North, feet"
         };
       }
-      PropertyGrid.Rows.Insert(3, newRow);
+      PropertyGrid.Rows.Insert(HCM2010RowYCoordinateIndex, newRow);
       _codeCreatedRows.Add(newRow);
 
       if (_bMetric)
@@ -324,7 +324,7 @@ namespace SynchroStudio.Synchro.Views.HCM2010
           RowTooltip = "Editable: Z Coordinate or elevation, feet"
         };
       }
-      PropertyGrid.Rows.Insert(4, newRow); // HCM2010RowZCoordinateIndex
+      PropertyGrid.Rows.Insert(HCM2010RowZCoordinateIndex, newRow);
       _codeCreatedRows.Add(newRow);
 
       newRow = new TextSynchroGridRow()

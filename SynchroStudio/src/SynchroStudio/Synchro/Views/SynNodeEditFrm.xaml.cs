@@ -352,7 +352,7 @@ namespace SynchroStudio.Synchro.Views
                         {
                             FieldName = "NodeId",
                             MinValue = 0,
-                            MaxValue = 9999,
+                            MaxValue = GrapHelpUnitUnit.MAX_NODE_ID,
                             RowLabel = "Node #",
                             RowTooltip = "Editable: Intersection Node ID number",
                         };

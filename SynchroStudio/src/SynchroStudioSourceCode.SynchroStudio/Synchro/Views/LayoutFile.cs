@@ -107,7 +107,7 @@ namespace SynchroStudio.Synchro.Views
 
             PointInfo tempPoint = new PointInfo();
 
-            if (i > 9999)
+            if (i > GrapHelpUnitUnit.MAX_NODE_ID)
                 return;
 
             switch (SynDataListFrmUnit.DataAcc.nPass)

@@ -97,7 +97,7 @@ public partial class TfrmSimStatusWnd : Window, ISimStatusView
             Panel1Caption.Content = cap;
             EndTimeLbl.Content =
                 (DateTime.FromOADate(
-                    Convert.ToDouble(endTime) / 864000d)).
+                    Convert.ToDouble(endTime) / TimeUtils.NETWORK_TIME_TO_OA_TIME_DIVIDER)).
                 ToString("h:mm:ss t");
 
             Show();
@@ -122,7 +122,7 @@ public partial class TfrmSimStatusWnd : Window, ISimStatusView
 					
                 this.curTimeLbl.Content =
                     (DateTime.FromOADate(
-                        Convert.ToDouble(lCurCountInfo.curTime) / 864000d)).
+                        Convert.ToDouble(lCurCountInfo.curTime) / TimeUtils.NETWORK_TIME_TO_OA_TIME_DIVIDER)).
                     ToString("h:mm:ss t");
                 this.ActiveLbl.Content = GrapHelpUnitUnit.dStr(lCurCountInfo.active);
                 this.EnteredLbl.Content = GrapHelpUnitUnit.dStr(lCurCountInfo.entered);

@@ -208,21 +208,21 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
                 row = new DecimalSynchroGridRow { FieldName = "XCoordinate", MinValue = GrapHelpUnitUnit.MIN_COORDINATE, MaxValue = GrapHelpUnitUnit.MAX_COORDINATE, DecimalPlaces = 1, RowLabel = "X East (m):", RowTooltip = "Editable: X Coordinate or East, meters" };
             else
                 row = new DecimalSynchroGridRow { FieldName = "XCoordinate", MinValue = GrapHelpUnitUnit.MIN_COORDINATE, MaxValue = GrapHelpUnitUnit.MAX_COORDINATE, DecimalPlaces = 0, RowLabel = "X East (ft):", RowTooltip = "Editable: X Coordinate or East, feet" };
-            PropertyGrid.Rows.Insert(2, row);
+            PropertyGrid.Rows.Insert(HCM6thRowXCoordinateIndex, row);
             _codeCreatedRows.Add(row);
 
             if (_bMetric)
                 row = new DecimalSynchroGridRow { FieldName = "YCoordinate", MinValue = GrapHelpUnitUnit.MIN_COORDINATE, MaxValue = GrapHelpUnitUnit.MAX_COORDINATE, DecimalPlaces = 1, RowLabel = "Y North (m):", RowTooltip = "Editable: Y Coordinate or North, meters" };
             else
                 row = new DecimalSynchroGridRow { FieldName = "YCoordinate", MinValue = GrapHelpUnitUnit.MIN_COORDINATE, MaxValue = GrapHelpUnitUnit.MAX_COORDINATE, DecimalPlaces = 0, RowLabel = "Y North (ft):", RowTooltip = "Editable: Y Coordinate or North, feet" };
-            PropertyGrid.Rows.Insert(3, row);
+            PropertyGrid.Rows.Insert(HCM6thRowYCoordinateIndex, row);
             _codeCreatedRows.Add(row);
 
             if (_bMetric)
                 row = new DecimalSynchroGridRow { FieldName = "ZCoordinate", MinValue = GrapHelpUnitUnit.MIN_COORDINATE, MaxValue = GrapHelpUnitUnit.MAX_COORDINATE, DecimalPlaces = 1, RowLabel = "Z Elevation (m):", RowTooltip = "Editable: Z Coordinate or elevation, meters" };
             else
                 row = new DecimalSynchroGridRow { FieldName = "ZCoordinate", MinValue = GrapHelpUnitUnit.MIN_COORDINATE, MaxValue = GrapHelpUnitUnit.MAX_COORDINATE, DecimalPlaces = 0, RowLabel = "Z Elevation (ft):", RowTooltip = "Editable: Z Coordinate or elevation, feet" };
-            PropertyGrid.Rows.Insert(4, row);
+            PropertyGrid.Rows.Insert(HCM6thRowZCoordinateIndex, row);
             _codeCreatedRows.Add(row);
 
             // HCM Node Control Type

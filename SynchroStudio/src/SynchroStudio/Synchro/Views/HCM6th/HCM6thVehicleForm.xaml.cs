@@ -231,8 +231,8 @@ namespace SynchroStudio.Synchro.Views.HCM6TH
             this.PropertyGrid.Rows[approachWidthRowIndex].ClearEvents();
             this.PropertyGrid.Rows.RemoveAt(approachWidthRowIndex);
 
-            _idealRow.InnerRows[2].ClearEvents();
-            _idealRow.InnerRows.RemoveAt(2);
+            _idealRow.InnerRows[HCM6thRowLaneWidthInnerIndex].ClearEvents();
+            _idealRow.InnerRows.RemoveAt(HCM6thRowLaneWidthInnerIndex);
         }
 
         // events for disabling the propGrid, etc

@@ -198,7 +198,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
           RowLabel = "X East (ft):",
           RowTooltip = "Editable: X Coordinate or East, feet"
         };
-      this.PropertyGrid.Rows.Insert(2, synchroGridRow);
+      this.PropertyGrid.Rows.Insert(HCM7thRowXCoordinateIndex, synchroGridRow);
       this._codeCreatedRows.Add(synchroGridRow);
       if (this._bMetric)
         synchroGridRow = (SynchroGridRow) new DecimalSynchroGridRow()
@@ -220,7 +220,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
           RowLabel = "Y North (ft):",
           RowTooltip = "Editable: Y Coordinate or North, feet"
         };
-      this.PropertyGrid.Rows.Insert(3, synchroGridRow);
+      this.PropertyGrid.Rows.Insert(HCM7thRowYCoordinateIndex, synchroGridRow);
       this._codeCreatedRows.Add(synchroGridRow);
       if (this._bMetric)
         synchroGridRow = (SynchroGridRow) new DecimalSynchroGridRow()
@@ -242,7 +242,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
           RowLabel = "Z Elevation (ft):",
           RowTooltip = "Editable: Z Coordinate or elevation, feet"
         };
-      this.PropertyGrid.Rows.Insert(4, synchroGridRow);
+      this.PropertyGrid.Rows.Insert(HCM7thRowZCoordinateIndex, synchroGridRow);
       this._codeCreatedRows.Add(synchroGridRow);
       SynchroGridRow row1 = (SynchroGridRow) new TextSynchroGridRow()
       {
@@ -253,7 +253,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         RowTooltip = "Read-only: HCM Control Type",
         Foreground = this.Resources[(object) "SynchroDataBlueColor"] as Brush
       };
-      this.PropertyGrid.Rows.Insert(8, row1);
+      this.PropertyGrid.Rows.Insert(HCM7thRowHCMNodeCtrlTypeIndex, row1);
       this._codeCreatedRows.Add(row1);
       SynchroGridRow row2 = (SynchroGridRow) new DecimalSynchroGridRow()
       {
@@ -267,7 +267,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         RowTooltip = "Read-only: HCM Intersection Delay in seconds per vehicle",
         Foreground = this.Resources[(object) "SynchroDataBlueColor"] as Brush
       };
-      this.PropertyGrid.Rows.Insert(9, row2);
+      this.PropertyGrid.Rows.Insert(HCM7thRowHCMNodeDelayIndex, row2);
       this._codeCreatedRows.Add(row2);
       SynchroGridRow row3 = (SynchroGridRow) new TextSynchroGridRow()
       {
@@ -279,7 +279,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         Foreground = this.Resources[(object) "SynchroDataBlueColor"] as Brush
       };
       row3.CellUpdateStyle += new SynchroGridUpdateStyleEventHandler(this.DisableIfNoControlDelay);
-      this.PropertyGrid.Rows.Insert(10, row3);
+      this.PropertyGrid.Rows.Insert(HCM7thRowHCMNodeLOSIndex, row3);
       this._codeCreatedRows.Add(row3);
       SynchroGridRow row4 = (SynchroGridRow) new DecimalSynchroGridRow()
       {
@@ -293,7 +293,7 @@ namespace SynchroStudio.Synchro.Views.HCM7TH
         RowTooltip = "Read-only: Analysis Period (h)",
         Foreground = this.Resources[(object) "SynchroDataBlueColor"] as Brush
       };
-      this.PropertyGrid.Rows.Insert(11, row4);
+      this.PropertyGrid.Rows.Insert(HCM7thRowAnalysisPeriodIndex, row4);
       this._codeCreatedRows.Add(row4);
     }
 
