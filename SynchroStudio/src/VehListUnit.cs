@@ -4,7 +4,7 @@ using GrapHelpUnit;
 
 namespace VehListUnit
 {
-    public class TVehInfo : TWelvavelObject
+    public class TVehInfo : TDisposalObject
     {
         public int vehID;
         public int mVehRouteStep;

@@ -3,7 +3,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    public class TVehInfo : TWelvavelObject
+    public class TVehInfo : TDisposalObject
     {
         public int vehID;
         public int mCircleEntryApproachId; // CCVM 1.4.0 we record the once the vehicle to which approach it entered, so don't go back to that apprroach if lanechanging later

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace SynchroStudio.Common.SupportClasses
 {
     // A heap of fixed-size items (DHeapUnitUnit.smallheaps, one heap per item size in 4-byte steps; used by
-    // TWelvavelObject and DHeapUnitUnit): it takes memory in blocks of DHeapUnitUnit.nBlockSize bytes and hands out
+    // TDisposalObject and DHeapUnitUnit): it takes memory in blocks of DHeapUnitUnit.nBlockSize bytes and hands out
     // consecutive items of its size from the current block.
     public class TFixedHeap : IDisposable
     {

@@ -3,7 +3,7 @@ using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses
 {
-    public class TWelvavelObject
+    public class TDisposalObject
     {
         public object NewInstance()
         {
