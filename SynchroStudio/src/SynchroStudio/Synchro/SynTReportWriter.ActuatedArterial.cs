@@ -11,7 +11,7 @@ namespace SynchroStudio.Synchro;
 
 // The pieces of the actuated, arterial and coordinatability reports that the report routines call (in
 // Synchro/SynTReportWriter.ActuatedAndArterialReports.cs, the TReportWriter copy
-// SynchroStudio/Reports/V12/Report/SynRpt.DoRunReport.cs and Synchro_12_DRAVOLIA/.../SynTReportWriter.cs).
+// SynchroStudio/Reports/V12/Report/SynRpt.DoRunReport.cs and Synchro/SynTReportWriter.CalcsAndCoordinationData.cs).
 public partial class SynTReportWriter
 {
     // a bar of the actuated reports' time scale: start and length (tenths of a second) in the colour, followed by

@@ -29,8 +29,9 @@ public partial class SynTReportWriter
     private delegate string DoRunReport_GetApproachTitle(int aApprIndex);
 
     // the HCM 7th edition TWSC report's (ReportBuilder.WriteHCM7thTwscReport) steps: the writer's TWSC helpers
-    // (src/Synchro/SynTReportWriter.cs), its column titles and storage lengths (ReportBuilder.DoPrintColumnTitles_HCM7th,
-    // ReportBuilder.DoGetStorageLength_HCM7th), and the pedestrian report's approach and crosswalk writers
+    // (Synchro/SynTReportWriter.HCM6thCrosswalksAndHCM7thTwscHelpers.cs), its column titles and storage lengths
+    // (ReportBuilder.DoPrintColumnTitles_HCM7th, ReportBuilder.DoGetStorageLength_HCM7th), and the pedestrian report's
+    // approach and crosswalk writers
     private delegate void DoRunReport_DoWriteCurrentHCM7thApproachDataToReport(HCM7th_ApproachInformationT currentApproach, ref TSReportImage mReportImage, string laneDirStr, string appDirStr, string approachName, ref bool hasAnyMovementOccured, ref bool bAnyNotesApplicable);
 
     private delegate void DoRunReport_DoWriteHCM7thLaneDataToReport(string appDirStr, ref TSReportImage mReportImage, HCM7thIntersectionInformationT currentIntersection, ref bool bAnyNotesApplicable);
@@ -75,8 +76,8 @@ public partial class SynTReportWriter
         private DoRunReport_DoGetStorageLength getStorageLengthHCM7th;
     }
 
-    // the HCM 2010 TWSC report's steps (SynchroStudio/SynchroStudio/Synchro/SynTReportWriter.cs) that use the writer's
-    // HCM 2010 helpers (Source/SynchroStudio/Synchro/SynTReportWriter.cs)
+    // the HCM 2010 TWSC report's steps (Synchro/SynTReportWriter.HCM2010Twsc.cs) that use the writer's
+    // HCM 2010 helpers (Synchro/SynTReportWriter.HCM2010TwscHelpers.cs)
     private delegate HCM2010_ApproachInformationT DoRunReport_DoHCM2010GetCurrentApproach(HCM2010_InStructPtrTWSC hcmInPtrTWSC, int appID);
 
     private delegate string DoRunReport_DoCreateReportHCM2010TWSC_GetApproachTitle(int aApprIndex);
