@@ -357,7 +357,7 @@ namespace HCM7thLib
 
             if (IsActCoord == 1)
             {
-                deltaTerm = (float)Math.Abs(greenExtn_noPed - ActCoordCycleLength / 1.0f);
+                deltaTerm = (float)(ActCoordCycleLength / 1.0f - greenExtn_noPed);
                 if (greenExtn_noPed != ActCoordCycleLength)
                 {
                     if (RefPhase[0] == 1 | RefPhase[0] == 2 | RefPhase[0] == 5 | RefPhase[0] == 6)

@@ -211,5 +211,22 @@ namespace SynchroStudioTests.HCM
             p.PhaseLeftModeN[1, 4] = "Free";
             Assert.StartsWith("Error in HCM7th Library", new HCM7thInterface().HCM7thEdition_Signalized(JsonConvert.SerializeObject(p)));
         }
+
+        [Fact]
+        public void ActuatedCoordination_ShorterCoordinatedCycle_ShortensTheReferencePhases()
+        {
+            // the 60 s cycle coordinated at 50 s: the reference phases 2 and 6 give up the 10 s
+            HCMParameters p = TwoPhaseIntersection(600f, 900f);
+            p.IsActCoord = 1;
+            p.ActCoordCycleLength = 50;
+            p.RefPhase[0] = 2;
+            p.RefPhase[1] = 6;
+            HCMParameters r = Run(p);
+
+            Assert.Equal(50f, r.CycleLength[1], 2);
+            Assert.Equal(20f, r.TimerDuration[1, 2], 2);
+            Assert.Equal(20f, r.TimerDuration[1, 6], 2);
+            Assert.Equal(50f, r.TimerDuration[1, 2] + r.TimerDuration[1, 4], 2);
+        }
     }
 }
