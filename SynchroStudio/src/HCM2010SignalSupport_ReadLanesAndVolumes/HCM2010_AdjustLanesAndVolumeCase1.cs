@@ -76,7 +76,7 @@ namespace HCM2010SignalSupport_ReadLanesAndVolumes
 					lanesThru = (int)System.Math.Round(tmpLanesThruOrig, MidpointRounding.AwayFromZero);
 					lanesRight = (int)System.Math.Round(tmpLanesRightOrig, MidpointRounding.AwayFromZero);
 					volLeft = (int)System.Math.Round(Convert.ToDouble(tmpVolLeftOrig - tmpVolLeftInSharedLaneOrig), MidpointRounding.AwayFromZero);
-					volThru = (int)System.Math.Round(Convert.ToDouble(tmpVolLeftInSharedLaneOrig * equivalentLeftInThruLane + tmpVolThruOrig + tmpVolRightInSharedLaneOrig * equivalentRightInLeftLane), MidpointRounding.AwayFromZero);
+					volThru = (int)System.Math.Round(Convert.ToDouble(tmpVolLeftInSharedLaneOrig * equivalentLeftInThruLane + tmpVolThruOrig + tmpVolRightInSharedLaneOrig * equivalentRightInThruLane), MidpointRounding.AwayFromZero);
 					volRight = (int)System.Math.Round(Convert.ToDouble(tmpVolRightOrig - tmpVolRightInSharedLaneOrig), MidpointRounding.AwayFromZero);
 				}
 			}
