@@ -84,12 +84,12 @@ namespace SynMapAnchorFrm
 
         public void ZoomInBtnClick(object Sender, RoutedEventArgs e)
         {
-            MapPanel1.ZoomOutClick(Sender);
+            MapPanel1.ZoomInClick(Sender);
         }
 
         public void ZoomOutBtnClick(object Sender, RoutedEventArgs e)
         {
-            MapPanel1.ZoomInClick(Sender);
+            MapPanel1.ZoomOutClick(Sender);
         }
 
         public void ZoomAllClick(object Sender, RoutedEventArgs e)
