@@ -170,6 +170,13 @@ namespace SynchroStudio.Synchro.Views
                 try
                 {
                     fls.Clear();
+                    if (Directory.Exists(mapfolder))
+                    {
+                        foreach (string fl in Directory.GetFiles(mapfolder, "*.*"))
+                        {
+                            fls.Add(fl);
+                        }
+                    }
                     for (int i = fls.Count - 1; i >= 0; i--)
                     {
                         if (System.IO.File.Exists(fls.Get(i)))
