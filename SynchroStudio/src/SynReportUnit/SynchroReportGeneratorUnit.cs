@@ -198,8 +198,8 @@ namespace SynReportUnit
 						mPhaseMinGreen / 10.0);
 				}
 				FReportImage.AddRowFloat(hold2, 1);
-				FReportImage.AddRowString(string.Empty);
 				FReportImage.AddRowFloat(FReportWriterNet.refCycle, 0);
+				FReportImage.AddRowString(string.Empty);
 				FReportImage.AddRowFloat(lg.ICUVolCombined, 0);
 				FReportImage.AddRowFloat(lg.ICULaneUtFact, 2);
 				FReportImage.AddRowFloat(lg.ICUTurnFactor, 2);
