@@ -187,7 +187,15 @@ namespace SynchroStudio.Synchro
                 {
                     if (this.FReportInfo.IncludedReports[ReportType.Reports][SubReportType.SignalDelayReport].ReportRows.Contains(ReportRowType.PedPlatooning))
                         mReportImage.AddRowString("No");
-                    mReportImage.AddRowString(string.Empty);
+                    if (bShowAdditionalCrosswalk)
+                    {
+                        if (this.FReportInfo.IncludedReports[ReportType.Reports][SubReportType.SignalDelayReport].ReportRows.Contains(ReportRowType.PedVolCrossed))
+                            mReportImage.AddRowString(string.Empty);
+                        if (this.FReportInfo.IncludedReports[ReportType.Reports][SubReportType.SignalDelayReport].ReportRows.Contains(ReportRowType.GroupCriticalHeadway))
+                            mReportImage.AddRowString(string.Empty);
+                    }
+                    else
+                        mReportImage.AddRowString(string.Empty);
                 }
                 if (this.FReportInfo.IncludedReports[ReportType.Reports][SubReportType.SignalDelayReport].ReportRows.Contains(ReportRowType.CriticalHeadway))
                     mReportImage.AddRowString(string.Format("{0:0.00}", aAppr.approachScenario.iHCM7thTWSCMainCriticalHeadway));
@@ -252,7 +260,15 @@ namespace SynchroStudio.Synchro
                     {
                         if (this.FReportInfo.IncludedReports[ReportType.Reports][SubReportType.SignalDelayReport].ReportRows.Contains(ReportRowType.PedPlatooning))
                             mReportImage.AddRowString("No");
-                        mReportImage.AddRowString(string.Empty);
+                        if (bShowAdditionalCrosswalk)
+                        {
+                            if (this.FReportInfo.IncludedReports[ReportType.Reports][SubReportType.SignalDelayReport].ReportRows.Contains(ReportRowType.PedVolCrossed))
+                                mReportImage.AddRowString(string.Empty);
+                            if (this.FReportInfo.IncludedReports[ReportType.Reports][SubReportType.SignalDelayReport].ReportRows.Contains(ReportRowType.GroupCriticalHeadway))
+                                mReportImage.AddRowString(string.Empty);
+                        }
+                        else
+                            mReportImage.AddRowString(string.Empty);
                     }
                     if (this.FReportInfo.IncludedReports[ReportType.Reports][SubReportType.SignalDelayReport].ReportRows.Contains(ReportRowType.CriticalHeadway))
                         mReportImage.AddRowString(string.Format("{0:0.00}", aAppr.approachScenario.iHCM7thTWSCAdditionalCriticalHeadway));
