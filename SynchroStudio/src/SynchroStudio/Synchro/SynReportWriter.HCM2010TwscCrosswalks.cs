@@ -171,7 +171,15 @@ namespace SynchroStudio.Synchro
 				{
 					if (FReportInfo.IncludedReports[ReportType.LinkDetail][SubReportType.Sim].ReportRows.Contains(ReportRowType.SERTTPathCrosswalkPedPlatooning))
 						mReportImage.AddRowString("No");
-					mReportImage.AddRowString(string.Empty);
+					if (hasAdditionalRow)
+					{
+						if (FReportInfo.IncludedReports[ReportType.LinkDetail][SubReportType.Sim].ReportRows.Contains(ReportRowType.SERTTPathCrosswalkPedVolCrossed))
+							mReportImage.AddRowString(string.Empty);
+						if (FReportInfo.IncludedReports[ReportType.LinkDetail][SubReportType.Sim].ReportRows.Contains(ReportRowType.SERTTPathCrosswalkGroupCriticalHeadway))
+							mReportImage.AddRowString(string.Empty);
+					}
+					else
+						mReportImage.AddRowString(string.Empty);
 				}
 
 				if (FReportInfo.IncludedReports[ReportType.LinkDetail][SubReportType.Sim].ReportRows.Contains(ReportRowType.SERTTPathCrosswalkCriticalHeadway))
@@ -249,7 +257,15 @@ namespace SynchroStudio.Synchro
 					{
 						if (FReportInfo.IncludedReports[ReportType.LinkDetail][SubReportType.Sim].ReportRows.Contains(ReportRowType.SERTTPathCrosswalkPedPlatooning))
 							mReportImage.AddRowString("No");
-						mReportImage.AddRowString(string.Empty);
+						if (hasAdditionalRow)
+						{
+							if (FReportInfo.IncludedReports[ReportType.LinkDetail][SubReportType.Sim].ReportRows.Contains(ReportRowType.SERTTPathCrosswalkPedVolCrossed))
+								mReportImage.AddRowString(string.Empty);
+							if (FReportInfo.IncludedReports[ReportType.LinkDetail][SubReportType.Sim].ReportRows.Contains(ReportRowType.SERTTPathCrosswalkGroupCriticalHeadway))
+								mReportImage.AddRowString(string.Empty);
+						}
+						else
+							mReportImage.AddRowString(string.Empty);
 					}
 
 					if (FReportInfo.IncludedReports[ReportType.LinkDetail][SubReportType.Sim].ReportRows.Contains(ReportRowType.SERTTPathCrosswalkCriticalHeadway))
