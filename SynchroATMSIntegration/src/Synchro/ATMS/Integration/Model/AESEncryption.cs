@@ -68,7 +68,7 @@ namespace Synchro.ATMS.Integration.Model
                 {
                     using (CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read))
                     {
-                        count = cryptoStream.Read(buffer2, 0, buffer2.Length);
+                        count = cryptoStream.ReadAtLeast(buffer2, buffer2.Length, false);
                         memoryStream.Close();
                         cryptoStream.Close();
                     }
