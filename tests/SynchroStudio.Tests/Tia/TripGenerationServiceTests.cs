@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Synchro.TripGenerationData.Models;
@@ -97,6 +99,25 @@ namespace SynchroStudioTests.Tia
             Assert.Null(refused.Login);
             Assert.Empty(await service.GetEditionData("not-a-token"));
             Assert.Null(await service.GetLandUseDetailData(null, "E1", "101"));
+        }
+
+        [Fact]
+        public async Task RefusedRequestIsLoggedToTheTraceListeners()
+        {
+            var written = new StringWriter();
+            var listener = new TextWriterTraceListener(written);
+            Trace.Listeners.Add(listener);
+            try
+            {
+                await fixture.NewService().GetEditionData("not-a-token");
+                listener.Flush();
+            }
+            finally
+            {
+                Trace.Listeners.Remove(listener);
+            }
+
+            Assert.Contains("editions answered 401", written.ToString());
         }
     }
 }

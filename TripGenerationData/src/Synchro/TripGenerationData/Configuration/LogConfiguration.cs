@@ -12,6 +12,7 @@ namespace Synchro.TripGenerationData.Configuration
         {
             _log = new LoggerConfiguration()
                             .MinimumLevel.Debug()
+                            .WriteTo.Trace()
                             .CreateLogger();
         }
     }
