@@ -1,8 +1,11 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
 using SynchroStudioCore.Synchro.HCS;
+using SynchroStudioCore.Synchro.Structs;
 using Xunit;
 
 namespace SynchroStudioTests.Utdf
@@ -110,6 +113,30 @@ namespace SynchroStudioTests.Utdf
 
             Assert.True(File.Exists(Path.Combine(dir, "Synchro 1.HCS")));
             Assert.False(File.Exists(Path.Combine(dir, "Synchro 2.HCS")));
+        }
+
+        // An HCS+ signal record read from native memory gives back its lane-group configurations.
+        [Fact]
+        public void SignalRecordReadFromNativeMemoryGivesItsLaneGroupConfigurations()
+        {
+            int size = Marshal.SizeOf<HCSSignals>();
+            IntPtr native = Marshal.AllocHGlobal(size);
+            try
+            {
+                Marshal.Copy(new byte[size], 0, native, size);
+                Marshal.Copy(new[] { (byte)'L', (byte)'T', (byte)'R' }, 0, native + (int)Marshal.OffsetOf<HCSSignals>("LGConfigLO"), 3);
+                HCSSignals record = Marshal.PtrToStructure<HCSSignals>(native);
+                var configs = new StringBuilder();
+                foreach (char c in record.LGConfigLO)
+                {
+                    configs.Append(c);
+                }
+                Assert.Equal("LTR", configs.ToString().TrimEnd('\0'));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(native);
+            }
         }
     }
 }

@@ -107,7 +107,7 @@ namespace SynchroStudioCore.Synchro.Structs
         public int[] AdjustedFlowRateFlg;
 
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 360)]
-        public char[,] LGConfigLO;
+        public char[] LGConfigLO;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 12)]
         public int[] LGConfigLOFlg;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 12)]
