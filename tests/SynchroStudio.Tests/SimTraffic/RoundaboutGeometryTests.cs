@@ -1,4 +1,5 @@
 using System;
+using SynchroStudio.Common.SupportClasses;
 using SynchroStudioCore.Common.Structs;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioCore.Models.V12.Core;
@@ -41,6 +42,14 @@ namespace SynchroStudioTests.SimTraffic
             Assert.Equal(circle.CircleLaneCenterRadius(1), point.radius);
             Assert.Equal(point.radius, Math.Sqrt((double)line.x1 * line.x1 + (double)line.y1 * line.y1), 0);
             Assert.Equal(circle.EntryPointArcAngle[FourLegNode.SB], point.mArcAngle, 6);
+        }
+
+        // The vehicle record of a vehicle on the circle is taken from the heap of its instance size, which holds its fields.
+        [Fact]
+        public void CircleVehicleRecordIsAllocatedAtItsInstanceSize()
+        {
+            var block = (ArraySegment<byte>)new TVehInfo().NewInstance();
+            Assert.True(block.Count >= 9 * 4 + 4 * 1 + 2 * 8, block.Count.ToString());
         }
     }
 }

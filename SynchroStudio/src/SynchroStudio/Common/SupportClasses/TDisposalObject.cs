@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using SynchroStudioCore.Common.SupportClasses;
 
 namespace SynchroStudio.Common.SupportClasses
@@ -8,7 +9,8 @@ namespace SynchroStudio.Common.SupportClasses
         public object NewInstance()
         {
             new object();
-            var localThreadVar = 0;
+            // the instance size: the runtime keeps it after the flags at the head of the type's method table
+            var localThreadVar = Marshal.ReadInt32(GetType().TypeHandle.Value, 4);
             int localres = 0;
             new object();
             if (DHeapUnitUnit.gHeapCriticalSection == IntPtr.Zero)
@@ -25,7 +27,7 @@ namespace SynchroStudio.Common.SupportClasses
 
         public void FreeInstance()
         {
-            var localidx = 0;
+            var localidx = (Marshal.ReadInt32(GetType().TypeHandle.Value, 4) + 3) / 4;
             DelphiFunctions.FreeAndNil<TFixedHeap>(ref DHeapUnitUnit.smallheaps[localidx]);
         }
     }
