@@ -405,7 +405,7 @@ namespace dxfEntsUnit
         base.WriteBinary(img, pFile);
         pFile.WriteStruct(ptCenter);
         img.Write16or32(pFile, ref nRadius);
-        pFile.WriteStruct(crFillColor);
+        pFile.WriteStruct(crFillColor.A == 0 ? -1 : (crFillColor.B << 16) + (crFillColor.G << 8) + crFillColor.R);
       }
     }
 

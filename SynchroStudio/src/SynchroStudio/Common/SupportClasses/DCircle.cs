@@ -95,7 +95,7 @@ namespace SynchroStudio.Common.SupportClasses
 			base.WriteBinary(img, pFile);
 			pFile.WriteStruct(ptCenter);
 			img.Write16or32( pFile, ref nRadius);
-            pFile.WriteStruct(crFillColor);
+            pFile.WriteStruct(crFillColor.A == 0 ? -1 : crFillColor.ColorToInt());
 		}
 		public override void ReadBinary(Scene img, DBufferedFile pFile)
 		{
