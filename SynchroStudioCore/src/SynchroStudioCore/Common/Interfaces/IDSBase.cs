@@ -7,7 +7,7 @@ namespace SynchroStudioCore.Common.Interfaces
     public interface IDSBase
     {
         void SetProp(DSProps eProp, int iPropValue);
-        void GetProp(DSProps eProp,  bool iPropValue);
+        void GetProp(DSProps eProp, out int iPropValue);
     }
 
 }
