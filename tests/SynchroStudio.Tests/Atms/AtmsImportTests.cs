@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using SynchroStudio.Models;
 using SynchroStudioCore.Common.SupportClasses;
 using SynchroStudioTests.Optimization;
@@ -44,6 +45,20 @@ namespace SynchroStudioTests.Atms
             Assert.Equal(15, plan.GetPhaseObject(8).mPhaseAllRedtime);
             Assert.Equal(35, plan.GetPhaseObject(2).mVehicleExtension10);
             Assert.Equal(SIM_RecallTypeEnum.MAX_RECALL, plan.GetRecall(4));
+        }
+
+        // The staging data's JSON keeps times of more than two decimals and very small ones whole.
+        [Fact]
+        public void StagingJSONKeepsAllTheDecimalsOfItsTimes()
+        {
+            ATMSStagingModel staging = Plan(2, 4, 6, 8);
+            staging.Phase_Times_And_Options_Gap_Reduce_Min_Gap[1] = 0.125;
+            staging.Phase_Times_And_Options_Gap_Ext[1] = 0.001;
+
+            JObject json = JObject.Parse(staging.ToJSON());
+            Assert.Equal(0.125, (double)json["Phase_Times_And_Options_Gap_Reduce_Min_Gap"][1]);
+            Assert.Equal(0.001, (double)json["Phase_Times_And_Options_Gap_Ext"][1]);
+            Assert.Equal(3.5, (double)json["Phase_Times_And_Options_Gap_Ext"][3]);
         }
 
         [Fact]

@@ -19,7 +19,7 @@ namespace SynchroStudioCore.Common.SupportClasses
         public static readonly char JSONQualifier = '"';
         public static readonly string JSONIndent = "  ";
         public static readonly string JSONLF = String.Empty;
-        public static readonly string JSONFloatFormat = "0.0#";
+        public static readonly string JSONFloatFormat = "R";
 
         public static int GetSizeForType(TDataType aDataType)
         {
