@@ -444,10 +444,10 @@ namespace SynchroStudioCore.Common.SupportClasses
         /// <returns>true if the first set is either equal or exists in the second set.</returns>
         public static bool operator <=(SetOf<T> v1, SetOf<T> v2)
         {
-            if (((v2._bits1 | v1._bits1) ^ v1._bits1) != 0) return false;
-            if (((v2._bits2 | v1._bits2) ^ v1._bits2) != 0) return false;
-            if (((v2._bits3 | v1._bits3) ^ v1._bits3) != 0) return false;
-            if (((v2._bits4 | v1._bits4) ^ v1._bits4) != 0) return false;
+            if (((v1._bits1 | v2._bits1) ^ v2._bits1) != 0) return false;
+            if (((v1._bits2 | v2._bits2) ^ v2._bits2) != 0) return false;
+            if (((v1._bits3 | v2._bits3) ^ v2._bits3) != 0) return false;
+            if (((v1._bits4 | v2._bits4) ^ v2._bits4) != 0) return false;
 
             return true;
         }
@@ -457,13 +457,13 @@ namespace SynchroStudioCore.Common.SupportClasses
         /// </summary>
         /// <param name="v1">The first set to compare.</param>
         /// <param name="v2">The second set to compare.</param>
-        /// <returns>true if the first set is either equal or not exists in the second set.</returns>
+        /// <returns>true if the first set either equals or contains the second set.</returns>
         public static bool operator >=(SetOf<T> v1, SetOf<T> v2)
         {
-            if (((v1._bits1 | v2._bits1) ^ v2._bits1) != 0) return false;
-            if (((v1._bits2 | v2._bits2) ^ v2._bits2) != 0) return false;
-            if (((v1._bits3 | v2._bits3) ^ v2._bits3) != 0) return false;
-            if (((v1._bits4 | v2._bits4) ^ v2._bits4) != 0) return false;
+            if (((v2._bits1 | v1._bits1) ^ v1._bits1) != 0) return false;
+            if (((v2._bits2 | v1._bits2) ^ v1._bits2) != 0) return false;
+            if (((v2._bits3 | v1._bits3) ^ v1._bits3) != 0) return false;
+            if (((v2._bits4 | v1._bits4) ^ v1._bits4) != 0) return false;
 
             return true;
         }
