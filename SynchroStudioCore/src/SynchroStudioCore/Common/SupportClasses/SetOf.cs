@@ -549,7 +549,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 
         private class SetOfEnumerator<TEnum> : IEnumerator<bool> where TEnum : Enum
         {
-            private int _currentIndex;
+            private int _currentIndex = -1;
             private SetOf<TEnum> _set;
             public bool Current => _set[_currentIndex];
 
@@ -567,7 +567,7 @@ namespace SynchroStudioCore.Common.SupportClasses
             public bool MoveNext()
             {
                 _currentIndex += 1;
-                if ((_currentIndex += 1) > SETOF_MAX_VALUES - 1)
+                if (_currentIndex > SETOF_MAX_VALUES - 1)
                 {
                     return false;
                 }
@@ -576,7 +576,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 
             public void Reset()
             {
-                _currentIndex = 0;
+                _currentIndex = -1;
             }
         }
 
