@@ -17,5 +17,17 @@ namespace SynchroStudioTests.Core
             Assert.True(leftThru >= left);
             Assert.False(left >= leftThru);
         }
+
+        // Enumerating a set visits each of its bits once, from the first.
+        [Fact]
+        public void EnumeratingVisitsEveryBitFromTheFirst()
+        {
+            var bits = new System.Collections.Generic.List<bool>();
+            foreach (bool bit in new SetOf<DirectionEnum>(DirectionEnum.LN_NONE, DirectionEnum.LN_U_TURN))
+                bits.Add(bit);
+
+            Assert.Equal(SetOf<DirectionEnum>.SETOF_MAX_VALUES, bits.Count);
+            Assert.Equal(new[] { true, true, false }, bits.GetRange(0, 3));
+        }
     }
 }
