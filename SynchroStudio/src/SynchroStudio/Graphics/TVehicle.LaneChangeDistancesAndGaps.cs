@@ -799,7 +799,7 @@ namespace SynchroStudio.Graphics
                 }
                 if (headway3 * BehindVeh.mVehSpeed >= headway * mVehSpeed && mVehLinkDistance > BehindVeh.mVehLinkDistance - BehindVeh.mVehLength / 2.0)
                 {
-                    if (mNewVehSpeed != mVehSpeed - decel && mVehSpeed - decel > 0)
+                    if (mNewVehSpeed == mVehSpeed - decel || mVehSpeed - decel > 0)
                     {
                         mNewVehSpeed = mVehSpeed - decel;
                     }
