@@ -36,7 +36,7 @@ namespace SynchroStudio.SimTraffic.Helpers
                     GrapHelpUnitUnit.FormatFloatE(mArtLOSInfoTravelTime[0], 1) + '\u0006';
             }
             else
-                s = name + '\u0006' + '\u0006' + s1 + "";
+                s = name + '\u0006' + '\u0006' + s1 + "\u0006-\u0006-\u0006";
 
             if (bMetric)
             {
