@@ -293,7 +293,7 @@ namespace SynchroStudio.SimTraffic.Helpers
 			
 			var avis = Directory.GetFiles(input, "*.avi");
 			var aviFile = Path.GetFileNameWithoutExtension(network) + ".avi";
-			var newPath = ((ISimMainView)CommonInterfacesInit.MainView).GetNetworkFilePath() + "\\" + aviFile;
+			var newPath = Path.Combine(input, aviFile);
 			if (avis.Contains(newPath))
 			{
 				if (MessageBox.Show("Video file - " + aviFile + " already exists, do you want to overwrite it?", "Confirmation", MessageBoxButton.YesNo) == MessageBoxResult.Yes)
@@ -302,9 +302,10 @@ namespace SynchroStudio.SimTraffic.Helpers
 				}
 
 				MessageBox.Show(SimTrafficMessages.VideoRecorderMissingMessage);
+				return string.Empty;
 			}
 
-			return string.Empty;
+			return newPath;
 		}
 
 		
