@@ -399,6 +399,8 @@ namespace SynchroStudio.SimTraffic.Views
             System.Windows.Point szViewport = default;
             szWorld.X = PrintHelper.Printer.PrinterPageResolution.X.Value;
             szWorld.Y = PrintHelper.Printer.PrinterPageResolution.Y.Value;
+            szViewport.X = mReportPreviewImage.Width;
+            szViewport.Y = mReportPreviewImage.Height;
             if (nDoView > 0)
             {
                 canv.DrawRectangle(System.Windows.Media.Brushes.White, null,
