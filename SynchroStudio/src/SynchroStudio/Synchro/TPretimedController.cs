@@ -52,7 +52,9 @@ public class TPretimedController : TSignalController, IDisposable
     }
 
     /// <summary>
-    /// The pretimed controller always reports the signal as off.
+    /// The pretimed controller reports the indication of the phase from its
+    /// place in the time plan's cycle: green, yellow, all red, then blank red
+    /// until it times again.
     /// </summary>
     /// <param name="p"></param>
     /// <param name="tDur"></param>
@@ -60,7 +62,37 @@ public class TPretimedController : TSignalController, IDisposable
     /// <returns></returns>
     public override SIM_SignalIndicationEnum GetIndicationForLights(int p, ref int tDur, ref bool bNextUp)
     {
-        return SIM_SignalIndicationEnum.INDICATION_NA;
+        CorePhase ph = mControllerTimePlan.timePlanScenario.mTimePlanPhases[p];
+        tDur = 0;
+        if (ph == null)
+            return SIM_SignalIndicationEnum.INDICATION_BLANK_RED;
+
+        int a = GrapHelpUnitUnit.ModulateToBottom(mControllerCycleTime - ph.mPhaseOffset, mSignalControllerCycle);
+        if (a >= ph.mExtendedSplit)
+        {
+            // next up while the ring's phase ending at this phase's start is in its clearance
+            for (int q = 1; q <= 32; q++)
+            {
+                CorePhase ph2 = mControllerTimePlan.timePlanScenario.mTimePlanPhases[q];
+                if (ph2 != null && mControllerTimePlan.timePlanScenario.mTimePlanRings[q] == mControllerTimePlan.timePlanScenario.mTimePlanRings[p]
+                    && GrapHelpUnitUnit.ModulateToBottom(ph2.mPhaseOffset + ph2.mExtendedSplit, mSignalControllerCycle) == ph.mPhaseOffset
+                    && mSignalControllerCycle - a <= ph2.PhaseYelPlusRedTime())
+                    bNextUp = true;
+            }
+            return SIM_SignalIndicationEnum.INDICATION_BLANK_RED;
+        }
+        if (a >= ph.mExtendedSplit - ph.mPhaseAllRedtime)
+        {
+            tDur = a - (ph.mExtendedSplit - ph.mPhaseAllRedtime);
+            return SIM_SignalIndicationEnum.INDICATION_RED;
+        }
+        if (a >= ph.mExtendedSplit - ph.PhaseYelPlusRedTime())
+        {
+            tDur = a - (ph.mExtendedSplit - ph.PhaseYelPlusRedTime());
+            return SIM_SignalIndicationEnum.INDICATION_YELLOW;
+        }
+        tDur = a;
+        return SIM_SignalIndicationEnum.INDICATION_GREEN;
     }
 
     /// <summary>
@@ -75,10 +107,11 @@ public class TPretimedController : TSignalController, IDisposable
 
     #region Commands
     /// <summary>
-    /// not implemented
+    /// Advances the time in cycle one step.
     /// </summary>
     public override void IncrementControllerTime()
     {
+        mControllerCycleTime = GrapHelpUnitUnit.ModulateToBottom(mControllerCycleTime + 1, mSignalControllerCycle);
     }
         #endregion Commands
 
@@ -89,7 +122,7 @@ public class TPretimedController : TSignalController, IDisposable
         }
         public override void SetControllerTime(int t)
         {
-            // no-op for Pretimed Controllers
+            mControllerCycleTime = GrapHelpUnitUnit.ModulateToBottom(t, mSignalControllerCycle);
         }
 
 
