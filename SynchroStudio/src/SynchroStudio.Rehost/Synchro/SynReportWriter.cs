@@ -188,7 +188,7 @@ namespace SynchroStudio.Synchro
                 }
                 else
                 {
-                    mReportImage.AddRowString(System.Convert.ToString(System.Math.Round(System.Convert.ToDouble(currentMovement.proportionTimeBlockedByPlatoon), MidpointRounding.AwayFromZero)));
+                    mReportImage.AddRowString(System.Convert.ToString(System.Math.Round(System.Convert.ToDouble(currentMovement.proportionTimeBlockedByPlatoon) * 100, MidpointRounding.AwayFromZero)));
                 }
             }
 

@@ -101,7 +101,7 @@ public partial class SynTReportWriter : ISynReportWriter, IDisposable
 			}
 			else
 			{
-				DoWriteCurrentMovementDataToReport_mReportImage.AddRowString(Convert.ToString(Math.Round(Convert.ToDouble(currentMovement.proportionTimeBlockedByPlatoon), MidpointRounding.AwayFromZero)));
+				DoWriteCurrentMovementDataToReport_mReportImage.AddRowString(Convert.ToString(Math.Round(Convert.ToDouble(currentMovement.proportionTimeBlockedByPlatoon) * 100, MidpointRounding.AwayFromZero)));
 			}
 			DoWriteCurrentMovementDataToReport_mReportImage.AddRowString(doRunReport_DoCreateReportHCM2010TWSC_GetCapacity(currentMovement._movementCapacity, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref DoWriteCurrentMovementDataToReport_bAnyNotesApplicable));
 			DoWriteCurrentMovementDataToReport_mReportImage.AddRowString(doRunReport_DoCreateReportHCM2010TWSC_GetCapacity(currentMovement._movementCapacity_TwoStage, currentMovement._flowRate, currentMovement.isAllConflictingVolumeInPlatoon, ref DoWriteCurrentMovementDataToReport_bAnyNotesApplicable));

@@ -219,8 +219,7 @@ public partial class SynTReportWriter
         mReportImage.AddRowString(string.Empty);
     }
 
-    // the share of time the major stream's platoons block the movement: "-" where not computed, blank where none
-    // (the 6th edition's copy rounds it up by a half)
+    // the share of time the major stream's platoons block the movement, in percent: "-" where not computed, blank where none
     private static string PlatoonBlockedString(double proportion, double addBeforeRounding)
     {
         if (proportion < 0.0)
@@ -228,6 +227,6 @@ public partial class SynTReportWriter
             return "-";
         }
 
-        return proportion == 0.0 ? string.Empty : Convert.ToString(Math.Round(addBeforeRounding + proportion, MidpointRounding.AwayFromZero));
+        return proportion == 0.0 ? string.Empty : Convert.ToString(Math.Round(addBeforeRounding + proportion * 100, MidpointRounding.AwayFromZero));
     }
 }
