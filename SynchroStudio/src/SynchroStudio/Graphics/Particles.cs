@@ -122,7 +122,7 @@ namespace SynchroStudio.Graphics
 
                 if (direction < DirectionEnum.LN_THRU)
                 {
-	                direction = DirectionEnum.LN_THRU;
+	                direction = DirectionEnum.LN_LEFT_TURN;
                 }
                 else if (direction == DirectionEnum.LN_RIGHT_TURN)
                 {
