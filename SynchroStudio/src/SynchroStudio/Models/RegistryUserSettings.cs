@@ -34,7 +34,7 @@ namespace SynchroStudio.Models
                     {
                         using (RegistryKey newIniKey = Registry.CurrentUser.CreateSubKey(GrapHelpUnitUnit.SIM_SYNCHRO_INI_FOLDER, true))
                         {
-                            using (RegistryKey sourceKey = Registry.CurrentUser.OpenSubKey("synchro12.ini", false))
+                            using (RegistryKey sourceKey = Registry.CurrentUser.OpenSubKey(GrapHelpUnitUnit.SIM_SYROLIO_REGISTRY_FOLDER, false))
                             {
                                 if (sourceKey != null)
                                 {
