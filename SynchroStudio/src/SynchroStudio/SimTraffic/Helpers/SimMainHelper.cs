@@ -264,7 +264,7 @@ namespace SynchroStudio.SimTraffic.Helpers
 		{
 			if (string.IsNullOrWhiteSpace(input))
 			{
-				input = Path.GetDirectoryName(input);
+				input = CommonFolders.DefaultFilePath();
 			}
 
 			if(Path.HasExtension(input))
