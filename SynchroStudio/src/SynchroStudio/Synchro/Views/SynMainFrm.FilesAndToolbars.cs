@@ -111,13 +111,13 @@ namespace SynchroStudio.Synchro.Views
                         }
                     }
                 }
-                LoadedProject.FileName = OpenDialog1.FileName;
                 FTmpBingAnchorPoint.Clear();
                 FBackgroundLiveMapOffType = eBackgroundMapType.bmtOffline;
 
                 var result1 = Result.Fail();
                 if (ShowLoadValidationMessages(LoadedProject, OpenDialog1.FileName))
                 {
+                    LoadedProject.FileName = OpenDialog1.FileName;
                     result1 = LoadedProject.LoadFile(OpenDialog1.FileName, false, true);
                     if (!result1.Success && result1.Error != null)
                     {
