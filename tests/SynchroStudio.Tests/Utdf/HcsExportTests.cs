@@ -138,5 +138,14 @@ namespace SynchroStudioTests.Utdf
                 Marshal.FreeHGlobal(native);
             }
         }
+
+        // StrMove, which fills the files' fixed-width names, copies the first count characters whatever the destination held.
+        [Fact]
+        public void StrMoveCopiesTheFirstCharactersOverAnyDestination()
+        {
+            string dest = "Old";
+            DelphiFunctions.StrMove(ref dest, "Main Street", 4);
+            Assert.Equal("Main", dest);
+        }
     }
 }

@@ -143,7 +143,7 @@ namespace SynchroStudioCore.Common.SupportClasses
 
         public static ref string StrMove(ref string dest, string source, int count)
         {
-            byte[] tmpBytes = System.Text.Encoding.UTF8.GetBytes(source).Skip(System.Text.Encoding.UTF8.GetBytes(dest).Length).Take(count).ToArray();
+            byte[] tmpBytes = System.Text.Encoding.UTF8.GetBytes(source).Take(count).ToArray();
 
             dest = System.Text.Encoding.UTF8.GetString(tmpBytes);
 
